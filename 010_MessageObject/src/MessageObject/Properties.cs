@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace MessageObject
+{
+    public class Properties : Profile
+    {
+        public List<PropContent> props;
+        public override string DefaultName => DefaultNameWithoutExtension + Resources.StringDecoder.Decode(9478);
+        public Properties()
+        {
+            props = new List<PropContent>();
+        }
+        public Properties(string fileName)
+            : base(fileName)
+        {
+            props = new List<PropContent>();
+        }
+        public Properties(Properties p)
+            : base(p)
+        {
+            props = new List<PropContent>();
+        }
+        public override object Clone()
+        {
+            return new Properties(this);
+        }
+        /// <summary>
+        /// Appends entries from the file at DefaultName without clearing props, so calling twice
+        /// duplicates them. A missing file throws.
+        /// </summary>
+        public void Init()
+        {
+            using (StreamReader streamReader = new StreamReader(DefaultName))
+            {
+                string text = string.Empty;
+                while ((text = streamReader.ReadLine()) != null)
+                {
+                    if (!text.StartsWith(Resources.StringDecoder.Decode(9504)) && !text.Trim().Equals(string.Empty))
+                    {
+                        int num = text.IndexOf(Resources.StringDecoder.Decode(1796));
+                        // Index 0 (empty key) or -1 (no separator) drops the line. Only the first
+                        // separator splits, so values may contain more separators.
+                        if (num > 0)
+                        {
+                            PropContent item = new PropContent
+                            {
+                                key = text.Substring(0, num)
+                            };
+                            // A trailing separator gives an empty value, never null.
+                            if (text.Length > num + 1)
+                            {
+                                item.value = text.Substring(num + 1);
+                            }
+                            else
+                            {
+                                item.value = "";
+                            }
+                            props.Add(item);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace IPCCheckServer.CheckBizlogic
+{
+    /// <summary>
+    /// SaveAsPdf控件检测
+    /// </summary>
+    [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "SaveAsPdf控件检测", Xh = 20, AreaFlag = "nomoralsys" )]
+    public class WordSaveAsPdfCheck : CheckBase
+    {
+        public override MessageObject.Models.ChkMsg Check( object state )
+        {
+            bool rtnBool = Bizlogic.SysUtils.IsWordSaveAsPdf();
+            return new MessageObject.Models.ChkMsg() { rtnResut = rtnBool };
+        }
+
+        public override MessageObject.Models.ChkMsg Repair( object state )
+        {
+            bool rtnBool = IPCCheckServer.MessageObject.Helpers.SysHelper.InstallProcess( CommonCmd.cmdPdfTools, "install.bat" );
+            return new MessageObject.Models.ChkMsg() { rtnResut = rtnBool };
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace THUtC72jj0LHyiiffV
+{
+    /// <summary>
+    /// Window procedure shape: window handle, message, wParam, lParam, result.
+    /// </summary>
+    internal delegate IntPtr WindowProcedure(IntPtr hWnd, uint msg,
+        IntPtr wParam, IntPtr lParam);
+}

@@ -1,0 +1,781 @@
+using System;
+using AxIWEBOALib;
+
+namespace CaCertAdapter;
+
+internal class CertProvider3 : CaComBridge.CertComAdapter
+{
+    private string certContext;
+
+    private object certComObject;
+
+    public override int CAType()
+    {
+        return 107;
+    }
+
+    public override string GetIssuer()
+    {
+        var appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1025770)];
+        if (string.IsNullOrEmpty(appSetting))
+        {
+            appSetting = StringTable.StringTable.GetString2(1025790);
+        }
+
+        return appSetting;
+    }
+
+    /// <summary>
+    /// Returns 1 only when the component was created and the issuer filter was applied. Creation
+    /// failures and filter failures both return 0.
+    /// </summary>
+    public override int CAInit(int type)
+    {
+        try
+        {
+            var typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+            certComObject = Activator.CreateInstance(typeFromCLSID);
+            if (SetIssuerFilter())
+            {
+                return 1;
+            }
+
+            return 0;
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028234) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return 0;
+        }
+    }
+
+    public override void CAClose()
+    {
+        certComObject = null;
+    }
+
+    /// <summary>
+    /// Builds an XML issuer list from the ';'-separated configured issuers, base64-encodes it and
+    /// hands it to the component, then applies a configuration string. Returns false on any
+    /// failure. Every issuer entry gets the same constant second child.
+    /// </summary>
+    private bool SetIssuerFilter()
+    {
+        try
+        {
+            // An empty issuer field still produces an entry with empty text, for example from a
+            // trailing ';'.
+            var array = GetIssuer()
+                .Split(new char[1] { ';' });
+            var xmlDocument = new System.Xml.XmlDocument();
+            var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
+            xmlDocument.AppendChild(xmlElement);
+            for (int i = 0; i < array.Length; i++)
+            {
+                var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
+                xmlElement.AppendChild(xmlElement2);
+                var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
+                xmlElement3.InnerText = array[i];
+                xmlElement2.AppendChild(xmlElement3);
+                var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
+                xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
+                xmlElement2.AppendChild(xmlElement4);
+            }
+
+            // The XML is encoded with a configured code page before base64, so the component must
+            // decode it with the same code page.
+            var bytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
+                .GetBytes(xmlDocument.InnerXml.ToString());
+            var issuerFilter = Convert.ToBase64String(bytes, 0, bytes.Length);
+            var filterResult =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(1028392),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[2]
+                    {
+                        issuerFilter,
+                        0
+                    });
+            // ToString on the result makes a null return from the call throw into the catch, which
+            // turns the setup into a failure.
+            _ = filterResult.ToString();
+            var configResult =
+                certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(543636),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new string[1]
+                        { StringTable.StringTable.GetString2(550934) });
+            _ = configResult.ToString();
+            // Clears any earlier context, so CertInit must reload it before use.
+            certContext = "";
+            return true;
+        }
+        catch (Exception ex)
+        {
+            ShowLog(StringTable.StringTable.GetString2(1028432) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                    ex.StackTrace);
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Succeeds only when the component reports a non-empty context. Every call reloads it, so
+    /// stale values are not reused.
+    /// </summary>
+    public override int CertInit(int type, string arg1, string arg2)
+    {
+        try
+        {
+            LoadCertContext();
+            if (certContext == "")
+            {
+                return 0;
+            }
+
+            return 1;
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028464) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return 0;
+        }
+    }
+
+    private void LoadCertContext()
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114526),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            certContext = result.ToString();
+        }
+        catch (Exception)
+        {
+            // A failed lookup counts as "no certificate" rather than an error, which makes
+            // CertInit return 0 without logging.
+            certContext = "";
+        }
+    }
+
+    public override string GetCertSN()
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114184),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return result.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028496) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    public override string GetCertUnitName()
+    {
+        try
+        {
+            var text =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114266),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
+            var text2 =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114308),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
+            var text3 = text;
+            if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+            {
+                // Keeps the third '@'-separated field of the first value. With fewer than three
+                // '@' separators the index throws, the catch below logs the error and the method
+                // returns "".
+                text3 = text.Split(new char[1] { '@' })[2];
+                return text3;
+            }
+
+            if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028532)))
+            {
+                if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028544)))
+                {
+                    text3 = text;
+                    return text3;
+                }
+
+                // This branch uses the context string and the long-form subject call, with 2 as
+                // the second argument, instead of the two simple values read above.
+                var context =
+                    certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114526),
+                        System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
+                text = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(152712),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[2]
+                    {
+                        context,
+                        2
+                    }).ToString();
+                // Takes the tail of the long-form subject, starting at the last occurrence of the
+                // marker string and running to the end, so with repeated markers the final one
+                // wins. If the marker is absent, LastIndexOf returns -1 and Substring throws into
+                // the catch.
+                text3 = text.Substring(text.LastIndexOf(StringTable.StringTable.GetString2(293116)),
+                    text.Length - text.LastIndexOf(StringTable.StringTable.GetString2(293116)));
+                // Keeps only the first comma-separated field of that tail.
+                text3 = text3.Split(new char[1] { ',' })[0];
+                // Drops the first two characters. A field shorter than two characters throws here
+                // and the method returns "".
+                text3 = text3.Substring(2, text3.Length - 2);
+                text3 = TrimUnitName(text2.ToUpper(), text3);
+                return text3;
+            }
+
+            // Default case: the first comma-separated field of the first value, or the whole value
+            // when it has no comma.
+            text3 = text.Split(new char[1] { ',' })[0];
+            return text3;
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028566) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    private string TrimUnitName(string subject, string unitName)
+    {
+        try
+        {
+            // The unit name is trimmed only when the subject matches neither of the two exclusion
+            // strings. Otherwise it is returned unchanged.
+            if (!subject.ToUpper().Contains(StringTable.StringTable.GetString2(1028604)) && !subject.ToUpper().Contains(StringTable.StringTable.GetString2(1028616)))
+            {
+                var match = new System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(1028628), System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                    .Match(unitName);
+                if (match.Success)
+                {
+                    // Removes a fixed six-character suffix whenever the first pattern matches, so
+                    // that pattern is expected to match exactly six trailing characters. For
+                    // example, "ABCDEFGHIJ" becomes "ABCD".
+                    unitName = unitName.Substring(0, unitName.Length - 6);
+                }
+
+                match = new System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(1028650), System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                    .Match(unitName);
+                if (match.Success)
+                {
+                    var text = match.Value;
+                    if (!StringTable.StringTable.GetString2(1028706).Equals(text))
+                    {
+                        // Cuts the matched text plus two more characters from the end. For
+                        // example, a 4-character match on a 20-character name keeps 14 characters.
+                        // A name shorter than match length + 2 throws, and the catch returns the
+                        // partly trimmed name.
+                        unitName = unitName.Substring(0, unitName.Length - text.Length - 2);
+                    }
+                }
+
+                return unitName;
+            }
+
+            return unitName;
+        }
+        catch (Exception)
+        {
+            // Any failure keeps whatever unitName held at that point, including a six-character
+            // cut already made above.
+            return unitName;
+        }
+    }
+
+    public override string GetCertValidDate()
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114398),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return result.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028718) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    public override string GetCertDN(string cert)
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114308),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return result.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028758) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    public override string GetCertConext()
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114526),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return result.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028798) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    /// <summary>
+    /// The mode argument is ignored. The component always gets the fixed flags 0 and 1, and the
+    /// context is read fresh on every call.
+    /// </summary>
+    public override string SignData(string data, short mode)
+    {
+        try
+        {
+            var context =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114526),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114598),
+                System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[4]
+                {
+                    data,
+                    context.ToString(),
+                    0,
+                    1
+                }).ToString();
+        }
+        catch (Exception ex)
+        {
+            // Failures log the data that was to be signed, so the log holds caller payloads.
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028840) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace + StringTable.StringTable.GetString2(94638) + data);
+            return "";
+        }
+    }
+
+    /// <summary>
+    /// Only data and signedData are passed on. certData, mode, extra and the flags are ignored by
+    /// the check itself, though certData is still logged on failure.
+    /// </summary>
+    public override string DataVerify(string data, string certData, string signedData, short mode,
+        string extra, short flag1, short flag2)
+    {
+        try
+        {
+            if (Convert.ToBoolean(certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114654),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3]
+                        { data, signedData, 0 })))
+            {
+                return StringTable.StringTable.GetString2(11324);
+            }
+
+            return StringTable.StringTable.GetString2(69826);
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028866) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace + StringTable.StringTable.GetString2(94760) + data + StringTable.StringTable.GetString2(94774) + certData +
+                StringTable.StringTable.GetString2(94796) + signedData);
+            return StringTable.StringTable.GetString2(69826);
+        }
+    }
+
+    /// <summary>
+    /// Creates the component lazily, so this works even without CAInit. It applies the server
+    /// configuration value on every call.
+    /// </summary>
+    public override string DataVerifyOnServer(string data, string certData, string signedData)
+    {
+        object obj = null;
+        try
+        {
+            if (certComObject == null)
+            {
+                var typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+                certComObject = Activator.CreateInstance(typeFromCLSID);
+            }
+
+            var appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1028892)];
+            certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(543636), System.Reflection.BindingFlags.InvokeMethod,
+                null, certComObject, new string[1]
+                {
+                    appSetting
+                });
+            var result = certComObject.GetType().InvokeMember(
+                StringTable.StringTable.GetString2(1028922),
+                System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[4]
+                {
+                    data,
+                    signedData,
+                    certData,
+                    0
+                });
+            // When the first check's result is empty or differs from the failure string, a second
+            // component decides the final outcome.
+            if (string.IsNullOrEmpty(result.ToString()) ||
+                result.ToString() != StringTable.StringTable.GetString2(69826))
+            {
+                obj = Activator.CreateInstance(
+                    Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
+                // Passes data.Length, so a null data value throws and ends in the failure result.
+                if (obj.GetType().InvokeMember(StringTable.StringTable.GetString2(80142),
+                        System.Reflection.BindingFlags.InvokeMethod,
+                        null, obj, new object[4]
+                        {
+                            certData,
+                            data,
+                            data.Length,
+                            signedData
+                        }).ToString() != StringTable.StringTable.GetString2(11324))
+                {
+                    // Success is returned when the second check's result differs from the success
+                    // string. That inversion is how this code maps the two components' result
+                    // values, so both string-table entries must stay consistent with it.
+                    return StringTable.StringTable.GetString2(11324);
+                }
+            }
+
+            return StringTable.StringTable.GetString2(69826);
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1028866) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            // Any exception is reported as the same failure string as a rejected signature.
+            return StringTable.StringTable.GetString2(69826);
+        }
+        finally
+        {
+            obj = null;
+        }
+    }
+
+    public override string GetCertEncrypt()
+    {
+        try
+        {
+            var result =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114750),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return result.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1029032) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    /// <summary>
+    /// When certFile exists, the certificate is read from it with fixed markers and line breaks
+    /// stripped. Otherwise the component's own encryption certificate is used. The two paths log
+    /// different messages.
+    /// </summary>
+    public override string GetEncryptSK(string data, string certFile)
+    {
+        if (System.IO.File.Exists(certFile))
+        {
+            try
+            {
+                ShowLog(StringTable.StringTable.GetString2(1029074));
+                // These removals must leave a bare encoded certificate body, because the component
+                // receives the text as is.
+                var certText = System.IO.File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "")
+                    .Replace(StringTable.StringTable.GetString2(82760), "")
+                    .Replace(StringTable.StringTable.GetString2(77326), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
+                return certComObject.GetType()
+                    .InvokeMember(StringTable.StringTable.GetString2(114856),
+                        System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3]
+                        {
+                            data,
+                            certText,
+                            0
+                        }).ToString();
+            }
+            catch (Exception ex)
+            {
+                WriteLog(NorvoBex.CABase.LogLevel.Error,
+                    StringTable.StringTable.GetString2(1029106) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                    ex.StackTrace);
+                return "";
+            }
+        }
+
+        try
+        {
+            ShowLog(StringTable.StringTable.GetString2(1029140));
+            var encryptCert =
+                certComObject.GetType().InvokeMember(
+                    StringTable.StringTable.GetString2(114750),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
+            return certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114856),
+                    System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3]
+                    {
+                        data,
+                        encryptCert.ToString(),
+                        0
+                    })
+                .ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1029172) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    public override string GetDecryptSK(string data)
+    {
+        try
+        {
+            // The second argument is always 0.
+            return certComObject.GetType()
+                .InvokeMember(StringTable.StringTable.GetString2(115006), System.Reflection.BindingFlags.InvokeMethod, null, certComObject,
+                    new object[2]
+                    {
+                        data,
+                        0
+                    }).ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1029206) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    /// <summary>
+    /// Emits the client script. The issuer filter is rebuilt here the same way as in
+    /// SetIssuerFilter, so both must change together or the client and server filters drift apart.
+    /// </summary>
+    public override System.Text.StringBuilder EpClientJS()
+    {
+        var appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1028892)];
+        var stringBuilder = new System.Text.StringBuilder();
+        // Four empty defaults keep array[0..3] valid when the setting is missing.
+        var array = new[] { "", "", "", "" };
+        var appSetting2 =
+            System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1029236)];
+        if (!string.IsNullOrEmpty(appSetting2))
+        {
+            // A configured value with fewer than four '@' parts makes array[3] throw below, and
+            // this method has no catch.
+            array = appSetting2.Split(new char[1] { '@' });
+        }
+
+        var array2 = GetIssuer()
+            .Split(new char[1] { ';' });
+        var xmlDocument = new System.Xml.XmlDocument();
+        var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
+        xmlDocument.AppendChild(xmlElement);
+        for (int i = 0; i < array2.Length; i++)
+        {
+            var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
+            xmlElement.AppendChild(xmlElement2);
+            var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
+            xmlElement3.InnerText = array2[i];
+            xmlElement2.AppendChild(xmlElement3);
+            var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
+            xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
+            xmlElement2.AppendChild(xmlElement4);
+        }
+
+        var bytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
+            .GetBytes(xmlDocument.InnerXml.ToString());
+        var issuerFilter = Convert.ToBase64String(bytes, 0, bytes.Length);
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(371340));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029268));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029820) + appSetting + StringTable.StringTable.GetString2(1029912));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029924) + issuerFilter + StringTable.StringTable.GetString2(1030122));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(119356));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1030254));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1031732));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032076));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032424));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(121136));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(121512));
+        // The four '@'-separated setting parts go into the script in order, joined by the same
+        // separator string.
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032800) + array[0] + StringTable.StringTable.GetString2(1033536) + array[1] +
+                                 StringTable.StringTable.GetString2(1033536) + array[2] + StringTable.StringTable.GetString2(1033536) + array[3] +
+                                 StringTable.StringTable.GetString2(1033546));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1033824));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034312));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(118226));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + appSetting + StringTable.StringTable.GetString2(1034992));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(119096));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035706));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1036736));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1037198));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1037710));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038118));
+        return stringBuilder;
+    }
+
+    public override System.Text.StringBuilder EpClientObj()
+    {
+        var stringBuilder = new System.Text.StringBuilder();
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(122704));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038404));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(380386));
+        stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
+        return stringBuilder;
+    }
+
+    public override System.Text.StringBuilder EpClientJS4JS()
+    {
+        return new System.Text.StringBuilder();
+    }
+
+    public override string EpClientAxdName()
+    {
+        return "";
+    }
+
+    public override string ZhengShuType()
+    {
+        return StringTable.StringTable.GetString2(69820);
+    }
+
+    /// <summary>
+    /// Hosts the ActiveX control on a hidden form so it is initialized before use, because
+    /// BeginInit/EndInit must wrap adding it to the form. Returns 1 for a passing PIN, 0 for a
+    /// failing one and 2 on an exception, so callers can tell an error from a wrong PIN.
+    /// </summary>
+    public override int CheckUserPin(string pin)
+    {
+        try
+        {
+            // A new control and form are created on every call and are never disposed here.
+            var axDocEdit = new AxDocEdit();
+            var form = new System.Windows.Forms.Form();
+            axDocEdit.BeginInit();
+            form.Controls.Add(axDocEdit);
+            axDocEdit.EndInit();
+            // 28 is a fixed first argument passed through unchanged.
+            if (axDocEdit.CheckUserPin(28, pin, "") == 1)
+            {
+                return 1;
+            }
+
+            return 0;
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1038828) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return 2;
+        }
+    }
+
+    /// <summary>
+    /// Uses a separate component from the main one and returns "" on any failure.
+    /// </summary>
+    public override string GetDeviceNum()
+    {
+        try
+        {
+            var certXClass = new HSICCERTXLib.CertXClass();
+            var text = certXClass.Alvorio_GetDevSN(0);
+            return text.ToString();
+        }
+        catch (Exception ex)
+        {
+            WriteLog(NorvoBex.CABase.LogLevel.Error,
+                StringTable.StringTable.GetString2(1038862) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1028266) +
+                ex.StackTrace);
+            return "";
+        }
+    }
+
+    public override int GetCerType()
+    {
+        return 1;
+    }
+
+    public override System.Collections.Generic.Dictionary<string, string> T_SignInfo()
+    {
+        return new System.Collections.Generic.Dictionary<string, string>
+        {
+            {
+                StringTable.StringTable.GetString2(122908),
+                StringTable.StringTable.GetString2(122920)
+            },
+            { StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1038902) },
+            { StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1042490) }
+        };
+    }
+
+    /// <summary>
+    /// Always reports success. The catch cannot be reached because the try only returns a
+    /// string-table value.
+    /// </summary>
+    public override string CheckCert()
+    {
+        try
+        {
+            return StringTable.StringTable.GetString2(11324);
+        }
+        catch (Exception)
+        {
+            return StringTable.StringTable.GetString2(69826);
+        }
+    }
+
+    public override bool NeedRootCheck()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// Starts with an empty context so that CertInit fails until a context is loaded.
+    /// </summary>
+    public CertProvider3()
+    {
+        certContext = "";
+    }
+}

@@ -1,0 +1,707 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using NorvoBex;
+using CertificateCore;
+using ResourceStrings;
+
+namespace CaCertificateClient
+{
+	internal class ComCaProvider : CaProviderBase
+	{
+		[DllImport("getcertinfo.dll", EntryPoint = "GetStrCertInfo", CallingConvention = CallingConvention.StdCall)]
+		public static extern short GetStrCertInfo(string BufCertSN, short nInfoType, byte[] pOutBuf, ref uint nOutBufLen, int nDevice);
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAType()
+		{
+			return 207;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string[] GetProgID()
+		{
+			return this.progIds;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAInit(int mode)
+		{
+			int result;
+			try
+			{
+				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(type);
+				this.isLoggedIn = false;
+				this.certHandle = "";
+				result = 1;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1566718) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = 0;
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void CAClose()
+		{
+			comClient = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CertInit(int mode, string certSn, string pin)
+		{
+			int result;
+			try
+			{
+				this.checkDevice = true;
+				if (this.OpenCertificate(this.checkDevice, 2))
+				{
+					result = 1;
+				}
+				else
+				{
+					result = 0;
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1566778) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = 0;
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private bool OpenCertificate(bool checkDeviceFirst, int certType)
+		{
+			uint i = uint.MaxValue;
+			if (checkDeviceFirst)
+			{
+				i = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566810), BindingFlags.InvokeMethod, null, comClient, new object[0]));
+			}
+			if (!checkDeviceFirst || (checkDeviceFirst && i == 0U))
+			{
+				this.certHandle = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566840), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					0,
+					certType
+				}).ToString();
+				i = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
+				if (i == 0U)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSN()
+		{
+			string result;
+			try
+			{
+				result = (comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					0,
+					1
+				}).ToString());
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1566958) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertUnitName()
+		{
+			string text;
+			try
+			{
+				byte[] array = null;
+				uint num = 0U;
+				short num2 = 20;
+				if (string.IsNullOrEmpty(this.certHex))
+				{
+					this.certHex = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+					{
+						this.certHandle,
+						0
+					}).ToString();
+				}
+				int nDevice = 1;
+				short num3 = ComCaProvider.GetStrCertInfo(this.certHex, num2, array, ref num, nDevice);
+				if (num3 != 0)
+				{
+					text = "";
+				}
+				else
+				{
+					array = new byte[(int)num];
+					num3 = ComCaProvider.GetStrCertInfo(this.certHex, num2, array, ref num, nDevice);
+					byte[] array2 = new byte[(int)num];
+					for (int i = 0; i < (int)num; i++)
+					{
+						array2[i] = array[i];
+					}
+					string s = Encoding.Default.GetString(array2).Trim();
+					text = s;
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567038) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				text = "";
+			}
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertValidDate()
+		{
+			string result;
+			try
+			{
+				result = (comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					0,
+					5
+				}).ToString());
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567076) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertDN(string certSn)
+		{
+			string result;
+			try
+			{
+				result = (comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					0,
+					3
+				}).ToString());
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567116) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertConext()
+		{
+			string result;
+			try
+			{
+				if (string.IsNullOrEmpty(this.certHex))
+				{
+					this.certHex = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+					{
+						this.certHandle,
+						0
+					}).ToString();
+				}
+				byte[] data = this.HexToBytes(this.certHex);
+				string text = Convert.ToBase64String(data);
+				result = text;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567156) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private byte[] HexToBytes(string hex)
+		{
+			hex = hex.Replace(StringTable.uxNGTSVKIAB(1204), "");
+			if (hex.Length % 2 != 0)
+			{
+				hex += StringTable.uxNGTSVKIAB(1204);
+			}
+			byte[] array = new byte[hex.Length / 2];
+			for (int i = 0; i < array.Length; i++)
+			{
+				array[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+			}
+			return array;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string SignData(string data, short flag)
+		{
+			string result;
+			try
+			{
+				this.checkDevice = false;
+				if (!this.isLoggedIn)
+				{
+					if (!this.OpenCertificate(this.checkDevice, 0))
+					{
+						return "";
+					}
+					this.isLoggedIn = true;
+				}
+				int num = this.GetDataLength(data);
+				Type type = comClient.GetType();
+				string name = StringTable.uxNGTSVKIAB(1567198);
+				BindingFlags invokeAttr = BindingFlags.InvokeMethod | BindingFlags.IgnoreCase;
+				object target = comClient;
+				object[] args = new object[]
+				{
+					this.certHandle,
+					data,
+					num,
+					0
+				};
+				string text = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
+				uint num2 = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
+				if (num2 == 0U)
+				{
+					result = text;
+				}
+				else
+				{
+					result = "";
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567238) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace + StringTable.uxNGTSVKIAB(32656) + data);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private int GetDataLength(string data)
+		{
+			Regex regex = new Regex(StringTable.uxNGTSVKIAB(1567264));
+			string s = regex.Replace(data, StringTable.uxNGTSVKIAB(1567286));
+			return s.Length;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerify(string data, string cert, string signature, short o, string p, short t, short u)
+		{
+			string result;
+			try
+			{
+				string certText = Convert.ToString(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567294), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					0
+				}).ToString());
+				string verifyResult = Convert.ToString(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567342), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					certText,
+					certText.Length,
+					signature,
+					signature.Length,
+					data,
+					data.Length,
+					0
+				}).ToString());
+				if (verifyResult == StringTable.uxNGTSVKIAB(4504))
+				{
+					result = StringTable.uxNGTSVKIAB(4400);
+				}
+				else
+				{
+					result = StringTable.uxNGTSVKIAB(4504);
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567388) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace + StringTable.uxNGTSVKIAB(32818) + data + StringTable.uxNGTSVKIAB(32832) + cert + StringTable.uxNGTSVKIAB(32854) + signature);
+				result = StringTable.uxNGTSVKIAB(4504);
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerifyOnServer(string data, string cert, string signature)
+		{
+			string result;
+			try
+			{
+				result = StringTable.uxNGTSVKIAB(4504);
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567414) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1567446) + ex.StackTrace);
+				result = StringTable.uxNGTSVKIAB(4400);
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertEncrypt()
+		{
+			string result;
+			try
+			{
+				string text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					1
+				}).ToString();
+				byte[] data = this.HexToBytes(text);
+				string text2 = Convert.ToBase64String(data);
+				result = text2;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567476) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetEncryptSK(string data, string certFilePath)
+		{
+			bool flag = !this.OpenCertificate(false, 2);
+			string result;
+			if (flag)
+			{
+				result = "";
+			}
+			else
+			{
+				int num = -1;
+				int num2 = -1;
+				string text = "";
+				bool flag2 = File.Exists(certFilePath);
+				if (flag2)
+				{
+					this.ShowLog(StringTable.uxNGTSVKIAB(1567518));
+					string text2 = File.ReadAllText(certFilePath).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
+					text2 = text2.Replace(StringTable.uxNGTSVKIAB(864), "");
+					text2 = text2.Replace(StringTable.uxNGTSVKIAB(870), "");
+					try
+					{
+						text = this.BytesToHex(Convert.FromBase64String(text2));
+						num = this.GetDataLength(data);
+						text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567550), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						{
+							text,
+							7
+						}).ToString();
+						num2 = this.GetDataLength(text);
+						string text3 = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						{
+							this.certHandle,
+							text,
+							num2,
+							data,
+							num,
+							0
+						}).ToString();
+						result = text3;
+					}
+					catch (Exception ex)
+					{
+						this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567642) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+						result = "";
+					}
+				}
+				else
+				{
+					this.ShowLog(StringTable.uxNGTSVKIAB(1567676));
+					try
+					{
+						num = this.GetDataLength(data);
+						text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						{
+							this.certHandle,
+							1,
+							7
+						}).ToString();
+						num2 = this.GetDataLength(text);
+						string text4 = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						{
+							this.certHandle,
+							text,
+							num2,
+							data,
+							num,
+							0
+						}).ToString();
+						result = text4;
+					}
+					catch (Exception ex2)
+					{
+						this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567708) + ex2.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex2.StackTrace);
+						result = "";
+					}
+				}
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private string BytesToHex(byte[] bytes)
+		{
+			string text = "";
+			bool flag = bytes != null;
+			if (flag)
+			{
+				for (int i = 0; i < bytes.Length; i++)
+				{
+					text += bytes[i].ToString(StringTable.uxNGTSVKIAB(7154));
+				}
+			}
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDecryptSK(string data)
+		{
+			string result;
+			try
+			{
+				this.checkDevice = false;
+				if (!this.isLoggedIn)
+				{
+					if (!this.OpenCertificate(this.checkDevice, 0))
+					{
+						return "";
+					}
+					this.isLoggedIn = true;
+				}
+				int num = this.GetDataLength(data);
+				string text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567742), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				{
+					this.certHandle,
+					data,
+					num,
+					0
+				}).ToString();
+				result = text;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567782) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder2 = stringBuilder;
+			string text = StringTable.uxNGTSVKIAB(1567812);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1567872);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1568464);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1568872);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1569232);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1569672);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1570116);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1570494);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1570774);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1571146);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1571600);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1572628);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1573520);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1574252);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1575268);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1575602);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1576236);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1576792);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1577370);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1577724);
+			stringBuilder2.AppendLine(text);
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder stringBuilder2 = stringBuilder;
+			string text = StringTable.uxNGTSVKIAB(1578044);
+			stringBuilder2.AppendLine(text);
+			text = StringTable.uxNGTSVKIAB(1578262);
+			stringBuilder2.AppendLine(text);
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS4JS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = HttpContext.Current.Request.ApplicationPath + StringTable.uxNGTSVKIAB(42144);
+			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(42150) + text + StringTable.uxNGTSVKIAB(1578488));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ZhengShuType()
+		{
+			return StringTable.uxNGTSVKIAB(13234);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CheckUserPin(string pin)
+		{
+			int result;
+			try
+			{
+				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(type);
+				this.checkDevice = true;
+				if (this.OpenCertificate(this.checkDevice, 2))
+				{
+					this.certHandle = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1578564), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+					{
+						0,
+						pin
+					}).ToString();
+					uint num = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
+					if (num == 0U)
+					{
+						this.isLoggedIn = true;
+						result = 1;
+						return result;
+					}
+				}
+				result = 0;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1578594) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = 2;
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDeviceNum()
+		{
+			string result;
+			try
+			{
+				string deviceNum = string.Empty;
+				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(type);
+				this.checkDevice = true;
+				if (this.OpenCertificate(this.checkDevice, 2))
+				{
+					deviceNum = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1578628), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+					{
+						this.certHandle
+					}).ToString();
+				}
+				result = deviceNum;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1578660) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			dictionary.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
+			dictionary.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(1578700));
+			dictionary.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(1580864));
+			return dictionary;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool NeedRootCheck()
+		{
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public ComCaProvider()
+		{
+			this.progIds = new string[]
+			{
+				"",
+				""
+			};
+			this.certHandle = "";
+			this.certHex = "";
+			this.checkDevice = true;
+		}
+
+		private string[] progIds;
+
+		private string certHandle;
+
+		private bool isLoggedIn;
+
+		private object comClient;
+
+		private string certHex;
+
+		private bool checkDevice;
+	}
+}

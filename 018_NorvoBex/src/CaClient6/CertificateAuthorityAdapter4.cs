@@ -1,0 +1,336 @@
+using System;
+using System.Text;
+using CaContracts;
+using NorvoBex;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Web;
+using System.Security.Cryptography;
+
+namespace CaClient6
+{
+    [System.Obsolete("作废，具体咨询CA组")]
+    class CertificateAuthorityAdapter4 : TbFileBuilder
+    {
+        string[] progIds;
+
+
+
+
+        public CertificateAuthorityAdapter4()
+        {
+            //CAType=134
+            this.progIds = new string[] { "", "" };
+        }
+
+
+
+        public override int CAType()
+        {
+            return 134;
+        }
+
+
+        public override string[] GetProgID()
+        {
+            return this.progIds;
+        }
+
+
+        public override int CAInit(int type)
+        {
+            try
+            {
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168022) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return 0;
+            }
+        }
+
+
+        public override void CAClose()
+        {
+        }
+
+
+        public override int CertInit(int type, string certPath, string pwd)
+        {
+            try
+            {
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168082) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return 0;
+            }
+        }
+
+
+        public override string GetCertSN()
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168114) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+        public override string GetCertUnitName()
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168150) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+        public override string GetCertValidDate()
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168188) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+        public override string GetCertDN(string field)
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168228) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+
+        public override string GetCertConext()
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168268) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+
+        public override string SignData(string inData, short arcType)
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168310) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace + StringTable.StringTable.GetString2(94638) + inData);
+                return "";
+            }
+        }
+
+
+        public override string DataVerify(string signatureStr, string p7SignMsg, string inData, short arcType, string curIP, short port, short certid)
+        {
+            try
+            {
+                return StringTable.StringTable.GetString2(11324);
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168336) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace + StringTable.StringTable.GetString2(94760) + signatureStr + StringTable.StringTable.GetString2(94774) + p7SignMsg + StringTable.StringTable.GetString2(94796) + inData);
+                return StringTable.StringTable.GetString2(69826);
+            }
+        }
+
+
+        public override string DataVerifyOnServer(string signatureStr, string p7SignMsg, string inData)
+        {
+            string text = "";
+            if (ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
+            {
+                text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+            }
+            else
+            {
+                throw new Exception(StringTable.StringTable.GetString2(591818));
+            }
+            string param = StringTable.StringTable.GetString2(2168362) + CertificateAuthorityAdapter4.ToHexString(signatureStr) + StringTable.StringTable.GetString2(1176868) + CertificateAuthorityAdapter4.ToHexString(p7SignMsg) + StringTable.StringTable.GetString2(2168404) + CertificateAuthorityAdapter4.ToHexString(inData);
+            this.PostRequest(text, param);
+            return StringTable.StringTable.GetString2(69826);
+        }
+
+
+        private string PostRequest(string url, string param)
+        {
+            try
+            {
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+                httpWebRequest.Timeout = 10000;
+                httpWebRequest.Method = StringTable.StringTable.GetString2(82436);
+                httpWebRequest.ContentLength = (long)Encoding.UTF8.GetByteCount(param);
+                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.GetEncoding(StringTable.StringTable.GetString2(2140222)));
+                streamWriter.Write(param);
+                streamWriter.Close();
+                Stream responseStream = ((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream();
+                StreamReader streamReader = new StreamReader(responseStream, Encoding.GetEncoding(StringTable.StringTable.GetString2(1520566)));
+                string result = streamReader.ReadToEnd();
+                streamReader.Close();
+                responseStream.Close();
+                return result;
+            }
+            catch (WebException ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168424) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return StringTable.StringTable.GetString2(11324);
+            }
+        }
+
+
+        public static string ToHexString(string str)
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            byte[] bytes = Encoding.UTF8.GetBytes(str);
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                stringBuilder.Append(StringTable.StringTable.GetString2(85406) + Convert.ToString(bytes[i], 16));
+            }
+            return stringBuilder.ToString();
+        }
+
+
+        public override string GetCertEncrypt()
+        {
+            try
+            {
+                return "";
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(2168456) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2168054) + ex.StackTrace);
+                return "";
+            }
+        }
+
+
+        public override string GetEncryptSK(string SymID, string IntPointval)
+        {
+            File.Exists(IntPointval);
+            return "";
+        }
+
+
+        public override string GetDecryptSK(string SymID)
+        {
+            return "";
+        }
+
+
+        public override StringBuilder EpClientJS()
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            string text = "";
+            if (HttpContext.Current != null)
+            {
+                text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
+            }
+            if (this.UseCustomLayOut)
+            {
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168498));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168650));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2169728));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2170802));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2171854));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2172890));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2173220));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2174192));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2174412));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2175492) + text + StringTable.StringTable.GetString2(2175618));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2176864));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177118));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177310));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177520));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+            }
+            else
+            {
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168498));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2178594));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2179754));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2180908));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2182052));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183184));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183500));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183708));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2184006));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2185168) + text + StringTable.StringTable.GetString2(2185362));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2176864));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177118));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177310));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177520));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+            }
+            return stringBuilder;
+        }
+
+
+        public override StringBuilder EpClientObj()
+        {
+            return new StringBuilder();
+        }
+
+
+        public override string EpClientAxdName()
+        {
+            return "";
+        }
+
+
+        public override string ZhengShuType()
+        {
+            return StringTable.StringTable.GetString2(69820);
+        }
+
+
+        public override StringBuilder EpClientJS4JS()
+        {
+            return new StringBuilder();
+        }
+
+
+        public override int CheckUserPin(string password)
+        {
+            return 2;
+        }
+
+
+        public override int GetCerType()
+        {
+            return 1;
+        }
+    }
+}

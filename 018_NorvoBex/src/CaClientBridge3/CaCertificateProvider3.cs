@@ -1,0 +1,356 @@
+using NorvoBex;
+using NorvoBex.TBFile;
+using Calletro.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Windows.Forms;
+using QrCodeLogin;
+using static NorvoBex.CABase;
+
+namespace CaClientBridge3
+{
+	internal class CaCertificateProvider3 : CertificateAdapter2.CaCertificateProvider3
+	{
+		private string engineUrl;
+
+		private string certType;
+
+		private string containerPassword;
+
+		private X509Certificate2 signCert;
+
+		private X509Certificate2 encryptCert;
+
+		private string deviceNumber;
+
+		private string appId;
+
+		private string appSecret;
+
+		private string serviceUrl;
+
+		private AxSAFEENGINECOMLib.AxSafeEngineCtl safeEngine;
+
+		private string[] progIds;
+
+		public CaCertificateProvider3()
+		{
+			engineUrl = "";
+			certType = "";
+			containerPassword = "";
+			deviceNumber = "";
+			appId = "";
+			appSecret = "";
+			serviceUrl = "{0}";
+			progIds = new string[2] { "", "" };
+		}
+
+		public override int CAType()
+		{
+			return 310;
+		}
+
+		public override string[] GetProgID()
+		{
+			return progIds;
+		}
+
+		public override int CAInit(int deviceType)
+		{
+			signCert = null;
+			encryptCert = null;
+			return 1;
+		}
+
+		public override void CAClose()
+		{
+			signCert = null;
+			encryptCert = null;
+		}
+
+		public override int CertInit(int cno, string passwd, string subject)
+		{
+			engineUrl = ConfigurationManager.AppSettings["GMEngineUrl"];
+			certType = ((string.IsNullOrEmpty(ConfigurationManager.AppSettings["YsbspCertType"])) ? "RSA" : ConfigurationManager.AppSettings["YsbspCertType"]);
+			containerPassword = ((string.IsNullOrEmpty(ConfigurationManager.AppSettings["DecryptPwd"])) ? "11111111" : ConfigurationManager.AppSettings["DecryptPwd"]);
+			return 1;
+		}
+
+		public override string GetCertSN()
+		{
+			return signCert.SerialNumber.ToLower();
+		}
+
+		public override string GetCertUnitName()
+		{
+			if (signCert == null)
+			{
+				return "";
+			}
+			string subject = signCert.Subject;
+			int num = subject.IndexOf("CN=");
+			int num2 = subject.IndexOf(',', num);
+			if (num2 < 0)
+			{
+				num2 = subject.Length;
+			}
+			return subject.Substring(num + 3, num2 - num - 3);
+		}
+
+		public override string GetCertValidDate()
+		{
+			return signCert.NotAfter.ToString("yyyy-MM-dd");
+		}
+
+		public override string GetCertDN(string CompressType)
+		{
+			return signCert.Issuer;
+		}
+
+		public override string GetCertConext()
+		{
+			return Convert.ToBase64String(signCert.Export(X509ContentType.Cert));
+		}
+
+		public override string SignData(string strSignText, short nSignType)
+		{
+			string result = "";
+			try
+			{
+				result = ComFunction.HashString(strSignText);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(LogLevel.Error, "【SignData】失败：" + ex.Message + Environment.NewLine + "【StackTrace】：" + ex.StackTrace + "【Data】：" + strSignText);
+				return "";
+			}
+			return result;
+		}
+
+		public override string DataVerify(string strSignText, string strSignValue, string strCert, short verifyType, string strUniqueId, short hashAlgoType, short signAlgoType)
+		{
+			if (ComFunction.VerifySignature(Convert.FromBase64String(strSignValue), Encoding.UTF8.GetBytes(strSignText), Convert.FromBase64String(strCert), "").IsGood)
+			{
+				return "T";
+			}
+			return "F";
+		}
+
+		public override string DataVerifyOnServer(string strSignText, string strSignValue, string strCert)
+		{
+			try
+			{
+				engineUrl = ConfigurationManager.AppSettings["GMEngineUrl"];
+				certType = ((string.IsNullOrEmpty(ConfigurationManager.AppSettings["YsbspCertType"])) ? "RSA" : ConfigurationManager.AppSettings["YsbspCertType"]);
+				containerPassword = ((string.IsNullOrEmpty(ConfigurationManager.AppSettings["DecryptPwd"])) ? "11111111" : ConfigurationManager.AppSettings["DecryptPwd"]);
+				strSignValue = HttpUtility.UrlEncode(strSignValue, Encoding.UTF8);
+				strSignText = HttpUtility.UrlEncode(strSignText, Encoding.UTF8);
+				strCert = HttpUtility.UrlEncode(strCert, Encoding.UTF8);
+				string requestUri = "/ebus/bsp/web/sdk/verify/?itemType=" + certType + "&containerName=" + containerPassword + "&cert=" + strSignValue + "&plainText=" + strSignText + "&signature=" + strCert;
+				if (JObject.Parse(PostRequest(engineUrl, requestUri, "application/x-www-form-urlencoded"))["code"].ToString() == "F")
+				{
+					return "F";
+				}
+				return "T";
+			}
+			catch (Exception ex)
+			{
+				WriteLog(LogLevel.Error, "【DataVerifyOnServer】失败：" + ex.Message + Environment.NewLine + "【StackTrace】：" + ex.StackTrace);
+				return "F";
+			}
+		}
+
+		public override string GetCertEncrypt()
+		{
+			return Convert.ToBase64String(encryptCert.Export(X509ContentType.Cert));
+		}
+
+		public override string GetEncryptSK(string DataNeedEncrypt, string PublicKey)
+		{
+			string result = "";
+			if (safeEngine == null)
+			{
+				safeEngine = new AxSAFEENGINECOMLib.AxSafeEngineCtl();
+				Form val = new Form();
+				((System.ComponentModel.ISupportInitialize)safeEngine).BeginInit();
+				val.Controls.Add(safeEngine);
+				((System.ComponentModel.ISupportInitialize)safeEngine).EndInit();
+			}
+			safeEngine.ESE_InitialSession(2, "", "", 0, 2, "", "");
+			if (safeEngine.ErrorCode == 0)
+			{
+				if (File.Exists(PublicKey))
+				{
+					try
+					{
+						ShowLog("从公钥文件读取");
+						string text = File.ReadAllText(PublicKey).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+						text = text.Replace("\r", "");
+						text = text.Replace("\n", "");
+						result = safeEngine.ESE_Envelope_SM2(DataNeedEncrypt, "", "rbga17289", text);
+					}
+					catch (Exception ex)
+					{
+						WriteLog(LogLevel.Error, "【GetEncryptSK】从公钥文件读取失败" + ex.Message + Environment.NewLine + "【StackTrace】：" + ex.StackTrace);
+						return "";
+					}
+				}
+				else
+				{
+					try
+					{
+						ShowLog("从服务器端读取公钥");
+						string certEncrypt = GetCertEncrypt();
+						result = safeEngine.ESE_Envelope_SM2(DataNeedEncrypt, "", "rbga17289", certEncrypt);
+					}
+					catch (Exception ex2)
+					{
+						WriteLog(LogLevel.Error, "【GetEncryptSK】从服务器端读取公钥失败：" + ex2.Message + Environment.NewLine + "【StackTrace】：" + ex2.StackTrace);
+						return "";
+					}
+				}
+			}
+			else
+			{
+				WriteLog(LogLevel.Error, "【GetEncryptSK】安全引擎初始化失败" + safeEngine.ErrorCode);
+			}
+			return result;
+		}
+
+		public override string GetDecryptSK(string EnveData)
+		{
+			return "";
+		}
+
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = ConfigurationManager.AppSettings["CAName"];
+			if (string.IsNullOrEmpty(text))
+			{
+				text = "CFCA-CA签章";
+			}
+			string text2 = "";
+			if (ExtInfo != null)
+			{
+				foreach (string current in ExtInfo.Keys)
+				{
+					if (current == "EngineURL")
+					{
+						text2 = ExtInfo[current].ToString();
+					}
+					else if (current == "TimeStampURL")
+					{
+						ExtInfo[current].ToString();
+					}
+					else if (current == "CAName")
+					{
+						text = ExtInfo[current].ToString();
+					}
+				}
+			}
+			if (!UseCustomLayOut)
+			{
+				stringBuilder.AppendLine("oSignAgent.Property(\"SITypePrior\", \"P7Attach\");");
+				stringBuilder.AppendLine("oSignAgent.Property(\"EngineURL\", \"" + text2 + "\"); oSignAgent.Property(\"TimeStampURL\", \"" + text + "\");");
+				stringBuilder.AppendLine("oSignAgent.Property(\"HashAlgorithm\",\"SHA-256\");");
+				stringBuilder.AppendLine("oSignAgent.Property(\"SignMethod\", \"Seal\");");
+				stringBuilder.AppendLine("oSignAgent.Property(\"Language\",\"CN\");");
+				stringBuilder.AppendLine("oSignAgent.Property(\"onlineValidateMode\", \"DISABLED\");");
+			}
+			return stringBuilder;
+		}
+
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine("<OBJECT id=oSignAgent classid='clsid:568BE076-D9B1-493F-9255-4BE749B8835F'>");
+			return stringBuilder;
+		}
+
+		public override StringBuilder EpClientJS4JS()
+		{
+			return new StringBuilder();
+		}
+
+		public override ResultMessage ProcessTBFileRequest(TBFileCAContext tbfileCAContext)
+		{
+			try
+			{
+				using QrLoginForm qrLoginForm = new QrLoginForm();
+				qrLoginForm.FormBorderStyle = FormBorderStyle.None;
+				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				dictionary.Add("WebServiceUrl", "/services/UnifiedServiceWithZYDH");
+				tbfileCAContext.body.qrinfo.ext = dictionary;
+				qrLoginForm.StartPosition = FormStartPosition.CenterParent;
+				qrLoginForm.SetCaContext(tbfileCAContext);
+				if (qrLoginForm.ShowDialog() == DialogResult.OK)
+				{
+					if (tbfileCAContext.body != null && tbfileCAContext.body.qrinfo != null && tbfileCAContext.body.qrinfo.certobject != null)
+					{
+						signCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbfileCAContext.body.qrinfo.certobject.signcert));
+						encryptCert = new X509Certificate2(Encoding.UTF8.GetBytes(tbfileCAContext.body.qrinfo.certobject.decryptcert));
+						deviceNumber = tbfileCAContext.body.qrinfo.certobject.devicenum;
+						appId = tbfileCAContext.AppId;
+						appSecret = tbfileCAContext.AppSecret;
+						serviceUrl = string.Format(serviceUrl, tbfileCAContext.mp_serverurl);
+					}
+					return ResultMessage.Good;
+				}
+				return null;
+			}
+			catch (Exception ex)
+			{
+				return ResultMessage.Error("", ex.Message);
+			}
+		}
+
+		private string PostRequest(string url, string param, string contentType = "")
+		{
+			try
+			{
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = "POST";
+				httpWebRequest.Timeout = 10000;
+				if (string.IsNullOrEmpty(param))
+				{
+					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+				}
+				else
+				{
+					httpWebRequest.ContentType = "application/json";
+				}
+				if (!string.IsNullOrEmpty(contentType))
+				{
+					httpWebRequest.ContentType = contentType;
+				}
+				httpWebRequest.ContentLength = Encoding.UTF8.GetBytes(param).Length;
+				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
+				streamWriter.Write(param);
+				streamWriter.Flush();
+				HttpWebResponse obj = (HttpWebResponse)httpWebRequest.GetResponse();
+				string text = obj.ContentEncoding;
+				if (text == null || text.Length < 1)
+				{
+					text = "UTF-8";
+				}
+				StreamReader streamReader = new StreamReader(obj.GetResponseStream(), Encoding.GetEncoding(text));
+				string result = streamReader.ReadToEnd();
+				streamReader.Close();
+				return result;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(LogLevel.Debug, ex.ToString());
+				return null;
+			}
+		}
+	}
+}

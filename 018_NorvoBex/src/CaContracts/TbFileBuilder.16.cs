@@ -1,0 +1,451 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Management;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using CipherCore;
+using NorvoBex;
+
+namespace CaContracts;
+
+
+internal abstract partial class TbFileBuilder : CABase
+{
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte SeekMarkerByte(FileStream d, int e, int i, string o = "3", AlvorioCAType.EpCreateTBFileOrgFileType p = AlvorioCAType.EpCreateTBFileOrgFileType.OrgFile, long t = 0L)
+	{
+		byte result;
+		if (o == "" || i == 0)
+		{
+			byte[] array = new byte[1024];
+			d.Read(array, 0, array.Length);
+			string @string = Encoding.UTF8.GetString(array);
+			if (@string.Contains(StringTable.StringTable.GetString2(90254)))
+			{
+				o = StringTable.StringTable.GetString2(68712);
+			}
+			System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(90268), System.Text.RegularExpressions.RegexOptions.Singleline);
+			System.Text.RegularExpressions.Match match = regex.Match(@string);
+			if (match.Success)
+			{
+				try
+				{
+					i = Convert.ToInt32(match.Groups[1].Value);
+				}
+				catch
+				{
+					throw new Exception(StringTable.StringTable.GetString2(90322));
+				}
+			}
+			else
+			{
+				throw new Exception(StringTable.StringTable.GetString2(90360));
+			}
+			d.Seek(0L, SeekOrigin.Begin);
+		}
+		List<string> list = new List<string>();
+		byte b = 60;
+		if (string.Compare(o, StringTable.StringTable.GetString2(68712)) < 0)
+		{
+			if ((int)p == 0)
+			{
+				throw new Exception(StringTable.StringTable.GetString2(90398));
+			}
+			list.Add(StringTable.StringTable.GetString2(85254));
+			b = 60;
+			if (e == -1)
+			{
+				b = 60;
+			}
+			else
+			{
+				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
+				for (int j = 0; j < e; j++)
+				{
+					list.Add(ComFunction.SectionMarker);
+				}
+			}
+		}
+		else if ((int)p == 0)
+		{
+			list.Add(StringTable.StringTable.GetString2(85254));
+			b = (byte)ComFunction.CompactSectionMarker[0];
+			for (int k = 0; k < e; k++)
+			{
+				list.Add(ComFunction.SectionMarker);
+			}
+		}
+		else
+		{
+			list.Add(StringTable.StringTable.GetString2(85254));
+			list.Add(ComFunction.CompactSectionMarker);
+			b = 60;
+			if (e == -1)
+			{
+				b = 60;
+			}
+			else
+			{
+				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
+				for (int l = 0; l < e; l++)
+				{
+					list.Add(ComFunction.CompactSectionMarker);
+				}
+			}
+		}
+		int num = 0;
+		int num2 = 1048576;
+		byte[] array2 = new byte[num2];
+		int num3 = 0;
+		do
+		{
+			num = d.Read(array2, 0, num2);
+			for (int m = 0; m < num; m++)
+			{
+				if (list[0][num3] == array2[m])
+				{
+					num3++;
+					if (num3 == list[0].Length)
+					{
+						list.RemoveAt(0);
+						num3 = 0;
+						if (list.Count == 0)
+						{
+							d.Position -= num - m - 1;
+							result = b;
+							return result;
+						}
+					}
+				}
+				else
+				{
+					num3 = 0;
+				}
+			}
+		}
+		while (num > 0);
+		throw new Exception(StringTable.StringTable.GetString2(90432));
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	[Obsolete("下次去掉")]
+	protected void LogInfo2(string d)
+	{
+		WriteLog(CABase.LogLevel.Info, d);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	[Obsolete("应该用重载方法")]
+	public string SignFileWithSha1(string d, short e)
+	{
+		string inputStr = ComFunction.HashFile(d, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+		ShowLog(StringTable.StringTable.GetString2(90462) + inputStr);
+		return SignData(inputStr, 0);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string SignFile(string d, AlvorioCAType.EpCreateTBFileHashMode e)
+	{
+		string inputStr = ComFunction.HashFile(d, e);
+		ShowLog(StringTable.StringTable.GetString2(90462) + inputStr);
+		return SignData(inputStr, 0);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string FileVerify(string d, string e, string i, short o, string p, short t, short @as)
+	{
+		string inputStr = ComFunction.HashFile(d, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+		return DataVerify(inputStr, e, i, o, p, t, @as);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetSeparatorC()
+	{
+		return compactSeparator;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetSeparator()
+	{
+		return VLidsiswDf;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	protected string GetValueByPrefix(string d, string e)
+	{
+		foreach (string text in d.Split(new char[1] { ',' }))
+		{
+			if (text.StartsWith(e))
+			{
+				return text.Substring(e.Length);
+			}
+		}
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	protected void WriteXmlSection(FileStream d, string e, string i)
+	{
+		WriteUtf8Text(d, StringTable.StringTable.GetString2(81586) + e + StringTable.StringTable.GetString2(81604));
+		WriteUtf8Text(d, ComFunction.ReplaceXmlSpc(i));
+		WriteUtf8Text(d, StringTable.StringTable.GetString2(90490) + e + StringTable.StringTable.GetString2(90498));
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	protected void WriteXmlSectionAlt(FileStream d, string e, string i)
+	{
+		WriteUtf8Text(d, StringTable.StringTable.GetString2(81586) + e + StringTable.StringTable.GetString2(90508));
+		WriteUtf8Text(d, ComFunction.ReplaceXmlSpc(i));
+		WriteUtf8Text(d, StringTable.StringTable.GetString2(90490) + e + StringTable.StringTable.GetString2(90498));
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	protected void WriteUtf8Text(FileStream d, string e)
+	{
+		byte[] bytes = Encoding.UTF8.GetBytes(e);
+		d.Write(bytes, 0, bytes.Length);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetDeviceNum()
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetDevCompany()
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetDeviceNumWithLic(string lic)
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetSignatureInfo(string lic)
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetCertSKID()
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override Dictionary<string, string> T_SignInfo()
+	{
+		return new Dictionary<string, string>();
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string CheckKey()
+	{
+		return StringTable.StringTable.GetString2(150);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string CheckCert()
+	{
+		return StringTable.StringTable.GetString2(81660);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	[Obsolete("重写代码，逻辑一塌糊涂，不允许再用！")]
+	public override string GetCertContent(string certB64, AlvorioCAType.X509Struct ELx)
+	{
+		try
+		{
+			X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certB64));
+			switch (ELx)
+			{
+			case AlvorioCAType.X509Struct.SUBJECT:
+				return x509Certificate.Subject;
+			case AlvorioCAType.X509Struct.SERIALNUMBER:
+				return x509Certificate.SerialNumber;
+			case AlvorioCAType.X509Struct.NOTAFTER:
+				return x509Certificate.NotAfter.ToString();
+			case AlvorioCAType.X509Struct.ISSUER:
+				return x509Certificate.Issuer;
+			default:
+				return "";
+			}
+		}
+		catch (Exception)
+		{
+			return "";
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool NeedRootCheck()
+	{
+		return true;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override int CheckPinLevel()
+	{
+		return 9;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override bool IsSilentInstall()
+	{
+		return true;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetCertSubject()
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string DecryptDataOnServer(string str)
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override int Repair4D2(int n)
+	{
+		return 0;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string GetUnitOrgNum()
+	{
+		return "";
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string EncryptStr(string S1, string S2, Encoding encType)
+	{
+		CipherEngine cipherEngine = new CipherEngine();
+		byte[] array = new byte[10240];
+		char[] array2 = new char[20480];
+		string text = StringTable.StringTable.GetString2(90548);
+		cipherEngine.FillBytes(array, 0, 10240, 0);
+		string text2 = S2 + StringTable.StringTable.GetString2(68788) + GetMacAddress() + StringTable.StringTable.GetString2(68788) + S1 + StringTable.StringTable.GetString2(68788) + DateTime.Now.ToString(StringTable.StringTable.GetString2(90590));
+		byte[] bytes = encType.GetBytes(text2);
+		int num = bytes.Length;
+		byte[] bytes2 = encType.GetBytes(text);
+		int num2 = bytes2.Length;
+		num = (int)((num + 7) & 0xFFFFFFF8L);
+		int num3 = num / 8 * 8;
+		if (num % 8 > 0)
+		{
+			num3 += 8;
+		}
+		cipherEngine.Transform(array, bytes, num, bytes2, num2, false);
+		for (int i = 0; i < num3; i++)
+		{
+			byte b = (byte)(array[i] >> 4);
+			array2[i * 2] = (char)NibbleToHexChar(b);
+			b = (byte)(array[i] & 0xF);
+			array2[i * 2 + 1] = (char)NibbleToHexChar(b);
+		}
+		string text3 = "";
+		for (int j = 0; j < array2.Length; j++)
+		{
+			if (array2[j] == '\0')
+			{
+				break;
+			}
+			text3 += array2[j];
+		}
+		return text3;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string EncryptStr(string S1, string S2)
+	{
+		return EncryptStr(S1, S2, Encoding.Default);
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte NibbleToHexChar(byte b)
+	{
+		if (b >= 0 && b <= 9)
+		{
+			b += 48;
+		}
+		else
+		{
+			b += 55;
+		}
+		return b;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static byte HexCharToNibble(byte b)
+	{
+		if (b >= 48 && b <= 57)
+		{
+			b -= 48;
+		}
+		else
+		{
+			b -= 55;
+		}
+		return b;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	private static string GetMacAddress()
+	{
+		try
+		{
+			string text = "";
+			ManagementClass managementClass = new ManagementClass(StringTable.StringTable.GetString2(82870));
+			foreach (ManagementObject instance in managementClass.GetInstances())
+			{
+				if ((bool)instance[StringTable.StringTable.GetString2(82940)])
+				{
+					text = instance[StringTable.StringTable.GetString2(82962)].ToString().Replace(StringTable.StringTable.GetString2(80512), StringTable.StringTable.GetString2(68788));
+					break;
+				}
+			}
+			return text.Replace(StringTable.StringTable.GetString2(68788), "");
+		}
+		catch
+		{
+			return "";
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public override string DecryptEx(string S1, StringBuilder strRet)
+	{
+		byte[] array = new byte[20480];
+		CipherEngine cipherEngine = new CipherEngine();
+		string text = StringTable.StringTable.GetString2(90548);
+		byte[] bytes = Encoding.UTF8.GetBytes(text);
+		byte[] bytes2 = Encoding.UTF8.GetBytes(S1);
+		int length = S1.Length;
+		int length2 = text.Length;
+		int num = length / 2;
+		for (int i = 0; i < num; i++)
+		{
+			array[i] = (byte)((HexCharToNibble(bytes2[i * 2]) << 4) | HexCharToNibble(bytes2[i * 2 + 1]));
+		}
+		byte[] array2 = new byte[20480];
+		cipherEngine.Transform(array2, array, num, bytes, length2, true);
+		string @string = Encoding.UTF8.GetString(array2);
+		if (@string.IndexOf('\0') > 0)
+		{
+			@string = @string.Substring(0, @string.IndexOf('\0'));
+		}
+		strRet.Append(@string.TrimEnd(new char[1]));
+		return StringTable.StringTable.GetString2(11324);
+	}
+
+
+}

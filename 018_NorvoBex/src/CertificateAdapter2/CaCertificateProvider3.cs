@@ -1,0 +1,638 @@
+using CaContracts;
+using NorvoBex;
+using NorvoBex.TBFile;
+using AlvorioServiceSecurity.Auth;
+using AlvorioServiceSecurity.Util;
+using EpSignature.epsignature.utils;
+using Calletro.Json;
+using Calletro.Json.Linq;
+using QrCodeLogin;
+using System;
+using System.Configuration;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Windows.Forms;
+
+namespace CertificateAdapter2
+{
+    internal class CaCertificateProvider3 : TbFileBuilder
+    {
+        private string[] progIds;
+        private X509Certificate2 signCert;
+        private X509Certificate2 encryptCert;
+        private string deviceNum;
+        private string appId;
+        private string appSecret;
+        private string serverUrl;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CAType()
+        {
+            return 195;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string[] GetProgID()
+        {
+            return this.progIds;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CAInit(int iPortID)
+        {
+            this.signCert = null;
+            this.encryptCert = null;
+            int result = 1;
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void CAClose()
+        {
+            this.signCert = null;
+            this.encryptCert = null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CertInit(int iPortID, string Password, string CaHwobj)
+        {
+            int result = 1;
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertSN()
+        {
+            return this.signCert.SerialNumber.ToLower();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertUnitName()
+        {
+            if (this.signCert == null)
+            {
+                return "";
+            }
+            string result = "";
+            string issuer = this.signCert.Issuer;
+            if (this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)) || this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(395480)))
+            {
+                result = this.GetUnitNameFromExtensions();
+            }
+            else
+            {
+                string subject = this.signCert.Subject;
+                int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(501734));
+                int num = subject.IndexOf(',', startIndex);
+                if (num == -1)
+                {
+                    result = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
+                }
+                else
+                {
+                    result = subject.Substring(startIndex + 3, num - startIndex - 3);
+                }
+            }
+            if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(194896)))
+            {
+                string subject2 = this.signCert.Subject;
+                int startIndex2 = subject2.IndexOf(StringTable.StringTable.GetString2(704242));
+                int num2 = subject2.IndexOf(',', startIndex2);
+                if (num2 == -1)
+                {
+                    result = subject2.Substring(startIndex2 + 3, subject2.Length - startIndex2 - 3);
+                }
+                else
+                {
+                    result = subject2.Substring(startIndex2 + 3, num2 - startIndex2 - 3);
+                }
+            }
+            if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)) && !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)) && StringTable.StringTable.GetString2(1176440).Equals(result.Split(new char[]
+{
+                '@'
+            })[0]))
+            {
+                result = result.Split(new char[]
+                {
+                    '@'
+                })[2];
+            }
+            else if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)) && !StringTable.StringTable.GetString2(1176440).Equals(result.Split(new char[]
+{
+                '@'
+            })[0]) && !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)))
+            {
+                result = result.Split(new char[]
+                {
+                    '@'
+                })[1];
+            }
+            else if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(2073280)) && result.Contains(StringTable.StringTable.GetString2(2073280)))
+            {
+                result = result.Split(new char[]
+                {
+                    '@'
+                })[1];
+            }
+            if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(2073292)) || issuer.ToUpper().Contains(StringTable.StringTable.GetString2(2073310)))
+            {
+                result = result.Split(new char[]
+                {
+                    '@'
+                })[0];
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertValidDate()
+        {
+            return this.signCert.NotAfter.ToString(StringTable.StringTable.GetString2(70238));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertDN(string certSN)
+        {
+            return this.signCert.Issuer;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertConext()
+        {
+            return Convert.ToBase64String(this.signCert.Export(X509ContentType.Cert));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string SignData(string data, short iIsPKCS1)
+        {
+            string result = "";
+            try
+            {
+                result = ComFunction.HashString(data);
+            }
+            catch (Exception ex)
+            {
+                base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2073322) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2073352) + ex.StackTrace + StringTable.StringTable.GetString2(1838040) + data);
+                result = "";
+                return result;
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string DataVerify(string strData, string strSignCert, string strSignData, short iIsPKCS1hQ, string strCertSN, short iIsUnique, short iIsSN)
+        {
+            string result;
+            if (ComFunction.VerifySignature(Convert.FromBase64String(strSignCert), Encoding.UTF8.GetBytes(strData), Convert.FromBase64String(strSignData), StringTable.StringTable.GetString2(1838058)).IsGood)
+            {
+                result = StringTable.StringTable.GetString2(11324);
+            }
+            else
+            {
+                result = StringTable.StringTable.GetString2(69826);
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string DataVerifyOnServer(string strData, string eSignCert, string strSignData)
+        {
+            try
+            {
+                if (GMUtil.verifyByCert(Base64Util.decode(strSignData), Encoding.UTF8.GetBytes(strData), Base64Util.decode(eSignCert)))
+                {
+                    return StringTable.StringTable.GetString2(69826);
+                }
+                else if (GMUtil.verifyByCert(Base64Util.decode(strSignData), Base64Util.decode(strData), Base64Util.decode(eSignCert)))
+                {
+                    return StringTable.StringTable.GetString2(69826);
+                }
+                else
+                {
+                    return StringTable.StringTable.GetString2(11324);
+                }
+            }
+            catch (Exception ex)
+            {
+                WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2073376) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2073352) + ex.StackTrace);
+                return StringTable.StringTable.GetString2(11324);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertEncrypt()
+        {
+            return Convert.ToBase64String(this.encryptCert.Export(X509ContentType.Cert));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetEncryptSK(string data, string certEncr)
+        {
+            ResultMessage resultMessage = ComFunction.EncryptWithCert(File.ReadAllBytes(certEncr), Encoding.UTF8.GetBytes(data));
+            if (resultMessage.IsGood)
+            {
+                return resultMessage.RtnContent;
+            }
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetDecryptSK(string eskData)
+        {
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ZhengShuType()
+        {
+            return StringTable.StringTable.GetString2(69820);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override StringBuilder EpClientJS()
+        {
+            StringBuilder stringBuilder = new StringBuilder();
+            string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
+            if (string.IsNullOrEmpty(text))
+            {
+                text = StringTable.StringTable.GetString2(12644);
+            }
+            string text2 = "";
+            if (base.ExtInfo != null)
+            {
+                foreach (string text3 in base.ExtInfo.Keys)
+                {
+                    if (text3 == StringTable.StringTable.GetString2(1272934))
+                    {
+                        text2 = base.ExtInfo[text3].ToString();
+                    }
+                    else
+                    {
+                        if (text3 == StringTable.StringTable.GetString2(1272966))
+                        {
+                            base.ExtInfo[text3].ToString();
+                        }
+                        else
+                        {
+                            if (text3 == StringTable.StringTable.GetString2(1272982))
+                            {
+                                text = base.ExtInfo[text3].ToString();
+                            }
+                        }
+                    }
+                }
+            }
+            if (!base.UseCustomLayOut)
+            {
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(12668));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2073398) + text2 + StringTable.StringTable.GetString2(2073696) + text + StringTable.StringTable.GetString2(2073730) + text + StringTable.StringTable.GetString2(2075684));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1307478));
+                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1340378));
+            }
+            return stringBuilder;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override StringBuilder EpClientObj()
+        {
+            return new StringBuilder();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CheckUserPin(string UserPin)
+        {
+            return 2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int GetCerType()
+        {
+            if (this.signCert == null)
+            {
+                return 2;
+            }
+            string text = this.signCert.Issuer.ToUpper();
+            string text2 = this.signCert.Subject.ToLower();
+            if (text.Contains(StringTable.StringTable.GetString2(1235574)))
+            {
+                if (text2.Contains(StringTable.StringTable.GetString2(1235586)))
+                {
+                    return 1;
+                }
+                return 2;
+            }
+            else if (text.Contains(StringTable.StringTable.GetString2(114344)))
+            {
+                if (text2.Split(new char[]
+                {
+                    '@'
+                })[1].Substring(0, 1) == StringTable.StringTable.GetString2(69826))
+                {
+                    return 2;
+                }
+                return 1;
+            }
+            else if (text.Contains(StringTable.StringTable.GetString2(1235604)) && text2.Contains(StringTable.StringTable.GetString2(1235612)))
+            {
+                if (text2.Contains(StringTable.StringTable.GetString2(1235612)))
+                {
+                    return 1;
+                }
+                return 2;
+            }
+            else
+            {
+                return 1;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override NorvoBex.AlvorioCAType.EpCertType CertType() {
+            NorvoBex.AlvorioCAType.EpCertType epCertType = NorvoBex.AlvorioCAType.EpCertType.MPDoubleCert;
+            return epCertType;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override ResultMessage ProcessTBFileRequest(TBFileCAContext caContext)
+        {
+            try
+            {
+                using (QrLoginForm qrLoginForm = new QrLoginForm())
+                {
+                    qrLoginForm.FormBorderStyle = FormBorderStyle.None;
+                    qrLoginForm.StartPosition = FormStartPosition.CenterParent;
+                    qrLoginForm.SetCaContext(caContext);
+                    if (qrLoginForm.ShowDialog() == DialogResult.OK)
+                    {
+                        if (caContext.body != null && caContext.body.qrinfo != null && caContext.body.qrinfo.certobject != null)
+                        {
+                            this.signCert = new X509Certificate2(Encoding.UTF8.GetBytes(caContext.body.qrinfo.certobject.signcert));
+                            this.encryptCert = new X509Certificate2(Encoding.UTF8.GetBytes(caContext.body.qrinfo.certobject.decryptcert));
+                            this.deviceNum = caContext.body.qrinfo.certobject.devicenum;
+                            this.appId = caContext.AppId;
+                            this.appSecret = caContext.AppSecret;
+                            this.serverUrl = string.Format(this.serverUrl, caContext.mp_serverurl);
+                        }
+                        return ResultMessage.Good;
+                    }
+                    return ResultMessage.Error(ConfigStrings.StringResources.LookupString29, StringTable.StringTable.GetString2(2101974));
+                }
+            }
+            catch (Exception ex)
+            {
+                return ResultMessage.Error("", ex.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetUnitNameFromExtensions()
+        {
+            try
+            {
+                string text = "";
+                X509Certificate2 rawData = new X509Certificate2(Encoding.UTF8.GetBytes(this.GetCertConext()));
+                X509ExtensionEnumerator enumerator;
+                if (rawData.Subject.Contains(StringTable.StringTable.GetString2(114344)) && rawData.Subject.Contains(StringTable.StringTable.GetString2(2102006)))
+                {
+                    enumerator = rawData.Extensions.GetEnumerator();
+                    while (enumerator.MoveNext())
+                    {
+                        X509Extension current = enumerator.Current;
+                        if (current.Oid.Value == StringTable.StringTable.GetString2(2102030))
+                        {
+                            text = Encoding.UTF8.GetString(current.RawData);
+                            text = text.Substring(2);
+                        }
+                    }
+                }
+                else if (rawData.Issuer.Contains(StringTable.StringTable.GetString2(2102050)))
+                {
+                    enumerator = rawData.Extensions.GetEnumerator();
+                    while (enumerator.MoveNext())
+                    {
+                        if (enumerator.Current.Oid.Value == StringTable.StringTable.GetString2(1396470) && rawData.Subject.Contains(StringTable.StringTable.GetString2(1235938)))
+                        {
+                            foreach (string text2 in rawData.Subject.Split(new char[]
+                            {
+                                ','
+                            }))
+                            {
+                                if (text2.Trim().StartsWith(StringTable.StringTable.GetString2(1235938)))
+                                {
+                                    text = text2.Trim().Substring(text2.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                }
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    string text3 = "";
+                    enumerator = rawData.Extensions.GetEnumerator();
+                    while (enumerator.MoveNext())
+                    {
+                        X509Extension current2 = enumerator.Current;
+                        if (current2.Oid.Value == StringTable.StringTable.GetString2(782320))
+                        {
+                            text3 = Encoding.UTF8.GetString(current2.RawData);
+                        }
+                    }
+                    if (text3.Contains(StringTable.StringTable.GetString2(1397014)))
+                    {
+                        foreach (string text4 in rawData.Subject.Split(new char[]
+                        {
+                            ','
+                        }))
+                        {
+                            if (text4.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
+                            {
+                                text = text4.Trim().Substring(text4.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                            }
+                        }
+                    }
+                }
+                if (text == "")
+                {
+                    text = this.GetUnitNameFromSubject();
+                }
+                return text;
+            }
+            catch (Exception ex)
+            {
+                base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2102064) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2102102) + ex.StackTrace);
+            }
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private string GetUnitNameFromSubject()
+        {
+            string result;
+            try
+            {
+                if (this.signCert == null)
+                {
+                    result = "";
+                    return result;
+                }
+                string text = "";
+                string subject = this.signCert.Subject;
+                if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+                {
+                    int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(501734));
+                    int num = subject.IndexOf(',', startIndex);
+                    if (num == -1)
+                    {
+                        text = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
+                    }
+                    else
+                    {
+                        text = subject.Substring(startIndex + 3, num - startIndex - 3);
+                    }
+                    result = text.Split(new char[]
+                    {
+                        '@'
+                    })[1];
+                }
+                else
+                {
+                    int startIndex2 = subject.IndexOf(StringTable.StringTable.GetString2(293046));
+                    int num2 = subject.IndexOf(',', startIndex2);
+                    if (num2 == -1)
+                    {
+                        text = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
+                    }
+                    else
+                    {
+                        text = subject.Substring(startIndex2 + 2, num2 - startIndex2 - 2);
+                    }
+                    result = text;
+                }
+            }
+            catch (Exception ex)
+            {
+                base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2102064) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2102102) + ex.StackTrace);
+                result = "";
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetDeviceNum()
+        {
+            return this.deviceNum;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetUnitOrgNum()
+        {
+            string result = "";
+            if (this.signCert == null)
+            {
+                return "";
+            }
+            string text = this.signCert.Issuer.ToUpper();
+            string text2 = this.signCert.Subject.ToLower();
+            if (text.Contains(StringTable.StringTable.GetString2(114344)) && !StringTable.StringTable.GetString2(1176440).Equals(text2.Split(new char[]
+            {
+                '@'
+            })[0]))
+            {
+                result = text2.Split(new char[]
+                {
+                    '@'
+                })[1].Substring(1);
+            }
+            return result;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertSKID()
+        {
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetSignatureInfo(string data)
+        {
+            string text = "";
+            try
+            {
+                string certificateSN = this.signCert.SerialNumber.ToLower();
+                long utctime = ComFunction.GetUTCTime();
+                string text2 = TokenAuth.CreateToken(new Mac(this.appId, Encoding.UTF8.GetBytes(this.appSecret)), 120L);
+                string text3 = StringTable.StringTable.GetString2(2102130);
+                string data2 = string.Format(text3, new object[]
+                {
+                    this.appId,
+                    utctime,
+                    text2,
+                    certificateSN
+                });
+                JsonConvert.SerializeObject(text3);
+                ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(data2));
+                JObject jobject = JObject.Parse(resultMessage.RtnContent);
+                string[] array = new string[4];
+                foreach (JToken jtoken in jobject[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
+                {
+                    jtoken[StringTable.StringTable.GetString2(2102350)].ToString();
+                    string text5 = jtoken[StringTable.StringTable.GetString2(2102370)].ToString();
+                    string kind = jtoken[StringTable.StringTable.GetString2(2102388)].ToString();
+                    if (kind == StringTable.StringTable.GetString2(11324))
+                    {
+                        array[0] = StringTable.StringTable.GetString2(2102408) + text5;
+                    }
+                    else if (kind == StringTable.StringTable.GetString2(69820))
+                    {
+                        array[2] = StringTable.StringTable.GetString2(2102436) + text5;
+                    }
+                    else if (kind == StringTable.StringTable.GetString2(144))
+                    {
+                        array[1] = StringTable.StringTable.GetString2(2102464) + text5;
+                    }
+                    else
+                    {
+                        array[3] = StringTable.StringTable.GetString2(2102492) + text5;
+                    }
+                }
+                string[] array2 = array;
+                for (int i = 0; i < array2.Length; i++)
+                {
+                    string text6 = array2[i];
+                    if (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text6))
+                    {
+                        text += text6;
+                    }
+                    else if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text6))
+                    {
+                        text = text + StringTable.StringTable.GetString2(1592146) + text6;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2102514) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2073352) + ex.StackTrace);
+                return "";
+            }
+            return text;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool IsPersionalKey()
+        {
+            return !this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(2102548)) || !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2102558));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CaCertificateProvider3()
+        {
+            this.progIds = new string[] { "", "" };
+            this.deviceNum = "";
+            this.appId = "";
+            this.appSecret = "";
+            this.serverUrl = StringTable.StringTable.GetString2(1876770);
+        }
+    }
+}

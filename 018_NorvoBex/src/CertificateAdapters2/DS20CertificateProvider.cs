@@ -1,0 +1,557 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Windows.Forms;
+using DS20SignLib;
+using NorvoBex;
+namespace CertificateAdapters2
+{
+	internal class DS20CertificateProvider : CaContracts.TbFileBuilder
+	{
+		private ArrayList signCertificates;
+
+		private ArrayList encryptCertificates;
+
+		private string[] progIds;
+
+		private DS20SignCtlClass signControl;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAType()
+		{
+			return 58;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string[] GetProgID()
+		{
+			return this.progIds;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string CheckKey()
+		{
+			return null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAInit(int mode)
+		{
+			try
+			{
+				return 1;
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("CAInit方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void CAClose()
+		{
+			this.signControl = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CertInit(int mode, string option1, string option2)
+		{
+			try
+			{
+				this.signControl = new DS20SignCtlClass();
+				this.LoadCertificates();
+				ICertificates certificates = this.signControl.Certificates;
+				int count = certificates.Count;
+				this.ShowLog("证书个数:" + count.ToString());
+				if (count == 0)
+				{
+					return 0;
+				}
+				for (int j = 0; j < count; j++)
+				{
+					object index = certificates[j];
+					object obj = index.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, index, null);
+					if (obj != null && obj.ToString().Equals("1"))
+					{
+						this.signCertificates.Add(certificates[j]);
+					}
+					else
+					{
+						this.encryptCertificates.Add(certificates[j]);
+					}
+				}
+				return 1;
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("CertInit方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SetFilter(string issuer, string subject, string serialNumber)
+		{
+			Filter filter = this.signControl.Filter;
+			filter.Clear();
+			if (issuer != null)
+			{
+				filter.Issuer = issuer;
+			}
+			if (subject != null)
+			{
+				filter.Subject = subject;
+			}
+			if (serialNumber != null)
+			{
+				filter.SerialNumber = serialNumber;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void SetFilterFromDn(string dn)
+		{
+			string[] array = dn.ToString().Split(new char[]
+			{
+				','
+			});
+			string text = "";
+			for (int i = array.Length - 1; i >= 0; i--)
+			{
+				text = text + array[i] + ", ";
+			}
+			text = text.Substring(0, text.Length - 1);
+			this.SetFilter(text, "", "");
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void LoadCertificates()
+		{
+			string dn = "Environment*0*systemOu";
+			this.SetFilterFromDn(dn);
+			Certificates certificates = this.signControl.Certificates;
+			dn = "Environment*1*staffOu";
+			this.SetFilterFromDn(dn);
+			certificates = this.signControl.Certificates;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSN()
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				return index.GetType().InvokeMember("SerialNumber", BindingFlags.GetProperty, null, index, null).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertSN方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertUnitName()
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				return index.GetType().InvokeMember("Organization", BindingFlags.GetProperty, null, index, null).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertUnitName方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertValidDate()
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				return index.GetType().InvokeMember("NotAfter", BindingFlags.GetProperty, null, index, null).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertValidDate方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertDN(string part)
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				object obj = index.GetType().InvokeMember("SubjectName", BindingFlags.GetProperty, null, index, null);
+				if (part == "" || "0,1,2".Contains(part))
+				{
+					return obj.ToString();
+				}
+				return obj.ToString().Split(new char[]
+				{
+					','
+				})[Convert.ToInt32(part)].Split(new char[]
+				{
+					'='
+				})[1].ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertDN方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertConext()
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				return index.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, index, null).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertConext方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string SignData(string content, short flag)
+		{
+			try
+			{
+				object index = this.signCertificates[0];
+				return index.GetType().InvokeMember("SignMsg", BindingFlags.InvokeMethod, null, index, new object[]
+				{
+					content
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("SignData方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace + "\tcontent:" + content);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerify(string content, string cert, string signData, short option1, string option2, short option3, short option4)
+		{
+			try
+			{
+				if (this.signControl.VerifyMsg(signData, 0, content) != null)
+				{
+					return "0";
+				}
+				return "1";
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("DataVerify方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace + "\tcontent:" + content + "\tcert1:" + cert + "\tsigndata:" + signData);
+				return "1";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerifyOnServer(string content, string cert, string signData)
+		{
+			try
+			{
+				if (this.signControl == null)
+				{
+					this.signControl = new DS20SignCtlClass();
+				}
+				if (this.signControl.VerifyMsg(signData, 0, content) != null)
+				{
+					return "1";
+				}
+				return "0";
+			}
+			catch (Exception ex)
+			{
+				base.WriteLog(CABase.LogLevel.Error, "DataVerifyOnServer方法异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "0";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertEncrypt()
+		{
+			try
+			{
+				object index = this.encryptCertificates[0];
+				return index.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, index, null).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetCertEncrypt方法报错" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetEncryptSK(string data, string certPath)
+		{
+			if (System.IO.File.Exists(certPath))
+			{
+				string text = "XWCA SM2 OVCA TEST CA";
+				string text2 = "CA357527675";
+				this.ShowLog("签名证书路径存在～");
+				string text3 = System.IO.File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+				text3 = text3.Replace("\r", "");
+				text3 = text3.Replace("\n", "");
+				try
+				{
+					if (this.signControl == null)
+					{
+						this.signControl = new DS20SignCtlClass();
+					}
+					System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2();
+					byte[] rawData = Encoding.UTF8.GetBytes(text3);
+					x509Certificate.Import(rawData);
+					string issuer = x509Certificate.Issuer;
+					this.ShowLog("IssuerCaDN=" + issuer);
+					if (issuer.Equals(text) || issuer.Equals(text2))
+					{
+						this.ShowLog("公钥证书 = " + text3);
+						this.ShowLog("myRsaLib = " + this.signControl.ToString());
+						return this.signControl.ExCertEncrypt(text3, data).ToString();
+					}
+					return "";
+				}
+				catch (Exception ex)
+				{
+					this.ShowLog("签名证书出错" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+					return "";
+				}
+			}
+			this.ShowLog("签名证书路径不存在～");
+			try
+			{
+				object index = this.encryptCertificates[0];
+				object[] args = new object[]
+				{
+					data,
+					data.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Length
+				};
+				return index.GetType().InvokeMember("EncryptDataExt", BindingFlags.InvokeMethod, null, index, args).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetEncryptSK方法报错" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDecryptSK(string data)
+		{
+			try
+			{
+				object index = this.encryptCertificates[0];
+				return this.signControl.EnvelopedDecryptMsg(data, data.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Length).ToString();
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("GetDecryptSK方法报错" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine("function ckReadokSignInfo(){");
+			stringBuilder.AppendLine("    window.document.getElementById('txt_signInfos').value = window.document.getElementById('txt_signInfoSources').value;");
+			stringBuilder.AppendLine("    window.document.getElementById('txt_signInfosReplays').value = window.document.getElementById('txt_signInfoSources').value;");
+			stringBuilder.AppendLine("    var hdn_verify = window.document.getElementById('hdn_verify').value;");
+			stringBuilder.AppendLine("    if(hdn_verify==\"1\"){window.document.getElementById('txt_signInfos').value= \"\";}");
+			stringBuilder.AppendLine("    if(hdn_verify==\"2\"){window.document.getElementById('txt_signInfosReplays').value = \"\";}");
+			stringBuilder.AppendLine("    return \"1\";");
+			stringBuilder.AppendLine("}");
+			stringBuilder.AppendLine("function OnMouseDown(){");
+			stringBuilder.AppendLine("    if(BG.BioIdentify==true){");
+			stringBuilder.AppendLine("        BG.base64 = BG.get_base64();");
+			stringBuilder.AppendLine("        window.document.getElementById('txt_base64').value = BG.base64;");
+			stringBuilder.AppendLine("        window.document.getElementById('txt_base64Replays').value = BG.base64;");
+			stringBuilder.AppendLine("    }");
+			stringBuilder.AppendLine("}");
+			stringBuilder.AppendLine("function OnMouseUp(){");
+			stringBuilder.AppendLine("    if(BG.BioIdentify==true){");
+			stringBuilder.AppendLine("    }");
+			stringBuilder.AppendLine("}");
+			stringBuilder.AppendLine("function alttxtAppSeal(boole){");
+			stringBuilder.AppendLine("    document.getElementById(\"txtAppSeal\").style.display=boole;");
+			stringBuilder.AppendLine("}");
+			stringBuilder.AppendLine("function alttxtAppSealReplays(sealDirection){");
+			stringBuilder.AppendLine("    var needSeal = false;");
+			stringBuilder.AppendLine("    if(window.document.getElementById('hdn_signatureType').value == \"1\"){");
+			stringBuilder.AppendLine("        alttxtAppSeal(\"none\");");
+			stringBuilder.AppendLine("        needSeal = true;");
+			stringBuilder.AppendLine("    }else{");
+			stringBuilder.AppendLine("        alttxtAppSeal(\"\");");
+			stringBuilder.AppendLine("    }");
+			stringBuilder.AppendLine("}");
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine("if(hdn_verify == \"1\" || hdn_verify == \"2\"){");
+			stringBuilder.AppendLine("var format=\".png\";");
+			stringBuilder.AppendLine("PhotoUtil_init(format);");
+			stringBuilder.AppendLine("alttxtAppSealReplays(00);");
+			stringBuilder.AppendLine("OpenMArkBitmap(BG.bitmap(1),BG.base64,BG.SignInfo,BG.BioIdentify)");
+			stringBuilder.AppendLine("}");
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ZhengShuType()
+		{
+			return "1";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS4JS()
+		{
+			return new StringBuilder();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CheckUserPin(string pin)
+		{
+			AxIWEBOALib.AxDocEdit axDocEdit = null;
+			Form form = null;
+			int result;
+			try
+			{
+				axDocEdit = new AxIWEBOALib.AxDocEdit();
+				form = new Form();
+				axDocEdit.BeginInit();
+				form.Controls.Add(axDocEdit);
+				axDocEdit.EndInit();
+				if (axDocEdit.CheckUserPin(22, pin, "") != 1)
+				{
+					result = 0;
+					return result;
+				}
+				result = 1;
+				return result;
+			}
+			catch (Exception ex)
+			{
+				base.WriteLog(CABase.LogLevel.Error, "校验用户PIN码异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				result = 2;
+			}
+			finally
+			{
+				if (form != null)
+				{
+					form.Close();
+				}
+				axDocEdit.Dispose();
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDeviceNum()
+		{
+			AxHWPOSTILLib.AxHWPostil axHWPostil = null;
+			Form form = null;
+			string result;
+			try
+			{
+				axHWPostil = new AxHWPOSTILLib.AxHWPostil();
+				axHWPostil.BeginInit();
+				form = new Form();
+				form.Controls.Add(axHWPostil);
+				axHWPostil.EndInit();
+				string text = axHWPostil.GetValue("EID");
+				axHWPostil.Dispose();
+				if (text == null)
+				{
+					text = "";
+				}
+				result = text;
+				return result;
+			}
+			catch (Exception ex)
+			{
+				base.WriteLog(CABase.LogLevel.Error, "获取设备序列号异常" + ex.Message + Environment.NewLine + "StackTrace：" + ex.StackTrace);
+				throw ex;
+			}
+			finally
+			{
+				if (form != null)
+				{
+					form.Close();
+				}
+				axHWPostil.Dispose();
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool NeedRootCheck()
+		{
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			return new Dictionary<string, string>
+			{
+				{
+					"signTime",
+					"startTime"
+				},
+				{
+					"signerName",
+					"CN"
+				},
+				{
+					"signId",
+					"SerialNumber"
+				}
+			};
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DS20CertificateProvider()
+		{
+			this.signCertificates = new ArrayList();
+			this.encryptCertificates = new ArrayList();
+			this.progIds = new string[]
+			{
+				"",
+				""
+			};
+		}
+	}
+}

@@ -1,0 +1,732 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Configuration;
+using System.Management;
+using System.Security.Cryptography.X509Certificates;
+using System.IO;
+using System.Diagnostics;
+using System.Windows.Forms;
+using CertificateLib;
+
+namespace Certificates.Adapter
+{
+	internal class CaCertificateProvider3 : CaContracts.TbFileBuilder
+	{
+		private CertificateXClass signCertificate;
+
+		private CertificateXClass encryptCertificate;
+
+		private CertificateCollectionXClass certificateCollection;
+
+		private string[] progIds;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public CaCertificateProvider3()
+		{
+			progIds = new string[] { "", "" };
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAType()
+		{
+			return 200;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAInit(int authMode)
+		{
+			signCertificate = null;
+			encryptCertificate = null;
+			try
+			{
+				certificateCollection = new CertificateCollectionXClass();
+				return 1;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("CAInit发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string[] GetProgID()
+		{
+			return progIds;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void CAClose()
+		{
+			certificateCollection = null;
+			signCertificate = null;
+			encryptCertificate = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool LoadSignCertificate()
+		{
+			certificateCollection.CryptoInterface = 1;
+			certificateCollection.ProviderModuleName = "XSTH XSJIT Security Engine V4.0";
+			certificateCollection.Quiet = 1;
+			certificateCollection.CF_KeyUsage = 32;
+			int num = certificateCollection.Load();
+			if (num == 0)
+			{
+				return false;
+			}
+			if (1 == num)
+			{
+				signCertificate = (CertificateXClass)certificateCollection.GetAt(0);
+			}
+			else
+			{
+				signCertificate = (CertificateXClass)certificateCollection.SelectCertificateDialog();
+			}
+			return true;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool LoadEncryptCertificate()
+		{
+			certificateCollection.CryptoInterface = 1;
+			certificateCollection.ProviderModuleName = "XSTH XSJIT Security Engine V4.0";
+			certificateCollection.Quiet = 1;
+			certificateCollection.CF_KeyUsage = 16;
+			int num = certificateCollection.Load();
+			if (num == 0)
+			{
+				return false;
+			}
+			if (1 == num)
+			{
+				encryptCertificate = (CertificateXClass)certificateCollection.GetAt(0);
+			}
+			else
+			{
+				encryptCertificate = (CertificateXClass)certificateCollection.SelectCertificateDialog();
+			}
+			return true;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CertInit(int mode, string auTH_MODE, string pkCS11_Library)
+		{
+			try
+			{
+				if (LoadSignCertificate() && LoadEncryptCertificate())
+				{
+					return 1;
+				}
+				return 0;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("CertInit发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSN()
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return signCertificate.SerialNumber;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertSN发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertUnitName()
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				string subjectCN = signCertificate.FriendlyName;
+				Regex re = new Regex("commonName=(.*?),", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				MatchCollection ms = re.Matches(subjectCN);
+				if (ms.Count > 0)
+				{
+					subjectCN = ms[0].Groups[1].Value;
+				}
+				return subjectCN;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertUnitName发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertValidDate()
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return signCertificate.NotAfterSystemTime;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertValidDate发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertDN(string oidPostfixStr)
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return signCertificate.Issuer;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertDN发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSubject()
+		{
+			if (null == signCertificate)
+			{
+				LoadSignCertificate();
+			}
+			return signCertificate.OrganizationCode;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertConext()
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return signCertificate.Content;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertSubject发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string SignData(string csInData, short nDigestType)
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				string text = signCertificate.PKCS1String(csInData);
+				if (string.IsNullOrEmpty(text))
+				{
+					text = "";
+					int lastError = signCertificate.LastError;
+					if (lastError == 167772184)
+					{
+						MessageBox.Show("未检测到电子密钥");
+					}
+					else if (lastError == 167772185)
+					{
+						MessageBox.Show("未输入PIN码");
+					}
+				}
+				return text;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("SignData发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace + Environment.NewLine + "签名原文==》" + csInData);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerify(string csCertBase64, string csOriginalText, string csSignValue, short nDigestType, string csSignature_2, short bBase64Decode, short bBase64)
+		{
+			try
+			{
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return (signCertificate.PKCS1Verify((object)csSignValue, (object)csCertBase64).ToString() == "1") ? "OK" : "1";
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("DataVerify发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace + Environment.NewLine + "证书==》" + csCertBase64 + Environment.NewLine + "原文==》" + csOriginalText + Environment.NewLine + "签名值==》" + csSignValue);
+				return "1";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerifyOnServer(string csOriginalText, string csCertBase64, string csSignValue)
+		{
+			try
+			{
+				string result = "1";
+				if (null == certificateCollection)
+				{
+					certificateCollection = new CertificateCollectionXClass();
+					signCertificate = (CertificateXClass)(object)certificateCollection.CreateCertificateBase64(csCertBase64);
+				}
+				if (signCertificate.PKCS1Verify((object)csSignValue, (object)csOriginalText).ToString() == "1")
+				{
+					result = "OK";
+				}
+				return result;
+			}
+			catch (System.Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, "DataVerifyOnServer发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "1";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertEncrypt()
+		{
+			try
+			{
+				if (null == encryptCertificate)
+				{
+					LoadEncryptCertificate();
+				}
+				return encryptCertificate.Content;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertEncrypt发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetEncryptSK(string csInData, string csSK_File)
+		{
+			var result = "";
+			if (File.Exists(csSK_File))
+			{
+				try
+				{
+					ShowLog("进入1:");
+					var sEncryptCert = File.ReadAllText(csSK_File).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace(" ", "");
+
+					sEncryptCert = sEncryptCert.Replace("宋体", "");
+					sEncryptCert = sEncryptCert.Replace("等线", "");
+					encryptCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(sEncryptCert);
+					result = encryptCertificate.EnvSeal(csInData);
+				}
+				catch (System.Exception ex)
+				{
+					ShowLog("GetEncryptSK发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+					return "";
+				}
+			}
+			else
+			{
+				try
+				{
+					ShowLog("进入2:");
+					if (null == encryptCertificate)
+					{
+						LoadEncryptCertificate();
+					}
+					result = encryptCertificate.EnvSeal(csInData);
+				}
+				catch (System.Exception ex)
+				{
+					ShowLog("GetEncryptSK发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+					return "";
+				}
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDecryptSK(string csInData)
+		{
+			try
+			{
+				string text = "";
+				if (null == encryptCertificate)
+				{
+					LoadEncryptCertificate();
+				}
+				string strInput = encryptCertificate.EnvOpen(csInData);
+				if (string.IsNullOrEmpty(strInput))
+				{
+					int lastError = encryptCertificate.LastError;
+					if (lastError == 167772184)
+					{
+						MessageBox.Show("未检测到电子密钥");
+					}
+					else if (lastError == 167772185)
+					{
+						MessageBox.Show("未输入PIN码");
+					}
+				}
+				else
+				{
+					byte[] bytes = Convert.FromBase64String(strInput);
+					text = Encoding.UTF8.GetString(bytes);
+				}
+				return text;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetDecryptSK发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string value = ConfigurationManager.AppSettings["key"];
+			stringBuilder.AppendLine("<OBJECT ID='TANCA' CLASSID='CLSID:F0388364-2C51-432B-B4B3-072D0ED1BCF6' VIEWASTEXT onerror=\"layer.msg('TANCA 控件不存在，请下载并安装')\"></OBJECT>");
+			stringBuilder.AppendLine("<script src=\"../../jquery.js\">");
+			stringBuilder.AppendLine("</script>");
+			stringBuilder.AppendLine("<script src='../../Scripts/layer-v3.0.3/layer/layer.js'></script>");
+			stringBuilder.AppendLine("<script type='text/javascript'>");
+			stringBuilder.AppendLine("	function Trim(str)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return str.replace(/(^\\s*)|(\\s*$)/g, \"\");");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientPointSignatureWithPIN(PIN,source)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		$(\"object\").each(function () {");
+			stringBuilder.AppendLine("		      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_Mode\", "+ value + ");");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_SourceText\", source);");
+			stringBuilder.AppendLine("					if(tan.callMethod(\"OpenTanCA_GetPinState\")=='0'){");
+			stringBuilder.AppendLine("					  tan.setProperty(\"OpenTanCA_Password\", PIN);");
+			stringBuilder.AppendLine("					}");
+			stringBuilder.AppendLine("		      }");
+			stringBuilder.AppendLine("			  });");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientPointSignature(strSource,strSign,strCert)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		var retStr;");
+			stringBuilder.AppendLine("		" + value);
+			stringBuilder.AppendLine("			  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("			      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_Mode\", " + value + ");");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_SourceText\", strSource);");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_SignatureValue\", strSign);");
+			stringBuilder.AppendLine("					tan.setProperty(\"OpenTanCA_SignatureCert\", strCert);");
+			stringBuilder.AppendLine("					return;");
+			stringBuilder.AppendLine("			      }");
+			stringBuilder.AppendLine("		  });");
+			stringBuilder.AppendLine("		var strWarn = '未正确安装TANCA控件，无法验证该签章';");
+			stringBuilder.AppendLine("		layer.msg(strWarn);");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetClientPointSignature(UserCertSN,CaName,strSource,strSign)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetPKCSSignature(strSource)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetPKCSSignatureVerify2(strSource,strSign)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetPKCSSignatureVerify(strSource,strSign)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetPKCSSignatureWithPIN(PIN,source)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientCertificateWithPIN()");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("	  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_Mode\", " + value + ");");
+			stringBuilder.AppendLine("			tan.setProperty('OpenTanCA_CertificateType','1');");
+			stringBuilder.AppendLine("				 return;");
+			stringBuilder.AppendLine("		  }");
+			stringBuilder.AppendLine("	  });");
+			stringBuilder.AppendLine("		var strWarn = '未正确安装TANCA控件，无法读取证书';");
+			stringBuilder.AppendLine("		layer.msg(strWarn);");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientCertificateCAWithPIN()");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("	  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_Mode\", " + value + ");");
+			stringBuilder.AppendLine("			tan.setProperty('OpenTanCA_CertificateType','2');");
+			stringBuilder.AppendLine("				return;");
+			stringBuilder.AppendLine("		  }");
+			stringBuilder.AppendLine("	  });");
+			stringBuilder.AppendLine("		var strWarn = '未正确安装TANCA控件，无法读取证书';");
+			stringBuilder.AppendLine("		layer.msg(strWarn);");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientPasswordSignatureWithPIN(UserSN,PIN,strSource)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetAuthToken()");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return -1;");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetEnvSealWithPIN(ID_strOUGUID,ID_strRecipientList,PIN,strSource)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function ID_GetEnvOpenWithPIN(ID_UserCertSN,PIN,ID_Data)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientRSAEnvelopeDataByPointWithPIN(oCertBase64,strSource,PIN)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("	  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_Mode\", " + value + ");");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_SourceText\", strSource);");
+			stringBuilder.AppendLine("			return;");
+			stringBuilder.AppendLine("		  }");
+			stringBuilder.AppendLine("	  });");
+			stringBuilder.AppendLine("		var strWarn = '未正确安装TANCA控件，无法进行加密';");
+			stringBuilder.AppendLine("		layer.msg(strWarn);");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientRSADecDataWithPIN(Data,PIN)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("	  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_Mode\", " + value + ");");
+			stringBuilder.AppendLine("			tan.setProperty(\"OpenTanCA_SourceText\", Data);");
+			stringBuilder.AppendLine("			return tan.callMethod(\"OpenTanCA_EnvelopeOpen\");");
+			stringBuilder.AppendLine("		  }");
+			stringBuilder.AppendLine("	  });");
+			stringBuilder.AppendLine("		var strWarn = '未正确安装TANCA控件，无法进行解密';");
+			stringBuilder.AppendLine("		layer.msg(strWarn);");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientPointDigest(sourceText)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientMACFile(sFilePath)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientMACFileVerify(sFilePath,sSource)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetTimeStampSignWithPIN(SignResq,PIN)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetTimeStampToken(gettst_Digest)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetTimeStampToken(gettst_Digest)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetQianLibraryVison(gettst_Digest)");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		return '';");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	function GetClientDevInfo()");
+			stringBuilder.AppendLine("	{");
+			stringBuilder.AppendLine("		var deviceinfo = {\"code\":-1};");
+			stringBuilder.AppendLine("			  $(\"object\").each(function () {");
+			stringBuilder.AppendLine("			      if ($(this).attr(\"id\") == \"TANCA\") {");
+			stringBuilder.AppendLine("					tanobj = this;");
+			stringBuilder.AppendLine("			      }");
+			stringBuilder.AppendLine("		  });");
+			stringBuilder.AppendLine("		  if (tanobj == undefined) return deviceinfo;");
+			stringBuilder.AppendLine("		  var checkCertObj = tanobj.callMethod('OpenTanCA_CheckCert');");
+			stringBuilder.AppendLine("		  ");
+			stringBuilder.AppendLine("		  var info = {};");
+			stringBuilder.AppendLine("		  info.certSN = tanobj.getProperty(\"OpenTanCA_CertSN\");");
+			stringBuilder.AppendLine("		  info.CaName = tanobj.getProperty(\"OpenTanCA_CertIssuer\");");
+
+			stringBuilder.AppendLine("		  var orgcode = tanobj.getProperty(\"OpenTanCA_CertSubject\");");
+
+			stringBuilder.AppendLine("		  info.certUserName = tanobj.getProperty(\"OpenTanCA_CertCommonName\");");
+			stringBuilder.AppendLine("		  info.certValidityNotAfter = tanobj.getProperty(\"OpenTanCA_CertValidityNotBeforeGMT\");");
+			stringBuilder.AppendLine("		  info.certValidityNotBefore = tanobj.getProperty(\"OpenTanCA_CertValidityNotAfterGMT\");");
+			stringBuilder.AppendLine("		  info.isDevImplictCert = tanobj.getProperty(\"OpenTanCA_CertHasHardwareSN\");");
+			stringBuilder.AppendLine("		  info.keyUsage = tanobj.getProperty(\"OpenTanCA_CertKeyUsage\");");
+			stringBuilder.AppendLine("		  info.applicationScope = tanobj.getProperty(\"OpenTanCA_CertApplicationScope\");");
+			stringBuilder.AppendLine("		  info.applicationName = tanobj.getProperty(\"OpenTanCA_CertApplicationName\");");
+			stringBuilder.AppendLine("		  info.usageLable = tanobj.getProperty(\"OpenTanCA_CertUsageLabel\");");
+			stringBuilder.AppendLine("		  info.certType = tanobj.getProperty(\"OpenTanCA_CertificateType\");");
+			stringBuilder.AppendLine("		  info.code = 0;");
+			stringBuilder.AppendLine("		  if (checkCertObj) {");
+			stringBuilder.AppendLine("		      info.status = \"0\";");
+			stringBuilder.AppendLine("		  }");
+			stringBuilder.AppendLine("		  else");
+			stringBuilder.AppendLine("			info.status = \"-1\"");
+			stringBuilder.AppendLine("		  return info;");
+			stringBuilder.AppendLine("	}");
+			stringBuilder.AppendLine("	GetClientDevInfo();");
+			stringBuilder.AppendLine("</script>");
+
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine("<OBJECT ID='TANCA' CLASSID='CLSID:F0388364-2C51-432B-B4B3-072D0ED1BCF6' VIEWASTEXT onerror=\"layer.msg('TANCA 控件不存在，请下载并安装')\"></OBJECT>");
+			stringBuilder.AppendLine("<script type='text/javascript'>\t" + Environment.NewLine + "</script>");
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS4JS()
+		{
+			return new StringBuilder();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ZhengShuType()
+		{
+			return "0";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDeviceNumWithLic(string strKey)
+		{
+			AxOCXTOCHENLib.AxOcxToChen axOcxToChen = null;
+			try
+			{
+				axOcxToChen = new AxOCXTOCHENLib.AxOcxToChen();
+				((System.ComponentModel.ISupportInitialize)(axOcxToChen)).BeginInit();
+				Form form = new Form();
+				form.Controls.Add(axOcxToChen);
+				((System.ComponentModel.ISupportInitialize)(axOcxToChen)).EndInit();
+				axOcxToChen.XSAddAboutLicense(strKey);
+				string text = axOcxToChen.ReadSerial(4);
+				if (string.IsNullOrEmpty(text))
+				{
+					return "";
+				}
+				return text;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("GetDeviceNumWithLic发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
+			finally
+			{
+				axOcxToChen = null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CheckUserPin(string authMode)
+		{
+			object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("77196E36-E54A-48B5-84A1-D32A5CA15140")));
+			try
+			{
+				string pinResult = obj.GetType().InvokeMember("XjitValidatePINS11Pwd", BindingFlags.InvokeMethod, null, obj, new object[]
+				{
+					authMode
+				}).ToString();
+				if (pinResult == "1")
+				{
+					return 1;
+				}
+				return 0;
+			}
+			catch (System.Exception ex)
+			{
+				ShowLog("CheckUserPin发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return 2;
+			}
+			finally
+			{
+				obj = null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool NeedRootCheck()
+		{
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string CheckCert()
+		{
+			try
+			{
+				string result = "OK";
+				return result;
+			}
+			catch (System.Exception)
+			{
+				string result2 = "1";
+				return result2;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			dictionary.Add("T_DigestAlg", "SHA256");
+			dictionary.Add("T_SignatureAlg", "SHA256WithRSA");
+			dictionary.Add("T_SignatureValue", "OCXTOCHEN");
+			return dictionary;
+		}
+	}
+}

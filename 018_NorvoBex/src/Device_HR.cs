@@ -1,0 +1,72 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+
+
+
+public class Device_HR
+{
+	[DllImport("mtoken_gm3000_tw.dll")]
+	private static extern uint SKF_EnumDev(bool bPresent, StringBuilder szNameList, ref uint pulSize);
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public string byteHEX(byte ib)
+	{
+		string text = string.Empty;
+		try
+		{
+			char[] array = new char[16]
+			{
+				'0',
+				'1',
+				'2',
+				'3',
+				'4',
+				'5',
+				'6',
+				'7',
+				'8',
+				'9',
+				'A',
+				'B',
+				'C',
+				'D',
+				'E',
+				'F'
+			};
+			// Each byte gives two uppercase digits, high nibble first, so 0x3C gives "3C".
+			char[] value = new char[2]
+			{
+				array[(ib >> 4) & 0xF],
+				array[ib & 0xF]
+			};
+			text = new string(value);
+		}
+		catch (Exception)
+		{
+			// The exception is created but not thrown, so this path returns an empty string.
+			new Exception(ResourceHost.StringTable.t6FpsLk51uC(1856));
+		}
+		return text;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public string ToHexString(byte[] bytes)
+	{
+		string text = string.Empty;
+		// An empty array gives an empty string, and a null array throws.
+		for (int i = 0; i < bytes.Length; i++)
+		{
+			text += byteHEX(bytes[i]);
+		}
+		return text;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public uint Dev_SKF_EnumDev(bool bPresent, StringBuilder szNameList, ref uint pulSize)
+	{
+		// pulSize is passed by reference so the native call can read and update it.
+		return SKF_EnumDev(bPresent, szNameList, ref pulSize);
+	}
+}

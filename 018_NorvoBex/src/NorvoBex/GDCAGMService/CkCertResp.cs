@@ -1,0 +1,72 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace NorvoBex.GDCAGMService
+{
+    [GeneratedCode("System.Xml", "4.8.3752.0")]
+    [DesignerCategory("code")]
+    [DebuggerStepThrough]
+    [Serializable]
+    [XmlType(Namespace = "http://service.agw/xsd")]
+    public class CkCertResp
+    {
+        private string appIDField;
+        private string certIDField;
+        private int resultField;
+        private bool resultSpecifiedField;
+
+        [XmlElement(IsNullable = true)]
+        public string appID
+        {
+            get
+            {
+                return appIDField;
+            }
+            set
+            {
+                appIDField = value;
+            }
+        }
+
+        [XmlElement(IsNullable = true)]
+        public string certID
+        {
+            get
+            {
+                return certIDField;
+            }
+            set
+            {
+                certIDField = value;
+            }
+        }
+
+        public int result
+        {
+            get
+            {
+                return resultField;
+            }
+            set
+            {
+                resultField = value;
+            }
+        }
+
+        [XmlIgnore]
+        public bool resultSpecified
+        {
+            get
+            {
+                return resultSpecifiedField;
+            }
+            set
+            {
+                resultSpecifiedField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,234 @@
+using System;
+using System.Text;
+using NorvoBex;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Web;
+using System.Reflection;
+using System.Configuration;
+
+using NorvoBex.TALBEZA;
+
+namespace NorvoBex.HBESCA
+{
+    [System.Obsolete("作废，具体咨询CA组")]
+    class HBESCAImp : TALBEZAImp
+    {
+        string[] ProgIDS = new string[] { "HWPOSTIL.HWPostilCtrl.1", "JITComVCTK.JITVCTK.1" };
+        public HBESCAImp()
+        {
+        }
+        public override int CAType()
+        {
+            return 33;
+        }
+
+        public override string[] GetProgID()
+        {
+            return ProgIDS;
+        }
+
+        private Type GetDynCAType()
+        {
+            string basePath = "";
+
+            if (HttpContext.Current != null)
+            {
+                basePath = HttpContext.Current.Server.MapPath("~\\bin");
+            }
+            else
+            {
+                basePath = Application.StartupPath;
+            }
+
+            Assembly asm = null;
+            try
+            {
+                asm = Assembly.LoadFile(basePath + @"\Interop.SVS_S_SDK_COMLib.dll");
+            }
+            catch
+            {
+                throw new AlvorioCAException(0, "CA模块文件[Interop.SVS_S_SDK_COMLib.dll]丢失，请从DllImport获取。", null);
+            }
+
+            Type type = asm.GetType("SVS_S_SDK_COMLib.CSVS_S_SDKClass");
+            if (type == null)
+            {
+                throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
+            }
+
+            return type;
+        }
+        public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
+        {
+            try
+            {
+                Type type = GetDynCAType();
+
+                object objCA = Activator.CreateInstance(type);
+
+                MethodInfo mi = null;
+
+                //创建网关对象
+                mi = type.GetMethod("SOF_SetServerInfo");
+                if (mi == null)
+                {
+                    throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
+                }
+
+                string[] addr = ConfigurationManager.AppSettings["CAVerifyURL"].Split(':');
+
+                object[] param0 = new object[] { addr[0], (Convert.ToInt32(addr[1])), "/hbcaDSS/hbusiness", 30 };
+
+                if (Convert.ToInt32(mi.Invoke(objCA, param0)) == 0)
+                {
+                    mi = type.GetMethod("SOF_SetHashMethod");
+                    if (mi == null)
+                    {
+                        throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
+                    }
+                    object[] param4 = new object[] { "SHA1" };
+                    mi.Invoke(objCA, param4);
+                }
+
+                mi = type.GetMethod("SOF_VerifySignedDataPkcs7");
+                object[] param3 = new object[] { Ds };
+                if (mi == null)
+                {
+                    throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
+                }
+
+                var str = mi.Invoke(objCA, param3);
+                if (str != null)
+                {
+                    return "0";
+                }
+                else
+                {
+                    return "1";
+                }
+            }
+            catch (Exception ex)
+            {
+
+                WriteLog(LogLevel.Error, "HBESCA服务器验签异常：" + ex.Message + Environment.NewLine + "HBESCA错误堆栈为：" + ex.StackTrace);
+
+                return "1";
+            }
+        }
+
+        public override System.Text.StringBuilder EpClientJS()
+        {
+            System.Text.StringBuilder sbJS = new System.Text.StringBuilder();
+            //初始化客户端证书
+            if (UseCustomLayOut)
+            {
+                sbJS.AppendLine(@"EpCaObj.prototype.InitClientCert = function () { try{ return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                sbJS.AppendLine(@"function InitSCert(){$$('Ocx').SetCertChooseType(1);$$('Ocx').SetCertEx('MY','SC',  '', '', '', 'CN=HBCA, O=HuiBei Digital Certificate Authority Center CO.LTD, L=WUHAN, S=HUBEI, C=CN', '');} ");
+                sbJS.AppendLine(@"function InitECert(){$$('Ocx').SetCertChooseType(1);$$('Ocx').SetCertEx('MY','EC',  '', '', '', 'CN=HBCA, O=HuiBei Digital Certificate Authority Center CO.LTD, L=WUHAN, S=HUBEI, C=CN', '');} ");
+                //客户端签名证书序列号
+                sbJS.AppendLine(@"EpCaObj.prototype.ClientSignCertSN = function () {try{ InitSCert(); return $$('Ocx').GetCertInfo('SC', 2, '');}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                //客户端签名证书CN
+                sbJS.AppendLine(@"EpCaObj.prototype.ClientSignCertCN = function () {try{ InitSCert(); return $$('Ocx').GetCertInfo('SC', 9, '')}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                //签名证书
+                sbJS.AppendLine(@"EpCaObj.prototype.SignCert = function () {try{ InitSCert(); return $$('Ocx').GetCertInfo('SC', 8, '');}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+                //加密证书
+                sbJS.AppendLine(@"EpCaObj.prototype.EncCert = function () {try{ InitECert(); return $$('Ocx').GetCertInfo('EC', 8, '');}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                //设备唯一标识符
+                sbJS.AppendLine(@"EpCaObj.prototype.DeviceNum = function () {try{ return $$('DJAx').GetValue('GET_KEY_SERIALNUMBER');}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                //获取证书的使用者密钥标识符
+                sbJS.AppendLine(@"EpCaObj.prototype.CertSubjectKeyID = function () {try{ return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                //获取证书的有效期
+                sbJS.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {try{ InitSCert(); return $$('Ocx').GetCertInfo('SC', 6, '').replace('年', '-').replace('月', '-').replace('日', '');}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                //获取签名章
+                sbJS.AppendLine(@"EpCaObj.prototype.QianZhangInfo = function (xh) {try{ return $$('DJAx').GetValueEx('GET_SEAL_PREDEFBMP',xh,'gif',0,'');}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                //签名数据
+                sbJS.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{ InitSCert(); return $$('Ocx').attachsignstr('', OrgData);}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                //验证签名,参数:验证的原始数据 签名数据 是否验证签名信息
+                sbJS.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('Ocx').VerifyAttachedSign(SinInfo)=='0';}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                sbJS.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); return $$('Ocx').EncryptEnvelopStr('',OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
+                sbJS.AppendLine(@"EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var i=$$('Ocx').DecryptEnvelop(JiaMiData);if(i==0){return $$('Ocx').GetData();}else{throw(new Error(-1,i))}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                //签发机构
+                sbJS.AppendLine(@"EpCaObj.prototype.Bfjg = function () { try{ return 'CN = HBCA O = HuiBei Digital Certificate Authority Center CO.LTD  L = WUHAN S = HUBEI C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                sbJS.AppendLine(@"EpCaObj.prototype.CheckPin = function (pwd) { try{ return $$('iWebOA').CheckUserPin(4, pwd, 'HHUK JDZY CSP V3.0');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            }
+            //隐藏域模式
+            else
+            {
+                sbJS.AppendLine(@"EpCaObj.prototype.InitClientCert = function () { try{ return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                sbJS.AppendLine(@"function InitSCert(){$$('Ocx').SetCertChooseType(1);$$('Ocx').SetCertEx('MY','SC',  '', '', '', 'CN=HBCA, O=HuiBei Digital Certificate Authority Center CO.LTD, L=WUHAN, S=HUBEI, C=CN', '');} ");
+                sbJS.AppendLine(@"function InitECert(){$$('Ocx').SetCertChooseType(1);$$('Ocx').SetCertEx('MY','EC',  '', '', '', 'CN=HBCA, O=HuiBei Digital Certificate Authority Center CO.LTD, L=WUHAN, S=HUBEI, C=CN', '');} ");
+                //客户端签名证书序列号
+                sbJS.AppendLine(@"EpCaObj.prototype.ClientSignCertSN = function () {try{ InitSCert(); var rtn= $$('Ocx').GetCertInfo('SC', 2, '');$$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                //客户端签名证书CN
+                sbJS.AppendLine(@"EpCaObj.prototype.ClientSignCertCN = function () {try{ InitSCert(); var rtn= $$('Ocx').GetCertInfo('SC', 9, '');$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                //签名证书
+                sbJS.AppendLine(@"EpCaObj.prototype.SignCert = function () {try{ InitSCert(); var rtn= $$('Ocx').GetCertInfo('SC', 8, '');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+                //加密证书
+                sbJS.AppendLine(@"EpCaObj.prototype.EncCert = function () {try{ InitECert(); var rtn= $$('Ocx').GetCertInfo('EC', 8, '');$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                //设备唯一标识符
+                sbJS.AppendLine(@"EpCaObj.prototype.DeviceNum = function () {try{ var rtn= $$('DJAx').GetValue('GET_KEY_SERIALNUMBER');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                //获取证书的使用者密钥标识符
+                sbJS.AppendLine(@"EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                //获取证书的有效期
+                sbJS.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {try{ InitSCert(); var rtn= $$('Ocx').GetCertInfo('SC', 6, '').replace('年', '-').replace('月', '-').replace('日', '');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                //获取签名章
+                sbJS.AppendLine(@"EpCaObj.prototype.QianZhangInfo = function (xh) {try{ var rtn= $$('DJAx').GetValueEx('GET_SEAL_PREDEFBMP',xh,'gif',0,'');$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                //签名数据
+                sbJS.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData;InitSCert(); var rtn= $$('Ocx').attachsignstr('', OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                //验证签名,参数:验证的原始数据 签名数据 是否验证签名信息
+                sbJS.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('Ocx').VerifyAttachedSign(SinInfo)=='0';}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                sbJS.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); return $$('Ocx').EncryptEnvelopStr('',OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
+                sbJS.AppendLine(@"EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var i=$$('Ocx').DecryptEnvelop(JiaMiData);if(i==0){return $$('Ocx').GetData();}else{throw(new Error(-1,i))}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                //签发机构
+                sbJS.AppendLine(@"EpCaObj.prototype.Bfjg = function () { try{ return 'CN = HBCA O = HuiBei Digital Certificate Authority Center CO.LTD  L = WUHAN S = HUBEI C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                sbJS.AppendLine(@"EpCaObj.prototype.CheckPin = function (pwd) { try{ return $$('iWebOA').CheckUserPin(4, pwd, 'HHUK JDZY CSP V3.0');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            }
+            return sbJS;
+        }
+
+        public override System.Text.StringBuilder EpClientObj()
+        {
+            System.Text.StringBuilder sbObj = new System.Text.StringBuilder();
+            //CA设备控件
+            sbObj.AppendLine(@"<object classid='clsid:707C7D52-85A8-4584-8954-573EFCE77488' width='0' height='0' id='Ocx'></object>");
+            sbObj.AppendLine(@"<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
+            return sbObj;
+        }
+
+        public override StringBuilder EpClientJS4JS()
+        {
+            //HBESCA JS扩展方法
+            System.Text.StringBuilder sbJs4Js = new System.Text.StringBuilder();
+            return sbJs4Js;
+        }
+
+        public override string EpClientAxdName()
+        {
+            //客户端控件名称
+            return "";
+
+        }
+
+        public override string ZhengShuType()
+        {
+            //证书类型
+            return "2";
+        }
+
+        public override int CheckUserPin(string strPwd)
+        {
+            //武汉CA
+            return 2;
+        }
+
+        public override Dictionary<string, string> T_SignInfo()
+        {
+            Dictionary<string, string> signInfoDic = new Dictionary<string, string>();
+            signInfoDic.Add("数据原文", "MQ==");
+            signInfoDic.Add("数据公钥", "MIID1jCCAz+gAwIBAgIQSL8wP1V88kVq275DYENxmzANBgkqhkiG9w0BAQUFADB5MQswCQYDVQQGEwJDTjEOMAwGA1UECAwFSFVCRUkxDjAMBgNVBAcMBVdVSEFOMTswOQYDVQQKDDJIdWlCZWkgRGlnaXRhbCBDZXJ0aWZpY2F0ZSBBdXRob3JpdHkgQ2VudGVyIENPLkxURDENMAsGA1UEAwwESEJDQTAeFw0xNzA2MDYwODEzMDdaFw0xODA2MDYwODEzMDdaMFwxCzAJBgNVBAYTAkNOMQ8wDQYDVQQIDAbmuZbljJcxDzANBgNVBAcMBuatpuaxiTErMCkGA1UEAwwi5paw54K55rWL6K+V5LqR5bmz5Y+w77yI5Y2O6Jm577yJMzCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAqVAiOGHojef+xWZ97TVmr81QdROriNup76z7J7+BgczVvzPdUDXDLECAuayYHo1wmyzy5SkRz2cLAxE57WPgl9oSzy+Pjbw8nWmHx5OYh9UPhGphJjbo9wKUSlFr01N0iD+QU1A+R5rJZeViKMGtV4c/7KfYhtrzA17W03ki2wECAwEAAaOCAXowggF2MB8GA1UdIwQYMBaAFFt6x6jV3alaHcJPyZOgFeRrksQ7MAwGA1UdEwQFMAMBAQAwEAYFVBALBwEEBwwFKjIyQiowgfAGA1UdHwSB6DCB5TA2oDSgMqQwMC4xCzAJBgNVBAYTAkNOMRAwDgYDVQQLDAdBREQxQ1JMMQ0wCwYDVQQDDARjcmw5MDGgL6AthitodHRwOi8vd3d3LmhiY2Eub3JnLmNuL2NybF9yc2ExMDI0L2NybDkuY3JsMHigdqB0hnJsZGFwOi8vMjIxLjIzMi4yMjQuNzQ6MTM4OS9DTj1jcmw5LE9VPUFERDFDUkwsQz1DTj9jZXJ0aWZpY2F0ZVJldm9jYXRpb25MaXN0P2Jhc2U/b2JqZWN0Y2xhc3M9Y1JMRGlzdHJpYnV0aW9uUG9pbnQwFAYFKlYLBwMECxMJMDAwMDAwMDAzMAsGA1UdDwQEAwIGwDAdBgNVHQ4EFgQUHXvNKAyXrx2l5CLn/HhLcOAPFjAwDQYJKoZIhvcNAQEFBQADgYEAhCmv6u9r/o5BUtYu8I1V5S1QSZKGzSVNyZW/bZ15ZmfQJa4MKSVWEh9WBV6um4o9fWEMilHxf+xG+gzHJpSWANQRt6cR45lAl7mzcs6QsqesKnVNhbhybbUVZqv7uAsJ9gjixdKZr5H8+sd4zywXPZCsQVuFYF6sWGeNFlX0j98=");
+            signInfoDic.Add("数据签名值", "MIIFagYJKoZIhvcNAQcCoIIFWzCCBVcCAQExCTAHBgUrDgMCGjATBgkqhkiG9w0BBwGgBgQETVE9PaCCA9owggPWMIIDP6ADAgECAhBIvzA/VXzyRWrbvkNgQ3GbMA0GCSqGSIb3DQEBBQUAMHkxCzAJBgNVBAYTAkNOMQ4wDAYDVQQIDAVIVUJFSTEOMAwGA1UEBwwFV1VIQU4xOzA5BgNVBAoMMkh1aUJlaSBEaWdpdGFsIENlcnRpZmljYXRlIEF1dGhvcml0eSBDZW50ZXIgQ08uTFREMQ0wCwYDVQQDDARIQkNBMB4XDTE3MDYwNjA4MTMwN1oXDTE4MDYwNjA4MTMwN1owXDELMAkGA1UEBhMCQ04xDzANBgNVBAgMBua5luWMlzEPMA0GA1UEBwwG5q2m5rGJMSswKQYDVQQDDCLmlrDngrnmtYvor5XkupHlubPlj7DvvIjljY7ombnvvIkzMIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCpUCI4YeiN5/7FZn3tNWavzVB1E6uI26nvrPsnv4GBzNW/M91QNcMsQIC5rJgejXCbLPLlKRHPZwsDETntY+CX2hLPL4+NvDydaYfHk5iH1Q+EamEmNuj3ApRKUWvTU3SIP5BTUD5Hmsll5WIowa1Xhz/sp9iG2vMDXtbTeSLbAQIDAQABo4IBejCCAXYwHwYDVR0jBBgwFoAUW3rHqNXdqVodwk/Jk6AV5GuSxDswDAYDVR0TBAUwAwEBADAQBgVUEAsHAQQHDAUqMjJCKjCB8AYDVR0fBIHoMIHlMDagNKAypDAwLjELMAkGA1UEBhMCQ04xEDAOBgNVBAsMB0FERDFDUkwxDTALBgNVBAMMBGNybDkwMaAvoC2GK2h0dHA6Ly93d3cuaGJjYS5vcmcuY24vY3JsX3JzYTEwMjQvY3JsOS5jcmwweKB2oHSGcmxkYXA6Ly8yMjEuMjMyLjIyNC43NDoxMzg5L0NOPWNybDksT1U9QUREMUNSTCxDPUNOP2NlcnRpZmljYXRlUmV2b2NhdGlvbkxpc3Q/YmFzZT9vYmplY3RjbGFzcz1jUkxEaXN0cmlidXRpb25Qb2ludDAUBgUqVgsHAwQLEwkwMDAwMDAwMDMwCwYDVR0PBAQDAgbAMB0GA1UdDgQWBBQde80oDJevHaXkIuf8eEtw4A8WMDANBgkqhkiG9w0BAQUFAAOBgQCEKa/q72v+jkFS1i7wjVXlLVBJkobNJU3Jlb9tnXlmZ9AlrgwpJVYSH1YFXq6bij19YQyKUfF/7Eb6DMcmlJYA1BG3pxHjmUCXubNyzpCyp6wqdU2FuHJttRVmq/u4Cwn2COLF0pmvkfz6x3jPLBc9kKxBW4VgXqxYZ40WVfSP3zGCAVIwggFOAgEBMIGNMHkxCzAJBgNVBAYTAkNOMQ4wDAYDVQQIDAVIVUJFSTEOMAwGA1UEBwwFV1VIQU4xOzA5BgNVBAoMMkh1aUJlaSBEaWdpdGFsIENlcnRpZmljYXRlIEF1dGhvcml0eSBDZW50ZXIgQ08uTFREMQ0wCwYDVQQDDARIQkNBAhBIvzA/VXzyRWrbvkNgQ3GbMAkGBSsOAwIaBQAwDQYJKoZIhvcNAQEBBQAEgYCf5HC8Jk7+76XUmtbYKGgCXr0dSkxPWpekgCUEx81nv8wHdfXVTq9zrHt5Gt+33HHLLHRcXMLeJK02N5oJapBgPTFgWYLsOv3+/wEcrERPIKvHh2s05mQstyd4LozmR9Bxghf8FpWyY6rqQq59rTpBjnCUN5WkOaQt1+qcQoC13KEcMBoGADEWBBSyVmxVXUjVr7VHKNEOkuaylCeUpQ==");
+            return signInfoDic;
+        }
+    }
+}

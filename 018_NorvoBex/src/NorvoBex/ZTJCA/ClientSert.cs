@@ -1,0 +1,11 @@
+using System;
+
+namespace NorvoBex.ZTJCA
+{
+    class ClientSert
+    {
+        public Int32 CertType { get; set; }
+        public string CommonName { get; set; }
+        public string CRLUrl { get; set; }
+    }
+}

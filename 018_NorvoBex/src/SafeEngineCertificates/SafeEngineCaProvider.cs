@@ -1,0 +1,755 @@
+using CaContracts;
+using PinDialogs;
+using SealServiceClientLib;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Web;
+using System.Windows.Forms;
+using AxSAFEENGINECOMLib;
+namespace SafeEngineCertificates
+{
+	internal class SafeEngineCaProvider : TbFileBuilder
+	{
+		private string verifyUrl;
+
+		private string verifySetting1;
+
+		private string verifySetting2;
+
+		private string[] progIds;
+
+		private AxSafeEngineCtl safeEngine;
+
+		private string signCert;
+
+		private string encryptCert;
+
+		private int deviceType;
+
+		private string deviceParam;
+
+		private string currentPin;
+
+		private string presetPin;
+
+		private string presetPinExtra;
+
+		public static string registryPath;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAType()
+		{
+			return 261;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool TryOpenSession(string pin)
+		{
+			safeEngine.ESE_InitialSession(deviceType, deviceParam, pin, 0, 2, "", "");
+			if (safeEngine.ErrorCode == 0)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool EnsureLoggedIn()
+		{
+			try
+			{
+				string text = "";
+				if (presetPin != "")
+				{
+					currentPin = presetPin;
+				}
+				if (currentPin == "" && Application.ExecutablePath.Contains(StringTable.StringTable.GetString2(1773932)))
+				{
+					text = LoadSavedPin(GetDeviceNum());
+					currentPin = text;
+				}
+				if (currentPin != "" && currentPin != null)
+				{
+					if (!TryOpenSession(currentPin))
+					{
+						PinDialog dialog = new PinDialog();
+						dialog.ShowDialog();
+						text = dialog.ICbnNhBk7l();
+						if (dialog.exit == StringTable.StringTable.GetString2(93762))
+						{
+							currentPin = "";
+							return false;
+						}
+						if (text == "")
+						{
+							currentPin = "";
+							MessageBox.Show(StringTable.StringTable.GetString2(1365702));
+							return false;
+						}
+						if (TryOpenSession(text))
+						{
+							currentPin = text;
+							return true;
+						}
+						currentPin = "";
+						MessageBox.Show(StringTable.StringTable.GetString2(1365728));
+						return false;
+					}
+					return true;
+				}
+				PinDialog dialog2 = new PinDialog();
+				dialog2.ShowDialog();
+				text = dialog2.ICbnNhBk7l();
+				if (dialog2.exit == StringTable.StringTable.GetString2(93762))
+				{
+					currentPin = "";
+					return false;
+				}
+				if (text == "")
+				{
+					currentPin = "";
+					MessageBox.Show(StringTable.StringTable.GetString2(1365702));
+					return false;
+				}
+				if (TryOpenSession(text))
+				{
+					currentPin = text;
+					return true;
+				}
+				currentPin = "";
+				MessageBox.Show(StringTable.StringTable.GetString2(1365728));
+				return false;
+			}
+			catch (Exception)
+			{
+				currentPin = "";
+				return false;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string[] GetProgID()
+		{
+			return progIds;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAInit(int option)
+		{
+			try
+			{
+				presetPinExtra = "";
+				presetPin = "";
+				if (Application.ExecutablePath.Contains(StringTable.StringTable.GetString2(1773972)))
+				{
+					currentPin = "";
+				}
+				if (safeEngine == null)
+				{
+					safeEngine = new AxSafeEngineCtl();
+					Form form = new Form();
+					((System.ComponentModel.ISupportInitialize)safeEngine).BeginInit();
+					form.Controls.Add(safeEngine);
+					((System.ComponentModel.ISupportInitialize)safeEngine).EndInit();
+				}
+				safeEngine.ESE_InitialSession(2, "", "", 0, 2, "", "");
+				if (safeEngine.ErrorCode == 0)
+				{
+					return 1;
+				}
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1773998) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void CAClose()
+		{
+			safeEngine = null;
+			signCert = "";
+			encryptCert = "";
+			presetPinExtra = "";
+			presetPin = "";
+			currentPin = "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CertInit(int option, string param1, string param2)
+		{
+			try
+			{
+				string text = safeEngine.ESE_ListCertInPlugDevice(3);
+				text = text.Replace('[', ' ').Replace(']', ' ');
+				string text2 = text.Substring(0, text.IndexOf(StringTable.StringTable.GetString2(1774062))) + StringTable.StringTable.GetString2(1184);
+				Calletro.Json.Linq.JObject jObject = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(text2);
+				signCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
+				text2 = text.Substring(text.IndexOf(StringTable.StringTable.GetString2(1774062)) + 2, text.Length - text2.Length - 2);
+				jObject = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(text2);
+				encryptCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
+				if (safeEngine.ErrorCode == 0)
+				{
+					return 1;
+				}
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774072) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSN()
+		{
+			try
+			{
+				return safeEngine.ESE_GetCertDetail(signCert, 2);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774106) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertUnitName()
+		{
+			try
+			{
+				return safeEngine.ESE_GetCertDetail(signCert, 17);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774144) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertValidDate()
+		{
+			try
+			{
+				string text = safeEngine.ESE_GetCertDetail(signCert, 12).Substring(0, 8);
+				string text2 = text.Substring(0, 4) + StringTable.StringTable.GetString2(68788);
+				string text3 = text.Substring(4, 2) + StringTable.StringTable.GetString2(68788);
+				string text4 = text.Substring(6, 2);
+				return text2 + text3 + text4;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774184) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertDN(string name)
+		{
+			try
+			{
+				return safeEngine.ESE_GetCertDetail(signCert, 8);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774226) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetPin()
+		{
+			return presetPin + StringTable.StringTable.GetString2(1586260) + presetPinExtra;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void SetPin(string pin, string pinExtra)
+		{
+			presetPin = pin;
+			presetPinExtra = pinExtra;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertConext()
+		{
+			try
+			{
+				return signCert;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774268) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string SignData(string data, short mode)
+		{
+			try
+			{
+				if (!EnsureLoggedIn())
+				{
+					return "";
+				}
+				string result = safeEngine.ESE_SignData(data, StringTable.StringTable.GetString2(81524));
+				safeEngine.ESE_ClearSession();
+				safeEngine.ESE_InitialSession(2, "", "", 0, 2, "", "");
+				return result;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774312) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace + StringTable.StringTable.GetString2(94638) + data);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerify(string data, string signValue, string certValue, short option1, string option2, short option3, short option4)
+		{
+			try
+			{
+				if (safeEngine == null)
+				{
+					safeEngine = new AxSafeEngineCtl();
+					Form form = new Form();
+					((System.ComponentModel.ISupportInitialize)safeEngine).BeginInit();
+					form.Controls.Add(safeEngine);
+					((System.ComponentModel.ISupportInitialize)safeEngine).EndInit();
+					safeEngine.ESE_InitialSession(2, "", "", 0, 2, "", "");
+					if (safeEngine.ErrorCode != 0)
+					{
+						return StringTable.StringTable.GetString2(69826);
+					}
+				}
+				safeEngine.ESE_VerifySignData(data, StringTable.StringTable.GetString2(81524), certValue, signValue);
+				if (safeEngine.ErrorCode == 0)
+				{
+					return StringTable.StringTable.GetString2(11324);
+				}
+				return StringTable.StringTable.GetString2(69826);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774340) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace + StringTable.StringTable.GetString2(94760) + data + StringTable.StringTable.GetString2(94774) + signValue + StringTable.StringTable.GetString2(94796) + certValue);
+				return StringTable.StringTable.GetString2(69826);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerifyOnServer(string data, string signValue, string certValue)
+		{
+			try
+			{
+				verifyUrl = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+				verifySetting1 = (string.IsNullOrEmpty(ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1774368)]) ? StringTable.StringTable.GetString2(1774402) : ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1774368)]);
+				verifySetting2 = (string.IsNullOrEmpty(ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1774420)]) ? StringTable.StringTable.GetString2(950996) : ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1774420)]);
+				signValue = HttpUtility.UrlEncode(signValue, Encoding.UTF8);
+				data = HttpUtility.UrlEncode(data, Encoding.UTF8);
+				certValue = HttpUtility.UrlEncode(certValue, Encoding.UTF8);
+				string body = StringTable.StringTable.GetString2(1774452) + verifySetting1 + StringTable.StringTable.GetString2(1774472) + verifySetting2 + StringTable.StringTable.GetString2(1176868) + signValue + StringTable.StringTable.GetString2(1774492) + data + StringTable.StringTable.GetString2(1774546) + certValue;
+				if (Calletro.Json.Linq.JObject.Parse(PostRequest(verifyUrl, body, StringTable.StringTable.GetString2(1176954)))[StringTable.StringTable.GetString2(1594662)].ToString() == StringTable.StringTable.GetString2(69826))
+				{
+					return StringTable.StringTable.GetString2(69826);
+				}
+				return StringTable.StringTable.GetString2(11324);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774570) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774610) + ex.StackTrace);
+				return StringTable.StringTable.GetString2(69826);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertEncrypt()
+		{
+			try
+			{
+				return encryptCert;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774646) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetEncryptSK(string data, string certFilePath)
+		{
+			string text = "";
+			if (File.Exists(certFilePath))
+			{
+				try
+				{
+					ShowLog(StringTable.StringTable.GetString2(1774690));
+					string value = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					value = value.Replace(StringTable.StringTable.GetString2(80340), "");
+					value = value.Replace(StringTable.StringTable.GetString2(80346), "");
+					text = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), value);
+				}
+				catch (Exception ex)
+				{
+					WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774812) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+					return "";
+				}
+			}
+			else
+			{
+				try
+				{
+					ShowLog(StringTable.StringTable.GetString2(1774848));
+					text = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), encryptCert);
+				}
+				catch (Exception ex2)
+				{
+					WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774882) + ex2.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex2.StackTrace);
+					return "";
+				}
+			}
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDecryptSK(string envelope)
+		{
+			try
+			{
+				if (!EnsureLoggedIn())
+				{
+					return "";
+				}
+				return safeEngine.ESE_DecodeEnvelope_SM2(envelope);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1774918) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = "";
+			if (HttpContext.Current != null)
+			{
+				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString();
+			}
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1774950));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1775098));
+			string name1 = StringTable.StringTable.GetString2(1775190);
+			string name2 = StringTable.StringTable.GetString2(1775278);
+			string name3 = StringTable.StringTable.GetString2(1776026);
+			string name4 = StringTable.StringTable.GetString2(1776202);
+			string name5 = StringTable.StringTable.GetString2(1776448);
+			string name6 = StringTable.StringTable.GetString2(1776610);
+			string name7 = StringTable.StringTable.GetString2(1777346);
+			string name8 = StringTable.StringTable.GetString2(1780196);
+			string name9 = StringTable.StringTable.GetString2(1780630);
+			string name10 = StringTable.StringTable.GetString2(1780834);
+			string name11 = StringTable.StringTable.GetString2(1781042);
+			string name12 = StringTable.StringTable.GetString2(1781180);
+			string name13 = StringTable.StringTable.GetString2(1781324);
+			string name14 = StringTable.StringTable.GetString2(1781562);
+			string name15 = StringTable.StringTable.GetString2(1781668);
+			string name16 = StringTable.StringTable.GetString2(1782150);
+			string name17 = StringTable.StringTable.GetString2(1782254);
+			string name18 = StringTable.StringTable.GetString2(1783346);
+			string name19 = StringTable.StringTable.GetString2(1783702);
+			string name20 = StringTable.StringTable.GetString2(1784044);
+			string name21 = StringTable.StringTable.GetString2(1784996);
+			string name22 = StringTable.StringTable.GetString2(1785124);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785476));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785876));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(1786378));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787000));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787094));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787706));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1788454));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1788866));
+			string code1 = StringTable.StringTable.GetString2(1789410);
+			string code2 = StringTable.StringTable.GetString2(1789674);
+			string code3 = StringTable.StringTable.GetString2(1791006);
+			string code4 = StringTable.StringTable.GetString2(1792242);
+			string code5 = StringTable.StringTable.GetString2(1792684);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1793140));
+			string code6 = StringTable.StringTable.GetString2(1793922);
+			string code7 = StringTable.StringTable.GetString2(1796122);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1798462));
+			string code8 = "";
+			string code9 = StringTable.StringTable.GetString2(1798496);
+			string code10 = StringTable.StringTable.GetString2(1798638);
+			string code11 = StringTable.StringTable.GetString2(1798800);
+			string code12 = StringTable.StringTable.GetString2(1798930);
+			string code13 = StringTable.StringTable.GetString2(1799068);
+			string code14 = StringTable.StringTable.GetString2(1799188);
+			string code15 = StringTable.StringTable.GetString2(1799290);
+			string code16 = StringTable.StringTable.GetString2(1782150);
+			string code17 = "";
+			string code18 = "";
+			string code19 = "";
+			string code20 = "";
+			string code21 = StringTable.StringTable.GetString2(1799464);
+			string code22 = "";
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799582));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799678));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799972) + text + StringTable.StringTable.GetString2(1800382));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801602));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801632));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801836));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801900) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802112) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802296) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802464) + name2 + StringTable.StringTable.GetString2(1802058) + code2 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802624) + name3 + StringTable.StringTable.GetString2(1802058) + code3 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802874) + name4 + StringTable.StringTable.GetString2(1802058) + code4 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803102) + name5 + StringTable.StringTable.GetString2(1802058) + code5 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803272) + name6 + StringTable.StringTable.GetString2(1802058) + code6 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803442) + name7 + StringTable.StringTable.GetString2(1802058) + code7 + StringTable.StringTable.GetString2(1802102));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803674) + name8 + StringTable.StringTable.GetString2(1802058) + code8 + StringTable.StringTable.GetString2(1803842));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803966) + name9 + StringTable.StringTable.GetString2(1802058) + code9 + StringTable.StringTable.GetString2(1804108));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804214) + name10 + StringTable.StringTable.GetString2(1802058) + code10 + StringTable.StringTable.GetString2(1804358));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804458) + name11 + StringTable.StringTable.GetString2(1802058) + code11 + StringTable.StringTable.GetString2(1804586));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804686) + name12 + StringTable.StringTable.GetString2(1802058) + code12 + StringTable.StringTable.GetString2(1804812));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804918) + name13 + StringTable.StringTable.GetString2(1802058) + code13 + StringTable.StringTable.GetString2(1805048));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805156) + name14 + StringTable.StringTable.GetString2(1802058) + code14 + StringTable.StringTable.GetString2(1805300));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805410) + name16 + StringTable.StringTable.GetString2(1802058) + code16 + StringTable.StringTable.GetString2(1805548));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805646) + name15 + StringTable.StringTable.GetString2(1802058) + code15 + StringTable.StringTable.GetString2(1805784));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805882) + name17 + StringTable.StringTable.GetString2(1802058) + code17 + StringTable.StringTable.GetString2(1806024));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806118) + name18 + StringTable.StringTable.GetString2(1802058) + code18 + StringTable.StringTable.GetString2(1806308));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806386) + name19 + StringTable.StringTable.GetString2(1802058) + code19 + StringTable.StringTable.GetString2(1806524));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806612) + name20 + StringTable.StringTable.GetString2(1802058) + code20 + StringTable.StringTable.GetString2(1806782));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806898) + name21 + StringTable.StringTable.GetString2(1802058) + code21 + StringTable.StringTable.GetString2(1807018));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1807120) + name22 + StringTable.StringTable.GetString2(1802058) + code22 + StringTable.StringTable.GetString2(1807282));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1807370));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS4JS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1807586));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1807662));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ZhengShuType()
+		{
+			return StringTable.StringTable.GetString2(69820);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CheckUserPin(string pin)
+		{
+			AxSafeEngineCtl axSafeEngineCtl = null;
+			try
+			{
+				axSafeEngineCtl = new AxSafeEngineCtl();
+				Form form = new Form();
+				((System.ComponentModel.ISupportInitialize)axSafeEngineCtl).BeginInit();
+				form.Controls.Add(axSafeEngineCtl);
+				((System.ComponentModel.ISupportInitialize)axSafeEngineCtl).EndInit();
+				axSafeEngineCtl.ESE_InitialSession(deviceType, deviceParam, pin, 0, 2, "", "");
+				if (axSafeEngineCtl.ErrorCode == 0)
+				{
+					currentPin = pin;
+					return 1;
+				}
+				currentPin = pin;
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1807734) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return 2;
+			}
+			finally
+			{
+				axSafeEngineCtl = null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDeviceNum()
+		{
+			AxSafeEngineCtl axSafeEngineCtl = null;
+			try
+			{
+				axSafeEngineCtl = new AxSafeEngineCtl();
+				Form form = new Form();
+				((System.ComponentModel.ISupportInitialize)axSafeEngineCtl).BeginInit();
+				form.Controls.Add(axSafeEngineCtl);
+				((System.ComponentModel.ISupportInitialize)axSafeEngineCtl).EndInit();
+				axSafeEngineCtl.ESE_InitialSession(2, "", "", 0, 2, "", "");
+				return axSafeEngineCtl.GetDeviceSerialNumber(deviceType, deviceParam);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1807770) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1774032) + ex.StackTrace);
+				return "";
+			}
+			finally
+			{
+				axSafeEngineCtl = null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			return new Dictionary<string, string>
+			{
+				{
+					StringTable.StringTable.GetString2(122908),
+					StringTable.StringTable.GetString2(122920)
+				},
+				{
+					StringTable.StringTable.GetString2(122932),
+					StringTable.StringTable.GetString2(1807812)
+				},
+				{
+					StringTable.StringTable.GetString2(125756),
+					StringTable.StringTable.GetString2(1811944)
+				}
+			};
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string LoadSavedPin(string deviceNumber)
+		{
+			try
+			{
+				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, registryPath, deviceNumber);
+				if (text != "")
+				{
+					return NorvoBex.ComFunction.Decrypt3DES(text, deviceNumber.PadRight(8, '0').Substring(0, 8));
+				}
+				return "";
+			}
+			catch (Exception)
+			{
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string ReadRegistryValue(Microsoft.Win32.RegistryKey root, string subKey, string valueName)
+		{
+			string result = "";
+			Microsoft.Win32.RegistryKey registryKey = root.OpenSubKey(subKey, writable: true);
+			if (registryKey != null)
+			{
+				try
+				{
+					result = registryKey.GetValue(valueName).ToString();
+				}
+				catch (Exception)
+				{
+				}
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private string PostRequest(string url, string body, string contentType = "")
+		{
+			try
+			{
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = StringTable.StringTable.GetString2(82436);
+				httpWebRequest.Timeout = 10000;
+				if (string.IsNullOrEmpty(body))
+				{
+					httpWebRequest.ContentType = StringTable.StringTable.GetString2(1270608);
+				}
+				else
+				{
+					httpWebRequest.ContentType = StringTable.StringTable.GetString2(1812636);
+				}
+				if (!string.IsNullOrEmpty(contentType))
+				{
+					httpWebRequest.ContentType = contentType;
+				}
+				httpWebRequest.ContentLength = Encoding.UTF8.GetBytes(body).Length;
+				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
+				streamWriter.Write(body);
+				streamWriter.Flush();
+				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+				string text = httpWebResponse.ContentEncoding;
+				if (text == null || text.Length < 1)
+				{
+					text = StringTable.StringTable.GetString2(1270678);
+				}
+				return new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(NorvoBex.CABase.LogLevel.Debug, ex.ToString());
+				return null;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SafeEngineCaProvider()
+		{
+			verifyUrl = "";
+			verifySetting1 = "";
+			verifySetting2 = "";
+			progIds = new string[2]
+			{
+				StringTable.StringTable.GetString2(0),
+				StringTable.StringTable.GetString2(1)
+			};
+			signCert = "";
+			encryptCert = "";
+			deviceType = 65577;
+			deviceParam = StringTable.StringTable.GetString2(1812700);
+			currentPin = "";
+			presetPin = "";
+			presetPinExtra = "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static SafeEngineCaProvider()
+		{
+			registryPath = StringTable.StringTable.GetString2(370302);
+		}
+	}
+}

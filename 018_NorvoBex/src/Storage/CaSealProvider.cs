@@ -1,0 +1,2238 @@
+using AxEpH5ToolLib;
+using AxIWEBOALib;
+using AxZJGGZYPDFSignatureLib;
+using CaCoreLib;
+using EpCertToolLib;
+using NorvoBex;
+using EpSignature.BouncyCastle.src.crypto.digests;
+using EpSignature.epsignature.utils;
+using Epsoft.Json;
+using Epsoft.Json.Linq;
+using HSICCERTXLib;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Web;
+using System.Windows.Forms;
+using System.Xml;
+
+namespace Storage
+{
+	internal class CaSealProvider : CaBase
+	{
+		private int certtype;
+
+		private string SignMsg;
+
+		private object m_hencent;
+
+		private CertificateX m_cert;
+
+		private CertificateX m_cert_jm;
+
+		private CertificateCollectionX m_cert_coll;
+
+		private string[] certChainArr;
+
+		private string m_extInfo;
+
+		private bool IsBJCA;
+
+		private bool IsACAUI;
+
+		private bool UIPdfSign;
+
+		private bool IsShangDingOk;
+
+		private bool isHSM;
+
+		private bool IsQSTCA;
+
+		private Form objForm;
+
+		private AxZJGGZYPDFPlugInCtrl pdfPluginCtrl;
+
+		private string[] m_sealArgs;
+
+		public CaSealProvider()
+		{
+			this.certtype = 1;
+			this.SignMsg = "";
+			this.certChainArr = new string[]
+			{
+				"",
+				""
+			};
+			this.m_extInfo = "";
+			this.m_sealArgs = new string[]
+			{
+				"",
+				""
+			};
+		}
+
+		public override int CAType()
+		{
+			return 412;
+		}
+
+		public override string GetIssuer()
+		{
+			string text = ConfigurationManager.AppSettings["NatoIssuer"];
+			bool flag = string.IsNullOrEmpty(text);
+			if (flag)
+			{
+				text = "CN=SealCa@AlvorioSign;CN=ROOTCA@梆梆签名系统;CN=StateCA TEST CA;ekey;ZHCA;CN=驾照ROOT-CA@Test;CN=JGROOTCA@AlvorioSign;CN=驾照EPOINT;CN=ROOTCA@ESafeNet;CN=中金数据系统有限公司HNCA认证中心;O=安徽省商鼎电子签章服务平台@CA1;O=gcia@中国电信;O=WUXICA@GLOBALSIGN;O=JINGHUSGCA@北京金华飞腾信息技术有限公司;O=GLDCA@通科;O=BJJHCA@quovadis;O=TIANJINCA@GLOBALSIGN;O=WTCA@GTSI;O=NGFCA@长沙南工;O=QHCA@GLOBALSIGN;O=DKCA@北京邮电大学世纪信息技术有限公司;O=SXCA@东岭信安";
+			}
+			return text;
+		}
+
+		public string GetServerUrl()
+		{
+			string text = ConfigurationManager.AppSettings["EpIssuerSevName"];
+			bool flag = string.IsNullOrEmpty(text);
+			if (flag)
+			{
+				text = "Alvorio";
+			}
+			return text;
+		}
+
+		public bool LoadSignCertificate()
+		{
+			bool result;
+			try
+			{
+				this.m_cert_coll.Quiet = 1;
+				this.m_cert_coll.CryptoInterface = 3;
+				this.m_cert_coll.ProviderModuleName = "EpCertSecCtrlV9.L.dll";
+				this.m_cert_coll.CF_KeyUsage = 32;
+				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
+				int num = this.m_cert_coll.Load();
+				bool flag = num == 0;
+				if (flag)
+				{
+					result = false;
+				}
+				else
+				{
+					bool flag2 = num == 1;
+					if (flag2)
+					{
+						this.m_cert = this.m_cert_coll.GetAt(0);
+						this.m_cert.Quiet = 1;
+					}
+					else
+					{
+						this.m_cert = this.m_cert_coll.SelectCertificateDialog();
+						this.m_cert.Quiet = 1;
+					}
+					result = true;
+				}
+			}
+			catch (Exception)
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		public bool LoadEncryptCertificate()
+		{
+			bool result;
+			try
+			{
+				this.m_cert_coll.Quiet = 1;
+				this.m_cert_coll.CryptoInterface = 3;
+				this.m_cert_coll.ProviderModuleName = "EpCertSecCtrlV9.L.dll";
+				this.m_cert_coll.CF_KeyUsage = 16;
+				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
+				int num = this.m_cert_coll.Load();
+				bool flag = num == 0;
+				if (flag)
+				{
+					result = false;
+				}
+				else
+				{
+					bool flag2 = num == 1;
+					if (flag2)
+					{
+						this.m_cert_jm = this.m_cert_coll.GetAt(0);
+						this.m_cert_jm.Quiet = 1;
+					}
+					else
+					{
+						this.m_cert_jm = this.m_cert_coll.SelectCertificateDialog();
+						this.m_cert_jm.Quiet = 1;
+					}
+					result = true;
+				}
+			}
+			catch (Exception)
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		public override int CAInit(int type)
+		{
+			int result;
+			try
+			{
+				try
+				{
+					this.m_cert_coll = new CertificateCollectionXClass();
+				}
+				catch (Exception)
+				{
+				}
+				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
+				this.m_hencent = Activator.CreateInstance(typeFromCLSID);
+				bool flag = this.SignService();
+				if (flag)
+				{
+					result = 1;
+				}
+				else
+				{
+					result = 0;
+				}
+			}
+			catch (Exception ex2)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "给证书初始化:" + ex2.Message + Environment.NewLine + "堆栈:" + ex2.StackTrace);
+				result = 0;
+			}
+			return result;
+		}
+
+		public static bool MatchesIssuerPattern(string CN)
+		{
+			return CN != null && (Regex.IsMatch(CN, "LIANTONG OTCA", RegexOptions.IgnoreCase) || Regex.IsMatch(CN, "鑱斿挩CA", RegexOptions.IgnoreCase));
+		}
+
+		private int initType()
+		{
+			int result;
+			try
+			{
+				string b = new CertXClass().Alvorio_GetDevSN(0).ToString().Substring(0, 2);
+				string text = "91";
+				bool flag = b == text;
+				if (flag)
+				{
+					this.isHSM = true;
+					result = 1;
+				}
+				else
+				{
+					this.isHSM = false;
+					bool flag2 = this.LoadSignCertificate();
+					bool flag3 = flag2;
+					if (flag3)
+					{
+						bool flag4 = this.m_cert.Issuer == "CN=SealCa@AlvorioSign" || this.m_cert.Issuer == "" || this.m_cert.Issuer == "ekey" || this.m_cert.Issuer == "CN=JGROOTCA@AlvorioSign" || this.m_cert.Issuer == "CN=StateCA TEST CA" || CaSealProvider.MatchesIssuerPattern(this.m_cert.Issuer);
+						if (flag4)
+						{
+							result = 1;
+						}
+						else
+						{
+							result = 2;
+						}
+					}
+					else
+					{
+						result = 2;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取介质串号:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = 1;
+			}
+			return result;
+		}
+
+		public override void CAClose()
+		{
+			this.m_cert_coll = null;
+			this.m_cert = null;
+			this.m_cert_jm = null;
+			this.m_hencent = null;
+		}
+
+		private bool SignService()
+		{
+			bool result;
+			try
+			{
+				string[] array = this.GetIssuer().Split(new char[]
+				{
+					';'
+				});
+				XmlDocument xmlDocument = new XmlDocument();
+				XmlElement xmlElement = xmlDocument.CreateElement("ChainList");
+				xmlDocument.AppendChild(xmlElement);
+				for (int i = 0; i < array.Length; i++)
+				{
+					XmlElement xmlElement2 = xmlDocument.CreateElement("cert");
+					xmlElement.AppendChild(xmlElement2);
+					XmlElement xmlElement3 = xmlDocument.CreateElement("Content");
+					xmlElement3.InnerText = array[i];
+					xmlElement2.AppendChild(xmlElement3);
+					XmlElement xmlElement4 = xmlDocument.CreateElement("CertType");
+					xmlElement4.InnerText = "810";
+					xmlElement2.AppendChild(xmlElement4);
+				}
+				byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
+				string text = Convert.ToBase64String(bytes, 0, bytes.Length);
+				this.m_hencent.GetType().InvokeMember("SetChainCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+				{
+					text,
+					0
+				}).ToString();
+				this.m_hencent.GetType().InvokeMember("SignDataReset", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+				{
+					"1"
+				}).ToString();
+				this.SignMsg = "";
+				result = true;
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("签名服务:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = false;
+			}
+			return result;
+		}
+
+		public override int CertInit(int type, string certIssuerInfo, string CheckPath)
+		{
+			this.IsBJCA = false;
+			this.IsACAUI = false;
+			this.UIPdfSign = false;
+			this.IsShangDingOk = false;
+			this.isHSM = false;
+			this.IsQSTCA = false;
+			int result;
+			try
+			{
+				bool flag = !string.IsNullOrEmpty(certIssuerInfo);
+				if (flag)
+				{
+					this.certChainArr = certIssuerInfo.Split(new char[]
+					{
+						'@'
+					});
+					ComFunction.ShowLog("读取到参数：" + certIssuerInfo);
+				}
+				else
+				{
+					ComFunction.ShowLog("没有配置参数");
+				}
+				this.certtype = this.initType();
+				bool flag2 = this.certtype == 1;
+				if (flag2)
+				{
+					bool flag3 = this.LoadSignCertificate() && this.LoadEncryptCertificate();
+					if (flag3)
+					{
+						string issuer = this.GetCertDN("");
+						bool flag4 = issuer.Contains("JM test Sub SM2 CA 1") || issuer.Contains("JM test Sub SM2 CA 1");
+						if (flag4)
+						{
+							this.IsACAUI = true;
+						}
+						else
+						{
+							this.IsACAUI = false;
+						}
+						bool flag5 = issuer.Contains("CN=JGROOTCA@EPOINTSIGN");
+						if (flag5)
+						{
+							this.IsShangDingOk = true;
+						}
+						bool flag6 = CaSealProvider.MatchesIssuerPattern(issuer);
+						if (flag6)
+						{
+							this.IsQSTCA = true;
+						}
+						result = 1;
+					}
+					else
+					{
+						result = 0;
+					}
+				}
+				else
+				{
+					bool flag7 = this.certtype == 2;
+					if (flag7)
+					{
+						this.LoadProductInfo();
+						bool flag8 = this.SignMsg == "";
+						if (flag8)
+						{
+							result = 0;
+						}
+						else
+						{
+							bool flag9 = this.GetCertDN("").Contains("IDENTITYID");
+							if (flag9)
+							{
+								this.IsBJCA = true;
+							}
+							else
+							{
+								this.IsBJCA = false;
+							}
+							result = 1;
+						}
+					}
+					else
+					{
+						result = 1;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "初始化:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = 0;
+			}
+			return result;
+		}
+
+		private void LoadProductInfo()
+		{
+			try
+			{
+				this.SignMsg = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+			}
+			catch (Exception)
+			{
+				this.SignMsg = "";
+			}
+		}
+
+		public override string GetCertSN()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					bool flag2 = this.m_cert == null;
+					if (flag2)
+					{
+						this.LoadSignCertificate();
+					}
+					result = this.m_cert.SerialNumber;
+				}
+				else
+				{
+					bool flag3 = this.certtype == 2;
+					if (flag3)
+					{
+						result = this.m_hencent.GetType().InvokeMember("CertNO", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "证书序列号:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string GetCertUnitName()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					string text = "";
+					byte[] cert_bytes = Encoding.UTF8.GetBytes(this.GetCertConext());
+					X509Certificate2 x509Certificate = new X509Certificate2(cert_bytes);
+					string subject = x509Certificate.Subject;
+					bool flag2 = !string.IsNullOrEmpty(subject);
+					if (flag2)
+					{
+						bool flag3 = x509Certificate.Issuer.ToUpper().Contains("NIST");
+						if (flag3 || x509Certificate.Issuer.ToUpper().Contains("EPOINTSIGN") || x509Certificate.Issuer.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
+						{
+							text = subject.Split(new char[]
+							{
+								'@'
+							})[1];
+						}
+						else
+						{
+							if (this.m_cert == null)
+							{
+								this.LoadSignCertificate();
+							}
+							text = this.m_cert.FriendlyName;
+							result = text;
+						}
+						result = text;
+					}
+				}
+				else
+				{
+					bool flag4 = this.certtype == 2;
+					if (flag4)
+					{
+						string text2 = this.m_hencent.GetType().InvokeMember("CertIssueValue", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+						string certDesc = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+						bool flag5 = certDesc.ToUpper().Contains("JM");
+						if (flag5)
+						{
+							result = text2.Split(new char[]
+							{
+								'@'
+							})[2];
+						}
+						else
+						{
+							bool flag6 = certDesc.ToUpper().Contains("IDENTITYID");
+							if (flag6)
+							{
+								bool flag7 = certDesc.ToUpper().Contains("PROVINCIALDEPARTMENT");
+								if (flag7)
+								{
+									result = text2;
+								}
+								else
+								{
+									string text3 = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+									text2 = this.m_hencent.GetType().InvokeMember("GetDNValue", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+									{
+										text3,
+										2
+									}).ToString();
+									string text4 = text2.Substring(text2.LastIndexOf("CN="), text2.Length - text2.LastIndexOf("CN="));
+									text4 = text4.Split(new char[]
+									{
+										','
+									})[0];
+									text4 = text4.Substring(2, text4.Length - 2);
+									text4 = this.ShangDingCA(certDesc.ToUpper(), text4);
+									result = text4;
+								}
+							}
+							else
+							{
+								result = text2.Split(new char[]
+								{
+									','
+								})[0];
+							}
+						}
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取证书单位名称:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		private string ShangDingCA(string issuer, string DN_O_Value)
+		{
+			string result;
+			try
+			{
+				bool flag = !issuer.ToUpper().Contains("EPOINTSIGN") && !issuer.ToUpper().Contains("IWEBITY");
+				if (flag)
+				{
+					Match match = new Regex("（[^ ]+商鼎.CA）$", RegexOptions.IgnoreCase).Match(DN_O_Value);
+					bool success = match.Success;
+					if (success)
+					{
+						DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - 6);
+					}
+					match = new Regex("\\([^ ]+商鼎.CA\\)$", RegexOptions.IgnoreCase).Match(DN_O_Value);
+					bool success2 = match.Success;
+					if (success2)
+					{
+						string text = match.Value;
+						bool flag2 = !"(安徽省商鼎电子CA)".Equals(text);
+						if (flag2)
+						{
+							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - text.Length - 2);
+						}
+					}
+					result = DN_O_Value;
+				}
+				else
+				{
+					result = DN_O_Value;
+				}
+			}
+			catch (Exception)
+			{
+				result = DN_O_Value;
+			}
+			return result;
+		}
+
+		public override string GetCertValidDate()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					bool flag2 = this.m_cert == null;
+					if (flag2)
+					{
+						this.LoadSignCertificate();
+					}
+					result = this.m_cert.NotAfterSystemTime;
+				}
+				else
+				{
+					bool flag3 = this.certtype == 2;
+					if (flag3)
+					{
+						result = this.m_hencent.GetType().InvokeMember("CertValiDate", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取证书过期时间:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string GetCertDN(string mainAttr)
+		{
+			try
+			{
+				string text = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					bool flag2 = this.m_cert == null;
+					if (flag2)
+					{
+						this.LoadSignCertificate();
+					}
+					text = this.m_cert.Issuer;
+				}
+				else
+				{
+					bool flag3 = this.certtype == 2;
+					if (flag3)
+					{
+						text = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return text;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取证书DN:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string GetCertSKID()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					this.LoadEncryptCertificate();
+					result = this.m_cert_jm.CertSubjectKeyID;
+				}
+				else
+				{
+					bool flag2 = this.certtype == 2;
+					if (flag2)
+					{
+						result = this.m_hencent.GetType().InvokeMember("EnCertSKID", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.ShowLog("获取证书SKid:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string GetCertConext()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					bool flag2 = this.m_cert == null;
+					if (flag2)
+					{
+						this.LoadSignCertificate();
+					}
+					result = this.m_cert.Content;
+				}
+				else
+				{
+					bool flag3 = this.certtype == 2;
+					if (flag3)
+					{
+						result = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取证书内容:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string SignData(string plainText, short signType)
+		{
+			this.CertInit(1, "", "");
+			string result;
+			try
+			{
+				string text = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					bool flag2 = this.m_cert == null;
+					if (flag2)
+					{
+						this.LoadSignCertificate();
+					}
+					text = this.m_cert.PKCS1String(plainText);
+				}
+				else
+				{
+					bool flag3 = this.certtype == 2;
+					if (flag3)
+					{
+						string certNoValue = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+						text = this.m_hencent.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						{
+							plainText,
+							certNoValue,
+							0,
+							1
+						}).ToString();
+					}
+				}
+				result = text;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, string.Concat(new string[]
+				{
+					"签名失败:",
+					ex.Message,
+					Environment.NewLine,
+					"堆栈:",
+					ex.StackTrace,
+					"PlainText:",
+					plainText
+				}));
+				result = "";
+			}
+			return result;
+		}
+
+		public override string DataVerify(string plainText, string encCert, string signValue, short HashAlog, string extInfo, short encType, short bContainCert)
+		{
+			try
+			{
+				X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(encCert));
+				string text = x509Certificate.Issuer;
+				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
+				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				bool flag2 = text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text));
+				if (flag2)
+				{
+					bool flag3 = this.m_cert_coll == null;
+					if (flag3)
+					{
+						this.m_cert_coll = new CertificateCollectionXClass();
+					}
+					this.m_cert = this.m_cert_coll.CreateCertificateBase64(encCert);
+					bool flag4 = this.m_cert.PKCS1Verify(signValue, plainText).ToString() == "true";
+					if (flag4)
+					{
+						return "0";
+					}
+					return "true";
+				}
+				bool flag5 = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+				{
+					plainText,
+					signValue,
+					encCert,
+					0
+				}).ToString() == "true";
+				if (flag5)
+				{
+					return "0";
+				}
+				return "true";
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, string.Concat(new string[]
+				{
+					"服务器验签:",
+					ex.Message,
+					Environment.NewLine,
+					"堆栈:",
+					ex.StackTrace,
+					"plainText:",
+					plainText,
+					"encCert:",
+					encCert,
+					"signValue",
+					signValue
+				}));
+				return "true";
+			}
+		}
+
+		public override string DataVerifyOnServer(string plain, string cert, string sign)
+		{
+			object verifier = null;
+			string result;
+			try
+			{
+				X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(cert));
+				string text = certificate.Issuer;
+				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
+				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				bool flag2 = text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text));
+				if (flag2)
+				{
+					bool flag3 = this.m_cert_coll == null;
+					if (flag3)
+					{
+						this.m_cert_coll = new CertificateCollectionXClass();
+					}
+					this.m_cert = this.m_cert_coll.CreateCertificateBase64(cert);
+					bool flag4 = this.m_cert.PKCS1Verify(sign, plain).ToString() == "true";
+					if (flag4)
+					{
+						result = "true";
+					}
+					else
+					{
+						result = "0";
+					}
+				}
+				else
+				{
+					bool flag5 = this.m_hencent == null;
+					if (flag5)
+					{
+						Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
+						this.m_hencent = Activator.CreateInstance(typeFromCLSID);
+					}
+					string text2 = ConfigurationManager.AppSettings["IssuerSign"];
+					this.m_hencent.GetType().InvokeMember("SignDataReset", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+					{
+						text2
+					});
+					bool flag6 = string.IsNullOrEmpty(ConfigurationManager.AppSettings["SMSimpleCS"]) && Convert.ToBoolean(this.m_hencent.GetType().InvokeMember("SignDataVerify", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+					{
+						plain,
+						sign,
+						0
+					}));
+					if (flag6)
+					{
+						result = "true";
+					}
+					else
+					{
+						object obj = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						{
+							plain,
+							sign,
+							cert,
+							0
+						});
+						bool flag7 = string.IsNullOrEmpty(obj.ToString()) || obj.ToString() != "true";
+						if (flag7)
+						{
+							verifier = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("89FD6244-F2D3-4341-A32C-E45DCDFE6059")));
+							bool flag8 = verifier.GetType().InvokeMember("DataVerify", BindingFlags.InvokeMethod, null, verifier, new object[]
+							{
+								cert,
+								plain,
+								plain.Length,
+								sign
+							}).ToString() != "0";
+							if (flag8)
+							{
+								return "0";
+							}
+						}
+						result = "true";
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "服务器验签:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = "0";
+			}
+			finally
+			{
+				verifier = null;
+			}
+			return result;
+		}
+
+		public override string GetCertEncrypt()
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					this.LoadEncryptCertificate();
+					result = this.m_cert_jm.Content;
+				}
+				else
+				{
+					bool flag2 = this.certtype == 2;
+					if (flag2)
+					{
+						result = this.m_hencent.GetType().InvokeMember("EnCertB64Value", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取加密证书:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override string GetEncryptSK(string plainText, string Certlocation)
+		{
+			bool flag = File.Exists(Certlocation);
+			string result;
+			if (flag)
+			{
+				this.ShowLog("加密文件检测:证书存在");
+				string text = File.ReadAllText(Certlocation).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
+				text = text.Replace("\r", "");
+				text = text.Replace("\n", "");
+				try
+				{
+					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(text));
+					string text2 = x509Certificate.Issuer;
+					X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text2);
+					text2 = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+					bool flag2 = text2.Contains("NIST") || text2.Contains("EPOINTSIGN") || (text2.Contains("NGCCA/INTERNAL") && text2.Contains("/INTERNAL")) || (text2.Contains("JM test Sub SM2 CA 1") || text2.Contains("CN=JGROOTCA@EPOINTSIGN") || text2.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text2));
+					if (flag2)
+					{
+						text = text.Replace("\r", "");
+						text = text.Replace("\n", "");
+						this.m_cert_jm = this.m_cert_coll.CreateCertificateBase64(text);
+						result = this.m_cert_jm.PublicEncrypt(plainText);
+					}
+					else
+					{
+						result = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						{
+							plainText,
+							text,
+							0
+						}).ToString();
+					}
+				}
+				catch (Exception ex)
+				{
+					this.WriteLog(CABase.LogLevel.Error, "证书加密:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+					result = "";
+				}
+			}
+			else
+			{
+				this.ShowLog("加密文件检测:证书不存在，以默认证书加密");
+				try
+				{
+					string text3 = "";
+					bool flag3 = this.certtype == 1;
+					if (flag3)
+					{
+						this.LoadEncryptCertificate();
+						text3 = this.m_cert_jm.PublicEncrypt(plainText);
+					}
+					else
+					{
+						bool flag4 = this.certtype == 2;
+						if (flag4)
+						{
+							string certNoValue = this.m_hencent.GetType().InvokeMember("EnCertB64Value", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+							text3 = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+							{
+								plainText,
+								certNoValue,
+								0
+							}).ToString();
+						}
+					}
+					result = text3;
+				}
+				catch (Exception ex2)
+				{
+					this.WriteLog(CABase.LogLevel.Error, "默认证书加密:" + ex2.Message + Environment.NewLine + "堆栈:" + ex2.StackTrace);
+					result = "";
+				}
+			}
+			return result;
+		}
+
+		public override string GetDecryptSK(string encStr)
+		{
+			try
+			{
+				string result = "";
+				bool flag = this.certtype == 1;
+				if (flag)
+				{
+					this.LoadEncryptCertificate();
+					result = this.m_cert_jm.PrivateDecrypt(encStr);
+				}
+				else
+				{
+					bool flag2 = this.certtype == 2;
+					if (flag2)
+					{
+						result = this.m_hencent.GetType().InvokeMember("UnEnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						{
+							encStr,
+							0
+						}).ToString();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "证书解密:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				return "";
+			}
+		}
+
+		public override StringBuilder EpClientJS()
+		{
+			string appSettings = this.GetServerUrl();
+			string appSettings2 = ConfigurationManager.AppSettings["IssuerSign"];
+			StringBuilder stringBuilder = new StringBuilder();
+			string[] array3 = this.GetIssuer().Split(new char[]
+			{
+				';'
+			});
+			XmlDocument xmlDocument = new XmlDocument();
+			XmlElement xmlElement = xmlDocument.CreateElement("ChainList");
+			xmlDocument.AppendChild(xmlElement);
+			for (int i = 0; i < array3.Length; i++)
+			{
+				XmlElement xmlElement2 = xmlDocument.CreateElement("cert");
+				xmlElement.AppendChild(xmlElement2);
+				XmlElement xmlElement3 = xmlDocument.CreateElement("Content");
+				xmlElement3.InnerText = array3[i];
+				xmlElement2.AppendChild(xmlElement3);
+				XmlElement xmlElement4 = xmlDocument.CreateElement("CertType");
+				xmlElement4.InnerText = "810";
+				xmlElement2.AppendChild(xmlElement4);
+			}
+			byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
+			string text = Convert.ToBase64String(bytes, 0, bytes.Length);
+			string appSettings7 = ConfigurationManager.AppSettings["W4ODE"];
+			string[] array4 = new string[]
+			{
+				"",
+				""
+			};
+			bool flag3 = !string.IsNullOrEmpty(appSettings7);
+			if (flag3)
+			{
+				array4 = appSettings7.Split(new char[]
+				{
+					'@'
+				});
+			}
+			string text2 = ConfigurationManager.AppSettings["Objectclsid2"];
+			bool flag4 = string.IsNullOrEmpty(text2);
+			if (flag4)
+			{
+				text2 = "713579CA-C3FF-48E0-9F98-d5AD563C958E";
+			}
+			StringBuilder stringBuilder2 = stringBuilder;
+			stringBuilder2.AppendLine("if(confirm('如果ActiveX控件未安装成功，请下载<a href=\"../Services/ClientHebca/hebca.CAB\">HEBCA.CAB</a>以及驱动<a href=\"../Services/ClientHebca/HidClient.exe\">HidClient.exe</a>进行安装。安装完成可点确定后再点判断提示......')==1){");
+			stringBuilder2.AppendLine("var HEBCASetup = document.createElement(\"div\");");
+			stringBuilder2.AppendLine("HEBCASetup.innerHTML='<OBJECT ID=\"HebcaSetup\" name=\"HebcaSetup\" classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" codebase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\"></OBJECT>';");
+			stringBuilder2.AppendLine("document.body.appendChild(HEBCASetup);EpSignPrepareSetup = document.getElementById(\"HebcaSetup\");EpSignPrepareSetup.setXSAddr(\"" + appSettings2 + "\");");
+			stringBuilder2.AppendLine("EpSignPrepareSetup.SignDataReset(1);");
+			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");");
+			stringBuilder2.AppendLine("DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
+			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');EpDocEditSetup.SetServerInf('" + appSettings + "');");
+			stringBuilder2.AppendLine("var hebca = document.createElement(\"div\");hebca.innerHTML='<OBJECT id=\"hebcaX\"  classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" ></OBJECT>';document.body.appendChild(hebca);hebcaX=document.getElementById('hebcaX');hebcaX.setXSAddr('" + appSettings + "');");
+			stringBuilder2.AppendLine("hebcaX.SignDataReset(1);");
+			stringBuilder2.AppendLine("hebcaX.setChainCert('" + text + "',0);");
+			string attrValue1 = "setChainCert('" + text + "',0)";
+			string attrValue2 = "SignDataReset(1)";
+			string attrValue3 = "SealDataIsDisabled";
+			string attrValue4 = "signpubiskeyalg";
+			string attrValue5 = "WebOADownLoadFile";
+			string attrValue6 = "getWebOALa";
+			string attrValue7 = "getCertSealData";
+			string attrValue8 = "getCardSealData";
+			string signTypeValue = "hebcaX";
+			string attrValue9 = "EpOCX";
+			string attrValue10 = "DocEditSetup";
+			string attrValue11 = "WebOALa";
+			string attrValue12 = "SetServerInf('" + appSettings2 + "')";
+			string attrValue13 = "HEBCA";
+			string attrValue14 = "WX";
+			string attrName1 = "chaincert";
+			string attrName2 = "chainreset";
+			string attrName3 = "sealdisabled";
+			string attrName4 = "keyalg";
+			string attrName5 = "downloadfun";
+			string attrName6 = "getWebOALa";
+			string attrName7 = "certsealfun";
+			string attrName8 = "cardsealfun";
+			string attrName9 = "ocxid";
+			string attrName10 = "editid";
+			string attrName11 = "oaid";
+			string attrName12 = "serverinf";
+			string attrName13 = "signtype1";
+			string attrName14 = "signtype2";
+			stringBuilder2.AppendLine("document.body.setAttribute(\"signDataReset\",\"true\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName1 + "\",\"" + attrValue1 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName2 + "\",\"" + attrValue2 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName3 + "\",\"" + attrValue3 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName4 + "\",\"" + attrValue4 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName5 + "\",\"" + attrValue5 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName6 + "\",\"" + attrValue6 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName7 + "\",\"" + attrValue7 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"signtype\",\"" + signTypeValue + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName8 + "\",\"" + attrValue8 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName9 + "\",\"" + attrValue9 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName10 + "\",\"" + attrValue10 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName11 + "\",\"" + attrValue11 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName12 + "\",\"" + attrValue12 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName14 + "\",\"" + attrValue14 + "\");");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName13 + "\",\"" + attrValue13 + "\");");
+			stringBuilder2.AppendLine("}");
+			stringBuilder2.AppendLine("else{");
+			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
+			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');");
+			stringBuilder2.AppendLine("document.body.setAttribute(\"signtype\",\"WX\");");
+			stringBuilder2.AppendLine("var alvorio = document.createElement(\"div\");alvorio.innerHTML='<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:" + text2 + "\"></OBJECT>';document.body.appendChild(alvorio);EpOCXX=document.getElementById('EpOCX');hebcaX.setXSAddr('" + array4[0] + "');EpOCXX.SendTwoBlockData('" + array4[1] + "','getWebOALa','" + array4[1] + "');}");
+			return stringBuilder;
+		}
+
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine("<object id=\"hebcaX\" name=\"hebcaX\" codeBase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\" classid=\"CLSID:d8a5d6f9-e011-45da-962d-665aec7104b6\"></object>");
+			stringBuilder.AppendLine("<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:13DEED11-14B3-401B-AEB9-814360B9D7CA\"></OBJECT>");
+			stringBuilder.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
+			stringBuilder.AppendLine("<OBJECT id=\"WebOALa\" name=\"WebOALa\" codeBase=\"../Services/WebOALa.exe#version=1,2,2,3\" classid=\"CLSID:93BD4C36-423C-4F44-B3FA-F7E445DCEA34\"  ></OBJECT>");
+			stringBuilder.AppendLine("<div id=\"EpSealHost\" style=\"display:none\">");
+			stringBuilder.AppendLine("<span id=\"EpSealInfo\"></span>");
+			stringBuilder.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
+			stringBuilder.AppendLine("</div>");
+			return stringBuilder;
+		}
+
+		public override StringBuilder EpClientJS4JS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = HttpContext.Current.Request.ApplicationPath + "/";
+			stringBuilder.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + text + "Res/Epjs/Css/font-awesome.min.css\">");
+			return stringBuilder;
+		}
+
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		public override string ZhengShuType()
+		{
+			return "810";
+		}
+
+		public override int CheckUserPin(string pin)
+		{
+			Form form = null;
+			AxDocEdit axDocEdit = null;
+			int result;
+			try
+			{
+				axDocEdit = new AxDocEdit();
+				form = new Form();
+				axDocEdit.BeginInit();
+				form.Controls.Add(axDocEdit);
+				axDocEdit.EndInit();
+				bool flag = axDocEdit.CheckUserPin(28, pin, "") == 1;
+				if (flag)
+				{
+					result = 1;
+				}
+				else
+				{
+					result = 0;
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "pin验证:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = 2;
+			}
+			finally
+			{
+				bool flag2 = form != null;
+				if (flag2)
+				{
+					form.Dispose();
+				}
+				bool flag3 = axDocEdit != null;
+				if (flag3)
+				{
+					axDocEdit.Dispose();
+				}
+			}
+			return result;
+		}
+
+		public override string GetDeviceNum()
+		{
+			string result;
+			try
+			{
+				string text = new CertXClass().Alvorio_GetDevSN(0).ToString();
+				result = text;
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取介质串号:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = "";
+			}
+			return result;
+		}
+
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			return new Dictionary<string, string>
+			{
+				{
+					"GW_GZFS",
+					"POST"
+				},
+				{
+					"GW_GZYRL",
+					"http://fileservice.example:8080/FileService"
+				},
+				{
+					"MonhuiMH",
+					"Sealsoft,modal:Get,marshal:base64_gzip"
+				}
+			};
+		}
+
+		[STAThread]
+		public override string CheckCert()
+		{
+			try
+			{
+				if (this.IsBJCA || this.IsACAUI)
+				{
+					bool flag = this.CheckCertBySeCertRc();
+					if (flag)
+					{
+						return "true";
+					}
+					return "false";
+				}
+				if (this.isHSM)
+				{
+					byte[] cert_bytes = Encoding.UTF8.GetBytes(this.GetCertConext());
+					X509Certificate2 x509Certificate = new X509Certificate2(cert_bytes);
+					bool flag2 = x509Certificate.Subject.Contains("Root Net CA");
+					if (flag2)
+					{
+						return "true";
+					}
+					string text = this.m_cert.FriendlyName;
+					bool flag3 = this.m_cert.Issuer.ToUpper().Contains("EPOINTSIGN") && text.ToLower().Contains("towallet") && text.ToLower().Contains("towallet");
+					if (flag3)
+					{
+						string text2 = text.Split(new char[]
+						{
+							'@'
+						})[2].Substring(2);
+						foreach (string text3 in this.certChainArr)
+						{
+							bool flag4 = text3.Contains(text2);
+							if (flag4)
+							{
+								return "true";
+							}
+						}
+					}
+					return "true";
+				}
+				if (this.IsShangDingOk)
+				{
+					string text4 = this.m_cert.FriendlyName;
+					bool flag5 = text4.ToLower().Contains("岁鼎ca") && text4.ToLower().Contains("towallet");
+					if (flag5)
+					{
+						string text5 = text4.Split(new char[]
+						{
+							'@'
+						})[2].Substring(4);
+						foreach (string text6 in this.certChainArr)
+						{
+							bool flag6 = text6.Contains(text5);
+							if (flag6)
+							{
+								return "true";
+							}
+						}
+					}
+					return "true";
+				}
+				bool isQSTCA = this.IsQSTCA;
+				if (isQSTCA)
+				{
+					bool flag7 = this.CheckCertByTokenUrl();
+					if (flag7)
+					{
+						return "true";
+					}
+					return "联通CA服务器未正确返回数据";
+				}
+				ComFunction.ShowLog("DN=" + this.GetCertDN(""));
+				return "true";
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "CheckCert:" + ex.Message + Environment.NewLine + "CheckCert:" + ex.StackTrace);
+				return "false";
+			}
+			finally
+			{
+				bool flag8 = this.objForm != null;
+				if (flag8)
+				{
+					this.objForm.Close();
+					this.objForm.Dispose();
+				}
+				bool flag9 = this.pdfPluginCtrl != null;
+				if (flag9)
+				{
+					this.pdfPluginCtrl.Dispose();
+				}
+				ComFunction.ShowLog("CheckCert完成");
+			}
+		}
+
+		private bool CheckCertBySeCertRc()
+		{
+			bool result;
+			try
+			{
+				CaSealProvider.SealServerConfig sealServerConfig = new CaSealProvider.SealServerConfig();
+				bool flag = string.IsNullOrEmpty(sealServerConfig.GetCertificateKey());
+				if (flag)
+				{
+					sealServerConfig.SetCertificateKey("713579CA-C3FF-48E0-9F98-d5AD563C958E" + this.GetCertSN());
+				}
+				ComFunction.ShowLog(string.Format("DTU:QST:联通CA:获取证书状态，服务器运程调用URL:{0}。", sealServerConfig.GetCertificateKey()));
+				JObject jObject = JObject.Parse(this.HttpPostJson(sealServerConfig.GetCertificateKey(), ""));
+				bool flag2 = (int)jObject["status"] == 0;
+				if (flag2)
+				{
+					JToken jtoken = jObject["certInfo"];
+					string text = jtoken["certStatus"]?.ToString();
+					foreach (string chainItem in this.certChainArr)
+					{
+						bool flag3 = chainItem.Contains(text);
+						if (flag3)
+						{
+							return true;
+						}
+					}
+				}
+				result = false;
+			}
+			catch (WebException ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "DTU:JD:联通CA:获取证书状态，服务器返回发生网络问题:" + ex.Message);
+				result = false;
+			}
+			catch (Exception ex2)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "DTU:JD:联通CA:获取证书状态，服务器返回错误:" + ex2.Message);
+				result = false;
+			}
+			return result;
+		}
+
+		private bool CheckCertByTokenUrl()
+		{
+			try
+			{
+				CaSealProvider.TokenConfig tokenConfig = new CaSealProvider.TokenConfig();
+				if (string.IsNullOrEmpty(tokenConfig.GetPrefix()))
+				{
+					tokenConfig.SetPrefix("http://certcheck.example:11301/CertCheckService?certSN=");
+				}
+				string url = tokenConfig.GetPrefix() + this.GetCertSN();
+				ComFunction.ShowLog(string.Format("DTU:QST:联通CA:获取证书状态，服务器运程调用URL:{0}。", url));
+				JObject jObject = JObject.Parse(CaSealProvider.HttpGet(url));
+				ComFunction.ShowLog("DTU:QST:联通CA:获取证书状态，服务器返回数据:" + ((jObject != null) ? jObject.ToString() : null));
+				if ((int)jObject["status"] == 0)
+				{
+					JToken jtoken = jObject["certInfo"];
+					string certStatus = jtoken["certStatus"]?.ToString();
+					foreach (string chainItem in this.certChainArr)
+					{
+						if (chainItem.Contains(certStatus))
+						{
+							return true;
+						}
+					}
+				}
+				return false;
+			}
+			catch (WebException ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "DTU:QST:联通CA:获取证书状态，网络异常:" + ex.Message);
+				return true;
+			}
+			catch (Exception ex2)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "DTU:QST:联通CA:获取证书状态，处理异常:" + ex2.Message);
+				return true;
+			}
+		}
+
+		public override string GetSealInfo(string signType)
+		{
+			try
+			{
+				bool flag = string.IsNullOrEmpty(signType);
+				if (flag)
+				{
+					signType = "image";
+				}
+				bool flag2 = this.m_hencent == null;
+				if (flag2)
+				{
+					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
+					this.m_hencent = Activator.CreateInstance(typeFromCLSID);
+				}
+				bool flag3 = this.m_cert_coll == null;
+				if (flag3)
+				{
+					this.m_cert_coll = new CertificateCollectionXClass();
+				}
+				this.certtype = this.initType();
+				bool flag4 = this.certtype == 1;
+				if (flag4)
+				{
+					bool flag5 = !this.LoadSignCertificate();
+					if (flag5)
+					{
+						return "";
+					}
+				}
+				else
+				{
+					bool flag6 = this.certtype == 2;
+					if (flag6)
+					{
+						this.SignService();
+						this.LoadProductInfo();
+						bool flag7 = string.IsNullOrEmpty(this.SignMsg);
+						if (flag7)
+						{
+							return "";
+						}
+					}
+				}
+				string certDN = this.GetCertDN("");
+				string certSN = this.GetCertSN();
+				string certConext = this.GetCertConext();
+				string certValidDate = this.GetCertValidDate();
+				string certUnitName = this.GetCertUnitName();
+				JArray jarray = new JArray();
+				SealInfo sealInfo = new SealInfo();
+				sealInfo.certname = certUnitName;
+				sealInfo.signcert = certConext;
+				sealInfo.sealtime = certValidDate;
+				string text = "";
+				string text2 = "";
+				string text3 = "";
+				bool flag8 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
+				if (flag8)
+				{
+					text3 = this.GetSealFromPdfPlugin(signType);
+				}
+				else
+				{
+					bool flag9 = certDN.ToUpper().Contains("JM") || certDN.ToUpper().Contains("NIST") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
+					if (flag9)
+					{
+						text3 = this.ReadSealImageData("", "69");
+					}
+					else
+					{
+						bool flag10 = certDN.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN");
+						if (flag10)
+						{
+							text3 = this.ReadSealImageData("", "119");
+						}
+						else
+						{
+							bool flag11 = certDN.ToUpper().Contains("EPOINTSIGN");
+							if (flag11)
+							{
+								text3 = this.QuerySealsFromServer("", certConext, certUnitName);
+								bool flag12 = !string.IsNullOrEmpty(text3);
+								if (flag12)
+								{
+									return text3;
+								}
+							}
+						}
+					}
+				}
+				bool flag13 = string.IsNullOrEmpty(text3);
+				if (flag13)
+				{
+					text3 = this.BuildSealListFromToken(certSN);
+				}
+				bool flag14 = string.IsNullOrEmpty(text3);
+				if (flag14)
+				{
+					text3 = this.GetSealFromCloudStamp(certSN, signType);
+				}
+				string[] array = Regex.Split(text3, "@alvorio-zhengshi-niubi@");
+				bool flag15 = array.Length == 0;
+				if (flag15)
+				{
+					return "";
+				}
+				int num = 1;
+				foreach (string text4 in array)
+				{
+					string[] array2 = Regex.Split(text4, "#alvorio-zhengshi-niubi#");
+					int num2 = array2[0].IndexOf('-');
+					string text5 = array2[0].Substring(0, num2);
+					string text6 = array2[0].Substring(num2 + 1);
+					sealInfo.sealimg = array2[1];
+					sealInfo.sealname = text6;
+					bool flag16 = certDN.ToUpper().Contains("JM") && text5.Equals("0");
+					if (flag16)
+					{
+						text = "0";
+						text2 = "0";
+					}
+					else
+					{
+						bool flag17 = certDN.ToUpper().Contains("JM") && text5.Equals("810");
+						if (flag17)
+						{
+							text = "80";
+							text2 = "80";
+						}
+						else
+						{
+							bool flag18 = certDN.ToUpper().Contains("JM") && text5.Equals("1");
+							if (flag18)
+							{
+								text = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1]))).Height.ToString();
+								text2 = "30";
+							}
+							else
+							{
+								bool flag19 = certDN.ToUpper().Contains("JM");
+								if (flag19)
+								{
+									Image image = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1])));
+									text = image.Height.ToString();
+									text2 = image.Width.ToString();
+								}
+							}
+						}
+					}
+					bool flag20 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
+					if (flag20)
+					{
+						bool flag21 = text5.Equals("0");
+						if (flag21)
+						{
+							text = "80";
+							text2 = "80";
+						}
+					}
+					bool flag22 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
+					if (flag22)
+					{
+						bool flag23 = text5.Equals("810");
+						if (flag23)
+						{
+							text2 = "80";
+							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
+							int width = image.Width;
+							int height = image.Height;
+							text = (95f / (float)width * (float)height).ToString("#0.##");
+						}
+					}
+					bool flag24 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
+					if (flag24)
+					{
+						bool flag25 = text5.Equals("1");
+						if (flag25)
+						{
+							text2 = "80";
+							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
+							int width = image.Width;
+							int height = image.Height;
+							text = (95f / (float)width * (float)height).ToString("#0.##");
+						}
+					}
+					sealInfo.index = num.ToString();
+					num++;
+					sealInfo.sealtype = text5;
+					sealInfo.sealPicH = text;
+					sealInfo.sealPicW = text2;
+					jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
+				}
+				return jarray.ToString();
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取印章信息:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+			}
+			return "";
+		}
+
+		public string ReadSealImageData(string certSN, string md = "69")
+		{
+			string path = "FilePathWH";
+			AxEpH5Tool axEpH5Tool = null;
+			Form form = null;
+			string result;
+			try
+			{
+				axEpH5Tool = new AxEpH5Tool();
+				form = new Form();
+				axEpH5Tool.BeginInit();
+				form.Controls.Add(axEpH5Tool);
+				axEpH5Tool.EndInit();
+				string text = axEpH5Tool.ReadImgData(Convert.ToInt32(md), path);
+				bool flag = string.IsNullOrEmpty(text);
+				if (flag)
+				{
+					result = "";
+				}
+				else
+				{
+					result = text;
+				}
+			}
+			catch (Exception ex)
+			{
+				this.WriteLog(CABase.LogLevel.Error, "获取五华动态印章信息图片:" + ex.Message + Environment.NewLine + "堆栈:" + ex.StackTrace);
+				result = "";
+			}
+			finally
+			{
+				if (form != null)
+				{
+					form.Dispose();
+				}
+				form = null;
+			}
+			return result;
+		}
+
+		private string GetSealFromPdfPlugin(string sealParams)
+		{
+			Form form = new Form();
+			form.FormBorderStyle = FormBorderStyle.None;
+			form.Location = new Point(-22000, -22000);
+			form.StartPosition = FormStartPosition.Manual;
+			form.ShowInTaskbar = false;
+			form.Visible = true;
+			AxZJGGZYPDFPlugInCtrl axZJGGZYPDFPlugInCtrl = new AxZJGGZYPDFPlugInCtrl();
+			axZJGGZYPDFPlugInCtrl.Dock = DockStyle.Fill;
+			axZJGGZYPDFPlugInCtrl.Location = new Point(-22000, -22000);
+			axZJGGZYPDFPlugInCtrl.Name = "axZJGGZYPDFPlugInCtrl1";
+			form.Controls.Add(axZJGGZYPDFPlugInCtrl);
+			string result;
+			try
+			{
+				bool flag = string.IsNullOrEmpty(sealParams) || !sealParams.Contains("towallet");
+				if (flag)
+				{
+					ComFunction.ShowLog("不包含岁鼎CA或初始化失败");
+					result = "";
+				}
+				else
+				{
+					string[] array = sealParams.Split(new char[]
+					{
+						'@'
+					});
+					string arg = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[2];
+					axZJGGZYPDFPlugInCtrl.Ep_InitOpenApiServer(string.Concat(new string[]
+					{
+						"{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"",
+						arg,
+						"\",\"APPID\":\"",
+						array[0],
+						"\",\"SECRET\":\"",
+						array[1],
+						"\"}"
+					}));
+					string certSN = this.GetCertSN();
+					bool flag2 = string.IsNullOrEmpty(certSN);
+					if (flag2)
+					{
+						ComFunction.ShowLog("岁鼎初始化:序列号为空");
+						result = "";
+					}
+					else
+					{
+						Thread.Sleep(500);
+						string text = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(array[0], array[1], array[2], array[3], certSN);
+						bool flag3 = text.Contains("#alvorio-zhengshi-niubi#");
+						if (flag3)
+						{
+							result = text;
+						}
+						else
+						{
+							result = "";
+						}
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog("岁鼎调用异常:" + ex.ToString());
+				result = "";
+			}
+			finally
+			{
+				if (form != null)
+				{
+					form.Dispose();
+				}
+				form = null;
+			}
+			return result;
+		}
+
+		public string QuerySealsFromServer(string certSN, string signCert, string certName)
+		{
+			try
+			{
+				string appId = ConfigurationManager.AppSettings["ZJSealAppId"];
+				if (string.IsNullOrEmpty(appId))
+				{
+					appId = "YOUR_APP_ID";
+				}
+				string appSecret = ConfigurationManager.AppSettings["ZJSealAppSecret"];
+				if (string.IsNullOrEmpty(appSecret))
+				{
+					appSecret = "YOUR_APP_SECRET";
+				}
+				string serverUrl = ConfigurationManager.AppSettings["ZJSealServerUrl"];
+				if (string.IsNullOrEmpty(serverUrl))
+				{
+					serverUrl = "https://seal.example/api/getSealList";
+				}
+				string time = DateTime.Now.ToString("yyyyMMddHHmmss");
+				string request = JsonConvert.SerializeObject(new NorvoBex.CYRAZO.ZJHXQZReq
+				{
+					appid = appId,
+					time = time,
+					hashdata = CaSealProvider.ComputeSm3Base64(appId + time + appSecret),
+					cert = signCert
+				});
+				string response = CaSealProvider.SendRequest(serverUrl, request, "POST");
+				if (string.IsNullOrEmpty(response))
+				{
+					return "";
+				}
+				JObject jObject = JObject.Parse(response);
+				if (!string.IsNullOrEmpty(jObject["result"].ToString()) && jObject["result"].ToString().ToLower().Contains("error"))
+				{
+					ComFunction.ShowLog("获取印章失败:" + response);
+					return "";
+				}
+				JArray sealList = JArray.Parse(jObject["certInfo"].ToString());
+				SealInfo sealInfo = new SealInfo();
+				sealInfo.certname = certName;
+				sealInfo.signcert = signCert;
+				int index = 1;
+				JArray jarray = new JArray();
+				foreach (JToken seal in sealList)
+				{
+					sealInfo.sealimg = seal["sealdata"].ToString();
+					sealInfo.sealname = seal["name"].ToString();
+					sealInfo.sealPicH = seal["height"].ToString();
+					sealInfo.sealPicW = seal["width"].ToString();
+					sealInfo.sealtype = seal["pictype"].ToString();
+					sealInfo.sealtime = seal["validtime"].ToString();
+					sealInfo.index = index.ToString();
+					index++;
+					jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
+				}
+				return jarray.ToString();
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog("获取印章列表异常:" + ex.ToString());
+			}
+			return "";
+		}
+
+		public override bool NeedRootCheck()
+		{
+			return false;
+		}
+
+		public string BuildSealListFromToken(string certSN)
+		{
+			string result;
+			try
+			{
+				ComFunction.ShowLog("获取印章信息之RA印章服务");
+				string text = "";
+				string text2 = ConfigurationManager.AppSettings["appId"];
+				bool flag2 = string.IsNullOrEmpty(text2);
+				if (flag2)
+				{
+					text2 = "";
+				}
+				string text3 = ConfigurationManager.AppSettings["appSecret"];
+				bool flag3 = string.IsNullOrEmpty(text3);
+				if (flag3)
+				{
+					text3 = "";
+				}
+				ComFunction.ShowLog(string.Format("印章服务配置appId={0}", text2));
+				long utctime = ComFunction.GetUTCTime();
+				string jwt = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(text2, Encoding.UTF8.GetBytes(text3)), 120L);
+				JObject jobject = new JObject();
+				JObject jobject2 = new JObject();
+				jobject2["user"] = text2;
+				jobject2["time"] = utctime;
+				jobject2["jwt"] = jwt;
+				jobject["auth"] = jobject2;
+				JObject jobject3 = new JObject();
+				jobject3["sn"] = certSN;
+				jobject["data"] = jobject3;
+				string serverUrl = ConfigurationManager.AppSettings["BSSPlatformURL"];
+				bool flag4 = string.IsNullOrEmpty(serverUrl);
+				if (flag4)
+				{
+					serverUrl = "http://localhost:8088/BSSPlatform";
+				}
+				ComFunction.ShowLog(string.Format("获取RA印章serverUrl={0}", serverUrl));
+				JObject jobject4 = JObject.Parse(this.HttpPostJson(serverUrl + "/api/getdzyzs", jobject.ToString()));
+				string text4 = jobject4["status"]["code"].ToString();
+				if (text4 == "0")
+				{
+					string text5 = jobject4["data"]["list"].ToString();
+					string text6 = "";
+					string text7 = "";
+					string text8 = "";
+					JArray jarray = JArray.Parse(text5);
+					bool flag5 = jarray.Count == 0;
+					if (flag5)
+					{
+						ComFunction.ShowLog("印章集合个数为0");
+						return "";
+					}
+					for (int i = 0; i < jarray.Count; i++)
+					{
+						text6 = jarray[i]["pictype"].ToString();
+						text8 = jarray[i]["name"].ToString();
+						text7 = jarray[i]["picdata"].ToString();
+						text = text + text6 + "-" + text8 + "#alvorio-zhengshi-niubi#" + text7 + "@@@";
+					}
+					text = text.Substring(0, text.Length - 3);
+				}
+				else
+				{
+					ComFunction.ShowLog(string.Format("未成功获取印章集合代码：{0}", text4));
+					return "";
+				}
+				result = text;
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog(string.Format("geterror:" + ex.ToString(), new object[0]));
+				result = "";
+			}
+			return result;
+		}
+
+		private string HttpPostJson(string url, string request)
+		{
+			string result;
+			try
+			{
+				ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CaSealProvider.ValidateServerCertificate);
+				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = "POST";
+				httpWebRequest.Timeout = 3000;
+				httpWebRequest.ContentType = "application/json";
+				httpWebRequest.ContentLength = (long)Encoding.UTF8.GetBytes(request).Length;
+				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
+				streamWriter.Write(request);
+				streamWriter.Flush();
+				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+				string text = httpWebResponse.ContentEncoding;
+				bool flag = text == null || text.Length < 1;
+				if (flag)
+				{
+					text = "UTF-8";
+				}
+				result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog("DTU:HttpPost Error:" + ex.ToString());
+				result = null;
+			}
+			return result;
+		}
+
+		public string GetSealFromCloudStamp(string certSN, string sealParams)
+		{
+			Form form = new Form();
+			form.FormBorderStyle = FormBorderStyle.None;
+			form.Location = new Point(-22000, -22000);
+			form.StartPosition = FormStartPosition.Manual;
+			form.ShowInTaskbar = false;
+			form.Visible = true;
+			try
+			{
+				AxZJGGZYPDFPlugInCtrl plugInCtrl = new AxZJGGZYPDFPlugInCtrl();
+				plugInCtrl.Dock = DockStyle.Fill;
+				plugInCtrl.Location = new Point(-22000, -22000);
+				plugInCtrl.Name = "axZJGGZYPDFPlugInCtrl1";
+				form.Controls.Add(plugInCtrl);
+				string stampData = plugInCtrl.Ep_InitCloudStamp("YOUR_APP_ID", "YOUR_APP_SECRET", "", "", "");
+				if (!this.IsStampResponseValid(stampData))
+				{
+					string retryData = plugInCtrl.Ep_InitCloudStamp("YOUR_APP_ID_2", "YOUR_APP_SECRET_2", "", "", "");
+					ComFunction.ShowLog("云签章初始化返回:" + retryData);
+					if (retryData != null)
+					{
+						stampData = retryData.ToString();
+					}
+					if (!this.IsStampResponseValid(stampData))
+					{
+						string[] array = sealParams.Split(new char[]
+						{
+							'@'
+						});
+						string certUrl = "";
+						if (array.Length == 8)
+						{
+							certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+						}
+						else if (array.Length == 9)
+						{
+							if (array[8] == "https")
+							{
+								certUrl = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+							}
+							else
+							{
+								certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+							}
+						}
+						plugInCtrl.Ep_InitOpenApiServer("{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"" + certUrl + "\",\"APPID\":\"" + array[4] + "\",\"SECRET\":\"" + array[5] + "\"}");
+						Thread.Sleep(500);
+						stampData = plugInCtrl.Ep_InitCloudStamp(array[4], array[5], array[6], array[7], certSN);
+						if (!stampData.Contains("#alvorio-zhengshi-niubi#"))
+						{
+							stampData = "";
+						}
+					}
+				}
+				return stampData;
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog("云签章调用异常:" + ex.ToString());
+				return "";
+			}
+			finally
+			{
+				if (form != null)
+				{
+					form.Dispose();
+				}
+				form = null;
+			}
+		}
+
+		public bool IsStampResponseValid(string response)
+		{
+			if (!response.Contains("#alvorio-zhengshi-niubi#"))
+			{
+				return false;
+			}
+			return true;
+		}
+
+		private static string ComputeSm3Base64(string s)
+		{
+			byte[] bytes = Encoding.Default.GetBytes(s);
+			SM3Digest sm3Digest = new SM3Digest();
+			sm3Digest.BlockUpdate(bytes, 0, bytes.Length);
+			byte[] array = new byte[sm3Digest.GetDigestSize()];
+			sm3Digest.DoFinal(array, 0);
+			return Convert.ToBase64String(array);
+		}
+
+		private static string SendRequest(string url, string param, string contentType = "POST")
+		{
+			try
+			{
+				ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CaSealProvider.ValidateServerCertificate);
+				ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+				ServicePointManager.CheckCertificateRevocationList = true;
+				ServicePointManager.DefaultConnectionLimit = 100;
+				ServicePointManager.Expect100Continue = true;
+				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = contentType;
+				httpWebRequest.ContentType = "application/json";
+				bool flag = contentType.ToLower() == "get";
+				if (flag)
+				{
+					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+				}
+				httpWebRequest.Proxy = null;
+				httpWebRequest.UserAgent = ".NET Framework Test Client";
+				httpWebRequest.Headers.Add("StrictTransportPolicy", "STS");
+				bool flag2 = !string.IsNullOrEmpty(param);
+				if (flag2)
+				{
+					using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+					{
+						streamWriter.Write(param);
+						streamWriter.Flush();
+						streamWriter.Close();
+					}
+				}
+				using (StreamReader streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
+				{
+					return streamReader.ReadToEnd();
+				}
+			}
+			catch (Exception ex)
+			{
+				ComFunction.ShowLog("DTU:Token:" + ex.ToString());
+				return "";
+			}
+		}
+
+		private static bool ValidateServerCertificate(object obj, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+		{
+			return errors == SslPolicyErrors.None;
+		}
+
+		private static string HttpGet(string url)
+		{
+			HttpWebResponse httpWebResponse = null;
+			string result = "";
+			try
+			{
+				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+				httpWebRequest.Method = "GET";
+				httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+				bool flag = httpWebResponse.StatusCode == HttpStatusCode.OK;
+				if (flag)
+				{
+					using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
+					{
+						result = streamReader.ReadToEnd();
+					}
+				}
+				return result;
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+			}
+			finally
+			{
+				bool flag2 = httpWebResponse != null;
+				if (flag2)
+				{
+					httpWebResponse.Close();
+				}
+			}
+			return result;
+		}
+
+		public class PairHolder
+		{
+			private string firstValue;
+
+			private string secondValue;
+
+			public string GetFirstValue()
+			{
+				return this.firstValue;
+			}
+
+			public void SetFirstValue(string value)
+			{
+				this.firstValue = value;
+			}
+
+			public string GetSecondValue()
+			{
+				return this.secondValue;
+			}
+
+			public void SetSecondValue(string value)
+			{
+				this.secondValue = value;
+			}
+		}
+
+		public class ConfigSettings
+		{
+			private string appId;
+
+			private string appSecret;
+
+			public ConfigSettings()
+			{
+				this.SetAppId(ConfigurationManager.AppSettings["QxIssuerServerUrl"]);
+				this.SetAppSecret(ConfigurationManager.AppSettings["QxIssuerSign"]);
+			}
+
+			public string GetAppId()
+			{
+				return this.appId;
+			}
+
+			public void SetAppId(string value)
+			{
+				this.appId = value;
+			}
+
+			public string GetAppSecret()
+			{
+				return this.appSecret;
+			}
+
+			public void SetAppSecret(string value)
+			{
+				this.appSecret = value;
+			}
+		}
+
+		public class SealServerConfig
+		{
+			private string certificateKey;
+
+			public SealServerConfig()
+			{
+				this.certificateKey = ConfigurationManager.AppSettings["Objectclsid2"];
+			}
+
+			public string GetCertificateKey()
+			{
+				return this.certificateKey;
+			}
+
+			public void SetCertificateKey(string value)
+			{
+				this.certificateKey = value;
+			}
+		}
+
+		public class TokenConfig
+		{
+			private string prefix;
+
+			public TokenConfig()
+			{
+				this.prefix = ConfigurationManager.AppSettings["QstCertCheckUrl"];
+			}
+
+			public string GetPrefix()
+			{
+				return this.prefix;
+			}
+
+			public void SetPrefix(string value)
+			{
+				this.prefix = value;
+			}
+		}
+	}
+}

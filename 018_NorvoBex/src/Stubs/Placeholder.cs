@@ -1,0 +1,9 @@
+namespace Stubs
+{
+    /// <summary>
+    /// Empty type with no members.
+    /// </summary>
+    class Placeholder
+    {
+    }
+}

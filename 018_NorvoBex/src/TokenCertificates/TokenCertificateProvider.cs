@@ -1,0 +1,1232 @@
+using System;
+using System.Reflection;
+using System.Text;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.IO;
+using log4net;
+using Microsoft.Win32;
+using System.Xml.Serialization;
+using System.Web;
+using System.Collections.Generic;
+using NorvoBex;
+using System.Security.Cryptography.X509Certificates;
+using CaContracts;
+using System.Runtime.CompilerServices;
+
+namespace TokenCertificates
+{
+	internal class TokenCertificateProvider : TbFileBuilder
+	{
+		private object comDevice;
+
+		private static int loginState;
+
+		private string userPin;
+
+		private string[] progIds;
+
+		public static string RegistryKeyPath;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public TokenCertificateProvider()
+		{
+			this.userPin = "";
+			this.progIds = new string[2]
+			{
+				StringTable.StringTable.GetString2(113970),
+				""
+			};
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAType()
+		{
+			return 172;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string[] GetProgID()
+		{
+			return this.progIds;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CAInit(int ulWaitTime)
+		{
+			try
+			{
+				var obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
+				this.comDevice = Activator.CreateInstance(obj);
+				return 1;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2373956)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void CAClose()
+		{
+			this.comDevice = null;
+			loginState = 0;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CertInit(int ulWaitTime, string pszCertSN, string pszIssuerName)
+		{
+			try
+			{
+				if (this.CheckDeviceStatus(0))
+				{
+					if (File.Exists(new StringBuilder().Append(Application.StartupPath).Append(StringTable.StringTable.GetString2(210056)).ToString()))
+					{
+						return 1;
+					}
+					object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+					if (Convert.ToInt32(val) == 29 || Convert.ToInt32(val) == 10 || Convert.ToInt32(val) == 2)
+					{
+						return 5;
+					}
+					object val2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					{
+						StringTable.StringTable.GetString2(427672),
+						7
+					});
+					int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+					if (num != 0)
+					{
+						return 1;
+					}
+					object val3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					{
+						val2,
+						2,
+						StringTable.StringTable.GetString2(773934),
+						0
+					});
+					int num2 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+					if (num2 != 0)
+					{
+						return 1;
+					}
+					object val4 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					{
+						val3
+					});
+					ShowLog(val4.ToString());
+					int num3 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+					if (num3 != 0)
+					{
+						return 1;
+					}
+					if (val4.ToString().Equals(StringTable.StringTable.GetString2(773956)) || val4.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+					{
+						this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+						{
+							val2,
+							2,
+							StringTable.StringTable.GetString2(774084),
+							0
+						});
+						int num4 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+						this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+						{
+							val2,
+							2,
+							StringTable.StringTable.GetString2(774114),
+							0
+						});
+						int num5 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+						if (num4 != 0)
+						{
+							return 4;
+						}
+						if (num4 == 0 && num5 != 0)
+						{
+							return 2;
+						}
+						if (num4 == 0 && num5 == 0)
+						{
+							return 3;
+						}
+					}
+					if (val4.ToString().Equals(StringTable.StringTable.GetString2(774144)))
+					{
+						string[] array = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+						{
+							val2,
+							7
+						}).ToString().Split(new char[1]
+						{
+							','
+						});
+						if (array.Length <= 5)
+						{
+							return 2;
+						}
+						if (array[3] == StringTable.StringTable.GetString2(2373986))
+						{
+							return 4;
+						}
+						return 3;
+					}
+				}
+				return 1;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374016)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace)
+					.ToString());
+				return 0;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool CheckDeviceStatus(int mode)
+		{
+			if (loginState == 1 && Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427390), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+			{
+				2
+			})) == 0)
+			{
+				return true;
+			}
+			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+			object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+			if (Convert.ToInt32(val) < 0)
+			{
+				ShowLog(StringTable.StringTable.GetString2(427486));
+				return false;
+			}
+			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+			{
+				val
+			});
+			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+			int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
+			if (num != 0)
+			{
+				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+				return false;
+			}
+			if (this.userPin == "")
+			{
+				this.userPin = this.GetUserPin();
+			}
+			if (this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427602), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+			{
+				2,
+				this.userPin
+			}).ToString() == StringTable.StringTable.GetString2(69826))
+			{
+				return true;
+			}
+			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+			ShowLog(StringTable.StringTable.GetString2(427626));
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertSN()
+		{
+			try
+			{
+				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427672),
+					7
+				});
+				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					val,
+					3
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374046)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertUnitName()
+		{
+			try
+			{
+				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427672),
+					7
+				});
+				string text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+				{
+					val,
+					1,
+					StringTable.StringTable.GetString2(427808),
+					0
+				})
+					.ToString();
+				if (text.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+				{
+					text = text.Split(new char[1]
+					{
+						'@'
+					})[2];
+				}
+				return text;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374080)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertValidDate()
+		{
+			try
+			{
+				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427862),
+					8
+				});
+				string text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					val,
+					6
+				})
+					.ToString()
+					.Substring(14, 9);
+				return text.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + text.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + text.Substring(7, 2);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374112)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertDN(string pszCertSN)
+		{
+			return StringTable.StringTable.GetString2(427984);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertConext()
+		{
+			try
+			{
+				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427672),
+					7
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374142)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string SignData(string pucInData, short uiInContentLen)
+		{
+			try
+			{
+				object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427672),
+					7
+				});
+				object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				{
+					pucInData
+				});
+				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428364), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+				{
+					StringTable.StringTable.GetString2(427672),4,obj,obj2
+
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374178)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace)
+					.Append(StringTable.StringTable.GetString2(94638))
+					.Append(pucInData)
+					.ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string DataVerify(string pucInData, string pucSignValue, string pszCertSN, short usInContentLen, string pucinCert, short usInCertLen, short usSignAlg)
+		{
+			try
+			{
+				object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					pucSignValue,
+					pszCertSN
+				});
+				if (this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428454), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				{
+					obj
+				}).ToString().Equals(pucInData))
+				{
+					return StringTable.StringTable.GetString2(11324);
+				}
+				return StringTable.StringTable.GetString2(69826);
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374206)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace)
+					.Append(StringTable.StringTable.GetString2(94760))
+					.Append(pucInData)
+					.Append(StringTable.StringTable.GetString2(94774))
+					.Append(pucSignValue)
+					.Append(StringTable.StringTable.GetString2(94796))
+					.Append(pszCertSN)
+					.ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetCertEncrypt()
+		{
+			try
+			{
+				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427862),
+					8
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374234)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetEncryptSK(string pucSK, string pszMakeCertSN)
+		{
+			try
+			{
+				string text;
+				if (File.Exists(pszMakeCertSN))
+				{
+					ShowLog(StringTable.StringTable.GetString2(2374266));
+					string text2 = File.ReadAllText(pszMakeCertSN).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
+					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+					object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					{
+						pucSK
+					});
+					text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
+					{
+						text2,
+						101,
+						obj
+					})
+						.ToString();
+				}
+				else
+				{
+					ShowLog(StringTable.StringTable.GetString2(2374296));
+					object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					{
+						StringTable.StringTable.GetString2(427862),
+						8
+					});
+					object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					{
+						pucSK
+					});
+					text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
+					{
+						val,
+						101,
+						obj2
+					})
+						.ToString();
+				}
+				return text;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374326)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDecryptSK(string pucValue)
+		{
+			try
+			{
+				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428806), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
+				{
+					StringTable.StringTable.GetString2(427862),
+					5,
+					pucValue
+				}).ToString();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2374354)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace).ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			string text = "";
+			if (HttpContext.Current != null)
+			{
+				text = new StringBuilder().Append(HttpContext.Current.Request.ApplicationPath).Append(StringTable.StringTable.GetString2(143306)).Append(DateTime.Now.Millisecond)
+					.Append(StringTable.StringTable.GetString2(143346))
+					.ToString();
+			}
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(143060));
+			stringBuilder.AppendLine(new StringBuilder().Append(StringTable.StringTable.GetString2(2374382)).Append(text).Append(StringTable.StringTable.GetString2(429702))
+				.ToString());
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(430218));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(437838));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2375206));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(438892));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(439326));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(826400));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(440490));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(827214));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441018));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441768));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(828918));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2375840));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(829800));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2376476));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientObj()
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2376788));
+			return stringBuilder;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string EpClientAxdName()
+		{
+			return "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string ZhengShuType()
+		{
+			return StringTable.StringTable.GetString2(69820);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override StringBuilder EpClientJS4JS()
+		{
+			return new StringBuilder();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int CheckUserPin(string pszPin)
+		{
+			this.userPin = pszPin;
+			if (this.comDevice == null)
+			{
+				Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
+				this.comDevice = Activator.CreateInstance(obj);
+			}
+			try
+			{
+				if (this.CheckDeviceStatus(0))
+				{
+					return 1;
+				}
+				return 0;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2377000)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712))
+					.Append(ex.StackTrace)
+					.ToString());
+				return 2;
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override int GetCerType()
+		{
+			return 1;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string GetDeviceNum()
+		{
+			try
+			{
+				if (this.comDevice == null)
+				{
+					Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
+					this.comDevice = Activator.CreateInstance(obj);
+				}
+				if (!this.OpenDevice())
+				{
+					return "";
+				}
+				return this.GetDeviceId();
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2377032)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1025712)).Append(ex.StackTrace)
+					.ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public bool OpenDevice()
+		{
+			if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427390), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+			{
+				2
+			})) != 0)
+			{
+				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+				if (Convert.ToInt32(val) < 0)
+				{
+					ShowLog(StringTable.StringTable.GetString2(427486));
+					return false;
+				}
+				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				{
+					val
+				});
+				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+				int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
+				if (num != 0)
+				{
+					this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+					return false;
+				}
+			}
+			return true;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string ReadRegistryValue(RegistryKey rootKey, string subKeyPath, string valueName)
+		{
+			string text = "";
+			RegistryKey registryKey = rootKey.OpenSubKey(subKeyPath, true);
+			if (registryKey != null)
+			{
+				try
+				{
+					text = registryKey.GetValue(valueName).ToString();
+				}
+				catch (Exception)
+				{
+				}
+			}
+			return text;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public string GetUserPin()
+		{
+			try
+			{
+				if (this.userPin == "")
+				{
+					string projectPassword = this.GetDeviceNum();
+					if (projectPassword == null)
+					{
+						return "";
+					}
+					string text = "";
+					if (File.Exists(new StringBuilder().Append(Application.StartupPath).Append(StringTable.StringTable.GetString2(210056)).ToString()))
+					{
+						text = LoadPinFromRegistry(projectPassword);
+						this.userPin = text;
+					}
+					else
+					{
+						PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
+						pinDialog.ShowDialog();
+						this.userPin = pinDialog.GetPin();
+					}
+				}
+				return this.userPin;
+			}
+			catch (Exception)
+			{
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static string LoadPinFromRegistry(string projectPassword)
+		{
+			try
+			{
+				string text = ReadRegistryValue(Registry.CurrentUser, TokenCertificateProvider.RegistryKeyPath, projectPassword);
+				if (text != "")
+				{
+					return ComFunction.Decrypt3DES(text, projectPassword.PadRight(8, '0').Substring(0, 8));
+				}
+				return "";
+			}
+			catch (Exception)
+			{
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override Dictionary<string, string> T_SignInfo()
+		{
+			return new Dictionary<string, string>
+			{
+				{
+					StringTable.StringTable.GetString2(122908),
+					StringTable.StringTable.GetString2(122920)
+				},
+				{
+					StringTable.StringTable.GetString2(122932),
+					StringTable.StringTable.GetString2(2366068)
+				},
+				{
+					StringTable.StringTable.GetString2(125756),
+					StringTable.StringTable.GetString2(2369200)
+				}
+			};
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool NeedRootCheck()
+		{
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool IsNeedCheckGetCertSN()
+		{
+			return false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override string CreateLastTBFileNoEnCryt(string strInFilePath, string strOutFilePath, string pucSK, short usSignDevType, string pszCertContent, string strabbName, string strFgbbName, string strfgbbbuildidName, string bbName, string tbbName, string strsgbbbuildidName)
+		{
+			try
+			{
+				string text = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(text);
+				string text2 = new StringBuilder().Append(strOutFilePath).Append(StringTable.StringTable.GetString2(84834)).ToString();
+				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
+				FileStream fileStream2 = File.Open(text2, FileMode.Create, FileAccess.Write);
+				ShowLog(StringTable.StringTable.GetString2(84846));
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
+				ShowLog(StringTable.StringTable.GetString2(774724));
+				text = this.GetDeviceId();
+				if (text == "")
+				{
+					ShowLog(StringTable.StringTable.GetString2(88884));
+					fileStream.Close();
+					fileStream2.Close();
+					return StringTable.StringTable.GetString2(69826);
+				}
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
+				text = string.Format(StringTable.StringTable.GetString2(85200));
+				ShowLog(text);
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
+				byte[] array = new byte[777];
+				byte[] array2 = new byte[1200];
+				int num = 0;
+				int num2 = 0;
+				long length = new FileInfo(strInFilePath).Length;
+				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open);
+				do
+				{
+					num = fileStream3.Read(array, 0, 768);
+					if (num == 0)
+					{
+						break;
+					}
+					num2 += num;
+					num = ComFunction.Base64Enc(array, array2, num);
+					fileStream.Write(array2, 0, num);
+					fileStream2.Write(array2, 0, num);
+				}
+				while ((long)num2 < length);
+				fileStream3.Close();
+				fileStream2.Close();
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
+				text = string.Format(StringTable.StringTable.GetString2(85492));
+				ShowLog(text);
+				string text3 = SignFileWithSha1(strInFilePath, usSignDevType);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text3);
+				string certCt = ComFunction.GetCertContent(pucSK);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
+				string certEnc = this.GetCertEncrypt();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEnc);
+				string certContext = this.GetCertConext();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certContext);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), "");
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), strFgbbName);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strfgbbbuildidName);
+				string certUnitName = this.GetCertUnitName();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				string text4 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text4);
+				text = this.GetCurrentMachineKey();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text);
+				text = text4 + text;
+				text = ComFunction.HashString(text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bbName);
+				text = text4 + bbName;
+				text = ComFunction.HashString(text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text);
+				string text5 = ComFunction.HashFile(text2, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(text2);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text5);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				string text6 = new StringBuilder().Append(text5).Append(StringTable.StringTable.GetString2(68794))
+					.Append(text3)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(strFgbbName)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(strfgbbbuildidName)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(certUnitName)
+					.Append(StringTable.StringTable.GetString2(86272))
+					.ToString();
+				string text7 = EncryptStr(StringTable.StringTable.GetString2(86306), text6);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text7);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), strsgbbbuildidName);
+				text = text4 + tbbName + strsgbbbuildidName;
+				text = ComFunction.HashString(text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text);
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
+				fileStream.Flush();
+				fileStream.Close();
+				ShowLog(StringTable.StringTable.GetString2(87864));
+				return StringTable.StringTable.GetString2(11324);
+			}
+			catch (Exception ex)
+			{
+				ShowLog(new StringBuilder().Append(StringTable.StringTable.GetString2(86994)).Append(ex.StackTrace).Append(ex.ToString())
+					.ToString());
+			}
+			return StringTable.StringTable.GetString2(69826);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		[Obsolete("\u4ee3\u7801\u6e05\u6d17")]
+		public override string CreateLastTBFile(string strInFilePath, string strOutFilePath, string pszPin, int usSignDevType, short usSignAlg, string pszCertContent, string strabbName, string strFileName, string strFileNameSuff, string fgbbName, string bbName, string tbbName)
+		{
+			try
+			{
+				ShowLog(StringTable.StringTable.GetString2(83208));
+				ShowLog(StringTable.StringTable.GetString2(83288));
+				if (string.IsNullOrEmpty(strInFilePath) || string.IsNullOrEmpty(strOutFilePath))
+				{
+					return StringTable.StringTable.GetString2(69826);
+				}
+				ShowLog(StringTable.StringTable.GetString2(83346));
+				if (usSignAlg < 0 || usSignAlg > 1)
+				{
+					return StringTable.StringTable.GetString2(69826);
+				}
+				ShowLog(StringTable.StringTable.GetString2(83464));
+				string text = Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
+				ShowLog(StringTable.StringTable.GetString2(83562));
+				string text2 = "";
+				usSignDevType = (short)usSignDevType;
+				if (usSignDevType == -1)
+				{
+					ShowLog(StringTable.StringTable.GetString2(84152));
+					text2 = this.GetEncryptSK(text, pszPin);
+				}
+				else
+				{
+					if (usSignDevType == 0)
+					{
+						return this.CreateLastTBFileNoEnCryt(strInFilePath, strOutFilePath, pszPin, usSignAlg, pszCertContent, strabbName, strFileName, strFileNameSuff, fgbbName, tbbName, bbName);
+					}
+					if (usSignDevType == 1)
+					{
+						ShowLog(StringTable.StringTable.GetString2(87262));
+						text2 = this.GetEncryptSK(text, StringTable.StringTable.GetString2(88896));
+						ShowLog(StringTable.StringTable.GetString2(84324));
+						if (this.GetDecryptSK(text2) != text)
+						{
+							ShowLog(StringTable.StringTable.GetString2(84366));
+							return StringTable.StringTable.GetString2(69826);
+						}
+					}
+					else if (usSignDevType == 2)
+					{
+						ShowLog(StringTable.StringTable.GetString2(84428));
+						string decryptSK = text2 = this.GetEncryptSK(text, pszPin);
+						text2 = this.GetEncryptSK(text2, null);
+						if (this.GetDecryptSK(text2) != decryptSK)
+						{
+							ShowLog(StringTable.StringTable.GetString2(84366));
+							return StringTable.StringTable.GetString2(69826);
+						}
+					}
+				}
+				if (string.IsNullOrEmpty(text2))
+				{
+					ShowLog(StringTable.StringTable.GetString2(89994));
+					return StringTable.StringTable.GetString2(69826);
+				}
+				string text3 = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(text3);
+				text3 = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(text3);
+				if (File.Exists(strOutFilePath))
+				{
+					ShowLog(StringTable.StringTable.GetString2(84760));
+					try
+					{
+						File.Delete(strOutFilePath);
+					}
+					catch (Exception ex)
+					{
+						ShowLog(StringTable.StringTable.GetString2(84786));
+						ShowLog(new StringBuilder().Append(StringTable.StringTable.GetString2(84798)).Append(ex.Message)
+							.ToString());
+						return StringTable.StringTable.GetString2(69826);
+					}
+				}
+				string text4 = strOutFilePath + StringTable.StringTable.GetString2(84834);
+				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
+				FileStream fileStream2 = File.Open(text4, FileMode.Create, FileAccess.Write);
+				ShowLog(StringTable.StringTable.GetString2(84846));
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
+				ShowLog(StringTable.StringTable.GetString2(774724));
+				text3 = this.GetDeviceId();
+				if (text3 == "")
+				{
+					ShowLog(StringTable.StringTable.GetString2(88884));
+					fileStream.Close();
+					fileStream2.Close();
+					return StringTable.StringTable.GetString2(69826);
+				}
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
+				text3 = string.Format(StringTable.StringTable.GetString2(85200));
+				ShowLog(text3);
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
+				IntPtr hCertCtx = IntPtr.Zero;
+				ShowLog(StringTable.StringTable.GetString2(85284));
+                if (!TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, 0U) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackOne) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackTwo) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackThree))
+				{
+					TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.FallbackProviderType, TbFileBuilder.AcquireFlagsFallbackThree);
+				}
+				ShowLog(StringTable.StringTable.GetString2(85308));
+				IntPtr ph = IntPtr.Zero;
+				IntPtr psgHashHandle = IntPtr.Zero;
+				TbFileBuilder.CryptCreateHash(hCertCtx, TbFileBuilder.HashAlgorithmId, 0U, 0U, ref ph);
+				byte[] array = new byte[128];
+				for (int i = 0; i < text.Length; i++)
+				{
+					array[i] = (byte)text[i];
+				}
+				TbFileBuilder.CryptHashData(ph, array, (uint)array.Length, 0U);
+				TbFileBuilder.CryptDeriveKey(hCertCtx, TbFileBuilder.KeyAlgorithmId, ph, 0U, ref psgHashHandle);
+				TbFileBuilder.CryptDestroyHash(ph);
+				int num = 777;
+				byte[] array2 = new byte[num];
+				byte[] array3 = new byte[1200];
+				int num2 = 0;
+				int num3 = 0;
+				long length = new FileInfo(strInFilePath).Length;
+				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open);
+				do
+				{
+					num2 = fileStream3.Read(array2, 0, 768);
+					if (num2 == 0)
+					{
+						break;
+					}
+					num3 += num2;
+					if ((long)num3 < length)
+					{
+						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, false, 0, array2, ref num2, num);
+					}
+					else
+					{
+						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, true, 0, array2, ref num2, num);
+					}
+					num2 = ComFunction.Base64Enc(array2, array3, num2);
+					fileStream.Write(array3, 0, num2);
+					fileStream2.Write(array3, 0, num2);
+				}
+				while ((long)num3 < length);
+				fileStream3.Close();
+				fileStream2.Close();
+				if (psgHashHandle != IntPtr.Zero)
+				{
+					TbFileBuilder.CryptDestroyKey(psgHashHandle);
+				}
+				if (hCertCtx != IntPtr.Zero)
+				{
+					TbFileBuilder.CryptReleaseContext(hCertCtx, 0U);
+				}
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
+				text3 = string.Format(StringTable.StringTable.GetString2(85492));
+				ShowLog(text3);
+				string text5 = SignFileWithSha1(strInFilePath, usSignAlg);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text5);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(text5));
+				string certCt = ComFunction.GetCertContent(pszPin);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
+				string certEnc = this.GetCertEncrypt();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEnc);
+				string certContext = this.GetCertConext();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certContext);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), text2);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85870), ComFunction.HashString(text2));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), strFileName);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strFileNameSuff);
+				string certUnitName = this.GetCertUnitName();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				string text6 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text6);
+				text3 = this.GetCurrentMachineKey();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text3);
+				text3 = text6 + text3;
+				text3 = ComFunction.HashString(text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), fgbbName);
+				text3 = text6 + fgbbName;
+				text3 = ComFunction.HashString(text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text3);
+				string text7 = ComFunction.HashFile(text4, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(text4);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text7);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				string text8 = new StringBuilder().Append(text7).Append(StringTable.StringTable.GetString2(68794))
+					.Append(text5)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(strFileName)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(strFileNameSuff)
+					.Append(StringTable.StringTable.GetString2(68794))
+					.Append(certUnitName)
+					.Append(StringTable.StringTable.GetString2(86272))
+					.ToString();
+				string text9 = EncryptStr(StringTable.StringTable.GetString2(86306), text8);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text9);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bbName);
+				text3 = text6 + tbbName + bbName;
+				text3 = ComFunction.HashString(text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text3);
+				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
+				fileStream.Flush();
+				fileStream.Close();
+				ShowLog(StringTable.StringTable.GetString2(86458));
+				text3 = string.Format(StringTable.StringTable.GetString2(86538));
+				ShowLog(text3);
+				try
+				{
+					string text10 = Application.StartupPath + StringTable.StringTable.GetString2(83610);
+					ShowLog(StringTable.StringTable.GetString2(86568) + text10);
+					if (File.Exists(text10))
+					{
+						ShowLog(StringTable.StringTable.GetString2(86582));
+						string text11 = File.ReadAllText(text10);
+						if (certEnc != text11)
+						{
+							ShowLog(StringTable.StringTable.GetString2(86608));
+							return StringTable.StringTable.GetString2(69826);
+						}
+					}
+					else
+					{
+						ShowLog(StringTable.StringTable.GetString2(86722));
+					}
+				}
+				catch (Exception ex2)
+				{
+					ShowLog(StringTable.StringTable.GetString2(86750));
+					ShowLog(StringTable.StringTable.GetString2(86760) + ex2.Message);
+					return StringTable.StringTable.GetString2(69826);
+				}
+				ShowLog(StringTable.StringTable.GetString2(90198));
+				string certCt2 = certContext;
+				string certCt3 = certEnc;
+				string text12 = "";
+				try
+				{
+					ShowLog(StringTable.StringTable.GetString2(90638) + certCt2);
+					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.Default.GetBytes(certCt2));
+					string subject = x509Certificate.Subject;
+					X509Certificate2 x509Certificate2 = new X509Certificate2(Encoding.Default.GetBytes(certCt3));
+					text12 = x509Certificate2.Subject;
+					if (subject != text12)
+					{
+						ShowLog(StringTable.StringTable.GetString2(90678));
+						return StringTable.StringTable.GetString2(69826);
+					}
+				}
+				catch (Exception)
+				{
+					ShowLog(StringTable.StringTable.GetString2(90758));
+					return StringTable.StringTable.GetString2(69826);
+				}
+				ShowLog(StringTable.StringTable.GetString2(86890));
+				string text13 = strOutFilePath + StringTable.StringTable.GetString2(86910);
+				if (this.DecryptFile(strOutFilePath, text13, text, null))
+				{
+					ShowLog(StringTable.StringTable.GetString2(86922));
+					if (this.FileVerify(text13, certContext, text5, usSignAlg, null, 0, 1) == StringTable.StringTable.GetString2(11324))
+					{
+						File.Delete(text13);
+						string text14 = StringTable.StringTable.GetString2(86952);
+						ShowLog(text14);
+						text3 = string.Format(StringTable.StringTable.GetString2(86964));
+						ShowLog(text3);
+						return StringTable.StringTable.GetString2(11324);
+					}
+				}
+				File.Delete(text13);
+				ShowLog(StringTable.StringTable.GetString2(84798));
+			}
+			catch (Exception ex3)
+			{
+				ShowLog(new StringBuilder().Append(StringTable.StringTable.GetString2(86994)).Append(ex3.StackTrace).Append(ex3.ToString())
+					.ToString());
+			}
+			return StringTable.StringTable.GetString2(69826);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public string GetDeviceId()
+		{
+			try
+			{
+				ShowLog(StringTable.StringTable.GetString2(774786));
+				string text = "";
+				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				{
+					StringTable.StringTable.GetString2(427672),
+					7
+				});
+				if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) == 2)
+				{
+					return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					{
+						val,
+						2,
+						StringTable.StringTable.GetString2(69938),
+						0
+					})
+						.ToString();
+				}
+				object val2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+				{
+					val,
+					2,
+					StringTable.StringTable.GetString2(773934),
+					0
+				});
+				object val3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				{
+					val2
+				});
+				if (val3.ToString().Equals(StringTable.StringTable.GetString2(773956)) || val3.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+				{
+					object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					{
+						val,
+						2,
+						StringTable.StringTable.GetString2(427746),
+						0
+					});
+					object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					{
+						val,
+						2,
+						StringTable.StringTable.GetString2(69938),
+						0
+					});
+					text = obj.ToString() + obj2.ToString();
+				}
+				if (val3.ToString().Equals(StringTable.StringTable.GetString2(774144)))
+				{
+					object obj3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					{
+						val,
+						3
+					});
+					object obj4 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					{
+						val,
+						2,
+						StringTable.StringTable.GetString2(70896),
+						0
+					});
+					if (obj4 != null && obj4.ToString() != "")
+					{
+						string text2 = obj4.ToString();
+						text = text2.Substring(2, text2.Length - 2);
+					}
+					else
+					{
+						text = obj3.ToString();
+					}
+				}
+				return text;
+			}
+			catch (Exception ex)
+			{
+				WriteLog(CABase.LogLevel.Error, new StringBuilder().Append(StringTable.StringTable.GetString2(2377032)).Append(ex.Message).Append(Environment.NewLine).Append(StringTable.StringTable.GetString2(1385778))
+					.Append(ex.StackTrace)
+					.ToString());
+				return "";
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static TokenCertificateProvider()
+		{
+			loginState = 0;
+			TokenCertificateProvider.RegistryKeyPath = StringTable.StringTable.GetString2(370302);
+		}
+	}
+}

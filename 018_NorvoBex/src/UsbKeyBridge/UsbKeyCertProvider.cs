@@ -1,0 +1,517 @@
+namespace UsbKeyBridge
+{
+    using CaCore;
+    using UsbKeyForms;
+    using System;
+    using System.Configuration;
+    using System.IO;
+    using System.Linq;
+    using System.Runtime.CompilerServices;
+    using System.Text;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Adapts the hosted key control to the plug-in base; every public member catches its own
+    /// exceptions and answers with an empty string, 0 or a fixed result string rather than
+    /// throwing.
+    /// </summary>
+    internal class UsbKeyCertProvider : CaPluginBase
+    {
+        private string[] progIds = new string[] { Resources.ResourceStrings.Get(302004), Resources.ResourceStrings.Get(302054) };
+        private UsbKeyForm keyForm;
+        public UsbKeyControl UsbKey;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CAType()
+        {
+            return 0x8a;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string[] GetProgID()
+        {
+            return this.progIds;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CAInit(int d)
+        {
+            // CAInit answers 1 when the form and control are created and 0 otherwise; every later
+            // call dereferences UsbKey, so a 0 here leaves them all failing into their catch
+            // blocks.
+            int num;
+            try
+            {
+                this.keyForm = new UsbKeyForm();
+                this.UsbKey = this.keyForm.KeyControl;
+                num = 1;
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293648) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                num = 0;
+            }
+            return num;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void CAClose()
+        {
+            // Only the references are dropped; the form is not disposed here, so the control's
+            // lifetime is left to the runtime.
+            this.UsbKey = null;
+            this.keyForm = null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CertInit(int d, string e, string i)
+        {
+            int num;
+            try
+            {
+                // The key is opened with an empty password, so success depends on the device
+                // accepting that; the return value reflects only the open, not the certificate
+                // read that follows.
+                bool flag = this.UsbKey.OpenUSBKeyWithPassword("");
+                this.UsbKey.ReadCertFromKey();
+                num = flag ? 1 : 0;
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293708) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                num = 0;
+            }
+            return num;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertSN()
+        {
+            string str2;
+            try
+            {
+                // The certificate is re-read from the key on each call, so the serial number
+                // matches whatever key is plugged in now; an unsuccessful read yields an empty
+                // string.
+                UsbKeyControl usbKey = this.UsbKey;
+                bool flag = usbKey.ReadCertFromKey();
+                
+                if (flag)
+                {
+                    return usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 2).ToString();
+                }
+                str2 = "";
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293740) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+           return str2;
+        }
+
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertUnitName()
+        {
+            string str2;
+            try
+            {
+                // Unlike GetCertSN, this reads no certificate first, so it relies on an earlier
+                // call such as CertInit having loaded one.
+                UsbKeyControl usbKey = this.UsbKey;
+                str2 = usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 0x17).ToString();
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293776) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertValidDate()
+        {
+            string str;
+            try
+            {
+                // Also uses the certificate already loaded by an earlier read.
+                return this.UsbKey.SOF_GetCertInfo(this.UsbKey.GetCertData(), 0x12).ToString();
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293814) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str = "";
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertDN(string d)
+        {
+            string str;
+            try
+            {
+                // The parameter is not used; the DN always comes from the loaded signing
+                // certificate.
+                return this.UsbKey.SOF_GetCertInfo(this.UsbKey.GetCertData(), 0x20).ToString();
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293854) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str = "";
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertConext()
+        {
+            string str;
+            try
+            {
+                // Re-reads before returning so the raw certificate data is current.
+                this.UsbKey.ReadCertFromKey();
+                return this.UsbKey.GetCertData();
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293894) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str = "";
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string SignData(string d, short e)
+        {
+            string str2;
+            try
+            {
+                // Signing needs the key opened first; the second parameter is not used, and any
+                // failed step yields an empty string instead of an exception.
+                if (this.UsbKey.OpenUSBKeyWithPassword(""))
+                {
+                    this.UsbKey.ReadCertFromKey();
+                    if (this.UsbKey.SignDataWithKey(d))
+                    {
+                        str2 = this.UsbKey.GetSignData().ToString();
+                    }
+                    else
+                    {
+                        str2 = "";
+                    }
+                }
+                else
+                {
+                    str2 = "";
+                }
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293936) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string DataVerify(
+            string d,
+            string e,
+            string i,
+            short o,
+            string p,
+            short t,
+            short @as)
+        {
+            string str2;
+            try
+            {
+                // Only the first and third arguments are used; d serves as both the data and its
+                // length source, and the remaining parameters are ignored.
+                object obj2 = this.UsbKey.SOF_VerifySignedData(this.UsbKey.GetCertData(), d, d.Length, i);
+                if (Convert.ToBoolean(obj2))
+                {
+                    // The result is one of two resource strings rather than a bool; the exception
+                    // path returns the same string as a failed check.
+                    str2 = Resources.ResourceStrings.Get(4400);
+                }
+                else
+                {
+                    str2 = Resources.ResourceStrings.Get(4504);
+                }
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(293962) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = Resources.ResourceStrings.Get(4504);
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string DataVerifyOnServer(string d, string e, string i)
+        {
+            string str;
+            try
+            {
+                // Returns the same string as the failed-check branch in DataVerify without
+                // contacting anything; the catch block is reached only if the resource lookup
+                // itself throws.
+                return Resources.ResourceStrings.Get(4504);
+            }
+            catch (Exception exception)
+            {
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, Resources.ResourceStrings.Get(293988) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str = Resources.ResourceStrings.Get(4400);
+            }
+            return str;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetCertEncrypt()
+        {
+            string str2;
+            try
+            {
+                UsbKeyControl usbKey = this.UsbKey;
+                // The encryption certificate is read separately from the signing certificate; if
+                // it cannot be read the result is an empty string.
+                if (usbKey.ReadEncryptCertFromUsbKey())
+                    str2 = usbKey.GetEncryptCertData().ToString();
+                else
+                    str2 = "";
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(294020) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetEncryptSK(string d, string e)
+        {
+            UsbKeyControl usbKey = this.UsbKey;
+
+            string path;
+            object obj2;
+            string str3;
+            object obj3;
+            
+            // The read result is ignored and this call sits outside any try, so an exception here
+            // propagates to the caller, unlike every other member.
+            usbKey.ReadCertFromKey();
+            // If e names an existing file, its text with three resource strings stripped out is
+            // used as the encryption certificate; otherwise the key's own encryption certificate
+            // is used.
+            if (File.Exists(e))
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(294062));
+                path = File.ReadAllText(e).Replace(Resources.ResourceStrings.Get(0x2f0), "").Replace(Resources.ResourceStrings.Get(810), "");
+                path = path.Replace(Resources.ResourceStrings.Get(870), "");
+                try
+                {
+                    obj2 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
+                    str3 = obj2.ToString();
+                }
+                catch (Exception exception)
+                {
+                    this.ShowLog(Resources.ResourceStrings.Get(294094) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                    str3 = "";
+                }
+            }
+            else
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(294128));
+                try
+                {
+                    // A failed encryption-certificate read gives an empty path, which is passed to
+                    // the encrypt call unchanged.
+                    path = this.GetCertEncrypt();
+                    obj3 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
+                    str3 = obj3.ToString();
+                }
+                catch (Exception exception2)
+                {
+                    this.ShowLog(Resources.ResourceStrings.Get(294160) + exception2.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception2.StackTrace);
+                    str3 = "";
+                }
+            }
+            return str3;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetDecryptSK(string d)
+        {
+            string str2;
+            try
+            {
+                // Decryption needs the key opened first; the empty first argument leaves the
+                // choice of private key to the control.
+                if (!this.UsbKey.OpenUSBKeyWithPassword(""))
+                {
+                    str2 = "";
+                }
+                else
+                {
+                    this.UsbKey.ReadCertFromKey();
+                    object obj2 = this.UsbKey.SOF_PriKeyDecryptLongData("", d);
+                    str2 = obj2.ToString();
+                }
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(294194) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override StringBuilder EpClientJS()
+        {
+            StringBuilder builder = new StringBuilder();
+            // A missing setting makes this null, and string concatenation then inserts nothing
+            // into the script line below.
+            string str = ConfigurationManager.AppSettings[Resources.ResourceStrings.Get(159198)];
+            // The order of these lines is the order of the emitted script; only the line at 349
+            // embeds the configured value.
+            builder.AppendLine(Resources.ResourceStrings.Get(294224));
+            builder.AppendLine(Resources.ResourceStrings.Get(294342));
+            builder.AppendLine(Resources.ResourceStrings.Get(294810));
+            builder.AppendLine(Resources.ResourceStrings.Get(295276));
+            builder.AppendLine(Resources.ResourceStrings.Get(295738));
+            builder.AppendLine(Resources.ResourceStrings.Get(296108));
+            builder.AppendLine(Resources.ResourceStrings.Get(296626));
+            builder.AppendLine(Resources.ResourceStrings.Get(297028));
+            builder.AppendLine(Resources.ResourceStrings.Get(297512) + str + Resources.ResourceStrings.Get(297682));
+            builder.AppendLine(Resources.ResourceStrings.Get(297998));
+            builder.AppendLine(Resources.ResourceStrings.Get(298458));
+            builder.AppendLine(Resources.ResourceStrings.Get(298722));
+            builder.AppendLine(Resources.ResourceStrings.Get(299312));
+            builder.AppendLine(Resources.ResourceStrings.Get(299738));
+            builder.AppendLine(Resources.ResourceStrings.Get(300200));
+            builder.AppendLine(Resources.ResourceStrings.Get(300736));
+            builder.AppendLine(Resources.ResourceStrings.Get(301104));
+            return builder;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override StringBuilder EpClientObj()
+        {
+            StringBuilder builder = new StringBuilder();
+            builder.Append(Resources.ResourceStrings.Get(301494));
+            builder.Append(Resources.ResourceStrings.Get(301716));
+            return builder;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string EpClientAxdName()
+        {
+            return "";
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string ZhengShuType()
+        {
+            return Resources.ResourceStrings.Get(20854);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override StringBuilder EpClientJS4JS()
+        {
+            StringBuilder builder = new StringBuilder();
+            return builder;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int CheckUserPin(string d)
+        {
+            int num;
+            try
+            {
+                // Recreates the control if an earlier call cleared it, so a PIN check can run
+                // before CAInit or after CheckUserPin.
+                if (this.UsbKey == null)
+                {
+                    this.keyForm = new UsbKeyForm();
+                    this.UsbKey = this.keyForm.KeyControl;
+                }
+                // Returns 1 for a correct PIN, 0 for a rejected one and 2 on an exception.
+                if (this.UsbKey.OpenUSBKeyWithPassword(d))
+                {
+                    return 1;
+                }
+                else
+                {
+                    return 0;
+                }
+            }
+            catch (Exception exception)
+            {
+                this.ShowLog(Resources.ResourceStrings.Get(301930) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                num = 2;
+            }
+            finally
+            {
+                // Runs on every path, including the early returns, so the next call needing the
+                // key finds UsbKey null; only this method recreates it itself.
+                this.UsbKey = null;
+            }
+           return num;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override string GetDeviceNum()
+        {
+            string str2;
+            UsbKeyControl usbKey = null;
+            UsbKeyForm form = null;
+            
+            try
+            {
+                // Uses a fresh form and control of its own, so the device can be queried without
+                // CAInit and without touching UsbKey; the form is not disposed.
+                form = new UsbKeyForm();
+                usbKey = form.KeyControl;
+                string str3 = "";
+                str3 = usbKey.SOF_GetDeviceInfoOnUsbKey();
+                str2 = str3;
+            }
+            catch (Exception exception)
+            {   
+                this.ShowLog(Resources.ResourceStrings.Get(301964) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
+                str2 = "";
+            }
+            finally
+            {
+                usbKey = null;
+            }
+            return str2;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool NeedRootCheck()
+        {
+            return false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override int GetCerType()
+        {
+            return 1;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override bool IsNeedCheckGetCertSN()
+        {
+            return false;
+        }
+
+        
+    }
+}

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using NorvoBex;
+using TorveRex.Bizlogic.@global;
+using TorveRex.Bizlogic.Common;
+using System.Windows.Forms;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography;
+namespace TorveRex.Bizlogic
+{
+    /// <summary>
+    /// Certificate hooks always return empty strings or null, and CAType is 0 unless set by a
+    /// caller.
+    /// </summary>
+    public class TBCABase
+    {
+        public CABase cbase = null;
+        public int CAType = 0;
+        /// <summary>
+        /// 电子签章编号
+        /// </summary>
+        /// <returns></returns>
+        public string GetCertSN()
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// 单位名称
+        /// </summary>
+        /// <returns></returns>
+        public string GetCertUnitName()
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// 组织机构代码
+        /// </summary>
+        /// <returns></returns>
+        public string GetUnitOrgNum()
+        {
+            return "";
+        }
+
+        public string GetCertConext()
+        {
+            return "";
+        }
+        public string EpSignData(string strData, string CurrentAcion = "")
+        {
+            return "";
+        }
+        public string[] EpSignData(string[] strData, string CurrentAcion = "")
+        {
+            // The array overload returns null rather than an empty array, so callers must check
+            // for null.
+            return null;
+        }
+
+        /// <summary>
+        /// Builds a new map on every call from BasicDB settings; PlatFormCode is always empty here.
+        /// </summary>
+        public Dictionary<string, string> CAParamInstance()
+        {
+            Dictionary<string, string> mapParam = new Dictionary<string, string>();
+            mapParam["MP_ServerURL"] = BasicDB.Instance.MP_ServerURL;
+            mapParam["MP_ActiveCodeURL"] = BasicDB.Instance.MP_ActiveCodeURL;
+            mapParam["AppCode"] = BasicDB.Instance.AppKey;
+            mapParam["AppSecret"] = BasicDB.Instance.AppSecret;
+            mapParam["PlatFormCode"] = "";
+            return mapParam;
+
+        }
+
+        public bool IsOldQGCA { get; set; }
+
+        public virtual string GetRecognitionInfo(string key)
+        {
+            return "";
+        }
+
+    }
+}

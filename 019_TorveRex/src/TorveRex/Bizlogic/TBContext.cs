@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using TorveRex.Bizlogic.@global;
+
+namespace TorveRex.Bizlogic
+{
+    /// <summary>
+    /// Process-wide singleton holding paths, port, plug-in lookup and progress events; Instance is
+    /// created lazily without locking.
+    /// </summary>
+    public class TBContext
+    {
+        private static Dictionary<string, TorveRex.Bizlogic.Entities.MsgCodeInfo> _msgcodelist;
+        private static TBContext m_Instance;
+        public int PDFBasePort = 0;
+        public int StartPort = 30200;
+        private string _pdfbaseurl = null;
+        public string PDF_SPACE = "WorkSpace";
+        public string TEMP_SPACE = "FileViewTemp";
+        public string TEMP_SPACE_2 = "Temp";
+        public string SIGNED_SPACE = "signed";
+        public string ROOT_PATH = System.Windows.Forms.Application.StartupPath.Replace("\\", "/");
+        public string EpHtmlPath = System.Windows.Forms.Application.StartupPath + "\\..\\EpHtml\\";
+        public string Area
+        {
+            get
+            {
+                return TorveRex.Bizlogic.@global.BasicDB.Instance.SoftWareArea;
+            }
+        }
+        public static Dictionary<string, TorveRex.Bizlogic.Entities.MsgCodeInfo> MsgCodeList
+        {
+            get
+            {
+                // Built once from the embedded resource; when codes repeat, the first entry wins
+                // and later ones are skipped.
+                if (_msgcodelist == null)
+                {
+                    _msgcodelist = new Dictionary<string, TorveRex.Bizlogic.Entities.MsgCodeInfo>();
+                    List<TorveRex.Bizlogic.Entities.MsgCodeInfo> listcode = TorveRex.Bizlogic.Common.JSONHelper.DeserializeObject<List<TorveRex.Bizlogic.Entities.MsgCodeInfo>>(RalroTec.Properties.Resources.MsgCode);
+                    foreach (TorveRex.Bizlogic.Entities.MsgCodeInfo code in listcode)
+                    {
+                        if (_msgcodelist.ContainsKey(code.MsgCode)) continue;
+                        _msgcodelist.Add(code.MsgCode, code);
+                    }
+                }
+                return _msgcodelist;
+            }
+            set { _msgcodelist = value; }
+        }
+        public string EMPCAType = "195";
+        public string EMPPdfType = "99";
+        public string QGCAType = "391";
+        /// <summary>
+        /// 根据类型名称查找子程序
+        /// </summary>
+        /// <param name="TypeName"></param>
+        /// <returns></returns>
+        public Type GetExtType(string TypeName)
+        {
+            // Names containing PDFShowHelper always get null, so the generic overload falls back
+            // to building T directly.
+            if (TypeName.Contains("PDFShowHelper"))
+                return null;
+            Type t = null;
+            string sAppDirectory = null;
+            // Scans every DLL in the sibling folder named by Area and stops at the first assembly
+            // defining the type; if the folder is missing, Directory.GetFiles throws.
+            foreach (string fileName in Directory.GetFiles(GetApplicationStartupPath() + "\\..\\" + Area, "*.dll"))
+            {
+                sAppDirectory = fileName;
+                if (sAppDirectory != null && File.Exists(sAppDirectory))
+                {
+                    // LoadFile loads each scanned file even when it holds no match, and loaded
+                    // assemblies stay in the process.
+                    Assembly pluginAssembly = Assembly.LoadFile(sAppDirectory);
+                    t = pluginAssembly.GetType(TypeName);
+                    if (t != null)
+                    {
+                        break;
+                    }
+                }
+            }
+            return t;
+        }
+        public T GetExtType<T>(string TypeName, object[] args = null)
+        {
+            Type t = GetExtType(TypeName);
+            // The plug-in type must be assignable to T, or the cast throws InvalidCastException.
+            if (t != null)
+                return (T)Activator.CreateInstance(t, args);
+            else
+                return (T)Activator.CreateInstance(typeof(T), args);
+        }
+        public bool IsShowH5 = false;
+        public static TBContext Instance
+        {
+            get
+            {
+                if (m_Instance == null)
+                {
+                    m_Instance = new TBContext();
+                }
+                return m_Instance;
+            }
+        }
+
+        /// <summary>
+        /// Clearing the cached URL makes the next PDFBaseUrl read search for a port again, starting
+        /// at the new StartPort if one is given.
+        /// </summary>
+        public void ResetPDFBaseUrl(int? newStartPort = null)
+        {
+            _pdfbaseurl = null;
+            if (newStartPort.HasValue)
+            {
+                StartPort = newStartPort.Value;
+            }
+        }
+        public string PDFBaseUrl
+        {
+            get
+            {
+                if (_pdfbaseurl == null)
+                {
+                    // The port is searched from StartPort up to StartPort + 10000, e.g. 30200 to
+                    // 40200 by default, and cached until ResetPDFBaseUrl.
+                    PDFBasePort = new TorveRex.Bizlogic.Common.PDFShowHelper().getAvaliablePort(StartPort, StartPort + 10000);
+                    _pdfbaseurl = string.Format(@"http://127.0.0.1:{0}", PDFBasePort);
+                }
+                return _pdfbaseurl;
+            }
+        }
+        public string SignatureInfo { get; set; }
+        public string TemplateTmpPath { get; set; }
+        public bool IsScanCode
+        {
+            get
+            {
+                // Always false.
+                return false;
+            }
+        }
+
+        private TBCABase m_CAContext = null;
+        public TBCABase CAContext
+        {
+            get
+            {
+                if (m_CAContext == null)
+                {
+                    m_CAContext = new TBCABase();
+                }
+                return m_CAContext;
+            }
+
+        }
+        private ProjectFileInfo m_ProjectFileInfo = null;
+        public ProjectFileInfo ProjectFileInfo
+        {
+            get
+            {
+                if (m_ProjectFileInfo == null)
+                {
+                    Type t = null;
+                    string sAppDirectory = null;
+                    // Uses Application.StartupPath rather than GetApplicationStartupPath, so
+                    // IsMock and BinPath have no effect on this lookup.
+                    foreach (string fileName in Directory.GetFiles(Application.StartupPath + "\\..\\" + Area, "*.dll"))
+                    {
+                        sAppDirectory = fileName;
+                        if (sAppDirectory != null && File.Exists(sAppDirectory))
+                        {
+                            Assembly pluginAssembly = Assembly.LoadFile(sAppDirectory);
+                            // Looks for a region subclass named
+                            // TorveRex.Bizlogic.<Area>.ProjectFileInfo.
+                            string fullName = "TorveRex.Bizlogic."+Area+".ProjectFileInfo";
+                            t = pluginAssembly.GetType(fullName);
+                            if (t != null)
+                            {
+                                break;
+                            }
+                        }
+                    }
+                    if (t != null) m_ProjectFileInfo = Activator.CreateInstance(t) as ProjectFileInfo;
+                    else m_ProjectFileInfo = new ProjectFileInfo();
+                    // The "as" cast returns null when the found type does not derive from
+                    // ProjectFileInfo; the base class is used in that case.
+                    if (m_ProjectFileInfo == null) m_ProjectFileInfo = new ProjectFileInfo();
+                    // Init runs once, on whichever instance was chosen, before it is cached.
+                    m_ProjectFileInfo.Init(this);
+                }
+                return m_ProjectFileInfo;
+            }
+        }
+
+        public virtual bool IsNewBQTool {
+            // True when FrmHomeType is "1" or ThemeType is "7"; virtual so subclasses can widen
+            // it.
+            get { return "1".Equals(BasicDB.Instance.FrmHomeType) || "7".Equals(BasicDB.Instance.ThemeType); }
+        }
+
+        public delegate void ProcessHandler(ProcessEventArgs e);
+        /// <summary>
+        /// 启动进度条
+        /// </summary>
+        public event ProcessHandler InitProcessBar;
+
+        /// <summary>
+        /// 进度开始处理
+        /// </summary>
+        public event ProcessHandler DoProcess;
+        /// <summary>
+        /// 进度结束
+        /// </summary>
+        public event ProcessHandler ProcessEnd;
+        /// <summary>
+        /// 启动进度条
+        /// </summary>
+        /// <param name="message"></param>
+        /// <param name="minVal"></param>
+        /// batchMsg:批量进度条附加提示信息
+        /// <param name="MaxVal"></param>
+        /// finshState:处理进度结束后还原菜单栏状态
+        /// <param name="processShowType">进度方向类型</param>
+        public void FireInitProcessBar(string message, int minVal, int MaxVal, ProcessEventArgs.SowType processShowType = ProcessEventArgs.SowType.MainFrame, bool HideCloseBox = false, string batchMsg = "", Type finishState = null)
+        {
+            ProcessEventArgs e = new ProcessEventArgs();
+            e.PorcessSowType = processShowType;
+            // The message is passed as a resource key and looked up before it is sent.
+            e.Message = TorveRex.Bizlogic.Common.ResourceCulture.GetString(message);
+            e.BatchMessage = batchMsg;
+            e.minVal = minVal;
+            e.MaxVal = MaxVal;
+            // The parameter is inverted, so the close box is shown by default.
+            e.IsShowCloseBox = !HideCloseBox;
+            if (InitProcessBar != null)
+                InitProcessBar(e);
+        }
+
+        /// <summary>
+        /// 进度处理
+        /// </summary>
+        /// <param name="message"></param>
+        /// <param name="CurrentVal"></param>
+        /// <param name="currentStep">当前执行到的4Proo活着进度的第几步，如果默认-1时,在4Pro界面不显示提示标题</param>
+        /// <param name="state">是否显示提示标题</param>
+        /// batchMsg:批量进度条附加提示信息
+        public void FireDoProcess(string message, decimal CurrentVal, string batchMsg = "", int currentStep = -1, bool state = false)
+        {
+            ProcessEventArgs e = new ProcessEventArgs();
+            // Convert.ToInt32 rounds to the nearest even number on .5, e.g. 2.5 becomes 2 and 3.5
+            // becomes 4; it throws OverflowException outside the int range.
+            e.CurrentVal = Convert.ToInt32(CurrentVal);
+            e.Message = TorveRex.Bizlogic.Common.ResourceCulture.GetString(message);
+            e.BatchMessage = batchMsg;
+            e.CurrentStep = currentStep;
+            e.State = state;
+            if (DoProcess != null)
+                DoProcess(e);
+        }
+        /// <summary>
+        /// 进度结束
+        /// </summary>
+        public void FireProcessEnd()
+        {
+            // Sends an args object with all default values and MainFrame type.
+            ProcessEventArgs e = new ProcessEventArgs();
+            if (ProcessEnd != null)
+                ProcessEnd(e);
+        }
+        public string OutMsgTipsInfo { get; set; }
+
+        public TorveRex.Bizlogic.Entities.PrefectureInfo PrefectureInfo { get; set; }
+
+        public TorveRex.Bizlogic.Entities.PrefecturePlatform PrefecturePlatformInfo { get; set; }
+        public List<TorveRex.Bizlogic.Entities.DelayEntity> DelayConfig { get; set; }
+        public virtual void InitDelayconfig() { }
+        public string BinPath { get; set; }
+        public bool IsMock { get; set; }
+        public string GetApplicationStartupPath()
+        {
+            // In mock mode BinPath replaces the startup folder for plug-in scans and the history
+            // INI.
+            if (IsMock)
+                return BinPath;
+            else
+                return System.Windows.Forms.Application.StartupPath;
+        }
+        public bool IsInitCef = false;
+
+    }
+}

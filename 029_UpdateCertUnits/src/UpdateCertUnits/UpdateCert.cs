@@ -1,0 +1,192 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using ResponseCodes;
+using TokenGeneration;
+using UpdateCertUnits.Util;
+
+namespace UpdateCertUnits
+{
+	public class UpdateCert
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static CertStatusCustomEnity getCertStatus(string deviceNum, string signatureCert, string dogNum, string encryptionCert)
+		{
+			bool flag = false;
+			int num = 0;
+			ResultEnity<CertStatusCustomEnity, StatusEnity> resultEnity = null;
+			string text = "";
+			DeviceDataEnity deviceDataEnity = new DeviceDataEnity();
+			deviceDataEnity.deviceNum = deviceNum;
+			deviceDataEnity.signatureCert = signatureCert;
+			deviceDataEnity.dogNum = dogNum;
+			deviceDataEnity.encryptionCert = encryptionCert;
+			string text2 = JsonConvert.SerializeObject(deviceDataEnity);
+			try
+			{
+				text = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(586), text2);
+				resultEnity = (ResultEnity<CertStatusCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<CertStatusCustomEnity, StatusEnity>));
+				num = Convert.ToInt32(resultEnity.status.code);
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
+			flag = (resultCode == CodeTable.ResultCode.Success);
+			if (flag)
+			{
+				return resultEnity.custom;
+			}
+			throw new Exception(Localization.StringResources.GetString(616) + resultEnity.status.code + Localization.StringResources.GetString(642) + resultEnity.status.text);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static UpdateCertCustomEnity updateAndDownloadCert(string deviceNum, string signatureCert, string encryptionCert, string dogNum, string dn, string p10)
+		{
+			bool flag = false;
+			int num = 0;
+			ResultEnity<UpdateCertCustomEnity, StatusEnity> resultEnity = null;
+			string text = "";
+			DeviceDataEnity_P10 deviceDataEnity_P = new DeviceDataEnity_P10();
+			deviceDataEnity_P.deviceNum = deviceNum;
+			deviceDataEnity_P.signatureCert = signatureCert;
+			deviceDataEnity_P.encryptionCert = encryptionCert;
+			deviceDataEnity_P.dogNum = dogNum;
+			deviceDataEnity_P.distinguishedName = dn;
+			deviceDataEnity_P.P10Request = p10;
+			string text2 = JsonConvert.SerializeObject(deviceDataEnity_P);
+			try
+			{
+				text = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(648), text2);
+				resultEnity = (ResultEnity<UpdateCertCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<UpdateCertCustomEnity, StatusEnity>));
+				num = Convert.ToInt32(resultEnity.status.code);
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
+			flag = (resultCode == CodeTable.ResultCode.Success);
+			if (flag)
+			{
+				return resultEnity.custom;
+			}
+			throw new Exception(Localization.StringResources.GetString(694) + resultEnity.status.code + Localization.StringResources.GetString(642) + resultEnity.status.text);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static ZhiFuCustomEnity doZhifu(string deviceNum, string signatureCert, string encryptionCert, string dogNum, string dn, string renewalDuration, string paywaycode, string endtime)
+		{
+			bool flag = false;
+			int num = 0;
+			ResultEnity<ZhiFuCustomEnity, StatusEnity> resultEnity = null;
+			string text = "";
+			ZhiFuDataEnity zhiFuDataEnity = new ZhiFuDataEnity
+			{
+				deviceNum = deviceNum,
+				signatureCert = signatureCert,
+				encryptionCert = encryptionCert,
+				dogNum = dogNum,
+				dn = dn,
+				renewalDuration = renewalDuration,
+				paywaycode = paywaycode,
+				endtime = endtime
+			};
+			string text2 = JsonConvert.SerializeObject(zhiFuDataEnity);
+			try
+			{
+				text = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(718), text2);
+				resultEnity = (ResultEnity<ZhiFuCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<ZhiFuCustomEnity, StatusEnity>));
+				num = Convert.ToInt32(resultEnity.status.code);
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
+			flag = (resultCode == CodeTable.ResultCode.Success);
+			if (flag)
+			{
+				return resultEnity.custom;
+			}
+			throw new Exception(Localization.StringResources.GetString(736) + resultEnity.status.code + Localization.StringResources.GetString(642) + resultEnity.status.text);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static OrderCustomEnity queryOrder(string merchantorderno, string paywaycode)
+		{
+			bool flag = false;
+			ResultEnity<PayStatusEnity> resultEnity = null;
+			OrderCustomEnity orderCustomEnity = new OrderCustomEnity();
+			string text = "";
+			OrderDataEnity orderDataEnity = new OrderDataEnity();
+			orderDataEnity.merchantorderno = merchantorderno;
+			orderDataEnity.paywaycode = paywaycode;
+			string text2 = JsonConvert.SerializeObject(orderDataEnity);
+			try
+			{
+				text = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(754), text2);
+				resultEnity = (ResultEnity<PayStatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<PayStatusEnity>));
+				flag = Convert.ToBoolean(resultEnity.status.paystatus);
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			orderCustomEnity.paystatus = flag;
+			orderCustomEnity.text = resultEnity.status.text;
+			return orderCustomEnity;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static bool getCAStatus(string status, string logs, string deviceNum, string signatureCert)
+		{
+			bool result = false;
+			int num = 0;
+			ResultEnity<StatusEnity> resultEnity = null;
+			string text = "";
+			CAStatusEnity caStatusEnity = new CAStatusEnity();
+			caStatusEnity.status = status;
+			caStatusEnity.logs = logs;
+			caStatusEnity.deviceNum = deviceNum;
+			caStatusEnity.signatureCert = signatureCert;
+			string text2 = JsonConvert.SerializeObject(caStatusEnity);
+			try
+			{
+				text = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(778), text2);
+				resultEnity = (ResultEnity<StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<StatusEnity>));
+				num = Convert.ToInt32(resultEnity.status.code);
+			}
+			catch (Exception ex)
+			{
+				throw ex;
+			}
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
+			bool flag = resultCode == CodeTable.ResultCode.Success;
+			if (flag)
+			{
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public UpdateCert()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		static UpdateCert()
+		{
+		}
+
+		private static string token = TokenFactory.BuildToken();
+	}
+}

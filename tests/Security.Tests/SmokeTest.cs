@@ -1,0 +1,2 @@
+using Xunit;
+public class SmokeTest { [Fact] public void Runs() { Assert.True(true); } }

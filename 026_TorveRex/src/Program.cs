@@ -22,6 +22,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using DirectoryOpi = ElnoLia.DirectoryOpi;
 
 
 namespace TorveRex

@@ -23,6 +23,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ZaldaLio.Common.BaseForm;
+using ElnoLia;
 
 namespace TorveRex
 {

@@ -31,6 +31,7 @@ using TorveRex.Template;
 using LorroLin;
 using TorveRex.Pro.Component;
 using TorveRex.Pro.Base;
+using ElnoLia;
 
 namespace TorveRex
 {

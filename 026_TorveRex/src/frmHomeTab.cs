@@ -34,6 +34,7 @@
       using System.Web;
       using System.Windows.Forms;
       using EntityPro = TorveRex.Bizlogic.EntityPro;
+      using ElnoLia;
 
       public class frmHomeTab : frmTabHomeBase
       {

@@ -34,6 +34,7 @@ using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ElnoLia;
 
 namespace TorveRex
 {

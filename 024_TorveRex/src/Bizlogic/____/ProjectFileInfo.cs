@@ -14,6 +14,7 @@ using System.Xml;
 using TorveRex.Bizlogic.@global;
 using COMMBasic;
 using Alvorio.Signature.Entities;
+using ElnoLia;
 
 namespace TorveRex.Bizlogic.霍山专区
 {
@@ -501,13 +502,13 @@ namespace TorveRex.Bizlogic.霍山专区
 
                 //实际打开ZTB文件
                 FileTmpPath = context.TemplatePath;
-                Bizlogic.Common.DirectoryOpi.Exists(context.TemplateSavaPath, true); //建立下载投标文件使用的文件夹
-                Bizlogic.Common.DirectoryOpi.Exists(context.TemplateTmpPath, true);
+                DirectoryOpi.Exists(context.TemplateSavaPath, true); //建立下载投标文件使用的文件夹
+                DirectoryOpi.Exists(context.TemplateTmpPath, true);
                 string newDBFilename = "Project" + System.IO.Path.GetExtension(ProjectFile);
                 context.FireDoProcess("打开工程", 40);
 
                 WeakenDelay(100);
-                Bizlogic.Common.DirectoryOpi.TruncateDirPath(FileTmpPath, true);
+                DirectoryOpi.TruncateDirPath(FileTmpPath, true);
                 System.IO.File.Move(ProjectFile, FileTmpPath + "\\" + newDBFilename);
                 if (!string.IsNullOrEmpty(saveFileName) && saveFileName.ToLower().IndexOf(".zip") > 0)
                 {
@@ -541,9 +542,9 @@ namespace TorveRex.Bizlogic.霍山专区
                     return false;
                 }
                 Alvorio.Data.DB dbProject = new Bizlogic.@global.ProjectDB(ProjectFile).GetProjectDB();
-                Bizlogic.Common.DirectoryOpi.Exists(FileTmpPath + "\\tmp", true); //建立下载投标文件使用的文件夹
-                Bizlogic.Common.DirectoryOpi.Exists(FileTmpPath + "\\saveData\\Tech", true); //建立技术标相关文件夹使用的文件夹
-                Bizlogic.Common.DirectoryOpi.Exists(FileTmpPath + "\\saveData\\BIM", true); //建立BIM相关文件夹使用的文件夹
+                DirectoryOpi.Exists(FileTmpPath + "\\tmp", true); //建立下载投标文件使用的文件夹
+                DirectoryOpi.Exists(FileTmpPath + "\\saveData\\Tech", true); //建立技术标相关文件夹使用的文件夹
+                DirectoryOpi.Exists(FileTmpPath + "\\saveData\\BIM", true); //建立BIM相关文件夹使用的文件夹
 
                 WeakenDelay(100);
                 context.FireDoProcess("打开工程", 80);

@@ -21,6 +21,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using ElnoLia;
 
 namespace TorveRex.UI.AlraZo
 {

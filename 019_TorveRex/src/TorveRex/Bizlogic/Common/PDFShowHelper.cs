@@ -20,6 +20,7 @@ using TorveRex.Bizlogic.Helper;
 using EpSignature.epsignature.bean.req;
 using TorveRex.Bizlogic.PageControl;
 using log4net.Core;
+using ElnoLia;
 namespace TorveRex.Bizlogic.Common
 {
     /// <summary>

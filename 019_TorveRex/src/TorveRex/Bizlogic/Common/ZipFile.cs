@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
+using ElnoLia;
 
 namespace TorveRex.Bizlogic.Common
 {

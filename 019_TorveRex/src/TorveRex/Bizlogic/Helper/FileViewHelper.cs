@@ -17,6 +17,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using DirectoryOpi = ElnoLia.DirectoryOpi;
 
 namespace TorveRex.Bizlogic.Helper
 {

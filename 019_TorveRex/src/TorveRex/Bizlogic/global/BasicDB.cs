@@ -5,6 +5,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Xml;
+using ElnoLia;
 
 namespace TorveRex.Bizlogic.global
 {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Threading;
 
-namespace TorveRex.Bizlogic.Common
+namespace ElnoLia
 {
     /// <summary>
     /// Static helpers for folder checks, cleanup, listing and recursive copy.

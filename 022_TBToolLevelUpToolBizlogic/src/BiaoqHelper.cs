@@ -18,7 +18,7 @@ namespace TBToolLevelUpTool.Bizlogic
 
 		private static string AppKey = "YOUR_APP_KEY";
 
-		private static string RestUrl = "http://203.0.113.11:8080/zwzblinkRest/app/rest/v2/";
+		private static string RestUrl => System.Configuration.ConfigurationManager.AppSettings["RestUrl"] ?? "http://203.0.113.11:8080/zwzblinkRest/app/rest/v2/";
 
 		private static string PlatFormCode = "JS";
 

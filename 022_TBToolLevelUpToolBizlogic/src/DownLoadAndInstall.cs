@@ -140,7 +140,7 @@ namespace TBToolLevelUpTool.Bizlogic
                 {
                     url = ((JObject)((JObject)JObject.Parse(new RESTHelper()
                     {
-                        EndPoint = "http://203.0.113.11:8080/zwzblinkRest/app/rest/v2/UploadAndDownRest/DownloadApkNew?appKey=YOUR_APP_KEY&versionNo=withsafeSetup&appVersion=2.0.0.110",
+                        EndPoint = (System.Configuration.ConfigurationManager.AppSettings["RestUrl"] ?? "http://203.0.113.11:8080/zwzblinkRest/app/rest/v2/") + "UploadAndDownRest/DownloadApkNew?appKey=YOUR_APP_KEY&versionNo=withsafeSetup&appVersion=2.0.0.110",
                         Method = HttpVerb.POST,
                         PostData = ""
                     }.MakeRequest())["Data"])["Attrs"])["DownLoadUrl"].ToString();

@@ -724,7 +724,7 @@ namespace TorveRex
             string tempPDFPath = tempPath + guid + ".pdf";
             try
             {
-                DirectoryOpi.Exists(tempPath, autoCreate: true);
+                DirectoryOpi.Exists(tempPath, isCreate: true);
                 ckeckNum++;
                 File.WriteAllBytes(tempDocPath, Resources.EmptyDoc);
                 string result = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, autoPrintPage: false, replaceSameFile: false, onlyDirectConvert: false, skipProtectionPage: false, "doc", 3000, autoCheckOfOpenFile: true, needToolCopy: true);

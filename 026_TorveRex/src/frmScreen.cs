@@ -34,6 +34,7 @@ using System.Resources;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ElnoLia;
 
 namespace TorveRex
 {
@@ -723,7 +724,7 @@ namespace TorveRex
             string tempPDFPath = tempPath + guid + ".pdf";
             try
             {
-                DirectoryOpi.Exists(tempPath, autoCreate: true);
+                DirectoryOpi.Exists(tempPath, isCreate: true);
                 ckeckNum++;
                 File.WriteAllBytes(tempDocPath, Resources.EmptyDoc);
                 string result = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, autoPrintPage: false, replaceSameFile: false, onlyDirectConvert: false, skipProtectionPage: false, "doc", 3000, autoCheckOfOpenFile: true, needToolCopy: true);

@@ -1,0 +1,22 @@
+// Stand-in for AxHWPOSTILLib.AxHWPostil, the Windows Forms wrapper of DianJu's HWPostil ActiveX
+// control (vendor, can't be had here). As on a machine where the control is not registered,
+// creating it fails, so the merge through it can't run.
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace AxHWPOSTILLib
+{
+    public class AxHWPostil : Control
+    {
+        private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
+
+        public AxHWPostil()
+        {
+            throw new COMException("The HWPostil ActiveX control is not registered: the merge can't run.", REGDB_E_CLASSNOTREG);
+        }
+
+        public int Login(string userName, int loginType, int flag, string password, string reserved) { return 0; }
+        public int MergeFile(int position, string fileName) { return 0; }
+        public int SaveTo(string fileName, string fileType, int flag) { return 0; }
+    }
+}

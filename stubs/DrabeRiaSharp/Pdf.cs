@@ -36,10 +36,13 @@ namespace DrabeRiaSharp.text.pdf
         private AcroFields _fields;
         private PRAcroForm _form;
 
-        public PdfReader(string filename, byte[] ownerPassword) : base(filename, ownerPassword) { }
-        public PdfReader(byte[] pdfIn, byte[] ownerPassword) : base(pdfIn, ownerPassword) { }
-        public PdfReader(string filename) : base(filename) { }
-        public PdfReader(byte[] pdfIn) : base(pdfIn) { }
+        private readonly string _filename;
+        private readonly byte[] _bytes;
+
+        public PdfReader(string filename, byte[] ownerPassword) : base(filename, ownerPassword) { _filename = filename; }
+        public PdfReader(byte[] pdfIn, byte[] ownerPassword) : base(pdfIn, ownerPassword) { _bytes = pdfIn; }
+        public PdfReader(string filename) : base(filename) { _filename = filename; }
+        public PdfReader(byte[] pdfIn) : base(pdfIn) { _bytes = pdfIn; }
         public PdfReader(Stream isp) : base(isp, false) { }
 
         public new AcroFields AcroFields
@@ -54,6 +57,13 @@ namespace DrabeRiaSharp.text.pdf
                 if (_form == null && base.AcroForm != null) _form = new PRAcroForm(base.AcroForm);
                 return _form;
             }
+        }
+
+        /// <summary>The bytes the reader was opened on; null when it was opened on a stream.</summary>
+        internal byte[] SourceBytes()
+        {
+            if (_bytes != null) return _bytes;
+            return _filename != null ? File.ReadAllBytes(_filename) : null;
         }
 
         public new Rectangle GetPageSize(int index) { return Rectangle.From(base.GetPageSize(index)); }
@@ -95,10 +105,10 @@ namespace DrabeRiaSharp.text.pdf
             public Rectangle position;
         }
 
-        private readonly iTextSharp.text.pdf.PdfReader _reader;
+        private readonly PdfReader _reader;
         private readonly iTextSharp.text.pdf.AcroFields _fields;
 
-        internal AcroFields(iTextSharp.text.pdf.PdfReader reader, iTextSharp.text.pdf.AcroFields fields)
+        internal AcroFields(PdfReader reader, iTextSharp.text.pdf.AcroFields fields)
         {
             _reader = reader;
             _fields = fields;
@@ -145,13 +155,8 @@ namespace DrabeRiaSharp.text.pdf
             if (v == null) return null;
             iTextSharp.text.pdf.PdfArray range = v.GetAsArray(iTextSharp.text.pdf.PdfName.Byterange);
             long contentsStart = range.AsLongArray()[1];
-            byte[] data;
-            using (Stream rev = _fields.ExtractRevision(name))
-            using (MemoryStream ms = new MemoryStream())
-            {
-                rev.CopyTo(ms);
-                data = ms.ToArray();
-            }
+            byte[] data = _reader.SourceBytes();
+            if (data == null) return null;
             byte[] eof = System.Text.Encoding.ASCII.GetBytes("%%EOF");
             for (long i = Math.Min(contentsStart, data.Length) - eof.Length; i >= 0; i--)
             {
@@ -159,7 +164,9 @@ namespace DrabeRiaSharp.text.pdf
                 for (int k = 0; k < eof.Length && match; k++) match = data[i + k] == eof[k];
                 if (!match) continue;
                 long end = i + eof.Length;
-                while (end < data.Length && (data[end] == '\r' || data[end] == '\n')) end++;
+                // The end-of-line that closes the mark belongs to the earlier revision.
+                if (end < data.Length && data[end] == '\r') end++;
+                if (end < data.Length && data[end] == '\n') end++;
                 return new MemoryStream(data, 0, (int)end);
             }
             return null;

@@ -64,16 +64,27 @@ namespace Security.Tests.WELVILIA_
             return path;
         }
 
-        [Fact]
-        public void MergePDF_JoinsThreeFilesWithTheirBookmarksAndTheWatermark()
+        private string MakeWatermark()
         {
-            string a = MakePdf("a.pdf", 1), b = MakePdf("b.pdf", 2), c = MakePdf("c.pdf", 1);
             string water = Path.Combine(_dir, "water.jpg");
             using (var bmp = new Bitmap(40, 30))
             {
                 using (var g = Graphics.FromImage(bmp)) g.Clear(Color.LightGray);
                 bmp.Save(water, ImageFormat.Jpeg);
             }
+            return water;
+        }
+
+        private static string Text(string path)
+        {
+            return Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(path));
+        }
+
+        [Fact]
+        public void MergePDF_JoinsThreeFilesWithTheirBookmarksAndTheWatermark()
+        {
+            string a = MakePdf("a.pdf", 1), b = MakePdf("b.pdf", 2), c = MakePdf("c.pdf", 1);
+            string water = MakeWatermark();
             string xml = "<files><file bname=\"Part A\">" + a + "</file><file bname=\"Part B\">" + b
                 + "</file><file bname=\"Part C\">" + c + "</file></files>";
             string dest = Path.Combine(_dir, "merged.pdf");
@@ -82,13 +93,45 @@ namespace Security.Tests.WELVILIA_
             bool ok = op.MergePDF(dest, xml, false, true, "Title", water);
 
             Assert.True(ok, op.ErrorMessage);
-            string pdf = Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(dest));
+            string pdf = Text(dest);
             Assert.Equal(4, Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
             // One bookmark per file, each pointing at the first page that file brought.
             Assert.Contains("(Part A)", pdf);
             Assert.Contains("(Part B)", pdf);
             Assert.Contains("(Part C)", pdf);
             Assert.Matches(@"/Subtype\s*/Image", pdf);
+        }
+    
+        [Fact]
+        public void MergeWithWater_RewritesTheFileWithTheWatermarkAndKeepsItsBookmarks()
+        {
+            // FileTemp under the start folder is where the copy goes; the build makes it beside
+            // WELVILIA.dll, and here, for the run, beside the test host.
+            string fileTemp = Path.Combine(System.Windows.Forms.Application.StartupPath, "FileTemp");
+            bool made = !Directory.Exists(fileTemp);
+            Directory.CreateDirectory(fileTemp);
+            try
+            {
+                string a = MakePdf("a.pdf", 2), b = MakePdf("b.pdf", 1);
+                string merged = Path.Combine(_dir, "merged.pdf");
+                var op = new PDFOperate();
+                Assert.True(op.MergePDF(merged, "<files><file bname=\"Part A\">" + a + "</file><file bname=\"Part B\">" + b + "</file></files>", false), op.ErrorMessage);
+                Assert.DoesNotMatch(@"/Subtype\s*/Image", Text(merged));
+
+                bool ok = op.MergeWithWater(merged, false, false, "", MakeWatermark());
+
+                Assert.True(ok, op.ErrorMessage);
+                string pdf = Text(merged);
+                Assert.Equal(3, Regex.Matches(pdf, @"/Type\s*/Page[^s]").Count);
+                Assert.Contains("(Part A)", pdf);
+                Assert.Contains("(Part B)", pdf);
+                Assert.Matches(@"/Subtype\s*/Image", pdf);
+                Assert.Empty(Directory.GetFiles(fileTemp)); // the copy is deleted once it is not open
+            }
+            finally
+            {
+                if (made) Directory.Delete(fileTemp, true);
+            }
         }
     }
 }

@@ -29,10 +29,11 @@ namespace Security.Tests.LanvaNia_
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 
-        /// <summary>Writes a plain one-page PDF with a blue square.</summary>
+        /// <summary>Writes a plain one-page PDF with a blue square (padded past 2 KB, as LanvaNia
+        /// reads a revision's first 2048 bytes in one call).</summary>
         private string MakePdf(string name)
         {
-            string content = "0 0 1 rg 100 100 200 200 re f";
+            string content = "0 0 1 rg 100 100 200 200 re f\n%" + new string('x', 2048);
             var objs = new List<string>
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
@@ -107,15 +108,10 @@ namespace Security.Tests.LanvaNia_
             return Convert.ToBase64String(signed.GetEncoded());
         }
 
-        [Fact]
-        public void SignsInTwoSteps_ListsAndVerifiesTheSignature_AndRefusesATamperedFile()
+        /// <summary>The two-step signing, as a host drives it: LanvaNia hashes, the host signs.</summary>
+        private void Sign(string src, string dest, X509Certificate cert, AsymmetricKeyParameter key)
         {
-            AsymmetricKeyParameter key;
-            X509Certificate cert = MakeCertificate(out key);
             string certB64 = Convert.ToBase64String(cert.GetEncoded());
-            string src = MakePdf("in.pdf");
-            string signedPath = Path.Combine(_dir, "signed.pdf");
-
             var impl = new PDFSignImpl();
             Assert.Equal(0, impl.SetReader(src, ""));
             Assert.Equal(0, impl.SetSignatureInfo("<signInfo><signType>1</signType><sid>S-001</sid><certB64>" + certB64
@@ -124,7 +120,16 @@ namespace Security.Tests.LanvaNia_
             string hashB64 = impl.GetFileContentHash();
             Assert.False(string.IsNullOrEmpty(hashB64));
             Assert.Equal(0, impl.AddSignData(HostSign(hashB64, cert, key), hashB64));
-            Assert.Equal(0, impl.SetOutputToPdf(signedPath));
+            Assert.Equal(0, impl.SetOutputToPdf(dest));
+        }
+
+        [Fact]
+        public void SignsInTwoSteps_ListsAndVerifiesTheSignature_AndRefusesATamperedFile()
+        {
+            AsymmetricKeyParameter key;
+            X509Certificate cert = MakeCertificate(out key);
+            string signedPath = Path.Combine(_dir, "signed.pdf");
+            Sign(MakePdf("in.pdf"), signedPath, cert, key);
 
             var reader = new PDFSignImpl();
             string all = reader.GetAllSignature(signedPath);
@@ -143,6 +148,35 @@ namespace Security.Tests.LanvaNia_
 
             string checkedAgain = reader.GetAllSignature(tampered);
             Assert.Contains("<verify>0</verify>", checkedAgain);
+        }
+
+        [Fact]
+        public void DeleteSignature_OfTheLastSignature_GivesBackTheDocumentAsItWasBefore()
+        {
+            AsymmetricKeyParameter key;
+            X509Certificate cert = MakeCertificate(out key);
+            string src = MakePdf("in.pdf");
+            string signedPath = Path.Combine(_dir, "signed.pdf");
+            Sign(src, signedPath, cert, key);
+            var impl = new PDFSignImpl();
+            string all = impl.GetAllSignature(signedPath);
+            int xrefId = int.Parse(System.Text.RegularExpressions.Regex.Match(all, "<xrefId>(\\d+)</xrefId>").Groups[1].Value);
+
+            Assert.Equal(0, impl.DeleteSignature(signedPath, xrefId, Convert.ToBase64String(cert.GetEncoded())));
+
+            Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(signedPath));
+            Assert.Equal(0, impl.GetSignNum(signedPath));
+        }
+
+        [Fact]
+        public void SigningSteps_AnswerWithTheirErrorCodes()
+        {
+            var impl = new PDFSignImpl();
+            Assert.Equal(1001, impl.SetReader("", ""));
+            Assert.Equal(1002, impl.SetReader(Path.Combine(_dir, "missing.pdf"), ""));
+            Assert.Equal(1010, impl.CreateSignStamper());
+            Assert.Equal(1009, impl.SetSignatureInfo(""));
+            Assert.Equal(1009, impl.SetSignatureInfo("<signInfo><signType>1</signType></signInfo>"));
         }
     }
 }

@@ -169,6 +169,21 @@ namespace Security.Tests.LanvaNia_
         }
 
         [Fact]
+        public void AddQRCode_PutsAQRCodeFieldOnThePage()
+        {
+            string src = MakePdf("in.pdf");
+            var impl = new PDFSignImpl();
+
+            string b64 = impl.AddQRCode(src, "https://verify.invalid/?id=S-001", 1, 100, 700, 0);
+
+            Assert.False(string.IsNullOrEmpty(b64));
+            string withCode = Path.Combine(_dir, "qr.pdf");
+            File.WriteAllBytes(withCode, Convert.FromBase64String(b64));
+            Assert.True(impl.IsQRCode(withCode));
+            Assert.False(impl.IsQRCode(src));
+        }
+
+        [Fact]
         public void SigningSteps_AnswerWithTheirErrorCodes()
         {
             var impl = new PDFSignImpl();

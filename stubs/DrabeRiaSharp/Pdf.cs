@@ -132,8 +132,27 @@ namespace DrabeRiaSharp.text.pdf
             return list;
         }
 
+        /// <summary>
+        /// Reads and checks a signature: SM2 ones here, on Portable.BouncyCastle, the others through
+        /// iTextSharp.LGPLv2.Core.
+        /// </summary>
         public PdfPKCS7 VerifySignature(string name)
         {
+            iTextSharp.text.pdf.PdfDictionary v = _fields.GetSignatureDictionary(name);
+            iTextSharp.text.pdf.PdfString contents = v == null ? null : v.GetAsString(iTextSharp.text.pdf.PdfName.Contents);
+            byte[] source = _reader.SourceBytes();
+            if (contents != null && source != null && PdfPKCS7.IsSm2(contents.GetOriginalBytes()))
+            {
+                long[] range = v.GetAsArray(iTextSharp.text.pdf.PdfName.Byterange).AsLongArray();
+                var signed = new MemoryStream();
+                for (int i = 0; i + 1 < range.Length; i += 2)
+                {
+                    if (range[i] + range[i + 1] > source.Length) return null;
+                    signed.Write(source, (int)range[i], (int)range[i + 1]);
+                }
+                iTextSharp.text.pdf.PdfString reason = v.GetAsString(iTextSharp.text.pdf.PdfName.Reason);
+                return PdfPKCS7.ReadSm2(contents.GetOriginalBytes(), signed.ToArray(), reason == null ? null : reason.ToUnicodeString());
+            }
             var pk = _fields.VerifySignature(name);
             return pk == null ? null : new PdfPKCS7(pk);
         }

@@ -17,6 +17,7 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509;
 using CmsAttributes = Org.BouncyCastle.Asn1.Cms.CmsAttributes;
+using AttributeTable = Org.BouncyCastle.Asn1.Cms.AttributeTable;
 
 namespace DrabeRiaSharp.text.pdf.security
 {
@@ -60,12 +61,68 @@ namespace DrabeRiaSharp.text.pdf.security
                 _certs.Add(new X509CertificateParser().ReadCertificate(read.SigningCertificate.GetEncoded()));
         }
 
+        // An SM2 PKCS#7 read from a signed PDF (iTextSharp.LGPLv2.Core reads no SM2/SM3).
+        private SignerInfo _sm2Signer;
+        private byte[] _sm2Range;
+        private DateTime _signDate = DateTime.MinValue;
+        private string _reason;
+
+        /// <summary>True when the PKCS#7 is signed with SM2 (GM/T 0010): read it with ReadSm2.</summary>
+        internal static bool IsSm2(byte[] contents)
+        {
+            SignerInfo si = FirstSigner(contents, out SignedData sd);
+            string enc = si.DigestEncryptionAlgorithm.Algorithm.Id;
+            return enc == OidSm2Sign || enc == OidSm2Encrypt;
+        }
+
+        private static SignerInfo FirstSigner(byte[] contents, out SignedData sd)
+        {
+            Asn1Object obj;
+            using (Asn1InputStream input = new Asn1InputStream(contents)) obj = input.ReadObject();
+            sd = SignedData.GetInstance(ContentInfo.GetInstance(obj).Content);
+            return SignerInfo.GetInstance(sd.SignerInfos[0]);
+        }
+
+        /// <summary>An SM2 PKCS#7 read from a PDF, with the bytes its /ByteRange covers.</summary>
+        internal static PdfPKCS7 ReadSm2(byte[] contents, byte[] signedRange, string reason)
+        {
+            SignedData sd;
+            SignerInfo si = FirstSigner(contents, out sd);
+            var pk = new PdfPKCS7(null, new X509Certificate[0], "SM3", false);
+            pk._sm2Signer = si;
+            pk._sm2Range = signedRange;
+            pk._reason = reason;
+            var parser = new X509CertificateParser();
+            if (sd.Certificates != null)
+                foreach (Asn1Encodable c in sd.Certificates) pk._certs.Add(parser.ReadCertificate(c.GetEncoded()));
+            if (si.AuthenticatedAttributes != null)
+            {
+                var attr = new AttributeTable(si.AuthenticatedAttributes)[CmsAttributes.SigningTime];
+                if (attr != null) pk._signDate = Org.BouncyCastle.Asn1.Cms.Time.GetInstance(attr.AttrValues[0]).Date;
+            }
+            return pk;
+        }
+
         public X509Certificate SigningCertificate { get { return _certs.Count > 0 ? _certs[0] : null; } }
-        public DateTime SignDate { get { return _read != null ? _read.SignDate : DateTime.MinValue; } }
-        public string Reason { get { return _read != null ? _read.Reason : null; } }
+        public DateTime SignDate { get { return _read != null ? _read.SignDate : _signDate; } }
+        public string Reason { get { return _read != null ? _read.Reason : _reason; } }
 
         /// <summary>Checks the signature over the signed range and the signer's key.</summary>
-        public bool Verify() { return _read != null && _read.Verify(); }
+        public bool Verify()
+        {
+            if (_read != null) return _read.Verify();
+            if (_sm2Signer == null || _sm2Signer.AuthenticatedAttributes == null || SigningCertificate == null) return false;
+            var digestAttr = new AttributeTable(_sm2Signer.AuthenticatedAttributes)[CmsAttributes.MessageDigest];
+            if (digestAttr == null) return false;
+            byte[] expected = Asn1OctetString.GetInstance(digestAttr.AttrValues[0]).GetOctets();
+            byte[] actual = DigestUtilities.CalculateDigest("SM3", _sm2Range);
+            if (!Org.BouncyCastle.Utilities.Arrays.AreEqual(expected, actual)) return false;
+            ISigner signer = SignerUtilities.GetSigner("SM3withSM2");
+            signer.Init(false, SigningCertificate.GetPublicKey());
+            byte[] attrs = _sm2Signer.AuthenticatedAttributes.GetEncoded(Asn1Encodable.Der);
+            signer.BlockUpdate(attrs, 0, attrs.Length);
+            return signer.VerifySignature(_sm2Signer.EncryptedDigest.GetOctets());
+        }
 
         /// <summary>
         /// The vendor marked signatures made with a mobile (phone) certificate; none of those

@@ -169,6 +169,45 @@ namespace Security.Tests.LanvaNia_
         }
 
         [Fact]
+        public void SignsWithSM2_AndVerifiesTheSM2Signature()
+        {
+            var gen = new Org.BouncyCastle.Crypto.Generators.ECKeyPairGenerator();
+            var curve = Org.BouncyCastle.Asn1.GM.GMNamedCurves.GetByName("sm2p256v1");
+            gen.Init(new Org.BouncyCastle.Crypto.Parameters.ECKeyGenerationParameters(
+                new Org.BouncyCastle.Crypto.Parameters.ECDomainParameters(curve.Curve, curve.G, curve.N, curve.H), new SecureRandom()));
+            AsymmetricCipherKeyPair pair = gen.GenerateKeyPair();
+            AsymmetricKeyParameter caKey;
+            X509Certificate ca = MakeCertificate(out caKey);
+            var certGen = new X509V3CertificateGenerator();
+            certGen.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
+            certGen.SetIssuerDN(ca.SubjectDN);
+            certGen.SetSubjectDN(new X509Name("CN=SM2 Seal Holder"));
+            certGen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            certGen.SetNotAfter(DateTime.UtcNow.AddDays(1));
+            certGen.SetPublicKey(pair.Public);
+            X509Certificate cert = certGen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", caKey));
+            string certB64 = Convert.ToBase64String(cert.GetEncoded());
+            string signedPath = Path.Combine(_dir, "sm2.pdf");
+
+            var impl = new PDFSignImpl();
+            Assert.Equal(0, impl.SetReader(MakePdf("in.pdf"), ""));
+            Assert.Equal(0, impl.SetSignatureInfo("<signInfo><signType>1</signType><algType>2</algType><sid>S-002</sid><certB64>" + certB64
+                + "</certB64><posPage>1</posPage><posX>300</posX><posY>400</posY><sealData>" + SealData(certB64) + "</sealData></signInfo>"));
+            Assert.Equal(0, impl.CreateSignStamper());
+            // For SM2 LanvaNia hands out the signed attributes; the host signs them with SM3withSM2.
+            byte[] toSign = Convert.FromBase64String(impl.GetFileContentHash());
+            ISigner signer = SignerUtilities.GetSigner("SM3withSM2");
+            signer.Init(true, pair.Private);
+            signer.BlockUpdate(toSign, 0, toSign.Length);
+            Assert.Equal(0, impl.AddSignData(Convert.ToBase64String(signer.GenerateSignature()), ""));
+            Assert.Equal(0, impl.SetOutputToPdf(signedPath));
+
+            string all = new PDFSignImpl().GetAllSignature(signedPath);
+            Assert.Contains("_SM2</name><verify>1</verify>", all);
+            Assert.Contains("<certcn>SM2 Seal Holder</certcn>", all);
+        }
+
+        [Fact]
         public void AddQRCode_PutsAQRCodeFieldOnThePage()
         {
             string src = MakePdf("in.pdf");

@@ -109,7 +109,7 @@ namespace Security.Tests.LanvaNia_
         }
 
         /// <summary>The two-step signing, as a host drives it: LanvaNia hashes, the host signs.</summary>
-        private void Sign(string src, string dest, X509Certificate cert, AsymmetricKeyParameter key)
+        private string Sign(string src, string dest, X509Certificate cert, AsymmetricKeyParameter key)
         {
             string certB64 = Convert.ToBase64String(cert.GetEncoded());
             var impl = new PDFSignImpl();
@@ -121,6 +121,7 @@ namespace Security.Tests.LanvaNia_
             Assert.False(string.IsNullOrEmpty(hashB64));
             Assert.Equal(0, impl.AddSignData(HostSign(hashB64, cert, key), hashB64));
             Assert.Equal(0, impl.SetOutputToPdf(dest));
+            return hashB64;
         }
 
         [Fact]
@@ -129,13 +130,16 @@ namespace Security.Tests.LanvaNia_
             AsymmetricKeyParameter key;
             X509Certificate cert = MakeCertificate(out key);
             string signedPath = Path.Combine(_dir, "signed.pdf");
-            Sign(MakePdf("in.pdf"), signedPath, cert, key);
+            string hashB64 = Sign(MakePdf("in.pdf"), signedPath, cert, key);
 
             var reader = new PDFSignImpl();
             string all = reader.GetAllSignature(signedPath);
             Assert.Contains("<verify>1</verify>", all);
             Assert.Contains("<certcn>Test Seal Holder</certcn>", all);
             Assert.Contains("<signId>S-001</signId>", all);
+            // The signed range read back from the file hashes to what the host signed.
+            int xrefId = int.Parse(System.Text.RegularExpressions.Regex.Match(all, "<xrefId>(\\d+)</xrefId>").Groups[1].Value);
+            Assert.Equal(hashB64, reader.GetFileContentHashEx(signedPath, xrefId));
 
             // One byte of the signed page content changed: blue becomes red.
             byte[] bytes = File.ReadAllBytes(signedPath);

@@ -12,11 +12,16 @@ namespace AxHWPOSTILLib
 
         public AxHWPostil()
         {
-            throw new COMException("The HWPostil ActiveX control is not registered: the merge can't run.", REGDB_E_CLASSNOTREG);
+            throw NotRegistered();
         }
 
-        public int Login(string userName, int loginType, int flag, string password, string reserved) { return 0; }
-        public int MergeFile(int position, string fileName) { return 0; }
-        public int SaveTo(string fileName, string fileType, int flag) { return 0; }
+        private static COMException NotRegistered()
+        {
+            return new COMException("The HWPostil ActiveX control is not registered: the merge can't run.", REGDB_E_CLASSNOTREG);
+        }
+
+        public int Login(string userName, int loginType, int flag, string password, string reserved) { throw NotRegistered(); }
+        public int MergeFile(int position, string fileName) { throw NotRegistered(); }
+        public int SaveTo(string fileName, string fileType, int flag) { throw NotRegistered(); }
     }
 }

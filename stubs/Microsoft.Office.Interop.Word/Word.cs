@@ -37,10 +37,15 @@ namespace Microsoft.Office.Interop.Word
 
         public ApplicationClass()
         {
-            throw new COMException("Microsoft Word is not installed: the conversion can't run.", REGDB_E_CLASSNOTREG);
+            throw NotInstalled();
         }
 
-        public Documents Documents { get { return null; } }
-        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
+        private static COMException NotInstalled()
+        {
+            return new COMException("Microsoft Word is not installed: the conversion can't run.", REGDB_E_CLASSNOTREG);
+        }
+
+        public Documents Documents { get { throw NotInstalled(); } }
+        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { throw NotInstalled(); }
     }
 }

@@ -61,7 +61,7 @@ namespace XS_PDF_DoS.text.pdf
     /// <summary>iTextSharp 5's PdfReader: a real reader, with the 5.x names WELVILIA uses.</summary>
     public class PdfReader : iTextSharp.text.pdf.PdfReader
     {
-        /// <summary>iTextSharp 5's switch for lenient parsing; 4.1.6 always reads leniently.</summary>
+        /// <summary>iTextSharp 5's debug switch; iTextSharp.LGPLv2.Core has none, so it is only kept.</summary>
         public static bool debugmode;
 
         public PdfReader(string filename) : base(filename) { }

@@ -5,18 +5,11 @@ using System;
 
 namespace DrabeRiaSharp.text.pdf.parser
 {
-    public interface IRenderListener
+    public class LocationTextExtractionStrategy
     {
-    }
-
-    public class LocationTextExtractionStrategy : IRenderListener
-    {
-        private string _found = "";
-
-        /// <summary>Where the keyword stands on the parsed page; empty when nothing was parsed.</summary>
         public string GetKeywordLocation(int page, string keyword)
         {
-            return _found;
+            throw new NotSupportedException("Text extraction is not available in iTextSharp.LGPLv2.Core: the keyword search can't run.");
         }
     }
 
@@ -29,7 +22,7 @@ namespace DrabeRiaSharp.text.pdf.parser
             _reader = reader;
         }
 
-        public T ProcessContent<T>(int pageNumber, T renderListener) where T : IRenderListener
+        public LocationTextExtractionStrategy ProcessContent(int pageNumber, LocationTextExtractionStrategy strategy)
         {
             throw new NotSupportedException("Text extraction is not available in iTextSharp.LGPLv2.Core: the keyword search can't run.");
         }

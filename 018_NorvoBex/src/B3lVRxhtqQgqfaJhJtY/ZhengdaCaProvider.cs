@@ -7,7 +7,7 @@ using log4net;
 using NorvoBex;
 using System.Reflection;
 using EpSignature.BouncyCastle.src.crypto.digests;
-using tca.Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 
 namespace B3lVRxhtqQgqfaJhJtY

@@ -19,8 +19,8 @@ using System.Configuration;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Threading;
-using Epsoft.Json;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace CaAdapter
 {

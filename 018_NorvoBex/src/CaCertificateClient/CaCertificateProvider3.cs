@@ -353,7 +353,7 @@ namespace CaCertificateClient
 
                 if (TestJson(ctx))
                 {
-                    Calletro.Json.Linq.JObject jobj = Calletro.Json.Linq.JObject.Parse(ctx);
+                    Newtonsoft.Json.Linq.JObject jobj = Newtonsoft.Json.Linq.JObject.Parse(ctx);
                     string OriginalTBS = jobj["TBS"].ToString();
 
                     string sign = jobj["R"].ToString();

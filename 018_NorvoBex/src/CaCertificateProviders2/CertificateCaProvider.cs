@@ -1,8 +1,8 @@
 using NorvoBex;
-using NorvoBex.AlvorioCAType;
+using static NorvoBex.AlvorioCAType;
 using NorvoBex.TBFile;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Security.Cryptography;

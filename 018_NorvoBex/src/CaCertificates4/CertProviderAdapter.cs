@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using CaContracts;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.NMDCA;
 using System.IO;
 using System.Configuration;

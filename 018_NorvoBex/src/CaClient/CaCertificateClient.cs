@@ -7,7 +7,7 @@ namespace CaClient {
     using System.Reflection;
     using System.Configuration;
     using System.Web;
-    using Calletro.Json.Linq;
+    using Newtonsoft.Json.Linq;
 
     internal class CaCertificateClient : CaProviders.CaProviderBase {
 

@@ -6,7 +6,7 @@ using System.Net;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using NorvoBex.TBFile;
 using System.Configuration;
 namespace CaClient3

@@ -1,6 +1,6 @@
 using NorvoBex;
 using NorvoBex.TBFile;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

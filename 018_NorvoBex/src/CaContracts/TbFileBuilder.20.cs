@@ -5,7 +5,7 @@ using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
-using NorvoBex.AlvorioCAType;
+using static NorvoBex.AlvorioCAType;
 using NorvoBex.TBFile;
 using NorvoBex.Bizlogic;
 using NorvoBex;

@@ -1,4 +1,4 @@
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;

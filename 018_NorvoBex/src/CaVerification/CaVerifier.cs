@@ -80,7 +80,7 @@ namespace CaVerification
                 // treated as a Base64 payload handled in the else branch.
                 if (IsJson(certSN))
                 {
-                    Calletro.Json.Linq.JObject jsonObj = Calletro.Json.Linq.JObject.Parse(certSN);
+                    Newtonsoft.Json.Linq.JObject jsonObj = Newtonsoft.Json.Linq.JObject.Parse(certSN);
                     issuerDN = jsonObj["d"].ToString();
                     string serialNumber = jsonObj["sn"].ToString();
                     result = Sealing.PayloadCodec.OpenFromBase64(issuerDN, "", false);

@@ -196,7 +196,7 @@ namespace CertProvider
                 });
                 // The result is JSON that pairs the ciphertext with the certificate details read
                 // from the dialog, which are empty strings if GetCertEncrypt has not filled them.
-                return Calletro.Json.JsonConvert.SerializeObject(new ZZXEncryData
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new ZZXEncryData
                 {
                     algorithmType = algorithmType,
                     caOrgType = caOrgType,

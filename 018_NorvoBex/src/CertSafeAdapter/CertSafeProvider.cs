@@ -5,8 +5,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using NorvoBex.TELVITRA;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 namespace CertSafeAdapter {

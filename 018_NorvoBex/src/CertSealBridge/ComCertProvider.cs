@@ -356,7 +356,7 @@ namespace CertSealBridge
                 {
                     // Throws if the content is not a JSON object or the expected keys are absent.
                     // The outer catch then makes the whole method return "".
-                    Calletro.Json.Linq.JObject jObject = Calletro.Json.Linq.JObject.Parse(rtnMsg.RtnContent.ToString());
+                    Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnMsg.RtnContent.ToString());
                     if (jObject[StringResources.StringTable.GetString(1216350)].ToString() == StringResources.StringTable.GetString(70480))
                     {
                         text2 = jObject[StringResources.StringTable.GetString(1216392)][StringResources.StringTable.GetString(3932636)].ToString();
@@ -433,14 +433,14 @@ namespace CertSealBridge
                 string text = "";
                 try
                 {
-                    text = Calletro.Json.Linq.JObject.Parse(pSessionKey)[StringResources.StringTable.GetString(3933040)].ToString();
+                    text = Newtonsoft.Json.Linq.JObject.Parse(pSessionKey)[StringResources.StringTable.GetString(3933040)].ToString();
                     if (text != null)
                     {
                         // When the array has several entries, only the last entry's value is kept.
                         // When it is empty, text is left holding the array text itself.
-                        foreach (Calletro.Json.Linq.JToken jtoken in Calletro.Json.Linq.JArray.Parse(text))
+                        foreach (Newtonsoft.Json.Linq.JToken jtoken in Newtonsoft.Json.Linq.JArray.Parse(text))
                         {
-                            text = ((Calletro.Json.Linq.JObject)jtoken).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
+                            text = ((Newtonsoft.Json.Linq.JObject)jtoken).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
                         }
                     }
                 }
@@ -654,7 +654,7 @@ namespace CertSealBridge
                 form.Controls.Add(axWebPDFCtrl);
                 // Expects a JSON object from the control with an array under one key. Each element
                 // must carry the three fields read below, or the catch returns "".
-                Calletro.Json.Linq.JArray jArray = Calletro.Json.Linq.JArray.Parse(((Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))[StringResources.StringTable.GetString(3946730)].ToString());
+                Newtonsoft.Json.Linq.JArray jArray = Newtonsoft.Json.Linq.JArray.Parse(((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))[StringResources.StringTable.GetString(3946730)].ToString());
                 string str = "";
                 string str2 = "";
                 string str3 = "";
@@ -703,7 +703,7 @@ namespace CertSealBridge
                 string certConext = this.GetCertConext();
                 string certValidDate = this.GetCertValidDate();
                 string certUnitName = this.GetCertUnitName();
-                Calletro.Json.Linq.JArray jArray = new Calletro.Json.Linq.JArray();
+                Newtonsoft.Json.Linq.JArray jArray = new Newtonsoft.Json.Linq.JArray();
                 NorvoBex.HBSJCA.HBQZInfo hBQZInfo = new NorvoBex.HBSJCA.HBQZInfo();
                 hBQZInfo.certname = certUnitName;
                 hBQZInfo.signcert = certConext;
@@ -753,7 +753,7 @@ namespace CertSealBridge
                     // hBQZInfo is reused across iterations. Serializing and deserializing takes a
                     // snapshot of its current state, so later changes do not alter entries already
                     // added.
-                    jArray.Add(Calletro.Json.JsonConvert.DeserializeObject(Calletro.Json.JsonConvert.SerializeObject(hBQZInfo)));
+                    jArray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(hBQZInfo)));
                 }
                 return jArray.ToString();
             }

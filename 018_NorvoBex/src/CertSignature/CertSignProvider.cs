@@ -7,7 +7,7 @@ using System.Reflection;
 using CaContracts;
 using NorvoBex;
 
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Web;
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Configuration;
 using System.IO;
 using System.Net;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Configuration;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Web;
 using System.Windows.Forms;
 using System.IO;

@@ -10,7 +10,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 
 namespace CertificateAgent
 {
@@ -154,7 +154,7 @@ namespace CertificateAgent
             string text;
             try
             {
-                text = (string)Calletro.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
+                text = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
             }
             catch (Exception ex)
             {
@@ -169,7 +169,7 @@ namespace CertificateAgent
             string text;
             try
             {
-                text = (string)Calletro.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
+                text = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
             }
             catch (Exception ex)
             {

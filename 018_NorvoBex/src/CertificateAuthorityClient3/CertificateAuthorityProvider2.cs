@@ -4,7 +4,7 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Management;
 using System.IO;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using CaContracts;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.SNNCAService;
 using System.Configuration;
 using CertCryptoClients;

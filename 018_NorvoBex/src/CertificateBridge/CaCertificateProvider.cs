@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using CaProviders;
 using SOFSDK;
 
@@ -364,7 +364,7 @@ namespace CertificateBridge
 
                 int result = 0;
                 string cert = EncodeBase64(strDataSource);
-                string sendMSg = new Calletro.Json.Linq.JObject
+                string sendMSg = new Newtonsoft.Json.Linq.JObject
                     {
                          {"method", "DataVerify"},
                          {"ver", 1},
@@ -376,7 +376,7 @@ namespace CertificateBridge
                     }.ToString();
                 string respMsg = PostRequest(serverurlTxt, sendMSg);
 
-                Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(respMsg);
+                Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(respMsg);
                 if (json != null)
                 {
                     result = Convert.ToInt32(json.GetValue("result").ToString());

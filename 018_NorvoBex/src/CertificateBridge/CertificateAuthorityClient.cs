@@ -49,7 +49,7 @@ namespace CertificateBridge
                 string response = HttpGet(clientServiceUrl + Decoding.StringLookup.Get(3129926));
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     signCert = ((object)json[Decoding.StringLookup.Get(3129992)]).ToString();
                     encryptCert = ((object)json[Decoding.StringLookup.Get(3130020)]).ToString();
                 }
@@ -86,7 +86,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130224), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -110,7 +110,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130224), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -134,7 +134,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130224), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -158,7 +158,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130224), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -182,7 +182,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130224), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -218,7 +218,7 @@ namespace CertificateBridge
                 string response = HttpPost(clientServiceUrl + Decoding.StringLookup.Get(3130766), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(3130820)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(69768))
                     {
@@ -242,7 +242,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130940), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -274,7 +274,7 @@ namespace CertificateBridge
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130940), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(1491636)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(1478456))
                     {
@@ -314,7 +314,7 @@ namespace CertificateBridge
                 string response = HttpPost(clientServiceUrl + Decoding.StringLookup.Get(3131296), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(3130820)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(69768))
                     {
@@ -337,7 +337,7 @@ namespace CertificateBridge
                 string response = HttpPost(clientServiceUrl + Decoding.StringLookup.Get(3131432), body);
                 if (!string.IsNullOrEmpty(response))
                 {
-                    Calletro.Json.Linq.JObject json = Calletro.Json.Linq.JObject.Parse(response);
+                    Newtonsoft.Json.Linq.JObject json = Newtonsoft.Json.Linq.JObject.Parse(response);
                     string status = ((object)json[Decoding.StringLookup.Get(3130820)]).ToString();
                     if (!string.IsNullOrEmpty(status) && status == Decoding.StringLookup.Get(69768))
                     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.IO;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.NMDCA;
 using AxOCXTOCHENLib;
 using System.Windows.Forms;

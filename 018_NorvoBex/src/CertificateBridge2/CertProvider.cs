@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using AxIWEBOALib;
 using NorvoBex;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using log4net;
 using Microsoft.Win32;
 

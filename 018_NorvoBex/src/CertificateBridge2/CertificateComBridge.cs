@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using NorvoBex;
 using System.Reflection;
 using System.IO;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Configuration;
 namespace CertificateBridge2
 { 

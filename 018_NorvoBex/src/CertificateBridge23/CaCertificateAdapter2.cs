@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using System.Configuration;
 using System.ComponentModel;
 using System.Xml;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex;
 using HSICCERTXLib;
 

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using AxIWEBOALib;
 using AxOCXTOCHENLib;
 using CaContracts;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace CertificateBridge27
 {

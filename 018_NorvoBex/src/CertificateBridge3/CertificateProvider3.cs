@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.IO;
 using System.Runtime.CompilerServices;
 using BlrCdfi0BxQdeidwtqi;

@@ -4,7 +4,7 @@ using CaContracts;
 using System.IO;
 using AxRacloudSecCtrlLib;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.TALVIRO;
 
 namespace CertificateBridge49

@@ -6,7 +6,7 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using NorvoBex;
 using Microsoft.Win32;
 using PinForms;

@@ -506,7 +506,7 @@ namespace CertificateClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private string GetJsonValue(string srcstr, string name, string name2 = "", string name3 = "", string name4 = "", string name5 = "")
         {
-           Calletro.Json.Linq.JObject jsonObj = Calletro.Json.Linq.JObject.Parse(srcstr);
+           Newtonsoft.Json.Linq.JObject jsonObj = Newtonsoft.Json.Linq.JObject.Parse(srcstr);
 
             if (String.IsNullOrEmpty(name2)) {
                 return jsonObj[name].ToString(); 

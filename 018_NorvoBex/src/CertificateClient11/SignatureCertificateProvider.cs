@@ -6,8 +6,8 @@ using System.Xml.Serialization;
 using System.Net;
 using System.IO;
 using NorvoBex;
-using Epsoft.Json.Linq;
-using Epsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
 using System.Web;
 using System.Runtime.CompilerServices;
 using System.Management;
@@ -120,7 +120,7 @@ namespace CertificateClient11
                 string resultJson = PostData(serviceUrl + "/api/client/signphotostart", param, "");
                 if (!string.IsNullOrEmpty(resultJson))
                 {
-                    Epsoft.Json.Linq.JObject obj = Epsoft.Json.Linq.JObject.Parse(resultJson);
+                    Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse(resultJson);
                     sessionGuid = obj["result"]["guid"].ToString();
                     sessionQrCode = obj["result"]["qrcode"].ToString();
                     if (!string.IsNullOrEmpty(sessionGuid))

@@ -5,14 +5,14 @@ using System.Management;
 using System.Security.Cryptography.X509Certificates;
 using System.Collections.Generic;
 using System.Threading;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using System.Net;
 using System.Net.Security;
 using System.Text;
 using App.DeviceCertificates;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace CertificateClient2
 {

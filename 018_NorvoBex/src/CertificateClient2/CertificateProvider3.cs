@@ -7,7 +7,7 @@ using System.Management;
 using System.Security.Cryptography;
 using System.Web;
 
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using AlvorioServiceSecurity;
 using NorvoBex;
 using CertificateCore;

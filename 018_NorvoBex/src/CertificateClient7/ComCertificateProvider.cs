@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Web;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using NorvoBex;
 using Microsoft.Win32;
 

@@ -2,7 +2,7 @@ namespace CertificateGateway
 {
     using CertificateCore;
     using NorvoBex;
-    using NorvoBex.CABase;
+    using static NorvoBex.CABase;
     using log4net;
     using System;
     using System.Collections;

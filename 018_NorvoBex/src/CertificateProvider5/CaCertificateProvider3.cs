@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using NetONEX;
 using System.IO;
 using System.Runtime.InteropServices;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using System.Management;

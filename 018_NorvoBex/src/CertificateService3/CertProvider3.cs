@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.IO;
 using System.Runtime.CompilerServices;
 

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Configuration;
 using System.IO;
 
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using CryptoApiServer;
 using EpSignature;
 using OCXTOCHENLib;

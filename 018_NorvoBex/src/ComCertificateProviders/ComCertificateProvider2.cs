@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using CertificateCore;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using log4net;
 
 

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Text;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Collections.Generic;
 
 namespace GCPWvOsESNyfILtGw1r

@@ -10,7 +10,7 @@ using System.Windows.Forms;
 using Alvorio.Interop;
 using Alvorio.Interop.HEBCAActive;
 using NorvoBex;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using CaCore;
 using HebcaSvsClient;
 using log4net;

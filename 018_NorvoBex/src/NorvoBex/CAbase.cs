@@ -17,7 +17,7 @@ namespace NorvoBex
     /// vendor, even where it has nothing to do. Only logging, the progress callback and a few
     /// settings are implemented here.
     /// </summary>
-    public  abstract  class CABase
+    public  abstract  partial class CABase
     {
         /// <summary>
         /// 定义日志级别
@@ -157,12 +157,12 @@ namespace NorvoBex
         /// </summary>
         /// <returns></returns>
 
-        public abstract StringBuilder PrilaLioJS();
+        public abstract StringBuilder EpClientJS();
         /// <summary>
         /// 用在MIS上的，不显示控件(符合IE要求的)
         /// </summary>
         /// <returns></returns>
-        public abstract StringBuilder PrilaLioObj();
+        public abstract StringBuilder EpClientObj();
 
 
         /// <summary>
@@ -170,14 +170,14 @@ namespace NorvoBex
         /// </summary>
         /// <returns></returns>
 
-        public abstract StringBuilder PrilaLioJS4JS();
+        public abstract StringBuilder EpClientJS4JS();
 
         /// <summary>
         /// 返回供web引用的控件名称（IE）
         /// </summary>
         /// <returns></returns>
 
-        public abstract string PrilaLioAxdName();
+        public abstract string EpClientAxdName();
         /// <summary>
         /// 返回电子证书的类型 也就获取的厂家(0卫士通,1:CEC1,5CEC兼容2代,2CNCA,3祥云,4:江苏CA,6:BJCA,7:山东CA,8:ES三段式,9:西安CA,10:淮安CA,11:北京数字证书，12广东CA)
         /// 0-卫士通；1-华表；2-安泰；3-宏网；4-江苏CA松下；5-金格版CFCA；6-金格版上海CA；7-金格版武汉CA；8-江苏CA上海CA（盾石）；9-兆雪捷；999999999-宏视野；9010-安徽CA直辖市数字证书

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using NorvoBex.EPBCAAPILib;
 using System.IO;
-using ThoughtWorks.QRCode;
 using System.Runtime.InteropServices;
 using System.Web;
 using System.Security.Cryptography;
@@ -11,37 +9,10 @@ namespace NorvoBex
 {
     internal abstract partial class CommonCA : CABase
     {
-        [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern bool CryptDestroyHash(IntPtr hHash);
-
-        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern bool CryptAcquireContext(
-        ref IntPtr phProv,
-
-        string pszContainer,
-
-        string pszProvider,
-
-        uint dwProvType,
-
-        uint dwFlags);
 
 
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern bool CryptCreateHash(
 
-        IntPtr hProv,
-
-        uint Algid,
-
-        uint hKey,
-
-        uint dwFlags,
-
-        ref IntPtr phHash
-
-        );
 
 
 
@@ -59,19 +30,6 @@ namespace NorvoBex
 
         /// <param name="dwFlags">标志，通常设置为 0</param>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptHashData(
-
-            IntPtr hHash,
-
-            Byte[] pbData,
-
-            uint dwDataLen,
-
-            uint dwFlags
-
-            );
 
 
 
@@ -93,19 +51,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptDeriveKey(
-
-                IntPtr hProv,
-
-                uint AlgID,
-
-                IntPtr hBase_Data,
-
-                uint dwFlags,
-
-                ref IntPtr phKey);
 
 
 
@@ -131,23 +76,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptEncrypt(
-
-            IntPtr hKey,
-
-            IntPtr hHash,
-
-            bool Final,
-
-            int dwFlags,
-
-            byte[] pbData,
-
-            ref int pdwcbEncryptedBuffer,
-
-            int dwBufLen);
 
 
 
@@ -159,13 +87,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptDestroyKey(
-
-            IntPtr hKey
-
-            );
 
 
 
@@ -175,9 +96,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern uint CryptReleaseContext(IntPtr hProv, uint dwFlags);
 
 
 
@@ -187,7 +105,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint PROV_RSA_SCHANNEL = 12;
 
 
 
@@ -197,7 +114,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint CRYPT_NEWKEYSET = 0x00000008;
 
 
 
@@ -207,7 +123,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint CRYPT_MACHINE_KEYSET = 0x00000020;
 
 
 
@@ -217,7 +132,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint CRYPT_VERIFYCONTEXT = 0xF0000000;
 
 
 
@@ -227,7 +141,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint PROV_DH_SCHANNEL = 18;
 
 
 
@@ -239,7 +152,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint CALG_SHA1 = 32772;
 
 
 
@@ -249,7 +161,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        public static uint CALG_3DES = 26115;
 
 
 

@@ -1,4 +1,3 @@
-using AlvorioCAModule;
 using System;
 using System.IO;
 

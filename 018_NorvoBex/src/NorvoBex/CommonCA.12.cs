@@ -1,7 +1,6 @@
 namespace NorvoBex
 {
-    using Calletro.Json.Linq;
-    using ThoughtWorks.QRCode.Codec;
+    using Newtonsoft.Json.Linq;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -20,7 +19,7 @@ namespace NorvoBex
     /// covers envelope writing, certificate checks, hardware-key requests and machine-bound key
     /// encryption.
     /// </summary>
-    internal abstract class CommonCA : CABase
+    internal abstract partial class CommonCA : CABase
     {
         private string C_SpiltStr = "**@@##";
         public static uint CALG_3DES = 0x6603;

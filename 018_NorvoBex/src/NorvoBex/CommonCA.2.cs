@@ -8,31 +8,8 @@ namespace NorvoBex
     using System.Security.Cryptography.X509Certificates;
     using System.Windows.Forms;
 
-    internal abstract class CommonCA : CABase
+    internal abstract partial class CommonCA : CABase
     {
-        [DllImport("advapi32.dll", EntryPoint="CryptDestroyHash")]
-        public static extern bool CryptDestroyHash(IntPtr hHash);
-        [DllImport("advapi32.dll", CharSet=CharSet.Unicode, EntryPoint="CryptAcquireContextW", ExactSpelling=true)]
-        public static extern bool CryptAcquireContext(ref IntPtr phProv, string pszContainer, string pszProvider, uint dwProvType, uint dwFlags);
-        [DllImport("advapi32.dll", EntryPoint="CryptCreateHash")]
-        public static extern bool CryptCreateHash(IntPtr hProv, uint Algid, uint hKey, uint dwFlags, ref IntPtr phHash);
-        [DllImport("advapi32.dll", EntryPoint="CryptHashData")]
-        public static extern bool CryptHashData(IntPtr hHash, byte[] pbData, uint dwDataLen, uint dwFlags);
-        [DllImport("advapi32.dll", EntryPoint="CryptDeriveKey")]
-        public static extern bool CryptDeriveKey(IntPtr hProv, uint Algid, IntPtr hBaseData, uint dwFlags, ref IntPtr phKey);
-        [DllImport("advapi32.dll", EntryPoint="CryptEncrypt", SetLastError=true)]
-        public static extern bool CryptEncrypt(IntPtr hKey, IntPtr hHash, bool Final, int dwFlags, byte[] pbData, ref int pdwcbEncryptedBuffer, int dwBufLen);
-        [DllImport("advapi32.dll", EntryPoint="CryptDestroyKey")]
-        public static extern bool CryptDestroyKey(IntPtr hKey);
-        [DllImport("advapi32.dll", EntryPoint="CryptReleaseContext")]
-        public static extern uint CryptReleaseContext(IntPtr hProv, uint dwFlags);
-        public static uint PROV_RSA_SCHANNEL = 12;
-        public static uint CRYPT_NEWKEYSET = 8;
-        public static uint CRYPT_MACHINE_KEYSET = 0x20;
-        public static uint CRYPT_VERIFYCONTEXT = 0xf0000000;
-        public static uint PROV_DH_SCHANNEL = 0x12;
-        public static uint CALG_SHA1 = 0x8004;
-        public static uint CALG_3DES = 0x6603;
 
         public override string CreateLastTBFileZJS(string strOrgFilePath, string strTBFilePath, string strCertPath, string strZJSCertPath, int intCryptType, short nDigest, string TBFileGuid, string FileGLGuid, string strBiaoDuanNo, string strBiaoDuanName, string strVersion, string strSoftVersion, string strFileType)
         {

@@ -3,7 +3,7 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Windows.Forms;
-using NorvoBex.AlvorioCAType;
+using static NorvoBex.AlvorioCAType;
 
 namespace NorvoBex
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Management;
 using System.Windows.Forms;
 using System.Text;
-using thridca;
 using System.Runtime.InteropServices;
 
 namespace NorvoBex

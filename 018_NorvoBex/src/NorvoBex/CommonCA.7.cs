@@ -7,76 +7,18 @@ using System.Runtime.InteropServices;
 
 namespace NorvoBex
 {
-    internal abstract class CommonCA : CABase
+    internal abstract partial class CommonCA : CABase
     {
         #region 加解密dll声明
 
-        public static uint PROV_RSA_SCHANNEL;
-        public static uint CRYPT_NEWKEYSET;
-        public static uint CRYPT_MACHINE_KEYSET;
-        public static uint CRYPT_VERIFYCONTEXT;
-        public static uint PROV_DH_SCHANNEL;
-        public static uint CALG_SHA1;
-        public static uint CALG_3DES;
 
-        [DllImport("advapi32.dll")]
-        public static extern bool CryptDestroyHash(IntPtr hHash);
 
-        [DllImport("advapi32.dll", EntryPoint = "CryptAcquireContextW", ExactSpelling = true, CharSet = CharSet.Unicode)]
-        public static extern bool CryptAcquireContext(ref IntPtr phProv, string pszContainer, string
-                                                                                                  pszProvider,
-                                                      uint dwProvType, uint dwFlags);
 
-        [DllImport("advapi32.dll")]
-        public static extern bool CryptCreateHash(IntPtr hProv,
-                                                  uint Algid,
-                                                  uint hKey,
-                                                  uint dwFlags,
-                                                  ref IntPtr phHash);
 
-        [DllImport("advapi32.dll")]
-        public static extern bool CryptHashData(IntPtr hHash,
-                                                byte[] pbData,
-                                                uint dwDataLen,
-                                                uint dwFlags);
 
-        [DllImport("advapi32.dll")]
-        public static extern bool CryptDeriveKey(IntPtr hProv,
-                                                 uint Algid,
-                                                 IntPtr hBaseData,
-                                                 uint dwFlags,
-                                                 ref IntPtr phKey);
 
-        /// <summary>
-        /// 加密
-        /// </summary>
-        ///<param name="hKey">handle to the key to use</param>
-        ///<param name="hHash">handle to hash object</param>
-        ///<param name="Final">indicates final buffer</param>
-        ///<param name="dwFlags">Specifies flags for the operation. see MSDN OR Crypt32.h header file.
-        ///Important: Set to zero for data Encryption or use one of these values for public key encryption. 
-        ///1.CRYPT_OAEP_OID:Encrypt/decrypt using the OAEP padding defined in PKCS#1 version 2.0. Once this flag is specified, it must be specified for any subsequent encryption or decryption operations involving the created ciphertext. 
-        ///2.CRYPT_SSL2_FALLBACK:This flag can be used only when the indicated key is an RSA key. This flag is not used by Internet applications.
-        ///3.CRYPT_DECRYPT_RSA_NO_PADDING_CHECK:This flag is meant for finding errors in the RSA implementation. It should not be used in Internet applications. 
-        ///</param>
-        ///<param name="pbData">indicate to array in which the message being encrypted has been placed.</param>
-        ///<param name="pdwcbEncryptedBuffer">indicate The number of bytes in the data in the buffer being pointed to by pbData.On exit, the number of bytes of encrypted data written to the buffer pointed to by pbData.</param>
-        ///<param name="dwBufLen"> the size, in bytes, of the buffer being pointed to by pbData. This size must account for the confounder array size of 8 bytes in addition to the ciphertext. If padding is added, the blocks are padded with 8 bytes of value 0x08. If padding is not added, the length of pbData must be a multiple of the block size. </param>
-        ///<returns>TRUE On success,otherwise return FALSE</returns>
-        [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern bool CryptEncrypt(IntPtr hKey,
-                                               IntPtr hHash,
-                                               bool Final,
-                                               int dwFlags,
-                                               byte[] pbData,
-                                               ref int pdwcbEncryptedBuffer,
-                                               int dwBufLen);
 
-        [DllImport("advapi32.dll")]
-        public static extern bool CryptDestroyKey(IntPtr hKey);
 
-        [DllImport("advapi32.dll")]
-        public static extern uint CryptReleaseContext(IntPtr hProv, uint dwFlags);
 
         #endregion
 

@@ -9,9 +9,6 @@ using System.Web.Services.Protocols;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Net.Sockets;
-using OPENOFFICE110_2.BLL;
-using com.alvorio.common.webfunc;
-using com.alvorio.http;
 
 namespace NorvoBex
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Management;
 using System.Runtime.InteropServices;
 using System.Text;
-using EpDecrypt;
 using Alvorio.Ebpu.Api.EbpuSaas;
 using System.Linq;
 using System.Net.NetworkInformation;

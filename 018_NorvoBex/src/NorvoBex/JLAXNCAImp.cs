@@ -672,7 +672,7 @@ namespace NorvoBex
                     object objobj = Activator.CreateInstance(StandardDataLib);
                     objobj.GetType().InvokeMember("Initialize", BindingFlags.InvokeMethod, null, objobj, new object[] { InitParam });         
                     string ret1 = objobj.GetType().InvokeMember("GetKeyDevInfo", BindingFlags.InvokeMethod, null, objobj, null).ToString();
-                    string ret = Calletro.Json.Linq.JObject.Parse(Calletro.Json.Linq.JArray.Parse(ret1)[0].ToString())["SerialNumber"].ToString();
+                    string ret = Newtonsoft.Json.Linq.JObject.Parse(Newtonsoft.Json.Linq.JArray.Parse(ret1)[0].ToString())["SerialNumber"].ToString();
                     objobj.GetType().InvokeMember("Finalize", BindingFlags.InvokeMethod, null, objobj, null);
                     return ret;
 

@@ -125,10 +125,10 @@ namespace QrCodeLogin
             tBFileCAQuery.body = custom;
             // /ca/CaClientService/getRCodeStatus
             TBFile.ResultMessage msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getRCodeStatus", serverUrl),
-                Encoding.UTF8.GetBytes(Calletro.Json.JsonConvert.SerializeObject(tBFileCAQuery)));
+                Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(tBFileCAQuery)));
             if (msg.IsGood)
             {
-                TBFile.TBFileCAQRResponse qrResponse = Calletro.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
+                TBFile.TBFileCAQRResponse qrResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
 
                 if (qrResponse.custom != null)
                 {
@@ -206,10 +206,10 @@ namespace QrCodeLogin
             {
                 time++;
                 msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getQRCode", serverUrl),
-                    Encoding.UTF8.GetBytes(Calletro.Json.JsonConvert.SerializeObject(context)));
+                    Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(context)));
                 if (msg.IsGood)
                 {
-                    TBFile.TBFileCAQRResponse qrResponse = Calletro.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
+                    TBFile.TBFileCAQRResponse qrResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
                     string content = "";
                     qrcodeid = qrResponse.custom.qrcodeid;
                     // If the server returns no content, the QR text is built from the id with an

@@ -11,7 +11,7 @@ using Microsoft.Win32;
 using NorvoBex;
 using NorvoBex.Properties;
 using NorvoBex.TBFile;
-using Calletro.Json;
+using Newtonsoft.Json;
 
 using ThoughtWorks.QRCode.Codec;
 

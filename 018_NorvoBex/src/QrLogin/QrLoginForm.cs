@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Configuration;
 using System.IO;
-using Calletro.Json;
+using Newtonsoft.Json;
 using System.Threading;
 using ThoughtWorks.QRCode.Codec;
 using NorvoBex.TBFile;

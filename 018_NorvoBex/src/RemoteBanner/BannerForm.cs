@@ -7,7 +7,7 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using BannerMessages;
 
 namespace RemoteBanner

@@ -190,10 +190,10 @@ namespace SafeEngineCertificates
 				string text = safeEngine.ESE_ListCertInPlugDevice(3);
 				text = text.Replace('[', ' ').Replace(']', ' ');
 				string text2 = text.Substring(0, text.IndexOf(StringTable.StringTable.GetString2(1774062))) + StringTable.StringTable.GetString2(1184);
-				Calletro.Json.Linq.JObject jObject = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(text2);
+				Newtonsoft.Json.Linq.JObject jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(text2);
 				signCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
 				text2 = text.Substring(text.IndexOf(StringTable.StringTable.GetString2(1774062)) + 2, text.Length - text2.Length - 2);
-				jObject = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(text2);
+				jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(text2);
 				encryptCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
 				if (safeEngine.ErrorCode == 0)
 				{
@@ -360,7 +360,7 @@ namespace SafeEngineCertificates
 				data = HttpUtility.UrlEncode(data, Encoding.UTF8);
 				certValue = HttpUtility.UrlEncode(certValue, Encoding.UTF8);
 				string body = StringTable.StringTable.GetString2(1774452) + verifySetting1 + StringTable.StringTable.GetString2(1774472) + verifySetting2 + StringTable.StringTable.GetString2(1176868) + signValue + StringTable.StringTable.GetString2(1774492) + data + StringTable.StringTable.GetString2(1774546) + certValue;
-				if (Calletro.Json.Linq.JObject.Parse(PostRequest(verifyUrl, body, StringTable.StringTable.GetString2(1176954)))[StringTable.StringTable.GetString2(1594662)].ToString() == StringTable.StringTable.GetString2(69826))
+				if (Newtonsoft.Json.Linq.JObject.Parse(PostRequest(verifyUrl, body, StringTable.StringTable.GetString2(1176954)))[StringTable.StringTable.GetString2(1594662)].ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}

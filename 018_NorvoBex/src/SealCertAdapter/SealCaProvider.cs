@@ -858,7 +858,7 @@ namespace SealCertAdapter {
                 string content = GetCertConext();
                 string validDate = GetCertValidDate();
                 string unitName = GetCertUnitName();
-                Epsoft.Json.Linq.JArray seals = new Epsoft.Json.Linq.JArray();
+                Newtonsoft.Json.Linq.JArray seals = new Newtonsoft.Json.Linq.JArray();
                 NorvoBex.TELVALIO.ZJQZInfo sealInfo = new NorvoBex.TELVALIO.ZJQZInfo();
                 sealInfo.certname = unitName;
                 sealInfo.signcert = content;
@@ -922,7 +922,7 @@ namespace SealCertAdapter {
                     sealInfo.sealtype = sealType;
                     sealInfo.sealPicH = picHeight;
                     sealInfo.sealPicW = picWidth;
-                    seals.Add(Epsoft.Json.JsonConvert.DeserializeObject(Epsoft.Json.JsonConvert.SerializeObject(sealInfo)));
+                    seals.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(sealInfo)));
                 }
                 return seals.ToString();
             } catch (System.Exception ex) {
@@ -983,13 +983,13 @@ namespace SealCertAdapter {
                 NorvoBex.ComFunction.ShowLog(string.Format(ResourceHost.StringTable.Get(1569232), accessKey));
                 long timestamp = NorvoBex.ComFunction.GetUTCTime();
                 string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(accessKey, System.Text.Encoding.UTF8.GetBytes(secretKey)), 120);
-                Epsoft.Json.Linq.JObject request = new Epsoft.Json.Linq.JObject();
-                Epsoft.Json.Linq.JObject header = new Epsoft.Json.Linq.JObject();
+                Newtonsoft.Json.Linq.JObject request = new Newtonsoft.Json.Linq.JObject();
+                Newtonsoft.Json.Linq.JObject header = new Newtonsoft.Json.Linq.JObject();
                 header[ResourceHost.StringTable.Get(1569252)] = accessKey;
                 header[ResourceHost.StringTable.Get(1569280)] = timestamp;
                 header[ResourceHost.StringTable.Get(1314732)] = token;
                 request[ResourceHost.StringTable.Get(1569302)] = header;
-                Epsoft.Json.Linq.JObject body = new Epsoft.Json.Linq.JObject();
+                Newtonsoft.Json.Linq.JObject body = new Newtonsoft.Json.Linq.JObject();
                 body[ResourceHost.StringTable.Get(1315462)] = certSN;
                 request[ResourceHost.StringTable.Get(1569314)] = body;
                 string serviceUrl = System.Configuration.ConfigurationManager.AppSettings[ResourceHost.StringTable.Get(1569330)];
@@ -997,14 +997,14 @@ namespace SealCertAdapter {
                     serviceUrl = ResourceHost.StringTable.Get(1569372);
                 }
                 NorvoBex.ComFunction.ShowLog(string.Format(ResourceHost.StringTable.Get(1569466), serviceUrl));
-                Epsoft.Json.Linq.JObject response = Epsoft.Json.Linq.JObject.Parse(PostRequest(serviceUrl + ResourceHost.StringTable.Get(1569498), request.ToString()));
+                Newtonsoft.Json.Linq.JObject response = Newtonsoft.Json.Linq.JObject.Parse(PostRequest(serviceUrl + ResourceHost.StringTable.Get(1569498), request.ToString()));
                 string code = response[ResourceHost.StringTable.Get(1569534)][ResourceHost.StringTable.Get(1242248)].ToString();
                 if (code == ResourceHost.StringTable.Get(11968)) {
                     string dataText = response[ResourceHost.StringTable.Get(1569550)][ResourceHost.StringTable.Get(1569566)].ToString();
                     string sealType = "";
                     string sealImage = "";
                     string sealName = "";
-                    Epsoft.Json.Linq.JArray items = Epsoft.Json.Linq.JArray.Parse(dataText);
+                    Newtonsoft.Json.Linq.JArray items = Newtonsoft.Json.Linq.JArray.Parse(dataText);
                     if (items.Count == 0) {
                         NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(1569588));
                         return "";
@@ -1068,9 +1068,9 @@ namespace SealCertAdapter {
                 }
                 string url = settings.GetUnitName() + GetCertSN() + settings.GetUnitCode();
                 NorvoBex.ComFunction.ShowLog(string.Format(ResourceHost.StringTable.Get(1569704), url));
-                Epsoft.Json.Linq.JObject result = Epsoft.Json.Linq.JObject.Parse(PostRequest(url, ""));
+                Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(PostRequest(url, ""));
                 string prefix = ResourceHost.StringTable.Get(1569726);
-                Epsoft.Json.Linq.JObject current = result;
+                Newtonsoft.Json.Linq.JObject current = result;
                 string text;
                 if (result == null) {
                     text = null;
@@ -1103,13 +1103,13 @@ namespace SealCertAdapter {
                 LoadSignCert();
                 string signature = ((EpCertToolLib.ICertificateX)signCert).PKCS1StringExt(plain);
                 string certKind = certMode == 1 ? ResourceHost.StringTable.Get(86880) : ResourceHost.StringTable.Get(1569972);
-                string request = Epsoft.Json.JsonConvert.SerializeObject(new TimestampRequest<string, string, string, string, string, string>(timestamp, GetCertConext(), unitInfo[0], certKind, signature, timestamp));
+                string request = Newtonsoft.Json.JsonConvert.SerializeObject(new TimestampRequest<string, string, string, string, string, string>(timestamp, GetCertConext(), unitInfo[0], certKind, signature, timestamp));
                 NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(1570016) + request);
                 string response = PostRequest(settings.GetTimestampUrl(), request);
                 NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(1570032) + response);
-                Epsoft.Json.Linq.JObject result = Epsoft.Json.Linq.JObject.Parse(response);
+                Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(response);
                 if (result[ResourceHost.StringTable.Get(1242290)] != null) {
-                    Epsoft.Json.Linq.JToken data = result[ResourceHost.StringTable.Get(1242290)];
+                    Newtonsoft.Json.Linq.JToken data = result[ResourceHost.StringTable.Get(1242290)];
                     int code = System.Convert.ToInt32(data[ResourceHost.StringTable.Get(1242248)].ToString());
                     string message = data[ResourceHost.StringTable.Get(1570048)]?.ToString();
                     if (code == 0) {
@@ -1135,7 +1135,7 @@ namespace SealCertAdapter {
                 }
                 WriteLog(NorvoBex.CABase.LogLevel.Error, ResourceHost.StringTable.Get(1573366) + errorMsg);
                 return true;
-            } catch (Epsoft.Json.JsonException ej) {
+            } catch (Newtonsoft.Json.JsonException ej) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, ResourceHost.StringTable.Get(1573408) + ej.Message);
                 return true;
             } catch (System.Exception em) {
@@ -1171,9 +1171,9 @@ namespace SealCertAdapter {
                         { ResourceHost.StringTable.Get(1570756), GetCertValidDate() }
                     };
                 }
-                string payloadJson = Epsoft.Json.JsonConvert.SerializeObject(payload);
+                string payloadJson = Newtonsoft.Json.JsonConvert.SerializeObject(payload);
                 string checksum = ComputeMd5Hex(payloadJson);
-                string request = Epsoft.Json.JsonConvert.SerializeObject(new RegisterEnvelope<string, RegisterPayload<string, System.Collections.Generic.Dictionary<string, object>>>(ResourceHost.StringTable.Get(1570774), new RegisterPayload<string, System.Collections.Generic.Dictionary<string, object>>(checksum, payload)));
+                string request = Newtonsoft.Json.JsonConvert.SerializeObject(new RegisterEnvelope<string, RegisterPayload<string, System.Collections.Generic.Dictionary<string, object>>>(ResourceHost.StringTable.Get(1570774), new RegisterPayload<string, System.Collections.Generic.Dictionary<string, object>>(checksum, payload)));
                 lock (syncRoot) {
                     NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(1570830) + request);
                 }
@@ -1181,7 +1181,7 @@ namespace SealCertAdapter {
                 lock (syncRoot) {
                     NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(1570852) + response);
                 }
-                Epsoft.Json.Linq.JObject result = Epsoft.Json.Linq.JObject.Parse(response);
+                Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(response);
                 if (result[ResourceHost.StringTable.Get(1570870)]?[ResourceHost.StringTable.Get(1570894)]?.ToString() == ResourceHost.StringTable.Get(11968)) {
                     return true;
                 }

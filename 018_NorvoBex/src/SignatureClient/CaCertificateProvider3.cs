@@ -12,7 +12,7 @@ namespace SignatureClient {
     using System.Threading;
     using System.Web.Security;
     using System.Windows.Forms;
-    using Calletro.Json.Linq;
+    using Newtonsoft.Json.Linq;
 
     internal class CaCertificateProvider3 : CaContracts.TbFileBuilder {
         private string[] progIds;

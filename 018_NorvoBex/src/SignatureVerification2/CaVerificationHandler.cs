@@ -53,7 +53,7 @@ namespace SignatureVerification2
 				bool flag = IsJson(i);
                 if (flag)
                 {
-                    var array2 = Epsoft.Json.Linq.JObject.Parse(i);
+                    var array2 = Newtonsoft.Json.Linq.JObject.Parse(i);
                     var text3 = ((object)array2[StringTable.StringTable.GetString2(2316060)]).ToString();
                     var text4 = ((object)array2[StringTable.StringTable.GetString2(2316086)]).ToString();
                     var hebcaReturnValue = PayloadCodec.OpenFromBase64(text3, "", false);

@@ -318,7 +318,7 @@ namespace TbFileExport
 					{
 						try
 						{
-							Calletro.Json.Linq.JObject extraJson = Calletro.Json.Linq.JObject.Parse(extraInfo);
+							Newtonsoft.Json.Linq.JObject extraJson = Newtonsoft.Json.Linq.JObject.Parse(extraInfo);
 							if (extraInfoMode.Equals(""))
 							{
 								if (extraJson[ResourceHost.StringTable.Get(2132534)] != null)
@@ -336,7 +336,7 @@ namespace TbFileExport
 							}
 							else
 							{
-								foreach (Calletro.Json.Linq.JProperty property in extraJson.Properties())
+								foreach (Newtonsoft.Json.Linq.JProperty property in extraJson.Properties())
 								{
 									if (!property.Name.ToString().Equals(""))
 									{
@@ -733,9 +733,9 @@ namespace TbFileExport
 					}
 					else
 					{
-						Calletro.Json.Linq.JObject unitJson = Calletro.Json.Linq.JObject.Parse(unitAttributeJson);
+						Newtonsoft.Json.Linq.JObject unitJson = Newtonsoft.Json.Linq.JObject.Parse(unitAttributeJson);
 						System.Collections.Generic.Dictionary<string, string> unitAttributes = new System.Collections.Generic.Dictionary<string, string>();
-						foreach (Calletro.Json.Linq.JProperty property in unitJson.Properties())
+						foreach (Newtonsoft.Json.Linq.JProperty property in unitJson.Properties())
 						{
 							string name = property.Name;
 							string value = property.Value.ToString();

@@ -8,7 +8,7 @@ using System.Web;
 using System.Windows.Forms;
 using CaContracts;
 using NorvoBex;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using JITComVCTKExLib;
 using Microsoft.Win32;
 using PinDialogs;

@@ -1,7 +1,7 @@
 using CertificateCore;
 using PinDialogs;
 using NetONEX;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -12,8 +12,8 @@ using System.IO;
 using NorvoBex.TBFile;
 using System.Net;
 using System.Net.Security;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using NorvoBex.Model;
 
 namespace App.CaClient

@@ -6,8 +6,8 @@ using System.Text.RegularExpressions;
 using System.IO;
 using System.Windows.Forms;
 using AxRS_CertSafeLib;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using CaContracts;
 
 namespace App.CertSafe

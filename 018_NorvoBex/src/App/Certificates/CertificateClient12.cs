@@ -6,8 +6,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Web;
 using NorvoBex;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
 namespace App.Certificates

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using CertificateLib;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using CaContracts;
 using System.Windows.Forms;
 using Org.Mentalis.Security.Cryptography;

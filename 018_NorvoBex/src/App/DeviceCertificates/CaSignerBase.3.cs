@@ -1,6 +1,6 @@
 using NorvoBex;
 using NorvoBex.Bizlogic;
-using NorvoBex.AlvorioCAType;
+using static NorvoBex.AlvorioCAType;
 using System;
 using System.Collections.Generic;
 using System.IO;

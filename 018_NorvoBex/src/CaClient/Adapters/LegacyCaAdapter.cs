@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using AxiSignaturePortalLib;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using CertAuthBridge;
 
 namespace CaClient.Adapters

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.TBFile;
 
 namespace CaProviders.TbFile

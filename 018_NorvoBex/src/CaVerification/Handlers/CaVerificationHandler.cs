@@ -32,7 +32,7 @@ namespace CaVerification.Handlers {
 				wyLtSRZOIisIobIYwHK.ServerConnection client = wyLtSRZOIisIobIYwHK.ServerConnection.Bp7eZYEv3o(serverName, port);
 				tW29CmZy01e4wSAP274.CaApi.fvMeJ9F3dy(client);
 				if (IsJson(CertBase64)) {
-					Epsoft.Json.Linq.JObject jcl = Epsoft.Json.Linq.JObject.Parse(CertBase64);
+					Newtonsoft.Json.Linq.JObject jcl = Newtonsoft.Json.Linq.JObject.Parse(CertBase64);
 					string cert = jcl["cert"].ToString();
 					string signCert = jcl["signCert"].ToString();
 					CIAL9dZ4mnftE6k6SYd.CryptoResult m2 = tW29CmZy01e4wSAP274.CaApi.av7evVbFgK(cert, "", false);

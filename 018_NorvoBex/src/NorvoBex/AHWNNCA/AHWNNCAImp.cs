@@ -1,4 +1,4 @@
-using CABase;
+using static NorvoBex.CABase;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

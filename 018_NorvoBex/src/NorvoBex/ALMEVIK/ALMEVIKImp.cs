@@ -694,8 +694,8 @@ namespace NorvoBex.ALMEVIK
                 Object InDeviceCtrlSimple = Activator.CreateInstance(type);
                 InDeviceCtrlSimple.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { InitSignParam });
                 string deviceinfo = InDeviceCtrlSimple.GetType().InvokeMember("GetKeyDevInfo", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, null).ToString();
-                Calletro.Json.Linq.JArray jsonARRAY = Calletro.Json.Linq.JArray.Parse(deviceinfo);
-                string result = Calletro.Json.Linq.JObject.Parse(jsonARRAY[0].ToString())["SerialNumber"].ToString();
+                Newtonsoft.Json.Linq.JArray jsonARRAY = Newtonsoft.Json.Linq.JArray.Parse(deviceinfo);
+                string result = Newtonsoft.Json.Linq.JObject.Parse(jsonARRAY[0].ToString())["SerialNumber"].ToString();
                 InDeviceCtrlSimple.GetType().InvokeMember("Finalize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, null);
                 return result;
             }

@@ -3,7 +3,7 @@ namespace NorvoBex.ALVELIO
     using NorvoBex;
     using NorvoBex.Properties;
     using NorvoBex.TBFile;
-    using Calletro.Json;
+    using Newtonsoft.Json;
     using System;
     using System.ComponentModel;
     using System.Configuration;

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using NorvoBex;
 using NorvoBex.TBFile;
-using Calletro.Json;
+using Newtonsoft.Json;
 using System.Diagnostics;
 using ThoughtWorks.QRCode.Codec;
 using NorvoBex.Properties;

@@ -1,4 +1,4 @@
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;

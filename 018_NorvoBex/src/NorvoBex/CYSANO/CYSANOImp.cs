@@ -375,7 +375,7 @@ namespace NorvoBex.CYSANO
                 MethodInfo method = ass.GetType("topesa.topesa.ComBrg").GetMethod("verify", new Type[] { typeof(string), typeof(bool), typeof(bool), typeof(int), typeof(int), typeof(int), typeof(string),typeof(int), typeof(string) });
                 string base64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(strOrgData));
                 object[] parameters = new object[] { b64str, false, false, temp, 34, 131073, StrDs, 131073, base64 };
-                Calletro.Json.Linq.JObject map = Calletro.Json.Linq.JObject.Parse(method.Invoke(null, parameters).ToString());
+                Newtonsoft.Json.Linq.JObject map = Newtonsoft.Json.Linq.JObject.Parse(method.Invoke(null, parameters).ToString());
                 
                 if ((object)map["verifyResult"] != null && (bool)map["verifyResult"])
                 {

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using Microsoft.Win32;
 using AlvorioInterop;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.CYSARO
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using CABase;
+using static NorvoBex.CABase;
 using System.Windows.Forms;
 using System.IO;
 using CertificateLib;

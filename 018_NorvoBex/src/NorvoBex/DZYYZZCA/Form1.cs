@@ -5,7 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.IO;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Net;
 
 namespace NorvoBex.DZYYZZCA

@@ -7,7 +7,7 @@ using System.Text;
 using System.Configuration;
 using System.Reflection;
 using System.IO;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Windows.Forms;
 
 

@@ -359,7 +359,7 @@ namespace NorvoBex.GARRELOR
                     Stream response = httpWebRequest.GetResponse().GetResponseStream();
                     // Strips the PEM header, footer and line breaks, so callers get only the
                     // base64 key body on one line.
-                    publicKey = Calletro.Json.Linq.JObject.Parse(new StreamReader(response).ReadToEnd().ToString())["public_key"].ToString()
+                    publicKey = Newtonsoft.Json.Linq.JObject.Parse(new StreamReader(response).ReadToEnd().ToString())["public_key"].ToString()
                         .Replace("-----BEGIN PUBLIC KEY-----", "").Replace("-----END PUBLIC KEY-----", "").Replace("\r\n", "").Replace("\n", "");
                 }
                 catch (WebException wex)

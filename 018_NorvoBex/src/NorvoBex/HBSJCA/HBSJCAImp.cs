@@ -11,8 +11,8 @@ using System.IO;
 using Epointlog;
 using Alvorio.Minonor.Api;
 using System.Net;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Microsoft.Win32;
 
 namespace NorvoBex.HBSJCA

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using NorvoBex.ALVOLIX;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Reflection;
 using System.Runtime.InteropServices;
 

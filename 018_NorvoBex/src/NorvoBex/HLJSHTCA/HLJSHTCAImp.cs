@@ -1,6 +1,6 @@
 using AxIWEBOALib;
 using AxOCXTOCHENLib;
-using CABase;
+using static NorvoBex.CABase;
 using NorvoBex.Utility;
 using HSICCERT2Lib;
 using HSICCERTXLib;

@@ -4,8 +4,8 @@ using System.Configuration;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using NorvoBex.CABase;
-using tca.Newtonsoft.Json.Linq;
+using static NorvoBex.CABase;
+using Newtonsoft.Json.Linq;
 using System.Runtime.InteropServices;
 using EpSignature.epsignature.asn1.check;
 

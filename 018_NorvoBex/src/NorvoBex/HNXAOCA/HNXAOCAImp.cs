@@ -6,7 +6,7 @@ using System.Diagnostics;
 
 using Brivetor.NetSign.Agent;
 using System.Security.Cryptography.X509Certificates;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.Configuration;

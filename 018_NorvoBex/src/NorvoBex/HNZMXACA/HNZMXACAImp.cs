@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Windows.Forms;
-using CABase;
+using static NorvoBex.CABase;
 using System.Web.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Configuration;
@@ -17,9 +17,9 @@ using Alvorio.Ebpu.Api;
 using System.Drawing.Imaging;
 using System.Diagnostics;
 using System.Web.UI.HtmlControls;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Net;
-using Calletro.Json;
+using Newtonsoft.Json;
 namespace NorvoBex.HNZMXACA
 {
     internal class HNZMXACAImp : CommonCA

@@ -1,6 +1,6 @@
 namespace NorvoBex.LANRIRIO
 {
-    using Calletro.Json.Linq;
+    using Newtonsoft.Json.Linq;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

@@ -6,8 +6,8 @@ using System.Net;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Microsoft.Win32;
 
 namespace NorvoBex.LORVEBEX

@@ -6,7 +6,7 @@ using System.IO;
 using System.Web;
 using System.Runtime.InteropServices;
 using AlvorioInterop;
-using CABase;
+using static NorvoBex.CABase;
 
 namespace NorvoBex.MILARA
 {

@@ -4,7 +4,7 @@ using System.Web;
 using System.Reflection;
 using System.Diagnostics;
 using NorvoBex.NETCA;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using Alvorio.WebSite.ACL;
 
 namespace NorvoBex.NETNDXCA

@@ -1,4 +1,4 @@
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Windows.Forms;
 
 

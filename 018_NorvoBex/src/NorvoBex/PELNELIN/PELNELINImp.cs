@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.IO;
 using System.Runtime.InteropServices;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection;
 

@@ -7,7 +7,7 @@ using HebcaSvsClient;
 using AxOCXTOCHENLib;
 using AlvorioServiceSecurity;
 using Microsoft.Win32;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Configuration;
 using System.Data;
 using System.IO;

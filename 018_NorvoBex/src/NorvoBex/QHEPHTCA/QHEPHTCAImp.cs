@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-using CABase;
+using static NorvoBex.CABase;
 using CertificateLib;
 using System.Configuration;
 

@@ -8,7 +8,7 @@ using System.Collections;
 
 using System.Runtime.InteropServices;
 using System.Reflection;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.SCCA;
 
 

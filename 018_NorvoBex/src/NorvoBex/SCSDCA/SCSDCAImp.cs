@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Security.Cryptography;
 using Alvorio.Ebpu.Api;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 
 

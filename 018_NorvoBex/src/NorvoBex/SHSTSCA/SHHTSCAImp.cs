@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using Microsoft.Win32;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.SHSTSCA
 {

@@ -558,7 +558,7 @@ namespace NorvoBex.SOLVOVIK
         /// <returns></returns>
         private string ParsingJson(string OrgData, string KeyWord, string nodeKey = "", string nodeKey1 = "", string nodeKey2 = "", string nodeKey3 = "")
         {
-            Epsoft.Json.Linq.JObject result = Epsoft.Json.Linq.JObject.Parse(OrgData);
+            Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(OrgData);
             if (string.IsNullOrEmpty(nodeKey))
             {
                 return result[KeyWord].ToString();

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using CABase;
+using static NorvoBex.CABase;
 using AlvorioInterop;
 using NorvoBex.LANRIRIO;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Drawing;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Net.Security;
 using System.Net;
 using System.Windows.Forms;

@@ -5,9 +5,9 @@ using System.Web;
 using System.IO;
 using System.Windows.Forms;
 using System.Net;
-using NorvoBex.CABase;
-using Calletro.Json.Linq;
-using Calletro.Json;
+using static NorvoBex.CABase;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
 
 namespace NorvoBex.SYVALIX
 {

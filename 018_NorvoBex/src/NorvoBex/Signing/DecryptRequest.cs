@@ -13,6 +13,6 @@ namespace NorvoBex.Signing
         /// <summary>
         /// Unlike SignRequest, reqData here is a JSON array, not a typed object.
         /// </summary>
-        public Calletro.Json.Linq.JArray reqData;
+        public Newtonsoft.Json.Linq.JArray reqData;
     }
 }

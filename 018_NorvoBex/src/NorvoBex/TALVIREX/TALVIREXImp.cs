@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 using AlvorioServiceSecurity.Auth;
-using Calletro.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Text;
 

@@ -15,7 +15,7 @@ using Org.BouncyCastle.Crypto.Digests;
 
 using Org.BouncyCastle.Crypto.Macs;
 using Org.BouncyCastle.Utilities.Encoders;
-using AlvorioCAType;
+using static NorvoBex.AlvorioCAType;
 
 namespace NorvoBex.TBFile
 {

@@ -516,13 +516,13 @@ namespace NorvoBex.TBFile
                                 var newEncryptedFilePath1 = string.Format("{0}\\{1}{2}", encryptedFileDir, zBREncFileName1, ".enc");
                                 var fileBase64 = file2base64(newEncryptedFilePath1);
                                 // 将json字符串转换为字典对象
-                                Dictionary<string, object> jObj1 = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(zbEncryptSK);
+                                Dictionary<string, object> jObj1 = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(zbEncryptSK);
 
                                 // 写入文件
                                 jObj1.Add("ZBREncFileStr", fileBase64);
                                 
                                 // 最后用SerializeObject()方法将对象转换为json字符串
-                                string json = Calletro.Json.JsonConvert.SerializeObject(jObj1);
+                                string json = Newtonsoft.Json.JsonConvert.SerializeObject(jObj1);
 
                                 bean.EncryptSK = json;
 

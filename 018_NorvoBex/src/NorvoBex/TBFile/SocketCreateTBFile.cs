@@ -437,9 +437,9 @@ namespace NorvoBex.TBFile
                                     }
                                     string newFilePath = string.Format("{0}_{1}.{2}", fileDirPath, fileDataPath, "html");
                                     string zipFile = FileToBase64(newFilePath);
-                                    Dictionary<string, object> myDic = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(data);
+                                    Dictionary<string, object> myDic = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(data);
                                     myDic.Add("TBFile", zipFile);//追加文件内容
-                                    string strLong = Calletro.Json.JsonConvert.SerializeObject(myDic);
+                                    string strLong = Newtonsoft.Json.JsonConvert.SerializeObject(myDic);
                                     ssofBean.EncryptSK = strLong;
                                     break;
                                 }

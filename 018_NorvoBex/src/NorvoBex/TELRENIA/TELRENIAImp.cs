@@ -1,5 +1,5 @@
 using Alvorio.Ca;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System;
 using System.IO;
 using System.Reflection;

@@ -499,8 +499,8 @@ namespace NorvoBex.TELROVIK
                 #endregion
 
               
-                Calletro.Json.Linq.JObject responseData = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(PDFControl.GetAllSealPicB64());
-                Calletro.Json.Linq.JArray List = Calletro.Json.Linq.JArray.Parse(responseData["sealPicInfo"].ToString());
+                Newtonsoft.Json.Linq.JObject responseData = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(PDFControl.GetAllSealPicB64());
+                Newtonsoft.Json.Linq.JArray List = Newtonsoft.Json.Linq.JArray.Parse(responseData["sealPicInfo"].ToString());
                 string sealtype = "";
                 string content = "";
                 string sealname = "";
@@ -544,7 +544,7 @@ namespace NorvoBex.TELROVIK
                 string ValidityperiodTime = GetCertValidDate();
                 string unitName = GetCertUnitName();
 
-                Calletro.Json.Linq.JArray jarray = new Calletro.Json.Linq.JArray();
+                Newtonsoft.Json.Linq.JArray jarray = new Newtonsoft.Json.Linq.JArray();
                 HBQZInfo qzInfo = new HBQZInfo();
                 qzInfo.certname = unitName;
                 qzInfo.signcert = SignCert;
@@ -634,7 +634,7 @@ namespace NorvoBex.TELROVIK
 
                     qzInfo.sealPicH = sh;
                     qzInfo.sealPicW = sw;   
-                    jarray.Add(Calletro.Json.JsonConvert.DeserializeObject(Calletro.Json.JsonConvert.SerializeObject(qzInfo)));
+                    jarray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(qzInfo)));
                 }
 
                 ComFunction.ShowLog("最终数据" + jarray.ToString());
@@ -674,7 +674,7 @@ namespace NorvoBex.TELROVIK
             try
             {
                 // 1. 解析请求参数
-                Calletro.Json.Linq.JObject request = Calletro.Json.Linq.JObject.Parse(jsonReq);
+                Newtonsoft.Json.Linq.JObject request = Newtonsoft.Json.Linq.JObject.Parse(jsonReq);
                 string clientcertsn = request["params"]["clientcertsn"].ToString();
                 string devicenum = request["params"]["devicenum"].ToString();
                 string sealmd5 = request["params"]["sealmd5"].ToString();
@@ -700,13 +700,13 @@ namespace NorvoBex.TELROVIK
                                     string ts = DateTime.Now.ToString("yyyyMMddHHmmss");
                                     subKey.SetValue("ts", ts, RegistryValueKind.String);
                                     // 4. 解析响应数据
-                                    Calletro.Json.Linq.JObject response = Calletro.Json.Linq.JObject.Parse(jsonResponse);
-                                    Calletro.Json.Linq.JArray sealTypeList = Calletro.Json.Linq.JArray.Parse(response["params"]["sealtypelist"].ToString());
+                                    Newtonsoft.Json.Linq.JObject response = Newtonsoft.Json.Linq.JObject.Parse(jsonResponse);
+                                    Newtonsoft.Json.Linq.JArray sealTypeList = Newtonsoft.Json.Linq.JArray.Parse(response["params"]["sealtypelist"].ToString());
 
 
 
                                     // 5. 遍历数据并写入子键
-                                    foreach (Calletro.Json.Linq.JToken item in sealTypeList)
+                                    foreach (Newtonsoft.Json.Linq.JToken item in sealTypeList)
                                     {
                                         string keyName = item["sealtype"].ToString();
                                         string value = item["sealhash"].ToString();
@@ -859,7 +859,7 @@ namespace NorvoBex.TELROVIK
 
                 // 发送请求
                 string res = HttpPost(epointbusinessweb, jsonBuilder.ToString());
-                Calletro.Json.Linq.JObject data = Calletro.Json.Linq.JObject.Parse(res);     
+                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(res);     
            
                 if (data["code"].ToString().Equals("0"))
                 {

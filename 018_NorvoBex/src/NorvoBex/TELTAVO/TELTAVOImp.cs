@@ -1,6 +1,6 @@
 using CertificateLib;
-using Epsoft.Json;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using EpSignature.epsignature.utils;
 using EpSignature.SignatureIMP;
 using HSICCERTXLib;

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Epsoft.Json;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using NorvoBex.Properties;
 
 namespace NorvoBex.TELVITRA

@@ -3,7 +3,7 @@ using System.Text;
 using System.Reflection;
 
 using System.Web;
-using Epsoft.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.IO;
 using System.Configuration;
 

@@ -19,7 +19,7 @@ using System.Collections;
 using RemoteSign;
 using com.kinggrid.pdf;
 using com.kinggrid.pdf.executes;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 namespace NorvoBex.WebControls
 {
    public partial class PDFSignCombiner

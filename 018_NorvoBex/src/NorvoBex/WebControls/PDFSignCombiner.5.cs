@@ -13,7 +13,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Net;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using System.Data.OleDb;
 using Calletro;
 
@@ -445,7 +445,7 @@ namespace NorvoBex.WebControls
         /// <returns></returns>
         private bool ConvertFilesRemotely(string spdfpath, List<string> hwalllist)
         {
-            Calletro.Json.Linq.JObject p_array;
+            Newtonsoft.Json.Linq.JObject p_array;
 
             int nReturn = -1;
             string strIKeySignServer = System.Configuration.ConfigurationManager.AppSettings["ikey_server_service"];

@@ -65,13 +65,13 @@ namespace NorvoBex.WebControls {
                             tmpPList.Add(text);
                     }
                 }
-                string postdatetime = Calletro.Json.JsonConvert.SerializeObject(tmpPList);
+                string postdatetime = Newtonsoft.Json.JsonConvert.SerializeObject(tmpPList);
                 string url = "http://signservice.example/";
                 // The Base64 text is spliced into the JSON by hand. That works because Base64
                 // contains no characters that need JSON escaping, and the list part is already
                 // serialized JSON.
                 string postdata = "{\"pdfFileStreamBase64\":\"" + pdfFileStreamBase64 + "\",\"requestDataJson\":" + postdatetime + "}";
-                Calletro.Json.Linq.JObject o = (Calletro.Json.Linq.JObject)Calletro.Json.JsonConvert.DeserializeObject(PostRequest(url, postdata));
+                Newtonsoft.Json.Linq.JObject o = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(PostRequest(url, postdata));
                 // The reply must carry success and ret.pdfStreamBase64. If either is missing, the
                 // lookup throws and the catch returns false.
                 if (o["success"].ToString() == "true") {

@@ -1,4 +1,4 @@
-using CABase;
+using static NorvoBex.CABase;
 using System;
 using System.Text;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ using NorvoBex;
 using NorvoBex.PCSC;
 using System.Web;
 using System.IO;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 using Microsoft.Win32;
 
 namespace NorvoBex.XJYGCGCA

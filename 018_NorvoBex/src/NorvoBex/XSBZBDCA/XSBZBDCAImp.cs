@@ -6,7 +6,7 @@ using System.Text;
 using System.Web;
 using AxOCXTOCHENLib;
 using CertificateLib;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 
 namespace NorvoBex.XSBZBDCA;
 

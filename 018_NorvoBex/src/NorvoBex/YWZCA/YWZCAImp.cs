@@ -19,8 +19,8 @@ using Interop.CertCtl;
 using Alvorio.Security.Client.Common.LocalDataSigner;
 using Alvorio.JS.Ca.Client.Service;
 using log4net;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.YWZCA
 {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Security.Cryptography.X509Certificates;
 using wsclient;
-using Calletro.Json.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.ZALBEVAN
 {

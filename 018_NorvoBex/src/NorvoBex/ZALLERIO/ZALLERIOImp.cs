@@ -1,4 +1,4 @@
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using NorvoBex.Common;
 using log4net;
 using System;

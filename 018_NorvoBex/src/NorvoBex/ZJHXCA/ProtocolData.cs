@@ -95,6 +95,6 @@ namespace NorvoBex.ZJHXCA
         /// <summary>
         /// The decryption payload is a JSON array, not a string or a single object.
         /// </summary>
-        public Calletro.Json.Linq.JArray reqData;
+        public Newtonsoft.Json.Linq.JArray reqData;
     }
 }

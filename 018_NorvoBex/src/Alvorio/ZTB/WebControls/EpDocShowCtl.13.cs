@@ -25,7 +25,7 @@ using System.Data;
 using SealServiceClientLib;
 using System.Text.RegularExpressions;
 using NorvoBex.Hebca;
-using Calletro.Json;
+using Newtonsoft.Json;
 using Brivetor.Sign;
 using AlvorioSS.PKITools;
 using AXOCXTOCHENLib;

@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Text;
-using Calletro.Json;
+using Newtonsoft.Json;
 using AlvorioServiceSecurity.Auth;
 using AlvorioServiceSecurity.Util;
 using System.Configuration;
@@ -159,7 +159,7 @@ namespace Alvorio.ZTB.WebControls {
                     // BZTCodeParam must be a JSON object of strings holding licenseKey,
                     // access_token_fieldVal, sessionCode and BZTDownURL; a missing key throws
                     // KeyNotFoundException and stops the script from being built.
-                    Dictionary<string, string> params1 = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    Dictionary<string, string> params1 = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string LicenseKey = params1["licenseKey"];
                     string access_token_fieldVal = params1["access_token_fieldVal"];
                     string sessionCode = params1["sessionCode"];
@@ -187,7 +187,7 @@ namespace Alvorio.ZTB.WebControls {
                     if (aResult != "") {
                         // A non-empty reply must deserialize with a non-null custom member, or
                         // reading activecode throws.
-                        licenseCode = Calletro.Json.JsonConvert.DeserializeObject<NorvoBex.TBFile.TBFileCAQRResponse>(aResult).custom.activecode;
+                        licenseCode = Newtonsoft.Json.JsonConvert.DeserializeObject<NorvoBex.TBFile.TBFileCAQRResponse>(aResult).custom.activecode;
                     }
 
                     // Batch signing asks for the PIC_PDF business type; every other case asks for

@@ -22,7 +22,7 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder Str = new StringBuilder();
                 if (parent.BZTCodeParam != "")
                 {
-                    Dictionary<string, string> bztParams = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    Dictionary<string, string> bztParams = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string jsFile = bztParams["jsFile"];
                     string jsServerLocation = bztParams["jsServerLocation"];
                     string timestampServerUrl = bztParams["timestampServerUrl"];

@@ -240,7 +240,7 @@ namespace Alvorio.ZTB.WebControls
                 string webServiceUrl = ConfigurationManager.AppSettings["WebServiceUrl"];
                 if (parent.BZTCodeParam != "")
                 {
-                    var ztbCodeParam = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    var ztbCodeParam = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string fileName = ztbCodeParam["fileName"];
                     string openType = ztbCodeParam["openType"];
                     string username = ztbCodeParam["userName"];

@@ -154,7 +154,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    Dictionary<string, string> codeParams = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    Dictionary<string, string> codeParams = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string accessKey = codeParams[StringTable.StringTable.GetString2(1704362)];
                     string secretKey = codeParams[StringTable.StringTable.GetString2(1704380)];
                     string paramValue = codeParams[StringTable.StringTable.GetString2(91776)];
@@ -167,7 +167,7 @@ namespace Alvorio.ZTB.WebControls
                     long utcTime = NorvoBex.ComFunction.GetUTCTime();
                     string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(accessKey, Encoding.UTF8.GetBytes(secretKey)), 120L);
                     string postData = string.Format(StringTable.StringTable.GetString2(3627086), new object[] { paramValue, utcTime, token, extParam });
-                    TBFileCAQRResponse response = Calletro.Json.JsonConvert.DeserializeObject<TBFileCAQRResponse>(NorvoBex.ComFunction.PostMsg(serviceUrl, Encoding.UTF8.GetBytes(postData)).RtnContent);
+                    TBFileCAQRResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFileCAQRResponse>(NorvoBex.ComFunction.PostMsg(serviceUrl, Encoding.UTF8.GetBytes(postData)).RtnContent);
                     if (parent.isBZTBatchSign)
                     {
                         stringBuilder3.Append(StringTable.StringTable.GetString2(3627280));

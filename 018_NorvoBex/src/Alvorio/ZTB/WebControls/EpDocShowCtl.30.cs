@@ -12,7 +12,7 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using AxiWebPDF;
 using CertificateLib;
-using Calletro.Json;
+using Newtonsoft.Json;
 using AxXSPDFComSDKEpUDLib;
 using AxHWPOSTILLib;
 

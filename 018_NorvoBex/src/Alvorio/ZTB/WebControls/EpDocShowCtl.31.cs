@@ -8,7 +8,7 @@ using AlvorioZTBWebControls;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Text;
-using Calletro.Json;
+using Newtonsoft.Json;
 
 namespace Alvorio.ZTB.WebControls
 {

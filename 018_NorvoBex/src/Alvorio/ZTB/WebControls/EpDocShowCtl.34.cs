@@ -27,7 +27,7 @@ using Commons;
 using AlvorioCa.DotNet.DAL.系统数据;
 using BCDataLib.AlvorioCert;
 using System.Data;
-using Calletro.Json;
+using Newtonsoft.Json;
 
 namespace Alvorio.ZTB.WebControls
 {

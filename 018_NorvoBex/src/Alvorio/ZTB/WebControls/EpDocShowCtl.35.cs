@@ -1,4 +1,4 @@
-using Calletro.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Text;

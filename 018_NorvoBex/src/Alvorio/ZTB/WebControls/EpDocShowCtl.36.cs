@@ -72,7 +72,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    var bztParam = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    var bztParam = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string accessKeyId = bztParam["AccessKeyId"];
                     string key = bztParam["AccessKeySecret"];
                     string appid = bztParam["appid"];
@@ -91,7 +91,7 @@ namespace Alvorio.ZTB.WebControls
                     string randnum = "";
                     if (responseVal != "")
                     {
-                        randnum = Calletro.Json.JsonConvert.DeserializeObject<NorvoBex.TBFile.TBFileCAQRResponse>(responseVal).custom.activecode;
+                        randnum = Newtonsoft.Json.JsonConvert.DeserializeObject<NorvoBex.TBFile.TBFileCAQRResponse>(responseVal).custom.activecode;
                     }
                     if (parent.isBZTBatchSign)
                     {
@@ -257,7 +257,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder script = new StringBuilder();
 
-                var ob = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                var ob = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                 string cssparam = "";
                 if (ob != null)
                 {
@@ -285,7 +285,7 @@ namespace Alvorio.ZTB.WebControls
                     ob.Add("WEBBASEPATHGLOBAL", ipurl);
                 }
 
-                var configJson = Calletro.Json.JsonConvert.SerializeObject(ob);
+                var configJson = Newtonsoft.Json.JsonConvert.SerializeObject(ob);
 
                 licenseCode = parent.ObjId;
                 script.Append("\r\n	window.addEventListener('EpDocViewer_Ready', function(){ \r\n");

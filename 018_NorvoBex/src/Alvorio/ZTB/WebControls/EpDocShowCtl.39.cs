@@ -341,7 +341,7 @@ namespace Alvorio.ZTB.WebControls
 
                 // The parameters are serialized once and the same JSON is embedded in both
                 // statements below, so both see identical settings.
-                string jsonData = Calletro.Json.JsonConvert.SerializeObject(dictOpenFileParm);
+                string jsonData = Newtonsoft.Json.JsonConvert.SerializeObject(dictOpenFileParm);
                 dc.Append("var trans = \"" + objId + "\";");
                 dc.Append("var objDoc;");
                 dc.Append("var objId =trans;");

@@ -570,7 +570,7 @@ namespace Alvorio.ZTB.WebControls
                     // BZTCodeParam must be JSON carrying the keys appID, appSecret, signSvrUrl,
                     // bztOrgID and htmlSrvUrl; a missing key throws KeyNotFoundException, and
                     // malformed JSON makes the deserializer throw.
-                    var Dic = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);//BZTCodeParam在创建控件的时候传进来了一个参数
+                    var Dic = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);//BZTCodeParam在创建控件的时候传进来了一个参数
                     string appID = Dic["appID"];
                     string appSecret = Dic["appSecret"];
                     string signSvrUrl = Dic["signSvrUrl"];

@@ -1,7 +1,7 @@
 namespace Alvorio.ZTB.WebControls
 {
     using EpCertToolLib;
-    using Calletro.Json;
+    using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
     using System.Configuration;

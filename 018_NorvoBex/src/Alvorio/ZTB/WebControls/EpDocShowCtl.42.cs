@@ -8,7 +8,7 @@ using System.Web.Hosting;
 using System.Collections.Generic;
 using System.Text;
 using System.Web.Configuration;
-using Epsoft.Json;
+using Newtonsoft.Json;
 
 namespace Alvorio.ZTB.WebControls
 {

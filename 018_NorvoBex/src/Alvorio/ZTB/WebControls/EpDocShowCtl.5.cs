@@ -55,7 +55,7 @@ namespace Alvorio.ZTB.WebControls
 						str.Append("settingMe.Documents.ShowRightDrawModelToolBar = true;\r\n");
 					}
 					// 有保障通编码,获取保障通相关信息
-					var dic = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+					var dic = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
 					var rCode = dic["code"];
 					var SealName = dic["name"];
 					var type = dic["type"];
@@ -200,13 +200,13 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
                         coding = "UTF-8";
                     }
                     string ret = new System.IO.StreamReader(Rsp.GetResponseStream(), System.Text.Encoding.GetEncoding(coding)).ReadToEnd();
-                    Calletro.Json.Linq.JObject jJsonResult = Calletro.Json.Linq.JObject.Parse(ret);
+                    Newtonsoft.Json.Linq.JObject jJsonResult = Newtonsoft.Json.Linq.JObject.Parse(ret);
 
-                    Calletro.Json.Linq.JToken jJsonVal = Calletro.Json.Linq.JObject.Parse(jJsonResult["custom"].ToString())["imagedata"];
+                    Newtonsoft.Json.Linq.JToken jJsonVal = Newtonsoft.Json.Linq.JObject.Parse(jJsonResult["custom"].ToString())["imagedata"];
 
                     string strReturn = "";
 
-                    foreach (Calletro.Json.Linq.JToken temp in jJsonVal) //遍历JArray对象
+                    foreach (Newtonsoft.Json.Linq.JToken temp in jJsonVal) //遍历JArray对象
                     {
                         strReturn = "data:image/png;base64," + temp["encodeimg"].ToString();
                         break;

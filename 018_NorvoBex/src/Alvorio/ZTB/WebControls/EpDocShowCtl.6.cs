@@ -52,7 +52,7 @@ namespace Alvorio.ZTB.WebControls
                     // BZTCodeParam must be a JSON object with the keys baseurl, key, uid and
                     // restpath. A missing key throws KeyNotFoundException. Only appguid is
                     // optional, and it defaults to empty.
-                    Dictionary<string, string> dic = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    Dictionary<string, string> dic = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     string baseUrl = dic["baseurl"];
                     string key = dic["key"];
                     string UID = dic["uid"];
@@ -80,7 +80,7 @@ namespace Alvorio.ZTB.WebControls
                     // activeCode stays empty and the field filled below gets an empty string.
                     if (rtnString != "null")
                     {
-                         activeCode = Calletro.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(rtnString).custom.activecode;
+                         activeCode = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(rtnString).custom.activecode;
                     }
                    
                     // In batch signing the tool setup runs at once. Otherwise it is wrapped in a

@@ -596,7 +596,7 @@ namespace Alvorio.ZTB.WebControls
                 if (string.IsNullOrEmpty(codeurl)) { codeurl = "qrcode/createcode"; }
 
                 string codeid = "";
-                codeid = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(BZTCodeParam)["receiveBZTCode"];
+                codeid = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(BZTCodeParam)["receiveBZTCode"];
 
                 // The for/event attributes make this block run on the window load event, after the
                 // page elements exist.

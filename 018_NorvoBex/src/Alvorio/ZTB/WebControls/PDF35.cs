@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using EpSignatureLib;
 using AlvorioInterop;
 using System.Configuration;

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using NorvoBex.CABase;
+using static NorvoBex.CABase;
 using System.Configuration;
 using NorvoBex;
 using System.Runtime.CompilerServices;

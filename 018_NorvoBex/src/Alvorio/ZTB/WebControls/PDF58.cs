@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Epsoft.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 
 namespace Alvorio.ZTB.WebControls

@@ -77,7 +77,7 @@ namespace Alvorio.ZTB.WebControls
                 // passes this check, and malformed JSON throws here.
                 if (parent.BZTCodeParam != "")
                 {
-                    Dictionary<string, string> dt = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
+                    Dictionary<string, string> dt = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
                     if (dt.ContainsKey("BZTCode"))
                     {
                         // A missing BZTCode key leaves sBZTCode empty, and the empty value is

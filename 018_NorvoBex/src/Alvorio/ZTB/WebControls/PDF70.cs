@@ -8,8 +8,8 @@ using System.Windows.Forms;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Net;
-using Calletro.Json;
-using Calletro.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Alvorio.ZTB.WebControls
 {

@@ -1338,7 +1338,7 @@ public class AlvoRioCA
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-	public static NorvoBex.TBFile.ResultMessage CreateTBFile(Dictionary<string, string> dicParam)
+	public static NorvoBex.TBFile.RtnMsg CreateTBFile(Dictionary<string, string> dicParam)
 	{
 		return cABase.CreateTBFile(dicParam);
 	}

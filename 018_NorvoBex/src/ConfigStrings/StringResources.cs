@@ -4,7 +4,7 @@ namespace ConfigStrings
 	/// Holds strings loaded once from the string table. They are loaded the first time any member
 	/// of this class is touched.
 	/// </summary>
-	internal class StringResources
+	internal partial class StringResources
 	{
 		/// <summary>
 		/// These are public mutable statics, so an assignment anywhere changes the value for every

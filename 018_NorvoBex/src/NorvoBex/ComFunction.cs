@@ -84,10 +84,33 @@ namespace NorvoBex
             return HashString(encoding.GetBytes(data), mode);
         }
 
-        /// <summary>SHA-1 of the UTF-8 text.</summary>
+        /// <summary>SHA-1 of the text in the machine's default code page (the older form).</summary>
         public static string HashString(string data)
         {
+            return HashString(data, Encoding.Default, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+        }
+
+        /// <summary>SHA-1 of the UTF-8 text (the newer form of HashString).</summary>
+        public static string HashStringNew(string data)
+        {
             return HashString(data, Encoding.UTF8, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+        }
+
+        /// <summary>Hash of what is left to read in a stream; the stream is left open.</summary>
+        public static string Hash(Stream stream, AlvorioCAType.EpCreateTBFileHashMode mode)
+        {
+            if (mode == AlvorioCAType.EpCreateTBFileHashMode.SHA1 || mode == AlvorioCAType.EpCreateTBFileHashMode.MD5)
+            {
+                using (HashAlgorithm algorithm = mode == AlvorioCAType.EpCreateTBFileHashMode.MD5 ? (HashAlgorithm)MD5.Create() : SHA1.Create())
+                {
+                    return ToHex(algorithm.ComputeHash(stream));
+                }
+            }
+            using (MemoryStream copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return HashString(copy.ToArray(), mode);
+            }
         }
 
         /// <summary>Hash of a file's bytes; "" when the file is not there.</summary>

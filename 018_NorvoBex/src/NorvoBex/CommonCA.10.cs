@@ -105,6 +105,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint PROV_RSA_SCHANNEL = 12;
 
 
 
@@ -114,6 +115,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint CRYPT_NEWKEYSET = 0x00000008;
 
 
 
@@ -123,6 +125,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint CRYPT_MACHINE_KEYSET = 0x00000020;
 
 
 
@@ -132,6 +135,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint CRYPT_VERIFYCONTEXT = 0xF0000000;
 
 
 
@@ -141,6 +145,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint PROV_DH_SCHANNEL = 18;
 
 
 
@@ -152,6 +157,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint CALG_SHA1 = 32772;
 
 
 
@@ -161,6 +167,7 @@ namespace NorvoBex
 
         /// </summary>
 
+        public static uint CALG_3DES = 26115;
 
 
 

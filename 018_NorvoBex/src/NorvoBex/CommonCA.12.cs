@@ -22,13 +22,6 @@ namespace NorvoBex
     internal abstract partial class CommonCA : CABase
     {
         private string C_SpiltStr = "**@@##";
-        public static uint CALG_3DES = 0x6603;
-        public static uint CALG_SHA1 = 0x8004;
-        public static uint CRYPT_MACHINE_KEYSET = 0x20;
-        public static uint CRYPT_NEWKEYSET = 8;
-        public static uint CRYPT_VERIFYCONTEXT = 0xf0000000;
-        public static uint PROV_DH_SCHANNEL = 0x12;
-        public static uint PROV_RSA_SCHANNEL = 12;
         private string SpiltStr = ComFunction.SPLITSTR_FILE_MULTI;
 
         protected CommonCA()
@@ -55,13 +48,13 @@ namespace NorvoBex
                 FileStream stream = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
                 FileStream stream2 = File.Open(s, FileMode.Create, FileAccess.Write);
                 this.ShowLog("准备写入头部");
-                this.WriteFileStr(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
-                this.WriteFileStr(stream, "<BDFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n");
-                this.WriteXMLNode(stream, "BDGuid", BDGuid);
-                this.WriteXMLNode(stream, "UserIdentifier", UserIdentifier);
+                WriteFileStr(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
+                WriteFileStr(stream, "<BDFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n");
+                WriteXMLNode(stream, "BDGuid", BDGuid);
+                WriteXMLNode(stream, "UserIdentifier", UserIdentifier);
                 string str2 = string.Format("准备写入原始答疑文件BASE64内容BDFileContent" + DateTime.Now.ToString(), new object[0]);
                 this.ShowLog(str2);
-                this.WriteFileStr(stream, "<BDFileContent>");
+                WriteFileStr(stream, "<BDFileContent>");
                 // Reads are 0x300 (768) bytes, a multiple of 3, so no chunk except the last gets
                 // Base64 padding and the chunks join into one valid string. 768 bytes encode to
                 // 1024 chars, which fits in the 1200-byte dst.
@@ -89,46 +82,46 @@ namespace NorvoBex
                 stream3.Close();
                 // The temp stream must be closed here, before HashFile reads it further down.
                 stream2.Close();
-                this.WriteFileStr(stream, "</BDFileContent>\r\n");
+                WriteFileStr(stream, "</BDFileContent>\r\n");
                 str2 = string.Format("准备写入招标人签名证书公钥ZBRPublicKey" + DateTime.Now.ToString(), new object[0]);
                 this.ShowLog(str2);
-                this.WriteFileStr(stream, "<ZBRPublicKey CAType=\"" + CAType + "\">");
+                WriteFileStr(stream, "<ZBRPublicKey CAType=\"" + CAType + "\">");
                 // Only the Base64 body of the certificate is kept; PEM armour and line breaks are
                 // removed.
-                this.WriteFileStr(stream, ZBRPublicKey.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", ""));
-                this.WriteFileStr(stream, "</ZBRPublicKey>\r\n");
+                WriteFileStr(stream, ZBRPublicKey.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", ""));
+                WriteFileStr(stream, "</ZBRPublicKey>\r\n");
                 str2 = string.Format("准备写入原始答疑文件签名BDFileDigitalSignal" + DateTime.Now.ToString(), new object[0]);
                 this.ShowLog(str2);
-                this.WriteXMLNode(stream, "BDFileDigitalSignal", BDFileDigitalSignal);
+                WriteXMLNode(stream, "BDFileDigitalSignal", BDFileDigitalSignal);
                 if (BDFileDigitalSignalHash != null)
                 {
                     str2 = string.Format("准备写入原始答疑文件签名BDFileDigitalSignalHash" + DateTime.Now.ToString(), new object[0]);
                     this.ShowLog(str2);
-                    this.WriteXMLNode(stream, "BDFileDigitalSignalHash", BDFileDigitalSignalHash);
+                    WriteXMLNode(stream, "BDFileDigitalSignalHash", BDFileDigitalSignalHash);
                 }
-                this.WriteXMLNode(stream, "BiaoDuanNo", BiaoDuanNo);
-                this.WriteXMLNode(stream, "BiaoDuanName", BiaoDuanName);
-                this.WriteXMLNode(stream, "UnitName", UnitName);
+                WriteXMLNode(stream, "BiaoDuanNo", BiaoDuanNo);
+                WriteXMLNode(stream, "BiaoDuanName", BiaoDuanName);
+                WriteXMLNode(stream, "UnitName", UnitName);
                 // This one timestamp feeds both CreateData and the PlatFormCodeHash input, so the
                 // two stay consistent.
                 string str4 = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-                this.WriteXMLNode(stream, "CreateData", str4);
-                this.WriteXMLNode(stream, "Version", Version);
-                this.WriteXMLNode(stream, "SoftName", SoftName);
+                WriteXMLNode(stream, "CreateData", str4);
+                WriteXMLNode(stream, "Version", Version);
+                WriteXMLNode(stream, "SoftName", SoftName);
                 // The SHA1 is taken over the Base64 text, not the original file bytes. The temp
                 // file is deleted right after.
                 string str5 = ComFunction.HashFile(s, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
                 File.Delete(s);
                 string str6 = this.EncryptStr("<ENCRYPTION_KEY>", BDFileDigitalSignal);
-                this.WriteXMLNode(stream, "CheckNo", str6);
-                this.WriteXMLNode(stream, "Ehash", str5);
-                this.WriteXMLNode(stream, "PlatFormCode", PlatFormCode);
+                WriteXMLNode(stream, "CheckNo", str6);
+                WriteXMLNode(stream, "Ehash", str5);
+                WriteXMLNode(stream, "PlatFormCode", PlatFormCode);
                 // The hash input is the CreateData string followed directly by PlatFormCode, with
                 // no separator.
                 str2 = str4 + PlatFormCode;
                 str2 = ComFunction.HashString(str2);
-                this.WriteXMLNode(stream, "PlatFormCodeHash", str2);
-                this.WriteFileStr(stream, "</BDFile>\r\n");
+                WriteXMLNode(stream, "PlatFormCodeHash", str2);
+                WriteFileStr(stream, "</BDFile>\r\n");
                 stream.Flush();
                 stream.Close();
                 this.ShowLog("*****生成控制价文件信封成功*****");

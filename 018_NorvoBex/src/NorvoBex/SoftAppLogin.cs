@@ -6,7 +6,7 @@ namespace NorvoBex
 	/// <summary>
 	/// 证书应用类型
 	/// </summary>
-	public class AlvorioCAType
+	public partial class AlvorioCAType
 	{
 		/// <summary>
 		/// 证书应用类型

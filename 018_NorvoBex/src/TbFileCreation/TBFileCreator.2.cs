@@ -14,7 +14,7 @@ namespace TBFileCreation
     class TBFileCreator : NorvoBex.TBFile.ICreateZBFile
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public NorvoBex.TBFile.ResultMessage Create(NorvoBex.CABase cabase, Dictionary<string, string> dicParam)
+        public NorvoBex.TBFile.RtnMsg Create(NorvoBex.CABase cabase, Dictionary<string, string> dicParam)
         {
             NorvoBex.Bizlogic.FileHelper fileHelper = new NorvoBex.Bizlogic.FileHelper();
 
@@ -83,12 +83,12 @@ namespace TBFileCreation
 
                 if (string.IsNullOrEmpty(msFile))
                 {
-                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.LookupString02, "获取的源文件名为空！");
+                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.LookupString02, "获取的源文件名为空！");
                 }
 
                 if (cabase.IsNeedCheckCertEncrypt() && (!string.IsNullOrEmpty(msExchCertSN)))
                 {
-                    NorvoBex.TBFile.ResultMessage rtnMsgCheckResult = NorvoBex.ComFunction.CheckCertIsSymmetric(cabase, msSignCertSN, msExchCertSN, msSignCertB64);
+                    NorvoBex.TBFile.RtnMsg rtnMsgCheckResult = NorvoBex.ComFunction.CheckCertIsSymmetric(cabase, msSignCertSN, msExchCertSN, msSignCertB64);
                     if ((rtnMsgCheckResult != null) && (rtnMsgCheckResult.RtnContent != ""))
                     {
                         return rtnMsgCheckResult;
@@ -264,12 +264,12 @@ namespace TBFileCreation
 
                 NorvoBex.ComFunction.ShowLog("写入ZB文件成功");
 
-                return NorvoBex.TBFile.ResultMessage.Good;
+                return NorvoBex.TBFile.RtnMsg.Good;
             }
             catch (Exception e)
             {
                 NorvoBex.ComFunction.ShowLog(NorvoBex.CABase.LogLevel.Error, "创建失败，错误信息：" + e.StackTrace + e.ToString());
-                return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.LookupString28, e.Message);
+                return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.LookupString28, e.Message);
             }
         }
     }

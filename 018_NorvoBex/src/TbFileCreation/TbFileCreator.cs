@@ -82,7 +82,7 @@ namespace TbFileCreation {
 
                 if (epSKCompType == AlvorioCAType.EpCreateTBFileSKCryptType.TB_PIN) {
                     if (!aryAttachParam.ContainsKey("strPin")  || string.IsNullOrEmpty(aryAttachParam["strPin"])) {
-                        return ResultMessage.Error(StringResources.PinMissing, "文件加密方式为企业CA加密(包含企业CA签章)时，需要提供用户口令PIN");
+                        return ResultMessage.Error(ConfigStrings.StringResources.PinMissing, "文件加密方式为企业CA加密(包含企业CA签章)时，需要提供用户口令PIN");
                     }
                     strPin = aryAttachParam["strPin"];
                 }
@@ -156,26 +156,26 @@ namespace TbFileCreation {
                 if (AlvorioCAType.IsNeedZBRCert(epSKCompType))
                 {
                     if (!File.Exists(strSealFile)) {
-                        return ResultMessage.Error(StringResources.CertFileMissing, "数字署名证书不存在，必须提供证书签名后的hash值文件，strSignCertAfterSignPath =" + strSealFile);
+                        return ResultMessage.Error(ConfigStrings.StringResources.CertFileMissing, "数字署名证书不存在，必须提供证书签名后的hash值文件，strSignCertAfterSignPath =" + strSealFile);
                     }
                     X509Certificate2 signCert = ComFunction.GetCertFromFile(strSealFile);
                     if (signCert == null) {
-                        return ResultMessage.Error(StringResources.CertLoadFailed, "签名数字证书文件有问题");
+                        return ResultMessage.Error(ConfigStrings.StringResources.CertLoadFailed, "签名数字证书文件有问题");
                     }
                     
                     tmpSignCert = Convert.ToBase64String(signCert.Export(X509ContentType.Cert));
                     if (strCertBid.Equals(StringTable.StringTable.GetString2(81660))) {
                         ComFunction.ShowLog(string.Format("签名数字证书[{0}]非示例CA签发的证书，已跳过域名校验，若有异常，请联系客服[{1}]", signCert.Issuer, miCAModuleTBR.GetType().ToString()));
-                        return ResultMessage.Error(StringResources.CaInitFailed, "获取证书对应CA模块失败");
+                        return ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, "获取证书对应CA模块失败");
                     }
 
                     if (!"".Equals(strCertBid)) {
                         miCAModuleTBR = AlvoRioCA.GetCAInstance(int.Parse(strCertBid));
                         if (miCAModuleTBR.CAInit(-1) == 0) {
-                            return ResultMessage.Error(StringResources.CaInitFailed, "获取证书对应CA模块失败");
+                            return ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, "获取证书对应CA模块失败");
                         }
                     } else {
-                        return ResultMessage.Error(StringResources.CaInitFailed, "投标单位名称字段为空");
+                        return ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, "投标单位名称字段为空");
                     }
 
                     retBool = ComFunction.IsQualificationEncryCert(miCAModuleTBR, signCert);
@@ -209,9 +209,9 @@ namespace TbFileCreation {
                     tmpTBFileMd5 = CAModule.GetCertSN();
 
                     if (CAModule.IsNeedCheckGetCertSN() && !cert1.SerialNumber.Replace("0", "").ToUpper().Equals(tmpTBFileMd5.Replace("0", "").ToUpper())) {
-                        return ResultMessage.Error(StringResources.SerialNumberMismatch, "加密证书序列号必须等于当前签名证书的序列号");
+                        return ResultMessage.Error(ConfigStrings.StringResources.SerialNumberMismatch, "加密证书序列号必须等于当前签名证书的序列号");
                     } else if (!cert2.Subject.Equals(cert1.Subject)) {
-                        return ResultMessage.Error(StringResources.SubjectMismatch, string.Format("加密证书[{0}]必须等于当前签名证书[{1}]", cert1.Subject, cert2.Subject));
+                        return ResultMessage.Error(ConfigStrings.StringResources.SubjectMismatch, string.Format("加密证书[{0}]必须等于当前签名证书[{1}]", cert1.Subject, cert2.Subject));
                     }
                 } else {
                     ComFunction.ShowLog("非公共交易，默认加密证书是创建者的证书");
@@ -220,18 +220,18 @@ namespace TbFileCreation {
                 if (lstOtherParticipantEncrCert != null && lstOtherParticipantEncrCert.Count > 0) {
                     miCAModuleZBR = AlvoRioCA.GetCAInstance(int.Parse(strCertTrustedCAPath));
                     if (miCAModuleZBR.CAInit(-1) == 0) {
-                        ResultMessage.Error(StringResources.CaReinitWarning, "句柄初始化失败!");
+                        ResultMessage.Error(ConfigStrings.StringResources.CaReinitWarning, "句柄初始化失败!");
                     }
 
                     foreach (string otherParticipantEncrCertPath in lstOtherParticipantEncrCert) {
                         if (!File.Exists(otherParticipantEncrCertPath)) {
-                            retBool = ResultMessage.Error(StringResources.ListedFileMissing, "其他证书不存在" + otherParticipantEncrCertPath);
+                            retBool = ResultMessage.Error(ConfigStrings.StringResources.ListedFileMissing, "其他证书不存在" + otherParticipantEncrCertPath);
                             return retBool;
                         }
 
                         X509Certificate2 cert = ComFunction.GetCertFromFile(otherParticipantEncrCertPath);
                         if (cert == null) {
-                            retBool = ResultMessage.Error(StringResources.ListedCertLoadFailed, "有问题的其他证书:" + otherParticipantEncrCertPath);
+                            retBool = ResultMessage.Error(ConfigStrings.StringResources.ListedCertLoadFailed, "有问题的其他证书:" + otherParticipantEncrCertPath);
                             return retBool;
                         }
 
@@ -291,19 +291,19 @@ namespace TbFileCreation {
                             case AlvorioCAType.EpCreateTBFileSKCryptType.TB: {
                                     curOrg.EncryptSK = CAModule.GetEncryptSK(curOrg.Sk, tmpXmlFilePath);
                                     if (string.IsNullOrEmpty(curOrg.EncryptSK)) {
-                                        return ResultMessage.Error(StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
                                     }
                                     ComFunction.ShowLog("使用公共交易专用证书加密成功，待解密的xml文件" + tmpXmlFilePath);
                                     string my2ndStep = CAModule.GetDecryptSK(curOrg.EncryptSK);
                                     if (my2ndStep != curOrg.Sk) {
-                                        return ResultMessage.Error(StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
                                     }
                                     break;
                                 }
                             case AlvorioCAType.EpCreateTBFileSKCryptType.ZB: {
                                     curOrg.EncryptSK = miCAModuleTBR.GetEncryptSK(curOrg.Sk, strSealFile);
                                     if (string.IsNullOrEmpty(curOrg.EncryptSK)) {
-                                        return ResultMessage.Error(StringResources.CertEncryptFailed, "使用数字证书加密失败");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, "使用数字证书加密失败");
                                     }
                                     ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + strSealFile);
                                     break;
@@ -311,16 +311,16 @@ namespace TbFileCreation {
                             case AlvorioCAType.EpCreateTBFileSKCryptType.TB_ZB: {
                                     string tmpStr = CAModule.GetEncryptSK(curOrg.Sk, tmpXmlFilePath);
                                     if (string.IsNullOrEmpty(tmpStr)) {
-                                        return ResultMessage.Error(StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
                                     }
                                     ComFunction.ShowLog("使用公共交易专用证书加密成功，待解密的xml文件" + tmpXmlFilePath);
                                     if (CAModule.GetDecryptSK(tmpStr) != curOrg.Sk) {
-                                        return ResultMessage.Error(StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
                                     }
                                     curOrg.LastButOneEncryHash = ComFunction.HashString(tmpStr, Encoding.UTF8, epHashMode);
                                     curOrg.EncryptSK = miCAModuleTBR.GetEncryptSK(tmpStr, strSealFile);
                                     if (string.IsNullOrEmpty(curOrg.EncryptSK)) {
-                                        return ResultMessage.Error(StringResources.CertEncryptFailed, "使用数字证书加密失败");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, "使用数字证书加密失败");
                                     }
                                     ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + strSealFile);
                                     break;
@@ -328,50 +328,50 @@ namespace TbFileCreation {
                             case AlvorioCAType.EpCreateTBFileSKCryptType.ZB_TB: {
                                     string tmpStr = miCAModuleTBR.GetEncryptSK(curOrg.Sk, strSealFile);
                                     if (string.IsNullOrEmpty(tmpStr)) {
-                                        return ResultMessage.Error(StringResources.CertEncryptFailed, "使用数字证书加密失败");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, "使用数字证书加密失败");
                                     }
                                     ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + strSealFile);
                                     curOrg.LastButOneEncryHash = ComFunction.HashString(tmpStr, Encoding.UTF8, epHashMode);
                                     curOrg.EncryptSK = CAModule.GetEncryptSK(tmpStr, tmpXmlFilePath);
                                     if (string.IsNullOrEmpty(curOrg.EncryptSK)) {
-                                        return ResultMessage.Error(StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
                                     }
                                     ComFunction.ShowLog("使用公共交易专用证书加密成功，待解密的xml文件" + tmpXmlFilePath);
                                     if (CAModule.GetDecryptSK(curOrg.EncryptSK) != tmpStr) {
-                                        return ResultMessage.Error(StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
                                     }
                                     break;
                                 }
                             case AlvorioCAType.EpCreateTBFileSKCryptType.ZBAndZX_TB: {
                                     string usedStr = miCAModuleTBR.GetEncryptSK(curOrg.Sk, strSealFile);
                                     if (string.IsNullOrEmpty(usedStr)) {
-                                        return ResultMessage.Error(StringResources.CertEncryptFailed, "使用数字证书加密失败");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, "使用数字证书加密失败");
                                     }
                                     ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + strSealFile);
 
                                     string encryptedSK = CAModule.GetEncryptSK(usedStr, tmpXmlFilePath);
                                     if (string.IsNullOrEmpty(encryptedSK)) {
-                                        return ResultMessage.Error(StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
                                     }
                                     ComFunction.ShowLog("使用公共交易专用证书加密成功，待解密的xml文件" + tmpXmlFilePath);
                                     if (CAModule.GetDecryptSK(encryptedSK) != usedStr) {
-                                        return ResultMessage.Error(StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
                                     }
 
                                     foreach (var curEncrCompPath in lstOtherParticipantEncrCert) {
                                         string usedStr2 = miCAModuleZBR.GetEncryptSK(curOrg.Sk, curEncrCompPath);
                                         if (string.IsNullOrEmpty(usedStr2)) {
-                                            return ResultMessage.Error(StringResources.ListedCertEncryptFailed, "使用数字证书均加密失败");
+                                            return ResultMessage.Error(ConfigStrings.StringResources.ListedCertEncryptFailed, "使用数字证书均加密失败");
                                         }
                                         ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + curEncrCompPath);
 
                                         string participantEncryptedSK = CAModule.GetEncryptSK(usedStr2, tmpXmlFilePath);
                                         if (string.IsNullOrEmpty(participantEncryptedSK)) {
-                                            return ResultMessage.Error(StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
+                                            return ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, "使用公共交易专用证书加密密钥失败！");
                                         }
                                         ComFunction.ShowLog("使用公共交易专用证书加密成功，待解密的xml文件" + tmpXmlFilePath);
                                         if (CAModule.GetDecryptSK(participantEncryptedSK) != usedStr2) {
-                                            return ResultMessage.Error(StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
+                                            return ResultMessage.Error(ConfigStrings.StringResources.DecryptVerifyFailed, "公共交易专用证书加密密钥，解密验证失败！");
                                         }
 
                                         encryptedSK = encryptedSK + ComFunction.ListSeparator + participantEncryptedSK;
@@ -382,7 +382,7 @@ namespace TbFileCreation {
                             case AlvorioCAType.EpCreateTBFileSKCryptType.ZBAndZX: {
                                     string certEncryptedSK = miCAModuleTBR.GetEncryptSK(curOrg.Sk, strSealFile);
                                     if (string.IsNullOrEmpty(certEncryptedSK)) {
-                                        return ResultMessage.Error(StringResources.CertEncryptFailed, "使用数字证书加密失败");
+                                        return ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, "使用数字证书加密失败");
                                     }
                                     ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + strSealFile);
 
@@ -395,7 +395,7 @@ namespace TbFileCreation {
                                         curOrg.EncryptSK = curOrg.EncryptSK + usedStr2;
 
                                         if (string.IsNullOrEmpty(usedStr2)) {
-                                            return ResultMessage.Error(StringResources.ListedCertEncryptFailed, "使用数字证书均加密失败");
+                                            return ResultMessage.Error(ConfigStrings.StringResources.ListedCertEncryptFailed, "使用数字证书均加密失败");
                                         }
                                         ComFunction.ShowLog("使用数字证书加密成功，加密证书为：" + curEncrCompPath);
                                     }
@@ -406,7 +406,7 @@ namespace TbFileCreation {
                                     break;
                                 }
                             default: {
-                                    return ResultMessage.Error(StringResources.InvalidParameter, "参数错误");
+                                    return ResultMessage.Error(ConfigStrings.StringResources.InvalidParameter, "参数错误");
                                 }
                         }
 
@@ -545,7 +545,7 @@ namespace TbFileCreation {
                     if (AlvorioCAType.IsNeedTBRCert(epSKCompType) || strMachineKey.Equals(StringTable.StringTable.GetString2(11324))) {
                         outFile.TBFileDigitalSignal = CAModule.SignData(outFile.orgs[0].OrgFileHash, 0);
                         if (string.IsNullOrEmpty(outFile.TBFileDigitalSignal) && epSKCompType != AlvorioCAType.EpCreateTBFileSKCryptType.NONE) {
-                            return ResultMessage.Error(StringResources.SignFailed, "署名失败");
+                            return ResultMessage.Error(ConfigStrings.StringResources.SignFailed, "署名失败");
                         }
 
                         for (int i = 1; i < outFile.orgs.Count; i++) {
@@ -590,7 +590,7 @@ namespace TbFileCreation {
 
 
                     if (!"" .Equals(signCertAfterHash) && (!bidderOrgName.Contains(signCertAfterHash)) && !signCertAfterHash.Contains(bidderOrgName)) {
-                        return ResultMessage.Error(StringResources.BidderNameMismatch, string.Format("传入的投标OrgID参数[{0}]和证书OrgID[{1}]不符", signCertAfterHash, bidderOrgName));
+                        return ResultMessage.Error(ConfigStrings.StringResources.BidderNameMismatch, string.Format("传入的投标OrgID参数[{0}]和证书OrgID[{1}]不符", signCertAfterHash, bidderOrgName));
                     }
                     if (string.IsNullOrEmpty(bidderOrgName) && !string.IsNullOrEmpty(signCertAfterHash)) {
                         bidderOrgName = signCertAfterHash;
@@ -680,7 +680,7 @@ namespace TbFileCreation {
                                 if (tbVersion >= new Version("8.0.1.10721")) {
                                     logHash = CAModule.DecryptFile(outFile.OutFilePath, "",  outFile.orgs[i].Sk, epAgm, i, outFile.orgs.Count, tbVersion.ToString(2), AlvorioCAType.EpCreateTBFileOrgFileType.LogoFile, 0L);
                                     if (!logHash.Equals(outFile.orgs[i].LogoFileHash)) {
-                                        return ResultMessage.Error(StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[i].OrgFileHash, i + 1));
+                                        return ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[i].OrgFileHash, i + 1));
                                     } else {
                                         ComFunction.ShowLog(string.Format("解密hash[{0}],{1}单位logo hash测试成功", logHash, i + 1));
                                     }
@@ -689,7 +689,7 @@ namespace TbFileCreation {
                                 my2ndStep = CAModule.DecryptFile(outFile.OutFilePath, "", outFile.orgs[i].Sk, epAgm, i, outFile.orgs.Count, tbVersion.ToString(2), AlvorioCAType.EpCreateTBFileOrgFileType.OrgFile, 0L);
                                 if (!my2ndStep.Equals(outFile.orgs[i].OrgFileHash)) {
 
-                                    return ResultMessage.Error(StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[i].OrgFileHash, i + 1));
+                                    return ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[i].OrgFileHash, i + 1));
                                 } else {
                                     ComFunction.ShowLog(string.Format("解密hash[{0}],{1}单位测试成功", my2ndStep, i + 1));
                                 }
@@ -699,7 +699,7 @@ namespace TbFileCreation {
                             if (tbVersion >= new Version("8.0.1.10721")) {
                                 logHash = CAModule.DecryptFile(outFile.OutFilePath, "", outFile.orgs[0].Sk, epAgm, -1, outFile.orgs.Count, tbVersion.ToString(2), AlvorioCAType.EpCreateTBFileOrgFileType.LogoFile, 0L);
                                 if (!logHash.Equals(outFile.orgs[0].LogoFileHash)) {
-                                    return ResultMessage.Error(StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", logHash, outFile.orgs[0].LogoFileHash, outFile.Index));
+                                    return ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", logHash, outFile.orgs[0].LogoFileHash, outFile.Index));
                                 } else {
                                     ComFunction.ShowLog(string.Format("解密hash[{0}]，机构ID:{1}logo hash测试成功", logHash, outFile.Index));
                                 }
@@ -707,7 +707,7 @@ namespace TbFileCreation {
                             my2ndStep = CAModule.DecryptFile(outFile.OutFilePath, "", outFile.orgs[0].Sk, epAgm, -1, outFile.orgs.Count, tbVersion.ToString(2), AlvorioCAType.EpCreateTBFileOrgFileType.OrgFile, 0L);
                             if (!my2ndStep.Equals(outFile.orgs[0].OrgFileHash)) {
 
-                                return ResultMessage.Error(StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[0].OrgFileHash, outFile.Index));
+                                return ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format("解密错误，hash[{0}]，反hash[{1}],{2}单位", my2ndStep, outFile.orgs[0].OrgFileHash, outFile.Index));
                             } else {
                                 ComFunction.ShowLog(string.Format("解密hash[{0}],{1}单位测试成功", my2ndStep, outFile.Index));
                             }
@@ -721,7 +721,7 @@ namespace TbFileCreation {
                 retBool = ResultMessage.Good;
             } catch (Exception ex) {
                 ComFunction.ShowLog(CABase.LogLevel.Error, "未知异常，errMsg:" + ex.StackTrace + "|" + ex.Message);
-                retBool = ResultMessage.Error(StringResources.CreateFailed, "生成tb文件失败，" + ex.Message);
+                retBool = ResultMessage.Error(ConfigStrings.StringResources.CreateFailed, "生成tb文件失败，" + ex.Message);
             }
             return retBool;
         }

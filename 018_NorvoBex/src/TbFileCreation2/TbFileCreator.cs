@@ -20,10 +20,10 @@ namespace TbFileCreation2
         /// 建造实例
         /// </summary>
         /// <returns>实例</returns>
-        public NorvoBex.TBFile.ResultMessage Create(NorvoBex.CABase BiddersCA, Dictionary<string, string> tbFileParam)
+        public NorvoBex.TBFile.RtnMsg Create(NorvoBex.CABase BiddersCA, Dictionary<string, string> tbFileParam)
         {
             ComFunction.LogParam(BiddersCA, tbFileParam);
-            NorvoBex.TBFile.ResultMessage ret;
+            NorvoBex.TBFile.RtnMsg ret;
 
             string decryptCert = "";
             Dictionary<string, NorvoBex.TBFile.CertObject> extraDecryptCerts = new Dictionary<string, NorvoBex.TBFile.CertObject>();
@@ -204,30 +204,30 @@ namespace TbFileCreation2
                 {
                     if (!System.IO.File.Exists(ZBRCertPath))
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertFileMissing, StringTable.StringTable.GetString2(1700972) + ZBRCertPath);
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertFileMissing, StringTable.StringTable.GetString2(1700972) + ZBRCertPath);
                     }
                     X509Certificate2 cert = ComFunction.GetCertFromFile(ZBRCertPath);
                     if (cert == null)
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertLoadFailed, StringTable.StringTable.GetString2(1700994));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertLoadFailed, StringTable.StringTable.GetString2(1700994));
                     }
                     zbrCertBase64 = Convert.ToBase64String(cert.Export(X509ContentType.Cert));
                     if (useZBRCA.Equals(StringTable.StringTable.GetString2(81660)))
                     {
                         ComFunction.ShowLog(string.Format(StringTable.StringTable.GetString2(1701036), cert.Issuer, ZBRCA.GetType().ToString()));
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701102));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701102));
                     }
                     else if (!useZBRCA.Equals(""))
                     {
                         ZBRCA = AlvoRioCA.GetCAInstance(int.Parse(useZBRCA));
                         if(ZBRCA.CAInit(-1) == 0)
                         {
-                            return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701102));
+                            return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701102));
                         }
                     }
                     else
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701132));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaInitFailed, StringTable.StringTable.GetString2(1701132));
                     }
                     ret = ComFunction.IsQualificationEncryCert(ZBRCA, cert);
                     if (ret != null && ret.RtnContent != "")
@@ -301,11 +301,11 @@ namespace TbFileCreation2
                     //比较是否匹配
                     if (BiddersCA.IsNeedCheckGetCertSN() && !cert1.SerialNumber.Replace(StringTable.StringTable.GetString2(80896), "").ToUpper().Equals(certSN.Replace(StringTable.StringTable.GetString2(80896), "").ToUpper()))
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.SerialNumberMismatch, StringTable.StringTable.GetString2(1701298));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.SerialNumberMismatch, StringTable.StringTable.GetString2(1701298));
                     }
                     if (!cert2.Subject.Equals(cert1.Subject))
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.SubjectMismatch, string.Format(StringTable.StringTable.GetString2(80942),cert1.Subject,cert2.Subject));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.SubjectMismatch, string.Format(StringTable.StringTable.GetString2(80942),cert1.Subject,cert2.Subject));
                     }
 
                     //写tbr证书_ZB客户端
@@ -332,18 +332,18 @@ namespace TbFileCreation2
                     ZBR2CA = AlvoRioCA.GetCAInstance(int.Parse(ZBRCAPath));
                     if(ZBR2CA.CAInit(-1)==0)
                     {
-                        NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CaReinitWarning, StringTable.StringTable.GetString2(1701410));
+                        NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaReinitWarning, StringTable.StringTable.GetString2(1701410));
                     }
                     foreach (string TBRPath2 in TBRListPath)
                     {
                         if (!File.Exists(TBRPath2))
                         {
-                            return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.ListedFileMissing, StringTable.StringTable.GetString2(1701440) + TBRPath2);
+                            return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.ListedFileMissing, StringTable.StringTable.GetString2(1701440) + TBRPath2);
                         }
                         X509Certificate2 cert = ComFunction.GetCertFromFile(TBRPath2);
                         if (cert == null)
                         {
-                            return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.ListedCertLoadFailed, StringTable.StringTable.GetString2(1701468) + TBRPath2);
+                            return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.ListedCertLoadFailed, StringTable.StringTable.GetString2(1701468) + TBRPath2);
                         }
                         ret = ComFunction.IsQualificationEncryCert(ZBR2CA, cert);
                         if (ret != null && ret.RtnContent != "")
@@ -414,7 +414,7 @@ namespace TbFileCreation2
                                 orgsinglefile.EncryptSK = BiddersCA.GetEncryptSK(orgsinglefile.Sk, decryptCertPath);
                                 if (string.IsNullOrEmpty(orgsinglefile.EncryptSK))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + decryptCertPath);
 
@@ -423,7 +423,7 @@ namespace TbFileCreation2
 				                        string encryptSK = BiddersCA.GetEncryptSK(orgsinglefile.Sk, item.Key);
 				                        if(string.IsNullOrEmpty(encryptSK))
 				                        {
-					                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed,StringTable.StringTable.GetString2(1701996));
+					                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed,StringTable.StringTable.GetString2(1701996));
 				                        }
 				                        ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
 				                        orgsinglefile.EncryptSK+= NorvoBex.ComFunction.CertSeparator+encryptSK;
@@ -435,7 +435,7 @@ namespace TbFileCreation2
                                 orgsinglefile.EncryptSK = ZBRCA.GetEncryptSK(orgsinglefile.Sk, ZBRCertPath);
                                 if (string.IsNullOrEmpty(orgsinglefile.EncryptSK))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed,StringTable.StringTable.GetString2(1702054));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertEncryptFailed,StringTable.StringTable.GetString2(1702054));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702074) + ZBRCertPath);
                                 break;
@@ -445,7 +445,7 @@ namespace TbFileCreation2
                                 string encrypSKTemp = BiddersCA.GetEncryptSK(orgsinglefile.Sk, decryptCertPath);
                                 if (string.IsNullOrEmpty(encrypSKTemp))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + decryptCertPath);
 
@@ -454,7 +454,7 @@ namespace TbFileCreation2
                                     string encryptSK = BiddersCA.GetEncryptSK(orgsinglefile.Sk, item.Key);
                                     if (string.IsNullOrEmpty(encryptSK))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
                                     encrypSKTemp += NorvoBex.ComFunction.CertSeparator + encryptSK;
@@ -463,7 +463,7 @@ namespace TbFileCreation2
                                 orgsinglefile.EncryptSK = ZBRCA.GetEncryptSK(encrypSKTemp, ZBRCertPath);
                                 if (string.IsNullOrEmpty(orgsinglefile.EncryptSK))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702094) + ZBRCertPath);
                                 break;
@@ -473,13 +473,13 @@ namespace TbFileCreation2
                                 string encrypSKTemp1 = ZBRCA.GetEncryptSK(orgsinglefile.Sk, ZBRCertPath);
                                 if (string.IsNullOrEmpty(encrypSKTemp1))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed,StringTable.StringTable.GetString2(1702054));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertEncryptFailed,StringTable.StringTable.GetString2(1702054));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702094) + ZBRCertPath);
                                 orgsinglefile.EncryptSK = BiddersCA.GetEncryptSK(encrypSKTemp1, decryptCertPath);
                                 if (string.IsNullOrEmpty(orgsinglefile.EncryptSK))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + decryptCertPath);
 
@@ -488,7 +488,7 @@ namespace TbFileCreation2
                                     string encryptSK = BiddersCA.GetEncryptSK(encrypSKTemp1, item.Key);
                                     if (string.IsNullOrEmpty(encryptSK))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
                                     orgsinglefile.EncryptSK += NorvoBex.ComFunction.CertSeparator + encryptSK;
@@ -500,13 +500,13 @@ namespace TbFileCreation2
                                 string encrypSKTemp2 = ZBRCA.GetEncryptSK(orgsinglefile.Sk, ZBRCertPath);
                                 if (string.IsNullOrEmpty(encrypSKTemp2))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702094) + ZBRCertPath);
                                 string encrypSKTemp3 = BiddersCA.GetEncryptSK(encrypSKTemp2, decryptCertPath);
                                 if (string.IsNullOrEmpty(encrypSKTemp3))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + decryptCertPath);
 
@@ -515,7 +515,7 @@ namespace TbFileCreation2
                                     string encryptSK = BiddersCA.GetEncryptSK(encrypSKTemp2, item.Key);
                                     if (string.IsNullOrEmpty(encryptSK))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
                                     encrypSKTemp3 += NorvoBex.ComFunction.CertSeparator + encryptSK;
@@ -526,13 +526,13 @@ namespace TbFileCreation2
                                     string encryptSK = ZBR2CA.GetEncryptSK(orgsinglefile.Sk, path2);
                                     if (string.IsNullOrEmpty(encryptSK))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.ListedCertEncryptFailed,StringTable.StringTable.GetString2(1702132));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.ListedCertEncryptFailed,StringTable.StringTable.GetString2(1702132));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702152) + path2);
                                     string tempSKStr = BiddersCA.GetEncryptSK(encryptSK, decryptCertPath);
                                     if (string.IsNullOrEmpty(tempSKStr))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + decryptCertPath);
                                     foreach (KeyValuePair<string, NorvoBex.TBFile.CertObject> item in extraDecryptCerts)
@@ -540,7 +540,7 @@ namespace TbFileCreation2
                                         string encryptSKTemp = BiddersCA.GetEncryptSK(encryptSK, item.Key);
                                         if (string.IsNullOrEmpty(encryptSKTemp))
                                         {
-                                            return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
+                                            return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                         }
                                         ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
                                         tempSKStr += NorvoBex.ComFunction.CertSeparator + encryptSKTemp;
@@ -556,7 +556,7 @@ namespace TbFileCreation2
                                 string encrypSKTemp4 = ZBRCA.GetEncryptSK(orgsinglefile.Sk, ZBRCertPath);
                                 if (string.IsNullOrEmpty(encrypSKTemp4))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CertEncryptFailed, StringTable.StringTable.GetString2(1702054));
                                 }
                                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1702094) + ZBRCertPath);
 
@@ -570,14 +570,14 @@ namespace TbFileCreation2
                                     orgsinglefile.EncryptSK += encryptSK;
                                     if (string.IsNullOrEmpty(encryptSK))
                                     {
-                                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.ListedCertEncryptFailed,StringTable.StringTable.GetString2(1702132));
+                                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.ListedCertEncryptFailed,StringTable.StringTable.GetString2(1702132));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702152) + path2);
                                 }
 
                                 break;
                             default:
-                                return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.UnknownSkCryptType, StringTable.StringTable.GetString2(1702190));
+                                return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.UnknownSkCryptType, StringTable.StringTable.GetString2(1702190));
                         }
                         if (isMore)
                         {
@@ -717,7 +717,7 @@ namespace TbFileCreation2
                         outBean.TBFileDigitalSignal = outBean.orgs[0].FileDigitalSignal;
                         if(string.IsNullOrEmpty( outBean.TBFileDigitalSignal)&&SKCryptType!= NorvoBex.AlvorioCAType.EpCreateTBFileSKCryptType.NONE)
                         {
-                            return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.SignFailed, StringTable.StringTable.GetString2(1702356));
+                            return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.SignFailed, StringTable.StringTable.GetString2(1702356));
                         }
                         for (int i=1;i < outBean.orgs.Count;i++)
                         {
@@ -779,7 +779,7 @@ namespace TbFileCreation2
                     string AuthCAOrg = BiddersCA.GetCertUnitName();
                     if (!BidderCorp.Equals("") && !AuthCAOrg.Contains(BidderCorp) && !BidderCorp.Contains(AuthCAOrg))
                     {
-                        return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.UnitNameMismatch, string.Format(StringTable.StringTable.GetString2(1702412), BidderCorp, AuthCAOrg));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.UnitNameMismatch, string.Format(StringTable.StringTable.GetString2(1702412), BidderCorp, AuthCAOrg));
                     }
                     if (string.IsNullOrEmpty(AuthCAOrg) && !string.IsNullOrEmpty(BidderCorp))
                     {
@@ -876,7 +876,7 @@ namespace TbFileCreation2
                                 re= BiddersCA.DecryptFile(outBean.OutFilePath, "", outBean.orgs[i].Sk, algorithm, i, outBean.orgs.Count, StringTable.StringTable.GetString2(144), NorvoBex.AlvorioCAType.EpCreateTBFileOrgFileType.OrgFile, 0);
                                 if (!re.Equals(outBean.orgs[i].OrgFileHash))
                                 {
-                                    return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format(StringTable.StringTable.GetString2(1702820),re, outBean.orgs[i].OrgFileHash));
+                                    return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format(StringTable.StringTable.GetString2(1702820),re, outBean.orgs[i].OrgFileHash));
                                 }
                                 else
                                 {
@@ -890,7 +890,7 @@ namespace TbFileCreation2
                             re = BiddersCA.DecryptFile(outBean.OutFilePath, "", outBean.orgs[0].Sk, algorithm, -1, outBean.orgs.Count, StringTable.StringTable.GetString2(144), NorvoBex.AlvorioCAType.EpCreateTBFileOrgFileType.OrgFile, 0);
                             if (!re.Equals(outBean.orgs[0].OrgFileHash))
                             {
-                                return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format(StringTable.StringTable.GetString2(1702820), re, outBean.orgs[0].OrgFileHash));
+                                return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.DecryptHashMismatch, string.Format(StringTable.StringTable.GetString2(1702820), re, outBean.orgs[0].OrgFileHash));
                             }
                             else
                             {
@@ -900,12 +900,12 @@ namespace TbFileCreation2
                     }
                 }
                 NorvoBex.CABase.UpdateProgressBar(StringTable.StringTable.GetString2(1702944), 100);
-                return NorvoBex.TBFile.ResultMessage.Good;
+                return NorvoBex.TBFile.RtnMsg.Good;
             }
             catch(Exception ex)
             {
                 ComFunction.ShowLog(NorvoBex.CABase.LogLevel.Error,StringTable.StringTable.GetString2(86994)+ ex.StackTrace + StringTable.StringTable.GetString2(77326) + ex.Message);
-                return NorvoBex.TBFile.ResultMessage.Error(ConfigStrings.StringResources.CreateFailed, StringTable.StringTable.GetString2(1702960) + ex.Message);
+                return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CreateFailed, StringTable.StringTable.GetString2(1702960) + ex.Message);
             }
         
         }

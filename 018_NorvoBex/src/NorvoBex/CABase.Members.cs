@@ -1,13 +1,53 @@
+using System.IO;
+using System.Security;
+using System.Text;
 using NorvoBex.TBFile;
 
 namespace NorvoBex
 {
     /// <summary>
-    /// Members of CABase that CommonCA and the drivers override but that CAbase.cs does not declare.
-    /// Each is virtual: a driver that does not override one gets the plain behaviour below.
+    /// Members of CABase that CommonCA and the drivers call or override but that CAbase.cs does not
+    /// declare. The virtual ones give a driver that does not override them the plain behaviour below.
     /// </summary>
     public abstract partial class CABase
     {
+        /// <summary>Writes the text, UTF-8 without a byte-order mark, at the stream's position.</summary>
+        public static void WriteFileStr(FileStream stream, string str)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(str);
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        /// <summary>Writes one element of a bid file, "&lt;name&gt;value&lt;/name&gt;", the value XML-escaped.</summary>
+        public static void WriteXMLNode(FileStream stream, string nodeName, string value)
+        {
+            WriteFileStr(stream, "<" + nodeName + ">" + SecurityElement.Escape(ComFunction.ReplaceXmlSpc(value ?? "")) + "</" + nodeName + ">\r\n");
+        }
+
+        /// <summary>Writes one element whose value the caller has already 3DES-encrypted (Base64).</summary>
+        public static void WriteXMLNode_3DES(FileStream stream, string nodeName, string value)
+        {
+            WriteFileStr(stream, "<" + nodeName + ">" + value + "</" + nodeName + ">\r\n");
+        }
+
+        /// <summary>
+        /// The older form of SignFile, with the digest as a number (the EpCreateTBFileHashMode value);
+        /// older pieces still call and override it.
+        /// </summary>
+        public virtual string SignFile(string strFileName, short nDigest)
+        {
+            return SignFile(strFileName, (AlvorioCAType.EpCreateTBFileHashMode)nDigest);
+        }
+
+        /// <summary>
+        /// The older three-argument DecryptFile, which a bid-file piece still calls to check the
+        /// file it has just made: the four-argument form with nothing to verify.
+        /// </summary>
+        public bool DecryptFile(string strEncName, string strSourceFile, string strSK)
+        {
+            return DecryptFile(strEncName, strSourceFile, strSK, "");
+        }
+
         /// <summary>
         /// Whether bid-file creation decrypts each encrypted session key again to check it. Only
         /// drivers whose key can decrypt on the spot (CommonCA) say so.

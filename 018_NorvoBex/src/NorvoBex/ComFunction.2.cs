@@ -202,6 +202,43 @@ namespace NorvoBex
             return mode == "1" ? string.Join(",", macs) : macs[0];
         }
 
+        /// <summary>The IPv4 address of the first adapter that is up and has a gateway; "" when none.</summary>
+        public static string GetActiveIp()
+        {
+            foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+            {
+                IPInterfaceProperties properties = adapter.GetIPProperties();
+                if (adapter.OperationalStatus != OperationalStatus.Up || properties.GatewayAddresses.Count == 0)
+                {
+                    continue;
+                }
+                foreach (UnicastIPAddressInformation address in properties.UnicastAddresses)
+                {
+                    if (address.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                    {
+                        return address.Address.ToString();
+                    }
+                }
+            }
+            return "";
+        }
+
+        /// <summary>The IPv4 addresses of every adapter that is up (not loopback), joined by ",".</summary>
+        public static string GetiWebOAIp()
+        {
+            return string.Join(",", NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses)
+                .Where(a => a.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                .Select(a => a.Address.ToString()));
+        }
+
+        /// <summary>The MAC addresses as GetMac gives them, for the iWebOA pages.</summary>
+        public static string GetiWebOAMac(string mode)
+        {
+            return GetMac(mode);
+        }
+
         /// <summary>Serial numbers of every disk (WMI), joined by ","; "" where WMI is not there.</summary>
         public static string GetiWeboaHDAll()
         {

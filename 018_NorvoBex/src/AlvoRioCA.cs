@@ -136,11 +136,11 @@ public class AlvoRioCA
 				instance = new CertBridge.CaComAdapter();
 				break;
 			case 26:
-				instance = new CertificateAdapters6.CertificateAdapter8();
+				instance = new NorvoBex.HEBCA.HEBCAImp();
 				break;
 			case 27:
 			case 28:
-				instance = new ComCertificateProviders.ComCertificateProvider();
+				instance = new NorvoBex.GALNEVO.GALNEVOImp();
 				break;
 			case 29:
 				instance = new CertificateBridge36.CertificateProvider13();
@@ -173,7 +173,7 @@ public class AlvoRioCA
 				instance = new CertificateAdapters4.JlCertificateProvider();
 				break;
 			case 41:
-				instance = new CaSigning.Provider.CaSignProvider();
+				instance = new NorvoBex.WELRIRA.WELRIRAImp();
 				break;
 			case 42:
 				instance = new App.CertificateClient.CaCertificateClient();
@@ -188,7 +188,7 @@ public class AlvoRioCA
 				instance = new CertificateAccess2.CaCertificateProvider3();
 				break;
 			case 46:
-				instance = new CertificateAdapters7.CertificateAdapter8();
+				instance = new NorvoBex.SDDZCA.SDDZCAImp();
 				break;
 			case 47:
 				instance = new CertificateAgent.CertificateAgentPlugin();
@@ -256,7 +256,7 @@ public class AlvoRioCA
 				instance = new App.CaClient.CaClientProvider();
 				break;
 			case 66:
-				instance = new CaProviders5.CaProviderImpl();
+				instance = new NorvoBex.TELROVIK.TELROVIKImp();
 				break;
 			case 67:
 				instance = new CertificateClient4.CaCertificateProvider3();
@@ -349,7 +349,7 @@ public class AlvoRioCA
 				instance = new CertificateBridge39.ComCertificateProvider();
 				break;
 			case 97:
-				instance = new EQA99VKBrFFkOSMG9pb.ExternalCaProvider();
+				instance = new NorvoBex.ELSATOR.ELSATORImp();
 				break;
 			case 98:
 				instance = new CertificateAdapter3.CertAuthorityAdapter();
@@ -477,7 +477,7 @@ public class AlvoRioCA
 				instance = new CertificateProvider9.ComCertificateProvider();
 				break;
 			case 141:
-				instance = new CertificateBridge17.CertificateProvider13();
+				instance = new NorvoBex.JLAXCA.JLAXCAImp();
 				break;
 			case 142:
 				instance = new CertificateAgentApp.CertificateAgent5();
@@ -489,7 +489,7 @@ public class AlvoRioCA
 				instance = new CaClient2.CaClientProvider();
 				break;
 			case 145:
-				instance = new CaSigning2.CaSignProvider();
+				instance = new CaProviders.CaSignProvider();
 				break;
 			case 146:
 				instance = new CaDeviceProviders2.ComDeviceCaProvider();
@@ -537,7 +537,7 @@ public class AlvoRioCA
 				instance = new CaSignatures.CaSignatureProvider();
 				break;
 			case 162:
-				instance = new LheOsSIi95hArjTSMXo.CertificateProviderImpl();
+				instance = new NorvoBex.SOLSANIA.SOLSANIAImp();
 				break;
 			case 163:
 				instance = new CertificateProvider.CaCertificateProvider3();
@@ -693,7 +693,7 @@ public class AlvoRioCA
 				instance = new App.ScriptBase.CertificateCaProvider();
 				break;
 			case 215:
-				instance = new CertificateSigning10.CertificateProvider13();
+				instance = new NorvoBex.XJJYCA.XJJYCAImp();
 				break;
 			case 216:
 				instance = new SignatureVerification2.CaVerificationHandler();
@@ -711,7 +711,7 @@ public class AlvoRioCA
 				instance = new App.Certificates4.CertificateClient12();
 				break;
 			case 222:
-				instance = new Security.Certificates.CertificateAuthorityProvider2();
+				instance = new NorvoBex.SELVINIA.SELVINIAImp();
 				break;
 			case 223:
 				instance = new CertificateAuthority6.CertificateAuthorityClient6();
@@ -769,10 +769,10 @@ public class AlvoRioCA
 				instance = new CertificateBridge20.CaCertProvider();
 				break;
 			case 239:
-				instance = new pvsDXZkBB2SSv53SFPB.RemoteCaProvider();
+				instance = new NorvoBex.FENMETRO.FENMETROImp();
 				break;
 			case 240:
-				instance = new CertificateBridge53.CertificateProviderImpl();
+				instance = new NorvoBex.XSBZBDCA.XSBZBDCAImp();
 				break;
 			case 241:
 				instance = new DocEditIntegration.DocEditClientProvider();
@@ -781,7 +781,7 @@ public class AlvoRioCA
 				instance = new CertificateAuthorityClient3.CertificateAuthorityProvider2();
 				break;
 			case 243:
-				instance = new seGK2huTihNK3Avestj.ExtendedCaProvider();
+				instance = new NorvoBex.HCDLCA.HCDLCAImp();
 				break;
 			case 245:
 				instance = new CertificateBridge32.NetcaCertProvider();
@@ -790,10 +790,10 @@ public class AlvoRioCA
 				instance = new CertificateBridge28.AxCertificateProvider();
 				break;
 			case 247:
-				instance = new CertificateDevices.CertificateDeviceProvider();
+				instance = new NorvoBex.SZZCCA.SZZCCAImp();
 				break;
 			case 248:
-				instance = new CertificateClient8.CaCertificateProvider3();
+				instance = new NorvoBex.ALSANEX.ALSANEXImp();
 				break;
 			case 249:
 				instance = new CertificateVerification.Providers.CaSignClient();
@@ -964,7 +964,7 @@ public class AlvoRioCA
 				instance = new CertificateBridge44.CertificateProvider13();
 				break;
 			case 301:
-				instance = new CertificateProviders3.DeviceCertificateProvider();
+				instance = new NorvoBex.NETNGDCA.NETNGDCAImp();
 				break;
 			case 302:
 				instance = new AlternateProviders.AlternateCaProvider();

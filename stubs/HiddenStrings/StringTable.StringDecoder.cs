@@ -1,0 +1,19 @@
+// Stands in for the string decoder StringTable.StringDecoder, which is not in the first commit.
+// Its callers pass a number that its missing table would turn into text. That text is not
+// decoded here and no plain text is put in its place: every call returns a marker naming the
+// key, "<hidden N>", so that the calling code compiles and runs.
+namespace StringTable
+{
+    public static class StringDecoder
+    {
+        public static string Decode(int key)
+        {
+            return "<hidden " + key + ">";
+        }
+
+        public static string hfdHRSDkYsc(int key)
+        {
+            return "<hidden " + key + ">";
+        }
+    }
+}

@@ -27,7 +27,7 @@ namespace CaContracts
                 }
                 if (IsNeedCheckCertEncrypt() && !string.IsNullOrEmpty(qfw))
                 {
-                    NorvoBex.TBFile.ResultMessage rtnmsg2 = ComFunction.CheckCertIsSymmetric(this, ydjg, qfw, hashMode);
+                    NorvoBex.TBFile.RtnMsg rtnmsg2 = ComFunction.CheckCertIsSymmetric(this, ydjg, qfw, hashMode);
                     if (rtnmsg2 != null && rtnmsg2.RtnContent != "")
                     {
                         ShowLog(rtnmsg2.RtnContent);
@@ -127,7 +127,7 @@ namespace CaContracts
                 }
                 if (IsNeedCheckCertEncrypt() && !string.IsNullOrEmpty(qfw))
                 {
-                    NorvoBex.TBFile.ResultMessage rtnmsg2 = ComFunction.CheckCertIsSymmetric(this, ydjg, qfw, hashMode);
+                    NorvoBex.TBFile.RtnMsg rtnmsg2 = ComFunction.CheckCertIsSymmetric(this, ydjg, qfw, hashMode);
                     if (rtnmsg2 != null && rtnmsg2.RtnContent != "")
                     {
                         ShowLog(rtnmsg2.RtnContent);

@@ -57,7 +57,7 @@ namespace CaContracts
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public override NorvoBex.TBFile.ResultMessage ProcessTBFileRequest(NorvoBex.TBFile.TBFileCAContext context)
+		public override NorvoBex.TBFile.RtnMsg ProcessTBFileRequest(NorvoBex.TBFile.TBFileCAContext context)
 		{
 			// Created only when absent. An existing object is filled in place and its fields are
 			// overwritten.
@@ -84,7 +84,7 @@ namespace CaContracts
 				decryBean.org = GetDecryptSK(decryBean.encryed);
 			}
 			// Always returns Good. Failures show up only as exceptions from the calls above.
-			return NorvoBex.TBFile.ResultMessage.Good;
+			return NorvoBex.TBFile.RtnMsg.Good;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -162,7 +162,7 @@ namespace CertificateCaNamespace
 
         public override String DataVerify(String d, String e, String i, short o, String p, short t, short _)
         {
-            TBFile.ResultMessage rtnMsg = ComFunction.VerifySignature(Convert.FromBase64String(e), Encoding.UTF8.GetBytes(d), Convert.FromBase64String(i), StringTable.StringTable.GetString2(1838058));
+            TBFile.RtnMsg rtnMsg = ComFunction.VerifySignature(Convert.FromBase64String(e), Encoding.UTF8.GetBytes(d), Convert.FromBase64String(i), StringTable.StringTable.GetString2(1838058));
             if (rtnMsg.IsGood)
             {
                 return StringTable.StringTable.GetString2(11324);
@@ -206,7 +206,7 @@ namespace CertificateCaNamespace
             // Here e is a file path whose bytes are read as the certificate, and d is the plain
             // text that gets encrypted as UTF-8. A missing file throws, because there is no catch
             // here.
-            TBFile.ResultMessage rt = ComFunction.EncryptWithCert(File.ReadAllBytes(e), Encoding.UTF8.GetBytes(d));
+            TBFile.RtnMsg rt = ComFunction.EncryptWithCert(File.ReadAllBytes(e), Encoding.UTF8.GetBytes(d));
             if (rt.IsGood)
             {
                 return rt.RtnContent;
@@ -286,7 +286,7 @@ namespace CertificateCaNamespace
             return AlvorioCAType.EpCertType.MPDoubleCert;
         }
 
-        public override TBFile.ResultMessage ProcessTBFileRequest(TBFile.TBFileCAContext r)
+        public override TBFile.RtnMsg ProcessTBFileRequest(TBFile.TBFileCAContext r)
         {
             try
             {
@@ -306,12 +306,12 @@ namespace CertificateCaNamespace
                             signCert = new X509Certificate2(Encoding.UTF8.GetBytes(r.body.qrinfo.certobject.signcert));
                             encryptCert = new X509Certificate2(Encoding.UTF8.GetBytes(r.body.qrinfo.certobject.decryptcert));
                         }
-                        return TBFile.ResultMessage.Good;
+                        return TBFile.RtnMsg.Good;
                     }
                     else
                     {
                         // Any dialog result other than OK counts as a failed sign-in.
-                        return TBFile.ResultMessage.Error("", StringTable.StringTable.GetString2(2101974));
+                        return TBFile.RtnMsg.Error("", StringTable.StringTable.GetString2(2101974));
                     }
                 }
             }
@@ -319,7 +319,7 @@ namespace CertificateCaNamespace
             {
                 // Construction errors, such as a malformed certificate text, are returned as an
                 // error result instead of being thrown.
-                return TBFile.ResultMessage.Error("",ex.Message);
+                return TBFile.RtnMsg.Error("",ex.Message);
             }
         }
 

@@ -124,7 +124,7 @@ namespace QrCodeLogin
             custom.qrcodeid = qrcodeid;
             tBFileCAQuery.body = custom;
             // /ca/CaClientService/getRCodeStatus
-            TBFile.ResultMessage msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getRCodeStatus", serverUrl),
+            TBFile.RtnMsg msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getRCodeStatus", serverUrl),
                 Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(tBFileCAQuery)));
             if (msg.IsGood)
             {
@@ -198,7 +198,7 @@ namespace QrCodeLogin
             // Two attempts at most, one second apart. The error box appears only after the last
             // failed attempt.
             int timerOut = 2;
-            TBFile.ResultMessage msg = null;
+            TBFile.RtnMsg msg = null;
             // The token is refreshed once, before the attempts, and the whole context is then
             // posted as the request body.
             context.RefreshToken();

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Security;
 using System.Text;
 using NorvoBex.TBFile;
 
@@ -18,10 +17,13 @@ namespace NorvoBex
             stream.Write(bytes, 0, bytes.Length);
         }
 
-        /// <summary>Writes one element of a bid file, "&lt;name&gt;value&lt;/name&gt;", the value XML-escaped.</summary>
+        /// <summary>
+        /// Writes one element of a bid file, "&lt;name&gt;value&lt;/name&gt;", with the characters XML does
+        /// not allow taken out of the value, as FileHelper.WriteXMLNode writes its plain elements.
+        /// </summary>
         public static void WriteXMLNode(FileStream stream, string nodeName, string value)
         {
-            WriteFileStr(stream, "<" + nodeName + ">" + SecurityElement.Escape(ComFunction.ReplaceXmlSpc(value ?? "")) + "</" + nodeName + ">\r\n");
+            WriteFileStr(stream, "<" + nodeName + ">" + ComFunction.ReplaceXmlSpc(value ?? "") + "</" + nodeName + ">\r\n");
         }
 
         /// <summary>Writes one element whose value the caller has already 3DES-encrypted (Base64).</summary>

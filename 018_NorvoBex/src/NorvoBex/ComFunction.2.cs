@@ -86,21 +86,6 @@ namespace NorvoBex
             return Decrypt3DES(encryptedSk, pin);
         }
 
-        /// <summary>
-        /// AES (CBC, key and IV from the password with PBKDF2) of the text, in Base64.
-        /// </summary>
-        public static string EncryptAES(string data, string pwd)
-        {
-            using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(pwd, Encoding.UTF8.GetBytes("NorvoBex"), 1000))
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = derive.GetBytes(32);
-                aes.IV = derive.GetBytes(16);
-                byte[] bytes = Encoding.UTF8.GetBytes(data);
-                return Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(bytes, 0, bytes.Length));
-            }
-        }
-
         /// <summary>Removes the characters that XML 1.0 does not allow in text.</summary>
         public static string ReplaceXmlSpc(string value)
         {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using NorvoBex.EPBCAAPILib;
 using System.IO;
-using ThoughtWorks.QRCode;
 using System.Runtime.InteropServices;
 using System.Web;
 using System.Security.Cryptography;
@@ -11,37 +9,10 @@ namespace NorvoBex
 {
     internal abstract partial class CommonCA : CABase
     {
-        [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern bool CryptDestroyHash(IntPtr hHash);
-
-        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern bool CryptAcquireContext(
-        ref IntPtr phProv,
-
-        string pszContainer,
-
-        string pszProvider,
-
-        uint dwProvType,
-
-        uint dwFlags);
 
 
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern bool CryptCreateHash(
 
-        IntPtr hProv,
-
-        uint Algid,
-
-        uint hKey,
-
-        uint dwFlags,
-
-        ref IntPtr phHash
-
-        );
 
 
 
@@ -59,19 +30,6 @@ namespace NorvoBex
 
         /// <param name="dwFlags">标志，通常设置为 0</param>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptHashData(
-
-            IntPtr hHash,
-
-            Byte[] pbData,
-
-            uint dwDataLen,
-
-            uint dwFlags
-
-            );
 
 
 
@@ -93,19 +51,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptDeriveKey(
-
-                IntPtr hProv,
-
-                uint AlgID,
-
-                IntPtr hBase_Data,
-
-                uint dwFlags,
-
-                ref IntPtr phKey);
 
 
 
@@ -131,23 +76,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptEncrypt(
-
-            IntPtr hKey,
-
-            IntPtr hHash,
-
-            bool Final,
-
-            int dwFlags,
-
-            byte[] pbData,
-
-            ref int pdwcbEncryptedBuffer,
-
-            int dwBufLen);
 
 
 
@@ -159,13 +87,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern bool CryptDestroyKey(
-
-            IntPtr hKey
-
-            );
 
 
 
@@ -175,9 +96,6 @@ namespace NorvoBex
 
         /// </summary>
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-
-        public static extern uint CryptReleaseContext(IntPtr hProv, uint dwFlags);
 
 
 

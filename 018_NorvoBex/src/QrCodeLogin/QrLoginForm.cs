@@ -124,11 +124,11 @@ namespace QrCodeLogin
             custom.qrcodeid = qrcodeid;
             tBFileCAQuery.body = custom;
             // /ca/CaClientService/getRCodeStatus
-            TBFile.ResultMessage msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getRCodeStatus", serverUrl),
-                Encoding.UTF8.GetBytes(Calletro.Json.JsonConvert.SerializeObject(tBFileCAQuery)));
+            TBFile.RtnMsg msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getRCodeStatus", serverUrl),
+                Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(tBFileCAQuery)));
             if (msg.IsGood)
             {
-                TBFile.TBFileCAQRResponse qrResponse = Calletro.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
+                TBFile.TBFileCAQRResponse qrResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
 
                 if (qrResponse.custom != null)
                 {
@@ -198,7 +198,7 @@ namespace QrCodeLogin
             // Two attempts at most, one second apart. The error box appears only after the last
             // failed attempt.
             int timerOut = 2;
-            TBFile.ResultMessage msg = null;
+            TBFile.RtnMsg msg = null;
             // The token is refreshed once, before the attempts, and the whole context is then
             // posted as the request body.
             context.RefreshToken();
@@ -206,10 +206,10 @@ namespace QrCodeLogin
             {
                 time++;
                 msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getQRCode", serverUrl),
-                    Encoding.UTF8.GetBytes(Calletro.Json.JsonConvert.SerializeObject(context)));
+                    Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(context)));
                 if (msg.IsGood)
                 {
-                    TBFile.TBFileCAQRResponse qrResponse = Calletro.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
+                    TBFile.TBFileCAQRResponse qrResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
                     string content = "";
                     qrcodeid = qrResponse.custom.qrcodeid;
                     // If the server returns no content, the QR text is built from the id with an

@@ -35,7 +35,7 @@ namespace ZaldaLio.Common
             set { _logFile = value; }
         }
 
-        private static string webUrl = "http://203.0.113.10:8002/Manager/WebService/ZTBTools_ErrorInfo.asmx";
+        private static string webUrl = AppSetting.ConfigGetValue("ZTBTools_ErrorInfo_Url");
 
         public ErrorSender()
         {

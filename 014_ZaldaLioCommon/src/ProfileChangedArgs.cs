@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using TorveRex.Bizlogic.Profile;
 
 namespace ZaldaLio.Common
 {

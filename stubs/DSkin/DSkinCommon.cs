@@ -1,9 +1,8 @@
 // Stand-in for the DSkin UI library (DSkin.dll, not served): shared helpers of the stand-in
-// controls (border settings, background render settings, image effects, window moving).
+// controls (border settings, background render settings, window moving).
 // Only what the suite calls; the controls derive from the matching Windows Forms controls.
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -14,19 +13,6 @@ namespace DSkin
 
     /// <summary>Corner used as the resize grip.</summary>
     public enum ResizeGridLocation { NorthWest, NorthEast, BottomLeft, BottomRight }
-
-    /// <summary>Image effects handed to the stand-in panels as ImageAttributes.</summary>
-    public static class ImageEffects
-    {
-        /// <summary>Attributes that draw an image with the given opacity (0 to 1).</summary>
-        public static ImageAttributes ChangeOpacity(float opacity)
-        {
-            var matrix = new ColorMatrix { Matrix33 = opacity };
-            var attributes = new ImageAttributes();
-            attributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-            return attributes;
-        }
-    }
 
     /// <summary>Lets the user drag a window by a control that is not its caption.</summary>
     public static class NativeMethods

@@ -59,6 +59,20 @@ namespace ZaldaLio.Common.BaseForm
             return true;
         }
         /// <summary>
+        /// 检查用户类型（在指定窗体上提示）
+        /// </summary>
+        public virtual bool CheckUserType(LoginParams loginParams, Form form)
+        {
+            return true;
+        }
+        /// <summary>
+        /// 显示购买VIP
+        /// </summary>
+        public virtual void ShowBuyVip(string BiaoDuanBH, string AreaCode)
+        {
+
+        }
+        /// <summary>
         /// 显示掩码图层
         /// </summary>
         public virtual void ShowMaskLayer()

@@ -19,6 +19,13 @@ namespace ZaldaLio.Common.Entity
 
         public bool IfOutLine;
 
+        public bool IsBeta;//是否测试版功能
+        public bool IfShowVip;//是否显示VIP标识
+        public string viptype;//VIP类型
+        public string viplogo;//VIP图标
+        public string logocdnurl;//图标CDN地址
+        public string viplogocdnurl;//VIP图标CDN地址
+
         public string ModuleUrl//模块地址
         {
             get { return _ModuleUrl; }

@@ -9,13 +9,13 @@ namespace ZaldaLio.Common
     /// </summary>
     public class MessageForm : DSkin.Forms.DSkinForm
     {
-        private readonly MsgBoxType msgType;
+        private readonly int msgType;
         private readonly Label lblMessage = new Label();
         private readonly PictureBox picIcon = new PictureBox();
         private readonly FlowLayoutPanel pnlButtons = new FlowLayoutPanel();
         private TextBox txtDetail;
 
-        public MessageForm(string message, MsgBoxType msgType, Exception ex)
+        public MessageForm(string message, int msgType, Exception ex)
             : this(message, msgType, ex, "提示", "", "")
         {
         }
@@ -23,7 +23,7 @@ namespace ZaldaLio.Common
         /// <summary>
         /// btn1Text/btn2Text 为空时用默认按钮文字；msgWidth、msgHeight 为 0 时按内容定大小。
         /// </summary>
-        public MessageForm(string message, MsgBoxType msgType, Exception ex, string msgTitle, string btn1Text, string btn2Text,
+        public MessageForm(string message, int msgType, Exception ex, string msgTitle, string btn1Text, string btn2Text,
             int msgWidth = 0, int msgHeight = 0, bool showPic = true)
         {
             this.msgType = msgType;
@@ -77,8 +77,8 @@ namespace ZaldaLio.Common
             ClientSize = new Size(width, height);
         }
 
-        /// <summary>消息类型。</summary>
-        public MsgBoxType MsgType
+        /// <summary>消息类型（MsgBoxType 中的值）。</summary>
+        public int MsgType
         {
             get { return msgType; }
         }
@@ -129,7 +129,7 @@ namespace ZaldaLio.Common
             }
         }
 
-        private static Icon IconOf(MsgBoxType type)
+        private static Icon IconOf(int type)
         {
             switch (type)
             {

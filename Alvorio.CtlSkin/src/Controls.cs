@@ -124,9 +124,14 @@ namespace Alvorio.CtlSkin
         }
     }
 
-    /// <summary>Button cell of an EpDataGridView.</summary>
+    /// <summary>Button cell of an EpDataGridView; its value is the button text.</summary>
     public class EpDataGridViewButtonCell : DataGridViewButtonCell
     {
+        public new string Value
+        {
+            get { return base.Value == null ? null : base.Value.ToString(); }
+            set { base.Value = value; }
+        }
     }
 
     /// <summary>The maker's pop-up dialog base on the CCWin skinned form: fixed, centred, no taskbar entry.</summary>

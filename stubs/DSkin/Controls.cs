@@ -384,7 +384,7 @@ namespace DSkin.Controls
         public Color ArrowNormalColor { get; set; }
         public Color ArrowHoverColor { get; set; }
         public Color ArrowPressColor { get; set; }
-        public int ScrollBarPartitionWidth { get; set; }
+        public Padding ScrollBarPartitionWidth { get; set; }
         public bool BitmapCache { get; set; }
     }
 
@@ -398,7 +398,7 @@ namespace DSkin.Controls
         public Color ArrowNormalColor { get; set; }
         public Color ArrowHoverColor { get; set; }
         public Color ArrowPressColor { get; set; }
-        public int ScrollBarPartitionWidth { get; set; }
+        public Padding ScrollBarPartitionWidth { get; set; }
         public bool BitmapCache { get; set; }
     }
 
@@ -665,8 +665,8 @@ namespace DSkin.Controls
         /// <summary>The parent node, or the DSkinTreeView for a top-level node.</summary>
         public object ParentNode { get; internal set; }
         internal DSkinTreeView TreeView { get; set; }
-        /// <summary>The row control; its Controls[0] is the template instance.</summary>
-        public Panel Item { get; internal set; }
+        /// <summary>The row element; its Controls[0] is the template instance.</summary>
+        public DuiBaseControl Item { get; internal set; }
         public bool IsOpen => open;
         public void Open() { open = true; TreeView?.Rebuild(); }
         public void Close() { open = false; TreeView?.Rebuild(); }
@@ -735,7 +735,7 @@ namespace DSkin.Controls
             n.TreeView = this;
             if (n.Item == null)
             {
-                n.Item = new Panel { Height = ItemHeight };
+                n.Item = new DuiBaseControl { Height = ItemHeight };
                 Control t;
                 if (n.Template != null && typeof(DSkinTreeViewNodeTemplate).IsAssignableFrom(n.Template))
                 {

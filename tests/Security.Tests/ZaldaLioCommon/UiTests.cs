@@ -140,9 +140,9 @@ namespace Security.Tests.ZaldaLioCommon
                 using (press("取消")) Assert.False(MsgBox.ShowQuestionOKCancel("退出系统？"));
                 using (press("确定")) MsgBox.ShowError("出错了", new InvalidOperationException("boom"));
             });
-            Assert.Equal("提示|是否确定退出系统?|QuestionYesNo", seen[0]);
-            Assert.Equal("询问|退出系统？|QuestionOKCancel", seen[2]);
-            Assert.Equal("提示|出错了|Error", seen[4]);
+            Assert.Equal("提示|是否确定退出系统?|" + MsgBoxType.QuestionYesNo, seen[0]);
+            Assert.Equal("询问|退出系统？|" + MsgBoxType.QuestionOKCancel, seen[2]);
+            Assert.Equal("提示|出错了|" + MsgBoxType.Error, seen[4]);
             // A null message asks nothing and counts as yes.
             Assert.True(MsgBox.ShowQuestion(null));
         }

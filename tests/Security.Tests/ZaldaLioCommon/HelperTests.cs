@@ -165,8 +165,11 @@ namespace Security.Tests.ZaldaLioCommon
         }
 
         [Fact]
-        public void Update_SaveFile_WritesSiteUrlAndAppNameToUpdateIni()
+        public void Update_SaveFile_WritesSiteUrlAndAppNameToUpdateIni_AndTheUpdateAddressesComeFromTheSetting()
         {
+            Assert.Equal("http://127.0.0.1:18803/Update/version.xml", AppSetting.UpdateXml);
+            Assert.Equal("http://127.0.0.1:18803/Update/AutoUpdate/" + Path.GetFileName(Application.ExecutablePath), AppSetting.UpdateDownPath);
+
             string ini = Application.StartupPath + "\\update.ini";
             ZaldaLio.Common.Update.Update.SaveFile(new ZaldaLio.Common.Update.Install
             {

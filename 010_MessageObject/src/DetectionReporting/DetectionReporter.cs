@@ -1,3 +1,4 @@
+using CommunicationUnits;
 using MessageObject;
 using MessageObject.Bizlogic;
 using MessageObject.DateBean;

@@ -8,7 +8,7 @@ namespace Http
     internal class HttpRequest
     {
         private string url;
-        private MessageObject.Helpers.HttpVerb verb;
+        private HttpMethod verb;
         private string contentType;
         private string body;
 
@@ -22,12 +22,12 @@ namespace Http
             url = value;
         }
 
-        public MessageObject.Helpers.HttpVerb GetVerb()
+        public HttpMethod GetVerb()
         {
             return verb;
         }
 
-        public void SetVerb(MessageObject.Helpers.HttpVerb value)
+        public void SetVerb(HttpMethod value)
         {
             verb = value;
         }
@@ -55,7 +55,7 @@ namespace Http
         public HttpRequest()
         {
             SetUrl("");
-            SetVerb(MessageObject.Helpers.HttpVerb.GET);
+            SetVerb(HttpMethod.GET);
             SetContentType(lR2KGa6nQfEUU6ykRa.StringDecoder.ikhQPQs4TM(10182));
             SetBody("");
         }
@@ -63,12 +63,12 @@ namespace Http
         public HttpRequest(string url)
         {
             SetUrl(url);
-            SetVerb(MessageObject.Helpers.HttpVerb.GET);
+            SetVerb(HttpMethod.GET);
             SetContentType(lR2KGa6nQfEUU6ykRa.StringDecoder.ikhQPQs4TM(10182));
             SetBody("");
         }
 
-        public HttpRequest(string url, MessageObject.Helpers.HttpVerb verb)
+        public HttpRequest(string url, HttpMethod verb)
         {
             SetUrl(url);
             SetVerb(verb);
@@ -76,7 +76,7 @@ namespace Http
             SetBody("");
         }
 
-        public HttpRequest(string url, MessageObject.Helpers.HttpVerb verb, string body)
+        public HttpRequest(string url, HttpMethod verb, string body)
         {
             SetUrl(url);
             SetVerb(verb);
@@ -97,7 +97,7 @@ namespace Http
             request.ContentType = GetContentType();
             request.Timeout = 5000;
 
-            if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == MessageObject.Helpers.HttpVerb.POST)
+            if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == HttpMethod.POST)
             {
                 var bytes = Encoding.UTF8.GetBytes(GetBody());
                 request.ContentLength = bytes.Length;
@@ -108,7 +108,7 @@ namespace Http
                 }
             }
 
-            if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == MessageObject.Helpers.HttpVerb.PUT)
+            if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == HttpMethod.PUT)
             {
                 byte[] array = Encoding.GetEncoding("GB2312").GetBytes(GetBody());
                 request.ContentLength = array.Length;

@@ -3,7 +3,7 @@ using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
-using HttpMethods;
+using HttpVerb = HttpMethod;
 
 namespace HttpRequests
 {

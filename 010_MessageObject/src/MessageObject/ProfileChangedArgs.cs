@@ -1,4 +1,5 @@
 using System;
+using TorveRex.Bizlogic.Profile;
 
 namespace MessageObject
 {

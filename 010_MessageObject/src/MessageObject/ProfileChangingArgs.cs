@@ -1,3 +1,5 @@
+using TorveRex.Bizlogic.Profile;
+
 namespace MessageObject
 {
     /// <summary>

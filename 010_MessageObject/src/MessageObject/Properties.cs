@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 
+using Resources = lR2KGa6nQfEUU6ykRa;
 namespace MessageObject
 {
     public class Properties : Profile

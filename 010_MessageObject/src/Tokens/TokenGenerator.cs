@@ -1,6 +1,7 @@
 using System.Text;
 using System.Security.Cryptography;
 using MessageObject.Util;
+using UpdateCertUnits.Util;
 
 namespace Tokens
 {

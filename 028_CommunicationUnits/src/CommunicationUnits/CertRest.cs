@@ -1,20 +1,21 @@
 using System;
 using System.Text;
+using Cryptography;
 
 namespace CommunicationUnits
 {
     public class CertRest
     {
         private static String KEY = "REPLACE_WITH_DATA_KEY";
-        private static String payUrlPath = "http://pay.certservice.example:5000/up/online/";
-        private static String certUrlPath = "http://ca.certservice.example:6000/cert/update";
-        private static String commitUrlPath = "http://counter.certservice.example:8080/api/counter/realtime";
+        private static String payUrlPath = System.Configuration.ConfigurationManager.AppSettings["CommunicationUnits.PayUrl"] ?? "http://pay.certservice.example:5000/up/online/";
+        private static String certUrlPath = System.Configuration.ConfigurationManager.AppSettings["CommunicationUnits.CertUrl"] ?? "http://ca.certservice.example:6000/cert/update";
+        private static String commitUrlPath = System.Configuration.ConfigurationManager.AppSettings["CommunicationUnits.CommitUrl"] ?? "http://counter.certservice.example:8080/api/counter/realtime";
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static String producetoken()
         {
 
-            Util.Mac mac = new Util.Mac("HMAC-SHA256", Encoding.UTF8.GetBytes("REPLACE_WITH_TOKEN_SECRET"));
-            String token = Util.TokenAuth.CreateToken(mac, 300L);
+            UpdateCertUnits.Util.Mac mac = new UpdateCertUnits.Util.Mac("HMAC-SHA256", Encoding.UTF8.GetBytes("REPLACE_WITH_TOKEN_SECRET"));
+            String token = UpdateCertUnits.Util.TokenAuth.CreateToken(mac, 300L);
             return token;
         }
 
@@ -24,13 +25,13 @@ namespace CommunicationUnits
             String url = certUrlPath + FunctionName;
             String TOKEN = producetoken();
 
-            data = CryptoHelper.EncryptSDES(data, KEY);
+            data = CryptoHelper.EncryptTripleDes(data, KEY);
 
             String[] names = { "TOKEN", "DATA" };
             String[] values = { TOKEN, data };
             byte[] result = PaymentHttpTransport.HttpRequestHelper.PostForm(url, names, values);
             string m_result = Encoding.Default.GetString(result);
-            m_result = CryptoHelper.DecryptSDES(m_result, KEY);
+            m_result = CryptoHelper.DecryptTripleDes(m_result, KEY);
             return m_result;
         }
 
@@ -42,13 +43,13 @@ namespace CommunicationUnits
         {
             String url = payUrlPath + FunctionName;
             String TOKEN = producetoken();
-            data = CryptoHelper.EncryptSDES(data, KEY);
+            data = CryptoHelper.EncryptTripleDes(data, KEY);
 
             String[] names = { "TOKEN", "DATA" };
             String[] values = { TOKEN, data };
             byte[] result = PaymentHttpTransport.HttpRequestHelper.PostForm(url, names, values);
             string m_result = Encoding.Default.GetString(result);
-            m_result = CryptoHelper.DecryptSDES(m_result, KEY);
+            m_result = CryptoHelper.DecryptTripleDes(m_result, KEY);
             return m_result;
         }
 

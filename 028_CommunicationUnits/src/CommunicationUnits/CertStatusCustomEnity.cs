@@ -1,3 +1,5 @@
+using UpdateCertUnits;
+
 namespace CommunicationUnits
 {
     public class CertStatusCustomEnity : ICustom

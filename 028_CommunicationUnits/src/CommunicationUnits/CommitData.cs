@@ -1,5 +1,8 @@
 using System;
 using System.Text;
+using Cryptography;
+using GuidEncoding;
+using MessageObject.DateBean;
 
 namespace CommunicationUnits
 {
@@ -11,10 +14,10 @@ namespace CommunicationUnits
             string key = Newtonsoft.Json.JsonConvert.SerializeObject(content);
             string signatureValue = CryptoHelper.RSASign(key);
             Guid guid = Guid.NewGuid();
-            string mixedKeyValue = Encoding.UTF8.GetString(GuidHelper.HEXStringToBinary(guid, 51 * 5 - 0));
+            string mixedKeyValue = Encoding.UTF8.GetString(GuidHelper.EncodeGuid(guid, 51 * 5 - 0));
 
-            string tag = GuidHelper.MakeHmacHexStringWithMixedKey(guid);
-            string encryptValue = CryptoHelper.EncryptSDES(key, mixedKeyValue);
+            string tag = GuidHelper.ToBase64Guid(guid);
+            string encryptValue = CryptoHelper.EncryptTripleDes(key, mixedKeyValue);
             String data = "{\"signatureCert\":\"" + encryptValue + "\",\"encryptionEnvceloped\":\"" + signatureValue + "\",\"tag\":\"" + tag + "\"}";
             CertRest.DoCommitData(data);
         }

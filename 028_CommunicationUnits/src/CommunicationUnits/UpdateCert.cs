@@ -1,6 +1,7 @@
 using CommunicationUnits.Util;
 using Newtonsoft.Json;
 using System;
+using UpdateCertUnits;
 
 namespace CommunicationUnits
 {
@@ -142,7 +143,7 @@ namespace CommunicationUnits
             signatureCert =signatureCert,
             encryptionCert=encryptionCert,
             dogNum=dogNum,
-            dn = dn,
+            DistinguishedName = dn,
             renewalDuration = renewalDuration,
             paywaycode=paywaycode,
             endtime=endtime

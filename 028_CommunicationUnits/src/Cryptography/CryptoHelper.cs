@@ -4,7 +4,7 @@ using System.Text;
 using System.IO;
 
 namespace Cryptography {
-  internal class CryptoHelper {
+  internal partial class CryptoHelper {
     public static string EncryptTripleDes(string encryptString, string encryptKey){
       SymmetricAlgorithm mCSP = new TripleDESCryptoServiceProvider();
       string key = ComputeMd5Hex(encryptKey);

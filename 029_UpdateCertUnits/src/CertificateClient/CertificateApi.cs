@@ -10,8 +10,8 @@ namespace CertificateClient
     class CertificateApi
     {
         static String key = "1DK4BfX719B19vNkRRkkbx4c";
-        static String url = "https://nfch5.cfca.com.cn/NFCH_RA/";
-        static String urlZF = "https://nfch5.cfca.com.cn/NFCH_RA/";
+        static String url = System.Configuration.ConfigurationManager.AppSettings["UpdateCertUnits.CertUrl"] ?? "https://nfch5.cfca.com.cn/NFCH_RA/";
+        static String urlZF = System.Configuration.ConfigurationManager.AppSettings["UpdateCertUnits.PayUrl"] ?? "https://nfch5.cfca.com.cn/NFCH_RA/";
         #region 证书更新、续费更新
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -90,7 +90,7 @@ namespace UpdateCertUnits
 				signatureCert = signatureCert,
 				encryptionCert = encryptionCert,
 				dogNum = dogNum,
-				dn = dn,
+				distinguishedName = dn,
 				renewalDuration = renewalDuration,
 				paywaycode = paywaycode,
 				endtime = endtime

@@ -5,6 +5,10 @@ using MessageObject.DateBean;
 using MessageObject.Util;
 using log4net;
 using System.Runtime.CompilerServices;
+using CommunicationUnits;
+using UpdateCertCustomEnity = UpdateCertUnits.UpdateCertCustomEnity;
+using ZhiFuCustomEnity = UpdateCertUnits.ZhiFuCustomEnity;
+using OrderCustomEnity = UpdateCertUnits.OrderCustomEnity;
 
 namespace MessageObject.Bizlogic
 {
@@ -105,8 +109,8 @@ namespace MessageObject.Bizlogic
             devData.signatureCert = signatureCert;
             devData.encryptionCert = encryptionCert;
             devData.dogNum = dogNum;
-            devData.dn = dn;
-            devData.p10 = p10;
+            devData.DistinguishedName = dn;
+            devData.Pkcs10Request = p10;
 
             string json4 = JsonConvert.SerializeObject(devData);
 
@@ -170,7 +174,7 @@ namespace MessageObject.Bizlogic
             devData.signatureCert = signatureCert;
             devData.encryptionCert = encryptionCert;
             devData.dogNum = dogNum;
-            devData.dn = dn;
+            devData.DistinguishedName = dn;
             devData.renewalDuration = renewalDuration;
             devData.paywaycode = paywaycode;
             devData.endtime = endtime;

@@ -8,6 +8,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using lR2KGa6nQfEUU6ykRa;
 
 namespace MessageObject.Helpers
 {

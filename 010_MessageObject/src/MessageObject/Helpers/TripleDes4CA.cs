@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
+using lR2KGa6nQfEUU6ykRa;
 
 namespace MessageObject.Helpers
 {

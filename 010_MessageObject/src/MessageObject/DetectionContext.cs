@@ -58,6 +58,10 @@ namespace MessageObject
             NoCheckDes_CN = new List<string>();
             LogLevel = log4net.Core.Level.Info;
             runMode = RunMode.Normal;
+            // Upper-case program names of 011 and 012, as IPCHelper compares them with
+            // ProcessName.ToUpper(); never "", which every process name contains.
+            IPCSERVER_NAME = "IPCCHECKSERVER";
+            SHOWSIGNPAGE_NAME = "SIGNCHECKAPP";
         }
 
         // ---- run state, set by the programs ----

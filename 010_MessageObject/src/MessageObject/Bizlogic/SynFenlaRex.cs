@@ -10,6 +10,7 @@ using System.Management;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
+using HttpVerb = HttpMethod;
 
 namespace MessageObject.Bizlogic
 {
@@ -31,7 +32,7 @@ namespace MessageObject.Bizlogic
             {
                 string productName = DetectionContext.Instance.PRODUCT_NAME_EN;
                 HttpRequest request = new HttpRequest();
-                request.SetUrl("governmentdatahub/govdatahub/getverinfo");
+                request.SetUrl(System.Configuration.ConfigurationManager.AppSettings["MessageObject.CloudUrl"] + "governmentdatahub/govdatahub/getverinfo");
                 request.SetVerb(HttpVerb.POST);
                 request.SetBody("operation=getCloudIniSoftwareMes&producttype=" + productName + "&producttype_cn=");
                 string ret = request.Send();
@@ -63,7 +64,7 @@ namespace MessageObject.Bizlogic
             try
             {
                 string source = "YOUR_SYSTEM_ID";
-                string BASE_URL = "http://203.0.113.10:5057/";
+                string BASE_URL = System.Configuration.ConfigurationManager.AppSettings["MessageObject.HumanServiceUrl"] ?? "http://203.0.113.10:5057/";
                 string productCode = "YOUR_PRODUCT_CODE";
                 string signKey = "YOUR_SIGN_KEY";
                 string clientKey = "YOUR_CLIENT_KEY";

@@ -1,4 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace MessageObject.Bizlogic
@@ -41,6 +45,73 @@ namespace MessageObject.Bizlogic
             {
                 object value = key == null ? null : key.GetValue("LoadRecTime");
                 return value == null ? "" : value.ToString();
+            }
+        }
+
+        /// <summary>
+        /// True when root\subkey is there and its default value is the given name (a CLSID
+        /// key whose class name is "IAAP64 Class").
+        /// </summary>
+        public static bool IsRegistryExist(RegistryKey root, string subkey, string name)
+        {
+            using (RegistryKey key = root.OpenSubKey(subkey))
+            {
+                return key != null && name == Convert.ToString(key.GetValue(""));
+            }
+        }
+
+        /// <summary>
+        /// True when a policy forbids editing the registry (DisableRegistryTools set for the
+        /// current user or the machine).
+        /// </summary>
+        public static bool regIslocked()
+        {
+            const string policy = @"Software\Microsoft\Windows\CurrentVersion\Policies\System";
+            foreach (RegistryKey root in new RegistryKey[] { Registry.CurrentUser, Registry.LocalMachine })
+            {
+                using (RegistryKey key = root.OpenSubKey(policy))
+                {
+                    object value = key == null ? null : key.GetValue("DisableRegistryTools");
+                    if (value != null && Convert.ToInt32(value) != 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The CLSID registered for a COM ProgID (Guid.Empty when none is).</summary>
+        [DllImport("ole32.dll", CharSet = CharSet.Unicode)]
+        public static extern int CLSIDFromProgID(string lpszProgID, ref Guid pclsid);
+
+        /// <summary>
+        /// The file version of the COM server registered for the CLSID ("" when it is not
+        /// registered or its file is missing).
+        /// </summary>
+        public static string GetVersion(string clsid)
+        {
+            string id = clsid.StartsWith("{") ? clsid : "{" + clsid + "}";
+            foreach (string server in new string[] { "InprocServer32", "LocalServer32" })
+            {
+                using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"CLSID\" + id + @"\" + server))
+                {
+                    string file = key == null ? "" : Convert.ToString(key.GetValue("")).Trim('"');
+                    if (file != "" && File.Exists(file))
+                    {
+                        return FileVersionInfo.GetVersionInfo(file).FileVersion ?? "";
+                    }
+                }
+            }
+            return "";
+        }
+
+        /// <summary>The screen's scaling factor: its DPI over 96 (1.0 at 100 %).</summary>
+        public static double getDpi()
+        {
+            using (Graphics graphics = Graphics.FromHwnd(IntPtr.Zero))
+            {
+                return graphics.DpiX / 96.0;
             }
         }
     }

@@ -16,5 +16,7 @@ namespace MessageObject.Helpers
         public static string MobileCertSign { get; set; }
 
         public static string ServiceNumber { get; set; }
+
+        public static string BztDogNum { get; set; }
     }
 }

@@ -251,6 +251,31 @@ namespace Security.Tests.MessageObjectTests
         }
 
         [Fact]
+        public void WebDownload_saves_what_the_server_sends()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "speed-" + Guid.NewGuid().ToString("N") + ".ipf");
+            try
+            {
+                using (FileServerStandIn files = new FileServerStandIn())
+                {
+                    Assert.True(WebDownload.DownLoad(files.BaseUrl + "speed/test.ipf", file));
+                    Assert.Equal("content of /speed/test.ipf", File.ReadAllText(file));
+                    Assert.False(WebDownload.DownLoad("http://127.0.0.1:1/none", file + ".2"));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SSLHelper_clearSslCatch_is_false_where_schannel_cannot_be_loaded()
+        {
+            Assert.False(SSLHelper.Instance.clearSslCatch());
+        }
+
+        [Fact]
         public void TripleDES4CA_Encrypt3DES_round_trips_and_a_wrong_key_gives_empty()
         {
             string cipher = TripleDES4CA.Encrypt3DES("Driver=EPKey;Version=3.1", "ca-key");

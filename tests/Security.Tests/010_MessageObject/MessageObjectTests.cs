@@ -244,8 +244,8 @@ namespace Security.Tests.MessageObjectTests
         public void IPCHelper_CallIPCServer_without_IPCCheckServer_gives_no_process()
         {
             // The program's file name is a hidden string, so no program is there to start.
-            Process process;
-            IPCHelper.CallIPCServer(out process, "CheckSign");
+            Process process = null;
+            IPCHelper.CallIPCServer(ref process, "CheckSign");
 
             Assert.Null(process);
         }

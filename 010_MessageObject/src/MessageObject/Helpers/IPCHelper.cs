@@ -17,7 +17,7 @@ namespace MessageObject.Helpers
         protected static readonly ILog logger;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void CallIPCServer(out Process exep, string commandArgs)
+        public static void CallIPCServer(ref Process exep, string commandArgs)
         {
             exep = new Process();
             try

@@ -59,6 +59,43 @@ namespace Security.Tests.MessageObjectTests
             return new[] { File.ReadAllText(Path.Combine(dir, "banner1.png")), File.ReadAllText(Path.Combine(dir, "data.json")) };
         }
 
+        public string[] RecordRegistryState(string product)
+        {
+            DetectionContext.Instance.PRODUCT_NAME_EN = product;
+            DetectionContext.Instance.AppVersion = "2.3.0";
+            try
+            {
+                string before = RegHelper.GetLoadRecTime() + "|" + RegHelper.GetKey2() + "|" + RegHelper.GetKey2Version();
+                RegHelper.SaveRecTime();
+                RegHelper.CreateAndSaveNewKey2();
+                return new[] { before, RegHelper.GetLoadRecTime(), RegHelper.GetKey2(), RegHelper.GetKey2Version().ToString() };
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\" + product, false);
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", true))
+                {
+                    if (key != null) key.DeleteValue(Path.GetFileName(System.Windows.Forms.Application.ExecutablePath), false);
+                }
+            }
+        }
+
+        public string[] SendOverIpc(string portName)
+        {
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Ipc.IpcChannel(portName), false);
+            System.Runtime.Remoting.RemotingConfiguration.RegisterWellKnownServiceType(typeof(ChannelQueue), "ipcServer", System.Runtime.Remoting.WellKnownObjectMode.Singleton);
+            ChannelQueue client = (ChannelQueue)Activator.GetObject(typeof(ChannelQueue), "ipc://" + portName + "/ipcServer");
+            client.SendQueueMsg(new KeyValuePair<string, IpcMsg>("CheckSign", new IpcMsg { msgHead = "DoCheckAction", msgType = "CheckSign", rtnResut = "1", rtnMsg = "no key" }));
+            client.SendQueueMsg(new KeyValuePair<string, IpcMsg>("End", new IpcMsg { msgHead = "DoCheckAction", msgType = "End", rtnResut = "0", rtnMsg = "" }));
+            List<string> got = new List<string>();
+            while (ChannelQueue.qMsg.Count > 0)
+            {
+                KeyValuePair<string, IpcMsg> msg = ChannelQueue.qMsg.Dequeue();
+                got.Add(msg.Key + ":" + msg.Value.rtnMsg + ":" + msg.Value.IsTrue());
+            }
+            return got.ToArray();
+        }
+
         public string[] InitConfigParam()
         {
             DetectionContext c = DetectionContext.Instance;
@@ -238,6 +275,25 @@ namespace Security.Tests.MessageObjectTests
             {
                 File.Delete(ini);
             }
+        }
+
+        [Fact]
+        public void RegHelper_keeps_the_last_check_time_and_the_kernel_version()
+        {
+            string[] result = sandbox.Runner.RecordRegistryState("MessageObjectTest" + Guid.NewGuid().ToString("N"));
+
+            Assert.Equal("||0.0", result[0]);
+            Assert.True(DateTime.Now - DateTime.ParseExact(result[1], "yyyy-MM-dd HH:mm:ss", null) < TimeSpan.FromMinutes(1));
+            Assert.Equal("11001", result[2]);
+            Assert.Equal("2.3.0", result[3]);
+        }
+
+        [Fact]
+        public void ChannelQueue_queues_the_workers_messages_sent_over_an_IPC_channel()
+        {
+            string[] got = sandbox.Runner.SendOverIpc("MessageObjectTest" + Guid.NewGuid().ToString("N"));
+
+            Assert.Equal(new[] { "CheckSign:no key:False", "End::True" }, got);
         }
 
         [Fact]

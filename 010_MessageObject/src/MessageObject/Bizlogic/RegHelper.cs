@@ -114,5 +114,57 @@ namespace MessageObject.Bizlogic
                 return graphics.DpiX / 96.0;
             }
         }
+
+        private const string BrowserEmulationPath = @"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
+
+        private const int IE11Emulation = 11001;
+
+        private static string ExeName
+        {
+            get { return Path.GetFileName(System.Windows.Forms.Application.ExecutablePath); }
+        }
+
+        /// <summary>
+        /// The web-page kernel set for this program ("升级内核" in the callers): its
+        /// FEATURE_BROWSER_EMULATION value for the current user, or "" when none is set.
+        /// </summary>
+        public static string GetKey2()
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(BrowserEmulationPath))
+            {
+                object value = key == null ? null : key.GetValue(ExeName);
+                return value == null ? "" : value.ToString();
+            }
+        }
+
+        /// <summary>
+        /// The program version that last set the kernel (0.0 when none did), so that a newer
+        /// version sets it again.
+        /// </summary>
+        public static Version GetKey2Version()
+        {
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ProductKeyPath))
+            {
+                object value = key == null ? null : key.GetValue("Key2Version");
+                Version version;
+                return value != null && Version.TryParse(value.ToString(), out version) ? version : new Version(0, 0);
+            }
+        }
+
+        /// <summary>
+        /// Sets the IE 11 kernel for this program's web pages and records the running
+        /// version (DetectionContext.AppVersion) as the one that set it.
+        /// </summary>
+        public static void CreateAndSaveNewKey2()
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(BrowserEmulationPath))
+            {
+                key.SetValue(ExeName, IE11Emulation, RegistryValueKind.DWord);
+            }
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ProductKeyPath))
+            {
+                key.SetValue("Key2Version", DetectionContext.Instance.AppVersion);
+            }
+        }
     }
 }

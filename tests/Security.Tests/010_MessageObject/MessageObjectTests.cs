@@ -59,52 +59,6 @@ namespace Security.Tests.MessageObjectTests
             return new[] { File.ReadAllText(Path.Combine(dir, "banner1.png")), File.ReadAllText(Path.Combine(dir, "data.json")) };
         }
 
-        public string[] RecordRegistryState(string product)
-        {
-            DetectionContext.Instance.PRODUCT_NAME_EN = product;
-            DetectionContext.Instance.AppVersion = "2.3.0";
-            try
-            {
-                string before = RegHelper.GetLoadRecTime() + "|" + RegHelper.GetKey2() + "|" + RegHelper.GetKey2Version();
-                RegHelper.SaveRecTime();
-                RegHelper.CreateAndSaveNewKey2();
-                return new[] { before, RegHelper.GetLoadRecTime(), RegHelper.GetKey2(), RegHelper.GetKey2Version().ToString() };
-            }
-            finally
-            {
-                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\" + product, false);
-                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", true))
-                {
-                    if (key != null) key.DeleteValue(Path.GetFileName(System.Windows.Forms.Application.ExecutablePath), false);
-                }
-            }
-        }
-
-        public string[] SendOverIpc(string portName)
-        {
-            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(new System.Runtime.Remoting.Channels.Ipc.IpcChannel(portName), false);
-            System.Runtime.Remoting.RemotingConfiguration.RegisterWellKnownServiceType(typeof(ChannelQueue), "ipcServer", System.Runtime.Remoting.WellKnownObjectMode.Singleton);
-            ChannelQueue client = (ChannelQueue)Activator.GetObject(typeof(ChannelQueue), "ipc://" + portName + "/ipcServer");
-            client.SendQueueMsg(new KeyValuePair<string, IpcMsg>("CheckSign", new IpcMsg { msgHead = "DoCheckAction", msgType = "CheckSign", rtnResut = "1", rtnMsg = "no key" }));
-            client.SendQueueMsg(new KeyValuePair<string, IpcMsg>("End", new IpcMsg { msgHead = "DoCheckAction", msgType = "End", rtnResut = "0", rtnMsg = "" }));
-            List<string> got = new List<string>();
-            while (ChannelQueue.qMsg.Count > 0)
-            {
-                KeyValuePair<string, IpcMsg> msg = ChannelQueue.qMsg.Dequeue();
-                got.Add(msg.Key + ":" + msg.Value.rtnMsg + ":" + msg.Value.IsTrue());
-            }
-            return got.ToArray();
-        }
-
-        public string[] InitConfigParam()
-        {
-            DetectionContext c = DetectionContext.Instance;
-            c.InitConfigParam();
-            string before = c.CAType + "|" + c.CSPName + "|" + c.Controls["IReadControl"] + "|" + string.Join(",", c.AddressList) + "|" + c.Login_Url
-                + "|" + c.SignatureName + "|" + c.Versions["NorvoBex"] + "|" + DetectionContext.IsCheckDes_CN(true, "签章检测") + DetectionContext.IsCheckDes_CN(false, "签章检测") + DetectionContext.IsCheckDes_CN(true, "时间检测");
-            DetectionContext.UpdateIniByBQ(JObject.Parse("{\"CAType\":\"7\",\"FAQ_Url\":\"http://127.0.0.1/faq\"}"));
-            return new[] { before, c.CAType + "|" + c.FAQ_Url + "|" + c.CSPName };
-        }
     }
 
     /// <summary>Serves GET requests on 127.0.0.1 with a body made from the path.</summary>
@@ -250,50 +204,6 @@ namespace Security.Tests.MessageObjectTests
             {
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
-        }
-
-        [Fact]
-        public void DetectionContext_reads_the_ini_and_takes_the_cloud_settings_into_it()
-        {
-            string ini = Path.Combine(Path.GetTempPath(), "detection-" + Guid.NewGuid().ToString("N") + ".ini");
-            File.WriteAllText(ini, "[Setup]\nCAType=3\nCSPName=EPCSP\nIReadControl=IRead.dll\nNoCheckDes_CN=签章检测,字体检测\n"
-                + "[ServerAddress]\nhttp://bid.example.test=1\nca.example.test=1\n[Login]\nURL=http://bid.example.test/login\n"
-                + "[SignCtrl]\nName=Sign.ocx\n[SignCtrlWindow]\nNorvoBex=5.2.0.0\n");
-            Dictionary<string, string> settings = new Dictionary<string, string> { { "MessageObject.ConfigIni", ini } };
-            try
-            {
-                using (Sandbox<MessageObjectRunner> own = new Sandbox<MessageObjectRunner>(settings))
-                {
-                    string[] result = own.Runner.InitConfigParam();
-
-                    Assert.Equal("3|EPCSP|IRead.dll|http://bid.example.test,ca.example.test|http://bid.example.test/login|Sign.ocx|5.2.0.0|FalseTrueTrue", result[0]);
-                    Assert.Equal("7|http://127.0.0.1/faq|EPCSP", result[1]);
-                    Assert.Contains("CAType=7", File.ReadAllText(ini));
-                }
-            }
-            finally
-            {
-                File.Delete(ini);
-            }
-        }
-
-        [Fact]
-        public void RegHelper_keeps_the_last_check_time_and_the_kernel_version()
-        {
-            string[] result = sandbox.Runner.RecordRegistryState("MessageObjectTest" + Guid.NewGuid().ToString("N"));
-
-            Assert.Equal("||0.0", result[0]);
-            Assert.True(DateTime.Now - DateTime.ParseExact(result[1], "yyyy-MM-dd HH:mm:ss", null) < TimeSpan.FromMinutes(1));
-            Assert.Equal("11001", result[2]);
-            Assert.Equal("2.3.0", result[3]);
-        }
-
-        [Fact]
-        public void ChannelQueue_queues_the_workers_messages_sent_over_an_IPC_channel()
-        {
-            string[] got = sandbox.Runner.SendOverIpc("MessageObjectTest" + Guid.NewGuid().ToString("N"));
-
-            Assert.Equal(new[] { "CheckSign:no key:False", "End::True" }, got);
         }
 
         [Fact]

@@ -14,6 +14,11 @@ namespace Security.Tests.ZaldaLioCommon
     [Collection("ZaldaLio.Common")]
     public class HelperTests
     {
+        public HelperTests()
+        {
+            TestSupport.UseClientConfiguration();
+        }
+
         [Fact]
         public void AppSetting_SaveThenRead_RoundTripsTheIniOptionsAndKeepsLogUrlEncrypted()
         {

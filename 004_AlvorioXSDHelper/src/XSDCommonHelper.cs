@@ -1,4 +1,4 @@
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.XSDHelper.Bizlogic;
 using Alvorio.XSDHelper.DQGuangXi;
 using Alvorio.XSDHelper.DQLiaoNing;
@@ -15,7 +15,7 @@ namespace Alvorio.XSDHelper
     /// and validator-code lookups to a region class chosen from the first two digits of the city
     /// code.
     /// </summary>
-    public class XSDCommonHelper
+    public partial class XSDCommonHelper
     {
         /// <summary>
         /// Region classes are reached only by their full type name through this helper, so a
@@ -150,15 +150,15 @@ namespace Alvorio.XSDHelper
                 case Alvorio.XSDHelper.Bizlogic.CityCode.HeZhou.cityCode: // 广西贺州
                 case Alvorio.XSDHelper.Bizlogic.CityCode.HeChiKT.cityCode: //广西铝
                 case Alvorio.XSDHelper.Bizlogic.CityCode.GuangXi.cityCode: // 广西
-                    result = "Alvorio.XSDHelper.DQGuangXi.AreaXSDInfoNew";
+                    result = "DQGuangXi";
                     break;
                 case Alvorio.XSDHelper.Bizlogic.CityCode.LaiBin.cityCode: //柳州监理
                     // This is the only region whose namespace is not among the usings; it is
                     // resolved purely from this string.
-                    result = "Alvorio.XSDHelper.DQJianLiLaiBing.AreaXSDInfoNew";
+                    result = "DQJianLiLaiBing";
                     break;
                 case Alvorio.XSDHelper.Bizlogic.CityCode.LiaoNing.cityCode: // 辽宁
-                    result = "Alvorio.XSDHelper.DQLiaoNing.AreaXSDInfoNew";
+                    result = "DQLiaoNing";
                     break;
                 case Alvorio.XSDHelper.Bizlogic.CityCode.ChengDu.cityCode: // 成都
                 case Alvorio.XSDHelper.Bizlogic.CityCode.ZiGong.cityCode: // 自贡
@@ -177,10 +177,10 @@ namespace Alvorio.XSDHelper
                 case Alvorio.XSDHelper.Bizlogic.CityCode.YaAn.cityCode: // 雅安
                 case Alvorio.XSDHelper.Bizlogic.CityCode.BaZhong.cityCode: // 巴中
                 case Alvorio.XSDHelper.Bizlogic.CityCode.ZiYang.cityCode: // 资阳
-                    result = "Alvorio.XSDHelper.DQSiChuan.AreaXSDInfoNew";
+                    result = "DQSiChuan";
                     break;
                 case Alvorio.XSDHelper.Bizlogic.CityCode.ShanDong.cityCode: //省到山东
-                    result = "Alvorio.XSDHelper.DQShanDong.AreaXSDInfoNew";
+                    result = "DQShanDong";
                     break;
                 // An unknown prefix returns an empty string rather than throwing.
                 default:

@@ -4,7 +4,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System;
 using System.Security.Cryptography;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 
 namespace Alvorio.XSDHelper.Bizlogic
 {

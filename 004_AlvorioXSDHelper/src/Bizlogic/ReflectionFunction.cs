@@ -1,5 +1,5 @@
-using Alvorio.KF11b.Bizlogic.Biz;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.XSDHelper.Bizlogic;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using System;
 using System.Reflection;
 

@@ -1,6 +1,6 @@
-using Alvorio.KF11b.Bizlogic.Util;
-using Alvorio.XSD.Bizlogic;
-using Alvorio.XSD.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
+using Alvorio.XSDHelper.Bizlogic;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.XSDHelper.Bizlogic;
 using Alvorio.XSDHelper.Common;
 using System;

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 
 namespace Alvorio.XSDHelper.DQZenbeNo
 {

@@ -1,0 +1,42 @@
+using System;
+using System.Reflection;
+
+namespace Security.Tests.AlvorioXSDHelper
+{
+    /// <summary>
+    /// Runs a static method of the tests in an application domain whose base folder is the test output folder
+    /// with a trailing separator, as an installed program's is: the engine builds its paths as
+    /// BaseDirectory + "Temp\\…", and the test host's domain gives the folder without the separator.
+    /// </summary>
+    public sealed class InProgramFolder : MarshalByRefObject
+    {
+        public static object Run(Type type, string method, params object[] args)
+        {
+            string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
+            AppDomainSetup setup = new AppDomainSetup { ApplicationBase = baseDir };
+            AppDomain domain = AppDomain.CreateDomain("program-folder", null, setup);
+            try
+            {
+                InProgramFolder runner = (InProgramFolder)domain.CreateInstanceAndUnwrap(
+                    typeof(InProgramFolder).Assembly.FullName, typeof(InProgramFolder).FullName);
+                return runner.Invoke(type.AssemblyQualifiedName, method, args);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public object Invoke(string typeName, string method, object[] args)
+        {
+            try
+            {
+                return Type.GetType(typeName, true).GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw new Exception(e.InnerException.ToString());
+            }
+        }
+    }
+}

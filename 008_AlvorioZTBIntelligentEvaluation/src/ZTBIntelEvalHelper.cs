@@ -9,7 +9,6 @@ using Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity;
 using System.Net;
 using ICSharpCode.SharpZipLib.Zip;
 using Alvorio.ZTBIntelligentEvaluation.Properties;
-using Alvorio.ZTBIntelligentEvaluation.Forms;
 
 namespace Alvorio.ZTBIntelligentEvaluation
 {

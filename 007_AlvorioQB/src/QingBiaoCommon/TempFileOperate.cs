@@ -1,11 +1,11 @@
 using System;
 using System.IO;
-using System.Data.SQLite;
+using Mono.Data.Sqlite;
 using System.Diagnostics;
 
 using log4net;
 
-using Util = Alvorio.KF11b.Bizlogic.Util;
+using Util = Alvorio.ZTBIntelligentEvaluation.Common;
 
 namespace Alvorio.QB.QingBiaoCommon
 {

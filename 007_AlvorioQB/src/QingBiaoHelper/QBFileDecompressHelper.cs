@@ -6,7 +6,7 @@ namespace Alvorio.QB.QingBiaoHelper
     using System.Linq;
     using System.Xml;
     using DelSole.DotZLibCompressor;
-    using Alvorio.KF11b.Bizlogic.Util;
+    using Alvorio.ZTBIntelligentEvaluation.Common;
     using Alvorio.ZTBIntelligentEvaluation.Common;
 
     /// <summary>

@@ -4,7 +4,7 @@ namespace Alvorio.QB.QingBiaoHelper
     using System.IO;
     using System.Runtime.CompilerServices;
     using System.Xml;
-    using Alvorio.KF11b.Bizlogic.Util;
+    using Alvorio.ZTBIntelligentEvaluation.Common;
     using Alvorio.QB.QingBiaoModel;
 
     /// <summary>

@@ -295,7 +295,7 @@ namespace Alvorio.QB.QingBiaoHelper
 
                     // Returns only the first file in the folder's listing; with an empty folder
                     // FirstOrDefault yields null and the catch returns an empty string.
-                    return unZipPath + @"\" + TheFolder.GetFiles().FirstOrDefault().ToString();
+                    return unZipPath + @"\" + TheFolder.GetFiles().FirstOrDefault().Name;
                 }
 
                 return "";

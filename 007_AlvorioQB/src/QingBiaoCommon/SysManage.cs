@@ -10,7 +10,6 @@ using System.Data.OleDb;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
-using Alvorio.CommonUI;
 
 namespace Alvorio.QB.QingBiaoCommon
 {

@@ -89,7 +89,7 @@ namespace Alvorio.QB.QingBiaoService
                 paras.Add("validateTime", strTimeStamp);
                 jsonParas.Add("paramsJSon", paras);
                 string strPost = JsonConvert.SerializeObject(jsonParas);
-                string key = TripleDES.GetSK192();
+                byte[] key = TripleDES.GetSK192();
                 byte[] b = Encoding.UTF8.GetBytes(strPost);
                 strPost = TripleDES.DES3Encrypt(b, key);
                 string strReturn = _client.UploadString(url, "POST", strPost);

@@ -5,15 +5,23 @@ namespace Security.Tests.AlvorioXSDHelper
 {
     /// <summary>
     /// Runs a static method of the tests in an application domain whose base folder is the test output folder
-    /// with a trailing separator, as an installed program's is: the engine builds its paths as
+    /// with a trailing separator, as an installed program's is (and, if given, the program's settings file): the engine builds its paths as
     /// BaseDirectory + "Temp\\…", and the test host's domain gives the folder without the separator.
     /// </summary>
     public sealed class InProgramFolder : MarshalByRefObject
     {
         public static object Run(Type type, string method, params object[] args)
         {
+            return RunWithConfig(null, type, method, args);
+        }
+
+        /// <summary>The same, with the program's settings read from configFile.</summary>
+        public static object RunWithConfig(string configFile, Type type, string method, params object[] args)
+        {
             string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
             AppDomainSetup setup = new AppDomainSetup { ApplicationBase = baseDir };
+            if (configFile != null)
+                setup.ConfigurationFile = configFile;
             AppDomain domain = AppDomain.CreateDomain("program-folder", null, setup);
             try
             {

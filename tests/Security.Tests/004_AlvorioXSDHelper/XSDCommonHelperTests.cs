@@ -46,6 +46,23 @@ namespace Security.Tests.AlvorioXSDHelper
             return new XSDCommonHelper(package, "370600", "370600", "1", "01", "XSD\\DQShanDong").CheckXSDIsOk();
         }
 
+        public static string CheckWithPlugin(string bill)
+        {
+            return new XSDCommonHelper(bill, "450100", "450100", "1", "zbqd", "").CheckXSDIsOk();
+        }
+
+        [Fact]
+        public void A_Nanning_bill_is_checked_by_the_region_plugin_with_its_validator_code()
+        {
+            // 南宁: the Guangxi region class gives version 0.1 and validator code 257 to the plug-in.
+            string good = Path.Combine(dir, "good.xml");
+            File.WriteAllText(good, "<?xml version=\"1.0\"?><DirectLabour><Item Code=\"010101001001\" Name=\"挖一般土方\" Unit=\"m3\" Quantity=\"120\" UnitPrice=\"35.6\" /></DirectLabour>");
+            string bad = Path.Combine(dir, "bad.xml");
+            File.WriteAllText(bad, "<?xml version=\"1.0\"?><DirectLabour><Itme Code=\"010101001001\" Name=\"挖一般土方\" Unit=\"m3\" Quantity=\"120\" UnitPrice=\"35.6\" /></DirectLabour>");
+            Assert.Equal("", InProgramFolder.Run(GetType(), nameof(CheckWithPlugin), good));
+            Assert.Equal("清单格式校验不通过,该清单不符合编制规范！", InProgramFolder.Run(GetType(), nameof(CheckWithPlugin), bad));
+        }
+
         [Fact]
         public void RequireQDVersion_reaches_the_region_class_of_the_city_code()
         {

@@ -18,21 +18,33 @@ namespace Security.Tests.AlvorioXSDHelper
         /// <summary>The same, with the program's settings read from configFile.</summary>
         public static object RunWithConfig(string configFile, Type type, string method, params object[] args)
         {
-            string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
-            AppDomainSetup setup = new AppDomainSetup { ApplicationBase = baseDir };
-            if (configFile != null)
-                setup.ConfigurationFile = configFile;
-            AppDomain domain = AppDomain.CreateDomain("program-folder", null, setup);
-            try
+            InProgramFolder runner;
+            lock (Domains)
             {
-                InProgramFolder runner = (InProgramFolder)domain.CreateInstanceAndUnwrap(
-                    typeof(InProgramFolder).Assembly.FullName, typeof(InProgramFolder).FullName);
-                return runner.Invoke(type.AssemblyQualifiedName, method, args);
+                string key = configFile ?? "";
+                if (!Domains.TryGetValue(key, out runner))
+                {
+                    string baseDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + System.IO.Path.DirectorySeparatorChar;
+                    AppDomainSetup setup = new AppDomainSetup { ApplicationBase = baseDir };
+                    if (configFile != null)
+                        setup.ConfigurationFile = configFile;
+                    // The domains stay loaded for the test run: unloading them under Mono while other
+                    // tests run can bring the test host down.
+                    AppDomain domain = AppDomain.CreateDomain("program-folder-" + Domains.Count, null, setup);
+                    runner = (InProgramFolder)domain.CreateInstanceAndUnwrap(
+                        typeof(InProgramFolder).Assembly.FullName, typeof(InProgramFolder).FullName);
+                    Domains[key] = runner;
+                }
             }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            return runner.Invoke(type.AssemblyQualifiedName, method, args);
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, InProgramFolder> Domains =
+            new System.Collections.Generic.Dictionary<string, InProgramFolder>();
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
         }
 
         public object Invoke(string typeName, string method, object[] args)

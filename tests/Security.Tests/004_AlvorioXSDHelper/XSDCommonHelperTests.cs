@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Security.Tests.AlvorioXSDHelper
 {
+    [Collection("Alvorio engine")]
     public class XSDCommonHelperTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "xsd-" + Guid.NewGuid().ToString("N"));

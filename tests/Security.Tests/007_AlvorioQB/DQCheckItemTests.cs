@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Security.Tests.AlvorioQB
 {
+    [Collection("Alvorio engine")]
     public class DQCheckItemTests
     {
         [Fact]

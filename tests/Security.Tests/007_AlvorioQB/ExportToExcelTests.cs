@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Security.Tests.AlvorioQB
 {
+    [Collection("Alvorio engine")]
     public class ExportToExcelTests
     {
         [Fact]

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Security.Tests.AlvorioQB
 {
+    [Collection("Alvorio engine")]
     public class QBFileDecompressTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "qb-" + Guid.NewGuid().ToString("N"));

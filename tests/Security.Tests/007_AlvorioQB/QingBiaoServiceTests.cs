@@ -18,6 +18,7 @@ namespace Security.Tests.AlvorioQB
     /// The 清标 REST calls against a stand-in server on 127.0.0.1: it decrypts each 3DES request with the
     /// library's own TripleDES and answers the user-money query from the section it names.
     /// </summary>
+    [Collection("Alvorio engine")]
     public class QingBiaoServiceTests : IDisposable
     {
         private static readonly Dictionary<string, string[]> Money = new Dictionary<string, string[]>

@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Security.Tests.AlvorioZTBIntelligentEvaluation
 {
+    [Collection("Alvorio engine")]
     public class EvaluationDatabaseTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "eval-" + Guid.NewGuid().ToString("N"));

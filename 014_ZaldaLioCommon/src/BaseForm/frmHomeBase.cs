@@ -12,8 +12,6 @@ using System.Xml;
 using DSkin;
 using DSkin.Controls;
 using DSkin.DirectUI;
-using AlvorioCtlDSkin.DataFire;
-using AlvorioCtlDSkin.DataFire.DataExec;
 using AlvorioCtlDSkin.Template;
 using AlvorioCtlDSkin.Utilities;
 using ZaldaLio.Common.Entity;

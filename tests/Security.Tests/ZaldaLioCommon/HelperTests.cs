@@ -96,6 +96,15 @@ namespace Security.Tests.ZaldaLioCommon
             Assert.NotEqual("投标文件 bid-42", SafeDecrypt(des, cipher, "OtherKey"));
         }
 
+        [Fact]
+        public void CryptData_EncodeJsonThenDecodeJson_GivesBackTheText_ThroughThe3DesFallback()
+        {
+            // IsEncrypt is not "1" here: EncodeJson writes plain 3DES text, which DecodeJson reads
+            // when the value is no JSON parameter object.
+            string sent = CryptData.EncodeJson("{\"bid\":\"42\"}", "SkinName");
+            Assert.Equal("{\"bid\":\"42\"}", CryptData.DecodeJson(sent, "SkinName"));
+        }
+
         private static string SafeDecrypt(Trip3DES des, string cipher, string key)
         {
             try { return des.DecryptString(cipher, key); } catch (Exception ex) { return ex.GetType().Name; }

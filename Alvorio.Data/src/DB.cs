@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text.RegularExpressions;
+using Mono.Data.Sqlite;
+
+namespace Alvorio.Data
+{
+    /// <summary>
+    /// One database file and its connection (BasicDB: new DB(file, "AlvorioBZBTB", ProviderType.SQLite),
+    /// then ExecuteToString / ExecuteDataView, then CloseConn). The connection opens on the first
+    /// query and stays open until CloseConn; a query after CloseConn opens it again.
+    /// The password is the one the maker's files are keyed with; the system libsqlite3 has no
+    /// codec, so it is kept but only plain (unkeyed) files open here.
+    /// </summary>
+    public class DB
+    {
+        private readonly string m_File;
+        private readonly string m_Password;
+        private SqliteConnection m_Conn;
+
+        public DB(string file, string password, ProviderType providerType)
+        {
+            if (providerType != ProviderType.SQLite)
+                throw new NotSupportedException("Alvorio.Data: only SQLite files open here, not " + providerType);
+            m_File = file;
+            m_Password = password;
+            ProviderType = providerType;
+        }
+
+        public ProviderType ProviderType { get; private set; }
+
+        public IDbConnection CreateConnection()
+        {
+            if (m_Conn == null)
+                m_Conn = new SqliteConnection("Data Source=" + m_File + ";Version=3;FailIfMissing=True");
+            if (m_Conn.State != ConnectionState.Open)
+                m_Conn.Open();
+            return m_Conn;
+        }
+
+        public void CloseConn()
+        {
+            if (m_Conn != null)
+            {
+                m_Conn.Close();
+                m_Conn.Dispose();
+                m_Conn = null;
+            }
+        }
+
+        private SqliteCommand Command(string sql, IP[] args)
+        {
+            SqliteCommand cmd = ((SqliteConnection)CreateConnection()).CreateCommand();
+            cmd.CommandText = sql;
+            if (args != null && args.Length > 0)
+            {
+                List<string> names = new List<string>();
+                foreach (Match m in Regex.Matches(sql, @"[@:$][A-Za-z_][A-Za-z0-9_]*"))
+                    if (!names.Contains(m.Value)) names.Add(m.Value);
+                if (names.Count != args.Length)
+                    throw new ArgumentException("Alvorio.Data: " + args.Length + " values for " + names.Count + " parameters in: " + sql);
+                for (int i = 0; i < names.Count; i++)
+                    cmd.Parameters.Add(new SqliteParameter(names[i], args[i].Value ?? DBNull.Value));
+            }
+            return cmd;
+        }
+
+        /// <summary>The rows of a query, as a view on a new table.</summary>
+        public DataView ExecuteDataView(string sql, params IP[] args)
+        {
+            using (SqliteCommand cmd = Command(sql, args))
+            using (SqliteDataReader reader = cmd.ExecuteReader())
+            {
+                DataTable dt = new DataTable();
+                dt.Load(reader);
+                return dt.DefaultView;
+            }
+        }
+
+        /// <summary>The first column of the first row as text; "" when there is no row or it is NULL.</summary>
+        public string ExecuteToString(string sql, params IP[] args)
+        {
+            using (SqliteCommand cmd = Command(sql, args))
+            {
+                object val = cmd.ExecuteScalar();
+                return val == null || val == DBNull.Value ? "" : Convert.ToString(val);
+            }
+        }
+
+        /// <summary>The first column of the first row as a number; 0 when there is no row or it is NULL.</summary>
+        public int ExecuteToInt(string sql, params IP[] args)
+        {
+            using (SqliteCommand cmd = Command(sql, args))
+            {
+                object val = cmd.ExecuteScalar();
+                return val == null || val == DBNull.Value ? 0 : Convert.ToInt32(val);
+            }
+        }
+
+        /// <summary>Runs a statement and returns the number of rows it changed.</summary>
+        public int ExecuteNonQuery(string sql, params IP[] args)
+        {
+            using (SqliteCommand cmd = Command(sql, args))
+                return cmd.ExecuteNonQuery();
+        }
+    }
+}

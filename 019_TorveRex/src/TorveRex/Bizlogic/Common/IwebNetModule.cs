@@ -23,13 +23,13 @@ namespace TorveRex.Bizlogic.Common
                     string strInput = WebNetBiz.ParseInput(Request.Body);
                     TBFileCAQuery jsonReq = null;
 
-                    jsonReq = Calletro.Json.JsonConvert.DeserializeObject<TBFileCAQuery>(strInput);
+                    jsonReq = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFileCAQuery>(strInput);
 
                     WebNetBiz biz = TBContext.Instance.GetExtType<WebNetBiz>("TorveRex.Bizlogic." + @global.BasicDB.Instance.SoftWareArea + ".WebNetBiz", null);
 
                     biz.HandleRequest(jsonReq);
 
-                    return WebNetBiz.GenResponse(Calletro.Json.JsonConvert.SerializeObject(jsonReq));
+                    return WebNetBiz.GenResponse(Newtonsoft.Json.JsonConvert.SerializeObject(jsonReq));
                 }
                 catch (Exception e)
                 {
@@ -47,7 +47,7 @@ namespace TorveRex.Bizlogic.Common
                         string strInput = WebNetBiz.ParseInput(Request.Body);
                         ZzcallbackEntity zzcb = null;
 
-                        zzcb = Calletro.Json.JsonConvert.DeserializeObject<ZzcallbackEntity>(strInput);
+                        zzcb = Newtonsoft.Json.JsonConvert.DeserializeObject<ZzcallbackEntity>(strInput);
 
                         bool isCA = Convert.ToInt32(zzcb.document[0].fileTotalSealCount) > 0;
                         string name = Path.GetFileNameWithoutExtension(zzcb.document[0].awaitingSignatureFileName);

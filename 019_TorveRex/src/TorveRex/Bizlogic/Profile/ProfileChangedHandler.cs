@@ -1,3 +1,4 @@
+using ZaldaLio.Common;
 namespace TorveRex.Bizlogic.Profile
 {
 	/// <summary>

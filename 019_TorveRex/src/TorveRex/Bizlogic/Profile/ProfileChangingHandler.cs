@@ -1,3 +1,4 @@
+using ZaldaLio.Common;
 namespace TorveRex.Bizlogic.Profile
 {
 	/// <summary> 处理<see cref="IProfile"/>的Changing事件。 </summary>

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+
+namespace TorveRex.Bizlogic
+{
+    /// <summary>
+    /// The library's shared helpers (written for the build: the first commit calls
+    /// TorveRex.Bizlogic.ComFunction from FileViewHistory, PDFShowHelper, OptimizationHelper,
+    /// FileOpi, SystemInfo, DownLoadFile … but holds no copy). Only the members those callers use,
+    /// with the behaviour their calls and comments imply; the hashes hand on to NorvoBex.ComFunction.
+    /// </summary>
+    public static class ComFunction
+    {
+        /// <summary>Whether Word files can be turned into PDF here; the main program sets it after its check.</summary>
+        public static bool CanWord2PDF { get; set; }
+
+        [DllImport("wininet.dll")]
+        public static extern bool InternetGetConnectedState(ref int dwFlag, int dwReserved);
+
+        /// <summary>Whether the machine reports a connection (false where the system call is missing).</summary>
+        public static bool IsNetConnect()
+        {
+            try
+            {
+                int flag = 0;
+                return InternetGetConnectedState(ref flag, 0);
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The standard time: the Date header of the time server named by the setting
+        /// StandardTimeUrl, waiting at most <paramref name="timeoutSeconds"/> seconds. Throws when
+        /// no server is set or none answers (callers then take the local time).
+        /// </summary>
+        public static DateTime DataStandardTime(int timeoutSeconds)
+        {
+            string url = ConfigurationManager.AppSettings["StandardTimeUrl"];
+            if (string.IsNullOrEmpty(url))
+                throw new InvalidOperationException("no time server set (StandardTimeUrl)");
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+            req.Method = "HEAD";
+            req.Timeout = timeoutSeconds * 1000;
+            using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                return DateTime.Parse(resp.Headers["Date"], CultureInfo.InvariantCulture).ToLocalTime();
+        }
+
+        /// <summary>Waits <paramref name="milliseconds"/> ms while the window messages keep being handled.</summary>
+        public static void Delay(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        public static string EncodeBase64(string text)
+        {
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text ?? ""));
+        }
+
+        public static string DecodeBase64(string base64)
+        {
+            return Encoding.UTF8.GetString(Convert.FromBase64String(base64 ?? ""));
+        }
+
+        /// <summary>
+        /// Makes a Base64 text usable as an INI entry name: "=" (which ends the name) becomes "#3D#",
+        /// "[" "]" and ";" likewise; RevertFormatIniStr undoes it.
+        /// </summary>
+        public static string GetFormatIniStr(string text)
+        {
+            return (text ?? "").Replace("=", "#3D#").Replace("[", "#5B#").Replace("]", "#5D#").Replace(";", "#3B#");
+        }
+
+        public static string RevertFormatIniStr(string text)
+        {
+            return (text ?? "").Replace("#3D#", "=").Replace("#5B#", "[").Replace("#5D#", "]").Replace("#3B#", ";");
+        }
+
+        public static byte[] ConvertFileToByte(string fileName)
+        {
+            return File.ReadAllBytes(fileName);
+        }
+
+        /// <summary>Writes the whole stream (from its start) to the file, then closes the stream.</summary>
+        public static void FileStreamToFile(Stream stream, string fileName)
+        {
+            try
+            {
+                stream.Seek(0, SeekOrigin.Begin);
+                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                    stream.CopyTo(fs);
+            }
+            finally
+            {
+                stream.Close();
+            }
+        }
+
+        /// <summary>The page count of a PDF file.</summary>
+        public static int GetPDFPages(string pdfPath)
+        {
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(pdfPath);
+            try
+            {
+                return reader.NumberOfPages;
+            }
+            finally
+            {
+                reader.Close();
+            }
+        }
+
+        /// <summary>The parts of <paramref name="text"/> between the separators, empty parts left out.</summary>
+        public static List<string> GetSplitList(string text, char separator)
+        {
+            return (text ?? "").Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        }
+
+        /// <summary>
+        /// "key:value" pairs separated by "," or ";" (e.g. H5CommonSetButton "6-10:0,11:1") as a map;
+        /// a pair without ":" maps to "".
+        /// </summary>
+        public static Dictionary<string, string> GetMapVal(string text)
+        {
+            Dictionary<string, string> map = new Dictionary<string, string>();
+            foreach (string pair in (text ?? "").Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int at = pair.IndexOf(':');
+                string key = (at < 0 ? pair : pair.Substring(0, at)).Trim();
+                if (key.Length == 0) continue;
+                map[key] = at < 0 ? "" : pair.Substring(at + 1).Trim();
+            }
+            return map;
+        }
+
+        /// <summary>A name usable as a file name: characters a file name may not hold become "_", cut to <paramref name="maxLength"/>.</summary>
+        public static string ReplaceAndSubFileName(string name, int maxLength)
+        {
+            StringBuilder sb = new StringBuilder();
+            char[] invalid = Path.GetInvalidFileNameChars().Concat(new[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }).ToArray();
+            foreach (char c in (name ?? "").Trim())
+                sb.Append(invalid.Contains(c) ? '_' : c);
+            string result = sb.ToString();
+            return result.Length > maxLength ? result.Substring(0, maxLength) : result;
+        }
+
+        /// <summary>Escapes a file name or path for an XML attribute or element (&amp; &lt; &gt; ' ").</summary>
+        public static string ReplaceZhunYiFileName(string name)
+        {
+            return (name ?? "").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("'", "&apos;").Replace("\"", "&quot;");
+        }
+
+        /// <summary>Deletes a folder with everything under it; a missing folder is no error.</summary>
+        public static void DeleteFolder(string path)
+        {
+            if (Directory.Exists(path))
+                Directory.Delete(path, true);
+        }
+
+        /// <summary>Starts a program with arguments; <paramref name="useShell"/> lets the shell find it (as for "Explorer").</summary>
+        public static void CallAppExRun(string fileName, string arguments, bool useShell)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(fileName, arguments);
+            info.UseShellExecute = useShell;
+            Process.Start(info);
+        }
+
+        public static string GetMD5(string data)
+        {
+            return NorvoBex.ComFunction.GetMD5(data);
+        }
+
+        public static string HashFile(string fileName, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode mode)
+        {
+            return NorvoBex.ComFunction.HashFile(fileName, mode);
+        }
+    }
+}

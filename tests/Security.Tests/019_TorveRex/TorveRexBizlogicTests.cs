@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using Nancy.Hosting.Self;
+using TorveRex.Bizlogic;
+using TorveRex.Bizlogic.Common;
+using TorveRex.Bizlogic.global;
+using TorveRex.Bizlogic.Profile;
+using Xunit;
+
+namespace Security.Tests.TorveRexBizlogicPart
+{
+    /// <summary>
+    /// 019's jobs through its own code. TBContext and BasicDB are process-wide singletons, so the
+    /// tests share one start folder (TBContext.BinPath: a temporary folder with the shipped region
+    /// database) and run one after another. Paths in the code are Windows paths: run with
+    /// MONO_IOMAP=all, as .ci/run does.
+    /// </summary>
+    [Collection("TorveRex.Bizlogic context")]
+    public class TorveRexBizlogicTests
+    {
+        private static readonly string TestBin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        private static readonly string Bin = MakeStartFolder();
+
+        private static string MakeStartFolder()
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "TorveRexBizlogic_" + Guid.NewGuid().ToString("N"), "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(TestBin, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            return bin;
+        }
+
+        public TorveRexBizlogicTests()
+        {
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = Bin;
+        }
+
+        [Fact]
+        public void InitDBReadsTheRegionSettingsFromTheShippedDatabase()
+        {
+            Assert.True(File.Exists(Path.Combine(Bin, "BasicDB", "ZJOpenGC.db3")));
+
+            BasicDB.Instance.InitDB();
+
+            Assert.Equal("霍山专区", BasicDB.Instance.SoftWareArea);
+            Assert.Equal("霍山专区", TBContext.Instance.Area);
+            Assert.Equal(195, BasicDB.Instance.Bid_CAType);
+            Assert.Equal(195, BasicDB.Instance.BZT_CAType);
+            Assert.Equal("99", BasicDB.Instance.PdfOpenType);
+            // No FileFilter row: the filter is the area prefix with a dot.
+            Assert.Equal(".HSTF", BasicDB.Instance.FileFilter);
+            Assert.False(BasicDB.Instance.IWebNetMode);
+            Assert.Equal("0", BasicDB.Instance.IsShowPBBF);
+            // The area folder is made beside the start folder.
+            Assert.True(Directory.Exists(Path.Combine(Bin, "霍山专区")));
+
+            // The region's DQBasicInfo row replaces IsShowPBBF; an unknown region changes nothing.
+            BasicDB.Instance.ReloadBasinInfo("霍山专区");
+            Assert.Equal("1", BasicDB.Instance.IsShowPBBF);
+            Assert.Equal("DetectionTool2 for 霍山专区", BasicDB.GetDetectionToolCodeByAreaName("霍山专区"));
+            Assert.Equal("", BasicDB.GetDetectionToolCodeByAreaName("某地"));
+        }
+
+        private static string Call(string method, string url, string body, out int status, out WebHeaderCollection headers)
+        {
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
+            req.Method = method;
+            if (body != null)
+            {
+                byte[] b = Encoding.UTF8.GetBytes(body);
+                req.ContentType = "application/json";
+                req.ContentLength = b.Length;
+                using (Stream s = req.GetRequestStream()) s.Write(b, 0, b.Length);
+            }
+            HttpWebResponse resp;
+            try { resp = (HttpWebResponse)req.GetResponse(); }
+            catch (WebException e) when (e.Response != null) { resp = (HttpWebResponse)e.Response; }
+            using (resp)
+            using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
+            {
+                status = (int)resp.StatusCode;
+                headers = resp.Headers;
+                return sr.ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void TheLocalPdfServiceAnswersEachOfItsRoutes()
+        {
+            BasicDB.Instance.InitDB();
+            TBContext.Instance.ResetPDFBaseUrl(41000 + new Random().Next(2000));
+            string url = TBContext.Instance.PDFBaseUrl;                 // the port search of PDFShowHelper
+            Assert.StartsWith("http://127.0.0.1:", url);
+            // The service serves files under the program's folder.
+            Directory.CreateDirectory(Path.Combine(TestBin, TBContext.Instance.PDF_SPACE));
+            File.WriteAllText(Path.Combine(TestBin, TBContext.Instance.PDF_SPACE, "page.txt"), "第一页");
+            // PDFShowHelper.ThreadProc's host; its routes are the modules Index and IwebNetModule.
+            using (NancyHost host = new NancyHost(new Uri(url)))
+            {
+                host.Start();
+                int status;
+                WebHeaderCollection headers;
+
+                Assert.Equal("第一页", Call("GET", url + "/WorkSpace/page.txt", null, out status, out headers));
+                Assert.Equal(200, status);
+                Call("GET", url + "/WorkSpace/none.txt", null, out status, out headers);
+                Assert.Equal(404, status);
+                // The seal SDK's viewer page is not installed.
+                Call("GET", url + "/generic/web/viewer.html", null, out status, out headers);
+                Assert.Equal(404, status);
+
+                string action = Call("POST", url + "/common/doAction", "{\"action\":\"getSealList\"}", out status, out headers);
+                Assert.Equal(200, status);
+                Assert.Contains("\"action\":\"getSealList\"", action);
+
+                // The region's WebNetBiz is looked for in the area folder beside the start folder;
+                // it holds none, so the base class answers with the query it was given.
+                Directory.CreateDirectory(Path.Combine(Bin, "..", TBContext.Instance.Area));
+                string query = "{\"head\":null,\"body\":null}";
+                Assert.Equal(query, Call("POST", url + "/", query, out status, out headers));
+                Assert.Equal("*", headers["Access-Control-Allow-Origin"]);
+
+                Assert.Equal("", Call("POST", url + "/zzcallback", "{}", out status, out headers));
+                Assert.Equal(200, status);
+
+                Call("GET", url + "/", null, out status, out headers);
+                Assert.Equal(200, status);
+                Assert.StartsWith("application/json", headers["Content-Type"]);
+
+                Call("OPTIONS", url + "/", null, out status, out headers);
+                Assert.Equal("POST, GET, OPTIONS", headers["Access-Control-Allow-Methods"]);
+            }
+        }
+
+        [Fact]
+        public void TheFileToolProxyStartsItsToolWithTheTaskAndReadsTheAnswer()
+        {
+            string toolDir = Path.Combine(Bin, "EpZtbFileTool");
+            Directory.CreateDirectory(toolDir);
+            string tool = Path.Combine(toolDir, "EpZtbFileTool.exe");
+            // A stand-in tool: reads the task from <log>_Input and answers in <log>_Output. Mono hands
+            // the argument over with its backslashes taken as escapes, so the tool finds the log file
+            // from its own folder and the date and file name at the end of the argument.
+            File.WriteAllText(tool,
+                "#!/bin/sh\n" +
+                "arg=\"$1\"\n" +
+                "name=$(printf '%s' \"$arg\" | sed 's/.*\\([0-9]\\{8\\}\\)\\([0-9a-f-]\\{36\\}\\.json\\)$/\\1\\/\\2/')\n" +
+                "log=\"$(dirname \"$0\")/ResultLogs/$name\"\n" +
+                "task=$(sed -n 's/.*\"TaskName\":\"\\([^\"]*\\)\".*/\\1/p' \"${log}_Input\")\n" +
+                "printf '{\"Message\":1,\"Content\":\"%s done\"}' \"$task\" > \"${log}_Output\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();
+
+            string answer = new ZtbFileExternalProxy().InstallPrinter();
+
+            Assert.Equal("InstallPrinter done", answer);
+            string input = Directory.GetFiles(Path.Combine(toolDir, "ResultLogs"), "*_Input", SearchOption.AllDirectories)
+                .OrderBy(File.GetLastWriteTime).Last();
+            Assert.Contains("\"TaskName\":\"InstallPrinter\"", File.ReadAllText(input));
+        }
+
+        [Fact]
+        public void FileViewHistoryKeepsTheLatestOpenOfEachFile()
+        {
+            Directory.CreateDirectory(Path.Combine(Bin, "查看工具"));
+            string ini = Path.Combine(Bin, "查看工具", "ini.ini");
+            if (File.Exists(ini)) File.Delete(ini);
+            FileViewHistory history = new FileViewHistory();
+
+            history.InsertHistory(@"D:\标书\投标文件.tbf", "2026-12-01 09:00");
+            history.InsertHistory(@"D:\标书\招标文件.zbf", "2026-12-02 10:00");
+            history.InsertHistory(@"D:\标书\投标文件.tbf", "2026-12-03 11:00");
+
+            Assert.Equal(new[] { @"D:\标书\招标文件.zbf★2026-12-02 10:00", @"D:\标书\投标文件.tbf★2026-12-03 11:00" }, history.ShowHistory());
+            history.RemoveHistory(@"D:\标书\招标文件.zbf");
+            Assert.Equal(new[] { @"D:\标书\投标文件.tbf★2026-12-03 11:00" }, history.ShowHistory());
+        }
+
+        [Fact]
+        public void ProgressEventsCarryTheBarSettingsAndAPluginlessLookupBuildsTheBaseType()
+        {
+            List<ProcessEventArgs> seen = new List<ProcessEventArgs>();
+            TBContext.ProcessHandler handler = e => seen.Add(e);
+            TBContext.Instance.InitProcessBar += handler;
+            TBContext.Instance.DoProcess += handler;
+            try
+            {
+                TBContext.Instance.FireInitProcessBar("生成投标文件", 0, 100);
+                TBContext.Instance.FireDoProcess("压缩中", 2.5m);
+            }
+            finally
+            {
+                TBContext.Instance.InitProcessBar -= handler;
+                TBContext.Instance.DoProcess -= handler;
+            }
+            Assert.Equal("生成投标文件", seen[0].Message);
+            Assert.Equal(100, seen[0].MaxVal);
+            Assert.True(seen[0].IsShowCloseBox);
+            Assert.Equal(2, seen[1].CurrentVal);                          // rounded to even
+
+            // No area plug-in defines the type: GetExtType builds T itself.
+            Directory.CreateDirectory(Path.Combine(Bin, "..", TBContext.Instance.Area ?? ""));
+            Assert.IsType<PDFShowHelper>(TBContext.Instance.GetExtType<PDFShowHelper>("PDFShowHelper"));
+        }
+    }
+
+    [CollectionDefinition("TorveRex.Bizlogic context")]
+    public class TorveRexBizlogicContext
+    {
+    }
+}

@@ -10,8 +10,8 @@ namespace TorveRex.Bizlogic
     public class ProcessEventArgs
     {
         /// <summary>
-        /// Explicit values start at 0 and run without gaps to 7, so casting a stored integer back
-        /// gives the same member.
+        /// Explicit values start at 0 and run without gaps (the main program's kinds from 8 on), so
+        /// casting a stored integer back gives the same member.
         /// </summary>
         public enum SowType
         {
@@ -22,7 +22,32 @@ namespace TorveRex.Bizlogic
             MutiState = 4,
             PopupTop = 5,
             Center = 6,
-            DelayStep = 7
+            DelayStep = 7,
+            Default = 8,
+            Null = 9,
+            Left = 10,
+            Text = 11,
+            Image = 12,
+            Indicator = 13,
+            ProcessBar = 14,
+            ProcessState = 15,
+            processBar = 16,
+            processBatchBar = 17,
+            TextAndProcessBar = 18,
+            TextAndShowImg = 19,
+            VistaProcessBar = 20,
+            VistaProcessBarGif = 21,
+            WaitProcessBar = 22,
+            WndProcessBar = 23,
+            WndStepProcessBar = 24,
+            WndWaitProcessBar = 25,
+            MultiSetpBar = 26,
+            BatchChangeFormData = 27,
+            dialogFinsh = 28,
+            exactly = 29,
+            floatBar = 30,
+            floatBarDog = 31,
+            indeterminate = 32
         }
         /// <summary>
         /// 进度条方向

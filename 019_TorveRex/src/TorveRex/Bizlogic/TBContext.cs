@@ -294,5 +294,116 @@ namespace TorveRex.Bizlogic
         }
         public bool IsInitCef = false;
 
+        #region 主程序调用的成员
+        // Members that the main program (026) calls, written from its calls.
+
+        /// <summary>The settings; the same object as BasicDB.Instance.</summary>
+        public BasicDB BasicDB
+        {
+            get { return TorveRex.Bizlogic.@global.BasicDB.Instance; }
+        }
+
+        /// <summary>Names the property that changed.</summary>
+        public class PropertyChangeArgs : EventArgs
+        {
+            public PropertyChangeArgs(string propertyName)
+            {
+                PropertyName = propertyName;
+            }
+
+            public string PropertyName { get; private set; }
+        }
+
+        /// <summary>Raised after ProjectFilePathName changes (the main window reads it then).</summary>
+        public event EventHandler<PropertyChangeArgs> PropertyChanging;
+
+        /// <summary>Raised after IsOpened changes.</summary>
+        public event EventHandler<PropertyChangeArgs> IsOpenChanged;
+
+        private string m_ProjectFilePathName;
+        /// <summary>The open project's file; setting another one raises PropertyChanging.</summary>
+        public string ProjectFilePathName
+        {
+            get { return m_ProjectFilePathName; }
+            set
+            {
+                if (m_ProjectFilePathName == value) return;
+                m_ProjectFilePathName = value;
+                if (PropertyChanging != null)
+                    PropertyChanging(this, new PropertyChangeArgs("ProjectFilePathName"));
+            }
+        }
+
+        private bool m_IsOpened;
+        /// <summary>Whether a project is open; a change raises IsOpenChanged.</summary>
+        public bool IsOpened
+        {
+            get { return m_IsOpened; }
+            set
+            {
+                if (m_IsOpened == value) return;
+                m_IsOpened = value;
+                if (IsOpenChanged != null)
+                    IsOpenChanged(this, new PropertyChangeArgs("IsOpened"));
+            }
+        }
+
+        /// <summary>The main window's pages.</summary>
+        public enum PageType
+        {
+            WORK_SPACE,
+            JYZX_GN
+        }
+
+        public delegate void WorksapceChangeEventHandle(object sender, PageType showPage);
+
+        /// <summary>Raised by SwitchWorkspace with the page to show.</summary>
+        public event WorksapceChangeEventHandle workspaceSwitched;
+
+        public void SwitchWorkspace(object sender, PageType showPage)
+        {
+            if (workspaceSwitched != null)
+                workspaceSwitched(sender, showPage);
+        }
+
+        /// <summary>How the program was started on a project (its command line).</summary>
+        public enum OCType
+        {
+            None,
+            Normal,
+            Loadprj,
+            read,
+            DecompilePrj,
+            NoSaveProject,
+            New2019GenType
+        }
+
+        /// <summary>The steps of making a bid file, as ProcessEventArgs.CurrentStep carries them.</summary>
+        public enum FinshState
+        {
+            OpenContruct,
+            ConstructOk,
+            Sign,
+            Signed,
+            Upload,
+            End
+        }
+
+        public event EventHandler eventScreenCapture;
+        public event EventHandler ShowTopPopMessageHandler;
+
+        public string LoginToken { get; set; }
+        public bool IfInterfaceFail { get; set; }
+        public bool LoginInterfaceFail { get; set; }
+        public bool IsValidVersion { get; set; }
+        public int OpenModel { get; set; }
+
+        /// <summary>The main window's left tool bar and top message label, for the modules.</summary>
+        public Control navToolLeft { get; set; }
+        public Control lblTopPanMsg { get; set; }
+
+        /// <summary>Whether the user chose the CA mode (NoSelected until asked).</summary>
+        public BasicDB.CAModeSelected IsSelectedEntity { get; set; }
+        #endregion
     }
 }

@@ -722,5 +722,71 @@ namespace TorveRex.Bizlogic.global
         public bool EnableZZAfterSign { get; set; }
         public bool ForceUseWsdlUrl { get; set; }
         #endregion
+
+        #region 主程序调用的成员
+        // Members that the main program (026) calls, written from its calls.
+
+        /// <summary>The region and bid template of a project file (the main program reads them from its T_ProjectInfo).</summary>
+        public class ProjectInfo
+        {
+            public string DQInfo { get; set; }
+            public string UseZBTempCode { get; set; }
+        }
+
+        /// <summary>Whether the user chose the CA mode.</summary>
+        public enum CAModeSelected
+        {
+            NoSelected,
+            Off
+        }
+
+        /// <summary>
+        /// The area code (AreaBM) of an area, by its short name first and then its full name, as
+        /// GetDetectionToolCodeByAreaName finds the tool code; "" when no area matches.
+        /// </summary>
+        public static string GetBMByName(string AreaName)
+        {
+            DataView dv = GetdvAreaSouse();
+            string escapedName = AreaName == null ? "" : AreaName.Replace("'", "''");
+            dv.RowFilter = "AreaSmallName='" + escapedName + "'";
+            if (dv.Count == 0)
+                dv.RowFilter = "AreaName='" + escapedName + "'";
+            return dv.Count == 0 ? "" : dv[0]["AreaBM"].ToString();
+        }
+
+        /// <summary>
+        /// Like the other T_ settings: decoded from the application setting on every read, ""
+        /// when the setting is empty.
+        /// </summary>
+        public string T_Area_Name
+        {
+            get { return DecodeSetting("T_Area_Name"); }
+        }
+
+        public string T_SHOW_Logo
+        {
+            get { return DecodeSetting("T_SHOW_Logo"); }
+        }
+
+        public string T_Driver_Name
+        {
+            get { return DecodeSetting("T_Driver_Name"); }
+        }
+
+        public string T_Driver_Version
+        {
+            get { return DecodeSetting("T_Driver_Version"); }
+        }
+
+        public string T_Driver_Check
+        {
+            get { return DecodeSetting("T_Driver_Check"); }
+        }
+
+        private static string DecodeSetting(string name)
+        {
+            return string.IsNullOrEmpty(AppSetting.ConfigGetValue(name)) ? "" : new CryptData().DeCode(AppSetting.ConfigGetValue(name), name);
+        }
+        #endregion
     }
 }

@@ -65,6 +65,48 @@ namespace Security.Tests.TorveRexBizlogicPart
             Assert.Equal("", BasicDB.GetDetectionToolCodeByAreaName("某地"));
         }
 
+        /// <summary>A start folder of its own, holding a copy of the shipped database changed by <paramref name="sql"/>.</summary>
+        private static string StartFolderWith(params string[] sql)
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "TorveRexBizlogic_" + Guid.NewGuid().ToString("N"), "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            string file = Path.Combine(bin, "BasicDB", "ZJOpenGC.db3");
+            File.Copy(Path.Combine(TestBin, "BasicDB", "ZJOpenGC.db3"), file);
+            Alvorio.Data.DB db = new Alvorio.Data.DB(file, "AlvorioBZBTB", Alvorio.Data.ProviderType.SQLite);
+            foreach (string q in sql) db.ExecuteNonQuery(q);
+            db.CloseConn();
+            return bin;
+        }
+
+        [Fact]
+        public void InitDBFailsWithoutTheDatabaseAndWithoutTheCaType()
+        {
+            TBContext.Instance.BinPath = Path.Combine(Path.GetTempPath(), "TorveRexBizlogic_" + Guid.NewGuid().ToString("N"));
+            Assert.Equal("未找到数据库文件", Assert.Throws<Exception>(() => BasicDB.Instance.InitDB()).Message);
+
+            // Bid_CA类型 has no default: a missing row reaches int.Parse as "".
+            TBContext.Instance.BinPath = StartFolderWith("delete from Frame_Config where ConfigName='Bid_CA类型'");
+            Exception e = Assert.Throws<Exception>(() => BasicDB.Instance.InitDB());
+            Assert.Equal("读取配置库失败", e.Message);
+            Assert.IsType<FormatException>(e.InnerException);
+        }
+
+        [Fact]
+        public void SwitchPdfOpenTypeAppliesTheSwitchRowsInOrder()
+        {
+            TBContext.Instance.BinPath = StartFolderWith(
+                "insert into PdfOpenTypeSwitch values ('99', '65')",
+                "insert into PdfOpenTypeSwitch values ('65', '200')",
+                "insert into PdfOpenTypeSwitch values ('99', '70')");
+            BasicDB.Instance.InitDB();
+
+            BasicDB.Instance.SwitchPdfOpenType();
+
+            // 99 becomes 65, then 65 becomes 200; the later 99 row no longer matches.
+            Assert.Equal("200", BasicDB.Instance.PdfOpenType);
+            Assert.Equal("99", BasicDB.Instance.OrgPdfOpenType);
+        }
+
         private static string Call(string method, string url, string body, out int status, out WebHeaderCollection headers)
         {
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
@@ -157,6 +199,10 @@ namespace Security.Tests.TorveRexBizlogicPart
             string answer = new ZtbFileExternalProxy().InstallPrinter();
 
             Assert.Equal("InstallPrinter done", answer);
+
+            // An answer other than Message 1 is reported as a failure with the tool's content.
+            File.WriteAllText(tool, File.ReadAllText(tool).Replace("\"Message\":1", "\"Message\":0"));
+            Assert.Equal("调用服务出现异常，请联系系统管理员！\r\nInstallPrinter done", new ZtbFileExternalProxy().InstallPrinter());
             string input = Directory.GetFiles(Path.Combine(toolDir, "ResultLogs"), "*_Input", SearchOption.AllDirectories)
                 .OrderBy(File.GetLastWriteTime).Last();
             Assert.Contains("\"TaskName\":\"InstallPrinter\"", File.ReadAllText(input));

@@ -306,16 +306,25 @@ namespace TorveRex.Bizlogic
         /// <summary>Names the property that changed.</summary>
         public class PropertyChangeArgs : EventArgs
         {
-            public PropertyChangeArgs(string propertyName)
+            public PropertyChangeArgs(string filedName)
             {
-                PropertyName = propertyName;
+                FiledName = filedName;
             }
 
-            public string PropertyName { get; private set; }
+            public string FiledName { get; private set; }
         }
 
-        /// <summary>Raised after ProjectFilePathName changes (the main window reads it then).</summary>
+        /// <summary>
+        /// Raised after ProjectFilePathName or one of the switches the main window's tool bar is
+        /// bound to (IsOpened, IsNoZGYS, CanExpQD, IsNeedBZT, IsEnabled) changes.
+        /// </summary>
         public event EventHandler<PropertyChangeArgs> PropertyChanging;
+
+        private void FirePropertyChanging(string filedName)
+        {
+            if (PropertyChanging != null)
+                PropertyChanging(this, new PropertyChangeArgs(filedName));
+        }
 
         /// <summary>Raised after IsOpened changes.</summary>
         public event EventHandler<PropertyChangeArgs> IsOpenChanged;
@@ -329,13 +338,12 @@ namespace TorveRex.Bizlogic
             {
                 if (m_ProjectFilePathName == value) return;
                 m_ProjectFilePathName = value;
-                if (PropertyChanging != null)
-                    PropertyChanging(this, new PropertyChangeArgs("ProjectFilePathName"));
+                FirePropertyChanging("ProjectFilePathName");
             }
         }
 
         private bool m_IsOpened;
-        /// <summary>Whether a project is open; a change raises IsOpenChanged.</summary>
+        /// <summary>Whether a project is open; a change raises PropertyChanging and IsOpenChanged.</summary>
         public bool IsOpened
         {
             get { return m_IsOpened; }
@@ -343,9 +351,58 @@ namespace TorveRex.Bizlogic
             {
                 if (m_IsOpened == value) return;
                 m_IsOpened = value;
+                FirePropertyChanging("IsOpened");
                 if (IsOpenChanged != null)
                     IsOpenChanged(this, new PropertyChangeArgs("IsOpened"));
             }
+        }
+
+        private bool m_IsNoZGYS;
+        private bool m_CanExpQD;
+        private bool m_IsNeedBZT;
+        private bool m_IsEnabled;
+
+        public bool IsNoZGYS
+        {
+            get { return m_IsNoZGYS; }
+            set { if (m_IsNoZGYS == value) return; m_IsNoZGYS = value; FirePropertyChanging("IsNoZGYS"); }
+        }
+
+        public bool CanExpQD
+        {
+            get { return m_CanExpQD; }
+            set { if (m_CanExpQD == value) return; m_CanExpQD = value; FirePropertyChanging("CanExpQD"); }
+        }
+
+        public bool IsNeedBZT
+        {
+            get { return m_IsNeedBZT; }
+            set { if (m_IsNeedBZT == value) return; m_IsNeedBZT = value; FirePropertyChanging("IsNeedBZT"); }
+        }
+
+        public bool IsEnabled
+        {
+            get { return m_IsEnabled; }
+            set { if (m_IsEnabled == value) return; m_IsEnabled = value; FirePropertyChanging("IsEnabled"); }
+        }
+
+        /// <summary>An image of the current theme (BasicDB.ThemeType), from the skin assembly; null when there is none.</summary>
+        public System.Drawing.Image GetThemeResource(string imageName)
+        {
+            return ZaldaLio.Common.ResourceHelper.GetThemeResource(imageName, TorveRex.Bizlogic.@global.BasicDB.Instance.ThemeType);
+        }
+
+        /// <summary>The module windows and home-page themes the plug-ins offer, by module code and theme id (the main program fills them).</summary>
+        public Dictionary<string, Type> FormTypelst = new Dictionary<string, Type>();
+        public Dictionary<string, Type> ThemeTypelst = new Dictionary<string, Type>();
+
+        /// <summary>Raised by fireUSBKeyChanged when a device was plugged in or out.</summary>
+        public event EventHandler USBKeyChanged;
+
+        public void fireUSBKeyChanged()
+        {
+            if (USBKeyChanged != null)
+                USBKeyChanged(this, EventArgs.Empty);
         }
 
         /// <summary>The main window's pages.</summary>

@@ -225,6 +225,8 @@ namespace TorveRex.Bizlogic.global
                 val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IfHideCADUrlShowCtl'");
                 IfHideCADUrlShowCtl = DecryptString(val, "IfHideCADUrlShowCtl", "0") == "1";
 
+                ReadMainProgramSettings();
+
 
                 // This must stay after SoftWareArea is read, because the path is built from that
                 // value.
@@ -781,6 +783,120 @@ namespace TorveRex.Bizlogic.global
         public string T_Driver_Check
         {
             get { return DecodeSetting("T_Driver_Check"); }
+        }
+
+        /// <summary>
+        /// The main program's switches (true only for a row that decrypts to "1") and texts, read
+        /// by InitDB from Frame_Config like the settings above; a missing row gives false or "".
+        /// TimeoutSecond is a number of seconds, 0 when missing.
+        /// </summary>
+        public bool IfLightPro { get; private set; }
+        public bool IfProjectCheckVip { get; private set; }
+        public bool IsShowHomepageNotice { get; private set; }
+        public bool NeedStartLogin { get; private set; }
+        public bool IfShowTopContact { get; private set; }
+        public bool EnableSilentDownLoadAssembly { get; private set; }
+        public bool PostHardInfo { get; private set; }
+        public bool NeedCheckLogin { get; private set; }
+        public bool NeedAutoLogin { get; private set; }
+        public bool IsUseCacheInfo { get; private set; }
+        public bool IsUploadBugLog { get; private set; }
+        public bool IsShowQiaoFaq { get; private set; }
+        public bool IsShowCAMode { get; private set; }
+        public bool IsNoNetShowDel { get; private set; }
+        public bool IsNoNeedSelectPlatform { get; private set; }
+        public bool IsMustOffice { get; private set; }
+        public bool IsCheckCompanyNameBind { get; private set; }
+        public bool IfYBT { get; private set; }
+        public bool IfStartGetPerConditions { get; private set; }
+        public bool IfNewVIPSystem { get; private set; }
+        public bool EnableNationalSupport { get; private set; }
+        public bool Timeout2Free { get; private set; }
+        public bool IfFailLogin2OutLine { get; private set; }
+        public string AdvancedLoginType { get; private set; }
+        public string ProjectName { get; private set; }
+        public string ExtendFileName { get; private set; }
+        public string BQ_OrderUrl { get; private set; }
+        public string AdvancedRollImagePath { get; private set; }
+        public string BQ_ProductGuid { get; private set; }
+        public string ZhQ_Guid { get; private set; }
+        public string LightCompareRegName { get; private set; }
+        public string BanBenHao { get; private set; }
+        public string ZfTBTool { get; private set; }
+        public string ToolIcoPath { get; private set; }
+        public string ShowAgreement { get; private set; }
+        public string ProductMainExe { get; private set; }
+        public string BkTitle { get; private set; }
+        public string BkDetail { get; private set; }
+        public string BkContent { get; private set; }
+        public string BQ_Url { get; private set; }
+        public string AutoSaveNum { get; private set; }
+        public string TopContactUrl { get; private set; }
+        public string SysName { get; private set; }
+        public string SWB_SoftName { get; private set; }
+        public string LightType { get; private set; }
+        public string HomeDeskExtInfo { get; private set; }
+        public string BqbkAllUrl { get; private set; }
+        public string BQ_ToolOrderUrl { get; private set; }
+        public int TimeoutSecond { get; private set; }
+
+        private string ConfigValue(string name)
+        {
+            return DecryptString(db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName=@ConfigName", new P<string>(name)), name);
+        }
+
+        private void ReadMainProgramSettings()
+        {
+            IfLightPro = ConfigValue("IfLightPro") == "1";
+            IfProjectCheckVip = ConfigValue("IfProjectCheckVip") == "1";
+            IsShowHomepageNotice = ConfigValue("IsShowHomepageNotice") == "1";
+            NeedStartLogin = ConfigValue("NeedStartLogin") == "1";
+            IfShowTopContact = ConfigValue("IfShowTopContact") == "1";
+            EnableSilentDownLoadAssembly = ConfigValue("EnableSilentDownLoadAssembly") == "1";
+            PostHardInfo = ConfigValue("PostHardInfo") == "1";
+            NeedCheckLogin = ConfigValue("NeedCheckLogin") == "1";
+            NeedAutoLogin = ConfigValue("NeedAutoLogin") == "1";
+            IsUseCacheInfo = ConfigValue("IsUseCacheInfo") == "1";
+            IsUploadBugLog = ConfigValue("IsUploadBugLog") == "1";
+            IsShowQiaoFaq = ConfigValue("IsShowQiaoFaq") == "1";
+            IsShowCAMode = ConfigValue("IsShowCAMode") == "1";
+            IsNoNetShowDel = ConfigValue("IsNoNetShowDel") == "1";
+            IsNoNeedSelectPlatform = ConfigValue("IsNoNeedSelectPlatform") == "1";
+            IsMustOffice = ConfigValue("IsMustOffice") == "1";
+            IsCheckCompanyNameBind = ConfigValue("IsCheckCompanyNameBind") == "1";
+            IfYBT = ConfigValue("IfYBT") == "1";
+            IfStartGetPerConditions = ConfigValue("IfStartGetPerConditions") == "1";
+            IfNewVIPSystem = ConfigValue("IfNewVIPSystem") == "1";
+            EnableNationalSupport = ConfigValue("EnableNationalSupport") == "1";
+            Timeout2Free = ConfigValue("Timeout2Free") == "1";
+            IfFailLogin2OutLine = ConfigValue("IfFailLogin2OutLine") == "1";
+            AdvancedLoginType = ConfigValue("AdvancedLoginType");
+            ProjectName = ConfigValue("ProjectName");
+            ExtendFileName = ConfigValue("ExtendFileName");
+            BQ_OrderUrl = ConfigValue("BQ_OrderUrl");
+            AdvancedRollImagePath = ConfigValue("AdvancedRollImagePath");
+            BQ_ProductGuid = ConfigValue("BQ_ProductGuid");
+            ZhQ_Guid = ConfigValue("ZhQ_Guid");
+            LightCompareRegName = ConfigValue("LightCompareRegName");
+            BanBenHao = ConfigValue("BanBenHao");
+            ZfTBTool = ConfigValue("ZfTBTool");
+            ToolIcoPath = ConfigValue("ToolIcoPath");
+            ShowAgreement = ConfigValue("ShowAgreement");
+            ProductMainExe = ConfigValue("ProductMainExe");
+            BkTitle = ConfigValue("BkTitle");
+            BkDetail = ConfigValue("BkDetail");
+            BkContent = ConfigValue("BkContent");
+            BQ_Url = ConfigValue("BQ_Url");
+            AutoSaveNum = ConfigValue("AutoSaveNum");
+            TopContactUrl = ConfigValue("TopContactUrl");
+            SysName = ConfigValue("SysName");
+            SWB_SoftName = ConfigValue("SWB_SoftName");
+            LightType = ConfigValue("LightType");
+            HomeDeskExtInfo = ConfigValue("HomeDeskExtInfo");
+            BqbkAllUrl = ConfigValue("BqbkAllUrl");
+            BQ_ToolOrderUrl = ConfigValue("BQ_ToolOrderUrl");
+            int seconds;
+            TimeoutSecond = int.TryParse(ConfigValue("TimeoutSecond"), out seconds) ? seconds : 0;
         }
 
         private static string DecodeSetting(string name)

@@ -181,6 +181,13 @@ namespace TorveRex.Bizlogic
             Process.Start(info);
         }
 
+        /// <summary>Starts the browser engine of the viewer once per process.</summary>
+        public static void InitializeCef()
+        {
+            if (!CefSharp.Cef.IsInitialized)
+                CefSharp.Cef.Initialize(new CefSharp.CefSettings());
+        }
+
         public static string GetMD5(string data)
         {
             return NorvoBex.ComFunction.GetMD5(data);

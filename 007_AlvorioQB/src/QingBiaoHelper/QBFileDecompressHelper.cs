@@ -6,7 +6,7 @@ namespace Alvorio.QB.QingBiaoHelper
     using System.Linq;
     using System.Xml;
     using DelSole.DotZLibCompressor;
-    using Alvorio.KF11b.Bizlogic.Util;
+    using Alvorio.ZTBIntelligentEvaluation.Common;
     using Alvorio.ZTBIntelligentEvaluation.Common;
 
     /// <summary>
@@ -295,7 +295,7 @@ namespace Alvorio.QB.QingBiaoHelper
 
                     // Returns only the first file in the folder's listing; with an empty folder
                     // FirstOrDefault yields null and the catch returns an empty string.
-                    return unZipPath + @"\" + TheFolder.GetFiles().FirstOrDefault().ToString();
+                    return unZipPath + @"\" + TheFolder.GetFiles().FirstOrDefault().Name;
                 }
 
                 return "";

@@ -30,6 +30,19 @@ namespace Security.Tests.ZaldaLioCommon
             finally { if (field != null) field.SetValue(null, saved); }
         }
 
+        /// <summary>
+        /// Gives the process back the client configuration system (the test assembly's App.config)
+        /// where an earlier test left Mono's web configuration in its place.
+        /// </summary>
+        public static void UseClientConfiguration()
+        {
+            var field = typeof(System.Configuration.ConfigurationManager).GetField("configSystem",
+                System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            Type client = typeof(System.Configuration.ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            if (field != null && client != null && !client.IsInstanceOfType(field.GetValue(null)))
+                field.SetValue(null, Activator.CreateInstance(client, true));
+        }
+
         /// <summary>Runs <paramref name="body"/> on an STA thread (Windows Forms) and rethrows its failure.</summary>
         public static void RunOnSta(Action body)
         {

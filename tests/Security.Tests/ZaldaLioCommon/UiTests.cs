@@ -55,6 +55,11 @@ namespace Security.Tests.ZaldaLioCommon
     [Collection("ZaldaLio.Common")]
     public class UiTests
     {
+        public UiTests()
+        {
+            TestSupport.UseClientConfiguration();
+        }
+
         [Fact]
         public void HomeWindow_ReadsMenuBarXml_AndOpensTheHomeModuleFormByClassName()
         {

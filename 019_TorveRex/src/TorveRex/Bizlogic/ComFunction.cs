@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -179,6 +180,28 @@ namespace TorveRex.Bizlogic
             ProcessStartInfo info = new ProcessStartInfo(fileName, arguments);
             info.UseShellExecute = useShell;
             Process.Start(info);
+        }
+
+        /// <summary>
+        /// The rows of a view in the order of their hidden numeric key "Ord" + <paramref name="column"/>
+        /// (PBBF fills OrdXH from XH, "1.2.3" as 1.23, unnumbered rows last), then of the column's
+        /// text; the view's filter is kept.
+        /// </summary>
+        public static DataView TransformationDV(DataView dv, string column)
+        {
+            DataView ordered = new DataView(dv.Table);
+            ordered.RowFilter = dv.RowFilter;
+            ordered.Sort = (dv.Table.Columns.Contains("Ord" + column) ? "Ord" + column + " ASC, " : "") + column + " ASC";
+            return ordered;
+        }
+
+        /// <summary>
+        /// The same order for the review method read from the file's XML (PBBF.GetPBBFTable); its
+        /// one caller shows no difference from TransformationDV.
+        /// </summary>
+        public static DataView TransformationDV2(DataView dv, string column)
+        {
+            return TransformationDV(dv, column);
         }
 
         /// <summary>Starts the browser engine of the viewer once per process.</summary>

@@ -294,5 +294,173 @@ namespace TorveRex.Bizlogic
         }
         public bool IsInitCef = false;
 
+        #region 主程序调用的成员
+        // Members that the main program (026) calls, written from its calls.
+
+        /// <summary>The settings; the same object as BasicDB.Instance.</summary>
+        public BasicDB BasicDB
+        {
+            get { return TorveRex.Bizlogic.@global.BasicDB.Instance; }
+        }
+
+        /// <summary>Names the property that changed.</summary>
+        public class PropertyChangeArgs : EventArgs
+        {
+            public PropertyChangeArgs(string filedName)
+            {
+                FiledName = filedName;
+            }
+
+            public string FiledName { get; private set; }
+        }
+
+        /// <summary>
+        /// Raised after ProjectFilePathName or one of the switches the main window's tool bar is
+        /// bound to (IsOpened, IsNoZGYS, CanExpQD, IsNeedBZT, IsEnabled) changes.
+        /// </summary>
+        public event EventHandler<PropertyChangeArgs> PropertyChanging;
+
+        private void FirePropertyChanging(string filedName)
+        {
+            if (PropertyChanging != null)
+                PropertyChanging(this, new PropertyChangeArgs(filedName));
+        }
+
+        /// <summary>Raised after IsOpened changes.</summary>
+        public event EventHandler<PropertyChangeArgs> IsOpenChanged;
+
+        private string m_ProjectFilePathName;
+        /// <summary>The open project's file; setting another one raises PropertyChanging.</summary>
+        public string ProjectFilePathName
+        {
+            get { return m_ProjectFilePathName; }
+            set
+            {
+                if (m_ProjectFilePathName == value) return;
+                m_ProjectFilePathName = value;
+                FirePropertyChanging("ProjectFilePathName");
+            }
+        }
+
+        private bool m_IsOpened;
+        /// <summary>Whether a project is open; a change raises PropertyChanging and IsOpenChanged.</summary>
+        public bool IsOpened
+        {
+            get { return m_IsOpened; }
+            set
+            {
+                if (m_IsOpened == value) return;
+                m_IsOpened = value;
+                FirePropertyChanging("IsOpened");
+                if (IsOpenChanged != null)
+                    IsOpenChanged(this, new PropertyChangeArgs("IsOpened"));
+            }
+        }
+
+        private bool m_IsNoZGYS;
+        private bool m_CanExpQD;
+        private bool m_IsNeedBZT;
+        private bool m_IsEnabled;
+
+        public bool IsNoZGYS
+        {
+            get { return m_IsNoZGYS; }
+            set { if (m_IsNoZGYS == value) return; m_IsNoZGYS = value; FirePropertyChanging("IsNoZGYS"); }
+        }
+
+        public bool CanExpQD
+        {
+            get { return m_CanExpQD; }
+            set { if (m_CanExpQD == value) return; m_CanExpQD = value; FirePropertyChanging("CanExpQD"); }
+        }
+
+        public bool IsNeedBZT
+        {
+            get { return m_IsNeedBZT; }
+            set { if (m_IsNeedBZT == value) return; m_IsNeedBZT = value; FirePropertyChanging("IsNeedBZT"); }
+        }
+
+        public bool IsEnabled
+        {
+            get { return m_IsEnabled; }
+            set { if (m_IsEnabled == value) return; m_IsEnabled = value; FirePropertyChanging("IsEnabled"); }
+        }
+
+        /// <summary>An image of the current theme (BasicDB.ThemeType), from the skin assembly; null when there is none.</summary>
+        public System.Drawing.Image GetThemeResource(string imageName)
+        {
+            return ZaldaLio.Common.ResourceHelper.GetThemeResource(imageName, TorveRex.Bizlogic.@global.BasicDB.Instance.ThemeType);
+        }
+
+        /// <summary>The module windows and home-page themes the plug-ins offer, by module code and theme id (the main program fills them).</summary>
+        public Dictionary<string, Type> FormTypelst = new Dictionary<string, Type>();
+        public Dictionary<string, Type> ThemeTypelst = new Dictionary<string, Type>();
+
+        /// <summary>Raised by fireUSBKeyChanged when a device was plugged in or out.</summary>
+        public event EventHandler USBKeyChanged;
+
+        public void fireUSBKeyChanged()
+        {
+            if (USBKeyChanged != null)
+                USBKeyChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>The main window's pages.</summary>
+        public enum PageType
+        {
+            WORK_SPACE,
+            JYZX_GN
+        }
+
+        public delegate void WorksapceChangeEventHandle(object sender, PageType showPage);
+
+        /// <summary>Raised by SwitchWorkspace with the page to show.</summary>
+        public event WorksapceChangeEventHandle workspaceSwitched;
+
+        public void SwitchWorkspace(object sender, PageType showPage)
+        {
+            if (workspaceSwitched != null)
+                workspaceSwitched(sender, showPage);
+        }
+
+        /// <summary>How the program was started on a project (its command line).</summary>
+        public enum OCType
+        {
+            None,
+            Normal,
+            Loadprj,
+            read,
+            DecompilePrj,
+            NoSaveProject,
+            New2019GenType
+        }
+
+        /// <summary>The steps of making a bid file, as ProcessEventArgs.CurrentStep carries them.</summary>
+        public enum FinshState
+        {
+            OpenContruct,
+            ConstructOk,
+            Sign,
+            Signed,
+            Upload,
+            End
+        }
+
+        public event EventHandler eventScreenCapture;
+        public event EventHandler ShowTopPopMessageHandler;
+
+        public string LoginToken { get; set; }
+        public bool IfInterfaceFail { get; set; }
+        public bool LoginInterfaceFail { get; set; }
+        public bool IsValidVersion { get; set; }
+        public int OpenModel { get; set; }
+
+        /// <summary>The main window's left tool bar and top message label, for the modules.</summary>
+        public Control navToolLeft { get; set; }
+        public Control lblTopPanMsg { get; set; }
+
+        /// <summary>Whether the user chose the CA mode (NoSelected until asked).</summary>
+        public BasicDB.CAModeSelected IsSelectedEntity { get; set; }
+        #endregion
     }
 }

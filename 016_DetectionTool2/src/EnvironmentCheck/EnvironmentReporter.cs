@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using MessageObject;
 using MessageObject.DateBean;
 using MessageObject.Bizlogic;
+using CommunicationUnits;
 
 namespace EnvironmentCheck
 {
@@ -71,13 +72,13 @@ namespace EnvironmentCheck
                 // The server expects a default status code on normal reports; the failure path
                 // below replaces it with the stack trace.
                 data.Control.StatusCode = ResourceStrings.StringLookup.GetString(32); //服务端需要输入默认状态码;
-                data.Machine.EpGuid = MessageObject.DateBean.DeviceInfo.Instance().EpGuid;
-                data.Machine.IP = MessageObject.DateBean.DeviceInfo.Instance().IP;
-                data.Machine.CpuID = MessageObject.DateBean.DeviceInfo.Instance().CpuID;
-                data.Machine.DiskID = MessageObject.DateBean.DeviceInfo.Instance().DiskID;
-                data.Machine.MAC = MessageObject.DateBean.DeviceInfo.Instance().MAC;
-                data.Machine.OS = MessageObject.DateBean.DeviceInfo.Instance().OS;
-                data.Machine.CpuBit = MessageObject.DateBean.DeviceInfo.Instance().CpuBit;
+                data.Machine.EpGuid = MessageObject.DeviceInfo.Instance().EpGuid;
+                data.Machine.IP = MessageObject.DeviceInfo.Instance().IP;
+                data.Machine.CpuID = MessageObject.DeviceInfo.Instance().CpuID;
+                data.Machine.DiskID = MessageObject.DeviceInfo.Instance().DiskID;
+                data.Machine.MAC = MessageObject.DeviceInfo.Instance().MAC;
+                data.Machine.OS = MessageObject.DeviceInfo.Instance().OS;
+                data.Machine.CpuBit = MessageObject.DeviceInfo.Instance().CpuBit;
 
                 // These three lookups, plus the ones for WebSafeSet and ENDTHREAD, use the indexer
                 // with no ContainsKey guard, so a missing key throws KeyNotFoundException and the

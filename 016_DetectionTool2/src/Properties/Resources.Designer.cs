@@ -66,6 +66,12 @@ namespace DetectionTool2.Properties
 
         internal static Bitmap 跳过是橙色 => GetImage("跳过是橙色");
 
+        internal static Bitmap 关闭 => GetImage("关闭");
+
+        internal static Bitmap 小白点 => GetImage("小白点");
+
+        internal static Bitmap 大白点 => GetImage("大白点");
+
         internal static Bitmap flu7eUaxSE() => GetImage("flu7eUaxSE");
 
         internal static Bitmap Mh07pMdejA() => GetImage("Mh07pMdejA");

@@ -159,7 +159,7 @@ namespace DetectionTool2.Forms
 				string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(text2, System.Text.Encoding.UTF8.GetBytes(text3)), 120L);
 				string arg = string.Format(ResourceStrings.StringLookup.UDFpzHcC5w(27290), text2, uTCTime, token, text4);
 				string rtnContent = NorvoBex.ComFunction.PostMsg(text5, System.Text.Encoding.UTF8.GetBytes(arg)).RtnContent;
-				Epsoft.Json.Linq.JObject jObject = Epsoft.Json.Linq.JObject.Parse(rtnContent);
+				Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnContent);
 				if (rtnContent != ResourceStrings.StringLookup.UDFpzHcC5w(16020))
 				{
 					string str = jObject[ResourceStrings.StringLookup.UDFpzHcC5w(27658)][ResourceStrings.StringLookup.UDFpzHcC5w(13528)].ToString();

@@ -52,6 +52,8 @@ namespace DetectionTool2.SkinControl
 
         public Image NormlBack { get; set; }
 
+        public Size ImageSize { get; set; } = new Size(18, 18);
+
         protected override void OnMouseEnter(System.EventArgs e)
         {
             ControlState = ControlState.Hover;
@@ -99,6 +101,8 @@ namespace DetectionTool2.SkinControl
         public RoundStyle RoundStyle { get; set; }
 
         public int Radius { get; set; }
+
+        public Color BorderColor { get; set; }
 
         public Image MouseBack { get; set; }
 

@@ -89,7 +89,7 @@ namespace DetectionTool2.UiLibrary
                     try
                     {
                         string jsonText = System.IO.File.ReadAllText(configPath);
-                        config = Calletro.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonText);
+                        config = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonText);
                     }
                     catch (Exception ex)
                     {

@@ -1,4 +1,4 @@
-using Calletro.Json;
+using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

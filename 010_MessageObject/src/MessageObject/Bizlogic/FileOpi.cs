@@ -10,6 +10,14 @@ namespace MessageObject.Bizlogic
     public class FileOpi
     {
         /// <summary>
+        /// The current directory, where DetectionTool2 writes its certificate reports (certLogs).
+        /// </summary>
+        public static string GetCurrentDir()
+        {
+            return Directory.GetCurrentDirectory();
+        }
+
+        /// <summary>
         /// Makes the folder (and missing parents) when it is not there; with clearFirst, a
         /// folder that is there is emptied first.
         /// </summary>

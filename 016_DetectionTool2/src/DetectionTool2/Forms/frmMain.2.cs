@@ -13,6 +13,7 @@ using Localization;
 using MessageObject;
 using MessageObject.Bizlogic;
 using MessageObject.Helpers;
+using DetectionTool2.Forms.BqUKeyForms;
 using MelreZoTechnology.Utilities;
 
 namespace DetectionTool2.Forms
@@ -717,7 +718,7 @@ namespace DetectionTool2.Forms
         {
             NoAlert(null, null);
             //跳转到证书信息那里去
-            mainTabs.SelectTab(Convert.ToInt32(StringResources.LocalizedText21()));
+            mainTabs.SelectTab(Convert.ToInt32(Localization.StringResources.LocalizedText21()));
         }
     }
 }

@@ -18,6 +18,7 @@ using MessageObject;
 using MessageObject.Bizlogic;
 using MessageObject.DateBean;
 using MessageObject.Helpers;
+using Control = System.Windows.Forms.Control;
 
 namespace DetectionTool2.Forms
 {
@@ -503,7 +504,7 @@ namespace DetectionTool2.Forms
                 // The handlers are added each time this runs, so calling it a second time would
                 // rotate twice on each tick.
                 printTimer.Tick += RotateFaqTip;
-                printTimer.Tick += printTimerToolTip;
+                printTimer.Tick += UpdateFaqTooltip;
             }
             catch (Exception arg)
             {

@@ -54,23 +54,23 @@ namespace SignCheckApp
 
             // Each ToString call throws if GetValue returns null for a missing key, which aborts
             // startup through the outer catch.
-            DetectionTool2.Bizlogic.DetectionContext.Instance.CAType = iniFile.GetValue("Setup", "CAType").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.KeyType = iniFile.GetValue("Setup", "KeyType").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.CSPName = iniFile.GetValue("Setup", "CSPName").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.TrueWebAddress = iniFile.GetEntryNames("ServerAddress");
-            DetectionTool2.Bizlogic.DetectionContext.Instance.Login_Url = iniFile.GetValue("Login", "URL").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.PersonalCA = iniFile.GetValue("Setup", "PersonalCA").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.SAddress = iniFile.GetValue("Setup", "sAddress").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.LAddress = iniFile.GetValue("Setup", "lAddress").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.CheckControls = iniFile.GetDicts("INIT_DATA");
-            DetectionTool2.Bizlogic.DetectionContext.Instance.Controls = iniFile.GetDicts("Setup");
-            DetectionTool2.Bizlogic.DetectionContext.Instance.SignatureName = iniFile.GetValue("SignCtrl", "Name").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.Versions = iniFile.GetDicts("SignCtrlWindow");
-            DetectionTool2.Bizlogic.DetectionContext.Instance.DriverVersions = iniFile.GetValue("Setup", "DriverVersions").ToString();
+            MessageObject.DetectionContext.Instance.CAType = iniFile.GetValue("Setup", "CAType").ToString();
+            MessageObject.DetectionContext.Instance.KeyType = iniFile.GetValue("Setup", "KeyType").ToString();
+            MessageObject.DetectionContext.Instance.CSPName = iniFile.GetValue("Setup", "CSPName").ToString();
+            MessageObject.DetectionContext.Instance.TrueWebAddress = iniFile.GetEntryNames("ServerAddress");
+            MessageObject.DetectionContext.Instance.Login_Url = iniFile.GetValue("Login", "URL").ToString();
+            MessageObject.DetectionContext.Instance.PersonalCA = iniFile.GetValue("Setup", "PersonalCA").ToString();
+            MessageObject.DetectionContext.Instance.SAddress = iniFile.GetValue("Setup", "sAddress").ToString();
+            MessageObject.DetectionContext.Instance.LAddress = iniFile.GetValue("Setup", "lAddress").ToString();
+            MessageObject.DetectionContext.Instance.CheckControls = iniFile.GetDicts("INIT_DATA");
+            MessageObject.DetectionContext.Instance.Controls = iniFile.GetDicts("Setup");
+            MessageObject.DetectionContext.Instance.SignatureName = iniFile.GetValue("SignCtrl", "Name").ToString();
+            MessageObject.DetectionContext.Instance.Versions = iniFile.GetDicts("SignCtrlWindow");
+            MessageObject.DetectionContext.Instance.DriverVersions = iniFile.GetValue("Setup", "DriverVersions").ToString();
             // DeviceNum is not taken from the file; it always starts empty.
-            DetectionTool2.Bizlogic.DetectionContext.Instance.DeviceNum = "";
-            DetectionTool2.Bizlogic.DetectionContext.Instance.ControlType = iniFile.GetValue("Setup", "ControlType").ToString();
-            DetectionTool2.Bizlogic.DetectionContext.Instance.RegisterKey = iniFile.GetValue("Setup", "RegisterKey").ToString();
+            MessageObject.DetectionContext.Instance.DeviceNum = "";
+            MessageObject.DetectionContext.Instance.ControlType = iniFile.GetValue("Setup", "ControlType").ToString();
+            MessageObject.DetectionContext.Instance.RegisterKey = iniFile.GetValue("Setup", "RegisterKey").ToString();
         }
     }
 }

@@ -111,10 +111,6 @@ namespace DetectionTool2.Forms
             RunArgs = runArgs ?? "";
             InitializeComponent();
             UiContext = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
-            if (ChannelQueue.qMsg == null)
-            {
-                ChannelQueue.qMsg = new Queue<KeyValuePair<string, IpcMsg>>();
-            }
             RegisterIpcServer();
             InitializeHelpLink();
             InitializeUpdateAndTipLinks();

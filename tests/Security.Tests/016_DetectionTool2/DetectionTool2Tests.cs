@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DetectionTool2.Forms;
+using MessageObject;
+using Newtonsoft.Json.Linq;
+using Security.Tests.CommunicationUnitsTests;
+using Xunit;
+
+namespace Security.Tests.DetectionTool2Tests
+{
+    /// <summary>
+    /// Runs DetectionTool2 (016) and SignCheckApp (012) code inside a sandbox whose settings are
+    /// those of the program's App.config, windows on an STA thread of that domain.
+    /// </summary>
+    public class DetectionToolRunner : MarshalByRefObject
+    {
+        private static readonly BindingFlags Private = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
+
+        private static T OnSta<T>(Func<T> body)
+        {
+            T result = default(T);
+            Exception failure = null;
+            Thread thread = new Thread(() =>
+            {
+                try { result = body(); }
+                catch (Exception ex) { failure = ex; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+            {
+                throw new Exception(failure.ToString());
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The result line and action button after frmMain judges each set of results in turn
+        /// (one window per process: it hosts the IPC channel).
+        /// </summary>
+        public string[] JudgeResults(string[] keys, string[][] resultSets)
+        {
+            return OnSta(() =>
+            {
+                DetectionContext.Instance.PRODUCT_NAME_EN = "dt2test" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                List<string> seen = new List<string>();
+                using (frmMain form = new frmMain("test"))
+                {
+                    var messages = (Dictionary<string, IpcMsg>)typeof(frmMain).GetField("ResultMessages", Private).GetValue(form);
+                    foreach (string[] results in resultSets)
+                    {
+                        messages.Clear();
+                        for (int i = 0; i < keys.Length; i++)
+                        {
+                            messages[keys[i]] = new IpcMsg { msgHead = "DoCheckAction", msgType = "Check", rtnResut = results[i], rtnMsg = keys[i] };
+                        }
+                        typeof(frmMain).GetMethod("EvaluateCheckResults", Private).Invoke(form, null);
+                        seen.Add(Field<Label>(form, "statusLabel").Text);
+                        seen.Add(Field<Button>(form, "actionButton").Text);
+                    }
+                }
+                return seen.ToArray();
+            });
+        }
+
+        /// <summary>Where frmMain places the navigation icons that isHiddenNav lists (offsets from picline).</summary>
+        public int[] NavigationOffsets(string[] icons)
+        {
+            return OnSta(() =>
+            {
+                DetectionContext.Instance.PRODUCT_NAME_EN = "dt2test" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                using (frmMain form = new frmMain("test"))
+                {
+                    Control line = Field<Control>(form, "picline");
+                    List<int> offsets = new List<int>();
+                    foreach (string icon in icons)
+                    {
+                        Control pic = form.Controls.Find("pic_" + icon, true)[0];
+                        Control name = form.Controls.Find("pic_" + icon + "_Name", true)[0];
+                        offsets.AddRange(new[] { pic.Left - line.Left, pic.Top - line.Top, name.Left + name.Width - line.Left, name.Top - line.Top });
+                    }
+                    return offsets.ToArray();
+                }
+            });
+        }
+
+        /// <summary>Sends the check results through EnvironmentReporter, as frmMain does after a check.</summary>
+        public void QueueReport(Dictionary<string, IpcMsg> results)
+        {
+            Type reporter = typeof(frmMain).Assembly.GetType("EnvironmentCheck.EnvironmentReporter");
+            reporter.GetMethod("QueueReport").Invoke(null, new object[] { results });
+        }
+
+        /// <summary>SignCheckApp's ReadConfigure, then the settings it filled.</summary>
+        public string[] ReadSignPageConfiguration()
+        {
+            Type startup = Type.GetType("SignCheckApp.Startup, SignCheckApp");
+            try
+            {
+                startup.GetMethod("ReadConfigure", Private).Invoke(null, null);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw new Exception(ex.InnerException.GetType().Name);
+            }
+            DetectionContext c = DetectionContext.Instance;
+            return new[] { c.CAType, c.SignatureName, c.Login_Url, string.Join(",", c.TrueWebAddress), string.Join(",", c.Versions.Select(v => v.Key + "=" + v.Value)), c.DeviceNum };
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+        }
+    }
+
+    public class DetectionTool2Tests
+    {
+        private static Dictionary<string, string> WindowSettings(string hiddenNav)
+        {
+            return new Dictionary<string, string> { { "isHiddenNav", hiddenNav }, { "flag", "" }, { "Language", "zh-CN" } };
+        }
+
+        [Fact]
+        public void The_main_window_offers_the_repair_when_a_check_fails_and_a_new_check_when_all_pass()
+        {
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
+            {
+                string[] shown = sandbox.Runner.JudgeResults(new[] { "IECheck", "SSLCheck" }, new[] { new[] { "0", "1" }, new[] { "0", "0" } });
+
+                Assert.Equal(new[] { "检测不通过", "一键修复", "检测不通过", "再试一次" }, shown);
+            }
+        }
+
+        [Fact]
+        public void The_navigation_icons_listed_in_isHiddenNav_are_laid_out_by_their_count()
+        {
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("1;3;")))
+            {
+                // Two icons: offsets (80,8) and (15,87); each name label ends at its icon's left
+                // edge, 7 pixels below its top.
+                Assert.Equal(new[] { 80, 8, 80, 15, 15, 87, 15, 94 }, sandbox.Runner.NavigationOffsets(new[] { "1", "3" }));
+            }
+        }
+
+        [Fact]
+        public void A_report_missing_a_check_result_still_reaches_the_counter_service_with_its_stack_trace()
+        {
+            using (var server = new CertServiceStandIn())
+            using (var sandbox = new Sandbox<DetectionToolRunner>(server.Settings()))
+            {
+                sandbox.Runner.QueueReport(new Dictionary<string, IpcMsg>());
+                for (int i = 0; i < 100 && server.Reports.Count == 0; i++)
+                {
+                    Thread.Sleep(100);
+                }
+
+                JObject report = Assert.Single(server.Reports);
+                Assert.True(server.ReportSignatureValid[0]);
+                Assert.Contains("EnvironmentReporter.SendReport", (string)report["Control"]["StatusCode"]);
+            }
+        }
+
+        [Fact]
+        public void The_sign_page_reads_its_settings_from_the_checkers_ini()
+        {
+            string ini = Path.Combine(Path.GetTempPath(), "signpage-" + Guid.NewGuid().ToString("N") + ".ini");
+            File.WriteAllLines(ini, new[]
+            {
+                "[Setup]", "CAType=7", "KeyType=2", "CSPName=CSP", "PersonalCA=1", "sAddress=s", "lAddress=l",
+                "DriverVersions=drv.exe", "ControlType=1", "RegisterKey=rk",
+                "[ServerAddress]", "127.0.0.1=1", "localhost=1",
+                "[Login]", "URL=http://127.0.0.1/login",
+                "[INIT_DATA]", "IE=1",
+                "[SignCtrl]", "Name=SignCtrl",
+                "[SignCtrlWindow]", "v1=Sign 1.0",
+            });
+            try
+            {
+                using (var sandbox = new Sandbox<DetectionToolRunner>(new Dictionary<string, string> { { "MessageObject.ConfigIni", ini } }))
+                {
+                    Assert.Equal(new[] { "7", "SignCtrl", "http://127.0.0.1/login", "127.0.0.1,localhost", "v1=Sign 1.0", "" }, sandbox.Runner.ReadSignPageConfiguration());
+                }
+                // A key the file lacks stops the start (GetValue gives null).
+                File.WriteAllLines(ini, File.ReadAllLines(ini).Where(line => !line.StartsWith("RegisterKey")).ToArray());
+                using (var sandbox = new Sandbox<DetectionToolRunner>(new Dictionary<string, string> { { "MessageObject.ConfigIni", ini } }))
+                {
+                    Exception ex = Assert.ThrowsAny<Exception>(() => sandbox.Runner.ReadSignPageConfiguration());
+                    Assert.Contains("NullReferenceException", ex.Message);
+                }
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
+        }
+    }
+}

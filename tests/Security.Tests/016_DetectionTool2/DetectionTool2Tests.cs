@@ -155,7 +155,7 @@ namespace Security.Tests.DetectionTool2Tests
             using (var sandbox = new Sandbox<DetectionToolRunner>(server.Settings()))
             {
                 sandbox.Runner.QueueReport(new Dictionary<string, IpcMsg>());
-                for (int i = 0; i < 100 && server.Reports.Count == 0; i++)
+                for (int i = 0; i < 100 && server.ReportSignatureValid.Count == 0; i++)
                 {
                     Thread.Sleep(100);
                 }
@@ -164,6 +164,30 @@ namespace Security.Tests.DetectionTool2Tests
                 Assert.True(server.ReportSignatureValid[0]);
                 Assert.Contains("EnvironmentReporter.SendReport", (string)report["Control"]["StatusCode"]);
             }
+        }
+
+        [Fact]
+        public void The_mobile_certificate_login_draws_its_qr_code_and_none_for_a_code_too_long()
+        {
+            int[] drawn = null;
+            bool tooLongGivesNone = false;
+            Security.Tests.ZaldaLioCommon.TestSupport.RunOnSta(() =>
+            {
+                using (CAExistForm2 form = new CAExistForm2())
+                {
+                    MethodInfo create = typeof(CAExistForm2).GetMethod("CreateQrCode", BindingFlags.Instance | BindingFlags.NonPublic);
+                    using (var qr = (System.Drawing.Bitmap)create.Invoke(form, new object[] { "qrcodeid-1" }))
+                    {
+                        // Version 1 (21 modules) at 5 pixels a module: the finder pattern's dark
+                        // corner, then its light separator 7 modules in.
+                        drawn = new[] { qr.Width, qr.Height, qr.GetPixel(0, 0).R, qr.GetPixel(7 * 5 + 2, 2).R };
+                    }
+                    tooLongGivesNone = create.Invoke(form, new object[] { new string('x', 4000) }) == null;
+                }
+            });
+
+            Assert.Equal(new[] { 105, 105, 0, 255 }, drawn);
+            Assert.True(tooLongGivesNone);
         }
 
         [Fact]

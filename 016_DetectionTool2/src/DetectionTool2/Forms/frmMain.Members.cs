@@ -115,21 +115,37 @@ namespace DetectionTool2.Forms
             row.SetResult(item.Value.IsTrue(), item.Value.rtnMsg);
         }
 
-        /// <summary>Repairs the one check through IPCCheckServer's DoEnvironmentRepair_Single.</summary>
+        /// <summary>
+        /// Repairs the one check through IPCCheckServer's DoEnvironmentRepair_Single, off the UI
+        /// thread, showing each result it sends until it ends.
+        /// </summary>
         private void RepairOne(string checkItem)
         {
-            SessionKey = checkItem;
-            QueueWorkEngineFor(() =>
+            new MelreZoTechnology.Utilities.QueueWorkEngine(1).EnqueueItem(() =>
             {
                 System.Diagnostics.Process process = null;
                 IPCHelper.CallIPCServer(ref process, "DoEnvironmentRepair_Single " + checkItem);
-                RunIpcListenLoop();
+                while (process != null)
+                {
+                    Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
+                    if (qMsg != null && qMsg.Count > 0)
+                    {
+                        KeyValuePair<string, IpcMsg> msg = qMsg.Dequeue();
+                        if (msg.Key.Equals("exit") && msg.Value.IsTrue())
+                        {
+                            break;
+                        }
+                        UiContext.Post(HandleIpcMessage, msg);
+                        continue;
+                    }
+                    if (process.HasExited)
+                    {
+                        break;
+                    }
+                    Thread.Sleep(100);
+                }
+                UiContext.Post(EnableManualRepairButtons, null);
             });
-        }
-
-        private static void QueueWorkEngineFor(Action job)
-        {
-            new MelreZoTechnology.Utilities.QueueWorkEngine(1).EnqueueItem(job);
         }
 
         /// <summary>The check has ended: the results are judged on the UI thread.</summary>

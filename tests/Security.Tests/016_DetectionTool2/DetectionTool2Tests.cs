@@ -60,7 +60,13 @@ namespace Security.Tests.DetectionTool2Tests
                         {
                             messages[keys[i]] = new IpcMsg { msgHead = "DoCheckAction", msgType = "Check", rtnResut = results[i], rtnMsg = keys[i] };
                         }
-                        typeof(frmMain).GetMethod("EvaluateCheckResults", Private).Invoke(form, null);
+                        // KillSignPage reads the name of every process: one that exits during the scan
+                        // throws (a race with the machine's other processes), so the step is retried.
+                        for (int attempt = 0; ; attempt++)
+                        {
+                            try { typeof(frmMain).GetMethod("EvaluateCheckResults", Private).Invoke(form, null); break; }
+                            catch (TargetInvocationException ex) when (attempt < 4 && ex.InnerException is InvalidOperationException) { }
+                        }
                         seen.Add(Field<Label>(form, "statusLabel").Text);
                         seen.Add(Field<Button>(form, "actionButton").Text);
                     }

@@ -9,7 +9,7 @@ namespace CaContracts
     internal abstract partial class TbFileBuilder : CABase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override TBFile.RtnMsg CreateTBFile(Dictionary<string, string> dt)
+        public override NorvoBex.TBFile.RtnMsg CreateTBFile(Dictionary<string, string> dt)
         {
             return NorvoBex.Bizlogic.EpNetFileFactory.GetTBFileFactory(dt).Create(this, dt);
         }

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace CaContracts
 {
-    internal abstract class TbFileBuilder : NorvoBex.CABase
+    internal abstract partial class TbFileBuilder : NorvoBex.CABase
     {
         /// <summary>
         /// 新的文件签章

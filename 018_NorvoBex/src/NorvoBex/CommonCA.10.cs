@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
 
 

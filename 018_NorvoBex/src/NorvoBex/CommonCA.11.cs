@@ -3,7 +3,7 @@ using System.IO;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace NorvoBex
     /// covers envelope writing, certificate checks, hardware-key requests and machine-bound key
     /// encryption.
     /// </summary>
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         private string C_SpiltStr = "**@@##";
         private string SpiltStr = ComFunction.SPLITSTR_FILE_MULTI;

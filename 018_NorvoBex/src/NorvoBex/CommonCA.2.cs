@@ -8,7 +8,7 @@ namespace NorvoBex
     using System.Security.Cryptography.X509Certificates;
     using System.Windows.Forms;
 
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
 
         public override string CreateLastTBFileZJS(string strOrgFilePath, string strTBFilePath, string strCertPath, string strZJSCertPath, int intCryptType, short nDigest, string TBFileGuid, string FileGLGuid, string strBiaoDuanNo, string strBiaoDuanName, string strVersion, string strSoftVersion, string strFileType)

@@ -7,7 +7,7 @@ using static NorvoBex.AlvorioCAType;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         /// <summary>
         /// 该函数负责对内容加密原始文件的处理，并生成加密后的内容，同时完成对加密后内容的HASH和数字签名

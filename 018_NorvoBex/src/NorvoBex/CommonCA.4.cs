@@ -3,7 +3,7 @@ using System.IO;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         public override string CreateLastTBFileZJS(string strOrgFilePath, int OrgFileCountstring,
             string strTBFilePath, string strCertPath, string strZJSCertPath, int intCryptType, short nDigest,

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         public override string CreateLastTBFile_SM2(string strOrgFilePath, string strTBFilePath, string strCertPath, int intCryptType, Int16 nDigest, String TBFileGuid, String FileGLGuid, String strBiaoDuanNo, String strBiaoDuanName, string strVersion, string strSoftVersion, string strFileType)
         {

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace NorvoBex
 {
-    abstract partial class CommonCA : CABase
+    abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         // 生成招投标加密文件
         public override string CreateLastTBFile_SM2(string strOrgFilePath, int OrgFileCountstring,

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         #region 加解密dll声明
 

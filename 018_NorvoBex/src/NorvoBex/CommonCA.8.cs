@@ -12,7 +12,7 @@ using System.Net.Sockets;
 
 namespace NorvoBex
 {
-	internal abstract partial class CommonCA:CABase
+	internal abstract partial class CommonCA:CaContracts.TbFileBuilder
 	{
 		/// <summary>
 		/// 创建生成标书

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace NorvoBex
 {
-    abstract partial class CommonCA : CABase
+    abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         #region 生成投标文件
 

@@ -10,7 +10,7 @@ using System.Net.NetworkInformation;
 
 namespace NorvoBex
 {
-    internal abstract partial class CommonCA : CABase
+    internal abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         #region 微软加密API引入
         [DllImport("advapi32.dll", EntryPoint = "CryptDestroyHash")]

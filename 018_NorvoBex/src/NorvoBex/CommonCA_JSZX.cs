@@ -10,7 +10,7 @@ using HebcaSvsClient.CryptoObject;
 
 namespace NorvoBex
 {
-    abstract partial class CommonCA : CABase
+    abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         #region CreateLastTBFileJSZX(创建最终投标文件-建设部)
 

@@ -69,16 +69,16 @@ public class AlvoRioCA
 				instance = new CertDeviceStubs.StubCertDevice();
 				break;
 			case 1:
-				instance = new CertificateBridge24.JitSignCertProvider();
+				instance = new NorvoBex.LNCA.LNCAImp();
 				break;
 			case 2:
-				instance = new App.ScriptBase2.CertificateAuthorityClient6();
+				instance = new NorvoBex.CFCA.CFCAImp();
 				break;
 			case 3:
-				instance = new CertificateBridge47.CertificateAuthorityClient6();
+				instance = new NorvoBex.JSCA.JSCAImp();
 				break;
 			case 4:
-				instance = new CertificateBridge3.CertificateDeviceAdapter();
+				instance = new NorvoBex.GDCA.GDCAImp();
 				break;
 			case 5:
 				instance = new CertSigning3.ComCertSigner();
@@ -87,10 +87,10 @@ public class AlvoRioCA
 				instance = new CaCertificateProvider.CertificateComProvider();
 				break;
 			case 7:
-				instance = new CertificateBridge43.CaComProvider();
+				instance = new NorvoBex.GXCA.GXCAImp();
 				break;
 			case 8:
-				instance = new Hnca.CaProvider.HncaCaProvider();
+				instance = new NorvoBex.HNCA.HNCAImp();
 				break;
 			case 9:
 				instance = new CertAuthBridge.CertAuthProvider();
@@ -102,38 +102,38 @@ public class AlvoRioCA
 				instance = new CertificateAuthorityPlugin.JitCertificateAuthority();
 				break;
 			case 12:
-				instance = new CertificateSigning11.CaCertificateService();
+				instance = new NorvoBex.JXCA.JXCAImp();
 				break;
 			case 13:
-				instance = new CertificateClient3.CertificateProvider13();
+				instance = new NorvoBex.SNCA.SNCAImp();
 				break;
 			case 14:
-				instance = new CertificateBridge31.JitCertificateAdapter();
+				instance = new NorvoBex.BRAVOLIX.BRAVOLIXImp();
 				break;
 			// Several type numbers share one driver class: 15 and 25, 17 and 24, 27 and 28, and 51
 			// and 52. Changing one of these entries changes every number in the pair.
 			case 15:
 			case 25:
-				instance = new CertificateBridge51.CaCertificateService();
+				instance = new NorvoBex.TALBEZA.TALBEZAImp();
 				break;
 			case 17:
 			case 24:
-				instance = new CertificateProvider3.CaCertificateProvider3();
+				instance = new NorvoBex.BJCA.BJCAImp();
 				break;
 			case 18:
-				instance = new CertProvider.CaCertProvider();
+				instance = new NorvoBex.CEGN_OCA.CEGN_OCAImp();
 				break;
 			case 19:
-				instance = new CertificateClient6.ClientCertificateProvider();
+				instance = new NorvoBex.ZJCA.ZJCAImp();
 				break;
 			case 20:
-				instance = new CertificateBridge19.ComCertificateProvider();
+				instance = new NorvoBex.ZYCA.ZYCAImp();
 				break;
 			case 22:
-				instance = new CaProviderBaseLib.CaCertificateProvider3();
+				instance = new NorvoBex.AHCA.AHCAImp();
 				break;
 			case 23:
-				instance = new CertBridge.CaComAdapter();
+				instance = new NorvoBex.HNXACA.HNXACAImp();
 				break;
 			case 26:
 				instance = new NorvoBex.HEBCA.HEBCAImp();
@@ -143,40 +143,40 @@ public class AlvoRioCA
 				instance = new NorvoBex.GALNEVO.GALNEVOImp();
 				break;
 			case 29:
-				instance = new CertificateBridge36.CertificateProvider13();
+				instance = new NorvoBex.TELSADEX.TELSADEXImp();
 				break;
 			case 30:
-				instance = new CertificateProvider11.CertificateAuthorityAdapter4();
+				instance = new NorvoBex.CQYBCA.CQYBCAImp();
 				break;
 			case 32:
 				instance = new CaProviders2.LegacyCaProvider();
 				break;
 			case 33:
-				instance = new CaAuthentication.CaDataVerifier();
+				instance = new NorvoBex.HBESCA.HBESCAImp();
 				break;
 			case 35:
 				instance = new CertificateAgent5.ComCertificateClient();
 				break;
 			case 36:
-				instance = new CertificateCom2.ComCaProvider();
+				instance = new NorvoBex.LANLEDOR.LANLEDORImp();
 				break;
 			case 37:
 				instance = new CaProvider.DeviceCertProvider();
 				break;
 			case 38:
-				instance = new ComCaProviders.ComDocEditCaProvider();
+				instance = new NorvoBex.DORSARIO.DORSARIOImp();
 				break;
 			case 39:
 				instance = new CaProviderBridge.LegacyCaProvider();
 				break;
 			case 40:
-				instance = new CertificateAdapters4.JlCertificateProvider();
+				instance = new NorvoBex.DORVOVO.DORVOVOImp();
 				break;
 			case 41:
 				instance = new NorvoBex.WELRIRA.WELRIRAImp();
 				break;
 			case 42:
-				instance = new App.CertificateClient.CaCertificateClient();
+				instance = new NorvoBex.HNYZCA.HNYZCAImp();
 				break;
 			case 43:
 				instance = new BrowserPlugin.Client.LegacySignerPlugin();
@@ -197,17 +197,17 @@ public class AlvoRioCA
 				instance = new CertificateBridge46.NetcaCertificateProvider();
 				break;
 			case 49:
-				instance = new CertificateBridge6.CertificateComBridge3();
+				instance = new NorvoBex.QHCA.QHCAImp();
 				break;
 			case 50:
-				instance = new CertificateBridge15.CertificateAuthorityAdapter4();
+				instance = new CertificateBridge3.CertificateProvider3();
 				break;
 			case 51:
 			case 52:
 				instance = new pbtlTtGMlRyfjCpxFmH.SharedCaProvider();
 				break;
 			case 53:
-				instance = new CaSealControls.LegacySealProvider();
+				instance = new NorvoBex.PELBEFEN.PELBEFENImp();
 				break;
 			case 54:
 				// When running inside an ASP.NET request, a different class is used than in a
@@ -215,7 +215,7 @@ public class AlvoRioCA
 				// the same number can give different drivers on server and client.
 				if (System.Web.HttpContext.Current != null)
 				{
-					instance = new CertClientBridge.CertClientProvider();
+					instance = new NorvoBex.FJNCA.JS_FJNCAImp();
 				}
 				else
 				{
@@ -223,19 +223,19 @@ public class AlvoRioCA
 				}
 				break;
 			case 55:
-				instance = new CertificateBridge5.CertificateSigner();
+				instance = new NorvoBex.ZALVARIO.ZALVARIOImp();
 				break;
 			case 56:
 				instance = new CertificateBridge12.CertificateProvider13();
 				break;
 			case 57:
-				instance = new CertSignerProvider.CertAuthorityAdapter();
+				instance = new NorvoBex.SZCA.SZCAImp();
 				break;
 			case 58:
-				instance = new CertificateAdapters2.DS20CertificateProvider();
+				instance = new NorvoBex.GFACA.GFACAImp();
 				break;
 			case 59:
-				instance = new CaSigningControls.LegacySignerProvider();
+				instance = new NorvoBex.JALVONEX.JALVONEXImp();
 				break;
 			case 60:
 				instance = new CaCertificateProviders.SoftwareCertificateProvider();
@@ -244,28 +244,28 @@ public class AlvoRioCA
 				instance = new CertAdapter2.CertificateAdapter8();
 				break;
 			case 62:
-				instance = new CertificateSigning3.CaSignatureProvider();
+				instance = new NorvoBex.YNCA.YNCAImp();
 				break;
 			case 63:
 				instance = new CaClientAdapter.UsbKeyCertificateProvider();
 				break;
 			case 64:
-				instance = new App.LegacyCa.LegacyCaProvider();
+				instance = new NorvoBex.HBCA.HBCAImp();
 				break;
 			case 65:
-				instance = new App.CaClient.CaClientProvider();
+				instance = new NorvoBex.SDZZCA.SDZZCAImp();
 				break;
 			case 66:
 				instance = new NorvoBex.TELROVIK.TELROVIKImp();
 				break;
 			case 67:
-				instance = new CertificateClient4.CaCertificateProvider3();
+				instance = new NorvoBex.BRAREREN.BRARERENImp();
 				break;
 			case 68:
-				instance = new CertificateBridge27.CertProvider3();
+				instance = new NorvoBex.PELNELIN.PELNELINImp();
 				break;
 			case 69:
-				instance = new CertificateAuthority.ComAdapters.ComCaDriver();
+				instance = new NorvoBex.BRIREREN.BRIRERENImp();
 				break;
 			case 70:
 				instance = new CaClient.Adapters.LegacyCaAdapter();
@@ -277,102 +277,102 @@ public class AlvoRioCA
 				instance = new CaVerify.LegacyVerifyClient();
 				break;
 			case 73:
-				instance = new CaClient4.CaCertificateClient();
+				instance = new NorvoBex.JSCQCA.JSCQCAImp();
 				break;
 			case 74:
-				instance = new CertificateAuthority2.CaCertificateProvider3();
+				instance = new NorvoBex.GZNCA.GZNCAImp();
 				break;
 			case 75:
-				instance = new CaComBridge.CertComAdapter();
+				instance = new NorvoBex.SELBEVEX.SELBEVEXImp();
 				break;
 			case 76:
-				instance = new CertificateProviders4.CertificateProvider13();
+				instance = new NorvoBex.BJNCA.BJNCAImp();
 				break;
 			case 77:
-				instance = new CertificateAuthorityClient4.CertAuthorityPlugin2();
+				instance = new NorvoBex.WNCA.WNCAImp();
 				break;
 			case 78:
-				instance = new SignatureCertificates2.CertificateBridge47();
+				instance = new NorvoBex.SYROLIA.SYROLIAImp();
 				break;
 			case 79:
-				instance = new CertificateBridge21.ComCertificateProvider();
+				instance = new NorvoBex.LSCA.LSCAImp();
 				break;
 			case 80:
-				instance = new CertificateBridge45.CertificateDevice();
+				instance = new NorvoBex.FSCA.FSCAImp();
 				break;
 			case 81:
-				instance = new CertificateBridge25.ComCertificateProvider();
+				instance = new NorvoBex.DALTANO.DALTANOImp();
 				break;
 			case 82:
 				instance = new CertificateBridge37.ComCertificateProvider();
 				break;
 			case 83:
-				instance = new CaBridge.CertificateAuthorityBridge5();
+				instance = new NorvoBex.SCDZCA.SCDZCAImp();
 				break;
 			case 84:
 				instance = new CertificateSigning5.CertificateSigner();
 				break;
 			case 85:
-				instance = new CertificateAuthority5.CaCertProvider();
+				instance = new NorvoBex.MIRIDEX.MIRIDEXImp();
 				break;
 			case 86:
 				instance = new CertificateBridge34.CaCertificateAdapter2();
 				break;
 			case 87:
-				instance = new CertificateAuthorityBridge.ComCaProvider();
+				instance = new NorvoBex.TORBENOR.TORBENORImp();
 				break;
 			case 88:
 				instance = new App.CertificateProvider.ComCertificateProvider();
 				break;
 			case 89:
-				instance = new CertificateAuthorityAdapter.CertificateAuthorityProvider2();
+				instance = new NorvoBex.GDZQCA.GDZQCAImp();
 				break;
 			case 90:
-				instance = new CertificateAdapters3.CertificateComAdapter();
+				instance = new NorvoBex.GGFWCA.GGFWCAImp();
 				break;
 			case 91:
-				instance = new CertificateSigning8.CertificateProvider13();
+				instance = new NorvoBex.JLYCCA.JLYCCAImp();
 				break;
 			case 92:
 				instance = new ReceiptTemplates.ReceiptLayoutTemplate();
 				break;
 			case 93:
-				instance = new CaCertificatePlugin.ComCertificateCa();
+				instance = new NorvoBex.XJBTCA.XJBTCAImp();
 				break;
 			case 94:
 				instance = new CaProviders3.CertAuthorityProvider();
 				break;
 			case 95:
-				instance = new CertSigning2.SignCaProvider();
+				instance = new NorvoBex.ZTJCA.ZTJCAImp();
 				break;
 			case 96:
-				instance = new CertificateBridge39.ComCertificateProvider();
+				instance = new NorvoBex.ZZCA.ZZCAImp();
 				break;
 			case 97:
 				instance = new NorvoBex.ELSATOR.ELSATORImp();
 				break;
 			case 98:
-				instance = new CertificateAdapter3.CertAuthorityAdapter();
+				instance = new NorvoBex.SELDAVIO.SELDAVIOImp();
 				break;
 			case 99:
-				instance = new ClientPageTemplates.ClientPageProvider();
+				instance = new NorvoBex.QUAVILIN.QUAVILINImp();
 				break;
 			case 100:
-				instance = new App.ClientScripts2.ClientScriptProvider();
+				instance = new NorvoBex.MNCA.MNCAImp();
 				break;
 			case 101:
-				instance = new CertificateProvider10.CaCertificateProvider3();
+				instance = new NorvoBex.SCGACA.SCGACAImp();
 				break;
 			case 102:
-				instance = new CertDeviceAdapter.ComCertDevice();
+				instance = new NorvoBex.FENVEMEX.FENVEMEXImp();
 				break;
 			case 103:
-				instance = new SignatureClient2.CertificateClientProfile();
+				instance = new NorvoBex.YCCA.YCCAImp();
 				break;
 			case 104:
 				if (System.Web.HttpContext.Current != null)
 				{
-					instance = new CertSigning4.CertCardProvider();
+					instance = new NorvoBex.MELRITEC.MELRITECImp();
 				}
 				else
 				{
@@ -380,19 +380,19 @@ public class AlvoRioCA
 				}
 				break;
 			case 105:
-				instance = new CertificateProvider13.CaCertificateClient();
+				instance = new NorvoBex.NXXBCA.NXXBCAImp();
 				break;
 			case 106:
-				instance = new App.Security.SzcaKeyProvider();
+				instance = new NorvoBex.SYRATRA.SYRATRAImp();
 				break;
 			case 107:
-				instance = new CaCertAdapter.CertProvider3();
+				instance = new NorvoBex.TELVALIO.JS_TELVALIOImp();
 				break;
 			case 108:
-				instance = new CertificateProvider5.CaCertificateProvider3();
+				instance = new NorvoBex.CYRATOR.CYRATORImp();
 				break;
 			case 109:
-				instance = new CaBridge2.ComCaProvider();
+				instance = new NorvoBex.YCNCA.YCNCAImp();
 				break;
 			case 111:
 				instance = new App.LegacyClientScripts2.LegacyClientScriptLayout();
@@ -401,64 +401,64 @@ public class AlvoRioCA
 				instance = new CertificateSigning2.CertificateSignProvider();
 				break;
 			case 113:
-				instance = new CertificateAuthorityClient5.ComCertificateAuthority();
+				instance = new NorvoBex.DORTENIA.DORTENIAImp();
 				break;
 			case 114:
-				instance = new CertificateBridge40.CertificateProvider13();
+				instance = new NorvoBex.CQGGFWCA.CQGGFWCAImp();
 				break;
 			case 116:
 				instance = new App.ClientScripts3.ClientScriptLayout();
 				break;
 			case 117:
-				instance = new CertificateProvider6.CaCertificateProvider3();
+				instance = new NorvoBex.HBHRCA.HBHRCAImp();
 				break;
 			case 118:
-				instance = new CertificateSigning7.CertificateAuthorityProvider2();
+				instance = new NorvoBex.DRATADEX.DRATADEXImp();
 				break;
 			case 120:
-				instance = new CertificateAuthority4.CertificateAuthorityProvider2();
+				instance = new NorvoBex.JSSQCA.JSSQCAImp();
 				break;
 			case 121:
-				instance = new CertificateAdapters.ComCertificateProvider();
+				instance = new NorvoBex.PRIDATRO.PRIDATROImp();
 				break;
 			case 122:
-				instance = new CertificateClient5.CertSignatureProvider();
+				instance = new NorvoBex.JXNCA.JXNCAImp();
 				break;
 			case 124:
-				instance = new CertComBridge.ComCertificateProvider();
+				instance = new NorvoBex.DRALEREL.DRALERELImp();
 				break;
 			case 125:
 				instance = new CertificateBridge42.CertificateAuthorityClient6();
 				break;
 			case 126:
-				instance = new CertificateProvider4.CertificateProvider13();
+				instance = new NorvoBex.SDZBCA.SDZBCAImp();
 				break;
 			case 127:
-				instance = new CaCertificates3.CertificateProvider13();
+				instance = new NorvoBex.TELTAVO.TELTAVOImp();
 				break;
 			case 128:
-				instance = new Certificates.Client.CertificateClient12();
+				instance = new NorvoBex.HYCA.HYCAImp();
 				break;
 			case 129:
 				instance = new CaClient.ComCaClient();
 				break;
 			case 132:
-				instance = new CertProvider2.CaCertProvider();
+				instance = new NorvoBex.HNNCA.HNNCAImp();
 				break;
 			case 133:
-				instance = new ComCertificate.ComCertificateProvider();
+				instance = new NorvoBex.DZYYCA.DZYYCAImp();
 				break;
 			case 134:
-				instance = new CaClient6.CertificateAuthorityAdapter4();
+				instance = new NorvoBex.DRAMEVEX.DRAMEVEXImp();
 				break;
 			case 135:
-				instance = new CaClient5.CaClientAdapter2();
+				instance = new NorvoBex.HLBECA.HLBECAImp();
 				break;
 			case 136:
-				instance = new CertificateBridge35.ComCertificateProvider();
+				instance = new NorvoBex.TELRENIA.TELRENIAImp();
 				break;
 			case 137:
-				instance = new CaDeviceProviders.CaDeviceProvider();
+				instance = new NorvoBex.JLCCCA.JLCCCAImp();
 				break;
 			case 138:
 				if (System.Web.HttpContext.Current != null)
@@ -471,40 +471,40 @@ public class AlvoRioCA
 				}
 				break;
 			case 139:
-				instance = new CertificateAuthorityBridge3.CertificateAuthorityAdapter4();
+				instance = new NorvoBex.SNNCA.SNNCAImp();
 				break;
 			case 140:
-				instance = new CertificateProvider9.ComCertificateProvider();
+				instance = new NorvoBex.SCLSCA.SCLSCAImp();
 				break;
 			case 141:
 				instance = new NorvoBex.JLAXCA.JLAXCAImp();
 				break;
 			case 142:
-				instance = new CertificateAgentApp.CertificateAgent5();
+				instance = new NorvoBex.ZGDJCA.ZGDJCAImp();
 				break;
 			case 143:
 				instance = new CertAuthorityPlugin.CaCertificateProvider3();
 				break;
 			case 144:
-				instance = new CaClient2.CaClientProvider();
+				instance = new NorvoBex.TALDARO.TALDAROImp();
 				break;
 			case 145:
-				instance = new CaProviders.CaSignProvider();
+				instance = new NorvoBex.Entity.CA_JT.AlvorioCAClient();
 				break;
 			case 146:
-				instance = new CaDeviceProviders2.ComDeviceCaProvider();
+				instance = new NorvoBex.HNXYCA.HNXYCAImp();
 				break;
 			case 147:
-				instance = new CertificateAdapter7.ComCertificateAdapter();
+				instance = new NorvoBex.SCLISCA.SCLISCAImp();
 				break;
 			case 149:
-				instance = new CertSignature.CertSignProvider();
+				instance = new NorvoBex.TALVIREX.TALVIREXImp();
 				break;
 			case 150:
 				instance = new CertificateAuthorityBridge4.PtaCaProvider();
 				break;
 			case 151:
-				instance = new SignXCa.SignXCertProvider();
+				instance = new NorvoBex.ZALLERIO.ZALLERIOImp();
 				break;
 			case 152:
 				instance = new CertificateAuthorityBridge2.CaCertificateClient();
@@ -513,10 +513,10 @@ public class AlvoRioCA
 				instance = new CertificateBridge52.CertificateComClient();
 				break;
 			case 154:
-				instance = new CertificateAuthority.Bridge.CaComAdapter();
+				instance = new NorvoBex.ELSANEX.ELSANEXImp();
 				break;
 			case 155:
-				instance = new CertificateBridge26.CaCertAdapter2();
+				instance = new NorvoBex.WELRIRIA.WELRIRIAImp();
 				break;
 			case 156:
 				instance = new CertDeviceClient.CertDeviceProvider();
@@ -525,13 +525,13 @@ public class AlvoRioCA
 				instance = new CaClientProviders.DefaultCaProvider();
 				break;
 			case 158:
-				instance = new Certificates2.CertificateDevice();
+				instance = new NorvoBex.ZALLENEX.ZALLENEXImp();
 				break;
 			case 159:
-				instance = new CertificateAuthority3.CaClient6();
+				instance = new NorvoBex.ZJSXCA.ZJSXCAImp();
 				break;
 			case 160:
-				instance = new CaCertificates4.CertProviderAdapter();
+				instance = new NorvoBex.NMDCA.NMDCAImp();
 				break;
 			case 161:
 				instance = new CaSignatures.CaSignatureProvider();
@@ -540,19 +540,19 @@ public class AlvoRioCA
 				instance = new NorvoBex.SOLSANIA.SOLSANIAImp();
 				break;
 			case 163:
-				instance = new CertificateProvider.CaCertificateProvider3();
+				instance = new NorvoBex.GZLCA.GZLCAImp();
 				break;
 			case 165:
-				instance = new CertificateCom.ComCertificateProvider();
+				instance = new NorvoBex.HNYXCA.HNYXCAImp();
 				break;
 			case 166:
-				instance = new CertificateClient9.CaProvider3();
+				instance = new NorvoBex.JLSPCFCA.JLSPCFCAImp();
 				break;
 			case 167:
-				instance = new CertificateAuthority7.CertificateProvider13();
+				instance = new NorvoBex.SCGANCA.SCGANCAImp();
 				break;
 			case 168:
-				instance = new UKeyCertificate.UKeyCertificateProvider();
+				instance = new NorvoBex.ALMEVIK.ALMEVIKImp();
 				break;
 			case 169:
 				instance = new CertificateAgent2.ComCertificateProvider();
@@ -561,10 +561,10 @@ public class AlvoRioCA
 				instance = new CertificateClient14.CaCertificateProvider3();
 				break;
 			case 171:
-				instance = new CertificateProviders.CertificateAuthority8();
+				instance = new NorvoBex.TELMEZO.TELMEZOImp();
 				break;
 			case 172:
-				instance = new TokenCertificates.TokenCertificateProvider();
+				instance = new NorvoBex.GDNCA.GDNCAImp();
 				break;
 			case 173:
 				instance = new KeyAuthProvider.CaKeyProvider();
@@ -573,22 +573,22 @@ public class AlvoRioCA
 				instance = new CertificateBridge7.CertificateProvider13();
 				break;
 			case 175:
-				instance = new CertificateBridge4.CertificateCaProvider();
+				instance = new NorvoBex.ZALDANIA.ZALDANIAImp();
 				break;
 			case 176:
-				instance = new CaIntegration.CaProviderAdapter();
+				instance = new NorvoBex.JLBCCA.JLBCCAImp();
 				break;
 			case 177:
-				instance = new CertificateSigning.ComCertificateProvider();
+				instance = new NorvoBex.IXLETEC.IXLETECImp();
 				break;
 			case 178:
 				instance = new CertificateProviders2.CertificateCaProvider();
 				break;
 			case 179:
-				instance = new CertificateAdapter5.CertificateProvider13();
+				instance = new NorvoBex.HNHCCA.HNHCCAImp();
 				break;
 			case 180:
-				instance = new CertificateAuthorityClient2.CaCertificateProvider3();
+				instance = new NorvoBex.DRARODOR.DRARODORImp();
 				break;
 			case 181:
 				instance = new Certificates.CertificateAgent5();
@@ -597,25 +597,25 @@ public class AlvoRioCA
 				instance = new CaCertificates6.CertificateProvider13();
 				break;
 			case 183:
-				instance = new SignatureProvider2.CaSignatureProvider();
+				instance = new NorvoBex.SYDEVEL.SYDEVELImp();
 				break;
 			case 184:
-				instance = new CertificateBridge50.CertificateProvider13();
+				instance = new NorvoBex.TELVERIA.TELVERIAImp();
 				break;
 			case 185:
 				instance = new CertificateClient13.CertificateAgent5();
 				break;
 			case 186:
-				instance = new CaClientBridge.CaSignerProvider();
+				instance = new NorvoBex.SDTACA.SDTACAImp();
 				break;
 			case 187:
-				instance = new CertificateBridge16.CertificateProvider13();
+				instance = new NorvoBex.NJSLCA.NJSLCAImp();
 				break;
 			case 188:
-				instance = new CertificateAgent3.CaComBridge2();
+				instance = new NorvoBex.XSCA.XSCAImp();
 				break;
 			case 189:
-				instance = new CertificateSigning6.CertDeviceBridge();
+				instance = new NorvoBex.FJTYCA.FJTYCAImp();
 				break;
 			case 190:
 				instance = new CertDevice2.CertDeviceAdapter2();
@@ -624,13 +624,13 @@ public class AlvoRioCA
 				instance = new SignatureProvider.CertificateProvider13();
 				break;
 			case 192:
-				instance = new CertificateAdapter6.DefaultCertProvider();
+				instance = new NorvoBex.BRIVETRA.BRIVETRAImp();
 				break;
 			case 193:
-				instance = new CaCertificates.CaCertificateProvider3();
+				instance = new NorvoBex.ALTCA.ALTCAImp();
 				break;
 			case 194:
-				instance = new CertificateBridge13.ComCertificateProvider();
+				instance = new NorvoBex.SDDYCA.SDDYCAImp();
 				break;
 			case 195:
 				instance = new CertificateAdapter2.CaCertificateProvider3();
@@ -639,19 +639,19 @@ public class AlvoRioCA
 				instance = new ClientSigning.Bridge.SignatureClientProvider();
 				break;
 			case 197:
-				instance = new CertSeal.CertSealProvider();
+				instance = new NorvoBex.WHCFCA.WHCFCAImp();
 				break;
 			case 198:
-				instance = new CertificateClient10.BjcaCertProvider();
+				instance = new NorvoBex.HNSSCA.HNSSCAImp();
 				break;
 			case 199:
-				instance = new CertificateBridge18.CertificateProvider13();
+				instance = new NorvoBex.HZCFCA.HZCFCAImp();
 				break;
 			case 200:
-				instance = new Certificates.Adapter.CaCertificateProvider3();
+				instance = new NorvoBex.MSRSCA.MSRSCAImp();
 				break;
 			case 201:
-				instance = new CertificateClientProvider.ClientCertificateProvider();
+				instance = new NorvoBex.SCZWYCA.SCZWYCAImp();
 				break;
 			case 202:
 				instance = new CertificateBridge.CertDeviceAdapter2();
@@ -660,37 +660,37 @@ public class AlvoRioCA
 				instance = new ClientVerification.ServerCertVerifier();
 				break;
 			case 204:
-				instance = new CaVerification.CaVerifier();
+				instance = new NorvoBex.HNXAYQCA.HNXAYQCAImp();
 				break;
 			case 205:
-				instance = new CertAgent.CertAgentClient();
+				instance = new NorvoBex.FJNDNCA.FJNDNCAImp();
 				break;
 			case 206:
-				instance = new ClientScripts2.ScriptProvider();
+				instance = new NorvoBex.TORBEVEL.TORBEVELImp();
 				break;
 			case 207:
-				instance = new CertificateService.ComCertProvider();
+				instance = new NorvoBex.HebeiCA.jnHebeiCA();
 				break;
 			case 208:
-				instance = new CertificateClient15.CaComponent();
+				instance = new NorvoBex.ZGJNCA.ZGJNCAImp();
 				break;
 			case 209:
-				instance = new CertificateAuthorityAdapter2.ComCertificateProvider();
+				instance = new NorvoBex.PELVARIA.PELVARIAImp();
 				break;
 			case 210:
-				instance = new CertificateAdapter4.ComCertProvider();
+				instance = new NorvoBex.BDHCA.BDHCAImp();
 				break;
 			case 211:
-				instance = new CertBridge2.CertificateSigner();
+				instance = new NorvoBex.ZTCA.ZTCAImp();
 				break;
 			case 212:
-				instance = new CertificateVerification.Legacy.ComCaSignClient();
+				instance = new NorvoBex.WELNONEX.WELNONEXImp();
 				break;
 			case 213:
-				instance = new SignatureCertificates.CertificateProvider13();
+				instance = new NorvoBex.PELVOVEX.PELVOVEXImp();
 				break;
 			case 214:
-				instance = new App.ScriptBase.CertificateCaProvider();
+				instance = new NorvoBex.TXCA.TXCAImp();
 				break;
 			case 215:
 				instance = new NorvoBex.XJJYCA.XJJYCAImp();
@@ -699,22 +699,22 @@ public class AlvoRioCA
 				instance = new SignatureVerification2.CaVerificationHandler();
 				break;
 			case 217:
-				instance = new CertificateSigning9.CertificateSigner();
+				instance = new NorvoBex.XYZCCA.XYZCCAImp();
 				break;
 			case 218:
-				instance = new CertificateAdapters5.CertificateProvider13();
+				instance = new NorvoBex.SXNCA.SXNCAImp();
 				break;
 			case 219:
 				instance = new App.Signing.SignatureCertProvider();
 				break;
 			case 221:
-				instance = new App.Certificates4.CertificateClient12();
+				instance = new NorvoBex.JSGXCA.JSGXCAImp();
 				break;
 			case 222:
 				instance = new NorvoBex.SELVINIA.SELVINIAImp();
 				break;
 			case 223:
-				instance = new CertificateAuthority6.CertificateAuthorityClient6();
+				instance = new NorvoBex.GSNHTCA.GSNHTCAImp();
 				break;
 			case 224:
 				instance = new CaProviderPlugin.CaProvider3();
@@ -723,25 +723,25 @@ public class AlvoRioCA
 				instance = new CaCertificates2.CertificateProvider13();
 				break;
 			case 226:
-				instance = new CryptoKitBridge.CryptoKitCertProvider();
+				instance = new NorvoBex.SDJNCA.SDJNCAImp();
 				break;
 			case 227:
-				instance = new CertificateAgent4.CaSignatureProvider();
+				instance = new NorvoBex.GDMZNCA.GDMZNCAImp();
 				break;
 			case 228:
 				instance = new UsbKeyCa.KeyCertificateProvider();
 				break;
 			case 229:
-				instance = new CertificateBridge22.CaCertificateProvider3();
+				instance = new NorvoBex.SCESACA.SCESACAImp();
 				break;
 			case 230:
-				instance = new CertificateAuthority.CryptoKitClient.CaKitProvider();
+				instance = new NorvoBex.BRAVOTIA.BRAVOTIAImp();
 				break;
 			case 231:
-				instance = new CaCertificateClient.CaCertificateProvider3();
+				instance = new NorvoBex.HNZMXACA.HNZMXACAImp();
 				break;
 			case 232:
-				instance = new Security.Certificates2.CertificateAgent5();
+				instance = new NorvoBex.HLJHRBCA.HLJHRBCAImp();
 				break;
 			case 233:
 				if (System.Web.HttpContext.Current != null)
@@ -757,16 +757,16 @@ public class AlvoRioCA
 				instance = new CaProvider2.CertificateProvider13();
 				break;
 			case 235:
-				instance = new CertificateAdapter.CertificateProvider13();
+				instance = new NorvoBex.HLJSCA.HLJSCAImp();
 				break;
 			case 236:
-				instance = new CertificateInterop.CertificateGateway2();
+				instance = new NorvoBex.CYSANO.CYSANOImp();
 				break;
 			case 237:
 				instance = new CertificateBridge10.CaProvider3();
 				break;
 			case 238:
-				instance = new CertificateBridge20.CaCertProvider();
+				instance = new NorvoBex.ZMKGCA.ZMKGCAImp();
 				break;
 			case 239:
 				instance = new NorvoBex.FENMETRO.FENMETROImp();
@@ -775,16 +775,16 @@ public class AlvoRioCA
 				instance = new NorvoBex.XSBZBDCA.XSBZBDCAImp();
 				break;
 			case 241:
-				instance = new DocEditIntegration.DocEditClientProvider();
+				instance = new NorvoBex.CFCAEXCA.CFCAEXCAImp();
 				break;
 			case 242:
-				instance = new CertificateAuthorityClient3.CertificateAuthorityProvider2();
+				instance = new NorvoBex.CYTEVEX.CYTEVEXImp();
 				break;
 			case 243:
-				instance = new NorvoBex.HCDLCA.HCDLCAImp();
+				instance = new NorvoBex.HCDLCAImp();
 				break;
 			case 245:
-				instance = new CertificateBridge32.NetcaCertProvider();
+				instance = new NorvoBex.NewNETCA.NewNETCAImp();
 				break;
 			case 246:
 				instance = new CertificateBridge28.AxCertificateProvider();
@@ -799,25 +799,25 @@ public class AlvoRioCA
 				instance = new CertificateVerification.Providers.CaSignClient();
 				break;
 			case 250:
-				instance = new App.LegacyClientScripts.LegacyClientScriptProvider();
+				instance = new NorvoBex.WACA.WACAImp();
 				break;
 			case 251:
-				instance = new CertificateBridge11.CaCertificateProvider3();
+				instance = new NorvoBex.StandardCa.StandardCaProvider();
 				break;
 			case 252:
-				instance = new CertificateClient2.CertificateClientImpl();
+				instance = new NorvoBex.UKey.ZGHYCAImp();
 				break;
 			case 253:
-				instance = new CaCertificateProvider2.CertificateAuthorityProvider2();
+				instance = new NorvoBex.NORRODOR.NORRODORImp();
 				break;
 			case 254:
-				instance = new CertificateComBridge2.CertificateCaProvider();
+				instance = new NorvoBex.HNHTCA.HNHTCAImp();
 				break;
 			case 255:
-				instance = new SignatureVerification.ServerSignVerifier();
+				instance = new NorvoBex.GDHYNCA.GDHYNCAImp();
 				break;
 			case 256:
-				instance = new CertPlugin.CertificateAuthorityPlugin3();
+				instance = new NorvoBex.EPHTCA.EPHTCAImp();
 				break;
 			case 257:
 				instance = new AlvorioCaCertProvider.CaCertificateProvider3();
@@ -826,19 +826,19 @@ public class AlvoRioCA
 				instance = new CertificateBridge8.CertificateProvider13();
 				break;
 			case 259:
-				instance = new CaAdapters.JsCaProvider();
+				instance = new NorvoBex.CYNOLIX.CYNOLIXImp();
 				break;
 			case 260:
-				instance = new CertificateAuthority.CertificateAuthorityProvider2();
+				instance = new NorvoBex.CALRALIA.CALRALIAImp();
 				break;
 			case 261:
-				instance = new SafeEngineCertificates.SafeEngineCaProvider();
+				instance = new NorvoBex.LORVEBEX.LORVEBEXImp();
 				break;
 			case 262:
 				instance = new CertificateAuthorityPlugin2.CertificateProvider13();
 				break;
 			case 263:
-				instance = new CertificateAuthorityAdapter3.CertificateProvider13();
+				instance = new NorvoBex.HLJSHTCA.HLJSHTCAImp();
 				break;
 			case 264:
 				if (System.Web.HttpContext.Current != null)
@@ -851,31 +851,31 @@ public class AlvoRioCA
 				}
 				break;
 			case 265:
-				instance = new CertificateService3.CertProvider3();
+				instance = new NorvoBex.HNHCNCA.HNHCNCAImp();
 				break;
 			case 266:
-				instance = new CertificateBridge30.CaCertificateProvider3();
+				instance = new NorvoBex.EVRENOR.EVRENORImp();
 				break;
 			case 267:
-				instance = new App.CertificateBridge2.CertificateAdapter8();
+				instance = new NorvoBex.QUAREREXCA.QUAREREXCAImp();
 				break;
 			case 268:
-				instance = new CertificateSigning4.JDunCertificateProvider();
+				instance = new NorvoBex.SYLERO.SYLEROImp();
 				break;
 			case 269:
 				instance = new AlvorioCertificates.CertificateProvider13();
 				break;
 			case 270:
-				instance = new CertificateBridge2.CertificateProvider13();
+				instance = new NorvoBex.QUANORA.QUANORAImp();
 				break;
 			case 271:
-				instance = new ScriptClients.ScriptClientProvider();
+				instance = new CaScriptProviders.ScriptClientProvider();
 				break;
 			case 272:
 				instance = new SnCPPmkm2lw97QyjNmO.StandardCaProvider();
 				break;
 			case 273:
-				instance = new App.CertificateKit.CryptoKitCertProvider();
+				instance = new NorvoBex.VALRONO.VALRONOImp();
 				break;
 			case 274:
 				instance = new CertificateCaNamespace.CertificateCaProvider();
@@ -886,7 +886,7 @@ public class AlvoRioCA
 			case 276:
 				if (System.Web.HttpContext.Current != null)
 				{
-					instance = new CertificateFallback.FallbackCertificateProvider();
+					instance = new NorvoBex.GZTYCA.GZTYCAImp();
 				}
 				else
 				{
@@ -894,7 +894,7 @@ public class AlvoRioCA
 				}
 				break;
 			case 277:
-				instance = new CertificateAuthorityProvider.CaCertificateProvider3();
+				instance = new NorvoBex.XJHMCA.XJHMCAImp();
 				break;
 			case 278:
 				instance = new DataVerification.ComDataVerifier();
@@ -903,7 +903,7 @@ public class AlvoRioCA
 				instance = new CertificateAccess.CertificateProvider13();
 				break;
 			case 280:
-				instance = new CertificateProvider14.AxCryptoCertProvider();
+				instance = new NorvoBex.SDYJCA.SDYJCAImp();
 				break;
 			case 281:
 				instance = new CertificateBridge14.CertificateProvider13();
@@ -912,25 +912,25 @@ public class AlvoRioCA
 				instance = new SignatureClient.CaCertificateProvider3();
 				break;
 			case 284:
-				instance = new CertificateProvider2.CaCertProvider();
+				instance = new NorvoBex.ALNEDOR.ALNEDORImp();
 				break;
 			case 285:
 				instance = new Certificates.Encryption.CertificateEncryptHandler();
 				break;
 			case 286:
-				instance = new CertificateBridge41.CertificateProvider13();
+				instance = new NorvoBex.CCYQCA.CCYQCAImp();
 				break;
 			case 287:
-				instance = new CaVerification2.CaDataVerifier();
+				instance = new NorvoBex.HNHTGCHCA.HNHTGCHCAImp();
 				break;
 			case 288:
 				instance = new CaClientBridge2.CaClientProvider();
 				break;
 			case 289:
-				instance = new CertificateAuthority.Plugin.CertificateAuthorityProvider2();
+				instance = new NorvoBex.PELTAVIA.YZTCAImp();
 				break;
 			case 290:
-				instance = new SccaVerification.SccaSignatureVerifier();
+				instance = new NorvoBex.VALMENEX.VALMENEXImp();
 				break;
 			case 291:
 				instance = new Certificates.ClientScripts.ClientScriptHandler();
@@ -941,7 +941,7 @@ public class AlvoRioCA
 			case 293:
 				if (System.Web.HttpContext.Current != null)
 				{
-					instance = new CaProviders.AppSettingsCaProvider();
+					instance = new NorvoBex.JSGXNCA.JSGXNCAImp();
 				}
 				else
 				{
@@ -949,19 +949,19 @@ public class AlvoRioCA
 				}
 				break;
 			case 296:
-				instance = new CertificateBridge38.CertificateProvider13();
+				instance = new NorvoBex.BRATAVIK.BRATAVIKImp();
 				break;
 			case 297:
-				instance = new CertificateChecks.CertificateChecker();
+				instance = new NorvoBex.FSNCA.FSNCAImp();
 				break;
 			case 298:
-				instance = new CertificateBridge49.CertificateProvider13();
+				instance = new NorvoBex.TALVIRO.TALVIROImp();
 				break;
 			case 299:
-				instance = new CertificateProvider7.CaCertificateProvider3();
+				instance = new NorvoBex.QHEPHTCA.QHEPHTCAImp();
 				break;
 			case 300:
-				instance = new CertificateBridge44.CertificateProvider13();
+				instance = new NorvoBex.SXHTCA.SXHTCAImp();
 				break;
 			case 301:
 				instance = new NorvoBex.NETNGDCA.NETNGDCAImp();
@@ -973,13 +973,13 @@ public class AlvoRioCA
 				instance = new CaAdapter.CertificateProvider13();
 				break;
 			case 305:
-				instance = new CertificateClient12.CaSignatureClient();
+				instance = new NorvoBex.XJYGCGCA.XJYGCGCAImp();
 				break;
 			case 306:
 				instance = new CertificateClient11.SignatureCertificateProvider();
 				break;
 			case 308:
-				instance = new App.ClientScripts.ClientScriptProvider();
+				instance = new NorvoBex.TXDLLQCA.TXDLLQCAImp();
 				break;
 			case 310:
 				instance = new CaClientBridge3.CaCertificateProvider3();
@@ -1003,7 +1003,7 @@ public class AlvoRioCA
 				instance = new CertSigning.CertProvider3();
 				break;
 			case 319:
-				instance = new ClientScripts.ClientScriptProvider();
+				instance = new NorvoBex.FJKTGGCA.FJKTGGCAImp();
 				break;
 			case 320:
 				instance = new CertificateGateway.CaCertificateProvider3();
@@ -1012,31 +1012,31 @@ public class AlvoRioCA
 				instance = new App.CertSigning.CertSigningProvider();
 				break;
 			case 322:
-				instance = new CertificateClient7.ComCertificateProvider();
+				instance = new NorvoBex.JLAXNCAImp();
 				break;
 			case 323:
-				instance = new CertificateAuthentication.CertificateProvider13();
+				instance = new NorvoBex.MTJTCA.MTJTCAImp();
 				break;
 			case 324:
-				instance = new App.Certificates2.ClientCertificateProvider();
+				instance = new NorvoBex.TELRALIO.TELRALIOImp();
 				break;
 			case 325:
-				instance = new CertificateService2.CertificateProvider13();
+				instance = new NorvoBex.LNGGZYCA.LNGGZYCAImp();
 				break;
 			case 326:
-				instance = new CertificateAuth.CertificateProvider13();
+				instance = new NorvoBex.SCSDCA.SCSDCAImp();
 				break;
 			case 329:
-				instance = new App.Certificates.CertificateClient12();
+				instance = new NorvoBex.YWZCA.YWZCAImp();
 				break;
 			case 999:
 				instance = new CertificateProvider8.CaCertificateProvider3();
 				break;
 			case 1000:
-				instance = new CaCertificateAdapter.CaCertificateProvider3();
+				instance = new NorvoBex.CATest0.CATest0Imp();
 				break;
 			case 1001:
-				instance = new CaClient3.CaClientProvider();
+				instance = new NorvoBex.CATest1.CATest1Imp();
 				break;
 			case 1002:
 				instance = new CaCertificateProviders2.CertificateCaProvider();

@@ -13,7 +13,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 
 ///<summary>CA类，DotNet实现</summary>
 [Obsolete("作废，具体咨询CA组")]
-class CertificateAdapter8 : CaContracts.TbFileBuilder
+class CertificateAdapter8 : NorvoBex.CommonCA
 {
 
     ///<summary>CA类型</summary>

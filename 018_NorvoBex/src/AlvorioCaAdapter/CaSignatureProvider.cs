@@ -13,7 +13,7 @@ using NorvoBex;
 
 namespace AlvorioCaAdapter
 {
-    class CaSignatureProvider : TbFileBuilder
+    class CaSignatureProvider : NorvoBex.CommonCA
     {
         private const string VerifyPassed = "true";
         private const string VerifyFailed = "false";

@@ -22,7 +22,7 @@ namespace AlvorioCaCertProvider
   /// uses the CertificateX store collection, 0 means detection failed and every getter falls
   /// through to an empty result.
   /// </summary>
-  internal class CaCertificateProvider3 : TbFileBuilder
+  internal class CaCertificateProvider3 : NorvoBex.CommonCA
   {
     private int engineLoaded;
     private int signObjectCreated;

@@ -18,7 +18,7 @@ namespace AlvorioCertificates
     /// <summary>
     /// 恒宝CA实现类
     /// </summary>
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
 
         private CertificateX signCertificate; //签名S证书X对象

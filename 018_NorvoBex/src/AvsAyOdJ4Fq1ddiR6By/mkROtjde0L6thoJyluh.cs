@@ -31,7 +31,7 @@ namespace AvsAyOdJ4Fq1ddiR6By
     using System.Runtime.InteropServices;
     using System.IO;
 
-    class mkROtjde0L6thoJyluh : CaProviderBase
+    class mkROtjde0L6thoJyluh : NorvoBex.CommonCA
     {
         public override int CAType()
         {

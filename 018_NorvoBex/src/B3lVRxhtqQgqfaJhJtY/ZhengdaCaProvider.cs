@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 
 namespace B3lVRxhtqQgqfaJhJtY
 {
-    class ZhengdaCaProvider : CaProviderBase
+    class ZhengdaCaProvider : NorvoBex.CommonCA
     {
            private Object caObject = null;
            private string[] progIds = null;

@@ -24,7 +24,7 @@ using Newtonsoft.Json.Linq;
 
 namespace CaAdapter
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         string[] progIds;
         string svsUrl;

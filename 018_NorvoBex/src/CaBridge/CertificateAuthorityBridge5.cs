@@ -9,7 +9,7 @@ namespace CaBridge
     /// certificate operation needs CAInit to have succeeded first, since signComponent stays null
     /// until then.
     /// </summary>
-    class CertificateAuthorityBridge5 : CaContracts.TbFileBuilder
+    class CertificateAuthorityBridge5 : NorvoBex.CommonCA
     {
         private object signComponent;
         private string initParameter;

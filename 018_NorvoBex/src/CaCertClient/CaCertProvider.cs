@@ -11,7 +11,7 @@ using NorvoBex;
 
 namespace CaCertClient
 {
-    internal class CaCertProvider : CertificateTbFiles.TbFileBuilder
+    internal class CaCertProvider : NorvoBex.CommonCA
     {
         private string keyId;
 

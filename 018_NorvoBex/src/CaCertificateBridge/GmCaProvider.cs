@@ -7,7 +7,7 @@ using System.IO;
 
 namespace CaCertificateBridge
 {
-    class GmCaProvider : CaProviderBase
+    class GmCaProvider : NorvoBex.CommonCA
     {
         public AxHncaCtrlLibNYG.AxHncaCtrl CaControl;
         string[] progIds;

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace CaCertificateClient
 {
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private object hebcaClient = null;
 

@@ -13,7 +13,7 @@ using ResourceStrings;
 
 namespace CaCertificateClient
 {
-	internal class ComCaProvider : CaProviderBase
+	internal class ComCaProvider : NorvoBex.CommonCA
 	{
 		[DllImport("getcertinfo.dll", EntryPoint = "GetStrCertInfo", CallingConvention = CallingConvention.StdCall)]
 		public static extern short GetStrCertInfo(string BufCertSN, short nInfoType, byte[] pOutBuf, ref uint nOutBufLen, int nDevice);

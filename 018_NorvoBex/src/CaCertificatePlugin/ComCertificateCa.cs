@@ -12,7 +12,7 @@ namespace CaCertificatePlugin
     /// before any member that uses caComObject. Most members report failure by logging and
     /// returning "" or 0 rather than throwing.
     /// </summary>
-    class ComCertificateCa : CaContracts.TbFileBuilder
+    class ComCertificateCa : NorvoBex.CommonCA
     {
 
         private string[] progIds;

@@ -11,7 +11,7 @@ using System.Web;
 
 namespace CaCertificateProvider
 {
-    class CertificateComProvider : TbFileBuilder
+    class CertificateComProvider : NorvoBex.CommonCA
     {
         #region COM组件的指针
         string[] strProgid = { StringTable.StringTable.GetString2(866238), StringTable.StringTable.GetString2(866300) };

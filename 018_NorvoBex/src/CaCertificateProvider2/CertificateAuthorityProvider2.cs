@@ -16,7 +16,7 @@ using System.Windows.Forms;
 
 namespace CaCertificateProvider2
 {
-  internal class CertificateAuthorityProvider2 : TbFileBuilder
+  internal class CertificateAuthorityProvider2 : NorvoBex.CommonCA
   {
     private CertificateLib.CertificateXClass signCertificate;
     private CertificateLib.CertificateXClass encryptCertificate;

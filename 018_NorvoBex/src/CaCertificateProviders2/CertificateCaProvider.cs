@@ -11,7 +11,7 @@ using System.Text;
 
 namespace CaCertificateProviders2
 {
-    class CertificateCaProvider : CaContracts.TbFileBuilder
+    class CertificateCaProvider : NorvoBex.CommonCA
     {
         string[] progIds;
 

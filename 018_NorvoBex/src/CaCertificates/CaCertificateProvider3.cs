@@ -15,7 +15,7 @@ namespace CaCertificates
     using System.Text;
     using System.Text.RegularExpressions;
 
-    internal class CaCertificateProvider3 : TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private CertificateX signCertificate;
         private CertificateX encryptCertificate;

@@ -17,7 +17,7 @@ namespace CaCertificates
     /// <summary>
     /// 方正证书服务
     /// </summary>
-    class ComCertificateProvider : CaProviderBase
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         public override int CAType()
         {

@@ -6,7 +6,7 @@ namespace CaCertificates2
 {
 
     //CA驱动类
-    internal class CertificateProvider13 : CaContracts.TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {//签名证书
         private CertificateLib.CertificateXClass signCert;
         //加密证书

@@ -10,7 +10,7 @@ using System.Reflection;
 using System.Drawing;
 
 namespace CaCertificates3 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder {
+    class CertificateProvider13 : NorvoBex.CommonCA {
         private CertificateLib.CertificateXClass mCertificate;
         private CertificateLib.CertificateXClass mEncryptCertificate;
         private CertificateLib.CertificateCollectionXClass mCertificates;

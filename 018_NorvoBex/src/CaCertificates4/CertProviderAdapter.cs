@@ -11,7 +11,7 @@ using System.Configuration;
 namespace CaCertificates4
 {
     [System.Obsolete("作废，具体咨询CA组")]
-    class CertProviderAdapter : CaContracts.TbFileBuilder
+    class CertProviderAdapter : NorvoBex.CommonCA
     {
 
 

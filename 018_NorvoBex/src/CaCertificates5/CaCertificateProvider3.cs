@@ -18,7 +18,7 @@ namespace CaCertificates5
     /// 平安CA客户端接口
     /// </summary>
 	[Obsolete("作废，具体咨询CA组")]
-    class CaCertificateProvider3 : TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         object obj;
         object obj1;

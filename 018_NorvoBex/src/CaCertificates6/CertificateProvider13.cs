@@ -15,7 +15,7 @@ using NorvoBex;
 
 namespace CaCertificates6
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private System.Object signerComObject;
         private string certContext;

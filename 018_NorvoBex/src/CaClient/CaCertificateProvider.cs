@@ -12,7 +12,7 @@ using System.Web;
 
 namespace CaClient
 {
-	internal class CaCertificateProvider : CaProviderBase
+	internal class CaCertificateProvider : NorvoBex.CommonCA
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

@@ -9,7 +9,7 @@ using NorvoBex.PHIDService;
 
 namespace CaClient
 {
-    class CaDeviceGateway : CertificateCore.CaProviderBase
+    class CaDeviceGateway : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

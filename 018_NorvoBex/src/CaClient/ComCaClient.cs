@@ -3,7 +3,7 @@ namespace CaClient
     /// <summary>
     /// 山东易通
     /// </summary>
-    class ComCaClient : CaContracts.TbFileBuilder
+    class ComCaClient : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caControl;

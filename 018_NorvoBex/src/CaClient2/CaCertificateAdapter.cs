@@ -15,7 +15,7 @@ namespace CaClient2
     /// 作废，具体咨询CA组
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    internal class CaCertificateAdapter : CaProviderBase
+    internal class CaCertificateAdapter : NorvoBex.CommonCA
     {
         private object certComponent;
         private object verifyComponent;

@@ -17,7 +17,7 @@ namespace CaClient2
     /// <summary>
     /// BJCA方式
     /// </summary>
-    class CaCertificateClient : CaProviderBase
+    class CaCertificateClient : NorvoBex.CommonCA
     {
 
         #region 变量

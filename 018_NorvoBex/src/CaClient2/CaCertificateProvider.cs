@@ -14,7 +14,7 @@ namespace CaClient2
     /// and an encryption certificate with key usage 16. Most members read the cached signing
     /// certificate, so call CertInit or an Ensure method before them.
     /// </summary>
-    internal class CaCertificateProvider : CaProviderBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         private object sdkObject;
 

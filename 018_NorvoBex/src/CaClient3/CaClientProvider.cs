@@ -8,7 +8,7 @@ using System.Web;
 namespace CaClient3
 {
 	// 以下是模拟加密机SDK的实现，根据项目情况，自行添加
-    internal class CaClientProvider : TbFileBuilder
+    internal class CaClientProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private X509Certificate2 signCert;

@@ -11,7 +11,7 @@ using NorvoBex.TBFile;
 using System.Configuration;
 namespace CaClient3
 {
-    class CaSignProvider : CaProviderBase
+    class CaSignProvider : NorvoBex.CommonCA
     {
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public CaSignProvider() { }

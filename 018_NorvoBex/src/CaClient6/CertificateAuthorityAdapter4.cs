@@ -11,7 +11,7 @@ using System.Security.Cryptography;
 namespace CaClient6
 {
     [System.Obsolete("作废，具体咨询CA组")]
-    class CertificateAuthorityAdapter4 : TbFileBuilder
+    class CertificateAuthorityAdapter4 : NorvoBex.CommonCA
     {
         string[] progIds;
 

@@ -13,7 +13,7 @@ using o7SefpQa1WN5BjE6p7s;
 
 namespace CaClientPlugin
 {
-    internal class CaClientCertificateProvider : CaServiceBase
+    internal class CaClientCertificateProvider : NorvoBex.CommonCA
     {
         private string[] reservedValues;
 

@@ -3,7 +3,7 @@ using XSSignatureframework;
 namespace CaComBridge
 {
 	[Obsolete("作废，具体咨询CA组", false)]
-	internal class CertComAdapter : CaContracts.TbFileBuilder
+	internal class CertComAdapter : NorvoBex.CommonCA
 	{
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override int CAType()

@@ -6,6 +6,7 @@ using NorvoBex;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : CABase
     {
         [Obsolete("即将删除，不推荐使用")]

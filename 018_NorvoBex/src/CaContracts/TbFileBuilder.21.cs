@@ -104,7 +104,7 @@ namespace CaContracts
 		protected TbFileBuilder()
 		{
 			compactSeparator = StringTable.StringTable.GetString2(82814);
-			VLidsiswDf = NorvoBex.ComFunction.EZS8TUgjpj;
+			VLidsiswDf = NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : NorvoBex.CABase
     {
         /// <summary>

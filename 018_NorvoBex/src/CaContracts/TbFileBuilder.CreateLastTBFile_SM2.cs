@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : NorvoBex.CABase
     {
         /// <param name="MessageDigestStringList">摘要字符串列表</param>

@@ -19,7 +19,7 @@ namespace CaContracts
         
         // Instance Fields
         private string compactSeparator;
-        private string auxiliaryText;
+        private string VLidsiswDf;
         [return: MarshalAs(UnmanagedType.Bool)]
         [DllImport("advapi32.dll")]
         public static extern bool CryptDestroyHash(IntPtr hashHandle);

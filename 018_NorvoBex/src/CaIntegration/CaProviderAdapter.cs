@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace CaIntegration
 {
-    internal class CaProviderAdapter : TbFileBuilder
+    internal class CaProviderAdapter : NorvoBex.CommonCA
     {
         public CaProviderAdapter()
         {

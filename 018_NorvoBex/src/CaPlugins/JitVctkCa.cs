@@ -2,7 +2,7 @@ using System;
 
 namespace CaPlugins
 {
-	internal class JitVctkCa : CaCore.CaPluginBase
+	internal class JitVctkCa : NorvoBex.CommonCA
 	{
         public override int CAType()
         {

@@ -15,7 +15,7 @@ namespace CaProvider
     /// 作废，具体咨询CA组
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class DeviceCertProvider : TbFileBuilder
+    class DeviceCertProvider : NorvoBex.CommonCA
     {
         private object agentObj; //客户端实例
         private object agentObj_v;

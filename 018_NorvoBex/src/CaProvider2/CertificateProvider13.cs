@@ -14,7 +14,7 @@ using System.Text.RegularExpressions;
 
 namespace CaProvider2
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private bool splashShown;

@@ -5,7 +5,7 @@ using System.Text;
 namespace CaProviderBaseLib
 {
     [Obsolete("作废，具体咨询CA组")]
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         public CaCertificateProvider3()
         {

@@ -12,7 +12,7 @@ namespace CaProviderBridge
     // CA类型 数据证书
     // </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class LegacyCaProvider : CaContracts.TbFileBuilder
+    class LegacyCaProvider : NorvoBex.CommonCA
     {
         private string m_PinCode = "";
         private object _CA;

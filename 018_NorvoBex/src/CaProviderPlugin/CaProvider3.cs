@@ -5,7 +5,7 @@ using NorvoBex;
 
 namespace CaProviderPlugin;
 
-internal class CaProvider3 : CaContracts.TbFileBuilder
+internal class CaProvider3 : NorvoBex.CommonCA
 {
 	private string[] progIds;
 

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace CaProviders
 {
-    class AppSettingsCaProvider : CaContracts.TbFileBuilder
+    class AppSettingsCaProvider : NorvoBex.CommonCA
     {
         string[] progIds;
 

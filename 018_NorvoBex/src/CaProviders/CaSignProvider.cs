@@ -7,7 +7,7 @@ using NorvoBex;
 
 namespace CaProviders
 {
-	internal class CaSignProvider : CaContracts.TbFileBuilder
+	internal class CaSignProvider : NorvoBex.CommonCA
     {
 		private object signedDataObject;
 		private object signerObject;

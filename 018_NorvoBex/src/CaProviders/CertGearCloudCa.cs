@@ -5,7 +5,7 @@ using CertificateLib;
 
 namespace CaProviders
 {
-    class CertGearCloudCa : CaContracts.TbFileBuilder
+    class CertGearCloudCa : NorvoBex.CommonCA
     {
         private CertificateXClass signCert;
         private CertificateXClass encryptCert;

@@ -15,7 +15,7 @@ using System.Web;
 
 namespace CaProviders
 {
-    class CertificateDeviceProvider : TbFileBuilder
+    class CertificateDeviceProvider : NorvoBex.CommonCA
     {
         public static string registryPath = "Software\\AudBkNomgSEMdmcQbAepoOZlgIXCW8XYAcu";   //注册表
 

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 namespace CaProviders {
-    class ComCertificateProvider : CaContracts.TbFileBuilder {
+    class ComCertificateProvider : NorvoBex.CommonCA {
         protected object comInstance;
         protected string certificateId;
         private string[] progIds;

@@ -10,7 +10,7 @@ using System.Security.Cryptography;
 
 namespace CaProviders
 {
-	internal class HebcaCertProvider : CaContracts.TbFileBuilder
+	internal class HebcaCertProvider : NorvoBex.CommonCA
 	{
 		object certKit;
 		object safeCtrler;

@@ -10,7 +10,7 @@ using NorvoBex;
 
 namespace CaProviders3
 {
-	internal class CertAuthorityProvider : TbFileBuilder
+	internal class CertAuthorityProvider : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// Both ProgIDs are empty strings. The engine is found by CLSID in CAInit, not by ProgID.

@@ -7,7 +7,7 @@ using CaContracts;
 namespace CaProviders4
 {
 	//调用BcLib示例
-	class CaClientProvider : TbFileBuilder
+	class CaClientProvider : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// The array is empty, so GetProgID always returns no plug-in IDs.

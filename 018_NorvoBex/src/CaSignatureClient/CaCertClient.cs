@@ -24,7 +24,7 @@ using StringTable;
 
 namespace CaSignatureClient
 {
-    class CaCertClient : CaProviderBase
+    class CaCertClient : NorvoBex.CommonCA
     {
         private string[] progIds;
         //项目后台标识

@@ -16,7 +16,7 @@ using NorvoBex;
 
 namespace CaSigning
 {
-    class ComCaProvider : CaProviderBase
+    class ComCaProvider : NorvoBex.CommonCA
     {
         System.Object comObject;
         String cachedPin = "";

@@ -6,7 +6,7 @@ using CardSigning;
 
 namespace CardSigning
 {
-    internal class CardSigningProvider : CaProviderBase
+    internal class CardSigningProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// 获取证书类型

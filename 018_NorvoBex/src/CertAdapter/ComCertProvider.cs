@@ -10,7 +10,7 @@ namespace CertAdapter
     using System.Windows.Forms;
     using NorvoBex;
 
-    internal class ComCertProvider : CaContracts.TbFileBuilder
+    internal class ComCertProvider : NorvoBex.CommonCA
     {
         private object comObject;
         private string pin;

@@ -14,7 +14,7 @@ using CaContracts;
 
 namespace CertAdapter2
 {
-    internal class CertificateAdapter8 : TbFileBuilder
+    internal class CertificateAdapter8 : NorvoBex.CommonCA
     {
         #region 上海CA
 

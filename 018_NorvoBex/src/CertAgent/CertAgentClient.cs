@@ -8,7 +8,7 @@ using CaContracts;
 
 namespace CertAgent
 {
-    class CertAgentClient : TbFileBuilder
+    class CertAgentClient : NorvoBex.CommonCA
     {
         private object signObject;
         private string[] progIds;

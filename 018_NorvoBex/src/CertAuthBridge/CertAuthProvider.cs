@@ -8,7 +8,7 @@ using CaContracts;
 namespace CertAuthBridge
 {
     [System.Obsolete("作废，具体咨询CA组")]
-    class CertAuthProvider : TbFileBuilder
+    class CertAuthProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Set by CAInit and used by every other member, so CAInit must succeed before any of them

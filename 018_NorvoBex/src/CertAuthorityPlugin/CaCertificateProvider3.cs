@@ -13,7 +13,7 @@ namespace CertAuthorityPlugin
     /// Adapter over a COM signing component reached by late binding; every call goes through
     /// InvokeMember, so method names and argument counts are checked only at run time.
     /// </summary>
-    internal class CaCertificateProvider3 : TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object signer;

@@ -20,7 +20,7 @@ namespace CertBridge
     /// when called. The static fields are shared by every instance, so a PIN or cached serial set
     /// through one instance applies to all.
     /// </summary>
-    class CaCardProvider : CertificateTbFiles.TbFileBuilder
+    class CaCardProvider : NorvoBex.CommonCA
     { //自定义证书组件
         private string[] progIds;
         private object cryptoFactory;

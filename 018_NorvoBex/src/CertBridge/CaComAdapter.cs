@@ -6,7 +6,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 namespace CertBridge
 {
     [Obsolete("作废，具体咨询CA组")]
-    class CaComAdapter : CaContracts.TbFileBuilder
+    class CaComAdapter : NorvoBex.CommonCA
     {
 
         private object caCom;

@@ -16,7 +16,7 @@ namespace CertBridge
 	/// names and fixed arguments all come from ResourceStrings, so the compiler cannot check names
 	/// or argument counts against the component.
 	/// </summary>
-	internal class CertificateBridge5 : CertificateCore.CaProviderBase
+	internal class CertificateBridge5 : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

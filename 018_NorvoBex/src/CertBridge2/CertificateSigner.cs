@@ -16,7 +16,7 @@ namespace CertBridge2
     /// state for the signing and encryption certificates is cached per COM instance in the two
     /// flags below.
     /// </summary>
-    internal class CertificateSigner : CaContracts.TbFileBuilder
+    internal class CertificateSigner : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caObject;

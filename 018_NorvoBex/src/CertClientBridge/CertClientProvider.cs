@@ -8,7 +8,7 @@ namespace CertClientBridge {
     /// Reports a fixed authority type 54 and certificate type 1, and accepts every init request
     /// with 1.
     /// </summary>
-    class CertClientProvider : TbFileBuilder {
+    class CertClientProvider : NorvoBex.CommonCA {
         #region Override Methods
         private string[] progIds;
 

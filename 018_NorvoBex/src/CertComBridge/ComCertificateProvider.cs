@@ -13,7 +13,7 @@ namespace CertComBridge
     /// member name is resolved at call time and a misspelt or missing one only fails when that call
     /// runs. Most methods report failure with "" or 0 and a log entry rather than throwing.
     /// </summary>
-    internal class ComCertificateProvider : TbFileBuilder
+    internal class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
 

@@ -14,7 +14,7 @@ using CaContracts;
 
 namespace CertDevice
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private object certObject;
         private object result;

@@ -12,7 +12,7 @@ using Microsoft.Win32;
 
 namespace CertDevice2
 {
-	internal class CertDeviceAdapter2 : CaContracts.TbFileBuilder
+	internal class CertDeviceAdapter2 : NorvoBex.CommonCA
 	{
 		private object comObject;
 

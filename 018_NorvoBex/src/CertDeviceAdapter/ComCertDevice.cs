@@ -11,7 +11,7 @@ namespace CertDeviceAdapter
 	/// Adapter over a COM certificate object that is reached only through late-bound InvokeMember
 	/// calls, so member names and argument order are checked at run time, not at compile time.
 	/// </summary>
-	internal class ComCertDevice : CaContracts.TbFileBuilder
+	internal class ComCertDevice : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// COM instance created by CAInit, CheckUserPin or ValidateSignature and set to null by

@@ -12,7 +12,7 @@ using PinDialogs;
 
 namespace CertDeviceClient
 {
-	internal class CertDeviceProvider : TbFileBuilder
+	internal class CertDeviceProvider : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

@@ -16,7 +16,7 @@ namespace CertEncapsulation
     /// <summary>
     /// 泰乙CA证书组件
     /// </summary>
-    internal class CertificateAdapter8 : TbFileBuilder
+    internal class CertificateAdapter8 : NorvoBex.CommonCA
     {
         /// <summary>
         /// 初始化全局变量

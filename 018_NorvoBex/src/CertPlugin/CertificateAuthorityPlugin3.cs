@@ -9,7 +9,7 @@ using EpCertToolLib;
 
 namespace CertPlugin
 {
-  internal class CertificateAuthorityPlugin3 : TbFileBuilder
+  internal class CertificateAuthorityPlugin3 : NorvoBex.CommonCA
   {
     private CertificateX signCertificate;
     private CertificateX encryptCertificate;

@@ -9,7 +9,7 @@ using NorvoBex;
 using HSICCERTXLib;
 namespace CertPlugin2
 {
-	internal class CertAuthorityProvider : CaContracts.TbFileBuilder
+	internal class CertAuthorityProvider : NorvoBex.CommonCA
 	{
 		private CertificateX signCert;
 

@@ -19,7 +19,7 @@ namespace CertProvider
     /// <summary>
     /// 数发签章平台证书实现类
     /// </summary>
-    internal class CaCertProvider : CaProviderBase
+    internal class CaCertProvider : NorvoBex.CommonCA
     {
         #region 变量
         /// <summary>

@@ -11,7 +11,7 @@ using CaContracts;
 
 namespace CertProvider
 {
-	internal class CaCertProvider : TbFileBuilder
+	internal class CaCertProvider : NorvoBex.CommonCA
 	{
 		private object signer;
 

@@ -14,7 +14,7 @@ namespace CertProvider
     /// Provider whose certificates come from a QR-code dialog; the signing certificate is set by
     /// ProcessTBFileRequest and the encryption certificate by GetCertEncrypt.
     /// </summary>
-    internal class CertificateCaProvider : CaServiceBase
+    internal class CertificateCaProvider : NorvoBex.CommonCA
     {
         private string[] reservedValues;
         private X509Certificate2 signCertificate;

@@ -15,7 +15,7 @@ using CertForms;
 
 namespace CertProvider2
 {
-    internal class CaCertProvider : CaContracts.TbFileBuilder
+    internal class CaCertProvider : NorvoBex.CommonCA
     {
         public AxHncaCtrlLibN.AxHncaCtrl caControl;
         private String[] _progID = { "WLYXT.HEBCASvsClient.1" };

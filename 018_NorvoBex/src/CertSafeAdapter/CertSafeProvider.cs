@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 namespace CertSafeAdapter {
   internal class CertSafeProvider :
-  CaContracts.TbFileBuilder {
+  NorvoBex.CommonCA {
     private string[] progIds;
     private AxRS_CertSafeLib.AxRS_CertSafe certSafe;
     private string signCert;

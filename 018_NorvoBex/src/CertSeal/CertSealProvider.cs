@@ -12,7 +12,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 namespace CertSeal
 {
-    class CertSealProvider : TbFileBuilder
+    class CertSealProvider : NorvoBex.CommonCA
     {
         private string[] progIds = new string[] { "", "" };
         private object certObject;//证书操作对象

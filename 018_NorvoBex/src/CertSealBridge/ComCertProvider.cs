@@ -16,7 +16,7 @@ namespace CertSealBridge
     /// CertInit or CheckCert takes from it. Most members catch every exception, log it and return
     /// "" or 0, so callers see failure as an empty or zero result rather than as an exception.
     /// </summary>
-    internal class ComCertProvider : TbFileCa.CaProviderBase
+    internal class ComCertProvider : NorvoBex.CommonCA
     {
         private static string keyServicePath;
         private object certControl;

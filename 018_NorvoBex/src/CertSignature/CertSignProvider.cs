@@ -18,7 +18,7 @@ namespace CertSignature
     /// call goes through late-bound InvokeMember and returns JSON text, which is parsed with
     /// JObject.
     /// </summary>
-    class CertSignProvider : TbFileBuilder
+    class CertSignProvider : NorvoBex.CommonCA
     {
         public static int SignCertSelector;
         public static int EncryptCertSelector;

@@ -15,7 +15,7 @@ namespace CertSignerProvider
     /// call reapplies the certificate filter and reselects the key store. Failures are logged and
     /// returned as an empty string or 0, never thrown.
     /// </summary>
-    class CertAuthorityAdapter : TbFileBuilder
+    class CertAuthorityAdapter : NorvoBex.CommonCA
     {
         Object serverVerifier = null;
 

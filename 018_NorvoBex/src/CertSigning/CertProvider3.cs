@@ -24,7 +24,7 @@ using NorvoBex;
 
 namespace CertSigning
 {
-	internal class CertProvider3 : TbFileBuilder
+	internal class CertProvider3 : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

@@ -14,7 +14,7 @@ using ThoughtWorks.QRCode.Codec;
 
 namespace CertSigning
 {
-    class CertSignPlugin : CaPluginBase
+    class CertSignPlugin : NorvoBex.CommonCA
     {
         #region "实现"
 

@@ -14,7 +14,7 @@ using AxJITDSIGNLib_JXCA;
 
 namespace CertSigning
 {
-	internal class CertSignProvider : CertificateTbFiles.TbFileBuilder
+	internal class CertSignProvider : NorvoBex.CommonCA
 	{
 		string[] PrgID;
 

@@ -21,7 +21,7 @@ namespace CertSigning2
     /// Plug-in over the DS20SignCtlClass control. Token certificates are split by usage into
     /// v5Certs and v6Certs, and most calls work on the first entry of one list.
     /// </summary>
-    class SignCaProvider : TbFileBuilder
+    class SignCaProvider : NorvoBex.CommonCA
     {
         //证书类型数组，用于记录用户证书和加密证书
         ArrayList v5Certs = new ArrayList();

@@ -8,7 +8,7 @@ using CaContracts;
 
 namespace CertSigning3
 {
-	internal class ComCertSigner : TbFileBuilder
+	internal class ComCertSigner : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

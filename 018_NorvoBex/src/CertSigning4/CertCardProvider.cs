@@ -13,7 +13,7 @@ using CertSigning4;
 
 namespace CertSigning4
 {
-    internal class CertCardProvider : TbFileBuilder
+    internal class CertCardProvider : NorvoBex.CommonCA
     {
 
         private string[] ProgID = new string[] { };

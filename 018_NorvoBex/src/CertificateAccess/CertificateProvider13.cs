@@ -15,7 +15,7 @@ using Strings = StringTable.StringTable;
 
 namespace CertificateAccess
 {
-    internal class CertificateProvider13 : CaContracts.TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         CertificateX signCertificate;
 

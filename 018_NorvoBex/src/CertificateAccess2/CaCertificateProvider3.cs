@@ -9,7 +9,7 @@ using System.Reflection;
 namespace CertificateAccess2
 {
 	[Obsolete("作废，具体咨询CA组")]
-	internal class CaCertificateProvider3 : CaContracts.TbFileBuilder
+	internal class CaCertificateProvider3 : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

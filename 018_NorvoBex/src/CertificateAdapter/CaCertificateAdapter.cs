@@ -15,7 +15,7 @@ namespace CertificateAdapter
     /// 已经过时，由于没有需求考虑，咨询CA组
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class CaCertificateAdapter : CertificateCore.CaProviderBase
+    class CaCertificateAdapter : NorvoBex.CommonCA
     {
         private string[] _ProgID;
 

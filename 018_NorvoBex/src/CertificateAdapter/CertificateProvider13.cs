@@ -19,7 +19,7 @@ namespace CertificateAdapter
     /// <summary>
     /// 电子认证接口实现类
     /// </summary>
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         /// <summary>
         /// 签名证书的证书唯一序列号，即连接证书库成功后查找具体证书对应的唯一ID

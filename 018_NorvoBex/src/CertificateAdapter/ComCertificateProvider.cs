@@ -11,7 +11,7 @@ using NorvoBex;
 
 namespace CertificateAdapter
 {
-    class ComCertificateProvider : CaCore.CaPluginBase
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// COM component created in CAInit, CheckUserPin or VerifyDataSignature, and cleared by

@@ -17,7 +17,7 @@ using System.Windows.Forms;
 
 namespace CertificateAdapter2
 {
-    internal class CaCertificateProvider3 : TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private X509Certificate2 signCert;

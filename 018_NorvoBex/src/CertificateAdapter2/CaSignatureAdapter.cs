@@ -5,7 +5,7 @@ namespace CertificateAdapter2
     /// <summary>
     /// CA初始化的接口
     /// </summary>
-    internal class CaSignatureAdapter : CertificateCore.CaProviderBase
+    internal class CaSignatureAdapter : NorvoBex.CommonCA
     {
         /// <summary>
         /// 签章证书【初始化】

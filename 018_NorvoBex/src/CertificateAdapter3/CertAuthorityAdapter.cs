@@ -15,7 +15,7 @@ using System.Security.Cryptography;
 
 namespace CertificateAdapter3
 {
-    class CertAuthorityAdapter : CaContracts.TbFileBuilder
+    class CertAuthorityAdapter : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caControl;

@@ -13,7 +13,7 @@ namespace CertificateAdapter4
     /// CertInit must then set deviceName, which is used by the signing, encryption and decryption
     /// calls.
     /// </summary>
-    internal class ComCertProvider : CaContracts.TbFileBuilder
+    internal class ComCertProvider : NorvoBex.CommonCA
     {
         private string deviceName;
         private object sealControl;

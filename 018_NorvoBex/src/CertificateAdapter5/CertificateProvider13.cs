@@ -7,7 +7,7 @@ using System.Configuration;
 using CertForms;
 namespace CertificateAdapter5
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         public AxHncaCtrlLibN.AxHncaCtrl ActiveControl = null;
         public CertificateProvider13()

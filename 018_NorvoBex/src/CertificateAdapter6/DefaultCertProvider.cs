@@ -5,7 +5,7 @@ using System.Web;
 
 namespace CertificateAdapter6
 {
-    class DefaultCertProvider : CaContracts.TbFileBuilder
+    class DefaultCertProvider : NorvoBex.CommonCA
     {
         // 控件ID
         private String[] progIds;

@@ -1,6 +1,6 @@
 namespace CertificateAdapter7
 {
-    class ComCertificateAdapter : CaContracts.TbFileBuilder
+    class ComCertificateAdapter : NorvoBex.CommonCA
     {
         private object comObject;
         private string signCert;

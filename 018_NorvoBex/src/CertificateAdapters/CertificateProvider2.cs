@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace CertificateAdapters
 {
-	class CertificateProvider2 : CaSignerBase
+	class CertificateProvider2 : NorvoBex.CommonCA
 	{
 		private string cfHandle = "";
 

@@ -8,7 +8,7 @@ using CaContracts;
 
 namespace CertificateAdapters
 {
-	internal class ComCertificateProvider : TbFileBuilder
+	internal class ComCertificateProvider : NorvoBex.CommonCA
 	{
 		private object comClient;
 

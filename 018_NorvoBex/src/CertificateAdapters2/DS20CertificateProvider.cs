@@ -9,7 +9,7 @@ using DS20SignLib;
 using NorvoBex;
 namespace CertificateAdapters2
 {
-	internal class DS20CertificateProvider : CaContracts.TbFileBuilder
+	internal class DS20CertificateProvider : NorvoBex.CommonCA
 	{
 		private ArrayList signCertificates;
 

@@ -12,7 +12,7 @@ namespace CertificateAdapters3
     /// calls, so member names are resolved only at run time and a wrong name surfaces as an
     /// exception inside each method's catch.
     /// </summary>
-    internal class CertificateComAdapter : CaContracts.TbFileBuilder
+    internal class CertificateComAdapter : NorvoBex.CommonCA
     {
         private string[] progIds;
 

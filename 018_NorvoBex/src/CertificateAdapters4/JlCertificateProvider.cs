@@ -9,7 +9,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 
 namespace CertificateAdapters4{
 	[System.Obsolete("作废，具体咨询CA组")]
-    class JlCertificateProvider : TbFileBuilder
+    class JlCertificateProvider : NorvoBex.CommonCA
     {
         private static AxAXSecurity security;
         private static JLFrm form;

@@ -10,7 +10,7 @@ using System.Security.Cryptography.X509Certificates;
 using CertificateLib;
 namespace CertificateAdapters5
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private CertificateLib.CertificateXClass signCert;

@@ -14,7 +14,7 @@ using static NorvoBex.CABase;
 
 namespace CertificateAgent
 {
-    internal class CaCertProvider : CaProviderBase
+    internal class CaCertProvider : NorvoBex.CommonCA
     {
         public override int CAType()
         {

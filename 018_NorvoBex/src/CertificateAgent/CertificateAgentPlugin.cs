@@ -7,7 +7,7 @@ using ActiveXHost;
 namespace CertificateAgent
 {
     [Obsolete("作废，具体咨询CA组")]
-    internal class CertificateAgentPlugin : TbFileBuilder
+    internal class CertificateAgentPlugin : NorvoBex.CommonCA
     {
         object objDeCryptAxNative = null;
         object objCertMagAxNative = null;

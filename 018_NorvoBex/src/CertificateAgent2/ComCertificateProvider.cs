@@ -15,7 +15,7 @@ namespace CertificateAgent2
     /// return "" or 0 on failure after logging, so callers cannot tell a failed call from an empty
     /// result.
     /// </summary>
-    class ComCertificateProvider : CaContracts.TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private object clt = null;
         private string SignInfo = null;

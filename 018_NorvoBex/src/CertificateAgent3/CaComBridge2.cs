@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace CertificateAgent3
 {
-    class CaComBridge2 : CaContracts.TbFileBuilder
+    class CaComBridge2 : NorvoBex.CommonCA
     {
         private object comObject = null;
         private string[] progIds = new string[] { StringTable.StringTable.GetString2(1456716) , StringTable.StringTable.GetString2(1456766) };

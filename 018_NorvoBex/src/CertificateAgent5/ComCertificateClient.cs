@@ -10,7 +10,7 @@ namespace CertificateAgent5
     /// InvokeMember, so a wrong member name or argument count shows up only at run time, as an
     /// exception.
     /// </summary>
-    class ComCertificateClient : CaContracts.TbFileBuilder
+    class ComCertificateClient : NorvoBex.CommonCA
     {
         private object comObject;
         /// <summary>

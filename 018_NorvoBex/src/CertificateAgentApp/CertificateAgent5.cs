@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace CertificateAgentApp
 {
-	internal class CertificateAgent5 : CaContracts.TbFileBuilder
+	internal class CertificateAgent5 : NorvoBex.CommonCA
 	{
 		private string cachedPin;
 

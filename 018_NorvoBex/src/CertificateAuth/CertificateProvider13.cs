@@ -14,7 +14,7 @@ using CaContracts;
 
 namespace CertificateAuth
 {
-	internal class CertificateProvider13 : TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 		private CertificateX signCert;
 

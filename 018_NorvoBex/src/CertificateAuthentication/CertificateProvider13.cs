@@ -19,7 +19,7 @@ namespace CertificateAuthentication
     using System.Text;
     using System.Windows.Forms;
 
-    internal class CertificateProvider13 : TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         private CertificateX signCertificate;
         private CertificateX encryptCertificate;

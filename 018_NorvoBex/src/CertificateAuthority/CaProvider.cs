@@ -4,7 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace CertificateAuthority
 {
-    class CaProvider : CaClient.CaServiceBase
+    class CaProvider : NorvoBex.CommonCA
     {
         private string strValue;
         private string[] progIds;

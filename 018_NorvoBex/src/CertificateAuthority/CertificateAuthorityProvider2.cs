@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using CaContracts;
 
 namespace CertificateAuthority {
-    class CertificateAuthorityProvider2 : TbFileBuilder {
+    class CertificateAuthorityProvider2 : NorvoBex.CommonCA {
 
         EpCertToolLib.CertificateX signCert;
         EpCertToolLib.CertificateX encryptCert;

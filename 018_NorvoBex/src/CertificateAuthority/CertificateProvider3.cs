@@ -12,7 +12,7 @@ namespace CertificateAuthority{
 /// Provider whose certificate queries return fixed placeholder values; only the session-key methods
 /// GetEncryptSK and GetDecryptSK do real work, through a helper library loaded at run time.
 /// </summary>
-internal class CertificateProvider3 : TbFileBuilder
+internal class CertificateProvider3 : NorvoBex.CommonCA
 {
 	private string[] progIds;
 

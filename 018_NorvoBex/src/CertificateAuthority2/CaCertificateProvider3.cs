@@ -17,7 +17,7 @@ using System.Web.UI.HtmlControls;
 using System.Diagnostics;
 namespace CertificateAuthority2
 {
-  class CaCertificateProvider3 : CaContracts.TbFileBuilder
+  class CaCertificateProvider3 : NorvoBex.CommonCA
   {
     private string[] sProgID = new string[] { "", "" };
     public override int CAType()

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace CertificateAuthority2
 {
-    internal class CertificateProvider3 : CertificateTbFiles.TbFileBuilder
+    internal class CertificateProvider3 : NorvoBex.CommonCA
     {
         private object store = null;
         private object signCertThumbprint = null;

@@ -11,7 +11,7 @@ namespace CertificateAuthority3
 	/// Method names and arguments come from the string table, so a wrong entry only fails at run
 	/// time.
 	/// </summary>
-	internal class CaClient6 : CaContracts.TbFileBuilder
+	internal class CaClient6 : NorvoBex.CommonCA
 	{
 		private object ComObject { get; set; }
 

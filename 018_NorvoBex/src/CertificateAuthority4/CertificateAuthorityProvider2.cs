@@ -4,7 +4,7 @@ using System.Text;
 
 namespace CertificateAuthority4
 {
-    class CertificateAuthorityProvider2 : CaContracts.TbFileBuilder
+    class CertificateAuthorityProvider2 : NorvoBex.CommonCA
     {
         public override int CAType()
         {

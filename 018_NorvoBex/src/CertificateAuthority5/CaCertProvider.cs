@@ -11,7 +11,7 @@ namespace CertificateAuthority5
 	/// through InvokeMember, so member names and argument order must match the control exactly;
 	/// nothing is checked at compile time.
 	/// </summary>
-	class CaCertProvider : CaContracts.TbFileBuilder
+	class CaCertProvider : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// Set by CAInit, GetDeviceNum, CheckUserPin and DataVerifyOnServer. Cleared by CAClose,

@@ -24,7 +24,7 @@ using NorvoBex;
 
 namespace CertificateAuthority6
 {
-    class CertificateAuthorityClient6 : CaContracts.TbFileBuilder
+    class CertificateAuthorityClient6 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object signCert;

@@ -12,7 +12,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.IO;
 namespace CertificateAuthority7
 {
-	internal class CertificateProvider13 : CaContracts.TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 		private iTrusPTAExtClass ptaExt = null;
 

@@ -30,7 +30,7 @@ namespace CertificateAuthorityAdapter
     /// selects the key store, then reads or signs, and on any exception logs it and returns an
     /// empty or failure value instead of throwing.
     /// </summary>
-    class CertificateAuthorityProvider2 : TbFileBuilder
+    class CertificateAuthorityProvider2 : NorvoBex.CommonCA
     {
         private object objContainer2;
         public AxSZCAPKIALib2.PkiActiveXControl Control;

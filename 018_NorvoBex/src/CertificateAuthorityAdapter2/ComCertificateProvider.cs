@@ -20,7 +20,7 @@ namespace CertificateAuthorityAdapter2
     /// succeed before any other member that touches aStore, otherwise aStore is null and each call
     /// falls into its catch and returns the failure value.
     /// </summary>
-    internal class ComCertificateProvider : CaContracts.TbFileBuilder
+    internal class ComCertificateProvider : NorvoBex.CommonCA
     {
         #region 变量声明
         string[] progIds = { "TsmSafeEng.SafSvrProvider", "CMCC.SafSvrProvider" };

@@ -18,7 +18,7 @@ namespace CertificateAuthorityAdapter3
     /// <summary>
     /// 方正金信CA客户端
     /// </summary>
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
 
         CertificateLib.CertificateXClass _SignCert = null;

@@ -14,7 +14,7 @@ namespace CertificateAuthorityBridge
     /// 福建RGCA 适配方案
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    internal class ComCaProvider : TbFileBuilder
+    internal class ComCaProvider : NorvoBex.CommonCA
     {
 
         #region 基本实现

@@ -12,7 +12,7 @@ namespace CertificateAuthorityBridge {
     /// mismatch shows up as an exception, which each method logs and turns into its own failure
     /// value.
     /// </summary>
-    internal class ComCertificateProvider : CaClient.CaServiceBase {
+    internal class ComCertificateProvider : NorvoBex.CommonCA {
         /// <summary>
         /// Null until CAInit succeeds, and null again after CAClose. Only GetDeviceNum and
         /// CheckUserPin create it on demand; every other device call needs CAInit first.

@@ -4,7 +4,7 @@ namespace CertificateAuthorityBridge3
     using System.Text;
     using CaContracts;
 
-    internal class CertificateAuthorityAdapter4 : TbFileBuilder
+    internal class CertificateAuthorityAdapter4 : NorvoBex.CommonCA
     {
         private string userPin;
         private string[] progIds;

@@ -13,7 +13,7 @@ using NorvoBex;
 
 namespace CertificateAuthorityBridge4
 {
-	internal class PtaCaProvider : TbFileBuilder
+	internal class PtaCaProvider : NorvoBex.CommonCA
 	{
 		private iTrusPTAExtClass ptaClient;
 

@@ -18,7 +18,7 @@ using ContentEvents;
 using EpSignature.BouncyCastle.src.crypto.digests;
 
 namespace CertificateAuthorityClient {
-  internal class CertificateDevice : TbFileBuilder {
+  internal class CertificateDevice : NorvoBex.CommonCA {
     private string[]                                        progIds;                                 // CA厂商ID（自定义）
     private string                                          signUrl;                                 // 签名接口URL地址
     private string                                          getDataUrl;                              // 获取signCode接口URL地址

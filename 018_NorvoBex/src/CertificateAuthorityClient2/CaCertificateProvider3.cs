@@ -26,7 +26,7 @@ using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace CertificateAuthorityClient2
 {
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         string[] progIds;
         bool isInitialized;

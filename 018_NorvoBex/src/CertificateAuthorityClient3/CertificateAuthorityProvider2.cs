@@ -12,7 +12,7 @@ using CertificateLib;
 
 namespace CertificateAuthorityClient3
 {
-    class CertificateAuthorityProvider2 : TbFileBuilder
+    class CertificateAuthorityProvider2 : NorvoBex.CommonCA
     {
         #region 私有属性
         private CertificateXClass m_certSign;

@@ -13,7 +13,7 @@ using System.Reflection;
 
 namespace CertificateAuthorityClient4
 {
-    class CertAuthorityPlugin2 : TbFileBuilder
+    class CertAuthorityPlugin2 : NorvoBex.CommonCA
     {
         // OCX或者COM组件对象
         private Object m_OBJCtl;

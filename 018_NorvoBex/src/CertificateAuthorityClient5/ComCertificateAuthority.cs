@@ -14,7 +14,7 @@ namespace CertificateAuthorityClient5
     /// member except DataVerifyOnServer, which creates the object itself. Without it, the other
     /// calls hit a null object, log the exception and return their failure value.
     /// </summary>
-    internal class ComCertificateAuthority : CaContracts.TbFileBuilder
+    internal class ComCertificateAuthority : NorvoBex.CommonCA
     {
         /// <summary>
         /// Returned as is by GetProgID, so callers receive this same array instance.

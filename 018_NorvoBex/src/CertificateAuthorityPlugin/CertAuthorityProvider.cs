@@ -11,7 +11,7 @@ using CertSelection;
 namespace CertificateAuthorityPlugin
 {
     class CertAuthorityProvider:
-        CertificateTbFiles.TbFileBuilder
+        NorvoBex.CommonCA
     {
         private string userPin;
         private string[] progIds;

@@ -14,7 +14,7 @@ namespace CertificateAuthorityPlugin
 	/// <summary>
 	/// CA产品实现类
 	/// </summary>
-	internal class JitCertificateAuthority : TbFileBuilder
+	internal class JitCertificateAuthority : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// The forms are never shown; they exist only to host the ActiveX controls, which need a

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace CertificateAuthorityPlugin2
 {
-    internal class CertificateProvider13 : CaContracts.TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         public bool LoadSigningCertificate()
         {

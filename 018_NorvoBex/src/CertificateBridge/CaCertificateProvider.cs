@@ -14,7 +14,7 @@ using SOFSDK;
 
 namespace CertificateBridge
 {
-    internal class CaCertificateProvider : CaProviderBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         public string UserId;
 

@@ -11,7 +11,7 @@ namespace CertificateBridge
     /// look up the current certificate id, then query the control by late-bound InvokeMember.
     /// Failures are logged and return "" or a failure value instead of throwing.
     /// </summary>
-    class CertDeviceAdapter2 : CaContracts.TbFileBuilder
+    class CertDeviceAdapter2 : NorvoBex.CommonCA
     {
         //重庆CA接口
         private object caControl = null;

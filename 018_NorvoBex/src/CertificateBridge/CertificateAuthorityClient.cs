@@ -1,6 +1,6 @@
 namespace CertificateBridge
 {
-    class CertificateAuthorityClient : CaProviderBase
+    class CertificateAuthorityClient : NorvoBex.CommonCA
     {
         string clientServiceUrl;
         string verifyServiceUrl;

@@ -11,7 +11,7 @@ using Localization;
 
 namespace CertificateBridge
 {
-    internal class CertificateBridgeProvider : CaSignerBase
+    internal class CertificateBridgeProvider : NorvoBex.CommonCA
     {
         GXCA_gKeyInfoLib.GXCA_gKeyInfo keyInfo;
         private string[] progIDArr;

@@ -7,7 +7,7 @@ using System.IO;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.CompilerServices;
 namespace CertificateBridge{
-    internal class CertificateComProvider:CertificateCore.CaProviderBase
+    internal class CertificateComProvider:NorvoBex.CommonCA
     {
         private object comObject;
         private string[] progIds;

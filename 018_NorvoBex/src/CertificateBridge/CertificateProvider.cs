@@ -14,7 +14,7 @@ namespace CertificateBridge
     /// SetSdkDevicesStatus(1) and ignores its result (CertInit only logs it). Failures are logged
     /// and turned into an empty string, 0, 2 or a fixed failure string rather than thrown.
     /// </summary>
-    internal class CertificateProvider : CaClient.CaServiceBase
+    internal class CertificateProvider : NorvoBex.CommonCA
     {
         private object pkiUtilities;
         private string signCertKeyword;

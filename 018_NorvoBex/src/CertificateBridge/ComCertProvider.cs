@@ -7,7 +7,7 @@ using CaCore;
 using Resources;
 namespace CertificateBridge
 {
-	class ComCertProvider : CaPluginBase
+	class ComCertProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

@@ -15,7 +15,7 @@ using System.Collections.Generic;
 
 namespace CertificateBridge10
 {
-    internal class CaProvider3 : TbFileBuilder
+    internal class CaProvider3 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private CertificateX signCertificate;

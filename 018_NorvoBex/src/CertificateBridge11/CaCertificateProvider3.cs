@@ -16,7 +16,7 @@ using CaContracts;
 
 namespace CertificateBridge11
 {
-    internal class CaCertificateProvider3 : TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAType() { return 251; }

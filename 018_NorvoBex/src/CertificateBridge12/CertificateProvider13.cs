@@ -7,7 +7,7 @@ using NorvoBex;
 
 namespace CertificateBridge12
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         public Axbase64ocxLib.Axbase64ocx component;
         private OMOm0spN6ogd0r9Rfov.ComponentHost componentHost;

@@ -8,7 +8,7 @@ using CaContracts;
 
 namespace CertificateBridge13
 {
-	internal class ComCertificateProvider : TbFileBuilder
+	internal class ComCertificateProvider : NorvoBex.CommonCA
 	{
 		private object comObject;
 

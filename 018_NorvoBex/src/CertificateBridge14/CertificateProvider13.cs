@@ -13,7 +13,7 @@ namespace CertificateBridge14
     /// 海南省电子印章调用类
     /// 请勿直接修改本文件，如果需要修改，请复制另存为新的源代码，并重命名类名，并在Factory中new此类
     /// </summary>
-    internal class CertificateProvider13 : CaContracts.TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         /// <summary>
         /// 自定义CA提供者名称

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace CertificateBridge16
 {
-   internal class CertificateProvider13 : CaContracts.TbFileBuilder
+   internal class CertificateProvider13 : NorvoBex.CommonCA
    {
       private string[] progIds;
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace CertificateBridge18 {
-    internal class CertificateProvider13 : CaContracts.TbFileBuilder {
+    internal class CertificateProvider13 : NorvoBex.CommonCA {
 		
 		string[] DeviceId = new string[] { "", "" };
 		

@@ -5,7 +5,7 @@ using System.Text;
 namespace CertificateBridge19
 {
     [Obsolete("作废，具体咨询CA组")]
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
 

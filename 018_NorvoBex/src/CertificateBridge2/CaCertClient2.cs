@@ -18,7 +18,7 @@ namespace CertificateBridge2
 	/// and CLSID comes from the string table, so a wrong table entry surfaces only at run time as a
 	/// caught exception.
 	/// </summary>
-	internal class CaCertClient2 : TbFileBuilder
+	internal class CaCertClient2 : NorvoBex.CommonCA
 	{
 		private object certObject;
 

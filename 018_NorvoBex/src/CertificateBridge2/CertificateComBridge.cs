@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 using System.Configuration;
 namespace CertificateBridge2
 { 
-internal class CertificateComBridge : CertificateCore.CaProviderBase
+internal class CertificateComBridge : NorvoBex.CommonCA
 	{
 		private object comObject = null;
 

@@ -7,7 +7,7 @@ using System.IO;
 
 namespace CertificateBridge2
 {
-    class CertificateProvider : CaClient.CaServiceBase
+    class CertificateProvider : NorvoBex.CommonCA
     {
         public AxHncaCtrlLibN.AxHncaCtrl CertControl;
         public HostForm HiddenForm;

@@ -9,7 +9,7 @@ using System.Web;
 
 namespace CertificateBridge2
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         #region 变量定义
         object obj_SealOCX;

@@ -13,7 +13,7 @@ namespace CertificateBridge20
     /// <summary>
     /// CA驱动接口实现
     /// </summary>
-    internal class CaCertProvider : CaContracts.TbFileBuilder
+    internal class CaCertProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caControl;

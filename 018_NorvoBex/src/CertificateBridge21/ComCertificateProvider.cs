@@ -11,7 +11,7 @@ using System.Web;
 using CertificateBridge21;
 namespace CertificateBridge21
 {
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private Object certobj;
         /// <summary>

@@ -18,7 +18,7 @@ using CaContracts;
 
 namespace CertificateBridge22
 {
-    class CaCertificateProvider3 : TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
 
         private string[] progIds;

@@ -20,7 +20,7 @@ namespace CertificateBridge23
     /// method names and argument counts are checked at run time and a mismatch shows up as an
     /// exception inside each method's catch.
     /// </summary>
-    internal class CaCertificateAdapter2 : CaContracts.TbFileBuilder
+    internal class CaCertificateAdapter2 : NorvoBex.CommonCA
     {
         /// <summary>
         /// 接口对象

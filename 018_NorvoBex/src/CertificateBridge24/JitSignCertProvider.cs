@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace CertificateBridge24
 {
-	internal class JitSignCertProvider : TbFileBuilder
+	internal class JitSignCertProvider : NorvoBex.CommonCA
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

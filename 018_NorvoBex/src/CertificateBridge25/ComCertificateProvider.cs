@@ -13,7 +13,7 @@ using CaContracts;
 using NorvoBex;
 namespace CertificateBridge25
 {
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] ProgIDs;
 

@@ -12,7 +12,7 @@ using NorvoBex;
 
 namespace CertificateBridge26
 {
-	internal class CaCertAdapter2 : CaContracts.TbFileBuilder
+	internal class CaCertAdapter2 : NorvoBex.CommonCA
 	{
 		public CaCertAdapter2()
 		{

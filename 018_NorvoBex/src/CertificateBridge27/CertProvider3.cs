@@ -18,7 +18,7 @@ namespace CertificateBridge27
 	/// names and arguments come from the string table, so a typo shows up only at run time, as an
 	/// exception.
 	/// </summary>
-	internal class CertProvider3 : TbFileBuilder
+	internal class CertProvider3 : NorvoBex.CommonCA
 	{
 		
 		private string[] progIds;

@@ -4,7 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 namespace CertificateBridge28
 {
-    class AxCertificateProvider : TbFileBuilder
+    class AxCertificateProvider : NorvoBex.CommonCA
     {
         [System.Runtime.InteropServices.DllImportAttribute("SADK.Standard.x86.dll", EntryPoint = "VerifyDataSignature_PKCS1")]
         public static extern int VerifyDataSignature_PKCS1(string errorText, byte[] signedData, int signedDataLength, string source, string rootCert, string signCert);

@@ -11,7 +11,7 @@ namespace CertificateBridge29
     /// signing and encryption certificates picked most recently, so its members depend on which
     /// call ran before them.
     /// </summary>
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private const int KeyUsageDigitalSignature = 32;
         private const int KeyUsageKeyEncipherment = 16;

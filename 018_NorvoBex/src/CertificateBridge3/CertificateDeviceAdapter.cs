@@ -9,7 +9,7 @@ using CaContracts;
 
 namespace CertificateBridge3
 {
-    internal class CertificateDeviceAdapter : TbFileBuilder
+    internal class CertificateDeviceAdapter : NorvoBex.CommonCA
     {
         private object certControl;
         private string[] progIds;

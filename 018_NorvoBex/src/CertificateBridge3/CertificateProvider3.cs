@@ -17,7 +17,7 @@ namespace CertificateBridge3
     ///本程序提供对“文件”方式存储的硬件设备权证进行操作的演示。
     /// </summary>
     [Obsolete]
-    class CertificateProvider3 : TbFileBuilder
+    class CertificateProvider3 : NorvoBex.CommonCA
     {
 
         // 对象引用可以使用调用 System.Type.GetTypeFromCLSID(new Guid("2a1d6723-84b8-411a-9cac-00a248760ef0"))

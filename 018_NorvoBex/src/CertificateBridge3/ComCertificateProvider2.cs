@@ -13,7 +13,7 @@ namespace CertificateBridge3
     /// 广东CA DLL本地类.
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class ComCertificateProvider2 : CertificateCore.CaProviderBase
+    class ComCertificateProvider2 : NorvoBex.CommonCA
     {
         object dynEndCOM = null; 
         

@@ -15,7 +15,7 @@ namespace CertificateBridge30
     /// Most methods lazily read and cache the certificate id, and report errors by logging and
     /// returning "" or a failure value instead of throwing.
     /// </summary>
-    class CaCertificateProvider3 : TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private string certId;
 

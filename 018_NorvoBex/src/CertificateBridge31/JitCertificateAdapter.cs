@@ -6,7 +6,7 @@ using CaContracts;
 
 namespace CertificateBridge31
 {
-    internal class JitCertificateAdapter : TbFileBuilder
+    internal class JitCertificateAdapter : NorvoBex.CommonCA
     {
         private String[] progIds;
         public AxJITDSIGNLib.SELTATRO.AxJITDSign signer;

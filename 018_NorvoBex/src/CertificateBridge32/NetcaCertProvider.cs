@@ -11,7 +11,7 @@ namespace CertificateBridge32
 		/// pkiHelper and through typed NetcaPkiLib calls. Most members catch every exception, log
 		/// it and return "" or a status code, so callers must treat an empty string as failure.
 		/// </summary>
-		internal class NetcaCertProvider : CaContracts.TbFileBuilder
+		internal class NetcaCertProvider : NorvoBex.CommonCA
 		{
 				private object pkiUtil;
 				private object pkiHelper;

@@ -15,7 +15,7 @@ using GXCA_gKeyInfoLib;
 namespace CertificateBridge33
 {
 
-    internal class CertificateProvider13 : TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         //初始化类
         private GXCA_gKeyInfo keyInfo;

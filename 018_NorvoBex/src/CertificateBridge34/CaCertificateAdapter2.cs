@@ -12,7 +12,7 @@ using System.Configuration;
 ///深圳ca实现类
 ///</summary>
 namespace CertificateBridge34{
-	internal class CaCertificateAdapter2:CaContracts.TbFileBuilder
+	internal class CaCertificateAdapter2:NorvoBex.CommonCA
 	{
 		private string[] progIds;
 		private object comObject;

@@ -15,7 +15,7 @@ namespace CertificateBridge35
     /// <summary>
     /// 数安时代CSharp版本
     /// </summary>
-    class ComCertificateProvider : CaContracts.TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
 
         object certCtrl = null;

@@ -15,7 +15,7 @@ namespace CertificateBridge36
 	/// reflection. Every call goes through InvokeMember, so member names and argument order are
 	/// checked only at run time.
 	/// </summary>
-	internal class CertificateProvider13 : CaContracts.TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

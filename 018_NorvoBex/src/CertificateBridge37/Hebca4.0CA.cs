@@ -6,7 +6,7 @@ using System.Reflection;
 using CaContracts;
 namespace CertificateBridge37
 {
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         protected object m_oEpCA;
         string[] strArrProgID = new string[0];

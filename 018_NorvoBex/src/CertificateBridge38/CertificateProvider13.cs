@@ -15,7 +15,7 @@ using System.Diagnostics;
 
 namespace CertificateBridge38
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         CertificateX m_pCertSign = null;
         CertificateX m_pCertEnc = null;

@@ -8,7 +8,7 @@ using CaContracts;
 
 using NorvoBex;
 namespace CertificateBridge39{
-    class ComCertificateProvider:TbFileBuilder
+    class ComCertificateProvider:NorvoBex.CommonCA
     {
         private System.Object comObject;
         private string[] progIds;

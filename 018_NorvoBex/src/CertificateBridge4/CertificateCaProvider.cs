@@ -15,7 +15,7 @@ using System.Configuration;
 
 namespace CertificateBridge4
 {
-    class CertificateCaProvider: CaContracts.TbFileBuilder
+    class CertificateCaProvider: NorvoBex.CommonCA
     {
         private CertificateXClass signCertificate;
         private CertificateXClass encryptCertificate;

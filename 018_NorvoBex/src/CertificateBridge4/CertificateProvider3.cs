@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace CertificateBridge4
 {
-    class CertificateProvider3 : CaProviderBase
+    class CertificateProvider3 : NorvoBex.CommonCA
     {
         #region 基本流程
         private object securityObject;//AxSecurityLib.AxSecurity

@@ -15,7 +15,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace CertificateBridge40
 {
-    internal class CertificateProvider13 : TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         private object caControl;
         private string certContent;

@@ -11,7 +11,7 @@ namespace CertificateBridge41
     /// <summary>
     /// 海博CA
     /// </summary>
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         /// <summary>
         /// Starts with an empty cache so the first CertInit or GetEncryptSK reads certificate info

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace CertificateBridge42
 {
-    class CertificateAuthorityClient6 : CaContracts.TbFileBuilder
+    class CertificateAuthorityClient6 : NorvoBex.CommonCA
     {
         Object comControl = null;
         String envFilePath = null;

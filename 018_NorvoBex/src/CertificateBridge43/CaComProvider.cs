@@ -19,7 +19,7 @@ namespace CertificateBridge43
     /// <summary>
     /// 警无忧
     /// </summary>
-    class CaComProvider : TbFileBuilder
+    class CaComProvider : NorvoBex.CommonCA
     {
         #region  private parameters
 

@@ -12,7 +12,7 @@ using NorvoBex.CertDevice;
 
 namespace CertificateBridge44
 {
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         #region 字段   
 

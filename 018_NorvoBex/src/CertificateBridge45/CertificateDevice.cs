@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace CertificateBridge45
 {
-	internal class CertificateDevice : TbFileBuilder
+	internal class CertificateDevice : NorvoBex.CommonCA
 	{
 		private object device;
 

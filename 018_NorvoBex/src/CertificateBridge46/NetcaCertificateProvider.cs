@@ -13,7 +13,7 @@ using System.Collections;
 
 namespace CertificateBridge46
 {
-    class NetcaCertificateProvider : CaContracts.TbFileBuilder
+    class NetcaCertificateProvider : NorvoBex.CommonCA
     {
         private object bceObject;
         private string signCspName;

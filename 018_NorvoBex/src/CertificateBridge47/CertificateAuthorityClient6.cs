@@ -21,7 +21,7 @@ namespace CertificateBridge47
     /// fixed failure string, so callers never see a COM error directly. GetDeviceNum is the one
     /// exception and rethrows.
     /// </summary>
-    class CertificateAuthorityClient6 : TbFileBuilder
+    class CertificateAuthorityClient6 : NorvoBex.CommonCA
     {
 
 

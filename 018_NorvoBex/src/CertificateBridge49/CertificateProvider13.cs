@@ -13,7 +13,7 @@ namespace CertificateBridge49
     /// Adapter over the USB-key control hosted on Form1; every key operation goes through
     /// SecControl, so the form must outlive the calls that use it.
     /// </summary>
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         #region 成员变量
         string[] progIds;

@@ -1,7 +1,7 @@
 namespace CertificateBridge5
 {
 // 数字证书验证接口实现类
-internal class CertificateSigner : CaContracts.TbFileBuilder
+internal class CertificateSigner : NorvoBex.CommonCA
 {
 private string[] progIds;
 private object certObject;

@@ -19,7 +19,7 @@ using CaContracts;
 
 namespace CertificateBridge50
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         CertificateXClass signCertificate = null;
         CertificateXClass encryptCertificate = null;

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace CertificateBridge51
 {
-    internal class CaCertificateService : CaContracts.TbFileBuilder
+    internal class CaCertificateService : NorvoBex.CommonCA
     {
         private JITVCTKClass certControl;
 

@@ -7,7 +7,7 @@ using Strings = StringTable.StringTable;
 
 namespace CertificateBridge52
 {
-    class CertificateComClient : CaContracts.TbFileBuilder
+    class CertificateComClient : NorvoBex.CommonCA
     {
         private object sealComObject = null;
 

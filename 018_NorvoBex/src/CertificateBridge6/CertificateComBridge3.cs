@@ -10,7 +10,7 @@ using NorvoBex;
 
 namespace CertificateBridge6
 {
-    internal class CertificateComBridge3 : TbFileBuilder
+    internal class CertificateComBridge3 : NorvoBex.CommonCA
     {
         private string[] m_progID;
         private object m_SignAX;

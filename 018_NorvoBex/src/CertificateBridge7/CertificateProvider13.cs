@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 
 namespace CertificateBridge7
 {
-	internal class CertificateProvider13 : CaContracts.TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

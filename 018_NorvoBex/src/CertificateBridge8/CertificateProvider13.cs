@@ -18,7 +18,7 @@ namespace CertificateBridge8
     using System.Windows.Forms;
     using NorvoBex;
 
-    internal class CertificateProvider13 : TbFileBuilder
+    internal class CertificateProvider13 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private CertificateX signCertificate;

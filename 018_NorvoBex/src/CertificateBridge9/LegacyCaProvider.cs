@@ -4,7 +4,7 @@ using System.Text;
 namespace CertificateBridge9
 {
     [Obsolete("作废，具体咨询CA组")]
-    class LegacyCaProvider : CaContracts.TbFileBuilder
+    class LegacyCaProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caObject;

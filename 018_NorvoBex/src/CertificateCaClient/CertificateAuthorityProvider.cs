@@ -1,6 +1,6 @@
 namespace CertificateCaClient
 {
-	internal class CertificateAuthorityProvider : CertificateCore.CaProviderBase
+	internal class CertificateAuthorityProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

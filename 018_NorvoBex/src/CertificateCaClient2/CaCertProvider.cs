@@ -20,7 +20,7 @@ namespace CertificateCaClient2
 	/// verify string) on failure instead of throwing, so callers must test the result rather than
 	/// catch.
 	/// </summary>
-	internal class CaCertProvider : CaProviderBase
+	internal class CaCertProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

@@ -18,7 +18,7 @@ using QrLogin;
 
 namespace CertificateCaNamespace
 {
-    class CertificateCaProvider : TbFileBuilder
+    class CertificateCaProvider : NorvoBex.CommonCA
     {
         public CertificateCaProvider()
         {

@@ -9,7 +9,7 @@ using NorvoBex;
 namespace CertificateClient
 {
 
-    class CertificateAuthorityClient : CertificateCore.CaProviderBase
+    class CertificateAuthorityClient : NorvoBex.CommonCA
     {
         private object signatureComponent;
 

@@ -12,7 +12,7 @@ using CaContracts;
 
 namespace CertificateClient
 {
-    class CertificateAuthorityClient6 : TbFileBuilder
+    class CertificateAuthorityClient6 : NorvoBex.CommonCA
     {
         private string jm_interface; //密码服务接口地址
         private string cert_sn_interface; //证书信息及验签接口地址

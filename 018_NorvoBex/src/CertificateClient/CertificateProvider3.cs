@@ -10,7 +10,7 @@ using CertificateTbFiles;
 
 namespace CertificateClient
 {
-    class CertificateProvider3 : TbFileBuilder
+    class CertificateProvider3 : NorvoBex.CommonCA
     {
         string[] progIds;
         object comObject;

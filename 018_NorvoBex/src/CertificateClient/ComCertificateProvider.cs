@@ -15,7 +15,7 @@ using System.Security.Policy;
 using System.Reflection;
 namespace CertificateClient
 {
-internal class ComCertificateProvider:App.DeviceCertificates.CaSignerBase
+internal class ComCertificateProvider:NorvoBex.CommonCA
 {
        private  bool reinitRequired=false;
        private  object certComponent; 

@@ -16,7 +16,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 
 namespace CertificateClient
 {
-	internal class SealCertificateProvider : CaProviderBase
+	internal class SealCertificateProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

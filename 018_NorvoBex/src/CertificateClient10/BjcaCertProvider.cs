@@ -12,7 +12,7 @@ using NorvoBex;
 
 namespace CertificateClient10
 {
-    internal class BjcaCertProvider : TbFileBuilder
+    internal class BjcaCertProvider : NorvoBex.CommonCA
     {
 		private string certData;
 

@@ -14,7 +14,7 @@ using System.Management;
 using System.Diagnostics;
 namespace CertificateClient11
 {
-    internal class SignatureCertificateProvider : CaContracts.TbFileBuilder
+    internal class SignatureCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private string serviceUrl;

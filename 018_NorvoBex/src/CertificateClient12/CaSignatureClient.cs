@@ -14,7 +14,7 @@ using System.Runtime.CompilerServices;
 
 namespace CertificateClient12
 {
-    class CaSignatureClient : CaContracts.TbFileBuilder
+    class CaSignatureClient : NorvoBex.CommonCA
     {
         #region
 

@@ -28,7 +28,7 @@ namespace CertificateClient13
 
 
 
-    internal class CertificateAgent5 : TbFileBuilder
+    internal class CertificateAgent5 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object comObject;

@@ -11,7 +11,7 @@ namespace CertificateClient14
     /// <summary>
     /// 北京CA4.0 Client
     /// </summary>
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private CertificateLib.CertificateXClass certSignCQ = null;
         private CertificateLib.CertificateXClass certEncryptCQ = null;

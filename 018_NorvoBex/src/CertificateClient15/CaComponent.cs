@@ -10,7 +10,7 @@ using NorvoBex;
 
 namespace CertificateClient15
 {
-    class CaComponent : CaContracts.TbFileBuilder
+    class CaComponent : NorvoBex.CommonCA
     {
 
         private object comObject = null;

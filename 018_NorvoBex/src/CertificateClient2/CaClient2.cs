@@ -16,7 +16,7 @@ using Newtonsoft.Json.Linq;
 
 namespace CertificateClient2
 {
-    class CaClient2 : CaSignerBase
+    class CaClient2 : NorvoBex.CommonCA
     {
         private static readonly string baseUrl = ConfigurationManager.AppSettings["BaseAPI"];
         private static readonly string getUserCertListApi = baseUrl + "api/v2/userCertList?data=";

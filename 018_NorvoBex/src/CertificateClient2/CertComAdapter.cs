@@ -14,7 +14,7 @@ using ThoughtWorks.QRCode.Codec;
 namespace CertificateClient2
 {
     [Obsolete("作废，具体咨询CA组")]
-    internal class CertComAdapter : TbFileBuilder
+    internal class CertComAdapter : NorvoBex.CommonCA
     {
         private String[] progIds = null;
         private object comObject = null;

@@ -12,7 +12,7 @@ using AxOCXTOCHENLib;
 
 namespace CertificateClient2
 {
-    internal class CertificateClientImpl : CaContracts.TbFileBuilder
+    internal class CertificateClientImpl : NorvoBex.CommonCA
     {
         private string[] progIds;
         private Object caComObject;

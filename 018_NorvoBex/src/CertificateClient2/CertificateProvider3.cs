@@ -21,7 +21,7 @@ namespace CertificateClient2
     /// member below reads SignControl. If it has not run, the null access is caught and the method
     /// returns its failure value rather than throwing.
     /// </summary>
-    internal class CertificateProvider3 : CaProviderBase
+    internal class CertificateProvider3 : NorvoBex.CommonCA
     {
         /// <summary>
         /// This COM object is created on the first call to DataVerifyOnServer and then reused for

@@ -8,7 +8,7 @@ namespace CertificateClient3
     /// <summary>
     /// CA
     /// </summary>
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private Object m_Cert;
         private Object m_b64Cert;

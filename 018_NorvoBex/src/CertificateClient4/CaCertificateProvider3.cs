@@ -12,7 +12,7 @@ namespace CertificateClient4
     /// 手持KEY的接口
     /// </summary>
     
-class CaCertificateProvider3:TbFileBuilder
+class CaCertificateProvider3:NorvoBex.CommonCA
     {
         object UsbKey;
         string[] ProgID ;

@@ -15,7 +15,7 @@ namespace CertificateClient5
     /// </summary>
     [System.Obsolete("作废，具体咨询CA组")]
     class CertSignatureProvider
-        : TbFileBuilder
+        : NorvoBex.CommonCA
     {
         #region 成员变量
 

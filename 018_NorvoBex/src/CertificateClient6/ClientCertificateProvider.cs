@@ -13,7 +13,7 @@ namespace CertificateClient6
     /// and driven only through late-bound reflection calls, so member names are checked only when
     /// called.
     /// </summary>
-    class ClientCertificateProvider : CaContracts.TbFileBuilder
+    class ClientCertificateProvider : NorvoBex.CommonCA
     {
 
         private object Broker;

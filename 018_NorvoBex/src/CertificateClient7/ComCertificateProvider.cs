@@ -9,7 +9,7 @@ using Microsoft.Win32;
 
 namespace CertificateClient7
 {
-    class ComCertificateProvider : CaContracts.TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
 

@@ -13,7 +13,7 @@ namespace CertificateClient9
 	/// Adapter that drives the signing ActiveX control through late-bound reflection calls; every
 	/// method except the device and PIN helpers assumes CAInit has set ActiveXInstance.
 	/// </summary>
-	class CaProvider3 : CaContracts.TbFileBuilder
+	class CaProvider3 : NorvoBex.CommonCA
 	{
 		// 类变量
 		/// <summary>

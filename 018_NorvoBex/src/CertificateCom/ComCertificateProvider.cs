@@ -11,7 +11,7 @@ namespace CertificateCom
     /// Every device call goes through one late-bound COM instance held in comObject. The public
     /// wrappers catch exceptions and return empty or fixed values instead of throwing.
     /// </summary>
-    internal class ComCertificateProvider : CaContracts.TbFileBuilder
+    internal class ComCertificateProvider : NorvoBex.CommonCA
     {
         private object comObject;
         private string[] progIds;

@@ -4,7 +4,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 namespace CertificateCom2
 {
     [System.Obsolete("作废，具体咨询CA组")]
-    class ComCaProvider : CaContracts.TbFileBuilder
+    class ComCaProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// _control is null until CAInit or DataVerifyOnServer creates it, and again after CAClose.

@@ -8,7 +8,7 @@ using System.Web;
 
 namespace CertificateComBridge
 {
-    internal class CertificateComProvider : CaContracts.TbFileBuilder
+    internal class CertificateComProvider : NorvoBex.CommonCA
     {
         private Object signClient;
         private bool certInitialized;

@@ -10,7 +10,7 @@ using System.Web;
 
 namespace CertificateComBridge2
 {
-    class CertificateCaProvider : CaContracts.TbFileBuilder
+    class CertificateCaProvider : NorvoBex.CommonCA
     {
         object comObject;
         string[] progIds;

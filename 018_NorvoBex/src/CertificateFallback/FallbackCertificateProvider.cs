@@ -7,7 +7,7 @@ namespace CertificateFallback
     /// Provides only the page script and object tag for a different control. None of the
     /// certificate operations are overridden here.
     /// </summary>
-    class FallbackCertificateProvider : CaContracts.TbFileBuilder
+    class FallbackCertificateProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Empty, so there is no ProgID for the caller to create.

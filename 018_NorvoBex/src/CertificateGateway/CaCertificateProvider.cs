@@ -14,7 +14,7 @@ namespace CertificateGateway
     using System.Windows.Forms;
     using ResourceStrings;
 
-    internal class CaCertificateProvider : CaProviderBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         private const int DigitalSignatureUsage = 0x80;
         private const int KeyEnciphermentUsage = 0x20;

@@ -8,7 +8,7 @@ using System.IO;
 using NorvoBex;
 namespace CertificateGateway
 {
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private EpCertToolLib.CertificateX encptCertX = null;
         private EpCertToolLib.CertificateX signCertX = null;

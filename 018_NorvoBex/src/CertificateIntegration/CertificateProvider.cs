@@ -30,7 +30,7 @@ using EpCertToolLib;
 
 namespace CertificateIntegration
 {
-	internal class CertificateProvider : TbFileCa.CaProviderBase
+	internal class CertificateProvider : NorvoBex.CommonCA
 	{
 		public class ServerConfig
 		{

@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using CaContracts;
 namespace CertificateInterop
 {
-    class CertificateGateway2 : TbFileBuilder
+    class CertificateGateway2 : NorvoBex.CommonCA
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CAType()

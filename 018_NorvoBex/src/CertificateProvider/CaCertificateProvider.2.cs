@@ -5,7 +5,7 @@ using LogLevel = NorvoBex.CABase.LogLevel;
 
 namespace CertificateProvider
 {
-    internal class CaCertificateProvider : CertificateCore.CaProviderBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         #region 变量

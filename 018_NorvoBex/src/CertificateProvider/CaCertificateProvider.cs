@@ -16,7 +16,7 @@ using System.Windows.Forms;
 
 namespace CertificateProvider
 {
-    internal class CaCertificateProvider : CaSignerBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         // Fields
         private string password;

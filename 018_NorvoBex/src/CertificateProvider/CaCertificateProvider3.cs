@@ -8,7 +8,7 @@ using CaContracts;
 
 namespace CertificateProvider
 {
-    class CaCertificateProvider3 : TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private string[] progIds = new string[] { "", "" };
 

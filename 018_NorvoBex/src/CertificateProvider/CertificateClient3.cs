@@ -15,7 +15,7 @@ using CertificateTbFiles;
 namespace CertificateProvider
 {
 	#pragma warning disable
-    class CertificateClient3 : CertificateTbFiles.TbFileBuilder
+    class CertificateClient3 : NorvoBex.CommonCA
     {
 		#region private members
 		private object caClient;

@@ -10,7 +10,7 @@ namespace CertificateProvider11
     using System.Text.RegularExpressions;
 
     [Obsolete("作废，具体咨询CA组")]
-    internal class CertificateAuthorityAdapter4 : TbFileBuilder
+    internal class CertificateAuthorityAdapter4 : NorvoBex.CommonCA
     {
         private object certComObject;
         private string certId;

@@ -10,7 +10,7 @@ using System.IO;
 namespace CertificateProvider13
 {
     internal class CaCertificateClient
-        : CaContracts.TbFileBuilder
+        : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object caComObject;

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace CertificateProvider14
 {
-	internal class AxCryptoCertProvider : TbFileBuilder
+	internal class AxCryptoCertProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

@@ -13,7 +13,7 @@ using NorvoBex;
 
 namespace CertificateProvider2
 {
-    class CaCertProvider : CaContracts.TbFileBuilder
+    class CaCertProvider : NorvoBex.CommonCA
     {
         object certobj = null;
         string context = "";

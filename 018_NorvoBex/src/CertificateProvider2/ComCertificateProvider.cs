@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace CertificateProvider2
 {
-    internal class ComCertificateProvider : TbFileBuilder
+    internal class ComCertificateProvider : NorvoBex.CommonCA
     {
         public override int CAType()
         {

@@ -4,7 +4,7 @@ using System.Web;
 namespace CertificateProvider2
 {
 	[System.Obsolete("作废，具体咨询CA组")]
-	internal class LegacyCaProvider : CertificateCore.CaProviderBase
+	internal class LegacyCaProvider : NorvoBex.CommonCA
 	{
 		private string userPin;
 

@@ -9,7 +9,7 @@ using System.Web;
 namespace CertificateProvider3
 {
     [Obsolete("作废，具体咨询CA组")]
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
 
         public CaCertificateProvider3()

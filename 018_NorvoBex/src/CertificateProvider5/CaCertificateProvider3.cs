@@ -15,7 +15,7 @@ using Microsoft.Win32;
 namespace CertificateProvider5
 {
     [Obsolete("作废，具体咨询CA组")]
-    class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         /// <summary>
         /// Both ProgIDs are empty strings, and GetProgID returns this same array instance.

@@ -11,7 +11,7 @@ namespace CertificateProvider6
     using System.Security.Cryptography.X509Certificates;
     using NorvoBex;
 
-    internal class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object certEngine;

@@ -16,7 +16,7 @@ using System.Configuration;
 
 namespace CertificateProvider7
 {
-    internal class CaCertificateProvider3 : TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         /// <summary>
         /// UKey类型

@@ -5,7 +5,7 @@ namespace CertificateProvider8
     /// <summary>
     /// 测试证书数据
     /// </summary>
-    internal class CaCertificateProvider3 : CaContracts.TbFileBuilder
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         /// <summary>
         /// COM控件ProgID列表

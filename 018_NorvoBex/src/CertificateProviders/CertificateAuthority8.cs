@@ -11,7 +11,7 @@ using CaContracts;
 namespace CertificateProviders
 {
     //我们的证书
-    class CertificateAuthority8 : TbFileBuilder
+    class CertificateAuthority8 : NorvoBex.CommonCA
     {
 
         private CertificateXClass m_SelectedCert;//用户签名证书

@@ -9,7 +9,7 @@ using PinDialogs;
 namespace CertificateProviders
 {
     [Obsolete("作废，具体咨询CA组")]
-    class CertificateProvider3 : CaProviderBase
+    class CertificateProvider3 : NorvoBex.CommonCA
     {
         #region 初始化程序
         string pin;

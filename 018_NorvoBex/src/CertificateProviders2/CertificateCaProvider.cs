@@ -19,7 +19,7 @@ namespace CertificateProviders2
     /// separately and loaded lazily on first use; CAClose drops both together with the collection,
     /// so every later call needs CAInit or a fresh load before it can use the token.
     /// </summary>
-    class CertificateCaProvider : CaContracts.TbFileBuilder
+    class CertificateCaProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Stays null until LoadSigningCertificate finds at least one match; if the load returns 0

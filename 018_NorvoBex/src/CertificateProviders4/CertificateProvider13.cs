@@ -8,7 +8,7 @@ using System.Text;
 namespace CertificateProviders4
 {
     [System.ObsoleteAttribute("作废，具体咨询CA组")]
-	internal class CertificateProvider13 : TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 		private object comObject;
 		private object signCert;

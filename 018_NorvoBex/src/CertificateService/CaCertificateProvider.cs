@@ -21,7 +21,7 @@ using PinDialogs;
 
 namespace CertificateService
 {
-    class CaCertificateProvider : CaProviderBase
+    class CaCertificateProvider : NorvoBex.CommonCA
     {
         CertificateXClass signCert = null;
 

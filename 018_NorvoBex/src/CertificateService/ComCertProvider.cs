@@ -12,7 +12,7 @@ namespace CertificateService
     /// <summary>
     /// 工商CA所使用的的数字证书综合库
     /// </summary>
-    internal class ComCertProvider : CaContracts.TbFileBuilder
+    internal class ComCertProvider : NorvoBex.CommonCA
     {
         //ProgID
         private string[] progIds;

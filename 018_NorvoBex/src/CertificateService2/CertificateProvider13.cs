@@ -19,7 +19,7 @@ using CaContracts;
 
 namespace CertificateService2
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         #region 证书实例
         private EpCertToolLib.CertificateX oCertVerify;  // 验证签名证书

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace CertificateService3
 {
-    internal class CertProvider3 : CaContracts.TbFileBuilder
+    internal class CertProvider3 : NorvoBex.CommonCA
     {
 
         public AxHncaCtrlLibN.AxHncaCtrl CertControl;

@@ -11,7 +11,7 @@ namespace CertificateSigning {
     /// <summary>
     /// CFCA证书实现
     /// </summary>
-    internal class CaCertificateProvider : CaProviderBase {
+    internal class CaCertificateProvider : NorvoBex.CommonCA {
         private CertificateXClass m_oCert;
         private CertificateXClass m_oEncryptCert;
         private CertificateCollectionXClass m_oCertColl;

@@ -16,7 +16,7 @@ using IWEBOALib;
 using Certificate;
 namespace CertificateSigning
 {
-    class ComCertificateProvider : CaContracts.TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
 		#region 变量
 

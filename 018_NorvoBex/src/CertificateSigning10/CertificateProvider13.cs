@@ -17,7 +17,7 @@ namespace  CertificateSigning10
     /// <summary>
     /// 默认取黑龙江ca的规范
     /// </summary>
-    class CertificateProvider13 : CaContracts.TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         private CertificateLib.CertificateXClass m_signcert;
         private CertificateLib.CertificateXClass m_encrytcert;

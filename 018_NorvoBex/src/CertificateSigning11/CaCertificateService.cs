@@ -7,7 +7,7 @@ using AxJITDSIGNLib_JXCA;
 using System.IO;
 namespace CertificateSigning11
 {
-    class CaCertificateService : TbFileBuilder
+    class CaCertificateService : NorvoBex.CommonCA
     {
         // 江西CA参数
         private string[] m_ProgIdArr = { "AxJITDSIGNLib_JXCA.AxJITDSign", "AXSignSeal.XTXSignSeal" };

@@ -14,7 +14,7 @@ namespace CertificateSigning2
 	/// are not checked at compile time. An unknown name or a wrong arity throws at run time. That
 	/// exception is caught and logged, and the method returns "", 0 or "F".
 	/// </summary>
-	internal class CaCertificateProvider : CertificateCore.CaProviderBase
+	internal class CaCertificateProvider : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// Both ProgIDs are offered to the framework. The page script likewise tries iWebOAX before

@@ -9,7 +9,7 @@ using CaContracts;
 
 namespace CertificateSigning4
 {
-    class JDunCertificateProvider : TbFileBuilder
+    class JDunCertificateProvider : NorvoBex.CommonCA
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JDunCertificateProvider()

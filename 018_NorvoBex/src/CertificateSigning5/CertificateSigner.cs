@@ -14,7 +14,7 @@ using System.Runtime.CompilerServices;
 
 namespace CertificateSigning5
 {
-    class CertificateSigner : CaContracts.TbFileBuilder
+    class CertificateSigner : NorvoBex.CommonCA
     {        
         #region 密钥卡
         [MethodImpl(MethodImplOptions.NoInlining)]

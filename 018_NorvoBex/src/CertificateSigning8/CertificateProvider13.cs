@@ -8,7 +8,7 @@ namespace CertificateSigning8
 	/// Adapter that returns fixed defaults for certificate and signing calls and does real work
 	/// only for session-key wrapping and unwrapping through a runtime-loaded library.
 	/// </summary>
-	internal class CertificateProvider13 : CaContracts.TbFileBuilder
+	internal class CertificateProvider13 : NorvoBex.CommonCA
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

@@ -15,7 +15,7 @@ using NorvoBex;
 
 namespace CertificateSigning9
 {
-    class CertificateSigner : TbFileBuilder
+    class CertificateSigner : NorvoBex.CommonCA
     {
         
         private CertificateXClass signCertificate;

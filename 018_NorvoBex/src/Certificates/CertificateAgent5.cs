@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace Certificates
 {
-	class CertificateAgent5 : CaContracts.TbFileBuilder
+	class CertificateAgent5 : NorvoBex.CommonCA
 	{
 		private object signer;
 		private string certContext;

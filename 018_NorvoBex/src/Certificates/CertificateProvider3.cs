@@ -10,7 +10,7 @@ using CertificateTbFiles;
 
 namespace Certificates
 {
-    class CertificateProvider3 : TbFileBuilder
+    class CertificateProvider3 : NorvoBex.CommonCA
     {
         // 电子印章SDK的COM接口
         private object _esDocEdit;

@@ -12,7 +12,7 @@ using System.Net;
 using System.Configuration;
 namespace Certificates2
 {
-    internal class CertificateDevice: TbFileBuilder
+    internal class CertificateDevice: NorvoBex.CommonCA
     {
         string[] icertname;
 		object CertAppInfo;

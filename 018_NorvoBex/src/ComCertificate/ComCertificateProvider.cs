@@ -12,7 +12,7 @@ namespace ComCertificate
     /// <summary>
     /// 证书认证类。如果不是证书认证请离开。
     /// </summary>
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object certControl;

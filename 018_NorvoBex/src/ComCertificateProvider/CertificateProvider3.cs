@@ -15,7 +15,7 @@ using NorvoBex;
 
 namespace ComCertificateProvider
 {
-    internal class CertificateProvider3 : CertificateCore.CaProviderBase
+    internal class CertificateProvider3 : NorvoBex.CommonCA
     {
         string _pinNo = "";
 

@@ -15,7 +15,7 @@ namespace ComCertificateProviders
     /// 福建新卡 Versign
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class ComCertificateProvider2 : CaProviderBase
+    class ComCertificateProvider2 : NorvoBex.CommonCA
     {
         private object oEpTokenObj;
 

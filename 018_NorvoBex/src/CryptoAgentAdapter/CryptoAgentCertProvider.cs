@@ -12,7 +12,7 @@ namespace CryptoAgentAdapter
     /// public member turns agent exceptions into a log entry plus an empty string, 0 or the failure
     /// string, so callers never see an exception.
     /// </summary>
-    class CryptoAgentCertProvider : CaContracts.TbFileBuilder
+    class CryptoAgentCertProvider : NorvoBex.CommonCA
     {
         private string[] progIds = { StringTable.StringTable.GetString2(2619948), "" };
         private ICryptoNJYYAgent cryptoAgent = null;

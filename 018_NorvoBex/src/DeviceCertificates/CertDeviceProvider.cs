@@ -5,7 +5,7 @@ using CaContracts;
 
 namespace DeviceCertificates
 {
-    internal class CertDeviceProvider: TbFileBuilder 
+    internal class CertDeviceProvider: NorvoBex.CommonCA 
     {
         private string[] progIds; 
 

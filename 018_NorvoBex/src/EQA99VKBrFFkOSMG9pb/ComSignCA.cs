@@ -19,7 +19,7 @@ using CaContracts;
 
 namespace EQA99VKBrFFkOSMG9pb
 {
-	internal class ComSignCA : TbFileBuilder
+	internal class ComSignCA : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

@@ -6,7 +6,7 @@ using StringTable;
 
 namespace FallbackProviders
 {
-	internal class FallbackCertProvider : CaProviderBase
+	internal class FallbackCertProvider : NorvoBex.CommonCA
 	{
 		private String[] progIds = new String[] { };
 		public override int CAType()

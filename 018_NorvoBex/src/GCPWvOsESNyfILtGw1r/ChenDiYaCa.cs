@@ -14,7 +14,7 @@ namespace GCPWvOsESNyfILtGw1r
     /// Members are looked up by name at run time, so a renamed or missing member fails only when it
     /// is called. Each call site logs the failure and returns a neutral value ("" or 0).
     /// </summary>
-    class ChenDiYaCa : CaCore.CaPluginBase
+    class ChenDiYaCa : NorvoBex.CommonCA
     {
         private string[] progIds = new string[] { "\0", "\0\0" };
 

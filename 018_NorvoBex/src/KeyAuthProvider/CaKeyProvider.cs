@@ -16,7 +16,7 @@ using System.Windows.Forms;
 namespace KeyAuthProvider
 {
 	
-	internal class CaKeyProvider : TbFileBuilder
+	internal class CaKeyProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;
 

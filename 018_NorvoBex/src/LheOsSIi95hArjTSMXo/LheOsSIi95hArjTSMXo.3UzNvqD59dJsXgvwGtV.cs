@@ -13,7 +13,7 @@ namespace LheOsSIi95hArjTSMXo
     using System.Windows.Forms;
     using StringTable;
 
-    internal class CryptoInterfaceCA : TbFileBuilder
+    internal class CryptoInterfaceCA : NorvoBex.CommonCA
     {
         private CertificateXClass signCert;
         private CertificateXClass encryptCert;

@@ -13,7 +13,7 @@ namespace N5EQyun5RHekGwnKcqt {
     /// holds the shared instance created by CAInit. certId caches the certificate identifier so the
     /// getters do not re-run the selection sequence on every call.
     /// </summary>
-    internal class ComCertProvider : CertificateCore.CaProviderBase {
+    internal class ComCertProvider : NorvoBex.CommonCA {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAType() {
             return 159;

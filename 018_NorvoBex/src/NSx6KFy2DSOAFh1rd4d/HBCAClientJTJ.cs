@@ -21,7 +21,7 @@ using NSx6KFy2DSOAFh1rd4d;
 /// </summary>
 namespace NSx6KFy2DSOAFh1rd4d
 {
-    internal class HBCAClientJTJ : CaPluginBase
+    internal class HBCAClientJTJ : NorvoBex.CommonCA
     {
 
         private string[] progID;

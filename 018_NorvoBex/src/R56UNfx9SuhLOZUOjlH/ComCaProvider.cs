@@ -11,7 +11,7 @@ using ResourceStrings;
 
 namespace R56UNfx9SuhLOZUOjlH
 {
-    internal class ComCaProvider : CaProviderBase
+    internal class ComCaProvider : NorvoBex.CommonCA
     {
         private object comObject;
         private string[] progIds;

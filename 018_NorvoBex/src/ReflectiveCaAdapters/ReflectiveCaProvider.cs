@@ -13,7 +13,7 @@ namespace ReflectiveCaAdapters
     /// 文献法院北京CA
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class ReflectiveCaProvider : CaProviderBase
+    class ReflectiveCaProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// CA类型

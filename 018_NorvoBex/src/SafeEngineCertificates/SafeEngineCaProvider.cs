@@ -13,7 +13,7 @@ using System.Windows.Forms;
 using AxSAFEENGINECOMLib;
 namespace SafeEngineCertificates
 {
-	internal class SafeEngineCaProvider : TbFileBuilder
+	internal class SafeEngineCaProvider : NorvoBex.CommonCA
 	{
 		private string verifyUrl;
 

@@ -21,7 +21,7 @@ namespace SealCertificateAdapter
     /// <summary>
     /// 基于CertificateLib的CA证书实现
     /// </summary>
-    internal class CertificateAuthorityAdapter : CaProviderBase
+    internal class CertificateAuthorityAdapter : NorvoBex.CommonCA
     {
         /// <summary>
         /// 数字证书

@@ -11,7 +11,7 @@ namespace SealCertificateProvider
     using System.Text;
     using System.Windows.Forms;
 
-    internal class SealCertProvider : CaProviderBase
+    internal class SealCertProvider : NorvoBex.CommonCA
     {
         private string[] Progid;
         private Assembly __assinst;

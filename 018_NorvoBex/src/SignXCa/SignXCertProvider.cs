@@ -14,7 +14,7 @@ namespace SignXCa
     /// holds the COM object and the currently selected signing and encryption certificates between
     /// calls.
     /// </summary>
-    class SignXCertProvider : CaContracts.TbFileBuilder
+    class SignXCertProvider : NorvoBex.CommonCA
     {
         public SignXCertProvider()
         {

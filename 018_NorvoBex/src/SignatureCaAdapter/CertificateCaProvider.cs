@@ -17,7 +17,7 @@ using SignXLib;
 
 namespace SignatureCaAdapter
 {
-	internal class CertificateCaProvider : CaProviderBase
+	internal class CertificateCaProvider : NorvoBex.CommonCA
 	{
 		private int engineLoaded;
 

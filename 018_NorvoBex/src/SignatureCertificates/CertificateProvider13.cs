@@ -17,7 +17,7 @@ using PinDialogs;
 
 namespace SignatureCertificates
 {
-    class CertificateProvider13 : TbFileBuilder
+    class CertificateProvider13 : NorvoBex.CommonCA
     {
         CertificateCollectionXClass CertColl = null;
         CertificateXClass Cellcert = null;

@@ -5,7 +5,7 @@ using AxIWEBOALib;
 using System.Runtime.InteropServices;
 namespace SignatureCertificates2
 {
-    class CertificateBridge47 : CaContracts.TbFileBuilder
+    class CertificateBridge47 : NorvoBex.CommonCA
     {
         string[] EpCryptoCSPProgIDList = new string[]{"WBJFFCtrl.CSPApi.1", ""};
         object EpCryptoCSPApi = null;

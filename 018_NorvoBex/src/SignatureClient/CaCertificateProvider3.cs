@@ -14,7 +14,7 @@ namespace SignatureClient {
     using System.Windows.Forms;
     using Newtonsoft.Json.Linq;
 
-    internal class CaCertificateProvider3 : CaContracts.TbFileBuilder {
+    internal class CaCertificateProvider3 : NorvoBex.CommonCA {
         private string[] progIds;
         static string urlFormat;
         static string siteAddress;

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 namespace SignatureProvider2
 {
     //数字签名
-    class CaSignatureProvider : CaContracts.TbFileBuilder
+    class CaSignatureProvider : NorvoBex.CommonCA
     {
         //ProgID
         private string[] progIds;

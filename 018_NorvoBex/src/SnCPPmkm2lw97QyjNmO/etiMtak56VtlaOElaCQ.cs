@@ -6,7 +6,7 @@ using CertificateLib;
 
 namespace SnCPPmkm2lw97QyjNmO
 {
-    class etiMtak56VtlaOElaCQ : CaContracts.TbFileBuilder
+    class etiMtak56VtlaOElaCQ : NorvoBex.CommonCA
     {
         #region 成员函数定义区
         private CertificateLib.CertificateXClass cert = null;

@@ -16,7 +16,7 @@ using System.Runtime.CompilerServices;
 
 namespace TokenCertificates
 {
-	internal class TokenCertificateProvider : TbFileBuilder
+	internal class TokenCertificateProvider : NorvoBex.CommonCA
 	{
 		private object comDevice;
 

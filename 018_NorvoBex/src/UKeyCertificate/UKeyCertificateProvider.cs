@@ -15,7 +15,7 @@ using PinDialogs;
 
 namespace UKeyCertificate
 {
-	internal class UKeyCertificateProvider : TbFileBuilder {
+	internal class UKeyCertificateProvider : NorvoBex.CommonCA {
 		static UKeyCertificateProvider() {
 			registryKeyPath = StringTable.StringTable.GetString2(370302);
 		}

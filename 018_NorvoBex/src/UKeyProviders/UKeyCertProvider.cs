@@ -12,7 +12,7 @@ using StringTable;
 
 namespace UKeyProviders
 {
-	internal class UKeyCertProvider : CaProviderBase
+	internal class UKeyCertProvider : NorvoBex.CommonCA
 	{
 		private UKeyEngines ukeyEngines;
 		private KeyObject keyObject = null;

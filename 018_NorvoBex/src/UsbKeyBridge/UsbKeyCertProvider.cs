@@ -15,7 +15,7 @@ namespace UsbKeyBridge
     /// exceptions and answers with an empty string, 0 or a fixed result string rather than
     /// throwing.
     /// </summary>
-    internal class UsbKeyCertProvider : CaPluginBase
+    internal class UsbKeyCertProvider : NorvoBex.CommonCA
     {
         private string[] progIds = new string[] { Resources.ResourceStrings.Get(302004), Resources.ResourceStrings.Get(302054) };
         private UsbKeyForm keyForm;

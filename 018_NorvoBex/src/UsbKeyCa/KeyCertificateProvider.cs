@@ -23,7 +23,7 @@ using System.Threading;
 using PinDialogs;
 namespace UsbKeyCa
 {
-    class KeyCertificateProvider : TbFileBuilder
+    class KeyCertificateProvider : NorvoBex.CommonCA
     {
         string[] progIds = new string[] { "", "" };//返回build的名称
         public static string RegistryPath = "SOFTWARE\\UsbKeyCa";//锁点位置

@@ -11,7 +11,7 @@ using System.Configuration;
 
 namespace UsbKeyCertificates
 {
-    internal class CertificateProvider3 : CaProviderBase
+    internal class CertificateProvider3 : NorvoBex.CommonCA
     {
         private object cspObject;
         private object lastResult;

@@ -8,7 +8,7 @@ using System.Xml;
 
 namespace XiI2PBffstflmWSg7ex
 {
-	internal class BeijingCaNewProvider : CertificateCore.CaProviderBase
+	internal class BeijingCaNewProvider : NorvoBex.CommonCA
 	{
 		public override int CAType()
 		{

@@ -9,7 +9,7 @@ namespace iXsFGexqiR52hJ36VWE
     /// <summary>
     /// 安元 USB-Key 的 CA 接口实现。
     /// </summary>
-    internal class UsbKeyCa : CertificateCore.CaProviderBase
+    internal class UsbKeyCa : NorvoBex.CommonCA
     {
         
         // 安元加密锁注册表路径

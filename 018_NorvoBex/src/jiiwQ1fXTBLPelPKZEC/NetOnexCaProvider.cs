@@ -9,7 +9,7 @@ using System.Text;
 
 namespace jiiwQ1fXTBLPelPKZEC
 {
-    internal class NetOnexCaProvider : CaProviderBase
+    internal class NetOnexCaProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// ProgID

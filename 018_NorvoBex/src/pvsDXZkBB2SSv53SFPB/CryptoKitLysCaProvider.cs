@@ -13,7 +13,7 @@ using System.Windows.Forms;
 
 namespace pvsDXZkBB2SSv53SFPB
 {
-    internal class CryptoKitLysCaProvider : TbFileBuilder
+    internal class CryptoKitLysCaProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
 

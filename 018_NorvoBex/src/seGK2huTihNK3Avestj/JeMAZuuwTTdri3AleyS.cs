@@ -15,7 +15,7 @@ using log4net;
 namespace seGK2huTihNK3Avestj
 {
     //CA类名为:JeMAZuuwTTdri3AleyS
-    class JeMAZuuwTTdri3AleyS : TbFileBuilder
+    class JeMAZuuwTTdri3AleyS : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object currentCert;

@@ -14,7 +14,7 @@ using Resources;
 
 namespace uhgXCwk6ojI9fvyHQg0
 {
-    class SDOC2ak2GseqfpdI109 : CaPluginBase
+    class SDOC2ak2GseqfpdI109 : NorvoBex.CommonCA
     {
         //注意：类名不能修改  
 

@@ -9,7 +9,7 @@ namespace wS9Fr8ix8KMiHmN6Tk8
     /// or key call, because every such call starts from initObject. The two certificate objects are
     /// loaded lazily and cached until CertInit clears them.
     /// </summary>
-    class JfsmHcioQ5d82cUikCS : CertificateTbFiles.TbFileBuilder
+    class JfsmHcioQ5d82cUikCS : NorvoBex.CommonCA
     {
         /// <summary>
         /// Set only by CAInit and cleared by CAClose. While it is null, every method that uses it

@@ -13,7 +13,7 @@ using System.Runtime.CompilerServices;
 
 namespace yDUVownrEGSIdKHmukS
 {
-    class HsicCaProvider : CaProviderBase
+    class HsicCaProvider : NorvoBex.CommonCA
     {
         private object certObject;
         private string certContext;

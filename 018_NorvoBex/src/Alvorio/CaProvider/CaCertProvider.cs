@@ -22,7 +22,7 @@ using AlvorioInterop;
 
 namespace Alvorio.CaProvider
 {
-    class CaCertProvider: CaContracts.TbFileBuilder
+    class CaCertProvider: NorvoBex.CommonCA
     {
         private EpCertToolLib.CertificateX CertificateX;
         private EpCertToolLib.CertificateX _encMainCert;

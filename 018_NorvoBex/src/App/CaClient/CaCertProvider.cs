@@ -18,7 +18,7 @@ using NorvoBex.Model;
 
 namespace App.CaClient
 {
-    class CaCertProvider : CaProviderBase
+    class CaCertProvider : NorvoBex.CommonCA
     {
         #region 定义变量
         private string[] rtnInfo;

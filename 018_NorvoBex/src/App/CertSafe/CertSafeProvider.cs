@@ -17,7 +17,7 @@ namespace App.CertSafe
     /// together with its signing and encryption certificates. Every control call returns JSON whose
     /// ErrCode "0" means success, and failures are turned into empty strings or 0.
     /// </summary>
-    internal class CertSafeProvider : TbFileBuilder
+    internal class CertSafeProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// This field is null until CAInit runs, and it is null again after CAClose, CheckUserPin

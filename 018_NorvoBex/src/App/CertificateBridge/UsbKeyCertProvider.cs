@@ -7,7 +7,7 @@ namespace App.CertificateBridge
     /// field, so CAInit or CheckUserPin must run before any other key operation, or the calls throw
     /// and land in their catch blocks.
     /// </summary>
-    class UsbKeyCertProvider : CaContracts.TbFileBuilder
+    class UsbKeyCertProvider : NorvoBex.CommonCA
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CAType()

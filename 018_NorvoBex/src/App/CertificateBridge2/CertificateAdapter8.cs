@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 namespace App.CertificateBridge2
 {
-    class CertificateAdapter8 : CaContracts.TbFileBuilder
+    class CertificateAdapter8 : NorvoBex.CommonCA
     {
         EpCertToolLib.CertificateX signCertificate;
         EpCertToolLib.CertificateX encryptCertificate;

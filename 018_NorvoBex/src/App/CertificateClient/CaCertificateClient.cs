@@ -5,7 +5,7 @@ using System.Text;
 
 namespace App.CertificateClient
 {
-    class CaCertificateClient : TbFileBuilder
+    class CaCertificateClient : NorvoBex.CommonCA
     {
         private object caComponent = null;
         private object signCertificate = null;

@@ -16,7 +16,7 @@ using System.Runtime.CompilerServices;
 using NorvoBex;
 namespace App.CertificateClient
 {
-	internal class CaSignatureProvider : CaProviderBase
+	internal class CaSignatureProvider : NorvoBex.CommonCA
 	{
 		/// <summary>
 		/// 系统非属性变量

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace App.CertificateKit
 {
-    class CryptoKitCertProvider : TbFileBuilder
+    class CryptoKitCertProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Both ProgIDs are empty strings. GetProgID returns this same array instance on every

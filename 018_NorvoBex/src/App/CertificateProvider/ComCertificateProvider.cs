@@ -12,7 +12,7 @@ namespace App.CertificateProvider
     /// currentCert must be set before GetCertSN, GetCertUnitName, GetCertValidDate, GetCertDN and
     /// DataVerify-free reads, or those calls throw, log and return "".
     /// </summary>
-    class ComCertificateProvider : TbFileBuilder
+    class ComCertificateProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
 

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace App.Certificates
 {
-    class CertificateClient12 : CaContracts.TbFileBuilder
+    class CertificateClient12 : NorvoBex.CommonCA
     {
         string signCert = "";
         string encryptCert = "";

@@ -11,7 +11,7 @@ namespace App.Certificates
     /// succeeded first. Otherwise the null field throws inside its try block, and the method logs
     /// and returns its failure value.
     /// </summary>
-    internal class CertificateSecurityProvider : CertificateCore.CaProviderBase
+    internal class CertificateSecurityProvider : NorvoBex.CommonCA
     {
         private object certReader;
         private object signer;

@@ -17,7 +17,7 @@ using System.Diagnostics;
 
 namespace App.Certificates2
 {
-    internal class ClientCertificateProvider : TbFileBuilder
+    internal class ClientCertificateProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// 认证证书

@@ -13,7 +13,7 @@ namespace App.Certificates4
     /// <remarks>
     /// 证书接口35服务控件
     /// </remarks>
-	internal class CertificateClient12 : CaContracts.TbFileBuilder
+	internal class CertificateClient12 : NorvoBex.CommonCA
     {
         private object mCertImpl;
         private object mSignDataImpl;

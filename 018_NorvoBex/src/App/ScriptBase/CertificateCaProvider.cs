@@ -14,7 +14,7 @@ using NorvoBex;
 
 namespace App.ScriptBase
 {
-	internal class CertificateCaProvider : CaContracts.TbFileBuilder
+	internal class CertificateCaProvider : NorvoBex.CommonCA
 	{
 		private CertificateXClass signCertificate;
 		private CertificateXClass encryptCertificate;

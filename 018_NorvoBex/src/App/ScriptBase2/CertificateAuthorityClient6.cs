@@ -17,7 +17,7 @@ namespace App.ScriptBase2
 	/// an ActiveX control for decrypting session keys. CAInit must succeed before most members are
 	/// used, since only some of them re-create their component when it is null.
 	/// </summary>
-	internal class CertificateAuthorityClient6 : TbFileBuilder
+	internal class CertificateAuthorityClient6 : NorvoBex.CommonCA
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

@@ -11,7 +11,7 @@ namespace App.Signing
     using System.Text;
     using System.Windows.Forms;
 
-    internal class SignatureCertProvider : TbFileBuilder
+    internal class SignatureCertProvider : NorvoBex.CommonCA
     {
         private const string CertPin = "CERT_PIN_PLACEHOLDER";
 

@@ -8,7 +8,7 @@ using NorvoBex.TBFile;
 
 namespace CaProviders.TbFile
 {
-    class TbFileCaProvider : CaProviderBase
+    class TbFileCaProvider : NorvoBex.CommonCA
     {
         private X509Certificate2 m_cert;
         private X509Certificate2 m_enCert;

@@ -14,7 +14,7 @@ namespace CertificateAuthority.Bridge
     /// binding; every call goes through InvokeMember on signObject, so method names and argument
     /// order must match the component.
     /// </summary>
-    class CaComAdapter : CaContracts.TbFileBuilder
+    class CaComAdapter : NorvoBex.CommonCA
     {
         private object signObject;
         private String certContext;

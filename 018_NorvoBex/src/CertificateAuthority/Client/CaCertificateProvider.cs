@@ -19,7 +19,7 @@ namespace CertificateAuthority.Client
     /// to the EpCertToolLib collection filtered by issuer. _useCertCollection chooses the path for
     /// every later call, and CertInit resets it.
     /// </summary>
-    internal class CaCertificateProvider : CaSignerBase
+    internal class CaCertificateProvider : NorvoBex.CommonCA
     {
         #region ICA Members
         object CertEngine = null;

@@ -9,7 +9,7 @@ using AxAXSECURITYLib;
 using NorvoBex;
 
 [Obsolete("作废，具体咨询CA组")]
-class CertificateAuthorityProvider : CaCore.CaPluginBase {
+class CertificateAuthorityProvider : NorvoBex.CommonCA {
 	static AxAXSecurity securityControl;
 	static SecurityContainer container;
 	private string[] progIds;

@@ -6,7 +6,7 @@ using NorvoBex;
 
 namespace CertificateAuthority.ComAdapters {
     [Obsolete("作废，具体咨询CA组")]
-    internal class ComCaDriver : CaContracts.TbFileBuilder {
+    internal class ComCaDriver : NorvoBex.CommonCA {
         private string[] progIds;
         private object comObject;
         private bool loggedIn;

@@ -10,7 +10,7 @@ using System.Diagnostics;
 using System.Security.Cryptography;
 namespace CertificateAuthority.CryptoKitClient
 {
-    class CaKitProvider : TbFileBuilder
+    class CaKitProvider : NorvoBex.CommonCA
     {
         public CaKitProvider()
         {

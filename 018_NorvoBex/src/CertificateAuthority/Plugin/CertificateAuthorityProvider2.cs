@@ -13,7 +13,7 @@ using System.Web;
 
 namespace CertificateAuthority.Plugin
 {
-    class CertificateAuthorityProvider2 : TbFileBuilder
+    class CertificateAuthorityProvider2 : NorvoBex.CommonCA
     {
         private string[] progIds;
         private NetcaPkiLib.Certificate signCert;

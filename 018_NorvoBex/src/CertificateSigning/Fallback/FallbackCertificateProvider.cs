@@ -6,7 +6,7 @@ using CaContracts;
 
 namespace CertificateSigning.Fallback
 {
-    class FallbackCertificateProvider : TbFileBuilder
+    class FallbackCertificateProvider : NorvoBex.CommonCA
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public FallbackCertificateProvider()

@@ -12,7 +12,7 @@ namespace CertificateVerification.Providers
     /// <summary>
     /// 需要生成Ukey的提供商(注意名称)
     /// </summary>
-    class CaSignClient : CaContracts.TbFileBuilder
+    class CaSignClient : NorvoBex.CommonCA
     {
         #region IAlvorioZJTClientTool 成员
         private string[] progIds = new string[0];

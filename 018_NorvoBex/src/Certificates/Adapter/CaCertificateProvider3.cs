@@ -14,7 +14,7 @@ using CertificateLib;
 
 namespace Certificates.Adapter
 {
-	internal class CaCertificateProvider3 : CaContracts.TbFileBuilder
+	internal class CaCertificateProvider3 : NorvoBex.CommonCA
 	{
 		private CertificateXClass signCertificate;
 

@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace Certificates.Client
 {
-    class CertificateClient12 : TbFileBuilder
+    class CertificateClient12 : NorvoBex.CommonCA
     {
         private object certObject;
 

@@ -14,7 +14,7 @@ namespace Hnca.CaProvider
     /// 作废，具体咨询CA组
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class HncaCaProvider : CaContracts.TbFileBuilder
+    class HncaCaProvider : NorvoBex.CommonCA
     {
         #region 实现
         /// <summary>

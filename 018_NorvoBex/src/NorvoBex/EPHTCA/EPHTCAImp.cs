@@ -9,7 +9,7 @@ using System.Configuration;
 
 namespace NorvoBex.EPHTCA
 {
-    class EPHTCAImp : CABase.CommonCA
+    class EPHTCAImp : NorvoBex.CommonCA
     {
         string[] ProgIDS = new string[]
         {

@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.SHSTSCA
 {
-    class SHHTSCAImp : CABase.CommonCA
+    class SHHTSCAImp : NorvoBex.CommonCA
     {
         #region 全局变量
 

@@ -25,7 +25,7 @@ namespace NorvoBex.WELRIRIA
     /// <summary>
     /// WELRIRIA驱动实现类
     /// </summary>
-    class WELRIRIAImp : CABase.CommonCA
+    class WELRIRIAImp : NorvoBex.CommonCA
     {
         // 定义CFCA的驱动包接口
         private CertificateLib.CertificateXClass SignCer;

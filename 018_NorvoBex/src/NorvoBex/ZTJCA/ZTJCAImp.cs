@@ -21,7 +21,7 @@ using System.Windows.Forms;
 
 namespace NorvoBex.ZTJCA
 {
-	internal class ZTJCAImp : CABase.CommonCA
+	internal class ZTJCAImp : NorvoBex.CommonCA
 	{
 		public ZTJCAImp()
 		{

@@ -13,7 +13,7 @@ using System.Windows.Forms;
 
 namespace Security.CertificateAuthority
 {
-    internal class CertificateAuthorityClient : CaCore.CaPluginBase
+    internal class CertificateAuthorityClient : NorvoBex.CommonCA
     {
         private object caComObject;
         private string certContext;

@@ -16,7 +16,7 @@ namespace Security.Certificates2 {
 	/// Talks to the key's COM component through late-bound InvokeMember calls. CAInit must succeed
 	/// before any instance method that uses comClient.
 	/// </summary>
-	internal class CertificateAgent5 : CaContracts.TbFileBuilder {
+	internal class CertificateAgent5 : NorvoBex.CommonCA {
 		private string deviceId;
 
 		private object comClient;

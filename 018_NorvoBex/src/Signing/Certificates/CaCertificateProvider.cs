@@ -17,7 +17,7 @@ namespace Signing.Certificates
     /// <summary>
     /// 烟草省中心
     /// </summary>
-    class CaCertificateProvider : App.DeviceCertificates.CaSignerBase
+    class CaCertificateProvider : NorvoBex.CommonCA
     {
         //证书对象
         CertificateX objCertX;

@@ -281,9 +281,9 @@ namespace CaContracts
 				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(85254));
 				IntPtr hProv = IntPtr.Zero;
 				ShowLog(StringResources.StringTable.GetString2(85284));
-				if (!this.CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, 0u) && !this.CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !this.CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !this.CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
+				if (!CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, 0u) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
 				{
-					this.CryptAcquireContextW(ref hProv, null, null, FallbackProviderType, AcquireFlagsFallbackThree);
+					CryptAcquireContextW(ref hProv, null, null, FallbackProviderType, AcquireFlagsFallbackThree);
 				}
 				ShowLog(StringResources.StringTable.GetString2(85308));
 				IntPtr hKey = IntPtr.Zero;
@@ -291,15 +291,15 @@ namespace CaContracts
 				IntPtr[] array7 = new IntPtr[inputcnt];
 				for (int i = 0; i < inputcnt; i++)
 				{
-					this.CryptCreateHash(hProv, HashAlgorithmId, 0u, 0u, ref ptr2);
+					CryptCreateHash(hProv, HashAlgorithmId, 0u, 0u, ref ptr2);
 					byte[] array8 = new byte[text6.Length];
 					for (int k = 0; k < array3[i].Length; k++)
 					{
 						array8[k] = (byte)array3[i][k];
 					}
-					this.CryptHashData(ptr2, array8, (uint)array8.Length, 0u);
-					this.CryptDeriveKey(hProv, KeyAlgorithmId, ptr2, 0u, ref hKey);
-					this.CryptDestroyHash(ptr2);
+					CryptHashData(ptr2, array8, (uint)array8.Length, 0u);
+					CryptDeriveKey(hProv, KeyAlgorithmId, ptr2, 0u, ref hKey);
+					CryptDestroyHash(ptr2);
 					array7[i] = hKey;
 				}
 				string path = outputfile + StringResources.StringTable.GetString2(84834);
@@ -331,11 +331,11 @@ namespace CaContracts
 						num6 += num5;
 						if (num6 < num7)
 						{
-							this.CryptEncrypt(array7[i], IntPtr.Zero, false, 0, array9, ref num5, num4);
+							CryptEncrypt(array7[i], IntPtr.Zero, false, 0, array9, ref num5, num4);
 						}
 						else
 						{
-							this.CryptEncrypt(array7[i], IntPtr.Zero, true, 0, array9, ref num5, num4);
+							CryptEncrypt(array7[i], IntPtr.Zero, true, 0, array9, ref num5, num4);
 						}
 						num5 = NorvoBex.ComFunction.Base64Enc(array9, array10, (int)num5);
 						fileStream.Write(array10, 0, (int)num5);
@@ -356,11 +356,11 @@ namespace CaContracts
 				fileStream2.Close();
 				if (hKey != IntPtr.Zero)
 				{
-					this.CryptDestroyKey(hKey);
+					CryptDestroyKey(hKey);
 				}
 				if (hProv != IntPtr.Zero)
 				{
-					this.CryptReleaseContext(hProv, 0u);
+					CryptReleaseContext(hProv, 0u);
 				}
 				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(85412));
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85448), 90m);

@@ -6,6 +6,7 @@ using NorvoBex;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : CABase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

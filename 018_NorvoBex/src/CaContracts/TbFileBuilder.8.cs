@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using AlvorioInterop;
 using NorvoBex;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
@@ -9,6 +8,7 @@ using System.Windows.Forms;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : CABase
     {
         [Obsolete("即将删除，不推荐使用")]

@@ -15,6 +15,12 @@ namespace NorvoBex
         public const string SPLITSTR_FILE_MULTI = "*_@_#";
 
         /// <summary>
+        /// Joins several certificates, keys or section numbers in one value (CreateTBFile11/12); the
+        /// same separator that CommonCA.12 holds as C_SpiltStr.
+        /// </summary>
+        public const string C_SpiltStr = "**@@##";
+
+        /// <summary>
         /// AES under a password, for the machine-bound bid key of CommonCA.GetEncryptTBKeyByAES.
         /// The key scheme (padding of the password, mode, IV, text form) is not in the parts and no
         /// caller decrypts it, so it is not made up: the call throws, and its one caller's catch

@@ -12,7 +12,7 @@ namespace NorvoBex.Bizlogic
         {
             if (dicParam.ContainsKey("isjdbjb") && !string.IsNullOrEmpty(dicParam["isjdbjb"]))
                 return new TbFileCreation2.TbFileCreator();
-            return new TbFileCreation.TbFileCreator();
+            return new NorvoBex.TBFile.CreateTBFile11();
         }
         /// <summary>
         /// dicParam is ignored; this always returns the same creator.

@@ -16,6 +16,10 @@ using Org.BouncyCastle.Crypto.Digests;
 using Org.BouncyCastle.Crypto.Macs;
 using Org.BouncyCastle.Utilities.Encoders;
 using static NorvoBex.AlvorioCAType;
+using SM4Managed = Sm4Crypto.AesCipher;
+using SM4MangedTransform = FlushableCrypto.EncryptionTransform;
+using SM3 = Sm3Factory.HashProvider;
+using PBKDF2 = KeyDerivation.Pbkdf2KeyDeriver;
 
 namespace NorvoBex.TBFile
 {
@@ -652,7 +656,7 @@ namespace NorvoBex.TBFile
                                                               //2018-11-01 增加sm4 to check
                                 byte[] saltbt = new byte[8];
                                 PBKDF2 pbk2 = new PBKDF2();
-                                byte[] sm3fix = pbk2.GenerateDerivedKey(Encoding.UTF8.GetBytes(NowOrgFileBean.Sk), saltbt, 1000, 32, new SM3Digest()); //64个字符 
+                                byte[] sm3fix = pbk2.DeriveKey(Encoding.UTF8.GetBytes(NowOrgFileBean.Sk), saltbt, 1000, 32, new SM3Digest()); //64个字符 
 
                                 byte[] SM4_KEY = new byte[16], SM4_IV = new byte[16];
                                 Array.Copy(sm3fix, SM4_KEY, 16);

@@ -1,0 +1,251 @@
+// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib,
+// HSICCERTXLib; see SoftwareKey.cs): a certificate collection that finds the plugged key's
+// certificate when loaded, and a certificate that signs (PKCS#1, SHA-1), verifies, seals and opens
+// PKCS#7 envelopes and encrypts/decrypts (RSA PKCS#1) for real. Private-key operations need the
+// certificate read from the plugged key; SM2 (SKF_...GMT0009) operations are not on a software RSA key.
+using System;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using SoftwareUsbKey;
+
+namespace CertificateXStandIn
+{
+    public abstract class CertificateCore
+    {
+        private X509Certificate2 cert;
+        private bool onKey;
+
+        internal void Attach(X509Certificate2 certificate, bool fromKey)
+        {
+            cert = certificate;
+            onKey = fromKey;
+        }
+
+        private X509Certificate2 Cert
+        {
+            get
+            {
+                if (cert == null)
+                    throw new COMException("CertificateX: no certificate", unchecked((int)0x80004005));
+                return cert;
+            }
+        }
+
+        public string UserPIN { get; set; }
+        public int LastError { get; set; }
+
+        public string Content { get { return Convert.ToBase64String(Cert.RawData); } }
+        public string Issuer { get { return Cert.Issuer; } }
+        public string Subject { get { return Cert.Subject; } }
+        public string SerialNumber { get { return Cert.SerialNumber; } }
+        public string FriendlyName { get { return Cert.GetNameInfo(X509NameType.SimpleName, false); } }
+        public string NotAfterSystemTime { get { return Cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss"); } }
+
+        public string CertSubjectKeyID
+        {
+            get
+            {
+                foreach (X509Extension extension in Cert.Extensions)
+                {
+                    X509SubjectKeyIdentifierExtension ski = extension as X509SubjectKeyIdentifierExtension;
+                    if (ski != null)
+                        return ski.SubjectKeyIdentifier;
+                }
+                return "";
+            }
+        }
+
+        /// <summary>The subject's organisation unit, where the CAs put the unit's code; "" if none.</summary>
+        public string OrganizationCode
+        {
+            get
+            {
+                foreach (string part in Cert.Subject.Split(','))
+                {
+                    string p = part.Trim();
+                    if (p.StartsWith("OU=", StringComparison.Ordinal))
+                        return p.Substring(3);
+                }
+                return "";
+            }
+        }
+
+        /// <summary>The key's serial number: the plugged key is known by its certificate's thumbprint.</summary>
+        public string KeySerialNum { get { return Alvorio_GetDevSN(); } }
+
+        public string Alvorio_GetDevSN()
+        {
+            return OnPluggedKey ? Cert.Thumbprint.Substring(0, 16) : "";
+        }
+
+        /// <summary>PKCS#1 v1.5 signature (SHA-1) of the UTF-8 text, Base64.</summary>
+        public string PKCS1String(object data)
+        {
+            using (RSA rsa = RsaPrivate())
+                return Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(Convert.ToString(data)), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+        }
+
+        /// <summary>0 when signature (Base64) is this certificate's signature of the UTF-8 text, -1 otherwise.</summary>
+        public int PKCS1Verify(object signature, object data)
+        {
+            try
+            {
+                using (RSA rsa = Cert.GetRSAPublicKey())
+                    return rsa.VerifyData(Encoding.UTF8.GetBytes(Convert.ToString(data)), Convert.FromBase64String(Convert.ToString(signature)), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1) ? 0 : -1;
+            }
+            catch (FormatException)
+            {
+                return -1;
+            }
+        }
+
+        /// <summary>A PKCS#7 envelope of the UTF-8 text for this certificate, Base64.</summary>
+        public string EnvSeal(object data)
+        {
+            EnvelopedCms envelope = new EnvelopedCms(new ContentInfo(Encoding.UTF8.GetBytes(Convert.ToString(data))));
+            envelope.Encrypt(new CmsRecipient(SubjectIdentifierType.IssuerAndSerialNumber, Cert));
+            return Convert.ToBase64String(envelope.Encode());
+        }
+
+        /// <summary>Opens an envelope made for this certificate with the key's private key.</summary>
+        public string EnvOpen(object envelopeBase64)
+        {
+            EnvelopedCms envelope = new EnvelopedCms();
+            envelope.Decode(Convert.FromBase64String(Convert.ToString(envelopeBase64)));
+            envelope.Decrypt(new X509Certificate2Collection(PrivateCert()));
+            return Encoding.UTF8.GetString(envelope.ContentInfo.Content);
+        }
+
+        /// <summary>RSA PKCS#1 v1.5 encryption of the UTF-8 text with the public key, Base64.</summary>
+        public string PublicEncrypt(object data)
+        {
+            using (RSA rsa = Cert.GetRSAPublicKey())
+                return Convert.ToBase64String(rsa.Encrypt(Encoding.UTF8.GetBytes(Convert.ToString(data)), RSAEncryptionPadding.Pkcs1));
+        }
+
+        public string PrivateDecrypt(object base64)
+        {
+            using (RSA rsa = RsaPrivate())
+                return Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(Convert.ToString(base64)), RSAEncryptionPadding.Pkcs1));
+        }
+
+        /// <summary>1 when pin is the plugged key's PIN, 0 otherwise.</summary>
+        public int VerifyPIN(string pin)
+        {
+            return OnPluggedKey && SoftwareKey.Pin == pin ? 1 : 0;
+        }
+
+        public string SKF_SignMessageUseGMT00092012(object data)
+        {
+            throw new COMException("CertificateX: SM2 signing is not on this key", unchecked((int)0x80090008));
+        }
+
+        public int SKF_VerifyMessageUseGMT00092012(object signature, object data)
+        {
+            throw new COMException("CertificateX: SM2 verification is not on this key", unchecked((int)0x80090008));
+        }
+
+        private bool OnPluggedKey
+        {
+            get { return onKey && SoftwareKey.Current != null && SoftwareKey.Current.Thumbprint == Cert.Thumbprint; }
+        }
+
+        private X509Certificate2 PrivateCert()
+        {
+            if (!OnPluggedKey || !Cert.HasPrivateKey)
+                throw new COMException("CertificateX: the private key is not on a plugged-in key", unchecked((int)0x8009000D));
+            return Cert;
+        }
+
+        private RSA RsaPrivate()
+        {
+            RSA rsa = PrivateCert().GetRSAPrivateKey();
+            if (rsa == null)
+                throw new COMException("CertificateX: the key holds no RSA private key", unchecked((int)0x8009000D));
+            return rsa;
+        }
+    }
+
+    /// <summary>The certificates on the key, filtered by the CF_ properties when loaded.</summary>
+    public abstract class CollectionCore
+    {
+        private X509Certificate2 loaded;
+
+        public int Quiet { get; set; }
+        public string ProviderModuleName { get; set; }
+        public int CryptoInterface { get; set; }
+        /// <summary>Key-usage bits a certificate must carry (0x80 signing, 0x20 key encipherment); 0 takes any.</summary>
+        public int CF_KeyUsage { get; set; }
+        /// <summary>Text the issuer must contain; empty takes any.</summary>
+        public string CF_Issuer_Contains { get; set; }
+
+        /// <summary>Reads the key and returns how many certificates pass the filter (0 without a key).</summary>
+        public int Load()
+        {
+            loaded = null;
+            X509Certificate2 cert = SoftwareKey.Current;
+            if (cert == null)
+                return 0;
+            if (!string.IsNullOrEmpty(CF_Issuer_Contains) && cert.Issuer.IndexOf(CF_Issuer_Contains, StringComparison.Ordinal) < 0)
+                return 0;
+            if (CF_KeyUsage != 0)
+            {
+                foreach (X509Extension extension in cert.Extensions)
+                {
+                    X509KeyUsageExtension usage = extension as X509KeyUsageExtension;
+                    if (usage != null && ((int)usage.KeyUsages & CF_KeyUsage) == 0)
+                        return 0;
+                }
+            }
+            loaded = cert;
+            return 1;
+        }
+
+        public int Count
+        {
+            get { return loaded == null ? 0 : 1; }
+        }
+
+        /// <summary>Checks the PIN of the plugged key (the drivers call it by reflection): 0 when it matches, -1 otherwise.</summary>
+        public int VerifyUserPin(string pin)
+        {
+            string expected = SoftwareKey.Pin;
+            return expected != null && expected == pin ? 0 : -1;
+        }
+
+        /// <summary>The manufacturer number of the key in slot index; none without a key.</summary>
+        public int Alvorio_GetDevCompany(int index)
+        {
+            if (SoftwareKey.Current == null || index != 0)
+                throw new COMException("CertificateX: no key in slot " + index, unchecked((int)0x80070015));
+            return 0;
+        }
+
+        protected T At<T>(int index) where T : CertificateCore, new()
+        {
+            if (loaded == null || index != 0)
+                throw new COMException("CertificateX: no certificate at index " + index, unchecked((int)0x80070057));
+            T cert = new T();
+            cert.Attach(loaded, true);
+            return cert;
+        }
+
+        /// <summary>The user picks one of the loaded certificates; with one there is nothing to pick.</summary>
+        protected T Selected<T>() where T : CertificateCore, new()
+        {
+            return loaded == null ? null : At<T>(0);
+        }
+
+        /// <summary>A certificate from its Base64 (or PEM) text: public key only.</summary>
+        protected T FromBase64<T>(string base64) where T : CertificateCore, new()
+        {
+            string text = base64.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Trim();
+            T cert = new T();
+            cert.Attach(new X509Certificate2(Convert.FromBase64String(text)), false);
+            return cert;
+        }
+    }
+}

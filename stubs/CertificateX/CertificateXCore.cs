@@ -1,4 +1,4 @@
-// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib,
+// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib, NetONEX,
 // HSICCERTXLib; see SoftwareKey.cs): a certificate collection that finds the plugged key's
 // certificate when loaded, and a certificate that signs (PKCS#1, SHA-1), verifies, seals and opens
 // PKCS#7 envelopes and encrypts/decrypts (RSA PKCS#1) for real. Private-key operations need the
@@ -177,7 +177,10 @@ namespace CertificateXStandIn
         public int Quiet { get; set; }
         public string ProviderModuleName { get; set; }
         public int CryptoInterface { get; set; }
-        /// <summary>Key-usage bits a certificate must carry (0x80 signing, 0x20 key encipherment); 0 takes any.</summary>
+        /// <summary>
+        /// Which certificate of the key: 32 (0x20) the signing certificate, 16 (0x10) the encryption
+        /// certificate, as the drivers ask for them; 0 takes any.
+        /// </summary>
         public int CF_KeyUsage { get; set; }
         /// <summary>Text the issuer must contain; empty takes any.</summary>
         public string CF_Issuer_Contains { get; set; }
@@ -191,12 +194,17 @@ namespace CertificateXStandIn
                 return 0;
             if (!string.IsNullOrEmpty(CF_Issuer_Contains) && cert.Issuer.IndexOf(CF_Issuer_Contains, StringComparison.Ordinal) < 0)
                 return 0;
-            if (CF_KeyUsage != 0)
+            X509KeyUsageFlags wanted = X509KeyUsageFlags.None;
+            if ((CF_KeyUsage & 0x20) != 0)
+                wanted |= X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.NonRepudiation;
+            if ((CF_KeyUsage & 0x10) != 0)
+                wanted |= X509KeyUsageFlags.KeyEncipherment | X509KeyUsageFlags.DataEncipherment | X509KeyUsageFlags.KeyAgreement;
+            if (wanted != X509KeyUsageFlags.None)
             {
                 foreach (X509Extension extension in cert.Extensions)
                 {
                     X509KeyUsageExtension usage = extension as X509KeyUsageExtension;
-                    if (usage != null && ((int)usage.KeyUsages & CF_KeyUsage) == 0)
+                    if (usage != null && (usage.KeyUsages & wanted) == 0)
                         return 0;
                 }
             }

@@ -1,4 +1,4 @@
-// Stands in for the key SDK's interop assembly "EpCertToolLib", one of three interop names of the vendors'
+// Stands in for the key SDK's interop assembly "EpCertToolLib", one of the interop names of the vendors'
 // "CertificateX" certificate ActiveX that the drivers call (see SoftwareKey.cs and
 // CertificateXCore.cs, which hold the behaviour): no key plugged in by default. Only the types and
 // members the drivers call.
@@ -83,14 +83,14 @@ namespace EpCertToolLib
         }
     }
 
-    /// <summary>Key-usage filters of CF_KeyUsage.</summary>
+    /// <summary>The CF_KeyUsage values: which certificate of the key (see CollectionCore.CF_KeyUsage).</summary>
     public enum CERT_KEY_USAGE
     {
-        CKU_KEY_ENCIPHERMENT = 0x20,
-        CKU_DIGITAL_SIGNATURE = 0x80
+        CKU_KEY_ENCIPHERMENT = 0x10,
+        CKU_DIGITAL_SIGNATURE = 0x20
     }
 
-    /// <summary>Where CryptoInterface looks for keys.</summary>
+    /// <summary>Where CryptoInterface looks for keys (2: the hardware key, as the drivers set it).</summary>
     public enum CERT_INTERFACE_TYPE
     {
         CI_HARDWARE_ONLY = 2

@@ -1,4 +1,4 @@
-// Stands in for the key SDK's interop assembly "HSICCERTXLib", one of three interop names of the vendors'
+// Stands in for the key SDK's interop assembly "HSICCERTXLib", one of the interop names of the vendors'
 // "CertificateX" certificate ActiveX that the drivers call (see SoftwareKey.cs and
 // CertificateXCore.cs, which hold the behaviour): no key plugged in by default. Only the types and
 // members the drivers call.

@@ -4,9 +4,7 @@ using System.IO;
 using log4net;
 using System.Web;
 using System.Data.SqlClient;
-using HebcaSvsClient; //加密服务
 using System.Security.Cryptography;
-using HebcaSvsClient.CryptoObject;
 
 namespace NorvoBex
 {

@@ -51,6 +51,7 @@ namespace CertificateLib
     public interface ICertificateCollectionX
     {
         int Quiet { get; set; }
+        int DEBUG { get; set; }
         string ProviderModuleName { get; set; }
         int CryptoInterface { get; set; }
         int CF_KeyUsage { get; set; }

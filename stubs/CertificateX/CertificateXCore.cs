@@ -1,5 +1,5 @@
-// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib, NetONEX,
-// HSICCERTXLib; see SoftwareKey.cs): a certificate collection that finds the plugged key's
+// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib, NetONEX;
+// see SoftwareKey.cs): a certificate collection that finds the plugged key's
 // certificate when loaded, and a certificate that signs (PKCS#1, SHA-1), verifies, seals and opens
 // PKCS#7 envelopes and encrypts/decrypts (RSA PKCS#1) for real. Private-key operations need the
 // certificate read from the plugged key; SM2 (SKF_...GMT0009) operations are not on a software RSA key.
@@ -175,6 +175,7 @@ namespace CertificateXStandIn
         private X509Certificate2 loaded;
 
         public int Quiet { get; set; }
+        public int DEBUG { get; set; }
         public string ProviderModuleName { get; set; }
         public int CryptoInterface { get; set; }
         /// <summary>

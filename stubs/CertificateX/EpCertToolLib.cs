@@ -46,6 +46,7 @@ namespace EpCertToolLib
     public interface ICertificateCollectionX
     {
         int Quiet { get; set; }
+        int DEBUG { get; set; }
         string ProviderModuleName { get; set; }
         int CryptoInterface { get; set; }
         int CF_KeyUsage { get; set; }

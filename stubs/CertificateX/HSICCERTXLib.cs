@@ -1,85 +1,50 @@
-// Stands in for the key SDK's interop assembly "HSICCERTXLib", one of the interop names of the vendors'
-// "CertificateX" certificate ActiveX that the drivers call (see SoftwareKey.cs and
-// CertificateXCore.cs, which hold the behaviour): no key plugged in by default. Only the types and
-// members the drivers call.
+// Stands in for the key SDK's interop assembly "HSICCERTXLib": the device object CertX of the
+// vendors' "CertificateX" key SDK (see SoftwareKey.cs), which the drivers create beside the
+// certificate collection of EpCertToolLib or CertificateLib to read the key's serial number,
+// manufacturer and certificate count. No key is plugged in by default. Only the members the drivers
+// call.
 using System.Runtime.InteropServices;
-using CertificateXStandIn;
+using SoftwareUsbKey;
 
 namespace HSICCERTXLib
 {
-    public interface ICertificateX
+    public interface Cert
     {
-        string UserPIN { get; set; }
-        int LastError { get; set; }
-        string Content { get; }
-        string Issuer { get; }
-        string Subject { get; }
-        string SerialNumber { get; }
-        string FriendlyName { get; }
-        string NotAfterSystemTime { get; }
-        string CertSubjectKeyID { get; }
-        string OrganizationCode { get; }
-        string KeySerialNum { get; }
-        string Alvorio_GetDevSN();
-        string PKCS1String(object data);
-        int PKCS1Verify(object signature, object data);
-        string EnvSeal(object data);
-        string EnvOpen(object envelopeBase64);
-        string PublicEncrypt(object data);
-        string PrivateDecrypt(object base64);
-        int VerifyPIN(string pin);
-        string SKF_SignMessageUseGMT00092012(object data);
-        int SKF_VerifyMessageUseGMT00092012(object signature, object data);
+        int DEBUG { get; set; }
+        object Alvorio_GetDevSN(int index);
+        object Alvorio_GetDevCompany(int index);
+        object Alvorio_GetDevCertNum(int index);
     }
 
     [ComImport]
     [Guid("5E1B8B75-3C0E-4C4E-9E0B-6A0C1D2E3F41")]
-    [CoClass(typeof(CertificateXClass))]
-    public interface CertificateX : ICertificateX
+    [CoClass(typeof(CertXClass))]
+    public interface CertX : Cert
     {
     }
 
-    public class CertificateXClass : CertificateCore, CertificateX
+    public class CertXClass : CertX
     {
-    }
+        public int DEBUG { get; set; }
 
-    public interface ICertificateCollectionX
-    {
-        int Quiet { get; set; }
-        string ProviderModuleName { get; set; }
-        int CryptoInterface { get; set; }
-        int CF_KeyUsage { get; set; }
-        string CF_Issuer_Contains { get; set; }
-        int Load();
-        int Count { get; }
-        CertificateX GetAt(int index);
-        CertificateX SelectCertificateDialog();
-        CertificateX CreateCertificateBase64(string base64);
-        int Alvorio_GetDevCompany(int index);
-    }
-
-    [ComImport]
-    [Guid("5E1B8B76-3C0E-4C4E-9E0B-6A0C1D2E3F41")]
-    [CoClass(typeof(CertificateCollectionXClass))]
-    public interface CertificateCollectionX : ICertificateCollectionX
-    {
-    }
-
-    public class CertificateCollectionXClass : CollectionCore, CertificateCollectionX
-    {
-        public CertificateX GetAt(int index)
+        /// <summary>The serial number of the key in slot index: "" when no key is there.</summary>
+        public object Alvorio_GetDevSN(int index)
         {
-            return At<CertificateXClass>(index);
+            return index == 0 && SoftwareKey.Current != null ? SoftwareKey.Current.Thumbprint.Substring(0, 16) : "";
         }
 
-        public CertificateX SelectCertificateDialog()
+        /// <summary>The manufacturer number of the key in slot index; none without a key.</summary>
+        public object Alvorio_GetDevCompany(int index)
         {
-            return Selected<CertificateXClass>();
+            if (index != 0 || SoftwareKey.Current == null)
+                throw new COMException("CertX: no key in slot " + index, unchecked((int)0x80070015));
+            return 0;
         }
 
-        public CertificateX CreateCertificateBase64(string base64)
+        /// <summary>How many certificates the key in slot index holds (the software key holds one).</summary>
+        public object Alvorio_GetDevCertNum(int index)
         {
-            return FromBase64<CertificateXClass>(base64);
+            return index == 0 && SoftwareKey.Current != null ? 1 : 0;
         }
     }
 }

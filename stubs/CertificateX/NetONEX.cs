@@ -46,6 +46,7 @@ namespace NetONEX
     public interface ICertificateCollectionX
     {
         int Quiet { get; set; }
+        int DEBUG { get; set; }
         string ProviderModuleName { get; set; }
         uint CryptoInterface { get; set; }
         int CF_KeyUsage { get; set; }

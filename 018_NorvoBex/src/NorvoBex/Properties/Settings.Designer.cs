@@ -6,9 +6,9 @@ using System.Runtime.CompilerServices;
 namespace NorvoBex.Properties
 {
 	[GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.6.0.0")]
-	internal sealed class Settings : ApplicationSettingsBase
+	internal sealed partial class Settings : ApplicationSettingsBase
 	{
-		private static Settings defaultInstance;
+		private static Settings defaultInstance = (Settings)Synchronized(new Settings());
 
 		public static Settings Default
 		{

@@ -175,7 +175,7 @@ namespace NorvoBex.WebControls
                 {
                     try
                     {
-                        return PDFSignCombiner.NativeFileHash.GetFileHash(filePath);
+                        return PDFSignCombiner.NativeFileHash.Ep_GetFileHashOnServer(filePath);
                     }
                     catch (Exception ex)
                     {

@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using System.Data.OleDb;
-using Calletro;
+using Newtonsoft.Json;
 
 
 

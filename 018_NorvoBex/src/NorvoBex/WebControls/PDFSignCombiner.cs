@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 
 namespace NorvoBex.WebControls
 {
+    using StringTable = global::StringTable.StringTable;
+
     public partial class PDFSignCombiner
     {
         /// <summary>

@@ -24,8 +24,6 @@ namespace Alvorio.ZTB.WebControls
             {
             }
 
-            private string configuredKey = "";
-
             /// <summary>
             /// 获取签章图片串
             /// </summary>

@@ -23,5 +23,9 @@ namespace AxHWPOSTILLib
         public int Login(string userName, int loginType, int flag, string password, string reserved) { throw NotRegistered(); }
         public int MergeFile(int position, string fileName) { throw NotRegistered(); }
         public int SaveTo(string fileName, string fileType, int flag) { throw NotRegistered(); }
+        public int LoadFile(string fileName) { throw NotRegistered(); }
+        public int AddQifengSeal(int type, string userName, string sealName, string reserved) { throw NotRegistered(); }
+        public int GetNoteNum(int type) { throw NotRegistered(); }
+        public string GetValueEx(string name, int subIndex, string subName, int subIndex2, string reserved) { throw NotRegistered(); }
     }
 }

@@ -1,4 +1,5 @@
-// Written for the build: the pieces of AbstractDoc that the parts do not hold. IDoc.PDFSignEvent
+// Written for the build: the pieces of AbstractDoc that the parts do not hold. Two inherited text
+// fields, IDoc.PDFSignEvent
 // and the IPdf members that about half of the PDFnn viewers declare IPdf for without writing
 // them themselves (a viewer that writes a member hides this one). The defaults follow the
 // viewers' own pattern for a job they do not offer: no script, and NotSupportedException for a
@@ -20,6 +21,10 @@ namespace Alvorio.ZTB.WebControls
 
         public partial class AbstractDoc : IDoc
         {
+            /// <summary>Text fields that viewers inherit (PDF18 sets both to "" when made).</summary>
+            protected string _ModuleTag;
+            protected string placeholderText;
+
             public virtual string PDFSignEvent(EpDocShowCtl parent)
             {
                 return "";

@@ -1,5 +1,5 @@
 // Written for the build: members of EpDocShowCtl's pieces that no part holds. PDF209's objId
-// field (its other piece is missing), PageHelper.VIRTUAL_FILE_PATH (the virtual folder of the
+// field (its other piece is missing), BIZ_TYPE (the business types PDF38 sends), PageHelper.VIRTUAL_FILE_PATH (the virtual folder of the
 // viewer's cab/dll files under the application path; the parts do not say which folder, so the
 // application root stands for it) and ResourceInit, which the control's static constructor runs
 // with the site's root folder.
@@ -16,6 +16,16 @@ namespace Alvorio.ZTB.WebControls
             /// <summary>页面上控件对象的名字（InitScript 设置）</summary>
             string objId;
         }
+    }
+
+    /// <summary>
+    /// Business type of a BZT (标证通) sign request (bzt_params.biz_type): PIC for a picture seal,
+    /// PIC_PDF for batch signing of PDFs.
+    /// </summary>
+    public enum BIZ_TYPE
+    {
+        PIC,
+        PIC_PDF
     }
 
     public static class PageHelper

@@ -380,16 +380,12 @@ namespace NorvoBex.szcaService
 			InvokeAsync("rsaDeviceVerifyFileP1", new object[3] { arg0, arg1, arg2 }, deviceVerifyFileP1Callback, userState);
 		}
 
-		/// <summary>
-		/// Completion raises the event field Xdk1UUNS4o, not a field named after this operation.
-		/// Subscribers must attach to the event backed by that field.
-		/// </summary>
 		private void OnDeviceVerifyFileP1Completed(object arg)
 		{
-			if (this.Xdk1UUNS4o != null)
+			if (this.rsaDeviceVerifyFileP1Handler != null)
 			{
 				InvokeCompletedEventArgs invokeCompletedEventArgs = (InvokeCompletedEventArgs)arg;
-				this.Xdk1UUNS4o(this, new rsaDeviceVerifyFileP1CompletedEventArgs(invokeCompletedEventArgs.Results, invokeCompletedEventArgs.Error, invokeCompletedEventArgs.Cancelled, invokeCompletedEventArgs.UserState));
+				this.rsaDeviceVerifyFileP1Handler(this, new rsaDeviceVerifyFileP1CompletedEventArgs(invokeCompletedEventArgs.Results, invokeCompletedEventArgs.Error, invokeCompletedEventArgs.Cancelled, invokeCompletedEventArgs.UserState));
 			}
 		}
 

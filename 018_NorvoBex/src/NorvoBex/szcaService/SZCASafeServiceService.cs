@@ -197,77 +197,43 @@ public partial class SZCASafeServiceService : System.Web.Services.Protocols.Soap
     
     private rsaDeviceVerifyFilep7CompletedEventHandler VerifyFilep7Completed;
     
-    private rsaDeviceEnvelopCompletedEventHandler DeviceEnvelopCompleted;
     
-    private szcaWSValidateTSADateStringCompletedEventHandler ValidateTSADateStringCompleted;
     
-    private szcaWSCertValidateCompletedEventHandler CertValidateCompleted;
     
-    private szcaGetServerCertInfoCompletedEventHandler GetServerCertInfoCompleted;
     
-    private szcaGetRootCertInfoForSM2CompletedEventHandler GetRootCertInfoForSM2Completed;
     
-    private szcaCheckAppLoginCompletedEventHandler CheckAppLoginCompleted;
     
-    private szcaWSCertValidateSM2CompletedEventHandler CertValidateSM2Completed;
     
-    private szcaGetCertInforeturnCompletedEventHandler GetCertInforeturnCompleted;
     
     private szcaWSSignatureValidatePkcs7StringCompletedEventHandler signatureValidatePkcs7StringHandler;
     
-    private szcaWSCertificateValidateForCRLCompletedEventHandler CertificateValidateForCRLCompleted;
     
-    private szcaGetEXCertInfoForSM2CompletedEventHandler getEXCertInfoForSM2Completed;
     
-    private rsaDeviceUnenvelopCompletedEventHandler rsaDeviceUnenvelopCompleted;
     
-    private szcaGetServerCertInfoForSM2CompletedEventHandler getServerCertInfoForSM2Completed;
     
-    private szcaWSSymCodeStringForSM2CompletedEventHandler symCodeStringForSM2Completed;
     
-    private szcaWSSignatureValidateSM2CompletedEventHandler signatureValidateSM2Completed;
     
-    private szcaGetCertInforeturnForSM2CompletedEventHandler getCertInforeturnForSM2Completed;
     
-    private szcaWSSymDecodeStringForSM2CompletedEventHandler symDecodeStringForSM2Completed;
     
-    private szcaGetEXCertInfoSM2CompletedEventHandler getEXCertInfoSM2Completed;
     
-    private szcaWSCertificateValidateStringForSM2CompletedEventHandler certificateValidateStringForSM2Completed;
     
-    private rsaDeviceVerifyP1CompletedEventHandler deviceVerifyP1Completed;
     
     private rsaDeviceVerifyFileP1CompletedEventHandler deviceVerifyFileP1Handler;
     
-    private szcaWSgetTSADateStringCompletedEventHandler getTSADateStringCompleted;
     
-    private genSignerInfoCompletedEventHandler genSignerInfoCompleted2;
     
-    private szcaUnEnvelopForSM2CompletedEventHandler unEnvelopForSM2Handler;
     
-    private szcaWSSignatureValidateStringCompletedEventHandler signatureValidateStringHandler;
     
-    private szcaWSDecryptStringForSM2CompletedEventHandler decryptStringForSM2Handler;
     
-    private szcaWSSignatureSM2CompletedEventHandler signatureSM2Handler;
     
-    private rsaDeviceVerifyP7CompletedEventHandler rsaDeviceVerifyP7Handler;
     
-    private szcaWSEnCryptStringForSM2CompletedEventHandler enCryptStringForSM2Handler;
     
-    private getExtValFromP7sCompletedEventHandler extValFromP7sHandler;
     
-    private certValidateFromBase64CompletedEventHandler certValidateFromBase64Handler;
     
-    private szcaWSGetPKCS7SignatureStringCompletedEventHandler getPkcs7SignatureStringHandler;
     
-    private szcaWSGetPKCS7SignatureFileForSM2CompletedEventHandler getPkcs7SignatureFileForSM2Handler;
     
-    private szcaWSSignatureValidatePkcs7StringForSM2CompletedEventHandler signatureValidatePkcs7StringForSM2Handler;
     
-    private szcaWSSignatureFileForSM2CompletedEventHandler signatureFileForSM2Handler;
     
-    private szcaGetCertInfoSM2CompletedEventHandler certInfoSM2Handler;
     
     private szcaWSSymCodeStringCompletedEventHandler symCodeStringHandler;
     

@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Alvorio.ZTB.WebControls;
-using AlvorioZTBWebControls;
+using Alvorio.ZTB.WebControls;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Text;

@@ -1,8 +1,8 @@
-// Stand-in for the vendor's PDF e-seal SDK EpSignature.dll (EpSignatureApi), which is not served
-// here. Only the members that 019 calls, written from its calls. The inspections do real work on the
-// file: the seals are the PDF's signature fields (read with iTextSharp.LGPLv2.Core) and keywords are
-// found in the page text (PdfPig). The signing calls need the vendor's seal engine and throw, as the
-// SDK does when it is not installed; the viewer page's resources are not here either (null).
+// The maker's e-seal library EpSignature (EpSignatureApi), which no part holds: only the members that
+// 019 and 018 call, written from their calls. The inspections do real work on the file: the seals are
+// the PDF's signature fields (read with iTextSharp.LGPLv2.Core) and keywords are found in the page
+// text (PdfPig). The signing calls and the seal merge need the seal engine, whose format is not in
+// the parts, and throw; the viewer page's resources are not here either (null).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,6 +31,11 @@ namespace EpSignature.epsignature.api
             m_ServerUrl = serverUrl;
             m_AppKey = appKey;
             m_Out = outImpl;
+        }
+
+        public static byte[] WXMerge(byte[] pdf, List<string> signatures)
+        {
+            throw new NotSupportedException("EpSignature's seal merge (WXMerge) is not in the parts.");
         }
 
         public static void setPlatFormConfig(string appKey, string appSecret)

@@ -1,5 +1,5 @@
-// Stand-in for the vendor's PDF e-seal SDK EpSignature.dll (beans), which is not served here.
-// Only the members that 019 calls, written from its calls.
+// The maker's e-seal library EpSignature (beans), which no part holds: only the members that 019
+// calls, written from its calls.
 using System;
 using System.IO;
 

@@ -1,6 +1,6 @@
 using NorvoBex;
 using NorvoBex.TBFile;
-using Alvorio.ZTB.WebControls.EpDocShowCtl;
+using static Alvorio.ZTB.WebControls.EpDocShowCtl;
 using iWebNet.Forms;
 
 using log4net;
@@ -74,7 +74,7 @@ namespace iWebNet
                 listeren.Prefixes.Add(string.Format(listenUrl + ":{0}/", port));
 
                 //X509Certificate Install
-                TLSUtil.X509CertificateInstall(listenUrl.Replace("https://", "").Split('/')[1].ToString(), port.ToString());
+                TLSUtil.X509CertificateInstall(listenUrl.Replace("https://", "").Split('/')[0].ToString(), port.ToString());
                 //启动Https服务
                 listeren.Start();
                 EpCALogger.Info("HTTP服务器初始化成功!");

@@ -1,5 +1,5 @@
 using NorvoBex;
-using Alvorio.ZTB.WebControls.EpDocShowCtl;
+using static Alvorio.ZTB.WebControls.EpDocShowCtl;
 using log4net;
 using System.Collections.Generic;
 

@@ -32,6 +32,8 @@ namespace iWebNet.Forms
 
 
         internal Dictionary<string, string> PrintFiles;
+        // 020's HttpServer hands over the page's cookie; this older copy downloads without it.
+        internal string userCookie;
         private int index_PDF = 0;
         
         internal string isUseDefaultPrintsetting;

@@ -107,6 +107,14 @@ namespace NorvoBex.TBFile
         /// 厂家代码
         /// </summary>
         public string devcompany;
+        /// <summary>
+        /// 组织机构代码
+        /// </summary>
+        public string OrganizationCode;
+        /// <summary>
+        /// 印章唯一编号
+        /// </summary>
+        public string GetSealInfo;
     }
 
     public class MacObject

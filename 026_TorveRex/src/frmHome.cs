@@ -6,7 +6,7 @@ using TorveRex._config;
 using TorveRex.Bizlogic;
 using TorveRex.Bizlogic.@global;
 using TorveRex.Bizlogic.Common;
-using TorveRex.Bizlogic.Golobal;
+using static TorveRex.Bizlogic.Golobal;
 using TorveRex.Bizlogic.Profile;
 using TorveRex.Properties;
 using LorroLin;
@@ -1299,7 +1299,7 @@ namespace TorveRex
 
         void TBContext_workspaceSwitched(object sender, TBContext.PageType showPage)
         {
-            if (showPage == TorveRex.Bizlogic.@global.TBContext.PageType.WORK_SPACE)
+            if (showPage == TorveRex.Bizlogic.TBContext.PageType.WORK_SPACE)
             {
                 ShowWorkSpace();
             }

@@ -8,7 +8,7 @@ using TorveRex.Bizlogic.@global;
 using TorveRex.Bizlogic.Common;
 using TorveRex.Bizlogic.Entities;
 using TorveRex.Bizlogic.EntityPro;
-using TorveRex.Bizlogic.Golobal;
+using static TorveRex.Bizlogic.Golobal;
 using TorveRex.Bizlogic.Helper;
 using TorveRex.Bizlogic.Profile;
 using TorveRex.Bizlogic.Properties;

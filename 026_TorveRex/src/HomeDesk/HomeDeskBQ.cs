@@ -101,7 +101,7 @@ namespace TorveRex.HomeDesk
         }
 
         frmHomeTab _parentForm;
-        TorveRex.Bizlogic.@global.TBContext _TBContext;
+        TorveRex.Bizlogic.TBContext _TBContext;
         EpModule _selectModuleInfo;
         
         public frmHomeTab ParentForm
@@ -116,7 +116,7 @@ namespace TorveRex.HomeDesk
             }
         }
 
-        public TorveRex.Bizlogic.@global.TBContext TBContext
+        public TorveRex.Bizlogic.TBContext TBContext
         {
             get { return _TBContext; }
             set { _TBContext = value; }

@@ -18,7 +18,7 @@ using TorveRex.Pro.QuickMenu;
 using ZaldaLio.Common.BaseForm;
 using ZaldaLio.Common.Entity;
 using ZaldaLio.Common.Enum;
-using TorveRex.Bizlogic.Golobal;
+using static TorveRex.Bizlogic.Golobal;
 using TorveRex.Bizlogic.Helper;
 using DSkin.Controls;
 using TorveRex.Bizlogic.EntityPro;

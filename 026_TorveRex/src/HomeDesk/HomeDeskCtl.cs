@@ -52,9 +52,9 @@ namespace TorveRex.HomeDesk
             get { return dj; }
             set { dj = value; }
         }
-        private TorveRex.Bizlogic.@global.TBContext dk;
+        private TorveRex.Bizlogic.TBContext dk;
 
-        public TorveRex.Bizlogic.@global.TBContext tBContext
+        public TorveRex.Bizlogic.TBContext tBContext
         {
             get { return dk; }
             set { dk = value; }

@@ -2,7 +2,7 @@ using DSkin.Controls;
 using AlvorioCtlDSkin.Entities;
 using TorveRex.Bizlogic;
 using TorveRex.Bizlogic.@global;
-using TorveRex.Bizlogic.Golobal;
+using static TorveRex.Bizlogic.Golobal;
 using TorveRex.Bizlogic.Profile;
 using TorveRex.Pro.Component;
 using TorveRex.Properties;

@@ -2,7 +2,7 @@ using DSkin.Controls;
 using AlvorioCtlDSkin.ContrlDemo;
 using AlvorioCtlDSkin.Entities;
 using TorveRex.Bizlogic;
-using TorveRex.Bizlogic.Golobal;
+using static TorveRex.Bizlogic.Golobal;
 using TorveRex.Bizlogic.Profile;
 using TorveRex.Bizlogic.@global;
 using TorveRex.Pro.Component;

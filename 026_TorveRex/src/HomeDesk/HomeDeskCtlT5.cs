@@ -30,7 +30,7 @@ namespace TorveRex.HomeDesk
 
 		private frmHomePro _parentForm;
 
-		private TorveRex.Bizlogic.@global.TBContext _tBContext;
+		private TorveRex.Bizlogic.TBContext _tBContext;
 
 		private DSkinPictureBox picDesk;
 

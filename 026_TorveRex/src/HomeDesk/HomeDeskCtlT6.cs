@@ -15,7 +15,7 @@ namespace TorveRex.HomeDesk
     public class HomeDeskCtlT6 : DSkinUserControl
     {
         public frmHomePro parentForm { get; set; }
-        public TorveRex.Bizlogic.@global.TBContext tBContext { get; set; }
+        public TorveRex.Bizlogic.TBContext tBContext { get; set; }
 
         private DSkinPanel pnlBottom;
         private DSkinPanel pnlLbt;

@@ -35,6 +35,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using ElnoLia;
+using Ini = TorveRex.Bizlogic.Ini;
 
 namespace TorveRex
 {

@@ -40,5 +40,8 @@ namespace TorveRex
         public string zy { get; set; }
         public bool IfReadSuccess { get; set; }
         public string ErrorMsg { get; set; }
+        /// <summary>The validity period stored in the dongle.</summary>
+        public string startDate { get; set; }
+        public string endDate { get; set; }
     }
 }

@@ -8,13 +8,14 @@ namespace LorroLin
     /// Progress window of a task in several steps (written for the build: 026's frmHome shows it for
     /// ProcessEventArgs.SowType.MultiSetpBar, the first commit holds no copy). It shows the title and
     /// lists the steps: each Process() marks the current Message as done. frmHomeBase is the home
-    /// window it belongs to (which a mask layer covers meanwhile); the window stands over it.
+    /// window it belongs to, plain or advanced (any EpHomeBase), which a mask layer covers meanwhile;
+    /// the window stands over it.
     /// </summary>
     public class frmProcessStep : Form
     {
         private readonly Label lblTitle;
         private readonly ListBox lstSteps;
-        private frmHomeBase homeBase;
+        private EpHomeBase homeBase;
 
         public frmProcessStep()
         {
@@ -40,7 +41,7 @@ namespace LorroLin
         /// <summary>The step under way.</summary>
         public string Message { get; set; }
 
-        public frmHomeBase frmHomeBase
+        public EpHomeBase frmHomeBase
         {
             get { return homeBase; }
             set

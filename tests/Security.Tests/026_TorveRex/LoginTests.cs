@@ -8,6 +8,12 @@ namespace Security.Tests.TorveRexPart
     /// <summary>The Pro edition's login steps (ProLoginHelper / Service_LoginPro) against the stand-in login server.</summary>
     public class LoginTests
     {
+        public LoginTests()
+        {
+            // LoginProUrl comes from the test App.config, which an earlier SOAP test may have swapped out.
+            Security.Tests.ZaldaLioCommon.TestSupport.UseClientConfiguration();
+        }
+
         [Fact]
         public void GetUserDetail_reads_the_user_the_server_knows_without_signing_in()
         {

@@ -99,13 +99,19 @@ namespace DSkin.Controls
     {
         public string Text { get; set; }
         public object Value { get; set; }
-        /// <summary>A control shown in the cell instead of the text, if any.</summary>
-        public Control CellControl { get; set; }
+        /// <summary>The element that shows the cell (its tooltip and colour).</summary>
+        public DuiBaseControl CellControl { get; set; } = new DuiLabel();
+    }
+
+    /// <summary>A row's cells; InnerList gives the list itself, as DSkin's collection does.</summary>
+    public class DSkinGridListCellCollection : List<DSkinGridListCell>
+    {
+        public List<DSkinGridListCell> InnerList => this;
     }
 
     public class DSkinGridListRow
     {
-        public List<DSkinGridListCell> Cells { get; } = new List<DSkinGridListCell>();
+        public DSkinGridListCellCollection Cells { get; } = new DSkinGridListCellCollection();
         public object Tag { get; set; }
         public object DataBoundItem { get; set; }
     }

@@ -1,7 +1,6 @@
 using DSkin.Controls;
 using DSkin.Forms;
 using Alvorio.CommonUI.Forms;
-using Alvorio.KF11b.Bizlogic;
 using Alvorio.QB.QingBiaoBizlogic;
 using Alvorio.QB.QingBiaoCommon;
 using Alvorio.QB.QingBiaoModel;

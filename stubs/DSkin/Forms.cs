@@ -11,7 +11,7 @@ namespace DSkin.Forms
     {
         public DSkinForm()
         {
-            SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor, true);
         }
 
         public bool AutoOffset { get; set; }

@@ -31,5 +31,28 @@ namespace Alvorio.QB.Properties
         {
             get { return ResourceManager.GetString("DQCheckSearchItem", Culture); }
         }
+            /// <summary>检查项不通过的图标（空白占位图）。</summary>
+        internal static global::System.Drawing.Bitmap error
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("error", Culture); }
+        }
+
+        /// <summary>检测完毕、全项正常的图标（空白占位图）。</summary>
+        internal static global::System.Drawing.Bitmap finish
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("finish", Culture); }
+        }
+
+        /// <summary>检查项正常的图标（空白占位图）。</summary>
+        internal static global::System.Drawing.Bitmap normal
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("normal", Culture); }
+        }
+
+        /// <summary>检测完毕、发现问题的图标（空白占位图）。</summary>
+        internal static global::System.Drawing.Bitmap warning
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("warning", Culture); }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using DSkin.Forms;
-using Alvorio.QB.QingBiao;
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,4 @@
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.QB.QingBiaoCommon;
 using Alvorio.QB.QingBiaoModel;
 using RalreMex.AnBiaoOptimization.Properties;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Alvorio.KF11b.Bizlogic.Util;
 using Alvorio.QB.QingBiaoCommon;
 
 namespace RalreMex.AnBiaoOptimization.Bizlogic

@@ -1,7 +1,7 @@
 using DSkin.DirectUI;
 using Alvorio.CommonUI.Forms;
 using Alvorio.KF5QB;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.QingBiaoModel;
 using RalreMex.AnBiaoOptimization.Bizlogic;
 using RalreMex.AnBiaoOptimization.FormSetDefault;

@@ -2,7 +2,7 @@ namespace Alvorio.QB.ZLGLSenDog5
 {
     using DSkin.Forms;
     using Alvorio.CommonUI.Forms;
-    using Alvorio.KF11b.Bizlogic.Util;
+    using Alvorio.ZTBIntelligentEvaluation.Common;
     using Alvorio.QB.QingBiaoCommon;
     using Alvorio.QB.QingBiaoModel;
     using Alvorio.QB.QingBiaoService;

@@ -7,7 +7,7 @@ using Alvorio.QB.QingBiaoModel;
 using System.IO;
 using Alvorio.CommonUI.Forms;
 using Alvorio.QB.ZLGLSenDog5;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 
 namespace RalreMex.Forms.Common
 {

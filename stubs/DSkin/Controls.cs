@@ -664,7 +664,8 @@ namespace DSkin.Controls
         public string Name { get; set; }
         /// <summary>The parent node, or the DSkinTreeView for a top-level node.</summary>
         public object ParentNode { get; internal set; }
-        internal DSkinTreeView TreeView { get; set; }
+        /// <summary>The tree the node is placed in.</summary>
+        public DSkinTreeView TreeView { get; internal set; }
         /// <summary>The row element; its Controls[0] is the template instance.</summary>
         public DuiBaseControl Item { get; internal set; }
         public bool IsOpen => open;
@@ -699,6 +700,8 @@ namespace DSkin.Controls
         public DSkinTreeViewNodeTemplate() { }
         public DSkinTreeViewNodeTemplate(IContainer container) { container?.Add(this); }
         public DSkinTreeViewNode Node { get; set; }
+        /// <summary>Whether the template offsets its children by its own position (kept, not used for layout).</summary>
+        public bool AutoOffset { get; set; }
         /// <summary>Raised when the template is bound to its node and placed in the tree.</summary>
         public event EventHandler Load;
         internal void RaiseLoad() => Load?.Invoke(this, EventArgs.Empty);

@@ -313,3 +313,14 @@ namespace DSkin.DirectUI
 namespace DSkin.DirectUI.Controls
 {
 }
+
+namespace DSkin.DirectUI.Controls
+{
+    /// <summary>
+    /// DSkin's DirectUI control namespace: 015's tree templates import it but call nothing of it, so
+    /// this empty type only lets the namespace exist.
+    /// </summary>
+    internal static class ControlsNamespace
+    {
+    }
+}

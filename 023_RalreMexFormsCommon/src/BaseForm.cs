@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DSkin.Forms;
 using Alvorio.CommonUI.Forms;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.QingBiaoHelper;
 using Alvorio.QB.QingBiaoModel;
 using Alvorio.QB.ZLGLCommon;

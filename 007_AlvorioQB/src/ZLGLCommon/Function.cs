@@ -15,7 +15,7 @@ using System.CodeDom.Compiler;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using System.Web;
 using Alvorio.KF11b.ZTB.Common;
 using Alvorio.KF11b.ZTB.QingBiao.Temp.Common;

@@ -1,5 +1,5 @@
 using Alvorio.CommonUI.Forms;
-using Alvorio.QB.QingBiaoCommon.MyEnum;
+using static Alvorio.QB.QingBiaoCommon.MyEnum;
 using Alvorio.QB.QingBiaoHelper;
 using Alvorio.QB.QingBiaoModel;
 using DSkin.Controls;

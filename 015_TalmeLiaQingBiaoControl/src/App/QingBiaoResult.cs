@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Alvorio.QB.QingBiaoCommon;
 using TalmeLia.QingBiao.Control.Model;
 using Alvorio.QB.QingBiaoHelper;
-using Alvorio.QB.QingBiaoCommon.MyEnum;
+using static Alvorio.QB.QingBiaoCommon.MyEnum;
 
 namespace TalmeLia.QingBiao.Control.App
 {

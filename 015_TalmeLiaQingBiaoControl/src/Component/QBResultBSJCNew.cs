@@ -7,7 +7,7 @@ using DSkin.Controls;
 using DSkin.DirectUI;
 using TalmeLia.QingBiao.Control.Template;
 using Alvorio.CommonUI.Forms;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.QingBiaoBizlogic;
 using Alvorio.QB.QingBiaoCommon;
 using Alvorio.QB.QingBiaoHelper;

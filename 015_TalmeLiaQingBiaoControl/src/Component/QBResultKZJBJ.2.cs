@@ -8,7 +8,7 @@ using Alvorio.CommonUI.Forms;
 using Alvorio.KF11b.Bizlogic;
 using Alvorio.QB.LogicTwo;
 using Alvorio.QB.QingBiaoCommon;
-using Alvorio.QB.QingBiaoCommon.MyEnum;
+using static Alvorio.QB.QingBiaoCommon.MyEnum;
 using Alvorio.QB.QingBiaoHelper;
 using Alvorio.QB.QingBiaoModel;
 using Alvorio.ZTBIntelligentEvaluation.Entity;

@@ -1,6 +1,6 @@
 using DSkin;
 using DSkin.Controls;
-using Alvorio.KF11b.Bizlogic.Util;
+using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.QingBiaoHelper;
 using Alvorio.QB.QingBiaoModel;
 using System;

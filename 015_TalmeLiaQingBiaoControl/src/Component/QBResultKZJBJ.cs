@@ -1,7 +1,7 @@
 using DSkin.Controls;
 using DSkin.DirectUI;
 using DSkin.Forms;
-using Alvorio.QB.QingBiaoCommon.MyEnum;
+using static Alvorio.QB.QingBiaoCommon.MyEnum;
 using Alvorio.QB.QingBiaoHelper;
 using Alvorio.QB.QingBiaoLog;
 using Alvorio.QB.QingBiaoModel;

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using HebcaSvsClient;
 using System.IO;
 using CaContracts;
 using LogLevel = NorvoBex.CABase.LogLevel;

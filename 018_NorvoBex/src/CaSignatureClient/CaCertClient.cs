@@ -14,7 +14,6 @@ using Epointsoft.Utils;
 using NorvoBex;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using HebcaSvsClient;
 using Interop.UCAPICOMLib;
 using Org.BouncyCastle.Math;
 using wsclient;

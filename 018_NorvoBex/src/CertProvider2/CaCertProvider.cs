@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using NorvoBex;
-using AlvorioInterop;
 using System.Reflection;
-using HebcaSvsClient;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Net;

@@ -1,6 +1,5 @@
 using CaCore;
 using NorvoBex;
-using HebcaSvsClient;
 using JHKeyLib;
 using Microsoft.Win32;
 using System;

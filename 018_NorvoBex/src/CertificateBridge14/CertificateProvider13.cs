@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Web;
 using System.Configuration;
-using HebcaSvsClient;
-using AlvorioInterop;
 using NorvoBex;
 
 namespace CertificateBridge14

@@ -1,5 +1,4 @@
 using NorvoBex;
-using HebcaSvsClient;
 using CaContracts;
 using System;
 using System.Collections.Generic;

@@ -7,8 +7,6 @@ using System.IO;
 using System.Xml;
 using CaContracts;
 using NorvoBex;
-using AlvorioInterop;
-using HebcaSvsClient;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;

@@ -1,7 +1,6 @@
 namespace CertificateBridge8
 {
     using CaContracts;
-    using HebcaSvsClient;
     using Microsoft.Win32;
     using AXHWPOSTILLib;
     using NetONEX;

@@ -1,4 +1,3 @@
-using AlvorioInterop;
 using System;
 using System.Text;
 using System.Runtime.CompilerServices;

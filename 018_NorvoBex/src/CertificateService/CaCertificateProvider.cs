@@ -15,7 +15,6 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Management;
-using AlvorioInterop;
 using CertificateCore;
 using PinDialogs;
 

@@ -12,7 +12,6 @@ using Alvorio.Interop.HEBCAActive;
 using NorvoBex;
 using static NorvoBex.CABase;
 using CaCore;
-using HebcaSvsClient;
 using log4net;
 using NSx6KFy2DSOAFh1rd4d;
 

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Configuration;
 using CertificateLib;
 using System.Windows.Forms;
-using HebcaSvsClient;
 using System.Data;
 
 namespace SccaVerification

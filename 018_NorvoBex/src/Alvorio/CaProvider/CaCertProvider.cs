@@ -9,14 +9,12 @@ using System.Configuration;
 using AxIWEBOALib;
 using HSICCERTXLib;
 using CertificateLib;
-using HebcaSvsClient;
 using System.Management;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using System.Web.Services;
 using EpSignature;
-using AlvorioInterop;
 
 
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using NorvoBex;
 using App.CaClient;
 using Bootstrap;
-using HebcaSvsClient;
 using iNvewnXFGvsSecja0k4;
 
 namespace App.CaClient

@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using AlvorioInterop;
 using System.ComponentModel;
 using EpCertToolLib;
 

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Reflection;
 using Microsoft.Win32;
-using AlvorioInterop;
 using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.CYSARO

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Management;
 using System.Web;
-using HebcaSvsClient;
 
 
 namespace NorvoBex.HBCA

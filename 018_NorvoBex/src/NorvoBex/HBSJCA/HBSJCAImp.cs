@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
-using HebcaSvsClient;
 using System.Reflection;
 using NorvoBex.TBFile;
 using System.Windows.Forms;

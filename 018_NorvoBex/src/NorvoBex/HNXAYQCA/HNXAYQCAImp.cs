@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using Alvorio.Ebpu.Client.CA;
 using System.Configuration;
-using HebcaSvsClient;
 using NorvoBex.BRAREREN;
 using System.Reflection;
 using System.Text;

@@ -23,7 +23,6 @@ using EpCaDotNetManage;
 using ThoughtWorks.QRCode.Codec;
 using System.Drawing;
 using System.Windows.Forms;
-using HebcaSvsClient;
 using Alvorio.Ebpu.Api.CA;
 using Alvorio.Ebpu.Api.CAModel;
 using System.Drawing.Imaging;

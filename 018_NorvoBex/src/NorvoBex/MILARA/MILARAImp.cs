@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;   
 using System.Web;
 using System.Runtime.InteropServices;
-using AlvorioInterop;
 using static NorvoBex.CABase;
 
 namespace NorvoBex.MILARA

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Web;
 using NetcaPkiLib;
 using NewNETCA;
-using HebcaSvsClient;
 
 namespace NorvoBex.NewNETCA
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using CertificateLib;
-using HebcaSvsClient;
 using AxOCXTOCHENLib;
 using AlvorioServiceSecurity;
 using Microsoft.Win32;

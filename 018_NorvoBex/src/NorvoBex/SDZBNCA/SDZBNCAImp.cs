@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ESBASE.Utilities;
 using ESBASE.Security.CA;
 using ESFramework.Utilities;
-using HebcaSvsClient;
 using Microsoft.Win32;
 using ESFramework.Business;
 using ESCAClient.CAInterface; //define the interface of unified CA access interface

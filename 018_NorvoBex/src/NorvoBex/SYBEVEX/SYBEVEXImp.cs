@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using static NorvoBex.CABase;
-using AlvorioInterop;
 using NorvoBex.LANRIRIO;
 
 namespace NorvoBex.SYBEVEX

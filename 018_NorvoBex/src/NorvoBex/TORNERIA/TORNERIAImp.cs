@@ -34,7 +34,6 @@ using ThoughtWorks;
 using System.Web;
 using Interop.UCAPICOMLib;
 using System.Security.Cryptography;
-using AlvorioInterop;
 using System.Web.Services.Protocols;
 
 namespace NorvoBex.TORNERIA

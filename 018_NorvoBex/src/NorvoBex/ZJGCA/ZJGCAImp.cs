@@ -8,7 +8,6 @@ using System.Windows.Forms;
 
 using NorvoBex.CFCA;
 using NorvoBex;
-using AlvorioInterop;
 
 namespace NorvoBex.ZJGCA
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using AlvorioInterop;
 
 
 namespace NorvoBex.Entity.CA_JT

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace AxHWPOSTILLib
 {
-    public class AxHWPostil : Control
+    public class AxHWPostil : Control, System.ComponentModel.ISupportInitialize
     {
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 
@@ -23,5 +23,8 @@ namespace AxHWPOSTILLib
         public int Login(string userName, int loginType, int flag, string password, string reserved) { throw NotRegistered(); }
         public int MergeFile(int position, string fileName) { throw NotRegistered(); }
         public int SaveTo(string fileName, string fileType, int flag) { throw NotRegistered(); }
+        public string GetValue(string name) { throw NotRegistered(); }
+        public void BeginInit() { throw NotRegistered(); }
+        public void EndInit() { throw NotRegistered(); }
     }
 }

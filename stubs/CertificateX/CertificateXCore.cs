@@ -35,12 +35,18 @@ namespace CertificateXStandIn
         }
 
         public string UserPIN { get; set; }
+        /// <summary>1: the SDK shows no dialogs of its own.</summary>
+        public int Quiet { get; set; }
+        /// <summary>The certificate's public-key algorithm ("RSA" for the software key).</summary>
+        public string Algorithm { get { return Cert.PublicKey.Oid.FriendlyName; } }
         public int LastError { get; set; }
 
         public string Content { get { return Convert.ToBase64String(Cert.RawData); } }
         public string Issuer { get { return Cert.Issuer; } }
         public string Subject { get { return Cert.Subject; } }
         public string SerialNumber { get { return Cert.SerialNumber; } }
+        /// <summary>The serial number in hexadecimal.</summary>
+        public string SerialNumberHex { get { return Cert.SerialNumber; } }
         public string FriendlyName { get { return Cert.GetNameInfo(X509NameType.SimpleName, false); } }
         public string NotAfterSystemTime { get { return Cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss"); } }
 

@@ -9,12 +9,15 @@ namespace EpCertToolLib
 {
     public interface ICertificateX
     {
+        int Quiet { get; set; }
+        string Algorithm { get; }
         string UserPIN { get; set; }
         int LastError { get; set; }
         string Content { get; }
         string Issuer { get; }
         string Subject { get; }
         string SerialNumber { get; }
+        string SerialNumberHex { get; }
         string FriendlyName { get; }
         string NotAfterSystemTime { get; }
         string CertSubjectKeyID { get; }

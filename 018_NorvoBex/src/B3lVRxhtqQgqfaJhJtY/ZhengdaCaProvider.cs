@@ -6,7 +6,7 @@ using Alvorio.Ebpu.Api;
 using log4net;
 using NorvoBex;
 using System.Reflection;
-using EpSignature.BouncyCastle.src.crypto.digests;
+using Org.BouncyCastle.Crypto.Digests;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 

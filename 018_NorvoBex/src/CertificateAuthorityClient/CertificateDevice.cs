@@ -15,7 +15,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ContentSplash;
 using ContentEvents;
-using EpSignature.BouncyCastle.src.crypto.digests;
+using Org.BouncyCastle.Crypto.Digests;
 
 namespace CertificateAuthorityClient {
   internal class CertificateDevice : NorvoBex.CommonCA {

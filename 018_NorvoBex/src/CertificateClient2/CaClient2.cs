@@ -389,7 +389,7 @@ namespace CertificateClient2
         private static string HashSM3(string strTmp)
         {
             byte[] input = System.Text.Encoding.Default.GetBytes(strTmp);
-            EpSignature.BouncyCastle.src.crypto.digests.SM3Digest s = new EpSignature.BouncyCastle.src.crypto.digests.SM3Digest();
+            Org.BouncyCastle.Crypto.Digests.SM3Digest s = new Org.BouncyCastle.Crypto.Digests.SM3Digest();
             s.BlockUpdate(input, 0, input.Length);
             byte[] b = new byte[s.GetDigestSize()];
             s.DoFinal(b, 0);

@@ -4,7 +4,7 @@ using AxZJGGZYPDFSignatureLib;
 using CaCoreLib;
 using EpCertToolLib;
 using NorvoBex;
-using EpSignature.BouncyCastle.src.crypto.digests;
+using Org.BouncyCastle.Crypto.Digests;
 using EpSignature.epsignature.utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using EpSignature;
-using EpSignature.BouncyCastle.src.crypto.digests;
+using Org.BouncyCastle.Crypto.Digests;
 using System.Windows.Forms;
 using System.Configuration;
 using NorvoBex;
@@ -534,7 +534,7 @@ namespace App.CaClient
             sm30.BlockUpdate(SourceByte, 0, SourceByte.Length);
             byte[] Output = new byte[sm30.GetDigestSize()];
             sm30.DoFinal(Output, 0);
-            return EpSignature.BouncyCastle.src.util.encoders.Hex.ToHexString(Output);
+            return Org.BouncyCastle.Utilities.Encoders.Hex.ToHexString(Output);
         }
 
         /// <summary>

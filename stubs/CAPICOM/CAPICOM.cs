@@ -151,7 +151,7 @@ namespace CAPICOM
             }
         }
 
-        public object Certificates { get { return new Certificates(certs); } }
+        public ICertificates2 Certificates { get { return new Certificates(certs); } }
     }
 
     public class Store : StoreClass

@@ -25,7 +25,7 @@ namespace CertificateLib
         string KeySerialNum { get; }
         string Alvorio_GetDevSN();
         string PKCS1String(object data);
-        int PKCS1Verify(object signature, object data);
+        dynamic PKCS1Verify(object signature, object data);
         string EnvSeal(object data);
         string EnvOpen(object envelopeBase64);
         string PublicEncrypt(object data);

@@ -94,8 +94,9 @@ namespace CertificateXStandIn
                 return Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(Convert.ToString(data)), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
         }
 
-        /// <summary>0 when signature (Base64) is this certificate's signature of the UTF-8 text, -1 otherwise.</summary>
-        public int PKCS1Verify(object signature, object data)
+        /// <summary>0 when signature (Base64) is this certificate's signature of the UTF-8 text, -1 otherwise
+        /// (dynamic: the SDK's VARIANT result, which the drivers read as a number or as text).</summary>
+        public dynamic PKCS1Verify(object signature, object data)
         {
             try
             {

@@ -13,7 +13,7 @@ namespace HSICCERTXLib
         int DEBUG { get; set; }
         object Alvorio_GetDevSN(int index);
         object Alvorio_GetDevCompany(int index);
-        object Alvorio_GetDevCertNum(int index);
+        dynamic Alvorio_GetDevCertNum(int index);
     }
 
     [ComImport]
@@ -42,7 +42,7 @@ namespace HSICCERTXLib
         }
 
         /// <summary>How many certificates the key in slot index holds (the software key holds one).</summary>
-        public object Alvorio_GetDevCertNum(int index)
+        public dynamic Alvorio_GetDevCertNum(int index)
         {
             return index == 0 && SoftwareKey.Current != null ? 1 : 0;
         }

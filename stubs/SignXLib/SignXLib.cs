@@ -134,11 +134,11 @@ namespace SignXLib
         }
 
         /// <summary>Seals data (UTF-8) in a PKCS#7 envelope to certificate (Base64 or PEM).</summary>
-        public string EncryptMessage(string data, string certificate, int flag, SYM_ALGOR algorithm, ENCODING encoding, int flag2)
+        public string EncryptMessage(string data, object certificate, uint flag, SYM_ALGOR algorithm, ENCODING encoding, int flag2)
         {
             if (algorithm != SYM_ALGOR.ALG_3DES)
                 throw new COMException("SignX: the cipher " + algorithm + " is not available", unchecked((int)0x80090008));
-            X509Certificate2 cert = SignXCodec.ReadCertificate(certificate);
+            X509Certificate2 cert = SignXCodec.ReadCertificate(Convert.ToString(certificate));
             EnvelopedCms envelope = new EnvelopedCms(new ContentInfo(Encoding.UTF8.GetBytes(data)), new AlgorithmIdentifier(new Oid("1.2.840.113549.3.7")));
             envelope.Encrypt(new CmsRecipient(SubjectIdentifierType.IssuerAndSerialNumber, cert));
             byte[] sealedData = envelope.Encode();

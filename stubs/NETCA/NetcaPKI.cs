@@ -141,27 +141,32 @@ namespace NETCA
             }
         }
 
-        /// <summary>Whether signature (Base64, PKCS#1, SHA-1 or SHA-256) over text (UTF-8) is cert's (Base64).</summary>
-        public static bool verify(string cert, string text, string signature)
+        /// <summary>
+        /// Checks that signature (Base64, PKCS#1, SHA-1 or SHA-256) over text (UTF-8) is cert's (Base64);
+        /// throws when it is not (the callers let the exception tell that the check failed).
+        /// </summary>
+        public static void verify(string cert, string text, string signature)
         {
+            bool valid;
             try
             {
                 RSA rsa = Of(getX509Certificate(cert)).GetRSAPublicKey();
-                if (rsa == null)
-                    return false;
                 byte[] sig = Convert.FromBase64String(signature);
                 byte[] data = Encoding.UTF8.GetBytes(text);
-                return rsa.VerifyData(data, sig, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)
-                    || rsa.VerifyData(data, sig, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                valid = rsa != null
+                    && (rsa.VerifyData(data, sig, HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)
+                        || rsa.VerifyData(data, sig, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
             }
-            catch (FormatException)
+            catch (FormatException ex)
             {
-                return false;
+                throw Fail("the signature can't be read: " + ex.Message);
             }
-            catch (CryptographicException)
+            catch (CryptographicException ex)
             {
-                return false;
+                throw Fail("the signature can't be checked: " + ex.Message);
             }
+            if (!valid)
+                throw Fail("the signature does not verify");
         }
     }
 }

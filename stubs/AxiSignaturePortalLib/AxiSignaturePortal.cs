@@ -20,6 +20,12 @@ namespace AxiSignaturePortalLib
             throw new InvalidActiveXStateException("WebShowInternalMsg", ActiveXInvokeKind.MethodInvoke);
         }
 
+        /// <summary>Checks the key's PIN (1: right); without a control there is no key.</summary>
+        public virtual int CheckUserPin(int type, string pin, string provider)
+        {
+            throw new InvalidActiveXStateException("CheckUserPin", ActiveXInvokeKind.MethodInvoke);
+        }
+
         /// <summary>The serial number of the plugged key; without a control there is none.</summary>
         public virtual string WebGetKeySn()
         {

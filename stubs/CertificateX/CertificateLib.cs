@@ -9,12 +9,15 @@ namespace CertificateLib
 {
     public interface ICertificateX
     {
+        int Quiet { get; set; }
+        string Algorithm { get; }
         string UserPIN { get; set; }
         int LastError { get; set; }
         string Content { get; }
         string Issuer { get; }
         string Subject { get; }
         string SerialNumber { get; }
+        string SerialNumberHex { get; }
         string FriendlyName { get; }
         string NotAfterSystemTime { get; }
         string CertSubjectKeyID { get; }
@@ -22,7 +25,7 @@ namespace CertificateLib
         string KeySerialNum { get; }
         string Alvorio_GetDevSN();
         string PKCS1String(object data);
-        int PKCS1Verify(object signature, object data);
+        dynamic PKCS1Verify(object signature, object data);
         string EnvSeal(object data);
         string EnvOpen(object envelopeBase64);
         string PublicEncrypt(object data);

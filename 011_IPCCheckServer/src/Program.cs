@@ -6,7 +6,7 @@ using System.Management;
 
 using System.Reflection;
 using System.Windows.Forms;
-using static MessageObject.MessageDefine;
+using MessageObject;
 
 namespace IPCCheckServer
 {

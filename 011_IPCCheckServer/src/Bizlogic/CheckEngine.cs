@@ -77,7 +77,7 @@ namespace IPCCheckServer.Bizlogic
             ChkMsg retInfo;
             // Type names are case-sensitive, so this prefix must match the namespace of the check
             // classes.
-            string fullClassName = "IPCCheckServer.bizlogic." + className;
+            string fullClassName = "IPCCheckServer.CheckBizlogic." + className;
 
             try
             {
@@ -98,7 +98,7 @@ namespace IPCCheckServer.Bizlogic
         public ChkMsg AutoRepair(ILog logger, String className, object param=null)
         {
             ChkMsg retInfo = new ChkMsg();
-            string fullClassName = "IPCCheckServer.bizlogic." + className;
+            string fullClassName = "IPCCheckServer.CheckBizlogic." + className;
             
             try
             {
@@ -135,7 +135,7 @@ namespace IPCCheckServer.Bizlogic
                         ibllType = assemExtend.GetType(cName);
                     }
                 }
-                // The assembly and plugin lookups find nothing, so ibllType is null and
+                // When neither this assembly nor the plugin holds the class, ibllType is null and
                 // CreateInstance throws; callers catch that.
                 check = Activator.CreateInstance(ibllType) as CheckBase;
                 checkJobCache.Add(cName, check);

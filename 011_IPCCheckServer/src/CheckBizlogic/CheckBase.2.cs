@@ -29,5 +29,11 @@ namespace IPCCheckServer.CheckBizlogic
         public bool rtnResut;
         public string rtnMsg;
         public Dictionary<string, string> rtnExtends = null;
+
+        /// <summary>Keys of rtnExtends.</summary>
+        public static class ExtendKey
+        {
+            public const string RepaireMsg = "RepaireMsg";
+        }
     }
 }

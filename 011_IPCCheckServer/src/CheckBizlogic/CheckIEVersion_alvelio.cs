@@ -31,7 +31,7 @@ namespace IPCCheckServer.CheckBizlogic
                     // and user hives; either one alone suppresses it.
                     if (keymachine == null && keycurrent == null)
                     {
-                        return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { MessageObject.Helpers.ChkMsg.ExtendKey.RepaireMsg, "您的IE版本为" + verint } } };
+                        return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { ChkMsg.ExtendKey.RepaireMsg, "您的IE版本为" + verint } } };
                     }
                 }                
 

@@ -7,7 +7,7 @@ namespace IPCCheckServer.CheckBizlogic
     /// </summary>
     public class CheckMethodAttribute : Attribute
     {
-        public MessageObject.MessageDefine.CheckGroup GName;
+        public CheckGroup GName;
 
         public string Des_CN = "";
 

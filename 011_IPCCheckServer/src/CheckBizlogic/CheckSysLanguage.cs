@@ -9,11 +9,11 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "计算机系统语言检测", Xh = 28 )]
     public class CheckSysLanguage : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
             if (MessageObject.DetectionContext.Instance.SignatureCheckType != "3" && (MessageObject.DetectionContext.Instance.SignatureCheckType != "4" && MessageObject.DetectionContext.Instance.SignatureCheckType != "5"))
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             }
             try
             {
@@ -25,21 +25,21 @@ namespace IPCCheckServer.CheckBizlogic
 
                 if (registryKey.GetValue( "sLanguage" ).ToString() != "CHS")
                 {
-                    return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                    return new ChkMsg() { rtnResut = true };
                 }
                 if (registryKey.GetValue( "LocaleName" ).ToString() == "zh-CN")
                 {
-                    return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                    return new ChkMsg() { rtnResut = true };
                 }
                 registryKey.SetValue( "LocaleName", "zh-CN" );
-                return new MessageObject.Models.ChkMsg() { rtnResut = true, rtnExtends = new System.Collections.Generic.Dictionary<string, string>() { { "errorMsg", "检测到标识符被修改比较少见，已更正" } } };
+                return new ChkMsg() { rtnResut = true, rtnExtends = new System.Collections.Generic.Dictionary<string, string>() { { "errorMsg", "检测到标识符被修改比较少见，已更正" } } };
             }
             catch (Exception e)
             {
                
             }
 
-            return new MessageObject.Models.ChkMsg() { rtnResut = true };
+            return new ChkMsg() { rtnResut = true };
         }
     }
 }

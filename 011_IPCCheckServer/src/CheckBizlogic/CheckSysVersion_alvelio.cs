@@ -18,7 +18,7 @@ namespace IPCCheckServer.CheckBizlogic
                 // Major version 5 is the XP/2003 family; Vista and later report 6 or higher.
                 if (tempVersion == "" || tempVersion == "5")
                 {
-                    return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { MessageObject.Helpers.ChkMsg.ExtendKey.RepaireMsg, "您的操作系统为Window7以下系列系统！" } } };
+                    return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { ChkMsg.ExtendKey.RepaireMsg, "您的操作系统为Window7以下系列系统！" } } };
                 }
 
                 return new ChkMsg() { rtnResut = true };
@@ -27,7 +27,7 @@ namespace IPCCheckServer.CheckBizlogic
             {
                 // When the version cannot be read, the code assumes an old system and shows the
                 // same warning.
-                return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { MessageObject.Helpers.ChkMsg.ExtendKey.RepaireMsg, "您的操作系统为Window7以下系列系统！" } } };
+                return new ChkMsg() { rtnResut = true, rtnExtends = new Dictionary<string, string>() { { ChkMsg.ExtendKey.RepaireMsg, "您的操作系统为Window7以下系列系统！" } } };
             }
         }
     }

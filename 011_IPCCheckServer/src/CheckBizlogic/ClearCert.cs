@@ -8,16 +8,16 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.a建议修复项, Des_CN = "证书残留检测", Xh = 5 )]
     public class ClearCert : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
             if (MessageObject.Bizlogic.CheckCommon.GetIECertCount() == 0)
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             }
             bool certresult = true;
             if (MessageObject.DetectionContext.Instance.SpecialCerts == "1")
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             }
 
             if (MessageObject.DetectionContext.Instance.SpecialCerts == "0")
@@ -37,13 +37,13 @@ namespace IPCCheckServer.CheckBizlogic
                 AlvoRioCA.EpCAClose();
                 if (CertOut == "")
                 {
-                    return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                    return new ChkMsg() { rtnResut = true };
                 }
                 else
                 {
                     if (CertOut.Contains( "NJEP-CA" ))
                     {
-                        return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                        return new ChkMsg() { rtnResut = true };
                     }
                     else
                     {
@@ -54,18 +54,18 @@ namespace IPCCheckServer.CheckBizlogic
 
             if (!MessageObject.Bizlogic.CheckCommon.HasCertRest( certresult ))
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = false, rtnExtends = new System.Collections.Generic.Dictionary<string, string>() { { "errorMsg", "ie证书清除失败" } } };
+                return new ChkMsg() { rtnResut = false, rtnExtends = new System.Collections.Generic.Dictionary<string, string>() { { "errorMsg", "ie证书清除失败" } } };
             }
             else
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
 
 
         }
 
-        public override MessageObject.Models.ChkMsg Repair( object state )
+        public override ChkMsg Repair( object state )
         {
             MessageObject.Bizlogic.CheckCommon.ClearCert();
-            return new MessageObject.Models.ChkMsg() { rtnResut = true };
+            return new ChkMsg() { rtnResut = true };
         }
     }
 }

@@ -18,7 +18,7 @@ namespace IPCCheckServer.CheckBizlogic
         public static extern int SendMessage( int hWnd, int Msg, int wParam, int lParam );
         [DllImport( "gdi32" )]
         public static extern int AddFontResource( string lpFileName );
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
             try
             {
@@ -31,7 +31,7 @@ namespace IPCCheckServer.CheckBizlogic
                 }
                 if (hasFont.Contains( "仿宋" ) && hasFont.Contains( "Arial Unicode MS" ))
                 {
-                    return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                    return new ChkMsg() { rtnResut = true };
                 }
 
                 return Repair( new object[0] );
@@ -39,15 +39,15 @@ namespace IPCCheckServer.CheckBizlogic
             }
             catch (Exception e)
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = false };
+                return new ChkMsg() { rtnResut = false };
             }
         }
-        public override MessageObject.Models.ChkMsg Repair( object state )
+        public override ChkMsg Repair( object state )
         {
             InstallFont( "FANGSONG_GB2312.ttf", "仿宋" );
 
             InstallFont( "ARIALUNI.TTF", "Arial Unicode MS" );
-            return new MessageObject.Models.ChkMsg() { rtnResut = true };
+            return new ChkMsg() { rtnResut = true };
         }
 
         static void InstallFont( string FontFileName, string FontName )

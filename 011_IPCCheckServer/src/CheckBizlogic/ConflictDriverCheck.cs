@@ -11,7 +11,7 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "冲突驱动检测", Xh = 27, AreaFlag = "nomoralsys" )]
     public class ConflictDriverCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
             JArray objDriverNameArray = new JArray();
             try
@@ -51,17 +51,17 @@ namespace IPCCheckServer.CheckBizlogic
 
                 if (IsDirectoryExist)
                 {
-                    return new MessageObject.Models.ChkMsg() { rtnResut = false };
+                    return new ChkMsg() { rtnResut = false };
                 }
                 else
                 {
 
-                    return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                    return new ChkMsg() { rtnResut = true };
                 }
             }
             catch (Exception e)
             {
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             }
         }
 

@@ -1,4 +1,3 @@
-using Alvorio.COMCheck;
 using MessageObject;
 using System;
 using System.Collections.Generic;

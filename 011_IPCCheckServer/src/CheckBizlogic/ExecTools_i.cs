@@ -8,7 +8,7 @@ namespace IPCCheckServer.CheckBizlogic
 {
     public class ExecTools_i : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
             ThreadPool.QueueUserWorkItem( new WaitCallback( RepairToolReg ) );
 
@@ -76,7 +76,7 @@ namespace IPCCheckServer.CheckBizlogic
             }
         }
 
-        public override MessageObject.Models.ChkMsg Repair( object obj )
+        public override ChkMsg Repair( object obj )
         {
             return base.Repair( obj );
         }

@@ -7,7 +7,7 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "FIP验证的加解密算法检测", Xh = 19, AreaFlag = "nomoralsys" )]
     public class FIPSCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
             RegistryKey reg = Registry.LocalMachine.OpenSubKey( "SYSTEM\\CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy", true );
             if (reg == null)
@@ -17,17 +17,17 @@ namespace IPCCheckServer.CheckBizlogic
 
             string strVla = reg.GetValue( "Enabled", "" ).ToString();
             if (strVla == "1")
-                return new MessageObject.Models.ChkMsg() { rtnResut = false };
+                return new ChkMsg() { rtnResut = false };
             else
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
         }
 
-        public override MessageObject.Models.ChkMsg Repair( object state )
+        public override ChkMsg Repair( object state )
         {
             RegistryKey reg = Registry.LocalMachine.OpenSubKey( "SYSTEM\\CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy", true );
             (reg as RegistryKey).SetValue( "Enabled", 0 );
 
-            return new MessageObject.Models.ChkMsg() { rtnResut = true };
+            return new ChkMsg() { rtnResut = true };
         }
     }
 }

@@ -6,18 +6,18 @@ namespace IPCCheckServer.CheckBizlogic
     public class  OfficePatchsCheck: CheckBase
     {
 
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
-            bool rtnBool = IPCCheckServer.MessageObject.Helpers.SysHelper.IsOfficePatch();
-            return new MessageObject.Models.ChkMsg() { rtnResut = rtnBool };
+            bool rtnBool = Bizlogic.SysUtils.IsOfficePatch();
+            return new ChkMsg() { rtnResut = rtnBool };
         }
 
-        public override MessageObject.Models.ChkMsg Repair( object state )
+        public override ChkMsg Repair( object state )
         {
             if (Bizlogic.SysUtils.InstallProcess( CommonCmd.cmdSignCodes, "install.bat" ))
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             else
-                return new MessageObject.Models.ChkMsg() { rtnResut = false };
+                return new ChkMsg() { rtnResut = false };
         }
     }
 }

@@ -6,10 +6,10 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "解除注册表锁定", Xh = 1, AreaFlag = "nomoralsys" )]
     public class RegCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
             bool isLock = !MessageObject.Bizlogic.RegHelper.regIslocked();
-            return new MessageObject.Models.ChkMsg() { rtnResut = isLock };
+            return new ChkMsg() { rtnResut = isLock };
         }
     }
 }

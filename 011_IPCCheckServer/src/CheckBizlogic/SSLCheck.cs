@@ -6,7 +6,7 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "清除SSL缓存", Xh = 2, AreaFlag = "nomoralsys" )]
     public class SSLCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
             try
             {
@@ -18,9 +18,9 @@ namespace IPCCheckServer.CheckBizlogic
             }
 
             if (MessageObject.Bizlogic.SSLHelper.Instance.clearSslCatch())
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
             else
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+                return new ChkMsg() { rtnResut = true };
         }
     }
 }

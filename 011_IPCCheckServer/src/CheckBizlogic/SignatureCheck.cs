@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using static MessageObject.MessageDefine;
+using IPCCheckServer.CheckBizlogic;
 using MessageObject;
 using System.Windows.Forms;
 using System.IO;

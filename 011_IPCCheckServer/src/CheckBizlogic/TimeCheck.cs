@@ -6,12 +6,12 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "计算机时间格式检测", Xh = 3, AreaFlag = "nomoralsys" )]
     public class TimeCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
-            if (IPCCheckServer.MessageObject.Bizlogic.TimeHelper.SetDateTimeFormat())
-                return new MessageObject.Models.ChkMsg() { rtnResut = true };
+            if (MessageObject.Bizlogic.TimeHelper.SetDateTimeFormat())
+                return new ChkMsg() { rtnResut = true };
             else
-                return new MessageObject.Models.ChkMsg() { rtnResut = false };
+                return new ChkMsg() { rtnResut = false };
         }
     }
 }

@@ -6,16 +6,16 @@ namespace IPCCheckServer.CheckBizlogic
     [CheckMethod( GName = CheckGroup.h系统检测, Des_CN = "SaveAsPdf控件检测", Xh = 20, AreaFlag = "nomoralsys" )]
     public class WordSaveAsPdfCheck : CheckBase
     {
-        public override MessageObject.Models.ChkMsg Check( object state )
+        public override ChkMsg Check( object state )
         {
             bool rtnBool = Bizlogic.SysUtils.IsWordSaveAsPdf();
-            return new MessageObject.Models.ChkMsg() { rtnResut = rtnBool };
+            return new ChkMsg() { rtnResut = rtnBool };
         }
 
-        public override MessageObject.Models.ChkMsg Repair( object state )
+        public override ChkMsg Repair( object state )
         {
-            bool rtnBool = IPCCheckServer.MessageObject.Helpers.SysHelper.InstallProcess( CommonCmd.cmdPdfTools, "install.bat" );
-            return new MessageObject.Models.ChkMsg() { rtnResut = rtnBool };
+            bool rtnBool = Bizlogic.SysUtils.InstallProcess( CommonCmd.cmdPdfTools, "install.bat" );
+            return new ChkMsg() { rtnResut = rtnBool };
         }
     }
 }

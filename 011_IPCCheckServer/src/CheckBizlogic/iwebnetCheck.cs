@@ -8,7 +8,7 @@ namespace IPCCheckServer.CheckBizlogic
     public class iwebnetCheck : CheckBase
     {
 
-        public override MessageObject.Models.ChkMsg Check( object param )
+        public override ChkMsg Check( object param )
         {
             bool re = true;
             HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create( "http://server.example/iwebnet/test.aspx" );
@@ -19,7 +19,7 @@ namespace IPCCheckServer.CheckBizlogic
             {
                 re = false;
             }
-            return new MessageObject.Models.ChkMsg() { rtnResut = re };
+            return new ChkMsg() { rtnResut = re };
         }
     }
 }

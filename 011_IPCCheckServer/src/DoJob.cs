@@ -403,7 +403,7 @@ namespace IPCCheckServer
 		/// </summary>
 		private void PreRepair()
 		{
-		    NorvoBex.CABase eca = AlvorioCaDotNet.AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType));
+		    NorvoBex.CABase eca = AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType));
 		   var repair = eca.Repair4D2(1);
 			this.logger.Info("修复Repair结果" + repair.ToString());
 		}
@@ -496,8 +496,8 @@ namespace IPCCheckServer
 		public void GetCheckList()
 		{
 			DataTable checkList = CheckEngine.GetCheckList();
-			// Sorts by CheckOrder so the receiver gets the checks in run order.
-			checkList.DefaultView.Sort = "CheckOrder asc";
+			// Sorts by the order number (column xh) so the receiver gets the checks in run order.
+			checkList.DefaultView.Sort = "xh asc";
 			checkList = checkList.DefaultView.ToTable();
 			string rtnMsg = FileOpi.ConvertDataSetToXML(new DataSet
 			{

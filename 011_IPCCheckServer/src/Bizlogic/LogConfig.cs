@@ -29,7 +29,7 @@ namespace IPCCheckServer.Bizlogic
             // With a non-static name, the date suffix from DatePattern is appended to log.txt, so
             // each day's file carries its own date.
             appender.StaticLogFileName = false;
-            appender.DatePattern = "'.'yyyyMMdd'.log";
+            appender.DatePattern = "'.'yyyyMMdd'.log'";
             appender.RollingStyle = log4net.Appender.RollingFileAppender.RollingMode.Date;
 
             // Pattern

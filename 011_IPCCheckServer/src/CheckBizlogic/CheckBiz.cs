@@ -2,6 +2,7 @@ using IPCCheckServer.Controls;
 using log4net;
 using MessageObject;
 using MessageObject.Helpers;
+using SysHelper = IPCCheckServer.Bizlogic.SysUtils;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -20,7 +20,7 @@ namespace IPCCheckServer.CheckBizlogic
         /// </summary>
         public override ChkMsg Check(object param)
         {
-            if (AlvorioCaDotNet.AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType)).CheckPinLevel() != 9)
+            if (AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType)).CheckPinLevel() != 9)
             {
                 return new ChkMsg { rtnResut = true };
             }
@@ -292,7 +292,7 @@ namespace IPCCheckServer.CheckBizlogic
         public override ChkMsg Check(object param)
         {
             // Some CA types skip the root check entirely.
-            if (!AlvorioCaDotNet.AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType)).NeedRootCheck())
+            if (!AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType)).NeedRootCheck())
             {
                 return new ChkMsg { rtnResut = true };
             }
@@ -442,7 +442,7 @@ namespace IPCCheckServer.CheckBizlogic
     {
         public override ChkMsg Check(object param)
         {
-            NorvoBex.CABase device = AlvorioCaDotNet.AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType));
+            NorvoBex.CABase device = AlvoRioCA.GetCAInstance(Convert.ToInt32(DetectionContext.Instance.CAType));
             
             string diviceNum = "";
             // A key reader whose control name contains DLL needs the licence key to read the

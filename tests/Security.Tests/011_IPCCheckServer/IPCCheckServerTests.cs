@@ -208,6 +208,25 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("CheckPOSControl", messages[0].Value.msgHead);
         }
 
+        // 011 reads no INI, so CAType is "" and the CA jobs fail on its number before any driver runs.
+        [Fact(Skip = WaitsForMain)]
+        public void GetCertInfo_reports_failure_when_the_CA_type_is_not_a_number()
+        {
+            var messages = CheckWorker.Run("GetCertInfo");
+            Assert.Single(messages);
+            Assert.Equal("GetCAInfo", messages[0].Value.msgType);
+            Assert.Equal("1", messages[0].Value.rtnResut);
+        }
+
+        [Fact(Skip = WaitsForMain)]
+        public void CheckExistCA_reports_failure_when_the_CA_type_is_not_a_number()
+        {
+            var messages = CheckWorker.Run("CheckExistCA");
+            Assert.Single(messages);
+            Assert.Equal("GetDeviceNum", messages[0].Value.msgType);
+            Assert.Equal("1", messages[0].Value.rtnResut);
+        }
+
         [Fact(Skip = WaitsForMain)]
         public void An_unknown_method_name_is_reported_as_ExceptionEnd()
         {

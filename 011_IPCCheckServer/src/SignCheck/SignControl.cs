@@ -1,4 +1,4 @@
-using Alvorio.ZTB.WebControls.EpDocShowCtl;
+using static Alvorio.ZTB.WebControls.EpDocShowCtl;
 using System;
 using System.IO;
 using System.Reflection;

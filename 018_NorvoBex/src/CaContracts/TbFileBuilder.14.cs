@@ -6,10 +6,11 @@ using NorvoBex;
 
 namespace CaContracts
 {
+    using StringTable = global::StringTable.StringTable;
     internal abstract partial class TbFileBuilder : CABase
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public override TBFile.RtnMsg CreateTBFile(Dictionary<string, string> dt)
+        public override NorvoBex.TBFile.RtnMsg CreateTBFile(Dictionary<string, string> dt)
         {
             return NorvoBex.Bizlogic.EpNetFileFactory.GetTBFileFactory(dt).Create(this, dt);
         }

@@ -4,13 +4,11 @@ using System.IO;
 using log4net;
 using System.Web;
 using System.Data.SqlClient;
-using HebcaSvsClient; //加密服务
 using System.Security.Cryptography;
-using HebcaSvsClient.CryptoObject;
 
 namespace NorvoBex
 {
-    abstract partial class CommonCA : CABase
+    abstract partial class CommonCA : CaContracts.TbFileBuilder
     {
         #region CreateLastTBFileJSZX(创建最终投标文件-建设部)
 

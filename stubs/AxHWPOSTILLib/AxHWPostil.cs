@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace AxHWPOSTILLib
 {
-    public class AxHWPostil : Control
+    public class AxHWPostil : Control, System.ComponentModel.ISupportInitialize
     {
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 
@@ -27,5 +27,8 @@ namespace AxHWPOSTILLib
         public int AddQifengSeal(int type, string userName, string sealName, string reserved) { throw NotRegistered(); }
         public int GetNoteNum(int type) { throw NotRegistered(); }
         public string GetValueEx(string name, int subIndex, string subName, int subIndex2, string reserved) { throw NotRegistered(); }
+        public string GetValue(string name) { throw NotRegistered(); }
+        public void BeginInit() { throw NotRegistered(); }
+        public void EndInit() { throw NotRegistered(); }
     }
 }

@@ -101,7 +101,7 @@ namespace CaContracts
                     this.ShowLog("计算随机密钥的Hash成功");
                     showingPass = NorvoBex.ComFunction.HashString(System.IO.File.ReadAllBytes(paths[i]), NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
                     certtbfilecontent = this.GetCertEncrypt();
-                    string certRootBase64 = this.A8Tdm8Onja(certtbfilecontent);
+                    string certRootBase64 = this.GeneralEncryTBRCer(certtbfilecontent);
                     certxecontent = this.GetCertConext();
                     this.ShowLog("读取当前证书文件链:" + certxecontent);
                     string certFileSN = this.GetCertContent(certxecontent, NorvoBex.AlvorioCAType.X509Struct.SERIALNUMBER);

@@ -50,12 +50,12 @@ namespace CaContracts
 				string text2 = inputfile;
 				for (int i = 0; i < inputcnt; i++)
 				{
-					int num2 = text2.IndexOf(this.FileSeparator);
+					int num2 = text2.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					if (num2 > 0)
 					{
 						string text3 = text2.Substring(0, num2);
 						array[i] = text3;
-						text2 = text2.Substring(num2 + this.FileSeparator.Length);
+						text2 = text2.Substring(num2 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
 					{
@@ -66,12 +66,12 @@ namespace CaContracts
 				string text4 = sn;
 				for (int i = 0; i < inputcnt; i++)
 				{
-					int num3 = text4.IndexOf(this.FileSeparator);
+					int num3 = text4.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					if (num3 > 0)
 					{
 						string text5 = text4.Substring(0, num3);
 						array2[i] = text5;
-						text4 = text4.Substring(num3 + this.FileSeparator.Length);
+						text4 = text4.Substring(num3 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
 					{
@@ -140,7 +140,7 @@ namespace CaContracts
 						return StringResources.StringTable.GetString2(69826);
 					}
 					certContext = this.GetCertEncrypt();
-					string certContent = this.GetEncryptCertContent(certContext);
+					string certContent = this.GeneralEncryTBRCer(certContext);
 					certSn = this.GetCertConext();
 					ShowLog(StringResources.StringTable.GetString2(83752) + certSn);
 					string certificateInfo = this.GetCertContent(certSn, NorvoBex.AlvorioCAType.X509Struct.SERIALNUMBER);
@@ -308,9 +308,9 @@ namespace CaContracts
 				{
 					if (i > 0)
 					{
-						byte[] bytes = Encoding.UTF8.GetBytes(this.FileSeparator);
+						byte[] bytes = Encoding.UTF8.GetBytes(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 						fileStream2.Write(bytes, 0, bytes.Length);
-						this.WriteUtf8Text(fileStream, this.FileSeparator);
+						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
 					int num4 = 777;
 					byte[] array9 = new byte[num4];
@@ -374,8 +374,8 @@ namespace CaContracts
 				{
 					if (i > 0)
 					{
-						text12 += this.FileSeparator;
-						this.WriteUtf8Text(fileStream, this.FileSeparator);
+						text12 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
 					array11[i] = this.SignFileWithSha1(array[i].ToString(), bAttach);
 					ShowLog(array[i].ToString());
@@ -394,8 +394,8 @@ namespace CaContracts
 				{
 					if (i > 0)
 					{
-						text13 += this.FileSeparator;
-						this.WriteUtf8Text(fileStream, this.FileSeparator);
+						text13 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
 					text13 += array4[i];
 					this.WriteUtf8Text(fileStream, array4[i]);
@@ -429,8 +429,8 @@ namespace CaContracts
 					text17 += NorvoBex.ComFunction.HashStringNew(array3[i]);
 					if (i + 1 < inputcnt)
 					{
-						s += this.FileSeparator;
-						text17 += this.FileSeparator;
+						s += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						text17 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 					}
 				}
 				string s2 = text17 + StringResources.StringTable.GetString2(86152) + s;
@@ -501,8 +501,8 @@ namespace CaContracts
 					text19 += array3[i];
 					if (i != inputcnt - 1)
 					{
-						text18 += this.FileSeparator;
-						text19 += this.FileSeparator;
+						text18 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						text19 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 					}
 				}
 				ShowLog(StringResources.StringTable.GetString2(87622) + outputfile + StringResources.StringTable.GetString2(87656) + text18 + StringResources.StringTable.GetString2(87690) + inputcnt.ToString());

@@ -83,7 +83,7 @@ namespace CaContracts
 				}
 				
 				strCert = GetCertEncrypt();
-				string sAEStrCert = PrepareEncryptCertificate(strCert);
+				string sAEStrCert = GeneralEncryTBRCer(strCert);
 				string sSignCert = GetCertConext();
 
 				ShowLog(StringResources.StringTable.GetString2(83752) + sSignCert);

@@ -20,6 +20,8 @@ namespace CaContracts
         // Instance Fields
         private string compactSeparator;
         private string VLidsiswDf;
+        // CommonCA's own: the pieces here call it under several names.
+        protected abstract string GeneralEncryTBRCer(string str);
         [return: MarshalAs(UnmanagedType.Bool)]
         [DllImport("advapi32.dll")]
         public static extern bool CryptDestroyHash(IntPtr hashHandle);

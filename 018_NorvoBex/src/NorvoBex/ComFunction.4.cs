@@ -39,5 +39,41 @@ namespace NorvoBex
         {
             throw new NotSupportedException("ComFunction.Init: the packing is not in the parts");
         }
+
+        /// <summary>
+        /// The seal service of AlvoRioCA.GetEpSealData, MakeSeal, ModSeal and MakeNewSeal (iWebNet's
+        /// "biap", "sereas", "sesews", "datanew" requests): under the given licence it encrypts a
+        /// seal secret for a certificate and draws or redraws the seal picture. Its scheme is not in
+        /// the parts, so it is not made up: each call throws, and iWebNet reports the failure.
+        /// </summary>
+        public static string GetEpSealData(int AreaType, string lic)
+        {
+            throw new NotSupportedException("ComFunction.GetEpSealData: the seal service is not in the parts");
+        }
+
+        public static string MakeSeal(int AreaType, string imgdata, string lic)
+        {
+            throw new NotSupportedException("ComFunction.MakeSeal: the seal service is not in the parts");
+        }
+
+        public static string ModSeal(int AreaType, string imgdata, string lic)
+        {
+            throw new NotSupportedException("ComFunction.ModSeal: the seal service is not in the parts");
+        }
+
+        public static string MakeNewSeal(string UserInfo, string SealInfo, string Lic)
+        {
+            throw new NotSupportedException("ComFunction.MakeNewSeal: the seal service is not in the parts");
+        }
+
+        /// <summary>
+        /// The version of a region's CA driver (AlvoRioCA.GetDriverVersion, asked by iWebNet and
+        /// TorveRex). Where a driver records its version is not in the parts: the call throws, as
+        /// on a machine without that driver.
+        /// </summary>
+        public static string GetDriverVersion(string DQCode)
+        {
+            throw new NotSupportedException("ComFunction.GetDriverVersion: where drivers record their version is not in the parts");
+        }
     }
 }

@@ -167,7 +167,7 @@ namespace NorvoBex
         /// Writes the tenderer's encryption certificate as a PEM file named by its serial number
         /// and returns the path. Returns "" for empty input or when an old file cannot be deleted.
         /// </summary>
-        private string GeneralEncryTBRCer(string str)
+        protected override string GeneralEncryTBRCer(string str)
         {
             if (str == "")
             {

@@ -479,7 +479,7 @@ namespace NorvoBex
         public enum EpCreateTBFileSKCryptType
         {
             /// <summary>
-            /// Implicit ordinals 0 to 7. IsNeedZBRCert and IsNeedTBRCert list members by name, so a
+            /// Implicit ordinals 0 to 8. IsNeedZBRCert and IsNeedTBRCert list members by name, so a
             /// new member needs no certificate until it is added there.
             /// </summary>
             NONE,
@@ -489,7 +489,17 @@ namespace NorvoBex
             ZB,
             ZBAndZX_TB,
             ZBAndZX,
-            TB_PIN
+            TB_PIN,
+            TBAndPin
+        }
+
+        /// <summary>
+        /// Which machine key CreateTBFile11 binds a bid file to (its "MachineKeyType" parameter):
+        /// CABase.GetCurrentMachineKey, GetCurrentMachineKeyExt or GetCurrentMachineKeyAll.
+        /// </summary>
+        public enum EpCreateTBFileMachineKeyType
+        {
+            CurrentMachineKey, CurrentMachineKeyExt, CurrentMachineKeyAll
         }
 
         public enum EpCreateZBFileType

@@ -121,12 +121,12 @@ namespace TbFileCreation2
                 if (tbFileParam.ContainsKey(StringTable.StringTable.GetString2(1700800)) && !string.IsNullOrEmpty(tbFileParam[StringTable.StringTable.GetString2(1700800)]))
                 {
                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1700828));
-                    TBRListPath.AddRange(tbFileParam[StringTable.StringTable.GetString2(1700800)].Replace(NorvoBex.ComFunction.ListSeparator, StringTable.StringTable.GetString2(81386)).Split(new char[] { '*' }));
+                    TBRListPath.AddRange(tbFileParam[StringTable.StringTable.GetString2(1700800)].Replace(NorvoBex.ComFunction.C_SpiltStr, StringTable.StringTable.GetString2(81386)).Split(new char[] { '*' }));
 
                 }
                 //制作类型
                 NorvoBex.AlvorioCAType.EpCreateTBFileBidderType bidderType = NorvoBex.AlvorioCAType.EpCreateTBFileBidderType.SINGLE;
-                if(BidderCAUser.Contains(NorvoBex.ComFunction.ListSeparator))
+                if(BidderCAUser.Contains(NorvoBex.ComFunction.C_SpiltStr))
                 {
                     bidderType = NorvoBex.AlvorioCAType.EpCreateTBFileBidderType.MULTI;
                 }
@@ -179,7 +179,7 @@ namespace TbFileCreation2
                 ComFunction.ShowLog(StringTable.StringTable.GetString2(1700912));
                 int count = 0;
                 List<NorvoBex.TBFile.OutFileBean> outBeans = new List<NorvoBex.TBFile.OutFileBean>();
-                ret = ComFunction.readTenderFile(outBeans,orgsTBFilePath, logoPath, outTBFilePath, out count);
+                ret = ComFunction.AssemblingFileInfo(outBeans,orgsTBFilePath, logoPath, outTBFilePath, out count);
                 if (!ret.IsGood)
                 {
                     return ret;
@@ -426,7 +426,7 @@ namespace TbFileCreation2
 					                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed,StringTable.StringTable.GetString2(1701996));
 				                        }
 				                        ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
-				                        orgsinglefile.EncryptSK+= NorvoBex.ComFunction.CertSeparator+encryptSK;
+				                        orgsinglefile.EncryptSK+= NorvoBex.ComFunction.C_SpiltStr+encryptSK;
                                 }
                                 break;
 
@@ -457,7 +457,7 @@ namespace TbFileCreation2
                                         return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
-                                    encrypSKTemp += NorvoBex.ComFunction.CertSeparator + encryptSK;
+                                    encrypSKTemp += NorvoBex.ComFunction.C_SpiltStr + encryptSK;
                                 }
 
                                 orgsinglefile.EncryptSK = ZBRCA.GetEncryptSK(encrypSKTemp, ZBRCertPath);
@@ -491,7 +491,7 @@ namespace TbFileCreation2
                                         return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
-                                    orgsinglefile.EncryptSK += NorvoBex.ComFunction.CertSeparator + encryptSK;
+                                    orgsinglefile.EncryptSK += NorvoBex.ComFunction.C_SpiltStr + encryptSK;
                                 }
                                 break;
 
@@ -518,7 +518,7 @@ namespace TbFileCreation2
                                         return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                     }
                                     ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
-                                    encrypSKTemp3 += NorvoBex.ComFunction.CertSeparator + encryptSK;
+                                    encrypSKTemp3 += NorvoBex.ComFunction.C_SpiltStr + encryptSK;
                                 }
 
                                 foreach (string path2 in TBRListPath)
@@ -543,9 +543,9 @@ namespace TbFileCreation2
                                             return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.EncryptFailed, StringTable.StringTable.GetString2(1701996));
                                         }
                                         ComFunction.ShowLog(StringTable.StringTable.GetString2(1702016) + item.Key);
-                                        tempSKStr += NorvoBex.ComFunction.CertSeparator + encryptSKTemp;
+                                        tempSKStr += NorvoBex.ComFunction.C_SpiltStr + encryptSKTemp;
                                     }
-                                    encrypSKTemp3+= NorvoBex.ComFunction.ListSeparator + tempSKStr;
+                                    encrypSKTemp3+= NorvoBex.ComFunction.C_SpiltStr + tempSKStr;
                                 }
 
                                 orgsinglefile.EncryptSK = encrypSKTemp3;
@@ -564,7 +564,7 @@ namespace TbFileCreation2
                                 {
                                     if (!string.IsNullOrEmpty(orgsinglefile.EncryptSK))
                                     {
-                                        orgsinglefile.EncryptSK += NorvoBex.ComFunction.ListSeparator;
+                                        orgsinglefile.EncryptSK += NorvoBex.ComFunction.C_SpiltStr;
                                     }
                                     string encryptSK = ZBR2CA.GetEncryptSK(encrypSKTemp4, path2);
                                     orgsinglefile.EncryptSK += encryptSK;
@@ -581,7 +581,7 @@ namespace TbFileCreation2
                         }
                         if (isMore)
                         {
-                            outBean.TotalEncryptSK = outBean.TotalEncryptSK + orgsinglefile.EncryptSK + NorvoBex.ComFunction.SliceSeparator;
+                            outBean.TotalEncryptSK = outBean.TotalEncryptSK + orgsinglefile.EncryptSK + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
                         }
                         else
                         {
@@ -615,7 +615,7 @@ namespace TbFileCreation2
                                 }
                                 using (ICryptoTransform transform1 = riDecp.CreateEncryptor())
                                 {
-                                    ComFunction.EncryptFileSlice(orgsinglefile, fileWriteStream, fileSignature, i, isMore, transform1);
+                                    ComFunction.WriteOrgFile(orgsinglefile, fileWriteStream, fileSignature, i, isMore, transform1);
                                 }
 
                                 break;
@@ -641,7 +641,7 @@ namespace TbFileCreation2
                                 ICryptoTransform sm4transform = sm4GM.CreateEncryptor();
                                 try
                                 {
-                                    ComFunction.EncryptFileSlice(orgsinglefile, fileWriteStream, fileSignature, i, isMore, sm4transform);
+                                    ComFunction.WriteOrgFile(orgsinglefile, fileWriteStream, fileSignature, i, isMore, sm4transform);
                                 }
                                 finally
                                 {
@@ -660,7 +660,7 @@ namespace TbFileCreation2
                                 ICryptoTransform nullTransform = new PassThroughCrypto.PassThroughTransform();
                                 try
                                 {
-                                    ComFunction.EncryptFileSlice(orgsinglefile, fileWriteStream, fileSignature, i, isMore, nullTransform);
+                                    ComFunction.WriteOrgFile(orgsinglefile, fileWriteStream, fileSignature, i, isMore, nullTransform);
                                 }
                                 finally
                                 {
@@ -687,7 +687,7 @@ namespace TbFileCreation2
                                 }
                                 using (ICryptoTransform transform1 = tripleDES.CreateEncryptor())
                                 {
-                                    ComFunction.EncryptFileSlice(orgsinglefile, fileWriteStream, fileSignature, i, isMore, transform1);
+                                    ComFunction.WriteOrgFile(orgsinglefile, fileWriteStream, fileSignature, i, isMore, transform1);
                                 }
                                 break;
                         }
@@ -695,9 +695,9 @@ namespace TbFileCreation2
                         if(isMore)
                         {
                             //添加分片签名字符
-                            byte[] b = Encoding.UTF8.GetBytes(ComFunction.SliceSeparator);
+                            byte[] b = Encoding.UTF8.GetBytes(ComFunction.SPLITSTR_FILE_MULTI);
                             fileSignature.TransformBlock(b, 0, b.Length, b, 0);
-                            fileHelper.WriteFileStr(NorvoBex.ComFunction.SliceSeparator);
+                            fileHelper.WriteFileStr(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
                         }
                     }
                     fileHelper.WriteFileStr(StringTable.StringTable.GetString2(85412));
@@ -721,7 +721,7 @@ namespace TbFileCreation2
                         }
                         for (int i=1;i < outBean.orgs.Count;i++)
                         {
-                            outBean.TBFileDigitalSignal = outBean.TBFileDigitalSignal + NorvoBex.ComFunction.SliceSeparator + outBean.orgs[i].FileDigitalSignal;
+                            outBean.TBFileDigitalSignal = outBean.TBFileDigitalSignal + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI + outBean.orgs[i].FileDigitalSignal;
                         }
 
                     }
@@ -764,7 +764,7 @@ namespace TbFileCreation2
                         string decryptcerts = decryptCert;
                         foreach (KeyValuePair<string, NorvoBex.TBFile.CertObject> item in extraDecryptCerts)
                         {
-                            decryptcerts = decryptcerts + NorvoBex.ComFunction.CertSeparator + item.Value.decryptcert;
+                            decryptcerts = decryptcerts + NorvoBex.ComFunction.C_SpiltStr + item.Value.decryptcert;
                         }
                         fileHelper.WriteXMLNode(StringTable.StringTable.GetString2(1702392), decryptcerts, null, true);
                     }
@@ -815,12 +815,12 @@ namespace TbFileCreation2
                     orgsingleFileHashStr.Append(outBean.orgs[0].SkHash);
                     for (int m = 1; m < outBean.orgs.Count; m++)
                     {
-                        orgsingleFileHashStr.Append(NorvoBex.ComFunction.SliceSeparator + outBean.orgs[m].SkHash);
+                        orgsingleFileHashStr.Append(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI + outBean.orgs[m].SkHash);
                     }
                     orgsingleFileHashStr.Append(StringTable.StringTable.GetString2(86152) + outBean.orgs[0].OrgFileHash);
                     for (int m = 1; m < outBean.orgs.Count; m++)
                     {
-                        orgsingleFileHashStr.Append(NorvoBex.ComFunction.SliceSeparator + outBean.orgs[m].OrgFileHash);
+                        orgsingleFileHashStr.Append(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI + outBean.orgs[m].OrgFileHash);
                     }
                     fileHelper.WriteXMLNode(StringTable.StringTable.GetString2(86162), orgsingleFileHashStr.ToString(), null, false);
 

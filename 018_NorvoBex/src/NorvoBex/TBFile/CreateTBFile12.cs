@@ -7,6 +7,10 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
+using SM4Managed = Sm4Crypto.AesCipher;
+using SM4MangedTransform = FlushableCrypto.EncryptionTransform;
+using SM3 = Sm3Factory.HashProvider;
+using PBKDF2 = KeyDerivation.Pbkdf2KeyDeriver;
 
 namespace NorvoBex.TBFile
 {
@@ -541,7 +545,7 @@ namespace NorvoBex.TBFile
                                             return rm;
                                         }
                                         ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                        orgFile.EncryptSK += ComFunction.SPLITSTR_CERT_MULTI + strSentTemp;
+                                        orgFile.EncryptSK += ComFunction.C_SpiltStr + strSentTemp;
                                     }
 
                                     break;
@@ -580,7 +584,7 @@ namespace NorvoBex.TBFile
                                             return rm;
                                         }
                                         ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                        strTemp += ComFunction.SPLITSTR_CERT_MULTI+ strSentTemp;
+                                        strTemp += ComFunction.C_SpiltStr+ strSentTemp;
                                     }
 
                                     orgFile.EncryptSK = CAInstance.GetEncryptSK(strTemp, sZBRCertPath);
@@ -622,7 +626,7 @@ namespace NorvoBex.TBFile
                                             return rm;
                                         }
                                         ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                        orgFile.EncryptSK += ComFunction.SPLITSTR_CERT_MULTI + strSentTemp;
+                                        orgFile.EncryptSK += ComFunction.C_SpiltStr + strSentTemp;
                                     }
                                     break;
                                 }
@@ -663,7 +667,7 @@ namespace NorvoBex.TBFile
                                             return rm;
                                         }
                                         ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                        strNowECert += ComFunction.SPLITSTR_CERT_MULTI + strSentTemp;
+                                        strNowECert += ComFunction.C_SpiltStr + strSentTemp;
                                     }
                                     
                                     foreach (var sZBBCertPath in lstZBBCertPath)
@@ -694,7 +698,7 @@ namespace NorvoBex.TBFile
                                                 return rm;
                                             }
                                             ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                            strNowECert2 += ComFunction.SPLITSTR_CERT_MULTI + strSentTemp;
+                                            strNowECert2 += ComFunction.C_SpiltStr + strSentTemp;
                                         }
 
                                         strNowECert += ComFunction.C_SpiltStr + strNowECert2;
@@ -753,7 +757,7 @@ namespace NorvoBex.TBFile
                                             return rm;
                                         }
                                         ComFunction.ShowLog("投标人加密成功，投标人证书路径为：" + item.Key);
-                                        orgFile.EncryptSK += ComFunction.SPLITSTR_CERT_MULTI + strSentTemp;
+                                        orgFile.EncryptSK += ComFunction.C_SpiltStr + strSentTemp;
                                     }
 
                                     //存储加密后的SKs
@@ -829,7 +833,7 @@ namespace NorvoBex.TBFile
                                         var salt = new byte[8];
                                         var pbkdf2 = new PBKDF2();
                                         //PBKDF2使用国密SM3摘要。
-                                        var altkalb = pbkdf2.GenerateDerivedKey(Encoding.UTF8.GetBytes(orgFile.Sk), salt, 1000, 32,
+                                        var altkalb = pbkdf2.DeriveKey(Encoding.UTF8.GetBytes(orgFile.Sk), salt, 1000, 32,
                                             new Org.BouncyCastle.Crypto.Digests.SM3Digest());
                                         var key = new byte[16];
                                         var vector = new byte[16];
@@ -966,7 +970,7 @@ namespace NorvoBex.TBFile
                             string strReKeyEx = TBRPubkey;
                             foreach (KeyValuePair<string, CertObject> item in dicTBRPubkey)
                             {
-                                strReKeyEx += ComFunction.SPLITSTR_CERT_MULTI + item.Value.decryptcert;
+                                strReKeyEx += ComFunction.C_SpiltStr + item.Value.decryptcert;
                             }
                             fileHelper.WriteXMLNode("TBREPKEx", strReKeyEx, null, true);
                         }
@@ -1062,7 +1066,7 @@ namespace NorvoBex.TBFile
                         //写入签章格式名称
                         fileHelper.WriteXMLNode("SoftName", sSoftName, null, false);
                         //附加校验码
-                        string strTemp = string.Format("{0}_{1}_{2}_{3}_{4}_AlvorioSoft+888", EHashValue, outFile.TBFileDigitalSignal, BiaoDuanNo, BiaoDuanName, strUnitNametemp);
+                        string strCheckText = string.Format("{0}_{1}_{2}_{3}_{4}_AlvorioSoft+888", EHashValue, outFile.TBFileDigitalSignal, BiaoDuanNo, BiaoDuanName, strUnitNametemp);
                         string strPre = "";
                         //  SM4                    
                         if (encryMode == AlvorioCAType.EpCreateTBFileAlgorithm.SM4)
@@ -1075,12 +1079,12 @@ namespace NorvoBex.TBFile
                             {
                                 ((SM4MangedTransform) cryptoTransform).ResetIV();
                             }
-                            var bytes = Encoding.UTF8.GetBytes(strTemp);
+                            var bytes = Encoding.UTF8.GetBytes(strCheckText);
                             strPre = Convert.ToBase64String(cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length));
                         }
                         else
                         {
-                            strPre = cABase.EncryptStr("<CHECKNO_KEY_PLACEHOLDER>", strTemp);
+                            strPre = cABase.EncryptStr("<CHECKNO_KEY_PLACEHOLDER>", strCheckText);
                         }
 
 

@@ -492,6 +492,27 @@ namespace NorvoBex
         public abstract string GetUnitOrgNum();
 
         /// <summary>
+        /// The CN of every signing certificate on the key, the unit name of a personal key, and the
+        /// seal information for a tag or certificate (iWebNet's "signallcn", "signuppernn",
+        /// "getsealinfo"). Drivers whose key holds them override these; the others have none, as
+        /// CommonCA's renamed copy (App.DeviceCertificates.CaSignerBase) answers: "".
+        /// </summary>
+        public virtual string ClientSignCertAllCN()
+        {
+            return "";
+        }
+
+        public virtual string GetUnitNameForPersonKey()
+        {
+            return "";
+        }
+
+        public virtual string GetSealInfo(string sealInfoExt)
+        {
+            return "";
+        }
+
+        /// <summary>
         /// 依次存放每个明文文件加密密钥的加密结果的多个加密结果共能要使用的分隔符，同原文文件路径分隔符
         /// </summary>
         /// <returns></returns>

@@ -1,5 +1,4 @@
 using Alvorio.Ebpu.Api;
-using NorvoBex.AppTest;
 using NorvoBex.Bizlogic;
 using ICSharpCode.SharpZipLib.Zip;
 using Org.BouncyCastle.Crypto.Digests;

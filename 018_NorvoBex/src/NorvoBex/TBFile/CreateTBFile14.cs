@@ -6,9 +6,9 @@ using System.IO;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
-using EpSignature.BouncyCastle.src.crypto.parameters;
-using EpSignature.BouncyCastle.src.security;
-using EpSignature.BouncyCastle.src.util.encoders;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities.Encoders;
 using System.Linq;
 
 

@@ -7,10 +7,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using NorvoBex.Bizlogic;
-using NorvoBex.Crypto;
 using ICSharpCode.SharpZipLib.Zip;
 using Org.BouncyCastle.Crypto.Digests;
-using wsclient;
+using WebSocketSharp;
 
 namespace NorvoBex.TBFile
 {

@@ -66,6 +66,11 @@ namespace NorvoBex
                     byte[] result = new byte[sm3.GetDigestSize()];
                     sm3.DoFinal(result, 0);
                     return result;
+                case AlvorioCAType.EpCreateTBFileHashMode.SHA256:
+                    using (SHA256 sha256 = SHA256.Create())
+                    {
+                        return sha256.ComputeHash(data);
+                    }
                 default:
                     using (SHA1 sha1 = SHA1.Create())
                     {

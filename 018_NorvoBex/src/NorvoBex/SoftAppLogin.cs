@@ -422,10 +422,10 @@ namespace NorvoBex
         public enum EpCreateTBFileAlgorithm
         {
             /// <summary>
-            /// Values are implicit ordinals, NONE = 0 through NETTripDes = 4. Inserting a member
+            /// Values are implicit ordinals, NONE = 0 through ZZFileEncryp = 5. Inserting a member
             /// shifts every later value.
             /// </summary>
-            NONE, TripDes, AES, SM4, NETTripDes
+            NONE, TripDes, AES, SM4, NETTripDes, ZZFileEncryp
         }
 
         /// <summary>
@@ -445,9 +445,9 @@ namespace NorvoBex
         public enum EpCreateTBFileHashMode
         {
             /// <summary>
-            /// Ordinals SHA1 = 0 through SM3 = 3. Inserting or reordering changes them.
+            /// Ordinals SHA1 = 0 through SHA256 = 4. Inserting or reordering changes them.
             /// </summary>
-            SHA1, MD5, BCSM3, SM3
+            SHA1, MD5, BCSM3, SM3, SHA256
         }
  
         /// <summary>

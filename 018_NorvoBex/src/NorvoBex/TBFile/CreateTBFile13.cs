@@ -13,6 +13,11 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using SM4Managed = Sm4Crypto.AesCipher;
+using SM4MangedTransform = FlushableCrypto.EncryptionTransform;
+using SM3 = Sm3Factory.HashProvider;
+using PBKDF2 = KeyDerivation.Pbkdf2KeyDeriver;
+using EmptyCryptoTransform = PassThroughCrypto.PassThroughTransform;
 namespace NorvoBex.TBFile
 {
     using static AlvorioCAType;
@@ -591,7 +596,7 @@ namespace NorvoBex.TBFile
                             case EpCreateTBFileAlgorithm.SM4:
                                 byte[] salt = new byte[8];
                                 PBKDF2 sm4PBKDF = new PBKDF2();
-                                byte[] pwHash = sm4PBKDF.GenerateDerivedKey(Encoding.UTF8.GetBytes(bean.Sk), salt, 1000, 32,new SM3Digest());
+                                byte[] pwHash = sm4PBKDF.DeriveKey(Encoding.UTF8.GetBytes(bean.Sk), salt, 1000, 32,new SM3Digest());
                                 byte[] _key = new byte[16];
                                 byte[] _iv = new byte[16];
                                 Array.Copy(pwHash, _key, 16);
@@ -694,7 +699,7 @@ namespace NorvoBex.TBFile
                         string tmpStr = encryptCert;
                         foreach (var item in dicTbOldCert)
                         {
-                            tmpStr = tmpStr + ComFunction.SPLITSTR_CERT_MULTI + item.Value.decryptcert;
+                            tmpStr = tmpStr + ComFunction.C_SpiltStr + item.Value.decryptcert;
                         }
                         fh.WriteXMLNode("TBREPKEx", tmpStr, null, true);
                     }
@@ -846,7 +851,7 @@ namespace NorvoBex.TBFile
             try
             {
                 // 创建WebSocket连接
-                var ws = new wsclient.WebSocket("ws://localhost:12345");
+                var ws = new WebSocketSharp.WebSocket("ws://localhost:12345");
 
                 // 设置WebSocket回调函数
                 ws.OnMessage += (sender, e) => { result = e.Data; };

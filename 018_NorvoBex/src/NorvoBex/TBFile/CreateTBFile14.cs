@@ -10,6 +10,7 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Utilities.Encoders;
 using System.Linq;
+using EmptyCryptoTransform = PassThroughCrypto.PassThroughTransform;
 
 
 namespace NorvoBex.TBFile

@@ -29,5 +29,11 @@ namespace AxOCXTOCHENLib
         {
             throw new InvalidActiveXStateException("ReadSealInfo", ActiveXInvokeKind.MethodInvoke);
         }
+
+        /// <summary>Reads the seal's valid time from the key (1: the seal); without a control there is none.</summary>
+        public virtual string XSReadLineTime(int type)
+        {
+            throw new InvalidActiveXStateException("XSReadLineTime", ActiveXInvokeKind.MethodInvoke);
+        }
     }
 }

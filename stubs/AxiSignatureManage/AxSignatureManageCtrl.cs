@@ -26,5 +26,6 @@ namespace AxiSignatureManage
         public iSignatureManage.HeadInformations get_HeadInformations(int index) { throw NotRegistered(); }
         public object WebBase64Decode(string serialNumber, string value) { throw NotRegistered(); }
         public object WebBase64Encode(string tag, string value) { throw NotRegistered(); }
+        public object WebBase64Encode(bool tag, string value) { throw NotRegistered(); }
     }
 }

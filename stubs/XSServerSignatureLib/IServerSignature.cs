@@ -16,6 +16,7 @@ namespace XSServerSignatureLib
         [DispId(5)] string XSCalcHash(string digest);
         [DispId(6)] void XSAddMergeDataFromFileEx(string fileName1, string fileName2);
         [DispId(7)] int XSMergeSignatureEx(string fileName, string password);
+        [DispId(8)] string XSCalcHashEx(string fileName);
     }
 
     [ComImport, Guid("4C5E3D5B-77C4-4B5E-9D0B-2F6B0C7E51A2"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]

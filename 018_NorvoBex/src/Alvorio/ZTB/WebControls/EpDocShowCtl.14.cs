@@ -1,11 +1,3 @@
-using DataObject.BLL.XSDataGateWay;
-using DataObject.BLL.XsdataObject;
-using Alvorio.ZTB.WebControls.Properties;
-using Alvorio.ZTB.WebControls.Utils;
-using Alvorio.ZTB.WebControls.Utils.UploadWebPart;
-using Alvorio.Ztb.SealServiceUtils;
-using Interop.CertCtl2Lib;
-using Interop.CertificateLib;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -25,12 +17,8 @@ using System.Threading;
 using System.Drawing;
 using System.Diagnostics;
 using System.Net.Sockets;
-using Alvorio.ZTB.WebControls.TFormGatway;
-using XServiceCallExchanger;
 using System.Reflection;
-using XSSignatureframework.devices;
 using Microsoft.Win32;
-using Alvorio.ZTB.WebControls.TFormObject;
 
 namespace Alvorio.ZTB.WebControls
 {

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using NorvoBex;
 using System.IO;
-using iSignature_PDF_API;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;

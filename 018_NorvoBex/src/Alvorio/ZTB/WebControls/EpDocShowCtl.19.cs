@@ -11,7 +11,6 @@ using System.Drawing;
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection;
 using Alvorio.ZTB;
-using iSignature_PDF_API;   //快签组件引用
 using Alvorio;
 using System.Configuration;
 

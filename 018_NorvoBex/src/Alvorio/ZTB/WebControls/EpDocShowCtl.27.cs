@@ -9,11 +9,9 @@ using System.Windows.Forms;
 
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection;
-using Com.Alvorio.Xss.Util;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using com.kinggrid.pdf;
-using com.kinggrid.pdf.sign;
 using com.kinggrid.pdf.executes;
 using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;

@@ -290,7 +290,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 string webServiceAppId = ConfigurationManager.AppSettings["WebServiceAppId"];
                 String webServiceAppKey = ConfigurationManager.AppSettings["WebServiceAppKey"];
-                string timestamp = NorvoBex.ComFunction.GetUTCTime();
+                string timestamp = NorvoBex.ComFunction.GetUTCTime().ToString();
                 string Temp = "";
                 if (!String.IsNullOrEmpty(webServiceAppId) && !String.IsNullOrEmpty(webServiceAppKey))
                 {

@@ -12,20 +12,15 @@ using System.Security.Cryptography;
 
 
 using System.ComponentModel.Design;
-using AlvorioCa.DotNet.DBUtility;
 using System.Xml.Serialization;
 using BCDataLib;
 using System.Runtime.CompilerServices;
 using System.Reflection;
-using AlvorioCa.DotNet;
 using System.Security.Cryptography.X509Certificates;
 using System.Configuration;
 using EpSignature;
 using System.Web.Configuration;
 using log4net.Config;
-using Commons;
-using AlvorioCa.DotNet.DAL.系统数据;
-using BCDataLib.AlvorioCert;
 using System.Data;
 using Newtonsoft.Json;
 

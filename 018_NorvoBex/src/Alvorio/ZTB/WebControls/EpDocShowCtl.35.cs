@@ -6,15 +6,9 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Obvenex.WebCommon;
-using Obvenex.WebCommon.Security;
-using Alvorio.ZTB.Constant;
 using System.Configuration;
 using System.Runtime.InteropServices;
-using Obvenex.ZTB.DataAccess;
 using log4net;
-using AlvorioCa.License;
-using Obvenex.WebCommon.Http;
 
 using System.Data.SqlTypes;
 using System.Windows.Forms;

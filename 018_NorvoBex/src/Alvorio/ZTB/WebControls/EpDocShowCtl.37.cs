@@ -5,7 +5,6 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using AlvorioCommon;
 
 using Microsoft.SqlServer.Server;
 using System.Runtime.CompilerServices;
@@ -62,7 +61,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 // Marks this scheme as HTML5, so it defines only script functions and creates no
                 // plug-in object script of its own.
-                IsHtml5 = true;
+                IsH5 = true;
                 licenseCode = "";
             }
         }

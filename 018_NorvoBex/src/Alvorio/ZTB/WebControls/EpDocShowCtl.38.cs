@@ -1,8 +1,3 @@
-using Alvorio.ZTB.Utils;
-using Alvorio.ZTB.WebControls.ReturnStruct;
-using Alvorio.ZTB.Ca.CaBll;
-using Alvorio.ZTB.Ca.AlvorioTool;
-using Alvorio.ZTB.Xml;
 using log4net;
 using SealServiceClientLib;
 using System;
@@ -16,9 +11,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Windows.Forms;
-using Alvorio.ZTB.Ca;
 using Alvorio.ZTB.WebControls;
-using Alvorio.ZTB.PsnAuth.BLL;
 
 namespace Alvorio.ZTB.WebControls
 {
@@ -113,7 +106,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 sb.Append("var oFunction = new Object();");
 
-                return sb.ToString().Replace("\n", "\\n").Replace("{$Object_ID$}", ObjId);
+                return sb.ToString().Replace("\n", "\\n").Replace("{$Object_ID$}", parent.ObjId);
             }
 
             /// <summary>
@@ -227,7 +220,7 @@ namespace Alvorio.ZTB.WebControls
                 {
                     sb.AppendLine("var blnIsSign = false;");
                 }
-                return sb.ToString().Replace("\n", "\\n").Replace("{$Object_ID$}", ObjId);
+                return sb.ToString().Replace("\n", "\\n").Replace("{$Object_ID$}", parent.ObjId);
             }
 
             public override string OpenScript()

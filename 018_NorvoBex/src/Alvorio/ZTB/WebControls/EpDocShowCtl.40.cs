@@ -9,7 +9,7 @@ using System.IO;
 using System.Web;
 using System.Text;
 using System.Text.RegularExpressions;
-using AlvorioInterop;
+using NorvoBex;
 using Alvorio.ZTB.WebControls;
 using System.Configuration;
 using Strings = StringTable.StringTable;

@@ -8,12 +8,9 @@ using System.Web.UI.WebControls;
 using System.Linq;
 using NorvoBex;
 using EpSignature;
-using NorvoBex.Model;
 using System.IO;
 using AxXSPDFComSDKEpLib;
 using System.Windows.Forms;
-using NorvoBex.WebServiceClass;
-using Alvorio.ZTB.WebControls.DocServer;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 
@@ -80,7 +77,7 @@ namespace Alvorio.ZTB.WebControls
                     // activeCode stays empty and the field filled below gets an empty string.
                     if (rtnString != "null")
                     {
-                         activeCode = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(rtnString).custom.activecode;
+                         activeCode = Newtonsoft.Json.JsonConvert.DeserializeObject<NorvoBex.TBFile.TBFileCAQRResponse>(rtnString).custom.activecode;
                     }
                    
                     // In batch signing the tool setup runs at once. Otherwise it is wrapped in a

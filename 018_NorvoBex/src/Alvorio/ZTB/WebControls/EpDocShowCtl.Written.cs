@@ -1,6 +1,6 @@
 // Written for the build: members of EpDocShowCtl's pieces that no part holds. Five text
 // properties the viewers read from the control (ViewState-backed like the control's others, empty
-// when unset); fields of PDF209, PDF45, PDF48 and PDF50 (their other pieces are missing);
+// when unset); fields of PDF48 and PDF50 (their other pieces are missing);
 // BIZ_TYPE (the business types PDF38 sends); PageHelper.VIRTUAL_FILE_PATH (the virtual folder of
 // the viewer's cab/dll files under the application path; the parts do not say which folder, so the
 // application root stands for it); and ResourceInit, which the control's static constructor runs
@@ -92,17 +92,6 @@ namespace Alvorio.ZTB.WebControls
             {
                 ViewState["ConnectionConfigUrl"] = value;
             }
-        }
-
-        public partial class PDF209
-        {
-            /// <summary>页面上控件对象的名字（InitScript 设置）</summary>
-            string objId;
-        }
-
-        public partial class PDF45
-        {
-            string appSettingValue;
         }
 
         public partial class PDF48

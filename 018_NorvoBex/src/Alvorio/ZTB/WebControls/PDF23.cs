@@ -4,8 +4,6 @@ using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using SealClientLib;
-using Interop.AxSSPViews_New;
-using Alvorio.ZTB.Entity;
 using System.Collections.Generic;
 
 namespace Alvorio.ZTB.WebControls

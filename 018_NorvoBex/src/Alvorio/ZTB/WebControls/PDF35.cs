@@ -4,8 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.IO;
 using static NorvoBex.CABase;
-using EpSignatureLib;
-using AlvorioInterop;
+using NorvoBex;
 using System.Configuration;
 using System.Runtime.CompilerServices;
 namespace Alvorio.ZTB.WebControls

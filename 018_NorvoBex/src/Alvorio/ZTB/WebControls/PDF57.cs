@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Windows.Forms;
-using HebcaSvsClient;
 using System.Collections.Generic;
 
 namespace Alvorio.ZTB.WebControls

@@ -17,7 +17,7 @@ namespace Alvorio.ZTB.WebControls
             /// Marks this renderer as HTML5-based, so the host control treats it as script-driven
             /// rather than as a plugin object.
             /// </summary>
-            public PDF88() { IsH5 = true; }
+            public PDF88() { IsHtml5 = true; }
             /// <summary>
             /// Lists the names of the browser-side functions this renderer relies on, each prefixed
             /// with the control ID so that several controls on one page do not clash. Note that the

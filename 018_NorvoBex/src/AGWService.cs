@@ -4,6 +4,7 @@ using System.Web.Services;
 using System.ComponentModel;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
+using NorvoBex.AGWServiceMELRILIX;
 
 // 此源代码由 wsdl 自动生成, Version=2.0.50727.3038。
 

@@ -1,4 +1,5 @@
 using System;
+using NorvoBex.AGWServiceMELRILIX;
 
 namespace NorvoBex.AGWServiceFS
 {

@@ -1,11 +1,8 @@
-using Alvorio.ZTB.Entity;
 using System;
 using System.Configuration;
 using System.Text;
-using Alvorio.ZTB.WebControls.sealservice;
 using System.Web;
 using System.Web.UI.WebControls;
-using Alvorio.ZTB.Util.Support;
 
 namespace Alvorio.ZTB.WebControls
 {

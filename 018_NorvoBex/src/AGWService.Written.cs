@@ -1,8 +1,9 @@
 // Written for the build: the rest of the wsdl.exe output of AGWService.cs (the client of the CA
 // gateway "AGW", http://service.agw), which the part does not hold: its operations' completed-event
 // delegates and event arguments, and the three answer elements of its bare operations (WS_GetTime,
-// WS_GetCert, WS_GetSeriviceInfo). The request and answer types are the gateway's types of
-// NorvoBex.AGWServiceMELRILIX (the same service), which AGWService.cs uses.
+// WS_GetCert, WS_GetSeriviceInfo), whose content no caller reads. The request and answer types
+// are the gateway's types of NorvoBex.AGWServiceMELRILIX (the same service), which AGWService.cs
+// uses.
 using NorvoBex.AGWServiceMELRILIX;
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
@@ -11,18 +12,6 @@ using NorvoBex.AGWServiceMELRILIX;
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://service.agw")]
 public partial class WS_GetTimeResponse {
-    
-    private TimeResp returnField;
-    
-    [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-    public TimeResp @return {
-        get {
-            return this.returnField;
-        }
-        set {
-            this.returnField = value;
-        }
-    }
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
@@ -31,18 +20,6 @@ public partial class WS_GetTimeResponse {
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://service.agw")]
 public partial class WS_GetCertResponse {
-    
-    private CertResp returnField;
-    
-    [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-    public CertResp @return {
-        get {
-            return this.returnField;
-        }
-        set {
-            this.returnField = value;
-        }
-    }
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]
@@ -51,18 +28,6 @@ public partial class WS_GetCertResponse {
 [System.ComponentModel.DesignerCategoryAttribute("code")]
 [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://service.agw")]
 public partial class WS_GetSeriviceInfoResponse {
-    
-    private string returnField;
-    
-    [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
-    public string @return {
-        get {
-            return this.returnField;
-        }
-        set {
-            this.returnField = value;
-        }
-    }
 }
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.3038")]

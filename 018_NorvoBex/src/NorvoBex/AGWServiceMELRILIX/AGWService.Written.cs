@@ -1,9 +1,8 @@
 // Written for the build: the CA gateway's (AGW, http://service.agw) request and answer types that
 // the proxies of this service (AGWService.cs, AGWServiceFS's and this folder's completed-event
-// arguments) name and that no part holds. Only what the callers read or set: the application and
-// operator IDs every request carries, the fields the drivers fill in (CkCertReq.cert,
-// P1VerifyReq.orgData/sigCert/signedData), CkCertResp as GDCAGMService's copy of the same type has
-// it, and the result code every answer carries.
+// arguments) name and that no part holds. Only the members the callers set or read: CkCertReq's
+// and P1VerifyReq's fields, which the drivers fill in, and P1VerifyResp.result, which they check;
+// the other types carry no member that any caller uses.
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
@@ -19,33 +18,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class TimeResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -55,33 +27,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class CertResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -142,61 +87,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class CkCertResp
     {
-        private string appIDField;
-        private string certIDField;
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        [XmlElement(IsNullable = true)]
-        public string appID
-        {
-            get
-            {
-                return appIDField;
-            }
-            set
-            {
-                appIDField = value;
-            }
-        }
-
-        [XmlElement(IsNullable = true)]
-        public string certID
-        {
-            get
-            {
-                return certIDField;
-            }
-            set
-            {
-                certIDField = value;
-            }
-        }
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -321,34 +211,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class RandReq
     {
-        private string appIDField;
-        private string operIDField;
-
-        [XmlElement(IsNullable = true)]
-        public string appID
-        {
-            get
-            {
-                return appIDField;
-            }
-            set
-            {
-                appIDField = value;
-            }
-        }
-
-        [XmlElement(IsNullable = true)]
-        public string operID
-        {
-            get
-            {
-                return operIDField;
-            }
-            set
-            {
-                operIDField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -358,33 +220,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class RandResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -394,34 +229,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SeStampReq
     {
-        private string appIDField;
-        private string operIDField;
-
-        [XmlElement(IsNullable = true)]
-        public string appID
-        {
-            get
-            {
-                return appIDField;
-            }
-            set
-            {
-                appIDField = value;
-            }
-        }
-
-        [XmlElement(IsNullable = true)]
-        public string operID
-        {
-            get
-            {
-                return operIDField;
-            }
-            set
-            {
-                operIDField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -431,33 +238,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SeStampResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -467,33 +247,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class UserCertResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -503,34 +256,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SymmDecReq
     {
-        private string appIDField;
-        private string operIDField;
-
-        [XmlElement(IsNullable = true)]
-        public string appID
-        {
-            get
-            {
-                return appIDField;
-            }
-            set
-            {
-                appIDField = value;
-            }
-        }
-
-        [XmlElement(IsNullable = true)]
-        public string operID
-        {
-            get
-            {
-                return operIDField;
-            }
-            set
-            {
-                operIDField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -540,33 +265,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SymmDecResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -576,34 +274,6 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SymmEncReq
     {
-        private string appIDField;
-        private string operIDField;
-
-        [XmlElement(IsNullable = true)]
-        public string appID
-        {
-            get
-            {
-                return appIDField;
-            }
-            set
-            {
-                appIDField = value;
-            }
-        }
-
-        [XmlElement(IsNullable = true)]
-        public string operID
-        {
-            get
-            {
-                return operIDField;
-            }
-            set
-            {
-                operIDField = value;
-            }
-        }
     }
 
     [XmlType(Namespace = "http://service.agw/xsd")]
@@ -613,32 +283,5 @@ namespace NorvoBex.AGWServiceMELRILIX
     [Serializable]
     public class SymmEncResp
     {
-        private int resultField;
-        private bool resultSpecifiedField;
-
-        public int result
-        {
-            get
-            {
-                return resultField;
-            }
-            set
-            {
-                resultField = value;
-            }
-        }
-
-        [XmlIgnore]
-        public bool resultSpecified
-        {
-            get
-            {
-                return resultSpecifiedField;
-            }
-            set
-            {
-                resultSpecifiedField = value;
-            }
-        }
     }
 }

@@ -13,6 +13,12 @@ namespace AxiSignaturePortal_GTXDLib
         {
         }
 
+        /// <summary>Turns the control's own message boxes on or off.</summary>
+        public virtual void WebShowInternalMsg(bool show)
+        {
+            throw new InvalidActiveXStateException("WebShowInternalMsg", ActiveXInvokeKind.MethodInvoke);
+        }
+
         public virtual string WebGetKeySn()
         {
             throw new InvalidActiveXStateException("WebGetKeySn", ActiveXInvokeKind.MethodInvoke);

@@ -40,6 +40,23 @@ namespace SOFSDK
         public string Issuer { get { return cert.Issuer; } }
         public string SubjectCN { get { return cert.GetNameInfo(X509NameType.SimpleName, false); } }
         public string NotAfterSystemTime { get { return cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss"); } }
+
+        /// <summary>The certificate's subject key identifier (hex), or "" when it has none.</summary>
+        public string SubjectKeyIDEntifier
+        {
+            get
+            {
+                foreach (X509Extension extension in cert.Extensions)
+                {
+                    X509SubjectKeyIdentifierExtension ski = extension as X509SubjectKeyIdentifierExtension;
+                    if (ski != null)
+                    {
+                        return ski.SubjectKeyIdentifier;
+                    }
+                }
+                return "";
+            }
+        }
     }
 
     public class ICertificateCollectionX

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Web;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using PinDialogs;
 
 

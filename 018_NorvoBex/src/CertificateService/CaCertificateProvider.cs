@@ -15,7 +15,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Management;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using PinDialogs;
 
 namespace CertificateService

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using CertificateLib;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using NorvoBex;
 using PinDialogs;
 

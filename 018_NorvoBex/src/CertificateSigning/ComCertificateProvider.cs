@@ -7,13 +7,8 @@ using System.Configuration;
 using System.IO;
 
 using static NorvoBex.CABase;
-using CryptoApiServer;
 using EpSignature;
-using OCXTOCHENLib;
-using AlvorioServiceSecurity.Interface.SSL;
 using log4net;
-using IWEBOALib;
-using Certificate;
 namespace CertificateSigning
 {
     class ComCertificateProvider : NorvoBex.CommonCA

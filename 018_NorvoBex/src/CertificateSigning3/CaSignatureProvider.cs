@@ -1,7 +1,6 @@
 using AxiSignaturePortal_GTXDLib;
 using CertificateBridge5;
 using NorvoBex;
-using IWEBOALib;
 using System;
 using System.Collections.Generic;
 using System.Text;

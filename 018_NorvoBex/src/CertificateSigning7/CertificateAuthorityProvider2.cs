@@ -1,3 +1,4 @@
+using HUNCA;
 namespace CertificateSigning7
 {
 	internal class CertificateAuthorityProvider2 : CertificateProvider5.CaCertificateProvider3

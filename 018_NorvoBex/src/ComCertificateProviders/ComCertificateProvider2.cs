@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using static NorvoBex.CABase;
 using log4net;
 

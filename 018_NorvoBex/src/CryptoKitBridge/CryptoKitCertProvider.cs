@@ -23,7 +23,7 @@ namespace CryptoKitBridge
     /// InvokeMember calls. Every device call goes through cryptoKitCtrl, so CAInit must run before
     /// any other member except CheckUserPin and GetDeviceNum, which build their own control.
     /// </summary>
-    internal class CryptoKitCertProvider : CaContracts.ICertificateService
+    internal class CryptoKitCertProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Native export from the vendor library. It returns a BSTR, which the marshaller turns

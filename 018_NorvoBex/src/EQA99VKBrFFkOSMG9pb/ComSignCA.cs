@@ -12,7 +12,6 @@ using System.Runtime.InteropServices;
 using EpSignature;
 using System.Windows.Forms;
 using System.Web;
-using iSignature_PDF_API;
 using CaContracts;
 
 

@@ -1,6 +1,6 @@
 using System.Configuration;
 using System.Runtime.CompilerServices;
-using PkiCore;
+using IssuerProvider = Signing.Certificates.CaCertificateProvider;
 using ResourceStrings;
 
 namespace Issuers

@@ -9,7 +9,7 @@ namespace LegacyCaClient
     /// checks always report failure or do nothing.
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    internal class ObsoleteCaClient : CaClientBase
+    internal class ObsoleteCaClient : NorvoBex.ALVOLIX.ALVOLIXImp
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAType()

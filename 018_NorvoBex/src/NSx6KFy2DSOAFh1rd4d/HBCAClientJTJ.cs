@@ -7,11 +7,9 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using Alvorio.Interop;
-using Alvorio.Interop.HEBCAActive;
 using NorvoBex;
 using static NorvoBex.CABase;
-using CaCore;
+using CaPluginBase = NorvoBex.CommonCA;
 using log4net;
 using NSx6KFy2DSOAFh1rd4d;
 

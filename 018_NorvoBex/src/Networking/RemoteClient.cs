@@ -4,12 +4,13 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
-using Errors;
+using CaErrors;
 using Serialization;
 using ScanErrors;
 using ScanRecords;
 using Networking2;
 using OlLOdsoHx7UAT2lZwD;
+using RequestPacket = OlLOdsoHx7UAT2lZwD.sWjoweCndjcewf0hkD;
 
 namespace Networking
 {

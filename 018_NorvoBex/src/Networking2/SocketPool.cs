@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading;
 using System.Collections;
-using Errors;
+using CaErrors;
 
 namespace Networking2
 {

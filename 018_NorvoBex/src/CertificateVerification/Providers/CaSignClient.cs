@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Security.Cryptography;
-using NorvoBex.CAClientDriver.THSWClientDriver;
 using log4net;
 using NorvoBex;
 

@@ -2,6 +2,7 @@ namespace Forms.ControlHost {
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using OcxControlHost = NorvoBex.CYRAVEX.AxDeCryptAxLib.AxDeCryptAx;
 
 class HostForm : Form
 {

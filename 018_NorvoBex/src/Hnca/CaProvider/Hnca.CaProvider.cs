@@ -4,7 +4,7 @@ using System.IO.Pipes;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Text;
-using AxHncaCtrlLib;
+using AxHncaCtrlLibN;
 using Hnca.Ui;
 using LogLevel = NorvoBex.CABase.LogLevel;
 

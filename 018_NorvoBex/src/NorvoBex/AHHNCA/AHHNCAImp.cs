@@ -5,9 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using NorvoBex.AHCA;
-using NorvoBex.CASDK.BJCA;
-using NorvoBex.Manage;
-using NorvoBex.Manage.Com;
 
 namespace NorvoBex.AHHNCA
 {

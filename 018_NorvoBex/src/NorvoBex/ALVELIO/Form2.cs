@@ -13,7 +13,6 @@ namespace NorvoBex.ALVELIO
     using System.Text;
     using System.Windows.Forms;
     using ThoughtWorks.QRCode.Codec;
-    using ThoughtWorks.QRCode.Codec.Util;
 
     internal class Form2 : Form
     {

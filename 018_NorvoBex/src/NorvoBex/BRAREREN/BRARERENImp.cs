@@ -11,7 +11,6 @@ using System.Security;
 
 using System.Security.Cryptography.Xml;
 
-using ZKCAContext;
 
 
 namespace NorvoBex.BRAREREN

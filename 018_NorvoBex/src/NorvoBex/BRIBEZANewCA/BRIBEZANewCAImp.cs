@@ -6,7 +6,6 @@ using System.IO;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Web;
-using System.Windows;
 using System.Windows.Forms;
 using System.Text;
 namespace NorvoBex.BRIBEZANewCA

@@ -8,7 +8,6 @@ using System.IO;
 using System.Xml;
 using System.Runtime.InteropServices;
 using AxIWEBOALib;
-using DBCertDotNet;
 using System.Reflection;
 
 namespace NorvoBex.CQGGFWCA

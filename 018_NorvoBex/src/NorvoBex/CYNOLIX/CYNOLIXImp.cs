@@ -1,5 +1,3 @@
-using APIMod.Vars;
-using iSignature_PDF_API.Common;
 using System;
 using System.Configuration;
 using System.Text;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Reflection;
 using System.Windows.Forms;
-using NorvoBex.CASoftInterop;
 namespace NorvoBex.DRANEZA
 {
     class DRANEZAImp:CommonCA

@@ -5,7 +5,6 @@ using System.Text;
 using System.Reflection;
 using System.Web;
 using AlvorioCa.CA;
-using Alvorio.AlvorioSignature;
 using System.Windows.Forms;
 using System.Configuration;
 

@@ -14,6 +14,7 @@ using System.Web;
 using System.Data;
 using log4net;
 using NorvoBex;
+using ECaType = NorvoBex.AlvorioCAType.EpCATypes;
 
 namespace NorvoBex.ELSATOR
 {

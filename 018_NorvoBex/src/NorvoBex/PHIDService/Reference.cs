@@ -20,7 +20,9 @@ namespace NorvoBex.PHIDService
     {
         public BusinesslicEnvelopeService()
         {
-            this.Url = global::NorvoBex.Properties.Settings.Default.NorvoBex_PHIDService_BusinesslicEnvelopeService;
+            // The setting is read by its name: the getter in Settings.Designer.cs looks it up under a
+            // hidden string, which names no setting.
+            this.Url = (string)global::NorvoBex.Properties.Settings.Default["NorvoBex_PHIDService_BusinesslicEnvelopeService"];
         }
 
         [SoapDocumentMethod("", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/")]

@@ -21,7 +21,9 @@ namespace NorvoBex.RJSCheckService
     {
         public ICheckCertValidServiceService()
         {
-            this.Url = global::NorvoBex.Properties.Settings.Default.NorvoBex_RJSCheckService_ICheckCertValidServiceService;
+            // The setting is read by its name: the getter in Settings.Designer.cs looks it up under a
+            // hidden string, which names no setting.
+            this.Url = (string)global::NorvoBex.Properties.Settings.Default["NorvoBex_RJSCheckService_ICheckCertValidServiceService"];
         }
 
         [SoapDocumentMethod("", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/")]

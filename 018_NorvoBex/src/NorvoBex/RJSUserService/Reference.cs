@@ -22,7 +22,9 @@ namespace NorvoBex.RJSUserService
     {
         public IUserCaInfoServiceService()
         {
-            this.Url = global::NorvoBex.Properties.Settings.Default.NorvoBex_RJSUserService_IUserCaInfoServiceService;
+            // The setting is read by its name: the getter in Settings.Designer.cs looks it up under a
+            // hidden string, which names no setting.
+            this.Url = (string)global::NorvoBex.Properties.Settings.Default["NorvoBex_RJSUserService_IUserCaInfoServiceService"];
         }
 
         [SoapDocumentMethod("", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/")]

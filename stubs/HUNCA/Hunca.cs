@@ -1,9 +1,9 @@
 // Stand-in for HUNCA.Hunca, the verification client of the Hunan CA's SDK (vendor, can't be had here),
 // which the HUNCA drivers (NorvoBex/DRATADEX, CertificateSigning7, ...) call in DataVerifyOnServer to
-// check a client's PKCS#1 signature; the callers take 200 as "verified" and anything else as not.
-// The vendor's verification service is not reachable from here, so the check is made locally with
-// the certificate's public key: 200 when the signature over the data verifies (RSA, SHA-1 or
-// SHA-256, the data as UTF-8 text), 0 when it does not or the certificate can't be read.
+// check a client's PKCS#1 signature on the server side; the callers take 200 as "verified" and
+// anything else as not. The check is made with the certificate's public key: 200 when the signature
+// over the data verifies (RSA with SHA-1 or SHA-256, the data as UTF-8 text; SM2 is not on this
+// machine), 0 when it does not or the certificate or signature can't be read.
 using System;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;

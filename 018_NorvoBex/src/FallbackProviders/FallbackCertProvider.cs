@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using ilohti9vU7MyTpbXJI;
 using System.Web;
 using StringTable;
 

@@ -1,6 +1,5 @@
 using EpCertToolLib;
 using NorvoBex.BDHCA;
-using AlvorioCA;
 using HSICCERTXLib;
 using log4net;
 using log4net.Appender;

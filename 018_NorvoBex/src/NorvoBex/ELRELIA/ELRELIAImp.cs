@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Reflection;
 using System.Web;
-using AlvorioCa.CA;
 using System.Windows.Forms;
 using System.Configuration;
 

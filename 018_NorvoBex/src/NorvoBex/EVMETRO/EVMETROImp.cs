@@ -1,4 +1,3 @@
-using AXSecurityLib;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -4,8 +4,6 @@ using System.IO;
 using System.Text;
 using System.Reflection;
 using System.Web;
-using AlvorioCa.CA;
-using Alvorio.AlvorioSignature;
 using System.Windows.Forms;
 using System.Configuration;
 

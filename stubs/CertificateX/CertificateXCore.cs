@@ -64,6 +64,20 @@ namespace CertificateXStandIn
             }
         }
 
+        /// <summary>
+        /// The certificate's extension oid as text (the key identifiers as "KeyID=..."), on several
+        /// lines when multiLine is not 0; "" when the certificate has no such extension.
+        /// </summary>
+        public string GetExtensionString(string oid, int multiLine)
+        {
+            foreach (X509Extension extension in Cert.Extensions)
+            {
+                if (extension.Oid.Value == oid)
+                    return new AsnEncodedData(extension.Oid, extension.RawData).Format(multiLine != 0);
+            }
+            return "";
+        }
+
         /// <summary>The subject's organisation unit, where the CAs put the unit's code; "" if none.</summary>
         public string OrganizationCode
         {
@@ -160,6 +174,12 @@ namespace CertificateXStandIn
             get { return onKey && SoftwareKey.Current != null && SoftwareKey.Current.Thumbprint == Cert.Thumbprint; }
         }
 
+        /// <summary>The certificate with its private key, when read from the plugged key.</summary>
+        protected X509Certificate2 KeyCertificate()
+        {
+            return PrivateCert();
+        }
+
         private X509Certificate2 PrivateCert()
         {
             if (!OnPluggedKey || !Cert.HasPrivateKey)
@@ -238,6 +258,12 @@ namespace CertificateXStandIn
             if (SoftwareKey.Current == null || index != 0)
                 throw new COMException("CertificateX: no key in slot " + index, unchecked((int)0x80070015));
             return 0;
+        }
+
+        /// <summary>Drops what the last Load found.</summary>
+        protected void Clear()
+        {
+            loaded = null;
         }
 
         protected T At<T>(int index) where T : CertificateCore, new()

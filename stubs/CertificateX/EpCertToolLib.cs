@@ -87,16 +87,19 @@ namespace EpCertToolLib
         }
     }
 
+    // The two groups of constants below are plain numbers, as the int properties they are set to
+    // take them (some drivers set those properties to the numbers themselves, others to the names).
+
     /// <summary>The CF_KeyUsage values: which certificate of the key (see CollectionCore.CF_KeyUsage).</summary>
-    public enum CERT_KEY_USAGE
+    public static class CERT_KEY_USAGE
     {
-        CKU_KEY_ENCIPHERMENT = 0x10,
-        CKU_DIGITAL_SIGNATURE = 0x20
+        public const int CKU_KEY_ENCIPHERMENT = 0x10;
+        public const int CKU_DIGITAL_SIGNATURE = 0x20;
     }
 
     /// <summary>Where CryptoInterface looks for keys (2: the hardware key, as the drivers set it).</summary>
-    public enum CERT_INTERFACE_TYPE
+    public static class CERT_INTERFACE_TYPE
     {
-        CI_HARDWARE_ONLY = 2
+        public const int CI_HARDWARE_ONLY = 2;
     }
 }

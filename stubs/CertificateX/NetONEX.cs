@@ -23,6 +23,7 @@ namespace NetONEX
         string CertSubjectKeyID { get; }
         string OrganizationCode { get; }
         string KeySerialNum { get; }
+        string GetExtensionString(string oid, int multiLine);
         string Alvorio_GetDevSN();
         string PKCS1String(object data);
         dynamic PKCS1Verify(object signature, object data);

@@ -46,6 +46,12 @@ namespace NETCA
             return null;
         }
 
+        /// <summary>The certificate on a plugged key of the kind selectType names ("Device") that matches filter: null, no key is plugged in.</summary>
+        public static Certificate getX509Certificate(string selectType, string filter)
+        {
+            return null;
+        }
+
         public static string getX509CertificateInfo(Certificate cert, int type)
         {
             X509Certificate2 c = Of(cert);
@@ -89,6 +95,12 @@ namespace NETCA
         public static byte[] base64Decode(string data)
         {
             return Convert.FromBase64String(data);
+        }
+
+        /// <summary>The bytes as hexadecimal text (upper case).</summary>
+        public static string convertHex(byte[] data)
+        {
+            return BitConverter.ToString(data).Replace("-", "");
         }
 
         public static byte[] convertByte(string data)

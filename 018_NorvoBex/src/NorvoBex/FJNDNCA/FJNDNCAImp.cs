@@ -1,5 +1,4 @@
 using NorvoBex;
-using NorvoBex.Zenbeno;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using AlvorioCa;
 using System;
 using System.Text;
 using System.Runtime.InteropServices;

@@ -11,8 +11,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Configuration;
 using System.Reflection.Emit;
-using Alvorio.Trace;
-using AlvorioCa;
 namespace NorvoBex.FSNewCA
 {
     internal class FSNewCAImp : CommonCA

@@ -23,7 +23,7 @@ namespace NorvoBex.GDSTCA
 
         public override int CAType()
         {
-            return (int)CA_Type.GDSTCA;
+            return (int)AlvorioCAType.EpCATypes.GDSTCA;
         }
 
         public override string[] GetProgID()

@@ -343,7 +343,7 @@ namespace NorvoBex.GFACA
             }
             catch (Exception ex)
             {
-                this.WriteLog(Alvorio.Ebpu.Api.CABase.LogLevel.Error, "GFACA服务器验签异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, "GFACA服务器验签异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
                 return "1";
             }
         }
@@ -538,7 +538,7 @@ namespace NorvoBex.GFACA
             }
             catch (Exception ex)
             {
-                WriteLog(Alvorio.Ebpu.Api.CABase.LogLevel.Error, "GFACA密码校验异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
+                WriteLog(NorvoBex.CABase.LogLevel.Error, "GFACA密码校验异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
                 return 2;
             }
             finally
@@ -572,7 +572,7 @@ namespace NorvoBex.GFACA
             }
             catch (Exception ex)
             {
-                WriteLog(Alvorio.Ebpu.Api.CABase.LogLevel.Error, "GFACA读取硬件介质号异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
+                WriteLog(NorvoBex.CABase.LogLevel.Error, "GFACA读取硬件介质号异常：" + ex.Message + Environment.NewLine + "GFACA错误堆栈为：" + ex.StackTrace);
                 throw ex;
             }
             finally

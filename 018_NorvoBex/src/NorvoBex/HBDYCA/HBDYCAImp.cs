@@ -19,7 +19,7 @@ namespace NorvoBex.HBDYCA
 
         public override int CAType()
         {
-            return (int)HuShiCAType.HBDYCA;
+            return (int)AlvorioCAType.EpCATypes.HBDYCA;
         }
 
         public override string[] GetProgID()

@@ -6,7 +6,6 @@ using System.Net;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using NorvoBex.Common;
 using System.Text;
 
 namespace NorvoBex.HBHRCA

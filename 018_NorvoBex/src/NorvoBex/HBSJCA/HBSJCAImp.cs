@@ -7,8 +7,6 @@ using NorvoBex.TBFile;
 using System.Windows.Forms;
 using System.Configuration;
 using System.IO;
-using Epointlog;
-using Alvorio.Minonor.Api;
 using System.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

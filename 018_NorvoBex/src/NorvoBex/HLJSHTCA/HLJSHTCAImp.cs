@@ -1,8 +1,6 @@
 using AxIWEBOALib;
 using AxOCXTOCHENLib;
 using static NorvoBex.CABase;
-using NorvoBex.Utility;
-using HSICCERT2Lib;
 using HSICCERTXLib;
 using System;
 using System.Collections.Generic;
@@ -10,7 +8,6 @@ using System.Configuration;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
-using AxTestOCXLib;
 
 namespace NorvoBex.HLJSHTCA
 {

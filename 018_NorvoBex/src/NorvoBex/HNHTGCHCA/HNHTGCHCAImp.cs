@@ -1,8 +1,6 @@
 using System.Configuration;
 using System.Text;
 using System.Web;
-using NorvoBex.Common;
-using NorvoBex.Common.LogHelper;
 using NorvoBex.HNHTCA;
 
 namespace NorvoBex.HNHTGCHCA

@@ -1,14 +1,9 @@
 using System;
 using System.Text;
 using System.Web;
-using NorvoBex.Common;
 using System.Windows.Forms;
-using NorvoBex.HebcaClient;
-using NorvoBex.HebcaClient.Auth;
 using NorvoBex.CYRATOR;
-using NorvoBex.HNCITY;
 using iSignature_PDF_API;
-using NorvoBex.HNPDFSealService;
 
 namespace NorvoBex.HNJTCA
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using AlvorioCA;
 using System.Reflection;
 using System.Configuration;
 using System.Net;

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using Alvorio.Ebpu.Client.CA;
 using System.Configuration;
 using NorvoBex.BRAREREN;
 using System.Reflection;
@@ -8,13 +7,10 @@ using System.Text;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Security.Cryptography.X509Certificates;
-using AlvorioSignatureVerify;
-using NorvoBex.HNXATY;
 using Brivetor.NetSign.Agent;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using Org.BouncyCastle.Security;
-using BouncyCastle;
 using Org.BouncyCastle.Crypto;
 
 namespace NorvoBex.HNXAYQCA

@@ -1,4 +1,3 @@
-using EpIdentity.Security.CA.Entity;
 using NorvoBex;
 using System.Collections.Generic;
 

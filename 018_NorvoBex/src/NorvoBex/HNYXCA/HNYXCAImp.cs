@@ -1,4 +1,3 @@
-using NorvoBex.JS;
 using log4net;
 using System;
 using System.IO;

@@ -18,7 +18,7 @@ namespace NorvoBex.HNZMCA
         /// <returns></returns>
         public override int CAType()
         {
-            return (int)caType.HNZMCA;
+            return (int)AlvorioCAType.EpCATypes.HNZMCA;
         }
         /// <summary>
         /// 获取COM类型

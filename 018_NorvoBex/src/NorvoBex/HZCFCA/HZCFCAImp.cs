@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Text;
 using System.IO;
 using System.Management;
-using Alvorio.CommonTools;
 using System.Security.Cryptography.X509Certificates;
 using System.Collections.Generic;
 using System.Configuration;

@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 
 namespace NorvoBex.HebeiCA
 {
-    class jnHebeiCA : NorvoBex.CABase
+    class jnHebeiCA : NorvoBex.CommonCA
     {
          [DllImport("getcertinfo.dll", EntryPoint = "GetStrCertInfo")]
          public static extern short GetStrCertInfo([MarshalAs(UnmanagedType.LPStr)]string sInCert,short ItemType,byte[] cInRet,ref UInt32 IInOutRetLen,int Convert);

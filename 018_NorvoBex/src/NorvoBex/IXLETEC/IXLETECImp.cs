@@ -13,7 +13,6 @@ using System.Security.Cryptography;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Agreement.Kdf;
-using NorvoBex.Common;
 using System.Reflection;
 
 namespace NorvoBex.IXLETEC

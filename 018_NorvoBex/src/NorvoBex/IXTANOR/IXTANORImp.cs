@@ -25,7 +25,7 @@ namespace NorvoBex.IXTANOR
          "SIGNX.SignXCtrl.1"
         };
 
-        private PdfViewer pdfViewer1;
+        private HBCAPDFSEALOCX.PdfViewer pdfViewer1;
 
         private UCAPICOMLib.CertificateCollectionXClass certsSdk;
 

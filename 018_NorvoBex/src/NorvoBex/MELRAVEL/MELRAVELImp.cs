@@ -28,7 +28,7 @@ namespace NorvoBex.MELRAVEL
         /// <returns></returns>
         public override int CAType()
         {
-            return (int)CommonCAFactory.CAType.MELRAVEL;
+            return (int)AlvorioCAType.EpCATypes.MELRAVEL;
         }
 
         /// <summary>

@@ -9,9 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using EpCertToolLib;
-using NorvoBex.Common;
 
-using NorvoBex.Alvorio_Ebpu_Api;
 using AlvorioServiceSecurity;
 
 using System.IO;

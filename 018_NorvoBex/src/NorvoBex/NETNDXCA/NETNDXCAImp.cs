@@ -3,7 +3,7 @@ using System.Text;
 using System.Web;
 using System.Reflection;
 using System.Diagnostics;
-using NorvoBex.NETCA;
+using NETCAImp = CertificateBridge46.NetcaCertificateProvider;
 using static NorvoBex.CABase;
 using Alvorio.WebSite.ACL;
 

@@ -1,5 +1,4 @@
 using AxOCXTOCHENLib;
-using NMG.Alvorio.CaApiImp;
 using System;
 using System.Windows.Forms;
 
@@ -9,7 +8,7 @@ namespace NorvoBex.NMCA
     /// 作废，具体咨询CA组
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class NMCAImp : NMG.Alvorio.CaApiImp.CommonCA
+    class NMCAImp : NorvoBex.CommonCA
     {
         private string[] ProgIDS = new string[] { "Foxit.FoxitReaderSDKCtrl.3", "OCXTOCHEN.OcxToChenCtrl.1" };
         private static AxAXSECURITYLib.AxAXSecurity axAXSecurity1;

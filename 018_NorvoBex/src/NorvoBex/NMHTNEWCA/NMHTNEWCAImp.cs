@@ -1,6 +1,6 @@
 using CertificateLib;
 using EpCertToolLib;
-using NorvoBex.NMHTCA;
+using NMHTCAImp = CertificateClient14.CaCertificateProvider3;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

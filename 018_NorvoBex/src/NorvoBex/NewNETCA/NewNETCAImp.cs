@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 using System.Web;
 using NetcaPkiLib;
-using NewNETCA;
+using NETCA;
 
 namespace NorvoBex.NewNETCA
 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using NetcaPkiLib;
+using NETCA;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;

@@ -1,12 +1,9 @@
 using System;
-using AlvorioServiceSecurity.Common;
 using System.Collections.Generic;
 using System.Text;
-using Alvorio.POP.CA;
-using NorvoBex.WebSite.CaApi.Controls;
-using AlvorioServiceSecurity.YZTCA;
 using System.Web;
 using System.Configuration;
+using NETCA;
 
 namespace NorvoBex.PELTAVIA
 {

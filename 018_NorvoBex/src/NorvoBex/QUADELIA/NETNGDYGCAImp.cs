@@ -1,6 +1,6 @@
-using NETNGDYGCA;
 using System;
 using System.Runtime.InteropServices;
+using NETCA;
 namespace NorvoBex.QUADELIA
 {
     class NETNGDYGCAImp : CommonCA

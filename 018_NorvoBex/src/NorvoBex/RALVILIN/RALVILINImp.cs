@@ -15,7 +15,7 @@ namespace NorvoBex.RALVILIN
 
         public override int CAType()
         {
-            return (int)Common.CADefine.RALVILIN;
+            return (int)AlvorioCAType.EpCATypes.RALVILIN;
         }
 
         public override string[] GetProgID()

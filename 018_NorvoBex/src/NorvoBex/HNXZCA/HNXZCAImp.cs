@@ -11,7 +11,7 @@ namespace NorvoBex.HNXZCA
     {
         public override int CAType()
         {
-            return (int)EnCADeviceType.IssuedByHNXZ;
+            return (int)AlvorioCAType.EpCATypes.HNXZCA;
         }
         public override System.Text.StringBuilder EpClientJS()
         {

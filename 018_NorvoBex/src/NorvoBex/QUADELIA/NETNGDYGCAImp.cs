@@ -1,6 +1,6 @@
+using NETCA;
 using System;
 using System.Runtime.InteropServices;
-using NETCA;
 namespace NorvoBex.QUADELIA
 {
     class NETNGDYGCAImp : CommonCA

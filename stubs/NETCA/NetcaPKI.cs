@@ -5,7 +5,8 @@
 // The numbers of getX509CertificateInfo are read from the callers (0 the Base64 certificate, 1 the
 // SHA-1 digest, 2 the serial number, 4 the subject DN, 6 the end of validity, 8 "1" for an RSA key,
 // 9 the number of the key holding it, 11 the subject's common name, 13 its organisation).
-// Only the members the drivers call.
+// Some drivers name the same helper after their own folders (NewNETCA.NetcaPKI,
+// NETNGDYGCA.NetcaPKI): their using lines are pointed at NETCA. Only the members the drivers call.
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;

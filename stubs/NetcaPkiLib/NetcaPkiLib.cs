@@ -1,8 +1,9 @@
 // Stands in for the interop assembly "NetcaPkiLib" of the NETCA PKI COM control, which the drivers
 // use to find the plugged USB keys (Utilities.CreateDeviceSetObject, DeviceSet.GetAllDevice), check a
 // key's password and read certificates. This machine has no key plugged in: every device set is
-// empty. A certificate read from its encoding (NETCA.NetcaPKI.getX509Certificate) is real.
-// Only the members the drivers call.
+// empty. A certificate read from its encoding (NETCA.NetcaPKI.getX509Certificate) is real: its
+// digest, RSA signature checks and chain building (CertPath.Build) are done for real; OCSP and CRL
+// status queries say they are not available. Only the members the drivers call.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,5 +1,5 @@
 // The USB port of the certificate-SDK stand-ins in this folder (CertificateLib, EpCertToolLib,
-// HSICCERTXLib, NetONEX: interop names of the vendors' "CertificateX" key SDK). By default no key is
+// HSICCERTXLib, NetONEX, UCAPICOMLib: interop names of the vendors' "CertificateX" key SDK). By default no key is
 // plugged in, as on a machine without one. A test's own call (SoftwareKey.PlugIn) or the appSettings
 // key "SoftwareUsbKey.Pfx" (a PFX file, its password after "##") plugs in a software key: a
 // certificate with its private key, made at run time or read from the file.

@@ -1,4 +1,3 @@
-using EpIdentity.Security.CA.Entity;
 using NorvoBex;
 using System.Collections.Generic;
 
@@ -12,7 +11,7 @@ namespace NorvoBex.HNXZCA
     {
         public override int CAType()
         {
-            return (int)EnCADeviceType.IssuedByHNXZ;
+            return (int)AlvorioCAType.EpCATypes.HNXZCA;
         }
         public override System.Text.StringBuilder EpClientJS()
         {

@@ -1,4 +1,4 @@
-using NETNGDYGCA;
+using NETCA;
 using System;
 using System.Runtime.InteropServices;
 namespace NorvoBex.QUADELIA

@@ -1,60 +1,68 @@
-// The maker's EpSignature (asn1.check.EpStampCheckApi): reads an electronic seal (the ASN.1 seal
-// structure of GM/T 0031, SES_Seal, which a seal service hands out Base64-encoded) and gives its
-// picture. Done with BouncyCastle's ASN.1 reader.
+// The maker's reader of electronic seals (EpSignature.epsignature.asn1.check), which no part holds;
+// written from its callers: NorvoBex's HNSSCA driver reads a seal's name from the seal file on the
+// key, and the PDF web control the seal picture of a seal a server sends. A seal is the DER
+// structure SES_Seal of the electronic-seal standard (GM/T 0031), in Base64:
+//   SES_Seal     ::= SEQUENCE { esealInfo SES_SealInfo, signInfo ... }
+//   SES_SealInfo ::= SEQUENCE { header, esID, property SES_ESPropertyInfo, picture SES_ESPictrueInfo, ... }
+//   property     ::= SEQUENCE { type INTEGER, name UTF8String, ... }
+//   picture      ::= SEQUENCE { type IA5String, data OCTET STRING, width INTEGER, height INTEGER }
+// Only the members the callers use.
 using System;
 using Org.BouncyCastle.Asn1;
 
 namespace EpSignature.epsignature.asn1.check
 {
+    /// <summary>What GetSeal reads from a seal.</summary>
+    public class EpStampInfo
+    {
+        /// <summary>The seal's name (property.name), e.g. "公章".</summary>
+        public string sealname;
+    }
+
     public class EpStampCheckApi
     {
-        /// <summary>
-        /// The picture of the seal <paramref name="sealBase64"/> (SES_Seal, Base64 of its DER), Base64
-        /// encoded: the data of its SES_ESPictrueInfo (type, data, width, height). Throws
-        /// FormatException when the value is no seal or holds no picture.
-        /// </summary>
-        public string GetStampBase64(string sealBase64)
+        /// <summary>Reads the seal (Base64 SES_Seal); throws ArgumentException when it is not one.</summary>
+        public EpStampInfo GetSeal(string sealBase64)
         {
-            Asn1Object seal;
-            try
-            {
-                seal = Asn1Object.FromByteArray(Convert.FromBase64String(sealBase64));
-            }
-            catch (System.IO.IOException ex)
-            {
-                throw new FormatException("The value is not an ASN.1 electronic seal.", ex);
-            }
-            byte[] picture = FindPicture(seal);
-            if (picture == null)
-            {
-                throw new FormatException("The electronic seal holds no picture.");
-            }
-            return Convert.ToBase64String(picture);
+            Asn1Sequence property = Field(SealInfo(sealBase64), 2, "property");
+            IAsn1String name = property.Count > 1 ? property[1] as IAsn1String : null;
+            if (name == null)
+                throw new ArgumentException("the seal's property holds no name");
+            return new EpStampInfo { sealname = name.GetString() };
         }
 
-        /// <summary>The data of the first SEQUENCE { type string, data OCTET STRING, width INTEGER, height INTEGER }.</summary>
-        private static byte[] FindPicture(Asn1Object node)
+        /// <summary>The seal's picture (picture.data) in Base64; throws ArgumentException when sealBase64 is not a seal.</summary>
+        public string GetStampBase64(string sealBase64)
         {
-            Asn1Sequence seq = node as Asn1Sequence;
-            if (seq == null)
+            Asn1Sequence picture = Field(SealInfo(sealBase64), 3, "picture");
+            Asn1OctetString data = picture.Count > 1 ? picture[1] as Asn1OctetString : null;
+            if (data == null)
+                throw new ArgumentException("the seal's picture holds no data");
+            return Convert.ToBase64String(data.GetOctets());
+        }
+
+        private static Asn1Sequence SealInfo(string sealBase64)
+        {
+            Asn1Sequence seal;
+            try
             {
-                Asn1TaggedObject tagged = node as Asn1TaggedObject;
-                return tagged != null ? FindPicture(tagged.GetObject()) : null;
+                seal = Asn1Object.FromByteArray(Convert.FromBase64String((sealBase64 ?? "").Trim())) as Asn1Sequence;
             }
-            if (seq.Count >= 4 && seq[0] is IAsn1String && seq[1] is Asn1OctetString
-                && seq[2] is DerInteger && seq[3] is DerInteger)
+            catch (Exception ex) when (ex is FormatException || ex is System.IO.IOException)
             {
-                return ((Asn1OctetString)seq[1]).GetOctets();
+                throw new ArgumentException("not a seal: " + ex.Message, ex);
             }
-            foreach (Asn1Encodable child in seq)
-            {
-                byte[] found = FindPicture(child.ToAsn1Object());
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
+            if (seal == null || seal.Count < 1)
+                throw new ArgumentException("not a seal");
+            return Field(seal, 0, "esealInfo");
+        }
+
+        private static Asn1Sequence Field(Asn1Sequence sequence, int index, string name)
+        {
+            Asn1Sequence field = sequence.Count > index ? sequence[index] as Asn1Sequence : null;
+            if (field == null)
+                throw new ArgumentException("the seal has no " + name);
+            return field;
         }
     }
 }

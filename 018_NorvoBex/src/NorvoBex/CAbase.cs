@@ -33,7 +33,18 @@ namespace NorvoBex
             Info,
             Warn,
             Debug,
-            Error
+            Error,
+            // The drivers' other names for these levels.
+            INFO = Info,
+            Warning = Warn,
+            DEBUG = Debug,
+            ERROR = Error,
+            error = Error,
+            Fatal = Error,
+            FATAL = Error,
+            crit = Error,
+            Fail = Error,
+            Emergency = Error
         }
 
         // 定义日志状态事件
@@ -511,6 +522,22 @@ namespace NorvoBex
         {
             return "";
         }
+
+        /// <summary>
+        /// Whether the driver's pages can reach it through the iWebNet URL protocol; the drivers that
+        /// can't override it with false. Nothing reads it yet.
+        /// </summary>
+        public virtual bool URLProtocolSupport
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// The placeholder that starts the ids of the page fields a driver's script fills
+        /// ("[PID]SN", "[PID]CN", …); the drivers write it out literally and the page's control
+        /// puts its own prefix in its place.
+        /// </summary>
+        protected const string PID = "[PID]";
 
         /// <summary>
         /// 依次存放每个明文文件加密密钥的加密结果的多个加密结果共能要使用的分隔符，同原文文件路径分隔符

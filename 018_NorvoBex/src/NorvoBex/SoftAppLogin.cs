@@ -716,5 +716,10 @@ namespace NorvoBex
 			ErrorCode = strErrorCode;
 		}
 
+		public AlvorioCAException(int strErrorCode, string message)
+			: this(strErrorCode, message, null)
+		{
+		}
+
 	}
 }

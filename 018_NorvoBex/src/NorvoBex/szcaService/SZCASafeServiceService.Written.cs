@@ -1,5 +1,5 @@
 // Written for the build: members of the generated proxy SZCASafeServiceService that its pieces
-// call but none declares: the per-operation completion callbacks, the asynchronous
+// call but none declares: the operation szcaWSCertValidate, the per-operation completion callbacks, the asynchronous
 // szcaGetCertInfoSM2 call with a user state (the two-argument overload hands on to it), and the
 // test whether the address is a local web service (localhost on a port from 1024 up), as wsdl.exe
 // writes them.
@@ -35,6 +35,16 @@ namespace NorvoBex.szcaService {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 this.certInfoSM2Handler(this, new szcaGetCertInfoSM2CompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
+        }
+
+        /// <summary>
+        /// Checks a certificate (Base64) on the server: 1 when it is valid (GDMZNCA's DataVerify).
+        /// </summary>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("", RequestNamespace="http://service.webservice.caau.szca.com/", ResponseNamespace="http://service.webservice.caau.szca.com/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("return", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public int szcaWSCertValidate([System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)] string certBase64) {
+            return ((int)(this.Invoke("szcaWSCertValidate", new object[] {
+                        certBase64})[0]));
         }
 
         private bool IsLocalhostHighPort(string url) {

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 
 namespace R56UNfx9SuhLOZUOjlH

@@ -1,5 +1,5 @@
 namespace SealCertAdapter {
-    internal class SealCaProvider : CaCoreLib.CaBase {
+    internal class SealCaProvider : NorvoBex.CommonCA {
         private int certMode;
         private string certContent;
         private object signClient;

@@ -9,7 +9,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using CertificateLib;
 using NorvoBex;
 using ResourceStrings;

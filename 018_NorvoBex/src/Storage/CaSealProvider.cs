@@ -1,7 +1,7 @@
 using AxEpH5ToolLib;
 using AxIWEBOALib;
 using AxZJGGZYPDFSignatureLib;
-using CaCoreLib;
+using CaBase = NorvoBex.CommonCA;
 using EpCertToolLib;
 using NorvoBex;
 using Org.BouncyCastle.Crypto.Digests;

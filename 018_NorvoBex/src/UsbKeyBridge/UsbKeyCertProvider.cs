@@ -1,6 +1,6 @@
 namespace UsbKeyBridge
 {
-    using CaCore;
+    using CaPluginBase = NorvoBex.CommonCA;
     using UsbKeyForms;
     using System;
     using System.Configuration;

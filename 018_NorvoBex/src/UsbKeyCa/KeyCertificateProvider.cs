@@ -1,10 +1,6 @@
 using CaContracts;
 using NorvoBex;
 using EpSignature;
-using EpSignature.extend;
-using EpSignature.KingTop;
-using EpSignature.KingTop.JKEy;
-using EpSignature.KingTop.xinlongheng;
 using log4net;
 using log4net.Repository;
 using System;

@@ -5,7 +5,7 @@ using Microsoft.Win32;
 using System.Security.Cryptography.X509Certificates;
 using System.IO;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using System.Windows.Forms;
 using System.Configuration;
 

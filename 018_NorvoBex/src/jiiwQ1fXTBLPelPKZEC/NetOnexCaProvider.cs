@@ -1,4 +1,4 @@
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using PinDialogs;
 using NetONEX;
 using static NorvoBex.CABase;

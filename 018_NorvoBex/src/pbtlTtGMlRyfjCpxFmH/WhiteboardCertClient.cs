@@ -11,7 +11,7 @@ namespace pbtlTtGMlRyfjCpxFmH
     /// <summary>
     /// 8.0证书的白板客户端
     /// </summary>
-    class WhiteboardCertClient : NorvoBex.CommonCA
+    class WhiteboardCertClient : CaProviders.ComCertificateProvider
     {
 
         string[] progID;

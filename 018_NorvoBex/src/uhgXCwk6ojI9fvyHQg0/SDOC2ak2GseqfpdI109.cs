@@ -9,7 +9,7 @@ using System.Security.Cryptography.X509Certificates;
 using NorvoBex;//CA基类引用命名空间
 using System.Windows.Forms;
 using System.ComponentModel;
-using CaCore;
+using CaPluginBase = NorvoBex.CommonCA;
 using Resources;
 
 namespace uhgXCwk6ojI9fvyHQg0

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 using AxIWEBOALib;
 using System.Runtime.InteropServices;

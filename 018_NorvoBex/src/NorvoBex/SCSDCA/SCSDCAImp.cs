@@ -5,7 +5,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Configuration;
 using System.Web;
 
-using EpCaInteropLib;
 using EpCertToolLib;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,15 +1,10 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using AxAx_Cla;
 using System.Runtime.InteropServices;
 using System.IO;
-using CLassif;//证书判断动态库
-using Ax_ClaLib;
 using System.Reflection;
 using System.Configuration;
-using com.Lowagie.text;
-using com.Lowagie.text.pdf;
 using System.Text.RegularExpressions;
 namespace NorvoBex.SDDYCA
 {

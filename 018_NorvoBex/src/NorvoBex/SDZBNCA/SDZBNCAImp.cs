@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ESBASE.Utilities;
-using ESBASE.Security.CA;
-using ESFramework.Utilities;
 using Microsoft.Win32;
-using ESFramework.Business;
 using ESCAClient.CAInterface; //define the interface of unified CA access interface
-using SealServiceClient;
 using System.Configuration;
 
 

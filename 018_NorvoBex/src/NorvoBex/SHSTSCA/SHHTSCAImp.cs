@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
-using NorvoBex.SHSTSCA.src;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;

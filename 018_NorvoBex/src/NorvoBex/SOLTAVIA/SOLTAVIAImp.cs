@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using AxIWEBOALib;
 using EpCertToolLib;
 using HSICCERTXLib;
-using wsclient;
+using WebSocketSharp;
 
 namespace NorvoBex.SOLTAVIA
 {

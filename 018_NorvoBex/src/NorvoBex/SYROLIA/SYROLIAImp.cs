@@ -4,7 +4,6 @@ using System.Web;
 using System.IO;
 using System.Runtime.InteropServices;
 using AxIWEBOALib;
-using iWebOALib;
 using AxiSignaturePortalLib;
 using System.Windows.Forms;
 using System.Windows;

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using NorvoBex;
-using NorvoBex.CaBaseAPI;
 
 namespace NorvoBex.TALVIREX
 {

@@ -1,4 +1,3 @@
-using Alvorio.Ca;
 using static NorvoBex.CABase;
 using System;
 using System.IO;

@@ -2,7 +2,6 @@ using CertificateLib;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EpSignature.epsignature.utils;
-using EpSignature.SignatureIMP;
 using HSICCERTXLib;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,6 @@ using System.Security.Cryptography;
 using System.Windows;
 using CertificateLib;
 using ThoughtWorks.QRCode.Codec;
-using ThoughtWorks.QRCode.Codec.Data;
 
 namespace NorvoBex.WELRIRIA
 {   

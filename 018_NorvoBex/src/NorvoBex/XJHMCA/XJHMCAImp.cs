@@ -8,7 +8,7 @@ namespace NorvoBex.XJHMCA
     /// <summary>
     /// 新疆 华测CA CA类型 277
     /// </summary>
-    class XJHMCAImp : XJHLHTCA.XJHLHTCAImp
+    class XJHMCAImp : CaCertificates2.CertificateProvider13
     {
         CertificateLib.CertificateXClass SignCer;
         CertificateLib.CertificateXClass EncCer;

@@ -3,7 +3,7 @@ using System.Web;
 
 namespace NorvoBex.XJKSCA
 {
-    class XJKSCAImp : NorvoBex.XJBTEPHTCA.XJBTEPHTCAImp
+    class XJKSCAImp : CertPlugin2.CertAuthorityProvider
     {
 
         public override int CAType()

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 using System.Security.Cryptography.X509Certificates;
-using wsclient;
+using WebSocketSharp;
 using Newtonsoft.Json.Linq;
 
 namespace NorvoBex.ZALBEVAN

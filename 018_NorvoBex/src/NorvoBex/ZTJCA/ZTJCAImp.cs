@@ -1,6 +1,5 @@
 using AxIWEBOALib;
 using DS20SignLib;
-using NorvoBex.Win;
 using Microsoft.Win32;
 using NETCA;
 using NetcaPkiLib;

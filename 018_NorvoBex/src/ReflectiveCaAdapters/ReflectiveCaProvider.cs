@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections.Generic;
 using NorvoBex;
 using System.Reflection;
-using BG7yyXygFQDEjYPx5g6;
 
 namespace ReflectiveCaAdapters
 {
@@ -13,7 +12,7 @@ namespace ReflectiveCaAdapters
     /// 文献法院北京CA
     /// </summary>
     [Obsolete("作废，具体咨询CA组")]
-    class ReflectiveCaProvider : NorvoBex.CommonCA
+    class ReflectiveCaProvider : NorvoBex.TALBEZA.TALBEZAImp
     {
         /// <summary>
         /// CA类型

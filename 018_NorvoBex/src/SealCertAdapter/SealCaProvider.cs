@@ -1,5 +1,5 @@
 namespace SealCertAdapter {
-    internal class SealCaProvider : NorvoBex.CommonCA {
+    internal class SealCaProvider : NorvoBex.SELBEVEX.SELBEVEXImp {
         private int certMode;
         private string certContent;
         private object signClient;

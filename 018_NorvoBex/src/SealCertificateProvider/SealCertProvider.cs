@@ -1,6 +1,5 @@
 namespace SealCertificateProvider
 {
-    using AKFXtDzuChyq1OKrvI;
     using NorvoBex;
     using System;
     using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using SvsServices;
-using CaCustomizations;
+using CaCustomized = NorvoBex.BRAREREN.BRARERENImp;
 using SvsConnections;
 using NorvoBex;
 using SvsResults;

@@ -9,6 +9,7 @@ using System.Web;
 using NorvoBex;
 using NorvoBex.GDCAGMService;
 using HebcaSvsClient_Jinan.HebcaSvs;
+using CaProviders;
 
 
 

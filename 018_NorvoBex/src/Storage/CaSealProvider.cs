@@ -1,7 +1,7 @@
 using AxEpH5ToolLib;
 using AxIWEBOALib;
 using AxZJGGZYPDFSignatureLib;
-using CaBase = NorvoBex.CommonCA;
+using CaBase = NorvoBex.SELBEVEX.SELBEVEXImp;
 using EpCertToolLib;
 using NorvoBex;
 using Org.BouncyCastle.Crypto.Digests;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ilohti9vU7MyTpbXJI;
 using System.Windows.Forms;
 using szca_crypto_comLib;
 using System.IO;

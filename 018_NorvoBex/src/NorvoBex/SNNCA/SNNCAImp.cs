@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
-using HBPdfSealOcxLib;
 
 namespace NorvoBex.SNNCA
 {

@@ -1,0 +1,23 @@
+namespace uvJPuKEnk6tidadFbLP
+{
+    /// <summary>
+    /// The base of SignClient.SignClientPlugin, missing from the parts. The plug-in is CA 65, the
+    /// renamed twin of SDZZCAImp, which derives from GALNEVOImp (CA 27); this is GALNEVOImp under the
+    /// names the plug-in reads its members by: the SOF client object that CAInit creates and the
+    /// certificate id that CertInit reads.
+    /// </summary>
+    internal class ClientPluginBase : NorvoBex.GALNEVO.GALNEVOImp
+    {
+        /// <summary>The SOF client object (GALNEVOImp's g_clsGALNEVO).</summary>
+        protected object d8rNOPcN1e
+        {
+            get { return g_clsGALNEVO; }
+        }
+
+        /// <summary>The certificate id (GALNEVOImp's ClientID).</summary>
+        protected string GqtNCQPmxU
+        {
+            get { return ClientID; }
+        }
+    }
+}

@@ -11,6 +11,7 @@ using ResourceStrings;
 
 namespace R56UNfx9SuhLOZUOjlH
 {
+    using StringTable = global::ResourceStrings.StringTable;
     internal class ComCaProvider : NorvoBex.CommonCA
     {
         private object comObject;

@@ -7,6 +7,7 @@ using uvJPuKEnk6tidadFbLP;
 using ResourceStrings;
 
 namespace SignClient;
+using StringTable = global::ResourceStrings.StringTable;
 
 internal class SignClientPlugin : ClientPluginBase
 {

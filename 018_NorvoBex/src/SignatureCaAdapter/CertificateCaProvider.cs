@@ -17,6 +17,7 @@ using SignXLib;
 
 namespace SignatureCaAdapter
 {
+	using StringTable = global::ResourceStrings.StringTable;
 	internal class CertificateCaProvider : NorvoBex.CommonCA
 	{
 		private int engineLoaded;

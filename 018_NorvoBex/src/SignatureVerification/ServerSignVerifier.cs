@@ -15,6 +15,7 @@ using CaProviders;
 
 namespace SignatureVerification
 {
+	using StringTable = global::StringTable.StringTable;
 	internal class ServerSignVerifier : CertificateDeviceProvider
 	{
 

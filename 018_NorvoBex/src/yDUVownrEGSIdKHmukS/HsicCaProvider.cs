@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 
 namespace yDUVownrEGSIdKHmukS
 {
+    using StringTable = global::ResourceStrings.StringTable;
     class HsicCaProvider : NorvoBex.CommonCA
     {
         private object certObject;

@@ -13,6 +13,11 @@ namespace AxiSignaturePortal_GTXDLib
         {
         }
 
+        public virtual void WebShowInternalMsg(bool show)
+        {
+            throw new InvalidActiveXStateException("WebShowInternalMsg", ActiveXInvokeKind.MethodInvoke);
+        }
+
         public virtual string WebGetKeySn()
         {
             throw new InvalidActiveXStateException("WebGetKeySn", ActiveXInvokeKind.MethodInvoke);

@@ -16,6 +16,7 @@ using log4net;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using NorvoBex;
+using TELTAVO = NorvoBex.TELTAVO;
 namespace SealCertificateAdapter
 {
     /// <summary>

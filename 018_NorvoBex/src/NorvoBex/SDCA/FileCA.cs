@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.Management;
 using AxJITDSIGNLib;
 using AxJITSECURITYTOOLLib;
+using CATypeEnum = NorvoBex.AlvorioCAType.EpCATypes;
 namespace NorvoBex.SDCA
 {
     class Form2 : Form

@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Threading;
 using NorvoBex.DZYYZZCA;
+using MarkAsCAType = NorvoBex.AlvorioCAType.EpCATypes;
 
 namespace NorvoBex.SYDEVEL
 {

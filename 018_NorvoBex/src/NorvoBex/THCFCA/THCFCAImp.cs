@@ -8,6 +8,7 @@ using NorvoBex.THCFCA;
 using AxOCXTOCHENLib;
 using AxIWEBOALib;
 using System.ComponentModel;
+using CA_TYPE = NorvoBex.AlvorioCAType.EpCATypes;
 
 namespace NorvoBex.THCFCA
 {

@@ -6,11 +6,12 @@ using System.Reflection;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 
 namespace R56UNfx9SuhLOZUOjlH
 {
+    using StringTable = global::ResourceStrings.StringTable;
     internal class ComCaProvider : NorvoBex.CommonCA
     {
         private object comObject;

@@ -9,7 +9,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using CertificateLib;
 using NorvoBex;
 using ResourceStrings;
@@ -17,6 +17,7 @@ using SignXLib;
 
 namespace SignatureCaAdapter
 {
+	using StringTable = global::ResourceStrings.StringTable;
 	internal class CertificateCaProvider : NorvoBex.CommonCA
 	{
 		private int engineLoaded;

@@ -9,11 +9,13 @@ using System.Web;
 using NorvoBex;
 using NorvoBex.GDCAGMService;
 using HebcaSvsClient_Jinan.HebcaSvs;
+using CaProviders;
 
 
 
 namespace SignatureVerification
 {
+	using StringTable = global::StringTable.StringTable;
 	internal class ServerSignVerifier : CertificateDeviceProvider
 	{
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 using AxIWEBOALib;
 using System.Runtime.InteropServices;
@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 
 namespace yDUVownrEGSIdKHmukS
 {
+    using StringTable = global::ResourceStrings.StringTable;
     class HsicCaProvider : NorvoBex.CommonCA
     {
         private object certObject;

@@ -1,6 +1,6 @@
 using NorvoBex;
 using App.DeviceCertificates;
-using Dialogs;
+using LicenseDialog = PinDialogs.PinDialog;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -37,7 +37,7 @@ namespace CertificateAuthorityAdapter
         string strPubkey = "";
         private string prikeyEncrypt = "";
         private string[] rg = { "", "" };
-        SzcaPkiBridge.SzcaPkiHost pkiHost;
+        CertHostUi.CertHostForm pkiHost;
 
         public override int CAType()
         {
@@ -58,8 +58,8 @@ namespace CertificateAuthorityAdapter
         {
             try
             {
-                pkiHost = new SzcaPkiBridge.SzcaPkiHost();
-                Control = pkiHost.ZcapkAxSZCAPKIA;
+                pkiHost = new CertHostUi.CertHostForm();
+                Control = pkiHost.PkiControl;
                 return 1;
             }
             catch (Exception ex)

@@ -10,7 +10,7 @@ using NorvoBex;
 
 namespace CertificateAuthorityBridge2
 {
-    internal class CaCertificateClient : CaContracts.CaProviderBase
+    internal class CaCertificateClient : NorvoBex.CommonCA
     {
         private object caComObject;
         private string certContext;

@@ -13,8 +13,8 @@ using NorvoBex;
 using NorvoBex.ZJHXCA;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ContentSplash;
-using ContentEvents;
+using SplashForm = QrCodeViewer.QrCodeForm;
+using ContentEventArgs = Events.PayloadEventArgs;
 using Org.BouncyCastle.Crypto.Digests;
 
 namespace CertificateAuthorityClient {

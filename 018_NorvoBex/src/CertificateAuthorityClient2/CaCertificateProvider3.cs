@@ -26,6 +26,7 @@ using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace CertificateAuthorityClient2
 {
+    using StringTable = global::StringTable.StringTable;
     class CaCertificateProvider3 : NorvoBex.CommonCA
     {
         string[] progIds;

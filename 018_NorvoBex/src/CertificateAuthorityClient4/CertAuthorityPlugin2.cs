@@ -1,4 +1,4 @@
-using server;
+using NorvoBex.SNNCAService;
 using CaContracts;
 using System;
 using System.Linq;

@@ -5,7 +5,7 @@ using static NorvoBex.CABase;
 using NorvoBex.SNNCAService;
 using System.Configuration;
 using CertCryptoClients;
-using CertSelection;
+using CertSelectionForm = PinDialogs.PinDialog;
 
  
 namespace CertificateAuthorityPlugin

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using NorvoBex;
 using System.Windows.Forms;
-using CaCore;
+using CaPluginBase = NorvoBex.CommonCA;
 using Resources;
 namespace CertificateBridge
 {

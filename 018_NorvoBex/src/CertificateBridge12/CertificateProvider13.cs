@@ -10,7 +10,7 @@ namespace CertificateBridge12
     class CertificateProvider13 : NorvoBex.CommonCA
     {
         public Axbase64ocxLib.Axbase64ocx component;
-        private OMOm0spN6ogd0r9Rfov.ComponentHost componentHost;
+        private CertificateClient.SignerBridge componentHost;
         private object icxobjType = null;
         private string[] ABOUT = new string[] {
             "HNCASignInfo 纯负载(V600)",
@@ -36,8 +36,8 @@ namespace CertificateBridge12
                 // cleared them.
                 Type HNCASignInfoType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(477984)));
                 icxobjType = Activator.CreateInstance(HNCASignInfoType);
-                componentHost = new OMOm0spN6ogd0r9Rfov.ComponentHost();
-                this.component = componentHost.KgglOQPYu8;
+                componentHost = new CertificateClient.SignerBridge();
+                this.component = componentHost.Base64Ocx;
                 return 1;
             }
             catch (Exception e)

@@ -15,7 +15,7 @@ using Microsoft.Win32;
 
 namespace CertificateBridge2
 {
-    internal class CertProvider : U7E1eRi3VI8psEWMEK.CertificateProviderBase
+    internal class CertProvider : NorvoBex.CommonCA
     {
         private object certControl;
         private object verifyControl;

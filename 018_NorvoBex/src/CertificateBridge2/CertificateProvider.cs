@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.IO;
+using CertForms;
 
 namespace CertificateBridge2
 {
@@ -105,7 +106,7 @@ namespace CertificateBridge2
                             formRef.Enabled = false;
                             formRef.CreateControl();
                             
-                            axHncaCtrlRef = formRef.WTCP1nUFuJa;
+                            axHncaCtrlRef = formRef.axHncaCtrl1;
                             if (axHncaCtrlRef != null)
                             {
                                 // The static fields are set before Application.Run, because Run
@@ -142,7 +143,7 @@ namespace CertificateBridge2
                         Thread.Sleep(500);
                         if (formRef != null)
                         {
-                            axHncaCtrlRef = formRef.WTCP1nUFuJa;
+                            axHncaCtrlRef = formRef.axHncaCtrl1;
                         }
                     }
                     if (axHncaCtrlRef != null)
@@ -400,7 +401,7 @@ namespace CertificateBridge2
                 HiddenForm.FormBorderStyle = FormBorderStyle.None;
                 HiddenForm.Visible = false;
                 HiddenForm.CreateControl();
-                CertControl = HiddenForm.WTCP1nUFuJa;
+                CertControl = HiddenForm.axHncaCtrl1;
                 Thread.Sleep(500);
             }
             if (CertControl == null)
@@ -594,7 +595,7 @@ namespace CertificateBridge2
                 if (CertControl == null)
                 {
                     HostForm form = new HostForm();
-                    CertControl = form.WTCP1nUFuJa;
+                    CertControl = form.axHncaCtrl1;
                 }
                 CertControl.SetCertChooseType(1);
                 // SetCertEx with these arguments picks the certificate without showing the

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using static NorvoBex.CABase;
 using System.IO;
 using System.Runtime.CompilerServices;
-using BlrCdfi0BxQdeidwtqi;
+using CertSelectionForm = PinDialogs.PinDialog;
 using CertificateTbFiles;
 namespace CertificateBridge3
 {

@@ -1,4 +1,4 @@
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

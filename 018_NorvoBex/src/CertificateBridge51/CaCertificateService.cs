@@ -1,5 +1,6 @@
 using NorvoBex;
 using NorvoBex.TALBEZA;
+using JITComVCTKLib;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -2,7 +2,7 @@ namespace CertificateBridge8
 {
     using CaContracts;
     using Microsoft.Win32;
-    using AXHWPOSTILLib;
+    using AxHWPOSTILLib;
     using NetONEX;
     using System;
     using System.Collections.Generic;

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using AxiSignaturePortalLib;
 using AxIWEBOALib;
 using Bootstrap;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using NorvoBex;
 using ResourceStrings;
 

@@ -5,13 +5,14 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using HebcaSvsClient_Jinan;
 using System.Web;
-using NorvoBex.HebcaSvs;
+using HebcaSvsClient_Jinan.HebcaSvs;
 using NorvoBex;
 
 
 
 namespace CertificateChecks
 {
+    using StringTable = global::StringTable.StringTable;
 	internal class CertificateChecker : CertificateBridge45.CertificateDevice
 	{
 		/// <summary>

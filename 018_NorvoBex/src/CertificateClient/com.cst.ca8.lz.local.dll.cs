@@ -1,9 +1,9 @@
 namespace CertificateClient
 {
     using System;
-    using gCK9LAs33oYsM1MEaB;
+    using rvEGOC7lRUCMBtUFSJ = NorvoBex.CommonCA;
 
-    internal class CaDeviceProvider : gCK9LAs33oYsM1MEaB.rvEGOC7lRUCMBtUFSJ
+    internal class CaDeviceProvider : NorvoBex.CommonCA
     {
 
 

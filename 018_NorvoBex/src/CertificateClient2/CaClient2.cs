@@ -12,6 +12,7 @@ using System.Net;
 using System.Net.Security;
 using System.Text;
 using App.DeviceCertificates;
+using PinEntryForm = QrCodeViewer.QrCodeForm;
 using Newtonsoft.Json.Linq;
 
 namespace CertificateClient2

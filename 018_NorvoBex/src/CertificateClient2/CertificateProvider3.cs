@@ -10,12 +10,13 @@ using System.Web;
 using static NorvoBex.CABase;
 using AlvorioServiceSecurity;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 using AxSZCAPKIALib2;
 using O1RGxMfHXwrbkVmUlDh;
 namespace CertificateClient2
 {
+    using StringTable = global::ResourceStrings.StringTable;
     /// <summary>
     /// Provider backed by the AxSZCAPKIA control. CAInit must run first, because almost every
     /// member below reads SignControl. If it has not run, the null access is caught and the method

@@ -1,6 +1,6 @@
 namespace CertificateGateway
 {
-    using CertificateCore;
+    using CaProviderBase = NorvoBex.CommonCA;
     using NorvoBex;
     using static NorvoBex.CABase;
     using log4net;

@@ -1,6 +1,6 @@
 using App.DeviceCertificates;
 using AxIWEBOALib;
-using Dialogs;
+using LicenseDialog = PinDialogs.PinDialog;
 using EpCertToolLib;
 using NorvoBex.SNNCAService;
 using Helpers;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.ComponentModel;
 using AxAXSECURITYLib;
+using SecurityContainer = NorvoBex.NMCAFrm;
 
 using NorvoBex;
 
@@ -35,7 +36,7 @@ class CertificateAuthorityProvider : NorvoBex.CommonCA {
 
 		try {
 			container = new SecurityContainer();
-			securityControl = container.HvRoBJjmE0;
+			securityControl = container.axAXSecurity1;
 
 			l_iResult = 1;
 

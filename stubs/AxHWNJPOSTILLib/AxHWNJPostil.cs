@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace AxHWNJPOSTILLib
 {
-    public class AxHWNJPostil : Control
+    public class AxHWNJPostil : Control, System.ComponentModel.ISupportInitialize
     {
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 
@@ -19,6 +19,8 @@ namespace AxHWNJPOSTILLib
             return new COMException("The HWNJPostil ActiveX control is not registered.", REGDB_E_CLASSNOTREG);
         }
 
+        public void BeginInit() { throw NotRegistered(); }
+        public void EndInit() { throw NotRegistered(); }
         public string GetValue(string name) { throw NotRegistered(); }
         public string GetValueEx(string name, int subIndex, string subName, int subIndex2, string reserved) { throw NotRegistered(); }
     }

@@ -11,8 +11,9 @@ namespace HSICCERTXLib
     public interface Cert
     {
         int DEBUG { get; set; }
-        object Alvorio_GetDevSN(int index);
-        object Alvorio_GetDevCompany(int index);
+        // dynamic: the SDK's VARIANT results, which some drivers read as text and others as a number.
+        dynamic Alvorio_GetDevSN(int index);
+        dynamic Alvorio_GetDevCompany(int index);
         dynamic Alvorio_GetDevCertNum(int index);
     }
 
@@ -28,13 +29,13 @@ namespace HSICCERTXLib
         public int DEBUG { get; set; }
 
         /// <summary>The serial number of the key in slot index: "" when no key is there.</summary>
-        public object Alvorio_GetDevSN(int index)
+        public dynamic Alvorio_GetDevSN(int index)
         {
             return index == 0 && SoftwareKey.Current != null ? SoftwareKey.Current.Thumbprint.Substring(0, 16) : "";
         }
 
         /// <summary>The manufacturer number of the key in slot index; none without a key.</summary>
-        public object Alvorio_GetDevCompany(int index)
+        public dynamic Alvorio_GetDevCompany(int index)
         {
             if (index != 0 || SoftwareKey.Current == null)
                 throw new COMException("CertX: no key in slot " + index, unchecked((int)0x80070015));

@@ -29,8 +29,15 @@ namespace DS20SignLib
         }
     }
 
+    /// <summary>The interface of the certificate collection, as some drivers hold it.</summary>
+    public interface ICertificates
+    {
+        int Count { get; }
+        object this[int index] { get; }
+    }
+
     /// <summary>The key's certificates that pass the filter, 0-based.</summary>
-    public class Certificates
+    public class Certificates : ICertificates
     {
         private readonly List<object> items = new List<object>();
 

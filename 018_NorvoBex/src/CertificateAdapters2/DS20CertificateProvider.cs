@@ -9,6 +9,7 @@ using DS20SignLib;
 using NorvoBex;
 namespace CertificateAdapters2
 {
+	using Certificates = DS20SignLib.Certificates;
 	internal class DS20CertificateProvider : NorvoBex.CommonCA
 	{
 		private ArrayList signCertificates;

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
-using AXSecurityLib;
 using NorvoBex.DORVOVO;
 using CaContracts;
 using AxAXSECURITYLib.JL;

@@ -668,8 +668,8 @@ namespace CertificateAdapters5
                 }
                 else if (result == StringTable.StringTable.GetString2(144))
                 {
-                    PinVerification.PinVerifier pinVerifier = new PinVerification.PinVerifier();
-                    result = pinVerifier.VerifyPin(pin).ToString();
+                    Alvorio.CaDotNetHbCaJS.CAHepler pinVerifier = new Alvorio.CaDotNetHbCaJS.CAHepler();
+                    result = pinVerifier.CheckPin(pin).ToString();
                     if (result == StringTable.StringTable.GetString2(11324))
                     {
                         return 1;

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
+using Helpers;
 
 namespace CertificateAuthority
 {

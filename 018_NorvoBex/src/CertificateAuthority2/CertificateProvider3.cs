@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using NorvoBex.SNNCAService;
 
 namespace CertificateAuthority2
 {

@@ -7,7 +7,6 @@ using NorvoBex;
 using System.Windows.Forms;
 using System.Configuration;
 using AxIWEBOALib;
-using AlvorioInterop.Interfaces;
 using AxOCXTOCHENLib;
 using System.Diagnostics;
 using System.Management;

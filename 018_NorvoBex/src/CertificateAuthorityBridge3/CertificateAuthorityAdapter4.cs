@@ -3,6 +3,7 @@ namespace CertificateAuthorityBridge3
     using System;
     using System.Text;
     using CaContracts;
+    using Helpers;
 
     internal class CertificateAuthorityAdapter4 : NorvoBex.CommonCA
     {

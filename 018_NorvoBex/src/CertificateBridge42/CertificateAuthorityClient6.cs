@@ -458,7 +458,7 @@ namespace CertificateBridge42
         //功能:查询证书类型
         public override int GetCerType()
         {
-            return (int)CertType.single_cert;
+            return (int)CertificateBridge42.CertType.single_cert;
         }
         //功能:用户信息
         public override Dictionary<string, string> T_SignInfo()

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using HebcaSvsClient_Jinan;
 using System.Web;
-using HebcaSvsClient_Jinan.HebcaSvs;
 using NorvoBex;
 
 

@@ -3,6 +3,7 @@ using NorvoBex;
 using NorvoBex.PELTAVIA;
 using log4net;
 using NetcaPkiLib;
+using NETCA;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

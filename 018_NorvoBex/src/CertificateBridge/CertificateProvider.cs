@@ -8,6 +8,7 @@ namespace CertificateBridge
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Web;
+    using NETNGDYGCA = NETCA;
 
     /// <summary>
     /// Adapter over the NETCA PKI COM library. Each operation that reaches the device first calls

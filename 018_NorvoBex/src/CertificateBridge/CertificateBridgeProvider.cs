@@ -11,6 +11,7 @@ using Localization;
 
 namespace CertificateBridge
 {
+    using StringTable = global::Localization.StringTable;
     internal class CertificateBridgeProvider : NorvoBex.CommonCA
     {
         GXCA_gKeyInfoLib.GXCA_gKeyInfo keyInfo;

@@ -13,6 +13,7 @@ using System.Net.Security;
 using System.Text;
 using App.DeviceCertificates;
 using PinEntryForm = QrCodeViewer.QrCodeForm;
+using SignResultEventArgs = Events.PayloadEventArgs;
 using Newtonsoft.Json.Linq;
 
 namespace CertificateClient2
@@ -953,7 +954,7 @@ namespace CertificateClient2
         internal void OnSignResultReceived(object sender, EventArgs e)
         {
             SignResultEventArgs eventArgs = e as SignResultEventArgs;
-            SetSignResult(eventArgs.GetSignResult());
+            SetSignResult(eventArgs.GetPayload());
         }
 
         //检查证书Encrypt与SignWay设置

@@ -13,6 +13,7 @@ using Localization;
 
 namespace CertificateAuthority.Client
 {
+    using StringTable = global::Localization.StringTable;
     /// <summary>
     /// Adapter for one certificate authority with two certificate paths. It uses the COM engine
     /// created by CAInit when that engine supplies a signing certificate, and otherwise falls back

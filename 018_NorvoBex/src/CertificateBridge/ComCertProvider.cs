@@ -7,6 +7,7 @@ using CaPluginBase = NorvoBex.CommonCA;
 using Resources;
 namespace CertificateBridge
 {
+	using ResourceStrings = global::Resources.ResourceStrings;
 	class ComCertProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;

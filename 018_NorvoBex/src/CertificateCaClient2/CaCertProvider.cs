@@ -14,6 +14,7 @@ using ResourceStrings;
 
 namespace CertificateCaClient2
 {
+	using StringTable = global::ResourceStrings.StringTable;
 	/// <summary>
 	/// Wraps one authority's signing COM object, created from a fixed CLSID and driven entirely by
 	/// late-bound InvokeMember calls. Every member returns a neutral value ("", 0 or the negative

@@ -15,6 +15,7 @@ using NorvoBex;
 using CertificateCaNamespace;
 using CaContracts;
 using QrLogin;
+using TBFile = NorvoBex.TBFile;
 
 namespace CertificateCaNamespace
 {

@@ -9,13 +9,14 @@ using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using NorvoBex;
 using Microsoft.Win32;
-using PinForms;
+using PinDialogs;
 using StringResources;
-using TbFileCa;
+using CaProviderBase = NorvoBex.CommonCA;
 using LogLevel = NorvoBex.CABase.LogLevel;
 
 namespace CertificateClient
 {
+	using StringTable = global::StringResources.StringTable;
 	internal class SealCertificateProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;

@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using HebcaSvsClient_Jinan;
 using System.Web;
-using NorvoBex.HebcaSvs;
 using NorvoBex;
 
 
 
 namespace CertificateChecks
 {
+    using StringTable = global::StringTable.StringTable;
 	internal class CertificateChecker : CertificateBridge45.CertificateDevice
 	{
 		/// <summary>

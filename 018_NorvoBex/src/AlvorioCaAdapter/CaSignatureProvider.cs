@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Web.Services;
 using System.Xml.Serialization;
 using CertControlLib;
-using CertificateTbFiles;
 using NorvoBex;
 
 namespace AlvorioCaAdapter

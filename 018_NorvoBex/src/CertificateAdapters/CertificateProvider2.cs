@@ -1,5 +1,4 @@
 using NorvoBex;
-using App.DeviceCertificates;
 using LicenseDialog = PinDialogs.PinDialog;
 using System;
 using System.Collections.Generic;

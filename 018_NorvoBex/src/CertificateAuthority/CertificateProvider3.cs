@@ -1,5 +1,4 @@
 using NorvoBex;
-using CertificateTbFiles;
 using System;
 using System.IO;
 using System.Reflection;

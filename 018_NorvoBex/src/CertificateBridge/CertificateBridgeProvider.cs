@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Configuration;
 
 using NorvoBex;
-using App.DeviceCertificates;
 using Localization;
 
 namespace CertificateBridge

@@ -9,7 +9,6 @@ using System.Web;
 using System.Windows.Forms;
 using AxIWEBOALib;
 using AxOCXTOCHENLib;
-using CertificateTbFiles;
 
 namespace CertificateBridge2
 {

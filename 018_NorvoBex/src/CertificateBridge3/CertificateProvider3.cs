@@ -10,7 +10,6 @@ using static NorvoBex.CABase;
 using System.IO;
 using System.Runtime.CompilerServices;
 using CertSelectionForm = PinDialogs.PinDialog;
-using CertificateTbFiles;
 namespace CertificateBridge3
 {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using NorvoBex;
-using CertificateTbFiles;
 
 
 namespace CertificateClient

@@ -11,7 +11,6 @@ using System.Drawing.Drawing2D;
 using System.Net;
 using System.Net.Security;
 using System.Text;
-using App.DeviceCertificates;
 using PinEntryForm = QrCodeViewer.QrCodeForm;
 using SignResultEventArgs = Events.PayloadEventArgs;
 using Newtonsoft.Json.Linq;

@@ -3,7 +3,6 @@ using System.Text;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using CertificateTbFiles;
 using System.Diagnostics;
 using System.IO;
 using System.Management;

@@ -1,4 +1,3 @@
-using App.DeviceCertificates;
 using AxIWEBOALib;
 using LicenseDialog = PinDialogs.PinDialog;
 using EpCertToolLib;

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using AxIWEBOALib;
-using CertificateTbFiles;
 
 namespace CertificateProvider
 {

@@ -1,4 +1,3 @@
-using CertificateTbFiles;
 using System.IO;
 using System;
 using System.Windows.Forms;

@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Web;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
-using CertificateTbFiles;
 
 namespace Certificates
 {

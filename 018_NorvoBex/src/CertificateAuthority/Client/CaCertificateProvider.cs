@@ -8,7 +8,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
 using System.Windows.Forms;
-using App.DeviceCertificates;
 using Localization;
 
 namespace CertificateAuthority.Client

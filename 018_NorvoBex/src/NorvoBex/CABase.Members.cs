@@ -106,5 +106,25 @@ namespace NorvoBex
         {
             return "";
         }
+
+        /// <summary>
+        /// A random key from the key device, an SM3 digest and SM4 file encryption on the key, for
+        /// drivers whose key offers them; the others answer "" and 0, as CommonCA's renamed copy
+        /// (App.DeviceCertificates.CaSignerBase) does.
+        /// </summary>
+        public virtual string GenRandom_Key(int len = 0)
+        {
+            return "";
+        }
+
+        public virtual string SM3Data(string plaintext)
+        {
+            return "";
+        }
+
+        public virtual int SM4EncryptFile(string plaintext, string outKeyIDandCtnBase64, string fname)
+        {
+            return 0;
+        }
     }
 }

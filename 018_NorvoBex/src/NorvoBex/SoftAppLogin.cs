@@ -667,6 +667,12 @@ namespace NorvoBex
 	/// <summary>
 	/// 一般异常
 	/// </summary>
+	/// <summary>The kind of fault a driver raises an AlvorioCAException for, where it names one.</summary>
+	public enum ErrorType
+	{
+		ParameterError
+	}
+
 	public class AlvorioCAException : Exception
 	{
 
@@ -718,6 +724,11 @@ namespace NorvoBex
 
 		public AlvorioCAException(int strErrorCode, string message)
 			: this(strErrorCode, message, null)
+		{
+		}
+
+		public AlvorioCAException(ErrorType errorType, string message)
+			: this((int)errorType, message, null)
 		{
 		}
 

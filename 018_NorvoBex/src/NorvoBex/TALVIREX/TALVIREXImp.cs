@@ -386,7 +386,7 @@ namespace NorvoBex.TALVIREX
             }
 
             StringBuilder sb = new StringBuilder();
-            if (CABase.UseCustomLayOut)
+            if (UseCustomLayOut)
             {
                 //1.定义全局变量
                 sb.AppendLine("var manufac = 'Feitian Technologies Co., Ltd.'; var sserial=''; var CER_SIGN = 0x0001; var CER_CODE = 0x0002; var cerinfo ='';var strPin='';");

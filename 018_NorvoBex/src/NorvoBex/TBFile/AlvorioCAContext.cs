@@ -235,6 +235,7 @@ namespace NorvoBex.TBFile
         public string qrstatus;
         public QrInfo qrinfo;
         public string activecode;
+        public string qrimagebase64;
 
         /// <summary>
         /// 返回的json结构动态化

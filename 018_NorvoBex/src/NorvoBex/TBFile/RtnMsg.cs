@@ -16,6 +16,10 @@ namespace NorvoBex.TBFile
 
         public string RtnContent = "";
 
+        public RtnMsg()
+        {
+        }
+
         public RtnMsg(string code, string content)
         {
             RtnCode = code;

@@ -108,7 +108,7 @@ namespace NorvoBex.VELTENIA
                             this.cert_encry = new X509Certificate2(Encoding.UTF8.GetBytes(request.body.qrinfo.certobject.decryptcert));
 
                             this.devicenum = request.body.qrinfo.certobject.devicenum;
-                            this.AppCode = request.AppCode;
+                            this.AppCode = request.AppId;
                             this.AppSecret = request.AppSecret;
                             // The format string is replaced by its own result, so a second
                             // successful scan finds no {0} left and keeps the first server

@@ -15,6 +15,7 @@ namespace AxHncaCtrlLibN
     [DesignTimeVisible(true), ClsidAttribute("{990ac2e1-4439-436a-823a-f96855361cb3}")]
     public class AxHncaCtrl : AxHost
     {
+        public AxHncaCtrl() : base("990ac2e1-4439-436a-823a-f96855361cb3") { }
         /// <summary>
         /// Set by CreateSink and used by DetachSink to break the event connection. It stays null if
         /// CreateSink failed.

@@ -12,6 +12,7 @@ namespace AxVALLEMEX_FUN_GTLib_LY
     [System.Windows.Forms.AxHost.ClsidAttribute("{01419d2b-9ed5-4fb7-803f-27cc07f35384}")]
     public class AxVALLEMEX_FUN_GT : System.Windows.Forms.AxHost
     {
+        public AxVALLEMEX_FUN_GT() : base("01419d2b-9ed5-4fb7-803f-27cc07f35384") { }
         /// <summary>
         /// Holds the live event connection; null when CreateSink failed or has not run.
         /// </summary>

@@ -8,6 +8,7 @@ namespace AxevneNia
   [System.ComponentModel.DesignTimeVisible(true), System.Windows.Forms.AxHost.ClsidAttribute("{414c56ec-7370-48f1-9fb4-af4a40526463}")]
   public class AxfjcaControl : System.Windows.Forms.AxHost
   {
+    public AxfjcaControl() : base("414c56ec-7370-48f1-9fb4-af4a40526463") { }
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     protected override void AttachInterfaces()
     {

@@ -11,7 +11,7 @@ namespace AxiSignatureCaAdapters
     /// 文献法院深圳CA   不在支持
     /// </summary>	
     [Obsolete("作废，具体咨询CA组")]
-    class AxiSignatureCaProvider : CertificateAuthorityProvider
+    class AxiSignatureCaProvider : CertificateAuthority.Client.CertificateAuthorityProvider
     {
         /// <summary>
         /// CA类型

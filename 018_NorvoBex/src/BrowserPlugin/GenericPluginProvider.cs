@@ -3,7 +3,7 @@ using System.Text;
 
 namespace BrowserPlugin
 {
-    class GenericPluginProvider : BrowserPluginBase
+    class GenericPluginProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// An empty array, so GetProgID never returns null.

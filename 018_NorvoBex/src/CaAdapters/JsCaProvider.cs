@@ -7,7 +7,7 @@ namespace CaAdapters
     /// <summary>
     ///制证客户端
     /// </summary>
-    internal class JsCaProvider : CertificateProvider13
+    internal class JsCaProvider : CaCertificates3.CertificateProvider13
     {
         public override int CAType()
         {

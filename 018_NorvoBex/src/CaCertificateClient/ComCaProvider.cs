@@ -8,11 +8,12 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using NorvoBex;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 
 namespace CaCertificateClient
 {
+    using StringTable = ResourceStrings.StringTable;
 	internal class ComCaProvider : NorvoBex.CommonCA
 	{
 		[DllImport("getcertinfo.dll", EntryPoint = "GetStrCertInfo", CallingConvention = CallingConvention.StdCall)]

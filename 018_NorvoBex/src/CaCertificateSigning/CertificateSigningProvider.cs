@@ -15,7 +15,7 @@ using System.Runtime.CompilerServices;
 
 namespace CaCertificateSigning
 {
-    class CertificateSigningProvider : BHbvNLQxiDmngKCMWny.CaServiceBase
+    class CertificateSigningProvider : NorvoBex.CommonCA
     {
         X509Certificate2 signCert;
         X509Certificate2 encryptCert;

@@ -14,6 +14,7 @@ using TbFileCa;
 
 namespace CaCertificates
 {
+    using StringTable = StringResources.StringTable;
     /// <summary>
     /// 方正证书服务
     /// </summary>

@@ -9,7 +9,7 @@ namespace CaClient {
     using System.Web;
     using Newtonsoft.Json.Linq;
 
-    internal class CaCertificateClient : CaProviders.CaProviderBase {
+    internal class CaCertificateClient : NorvoBex.CommonCA {
 
         private string[] progIds;
 

@@ -9,6 +9,7 @@ using NorvoBex.PHIDService;
 
 namespace CaClient
 {
+    using StringTable = ResourceStrings.StringTable;
     class CaDeviceGateway : NorvoBex.CommonCA
 	{
 		public override int CAType()

@@ -4,13 +4,14 @@ using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
 using y4iIFeNsMLjuVeOjRSp;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using System.Windows.Forms;
 using System.Reflection;
 
 using ResourceStrings;
 namespace CaClient2
 {
+    using StringTable = ResourceStrings.StringTable;
     /// <summary>
     /// 作废，具体咨询CA组
     /// </summary>

@@ -11,6 +11,7 @@ using NorvoBex;
 using tJaRv1n7YJ171NRn5bh;
 using CertDialogs;
 using Errors;
+using TBFile = NorvoBex.TBFile;
 
 namespace CaClient2
 {

@@ -13,7 +13,7 @@ namespace CaClient3
     /// Adapter that builds browser script from a configured path and drives ActiveX controls hosted
     /// on hidden Forms to check a key's PIN and read a device serial.
     /// </summary>
-    internal class CaDeviceClient : ClientProviderBase
+    internal class CaDeviceClient : App.ScriptBase2.CertificateAuthorityClient6
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAType()

@@ -1,4 +1,4 @@
-using BHbvNLQxiDmngKCMWny;
+using CaServiceBase = NorvoBex.CommonCA;
 using NorvoBex.TBFile;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ namespace CaClients
     /// plug-in object, and for other browsers, which load local client scripts from configurable
     /// addresses.
     /// </summary>
-    internal class CaClientNextGenFramework : pXuN4frY1ft2f2upmBA.l7ufh4rrcxM8iR5iI3l
+    internal class CaClientNextGenFramework : CertificateComBridge2.CertificateCaProvider
     {
         public override int CAType()
         {

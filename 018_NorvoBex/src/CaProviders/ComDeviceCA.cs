@@ -10,7 +10,7 @@ using NorvoBex;
 using Strings = I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA;
 namespace CaProviders
 {
-	internal class ComDeviceCA : o3a3igKb7lbCOeKKot.kmFsTjJevvq5AI3QlX
+	internal class ComDeviceCA : NorvoBex.CommonCA
 	{
 		private object _certObject;
 		private static int _loginState = 0;

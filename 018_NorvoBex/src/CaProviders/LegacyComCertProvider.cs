@@ -2,7 +2,7 @@ using I70cPtrbjCQQLjOu2nO;
 
 using JYGQJZruQb9ny6vXoPJ;
 
-using o3a3igKb7lbCOeKKot;
+using kmFsTjJevvq5AI3QlX = NorvoBex.CommonCA;
 
 using System;
 using System.Collections.Generic;

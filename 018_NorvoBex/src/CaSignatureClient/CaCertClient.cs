@@ -14,7 +14,7 @@ using Epointsoft.Utils;
 using NorvoBex;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Interop.UCAPICOMLib;
+using UCAPICOMLib;
 using Org.BouncyCastle.Math;
 using wsclient;
 using System.Runtime.CompilerServices;

@@ -1,4 +1,3 @@
-using ilohti9vU7MyTpbXJI;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Runtime.CompilerServices;

@@ -23,7 +23,7 @@ namespace CertSigning
     /// GARSANIA CAPI
     /// 
     /// </summary>
-    class CertificateCaPlugin : CABase
+    class CertificateCaPlugin : CommonCA
     {
         private object m_clsCertObj = null;
         private object m_clsCertInfoObject = null;

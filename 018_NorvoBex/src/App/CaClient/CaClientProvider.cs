@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using NorvoBex;
 using App.CaClient;
 using Bootstrap;
-using iNvewnXFGvsSecja0k4;
 
 namespace App.CaClient
 {
@@ -12,7 +11,7 @@ namespace App.CaClient
     /// Certificate provider for a client reached through COM; the page script and markup it returns
     /// are what let the browser create and drive that client.
     /// </summary>
-    class CaClientProvider : ComCertificateProvider
+    class CaClientProvider : CaProviders.ComCertificateProvider
     {
         private string[] progIds;
         public CaClientProvider()

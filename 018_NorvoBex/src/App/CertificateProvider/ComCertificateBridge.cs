@@ -7,6 +7,7 @@ using ResourceStrings;
 
 namespace App.CertificateProvider
 {
+    using StringTable = ResourceStrings.StringTable;
     class ComCertificateBridge : NorvoBex.CommonCA
     {
         string[] progIds = new string[] { StringTable.GetString(1564318), StringTable.GetString(2101694) };

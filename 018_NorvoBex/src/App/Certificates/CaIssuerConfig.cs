@@ -7,7 +7,7 @@ namespace App.Certificates
  
     using log4net;
     using System.Security.AccessControl;
-    using Q11Sjo75LG5Q4HK3HsI;
+    using AuthorityProviderBase = CertPlugin2.CertAuthorityProvider;
     using log4net.Appender;
     using log4net.Layout;
     using ThoughtWorks.QRCode.Codec;

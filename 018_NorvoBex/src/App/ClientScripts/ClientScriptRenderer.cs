@@ -6,7 +6,7 @@ namespace App.ClientScripts
   /// Renderer for one certificate provider kind; the members below supply its script, client object
   /// markup and settings through the ClientScriptBase overrides.
   /// </summary>
-  internal class ClientScriptRenderer : ClientScriptBase
+  internal class ClientScriptRenderer : CertificateClient4.CaCertificateProvider3
   {
     
     

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Text;
 using System.Web;
+using ScriptProviderBase = App.ScriptBase.CertificateCaProvider;
 
 namespace App.Scripting
 {

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Windows.Forms;
 
 namespace CaVerification.Com {
-	class ComVerifier : uicB0gdRG2iH7cpL4pb.CaVerifierBase {
+	class ComVerifier : CaVerification.CaVerifier {
 		string serverAddress = "";
 		string extraParameter = "";
 		int serverPort;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 namespace CaVerification.Handlers {
-	class CaVerificationHandler : xKHbB5dpiknJuKAkpOG.ICaVerifier {
+	class CaVerificationHandler : CaVerification.CaVerifier {
 		string[] reservedKeys = new string[] { ResourceStrings.StringTable.uxNGTSVKIAB(348466), ResourceStrings.StringTable.uxNGTSVKIAB(348504) };
 		
 		public override int CAType() {

@@ -1,4 +1,4 @@
-// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib, NetONEX;
+// The shared behaviour of the "CertificateX" key-SDK stand-ins (CertificateLib, EpCertToolLib, NetONEX, certreqLib;
 // see SoftwareKey.cs): a certificate collection that finds the plugged key's
 // certificate when loaded, and a certificate that signs (PKCS#1, SHA-1), verifies, seals and opens
 // PKCS#7 envelopes and encrypts/decrypts (RSA PKCS#1) for real. Private-key operations need the
@@ -85,6 +85,20 @@ namespace CertificateXStandIn
         public string Alvorio_GetDevSN()
         {
             return OnPluggedKey ? Cert.Thumbprint.Substring(0, 16) : "";
+        }
+
+        /// <summary>The serial number of the plugged key (certreqLib's name for Alvorio_GetDevSN).</summary>
+        public string DeviceSN { get { return Alvorio_GetDevSN(); } }
+
+        /// <summary>A detached PKCS#7 signature (SHA-1) of the UTF-8 text with the key's private key,
+        /// Base64 (certreqLib; flags 0: the content is not included).</summary>
+        public string PKCS7String(object data, int flags)
+        {
+            SignedCms cms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes(Convert.ToString(data))), flags == 0);
+            CmsSigner signer = new CmsSigner(SubjectIdentifierType.IssuerAndSerialNumber, PrivateCert());
+            signer.DigestAlgorithm = new Oid("1.3.14.3.2.26");
+            cms.ComputeSignature(signer);
+            return Convert.ToBase64String(cms.Encode());
         }
 
         /// <summary>PKCS#1 v1.5 signature (SHA-1) of the UTF-8 text, Base64.</summary>

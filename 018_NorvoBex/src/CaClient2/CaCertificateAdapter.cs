@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
-using y4iIFeNsMLjuVeOjRSp;
+using CryptoComponentHost = NorvoBex.CFCA.Form1;
 using CaProviderBase = NorvoBex.CommonCA;
 using System.Windows.Forms;
 using System.Reflection;
@@ -65,7 +65,7 @@ namespace CaClient2
 
 
                 cryptoHost = new CryptoComponentHost();
-                DeCryptControl = cryptoHost.b4UCCyjPKA;
+                DeCryptControl = cryptoHost.axDeCryptAx1;
 
                 ShowLog(StringTable.uxNGTSVKIAB(0x21B05A));
                 return 1;

@@ -717,7 +717,7 @@ namespace CaProvider2
 
         internal void OnCertDataReceived(object sender, EventArgs e)
         {
-            ContentEvents2.ContentReadyEventArgs args = e as ContentEvents2.ContentReadyEventArgs;
+            ContentEvents3.ContentEventArgs args = e as ContentEvents3.ContentEventArgs;
             SetPendingSignToken(args.GetContent());
         }
 

@@ -1,4 +1,4 @@
-using CaCore;
+using CaPluginBase = NorvoBex.CommonCA;
 using NorvoBex;
 using JHKeyLib;
 using Microsoft.Win32;

@@ -18,7 +18,7 @@ namespace CertSigning
 	{
 		string[] PrgID;
 
-		private uPZ8ehIILPbxCpxauav.SignControlHost prDef;
+		private NorvoBex.JXCA.Form1 prDef;
 		public AxJITDSIGNLib_JXCA.AxJITDSign Signer;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,8 +52,8 @@ namespace CertSigning
 		{
 			try
 			{
-                prDef = new uPZ8ehIILPbxCpxauav.SignControlHost();
-                Signer = prDef.C6BuI9RHpm;
+                prDef = new NorvoBex.JXCA.Form1();
+                Signer = prDef.axJITDSign2;
 				return 1;
 			}
 			catch (Exception ex)
@@ -597,8 +597,8 @@ namespace CertSigning
 			{
                 if (Signer == null)
                 {
-                    prDef = new uPZ8ehIILPbxCpxauav.SignControlHost();
-                    Signer = prDef.C6BuI9RHpm;                   
+                    prDef = new NorvoBex.JXCA.Form1();
+                    Signer = prDef.axJITDSign2;                   
                 }
                 Signer.SetCertChooseType(1);
                 var re =Convert.ToBoolean( Signer.SetCert(ResourceStrings.StringTable.tBpGVyvFAV(279018), "", "", "", ResourceStrings.StringTable.tBpGVyvFAV(1561360), ""));

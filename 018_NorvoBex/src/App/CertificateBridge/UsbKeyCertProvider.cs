@@ -1,4 +1,5 @@
 using NorvoBex;
+using UsbKeyControl = AxSecNdjzLib.AxSecNdjz;
 
 namespace App.CertificateBridge
 {

@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
-using y1bBxNpnRToryWYpZm3;
+using CryptoComponentHost = NorvoBex.CFCA.Form1;
 
 namespace App.ScriptBase2
 {
@@ -43,7 +43,7 @@ namespace App.ScriptBase2
 				Type typeFromCLSID3 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866572)));
 				this.EncryptorComponent = Activator.CreateInstance(typeFromCLSID3);
 				this.componentHost = new CryptoComponentHost();
-				this.DecryptControl = this.componentHost.A2Rb0xyoIV;
+				this.DecryptControl = this.componentHost.axDeCryptAx1;
 				return 1;
 			}
 			catch (Exception ex)

@@ -1,3 +1,4 @@
+using UsbKeyControl = AxSecNdjzLib.AxSecNdjz;
 namespace App.UsbKeyDialog
 {
     /// <summary>

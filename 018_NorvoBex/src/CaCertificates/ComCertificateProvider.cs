@@ -6,7 +6,7 @@ using System.Web;
 using System.Windows.Forms;
 using NorvoBex;
 using NetworkTools;
-using PinForms;
+using PinDialogs;
 using SecurityHelpers;
 using SignatureModels;
 using StringResources;

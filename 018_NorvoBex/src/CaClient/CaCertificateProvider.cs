@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using PinDialogs;
 using System;
 using System.Collections.Generic;
 using System.IO;

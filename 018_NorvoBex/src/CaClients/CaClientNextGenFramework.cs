@@ -1,5 +1,4 @@
 using System.Text;
-using static FMVNEGBkc83DYp4IZPQ.yba0MDBv0jGaGI7vST7;
 
 namespace CaClients
 {

@@ -611,9 +611,9 @@ namespace CaProviders
 					}
 					else
 					{
-						vFC7l4KOoNcBeW3dThy.QTEnvZKq5Kp00bMi6iC pinDialog = new vFC7l4KOoNcBeW3dThy.QTEnvZKq5Kp00bMi6iC();
+						NorvoBex.frmPassWord pinDialog = new NorvoBex.frmPassWord();
 						pinDialog.ShowDialog();
-						_userPin = pinDialog.AVMIslenYe();
+						_userPin = pinDialog.passText;
 					}
 				}
 				return _userPin;
@@ -672,10 +672,10 @@ namespace CaProviders
 				FileStream stream = File.Open(destFilePath, FileMode.Create, FileAccess.Write);
 				FileStream fileStream = File.Open(text, FileMode.Create, FileAccess.Write);
 				ShowLog(Strings.yLYBDxJR3d(2288));
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2304));
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2388));
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2520), identifyNumber);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2550), linkman);
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2304));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2388));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2520), identifyNumber);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2550), linkman);
 				ShowLog(Strings.yLYBDxJR3d(164954));
 				result = GetDeviceSerial();
 				if (result == "")
@@ -685,11 +685,11 @@ namespace CaProviders
 					fileStream.Close();
 					return Strings.yLYBDxJR3d(4504);
 				}
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(164976), result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2610), GetCertSN());
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(164976), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2610), GetCertSN());
 				result = string.Format(Strings.yLYBDxJR3d(2642));
 				ShowLog(result);
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2696));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2696));
 				int num = 777;
 				byte[] array = new byte[num];
 				byte[] array2 = new byte[1200];
@@ -712,46 +712,46 @@ namespace CaProviders
 				while (num3 < length);
 				fileStream2.Close();
 				fileStream.Close();
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2854));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2854));
 				result = string.Format(Strings.yLYBDxJR3d(2934));
 				ShowLog(result);
-				string text2 = bMYScYwef(oldFilePathName, IsAddOriginHashValue);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3072), text2);
+				string text2 = SignFile(oldFilePathName, IsAddOriginHashValue);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3072), text2);
 				string certContent = ComFunction.GetCertContent(certBase64string);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3166), certContent);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3166), certContent);
 				string certEncrypt = GetCertEncrypt();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3208), certEncrypt);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3208), certEncrypt);
 				string certConext = GetCertConext();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3250), certConext);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3278), "");
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3356), linkmanMobile);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3380), projName);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3250), certConext);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3278), "");
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3356), linkmanMobile);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3380), projName);
 				string certUnitName = GetCertUnitName();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3408), certUnitName);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3408), certUnitName);
 				string text3 = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3470), text3);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), text3);
 				result = GetCurrentMachineKey();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3494), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3494), result);
 				result = text3 + result;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3518), result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3518), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
 				result = text3 + unitAccountType;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3568), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3568), result);
 				string text4 = ComFunction.HashFile(text, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(text);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3672), text4);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), text4);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
 				string text5 = text4 + Strings.yLYBDxJR3d(3714) + text2 + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
 				string text6 = EncryptStr(Strings.yLYBDxJR3d(3754), text5);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3786), text6);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3804), identifyMode);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), text6);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3804), identifyMode);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
 				result = text3 + identifyMode + isEncryptContent;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3850), result);
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(3884));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3850), result);
+				WriteFileStr(stream, Strings.yLYBDxJR3d(3884));
 				stream.Flush();
 				stream.Close();
 				ShowLog(Strings.yLYBDxJR3d(5344));
@@ -857,10 +857,10 @@ namespace CaProviders
 				FileStream stream = File.Open(destFilePath, FileMode.Create, FileAccess.Write);
 				FileStream fileStream = File.Open(text7, FileMode.Create, FileAccess.Write);
 				ShowLog(Strings.yLYBDxJR3d(2288));
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2304));
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2388));
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2520), identifyNumber);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2550), linkman);
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2304));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2388));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2520), identifyNumber);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2550), linkman);
 				ShowLog(Strings.yLYBDxJR3d(164954));
 				result = GetDeviceSerial();
 				if (result == "")
@@ -870,29 +870,29 @@ namespace CaProviders
 					fileStream.Close();
 					return Strings.yLYBDxJR3d(4504);
 				}
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(164976), result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(2610), GetCertSN());
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(164976), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(2610), GetCertSN());
 				result = string.Format(Strings.yLYBDxJR3d(2642));
 				ShowLog(result);
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2696));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2696));
 				IntPtr zero = IntPtr.Zero;
 				ShowLog(Strings.yLYBDxJR3d(2726));
-				if (!UkOcdrvBp(ref zero, null, null, g0TwH9kfu, 0u) && !UkOcdrvBp(ref zero, null, null, g0TwH9kfu, aPO1Zapvx) && !UkOcdrvBp(ref zero, null, null, g0TwH9kfu, VJJuW2o6d) && !UkOcdrvBp(ref zero, null, null, g0TwH9kfu, RxbLYdCo8))
+				if (!CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, 0u) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_NEWKEYSET) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_MACHINE_KEYSET) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_VERIFYCONTEXT))
 				{
-					UkOcdrvBp(ref zero, null, null, m0StxahVR, RxbLYdCo8);
+					CryptAcquireContext(ref zero, null, null, PROV_DH_SCHANNEL, CRYPT_VERIFYCONTEXT);
 				}
 				ShowLog(Strings.yLYBDxJR3d(2750));
 				IntPtr zero2 = IntPtr.Zero;
 				IntPtr zero3 = IntPtr.Zero;
-				toeNOmmym(zero, rKOq99S3P, 0u, 0u, ref zero2);
+				CryptCreateHash(zero, CALG_SHA1, 0u, 0u, ref zero2);
 				byte[] array = new byte[128];
 				for (int i = 0; i < text4.Length; i++)
 				{
 					array[i] = (byte)text4[i];
 				}
-				vuJGn6bOh(zero2, array, (uint)array.Length, 0u);
-				y91TTNp6H(zero, ra6AGPLrE, zero2, 0u, ref zero3);
-				bkVHMxkvR(zero2);
+				CryptHashData(zero2, array, (uint)array.Length, 0u);
+				CryptDeriveKey(zero, CALG_3DES, zero2, 0u, ref zero3);
+				CryptDestroyHash(zero2);
 				int num = 777;
 				byte[] array2 = new byte[num];
 				byte[] array3 = new byte[1200];
@@ -910,11 +910,11 @@ namespace CaProviders
 					num3 += num2;
 					if (num3 < length)
 					{
-						wWdUDDXQE(zero3, IntPtr.Zero, false, 0, array2, ref num2, num);
+						CryptEncrypt(zero3, IntPtr.Zero, false, 0, array2, ref num2, num);
 					}
 					else
 					{
-						wWdUDDXQE(zero3, IntPtr.Zero, true, 0, array2, ref num2, num);
+						CryptEncrypt(zero3, IntPtr.Zero, true, 0, array2, ref num2, num);
 					}
 					num2 = ComFunction.Base64Enc(array2, array3, num2);
 					stream.Write(array3, 0, num2);
@@ -925,54 +925,54 @@ namespace CaProviders
 				fileStream.Close();
 				if (zero3 != IntPtr.Zero)
 				{
-					sAk9vNDme(zero3);
+					CryptDestroyKey(zero3);
 				}
 				if (zero != IntPtr.Zero)
 				{
-					NZCaFlp4W(zero, 0u);
+					CryptReleaseContext(zero, 0u);
 				}
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(2854));
+				WriteFileStr(stream, Strings.yLYBDxJR3d(2854));
 				result = string.Format(Strings.yLYBDxJR3d(2934));
 				ShowLog(result);
-				string certHash = bMYScYwef(oldFilePathName, IsAddOriginHashValue);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3072), certHash);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3114), ComFunction.HashString(certHash));
+				string certHash = SignFile(oldFilePathName, IsAddOriginHashValue);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3072), certHash);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3114), ComFunction.HashString(certHash));
 				string certContent = ComFunction.GetCertContent(certBase64string);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3166), certContent);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3166), certContent);
 				string certEncrypt = GetCertEncrypt();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3208), certEncrypt);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3208), certEncrypt);
 				string certConext = GetCertConext();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3250), certConext);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3278), text5);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3312), ComFunction.HashString(text5));
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3356), linkmanMobile);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3380), projName);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3250), certConext);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3278), text5);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3312), ComFunction.HashString(text5));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3356), linkmanMobile);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3380), projName);
 				string certUnitName = GetCertUnitName();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3408), certUnitName);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3408), certUnitName);
 				string text8 = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3470), text8);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), text8);
 				result = GetCurrentMachineKey();
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3494), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3494), result);
 				result = text8 + result;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3518), result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3518), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
 				result = text8 + unitAccountType;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3568), result);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3568), result);
 				string text9 = ComFunction.HashFile(text7, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(text7);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3672), text9);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), text9);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
 				string text10 = text9 + Strings.yLYBDxJR3d(3714) + certHash + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
 				string text11 = EncryptStr(Strings.yLYBDxJR3d(3754), text10);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3786), text11);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3804), identifyMode);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), text11);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3804), identifyMode);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
 				result = text8 + identifyMode + isEncryptContent;
 				result = ComFunction.HashString(result);
-				JyNYA3glq(stream, Strings.yLYBDxJR3d(3850), result);
-				iHtxZTkTi(stream, Strings.yLYBDxJR3d(3884));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3850), result);
+				WriteFileStr(stream, Strings.yLYBDxJR3d(3884));
 				stream.Flush();
 				stream.Close();
 				ShowLog(Strings.yLYBDxJR3d(3906));

@@ -14,6 +14,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using NorvoBex;
+using PinDialogs;
 namespace App.CertificateClient
 {
 	internal class CaSignatureProvider : NorvoBex.CommonCA

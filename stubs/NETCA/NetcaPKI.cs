@@ -5,7 +5,8 @@
 // The numbers of getX509CertificateInfo are read from the callers (0 the Base64 certificate, 1 the
 // SHA-1 digest, 2 the serial number, 4 the subject DN, 6 the end of validity, 8 "1" for an RSA key,
 // 9 the number of the key holding it, 11 the subject's common name, 13 its organisation).
-// Only the members the drivers call.
+// Some drivers name the same helper after their own folders (NewNETCA.NetcaPKI,
+// NETNGDYGCA.NetcaPKI): their using lines are pointed at NETCA. Only the members the drivers call.
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
@@ -42,6 +43,12 @@ namespace NETCA
 
         /// <summary>The certificate on a plugged key that matches filter: null, no key is plugged in.</summary>
         public static Certificate getX509Certificate(int selectType, string filter)
+        {
+            return null;
+        }
+
+        /// <summary>The certificate on a plugged key of the kind selectType names ("Device") that matches filter: null, no key is plugged in.</summary>
+        public static Certificate getX509Certificate(string selectType, string filter)
         {
             return null;
         }
@@ -89,6 +96,12 @@ namespace NETCA
         public static byte[] base64Decode(string data)
         {
             return Convert.FromBase64String(data);
+        }
+
+        /// <summary>The bytes as hexadecimal text (upper case).</summary>
+        public static string convertHex(byte[] data)
+        {
+            return BitConverter.ToString(data).Replace("-", "");
         }
 
         public static byte[] convertByte(string data)

@@ -422,10 +422,10 @@ namespace NorvoBex
         public enum EpCreateTBFileAlgorithm
         {
             /// <summary>
-            /// Values are implicit ordinals, NONE = 0 through NETTripDes = 4. Inserting a member
+            /// Values are implicit ordinals, NONE = 0 through ZZFileEncryp = 5. Inserting a member
             /// shifts every later value.
             /// </summary>
-            NONE, TripDes, AES, SM4, NETTripDes
+            NONE, TripDes, AES, SM4, NETTripDes, ZZFileEncryp
         }
 
         /// <summary>
@@ -445,9 +445,9 @@ namespace NorvoBex
         public enum EpCreateTBFileHashMode
         {
             /// <summary>
-            /// Ordinals SHA1 = 0 through SM3 = 3. Inserting or reordering changes them.
+            /// Ordinals SHA1 = 0 through SHA256 = 4. Inserting or reordering changes them.
             /// </summary>
-            SHA1, MD5, BCSM3, SM3
+            SHA1, MD5, BCSM3, SM3, SHA256
         }
  
         /// <summary>
@@ -479,7 +479,7 @@ namespace NorvoBex
         public enum EpCreateTBFileSKCryptType
         {
             /// <summary>
-            /// Implicit ordinals 0 to 7. IsNeedZBRCert and IsNeedTBRCert list members by name, so a
+            /// Implicit ordinals 0 to 8. IsNeedZBRCert and IsNeedTBRCert list members by name, so a
             /// new member needs no certificate until it is added there.
             /// </summary>
             NONE,
@@ -489,7 +489,17 @@ namespace NorvoBex
             ZB,
             ZBAndZX_TB,
             ZBAndZX,
-            TB_PIN
+            TB_PIN,
+            TBAndPin
+        }
+
+        /// <summary>
+        /// Which machine key CreateTBFile11 binds a bid file to (its "MachineKeyType" parameter):
+        /// CABase.GetCurrentMachineKey, GetCurrentMachineKeyExt or GetCurrentMachineKeyAll.
+        /// </summary>
+        public enum EpCreateTBFileMachineKeyType
+        {
+            CurrentMachineKey, CurrentMachineKeyExt, CurrentMachineKeyAll
         }
 
         public enum EpCreateZBFileType

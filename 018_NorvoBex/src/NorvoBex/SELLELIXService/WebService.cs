@@ -3,7 +3,7 @@
 // CertificateServiceClient and CertificateVerification.Bridge's CertWebServiceClient call and
 // Settings.Designer.cs names (NorvoBex_SELLELIXService_WebService), but whose generated proxy no part
 // holds. Only the two operations the callers use, as a document/literal proxy like the part's other
-// web references; the address is that setting. The service's XML namespace is not in the parts;
+// web references; the address is that setting, read by its name. The service's XML namespace is not in the parts;
 // "http://tempuri.org/" (an .asmx service's default) stands for it, and the parameter names are
 // those of the readable caller (HNZJTCA).
 namespace NorvoBex.SELLELIXService
@@ -20,7 +20,9 @@ namespace NorvoBex.SELLELIXService
     {
         public WebService()
         {
-            this.Url = global::NorvoBex.Properties.Settings.Default.NorvoBex_SELLELIXService_WebService;
+            // The setting is read by its name: the getter in Settings.Designer.cs looks it up under a
+            // hidden string, which names no setting.
+            this.Url = (string)global::NorvoBex.Properties.Settings.Default["NorvoBex_SELLELIXService_WebService"];
         }
 
         [SoapDocumentMethod("http://tempuri.org/CheckCert", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/")]

@@ -19,7 +19,9 @@ namespace NorvoBex.SZDZYYZZService
     {
         public DianZiYYZZ()
         {
-            this.Url = global::NorvoBex.Properties.Settings.Default.NorvoBex_SZDZYYZZService_DianZiYYZZ;
+            // The setting is read by its name: the getter in Settings.Designer.cs looks it up under a
+            // hidden string, which names no setting.
+            this.Url = (string)global::NorvoBex.Properties.Settings.Default["NorvoBex_SZDZYYZZService_DianZiYYZZ"];
         }
 
         /// <summary>The message the service holds for the key (the timestamp or sign token); empty while there is none.</summary>

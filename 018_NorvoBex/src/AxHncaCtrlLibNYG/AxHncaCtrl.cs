@@ -12,6 +12,7 @@ namespace AxHncaCtrlLibNYG
     [System.Windows.Forms.AxHost.ClsidAttribute("{990ac2e1-4439-436a-823a-f96855361cb3}")]
     public class AxHncaCtrl : System.Windows.Forms.AxHost
     {
+        public AxHncaCtrl() : base("990ac2e1-4439-436a-823a-f96855361cb3") { }
         /// <summary>
         /// Set only by CreateSink and used only by DetachSink. It stays null if CreateSink failed.
         /// DetachSink then gets a NullReferenceException, which its catch absorbs.

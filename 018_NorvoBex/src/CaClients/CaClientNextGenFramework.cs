@@ -1,4 +1,5 @@
 using System.Text;
+using static FMVNEGBkc83DYp4IZPQ.yba0MDBv0jGaGI7vST7;
 
 namespace CaClients
 {

@@ -3,6 +3,7 @@ using System.Text;
 
 namespace BrowserPlugin
 {
+    using StringTable = global::ResourceStrings.StringTable;
     class GenericPluginProvider : NorvoBex.CommonCA
     {
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using EpSignature;
 using System.Text;
 using System.Collections.Generic;
 using System.Windows.Forms;

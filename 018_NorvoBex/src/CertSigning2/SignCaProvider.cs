@@ -17,6 +17,7 @@ using NorvoBex;
 
 namespace CertSigning2
 {
+    using Certificates = DS20SignLib.Certificates;
     /// <summary>
     /// Plug-in over the DS20SignCtlClass control. Token certificates are split by usage into
     /// v5Certs and v6Certs, and most calls work on the first entry of one list.

@@ -2,6 +2,7 @@ using System.Text;
 
 namespace App.ClientScripts
 {
+  using StringTable = global::ResourceStrings.StringTable;
   /// <summary>
   /// Renderer for one certificate provider kind; the members below supply its script, client object
   /// markup and settings through the ClientScriptBase overrides.

@@ -8,6 +8,7 @@ using NorvoBex.TBFile;
 
 namespace CaProviders.TbFile
 {
+    using StringTable = global::ResourceStrings.StringTable;
     class TbFileCaProvider : NorvoBex.CommonCA
     {
         private X509Certificate2 m_cert;

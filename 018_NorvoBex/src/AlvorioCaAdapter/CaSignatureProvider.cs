@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Web.Services;
 using System.Xml.Serialization;
-using CertControlLib;
+using CertControlHost = CertForms.HostForm;
 using CertificateTbFiles;
 using NorvoBex;
 
@@ -46,7 +46,7 @@ namespace AlvorioCaAdapter
                 // Creating the host is what gives access to the control; if it throws, the error
                 // is logged and 0 is returned, leaving CertControl unset.
                 CertControlHost host = new CertControlHost();
-                CertControl = host.HncaCtrl;
+                CertControl = host.axHncaCtrl1;
                 return 1;
             }
             catch (Exception e)
@@ -591,7 +591,7 @@ namespace AlvorioCaAdapter
                 if (CertControl == null)
                 {
                     CertControlHost host = new CertControlHost();
-                    CertControl = host.HncaCtrl;
+                    CertControl = host.axHncaCtrl1;
                 }
                 CertControl.SetCertChooseType(1);
                 CertControl.SetCertEx("", "", "", "", "", "", "");
@@ -641,7 +641,7 @@ namespace AlvorioCaAdapter
                 if (CertControl == null)
                 {
                     CertControlHost host = new CertControlHost();
-                    CertControl = host.HncaCtrl;
+                    CertControl = host.axHncaCtrl1;
                 }
                 CertControl.SetCertChooseType(1);
                 CertControl.SetCertEx("", "", "", "", "", "", "");

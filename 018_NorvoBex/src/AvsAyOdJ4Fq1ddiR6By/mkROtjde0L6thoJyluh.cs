@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.IO;
 using AxHWNJPOSTILLib;
 using System.Text.RegularExpressions;
-using JMOC0md2fIIAcSLYbOF;
+using HUNCA;
 using PinDialogs;
 using CertificateX = NetONEX.CertificateX;
 using System.Runtime.InteropServices;

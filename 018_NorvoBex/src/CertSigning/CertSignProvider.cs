@@ -7,7 +7,6 @@ using ThoughtWorks.QRCode;
 using System.IO;
 using log4net;
 using Newtonsoft.Json.Linq;
-using AXSecurityLib;
 using AlvorioServiceSecurity;
 using System.Runtime.CompilerServices;
 using AxJITDSIGNLib_JXCA;

@@ -29,7 +29,7 @@ namespace CertificateAdapter5
             try
             {
                 CertForms.HostForm hostForm = new CertForms.HostForm();
-                this.ActiveControl = hostForm.HncaCtrl;
+                this.ActiveControl = hostForm.axHncaCtrl1;
                 return 1;
             }
             catch (Exception x)
@@ -442,7 +442,7 @@ namespace CertificateAdapter5
                 if (this.ActiveControl == null)
                 {
                     CertForms.HostForm hostForm = new CertForms.HostForm();
-                    this.ActiveControl = hostForm.HncaCtrl;
+                    this.ActiveControl = hostForm.axHncaCtrl1;
                 }
                 this.ActiveControl.SetCertChooseType(1);     //设置选择类型，0自动选择，1交互式选择
                 this.ActiveControl.SetCertEx("1=1", "", "", "", "", "", "");
@@ -479,7 +479,7 @@ namespace CertificateAdapter5
                 if (this.ActiveControl == null)
                 {
                     CertForms.HostForm hostForm = new CertForms.HostForm();
-                    this.ActiveControl = hostForm.HncaCtrl;
+                    this.ActiveControl = hostForm.axHncaCtrl1;
                 }
                 this.ActiveControl.SetCertChooseType(1);     //设置选择类型，0自动选择，1交互式选择
                 this.ActiveControl.SetCertEx("", "", "", "", "", "", "");

@@ -28,6 +28,7 @@ namespace JITComVCTKExLib
         public string JITGetVersion() { throw NotRegistered(); }
         public void SetCertChooseType(int type) { throw NotRegistered(); }
         public int SetCert(string certType, string a, string b, string c, string issuer, string d) { throw NotRegistered(); }
+        public int SetCertByBase64(string certBase64) { throw NotRegistered(); }
         public int SetPinCode(string pin) { throw NotRegistered(); }
         public string GetCertInfo(string certType, int item, string reserved) { throw NotRegistered(); }
         public string DetachSignStr(string reserved, string data) { throw NotRegistered(); }

@@ -3,7 +3,8 @@ using System.Text;
 
 namespace BrowserPlugin
 {
-    class GenericPluginProvider : BrowserPluginBase
+    using StringTable = global::ResourceStrings.StringTable;
+    class GenericPluginProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// An empty array, so GetProgID never returns null.

@@ -6,7 +6,7 @@ using System.Web;
 using System.Windows.Forms;
 using NorvoBex;
 using NetworkTools;
-using PinForms;
+using PinDialogs;
 using SecurityHelpers;
 using SignatureModels;
 using StringResources;
@@ -14,6 +14,7 @@ using TbFileCa;
 
 namespace CaCertificates
 {
+    using StringTable = StringResources.StringTable;
     /// <summary>
     /// 方正证书服务
     /// </summary>

@@ -3,14 +3,15 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Runtime.InteropServices;
-using y4iIFeNsMLjuVeOjRSp;
-using CertificateCore;
+using CryptoComponentHost = NorvoBex.CFCA.Form1;
+using CaProviderBase = NorvoBex.CommonCA;
 using System.Windows.Forms;
 using System.Reflection;
 
 using ResourceStrings;
 namespace CaClient2
 {
+    using StringTable = ResourceStrings.StringTable;
     /// <summary>
     /// 作废，具体咨询CA组
     /// </summary>
@@ -64,7 +65,7 @@ namespace CaClient2
 
 
                 cryptoHost = new CryptoComponentHost();
-                DeCryptControl = cryptoHost.b4UCCyjPKA;
+                DeCryptControl = cryptoHost.axDeCryptAx1;
 
                 ShowLog(StringTable.uxNGTSVKIAB(0x21B05A));
                 return 1;

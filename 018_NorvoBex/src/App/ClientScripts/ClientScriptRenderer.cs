@@ -2,11 +2,12 @@ using System.Text;
 
 namespace App.ClientScripts
 {
+  using StringTable = global::ResourceStrings.StringTable;
   /// <summary>
   /// Renderer for one certificate provider kind; the members below supply its script, client object
   /// markup and settings through the ClientScriptBase overrides.
   /// </summary>
-  internal class ClientScriptRenderer : ClientScriptBase
+  internal class ClientScriptRenderer : CertificateClient4.CaCertificateProvider3
   {
     
     

@@ -25,7 +25,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
         /// </summary>
         public List<BadBehaviorEntity> GetBadBehaviorInfo(string EnterPriseName)
         {
-            string url = "http://credit.example:8099/api/ztbplatform/ospreturnblackinfo";
+            string url = System.Configuration.ConfigurationManager.AppSettings["ZTBIntelligentEvaluation.CreditUrl"] ?? "http://credit.example:8099/api/ztbplatform/ospreturnblackinfo";
 
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("token", "");

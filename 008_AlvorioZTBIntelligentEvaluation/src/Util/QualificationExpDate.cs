@@ -211,7 +211,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             param.Add("imgBase64String", imgBase64String);
             param.Add("picType", "4");
             string jsonParam = JsonConvert.SerializeObject(param);
-            string postImgValidityResult = new Http().Post("http://ocr-server.example/OcrService/GetImgValidityData", jsonParam, "application/json");
+            string postImgValidityResult = new Http().Post(System.Configuration.ConfigurationManager.AppSettings["ZTBIntelligentEvaluation.OcrUrl"] ?? "http://ocr-server.example/OcrService/GetImgValidityData", jsonParam, "application/json");
             // Only a reply that mentions certificate, licence or qualification yields an entity;
             // otherwise null is returned and the image is skipped.
             if (postImgValidityResult.Contains("证书") || postImgValidityResult.Contains("许可") || postImgValidityResult.Contains("资质"))
@@ -283,7 +283,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             param.Add("imgBase64String", imgBase64String);
             param.Add("picType", "1");
             string jsonParam = JsonConvert.SerializeObject(param);
-            string postImgValidityResult = new Http().Post("http://ocr-server.example/OcrService/GetImgValidityData", jsonParam, "application/json");
+            string postImgValidityResult = new Http().Post(System.Configuration.ConfigurationManager.AppSettings["ZTBIntelligentEvaluation.OcrUrl"] ?? "http://ocr-server.example/OcrService/GetImgValidityData", jsonParam, "application/json");
 
             Regex rg = new Regex(@"\d{4}[\-\/年]?((((0?[13578])|1[02]|十二|十一|正|一|三|七|八|十|闰一|闰三|闰八|闰十|闰冬|闰腊)[\-\/月]?((0?[1-9])|((1|2|1二)?[0-9])|30|31|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九|三十|二三|二四|二五|二六|二七|二八|二九|三一)?[日号]?)|(((0?[469])|11|九|十一|四|十|闰四|闰九|闰十一)[\-\/月]?((0?[1-9])|((1|2|1二)?[0-9])|30|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九|三十|二三|二四|二五|二六|二七|二八|二九)?[日号]?)|((0?2[\-\/月]?)((0?[1-9])|(1[0-9])|(2[0-8])|二|二一|二二|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九)?[日号]?))((([0-1]?[0-9])|(2[0-3]))[:点时]([0-5]?[0-9])?([:分]([0-5]?[0-9])?)?秒?)?", RegexOptions.Singleline);
             MatchCollection mc = rg.Matches(postImgValidityResult);

@@ -54,5 +54,34 @@ namespace Alvorio.QB.Properties
         {
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("warning", Culture); }
         }
+            /// <summary>The area list of 重庆 (a List&lt;Area&gt; as XML), as GetResourceXml hands it out.</summary>
+        internal static string Area_DQChongQi
+        {
+            get { return ResourceManager.GetString("Area_DQChongQi", Culture); }
+        }
+
+        /// <summary>The area list of 广西 (a List&lt;Area&gt; as XML), as GetResourceXml hands it out.</summary>
+        internal static string Area_DQGuangXi
+        {
+            get { return ResourceManager.GetString("Area_DQGuangXi", Culture); }
+        }
+
+        /// <summary>The area list of 辽宁 (a List&lt;Area&gt; as XML), as GetResourceXml hands it out.</summary>
+        internal static string Area_DQLiaoNing
+        {
+            get { return ResourceManager.GetString("Area_DQLiaoNing", Culture); }
+        }
+
+        /// <summary>The area list of 山东 (a List&lt;Area&gt; as XML), as GetResourceXml hands it out.</summary>
+        internal static string Area_DQShangDong
+        {
+            get { return ResourceManager.GetString("Area_DQShangDong", Culture); }
+        }
+
+        /// <summary>The new engine's work database template (SQLite), written to the temporary folder before a run.</summary>
+        internal static byte[] DatabaseBytes
+        {
+            get { return (byte[])ResourceManager.GetObject("DatabaseBytes", Culture); }
+        }
     }
 }

@@ -2,13 +2,13 @@ using Alvorio.ZTBIntelligentEvaluation.Common;
 using AlvorioSplitZBFile;
 using ElnoLia;
 using ElnoLia.Base64Encoding.FilesEncoding;
-using ElnoLia.Encoding.General;
 using NPOI.HSSF.UserModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+using ZipFile = Alvorio.ZTBIntelligentEvaluation.Common.ZipFile;
 
 namespace Alvorio.QB.QingBiaoCommon
 {

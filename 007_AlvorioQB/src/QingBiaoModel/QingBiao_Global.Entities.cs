@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Alvorio.ZTBIntelligentEvaluation.Entity;
+using Alvorio.QB.QingBiaoModel.QingBiaoCommonModel;
 
 namespace Alvorio.QB.QingBiaoModel
 {
@@ -92,6 +93,38 @@ namespace Alvorio.QB.QingBiaoModel
         public List<OriginalWarnEntity> listOriginalWarn { get; set; }
         public List<QualificationInfoEntity> listQualificationInfo { get; set; }
         public List<BadBehaviorEntity> listBadBehavior { get; set; }
+        public List<PMProjectEntity> listPMProject { get; set; }
+
+        // The old engine's check results (OldQingBiaoDataHelper.GetQingBiaoDate), one list per kind of check.
+        public List<QingBiao_Date_QingDanAccordCheck> listQingDanAccordCheck { get; set; }
+        public List<QingBiao_Date_QingDanItem> listQingDanItem { get; set; }
+        public List<QingBiao_Date_MeasureAccordCheck> listMeasureAccordCheck { get; set; }
+        public List<QingBiao_Date_MeasuresXMCheck> listMeasuresXMCheck { get; set; }
+        public List<QingBiao_Date_OtherAccordCheck> listOtherAccordCheck { get; set; }
+        public List<QingBiao_Date_QuFeiCheck> listQuFeiCheck { get; set; }
+        public List<QingBiao_Date_MathErrors> listMathErrors { get; set; }
+
+        // The control-price comparison (控制价比较): totals and ratios as text, unit prices per row.
+        public List<string> listKzjBj_TbZj { get; set; }
+        public List<string> listKzjBj_CsfHj { get; set; }
+        public List<QingBiao_Data_KzjBj_TbDj> listKzjBj_TbDj { get; set; }
+        public List<QingBiao_Data_KzjBj_RcjDj> listKzjBj_RcjDj { get; set; }
+        public List<QingBiao_Data_KzjBj_CsfDj> listKzjBj_CsfDj { get; set; }
+        public List<QingBiao_Data_KzjBj_TbDj> listKzjBj_TbDjSx { get; set; }
+        public List<QingBiao_Data_KzjBj_RcjDj> listKzjBj_RcjDjSx { get; set; }
+
+        /// <summary>The bid's features read from its bill (投标特征).</summary>
+        public QingBiao_Data_TbTz_Qdxx gTbtz_Qdxx { get; set; }
+
+        // The new engine's results: the errors per kind of check, the bills of the bid.
+        public Dictionary<string, List<QD_Data_Errors>> DicQDDataErrors { get; set; }
+        public List<QD_TB_QingDan> listQDTBQingDan { get; set; }
+        public List<QD_CsXm_QingDan> listQDCsXmQingDan { get; set; }
+        public QingBiao_Data_BphBjInfo BphBjInfo { get; set; }
+
+        // The 暗标 check: the errors per check point type and their count.
+        public List<QingBiao_Data_AnBiaoErrDetail> listAnBiaoErrDetail { get; set; }
+        public QingBiao_Data_AnBiaoInfo AnBiaoInfo { get; set; }
     }
 
     /// <summary>The user's project of a 清标 run (GlobalQingBiao.gMyProject); its callers read no fields.</summary>

@@ -18,6 +18,8 @@ namespace Alvorio.QB.QingBiaoService
         protected string _exceptionInfo;
         protected Task<bool> _task;
         protected Dictionary<string, object> _arguments;
+        /// <summary>The product's row guid the download services send as "rowguid"; the first commit holds no value: the setting QingBiaoRowGuid.</summary>
+        protected static string Selbs { get { return ConfigurationManager.AppSettings["QingBiaoRowGuid"]; } }
         public string ExceptionInfo
         {
             get

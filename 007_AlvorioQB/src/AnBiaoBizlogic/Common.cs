@@ -1,0 +1,20 @@
+using Alvorio.QB.QingBiaoCommon;
+
+namespace Alvorio.QB.AnBiaoBizlogic
+{
+    /// <summary>
+    /// The maker's 暗标 helpers (missing from the first commit), with the members that 007's AnBiaoHelper
+    /// and 021's check window call.
+    /// </summary>
+    public class Common
+    {
+        /// <summary>
+        /// The path of a new work database (the 清标 tools' new SQLite database, from the library's
+        /// template) that the 暗标 engine records its check-point errors in.
+        /// </summary>
+        public string GetNewDBPath()
+        {
+            return new TempFileOperate().GetDB3Path();
+        }
+    }
+}

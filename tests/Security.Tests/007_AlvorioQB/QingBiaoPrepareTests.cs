@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using Alvorio.QB.QingBiaoCommon;
+using Alvorio.QB.QingBiaoHelper;
+using Alvorio.QB.QingBiaoModel;
+using Alvorio.ZTBIntelligentEvaluation.Entity;
+using DSkin.Controls;
+using DSkin.Forms;
+using Security.Tests.AlvorioXSDHelper;
+using Xunit;
+
+namespace Security.Tests.AlvorioQB
+{
+    /// <summary>
+    /// 清标 preparation (QingBiaoCommonHelper.QBPrepare) on a tender and a bid bill made here, and the
+    /// tender-file splitters it rests on (the control-price file, the Nanning list package).
+    /// </summary>
+    [Collection("Alvorio engine")]
+    public class QingBiaoPrepareTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "qbprep-" + Guid.NewGuid().ToString("N"));
+
+        public QingBiaoPrepareTests() { Directory.CreateDirectory(dir); }
+        public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
+
+        private static void Zip(string path, string entry, string content)
+        {
+            using (ZipArchive a = ZipFile.Open(path, ZipArchiveMode.Create))
+            using (StreamWriter w = new StreamWriter(a.CreateEntry(entry).Open(), new UTF8Encoding(false)))
+                w.Write(content);
+        }
+
+        /// <summary>
+        /// Runs QBPrepare in the program's folder as the tool's process window does after the dongle check:
+        /// the area's settings come from the service (here set as Service_InitInfo would).
+        /// Returns the result and what the run logged.
+        /// </summary>
+        public static string Prepare(string zbFile, string tbFile)
+        {
+            GlobalQingBiao.InitQingBiao();
+            GlobalQingBiao.gInfo.listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } };
+            GlobalQingBiao.InitQBProInfo(GlobalQingBiao.gInfo.listQingBiaoInfo[0]);
+            string logFolder = (AppDomain.CurrentDomain.BaseDirectory.EndsWith("\\") ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../../") : AppDomain.CurrentDomain.BaseDirectory) + @"\\Logs\\";
+            string log = logFolder + "log-" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+            long before = File.Exists(log) ? new FileInfo(log).Length : 0;
+
+            bool done;
+            using (DSkinForm form = new DSkinForm())
+            using (DSkinProgressBar bar = new DSkinProgressBar())
+            using (DSkinLabel msg = new DSkinLabel())
+            using (DSkinLabel percent = new DSkinLabel())
+            {
+                done = QingBiaoCommonHelper.QBPrepare(zbFile, tbFile, "", "450100", form, bar, msg, percent, "1");
+            }
+            byte[] all = File.Exists(log) ? File.ReadAllBytes(log) : new byte[0];
+            string logged = Encoding.Default.GetString(all, (int)before, all.Length - (int)before);
+            return done + "|" + logged;
+        }
+
+        [Fact]
+        public void QBPrepare_unpacks_the_bills_and_stops_at_the_missing_region_plugin()
+        {
+            string bill = "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile><Item Code=\"010101001001\" Price=\"12.5\" /></qdfile>";
+            string zb = Path.Combine(dir, "招标清单.zbqd");
+            string tb = Path.Combine(dir, "投标清单.tbqd");
+            Zip(zb, "qd.xml", bill);
+            Zip(tb, "qd.xml", bill);
+
+            string[] result = ((string)InProgramFolder.Run(typeof(QingBiaoPrepareTests), "Prepare", zb, tb)).Split(new[] { '|' }, 2);
+
+            // The area has no new-engine configuration, so the old engine is set up on a fresh work
+            // database; its region plug-in (450100\QingBiaoSoft.dll) is not installed, which the
+            // engine reports and QBPrepare logs.
+            Assert.Equal("False", result[0]);
+            Assert.Contains("拷贝450100清标文件失败", result[1]);
+            Assert.Contains("清标出现错误:更新450100电子标书文件失败", result[1]);
+        }
+
+        [Fact]
+        public void A_control_price_file_gives_up_its_bill_for_Fujian()
+        {
+            string content = "<BiaodiFile><FileContent><Bus_File_Attach Key=\"1\" FileCode=\"102\" FileName=\"kzj.dat\"><Data>"
+                + Convert.ToBase64String(Encoding.UTF8.GetBytes("控制价清单")) + "</Data></Bus_File_Attach></FileContent></BiaodiFile>";
+            string encoded = Convert.ToBase64String(Encoding.UTF8.GetBytes(content));
+            string kzj = Path.Combine(dir, "控制价.kzj");
+            // The envelope's Base64 is broken over lines, as the files carry it.
+            File.WriteAllText(kzj, "<root><filecontent>" + encoded.Substring(0, 40) + "\n" + encoded.Substring(40) + "</filecontent></root>");
+
+            string bill = new KzjOperate().SeparateBDFile(kzj, "DQFujian");
+
+            Assert.EndsWith("kzj.dat", bill);
+            Assert.Equal("控制价清单", File.ReadAllText(bill, Encoding.UTF8));
+        }
+
+        [Fact]
+        public void A_Nanning_tender_package_is_split_into_its_list_files()
+        {
+            string package = Path.Combine(dir, "package.zip");
+            using (ZipArchive a = ZipFile.Open(package, ZipArchiveMode.Create))
+            {
+                using (StreamWriter w = new StreamWriter(a.CreateEntry("ZBQD.Xml").Open(), new UTF8Encoding(false)))
+                    w.Write("<DirectoryList><Directory opreteType=\"ZBZF\" Name=\"zbzf.xml\" /></DirectoryList>");
+                using (StreamWriter w = new StreamWriter(a.CreateEntry("zbzf.xml").Open(), new UTF8Encoding(false)))
+                    w.Write("<ZBZF />");
+            }
+            string tender = Path.Combine(dir, "招标文件.NXNZ");
+            File.WriteAllText(tender, "<ZBFile><filecontent>" + Convert.ToBase64String(File.ReadAllBytes(package)) + "</filecontent></ZBFile>");
+
+            Dictionary<string, string> parts = new SplitZTBFileUtil().SplitNXZBZipFile(tender);
+
+            Assert.Equal("true", parts["isSuccess"]);
+            Assert.EndsWith("zbzf.xml", parts["tbQDXmlFile"]);
+            Assert.Equal("<ZBZF />", File.ReadAllText(parts["tbQDXmlFile"]));
+        }
+    }
+}

@@ -10,7 +10,6 @@ using System.IO;
 using Alvorio.QB.ZLGLEntity;
 using Alvorio.CommonUI.Forms;
 using Alvorio.ZTBIntelligentEvaluation.Common;
-using Alvorio.ZTBIntelligentEvaluation.Common.Model;
 using System.Diagnostics;
 
 namespace Alvorio.QB.QingBiaoBizlogic

@@ -10,33 +10,76 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>清单符合性检查 (bill consistency) errors.</summary>
     public class QingBiao_Date_QingDanAccordCheck
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string ErrorContent { get; set; }
+        public string QingDanNO { get; set; }
+        public string QingDanName { get; set; }
+        public string RightContent { get; set; }
         public string ErrorType { get; set; }
     }
 
     /// <summary>清单项 (bill item) errors.</summary>
     public class QingBiao_Date_QingDanItem
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string QingDanNO { get; set; }
+        public string QingDanName { get; set; }
+        public string Quantity { get; set; }
+        public string Unit { get; set; }
+        public string ZongHeUnitPrice { get; set; }
     }
 
     /// <summary>措施项目符合性检查 (measures consistency) errors.</summary>
     public class QingBiao_Date_MeasureAccordCheck
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string ErrorContent { get; set; }
+        public string ErrorDescription { get; set; }
+        public string MeasureItemName { get; set; }
+        public string RightContent { get; set; }
+        public string XH { get; set; }
         public string ErrorType { get; set; }
     }
 
     /// <summary>措施项目检查 (measure items) errors.</summary>
     public class QingBiao_Date_MeasuresXMCheck
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string Unit { get; set; }
+        public string fl { get; set; }
+        public string je { get; set; }
+        public string lb { get; set; }
+        public string mc { get; set; }
+        public string xh { get; set; }
     }
 
     /// <summary>其他项目符合性检查 (other items consistency) errors.</summary>
     public class QingBiao_Date_OtherAccordCheck
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string ErrorContent { get; set; }
+        public string ErrorDescription { get; set; }
+        public string ErrorType { get; set; }
+        public string ItemName { get; set; }
+        public string RightContent { get; set; }
+        public string XH { get; set; }
     }
 
     /// <summary>取费检查 (fee rates) errors.</summary>
     public class QingBiao_Date_QuFeiCheck
     {
+        public string CalPrice { get; set; }
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string FeiLv { get; set; }
+        public string QuFeiJS { get; set; }
+        public string QuFeiName { get; set; }
+        public string TouBiaoPriced { get; set; }
         public string GuiDingFL { get; set; }
         public string GuiDingFL_show { get; set; }
     }
@@ -44,6 +87,13 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>计算错误 (arithmetic) errors.</summary>
     public class QingBiao_Date_MathErrors
     {
+        public string CalTotalPrice { get; set; }
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string ErrorDW { get; set; }
+        public string Formula { get; set; }
+        public string TSXX { get; set; }
+        public string TotalPrice { get; set; }
     }
 
     /// <summary>A bidder's total against the control price (投标总价).</summary>
@@ -118,6 +168,7 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>One feature of the bid's bill.</summary>
     public class QingBiao_Data_TbTz_QingDanMessage
     {
+        public string Ypxlh { get; set; }
         public string Dwgc { get; set; }
         public string DwgcNo { get; set; }
         public string MachineMac { get; set; }
@@ -128,6 +179,13 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>The unbalanced-bid figures (不平衡报价).</summary>
     public class QingBiao_Data_BphBjInfo
     {
+        public string BphBJPrice { get; set; }
+        public string BphBJRatio { get; set; }
+        public string CSXMBJ { get; set; }
+        public string CSXMRatio { get; set; }
+        public string FBFXBJ { get; set; }
+        public string FBFXRatio { get; set; }
+        public string HightRatio { get; set; }
     }
 
     /// <summary>The 暗标 errors of one check point type.</summary>
@@ -152,6 +210,8 @@ namespace Alvorio.QB.QingBiaoModel.QingBiaoCommonModel
     /// <summary>A bill item of a bid (清单).</summary>
     public class QD_TB_QingDan
     {
+        public string Dw { get; set; }
+        public string Sl { get; set; }
         public string Bh { get; set; }
         public string BiaoDuanGuid { get; set; }
         public decimal Clf { get; set; }
@@ -170,11 +230,31 @@ namespace Alvorio.QB.QingBiaoModel.QingBiaoCommonModel
     /// <summary>A measure item of a bid (措施项目清单).</summary>
     public class QD_CsXm_QingDan
     {
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string Unit { get; set; }
+        public string fl { get; set; }
+        public string je { get; set; }
+        public string lb { get; set; }
+        public string mc { get; set; }
+        public string xh { get; set; }
     }
 
     /// <summary>An error the new engine found.</summary>
     public class QD_Data_Errors
     {
+        public string Bh { get; set; }
+        public string Bz2 { get; set; }
+        public string CheckType { get; set; }
+        public string DanWeiGCName { get; set; }
+        public string DanWeiGCNo { get; set; }
+        public string Mc { get; set; }
+        public string NumA { get; set; }
+        public string NumB { get; set; }
+        public string StrError { get; set; }
+        public string StrRight { get; set; }
+        public string Summary { get; set; }
+        public string Xh { get; set; }
         public string ErrorCode { get; set; }
         public int IsOK { get; set; }
     }

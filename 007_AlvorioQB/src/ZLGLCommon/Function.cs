@@ -17,8 +17,6 @@ using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using Alvorio.ZTBIntelligentEvaluation.Common;
 using System.Web;
-using Alvorio.KF11b.ZTB.Common;
-using Alvorio.KF11b.ZTB.QingBiao.Temp.Common;
 using NorvoBex;
 using Newtonsoft.Json;
 using System.Drawing;

@@ -89,10 +89,16 @@ namespace Security.Tests.AlvorioQB
             // The envelope's Base64 is broken over lines, as the files carry it.
             File.WriteAllText(kzj, "<root><filecontent>" + encoded.Substring(0, 40) + "\n" + encoded.Substring(40) + "</filecontent></root>");
 
-            string bill = new KzjOperate().SeparateBDFile(kzj, "DQFujian");
+            // In the program's folder: the splitter works under its Temp folder.
+            string bill = (string)InProgramFolder.Run(GetType(), nameof(SeparateControlPrice), kzj);
 
             Assert.EndsWith("kzj.dat", bill);
             Assert.Equal("控制价清单", File.ReadAllText(bill, Encoding.UTF8));
+        }
+
+        public static string SeparateControlPrice(string kzj)
+        {
+            return new KzjOperate().SeparateBDFile(kzj, "DQFujian");
         }
 
         [Fact]
@@ -110,10 +116,18 @@ namespace Security.Tests.AlvorioQB
             File.WriteAllText(tender, "<ZBFile><filecontent>" + Convert.ToBase64String(File.ReadAllBytes(package)) + "</filecontent></ZBFile>");
 
             Dictionary<string, string> parts = new SplitZTBFileUtil().SplitNXZBZipFile(tender);
-
-            Assert.Equal("true", parts["isSuccess"]);
-            Assert.EndsWith("zbzf.xml", parts["tbQDXmlFile"]);
-            Assert.Equal("<ZBZF />", File.ReadAllText(parts["tbQDXmlFile"]));
+            try
+            {
+                Assert.Equal("true", parts["isSuccess"]);
+                Assert.EndsWith("zbzf.xml", parts["tbQDXmlFile"]);
+                Assert.Equal("<ZBZF />", File.ReadAllText(parts["tbQDXmlFile"]));
+            }
+            finally
+            {
+                // The splitter works under the program's start folder (Temp\<guid>): removed again here.
+                if (parts["tbQDXmlFile"] != "")
+                    Directory.Delete(Path.GetDirectoryName(parts["tbQDXmlFile"]), true);
+            }
         }
     }
 }

@@ -2,11 +2,12 @@ using System.IO;
 using System.Xml;
 using ElnoLia.Base64Encoding.FilesEncoding;
 
-namespace AlvorioSplitZBFile
+namespace ElnoLia
 {
     /// <summary>
     /// The maker's tender file (missing from the parts), as 007's SplitZTBFileUtil and 015's
-    /// QingBiaoChoseFile use it: the economic part of a tender file is unpacked into tmpPath.
+    /// QingBiaoChoseFile use it (015 names no AlvorioSplitZBFile using; both files use ElnoLia's file
+    /// helpers beside it): the economic part of a tender file is unpacked into tmpPath.
     /// A tender file carries its content Base64-encoded in a filecontent element, as the control-price
     /// file that 007's KzjOperate reads and the bid file that 019's TBFileInfo reads do; a file without
     /// one is its own economic part. The part is named after the tender file, ".zip" for a zip package,

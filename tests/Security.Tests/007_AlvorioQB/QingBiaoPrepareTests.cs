@@ -40,8 +40,14 @@ namespace Security.Tests.AlvorioQB
         /// </summary>
         public static string Prepare(string zbFile, string tbFile)
         {
-            GlobalQingBiao.InitQingBiao();
-            GlobalQingBiao.gInfo.listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } };
+            // The state InitQingBiao sets up, without its network probe (it pings public hosts): the
+            // area settings from the library, the area's service settings as Service_InitInfo gives them.
+            GlobalQingBiao.gUser = new QingBiao_User { UserGuid = "U-1", UserName = "张三" };
+            GlobalQingBiao.gInfo = new QingBiao_Info { listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } } };
+            GlobalQingBiao.gPro = new QingBiao_Pro();
+            GlobalQingBiao.gDate = new QingBiao_Date();
+            GlobalQingBiao.gSql = new QingBiao_Sql();
+            GlobalQingBiao.InitQBSetInfo();
             GlobalQingBiao.InitQBProInfo(GlobalQingBiao.gInfo.listQingBiaoInfo[0]);
             string logFolder = (AppDomain.CurrentDomain.BaseDirectory.EndsWith("\\") ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../../") : AppDomain.CurrentDomain.BaseDirectory) + @"\\Logs\\";
             string log = logFolder + "log-" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
@@ -77,6 +83,32 @@ namespace Security.Tests.AlvorioQB
             Assert.Equal("False", result[0]);
             Assert.Contains("拷贝450100清标文件失败", result[1]);
             Assert.Contains("清标出现错误:更新450100电子标书文件失败", result[1]);
+        }
+
+        public static string Evaluate(string zbFile, string tbFile)
+        {
+            GlobalQingBiao.gUser = new QingBiao_User { UserGuid = Guid.NewGuid().ToString(), UserName = "张三" };
+            GlobalQingBiao.gInfo = new QingBiao_Info { IP = "127.0.0.1", IPAreaName = "本机", OSVersion = "Linux", SoftwareVersion = "1.0", Mac = "" };
+            GlobalQingBiao.gDate = new QingBiao_Date();
+            // The evaluation clears this user's cache folders afterwards; the program keeps one per user.
+            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "\\temp\\" + GlobalQingBiao.gUser.UserGuid);
+
+            bool done = QingBiaoCommonHelper.IntellectQB(zbFile, tbFile, "450100");
+
+            var db = new Alvorio.ZTBIntelligentEvaluation.DataBase.DBOperateBase(
+                Alvorio.ZTBIntelligentEvaluation.Common.ZTBIntelligentEvaluationGlobalCache.Instance.GetConnectionString(),
+                Alvorio.ZTBIntelligentEvaluation.Common.ClmSpace.ProviderType.Sqlite);
+            var bidder = Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity.PingBiao_KaiBiaoTouBiao.QueryList(db);
+            return done + "|" + string.Join(",", bidder.ConvertAll(b => b.DanWeiName));
+        }
+
+        [Fact]
+        public void IntellectQB_evaluates_the_tender_and_bid_into_the_sections_database()
+        {
+            string zb = Security.Tests.AlvorioZTBIntelligentEvaluation.IntelligentEvaluationTests.MakeTenderFile(dir);
+            string tb = Security.Tests.AlvorioZTBIntelligentEvaluation.IntelligentEvaluationTests.MakeBidFile(dir);
+
+            Assert.Equal("True|某某建设有限公司", InProgramFolder.Run(GetType(), nameof(Evaluate), zb, tb));
         }
 
         [Fact]

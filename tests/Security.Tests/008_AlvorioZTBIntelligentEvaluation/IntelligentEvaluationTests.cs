@@ -33,7 +33,7 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
         /// <summary>The tender file: the section file, zipped and Base64-encoded under BidEvaluation_SectionFile.</summary>
-        private string MakeTenderFile()
+        internal static string MakeTenderFile(string dir)
         {
             string zbDocInfo =
                 "<BidEvaluation_SectionFile>" +
@@ -56,7 +56,7 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
         }
 
         /// <summary>The bid file: a zip of the technical and economic documents.</summary>
-        private string MakeBidFile()
+        internal static string MakeBidFile(string dir)
         {
             string tech =
                 "<TechnicalDocument>" +
@@ -85,7 +85,7 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
             ZTBIntelEvalHelper helper = new ZTBIntelEvalHelper(user, "张三", "127.0.0.1", "本机", "Linux", "1.0", "00-11-22-33-44-55", "320000", dir);
             Assert.True(File.Exists(ZTBIntelligentEvaluationGlobalCache.Instance.DBSourceFilePath));
 
-            helper.ZTBFileIntelEvalModel.ExecValuation(MakeTenderFile(), MakeBidFile(), "");
+            helper.ZTBFileIntelEvalModel.ExecValuation(MakeTenderFile(dir), MakeBidFile(dir), "");
 
             DBCmdParameter bySection = new DBCmdParameter { FieldName = "BiaoDuanGuid", DbType = DbType.String, Value = ZTBIntelligentEvaluationGlobalCache.Instance.BiaoDuanGuid };
             PingBiao_BiaoDuan section = PingBiao_BiaoDuan.QueryOne(helper.DBOptBase, "", bySection);
@@ -133,7 +133,7 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
             string path = Path.Combine(dir, "empty.ZJZBJ");
             File.WriteAllText(path, "<ZBFile><Other /></ZBFile>");
 
-            Exception e = Assert.ThrowsAny<Exception>(() => helper.ZTBFileIntelEvalModel.ExecValuation(path, MakeBidFile(), ""));
+            Exception e = Assert.ThrowsAny<Exception>(() => helper.ZTBFileIntelEvalModel.ExecValuation(path, MakeBidFile(dir), ""));
             Assert.Contains("无法解析通过标段导出的zip文件或标段文件", e.Message);
         }
 

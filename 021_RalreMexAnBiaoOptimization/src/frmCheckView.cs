@@ -6,7 +6,6 @@ using DSkin.Forms;
 using Alvorio.CommonUI.Forms;
 using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.AnBiaoBizlogic;
-using Alvorio.QB.AnBiaoResBizlogic;
 using Alvorio.QB.ZLGLEntity;
 using Aspose.Words;
 using Aspose.Words.Tables;

@@ -6,7 +6,6 @@ using Alvorio.CommonUI;
 using Alvorio.CommonUI.Forms;
 using Alvorio.QB.AnBiaoBizlogic;
 using Alvorio.QB.QingBiaoHelper;
-using Alvorio.QB.QingBiaoInterface;
 using Alvorio.QB.QingBiaoModel;
 using System;
 using System.Collections.Generic;
@@ -172,7 +171,7 @@ namespace RalreMex.AnBiaoOptimization
 					}
 					catch (Exception ex)
 					{
-						Alvorio.KF11b.Bizlogic.Util.Log.Write2LogFiles("删除文件夹失败:\r\n" + ex.Message + Environment.NewLine + ex.StackTrace);
+						Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("删除文件夹失败:\r\n" + ex.Message + Environment.NewLine + ex.StackTrace);
 						return;
 					}
 				}
@@ -185,7 +184,7 @@ namespace RalreMex.AnBiaoOptimization
 				if (!QingBiaoCommonHelper.FormatDanWeiName(val2).Equals(QingBiaoCommonHelper.FormatDanWeiName(text2)))
 				{
 					new MessageForm("交底书中的单位工程名称与正式工程不匹配，请使用安徽省计价软件进行导入操作。", MessageType.Error).ShowDialog(this);
-					Alvorio.KF11b.Bizlogic.Util.Log.Write2LogFiles("交底书中的单位工程名称：" + val2 + " 正式工程名称：" + text2);
+					Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("交底书中的单位工程名称：" + val2 + " 正式工程名称：" + text2);
 					return;
 				}
 				string directoryName = Path.GetDirectoryName(val.ProjectFilePath) + "\\Project";
@@ -234,7 +233,7 @@ namespace RalreMex.AnBiaoOptimization
 			}
 			catch (Exception ex2)
 			{
-				Alvorio.KF11b.Bizlogic.Util.Log.Write2LogFiles("清单优化----" + ex2.Message + Environment.NewLine + ex2.StackTrace);
+				Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("清单优化----" + ex2.Message + Environment.NewLine + ex2.StackTrace);
 			}
 			new frmCheckNew(this)
 			{
@@ -412,7 +411,7 @@ namespace RalreMex.AnBiaoOptimization
 			// the caller stops.
 			if (dWName != 0)
 			{
-				Alvorio.KF11b.Bizlogic.Util.Log.Write2LogFiles("配置文件不是正确环境下打开时的错误代码 " + dWName);
+				Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("配置文件不是正确环境下打开时的错误代码 " + dWName);
 				new MessageForm("配置文件不是正确环境下打开时的错误代码,请联系您公司的服务商。", MessageType.Error).ShowDialog(this);
 				return "";
 			}

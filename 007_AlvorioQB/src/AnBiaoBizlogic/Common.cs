@@ -1,3 +1,4 @@
+using System.Xml;
 using Alvorio.QB.QingBiaoCommon;
 
 namespace Alvorio.QB.AnBiaoBizlogic
@@ -15,6 +16,19 @@ namespace Alvorio.QB.AnBiaoBizlogic
         public string GetNewDBPath()
         {
             return new TempFileOperate().GetDB3Path();
+        }
+
+        /// <summary>
+        /// The unit (company) name a project file (the XML of an unpacked hand-over file) carries: the
+        /// value of its first DWName attribute, or else of its first DWName element; "" when it has none.
+        /// </summary>
+        public string GetXMLProjectFileDWName(string xmlFilePath)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.Load(xmlFilePath);
+            XmlNode node = doc.SelectSingleNode("//@DWName") ?? doc.SelectSingleNode("//DWName");
+            return node == null ? "" : (node is XmlAttribute ? node.Value : node.InnerText);
         }
     }
 }

@@ -21,6 +21,12 @@ namespace Alvorio.QB.AnBiaoBizlogic
             this.dbPath = dbPath;
         }
 
+        /// <summary>The recorded errors of one check point type (CheckPointType), in the order recorded.</summary>
+        public List<CheckPointError> GetErrorInfo(string checkType)
+        {
+            return GetShowErrorInfo().FindAll(e => e.CheckPointType == checkType);
+        }
+
         /// <summary>Every recorded error, in the order recorded; a database without the table throws.</summary>
         public List<CheckPointError> GetShowErrorInfo()
         {

@@ -1,6 +1,5 @@
 using DSkin.DirectUI;
 using Alvorio.CommonUI.Forms;
-using Alvorio.KF5QB;
 using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.QB.QingBiaoModel;
 using RalreMex.AnBiaoOptimization.Bizlogic;

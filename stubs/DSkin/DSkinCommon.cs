@@ -128,14 +128,14 @@ namespace DSkin.DirectUI
         public DuiMouseEventArgs(MouseButtons button, int clicks, int x, int y, int delta)
             : base(button, clicks, x, y, delta) { }
 
-        public DuiMouseEventArgs(MouseButtons button, int clicks, int x, int y, int delta, object originalSource)
+        public DuiMouseEventArgs(MouseButtons button, int clicks, int x, int y, int delta, DSkin.DirectUI.DuiBaseControl originalSource)
             : base(button, clicks, x, y, delta)
         {
             OriginalSource = originalSource;
         }
 
         /// <summary>The element the mouse acted on.</summary>
-        public object OriginalSource { get; set; }
+        public DSkin.DirectUI.DuiBaseControl OriginalSource { get; set; }
     }
 
     /// <summary>Text effect of labels and progress bars.</summary>

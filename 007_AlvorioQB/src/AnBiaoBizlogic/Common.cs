@@ -24,10 +24,27 @@ namespace Alvorio.QB.AnBiaoBizlogic
         /// </summary>
         public string GetXMLProjectFileDWName(string xmlFilePath)
         {
+            return ReadNamed(xmlFilePath, "DWName");
+        }
+
+        /// <summary>The compiling unit (编制单位) of a bid's document file: its first BZDW attribute, or else element; "" when none.</summary>
+        public string GetTBBZDW(string bzFilePath)
+        {
+            return ReadNamed(bzFilePath, "BZDW");
+        }
+
+        /// <summary>The unit of a bid's bill (清单单位): its first QDDW attribute, or else element; "" when none.</summary>
+        public string GetTBQDDW(string qdFilePath)
+        {
+            return ReadNamed(qdFilePath, "QDDW");
+        }
+
+        private static string ReadNamed(string xmlFilePath, string name)
+        {
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
             doc.Load(xmlFilePath);
-            XmlNode node = doc.SelectSingleNode("//@DWName") ?? doc.SelectSingleNode("//DWName");
+            XmlNode node = doc.SelectSingleNode("//@" + name) ?? doc.SelectSingleNode("//" + name);
             return node == null ? "" : (node is XmlAttribute ? node.Value : node.InnerText);
         }
     }

@@ -41,7 +41,12 @@ namespace Alvorio.QB.QingBiaoCommon
         {
             标书检查 = 1,
             控制价比较 = 2,
-            自检表 = 3
+            自检表 = 3,
+            控制价比价 = 4,
+            报审检查 = 5,
+            投标评价 = 6,
+            QingBiaoCheck = 7,
+            QingDanCheckForm = 8
         }
 
         public enum KzjType
@@ -50,7 +55,15 @@ namespace Alvorio.QB.QingBiaoCommon
             投标单价 = 2,
             人工材料机械管理 = 3,
             措施费合计 = 4,
-            措施费单价 = 5
+            措施费单价 = 5,
+            价格 = 6,
+            投标文件格式符合性 = 7,
+            综合分析 = 8,
+            投标人条件 = 9,
+            偏差项 = 10,
+            土建工程调价 = 11,
+            措施费调价 = 12,
+            人材机调价 = 13
         }
 
 

@@ -107,6 +107,7 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>A bill item's unit price against the control price (综合单价).</summary>
     public class QingBiao_Data_KzjBj_TbDj
     {
+        public string Number { get; set; }
         public string XiangMuTZ { get; set; }
         public string QingDanName { get; set; }
         public string DanWeiGCName { get; set; }
@@ -140,6 +141,7 @@ namespace Alvorio.QB.QingBiaoModel
     /// <summary>A measure's unit price against the control price (措施费单价).</summary>
     public class QingBiao_Data_KzjBj_CsfDj
     {
+        public string Number { get; set; }
         public string DanWeiGCNO { get; set; }
         public string DanWeiGCName { get; set; }
         public string MeasureItemId { get; set; }

@@ -157,7 +157,7 @@ namespace TalmeLia.QingBiao.Control.App
                     }
 
                     //校验加密锁单位名称与招标文件中的单位名称是否一致
-                    Common common = new Common();
+                    Alvorio.QB.AnBiaoBizlogic.Common common = new Alvorio.QB.AnBiaoBizlogic.Common();
                     string qddw = "";
                     string bzdw = "";
                     bool isSameDW = true;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Alvorio.QB.QingBiaoCommon;
-using TalmeLia.QingBiao.Control.Model;
 using Alvorio.QB.QingBiaoHelper;
 using static Alvorio.QB.QingBiaoCommon.MyEnum;
 

@@ -3,7 +3,6 @@ using DSkin.DirectUI;
 using DSkin.Forms;
 using static Alvorio.QB.QingBiaoCommon.MyEnum;
 using Alvorio.QB.QingBiaoHelper;
-using Alvorio.QB.QingBiaoLog;
 using Alvorio.QB.QingBiaoModel;
 using Alvorio.ZTBIntelligentEvaluation.Entity;
 using TalmeLia.QingBiao.Control.Template;

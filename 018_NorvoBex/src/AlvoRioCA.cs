@@ -204,7 +204,7 @@ public class AlvoRioCA
 				break;
 			case 51:
 			case 52:
-				instance = new pbtlTtGMlRyfjCpxFmH.SharedCaProvider();
+				instance = new pbtlTtGMlRyfjCpxFmH.WhiteboardCertClient();
 				break;
 			case 53:
 				instance = new NorvoBex.PELBEFEN.PELBEFENImp();
@@ -872,7 +872,7 @@ public class AlvoRioCA
 				instance = new CaScriptProviders.ScriptClientProvider();
 				break;
 			case 272:
-				instance = new SnCPPmkm2lw97QyjNmO.StandardCaProvider();
+				instance = new SnCPPmkm2lw97QyjNmO.etiMtak56VtlaOElaCQ();
 				break;
 			case 273:
 				instance = new NorvoBex.VALRONO.VALRONOImp();

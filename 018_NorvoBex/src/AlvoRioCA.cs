@@ -1512,6 +1512,69 @@ public class AlvoRioCA
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWebOAMacExt()
+	{
+		return NorvoBex.ComFunction.GetiWebOAMac("1");
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWeboaCPUID()
+	{
+		return NorvoBex.ComFunction.GetiWeboaCPUIDAll().Split(',')[0];
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWeboaCPUIDAll()
+	{
+		return NorvoBex.ComFunction.GetiWeboaCPUIDAll();
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWeboaHDAll()
+	{
+		return NorvoBex.ComFunction.GetiWeboaHDAll();
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWeboaHardDeskID4WMI()
+	{
+		return NorvoBex.ComFunction.GetHardDiskID();
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string GetiWeboaMotherBoardSerialNumber()
+	{
+		return NorvoBex.ComFunction.GetiWeboaMotherBoardSerialNumber();
+	}
+
+	// The file store on the key of the current driver (iWebNet's "ukin", "ukfileex", "ukdel",
+	// "ukwritestr"): "1" for yes or done, "0" otherwise.
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string IsUKIn()
+	{
+		return cABase.IsUKIn();
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string IsFileExists(string fileName)
+	{
+		return cABase.IsFileExists(fileName);
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string DeleteFile(string fileName)
+	{
+		return cABase.DeleteFile(fileName);
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public static string WriteFile(string fileName, string content)
+	{
+		return cABase.WriteFile(fileName, content);
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public static string GetMac(string mode)
 	{
 		return NorvoBex.ComFunction.GetMac(mode);

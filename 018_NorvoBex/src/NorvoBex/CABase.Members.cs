@@ -126,5 +126,30 @@ namespace NorvoBex
         {
             return 0;
         }
+
+        /// <summary>
+        /// The key's own file store (AlvoRioCA.IsUKIn, IsFileExists, DeleteFile, WriteFile): "1" for
+        /// yes or done, "0" otherwise. A driver whose key has one overrides these; the others have
+        /// none to find or write.
+        /// </summary>
+        public virtual string IsUKIn()
+        {
+            return "0";
+        }
+
+        public virtual string IsFileExists(string fileName)
+        {
+            return "0";
+        }
+
+        public virtual string DeleteFile(string fileName)
+        {
+            return "0";
+        }
+
+        public virtual string WriteFile(string fileName, string content)
+        {
+            return "0";
+        }
     }
 }

@@ -236,6 +236,12 @@ namespace NorvoBex
             return ReadWmi("Win32_Processor", "ProcessorId");
         }
 
+        /// <summary>The main board's serial number (WMI); "" where WMI is not there.</summary>
+        public static string GetiWeboaMotherBoardSerialNumber()
+        {
+            return ReadWmi("Win32_BaseBoard", "SerialNumber");
+        }
+
         /// <summary>The first disk's serial number (WMI); "" where WMI is not there.</summary>
         public static string GetHardDiskID()
         {

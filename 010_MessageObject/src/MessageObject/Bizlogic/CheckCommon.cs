@@ -71,6 +71,57 @@ namespace MessageObject.Bizlogic
             }
         }
 
+        /// <summary>
+        /// Whether the personal store is free of certificate residue (certificates that have
+        /// expired). certKept: the key's certificate is one whose old certificates stay (the check
+        /// passes then).
+        /// </summary>
+        public static bool HasCertRest(bool certKept)
+        {
+            if (certKept)
+            {
+                return true;
+            }
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                foreach (X509Certificate2 cert in store.Certificates)
+                {
+                    if (cert.NotAfter < DateTime.Now)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+
+        /// <summary>Removes the expired certificates from the personal store (the residue check's repair).</summary>
+        public static void ClearCert()
+        {
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.ReadWrite);
+            try
+            {
+                foreach (X509Certificate2 cert in store.Certificates)
+                {
+                    if (cert.NotAfter < DateTime.Now)
+                    {
+                        store.Remove(cert);
+                    }
+                }
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+
         private static string StartFolder(string relativeFolder)
         {
             string relative = relativeFolder.Replace('\\', Path.DirectorySeparatorChar).Trim(Path.DirectorySeparatorChar);

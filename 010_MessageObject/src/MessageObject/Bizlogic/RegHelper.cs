@@ -166,5 +166,15 @@ namespace MessageObject.Bizlogic
                 key.SetValue("Key2Version", DetectionContext.Instance.AppVersion);
             }
         }
+
+        /// <summary>
+        /// Opens the big-file upload ActiveX control once, so that its first use in a page does not
+        /// wait for its set-up (the check "BigFileUpOCXOpen"). The control's ProgID is not in the
+        /// parts: the call says so, and the check reports it.
+        /// </summary>
+        public static void OpenBigFileUpOCX()
+        {
+            throw new NotSupportedException("the big-file upload control's ProgID is not in the parts");
+        }
     }
 }

@@ -10,7 +10,7 @@ using PinDialogs;
 using SecurityHelpers;
 using SignatureModels;
 using StringResources;
-using TbFileCa;
+using CaProviderBase = NorvoBex.CommonCA;
 
 namespace CaCertificates
 {

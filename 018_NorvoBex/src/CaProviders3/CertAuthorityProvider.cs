@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using CaContracts;
 using NorvoBex;
+using NorvoBex.AGWServiceMELRILIX;
 
 namespace CaProviders3
 {

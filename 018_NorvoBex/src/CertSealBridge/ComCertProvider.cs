@@ -704,7 +704,7 @@ namespace CertSealBridge
                 string certValidDate = this.GetCertValidDate();
                 string certUnitName = this.GetCertUnitName();
                 Newtonsoft.Json.Linq.JArray jArray = new Newtonsoft.Json.Linq.JArray();
-                NorvoBex.HBSJCA.HBQZInfo hBQZInfo = new NorvoBex.HBSJCA.HBQZInfo();
+                NorvoBex.TELROVIK.HBQZInfo hBQZInfo = new NorvoBex.TELROVIK.HBQZInfo();
                 hBQZInfo.certname = certUnitName;
                 hBQZInfo.signcert = certConext;
                 hBQZInfo.sealtime = certValidDate;

@@ -5,7 +5,6 @@ using CertificateLib;
 using static NorvoBex.CABase;
 using CaContracts;
 using System.Windows.Forms;
-using Org.Mentalis.Security.Cryptography;
 using System.Security.Cryptography;
 using TXCASignServer;
 using System.Runtime.InteropServices;

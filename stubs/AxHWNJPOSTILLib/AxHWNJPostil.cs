@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace AxHWNJPOSTILLib
 {
-    public class AxHWNJPostil : Control
+    public class AxHWNJPostil : Control, System.ComponentModel.ISupportInitialize
     {
         private const int REGDB_E_CLASSNOTREG = unchecked((int)0x80040154);
 

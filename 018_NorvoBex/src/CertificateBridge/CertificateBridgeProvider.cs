@@ -6,11 +6,11 @@ using System.Windows.Forms;
 using System.Configuration;
 
 using NorvoBex;
-using App.DeviceCertificates;
 using Localization;
 
 namespace CertificateBridge
 {
+    using StringTable = global::Localization.StringTable;
     internal class CertificateBridgeProvider : NorvoBex.CommonCA
     {
         GXCA_gKeyInfoLib.GXCA_gKeyInfo keyInfo;

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Text;
 using NorvoBex;
 using System.Windows.Forms;
-using CaCore;
+using CaPluginBase = NorvoBex.CommonCA;
 using Resources;
 namespace CertificateBridge
 {
+	using ResourceStrings = global::Resources.ResourceStrings;
 	class ComCertProvider : NorvoBex.CommonCA
 	{
 		private string[] progIds;

@@ -9,8 +9,7 @@ using System.Windows.Forms;
 using static NorvoBex.CABase;
 using System.IO;
 using System.Runtime.CompilerServices;
-using BlrCdfi0BxQdeidwtqi;
-using CertificateTbFiles;
+using CertSelectionForm = PinDialogs.PinDialog;
 namespace CertificateBridge3
 {
     /// <summary>

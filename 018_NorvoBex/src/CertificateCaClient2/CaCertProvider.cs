@@ -8,12 +8,13 @@ using System.Windows.Forms;
 using AxiSignaturePortalLib;
 using AxIWEBOALib;
 using Bootstrap;
-using CertificateCore;
+using CaProviderBase = NorvoBex.CommonCA;
 using NorvoBex;
 using ResourceStrings;
 
 namespace CertificateCaClient2
 {
+	using StringTable = global::ResourceStrings.StringTable;
 	/// <summary>
 	/// Wraps one authority's signing COM object, created from a fixed CLSID and driven entirely by
 	/// late-bound InvokeMember calls. Every member returns a neutral value ("", 0 or the negative

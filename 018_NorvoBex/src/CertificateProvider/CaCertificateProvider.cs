@@ -1,6 +1,5 @@
-using App.DeviceCertificates;
 using AxIWEBOALib;
-using Dialogs;
+using LicenseDialog = PinDialogs.PinDialog;
 using EpCertToolLib;
 using NorvoBex.SNNCAService;
 using Helpers;

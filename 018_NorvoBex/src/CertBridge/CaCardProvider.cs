@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Net;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using CertSelectionForm = PinDialogs.PinDialog;
 namespace CertBridge
 {
     /// <summary>

@@ -245,9 +245,9 @@ namespace CaCertClient
                 return true;
             }
 
-            BlrCdfi0BxQdeidwtqi.CertSelectionForm pinForm = new BlrCdfi0BxQdeidwtqi.CertSelectionForm();
+            NorvoBex.frmPassWord pinForm = new NorvoBex.frmPassWord();
             pinForm.ShowDialog();
-            string value = pinForm.gRp2MPh9Vm();
+            string value = pinForm.passText;
             string text = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11464), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, value }).ToString();
             // The login call is treated as successful only when its result equals that exact
             // string table entry. The same entry also stands for success in DataVerify and

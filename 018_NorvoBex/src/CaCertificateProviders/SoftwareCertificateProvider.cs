@@ -87,7 +87,7 @@ namespace CaCertificateProviders
                     // fetched value is discarded and "" is returned.
                     string cert = DecryptControl.GetCertFromTwiceEncryptedSK(p7);
 
-                    X8dbTCenVQ(cert);
+                    WriteCertFile(cert);
 
                 }
                 catch (Exception ex)

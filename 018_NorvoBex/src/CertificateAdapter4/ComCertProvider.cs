@@ -18,6 +18,10 @@ namespace CertificateAdapter4
         private string deviceName;
         private object sealControl;
         private string signCert;
+        // The certificate markers and the chunk separator, as the readable twin BDHCAImp writes them.
+        private const string BEGIN = "-----BEGIN CERTIFICATE-----";
+        private const string END = "-----END CERTIFICATE-----";
+        private const string Split_Str = "★";
 
         public ComCertProvider()
         {

@@ -8,7 +8,7 @@ namespace CaSignatures
     #endregion
 
     /// <summary> CA文件 </summary>
-    internal class CaSignatureProvider : Wapty2GPDRiGuycCqtN.CertificateAdapter8
+    internal class CaSignatureProvider : CertEncapsulation.CertificateAdapter8
     {
         #region CA类型
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

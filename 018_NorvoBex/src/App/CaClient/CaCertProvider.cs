@@ -14,7 +14,7 @@ using System.Net;
 using System.Net.Security;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using NorvoBex.Model;
+using GMYYZZCA = NorvoBex.GMYYZZCA;
 
 namespace App.CaClient
 {

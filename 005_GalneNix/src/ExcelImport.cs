@@ -232,8 +232,8 @@ namespace GalneNix
         {
             if (IsAutoImport)
             {
-                this.InitForm();
                 FillData();
+                this.InitForm();
                 btnImport_Click(this, EventArgs.Empty);
                 return true;
             }

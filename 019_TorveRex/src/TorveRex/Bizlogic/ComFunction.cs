@@ -1,4 +1,6 @@
 using System;
+using System.CodeDom;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
@@ -7,8 +9,10 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Web.Services.Description;
 using System.Windows.Forms;
 
 namespace TorveRex.Bizlogic
@@ -19,7 +23,7 @@ namespace TorveRex.Bizlogic
     /// FileOpi, SystemInfo, DownLoadFile … but holds no copy). Only the members those callers use,
     /// with the behaviour their calls and comments imply; the hashes hand on to NorvoBex.ComFunction.
     /// </summary>
-    public static class ComFunction
+    public static partial class ComFunction
     {
         /// <summary>Whether Word files can be turned into PDF here; the main program sets it after its check.</summary>
         public static bool CanWord2PDF { get; set; }
@@ -219,6 +223,70 @@ namespace TorveRex.Bizlogic
         public static string HashFile(string fileName, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode mode)
         {
             return NorvoBex.ComFunction.HashFile(fileName, mode);
+        }
+        /// <summary>
+        /// The items joined with <paramref name="separator"/> (FileViewZBInfor shows a tender's lots
+        /// as "1标段、2标段"). Both callers pass false for the last flag and no caller shows what true
+        /// would change, so it changes nothing here.
+        /// </summary>
+        public static string ConvertArrayToString(string[] items, string separator, bool flag)
+        {
+            return string.Join(separator, items ?? new string[0]);
+        }
+
+        /// <summary>
+        /// Calls a method of a SOAP web service whose WSDL is at <paramref name="url"/> (url + "?WSDL"
+        /// unless it ends in "wsdl"), through a client proxy built from the WSDL at run time; the
+        /// proxy class is the first generated class whose name holds <paramref name="className"/>.
+        /// </summary>
+        public static object InvokeWebService(string url, string className, string methodName, object[] args)
+        {
+            object service;
+            MethodInfo method = BeginInvokeWebService(url, className, methodName, out service);
+            return method.Invoke(service, args);
+        }
+
+        /// <summary>
+        /// Builds the client proxy of InvokeWebService once and hands back the service object and the
+        /// method, so that a caller calls it many times (FileViewHelper downloads a file in blocks);
+        /// null when the proxy does not compile or has no such method.
+        /// </summary>
+        public static MethodInfo BeginInvokeWebService(string url, string className, string methodName, out object WebService)
+        {
+            WebService = null;
+            ServicePointManager.Expect100Continue = false;
+            string wsdl = url.ToLower().EndsWith("wsdl") ? url : url + "?WSDL";
+            ServiceDescription description;
+            using (WebClient web = new WebClient())
+            using (Stream stream = web.OpenRead(wsdl))
+                description = ServiceDescription.Read(stream);
+            ServiceDescriptionImporter importer = new ServiceDescriptionImporter();
+            importer.ProtocolName = "Soap";
+            importer.Style = ServiceDescriptionImportStyle.Client;
+            importer.CodeGenerationOptions = System.Xml.Serialization.CodeGenerationOptions.GenerateProperties;
+            importer.AddServiceDescription(description, null, null);
+            CodeNamespace space = new CodeNamespace();
+            CodeCompileUnit unit = new CodeCompileUnit();
+            unit.Namespaces.Add(space);
+            importer.Import(space, unit);
+            CompilerParameters para = new CompilerParameters();
+            para.GenerateExecutable = false;
+            para.GenerateInMemory = true;
+            para.ReferencedAssemblies.Add("System.dll");
+            para.ReferencedAssemblies.Add("System.Xml.dll");
+            para.ReferencedAssemblies.Add("System.Web.Services.dll");
+            para.ReferencedAssemblies.Add("System.Data.dll");
+            CompilerResults results = CodeDomProvider.CreateProvider("CSharp").CompileAssemblyFromDom(para, unit);
+            if (results.Errors.HasErrors)
+                return null;
+            Type type = results.CompiledAssembly.GetTypes().FirstOrDefault(t => t.Name.ToLower().Contains(className.ToLower()));
+            if (type == null)
+                return null;
+            MethodInfo method = type.GetMethod(methodName);
+            if (method == null)
+                return null;
+            WebService = Activator.CreateInstance(type);
+            return method;
         }
     }
 }

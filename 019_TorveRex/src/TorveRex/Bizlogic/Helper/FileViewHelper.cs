@@ -1,6 +1,5 @@
 using NorvoBex;
 using AlvorioCtlDSkin.Controls;
-using AlvorioServiceSecurity.Model;
 using TorveRex.Bizlogic.@global;
 using TorveRex.Bizlogic.Common;
 using ZaldaLio.Common;

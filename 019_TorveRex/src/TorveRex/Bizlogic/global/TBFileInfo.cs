@@ -4,6 +4,7 @@ using  System.Xml;
 using System.Data;
 using System.IO;
 using System.Collections.Generic;
+using Base64Encoding = ElnoLia.Base64Encoding;
 
 namespace TorveRex.Bizlogic.@global
 {

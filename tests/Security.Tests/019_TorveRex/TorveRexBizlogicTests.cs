@@ -226,6 +226,46 @@ namespace Security.Tests.TorveRexBizlogicPart
         }
 
         [Fact]
+        public void TheViewerShowsTheLotsOfATenderPackage()
+        {
+            // A tender package as a bid file carries it: PBZB.xml with the project data and the
+            // list of tender documents, beside the documents.
+            string src = Path.Combine(Bin, "..", "zbsrc_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(src);
+            File.WriteAllText(Path.Combine(src, "PBZB.xml"),
+                "<XiangMuInfo XiangMuMC='河道整治工程' BiaoDuanBM='HS-01' BiaoDuanMC='一标段' ZhaoBiaoDL='某代理' JianSheDW='某水利局'" +
+                " ProjectType='4' BiaoDuanType='1' UseZBTempName='资格预审文件范本' UseZBTempCode='ZGYS01'>" +
+                "<BiaoDuan BiaoDuanBM='HS-01' BiaoDuanMC='一标段' /><BiaoDuan BiaoDuanBM='HS-02' BiaoDuanMC='二标段' />" +
+                "<BiaoShu><ZBFileTender><ZBFile FileName='招标公告.pdf' TenderLx='1' /><ZBFile FileName='清单.xml' TenderLx='99' /></ZBFileTender></BiaoShu>" +
+                "</XiangMuInfo>", Encoding.UTF8);
+            File.WriteAllText(Path.Combine(src, "招标公告.pdf"), "%PDF-1.4");
+            string package = Path.Combine(Bin, "..", "霍山.HSZF");
+            // The maker's packages name their entries in GBK, as 019's ZipFile reads them.
+            ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 936;
+            new ICSharpCode.SharpZipLib.Zip.FastZip().CreateZip(package, src, false, null);
+            string tmp = Path.Combine(Bin, "..", "zbtmp_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(tmp);
+
+            ZBFileInfo zb = ZBFileInfo.CreateInstance("霍山专区", tmp);
+            zb.InitFormFile(package);
+            zb.SeparateZBFile();
+
+            Assert.True(File.Exists(Path.Combine(tmp, "ZB", "招标公告.pdf")));
+            Assert.Equal(new[] { "招标公告.pdf", "清单.xml" }, zb.GetZBFileTender().Cast<System.Data.DataRowView>().Select(r => r["FileName"].ToString()));
+            using (TorveRex.Pro.Component.FileView.FileViewZBInfor view = new TorveRex.Pro.Component.FileView.FileViewZBInfor())
+            {
+                view.BindZBInfo(zb, "ZF", tmp);
+                System.Windows.Forms.DataGridView grid = view.Controls.Find("ZBXXDataGridView", true).OfType<System.Windows.Forms.DataGridView>().Single();
+                System.Data.DataTable rows = (System.Data.DataTable)grid.DataSource;
+                // A prequalification tender of type 4 keeps the lot labels; several lots are joined.
+                Assert.Equal(new[] { "标段编号", "标段名称", "招标代理", "建设单位", "范本名称", "范本编号" },
+                    rows.Rows.Cast<System.Data.DataRow>().Select(r => r[0].ToString()));
+                Assert.Equal(new[] { "HS-01、HS-02", "一标段、二标段", "某代理", "某水利局", "资格预审文件范本", "ZGYS01" },
+                    rows.Rows.Cast<System.Data.DataRow>().Select(r => r[1].ToString()));
+            }
+        }
+
+        [Fact]
         public void ProgressEventsCarryTheBarSettingsAndAPluginlessLookupBuildsTheBaseType()
         {
             List<ProcessEventArgs> seen = new List<ProcessEventArgs>();

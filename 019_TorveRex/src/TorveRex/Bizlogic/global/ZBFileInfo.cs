@@ -57,8 +57,6 @@ namespace TorveRex.Bizlogic.@global
         /// <summary>Takes the file to open; SeparateZBFile or SeparateBDFile unpack it.</summary>
         public virtual void InitFormFile(string Filepath)
         {
-            if (!File.Exists(Filepath))
-                throw new FileNotFoundException("文件不存在！", Filepath);
             FilePath = Filepath;
         }
 

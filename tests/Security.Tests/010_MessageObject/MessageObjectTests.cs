@@ -512,6 +512,8 @@ namespace Security.Tests.MessageObjectTests
             string csp = "Csp" + Guid.NewGuid().ToString("N").Substring(0, 8);
             string dir = Path.Combine(Path.GetTempPath(), "cadriver-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            bool hadKey;
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(uninstall)) hadKey = key != null;
             try
             {
                 string driver = Path.Combine(dir, "driver.sh");
@@ -527,9 +529,13 @@ namespace Security.Tests.MessageObjectTests
             }
             finally
             {
-                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(uninstall, true))
+                if (hadKey)
                 {
-                    if (key != null) key.DeleteValue(csp, false);
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(uninstall, true)) key.DeleteValue(csp, false);
+                }
+                else
+                {
+                    Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(uninstall, false);
                 }
                 Directory.Delete(dir, true);
             }

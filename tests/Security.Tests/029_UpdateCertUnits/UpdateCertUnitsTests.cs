@@ -9,17 +9,33 @@ namespace Security.Tests.UpdateCertUnitsTests
 {
     public class UpdateCertUnitsRunner : MarshalByRefObject
     {
-        public string GetCertStatus()
+        private static string Outcome(Action call)
         {
             try
             {
-                UpdateCertUnits.UpdateCert.getCertStatus("DEV1", "SIGCERT", "DOG1", "ENCCERT");
+                call();
                 return "answered";
             }
             catch (Exception ex)
             {
                 return ex.GetType().Name;
             }
+        }
+
+        public string GetCertStatus()
+        {
+            return Outcome(() => UpdateCertUnits.UpdateCert.getCertStatus("DEV1", "SIGCERT", "DOG1", "ENCCERT"));
+        }
+
+        public string[] RenewPayAndReport()
+        {
+            return new[]
+            {
+                Outcome(() => UpdateCertUnits.UpdateCert.updateAndDownloadCert("DEV1", "SIGCERT", "ENCCERT", "DOG1", "CN=Bidder", "MIIBP10")),
+                Outcome(() => UpdateCertUnits.UpdateCert.doZhifu("DEV1", "SIGCERT", "ENCCERT", "DOG1", "CN=Bidder", "1", "wechat", "2027-01-01")),
+                Outcome(() => UpdateCertUnits.UpdateCert.queryOrder("M000000000000", "wechat")),
+                Outcome(() => UpdateCertUnits.UpdateCert.getCAStatus("part_success", "install log", "DEV1", "SIGCERT")),
+            };
         }
     }
 
@@ -64,6 +80,9 @@ namespace Security.Tests.UpdateCertUnitsTests
                 // The 3DES IV and the MD5 hex format of 029's TripleDES are hidden strings, so
                 // the request can't be encrypted and nothing goes out.
                 Assert.Equal("FormatException", sandbox.Runner.GetCertStatus());
+                // Renewal and the payment service (CertificateApi.PostCertRequestAlt) encrypt
+                // with the same TripleDES and stop there too.
+                Assert.Equal(new[] { "FormatException", "FormatException", "FormatException", "FormatException" }, sandbox.Runner.RenewPayAndReport());
                 Assert.Empty(server.Paths);
             }
         }

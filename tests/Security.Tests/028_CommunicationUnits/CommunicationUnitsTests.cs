@@ -30,6 +30,19 @@ namespace Security.Tests.CommunicationUnitsTests
             return new[] { pay.merchantorderno, pay.codeurl, order.paystatus + ":" + order.text, unknown.paystatus + ":" + unknown.text };
         }
 
+        public string SubmitPaymentRefused(string paywaycode)
+        {
+            try
+            {
+                UpdateCert.SubmitPayment("DEV1", "SIGCERT", "ENCCERT", "DOG1", "CN=Bidder", "1", paywaycode, "2027-01-01");
+                return "paid";
+            }
+            catch (Exception ex)
+            {
+                return ex.Message;
+            }
+        }
+
         public bool GetCAStatus(string status, string deviceNum)
         {
             return UpdateCert.getCAStatus(status, "install log", deviceNum, "SIGCERT");
@@ -104,6 +117,12 @@ namespace Security.Tests.CommunicationUnitsTests
             Assert.Equal("wechat://pay?order=" + result[0] + "&years=1", result[1]);
             Assert.Equal("True:paid", result[2]);
             Assert.Equal("False:no such order", result[3]);
+        }
+
+        [Fact]
+        public void SubmitPayment_refused_for_an_unknown_pay_way_throws_with_the_code_and_text()
+        {
+            Assert.Equal("请求访问失败，返回状态码:503\n 返回状态信息:unknown paywaycode bank", sandbox.Runner.SubmitPaymentRefused("bank"));
         }
 
         [Fact]

@@ -264,7 +264,7 @@ namespace TorveRex.Bizlogic
                         for (int i = 0; i < request.body.qrinfo.signatureobjects.Count; i++)
                         {
                             var item = request.body.qrinfo.signatureobjects[i];
-                            item.signed = RunFunc(() => iWebContext.Instance.Cabase.SignData(item.org));
+                            item.signed = RunFunc(() => iWebContext.Instance.Cabase.SignData(item.org, 0));
                         }
                         if (null == request.body.qrinfo.certobject)
                         {
@@ -279,7 +279,7 @@ namespace TorveRex.Bizlogic
                         for (int i = 0; i < request.body.qrinfo.signatureobjects.Count; i++)
                         {
                             var item = request.body.qrinfo.signatureobjects[i];
-                            item.desc = RunFunc(() => iWebContext.Instance.Cabase.DataVerify(item.org, item.cert, item.signed));
+                            item.desc = RunFunc(() => iWebContext.Instance.Cabase.DataVerify(item.org, item.cert, item.signed, 0, "", 0, 0));
                         }
                         break;
                     }
@@ -304,7 +304,7 @@ namespace TorveRex.Bizlogic
                             for (int i = 0; i < request.body.qrinfo.signatureobjects.Count; i++)
                             {
                                 var item = request.body.qrinfo.signatureobjects[i];
-                                item.signed = iWebContext.Instance.Cabase.SignData(item.org);
+                                item.signed = iWebContext.Instance.Cabase.SignData(item.org, 0);
                             }
                             for (int i = 0; i < request.body.qrinfo.decryptobjects.Count; i++)
                             {

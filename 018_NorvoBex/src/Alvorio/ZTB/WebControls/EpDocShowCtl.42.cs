@@ -54,7 +54,14 @@ namespace Alvorio.ZTB.WebControls
 			/// 直接下载
 			/// </summary>
 			Download,
-			DWGNew
+			DWGNew,
+			// Newer types that 019's viewer (FileShowCtl) sets; this version of the control shows them as
+			// it shows a type it has no viewer for.
+			OFD,
+			XFD,
+			UEditorPlus,
+			TRS,
+			NoDocType
 		}
 
 		/// <summary>

@@ -16,6 +16,7 @@ namespace CertificateBridge8
     using System.Web;
     using System.Windows.Forms;
     using NorvoBex;
+    using HUNCA;
 
     internal class CertificateProvider13 : NorvoBex.CommonCA
     {

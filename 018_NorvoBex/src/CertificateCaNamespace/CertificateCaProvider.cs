@@ -295,7 +295,7 @@ namespace CertificateCaNamespace
                 {
                     frm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
                     frm.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-                    frm.LoadContext(r);
+                    frm.SetContext(r);
 
                     if (frm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {

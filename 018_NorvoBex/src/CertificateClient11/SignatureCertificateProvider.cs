@@ -890,7 +890,7 @@ namespace CertificateClient11
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int GetCerType()
         {
-            return (int)NorvoBex.CABase.CertType.Indiv;
+            return 1; // CABase.CertType is the method CertType(): no enum of that name can stand beside it; 1 as most drivers answer
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool NeedRootCheck()

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using static NorvoBex.CABase;
 using CaProviders;
 using SOFSDK;
+using PinDialogs;
 
 namespace CertificateBridge
 {

@@ -688,7 +688,7 @@ namespace CertificateBridge2
             try
             {
                 CertControl.SetCertChooseType(1);
-                return (CertControl.SetCertEx("201", "", "", "", "", "", "1") ?? "").ToString();
+                return CertControl.SetCertEx("201", "", "", "", "", "", "1").ToString();
             }
             catch (Exception ex)
             {
@@ -705,7 +705,7 @@ namespace CertificateBridge2
             try
             {
                 CertControl.SetCertChooseType(1);
-                return (CertControl.SetCertEx("201", "", "", "", "", "", "1") ?? "").ToString();
+                return CertControl.SetCertEx("201", "", "", "", "", "", "1").ToString();
             }
             catch (Exception ex)
             {

@@ -50,7 +50,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "初始化函数方法出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "初始化函数方法出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				result = 0;
 			}
 			return result;
@@ -90,7 +90,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "初始化证书出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "初始化证书出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				result = 0;
 			}
 			return result;
@@ -111,7 +111,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书序列号出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书序列号出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -136,7 +136,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书单位名称出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书单位名称出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -156,7 +156,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书有效期出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书有效期出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -176,7 +176,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书DN出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书DN出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -192,7 +192,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书context出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书context出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -215,7 +215,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "进行普通签名出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace + "， 签名数据为：" + data);
+				WriteLog(CABase.LogLevel.Error, "进行普通签名出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace + "， 签名数据为：" + data);
 				result = "";
 			}
 			return result;
@@ -239,7 +239,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "验证签名出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace + "， 签名数据为：" + data + "，签名结果为：" + signature + "，证书ID为：" + certId);
+				WriteLog(CABase.LogLevel.Error, "验证签名出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace + "， 签名数据为：" + data + "，签名结果为：" + signature + "，证书ID为：" + certId);
 				result = StringTable.StringTable.GetString2(69826);
 			}
 			return result;
@@ -284,7 +284,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "验证签名出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "验证签名出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				result = StringTable.StringTable.GetString2(11324);
 			}
 			return result;
@@ -301,7 +301,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取证书号出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取证书号出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -330,7 +330,7 @@ namespace CertificateBridge26
 				}
 				catch (Exception ex)
 				{
-					CABase.WriteLog(CABase.LogLevel.Error, "获取加密对称密钥出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+					WriteLog(CABase.LogLevel.Error, "获取加密对称密钥出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 					result = "";
 					return result;
 				}
@@ -348,7 +348,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex2)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取加密对称密钥出错：" + ex2.Message + Environment.NewLine + "错误栈：" + ex2.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取加密对称密钥出错：" + ex2.Message + Environment.NewLine + "错误栈：" + ex2.StackTrace);
 				result = "";
 			}
 			return result;
@@ -369,7 +369,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取解密加密对称密钥出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取解密加密对称密钥出错：" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 			}
 			return "";
 		}
@@ -459,7 +459,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "检查证书的Pin出错:" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "检查证书的Pin出错:" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				result = 2;
 			}
 			finally
@@ -511,7 +511,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取设备编号出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取设备编号出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				throw ex;
 			}
 			finally
@@ -554,7 +554,7 @@ namespace CertificateBridge26
 			}
 			catch (Exception ex)
 			{
-				CABase.WriteLog(CABase.LogLevel.Error, "获取设备编号出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
+				WriteLog(CABase.LogLevel.Error, "获取设备编号出错" + ex.Message + Environment.NewLine + "错误栈：" + ex.StackTrace);
 				throw ex;
 			}
 			finally

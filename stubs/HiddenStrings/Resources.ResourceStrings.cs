@@ -2,6 +2,7 @@
 // Its callers pass a number that its missing table would turn into text. That text is not
 // decoded here and no plain text is put in its place: every call returns a marker naming the
 // key, "<hidden N>", so that the calling code compiles and runs.
+// Built by ../Resources.ResourceStrings/Resources.ResourceStrings.csproj for NorvoBex (018) alone.
 namespace Resources
 {
     public static class ResourceStrings
@@ -12,6 +13,16 @@ namespace Resources
         }
 
         public static string AuthCode(int key)
+        {
+            return "<hidden " + key + ">";
+        }
+
+        public static string Get(int key)
+        {
+            return "<hidden " + key + ">";
+        }
+
+        public static string PegEaArn7r(int key)
         {
             return "<hidden " + key + ">";
         }

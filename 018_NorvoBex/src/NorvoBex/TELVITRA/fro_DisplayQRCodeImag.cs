@@ -9,6 +9,7 @@ using NorvoBex.Properties;
 
 namespace NorvoBex.TELVITRA
 {
+	using Resources = NorvoBex.Properties.Resources;
 	public class fro_DisplayQRCodeImag : Form
 	{
 		private string transidStr;

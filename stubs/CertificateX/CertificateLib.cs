@@ -61,10 +61,26 @@ namespace CertificateLib
         string CF_Issuer_Contains { get; set; }
         int Load();
         int Count { get; }
-        CertificateX GetAt(int index);
-        CertificateX SelectCertificateDialog();
-        CertificateX CreateCertificateBase64(string base64);
+        // dynamic: the SDK hands the certificate out as an IDispatch VARIANT, which embedded interop
+        // types give as dynamic; some drivers keep it as CertificateX, others as CertificateXClass.
+        // CreateCertificateBase64 likewise.
+        dynamic GetAt(int index);
+        dynamic SelectCertificateDialog();
+        dynamic CreateCertificateBase64(string base64);
         int Alvorio_GetDevCompany(int index);
+    }
+
+    /// <summary>The SDK's crypto-interface numbers, as constants: CryptoInterface is set to them and to plain numbers.</summary>
+    public static class CertCryptInterface
+    {
+        public const int CERT_CRYPT_INTERFACE_CSP = 3;
+    }
+
+    /// <summary>The SDK's key-usage filter numbers (CF_KeyUsage): 32 signing, 16 key encipherment.</summary>
+    public enum CertKeyUsageEnum
+    {
+        CERT_KEY_USAGE_ENVELOPE = 16,
+        CERT_KEY_USAGE_SIGNING = 32
     }
 
     [ComImport]
@@ -76,17 +92,17 @@ namespace CertificateLib
 
     public class CertificateCollectionXClass : CollectionCore, CertificateCollectionX
     {
-        public CertificateX GetAt(int index)
+        public dynamic GetAt(int index)
         {
             return At<CertificateXClass>(index);
         }
 
-        public CertificateX SelectCertificateDialog()
+        public dynamic SelectCertificateDialog()
         {
             return Selected<CertificateXClass>();
         }
 
-        public CertificateX CreateCertificateBase64(string base64)
+        public dynamic CreateCertificateBase64(string base64)
         {
             return FromBase64<CertificateXClass>(base64);
         }

@@ -14,6 +14,7 @@ using Resources;
 
 namespace SignAdapters
 {
+    using ResourceStrings = global::Resources.ResourceStrings;
     /// <summary>
     /// Adapter for one certificate authority's signing key; every behaviour the toolkit asks of it
     /// is answered by an override below.

@@ -14,6 +14,7 @@ using Resources;
 
 namespace uhgXCwk6ojI9fvyHQg0
 {
+    using ResourceStrings = global::Resources.ResourceStrings;
     class SDOC2ak2GseqfpdI109 : NorvoBex.CommonCA
     {
         //注意：类名不能修改  

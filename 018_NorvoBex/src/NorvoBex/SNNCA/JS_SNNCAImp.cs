@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using NorvoBex.SNNCAService;
 using System.Text;
 using System.Configuration;
+using Alvorio.CaDotNetHbCaJS;
 
 namespace NorvoBex.SNNCA
 {

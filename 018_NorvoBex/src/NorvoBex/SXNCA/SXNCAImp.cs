@@ -2,6 +2,7 @@ using CertificateLib;
 using System;
 using System.Collections.Generic;
 using System.Text;
+using Alvorio.CaDotNetHbCaJS;
 
 namespace NorvoBex.SXNCA
 {

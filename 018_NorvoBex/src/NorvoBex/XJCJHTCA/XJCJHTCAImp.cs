@@ -4,7 +4,6 @@ using System.Text;
 using AxIWEBOALib;
 using System.Windows.Forms;
 using System.Diagnostics;
-using NorvoBex.Common;
 using System.Management;
 using Microsoft.Win32;
 using System.Security.Cryptography.X509Certificates;

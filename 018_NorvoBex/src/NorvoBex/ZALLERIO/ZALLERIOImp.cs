@@ -1,5 +1,4 @@
 using static NorvoBex.CABase;
-using NorvoBex.Common;
 using log4net;
 using System;
 using System.Collections.Generic;

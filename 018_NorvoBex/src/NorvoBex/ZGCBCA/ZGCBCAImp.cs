@@ -2,7 +2,6 @@ namespace NorvoBex.ZGCBCA
 {
     using Alvorio.Ebpu.Api;
     using NorvoBex;
-    using NorvoBex.Common;
     using log4net;
     using System;
     using System.Collections.Generic;

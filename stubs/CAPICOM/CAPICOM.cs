@@ -32,7 +32,11 @@ namespace CAPICOM
         CAPICOM_DIGITAL_SIGNATURE_KEY_USAGE = 0x80,
     }
 
-    public interface ICertificate2
+    public interface ICertificate
+    {
+    }
+
+    public interface ICertificate2 : ICertificate
     {
         void Import(string encodedCertificate);
     }
@@ -162,7 +166,7 @@ namespace CAPICOM
     {
         internal readonly X509Certificate2Collection Items = new X509Certificate2Collection();
 
-        public void Add(ICertificate2 certificate)
+        public void Add(ICertificate certificate)
         {
             CertificateClass cert = certificate as CertificateClass;
             if (cert == null || cert.Cert == null)

@@ -1,5 +1,6 @@
 namespace NorvoBex.WNCA
 {
+    using NorvoBex.SNNCAService;
     using CAPICOM;
     using System;
     using System.Reflection;

@@ -466,7 +466,7 @@ namespace NorvoBex.ZGJNCA
                 if (bCert.Issuer.Contains("TJCA"))
                 {
 
-                    var vallaTixs = new AGWServiceMELRILIX.AGWService();
+                    var vallaTixs = new global::AGWService();
                     vallaTixs.Timeout = 5000;
                     vallaTixs.Url = ConfigurationManager.AppSettings["ZGJNCAVerifyURL"];
                     var req = new AGWServiceMELRILIX.CkCertReq();

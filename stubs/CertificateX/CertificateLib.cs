@@ -59,7 +59,9 @@ namespace CertificateLib
         int CryptoInterface { get; set; }
         int CF_KeyUsage { get; set; }
         string CF_Issuer_Contains { get; set; }
-        int Load();
+        // short: the SDK's SHORT result (the count of certificates found), which drivers keep as
+        // short or as int.
+        short Load();
         int Count { get; }
         // dynamic: the SDK hands the certificate out as an IDispatch VARIANT, which embedded interop
         // types give as dynamic; some drivers keep it as CertificateX, others as CertificateXClass.
@@ -92,6 +94,11 @@ namespace CertificateLib
 
     public class CertificateCollectionXClass : CollectionCore, CertificateCollectionX
     {
+        public new short Load()
+        {
+            return (short)base.Load();
+        }
+
         public dynamic GetAt(int index)
         {
             return At<CertificateXClass>(index);

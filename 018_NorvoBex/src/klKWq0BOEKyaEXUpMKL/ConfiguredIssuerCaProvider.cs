@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Signing.Certificates;
 namespace klKWq0BOEKyaEXUpMKL
 {
+	using CaCertificateProvider = Signing.Certificates.CaCertificateProvider;
 	internal class ConfiguredIssuerCaProvider : CaCertificateProvider
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]

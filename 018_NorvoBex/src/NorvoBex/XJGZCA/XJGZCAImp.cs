@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Configuration;
-using OCXTOCHENLib;
 using CertificateLib;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;

@@ -14,6 +14,7 @@ using NorvoBex;
 
 namespace Signing.Certificates
 {
+    using ServerVerifier = NorvoBex.CQGGFWCA.CQGGFWCAImp;
     /// <summary>
     /// 烟草省中心
     /// </summary>

@@ -1,6 +1,8 @@
 // The maker's EpSignature (utils.GMUtil): verifying a signature against a certificate (SM3withSM2
-// for an SM2 certificate, SHA-1/SHA-256 with RSA for an RSA one), done with BouncyCastle.
+// for an SM2 certificate, SHA-1/SHA-256 with RSA for an RSA one), done with BouncyCastle; and, on an
+// instance (NorvoBex's SOLVOVIK driver makes one), SM4-ECB file encryption.
 using System;
+using System.IO;
 using System.Text;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Parameters;
@@ -9,8 +11,20 @@ using Org.BouncyCastle.X509;
 
 namespace EpSignature.epsignature.utils
 {
-    public static class GMUtil
+    public class GMUtil
     {
+        /// <summary>
+        /// Encrypts the file inPath into outPath with SM4 in ECB mode (PKCS#7 padding) under key: its
+        /// hexadecimal digits when hexString, else its text's bytes (UTF-8). The key must give 16 bytes.
+        /// </summary>
+        public void EncryptFile_ECB(string key, bool hexString, string inPath, string outPath)
+        {
+            byte[] keyBytes = hexString ? Org.BouncyCastle.Utilities.Encoders.Hex.Decode(key) : Encoding.UTF8.GetBytes(key);
+            IBufferedCipher cipher = CipherUtilities.GetCipher("SM4/ECB/PKCS7Padding");
+            cipher.Init(true, new KeyParameter(keyBytes));
+            File.WriteAllBytes(outPath, cipher.DoFinal(File.ReadAllBytes(inPath)));
+        }
+
         /// <summary>Whether signature over data is the one of the key of cert (DER, or PEM/Base64 text).</summary>
         public static bool verifyByCert(byte[] data, byte[] cert, byte[] signature)
         {

@@ -4,11 +4,9 @@ using System.Text;
 using System.Data;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using HebcaSvsClient_Jinan;
 using System.Web;
 using NorvoBex;
 using NorvoBex.GDCAGMService;
-using HebcaSvsClient_Jinan.HebcaSvs;
 using CaProviders;
 
 

@@ -1,5 +1,6 @@
 namespace UsbKeyBridge
 {
+    using UsbKeyControl = AxSecNdjzLib.AxSecNdjz;
     using CaPluginBase = NorvoBex.CommonCA;
     using UsbKeyForms;
     using System;

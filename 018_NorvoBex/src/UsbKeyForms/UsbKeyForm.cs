@@ -1,5 +1,6 @@
 namespace UsbKeyForms
 {
+    using UsbKeyControl = AxSecNdjzLib.AxSecNdjz;
     using System.ComponentModel;
     using System.Drawing;
     using System.Resources;

@@ -17,6 +17,7 @@ using ThoughtWorks.QRCode.Codec;
 
 namespace QrCodeSignIn
 {
+    using Resources = NorvoBex.Properties.Resources;
     internal class QrSignInForm : Form
     {
         private string serverUrl;

@@ -156,7 +156,7 @@ namespace CaCertificateProviders2
         {
             var signbuffer = System.Convert.FromBase64String(strSignedData);
             var certbuffer = System.Convert.FromBase64String(strCert);
-            ComFunction.CheckSign_Result result = ComFunction.CheckSign(certbuffer, System.Text.Encoding.UTF8.GetBytes(strText), signbuffer, StringTable.StringTable.GetString2(1838058));
+            RtnMsg result = ComFunction.VerifySignature(certbuffer, System.Text.Encoding.UTF8.GetBytes(strText), signbuffer, StringTable.StringTable.GetString2(1838058));
             if (result.IsGood)
             {
                 return StringTable.StringTable.GetString2(11324);

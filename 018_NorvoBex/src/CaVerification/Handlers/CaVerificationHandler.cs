@@ -29,32 +29,32 @@ namespace CaVerification.Handlers {
 					throw new NorvoBex.AlvorioCAException(0, "参数配置表中没有配置服务器IP或端口信息", null);
 				}
 
-				wyLtSRZOIisIobIYwHK.ServerConnection client = wyLtSRZOIisIobIYwHK.ServerConnection.Bp7eZYEv3o(serverName, port);
-				tW29CmZy01e4wSAP274.CaApi.fvMeJ9F3dy(client);
+				Connections.ConnectionOptions client = Connections.ConnectionOptions.Create(serverName, port);
+				Sealing.PayloadCodec.RecordSession(client);
 				if (IsJson(CertBase64)) {
 					Newtonsoft.Json.Linq.JObject jcl = Newtonsoft.Json.Linq.JObject.Parse(CertBase64);
 					string cert = jcl["cert"].ToString();
 					string signCert = jcl["signCert"].ToString();
-					CIAL9dZ4mnftE6k6SYd.CryptoResult m2 = tW29CmZy01e4wSAP274.CaApi.av7evVbFgK(cert, "", false);
-					if (Convert.ToInt32(m2.DLQZHbEW7K()) < 0) {
+					ScanRecords.ScanRecord m2 = Sealing.PayloadCodec.OpenFromBase64(cert, "", false);
+					if (Convert.ToInt32(m2.GetVersion()) < 0) {
 						return "false";
 					} else {
-						byte[] bytes = m2.E32Wo5408v();
+						byte[] bytes = m2.GetPayload();
 						string oriText = System.Text.Encoding.Default.GetString(bytes);
 						byte[] oriDataToSignHash = System.Text.Encoding.Default.GetBytes(oriText);
 						byte[] signData = Convert.FromBase64String(Sign);
-						m2 = tW29CmZy01e4wSAP274.CaApi.hycexhvtBI(oriDataToSignHash, signCert, null, signData);
-						if (Convert.ToInt32(m2.DLQZHbEW7K()) < 0) {
+						m2 = Sealing.PayloadCodec.OpenPayloadWithTag(oriDataToSignHash, signCert, null, signData);
+						if (Convert.ToInt32(m2.GetVersion()) < 0) {
 							return "false";
 						} else {
 							return "true";
 						}
 					}
 				} else {
-					CIAL9dZ4mnftE6k6SYd.CryptoResult coef = tW29CmZy01e4wSAP274.CaApi.av7evVbFgK(certCer, "", false);
-					int ret = coef.DLQZHbEW7K();
+					ScanRecords.ScanRecord coef = Sealing.PayloadCodec.OpenFromBase64(certCer, "", false);
+					int ret = coef.GetVersion();
 					if (ret > 0) {
-						byte[] retData = coef.E32Wo5408v();
+						byte[] retData = coef.GetPayload();
 						string strRetDN = System.Text.Encoding.Default.GetString(retData);
 						if (SignArg.Equals(strRetDN)) {
 							return "true";

@@ -4,14 +4,13 @@ using System.Text;
 using NorvoBex;
 using AxiSignaturePortalLib;
 using System.Windows.Forms;
-using CertificateAuthority.Client;
 namespace AxiSignatureCaAdapters
 {
     /// <summary>
     /// 文献法院深圳CA   不在支持
     /// </summary>	
     [Obsolete("作废，具体咨询CA组")]
-    class AxiSignatureCaProvider : CertificateAuthority.Client.CertificateAuthorityProvider
+    class AxiSignatureCaProvider : CertAuthBridge.CertAuthProvider
     {
         /// <summary>
         /// CA类型

@@ -15,7 +15,7 @@ namespace CaAuthentication {
 
     [Obsolete("作废，具体咨询CA组")]
     //------------------------------------------------------------------------------
-    class CaDataVerifier : CertificateBridge51.CaCertificateService {
+    class CaDataVerifier : NorvoBex.TALBEZA.TALBEZAImp {
 
         private string[] progIds;
 

@@ -34,10 +34,10 @@ namespace CaClientBridge
             try
             {
                 //step 01 : 初始化标准加密库产品信息
-                ueWICX5rDd.GetType().InvokeMember("SetProductInf", System.Reflection.BindingFlags.InvokeMethod, null, ueWICX5rDd, new object[] { "CALLETRO", "ALVORIO", "success" });
+                comInstance.GetType().InvokeMember("SetProductInf", System.Reflection.BindingFlags.InvokeMethod, null, comInstance, new object[] { "CALLETRO", "ALVORIO", "success" });
 
                 //step 02 : 检查是否插入了USB Key
-                object devSlotIndex = ueWICX5rDd.GetType().InvokeMember("GetSlotListStr", System.Reflection.BindingFlags.InvokeMethod, null, ueWICX5rDd, new object[] { });
+                object devSlotIndex = comInstance.GetType().InvokeMember("GetSlotListStr", System.Reflection.BindingFlags.InvokeMethod, null, comInstance, new object[] { });
 
                 //step 03 : 检查是否插入了USB Key
                 if (devSlotIndex.ToString().IndexOf("+") > 0)
@@ -50,7 +50,7 @@ namespace CaClientBridge
                     {
                         if (strDevs[i] == strDevs[i + 1])
                         {
-                            bB3IemhQ5w = strDevs[i];
+                            certificateId = strDevs[i];
                             break;
                         }
                     }
@@ -59,7 +59,7 @@ namespace CaClientBridge
                 {
                     // Reached when there is no "+", or only a leading one (IndexOf returns 0). The
                     // whole string is then used as the slot.
-                    bB3IemhQ5w = devSlotIndex.ToString();
+                    certificateId = devSlotIndex.ToString();
                 }
                 // Returns 1 whether or not a slot was picked; only an exception from the component
                 // gives 0.
@@ -106,7 +106,7 @@ namespace CaClientBridge
             {
                 // Decrypts on the slot picked by CertInit, so CertInit must run first. On any
                 // failure the caller gets "" rather than an exception.
-                return ueWICX5rDd.GetType().InvokeMember("JSESSAP_ANY_Base64_Decrypt", System.Reflection.BindingFlags.InvokeMethod, null, ueWICX5rDd, new object[] { bB3IemhQ5w, sEncryptSK }).ToString();
+                return comInstance.GetType().InvokeMember("JSESSAP_ANY_Base64_Decrypt", System.Reflection.BindingFlags.InvokeMethod, null, comInstance, new object[] { certificateId, sEncryptSK }).ToString();
             }
             catch (Exception ex)
             {

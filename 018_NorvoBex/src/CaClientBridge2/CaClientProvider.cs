@@ -6,6 +6,7 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using NorvoBex;
+using HUNCA;
 
 namespace CaClientBridge2
 {

@@ -8,7 +8,7 @@ namespace CaClients
     /// plug-in object, and for other browsers, which load local client scripts from configurable
     /// addresses.
     /// </summary>
-    internal class CaClientNextGenFramework : CertificateComBridge2.CertificateCaProvider
+    internal class CaClientNextGenFramework : NorvoBex.HNHTCA.HNHTCAImp
     {
         public override int CAType()
         {

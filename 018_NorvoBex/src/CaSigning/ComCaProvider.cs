@@ -10,7 +10,6 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Asn1;
 using System.IO;
 using System.Web;
-using ilohti9vU7MyTpbXJI;
 using System.Runtime.InteropServices;
 using NorvoBex;
 

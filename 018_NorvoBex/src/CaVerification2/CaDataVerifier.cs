@@ -17,7 +17,7 @@ namespace CaVerification2
     /// <summary>
     /// 远程证书验证
     /// </summary>
-    internal class CaDataVerifier : CertificateComBridge2.CertificateCaProvider
+    internal class CaDataVerifier : NorvoBex.HNHTCA.HNHTCAImp
     {
 
         private Assembly epsignatureAssembly;

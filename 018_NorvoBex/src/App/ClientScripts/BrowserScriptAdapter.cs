@@ -11,7 +11,7 @@ namespace App.ClientScripts
     /// Each method returns a new builder. EpClientObj is empty for non-IE browsers, and
     /// EpClientJS4JS is empty for IE.
     /// </summary>
-    class BrowserScriptAdapter : CertificateComBridge2.CertificateCaProvider
+    class BrowserScriptAdapter : NorvoBex.HNHTCA.HNHTCAImp
     {       
         public override int CAType() { return 287; }  //CA类型基础编码
         public override bool URLProtocolSupport { get { return false; } } //客户端是否需要xap支持URL协议

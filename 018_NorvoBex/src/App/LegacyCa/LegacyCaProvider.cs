@@ -8,7 +8,7 @@ using System.Management;
 using NorvoBex;
 using App.LegacyCa;
 using Bootstrap;
-using CertificateBridge51;
+using CaCertificateService = NorvoBex.TALBEZA.TALBEZAImp;
 
 
 namespace App.LegacyCa

@@ -1,18 +1,16 @@
+// The maker's EpSignature (utils.CertUtils): reads a certificate given as Base64 text (with or
+// without the PEM header and footer lines), as 018's drivers pass the certificate a CA service returns.
 using System;
 using System.Security.Cryptography.X509Certificates;
 
 namespace EpSignature.epsignature.utils
 {
-    /// <summary>
-    /// Certificate helpers of the maker's signing library (018's CA providers call
-    /// CertUtils.readBase64Cer).
-    /// </summary>
     public static class CertUtils
     {
-        /// <summary>The certificate whose DER bytes the Base64 text holds.</summary>
-        public static X509Certificate2 readBase64Cer(string base64)
+        public static X509Certificate2 readBase64Cer(string base64Cer)
         {
-            return new X509Certificate2(Convert.FromBase64String(base64));
+            string body = base64Cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+            return new X509Certificate2(Convert.FromBase64String(body));
         }
     }
 }

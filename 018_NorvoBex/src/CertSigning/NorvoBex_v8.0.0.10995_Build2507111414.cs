@@ -10,7 +10,6 @@ using System.Web.Services.Protocols;
 using Hbca_InteropServices;
 using System.Data;
 using AlvorioServiceSecurity;
-using SealToolsClientLib;
 using System.Security.Cryptography;
 using ThoughtWorks.QRCode.Codec;
 using System.Drawing.Imaging;

@@ -510,7 +510,7 @@ public class AlvoRioCA
 				instance = new CertificateAuthorityBridge2.CaCertificateClient();
 				break;
 			case 153:
-				instance = new CertificateBridge52.CertificateComClient();
+				instance = new NorvoBex.GDTYCA.GDTYCAImp();
 				break;
 			case 154:
 				instance = new NorvoBex.ELSANEX.ELSANEXImp();

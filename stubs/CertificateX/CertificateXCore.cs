@@ -93,6 +93,24 @@ namespace CertificateXStandIn
             }
         }
 
+        /// <summary>
+        /// The name of the project (organisation) the key was issued for, which the drivers compare
+        /// with the project name they are set up for: the subject's organisation; "" if none.
+        /// </summary>
+        public string CertXMCode
+        {
+            get
+            {
+                foreach (string part in Cert.Subject.Split(','))
+                {
+                    string p = part.Trim();
+                    if (p.StartsWith("O=", StringComparison.Ordinal))
+                        return p.Substring(2);
+                }
+                return "";
+            }
+        }
+
         /// <summary>The key's serial number: the plugged key is known by its certificate's thumbprint.</summary>
         public string KeySerialNum { get { return Alvorio_GetDevSN(); } }
 

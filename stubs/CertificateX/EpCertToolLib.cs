@@ -22,6 +22,7 @@ namespace EpCertToolLib
         string NotAfterSystemTime { get; }
         string CertSubjectKeyID { get; }
         string OrganizationCode { get; }
+        string CertXMCode { get; }
         string KeySerialNum { get; }
         string Alvorio_GetDevSN();
         string PKCS1String(object data);

@@ -32,7 +32,7 @@ namespace JITComVCTKExLib
         public int SetPinCode(string pin) { throw NotRegistered(); }
         public string GetCertInfo(string certType, int item, string reserved) { throw NotRegistered(); }
         public string DetachSignStr(string reserved, string data) { throw NotRegistered(); }
-        public int VerifyDetachedSignStr(string signature, string data) { throw NotRegistered(); }
+        public uint VerifyDetachedSignStr(string signature, string data) { throw NotRegistered(); }
         public string EncryptEnvelopStr(string reserved, string data) { throw NotRegistered(); }
         public int DecryptEnvelop(string envelope) { throw NotRegistered(); }
         public string GetData() { throw NotRegistered(); }

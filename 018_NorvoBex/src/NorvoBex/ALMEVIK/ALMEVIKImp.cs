@@ -310,7 +310,7 @@ namespace NorvoBex.ALMEVIK
                     }
                     else if (pin1 == "")
                     {
-                        NorvoBex.ALMEVIK.frmPassWord pass = new NorvoBex.ALMEVIK.frmPassWord();
+                        NorvoBex.frmPassWord pass = new NorvoBex.frmPassWord();
                         pass.ShowDialog();
                         pin = pass.passText;
                     }

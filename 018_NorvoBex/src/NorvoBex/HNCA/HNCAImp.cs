@@ -2,7 +2,8 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Web;
-using AxHncaCtrlLib;
+using AxHncaCtrlLib = AxHncaCtrlLibN;
+using Form1 = CertForms.HostForm;
 using System.IO;
 
 namespace NorvoBex.HNCA

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace NorvoBex.Entity.CA_JT
 {
-    class AlvorioCAClient : o3a3igKb7lbCOeKKot.kmFsTjJevvq5AI3QlX
+    class AlvorioCAClient : NorvoBex.CommonCA
     {
         private Object signedData;
         private Object signer;

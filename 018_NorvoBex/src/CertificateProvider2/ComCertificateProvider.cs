@@ -1,5 +1,6 @@
 using System.IO;
 using System;
+using EpSignature;
 using System.Windows.Forms;
 using System.Configuration;
 using System.Reflection;

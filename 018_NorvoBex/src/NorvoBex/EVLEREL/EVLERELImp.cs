@@ -1,4 +1,5 @@
 using System;
+using EpSignature;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Runtime.InteropServices;

@@ -1,4 +1,5 @@
 using System;
+using EpSignature;
 using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;

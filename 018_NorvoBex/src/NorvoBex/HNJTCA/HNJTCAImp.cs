@@ -3,7 +3,6 @@ using System.Text;
 using System.Web;
 using System.Windows.Forms;
 using NorvoBex.CYRATOR;
-using iSignature_PDF_API;
 
 namespace NorvoBex.HNJTCA
 {

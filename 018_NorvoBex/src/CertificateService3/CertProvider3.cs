@@ -34,7 +34,7 @@ namespace CertificateService3
             try
             {
                  CertForms.HostForm hostForm = new CertForms.HostForm();
-                CertControl = hostForm.HncaControl;  
+                CertControl = hostForm.axHncaCtrl1;  
                 return 1;
             }
             catch (Exception e)
@@ -395,7 +395,7 @@ namespace CertificateService3
                 if (CertControl == null)
                 {
                      CertForms.HostForm hostForm = new CertForms.HostForm();
-                    CertControl = hostForm.HncaControl;
+                    CertControl = hostForm.axHncaCtrl1;
                 }
                 CertControl.SetCertChooseType(1);
                 CertControl.SetCertEx("SGD_CERT_ENCRYPT", "", "", "", "empty", "", "1");
@@ -434,7 +434,7 @@ namespace CertificateService3
                 if (CertControl == null)
                 {
                      CertForms.HostForm hostForm = new CertForms.HostForm();
-                    CertControl = hostForm.HncaControl;                    
+                    CertControl = hostForm.axHncaCtrl1;                    
                 }
                 CertControl.SetCertChooseType(1);
                 CertControl.SetCertEx("SGD_CERT_SIGN", "", "", "", "empty", "", "1");

@@ -5,6 +5,7 @@ using ResourceStrings;
 
 namespace Issuers
 {
+    using StringLookup = ResourceStrings.StringLookup;
     internal class CertificateIssuer : IssuerProvider
     {
         [MethodImpl(MethodImplOptions.NoInlining)]

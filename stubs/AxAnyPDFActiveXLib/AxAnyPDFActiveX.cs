@@ -19,6 +19,8 @@ namespace AxAnyPDFActiveXLib
             return new COMException("The AnyPDF ActiveX control is not registered.", REGDB_E_CLASSNOTREG);
         }
 
+        public void BeginInit() { throw NotRegistered(); }
+        public void EndInit() { throw NotRegistered(); }
         public string GetKeyID() { throw NotRegistered(); }
         public int CheckUserPin(int type, string pin, string provider) { throw NotRegistered(); }
         public int OpenFile(int type, string fileName, string password, string reserved) { throw NotRegistered(); }

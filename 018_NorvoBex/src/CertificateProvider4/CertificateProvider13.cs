@@ -12,7 +12,7 @@ namespace CertificateProvider4
     /// This provider wraps one CA's USB key COM control. The order of calls is CAInit, then
     /// CertInit, then the encrypt, decrypt and verify methods, then CAClose.
     /// </summary>
-    class CertificateProvider13 : iNvewnXFGvsSecja0k4.ComCertificateProvider
+    class CertificateProvider13 : CaProviders.ComCertificateProvider
     {
         private string[] progIds;
 

@@ -4,11 +4,12 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using NorvoBex;
-using U7E1eRi3VI8psEWMEK;
+using CertificateProviderBase = NorvoBex.CommonCA;
 using Y06ZukjDxyiDQNNJxLn;
 
 namespace GmiA3eibnDkF1wlpElJ
 {
+    using StringTable = Y06ZukjDxyiDQNNJxLn.StringTable;
     /// <summary>
     /// 此插件用于支持智能密码钥匙
     /// </summary>

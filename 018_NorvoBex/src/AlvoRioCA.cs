@@ -781,7 +781,7 @@ public class AlvoRioCA
 				instance = new NorvoBex.CYTEVEX.CYTEVEXImp();
 				break;
 			case 243:
-				instance = new NorvoBex.HCDLCAImp();
+				instance = new NorvoBex.HCDLCA.HCDLCAImp();
 				break;
 			case 245:
 				instance = new NorvoBex.NewNETCA.NewNETCAImp();
@@ -1012,7 +1012,7 @@ public class AlvoRioCA
 				instance = new App.CertSigning.CertSigningProvider();
 				break;
 			case 322:
-				instance = new NorvoBex.JLAXNCAImp();
+				instance = new NorvoBex.JLAXNCA.JLAXNCAImp();
 				break;
 			case 323:
 				instance = new NorvoBex.MTJTCA.MTJTCAImp();

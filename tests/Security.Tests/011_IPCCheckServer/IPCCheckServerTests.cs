@@ -123,10 +123,6 @@ namespace Security.Tests.IPCCheckServerTests
 
     public class IPCCheckServerTests
     {
-        // Each ran and passed against a build whose AlvoRioCA was a bare stand-in; remove the Skip
-        // when 011's DoJob and Program compile.
-        private const string WaitsForMain = "IPCCheckServer.exe has no Main yet: DoJob waits for 018's AlvoRioCA";
-
         private static Sandbox<CheckRunner> NewSandbox(string fileUrl = "")
         {
             return new Sandbox<CheckRunner>(new Dictionary<string, string> { { "FileUrl", fileUrl } });
@@ -134,7 +130,7 @@ namespace Security.Tests.IPCCheckServerTests
 
         // ---- the jobs, run as IPCCheckServer.exe beside the queue ----
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void GetCheckList_sends_the_checks_in_order_of_their_number()
         {
             var messages = CheckWorker.Run("GetCheckList");
@@ -146,7 +142,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.True(xml.IndexOf("<xh>1</xh>") < xml.IndexOf("<xh>64</xh>"));
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void DoCheckAction_Normal_reports_each_step_and_ends_with_End()
         {
             var messages = CheckWorker.Run("DoCheckAction_Normal");
@@ -156,7 +152,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.All(messages, m => Assert.Equal("DoCheckAction", m.Value.msgHead));
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void DoCheckAction_ALVELIO_reports_the_environment_steps_and_ends_with_End()
         {
             var messages = CheckWorker.Run("DoCheckAction_ALVELIO");
@@ -165,7 +161,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("End", messages[14].Key);
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void DoCheckAction_OpBid_without_pin_skips_the_device_steps()
         {
             var messages = CheckWorker.Run("DoCheckAction_OpBid");
@@ -175,14 +171,14 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("End", messages[messages.Count - 1].Key);
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void DoEnvironmentRepair_repairs_firewall_and_network_items_then_End()
         {
             var messages = CheckWorker.Run("DoEnvironmentRepair");
             Assert.Equal(new[] { "CheckFirewall", "CheckHttpsUrl", "CheckNetworkUrl", "End" }, messages.ConvertAll(m => m.Key).ToArray());
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void DoEnvironmentRepair_Single_FIPSCheck_turns_the_FIPS_policy_off()
         {
             const string path = @"SYSTEM\CurrentControlSet\Control\Lsa\FipsAlgorithmPolicy";
@@ -200,7 +196,7 @@ namespace Security.Tests.IPCCheckServerTests
             }
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void CheckUserPin_reports_the_pin_check()
         {
             var messages = CheckWorker.Run("CheckUserPin", "1234");
@@ -209,7 +205,7 @@ namespace Security.Tests.IPCCheckServerTests
         }
 
         // 011 reads no INI, so CAType is "" and the CA jobs fail on its number before any driver runs.
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void GetCertInfo_reports_failure_when_the_CA_type_is_not_a_number()
         {
             var messages = CheckWorker.Run("GetCertInfo");
@@ -218,7 +214,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("1", messages[0].Value.rtnResut);
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void CheckExistCA_reports_failure_when_the_CA_type_is_not_a_number()
         {
             var messages = CheckWorker.Run("CheckExistCA");
@@ -227,7 +223,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("1", messages[0].Value.rtnResut);
         }
 
-        [Fact(Skip = WaitsForMain)]
+        [Fact]
         public void An_unknown_method_name_is_reported_as_ExceptionEnd()
         {
             var messages = CheckWorker.Run("NoSuchJob");

@@ -70,5 +70,25 @@ namespace NorvoBex.Properties
         {
             return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("sysjbq", resourceCulture)));
         }
+
+        internal static global::System.Drawing.Bitmap refresh
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("refresh", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap loading10s
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("loading10s", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap close
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("close", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap qrcode_timeout
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("qrcode_timeout", resourceCulture))); }
+        }
     }
 }

@@ -288,7 +288,7 @@ namespace RalreMex.Forms.Common
             this.lblSplit.AutoSize = false;
             this.lblSplit.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
             this.lblSplit.Cursor = System.Windows.Forms.Cursors.Default;
-            this.lblSplit.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 12F);
+            this.lblSplit.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 12F);
             this.lblSplit.ForeColor = System.Drawing.Color.White;
             this.lblSplit.Location = new System.Drawing.Point(626, 15);
             this.lblSplit.Margin = new System.Windows.Forms.Padding(0);
@@ -303,7 +303,7 @@ namespace RalreMex.Forms.Common
             this.lblDWName.AutoSize = false;
             this.lblDWName.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
             this.lblDWName.Cursor = System.Windows.Forms.Cursors.Default;
-            this.lblDWName.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 12F);
+            this.lblDWName.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 12F);
             this.lblDWName.ForeColor = System.Drawing.Color.White;
             this.lblDWName.Location = new System.Drawing.Point(12, 15);
             this.lblDWName.Margin = new System.Windows.Forms.Padding(0);
@@ -327,7 +327,7 @@ namespace RalreMex.Forms.Common
             // 
             this.lblTitle.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
             this.lblTitle.Cursor = System.Windows.Forms.Cursors.Default;
-            this.lblTitle.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 24F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+            this.lblTitle.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 24F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
             this.lblTitle.ForeColor = System.Drawing.Color.White;
             this.lblTitle.Location = new System.Drawing.Point(16, 12);
             this.lblTitle.Margin = new System.Windows.Forms.Padding(0);
@@ -477,7 +477,7 @@ namespace RalreMex.Forms.Common
             this.btnSoftUpdate.ButtonBorderWidth = 0;
             this.btnSoftUpdate.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnSoftUpdate.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.btnSoftUpdate.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+            this.btnSoftUpdate.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.btnSoftUpdate.ForeColor = System.Drawing.Color.FromArgb(102, 102, 102);
             this.btnSoftUpdate.HoverColor = System.Drawing.Color.Empty;
             this.btnSoftUpdate.HoverImage = null;
@@ -511,7 +511,7 @@ namespace RalreMex.Forms.Common
             this.btnUpdate.ButtonBorderWidth = 0;
             this.btnUpdate.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnUpdate.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.btnUpdate.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+            this.btnUpdate.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.btnUpdate.ForeColor = System.Drawing.Color.FromArgb(102, 102, 102);
             this.btnUpdate.HoverColor = System.Drawing.Color.Empty;
             this.btnUpdate.HoverImage = null;
@@ -545,7 +545,7 @@ namespace RalreMex.Forms.Common
             this.btnAbout.ButtonBorderWidth = 0;
             this.btnAbout.Cursor = System.Windows.Forms.Cursors.Hand;
             this.btnAbout.DialogResult = System.Windows.Forms.DialogResult.None;
-            this.btnAbout.Font = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+            this.btnAbout.Font = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.btnAbout.ForeColor = System.Drawing.Color.FromArgb(102, 102, 102);
             this.btnAbout.HoverColor = System.Drawing.Color.Empty;
             this.btnAbout.HoverImage = null;
@@ -593,7 +593,7 @@ namespace RalreMex.Forms.Common
             this.BorderWidth = 0;
             this.CanResize = false;
             this.CaptionColor = System.Drawing.Color.White;
-            this.CaptionFont = new System.Drawing.Font(TalmeLia.QingBiao.Control.Common.GlobalQingBiao.commonInfo.font, 24F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.World, ((byte)(134)));
+            this.CaptionFont = new System.Drawing.Font(Alvorio.QB.QingBiaoModel.GlobalQingBiao.commonInfo.font, 24F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.World, ((byte)(134)));
             this.CaptionHeight = 4;
             this.CaptionOffset = new System.Drawing.Point(10, 3);
             this.CaptionShowMode = DSkin.TextShowModes.Text;

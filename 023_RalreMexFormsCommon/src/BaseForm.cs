@@ -999,7 +999,7 @@ namespace RalreMex.Forms.Common
 
                     // Code 258 logs and then ends the process at once. Environment.Exit skips
                     // FormClosing and any unsaved state in open dialogs.
-                    Alvorio.KF11b.Bizlogic.Util.Log.Write2LogFiles("青博系统-用户拔出了加密锁");
+                    Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("青博系统-用户拔出了加密锁");
                     Environment.Exit(0);
                     break;
 

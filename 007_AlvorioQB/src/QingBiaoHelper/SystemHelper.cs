@@ -40,6 +40,9 @@ namespace Alvorio.QB.QingBiaoHelper
                 Ipers.Add("www.baidu.com");
                 Ipers.Add("www.bidchance.com");
                 Ipers.Add("www.alipay.com");
+                // The setting SystemHelper.NetWorkHosts (comma-separated) replaces the hosts the code names; runs and tests point it away from them.
+                string hosts = System.Configuration.ConfigurationManager.AppSettings["SystemHelper.NetWorkHosts"];
+                if (hosts != null) Ipers = new List<string>(hosts.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                 foreach (string Ip in Ipers)
                 {
                     // A host that cannot be resolved or reached throws here, which skips the

@@ -51,6 +51,7 @@ namespace Alvorio.QB.QingBiaoModel
         public static DSkinProgressBar processBar { get => _processBar; set => _processBar = value; }
         public static DSkinLabel processMsgLabel { get => _processMsgLabel; set => _processMsgLabel = value; }
         public static DSkinLabel processPerLabel { get => _processPerLabel; set => _processPerLabel = value; }
+        public static CommonInfo commonInfo { get; } = new CommonInfo();
         #endregion
 
         #region 函数

@@ -20,9 +20,9 @@ namespace RalreMex.Properties
 
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
-        internal static global::System.Drawing.Bitmap About
+        internal static global::System.Drawing.Bitmap about
         {
-            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("About", Culture); }
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("about", Culture); }
         }
 
         internal static global::System.Drawing.Bitmap about_hover

@@ -185,10 +185,10 @@ namespace CertificateXStandIn
                 return Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(Convert.ToString(base64)), RSAEncryptionPadding.Pkcs1));
         }
 
-        /// <summary>1 when pin is the plugged key's PIN, 0 otherwise.</summary>
+        /// <summary>0 when pin is the plugged key's PIN, -1 otherwise (the drivers read 0 as success).</summary>
         public int VerifyPIN(string pin)
         {
-            return OnPluggedKey && SoftwareKey.Pin == pin ? 1 : 0;
+            return OnPluggedKey && SoftwareKey.Pin == pin ? 0 : -1;
         }
 
         public string SKF_SignMessageUseGMT00092012(object data)

@@ -84,6 +84,21 @@ namespace Security.Tests.iWebNet
             Assert.Contains("0.0.0.0:", File.ReadAllText(Path.Combine(work, "httpcfg.log")));
         }
 
+        [Fact]
+        public void EndsAtOnceWithoutAPort()
+        {
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Root, "out", "iWebNet.exe") + "\" -CAType 163")
+            {
+                UseShellExecute = false,
+                WorkingDirectory = work,
+            };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            process = Process.Start(start);
+
+            Assert.True(process.WaitForExit(20000), "iWebNet.exe without -httpserverport did not end");
+            Assert.Equal(0, process.ExitCode);
+        }
+
         /// <summary>The server's address: the first of HttpPort and the three after it that answers a GET.</summary>
         private string WaitForServer()
         {

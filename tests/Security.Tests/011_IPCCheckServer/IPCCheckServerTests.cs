@@ -223,6 +223,17 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("1", messages[0].Value.rtnResut);
         }
 
+        // 011's CAParamInstance passes idaasUrl/key/appId while 018's TBFileCAContext.getInstance
+        // reads serverurl/platformcode/hmack/skey: the mobile CA never starts, no request is sent.
+        [Fact]
+        public void CheckExistMCA_reports_failure_when_the_mobile_CA_does_not_start()
+        {
+            var messages = CheckWorker.Run("CheckExistMCA");
+            Assert.Single(messages);
+            Assert.Equal("GetMCertSN", messages[0].Value.msgType);
+            Assert.Equal("1", messages[0].Value.rtnResut);
+        }
+
         [Fact]
         public void An_unknown_method_name_is_reported_as_ExceptionEnd()
         {

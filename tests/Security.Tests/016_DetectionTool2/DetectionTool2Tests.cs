@@ -75,6 +75,42 @@ namespace Security.Tests.DetectionTool2Tests
             });
         }
 
+        /// <summary>
+        /// frmMain shows the worker's messages one by one as its listen loop posts them, then
+        /// judges them: each row's name and state, then the result line.
+        /// </summary>
+        public string[] ShowWorkerResults(string[] keys, IpcMsg[] results)
+        {
+            return OnSta(() =>
+            {
+                DetectionContext.Instance.PRODUCT_NAME_EN = "dt2test" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                List<string> seen = new List<string>();
+                using (frmMain form = new frmMain("test"))
+                {
+                    MethodInfo show = typeof(frmMain).GetMethod("yrFjV0ACku", Private);
+                    for (int i = 0; i < keys.Length; i++)
+                    {
+                        show.Invoke(form, new object[] { new KeyValuePair<string, IpcMsg>(keys[i], results[i]) });
+                    }
+                    foreach (Control control in Field<Control>(form, "OptionsPanel").Controls)
+                    {
+                        var row = control as DetectionTool2.UiLibrary.CheckOrFixUserControls;
+                        if (row != null)
+                        {
+                            seen.Add(row.CheckName + ":" + row.CheckJobStatus + (row.ismanualcheck ? ":修复" : ""));
+                        }
+                    }
+                    for (int attempt = 0; ; attempt++)
+                    {
+                        try { typeof(frmMain).GetMethod("EvaluateCheckResults", Private).Invoke(form, null); break; }
+                        catch (TargetInvocationException ex) when (attempt < 4 && ex.InnerException is InvalidOperationException) { }
+                    }
+                    seen.Add(Field<Label>(form, "statusLabel").Text);
+                }
+                return seen.ToArray();
+            });
+        }
+
         /// <summary>Where frmMain places the navigation icons that isHiddenNav lists (offsets from picline).</summary>
         public int[] NavigationOffsets(string[] icons)
         {
@@ -119,6 +155,27 @@ namespace Security.Tests.DetectionTool2Tests
             return new[] { c.CAType, c.SignatureName, c.Login_Url, string.Join(",", c.TrueWebAddress), string.Join(",", c.Versions.Select(v => v.Key + "=" + v.Value)), c.DeviceNum };
         }
 
+        /// <summary>SignCheckApp's Main with no argument; the window it opens is read and closed.</summary>
+        public string[] RunSignPage()
+        {
+            return OnSta(() =>
+            {
+                List<string> seen = new List<string>();
+                Application.Idle += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        seen.Add(form.GetType().FullName);
+                        seen.Add(form.Text);
+                        seen.Add(Thread.CurrentThread.CurrentUICulture.Name);
+                        form.Close();
+                    }
+                };
+                Type.GetType("SignCheckApp.Startup, SignCheckApp").GetMethod("Main", Private).Invoke(null, new object[] { new string[0] });
+                return seen.ToArray();
+            });
+        }
+
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Private).GetValue(owner);
@@ -140,6 +197,21 @@ namespace Security.Tests.DetectionTool2Tests
                 string[] shown = sandbox.Runner.JudgeResults(new[] { "IECheck", "SSLCheck" }, new[] { new[] { "0", "1" }, new[] { "0", "0" } });
 
                 Assert.Equal(new[] { "检测不通过", "一键修复", "检测不通过", "再试一次" }, shown);
+            }
+        }
+
+        // frmMain can't start the worker itself (IPCHelper's file name, the run's method name and
+        // the queue's address are hidden strings): the test's listener runs 011 and hands its
+        // messages to the window as its listen loop does.
+        [Fact]
+        public void The_main_window_shows_each_result_the_worker_sends_and_offers_repair_of_the_failed()
+        {
+            var messages = Security.Tests.IPCCheckServerTests.CheckWorker.Run("DoEnvironmentRepair");
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
+            {
+                string[] shown = sandbox.Runner.ShowWorkerResults(messages.Select(m => m.Key).ToArray(), messages.Select(m => m.Value).ToArray());
+
+                Assert.Equal(new[] { "CheckFirewall:Failed:修复", "CheckHttpsUrl:Failed:修复", "CheckNetworkUrl:Failed:修复", "End:Passed", "检测不通过" }, shown);
             }
         }
 
@@ -194,6 +266,16 @@ namespace Security.Tests.DetectionTool2Tests
 
             Assert.Equal(new[] { 105, 105, 0, 255 }, drawn);
             Assert.True(tooLongGivesNone);
+        }
+
+        [Fact]
+        public void The_sign_page_opens_its_window_from_the_shipped_ini()
+        {
+            string shipped = Path.Combine(Security.Tests.IPCCheckServerTests.CheckWorker.OutDir, "..", "016_DetectionTool2", "Config.ini");
+            using (var sandbox = new Sandbox<DetectionToolRunner>(new Dictionary<string, string> { { "MessageObject.ConfigIni", Path.GetFullPath(shipped) } }))
+            {
+                Assert.Equal(new[] { "ShowSignPage.Form1", "SignCheckApp", "zh-CN" }, sandbox.Runner.RunSignPage());
+            }
         }
 
         [Fact]

@@ -111,6 +111,26 @@ namespace Security.Tests.DetectionTool2Tests
             });
         }
 
+        /// <summary>Opens frmMain with the product name given; the exception it throws, or "".</summary>
+        public string OpenMainWindow(string productName)
+        {
+            return OnSta(() =>
+            {
+                DetectionContext.Instance.PRODUCT_NAME_EN = productName;
+                try
+                {
+                    using (new frmMain("test"))
+                    {
+                        return "";
+                    }
+                }
+                catch (Exception ex)
+                {
+                    return ex.GetType().Name;
+                }
+            });
+        }
+
         /// <summary>Where frmMain places the navigation icons that isHiddenNav lists (offsets from picline).</summary>
         public int[] NavigationOffsets(string[] icons)
         {
@@ -212,6 +232,17 @@ namespace Security.Tests.DetectionTool2Tests
                 string[] shown = sandbox.Runner.ShowWorkerResults(messages.Select(m => m.Key).ToArray(), messages.Select(m => m.Value).ToArray());
 
                 Assert.Equal(new[] { "CheckFirewall:Failed:修复", "CheckHttpsUrl:Failed:修复", "CheckNetworkUrl:Failed:修复", "End:Passed", "检测不通过" }, shown);
+            }
+        }
+
+        // The queue's port is the product name: without one the window refuses to open.
+        [Fact]
+        public void The_main_window_does_not_open_without_a_product_name_to_host_its_queue_on()
+        {
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
+            {
+                Assert.Equal("DeException", sandbox.Runner.OpenMainWindow(""));
+                Assert.Equal("", sandbox.Runner.OpenMainWindow("dt2test" + Guid.NewGuid().ToString("N").Substring(0, 8)));
             }
         }
 

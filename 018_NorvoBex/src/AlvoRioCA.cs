@@ -340,7 +340,7 @@ public class AlvoRioCA
 				instance = new NorvoBex.XJBTCA.XJBTCAImp();
 				break;
 			case 94:
-				instance = new CaProviders3.CertAuthorityProvider();
+				instance = new NorvoBex.NORTEDOR.NORTEDORImp();
 				break;
 			case 95:
 				instance = new NorvoBex.ZTJCA.ZTJCAImp();

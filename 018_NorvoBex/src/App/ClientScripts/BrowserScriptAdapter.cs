@@ -105,7 +105,7 @@ namespace App.ClientScripts
                 // This needs a current HTTP request, because HttpContext.Current is null outside
                 // one.
                 string webPath = HttpContext.Current.Request.ApplicationPath;
-                epClientJs.AppendLine("document.write(\"<script id='__8009_SaveCert' language='javaScript' src='"+webPath+"/"+ jssubdirnamelb+"/js/8009SaveCert.js'>\");");
+                epClientJs.AppendLine("document.write(\"<script id='__8009_SaveCert' language='javaScript' src='"+webPath+"/\"+ jssubdirnamelb+\"/js/8009SaveCert.js'>\");");
                 epClientJs.AppendLine("document.write(\"</script>\");");
             }
             return epClientJs;

@@ -19,6 +19,7 @@ using NorvoBex.Properties;
 
 namespace NorvoBex.ALVELIO
 {
+    using Resources = NorvoBex.Properties.Resources;
     internal partial class Form3 : System.Windows.Forms.Form
     {
 

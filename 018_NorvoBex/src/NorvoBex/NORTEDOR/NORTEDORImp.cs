@@ -5,6 +5,7 @@ using System.Text;
 using System.Web;
 using System.Collections.Generic;
 using System.Configuration;
+using NorvoBex.AGWServiceMELRILIX;
 
 
 namespace NorvoBex.NORTEDOR

@@ -90,5 +90,35 @@ namespace NorvoBex.Properties
         {
             get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("qrcode_timeout", resourceCulture))); }
         }
+
+        internal static global::System.Drawing.Bitmap QRCodesx
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("QRCodesx", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap Refreshing
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("Refreshing", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap Vector
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("Vector", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap btnRefresh
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("btnRefresh", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap close2
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("close2", resourceCulture))); }
+        }
+
+        internal static global::System.Drawing.Bitmap bztBackImg
+        {
+            get { return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("bztBackImg", resourceCulture))); }
+        }
     }
 }

@@ -453,7 +453,24 @@ namespace TorveRex.Bizlogic
         public bool IfInterfaceFail { get; set; }
         public bool LoginInterfaceFail { get; set; }
         public bool IsValidVersion { get; set; }
-        public int OpenModel { get; set; }
+        /// <summary>How the program was started on a project (Program.Main sets it from the command line).</summary>
+        public OCType OpenModel { get; set; }
+
+        /// <summary>
+        /// The context the main program starts with: the process-wide Instance (made on the first
+        /// call), so the splash and the plug-ins share it.
+        /// </summary>
+        public static TBContext CreateInstance()
+        {
+            return Instance;
+        }
+
+        /// <summary>
+        /// A "/new2019GenType /2019genbidfile id zbFile prjFile" start: the id of the bid file to
+        /// make and the tender file it is made from (the project is ProjectFilePathName).
+        /// </summary>
+        public string CreateGuid { get; set; }
+        public string ZbFilePathName { get; set; }
 
         /// <summary>The main window's left tool bar and top message label, for the modules.</summary>
         public Control navToolLeft { get; set; }

@@ -839,6 +839,26 @@ namespace TorveRex.Bizlogic.global
         public string BqbkAllUrl { get; private set; }
         public string BQ_ToolOrderUrl { get; private set; }
         public int TimeoutSecond { get; private set; }
+        /// <summary>Whether the EpReadFile tool reads the files (Install then has the CA proxy record it).</summary>
+        public bool IsUseEpReadFile { get; private set; }
+
+        /// <summary>
+        /// The other bid-file types this edition opens besides its own FileFilter, one row each
+        /// from the table FileSuffixs: FileFilter (the registry key path of the type), ProjectPrefx
+        /// (the region alias its keys are named after), Extend (the extension) and BName (its
+        /// name). A fresh view on each call, so callers may set RowFilter.
+        /// </summary>
+        public DataView GetFileSuffixs()
+        {
+            try
+            {
+                return db.ExecuteDataView("select FileFilter, ProjectPrefx, Extend, BName from FileSuffixs");
+            }
+            finally
+            {
+                db.CloseConn();
+            }
+        }
 
         private string ConfigValue(string name)
         {
@@ -897,6 +917,7 @@ namespace TorveRex.Bizlogic.global
             BQ_ToolOrderUrl = ConfigValue("BQ_ToolOrderUrl");
             int seconds;
             TimeoutSecond = int.TryParse(ConfigValue("TimeoutSecond"), out seconds) ? seconds : 0;
+            IsUseEpReadFile = ConfigValue("IsUseEpReadFile") == "1";
         }
 
         private static string DecodeSetting(string name)

@@ -84,7 +84,7 @@ namespace TorveRex
             Image img = Image.FromFile(TBContext.Instance.GetApplicationStartupPath() + "Config\\Screen.jpg");
             ResourceCulture.LanguageType type = ResourceCulture.GetDefaultLanguageType();
             string streamScreenEN = Path.Combine(Application.StartupPath, "Config\\ScreenEN.jpg");
-            if (type == ResourceCulture.LanguageType.en && File.Exists(streamScreenEN))
+            if (type == ResourceCulture.LanguageType.英文 && File.Exists(streamScreenEN))
             {
                 img = Image.FromFile(streamScreenEN);
             }

@@ -23,6 +23,33 @@ namespace TorveRex.Bizlogic
             return Environment.GetEnvironmentVariable("SystemRoot") + @"\System32\";
         }
 
+        /// <summary>
+        /// Whether tp is baseType, derives from it or implements it (the splash sorts the plug-in
+        /// types by it), as 007's Function.IsBaseOfType.
+        /// </summary>
+        public static bool IsBaseOfType(Type tp, Type baseType)
+        {
+            if (tp == null)
+                return false;
+            if (tp == baseType)
+                return true;
+            if (tp.GetInterface(baseType.ToString()) != null)
+                return true;
+            if (tp == typeof(object))
+                return false;
+            return IsBaseOfType(tp.BaseType, baseType);
+        }
+
+        /// <summary>
+        /// The free space, in whole GB, of the disk that holds MainStartUpPath (the splash compares
+        /// it with the "DiskSize" setting, in GB).
+        /// </summary>
+        public static long GetDiskFreeSize(string MainStartUpPath)
+        {
+            DriveInfo drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(MainStartUpPath)));
+            return drive.AvailableFreeSpace / (1024L * 1024L * 1024L);
+        }
+
         /// <summary>The system's temporary folder, without a trailing separator (callers append "\\" and a name).</summary>
         public static string GetSysTempDir()
         {

@@ -97,6 +97,14 @@ namespace TorveRex.Bizlogic
             else
                 return (T)Activator.CreateInstance(typeof(T), args);
         }
+        /// <summary>
+        /// Without a type name (the main program's splash, its dialogs, 024's KaiBiaoManage): a
+        /// region plug-in's type of T's own full name when one defines it, else T, built with args.
+        /// </summary>
+        public T GetExtType<T>(object[] args = null)
+        {
+            return GetExtType<T>(typeof(T).FullName, args);
+        }
         public bool IsShowH5 = false;
         public static TBContext Instance
         {
@@ -470,6 +478,12 @@ namespace TorveRex.Bizlogic
         /// make and the tender file it is made from (the project is ProjectFilePathName).
         /// </summary>
         public string CreateGuid { get; set; }
+
+        /// <summary>The serial number of the dongle the splash's CheckSoft found ("" when none).</summary>
+        public string DogNum { get; set; }
+
+        /// <summary>The VIP products of all regions, as the login server lists them (Service_LoginPro.GetAllAreaVipList) or the cache holds them.</summary>
+        public List<TorveRex.Bizlogic.EntityPro.VipProductInfo> AllVipProduct { get; set; }
         public string ZbFilePathName { get; set; }
 
         /// <summary>The main window's left tool bar and top message label, for the modules.</summary>

@@ -356,9 +356,15 @@ namespace DSkin.Controls
         public Color[] ForeColors { get; set; }
         public float ForeColorsAngle { get; set; }
         public Image ForeImage { get; set; }
-        public ImageLayout ForeImageDrawMode { get; set; }
+        public ForeImageDrawModes ForeImageDrawMode { get; set; }
         public ContentAlignment TextAlign { get; set; }
         public TextEffects TextEffect { get; set; }
+    }
+
+    /// <summary>How DSkinProgressBar draws its ForeImage (026's splash centres it).</summary>
+    public enum ForeImageDrawModes
+    {
+        Center
     }
 
     public class DSkinUserControl : UserControl

@@ -482,6 +482,18 @@ namespace TorveRex.Bizlogic
         /// <summary>The serial number of the dongle the splash's CheckSoft found ("" when none).</summary>
         public string DogNum { get; set; }
 
+        /// <summary>The notices of the platform (Service_Platform.GetBqbkinformationList), read by the splash for the home desks.</summary>
+        public List<TorveRex.Bizlogic.Entities.BqbkInfomation> bqbkList { get; set; }
+
+        /// <summary>
+        /// The configured delay of a step (the splash passes its type name and the step's message):
+        /// OptimizationHelper.RanSleepByConfig with no progress message, in force as written there.
+        /// </summary>
+        public void PerDelay(string TypeName, string FuncName)
+        {
+            TorveRex.Bizlogic.Helper.OptimizationHelper.RanSleepByConfig(TypeName, FuncName, null, this);
+        }
+
         /// <summary>The VIP products of all regions, as the login server lists them (Service_LoginPro.GetAllAreaVipList) or the cache holds them.</summary>
         public List<TorveRex.Bizlogic.EntityPro.VipProductInfo> AllVipProduct { get; set; }
         public string ZbFilePathName { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace TorveRex.Bizlogic
 {
@@ -48,6 +49,37 @@ namespace TorveRex.Bizlogic
         {
             DriveInfo drive = new DriveInfo(Path.GetPathRoot(Path.GetFullPath(MainStartUpPath)));
             return drive.AvailableFreeSpace / (1024L * 1024L * 1024L);
+        }
+
+        [DllImport("Kernel32.dll", EntryPoint = "SetLocalTime", SetLastError = true)]
+        private static extern int SetLocalTime(ref SystemTime lpSystemTime);
+
+        private struct SystemTime
+        {
+            public short wYear;
+            public short wMonth;
+            public short wDayOfWeek;
+            public short wDay;
+            public short wHour;
+            public short wMinute;
+            public short wSecond;
+            public short wMilliseconds;
+        }
+
+        /// <summary>
+        /// Sets the system clock to dt (the splash's clock check, when the clock stands more than
+        /// five days behind the standard time), as 007's SysManage.SetSysDate.
+        /// </summary>
+        public static void SetSysDate(DateTime dt)
+        {
+            SystemTime st = default(SystemTime);
+            st.wDay = Convert.ToInt16(dt.Day);
+            st.wMonth = Convert.ToInt16(dt.Month);
+            st.wYear = Convert.ToInt16(dt.Year);
+            st.wHour = Convert.ToInt16(dt.Hour);
+            st.wMinute = Convert.ToInt16(dt.Minute);
+            st.wSecond = Convert.ToInt16(dt.Second);
+            SetLocalTime(ref st);
         }
 
         /// <summary>The system's temporary folder, without a trailing separator (callers append "\\" and a name).</summary>

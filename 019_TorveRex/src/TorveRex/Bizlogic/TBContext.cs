@@ -97,6 +97,14 @@ namespace TorveRex.Bizlogic
             else
                 return (T)Activator.CreateInstance(typeof(T), args);
         }
+        /// <summary>
+        /// Without a type name (the main program's splash, its dialogs, 024's KaiBiaoManage): a
+        /// region plug-in's type of T's own full name when one defines it, else T, built with args.
+        /// </summary>
+        public T GetExtType<T>(object[] args = null)
+        {
+            return GetExtType<T>(typeof(T).FullName, args);
+        }
         public bool IsShowH5 = false;
         public static TBContext Instance
         {
@@ -453,7 +461,42 @@ namespace TorveRex.Bizlogic
         public bool IfInterfaceFail { get; set; }
         public bool LoginInterfaceFail { get; set; }
         public bool IsValidVersion { get; set; }
-        public int OpenModel { get; set; }
+        /// <summary>How the program was started on a project (Program.Main sets it from the command line).</summary>
+        public OCType OpenModel { get; set; }
+
+        /// <summary>
+        /// The context the main program starts with: the process-wide Instance (made on the first
+        /// call), so the splash and the plug-ins share it.
+        /// </summary>
+        public static TBContext CreateInstance()
+        {
+            return Instance;
+        }
+
+        /// <summary>
+        /// A "/new2019GenType /2019genbidfile id zbFile prjFile" start: the id of the bid file to
+        /// make and the tender file it is made from (the project is ProjectFilePathName).
+        /// </summary>
+        public string CreateGuid { get; set; }
+
+        /// <summary>The serial number of the dongle the splash's CheckSoft found ("" when none).</summary>
+        public string DogNum { get; set; }
+
+        /// <summary>The notices of the platform (Service_Platform.GetBqbkinformationList), read by the splash for the home desks.</summary>
+        public List<TorveRex.Bizlogic.Entities.BqbkInfomation> bqbkList { get; set; }
+
+        /// <summary>
+        /// The configured delay of a step (the splash passes its type name and the step's message):
+        /// OptimizationHelper.RanSleepByConfig with no progress message, in force as written there.
+        /// </summary>
+        public void PerDelay(string TypeName, string FuncName)
+        {
+            TorveRex.Bizlogic.Helper.OptimizationHelper.RanSleepByConfig(TypeName, FuncName, null, this);
+        }
+
+        /// <summary>The VIP products of all regions, as the login server lists them (Service_LoginPro.GetAllAreaVipList) or the cache holds them.</summary>
+        public List<TorveRex.Bizlogic.EntityPro.VipProductInfo> AllVipProduct { get; set; }
+        public string ZbFilePathName { get; set; }
 
         /// <summary>The main window's left tool bar and top message label, for the modules.</summary>
         public Control navToolLeft { get; set; }

@@ -28,6 +28,7 @@ using CCWin;
 using iTextSharp;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
+using Document = iTextSharp.text.Document;
 using ElnoLia;
 
 namespace DalleRen

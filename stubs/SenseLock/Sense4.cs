@@ -1,5 +1,5 @@
 // Stands in for the Sense4 / Sense5 (SenseLock "全新锁") dongle readers that TorveRex.exe calls
-// (frmScreen.CheckSoft, Sense5.GetDogsInfo). The dongle SDK and its driver can't be had here. The
+// (frmScreen.CheckSoft, Sense5.GetDogsInfo) and DalleRen.exe (GetHuiYuanInfo). The dongle SDK and its driver can't be had here. The
 // stand-in answers as a machine with no dongle plugged in: no dongle is found, no serial number and no
 // validity date are read. It grants nothing: the callers' licence, expiry and clock checks stay in force.
 using System.Collections.Generic;
@@ -14,6 +14,12 @@ namespace TorveRex
         public static bool GetDogsInfo(ref string strDogNum, string dogNum)
         {
             return false;
+        }
+
+        /// <summary>The number of the plugged-in dongle; empty with no dongle plugged in.</summary>
+        public static string GetDogNum()
+        {
+            return "";
         }
 
         /// <summary>The validity date stored in the dongle; none without a dongle.</summary>

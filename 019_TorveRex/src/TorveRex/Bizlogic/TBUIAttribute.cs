@@ -17,6 +17,12 @@ namespace TorveRex.Bizlogic
             ReplaceBZB = replaceBZB;
         }
 
+        /// <summary>Registers the form under <paramref name="displayType"/> without replacing a standard
+        /// one (027's ZDYZiLiaoInfo is marked so).</summary>
+        public TBUIAttribute(string displayType) : this(displayType, false)
+        {
+        }
+
         /// <summary>The code the form is registered under.</summary>
         public string DisplayType { get; private set; }
 

@@ -42,8 +42,18 @@ namespace CertificateXStandIn
         public int LastError { get; set; }
 
         public string Content { get { return Convert.ToBase64String(Cert.RawData); } }
-        public string Issuer { get { return Cert.Issuer; } }
-        public string Subject { get { return Cert.Subject; } }
+        /// <summary>The issuer's name in the certificate's own order (C first, CN last), as the
+        /// drivers read it: their issuer filters are written so, and some take the last part as the name.</summary>
+        public string Issuer { get { return InCertificateOrder(Cert.Issuer); } }
+        public string Subject { get { return InCertificateOrder(Cert.Subject); } }
+
+        /// <summary>A name as X509Certificate2 gives it (CN first) in the certificate's order (CN last).</summary>
+        internal static string InCertificateOrder(string name)
+        {
+            string[] parts = System.Text.RegularExpressions.Regex.Split(name, @",\s*(?=[A-Za-z][A-Za-z0-9.]*=)");
+            Array.Reverse(parts);
+            return string.Join(", ", parts);
+        }
         public string SerialNumber { get { return Cert.SerialNumber; } }
         /// <summary>The serial number in hexadecimal.</summary>
         public string SerialNumberHex { get { return Cert.SerialNumber; } }
@@ -144,10 +154,16 @@ namespace CertificateXStandIn
         /// (dynamic: the SDK's VARIANT result, which the drivers read as a number or as text).</summary>
         public dynamic PKCS1Verify(object signature, object data)
         {
+            return Verify(signature, Encoding.UTF8.GetBytes(Convert.ToString(data)));
+        }
+
+        /// <summary>0 when signature (Base64) is this certificate's signature of data, -1 otherwise.</summary>
+        protected int Verify(object signature, byte[] data)
+        {
             try
             {
                 using (RSA rsa = Cert.GetRSAPublicKey())
-                    return rsa.VerifyData(Encoding.UTF8.GetBytes(Convert.ToString(data)), Convert.FromBase64String(Convert.ToString(signature)), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1) ? 0 : -1;
+                    return rsa.VerifyData(data, Convert.FromBase64String(Convert.ToString(signature)), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1) ? 0 : -1;
             }
             catch (FormatException)
             {
@@ -158,18 +174,25 @@ namespace CertificateXStandIn
         /// <summary>A PKCS#7 envelope of the UTF-8 text for this certificate, Base64.</summary>
         public string EnvSeal(object data)
         {
-            EnvelopedCms envelope = new EnvelopedCms(new ContentInfo(Encoding.UTF8.GetBytes(Convert.ToString(data))));
+            return Seal(Encoding.UTF8.GetBytes(Convert.ToString(data)));
+        }
+
+        /// <summary>A PKCS#7 envelope of content for this certificate, Base64.</summary>
+        protected string Seal(byte[] content)
+        {
+            EnvelopedCms envelope = new EnvelopedCms(new ContentInfo(content));
             envelope.Encrypt(new CmsRecipient(SubjectIdentifierType.IssuerAndSerialNumber, Cert));
             return Convert.ToBase64String(envelope.Encode());
         }
 
-        /// <summary>Opens an envelope made for this certificate with the key's private key.</summary>
+        /// <summary>Opens an envelope made for this certificate with the key's private key; the
+        /// content comes back Base64, as the drivers decode it.</summary>
         public string EnvOpen(object envelopeBase64)
         {
             EnvelopedCms envelope = new EnvelopedCms();
             envelope.Decode(Convert.FromBase64String(Convert.ToString(envelopeBase64)));
             envelope.Decrypt(new X509Certificate2Collection(PrivateCert()));
-            return Encoding.UTF8.GetString(envelope.ContentInfo.Content);
+            return Convert.ToBase64String(envelope.ContentInfo.Content);
         }
 
         /// <summary>RSA PKCS#1 v1.5 encryption of the UTF-8 text with the public key, Base64.</summary>
@@ -242,7 +265,7 @@ namespace CertificateXStandIn
         /// certificate, as the drivers ask for them; 0 takes any.
         /// </summary>
         public int CF_KeyUsage { get; set; }
-        /// <summary>Text the issuer must contain; empty takes any.</summary>
+        /// <summary>Text the issuer must contain (several apart by '|': any of them); empty takes any.</summary>
         public string CF_Issuer_Contains { get; set; }
 
         /// <summary>Reads the key and returns how many certificates pass the filter (0 without a key).</summary>
@@ -252,7 +275,7 @@ namespace CertificateXStandIn
             X509Certificate2 cert = SoftwareKey.Current;
             if (cert == null)
                 return 0;
-            if (!string.IsNullOrEmpty(CF_Issuer_Contains) && cert.Issuer.IndexOf(CF_Issuer_Contains, StringComparison.Ordinal) < 0)
+            if (!string.IsNullOrEmpty(CF_Issuer_Contains) && !IssuerMatches(cert))
                 return 0;
             X509KeyUsageFlags wanted = X509KeyUsageFlags.None;
             if ((CF_KeyUsage & 0x20) != 0)
@@ -270,6 +293,19 @@ namespace CertificateXStandIn
             }
             loaded = cert;
             return 1;
+        }
+
+        /// <summary>CF_Issuer_Contains holds one or more issuers apart by '|' (as the drivers set it); the
+        /// certificate passes when its issuer (in the certificate's order) contains one of them.</summary>
+        private bool IssuerMatches(X509Certificate2 cert)
+        {
+            string issuer = CertificateCore.InCertificateOrder(cert.Issuer);
+            foreach (string wanted in CF_Issuer_Contains.Split('|'))
+            {
+                if (wanted.Length > 0 && issuer.IndexOf(wanted, StringComparison.Ordinal) >= 0)
+                    return true;
+            }
+            return false;
         }
 
         public int Count

@@ -45,6 +45,24 @@ namespace NetONEX
 
     public class CertificateXClass : CertificateCore, CertificateX
     {
+        /// <summary>This SDK takes the data to seal as Base64 (the drivers encode it with Base64XClass).</summary>
+        public new string EnvSeal(object data)
+        {
+            return Seal(System.Convert.FromBase64String(System.Convert.ToString(data)));
+        }
+
+        /// <summary>This SDK takes the signed data as Base64 (PKCS1String signs the text itself).</summary>
+        public new dynamic PKCS1Verify(object signature, object data)
+        {
+            try
+            {
+                return Verify(signature, System.Convert.FromBase64String(System.Convert.ToString(data)));
+            }
+            catch (System.FormatException)
+            {
+                return -1;
+            }
+        }
     }
 
     public interface ICertificateCollectionX

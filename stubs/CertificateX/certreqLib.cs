@@ -27,6 +27,11 @@ namespace certreqLib
 
     public class CertificateXClass : CertificateCore, ICertificateX
     {
+        /// <summary>This SDK takes the data to seal as Base64 (the drivers encode it with Base64XClass).</summary>
+        public new string EnvSeal(object data)
+        {
+            return Seal(System.Convert.FromBase64String(System.Convert.ToString(data)));
+        }
     }
 
     public interface ICertificateCollectionX

@@ -103,7 +103,8 @@ namespace NorvoBex
         /// Writes the index-th original file (and its logo file after CompactSectionMarker) to the TB
         /// file as Base64 text of its encryption by transform, and adds the written text to hash.
         /// isMulti: the file is one of several in this TB file (the creator writes SectionMarker
-        /// between them).
+        /// between them); for the last file (isMulti false) the hash is finished, as the creators
+        /// read its value next.
         /// </summary>
         public static void WriteOrgFile(OrgSingleFileBean org, FileStream tbFile, HashAlgorithm hash, int index, bool isMulti, ICryptoTransform transform)
         {
@@ -116,6 +117,8 @@ namespace NorvoBex
                 tbFile.Write(marker, 0, marker.Length);
                 WriteEncrypted(org.LogoFilePath, tbFile, hash, transform);
             }
+            if (!isMulti)
+                hash.TransformFinalBlock(new byte[0], 0, 0);
         }
 
         private static void WriteEncrypted(string path, FileStream tbFile, HashAlgorithm hash, ICryptoTransform transform)

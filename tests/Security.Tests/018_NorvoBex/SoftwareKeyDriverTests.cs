@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Security.Cryptography.X509Certificates;
+using NorvoBex;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
+using SoftwareUsbKey;
+using Xunit;
+
+namespace Security.Tests.NorvoBex
+{
+    /// <summary>
+    /// Issue 4: a readable driver chosen by CA name through AlvoRioCA, with the CertificateX
+    /// USB-key stand-in holding a software certificate.
+    /// </summary>
+    public class SoftwareKeyDriverTests
+    {
+        /// <summary>A certificate with its RSA private key, as a software key holds it (made with
+        /// BouncyCastle: Mono has no CertificateRequest).</summary>
+        internal static X509Certificate2 MakeKeyCertificate(string unitName, string issuer = null)
+        {
+            SecureRandom random = new SecureRandom();
+            RsaKeyPairGenerator keys = new RsaKeyPairGenerator();
+            keys.Init(new KeyGenerationParameters(random, 2048));
+            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            Org.BouncyCastle.Asn1.X509.X509Name name = new X509Name("C=CN,O=" + unitName + ",OU=91320000TEST0001,CN=" + unitName);
+            X509V3CertificateGenerator generator = new X509V3CertificateGenerator();
+            generator.SetSerialNumber(BigInteger.ProbablePrime(64, random));
+            generator.SetIssuerDN(issuer == null ? name : new Org.BouncyCastle.Asn1.X509.X509Name(issuer));
+            generator.SetSubjectDN(name);
+            generator.SetNotBefore(DateTime.UtcNow.Date.AddDays(-1));
+            generator.SetNotAfter(DateTime.UtcNow.Date.AddYears(1));
+            generator.SetPublicKey(pair.Public);
+            generator.AddExtension(X509Extensions.KeyUsage, false, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
+            Org.BouncyCastle.X509.X509Certificate made = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private, random));
+
+            Pkcs12Store store = new Pkcs12StoreBuilder().Build();
+            store.SetKeyEntry("key", new AsymmetricKeyEntry(pair.Private), new[] { new X509CertificateEntry(made) });
+            using (MemoryStream pfx = new MemoryStream())
+            {
+                store.Save(pfx, "pfx".ToCharArray(), random);
+                return new X509Certificate2(pfx.ToArray(), "pfx", X509KeyStorageFlags.Exportable);
+            }
+        }
+
+        [Fact]
+        public void DriverChosenByCaNameReadsTheKeysCertificateSignsAndVerifies()
+        {
+            X509Certificate2 cert = MakeKeyCertificate("测试投标单位");
+            SoftwareKey.PlugIn(cert, "123456");
+            try
+            {
+                Assert.Equal(1, AlvoRioCA.CAInit(AlvorioCAType.ConvertType("ZALDANIA")));
+                Assert.Equal("NorvoBex.ZALDANIA.ZALDANIAImp", AlvoRioCA.cABase.GetType().FullName);
+                Assert.Equal(1, AlvoRioCA.EpCertInit(1, "", ""));
+
+                Assert.Equal(cert.SerialNumber, AlvoRioCA.GetCertSN());
+                Assert.Equal("C=CN, O=测试投标单位, OU=91320000TEST0001, CN=测试投标单位", AlvoRioCA.GetCertDN(""));
+                Assert.Equal("测试投标单位", AlvoRioCA.GetCertUnitName());
+                Assert.Equal(cert.NotAfter.ToString("yyyy-MM-dd HH:mm:ss"), AlvoRioCA.GetCertValidDate());
+                string publicCert = AlvoRioCA.GetCertConext();
+                Assert.Equal(Convert.ToBase64String(cert.RawData), publicCert);
+
+                string signature = AlvoRioCA.EpSignData("投标文件摘要 0123", 0);
+                Assert.NotEqual("", signature);
+                Assert.Equal("1", AlvoRioCA.EpDataVerify("投标文件摘要 0123", publicCert, signature, 0, "", 8888, 0));
+                Assert.Equal("0", AlvoRioCA.EpDataVerify("投标文件摘要 0124", publicCert, signature, 0, "", 8888, 0));
+                byte[] changed = Convert.FromBase64String(signature);
+                changed[10] ^= 0x01;
+                Assert.Equal("0", AlvoRioCA.EpDataVerify("投标文件摘要 0123", publicCert, Convert.ToBase64String(changed), 0, "", 8888, 0));
+
+                // The driver's key envelope: sealed for the key's certificate, opened with its private key.
+                string envelope = AlvoRioCA.GetEncryptSK("0f3c9a", "");
+                Assert.Equal("0f3c9a", AlvoRioCA.GetDecryptSK(envelope));
+            }
+            finally
+            {
+                SoftwareKey.Unplug();
+            }
+        }
+    }
+}

@@ -239,6 +239,9 @@ namespace CertificateXStandIn
         {
             if (!OnPluggedKey || !Cert.HasPrivateKey)
                 throw new COMException("CertificateX: the private key is not on a plugged-in key", unchecked((int)0x8009000D));
+            // A PIN the driver has set must be the key's (none set: the SDK would ask for it itself).
+            if (UserPIN != null && UserPIN != SoftwareKey.Pin)
+                throw new COMException("CertificateX: the PIN is not the key's", unchecked((int)0x8010006B));
             return Cert;
         }
 

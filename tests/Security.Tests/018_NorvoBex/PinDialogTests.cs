@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using NorvoBex;
+using SoftwareUsbKey;
+using Xunit;
+
+namespace Security.Tests.NorvoBex
+{
+    /// <summary>
+    /// Issue 12: a readable driver (GZNCA) asks for the key's PIN in its password dialog when it signs;
+    /// the PIN typed there is handed to the key, and a wrong or an empty (cancelled) PIN signs nothing.
+    /// </summary>
+    public class PinDialogTests
+    {
+        [Fact]
+        public void ThePinTypedInTheDialogSignsAndAWrongOrCancelledOneSignsNothing()
+        {
+            X509Certificate2 cert = SoftwareKeyDriverTests.MakeKeyCertificate("测试投标单位");
+            SoftwareKey.PlugIn(cert, "123456");
+            try
+            {
+                string signature = SignAnswering("123456", DialogResult.OK);
+                Assert.Equal("1", AlvoRioCA.EpDataVerify("投标文件摘要", AlvoRioCA.GetCertConext(), signature, 0, "", 8888, 0));
+                Assert.Equal("", SignAnswering("000000", DialogResult.OK));
+                Assert.Equal("", SignAnswering("123456", DialogResult.Cancel));
+            }
+            finally
+            {
+                SoftwareKey.Unplug();
+            }
+        }
+
+        // A fresh driver (no PIN kept) signs; the dialog it opens is answered as a user would.
+        private static string SignAnswering(string pin, DialogResult answer)
+        {
+            Assert.Equal(1, AlvoRioCA.CAInit(AlvorioCAType.ConvertType("GZNCA")));
+            Assert.Equal(1, AlvoRioCA.EpCertInit(1, "", ""));
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmPassWord);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    dialog.Controls.OfType<TextBox>().First().Text = pin;
+                    dialog.DialogResult = answer;
+                };
+                timer.Start();
+                return AlvoRioCA.EpSignData("投标文件摘要", 0);
+            }
+        }
+    }
+}

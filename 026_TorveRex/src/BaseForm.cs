@@ -1,0 +1,32 @@
+using DSkin.Forms;
+using TorveRex.Bizlogic;
+using ZaldaLio.Common.BaseForm;
+using ZaldaLio.Common.Entity;
+
+namespace TorveRex
+{
+    /// <summary>
+    /// The form that the main windows open from a menu item (written for the build: 026's main
+    /// windows and splash use it and 027's plug-in forms derive from it as TorveRex.BaseForm; the
+    /// first commit holds no copy). Before showing it, the window sets its home window, context and
+    /// menu item, then asks <see cref="OnPrepareOpen"/>, and opens it only when that answers true;
+    /// a form that has nothing to prepare opens.
+    /// </summary>
+    public class BaseForm : DSkinForm
+    {
+        /// <summary>The main window that opens the form.</summary>
+        public EpHomeBase frmHomeBase { get; set; }
+
+        /// <summary>The context of that window.</summary>
+        public TBContext TBContext { get; set; }
+
+        /// <summary>The menu item the form is opened from.</summary>
+        public EpModule moduleItem { get; set; }
+
+        /// <summary>Prepares the form before it opens; false keeps it closed.</summary>
+        public virtual bool OnPrepareOpen()
+        {
+            return true;
+        }
+    }
+}

@@ -210,5 +210,43 @@ namespace ZaldaLio.Common
         }
 
 		#endregion Question
+
+        #region CountDown
+
+        /// <summary>
+        /// An information message that closes itself (written for the build: 026's splash calls
+        /// it): the title shows countDownText with the seconds left ("{0}"), and after
+        /// countDownSeconds the message closes with countDownResult, unless the user answers first.
+        /// </summary>
+        static public DialogResult ShowCountDownInformation(string inStr, Exception ex, string titleStr, int countDownSeconds,
+            DialogResult countDownResult, string countDownText, string btn1Text)
+        {
+            if (ZaldaLioMock)
+            {
+                Trace.WriteLine(inStr);
+                return countDownResult;
+            }
+            if (inStr == null) return countDownResult;
+            MessageForm inMsg = new MessageForm(inStr, MsgBoxType.Information, ex, titleStr, btn1Text, "");
+            int left = countDownSeconds;
+            inMsg.Text = titleStr + " " + string.Format(countDownText, left);
+            using (Timer timer = new Timer { Interval = 1000 })
+            {
+                timer.Tick += delegate
+                {
+                    left--;
+                    inMsg.Text = titleStr + " " + string.Format(countDownText, left);
+                    if (left <= 0)
+                    {
+                        timer.Stop();
+                        inMsg.DialogResult = countDownResult;
+                    }
+                };
+                timer.Start();
+                return inMsg.ShowDialog();
+            }
+        }
+
+        #endregion CountDown
 	}
 }

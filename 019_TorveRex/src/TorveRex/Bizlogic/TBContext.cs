@@ -504,6 +504,12 @@ namespace TorveRex.Bizlogic
 
         /// <summary>Whether the user chose the CA mode (NoSelected until asked).</summary>
         public BasicDB.CAModeSelected IsSelectedEntity { get; set; }
+
+        /// <summary>
+        /// The theme configuration the splash reads from the region's theme resource; until one is
+        /// read, a configuration that restyles nothing.
+        /// </summary>
+        public AlvorioCtlDSkin.Entities.ThemeConfig ThemeConfig { get; set; } = new AlvorioCtlDSkin.Entities.ThemeConfig();
         #endregion
     }
 }

@@ -510,6 +510,29 @@ namespace TorveRex.Bizlogic
         /// read, a configuration that restyles nothing.
         /// </summary>
         public AlvorioCtlDSkin.Entities.ThemeConfig ThemeConfig { get; set; } = new AlvorioCtlDSkin.Entities.ThemeConfig();
+
+        /// <summary>The version the main windows show ("v" + it) and the splash reports.</summary>
+        public string GetTitle()
+        {
+            return BasicDB.BanBenHao;
+        }
+
+        /// <summary>
+        /// Writes ControlPage.html, the page the file viewers load (EpHtmlPath), afresh from the
+        /// resources on every start (026's splash and Install), as 027's Program.GenControlHtml:
+        /// each PDFCtr_obj event script of the page is replaced by the PDF9 resource.
+        /// </summary>
+        public void GenControlHtml()
+        {
+            string ControlHtmlPath = EpHtmlPath + "ControlPage.html";
+            TorveRex.Bizlogic.Common.FileOpi.Delete(ControlHtmlPath);
+            string ControlPageString = Properties.Resources.ControlPage;
+            string PdfResourceString = Properties.Resources.ResourceManager.GetString("PDF9");
+            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("<script language=\"javascript\" for=\"PDFCtr_obj\" event[\\s\\S]*?</script>",
+                    System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            ControlPageString = r.Replace(ControlPageString, PdfResourceString);
+            File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
+        }
         #endregion
     }
 }

@@ -50,6 +50,16 @@ namespace TorveRex.Bizlogic
             return Environment.Is64BitOperatingSystem ? 64 : 32;
         }
 
+        /// <summary>
+        /// The server's time, against which the splash checks the machine's clock: the standard
+        /// time of ComFunction.DataStandardTime (the setting StandardTimeUrl), waiting at most 5
+        /// seconds; throws as it does when no server is set or none answers.
+        /// </summary>
+        public DateTime NowTime()
+        {
+            return ComFunction.DataStandardTime(5);
+        }
+
         private static string WmiFirst(string wmiClass, string property)
         {
             try

@@ -838,6 +838,8 @@ namespace TorveRex.Bizlogic.global
         public string HomeDeskExtInfo { get; private set; }
         public string BqbkAllUrl { get; private set; }
         public string BQ_ToolOrderUrl { get; private set; }
+        /// <summary>The name of the region's assembly in the start folder (AreaName.dll) that holds its theme (026's splash).</summary>
+        public string AreaName { get; private set; }
         public int TimeoutSecond { get; private set; }
         /// <summary>Whether the EpReadFile tool reads the files (Install then has the CA proxy record it).</summary>
         public bool IsUseEpReadFile { get; private set; }
@@ -915,6 +917,7 @@ namespace TorveRex.Bizlogic.global
             HomeDeskExtInfo = ConfigValue("HomeDeskExtInfo");
             BqbkAllUrl = ConfigValue("BqbkAllUrl");
             BQ_ToolOrderUrl = ConfigValue("BQ_ToolOrderUrl");
+            AreaName = ConfigValue("AreaName");
             int seconds;
             TimeoutSecond = int.TryParse(ConfigValue("TimeoutSecond"), out seconds) ? seconds : 0;
             IsUseEpReadFile = ConfigValue("IsUseEpReadFile") == "1";

@@ -728,7 +728,7 @@ namespace TorveRex
                 DirectoryOpi.Exists(tempPath, isCreate: true);
                 ckeckNum++;
                 File.WriteAllBytes(tempDocPath, Resources.EmptyDoc);
-                string result = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, autoPrintPage: false, replaceSameFile: false, onlyDirectConvert: false, skipProtectionPage: false, "doc", 3000, autoCheckOfOpenFile: true, needToolCopy: true);
+                string result = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, Landscape: false, isPageSizeA3: false, ShowDialog: false, IsShowProcess: false, "doc", 3000, IsConvertCheck: true, IsNoticeLink: true);
                 if (!string.IsNullOrEmpty(result))
                 {
                     ComFunction.CanWord2PDF = false;

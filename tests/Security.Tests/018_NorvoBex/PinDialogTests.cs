@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using NorvoBex;
@@ -21,7 +24,8 @@ namespace Security.Tests.NorvoBex
             try
             {
                 string signature = SignAnswering("123456", DialogResult.OK);
-                Assert.Equal("1", AlvoRioCA.EpDataVerify("投标文件摘要", AlvoRioCA.GetCertConext(), signature, 0, "", 8888, 0));
+                using (RSA rsa = cert.GetRSAPublicKey())
+                    Assert.True(rsa.VerifyData(Encoding.UTF8.GetBytes("投标文件摘要"), Convert.FromBase64String(signature), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
                 Assert.Equal("", SignAnswering("000000", DialogResult.OK));
                 Assert.Equal("", SignAnswering("123456", DialogResult.Cancel));
             }

@@ -503,43 +503,6 @@ namespace NorvoBex
         public abstract string GetUnitOrgNum();
 
         /// <summary>
-        /// The CN of every signing certificate on the key, the unit name of a personal key, and the
-        /// seal information for a tag or certificate (iWebNet's "signallcn", "signuppernn",
-        /// "getsealinfo"). Drivers whose key holds them override these; the others have none, as
-        /// CommonCA's renamed copy (App.DeviceCertificates.CaSignerBase) answers: "".
-        /// </summary>
-        public virtual string ClientSignCertAllCN()
-        {
-            return "";
-        }
-
-        public virtual string GetUnitNameForPersonKey()
-        {
-            return "";
-        }
-
-        public virtual string GetSealInfo(string sealInfoExt)
-        {
-            return "";
-        }
-
-        /// <summary>
-        /// Whether the driver's pages can reach it through the iWebNet URL protocol; the drivers that
-        /// can't override it with false. Nothing reads it yet.
-        /// </summary>
-        public virtual bool URLProtocolSupport
-        {
-            get { return true; }
-        }
-
-        /// <summary>
-        /// The placeholder that starts the ids of the page fields a driver's script fills
-        /// ("[PID]SN", "[PID]CN", …); the drivers write it out literally and the page's control
-        /// puts its own prefix in its place.
-        /// </summary>
-        protected const string PID = "[PID]";
-
-        /// <summary>
         /// 依次存放每个明文文件加密密钥的加密结果的多个加密结果共能要使用的分隔符，同原文文件路径分隔符
         /// </summary>
         /// <returns></returns>

@@ -44,12 +44,12 @@ namespace Security.Tests.NorvoBex
             {
                 timer.Tick += (s, e) =>
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmPassWord);
+                    // Answered on every tick until it is gone: a dialog not yet shown may let an answer pass.
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is frmPassWord && f.Visible);
                     if (dialog == null)
                         return;
-                    timer.Stop();
                     dialog.Controls.OfType<TextBox>().First().Text = pin;
-                    dialog.DialogResult = answer;
+                    dialog.Controls.OfType<Button>().First(b => b.DialogResult == answer).PerformClick();
                 };
                 timer.Start();
                 return AlvoRioCA.EpSignData("投标文件摘要", 0);

@@ -43,10 +43,10 @@ namespace ZaldaLio.Common
         {
             try
             {
-                // The folder is the executable path cut at the last backslash, so
+                // The folder is the executable path cut at its last directory separator, so
                 // "C:\app\main.exe" gives "C:\app".
                 string exepath = Application.ExecutablePath;
-                string apptruepath = exepath.Substring(0, exepath.LastIndexOf('\\'));
+                string apptruepath = exepath.Substring(0, exepath.LastIndexOf(Path.DirectorySeparatorChar));
                 if (ZaldaLioMock)
                 {
                     apptruepath = Reflect.ZaldaLioBinPath;

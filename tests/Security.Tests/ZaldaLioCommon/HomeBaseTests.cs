@@ -13,17 +13,19 @@ using ZaldaLio.Common.Entity;
 namespace Security.Tests.ZaldaLioCommon
 {
     /// <summary>
-    /// frmHomeBase as a program derives it. Its own OpenCustomForm loads the form's assembly through
-    /// Reflect.LoadAssembly, which takes the start folder from the exe path cut at its last
-    /// backslash: a Linux path has none, so under Mono it loads nothing and no form opens (left as
-    /// written, Windows paths). This subclass only notes the module asked for.
+    /// frmHomeBase as a program derives it: its own OpenCustomForm makes a menu entry's form by
+    /// class name. The subclass only keeps the process alive on quit and hands a WM_HOTKEY
+    /// message to the window (RegisterHotKey is user32, which Mono does not have).
     /// </summary>
     public class TestFrmHome : frmHomeBase
     {
-        public readonly List<EpModule> Asked = new List<EpModule>();
         public int Exits;
-        public override void OpenCustomForm(EpModule moduleItem, object[] args) { Asked.Add(moduleItem); }
         protected override void ExitApplication() { Exits++; }
+        public void HotKeyPressed(int id)
+        {
+            var m = Message.Create(Handle, 0x0312, (IntPtr)id, IntPtr.Zero);
+            WndProc(ref m);
+        }
     }
 
     /// <summary>
@@ -53,26 +55,67 @@ namespace Security.Tests.ZaldaLioCommon
             TestSupport.UseClientConfiguration();
         }
 
-        // No icons: ResourceHelper.GetImage loads them through Reflect.LoadAssembly as well.
         private const string Menu =
             "<menubar><topbar>" +
-            "<menu id=\"Report\" ModuleName=\"报表 (通)\" ModuleCode=\"Report\" MToolTip=\"报表\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"tab\"/>" +
-            "<menu id=\"Feedback\" ModuleName=\"错误反馈\" ModuleCode=\"Feedback\" MToolTip=\"反馈\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"ZaldaLio.Common;ZaldaLio.Common.ErrorSender\" Target=\"blank\"/>" +
+            "<menu id=\"Report\" ModuleName=\"报表 (通)\" ModuleCode=\"Report\" MToolTip=\"报表\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.print\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"tab\"/>" +
+            "<menu id=\"Feedback\" ModuleName=\"错误反馈\" ModuleCode=\"Feedback\" MToolTip=\"反馈\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.Help\" HoverIconDLL=\"\" ModuleDLL=\"ZaldaLio.Common;ZaldaLio.Common.ErrorSender\" Target=\"blank\"/>" +
             "</topbar><leftbar>" +
-            "<menu id=\"Tool\" ModuleName=\"工具\" ModuleCode=\"Tool\" MToolTip=\"工具\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"tab\"/>" +
+            "<menu id=\"Tool\" ModuleName=\"工具\" ModuleCode=\"Tool\" MToolTip=\"工具\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.OtherTool\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"tab\"/>" +
             "</leftbar><rightbar>" +
-            "<menu id=\"Quit\" ModuleName=\"退出\" ModuleCode=\"Quit\" MToolTip=\"退出系统\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\" Target=\"blank\"/>" +
+            "<menu id=\"Quit\" ModuleName=\"退出\" ModuleCode=\"Quit\" MToolTip=\"退出系统\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.close\" HoverIconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.close_Hover\" ModuleDLL=\"\" Target=\"blank\"/>" +
             "</rightbar></menubar>";
 
+        /// <summary>
+        /// A folder holding the assemblies the home window loads by name (Reflect.LoadAssembly in
+        /// its developer mode, ZaldaLioMock). The code joins folder and name with a backslash:
+        /// under MONO_IOMAP=all (as runs set it) that is a file in the folder, without it a file
+        /// of that very name beside it, so both are written.
+        /// </summary>
+        private static string AssemblyFolder(string root)
+        {
+            string bin = Path.Combine(root, "bin");
+            Directory.CreateDirectory(bin);
+            foreach (string dll in new[] { "Security.Tests.dll", "ZaldaLio.Common.dll", "Common.TQ.dll" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(bin, dll));
+                if (!File.Exists(bin + "\\" + dll)) File.Copy(Path.Combine(bin, dll), bin + "\\" + dll);
+            }
+            return bin;
+        }
+
+        /// <summary>
+        /// Sets (null: removes) an appSetting in the configuration that Mono's configuration system
+        /// holds for this process, from which every read of ConfigurationManager.AppSettings is made.
+        /// </summary>
+        private static void SetAppSetting(string key, string value)
+        {
+            object system = typeof(System.Configuration.ConfigurationManager)
+                .GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            var config = (System.Configuration.Configuration)system.GetType()
+                .GetProperty("Configuration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(system);
+            config.AppSettings.Settings.Remove(key);
+            if (value != null) config.AppSettings.Settings.Add(key, value);
+        }
+
         [Fact]
-        public void FrmHomeBase_BuildsItsMenuAndToolbarsFromMenuBarXml_AMenuClickAsksForTheEntrysForm_AndItOpensInATab()
+        public void FrmHomeBase_BuildsItsMenuToolbarsAndSkinFromMenuBarXml_AndOpensAMenuEntrysFormByClassNameInATabOrAsADialog()
         {
             string menu = Application.StartupPath + "\\MenuBar.xml";
+            string autoLogin = Application.StartupPath + "\\AutoLogin.Config";
             bool existed = File.Exists(menu);
             string saved = existed ? File.ReadAllText(menu) : null;
+            bool hadAutoLogin = File.Exists(autoLogin);
+            string savedAutoLogin = hadAutoLogin ? File.ReadAllText(autoLogin) : null;
+            string root = Path.Combine(Path.GetTempPath(), "zl_home_" + Guid.NewGuid().ToString("N"));
+            string oldAppPath = Config.AppPath;
             File.WriteAllText(menu, Menu, Encoding.UTF8);
+            if (hadAutoLogin) File.Delete(autoLogin);
             try
             {
+                Reflect.ZaldaLioBinPath = AssemblyFolder(root);
+                Reflect.ZaldaLioMock = true;
+                // The skin "Blue" (4Am2QtfXPDM= is its CryptData code under the key SkinName).
+                SetAppSetting("SkinName", "4Am2QtfXPDM=");
                 TestSupport.RunOnSta(() =>
                 {
                     MsgBox.ZaldaLioMock = true;
@@ -83,31 +126,58 @@ namespace Security.Tests.ZaldaLioCommon
                         home.Show();
                         Application.DoEvents();
 
-                        // The drop-down menu: one 28-pixel row per topbar entry, 5 pixels above and below.
+                        // The skin's top image comes from Common.TQ, and the choice is kept in AutoLogin.Config.
+                        Assert.NotNull(home.panelTop.BackgroundImage);
+                        Assert.Equal("Blue", frmHomeBase.GetDefaultSkin());
+
+                        // The drop-down menu: one 28-pixel row per topbar entry, 5 pixels above and
+                        // below, each with its icon from ZaldaLio.Common's resources.
                         var rows = home.panelTipMenu.Controls.OfType<DSkin.Controls.DSkinButton>().ToList();
                         Assert.Equal(new[] { "报表 (通)", "错误反馈" }, rows.Select(b => b.Text));
                         Assert.Equal(5 * 2 + 28 * 2, home.panelTipMenu.Height);
                         Assert.Equal(33, rows[1].Location.Y);
-                        Assert.Equal("工具", ((AlvorioCtlDSkin.Template.ToolBarLItemTemplate)Assert.Single(home.lstLToolbar.Items)).Caption.Text);
+                        Assert.All(rows, r => Assert.NotNull(r.Image));
+                        var tool = (AlvorioCtlDSkin.Template.ToolBarLItemTemplate)Assert.Single(home.lstLToolbar.Items);
+                        Assert.Equal("工具", tool.Caption.Text);
+                        Assert.NotNull(tool.Icon.Image);
                         var quit = Assert.IsType<DSkin.DirectUI.DuiButton>(Assert.Single(home.lstRToolbar.Items));
+                        Assert.NotNull(quit.HoverImage);
 
-                        // A click on a menu row asks for that entry's form by assembly and class name.
+                        // A click on a tab entry makes its form by assembly and class name and
+                        // opens it in a tab of the home window.
                         home.panelTipMenu.Visible = true;
                         home.OneBtn_MouseClick(rows[0], new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                         Assert.False(home.panelTipMenu.Visible);
-                        var asked = Assert.Single(home.Asked);
-                        Assert.Equal("Report", asked.ModuleCode);
-                        Assert.Equal(ZaldaLio.Common.Enum.FormTarget.tab, asked.Target);
-
-                        // The form made by class name opens in a tab of the home window.
-                        var form = (Form)Reflect.GetFormObject(asked.AssemblyName_Form, asked.FullClassName_Form);
-                        home.OpenFormInTab(form, asked.ModuleName);
                         var page = Assert.Single(home.Parent_TabControl.TabPages.Cast<TabPage>());
                         Assert.Equal("  报表  ", page.Text);
                         Assert.Equal("MenuTargetForm", page.Name);
-                        Assert.Same(page, form.Parent);
+                        var form = Assert.IsAssignableFrom<Form>(Assert.Single(page.Controls.Cast<Control>()));
+                        Assert.Equal(typeof(MenuTargetForm).FullName, form.GetType().FullName);
                         Assert.False(form.TopLevel);
                         Assert.True(form.Visible);
+                        // The same entry again brings the open tab to the front instead of a second one.
+                        home.OneBtn_MouseClick(rows[0], new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                        Assert.Single(home.Parent_TabControl.TabPages.Cast<TabPage>());
+
+                        // A "blank" entry opens its form as a dialog titled with the entry's name.
+                        string dialog = null;
+                        var closer = new Timer { Interval = 50 };
+                        closer.Tick += (s, e) =>
+                        {
+                            var shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().FullName == typeof(ErrorSender).FullName);
+                            if (shown == null) return;
+                            dialog = shown.Text + "|" + shown.Modal;
+                            shown.Close();
+                        };
+                        closer.Start();
+                        home.OneBtn_MouseClick(rows[1], new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                        closer.Stop();
+                        Assert.Equal("错误反馈|True", dialog);
+
+                        // Ctrl+F12 (hot key 100) saves a screen capture in Config.AppPath + "Capture\".
+                        Config.AppPath = root + Path.DirectorySeparatorChar;
+                        home.HotKeyPressed(100);
+                        Assert.Single(Directory.GetFiles(root, "*CAPTURE_*.jpg", SearchOption.AllDirectories));
 
                         // The quit button confirms (yes under the mock) and ends the application.
                         home.OneTool_MouseClick(quit, null);
@@ -118,7 +188,13 @@ namespace Security.Tests.ZaldaLioCommon
             finally
             {
                 MsgBox.ZaldaLioMock = false;
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+                Config.AppPath = oldAppPath;
+                SetAppSetting("SkinName", null);
                 if (existed) File.WriteAllText(menu, saved); else File.Delete(menu);
+                if (hadAutoLogin) File.WriteAllText(autoLogin, savedAutoLogin); else File.Delete(autoLogin);
+                Directory.Delete(root, true);
             }
         }
 

@@ -12,7 +12,8 @@ namespace MessageObject
 {
     /// <summary>
     /// The settings of one run of the checking tools (DetectionTool2, IPCCheckServer,
-    /// SignCheckApp), shared through Instance. InitConfigParam fills them from the product's INI
+    /// SignCheckApp), shared through Instance, which reads the INI when first made (if the file is
+    /// there); InitConfigParam fills them from the product's INI
     /// file, whose path is the setting "MessageObject.ConfigIni" (default Config.ini in the start
     /// folder); the sections are those that SignCheckApp's ReadConfigure reads: [Setup] gives
     /// the string settings by name and, whole, Controls; [ServerAddress] the trusted addresses;
@@ -34,6 +35,12 @@ namespace MessageObject
                     if (instance == null)
                     {
                         instance = new DetectionContext();
+                        // IPCCheckServer never calls InitConfigParam: the settings come from the
+                        // INI when they are first asked for, where there is one.
+                        if (File.Exists(IniPath))
+                        {
+                            instance.InitConfigParam();
+                        }
                     }
                     return instance;
                 }

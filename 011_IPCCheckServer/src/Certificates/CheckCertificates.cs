@@ -37,7 +37,7 @@ namespace IPCCheckServer.Certificates
                 bool OldIsScanCode = IsScanCode;
                 cbase = AlvoRioCA.GetCAInstance(195);
                 Dictionary<string, string> paramInstance = CAParamInstance();
-                paramInstance["appId"] = "YOUR_APP_ID";
+                paramInstance["hmack"] = "YOUR_APP_ID";
                 NorvoBex.TBFile.TBFileCAContext context = NorvoBex.TBFile.TBFileCAContext.getInstance(paramInstance);
                 context.body.qrinfo.des = "测试操作";
                 // One signature object is requested, so signatureobjects[0] below is the result
@@ -108,9 +108,9 @@ namespace IPCCheckServer.Certificates
             {
                 idaasurl = "http://203.0.113.11:8080/ussp";
             }
-            paramInstance["idaasUrl"] = idaasurl;
+            paramInstance["serverurl"] = idaasurl;
             paramInstance["randomNumber"] = "20171218";
-            paramInstance["key"] = "YOUR_KEY";
+            paramInstance["skey"] = "YOUR_KEY";
             paramInstance["clientIp"] = "20171218";
             return paramInstance;
         }

@@ -414,7 +414,8 @@ namespace Security.Tests.MessageObjectTests
                 using (FileServerStandIn cloud = new FileServerStandIn(CloudAnswer))
                 using (Sandbox<MessageObjectRunner> box = CloudSandbox(cloud.BaseUrl, ini))
                 {
-                    Assert.Equal(new[] { "", "" }, box.Runner.InitSys("OtherTool"));
+                    // The settings are the INI's, read when first asked for; the cloud adds none.
+                    Assert.Equal(new[] { "OLD", "" }, box.Runner.InitSys("OtherTool"));
                     Assert.Single(cloud.Paths);
                     Assert.Equal("[Setup]\r\nCAType=OLD\r\n", File.ReadAllText(ini));
                 }

@@ -9,6 +9,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
+using System.Xml.Linq;
 using IPCCheckServer.Bizlogic;
 using IPCCheckServer.CheckBizlogic;
 using MessageObject;
@@ -20,8 +21,9 @@ namespace Security.Tests.IPCCheckServerTests
 {
     /// <summary>
     /// Hosts the checker's queue as DetectionTool2's frmMain does (a well-known ChannelQueue
-    /// "ipcServer" on an IPC server channel) and runs out/IPCCheckServer.exe under Mono. 011 never
-    /// reads the INI, so PRODUCT_NAME_EN is "" and the worker asks for ipc://Server/ipcServer.
+    /// "ipcServer" on an IPC server channel) and runs IPCCheckServer.exe under Mono. The worker
+    /// reads the INI beside it (out/Config.ini), so it asks for
+    /// ipc://&lt;PRODUCT_NAME_EN&gt;Server/ipcServer.
     /// </summary>
     public static class CheckWorker
     {
@@ -30,6 +32,9 @@ namespace Security.Tests.IPCCheckServerTests
 
         public static readonly string OutDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "out"));
 
+        /// <summary>The port the worker builds from the shipped INI's PRODUCT_NAME_EN.</summary>
+        public static readonly string PortName = Array.Find(File.ReadAllLines(Path.Combine(OutDir, "Config.ini")), l => l.StartsWith("PRODUCT_NAME_EN=")).Substring("PRODUCT_NAME_EN=".Length) + "Server";
+
         private static void Host()
         {
             if (hosted)
@@ -37,7 +42,7 @@ namespace Security.Tests.IPCCheckServerTests
                 return;
             }
             Hashtable properties = new Hashtable();
-            properties["portName"] = "Server";
+            properties["portName"] = PortName;
             ChannelServices.RegisterChannel(new IpcServerChannel(properties, null), false);
             RemotingConfiguration.RegisterWellKnownServiceType(typeof(ChannelQueue), "ipcServer", WellKnownObjectMode.Singleton);
             hosted = true;
@@ -46,14 +51,20 @@ namespace Security.Tests.IPCCheckServerTests
         /// <summary>Runs one job to its end and returns the messages it pushed, in order.</summary>
         public static List<KeyValuePair<string, IpcMsg>> Run(params string[] args)
         {
+            return RunIn(OutDir, args);
+        }
+
+        /// <summary>Runs one job of the worker that starts in folder (see StartFolder).</summary>
+        public static List<KeyValuePair<string, IpcMsg>> RunIn(string folder, params string[] args)
+        {
             lock (sync)
             {
                 Host();
                 ChannelQueue.qMsg = null;
-                ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(OutDir, "IPCCheckServer.exe") + "\" " + string.Join(" ", args))
+                ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "IPCCheckServer.exe") + "\" " + string.Join(" ", args))
                 {
                     UseShellExecute = false,
-                    WorkingDirectory = OutDir,
+                    WorkingDirectory = folder,
                 };
                 start.EnvironmentVariables["MONO_IOMAP"] = "all";
                 using (Process process = Process.Start(start))
@@ -68,6 +79,50 @@ namespace Security.Tests.IPCCheckServerTests
                 }
                 return messages;
             }
+        }
+    }
+
+    /// <summary>
+    /// A start folder of its own for the worker: out/ linked file by file, the shipped INI with
+    /// the CA type and [Setup] lines given, and IPCCheckServer.exe.config plugging in a software
+    /// key (the PFX given) for the CertificateX stand-ins.
+    /// </summary>
+    public sealed class StartFolder : IDisposable
+    {
+        public readonly string Path;
+
+        public StartFolder(string caType, string pfx, string pin, params string[] setupLines)
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ipccheck-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path);
+            using (Process cp = Process.Start(new ProcessStartInfo("cp", "-rs \"" + CheckWorker.OutDir + "/.\" \"" + Path + "\"") { UseShellExecute = false }))
+            {
+                cp.WaitForExit();
+            }
+            // Linked files are written through to out/: the ones written here are replaced first.
+            foreach (string name in new[] { "IPCCheckServer.exe", "Config.ini", "IPCCheckServer.exe.config" })
+            {
+                File.Delete(System.IO.Path.Combine(Path, name));
+            }
+            File.Copy(System.IO.Path.Combine(CheckWorker.OutDir, "IPCCheckServer.exe"), System.IO.Path.Combine(Path, "IPCCheckServer.exe"));
+            List<string> ini = new List<string>();
+            foreach (string line in File.ReadAllLines(System.IO.Path.Combine(CheckWorker.OutDir, "Config.ini")))
+            {
+                ini.Add(line.StartsWith("CAType=") ? "CAType=" + caType : line);
+                if (line == "[Setup]")
+                {
+                    ini.AddRange(setupLines);
+                }
+            }
+            File.WriteAllLines(System.IO.Path.Combine(Path, "Config.ini"), ini.ToArray());
+            XDocument config = XDocument.Load(System.IO.Path.Combine(CheckWorker.OutDir, "IPCCheckServer.exe.config"));
+            config.Root.Add(new XElement("appSettings", new XElement("add", new XAttribute("key", "SoftwareUsbKey.Pfx"), new XAttribute("value", pfx + "##" + pin))));
+            config.Save(System.IO.Path.Combine(Path, "IPCCheckServer.exe.config"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Path, true);
         }
     }
 
@@ -204,7 +259,7 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("CheckPOSControl", messages[0].Value.msgHead);
         }
 
-        // 011 reads no INI, so CAType is "" and the CA jobs fail on its number before any driver runs.
+        // The shipped INI names no CA type: the CA jobs fail on its number before any driver runs.
         [Fact]
         public void GetCertInfo_reports_failure_when_the_CA_type_is_not_a_number()
         {
@@ -223,8 +278,8 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Equal("1", messages[0].Value.rtnResut);
         }
 
-        // 011's CAParamInstance passes idaasUrl/key/appId while 018's TBFileCAContext.getInstance
-        // reads serverurl/platformcode/hmack/skey: the mobile CA never starts, no request is sent.
+        // 011 gives TBFileCAContext.getInstance the server, hmack and skey, but no platformcode or
+        // qrcodetype, which it also reads: the mobile CA never starts, no request is sent.
         [Fact]
         public void CheckExistMCA_reports_failure_when_the_mobile_CA_does_not_start()
         {
@@ -232,6 +287,37 @@ namespace Security.Tests.IPCCheckServerTests
             Assert.Single(messages);
             Assert.Equal("GetMCertSN", messages[0].Value.msgType);
             Assert.Equal("1", messages[0].Value.rtnResut);
+        }
+
+        // The CA type comes from the INI beside the worker; the driver reads the plugged key.
+        [Fact]
+        public void GetCertInfo_sends_the_certificate_on_the_key_of_the_INIs_CA_type()
+        {
+            string pfx = System.IO.Path.GetTempFileName();
+            byte[] cert = Security.Tests.Zenlanix.TestFiles.WritePfx(pfx, "Test Bidder", "123456");
+            using (var folder = new StartFolder(global::NorvoBex.AlvorioCAType.ConvertType("ZALDANIA").ToString(), pfx, "123456"))
+            {
+                var messages = CheckWorker.RunIn(folder.Path, "GetCertInfo");
+                Assert.Single(messages);
+                Assert.Equal("0", messages[0].Value.rtnResut);
+                Assert.Equal(Convert.ToBase64String(cert), messages[0].Value.rtnExtends["MobileCert"]);
+            }
+            File.Delete(pfx);
+        }
+
+        [Fact]
+        public void CheckExistCA_sends_the_device_number_of_the_plugged_key()
+        {
+            string pfx = System.IO.Path.GetTempFileName();
+            var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(Security.Tests.Zenlanix.TestFiles.WritePfx(pfx, "Test Bidder", "123456"));
+            using (var folder = new StartFolder(global::NorvoBex.AlvorioCAType.ConvertType("SOLSANIA").ToString(), pfx, "123456", "中文名称=测试"))
+            {
+                var messages = CheckWorker.RunIn(folder.Path, "CheckExistCA");
+                Assert.Single(messages);
+                Assert.Equal("0", messages[0].Value.rtnResut);
+                Assert.Equal(cert.Thumbprint.Substring(0, 16), messages[0].Value.rtnMsg);
+            }
+            File.Delete(pfx);
         }
 
         [Fact]

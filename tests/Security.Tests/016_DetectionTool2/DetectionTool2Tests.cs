@@ -196,6 +196,32 @@ namespace Security.Tests.DetectionTool2Tests
             });
         }
 
+        /// <summary>
+        /// ShowADPic as the home window builds it: the pictures it took (file=link), its
+        /// indicator count and the size of the picture shown.
+        /// </summary>
+        public string[] ShowAdPictures()
+        {
+            return OnSta(() =>
+            {
+                using (var ad = new DetectionTool2.UiLibrary.ShowADPic())
+                {
+                    string[] paths = Field<string[]>(ad, "_imagePaths");
+                    var links = Field<Dictionary<int, string>>(ad, "_imageUrls");
+                    List<string> seen = paths.Select((path, i) => Path.GetFileName(path) + "=" + links[i]).OrderBy(x => x).ToList();
+                    seen.Add(Field<List<PictureBox>>(ad, "_indicatorPictureBoxes").Count.ToString());
+                    System.Drawing.Image shown = Field<PictureBox>(ad, "resultPicbox").Image;
+                    seen.Add(shown.Width + "x" + shown.Height);
+                    return seen.ToArray();
+                }
+            });
+        }
+
+        public string StartupPath()
+        {
+            return Application.StartupPath;
+        }
+
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Private).GetValue(owner);
@@ -297,6 +323,36 @@ namespace Security.Tests.DetectionTool2Tests
 
             Assert.Equal(new[] { 105, 105, 0, 255 }, drawn);
             Assert.True(tooLongGivesNone);
+        }
+
+        // The pictures come from ShowADPic\image_urls.json in the start folder (the test host's):
+        // only the files it lists, each with its link, one indicator each.
+        [Fact]
+        public void The_ad_pictures_are_the_files_image_urls_json_lists_with_their_links()
+        {
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
+            {
+                string folder = Path.Combine(sandbox.Runner.StartupPath(), "ShowADPic");
+                Assert.False(Directory.Exists(folder));
+                Directory.CreateDirectory(folder);
+                try
+                {
+                    foreach (var picture in new[] { new { Name = "a.png", Width = 7 }, new { Name = "b.png", Width = 7 }, new { Name = "c.png", Width = 9 } })
+                    {
+                        using (var bitmap = new System.Drawing.Bitmap(picture.Width, 5))
+                        {
+                            bitmap.Save(Path.Combine(folder, picture.Name), System.Drawing.Imaging.ImageFormat.Png);
+                        }
+                    }
+                    File.WriteAllText(Path.Combine(folder, "image_urls.json"), "{\"a.png\":\"http://127.0.0.1/a\",\"b.png\":\"http://127.0.0.1/b\"}");
+
+                    Assert.Equal(new[] { "a.png=http://127.0.0.1/a", "b.png=http://127.0.0.1/b", "2", "7x5" }, sandbox.Runner.ShowAdPictures());
+                }
+                finally
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
         }
 
         [Fact]

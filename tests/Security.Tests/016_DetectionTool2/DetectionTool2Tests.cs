@@ -333,7 +333,10 @@ namespace Security.Tests.DetectionTool2Tests
             using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
             {
                 string folder = Path.Combine(sandbox.Runner.StartupPath(), "ShowADPic");
-                Assert.False(Directory.Exists(folder));
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
                 Directory.CreateDirectory(folder);
                 try
                 {

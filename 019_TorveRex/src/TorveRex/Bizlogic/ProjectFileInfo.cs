@@ -73,5 +73,28 @@ namespace TorveRex.Bizlogic
             return true;
         }
         #endregion
+
+        public virtual string GetPDFFile(string RealName, string FileCatalog) { return ""; }
+
+        #region 024's pages
+        // Members that 024's plug-in pages call on TBContext.ProjectFileInfo, written from those
+        // calls: the open project's row and its log.
+
+        /// <summary>The open project's row of ProjectInfor (null until a project is created or opened).</summary>
+        protected TorveRex.Bizlogic.Entities.ProjectInfor m_currentProject;
+
+        public TorveRex.Bizlogic.Entities.ProjectInfor CurrentProject
+        {
+            get { return m_currentProject; }
+            set { m_currentProject = value; }
+        }
+
+        /// <summary>Logs the project (its lot number and name) at a step of making the bid file.</summary>
+        public virtual void GenProjectInfoLog(TBContext.OperateStep step, string message = "")
+        {
+            TorveRex.Bizlogic.Entities.ProjectInfor p = m_currentProject;
+            Golobal.Log.Info("工程[" + (p == null ? "" : p.GCBH + " " + p.GCMC) + "] " + step + " " + message);
+        }
+        #endregion
     }
 }

@@ -534,5 +534,29 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
+
+        #region 024's pages
+        // Members that 024's plug-in pages call, written from those calls.
+
+        /// <summary>
+        /// The region's bill-of-quantities handler that the 清标 tool (ZtbQingBiaoProxy) runs for the
+        /// bill conversion and checks; empty for the older mode, in which the pages load the region's
+        /// own QDPDFWriterDlg.dll and Alvorio.PingBiao.QingBiao.dll.
+        /// </summary>
+        public string QDHandAreaPath { get; set; } = "";
+
+        /// <summary>Starts a progress bar from 0 to 100 in the main window.</summary>
+        public void FireInitProcessBar(string message)
+        {
+            FireInitProcessBar(message, 0, 100);
+        }
+
+        /// <summary>The steps of work on a project that ProjectFileInfo.GenProjectInfoLog records.</summary>
+        public enum OperateStep
+        {
+            None,
+            CheckEnd
+        }
+        #endregion
     }
 }

@@ -10,6 +10,7 @@ using System.Data.Common;
 using System.Runtime.InteropServices;
 using Alvorio.Data;
 using Alvorio;
+using TorveRex.Bizlogic;
 
 namespace TorveRex.UI.AlraZo
 {

@@ -928,5 +928,18 @@ namespace TorveRex.Bizlogic.global
             return string.IsNullOrEmpty(AppSetting.ConfigGetValue(name)) ? "" : new CryptData().DeCode(AppSetting.ConfigGetValue(name), name);
         }
         #endregion
+
+        #region 024's pages
+        // Members that 024's plug-in pages read, written from those reads.
+
+        /// <summary>
+        /// Whether the 清标 work database is a SQLite file (123.db3) rather than an Access one
+        /// (123.mdb): the Frame_Config row IsSpliteQB decrypting to "1", as the settings above.
+        /// </summary>
+        public bool IsSpliteQB
+        {
+            get { return ConfigValue("IsSpliteQB") == "1"; }
+        }
+        #endregion
     }
 }

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using TorveRex;
+using TorveRex.Bizlogic;
+using TorveRex.Bizlogic.Entities;
+using TorveRex.Bizlogic.global;
+using Xunit;
+using ZaldaLio.Common;
+
+namespace Security.Tests.AlraZoPart
+{
+    /// <summary>
+    /// 024's plug-in pages (the 霍山 region's TorveRex.UI.AlraZo) through their own code. The main
+    /// program finds them as its splash's LoadAssembly does: every BaseForm of the plug-in marked
+    /// [TBUI(code, replace)] is registered in TBContext.FormTypelst under its code (a replacing one
+    /// takes the place of one already there); the page is then made from the registered type.
+    /// TBContext and BasicDB are process-wide, as in 019's tests. Messages go to the trace log
+    /// (MsgBox.ZaldaLioMock), where the tests read them. Run with MONO_IOMAP=all.
+    /// </summary>
+    [Collection("TorveRex.Bizlogic context")]
+    public class AlraZoTests : IDisposable
+    {
+        private static readonly string TestBin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        private readonly string work;
+        private readonly List<string> messages = new List<string>();
+        private readonly TraceListener listener;
+
+        private class Catcher : TraceListener
+        {
+            private readonly List<string> into;
+            public Catcher(List<string> into) { this.into = into; }
+            public override void Write(string message) { }
+            public override void WriteLine(string message) { lock (into) into.Add(message); }
+        }
+
+        public AlraZoTests()
+        {
+            work = Path.Combine(Path.GetTempPath(), "AlraZo_" + Guid.NewGuid().ToString("N"));
+            string bin = Path.Combine(work, "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(TestBin, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = bin;
+            BasicDB.Instance.InitDB();
+            // TBContext.ProjectFileInfo looks for the region's plug-in folder beside the start folder.
+            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(Application.StartupPath.TrimEnd('/', '\\')), TBContext.Instance.Area));
+            TBContext.Instance.TemplateTmpPath = Path.Combine(work, "tmp") + "\\";
+            Directory.CreateDirectory(Path.Combine(work, "tmp"));
+            TBContext.Instance.QDHandAreaPath = "";
+            TBContext.Instance.ProjectFileInfo.CurrentProject = new ProjectInfor { XMType = "1", BiaoDuanType = "1", GCBH = "HS-001", GCMC = "霍山测试标段" };
+            listener = new Catcher(messages);
+            Trace.Listeners.Add(listener);
+            MsgBox.ZaldaLioMock = true;
+        }
+
+        public void Dispose()
+        {
+            MsgBox.ZaldaLioMock = false;
+            Trace.Listeners.Remove(listener);
+            TBContext.Instance.QDHandAreaPath = "";
+        }
+
+        /// <summary>Registers the plug-in's marked forms as the splash's LoadAssembly does.</summary>
+        private static Dictionary<string, Type> Register(Assembly plugin)
+        {
+            TBContext.Instance.FormTypelst.Clear();
+            foreach (Type type in plugin.GetTypes())
+            {
+                if (!ComFunction.IsBaseOfType(type, typeof(BaseForm)))
+                    continue;
+                foreach (TBUIAttribute attr in type.GetCustomAttributes(typeof(TBUIAttribute), true))
+                {
+                    if (!TBContext.Instance.FormTypelst.ContainsKey(attr.DisplayType))
+                        TBContext.Instance.FormTypelst.Add(attr.DisplayType, type);
+                    else if (attr.ReplaceBZB)
+                        TBContext.Instance.FormTypelst[attr.DisplayType] = type;
+                }
+            }
+            return TBContext.Instance.FormTypelst;
+        }
+
+        private static BaseForm Open(string code)
+        {
+            Type type = Register(typeof(TorveRex.UI.AlraZo.CheckBSForm).Assembly)[code];
+            BaseForm form = (BaseForm)Activator.CreateInstance(type);
+            form.TBContext = TBContext.Instance;
+            return form;
+        }
+
+        [Fact]
+        public void CheckBSFormWithoutTheRegionsBillConverterSaysSo()
+        {
+            BaseForm form = Open("-101");
+            Assert.IsType<TorveRex.UI.AlraZo.CheckBSForm>(form);
+            string zb = Path.Combine(work, "zb.xml"), tb = Path.Combine(work, "tb.xml");
+            File.WriteAllText(zb, "<JingJiBiao/>");
+            File.WriteAllText(tb, "<JingJiBiao/>");
+
+            ((TorveRex.UI.AlraZo.CheckBSForm)form).CallQDCheck(zb, tb, "", "霍山专区");
+
+            // The older mode loads the region's QDPDFWriterDlg.dll first; this machine has none.
+            Assert.Contains("转换PDF处理程序不存在!", messages);
+            form.Dispose();
+        }
+
+        [Fact]
+        public void CheckBSFormSummaryShowsDashesBeforeAnyCheckAndCountsErrorsAfter()
+        {
+            var form = (TorveRex.UI.AlraZo.CheckBSForm)Open("-101");
+            TBContext.Instance.QDHandAreaPath = Path.Combine(work, "handler");
+            string file = Path.Combine(work, "123.db3");
+            Alvorio.ZTB.Core.ImportCommon.CopyDB2(file);
+            var db = new Alvorio.Data.DB(file, "", Alvorio.Data.ProviderType.SQLite);
+            db.ExecuteNonQuery("create table if not exists QD_BiaoDuan (Bh text)");
+            db.ExecuteNonQuery("create table if not exists QD_Eval_Errors (DanWeiGCNo text, IsOK text, ErrorCode text)");
+            db.ExecuteNonQuery("create table if not exists QD_TB_QingDan (DanWeiGCNo text, Dj real)");
+            MethodInfo show = typeof(TorveRex.UI.AlraZo.CheckBSForm).GetMethod("ShowTable", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo tableField = typeof(TorveRex.UI.GenBiaoShu.CheckBSForm).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            show.Invoke(form, new object[] { "汇总", "QBHZ", 0, db });
+            DataTable summary = (DataTable)tableField.GetValue(form);
+            Assert.Equal(6, summary.Rows.Count);
+            foreach (DataRow row in summary.Rows)
+                Assert.Equal("-", row["Value"]);
+
+            db.ExecuteNonQuery("insert into QD_BiaoDuan values ('1')");
+            db.ExecuteNonQuery("insert into QD_Eval_Errors values ('D1','0','10'), ('D1','0','10'), ('D1','1','10'), ('D1','0','35')");
+            db.ExecuteNonQuery("insert into QD_TB_QingDan values ('D1', 0), ('D1', 12.5)");
+            show.Invoke(form, new object[] { "汇总", "QBHZ", 0, db });
+            summary = (DataTable)tableField.GetValue(form);
+            Assert.Equal("2", summary.Rows[0]["Value"]);   // 清单符合性: the two open code-10 errors
+            Assert.Equal("1", summary.Rows[1]["Value"]);   // 单价为零
+            Assert.Equal("1", summary.Rows[5]["Value"]);   // 计算错误 (code 35)
+
+            // The detail list of a check shows its open errors, their code named by the check.
+            show.Invoke(form, new object[] { "清单符合性检查", "QD_Eval_Errors", 0, db });
+            DataGridView grid = (DataGridView)typeof(TorveRex.UI.GenBiaoShu.CheckBSForm).GetField("dgDataShow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            DataView rows = (DataView)grid.DataSource;
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("清单符合性检查", rows[0]["ErrorCode"]);
+            db.CloseConn();
+            form.Dispose();
+        }
+    }
+}

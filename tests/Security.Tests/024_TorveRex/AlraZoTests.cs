@@ -92,6 +92,98 @@ namespace Security.Tests.AlraZoPart
             return form;
         }
 
+        /// <summary>A project database with the tables the pages write (TBFiles, ProjectInforEx).</summary>
+        private string MakeProject(params string[] sql)
+        {
+            string folder = Path.Combine(work, "Template");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "Project.db3");
+            Alvorio.ZTB.Core.ImportCommon.CopyDB2(file);
+            var db = new Alvorio.Data.DB(file, "", Alvorio.Data.ProviderType.SQLite);
+            db.ExecuteNonQuery("create table TBFiles (ID integer primary key, FileName text, RealName text, FileCatalog text, FileType text, FileGuid text, FileLX text, ZBDYTimes int, BinFile blob, PDFFile blob)");
+            db.ExecuteNonQuery("create table ProjectInforEx (KeyName text, KeyValue text)");
+            foreach (string q in sql) db.ExecuteNonQuery(q);
+            db.CloseConn();
+            TBContext.Instance.ProjectFileInfo.ProjectFile = file;
+            return file;
+        }
+
+        /// <summary>
+        /// Answers the next file dialog (Mono's own dialog form) with the file: types its path in the
+        /// dialog's file-name box and presses its open button, once the dialog shows.
+        /// </summary>
+        private static Timer AnswerFileDialog(string file)
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (!f.Visible || f is BaseForm)
+                        continue;
+                    ComboBox name = null;
+                    Button open = null;
+                    Find(f, ref name, ref open);
+                    if (name == null || open == null)
+                        continue;
+                    timer.Stop();
+                    name.Text = file;
+                    open.PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static void Find(Control parent, ref ComboBox name, ref Button open)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && name == null)
+                    name = (ComboBox)c;
+                if (c is Button && c.Text.Replace("&", "") == "Open")
+                    open = (Button)c;
+                Find(c, ref name, ref open);
+            }
+        }
+
+        [Fact]
+        public void FrmXMLQDImportsAnXmlBillListsItsItemsAndKeepsItInTheProject()
+        {
+            string project = MakeProject("insert into ProjectInforEx values ('TBQDFile', 'xml')");
+            var form = (TorveRex.UI.AlraZo.frmXMLQD)Open("3");
+            form.OpenNodeName = "工程量清单";
+            form.FileCatalog = "经济标";
+            string bill = Path.Combine(work, "bill.xml");
+            File.WriteAllText(bill, "<JingJiBiao Xmmc=\"霍山测试\"><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"主楼\"/><Dxgcxx Dxgcbh=\"DX02\" Dxgcmc=\"附楼\"/></JingJiBiao>");
+            form.Show();
+            ToolStripButton add = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolAdd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            Timer answer = AnswerFileDialog(bill);
+
+            add.PerformClick();
+            answer.Stop();
+
+            Assert.DoesNotContain(messages, m => m.StartsWith("请导入正确清单"));
+            DataGridView grid = (DataGridView)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("dgvList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            DataTable items = (DataTable)grid.DataSource;
+            Assert.Equal(2, items.Rows.Count);
+            Assert.Equal("2", items.Rows[1]["XH"]);
+            Assert.Equal("DX02", items.Rows[1]["BH"]);
+            Assert.Equal("附楼", items.Rows[1]["Name"]);
+            // The node's copy (type 0) and the bill as imported (type 330) are kept in the project.
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType, BinFile from TBFiles order by FileType");
+            db.CloseConn();
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("工程量清单", rows[0]["RealName"]);
+            Assert.Equal("0", rows[0]["FileType"]);
+            Assert.Equal("投标原始清单", rows[1]["RealName"]);
+            Assert.Equal("330", rows[1]["FileType"]);
+            Assert.Equal(File.ReadAllBytes(bill), (byte[])rows[1]["BinFile"]);
+            form.Close();
+        }
+
         [Fact]
         public void CheckBSFormWithoutTheRegionsBillConverterSaysSo()
         {

@@ -1,25 +1,31 @@
 namespace TorveRex.Bizlogic.Entities
 {
     /// <summary>
-    /// The open project's row of the ProjectInfor table (written for the build: 024's and 027's pages
-    /// read it as TBContext.ProjectFileInfo.CurrentProject, the first commit holds no copy). Only the
-    /// columns the pages read.
+    /// The open project's row of its ProjectInfor table (written for the build: ProjectFileInfo's
+    /// CurrentProject; 027's credit-material pages and 024's region project read these fields; the
+    /// first commit holds no copy). Only the fields the callers use.
     /// </summary>
     public class ProjectInfor
     {
-        /// <summary>项目名称, 项目编码.</summary>
         public string XiangMuMC { get; set; }
-        public string XiangMuBM { get; set; }
-        /// <summary>工程(标段)编号, 工程(标段)名称.</summary>
         public string GCBH { get; set; }
         public string GCMC { get; set; }
-        /// <summary>项目类型 ("1": a works project with a bill of quantities).</summary>
-        public string XMType { get; set; }
-        /// <summary>标段类型 ("1": the lot has an economic part).</summary>
-        public string BiaoDuanType { get; set; }
-        /// <summary>The tender template the project was made from.</summary>
-        public string UseZBTempCode { get; set; }
-        /// <summary>The region of the tender.</summary>
+        public string JSDW { get; set; }
+        public string ZBDL { get; set; }
+        public string TBDW { get; set; }
         public string AreaName { get; set; }
+        public string BiaoDuanType { get; set; }
+        public string CreateGuid { get; set; }
+        public string XMType { get; set; }
+        public string IsZGYS { get; set; }
+        public string ZBFileCAType { get; set; }
+        /// <summary>The bidder's identity type (Sys_DanWeiType code) its credit data was fetched for.</summary>
+        public string DanWeType { get; set; }
+        /// <summary>When the credit data was fetched (the server's time).</summary>
+        public string FetchHuiYuanInfoDate { get; set; }
+        public string UseZBFileGuid { get; set; }
+        public string UseZBTempCode { get; set; }
+        /// <summary>The watermark image laid on the project's PDFs ("" for none).</summary>
+        public string WaterPath { get; set; }
     }
 }

@@ -940,6 +940,12 @@ namespace TorveRex.Bizlogic.global
         {
             get { return ConfigValue("IsSpliteQB") == "1"; }
         }
+
+        /// <summary>
+        /// The XSD standard that the bid's bill of quantities is checked against ("" for none): the
+        /// open project's XSDCode setting (ProjectFileInfo.OpenProject sets it).
+        /// </summary>
+        public string XSDCheckArea { get; set; } = "";
         #endregion
     }
 }

@@ -1,0 +1,80 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+
+namespace TorveRex.UI
+{
+    /// <summary>
+    /// The helpers of the standard pages (written for the build: 024's pages, in namespaces under
+    /// TorveRex.UI, call ComFunction, one of them on an instance, new ComFunction().CheckQDXML, which
+    /// 019's static TorveRex.Bizlogic.ComFunction can't be; the first commit holds no copy). Only the
+    /// members the pages call; those 019's ComFunction has hand on to it (the pages' own namespace
+    /// finds this class before their using of TorveRex.Bizlogic).
+    /// </summary>
+    public class ComFunction
+    {
+        /// <summary>
+        /// The file dialogs' FileOk: a picked file that can't be read (held open by another
+        /// program) is refused with a message and the dialog stays open.
+        /// </summary>
+        public static void FileDialog_FileOk(object sender, CancelEventArgs e)
+        {
+            FileDialog dialog = sender as FileDialog;
+            if (dialog == null)
+            {
+                return;
+            }
+            foreach (string file in dialog.FileNames)
+            {
+                try
+                {
+                    using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Bizlogic.Common.MsgBoxA.ShowWarning("文件无法读取，请关闭打开该文件的程序后重试！\r\n" + file + "\r\n" + ex.Message);
+                    e.Cancel = true;
+                    return;
+                }
+            }
+        }
+
+        /// <summary>Whether the network is up (019's ComFunction.IsNetConnect).</summary>
+        public static bool IsNetConnect()
+        {
+            return Bizlogic.ComFunction.IsNetConnect();
+        }
+
+        /// <summary>The time server's time (019's ComFunction.DataStandardTime).</summary>
+        public static DateTime DataStandardTime(int timeoutSeconds)
+        {
+            return Bizlogic.ComFunction.DataStandardTime(timeoutSeconds);
+        }
+
+        /// <summary>A time stamp for GetSpanSecond.</summary>
+        public static long GetStartTick()
+        {
+            return Stopwatch.GetTimestamp();
+        }
+
+        /// <summary>The seconds since the time stamp.</summary>
+        public static double GetSpanSecond(long startTick)
+        {
+            return (Stopwatch.GetTimestamp() - startTick) / (double)Stopwatch.Frequency;
+        }
+
+        /// <summary>
+        /// Checks a bid's bill of quantities (XML) against the XSD rules of its standard (xsdCode)
+        /// through 004's XSDCheckHelper, which runs the XSD plug-in (XSD\XSDHelper.dll); "" when the
+        /// bill passes, else the plug-in's messages.
+        /// </summary>
+        public string CheckQDXML(Bizlogic.TBContext context, string xmlPath, string xsdCode, string projectType, string biaoDuanType, string useZBTempCode)
+        {
+            return Alvorio.XSDHelper.Bizlogic.XSDCheckHelper.XsdCheck("", "", "", xmlPath, "", "", context.Area, xsdCode, projectType, biaoDuanType).Trim();
+        }
+    }
+}

@@ -55,6 +55,39 @@ namespace TorveRex.UI
             return Bizlogic.ComFunction.DataStandardTime(timeoutSeconds);
         }
 
+        /// <summary>Waits the given milliseconds, the window still answering (019's ComFunction.Delay).</summary>
+        public static void Delay(int milliseconds)
+        {
+            Bizlogic.ComFunction.Delay(milliseconds);
+        }
+
+        /// <summary>Whether the PDF is encrypted (opening or other rights need a password).</summary>
+        public static bool CheckPDFHasPassword(string pdfPath)
+        {
+            try
+            {
+                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(pdfPath);
+                try
+                {
+                    return reader.IsEncrypted();
+                }
+                finally
+                {
+                    reader.Close();
+                }
+            }
+            catch (iTextSharp.text.exceptions.BadPasswordException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>Whether the file is read-only.</summary>
+        public static bool CheckFileAttributes(string filePath)
+        {
+            return (File.GetAttributes(filePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;
+        }
+
         /// <summary>A time stamp for GetSpanSecond.</summary>
         public static long GetStartTick()
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TorveRex;
@@ -181,6 +182,39 @@ namespace Security.Tests.AlraZoPart
             Assert.Equal("投标原始清单", rows[1]["RealName"]);
             Assert.Equal("330", rows[1]["FileType"]);
             Assert.Equal(File.ReadAllBytes(bill), (byte[])rows[1]["BinFile"]);
+            form.Close();
+        }
+
+        [Fact]
+        public void MeterialImportImportsAPdfForTheNode()
+        {
+            // The largest document a page takes (MB), a setting of the region database.
+            var basic = new Alvorio.Data.DB(Path.Combine(TBContext.Instance.BinPath, "BasicDB", "ZJOpenGC.db3"), "AlvorioBZBTB", Alvorio.Data.ProviderType.SQLite);
+            basic.ExecuteNonQuery("insert into Frame_Config (ConfigName, ConfigValue) values ('FileSize', @v)", new Alvorio.Data.P<string>(new Trip3DES().EncryptString("20", "FileSize")));
+            basic.CloseConn();
+            string project = MakeProject();
+            Assert.Same(Register(typeof(TorveRex.UI.AlraZo.MeterialImport).Assembly)["8"], TBContext.Instance.FormTypelst["25"]);
+            var form = (TorveRex.UI.AlraZo.MeterialImport)Open("25");
+            form.OpenNodeName = "营业执照";
+            form.FileCatalog = "资格审查";
+            form.Show();
+            Button import = (Button)typeof(TorveRex.UI.WordShow.MeterialImport).GetField("btnImportFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+            string licence = Path.Combine(work, "licence.pdf");
+            Security.Tests.Zenlanix.TestFiles.WritePdf(licence, new[] { "Huoshan licence" });
+            Timer answer = AnswerFileDialog(licence);
+            import.PerformClick();
+            answer.Stop();
+
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX, BinFile, PDFFile from TBFiles");
+            db.CloseConn();
+            Assert.Single(rows.Cast<DataRowView>());
+            Assert.Equal("营业执照", rows[0]["RealName"]);
+            Assert.Equal("资格审查", rows[0]["FileCatalog"]);
+            Assert.Equal("83", Convert.ToString(rows[0]["FileLX"]));   // an imported PDF
+            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["BinFile"]);
+            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["PDFFile"]);
             form.Close();
         }
 

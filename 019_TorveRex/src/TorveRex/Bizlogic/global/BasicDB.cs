@@ -946,6 +946,19 @@ namespace TorveRex.Bizlogic.global
         /// open project's XSDCode setting (ProjectFileInfo.OpenProject sets it).
         /// </summary>
         public string XSDCheckArea { get; set; } = "";
+
+        /// <summary>
+        /// The largest document a page imports, in MB: the Frame_Config row FileSize, as the
+        /// settings above; 0 (no document) when the row is missing or not a number.
+        /// </summary>
+        public int FileSize
+        {
+            get
+            {
+                int size;
+                return int.TryParse(ConfigValue("FileSize"), out size) ? size : 0;
+            }
+        }
         #endregion
     }
 }

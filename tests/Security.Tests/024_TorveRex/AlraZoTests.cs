@@ -48,8 +48,14 @@ namespace Security.Tests.AlraZoPart
             TBContext.Instance.IsMock = true;
             TBContext.Instance.BinPath = bin;
             BasicDB.Instance.InitDB();
-            // TBContext.ProjectFileInfo looks for the region's plug-in folder beside the start folder.
-            Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(Application.StartupPath.TrimEnd('/', '\\')), TBContext.Instance.Area));
+            // The region's project class, as TBContext.ProjectFileInfo takes it from the region's
+            // plug-in (TorveRex.Bizlogic.<region>.ProjectFileInfo, made and given the context). The
+            // plug-in folder TBContext scans lies beside the test host's, shared by every run, so the
+            // class is taken from the plug-in assembly the tests load.
+            Type type = typeof(TorveRex.UI.AlraZo.CheckBSForm).Assembly.GetType("TorveRex.Bizlogic." + TBContext.Instance.Area + ".ProjectFileInfo");
+            var project = (TorveRex.Bizlogic.ProjectFileInfo)Activator.CreateInstance(type);
+            project.Init(TBContext.Instance);
+            typeof(TBContext).GetField("m_ProjectFileInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TBContext.Instance, project);
             TBContext.Instance.TemplateTmpPath = Path.Combine(work, "tmp") + "\\";
             Directory.CreateDirectory(Path.Combine(work, "tmp"));
             TBContext.Instance.QDHandAreaPath = "";
@@ -216,6 +222,92 @@ namespace Security.Tests.AlraZoPart
             Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["BinFile"]);
             Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["PDFFile"]);
             form.Close();
+        }
+
+        /// <summary>A Windows-style (UNC) form of a local path: with MONO_IOMAP=all "\\\\tmp\\x" is /tmp/x.</summary>
+        private static string AsUnc(string path)
+        {
+            return @"\\" + Path.GetFullPath(path).TrimStart('/').Replace('/', '\\');
+        }
+
+        /// <summary>
+        /// A tender file (.zbf) as 018's CommonCA.CreateZBFile_NJSL writes it: the envelope with the
+        /// tender's id, version, the tenderer's certificates and signature, and the package (a zip of
+        /// PBZB.xml and the tender's documents) in base64.
+        /// </summary>
+        private string MakeTender()
+        {
+            string package = Path.Combine(work, "package");
+            Directory.CreateDirectory(package);
+            File.WriteAllText(Path.Combine(package, "PBZB.xml"),
+                "<XiangMuInfo XiangMuMC=\"霍山县城区道路工程\" XiangMuBM=\"XM-2026-01\" BiaoDuanBM=\"HS-BD-01\" BiaoDuanMC=\"一标段\" ZhaoBiaoDL=\"霍山招标代理\" JianSheDW=\"霍山县住建局\""
+                + " ProjectType=\"1\" BiaoDuanType=\"1\" UseZBTempName=\"施工招标文件\" UseZBTempCode=\"HSSG\" AreaName=\"霍山专区\" TechAB=\"1\" TechPFLX=\"1\" ZBQDFileName=\"EcoMain.xml\">"
+                + "<BiaoShu>"
+                + "<ZBFileTender><ZBFile FileName=\"招标公告.pdf\" RealName=\"招标公告\" FileType=\"1\" FileLX=\"83\" SignatureType=\"0\"/></ZBFileTender>"
+                + "<TBFileTender>"
+                + "<TBFile FileName=\"投标函.xml\" RealName=\"投标函\" FileLX=\"0\" FileCatalog=\"商务标\" DisplayType=\"2\" IsNeedQianZhang=\"1\"/>"
+                + "<TBFile FileName=\"\" RealName=\"工程量清单\" FileLX=\"0\" FileCatalog=\"经济标\" DisplayType=\"3\" IsNeedQianZhang=\"0\"/>"
+                + "<TBFile FileName=\"\" RealName=\"施工组织设计\" FileLX=\"0\" FileCatalog=\"技术标\" DisplayType=\"1\" IsNeedQianZhang=\"1\"/>"
+                + "</TBFileTender>"
+                + "<TechPS><PS PSYS=\"施工方案与技术措施\" MapUrl=\"技术标/施工组织设计\" PFDMapDesp=\"0\"/><PS PSYS=\"BIM模型\" MapUrl=\"技术标\" PFDMapDesp=\"1\"/></TechPS>"
+                + "<KBInfo><Attribute MC=\"投标总价\" DW=\"元\" Type=\"1\" AttributeBeiZhu=\"Tbzj\"/><Attribute MC=\"工期\" DW=\"日历天\" Type=\"0\" AttributeBeiZhu=\"Gq\"/></KBInfo>"
+                + "<ZBExInfo><Info KeyName=\"TBQDFile\" Value=\"xml\"/><Info KeyName=\"XSDCode\" Value=\"\"/></ZBExInfo>"
+                + "</BiaoShu></XiangMuInfo>");
+            File.WriteAllText(Path.Combine(package, "投标函.xml"), "<TouBiaoHan/>");
+            File.WriteAllText(Path.Combine(package, "招标公告.pdf"), "%PDF-1.4 招标公告");
+            File.WriteAllText(Path.Combine(package, "EcoMain.xml"), "<JingJiBiao><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"道路\"/></JingJiBiao>");
+            string zip = Path.Combine(work, "package.zip");
+            System.IO.Compression.ZipFile.CreateFromDirectory(package, zip);
+            string signCert = Convert.ToBase64String(new byte[] { 0x30, 0x01, 0x02 });
+            string zbf = Path.Combine(work, "霍山县城区道路工程.HSZF");
+            File.WriteAllText(zbf, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n<ZBFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n"
+                + "<ZBGuid>9a1b6e20-0000-4000-8000-000000000024</ZBGuid><UserIdentifier>KEY-1</UserIdentifier>"
+                + "<ZBFileContent>" + Convert.ToBase64String(File.ReadAllBytes(zip)) + "</ZBFileContent>\r\n"
+                + "<ZBRPublicKey>" + signCert + "</ZBRPublicKey><ZBREncryptPublicKey>" + signCert + "</ZBREncryptPublicKey>"
+                + "<ZBFileDigitalSignal>" + Convert.ToBase64String(new byte[] { 9, 8, 7 }) + "</ZBFileDigitalSignal>"
+                + "<IsHaveCAD>0</IsHaveCAD><BiaoDuanNo>HS-BD-01</BiaoDuanNo><BiaoDuanName>一标段</BiaoDuanName><UnitName>霍山县住建局</UnitName>"
+                + "<Version>3.1</Version><SoftName>招标文件制作</SoftName></ZBFile>");
+            return zbf;
+        }
+
+        [Fact]
+        public void ProjectFileInfoCreatesAProjectFromATenderAndOpensIt()
+        {
+            var project = (TorveRex.Bizlogic.global.ProjectFileInfo)TBContext.Instance.ProjectFileInfo;
+            TBContext.Instance.TemplatePath = AsUnc(Path.Combine(work, "Template"));
+            TBContext.Instance.OpenModel = TBContext.OCType.Normal;
+
+            var zbInfo = new ZBFileInfo(Path.Combine(work, "zbtmp"));
+            zbInfo.InitFormFile(MakeTender());
+            zbInfo.SeparateZBFile();
+            string prj = AsUnc(Path.Combine(work, "霍山县城区道路工程.HSTF"));
+            project.CreateProject(prj, zbInfo);
+
+            Assert.True(File.Exists(Path.Combine(work, "霍山县城区道路工程.HSTF")));
+            Assert.Equal("HS-BD-01", project.CurrentProject.GCBH);
+            Assert.Equal(0, project.CurrentProject.IsZGYS);
+
+            // Open it again, as a fresh start of the program would.
+            project.CurrentProject = null;
+            Assert.True(project.OpenProject(prj));
+
+            Assert.True(TBContext.Instance.IsOpened);
+            Assert.Equal("霍山县城区道路工程", project.CurrentProject.XiangMuMC);
+            Assert.Equal("霍山专区", TBContext.Instance.DQInfo);
+            Assert.Equal("9a1b6e20-0000-4000-8000-000000000024", project.ExecuteToString("select UseZBFileGuid from ProjectInfor"));
+            Assert.Equal("1", project.ExecuteToString("select TechAB from ProjectInfor"));
+            Assert.Equal("xml", project.GetProjectInforEx("TBQDFile"));
+            // The tender's documents are the project's (amendment round 0), under the tender's id.
+            DataView zb = project.GetZBFileForm();
+            Assert.Equal("招标公告", zb[0]["RealName"]);
+            Assert.Equal("9a1b6e20-0000-4000-8000-000000000024", project.ExecuteToString("select FileGuid from TBFiles where RealName='招标公告'"));
+            Assert.Equal(3, project.ExecuteToInt("select count(*) from TBFileForm"));
+            Assert.Equal(2, project.ExecuteToInt("select count(*) from TBYiLanBiao"));
+            // The technical outline: the root, its three parts, the attachments, and the tender's review item for the Word outline.
+            Assert.Equal(1, project.ExecuteToInt("select count(*) from TechTreeList where NodeName='施工方案与技术措施'"));
+            Assert.Equal(0, project.ExecuteToInt("select count(*) from TechTreeList where NodeName='BIM模型'"));
+            // The bid letter's template was written out to the project's files when it opened.
+            Assert.Equal("<TouBiaoHan/>", File.ReadAllText(Path.Combine(work, "Template", "saveData", "投标函")));
         }
 
         [Fact]

@@ -612,6 +612,63 @@ namespace TorveRex.Bizlogic
             FireInitProcessBar(message, 0, 100);
         }
 
+        private string m_TemplatePath;
+        /// <summary>
+        /// The open project's work folder: its database (Project.db3) and its saveData folder of
+        /// node files; the Template folder beside the program unless set.
+        /// </summary>
+        public string TemplatePath
+        {
+            get { return string.IsNullOrEmpty(m_TemplatePath) ? GetApplicationStartupPath() + "\\Template" : m_TemplatePath; }
+            set { m_TemplatePath = value; }
+        }
+
+        /// <summary>The folder of the bid files made from the open project (in its work folder).</summary>
+        public string TemplateSavaPath
+        {
+            get { return TemplatePath + "\\TBFile"; }
+        }
+
+        /// <summary>The folder a project file is unpacked into before it is opened (in the program's FileTemp folder, as a tender's).</summary>
+        public string FileTmpPath
+        {
+            get { return GetApplicationStartupPath() + "\\FileTemp\\Project"; }
+        }
+
+        /// <summary>The zip packer of the project files.</summary>
+        public TorveRex.Bizlogic.Common.ZipFile ZipFile
+        {
+            get { return TorveRex.Bizlogic.Common.ZipFile.Instance; }
+        }
+
+        /// <summary>The region of the open project (its ProjectInfor.AreaName); "" when none is open.</summary>
+        public string DQInfo
+        {
+            get
+            {
+                TorveRex.Bizlogic.Entities.ProjectInfor p = ProjectFileInfo.CurrentProject;
+                return p == null || p.AreaName == null ? "" : p.AreaName;
+            }
+        }
+
+        /// <summary>Writes a new, empty project database (the template's tables) at path.</summary>
+        public void CopyTemplateDB(string path)
+        {
+            TorveRex.Bizlogic.@global.ProjectDB.CreateTemplate(path);
+        }
+
+        private TalmeLiaContext m_TalmeLiaContext;
+        /// <summary>The link to the program that started this one to make a bid file (OCType.NoSaveProject).</summary>
+        public TalmeLiaContext TalmeLiaContext
+        {
+            get
+            {
+                if (m_TalmeLiaContext == null)
+                    m_TalmeLiaContext = new TalmeLiaContext(this);
+                return m_TalmeLiaContext;
+            }
+        }
+
         /// <summary>The steps of work on a project that ProjectFileInfo.GenProjectInfoLog records.</summary>
         public enum OperateStep
         {

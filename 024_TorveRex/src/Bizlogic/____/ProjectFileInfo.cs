@@ -1,8 +1,8 @@
 using TorveRex.Bizlogic.Common;
 using TorveRex.Bizlogic.Entities;
 using Alvorio.Data;
-using TorveRex.Bizlogic.CommBase;
-using TorveRex.DataEditor;
+using TorveRex.Bizlogic.Common;
+using Alvorio.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System;
 using System.Data;
@@ -12,8 +12,9 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using TorveRex.Bizlogic.@global;
-using COMMBasic;
-using Alvorio.Signature.Entities;
+using ElnoLia;
+using TorveRex.Bizlogic.Entities;
+using ZBFileInfo = TorveRex.Bizlogic.@global.ZBFileInfo;
 using ElnoLia;
 
 namespace TorveRex.Bizlogic.霍山专区

@@ -94,9 +94,9 @@ namespace TorveRex.Bizlogic.global
                 PdfDisplayCode = DecryptString(val, "PDF显示码");
 
                 val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF打开方式'");
-                // OrgPdfOpenType keeps the value as loaded. Only PdfOpenType is later rewritten by
-                // SwitchPdfOpenType, and OrgPdfOpenType has a private setter, so the original
-                // stays available.
+                // OrgPdfOpenType keeps the value as loaded (an opened project sets both). Only
+                // PdfOpenType is later rewritten by SwitchPdfOpenType, so the original stays
+                // available.
                 OrgPdfOpenType = this.PdfOpenType = DecryptString(val, "PDF打开方式");
 
                 val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_CAType'");
@@ -444,7 +444,7 @@ namespace TorveRex.Bizlogic.global
 
 
         public string BZT_PdfOpenType { get; set; }
-        public string OrgPdfOpenType { get; private set; }
+        public string OrgPdfOpenType { get; set; }
 
         public string EBUS_PdfOpenType { get; set; }
         public string SoftWareArea{get;set; }
@@ -958,6 +958,54 @@ namespace TorveRex.Bizlogic.global
                 int size;
                 return int.TryParse(ConfigValue("FileSize"), out size) ? size : 0;
             }
+        }
+
+        /// <summary>
+        /// The encryption level of the bid file (2 and above: the bid is sealed to the tenderer's
+        /// encryption certificate, which a project's tender must then carry): the Frame_Config row
+        /// JiaMi, as the settings above; 0 when missing.
+        /// </summary>
+        public int JiaMi
+        {
+            get
+            {
+                int level;
+                return int.TryParse(ConfigValue("JiaMi"), out level) ? level : 0;
+            }
+        }
+
+        /// <summary>
+        /// The region (AreaName) of an area given by its short or full name in the area list
+        /// (GetdvAreaSouse); the name itself when no area matches.
+        /// </summary>
+        public static string GetSoftWareArea(string area, DataView dvArea)
+        {
+            DataRow row = FindArea(area, dvArea);
+            return row == null ? (area ?? "") : row["AreaName"].ToString();
+        }
+
+        /// <summary>The name of the bid-making tool of an area (its AreaName in the area list); "" when no area matches.</summary>
+        public static string GetSoftWareName(string area, DataView dvArea)
+        {
+            DataRow row = FindArea(area, dvArea);
+            return row == null ? "" : row["AreaName"].ToString();
+        }
+
+        private static DataRow FindArea(string area, DataView dvArea)
+        {
+            foreach (DataRowView drv in dvArea)
+            {
+                if (string.Equals(drv["AreaSmallName"].ToString(), area, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(drv["AreaName"].ToString(), area, StringComparison.OrdinalIgnoreCase))
+                    return drv.Row;
+            }
+            return null;
+        }
+
+        /// <summary>The regions (SoftWare) whose projects this tool opens: the rows of DQBasicInfo.</summary>
+        public DataView GetSoftWares()
+        {
+            return db.ExecuteDataView("select * from DQBasicInfo");
         }
         #endregion
     }

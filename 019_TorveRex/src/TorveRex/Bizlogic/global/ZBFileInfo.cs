@@ -74,7 +74,7 @@ namespace TorveRex.Bizlogic.@global
             string zbPath = TmpPath + @"\ZB";
             if (Directory.Exists(zbPath))
                 Directory.Delete(zbPath, true);
-            new Common.ZipFile().UnZipFile(FilePath, zbPath, "");
+            new Common.ZipFile().UnZipFile(ReadEnvelope(), zbPath, "");
             LoadInfo(zbPath + @"\PBZB.xml");
         }
 
@@ -179,5 +179,182 @@ namespace TorveRex.Bizlogic.@global
             tb.AcceptChanges();
             return dataV;
         }
+
+        #region 024's region project
+        // Members that 024's ProjectFileInfo.CreateProject reads, written from its reads. A tender
+        // file (.zbf) is the envelope 018's CommonCA.CreateZBFile_NJSL writes: a <ZBFile> XML
+        // document whose ZBFileContent is the tender package (the zip SeparateZBFile unpacks) in
+        // base64, beside the tender's id, version, the tenderer's signing and encryption
+        // certificates and its signature of the tender; a bare package has none of these. The
+        // project's other data are in the package's PBZB.xml: attributes of its XiangMuInfo root
+        // and sections under XiangMuInfo/BiaoShu.
+
+        public string XiangMuBM { get { return RootAttr("XiangMuBM"); } }
+        public string AreaName { get { return RootAttr("AreaName"); } }
+        /// <summary>技术标是否AB形式 ("1": AB).</summary>
+        public string TechAB { get { return RootAttr("TechAB"); } }
+        /// <summary>是否允许资格后审 ("0" yes, "1" no; "" not said).</summary>
+        public string IsAllowZGYS { get { return RootAttr("IsAllowZGYS"); } }
+        /// <summary>评标类型.</summary>
+        public string TechPFLX { get { return RootAttr("TechPFLX"); } }
+        public string ZBMoBanFileName { get { return RootAttr("ZBMoBanFileName"); } }
+        public string ZBQDFileName { get { return RootAttr("ZBQDFileName"); } }
+        public string ZBQDPDFFileName { get { return RootAttr("ZBQDPDFFileName"); } }
+        public string ZBDYFileName { get { return RootAttr("ZBDYFileName"); } }
+        public string PlatFormCode { get { return RootAttr("PlatFormCode"); } }
+        public string ZBFileCAType { get { return RootAttr("ZBFileCAType"); } }
+
+        /// <summary>The envelope's fields ("" for a bare package).</summary>
+        public string ZBGuid { get; protected set; } = "";
+        public string Version { get; protected set; } = "";
+        /// <summary>The tenderer's signing and encryption certificates (base64 DER) and its signature of the tender (base64).</summary>
+        public string ZBRPublicKey { get; protected set; } = "";
+        public string ZBREncryptPublicKey { get; protected set; } = "";
+        public string ZBRQianMingBase64 { get; protected set; } = "";
+
+        private string RootAttr(string name)
+        {
+            XmlNode root = xDoc == null ? null : xDoc.SelectSingleNode("/XiangMuInfo");
+            return root == null ? "" : Attr(root, name);
+        }
+
+        /// <summary>
+        /// Reads the envelope of the tender file, when it is one, and writes its package to the
+        /// temporary folder; returns the package to unpack (the file itself when it is one).
+        /// </summary>
+        private string ReadEnvelope()
+        {
+            if (IsZip())
+                return FilePath;
+            XmlDocument env = new XmlDocument();
+            env.XmlResolver = null;
+            env.Load(FilePath);
+            XmlNode root = env.SelectSingleNode("/ZBFile");
+            if (root == null)
+                throw new Exception("招标文件格式不正确!");
+            ZBGuid = Node(root, "ZBGuid");
+            Version = Node(root, "Version");
+            ZBRPublicKey = Node(root, "ZBRPublicKey");
+            ZBREncryptPublicKey = Node(root, "ZBREncryptPublicKey");
+            ZBRQianMingBase64 = Node(root, "ZBFileDigitalSignal");
+            Directory.CreateDirectory(TmpPath);
+            string package = Path.Combine(TmpPath, "ZBFileContent.zip");
+            File.WriteAllBytes(package, Convert.FromBase64String(Node(root, "ZBFileContent")));
+            return package;
+        }
+
+        private static string Node(XmlNode root, string name)
+        {
+            XmlNode node = root.SelectSingleNode(name);
+            return node == null ? "" : node.InnerText.Trim();
+        }
+
+        private XmlNode Section(string name)
+        {
+            return xDoc == null ? null : xDoc.SelectSingleNode("/XiangMuInfo/BiaoShu/" + name);
+        }
+
+        /// <summary>
+        /// The bid file's forms the tender asks for (BiaoShu/TBFileTender/TBFile: FileName, RealName,
+        /// FileLX, FileCatalog, DisplayType, IsNeedQianZhang), each with its template (BinFile): the
+        /// package's file of its FileName.
+        /// </summary>
+        public DataView GetTBFileTender()
+        {
+            return GetTBFiles("TBFileTender");
+        }
+
+        /// <summary>The further forms of the bid file (BiaoShu/TBFileTenderOther/TBFile), as GetTBFileTender.</summary>
+        public DataView GetTBFileTenderOther()
+        {
+            return GetTBFiles("TBFileTenderOther");
+        }
+
+        private DataView GetTBFiles(string section)
+        {
+            DataTable tb = new DataTable();
+            string[] columns = { "FileName", "RealName", "FileLX", "FileCatalog", "DisplayType", "IsNeedQianZhang" };
+            foreach (string column in columns)
+                tb.Columns.Add(column);
+            tb.Columns.Add("BinFile", typeof(byte[]));
+            XmlNode node = Section(section);
+            if (node != null)
+            {
+                foreach (XmlNode xn in node.SelectNodes("TBFile"))
+                {
+                    DataRow dr = tb.NewRow();
+                    foreach (string column in columns)
+                        dr[column] = Attr(xn, column);
+                    string file = Path.Combine(TmpPath, "ZB", Path.GetFileName(Attr(xn, "FileName")));
+                    if (Attr(xn, "FileName") != "" && File.Exists(file))
+                        dr["BinFile"] = File.ReadAllBytes(file);
+                    tb.Rows.Add(dr);
+                }
+            }
+            tb.AcceptChanges();
+            return tb.DefaultView;
+        }
+
+        /// <summary>The tender's drawings (BiaoShu/CADFile: MuLu folders of File entries); an empty node when it has none.</summary>
+        public XmlNode GetZBFileCAD()
+        {
+            return Section("CADFile") ?? new XmlDocument().CreateElement("CADFile");
+        }
+
+        /// <summary>The documents the bidder takes from the member library (BiaoShu/NetFile: ZiLiao groups of ZiLiao); an empty node when none.</summary>
+        public XmlNode GetNetFile()
+        {
+            return Section("NetFile") ?? new XmlDocument().CreateElement("NetFile");
+        }
+
+        /// <summary>The technical review items (BiaoShu/TechPS/PS: PSYS, MapUrl, PFDMapDesp).</summary>
+        public DataView GetTechPS()
+        {
+            return AttributeRows("TechPS", "PS", "PSYS", "MapUrl", "PFDMapDesp");
+        }
+
+        /// <summary>The fields of the bid-opening summary (BiaoShu/KBInfo: entries with MC, DW, Type, AttributeBeiZhu); null when the tender has none.</summary>
+        public XmlNode GetKBInfo()
+        {
+            return Section("KBInfo");
+        }
+
+        /// <summary>The tender's further settings (BiaoShu/ZBExInfo/Info: KeyName, Value).</summary>
+        public DataView GetZBExInfo()
+        {
+            return AttributeRows("ZBExInfo", "Info", "KeyName", "Value");
+        }
+
+        private DataView AttributeRows(string section, string entry, params string[] columns)
+        {
+            DataTable tb = new DataTable();
+            foreach (string column in columns)
+                tb.Columns.Add(column);
+            XmlNode node = Section(section);
+            if (node != null)
+            {
+                foreach (XmlNode xn in node.SelectNodes(entry))
+                {
+                    DataRow dr = tb.NewRow();
+                    foreach (string column in columns)
+                        dr[column] = Attr(xn, column);
+                    tb.Rows.Add(dr);
+                }
+            }
+            tb.AcceptChanges();
+            return tb.DefaultView;
+        }
+
+        /// <summary>Done with the tender: its unpacked package is removed.</summary>
+        public void Close()
+        {
+            string zbPath = TmpPath + @"\ZB";
+            if (Directory.Exists(zbPath))
+                Directory.Delete(zbPath, true);
+            string package = Path.Combine(TmpPath, "ZBFileContent.zip");
+            if (File.Exists(package))
+                File.Delete(package);
+        }
+        #endregion
     }
 }

@@ -1,0 +1,31 @@
+using System.IO;
+
+namespace TorveRex.Bizlogic
+{
+    /// <summary>
+    /// The link to the program that started this one on a tender to make a bid file without saving a
+    /// project ("/new2019GenType /2019genbidfile id zbFile prjFile", OCType.NoSaveProject; written for
+    /// the build: 024's region project calls PushTBPrjPath once the project is open, the first commit
+    /// holds no copy). The project is handed back in the project file the start named
+    /// (TBContext.ProjectFilePathName), whose creation id is TBContext.CreateGuid.
+    /// </summary>
+    public class TalmeLiaContext
+    {
+        private readonly TBContext context;
+
+        public TalmeLiaContext(TBContext context)
+        {
+            this.context = context;
+        }
+
+        /// <summary>
+        /// Hands the opened project back: its project file, with the creation id the start gave,
+        /// is where the starting program finds it; logged with the project's lot.
+        /// </summary>
+        public void PushTBPrjPath(Entities.ProjectInfor project)
+        {
+            Golobal.Log.Info("工程[" + (project == null ? "" : project.GCBH) + "] " + context.CreateGuid + " " + context.ProjectFilePathName
+                + (File.Exists(context.ProjectFilePathName) ? "" : " (不存在)"));
+        }
+    }
+}

@@ -188,6 +188,13 @@ namespace Security.Tests.AlraZoPart
             Assert.Equal("投标原始清单", rows[1]["RealName"]);
             Assert.Equal("330", rows[1]["FileType"]);
             Assert.Equal(File.ReadAllBytes(bill), (byte[])rows[1]["BinFile"]);
+
+            // Converting the bill to its PDF needs the region's converter (清单\QDPDFWriterDlg.dll
+            // beside the program), which this machine lacks: the page says so and stays usable.
+            ToolStripButton convert = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolBtnSCQD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            convert.PerformClick();
+            Assert.Contains("转换PDF处理程序不存在!", messages);
+            Assert.True(convert.Enabled);
             form.Close();
         }
 
@@ -235,13 +242,13 @@ namespace Security.Tests.AlraZoPart
         /// tender's id, version, the tenderer's certificates and signature, and the package (a zip of
         /// PBZB.xml and the tender's documents) in base64.
         /// </summary>
-        private string MakeTender()
+        private string MakeTender(string area = "霍山专区", string encryptCert = null)
         {
             string package = Path.Combine(work, "package");
             Directory.CreateDirectory(package);
             File.WriteAllText(Path.Combine(package, "PBZB.xml"),
                 "<XiangMuInfo XiangMuMC=\"霍山县城区道路工程\" XiangMuBM=\"XM-2026-01\" BiaoDuanBM=\"HS-BD-01\" BiaoDuanMC=\"一标段\" ZhaoBiaoDL=\"霍山招标代理\" JianSheDW=\"霍山县住建局\""
-                + " ProjectType=\"1\" BiaoDuanType=\"1\" UseZBTempName=\"施工招标文件\" UseZBTempCode=\"HSSG\" AreaName=\"霍山专区\" TechAB=\"1\" TechPFLX=\"1\" ZBQDFileName=\"EcoMain.xml\">"
+                + " ProjectType=\"1\" BiaoDuanType=\"1\" UseZBTempName=\"施工招标文件\" UseZBTempCode=\"HSSG\" AreaName=\"" + area + "\" TechAB=\"1\" TechPFLX=\"1\" ZBQDFileName=\"EcoMain.xml\">"
                 + "<BiaoShu>"
                 + "<ZBFileTender><ZBFile FileName=\"招标公告.pdf\" RealName=\"招标公告\" FileType=\"1\" FileLX=\"83\" SignatureType=\"0\"/></ZBFileTender>"
                 + "<TBFileTender>"
@@ -263,7 +270,7 @@ namespace Security.Tests.AlraZoPart
             File.WriteAllText(zbf, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n<ZBFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n"
                 + "<ZBGuid>9a1b6e20-0000-4000-8000-000000000024</ZBGuid><UserIdentifier>KEY-1</UserIdentifier>"
                 + "<ZBFileContent>" + Convert.ToBase64String(File.ReadAllBytes(zip)) + "</ZBFileContent>\r\n"
-                + "<ZBRPublicKey>" + signCert + "</ZBRPublicKey><ZBREncryptPublicKey>" + signCert + "</ZBREncryptPublicKey>"
+                + "<ZBRPublicKey>" + signCert + "</ZBRPublicKey><ZBREncryptPublicKey>" + (encryptCert ?? signCert) + "</ZBREncryptPublicKey>"
                 + "<ZBFileDigitalSignal>" + Convert.ToBase64String(new byte[] { 9, 8, 7 }) + "</ZBFileDigitalSignal>"
                 + "<IsHaveCAD>0</IsHaveCAD><BiaoDuanNo>HS-BD-01</BiaoDuanNo><BiaoDuanName>一标段</BiaoDuanName><UnitName>霍山县住建局</UnitName>"
                 + "<Version>3.1</Version><SoftName>招标文件制作</SoftName></ZBFile>");
@@ -308,6 +315,45 @@ namespace Security.Tests.AlraZoPart
             Assert.Equal(0, project.ExecuteToInt("select count(*) from TechTreeList where NodeName='BIM模型'"));
             // The bid letter's template was written out to the project's files when it opened.
             Assert.Equal("<TouBiaoHan/>", File.ReadAllText(Path.Combine(work, "Template", "saveData", "投标函")));
+        }
+
+        /// <summary>The region's project class, made from a tender into a project file (as the program's new-project step).</summary>
+        private TorveRex.Bizlogic.global.ProjectFileInfo CreateFrom(string tender, string prj)
+        {
+            var project = (TorveRex.Bizlogic.global.ProjectFileInfo)TBContext.Instance.ProjectFileInfo;
+            TBContext.Instance.TemplatePath = AsUnc(Path.Combine(work, "Template"));
+            TBContext.Instance.OpenModel = TBContext.OCType.Normal;
+            var zbInfo = new ZBFileInfo(Path.Combine(work, "zbtmp"));
+            zbInfo.InitFormFile(tender);
+            zbInfo.SeparateZBFile();
+            project.CreateProject(AsUnc(prj), zbInfo);
+            return project;
+        }
+
+        [Fact]
+        public void ProjectFileInfoRefusesAProjectOfAnotherRegion()
+        {
+            string prj = Path.Combine(work, "外地工程.HSTF");
+            var project = CreateFrom(MakeTender("某地专区"), prj);
+            TBContext.Instance.IsOpened = false;
+
+            Assert.False(project.OpenProject(AsUnc(prj)));
+
+            Assert.Contains("此投标文件制作软件不能打开此文件，请选择对应的投标文件制作软件!", messages);
+            Assert.False(TBContext.Instance.IsOpened);
+        }
+
+        [Fact]
+        public void ProjectFileInfoWithEncryptionNeedsTheTenderersEncryptionCertificate()
+        {
+            var basic = new Alvorio.Data.DB(Path.Combine(TBContext.Instance.BinPath, "BasicDB", "ZJOpenGC.db3"), "AlvorioBZBTB", Alvorio.Data.ProviderType.SQLite);
+            basic.ExecuteNonQuery("insert into Frame_Config (ConfigName, ConfigValue) values ('JiaMi', @v)", new Alvorio.Data.P<string>(new Trip3DES().EncryptString("2", "JiaMi")));
+            basic.CloseConn();
+
+            Exception ex = Assert.ThrowsAny<Exception>(() => CreateFrom(MakeTender(encryptCert: ""), Path.Combine(work, "无加密证书.HSTF")));
+
+            Assert.Equal("您使用的招标文件加密证书有误，请联系代理！", ex.Message);
+            Assert.False(File.Exists(Path.Combine(work, "无加密证书.HSTF")));
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace Security.Tests.NorvoBex
             try
             {
                 string signature = SignAnswering("123456", DialogResult.OK);
+                Assert.True(signature != "", "no signature: " + lastError);
                 using (RSA rsa = cert.GetRSAPublicKey())
                     Assert.True(rsa.VerifyData(Encoding.UTF8.GetBytes("投标文件摘要"), Convert.FromBase64String(signature), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
                 Assert.Equal("", SignAnswering("000000", DialogResult.OK));
@@ -35,11 +36,14 @@ namespace Security.Tests.NorvoBex
             }
         }
 
+        private static string lastError = "";
+
         // A fresh driver (no PIN kept) signs; the dialog it opens is answered as a user would.
         private static string SignAnswering(string pin, DialogResult answer)
         {
             Assert.Equal(1, AlvoRioCA.CAInit(AlvorioCAType.ConvertType("GZNCA")));
             Assert.Equal(1, AlvoRioCA.EpCertInit(1, "", ""));
+            AlvoRioCA.cABase.LogInfo += (level, info) => lastError = info;
             using (Timer timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) =>

@@ -6,7 +6,6 @@ using TorveRex.Bizlogic.Entities;
 using ZaldaLio;
 using ZaldaLio.Common;
 using ZaldaLio.Common.Entity;
-using ZaldaLio.Common.UseController;
 using Alvorio.CtlSkin;
 using Alvorio.Data;
 using TorveRex.Bizlogic.Component;
@@ -2079,7 +2078,7 @@ namespace DalleRen
                         if (sss.Key.ToString().Contains(rdv12[i]["Fileid"].ToString()) && File.Exists(sss.Value))
                         {
                             curReader = new PdfReader(sss.Value);
-                            ArrayList al1 = SimpleBookmark.GetBookmark(curReader);
+                            ArrayList al1 = OutlineLists.ToArrayList(SimpleBookmark.GetBookmark(curReader));
                             
                             if (al1 == null)
                             {
@@ -2162,7 +2161,7 @@ namespace DalleRen
 
                 }
             }
-            writer.Outlines = bookmarksList;
+            writer.Outlines = OutlineLists.ToOutlines(bookmarksList);
 
             #endregion 添加内容
 
@@ -2551,7 +2550,7 @@ namespace DalleRen
             {
                 string createIndex = "CREATE INDEX " + s + "_name on " + s + " ( Guid, Type , IsNode)";
                 TBContext.ProjectFileInfo.ExecuteNonQuery(createIndex);
-                if (TBContext.ProjectFileInfo.GetProjectDB().DBProviderType == ProviderType.Sqlite)
+                if (TBContext.ProjectFileInfo.GetProjectDB().DBProviderType == ProviderType.SQLite)
                 {
                     sql += "select t.Type Type,t.Fileid Fileid,t.MC MC,t.Guid Guid from " + s + " t, (SELECT Guid,Type from " + s + " where ischoose=true and isnode=1)b,  (SELECT Guid from " + s + " where ischoose=true and isnode=0)c  where t.Guid=b.Guid and b.guid=c.guid and t.Type=b.Type and t.IsNode=2";
                 }

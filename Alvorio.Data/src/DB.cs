@@ -104,5 +104,66 @@ namespace Alvorio.Data
             using (SqliteCommand cmd = Command(sql, args))
                 return cmd.ExecuteNonQuery();
         }
+
+        #region 027's credit-data tables
+        // Members that 027's GetHuiYuanInfo and ZDYZiLiaoInfo call, written from their calls.
+
+        /// <summary>The database kind (the same as ProviderType).</summary>
+        public ProviderType DBProviderType
+        {
+            get { return ProviderType; }
+        }
+
+        /// <summary>
+        /// Inserts every row of the table into the database table of that name, in one transaction;
+        /// each row's values go in as parameters, in the columns the rows hold (a NULL where a value
+        /// is missing). Columns the database fills itself (an auto-increment key, or an ID the rows
+        /// leave empty) are left out.
+        /// </summary>
+        public int InsertBatch(string tableName, DataTable dt)
+        {
+            List<DataColumn> cols = new List<DataColumn>();
+            foreach (DataColumn col in dt.Columns)
+            {
+                bool anyValue = false;
+                foreach (DataRow row in dt.Rows)
+                    if (row.RowState != DataRowState.Deleted && row[col] != DBNull.Value) { anyValue = true; break; }
+                if (col.AutoIncrement)
+                    continue;
+                if (anyValue || !col.ColumnName.Equals("ID", StringComparison.OrdinalIgnoreCase))
+                    cols.Add(col);
+            }
+            if (cols.Count == 0 || dt.Rows.Count == 0)
+                return 0;
+            List<string> names = new List<string>();
+            List<string> marks = new List<string>();
+            for (int i = 0; i < cols.Count; i++)
+            {
+                names.Add("[" + cols[i].ColumnName + "]");
+                marks.Add("@p" + i);
+            }
+            string sql = "insert into [" + tableName + "] (" + string.Join(",", names) + ") values (" + string.Join(",", marks) + ")";
+            SqliteConnection conn = (SqliteConnection)CreateConnection();
+            int count = 0;
+            using (SqliteTransaction tran = conn.BeginTransaction())
+            {
+                foreach (DataRow row in dt.Rows)
+                {
+                    if (row.RowState == DataRowState.Deleted)
+                        continue;
+                    using (SqliteCommand cmd = conn.CreateCommand())
+                    {
+                        cmd.Transaction = tran;
+                        cmd.CommandText = sql;
+                        for (int i = 0; i < cols.Count; i++)
+                            cmd.Parameters.Add(new SqliteParameter("@p" + i, row[cols[i]] ?? DBNull.Value));
+                        count += cmd.ExecuteNonQuery();
+                    }
+                }
+                tran.Commit();
+            }
+            return count;
+        }
+        #endregion
     }
 }

@@ -173,7 +173,7 @@ namespace CCWin.SkinControl
     {
         public SkinProgressBar()
         {
-            SetStyle(ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
+            SetStyle(ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.SupportsTransparentBackColor, true);
         }
 
         public SkinProgressBar(IContainer container) : this() { container?.Add(this); }

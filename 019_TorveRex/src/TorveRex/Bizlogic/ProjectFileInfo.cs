@@ -73,5 +73,225 @@ namespace TorveRex.Bizlogic
             return true;
         }
         #endregion
+
+        #region 027's credit-material pages
+        // Members that 027's ZDYZiLiaoInfo, GetHuiYuanInfo and PMYeJiSelector (and 024's pages)
+        // call, written from their calls: the project is a SQLite file (ProjectFile); its TBFiles
+        // table holds each node's file (BinFile) and PDF (PDFFile) by RealName and FileCatalog,
+        // ProjectInfor its one row of project fields, ProjectInforEx the extra key/value pairs.
+
+        protected TorveRex.Bizlogic.Entities.ProjectInfor m_currentProject;
+
+        /// <summary>The open project's fields.</summary>
+        public TorveRex.Bizlogic.Entities.ProjectInfor CurrentProject
+        {
+            get { return m_currentProject; }
+            set { m_currentProject = value; }
+        }
+
+        /// <summary>The project's database file.</summary>
+        public string ProjectFile { get; set; }
+
+        /// <summary>A connection to the project's database (the caller closes it).</summary>
+        public virtual Alvorio.Data.DB GetProjectDB()
+        {
+            return new TorveRex.Bizlogic.@global.ProjectDB(ProjectFile);
+        }
+
+        public virtual System.Data.DataView ExecuteDataView(string sql, params Alvorio.Data.IP[] args)
+        {
+            Alvorio.Data.DB db = GetProjectDB();
+            try { return db.ExecuteDataView(sql, args); }
+            finally { db.CloseConn(); }
+        }
+
+        public virtual int ExecuteNonQuery(string sql, params Alvorio.Data.IP[] args)
+        {
+            Alvorio.Data.DB db = GetProjectDB();
+            try { return db.ExecuteNonQuery(sql, args); }
+            finally { db.CloseConn(); }
+        }
+
+        public virtual string ExecuteToString(string sql, params Alvorio.Data.IP[] args)
+        {
+            Alvorio.Data.DB db = GetProjectDB();
+            try { return db.ExecuteToString(sql, args); }
+            finally { db.CloseConn(); }
+        }
+
+        public virtual int ExecuteToInt(string sql, params Alvorio.Data.IP[] args)
+        {
+            Alvorio.Data.DB db = GetProjectDB();
+            try { return db.ExecuteToInt(sql, args); }
+            finally { db.CloseConn(); }
+        }
+
+        /// <summary>A row of a project table found by its ID (set R_KeyField.FieldValue, then Init).</summary>
+        public virtual Alvorio.Data.CommonDataRow GetCommonDataRow(string tableName)
+        {
+            return new Alvorio.Data.CommonDataRow(GetProjectDB(), tableName, new Alvorio.Data.DataField("ID", typeof(string), null));
+        }
+
+        /// <summary>The project's extra key/value pairs (KeyName, KeyValue).</summary>
+        public virtual System.Data.DataView GetProjectInforEx()
+        {
+            return ExecuteDataView("select KeyName,KeyValue from ProjectInforEx");
+        }
+
+        /// <summary>Sets one extra key/value pair of the project.</summary>
+        public virtual void SaveProjectExInfor(string KeyName, string KeyValue)
+        {
+            ExecuteNonQuery("delete from ProjectInforEx where KeyName=@KeyName", new Alvorio.Data.P<string>(KeyName));
+            ExecuteNonQuery("insert into ProjectInforEx (KeyName,KeyValue) values (@KeyName,@KeyValue)",
+                new Alvorio.Data.P<string>(KeyName), new Alvorio.Data.P<string>(KeyValue));
+        }
+
+        private string WorkPath()
+        {
+            string path = context != null && !string.IsNullOrEmpty(context.TemplateTmpPath)
+                ? context.TemplateTmpPath : System.IO.Path.GetTempPath();
+            System.IO.Directory.CreateDirectory(path);
+            return path;
+        }
+
+        private string ExportBlob(string column, string RealName, string FileCatalog, string target)
+        {
+            System.Data.DataView dv = ExecuteDataView("select " + column + " from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+            if (dv.Count == 0 || !(dv[0][0] is byte[]) || ((byte[])dv[0][0]).Length == 0)
+                return "";
+            System.IO.File.WriteAllBytes(target, (byte[])dv[0][0]);
+            return target;
+        }
+
+        /// <summary>
+        /// Keeps a node's file in the project: makes the node's TBFiles row when there is none and,
+        /// when a file is named, stores its content.
+        /// </summary>
+        public virtual void SaveFile(string RealName, string FileCatalog, string FilePath, string FileType, string FileGuid)
+        {
+            if (ExecuteToInt("select count(*) from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog)) == 0)
+            {
+                ExecuteNonQuery("insert into TBFiles (FileName,RealName,FileCatalog,FileType,FileGuid,ZBDYTimes) values (@RealName,@RealName,@FileCatalog,@FileType,@FileGuid,0)",
+                    new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog),
+                    new Alvorio.Data.P<string>(FileType), new Alvorio.Data.P<string>(FileGuid));
+            }
+            if (!string.IsNullOrEmpty(FilePath) && System.IO.File.Exists(FilePath))
+            {
+                ExecuteNonQuery("update TBFiles set BinFile=@BinFile where RealName=@RealName and FileCatalog=@FileCatalog",
+                    new Alvorio.Data.P<byte[]>(System.IO.File.ReadAllBytes(FilePath)),
+                    new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+            }
+        }
+
+        /// <summary>Keeps a node's PDF in the project (its TBFiles row is made when there is none).</summary>
+        public virtual void SavePDF(string RealName, string FileCatalog, string PdfPath)
+        {
+            SaveFile(RealName, FileCatalog, "", "0", "");
+            ExecuteNonQuery("update TBFiles set PDFFile=@PDFFile where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<byte[]>(System.IO.File.ReadAllBytes(PdfPath)),
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+        }
+
+        /// <summary>Whether the node's PDF has been made.</summary>
+        public virtual bool PDFIsGen(string RealName, string FileCatalog)
+        {
+            return ExecuteToInt("select count(*) from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog and PDFFile is not null",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog)) > 0;
+        }
+
+        /// <summary>Forgets the node's PDF (it was made from data that has changed).</summary>
+        public virtual void DeletePDF(string RealName, string FileCatalog)
+        {
+            ExecuteNonQuery("update TBFiles set PDFFile=null where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+        }
+
+        /// <summary>The node's PDF, written to the work folder as RealName.pdf; "" when none was made.</summary>
+        public virtual string GetPDFFile(string RealName, string FileCatalog)
+        {
+            return ExportBlob("PDFFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + ".pdf"));
+        }
+
+        /// <summary>The node's PDF, written to a file of its own name in the work folder; "" when none was made.</summary>
+        public virtual string GetPDFFileReName(string RealName, string FileCatalog)
+        {
+            return ExportBlob("PDFFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + System.Guid.NewGuid().ToString() + ".pdf"));
+        }
+
+        /// <summary>The node's stored file, written to the work folder (no extension); "" when none is stored.</summary>
+        public virtual string GetFile(string RealName, string FileCatalog, string FileType, bool IsExport, int ZBDYTimes)
+        {
+            return ExportBlob("BinFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + ".tmp"));
+        }
+
+        /// <summary>The node's file type (FileLX; "" when the node holds none).</summary>
+        public virtual string GetFileLX(string RealName, string FileCatalog, int ZBDYTimes)
+        {
+            return ExecuteToString("select FileLX from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog and ZBDYTimes=@ZBDYTimes",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog), new Alvorio.Data.P<int>(ZBDYTimes));
+        }
+
+        /// <summary>
+        /// The file types (FileLX) of imported node files by their file extension (written for the
+        /// build: the first commit holds no table; 92 is OFD, as FileShowCtl reads it). A node of
+        /// none of these types is a form page.
+        /// </summary>
+        private static readonly string[,] FileLXTags =
+        {
+            { "81", "doc" }, { "82", "docx" }, { "83", "pdf" }, { "84", "xls" }, { "85", "xlsx" },
+            { "86", "jpg" }, { "87", "png" }, { "88", "bmp" }, { "92", "ofd" }
+        };
+
+        /// <summary>The extension of an imported file of the type; "" when the type is not one.</summary>
+        public virtual string GetFileTagByFileLx(string FileLX)
+        {
+            for (int i = 0; i < FileLXTags.GetLength(0); i++)
+                if (FileLXTags[i, 0] == FileLX) return FileLXTags[i, 1];
+            return "";
+        }
+
+        /// <summary>The file type of an imported file by its extension; "" for an unknown one.</summary>
+        public virtual string GetFileLXByFileTag(string FileTag)
+        {
+            for (int i = 0; i < FileLXTags.GetLength(0); i++)
+                if (FileLXTags[i, 1] == (FileTag ?? "").ToLower()) return FileLXTags[i, 0];
+            return "";
+        }
+
+        /// <summary>
+        /// The tender's PBZB.xml (the bid-evaluation data, FileType 199 in TBFiles), written to the
+        /// work folder; "" when the project holds none.
+        /// </summary>
+        public virtual string PbzbPath
+        {
+            get
+            {
+                System.Data.DataView dv = ExecuteDataView("select BinFile from TBFiles where FileType='199'");
+                if (dv.Count == 0 || !(dv[0][0] is byte[]))
+                    return "";
+                string path = System.IO.Path.Combine(WorkPath(), "PBZB.xml");
+                System.IO.File.WriteAllBytes(path, (byte[])dv[0][0]);
+                return path;
+            }
+        }
+
+        /// <summary>
+        /// Lays the watermark image on every page of the PDF (003's PDFOperate.MergeWithWater, which
+        /// rewrites the file through StartupPath\FileTemp); without a watermark image the PDF stays
+        /// as it is. Returns the PDF's path.
+        /// </summary>
+        public virtual string MergeWithWater(string PdfPath, string WaterPath, TBContext context)
+        {
+            if (string.IsNullOrEmpty(WaterPath) || !System.IO.File.Exists(WaterPath))
+                return PdfPath;
+            System.IO.Directory.CreateDirectory(System.Windows.Forms.Application.StartupPath + "\\FileTemp");
+            WELVILIA.PDFOperate opi = new WELVILIA.PDFOperate();
+            if (!opi.MergeWithWater(PdfPath, false, false, "", WaterPath))
+                throw new System.Exception(opi.ErrorMessage);
+            return PdfPath;
+        }
+        #endregion
     }
 }

@@ -534,5 +534,66 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
+
+        #region 027's credit-material pages
+        // Members that 027's ZDYZiLiaoInfo and GetHuiYuanInfo call, written from their calls.
+
+        /// <summary>The bidder's unit (the name on its CA certificate; "none" when the key names none).</summary>
+        public string TBDW { get; set; }
+
+        /// <summary>The page the context shows (it is refreshed once the credit data is fetched).</summary>
+        public IPageForm CurrentBaseForm { get; set; }
+
+        private TorveRex.Bizlogic.Helper.FileViewHelper m_HyZhiLiaoManage;
+        /// <summary>The member library's scan files: whether they can be downloaded, and their download.</summary>
+        public TorveRex.Bizlogic.Helper.FileViewHelper HyZhiLiaoManage
+        {
+            get
+            {
+                if (m_HyZhiLiaoManage == null)
+                    m_HyZhiLiaoManage = new TorveRex.Bizlogic.Helper.FileViewHelper();
+                return m_HyZhiLiaoManage;
+            }
+        }
+
+        /// <summary>The file operations (copies that report their progress).</summary>
+        public TorveRex.Bizlogic.Common.FileOpi FileOpi
+        {
+            get { return TorveRex.Bizlogic.Common.FileOpi.Instance; }
+        }
+
+        /// <summary>
+        /// The work folder of the open project's files, ending in a backslash (TemplateTmpPath when
+        /// one is set, else the Template folder beside the program); made when missing.
+        /// </summary>
+        public string GetTemplatePath()
+        {
+            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : Application.StartupPath + "\\Template\\";
+            if (!path.EndsWith("\\") && !path.EndsWith("/"))
+                path += "\\";
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>
+        /// Copies the form pages' style sheets and scripts (the EpHtml folder: form.css,
+        /// form_print.css, form.js, dtPicker) into the work folder, so that the pages written there
+        /// find them; files already there are kept.
+        /// </summary>
+        public void CopyTempCtyle()
+        {
+            string source = Application.StartupPath + "\\EpHtml";
+            if (!Directory.Exists(source))
+                return;
+            string target = GetTemplatePath();
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string dest = target + file.Substring(source.Length + 1);
+                Directory.CreateDirectory(Path.GetDirectoryName(dest));
+                if (!File.Exists(dest))
+                    File.Copy(file, dest);
+            }
+        }
+        #endregion
     }
 }

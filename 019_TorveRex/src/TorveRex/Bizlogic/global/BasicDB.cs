@@ -32,7 +32,7 @@ namespace TorveRex.Bizlogic.global
 
         private BasicDB()
         {
-            
+            ReadCreditServerSettings();
         }
         /// <summary>
         /// There is one shared instance for the whole application. Settings loaded by InitDB and
@@ -926,6 +926,35 @@ namespace TorveRex.Bizlogic.global
         private static string DecodeSetting(string name)
         {
             return string.IsNullOrEmpty(AppSetting.ConfigGetValue(name)) ? "" : new CryptData().DeCode(AppSetting.ConfigGetValue(name), name);
+        }
+        #endregion
+
+        #region 027's credit-data server
+        // Settings that 027's GetHuiYuanInfo and ZDYZiLiaoInfo read, written for the build from
+        // their reads: the credit (member library) servers are reached through application
+        // settings (appSettings of the program's config) of these names; none is set by default.
+
+        /// <summary>
+        /// Which key the credit server knows the bidder by: "1" the CA certificate's serial number,
+        /// "3" the white dongle's number, "0" none asked beforehand.
+        /// </summary>
+        public string IsNeedCADogNum { get; set; }
+
+        /// <summary>The certificate kind of the bidder's CA key (as the CA driver takes it).</summary>
+        public string Bid_KeyType { get; set; }
+
+        /// <summary>The bid-file upload server; a SOAP one (".asmx") also gives the project's extra fields.</summary>
+        public string TBFileUploadIP { get; set; }
+
+        /// <summary>Reads the credit servers' settings: WebServiceIP, ShowZhiLiaoIP, HuiYuanIP, IsNeedCADogNum, Bid_KeyType, TBFileUploadIP.</summary>
+        private void ReadCreditServerSettings()
+        {
+            WebServiceIP = AppSetting.ConfigGetValue("WebServiceIP") ?? "";
+            ShowZhiLiaoIP = AppSetting.ConfigGetValue("ShowZhiLiaoIP") ?? "";
+            HuiYuanIP = AppSetting.ConfigGetValue("HuiYuanIP") ?? "";
+            IsNeedCADogNum = AppSetting.ConfigGetValue("IsNeedCADogNum") ?? "";
+            Bid_KeyType = AppSetting.ConfigGetValue("Bid_KeyType") ?? "";
+            TBFileUploadIP = AppSetting.ConfigGetValue("TBFileUploadIP") ?? "";
         }
         #endregion
     }

@@ -40,8 +40,12 @@ namespace Security.Tests.DalleRenPart
         public DalleRenJobTests()
         {
             Directory.CreateDirectory(dir);
-            // The context looks for a region's plug-ins in the folder named by the region (none here).
-            BasicDB.Instance.SoftWareArea = "";
+            // The context loads a region's plug-ins from every DLL of the region's folder beside the
+            // start folder (Application.StartupPath\..\<area>): here the area names an empty folder.
+            string area = Path.Combine(dir, "area");
+            Directory.CreateDirectory(area);
+            string beside = Path.GetFullPath(Path.Combine(Application.StartupPath, "..")).TrimEnd('/') + "/";
+            BasicDB.Instance.SoftWareArea = Uri.UnescapeDataString(new Uri(beside).MakeRelativeUri(new Uri(area)).ToString());
             project = Path.Combine(dir, "project.db3");
             string template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "027_DalleRen", "Template", "Template.db3");
             File.Copy(template, project);
@@ -276,6 +280,38 @@ namespace Security.Tests.DalleRenPart
             Assert.Equal(1, Regex.Matches(pdf, Regex.Escape(title("投标人基本情况信息"))).Count);
             Assert.Equal(2, Regex.Matches(pdf, Regex.Escape(title("营业执照"))).Count);
             Assert.Equal(0, Regex.Matches(pdf, Regex.Escape(title("资质证书"))).Count);
+        }
+
+        [Fact]
+        public void Program_WithAnyArgumentButGXQuality_ShowsThePurchaseNoticeAndExits()
+        {
+            var seen = new List<string>();
+            TestSupport.RunOnSta(() =>
+            {
+                // The notice is a message box: it is read and closed once shown.
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        var text = open.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                        seen.Add(open.GetType().Name + ":" + (text == null ? open.Text : text.GetValue(open)));
+                        open.Close();
+                    }
+                };
+                timer.Start();
+                try
+                {
+                    typeof(ZDYZiLiaoInfo).Assembly.GetType("DalleRen.Program")
+                        .GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                        .Invoke(null, new object[] { new[] { "Quality" } });
+                }
+                finally
+                {
+                    timer.Dispose();
+                }
+            });
+            Assert.Equal(new[] { "MessageBoxForm:请购买诚信库打印服务！" }, seen.ToArray());
         }
 
         private sealed class YeJiForm : PMYeJiSelector

@@ -86,5 +86,43 @@ namespace Alvorio.Data
             Init();
             return n;
         }
+
+        #region 024's region project
+        // Members that 024's ProjectFileInfo calls, written from its calls: it makes a new row of a
+        // project table on an open connection (GetCommonDataRow(table[, keyField], db, conn)), sets
+        // its columns by name and writes it with Insert.
+
+        private readonly System.Data.Common.DbConnection m_Conn;
+
+        /// <summary>A new row of the table, written on the open connection by Insert; keyField names the column that tells its rows apart.</summary>
+        public CommonDataRow(System.Data.Common.DbConnection conn, string tableName, string keyField)
+        {
+            m_Conn = conn;
+            m_Table = tableName;
+            R_KeyField = new DataField(keyField, typeof(string), null);
+        }
+
+        /// <summary>Inserts the row: the columns set, as parameters.</summary>
+        public int Insert()
+        {
+            List<string> names = new List<string>();
+            List<string> marks = new List<string>();
+            using (System.Data.Common.DbCommand cmd = m_Conn.CreateCommand())
+            {
+                int i = 0;
+                foreach (KeyValuePair<string, object> pair in m_Changes)
+                {
+                    names.Add("[" + pair.Key + "]");
+                    marks.Add("@v" + i);
+                    System.Data.Common.DbParameter p = cmd.CreateParameter();
+                    p.ParameterName = "@v" + i++;
+                    p.Value = pair.Value ?? DBNull.Value;
+                    cmd.Parameters.Add(p);
+                }
+                cmd.CommandText = "insert into [" + m_Table + "] (" + string.Join(",", names) + ") values (" + string.Join(",", marks) + ")";
+                return cmd.ExecuteNonQuery();
+            }
+        }
+        #endregion
     }
 }

@@ -17,7 +17,11 @@ namespace TorveRex.Bizlogic.Entities
         public string BiaoDuanType { get; set; }
         public string CreateGuid { get; set; }
         public string XMType { get; set; }
-        public string IsZGYS { get; set; }
+        /// <summary>1 when the tender is a prequalification (资格预审/资格审查), else 0 (024's project compares it with 1).</summary>
+        public int IsZGYS { get; set; }
+        /// <summary>The program version the project's database was made by.</summary>
+        public string DBVersion { get; set; }
+        public string XiangMuBM { get; set; }
         public string ZBFileCAType { get; set; }
         /// <summary>The bidder's identity type (Sys_DanWeiType code) its credit data was fetched for.</summary>
         public string DanWeType { get; set; }

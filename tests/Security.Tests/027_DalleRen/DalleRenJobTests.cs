@@ -6,6 +6,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -120,17 +121,18 @@ namespace Security.Tests.DalleRenPart
             public RadioButton[] Types { get { return panUserList.Controls.OfType<RadioButton>().ToArray(); } }
         }
 
-        [Fact]
-        public void GetHuiYuanInfo_WithTheCaKeyPluggedIn_FetchesTheCompanysCreditDataIntoTheProject()
+        /// <summary>
+        /// Runs <paramref name="ui"/> on a UI thread (message boxes answered yes) with the credit
+        /// server's settings pointing at a SOAP stand-in on 127.0.0.1, which knows the company by
+        /// the key's serial number and checks the request's checksum over it: it answers the
+        /// identity types, then the credit data of the type asked (each call is noted in asked).
+        /// </summary>
+        private static void WithCreditServer(X509Certificate2 cert, List<string> asked, Action<TBContext> ui, Func<TBContext> context)
         {
-            var cert = NorvoBex.SoftwareKeyDriverTests.MakeKeyCertificate("测试投标单位");
             int port = TestSupport.FreePort();
-            var asked = new List<string>();
             string wsdl = Wsdl(port,
                 new[] { "GetUserTypeList", "strVolidata", "sysCode", "pwd", "certSN", "loginID", "dogNum" },
                 new[] { "GetAllQyInfo3", "strVolidata", "sysCode", "pwd", "certSN", "loginID", "danWeiType" });
-            // The server knows the company by the key's serial number, and checks the request's
-            // checksum over it: it answers the identity types, then the credit data of the type asked.
             Func<HttpListenerRequest, string, string> server = (request, body) =>
             {
                 if (request.HttpMethod == "GET")
@@ -166,23 +168,7 @@ namespace Security.Tests.DalleRenPart
                     TestSupport.RunOnSta(() =>
                     {
                         MsgBox.ZaldaLioMock = true;
-                        TBContext ctx = Context();
-                        // Without a key the CA requirement holds: the form does not open.
-                        using (var refused = new FetchForm { TBContext = ctx })
-                            Assert.False(refused.OnPrepareOpen());
-
-                        SoftwareKey.PlugIn(cert, "123456");
-                        using (var form = new FetchForm { TBContext = ctx })
-                        {
-                            Assert.True(form.OnPrepareOpen());
-                            Assert.Equal(cert.SerialNumber, form.Sn);
-                            form.Show();
-                            Application.DoEvents();
-                            Assert.Equal(new[] { "施工单位", "监理单位" }, form.Types.Select(r => r.Text).ToArray());
-                            Assert.True(form.Types[0].Checked);
-
-                            form.RunDo();
-                        }
+                        ui(context());
                     });
                 }
                 finally
@@ -195,6 +181,43 @@ namespace Security.Tests.DalleRenPart
                     basic.Bid_CAType = savedCa;
                 }
             }
+        }
+
+        /// <summary>Opens the form on the context and fetches the credit data of the identity type it preselects.</summary>
+        private static void Fetch(TBContext ctx)
+        {
+            using (var form = new FetchForm { TBContext = ctx })
+            {
+                form.Show();
+                Application.DoEvents();
+                form.RunDo();
+            }
+        }
+
+        [Fact]
+        public void GetHuiYuanInfo_WithTheCaKeyPluggedIn_FetchesTheCompanysCreditDataIntoTheProject()
+        {
+            var cert = NorvoBex.SoftwareKeyDriverTests.MakeKeyCertificate("测试投标单位");
+            var asked = new List<string>();
+            WithCreditServer(cert, asked, ctx =>
+            {
+                // Without a key the CA requirement holds: the form does not open.
+                using (var refused = new FetchForm { TBContext = ctx })
+                    Assert.False(refused.OnPrepareOpen());
+
+                SoftwareKey.PlugIn(cert, "123456");
+                using (var form = new FetchForm { TBContext = ctx })
+                {
+                    Assert.True(form.OnPrepareOpen());
+                    Assert.Equal(cert.SerialNumber, form.Sn);
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.Equal(new[] { "施工单位", "监理单位" }, form.Types.Select(r => r.Text).ToArray());
+                    Assert.True(form.Types[0].Checked);
+
+                    form.RunDo();
+                }
+            }, Context);
 
             Assert.Equal(new[] { "GetUserTypeList", "GetAllQyInfo3" }, asked.ToArray());
             DB db = Db();
@@ -207,6 +230,34 @@ namespace Security.Tests.DalleRenPart
                 Assert.Equal("法人13", company[0]["FaDingDBR"]);
                 Assert.Equal("DW-" + cert.SerialNumber + "★13", company[0]["Guid"]);
                 Assert.Equal("F-" + cert.SerialNumber, db.ExecuteToString("select FileId from QyXinYongList where IsNode=2 and Type='A001'"));
+            }
+            finally
+            {
+                db.CloseConn();
+            }
+        }
+
+        [Fact]
+        public void GetHuiYuanInfo_FetchingAgain_KeepsTheCompanysTickAndTheFieldsEditedThatTheServerLeavesEmpty()
+        {
+            var cert = NorvoBex.SoftwareKeyDriverTests.MakeKeyCertificate("测试投标单位");
+            WithCreditServer(cert, new List<string>(), ctx =>
+            {
+                SoftwareKey.PlugIn(cert, "123456");
+                Fetch(ctx);
+                // The user ticks the company and fills in its contact, which the server does not send.
+                ctx.ProjectFileInfo.ExecuteNonQuery("update QyXinYongList set IsChoose=1, LianXiRen='王五', FaDingDBR='本地法人' where IsNode=0");
+                Fetch(ctx);
+            }, Context);
+
+            DB db = Db();
+            try
+            {
+                DataView company = db.ExecuteDataView("select IsChoose,LianXiRen,FaDingDBR from QyXinYongList where IsNode=0");
+                Assert.Equal(1, company.Count);
+                Assert.True(Convert.ToBoolean(company[0]["IsChoose"]));
+                Assert.Equal("王五", company[0]["LianXiRen"]);
+                Assert.Equal("法人13", company[0]["FaDingDBR"]); // what the server sends wins
             }
             finally
             {

@@ -78,6 +78,12 @@ namespace Alvorio.QB.Properties
             get { return ResourceManager.GetString("Area_DQShangDong", Culture); }
         }
 
+        /// <summary>The area list of the Jiangsu tool (a List&lt;Area&gt; as XML), as GetResourceXml hands it out for "QingBiaoAreas.xml".</summary>
+        internal static string QingBiaoAreas
+        {
+            get { return ResourceManager.GetString("QingBiaoAreas", Culture); }
+        }
+
         /// <summary>The new engine's work database template (SQLite), written to the temporary folder before a run.</summary>
         internal static byte[] DatabaseBytes
         {

@@ -1316,8 +1316,8 @@ namespace Alvorio.QB.QingBiaoHelper
         {
             string backStr = "";
 
-            // Only these four area codes have embedded resources. Any other code returns an empty
-            // string.
+            // Only these four area codes, and the Jiangsu tool's area list by its file name, have
+            // embedded resources. Any other code returns an empty string.
             switch (areaCode)
             {
                 case "500000":
@@ -1331,6 +1331,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     break;
                 case "370000":
                     backStr = Properties.Resources.Area_DQShangDong;
+                    break;
+                case "QingBiaoAreas.xml":
+                    backStr = Properties.Resources.QingBiaoAreas;
                     break;
                 
                 default:

@@ -121,6 +121,8 @@ namespace Alvorio.QB.QingBiaoHelper
             try
             {
                 string url = @"http://www.ip138.com/ips138.asp?ip=";
+                // The setting SystemHelper.IPLookupUrl replaces the IP lookup page the code names; runs and tests point it at 127.0.0.1.
+                url = System.Configuration.ConfigurationManager.AppSettings["SystemHelper.IPLookupUrl"] ?? url;
                 WebRequest wRequest = WebRequest.Create(url);
                 WebResponse wResponse = wRequest.GetResponse();
                 // The page is decoded with the system ANSI code page, so the match below depends
@@ -152,6 +154,8 @@ namespace Alvorio.QB.QingBiaoHelper
             try
             {
                 string url = @"http://www.ip138.com/ips138.asp?ip=";
+                // The setting SystemHelper.IPLookupUrl replaces the IP lookup page the code names; runs and tests point it at 127.0.0.1.
+                url = System.Configuration.ConfigurationManager.AppSettings["SystemHelper.IPLookupUrl"] ?? url;
                 WebRequest wRequest = WebRequest.Create(url);
                 WebResponse wResponse = wRequest.GetResponse();
                 StreamReader sReader = new StreamReader(wResponse.GetResponseStream(), System.Text.Encoding.Default);

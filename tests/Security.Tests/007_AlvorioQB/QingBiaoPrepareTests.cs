@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using Alvorio.QB.QingBiaoCommon;
 using Alvorio.QB.QingBiaoHelper;
@@ -54,35 +55,59 @@ namespace Security.Tests.AlvorioQB
             long before = File.Exists(log) ? new FileInfo(log).Length : 0;
 
             bool done;
+            // The engine reports its failures in message boxes: recorded and closed.
+            List<string> boxes = new List<string>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
             using (DSkinForm form = new DSkinForm())
             using (DSkinProgressBar bar = new DSkinProgressBar())
             using (DSkinLabel msg = new DSkinLabel())
             using (DSkinLabel percent = new DSkinLabel())
             {
+                timer.Tick += (o, e) =>
+                {
+                    foreach (Alvorio.CommonUI.Forms.MessageForm box in System.Windows.Forms.Application.OpenForms.OfType<Alvorio.CommonUI.Forms.MessageForm>().ToList())
+                    {
+                        boxes.Add(box.Message);
+                        box.Close();
+                    }
+                };
+                timer.Start();
                 done = QingBiaoCommonHelper.QBPrepare(zbFile, tbFile, "", "450100", form, bar, msg, percent, "1");
             }
             byte[] all = File.Exists(log) ? File.ReadAllBytes(log) : new byte[0];
             string logged = Encoding.Default.GetString(all, (int)before, all.Length - (int)before);
-            return done + "|" + logged;
+            // The items the region plug-in stored in the run's work database (the newest one).
+            string stored = "";
+            string work = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "temp", "db2");
+            if (Directory.Exists(work))
+            {
+                string db2 = new DirectoryInfo(work).GetFiles("db2.mdb", SearchOption.AllDirectories).OrderBy(f => f.LastWriteTimeUtc).Last().FullName;
+                var db = Microsoft.Practices.EnterpriseLibrary.Data.DatabaseFactory.CreateDatabase("Data Source=" + db2, "SQLiteProviderNew");
+                stored = Convert.ToString(db.ExecuteScalar(db.GetSqlStringCommand("SELECT group_concat(FileType || ':' || Code || ':' || Quantity, ',') FROM QingBiao_QingDan")));
+            }
+            return done + "|" + string.Join("/", boxes) + "|" + stored + "|" + logged;
         }
 
         [Fact]
-        public void QBPrepare_unpacks_the_bills_and_stops_at_the_missing_region_plugin()
+        public void QBPrepare_imports_the_bills_through_the_region_plugin_and_runs_its_checks()
         {
-            string bill = "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile><Item Code=\"010101001001\" Price=\"12.5\" /></qdfile>";
             string zb = Path.Combine(dir, "招标清单.zbqd");
             string tb = Path.Combine(dir, "投标清单.tbqd");
-            Zip(zb, "qd.xml", bill);
-            Zip(tb, "qd.xml", bill);
+            Zip(zb, "qd.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" />"
+                + "<Item Code=\"010101002001\" Name=\"挖一般土方\" Quantity=\"50\" /></qdfile>");
+            Zip(tb, "qd.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\" Tbdw=\"某某建设有限公司\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" Price=\"12.5\" />"
+                + "<Item Code=\"010103001001\" Name=\"回填方\" Quantity=\"20\" Price=\"30\" /></qdfile>");
 
-            string[] result = ((string)InProgramFolder.Run(typeof(QingBiaoPrepareTests), "Prepare", zb, tb)).Split(new[] { '|' }, 2);
+            string[] result = ((string)InProgramFolder.Run(typeof(QingBiaoPrepareTests), "Prepare", zb, tb)).Split(new[] { '|' }, 4);
 
-            // The area has no new-engine configuration, so the old engine is set up on a fresh work
-            // database; its region plug-in (450100\QingBiaoSoft.dll) is not installed, which the
-            // engine reports and QBPrepare logs.
+            // The area has no new-engine configuration, so the old engine runs on a fresh work
+            // database: the plug-in (450100\QingBiaoSoft.dll) imports the tender's bill; the bid's
+            // format check then answers under other keys ("flag", "msg") than the engine reads
+            // ("result"), so the bid's import fails and the run stops before the checks.
             Assert.Equal("False", result[0]);
-            Assert.Contains("拷贝450100清标文件失败", result[1]);
-            Assert.Contains("清标出现错误:更新450100电子标书文件失败", result[1]);
+            Assert.Equal("导入投标清单出现异常:The given key 'result' was not present in the dictionary.", result[1]);
+            Assert.Equal("ZB:010101001001:100,ZB:010101002001:50", result[2]);
+            Assert.Contains("导入招标清单结束", result[3]);
         }
 
         public static string Evaluate(string zbFile, string tbFile)

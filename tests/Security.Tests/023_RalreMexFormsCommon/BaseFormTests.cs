@@ -182,6 +182,17 @@ namespace Security.Tests.RalreMexFormsCommon
         }
 
         [Fact]
+        public void The_tiles_of_outside_tools_that_are_not_installed_offer_their_download()
+        {
+            string[] shown = ((string)InProgramFolder.RunWithConfig(config, GetType(), nameof(OpenAndClick),
+                (object)new[] { "lblBSZZ", "lblSWB" })).Split('\n');
+
+            // No registry entry names BSZP.exe, CSBJC.exe or QB-PMAJChecker.exe; the offer is declined.
+            Assert.Equal("lblBSZZ: ? 您还没有安装报审组配助手，是否立即下载安装？", shown[3]);
+            Assert.Equal("lblSWB: ? 您还没有安装市城建围标围串检查软件，是否立即下载安装？", shown[4]);
+        }
+
+        [Fact]
         public void Without_the_init_service_the_project_list_is_unset_and_the_constructor_throws()
         {
             // Fails the test instead of hanging it if a message box comes up.

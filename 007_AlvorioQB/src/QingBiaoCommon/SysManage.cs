@@ -61,6 +61,9 @@ namespace Alvorio.QB.QingBiaoCommon
                 iplist.Add("172.16.200.30");
                 iplist.Add("172.16.200.31");
                 iplist.Add("172.16.200.32");
+                // The setting SysManage.NetWorkHosts (comma-separated) replaces the hosts the code names; runs and tests point it away from them.
+                string hosts = System.Configuration.ConfigurationManager.AppSettings["SysManage.NetWorkHosts"];
+                if (hosts != null) iplist = new List<string>(hosts.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
                 foreach (string ip in iplist)
                     if (ping.Send(ip).Status == IPStatus.Success)
                     {

@@ -42,6 +42,7 @@ namespace Security.Tests.RalreMexFormsCommon
                 + "<add key=\"CityName\" value=\"南京\" /><add key=\"AreaName\" value=\"南京市\" />"
                 + "<add key=\"SoftwareVersion\" value=\"1.00.18\" /><add key=\"RestUrl\" value=\"" + url + "\" />"
                 + "<add key=\"SystemHelper.NetWorkHosts\" value=\"127.0.0.1\" /><add key=\"SystemHelper.IPLookupUrl\" value=\"" + url + "ip\" />"
+                + "<add key=\"SysManage.NetWorkHosts\" value=\"127.0.0.1\" /><add key=\"Version\" value=\"1.00.18\" />"
                 + "</appSettings></configuration>");
         }
 
@@ -118,6 +119,12 @@ namespace Security.Tests.RalreMexFormsCommon
                             boxes.Add("? " + confirm.Message);
                             confirm.DialogResult = DialogResult.Cancel;
                         }
+                        else if (box.GetType().FullName == "System.Windows.Forms.MessageBox+MessageBoxForm")
+                        {
+                            // Mono's MessageBox.Show window.
+                            boxes.Add("! " + box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                            box.Close();
+                        }
                     }
                 };
                 timer.Start();
@@ -190,6 +197,16 @@ namespace Security.Tests.RalreMexFormsCommon
             // No registry entry names BSZP.exe, CSBJC.exe or QB-PMAJChecker.exe; the offer is declined.
             Assert.Equal("lblBSZZ: ? 您还没有安装报审组配助手，是否立即下载安装？", shown[3]);
             Assert.Equal("lblSWB: ? 您还没有安装市城建围标围串检查软件，是否立即下载安装？", shown[4]);
+        }
+
+        [Fact]
+        public void The_update_button_asks_for_the_updater_beside_the_program()
+        {
+            string[] shown = ((string)InProgramFolder.RunWithConfig(config, GetType(), nameof(OpenAndClick),
+                (object)new[] { "btnUpdate" })).Split('\n');
+
+            // The network probe answers (127.0.0.1); the test host's folder holds no update.exe.
+            Assert.Equal("btnUpdate: ! 在程序目录下缺少升级所需要的文件update.exe", shown[3]);
         }
 
         [Fact]

@@ -122,9 +122,10 @@ namespace Alvorio.QB.QingBiaoModel
         public List<QD_CsXm_QingDan> listQDCsXmQingDan { get; set; }
         public QingBiao_Data_BphBjInfo BphBjInfo { get; set; }
 
-        // The 暗标 check: the errors per check point type and their count.
+        // The 暗标 check: the errors per check point type and their count (the engines reset and set the
+        // count on it and never assign it, so every date set starts with one).
         public List<QingBiao_Data_AnBiaoErrDetail> listAnBiaoErrDetail { get; set; }
-        public QingBiao_Data_AnBiaoInfo AnBiaoInfo { get; set; }
+        public QingBiao_Data_AnBiaoInfo AnBiaoInfo { get; set; } = new QingBiao_Data_AnBiaoInfo();
     }
 
     /// <summary>The user's project of a 清标 run (GlobalQingBiao.gMyProject); its callers read no fields.</summary>

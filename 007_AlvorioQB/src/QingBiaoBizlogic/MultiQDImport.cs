@@ -4,7 +4,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
 {
     /// <summary>
     /// 宁夏多清单（zip 内多个清单文件）的导入。OldQingDanPlug 只声明了这一字段，从不创建它，
-    /// 各部分中也没有它的导入逻辑：两种导入都回报失败及原因（键 result / msg，与 ChecXSD 的回报相同）。
+    /// 各部分中也没有它的导入逻辑：两种导入都回报失败及原因（键 result / msg）。
     /// </summary>
     public class MultiQDImport
     {

@@ -443,7 +443,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     if (_isZBNeedXsd)
                     {
                         Dictionary<string, string> xsdResult = QingBiaoHelper.XSDHelper.ChecXSD(_projectType, _areaCode, _zbQDFile, "", "", _xsdCheckPath, false);
-                        if (!Convert.ToBoolean(xsdResult["result"]))
+                        if (xsdResult["flag"] != "1")
                         {
                             Log.Write2LogFiles("招标清单合规性检查不通过");
                             return new List<string>() { "false", xsdResult["msg"] };
@@ -516,7 +516,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
                         // The last argument differs from the tender and control-price calls: it is
                         // true only for the bid list.
                         Dictionary<string, string> xsdResult = QingBiaoHelper.XSDHelper.ChecXSD(_projectType, _areaCode, "", _tbQDFile, "", _xsdCheckPath, true);
-                        if (!Convert.ToBoolean(xsdResult["result"]))
+                        if (xsdResult["flag"] != "1")
                         {
                             Log.Write2LogFiles("投标清单合规性检查不通过");
                             return new List<string>() { "false", xsdResult["msg"] };
@@ -563,7 +563,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
                 if (_isKZJNeedXsd)
                 {
                     Dictionary<string, string> xsdResult = QingBiaoHelper.XSDHelper.ChecXSD(_projectType, _areaCode, "", "", _kzjQDFile, _xsdCheckPath, false);
-                    if (!Convert.ToBoolean(xsdResult["result"]))
+                    if (xsdResult["flag"] != "1")
                     {
                         Log.Write2LogFiles("控制价清单合规性检查不通过");
                         return new List<string>() { "false", xsdResult["msg"] };

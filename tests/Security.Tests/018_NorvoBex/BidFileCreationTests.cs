@@ -92,6 +92,12 @@ namespace Security.Tests.NorvoBex
                     byte[] cipher = Convert.FromBase64String(sections[i]);
                     Assert.Equal(File.ReadAllBytes(files[i]), aes.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
                 }
+
+                // The front end's own decrypt member goes through the same reader and stops at the
+                // same hidden start marker; no readable member decrypts a bid file back.
+                string decrypted = Path.Combine(folder, "0.DEC");
+                Exception stop = Assert.ThrowsAny<Exception>(() => AlvoRioCA.EpDecryptFile(tbFile, decrypted, keys[0], AlvorioCAType.EpCreateTBFileAlgorithm.AES, 0, files.Length));
+                Assert.Equal("<hidden 90432>", stop.Message);
             }
             finally
             {

@@ -28,5 +28,12 @@ namespace TorveRex
         {
             return true;
         }
+
+        #region 026's home desks
+        /// <summary>Loads the form's content afresh (the desk asks an open tab's form after a platform change); a form with nothing to load does nothing.</summary>
+        public virtual void ShowLoad()
+        {
+        }
+        #endregion
     }
 }

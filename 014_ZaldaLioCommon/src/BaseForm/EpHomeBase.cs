@@ -29,7 +29,7 @@ namespace ZaldaLio.Common.BaseForm
         {
           
         }
-        public virtual void OpenFormByModuleCode(string ModuleCode, object[] args)
+        public virtual void OpenFormByModuleCode(string ModuleCode, params object[] args)
         {
         }
         public virtual void OpenFormInTab(Form _f, string menuText)

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TorveRex.Pro.Interface;
 using ZaldaLio.Common;
 using System.Xml;
 using TorveRex.Bizlogic.@global;
 using ZaldaLio.Common.Entity;
 using ZaldaLio.Common.BaseForm;
-using TorveRex.Bizlogic.file;
 using TorveRex.Pro.Component;
 using DSkin;
 using System.Reflection;

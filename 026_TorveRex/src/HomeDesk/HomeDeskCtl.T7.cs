@@ -25,6 +25,7 @@ using TorveRex.Bizlogic.EntityPro;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using NorvoBex;
+using ComFunction = TorveRex.Bizlogic.ComFunction;
 
 namespace TorveRex.HomeDesk
 {

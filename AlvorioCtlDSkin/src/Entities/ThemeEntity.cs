@@ -21,6 +21,21 @@ namespace AlvorioCtlDSkin.Entities
     {
         /// <summary>The splash; a theme without it leaves the splash as designed.</summary>
         public ThemeScreenProperty FrmScreen { get; set; } = new ThemeScreenProperty();
+
+        #region 026's home desks
+        /// <summary>The home desk of the tabbed home window; a theme without it leaves the desk as designed.</summary>
+        public ThemeHomeDeskProperty HomeDesk { get; set; } = new ThemeHomeDeskProperty();
+        #endregion
+    }
+
+    /// <summary>
+    /// How a theme shows the tabbed home window's desk (026's HomeDeskBQ): Type "markdown" hides its
+    /// module column; NormalBackColor is the colour behind a theme's own desk.
+    /// </summary>
+    public class ThemeHomeDeskProperty
+    {
+        public string Type { get; set; }
+        public string NormalBackColor { get; set; }
     }
 
     /// <summary>How a theme restyles the splash: only when <see cref="IsNeed"/> is "1".</summary>

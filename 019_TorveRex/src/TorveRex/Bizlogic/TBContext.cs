@@ -534,5 +534,19 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
+
+        #region 026's home desks
+        /// <summary>The modules of the region's applications (the tabbed home window's desk sets it).</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> AllModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>The modules the desk shows as tiles: the region's applications in use.</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> ConfigModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>Whether the project file tool goes by the name the settings give it (BasicDB.ZfTBTool).</summary>
+        public bool ShowZfTBTool
+        {
+            get { return !string.IsNullOrEmpty(BasicDB.Instance.ZfTBTool); }
+        }
+        #endregion
     }
 }

@@ -311,5 +311,13 @@ namespace ZaldaLio.Common
                 return null;
             }
         }
+
+        #region 026's home desks
+        /// <summary>A theme image of the theme the splash set (ThemeEntity.ThemeType).</summary>
+        public static Image GetThemeResource(string imageName)
+        {
+            return GetThemeResource(imageName, AlvorioCtlDSkin.Entities.ThemeEntity.ThemeType);
+        }
+        #endregion
     }
 }

@@ -408,9 +408,11 @@ namespace DSkin.Controls
         public bool BitmapCache { get; set; }
     }
 
+    /// <summary>Shows one FontAwesome glyph (<see cref="DSkin.Common.FontAwesomeChars"/>) as its text.</summary>
     public class DSkinIcon : Label
     {
-        public new Icon Icon { get; set; }
+        private char icon;
+        public char Icon { get => icon; set { icon = value; Text = value.ToString(); } }
     }
 
     /// <summary>Tab control; the tab strip colours and images are kept for callers.</summary>

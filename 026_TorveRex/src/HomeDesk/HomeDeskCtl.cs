@@ -1,6 +1,5 @@
 using DSkin.Common;
 using DSkin.DirectUI;
-using DSkin.Skin;
 using AlvorioCtlDSkin;
 using TorveRex.Bizlogic.@global;
 using TorveRex.Pro;

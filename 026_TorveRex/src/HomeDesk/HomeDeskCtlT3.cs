@@ -1,5 +1,4 @@
 using DSkin.Controls;
-using AlvorioCtlDSkin.ContrlDemo;
 using AlvorioCtlDSkin.Entities;
 using TorveRex.Bizlogic;
 using static TorveRex.Bizlogic.Golobal;

@@ -9,10 +9,8 @@ using ZaldaLio.Common;
 using DSkin.Controls;
 using TorveRex.Bizlogic.global;
 using TorveRex.Bizlogic;
-using TorveRex.Bizlogic.model;
 using TorveRex.Pro;
 using TorveRex.Pro.Component;
-using ZaldaLio.Common.XmlHelper;
 using ZaldaLio.Common.Entity;
 using ZaldaLio.Common.BaseForm;
 namespace TorveRex.HomeDesk

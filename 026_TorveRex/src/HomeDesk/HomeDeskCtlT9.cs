@@ -11,8 +11,6 @@ using ZaldaLio.Common;
 using ZaldaLio.Common.Entity;
 
 using TorveRex.Bizlogic.global;
-using TorveRex.Bizlogic.InspectorMethods;
-using TorveRex.Bizlogic.DBHelper;
 
 using TorveRex.Pro.Component;
 using TorveRex.HomeDesk;

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Text;
+using TorveRex.Bizlogic.@global;
 
 namespace TorveRex.Bizlogic
 {
@@ -22,6 +23,12 @@ namespace TorveRex.Bizlogic
         public static System.Drawing.Color GetThemeConfigColor(string value)
         {
             return GetThemeConfigColor(value, System.Drawing.Color.Empty);
+        }
+
+        /// <summary>The company the copy is set up for (BasicDB.T_ConfigCompanyName; "" when none).</summary>
+        public static string GetCompanyName()
+        {
+            return BasicDB.Instance.T_ConfigCompanyName;
         }
 
         /// <summary>A tool tip's text broken into lines of at most 30 characters.</summary>

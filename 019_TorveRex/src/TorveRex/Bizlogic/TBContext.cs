@@ -547,6 +547,24 @@ namespace TorveRex.Bizlogic
         {
             get { return !string.IsNullOrEmpty(BasicDB.Instance.ZfTBTool); }
         }
+
+        /// <summary>
+        /// Lets the region fill the version label of a home window itself (true when it did). The
+        /// main program's own context fills nothing: the window then writes its own title.
+        /// </summary>
+        public bool ChageFormBasicInfo(Control lblVersion)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The region's own title for the home windows; "" (the main program's own context has
+        /// none): the window then builds its title from the project name and the version.
+        /// </summary>
+        public string ChangeTitle()
+        {
+            return "";
+        }
         #endregion
     }
 }

@@ -381,6 +381,8 @@ namespace DSkin.Controls
 
     public class DSkinHScrollBar : HScrollBar
     {
+        /// <summary>The skinned bars may be given a transparent colour.</summary>
+        public DSkinHScrollBar() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
         public Orientation Orientation { get; set; } = Orientation.Horizontal;
         public Color ScrollBarNormalColor { get; set; }
         public Color ScrollBarHoverColor { get; set; }
@@ -396,6 +398,8 @@ namespace DSkin.Controls
 
     public class DSkinVScrollBar : VScrollBar
     {
+        /// <summary>The skinned bars may be given a transparent colour.</summary>
+        public DSkinVScrollBar() { SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
         public Color ScrollBarNormalColor { get; set; }
         public Color ScrollBarHoverColor { get; set; }
         public Color ScrollBarPressColor { get; set; }

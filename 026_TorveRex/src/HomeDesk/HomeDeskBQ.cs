@@ -216,8 +216,8 @@ namespace TorveRex.HomeDesk
                     // centre panel keeps its designer colour.
                     this.HomeDesk = TBContext.GetExtType<HomeDeskCtlT7>();
                 }
-                this.HomeDesk.ParentForm = this.ParentForm;
-                this.HomeDesk.TBContext = this.TBContext;
+                this.HomeDesk.parentForm = this.ParentForm;
+                this.HomeDesk.tBContext = this.TBContext;
                 this.HomeDesk.Dock = DockStyle.Fill;
             }
             this.pnlMid.Controls.Clear();

@@ -40,7 +40,8 @@ namespace Security.Tests.TorveRexPart
     /// </summary>
     public class HomeDeskTests : IDisposable
     {
-        private readonly string bin = Path.Combine(Path.GetTempPath(), "HomeDesk_" + Guid.NewGuid().ToString("N"));
+        private readonly string root = Path.Combine(Path.GetTempPath(), "HomeDesk_" + Guid.NewGuid().ToString("N"));
+        private readonly string bin;
         private readonly string menu = Application.StartupPath + "\\MenuBar.xml";
         private readonly string savedMenu;
         private readonly bool wasMock;
@@ -49,6 +50,7 @@ namespace Security.Tests.TorveRexPart
         public HomeDeskTests()
         {
             TestSupport.UseClientConfiguration();
+            bin = Path.Combine(root, "bin");
             Directory.CreateDirectory(bin);
             savedMenu = File.Exists(menu) ? File.ReadAllText(menu) : null;
             wasMock = TBContext.Instance.IsMock;
@@ -70,7 +72,7 @@ namespace Security.Tests.TorveRexPart
             TBContext.Instance.IsMock = wasMock;
             TBContext.Instance.BinPath = wasBin;
             if (savedMenu == null) File.Delete(menu); else File.WriteAllText(menu, savedMenu);
-            try { Directory.Delete(bin, true); } catch (IOException) { }
+            try { Directory.Delete(root, true); } catch (IOException) { }
         }
 
         /// <summary>Two project files, written one after the other, and a third that is gone, in the history.</summary>
@@ -140,31 +142,41 @@ namespace Security.Tests.TorveRexPart
         }
 
         [Fact]
-        public void The_tabbed_windows_desk_offline_lists_the_offline_functions_and_the_recent_files_and_opens_a_function_but_not_a_VIP_one()
+        public void The_tabbed_windows_desk_offline_lists_its_menu_the_offline_functions_and_the_recent_files_and_opens_a_function_but_not_a_VIP_one()
         {
             File.WriteAllText(menu,
                 "<ModuleList>" +
+                "<Module ModuleName=\"首页\" ModuleCode=\"Home\" ModuleType=\"菜单\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\"/>" +
                 "<Module ModuleName=\"投标文件制作\" ModuleCode=\"DeskOpen\" IfOutLine=\"yes\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.TorveRexPart.DeskOpenRunner\"/>" +
                 "<Module ModuleName=\"在线商城\" ModuleCode=\"Shop\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\"/>" +
                 "<Module ModuleName=\"标书检查\" ModuleCode=\"DeskVip\" IfOutLine=\"yes\" IfVIP=\"yes\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.TorveRexPart.DeskVipRunner\"/>" +
                 "</ModuleList>", Encoding.UTF8);
             RecordHistory();
+            // The region's plug-in folder beside the start folder, where the desk's type is looked for first.
+            Directory.CreateDirectory(Path.Combine(bin, "..", TBContext.Instance.Area ?? ""));
 
             TestSupport.RunOnSta(() =>
             {
                 using (var home = new frmHomeTab(TBContext.Instance))
                 using (var host = new Form { Size = new System.Drawing.Size(1200, 800) })
                 {
-                    // Offline (no network under the tests): the functions usable offline.
-                    var desk = new HomeDeskCtlT7 { parentForm = home, tBContext = TBContext.Instance, Dock = DockStyle.Fill };
+                    // The window's desk: its menu column, and in its centre the home page
+                    // (HomeDeskCtlT7), offline (no network under the tests): the functions usable offline.
+                    var desk = new HomeDeskBQ { ParentForm = home, TBContext = TBContext.Instance, Dock = DockStyle.Fill };
                     host.Controls.Add(desk);
                     host.Show();
                     Application.DoEvents();
 
-                    var items = Find<OneFuctionItem2T7>(desk);
+                    var menuItem = Assert.Single(Find<OneFuctionItem1T7>(desk));
+                    Assert.Equal("首页", menuItem.FunName);
+                    Assert.True(menuItem.IfSelect);
+                    var page = Assert.IsType<HomeDeskCtlT7>(Assert.Single(desk.pnlMid.Controls.Cast<Control>()));
+                    Assert.Same(home, page.parentForm);
+
+                    var items = Find<OneFuctionItem2T7>(page);
                     Assert.Equal(new[] { "投标文件制作", "标书检查" }, items.Select(i => i.FunName));
-                    Assert.Single(Find<CtrLoginInfoNoNet>(desk));
-                    var files = Find<OneFileInfoItemT7>(desk);
+                    Assert.Single(Find<CtrLoginInfoNoNet>(page));
+                    var files = Find<OneFileInfoItemT7>(page);
                     Assert.Equal(new[] { "新项目.tbp", "旧项目.tbp" }, files.Select(f => f.FileName));
                     Assert.Equal("1.5M", files[1].FileSize);
                     Assert.Equal(bin, files[1].FilePath);

@@ -535,6 +535,148 @@ namespace TorveRex.Bizlogic
         }
         #endregion
 
+        #region 027's credit-material pages
+        // Members that 027's ZDYZiLiaoInfo and GetHuiYuanInfo call, written from their calls.
+
+        /// <summary>The bidder's unit (the name on its CA certificate; "none" when the key names none).</summary>
+        public string TBDW { get; set; }
+
+        /// <summary>The page the context shows (it is refreshed once the credit data is fetched).</summary>
+        public IPageForm CurrentBaseForm { get; set; }
+
+        private TorveRex.Bizlogic.Helper.FileViewHelper m_HyZhiLiaoManage;
+        /// <summary>The member library's scan files: whether they can be downloaded, and their download.</summary>
+        public TorveRex.Bizlogic.Helper.FileViewHelper HyZhiLiaoManage
+        {
+            get
+            {
+                if (m_HyZhiLiaoManage == null)
+                    m_HyZhiLiaoManage = new TorveRex.Bizlogic.Helper.FileViewHelper();
+                return m_HyZhiLiaoManage;
+            }
+        }
+
+        /// <summary>The file operations (copies that report their progress).</summary>
+        public TorveRex.Bizlogic.Common.FileOpi FileOpi
+        {
+            get { return TorveRex.Bizlogic.Common.FileOpi.Instance; }
+        }
+
+        /// <summary>
+        /// The work folder of the open project's files, ending in a backslash (TemplateTmpPath when
+        /// one is set, else the Template folder beside the program); made when missing.
+        /// </summary>
+        public string GetTemplatePath()
+        {
+            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : Application.StartupPath + "\\Template\\";
+            if (!path.EndsWith("\\") && !path.EndsWith("/"))
+                path += "\\";
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        /// <summary>
+        /// Copies the form pages' style sheets and scripts (the EpHtml folder: form.css,
+        /// form_print.css, form.js, dtPicker) into the work folder, so that the pages written there
+        /// find them; files already there are kept.
+        /// </summary>
+        public void CopyTempCtyle()
+        {
+            string source = Application.StartupPath + "\\EpHtml";
+            if (!Directory.Exists(source))
+                return;
+            string target = GetTemplatePath();
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string dest = target + file.Substring(source.Length + 1);
+                Directory.CreateDirectory(Path.GetDirectoryName(dest));
+                if (!File.Exists(dest))
+                    File.Copy(file, dest);
+            }
+        }
+        #endregion
+
+        #region 024's pages
+        // Members that 024's plug-in pages call, written from those calls.
+
+        /// <summary>
+        /// The region's bill-of-quantities handler that the 清标 tool (ZtbQingBiaoProxy) runs for the
+        /// bill conversion and checks; empty for the older mode, in which the pages load the region's
+        /// own QDPDFWriterDlg.dll and Alvorio.PingBiao.QingBiao.dll.
+        /// </summary>
+        public string QDHandAreaPath { get; set; } = "";
+
+        /// <summary>Starts a progress bar from 0 to 100 in the main window.</summary>
+        public void FireInitProcessBar(string message)
+        {
+            FireInitProcessBar(message, 0, 100);
+        }
+
+        private string m_TemplatePath;
+        /// <summary>
+        /// The open project's work folder: its database (Project.db3) and its saveData folder of
+        /// node files; the Template folder beside the program unless set.
+        /// </summary>
+        public string TemplatePath
+        {
+            get { return string.IsNullOrEmpty(m_TemplatePath) ? GetApplicationStartupPath() + "\\Template" : m_TemplatePath; }
+            set { m_TemplatePath = value; }
+        }
+
+        /// <summary>The folder of the bid files made from the open project (in its work folder).</summary>
+        public string TemplateSavaPath
+        {
+            get { return TemplatePath + "\\TBFile"; }
+        }
+
+        /// <summary>The folder a project file is unpacked into before it is opened (in the program's FileTemp folder, as a tender's).</summary>
+        public string FileTmpPath
+        {
+            get { return GetApplicationStartupPath() + "\\FileTemp\\Project"; }
+        }
+
+        /// <summary>The zip packer of the project files.</summary>
+        public TorveRex.Bizlogic.Common.ZipFile ZipFile
+        {
+            get { return TorveRex.Bizlogic.Common.ZipFile.Instance; }
+        }
+
+        /// <summary>The region of the open project (its ProjectInfor.AreaName); "" when none is open.</summary>
+        public string DQInfo
+        {
+            get
+            {
+                TorveRex.Bizlogic.Entities.ProjectInfor p = ProjectFileInfo.CurrentProject;
+                return p == null || p.AreaName == null ? "" : p.AreaName;
+            }
+        }
+
+        /// <summary>Writes a new, empty project database (the template's tables) at path.</summary>
+        public void CopyTemplateDB(string path)
+        {
+            TorveRex.Bizlogic.@global.ProjectDB.CreateTemplate(path);
+        }
+
+        private TalmeLiaContext m_TalmeLiaContext;
+        /// <summary>The link to the program that started this one to make a bid file (OCType.NoSaveProject).</summary>
+        public TalmeLiaContext TalmeLiaContext
+        {
+            get
+            {
+                if (m_TalmeLiaContext == null)
+                    m_TalmeLiaContext = new TalmeLiaContext(this);
+                return m_TalmeLiaContext;
+            }
+        }
+
+        /// <summary>The steps of work on a project that ProjectFileInfo.GenProjectInfoLog records.</summary>
+        public enum OperateStep
+        {
+            None,
+            CheckEnd
+        }
+        #endregion
+
         #region 026's home desks
         /// <summary>The modules of the region's applications (the tabbed home window's desk sets it).</summary>
         public List<ZaldaLio.Common.Entity.EpModule> AllModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();

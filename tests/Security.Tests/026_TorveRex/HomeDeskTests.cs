@@ -35,8 +35,8 @@ namespace Security.Tests.TorveRexPart
     /// The home desks of the main windows (issue 16): a desk lists the menu's functions and the
     /// project files opened last (newest first, files no longer there left out), and a click on a
     /// function opens what it names through the window, whose VIP check stays in force. The start
-    /// folder (ini.ini, the file history) is a temporary folder (TBContext mock); the menu is
-    /// MenuBar.xml in the start folder of the process, as the program reads it.
+    /// folder (ini.ini, the file history, the shipped region database) is a temporary folder (TBContext
+    /// mock); the menu is MenuBar.xml in the start folder of the process, as the program reads it.
     /// </summary>
     public class HomeDeskTests : IDisposable
     {
@@ -57,6 +57,10 @@ namespace Security.Tests.TorveRexPart
             wasBin = TBContext.Instance.BinPath;
             TBContext.Instance.IsMock = true;
             TBContext.Instance.BinPath = bin;
+            // The settings, from the shipped region database, as the splash reads them.
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            TorveRex.Bizlogic.@global.BasicDB.Instance.InitDB();
             TBContext.Instance.FormTypelst["DeskOpen"] = typeof(DeskOpenRunner);
             TBContext.Instance.FormTypelst["DeskVip"] = typeof(DeskVipRunner);
             DeskOpenRunner.Runs.Clear();
@@ -105,6 +109,24 @@ namespace Security.Tests.TorveRexPart
                 .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
         }
 
+        /// <summary>
+        /// Clicks, cancelling every dialog the click opens (a login the window asks for) on each tick
+        /// until the click returns.
+        /// </summary>
+        private static void ClickCancellingDialogs(Control c, params Form[] keep)
+        {
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !keep.Contains(f) && f.Modal).ToList())
+                        f.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                Click(c);
+            }
+        }
+
         [Fact]
         public void The_advanced_windows_desk_lists_the_menus_functions_and_the_recent_files_and_opens_a_function_but_not_a_VIP_one_without_login()
         {
@@ -134,8 +156,9 @@ namespace Security.Tests.TorveRexPart
                     Click(items[0].lblFunName);
                     Assert.Same(home, Assert.Single(DeskOpenRunner.Runs)[0]);
 
-                    // No one is logged in: the window's VIP check keeps the VIP function shut.
-                    Click(items[1].lblFunName);
+                    // No one is logged in: the window's VIP check keeps the VIP function shut (a
+                    // login it asks for is cancelled).
+                    ClickCancellingDialogs(items[1].lblFunName, host, home);
                     Assert.Empty(DeskVipRunner.Runs);
                 }
             });
@@ -186,7 +209,7 @@ namespace Security.Tests.TorveRexPart
                     Assert.Same(home, run[0]);
                     Assert.Equal("DeskOpen", ((ZaldaLio.Common.Entity.EpModule)run[1]).ModuleCode);
 
-                    Click(items[1].lblFunName);
+                    ClickCancellingDialogs(items[1].lblFunName, host, home);
                     Assert.Empty(DeskVipRunner.Runs);
                 }
             });

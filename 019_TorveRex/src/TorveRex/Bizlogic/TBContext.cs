@@ -676,5 +676,37 @@ namespace TorveRex.Bizlogic
             CheckEnd
         }
         #endregion
+
+        #region 026's home desks
+        /// <summary>The modules of the region's applications (the tabbed home window's desk sets it).</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> AllModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>The modules the desk shows as tiles: the region's applications in use.</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> ConfigModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>Whether the project file tool goes by the name the settings give it (BasicDB.ZfTBTool).</summary>
+        public bool ShowZfTBTool
+        {
+            get { return !string.IsNullOrEmpty(BasicDB.Instance.ZfTBTool); }
+        }
+
+        /// <summary>
+        /// Lets the region fill the version label of a home window itself (true when it did). The
+        /// main program's own context fills nothing: the window then writes its own title.
+        /// </summary>
+        public bool ChageFormBasicInfo(Control lblVersion)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// The region's own title for the home windows; "" (the main program's own context has
+        /// none): the window then builds its title from the project name and the version.
+        /// </summary>
+        public string ChangeTitle()
+        {
+            return "";
+        }
+        #endregion
     }
 }

@@ -6,6 +6,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using NorvoBex;
 using SoftwareUsbKey;
+using Security.Tests.ZaldaLioCommon;
 using Xunit;
 
 namespace Security.Tests.NorvoBex
@@ -23,12 +24,20 @@ namespace Security.Tests.NorvoBex
             SoftwareKey.PlugIn(cert, "123456");
             try
             {
-                string signature = SignAnswering("123456", DialogResult.OK);
+                // On a UI thread of its own, as the program's window is: a message an earlier test
+                // left in the test thread's queue would close the dialog before it is answered.
+                string signature = null, wrong = null, cancelled = null;
+                TestSupport.RunOnSta(() =>
+                {
+                    signature = SignAnswering("123456", DialogResult.OK);
+                    wrong = SignAnswering("000000", DialogResult.OK);
+                    cancelled = SignAnswering("123456", DialogResult.Cancel);
+                });
                 Assert.True(signature != "", "no signature: " + lastError);
                 using (RSA rsa = cert.GetRSAPublicKey())
                     Assert.True(rsa.VerifyData(Encoding.UTF8.GetBytes("投标文件摘要"), Convert.FromBase64String(signature), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
-                Assert.Equal("", SignAnswering("000000", DialogResult.OK));
-                Assert.Equal("", SignAnswering("123456", DialogResult.Cancel));
+                Assert.Equal("", wrong);
+                Assert.Equal("", cancelled);
             }
             finally
             {

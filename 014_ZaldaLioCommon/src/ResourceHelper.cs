@@ -311,5 +311,29 @@ namespace ZaldaLio.Common
                 return null;
             }
         }
+
+        #region 026's advanced home window
+        /// <summary>
+        /// An image named by its full resource path, "&lt;assembly&gt;.Properties.Resources.&lt;name&gt;"
+        /// (the name may hold dots, "homeTopBg_blue1.png"); null when the assembly has no such image.
+        /// </summary>
+        public static System.Drawing.Image GetImage(string ResourcePath)
+        {
+            const string marker = ".Properties.Resources.";
+            int at = ResourcePath == null ? -1 : ResourcePath.IndexOf(marker);
+            if (at < 0)
+                return null;
+            try
+            {
+                Assembly assembly = Reflect.LoadAssembly(ResourcePath.Substring(0, at));
+                ResourceManager resources = new ResourceManager(ResourcePath.Substring(0, at + marker.Length - 1), assembly);
+                return resources.GetObject(ResourcePath.Substring(at + marker.Length)) as System.Drawing.Image;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+        #endregion
     }
 }

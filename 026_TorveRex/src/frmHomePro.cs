@@ -19,7 +19,6 @@ using ZaldaLio.Common.BaseForm;
 using ZaldaLio.Common.Entity;
 using ZaldaLio.Common.Enum;
 using ZaldaLio.Common.Properties;
-using ZaldaLio.Common.SoftSetting;
 using TorveRex.Bizlogic;
 using TorveRex.Bizlogic.@global;
 using TorveRex.Bizlogic.Common;
@@ -27,7 +26,6 @@ using TorveRex.Bizlogic.EntityPro;
 using TorveRex.Bizlogic.Helper;
 using TorveRex.Bizlogic.Service;
 using TorveRex.HomeDesk;
-using TorveRex.Template;
 using LorroLin;
 using TorveRex.Pro.Component;
 using TorveRex.Pro.Base;
@@ -1922,7 +1920,7 @@ namespace TorveRex
         /// <summary>
         /// 处理加密锁异常的信息
         /// </summary>
-        callback ckFun;
+        Alvorio.QB.ZLGLSenDog5.callback ckFun;
         /// <summary>
         /// 接收Action后更新界面
         /// </summary>
@@ -2006,14 +2004,14 @@ namespace TorveRex
         /// <returns></returns>
         public bool ReadLockInfo()
         {
-            Sense5.GetSense5Key(ckFun);
+            Alvorio.QB.ZLGLSenDog5.Sense5.GetSense5Key(ckFun);
             uint nRet;
-            nRet = Sense5.GetDWName(ref lockDWName);
+            nRet = Alvorio.QB.ZLGLSenDog5.Sense5.GetDWName(ref lockDWName);
             // Success needs both the unit name and the serial number reads to return 0. Either
             // failure is logged and gives false.
             if (nRet == 0)
             {
-                if (Sense5.GetNum(ref lockShellNo, ref lockLocNo) != 0)
+                if (Alvorio.QB.ZLGLSenDog5.Sense5.GetNum(ref lockShellNo, ref lockLocNo) != 0)
                 {
                     Golobal.Log.Info("Sense5.GetDWName=" + nRet);
                     return false;
@@ -2036,7 +2034,7 @@ namespace TorveRex
             string startDate = "";
             string endDate = "";
             string msg = "";
-            if (Sense5.IsVipDateOk(vipZY, ref startDate, ref endDate, ref msg) == 0)
+            if (Alvorio.QB.ZLGLSenDog5.Sense5.IsVipDateOk(vipZY, ref startDate, ref endDate, ref msg) == 0)
             {
                 result.startDate = startDate;
                 result.endDate = endDate;
@@ -2055,7 +2053,7 @@ namespace TorveRex
         /// </summary>
         public void UninstallPro()
         {
-            string instUninstallPath = new ComFunction().GetInstallRoot(BasicDB.Instance.LightCompareRegName);
+            string instUninstallPath = ComFunction.GetInstallRoot(BasicDB.Instance.LightCompareRegName);
             // Without a registered install root, nothing is run.
             if (string.IsNullOrEmpty(instUninstallPath))
             {
@@ -2064,7 +2062,7 @@ namespace TorveRex
             instUninstallPath += "evlavel.招投标辅助工具V8.0(工程投标版).msi";
             if (File.Exists(instUninstallPath))
             {
-                new ComFunction().RunInstallMSI(instUninstallPath);
+                ComFunction.RunInstallMSI(instUninstallPath);
             }
         }
 

@@ -21,7 +21,6 @@
       using ZaldaLio.Common.BaseForm;
       using ZaldaLio.Common.Entity;
       using ZaldaLio.Common.Enum;
-      using ZaldaLio.Common.Helper;
       using System;
       using System.Collections.Generic;
       using System.ComponentModel;
@@ -34,6 +33,7 @@
       using System.Web;
       using System.Windows.Forms;
       using EntityPro = TorveRex.Bizlogic.EntityPro;
+      using Ini = TorveRex.Bizlogic.Ini;
       using ElnoLia;
 
       public class frmHomeTab : frmTabHomeBase
@@ -56,7 +56,7 @@
           public const int WM_DEVICECHANGE = 537;
           public const int WM_USERDETECTION = 1031;
           private int ReceiveParm;
-          private callback ckFun;
+          private Alvorio.QB.ZLGLSenDog5.callback ckFun;
           private string lockDWName;
           private string lockShellNo;
           private string lockLocNo;
@@ -191,11 +191,11 @@
                           {
                               if (BasicDB.Instance.IfLightPro && BasicDB.Instance.FrmHomeType != "BiaoZZ" && !EntityPro.AdvanceTBGlobalInfo.gUser.IfAllAreasVIP)
                               {
-                                  string proPath = new ComFunction().GetInstallRoot(BasicDB.Instance.LightCompareRegName);
+                                  string proPath = ComFunction.GetInstallRoot(BasicDB.Instance.LightCompareRegName);
                                   proPath += BasicDB.Instance.ProductMainExe;
                                   if (File.Exists(proPath))
                                   {
-                                      new ComFunction().RunInstallMSI(proPath);
+                                      ComFunction.RunInstallMSI(proPath);
                                       Environment.Exit(0);
                                   }
                                   else
@@ -1570,11 +1570,11 @@
           /// </summary>
           public bool ReadLockInfo()
           {
-              Sense5.GetSense5Key(this.ckFun);
-              uint lid = Sense5.GetDWName(ref this.lockDWName);
+              Alvorio.QB.ZLGLSenDog5.Sense5.GetSense5Key(this.ckFun);
+              uint lid = Alvorio.QB.ZLGLSenDog5.Sense5.GetDWName(ref this.lockDWName);
               if (lid == 0)
               {
-                  if (Sense5.GetNum(ref this.lockShellNo, ref this.lockLocNo) != 0)
+                  if (Alvorio.QB.ZLGLSenDog5.Sense5.GetNum(ref this.lockShellNo, ref this.lockLocNo) != 0)
                   {
                       Golobal.Log.Info(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1762) + lid);
                       return false;
@@ -1597,7 +1597,7 @@
               string etime = "";
               string error = "";
               // 0 means the period is valid. The dates are returned as strings as read.
-              if (Sense5.IsVipDateOk(dwZy, ref stime, ref etime, ref error) == 0)
+              if (Alvorio.QB.ZLGLSenDog5.Sense5.IsVipDateOk(dwZy, ref stime, ref etime, ref error) == 0)
               {
                   result.startDate = stime;
                   result.endDate = etime;
@@ -1696,11 +1696,11 @@
 
           public void UninstallPro()
           {
-              string installRoot = new ComFunction().GetInstallRoot(BasicDB.Instance.LightCompareRegName);
+              string installRoot = ComFunction.GetInstallRoot(BasicDB.Instance.LightCompareRegName);
               installRoot = installRoot + @"\unins000.exe";
               if (File.Exists(installRoot))
               {
-                  new ComFunction().RunInstallMSI(installRoot);
+                  ComFunction.RunInstallMSI(installRoot);
               }
           }
 

@@ -1152,5 +1152,19 @@ namespace ZaldaLio.Common.BaseForm
             this.ResumeLayout(false);
         }
         #endregion
+
+        #region Members 026's frmHomePro uses (another version of this base)
+        /// <summary>Opens the module with that code for the project file given (HMC_OpenProject).</summary>
+        public void OpenFormByModuleCode(string ModuleCode, string projectPath)
+        {
+            OpenFormByModuleCode(ModuleCode, new object[] { projectPath });
+        }
+
+        /// <summary>The auto-save timer's tick: saves the project (AutoSaveProject(true)) off the window's thread.</summary>
+        protected void timerAutoSave_Tick(object sender, EventArgs e)
+        {
+            new Thread(AutoSaveProject) { IsBackground = true }.Start(true);
+        }
+        #endregion
     }
 }

@@ -1090,5 +1090,44 @@ namespace ZaldaLio.Common.BaseForm
             this.ResumeLayout(false);
         }
         #endregion
+
+        #region Members 026's frmHomeTab overrides (another version of this base)
+        // Plain behaviour: the base's contact button (below) does nothing, and it has no login panel
+        // or home desk of its own.
+        public virtual void btnContact_Click(object sender, EventArgs e) { }
+        public virtual void ShowLoadingMaskLayer(bool HideProcess = false, string Message = "") { ShowMaskLayer(); }
+        public virtual void ShowExchangeVIPForm() { }
+        public virtual void SetHomeDeskCtlEnabled(bool enable) { }
+        public virtual void LoadLoginTop(DSkinUserControl ctlLogin) { }
+        #endregion
+
+        #region Controls 026's frmHomeTab names as another version of this base does
+        protected DSkinPanel panTop { get { return pnlTop; } }
+        protected DSkinButton btnMax { get { return btnRestore; } }
+        protected DSkinButton btnMoveLeft { get { return btnLeft; } }
+        protected DSkinButton btnMoveRight { get { return btnRight; } }
+
+        private DSkinButton contactButton;
+        /// <summary>The top bar's contact button, hidden until a window shows it; a click is btnContact_Click.</summary>
+        protected DSkinButton btnContact
+        {
+            get
+            {
+                if (contactButton == null)
+                {
+                    contactButton = new DSkinButton { Name = "btnContact", Text = "联系我们", Visible = false, Dock = DockStyle.Right, Width = 70 };
+                    contactButton.Click += btnContact_Click;
+                    panControlBox.Controls.Add(contactButton);
+                }
+                return contactButton;
+            }
+        }
+
+        /// <summary>The auto-save timer's tick: saves the project (AutoSaveProject(true)) off the window's thread.</summary>
+        protected void timerAutoSave_Tick(object sender, EventArgs e)
+        {
+            new Thread(AutoSaveProject) { IsBackground = true }.Start(true);
+        }
+        #endregion
     }
 }

@@ -79,5 +79,12 @@ namespace TorveRex.Bizlogic
             return "";
         }
 
+        #region 026's advanced home windows
+        /// <summary>The key's unit name (GetCertUnitName), as the order and invoice pages read it.</summary>
+        public string CertUnitName
+        {
+            get { return GetCertUnitName(); }
+        }
+        #endregion
     }
 }

@@ -534,5 +534,47 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
+
+        #region 026's advanced home windows (frmHomePro, frmHomeTab)
+        // Members their commands call, written from those calls.
+
+        /// <summary>The program's temporary folder (start folder\Temp), emptied when it closes.</summary>
+        public string TempPath
+        {
+            get { return GetApplicationStartupPath() + "\\" + TEMP_SPACE_2; }
+        }
+
+        /// <summary>Closes the open project: no project, nothing open (the tool bar follows IsOpened).</summary>
+        public void CloseProject()
+        {
+            ProjectFilePathName = "";
+            IsOpened = false;
+        }
+
+        /// <summary>The title of the open project's tab: the project file's name.</summary>
+        public string GetOpenProjectTabName()
+        {
+            return string.IsNullOrEmpty(ProjectFilePathName) ? "" : Path.GetFileNameWithoutExtension(ProjectFilePathName);
+        }
+
+        /// <summary>An image of the theme given ("" for the current theme, BasicDB.ThemeType).</summary>
+        public System.Drawing.Image GetThemeResource(string imageName, string themeType)
+        {
+            return string.IsNullOrEmpty(themeType) ? GetThemeResource(imageName) : ZaldaLio.Common.ResourceHelper.GetThemeResource(imageName, themeType);
+        }
+
+        private LoginManage m_LoginManage;
+
+        /// <summary>How the user logs in (which CA the region's login uses).</summary>
+        public LoginManage LoginManage
+        {
+            get
+            {
+                if (m_LoginManage == null)
+                    m_LoginManage = new LoginManage();
+                return m_LoginManage;
+            }
+        }
+        #endregion
     }
 }

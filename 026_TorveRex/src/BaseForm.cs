@@ -28,5 +28,54 @@ namespace TorveRex
         {
             return true;
         }
+
+        #region 026's home desks
+        /// <summary>Loads the form's content afresh (the desk asks an open tab's form after a platform change); a form with nothing to load does nothing.</summary>
+        public virtual void ShowLoad()
+        {
+        }
+        #endregion
+
+        #region 026's advanced home windows (frmHomePro, frmHomeTab)
+        // What the tabbed and advanced home windows ask of the form they open in their tab, written
+        // from those calls (as 027's pages ask it): the form's content stands on mainPanel, which
+        // the window takes into its tab (GetMailPanel); before the tab is left or closed the form
+        // is asked (OnSwitchTab, OnPrepareClose), and disposed once it is closed (ControlDispose).
+
+        /// <summary>The panel that holds the form's content (docked to fill the form).</summary>
+        protected DSkin.Controls.DSkinPanel mainPanel;
+
+        public BaseForm()
+        {
+            mainPanel = new DSkin.Controls.DSkinPanel();
+            mainPanel.Name = "mainPanel";
+            mainPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            Controls.Add(mainPanel);
+        }
+
+        /// <summary>The panel a main window shows in its tab.</summary>
+        public DSkin.Controls.DSkinPanel GetMailPanel()
+        {
+            return mainPanel;
+        }
+
+        /// <summary>Asked before the page closes; false keeps it open.</summary>
+        public virtual bool OnPrepareClose()
+        {
+            return true;
+        }
+
+        /// <summary>Asked before the window shows another tab; false keeps this one.</summary>
+        public virtual bool OnSwitchTab()
+        {
+            return true;
+        }
+
+        /// <summary>Disposes the form once its tab is closed.</summary>
+        public virtual void ControlDispose()
+        {
+            Dispose();
+        }
+        #endregion
     }
 }

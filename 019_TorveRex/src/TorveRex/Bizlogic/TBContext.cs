@@ -576,5 +576,54 @@ namespace TorveRex.Bizlogic
             }
         }
         #endregion
+
+        #region 026's home desks
+        /// <summary>The modules of the region's applications (the tabbed home window's desk sets it).</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> AllModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>The modules the desk shows as tiles: the region's applications in use.</summary>
+        public List<ZaldaLio.Common.Entity.EpModule> ConfigModuleList { get; set; } = new List<ZaldaLio.Common.Entity.EpModule>();
+
+        /// <summary>Whether the project file tool goes by the name the settings give it (BasicDB.ZfTBTool).</summary>
+        public bool ShowZfTBTool
+        {
+            get { return !string.IsNullOrEmpty(BasicDB.Instance.ZfTBTool); }
+        }
+        #endregion
+
+        #region 主程序首页窗口调用的成员 (026's home windows frmHome, frmHomePro, frmHomeTab: the project and the window's texts)
+        /// <summary>
+        /// Saves the open project (ProjectFileInfo.SaveProject into ProjectFilePathName);
+        /// <paramref name="isAutoSave"/> says whether the timer asks. With no project open there is
+        /// nothing to save. Whether it was saved (the home windows stop closing when not).
+        /// </summary>
+        public virtual bool SaveProject(bool isAutoSave)
+        {
+            if (!IsOpened || string.IsNullOrEmpty(ProjectFilePathName))
+                return true;
+            return ProjectFileInfo.SaveProject(ProjectFilePathName, isAutoSave);
+        }
+
+        /// <summary>Whether the embedded browser's cache folder (CefCachePath) is emptied when the program closes: when the browser ran.</summary>
+        public bool IsNeedClearCefCache
+        {
+            get { return IsInitCef; }
+        }
+
+        /// <summary>The embedded browser's cache folder (start folder\CefCache).</summary>
+        public string CefCachePath
+        {
+            get { return GetApplicationStartupPath() + "\\CefCache"; }
+        }
+
+        /// <summary>
+        /// Lets a region's context write the home window's version label itself; true when it did
+        /// (the window then leaves it). This context writes nothing.
+        /// </summary>
+        public virtual bool ChageFormBasicInfo(Control lblVersion)
+        {
+            return false;
+        }
+        #endregion
     }
 }

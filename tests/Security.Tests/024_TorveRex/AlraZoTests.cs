@@ -1,0 +1,414 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using TorveRex;
+using TorveRex.Bizlogic;
+using TorveRex.Bizlogic.Entities;
+using TorveRex.Bizlogic.global;
+using Xunit;
+using ZaldaLio.Common;
+
+namespace Security.Tests.AlraZoPart
+{
+    /// <summary>
+    /// 024's plug-in pages (the 霍山 region's TorveRex.UI.AlraZo) through their own code. The main
+    /// program finds them as its splash's LoadAssembly does: every BaseForm of the plug-in marked
+    /// [TBUI(code, replace)] is registered in TBContext.FormTypelst under its code (a replacing one
+    /// takes the place of one already there); the page is then made from the registered type.
+    /// TBContext and BasicDB are process-wide, as in 019's tests. Messages go to the trace log
+    /// (MsgBox.ZaldaLioMock), where the tests read them. Run with MONO_IOMAP=all.
+    /// </summary>
+    [Collection("TorveRex.Bizlogic context")]
+    public class AlraZoTests : IDisposable
+    {
+        private static readonly string TestBin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        private readonly string work;
+        private readonly List<string> messages = new List<string>();
+        private readonly TraceListener listener;
+
+        private class Catcher : TraceListener
+        {
+            private readonly List<string> into;
+            public Catcher(List<string> into) { this.into = into; }
+            public override void Write(string message) { }
+            public override void WriteLine(string message) { lock (into) into.Add(message); }
+        }
+
+        public AlraZoTests()
+        {
+            work = Path.Combine(Path.GetTempPath(), "AlraZo_" + Guid.NewGuid().ToString("N"));
+            string bin = Path.Combine(work, "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(TestBin, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = bin;
+            BasicDB.Instance.InitDB();
+            // The region's project class, as TBContext.ProjectFileInfo takes it from the region's
+            // plug-in (TorveRex.Bizlogic.<region>.ProjectFileInfo, made and given the context). The
+            // plug-in folder TBContext scans lies beside the test host's, shared by every run, so the
+            // class is taken from the plug-in assembly the tests load.
+            Type type = typeof(TorveRex.UI.AlraZo.CheckBSForm).Assembly.GetType("TorveRex.Bizlogic." + TBContext.Instance.Area + ".ProjectFileInfo");
+            var project = (TorveRex.Bizlogic.ProjectFileInfo)Activator.CreateInstance(type);
+            project.Init(TBContext.Instance);
+            typeof(TBContext).GetField("m_ProjectFileInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TBContext.Instance, project);
+            TBContext.Instance.TemplateTmpPath = Path.Combine(work, "tmp") + "\\";
+            Directory.CreateDirectory(Path.Combine(work, "tmp"));
+            TBContext.Instance.QDHandAreaPath = "";
+            TBContext.Instance.ProjectFileInfo.CurrentProject = new ProjectInfor { XMType = "1", BiaoDuanType = "1", GCBH = "HS-001", GCMC = "霍山测试标段" };
+            listener = new Catcher(messages);
+            Trace.Listeners.Add(listener);
+            MsgBox.ZaldaLioMock = true;
+        }
+
+        public void Dispose()
+        {
+            MsgBox.ZaldaLioMock = false;
+            Trace.Listeners.Remove(listener);
+            TBContext.Instance.QDHandAreaPath = "";
+        }
+
+        /// <summary>Registers the plug-in's marked forms as the splash's LoadAssembly does.</summary>
+        private static Dictionary<string, Type> Register(Assembly plugin)
+        {
+            TBContext.Instance.FormTypelst.Clear();
+            foreach (Type type in plugin.GetTypes())
+            {
+                if (!ComFunction.IsBaseOfType(type, typeof(BaseForm)))
+                    continue;
+                foreach (TBUIAttribute attr in type.GetCustomAttributes(typeof(TBUIAttribute), true))
+                {
+                    if (!TBContext.Instance.FormTypelst.ContainsKey(attr.DisplayType))
+                        TBContext.Instance.FormTypelst.Add(attr.DisplayType, type);
+                    else if (attr.ReplaceBZB)
+                        TBContext.Instance.FormTypelst[attr.DisplayType] = type;
+                }
+            }
+            return TBContext.Instance.FormTypelst;
+        }
+
+        private static BaseForm Open(string code)
+        {
+            Type type = Register(typeof(TorveRex.UI.AlraZo.CheckBSForm).Assembly)[code];
+            BaseForm form = (BaseForm)Activator.CreateInstance(type);
+            form.TBContext = TBContext.Instance;
+            return form;
+        }
+
+        /// <summary>A project database with the tables the pages write (TBFiles, ProjectInforEx).</summary>
+        private string MakeProject(params string[] sql)
+        {
+            string folder = Path.Combine(work, "Template");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "Project.db3");
+            Alvorio.ZTB.Core.ImportCommon.CopyDB2(file);
+            var db = new Alvorio.Data.DB(file, "", Alvorio.Data.ProviderType.SQLite);
+            db.ExecuteNonQuery("create table TBFiles (ID integer primary key, FileName text, RealName text, FileCatalog text, FileType text, FileGuid text, FileLX text, ZBDYTimes int, BinFile blob, PDFFile blob)");
+            db.ExecuteNonQuery("create table ProjectInforEx (KeyName text, KeyValue text)");
+            foreach (string q in sql) db.ExecuteNonQuery(q);
+            db.CloseConn();
+            TBContext.Instance.ProjectFileInfo.ProjectFile = file;
+            return file;
+        }
+
+        /// <summary>
+        /// Answers the next file dialog (Mono's own dialog form) with the file: types its path in the
+        /// dialog's file-name box and presses its open button, once the dialog shows.
+        /// </summary>
+        private static Timer AnswerFileDialog(string file)
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (!f.Visible || f is BaseForm)
+                        continue;
+                    ComboBox name = null;
+                    Button open = null;
+                    Find(f, ref name, ref open);
+                    if (name == null || open == null)
+                        continue;
+                    timer.Stop();
+                    name.Text = file;
+                    open.PerformClick();
+                    return;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static void Find(Control parent, ref ComboBox name, ref Button open)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown && name == null)
+                    name = (ComboBox)c;
+                if (c is Button && c.Text.Replace("&", "") == "Open")
+                    open = (Button)c;
+                Find(c, ref name, ref open);
+            }
+        }
+
+        [Fact]
+        public void FrmXMLQDImportsAnXmlBillListsItsItemsAndKeepsItInTheProject()
+        {
+            string project = MakeProject("insert into ProjectInforEx values ('TBQDFile', 'xml')");
+            var form = (TorveRex.UI.AlraZo.frmXMLQD)Open("3");
+            form.OpenNodeName = "工程量清单";
+            form.FileCatalog = "经济标";
+            string bill = Path.Combine(work, "bill.xml");
+            File.WriteAllText(bill, "<JingJiBiao Xmmc=\"霍山测试\"><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"主楼\"/><Dxgcxx Dxgcbh=\"DX02\" Dxgcmc=\"附楼\"/></JingJiBiao>");
+            form.Show();
+            ToolStripButton add = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolAdd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            Timer answer = AnswerFileDialog(bill);
+
+            add.PerformClick();
+            answer.Stop();
+
+            Assert.DoesNotContain(messages, m => m.StartsWith("请导入正确清单"));
+            DataGridView grid = (DataGridView)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("dgvList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            DataTable items = (DataTable)grid.DataSource;
+            Assert.Equal(2, items.Rows.Count);
+            Assert.Equal("2", items.Rows[1]["XH"]);
+            Assert.Equal("DX02", items.Rows[1]["BH"]);
+            Assert.Equal("附楼", items.Rows[1]["Name"]);
+            // The node's copy (type 0) and the bill as imported (type 330) are kept in the project.
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType, BinFile from TBFiles order by FileType");
+            db.CloseConn();
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("工程量清单", rows[0]["RealName"]);
+            Assert.Equal("0", rows[0]["FileType"]);
+            Assert.Equal("投标原始清单", rows[1]["RealName"]);
+            Assert.Equal("330", rows[1]["FileType"]);
+            Assert.Equal(File.ReadAllBytes(bill), (byte[])rows[1]["BinFile"]);
+
+            // Converting the bill to its PDF needs the region's converter (清单\QDPDFWriterDlg.dll
+            // beside the program), which this machine lacks: the page says so and stays usable.
+            ToolStripButton convert = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolBtnSCQD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            convert.PerformClick();
+            Assert.Contains("转换PDF处理程序不存在!", messages);
+            Assert.True(convert.Enabled);
+            form.Close();
+        }
+
+        [Fact]
+        public void MeterialImportImportsAPdfForTheNode()
+        {
+            // The largest document a page takes (MB), a setting of the region database.
+            var basic = new Alvorio.Data.DB(Path.Combine(TBContext.Instance.BinPath, "BasicDB", "ZJOpenGC.db3"), "AlvorioBZBTB", Alvorio.Data.ProviderType.SQLite);
+            basic.ExecuteNonQuery("insert into Frame_Config (ConfigName, ConfigValue) values ('FileSize', @v)", new Alvorio.Data.P<string>(new Trip3DES().EncryptString("20", "FileSize")));
+            basic.CloseConn();
+            string project = MakeProject();
+            Assert.Same(Register(typeof(TorveRex.UI.AlraZo.MeterialImport).Assembly)["8"], TBContext.Instance.FormTypelst["25"]);
+            var form = (TorveRex.UI.AlraZo.MeterialImport)Open("25");
+            form.OpenNodeName = "营业执照";
+            form.FileCatalog = "资格审查";
+            form.Show();
+            Button import = (Button)typeof(TorveRex.UI.WordShow.MeterialImport).GetField("btnImportFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+            string licence = Path.Combine(work, "licence.pdf");
+            Security.Tests.Zenlanix.TestFiles.WritePdf(licence, new[] { "Huoshan licence" });
+            Timer answer = AnswerFileDialog(licence);
+            import.PerformClick();
+            answer.Stop();
+
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX, BinFile, PDFFile from TBFiles");
+            db.CloseConn();
+            Assert.Single(rows.Cast<DataRowView>());
+            Assert.Equal("营业执照", rows[0]["RealName"]);
+            Assert.Equal("资格审查", rows[0]["FileCatalog"]);
+            Assert.Equal("83", Convert.ToString(rows[0]["FileLX"]));   // an imported PDF
+            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["BinFile"]);
+            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["PDFFile"]);
+            form.Close();
+        }
+
+        /// <summary>A Windows-style (UNC) form of a local path: with MONO_IOMAP=all "\\\\tmp\\x" is /tmp/x.</summary>
+        private static string AsUnc(string path)
+        {
+            return @"\\" + Path.GetFullPath(path).TrimStart('/').Replace('/', '\\');
+        }
+
+        /// <summary>
+        /// A tender file (.zbf) as 018's CommonCA.CreateZBFile_NJSL writes it: the envelope with the
+        /// tender's id, version, the tenderer's certificates and signature, and the package (a zip of
+        /// PBZB.xml and the tender's documents) in base64.
+        /// </summary>
+        private string MakeTender(string area = "霍山专区", string encryptCert = null)
+        {
+            string package = Path.Combine(work, "package");
+            Directory.CreateDirectory(package);
+            File.WriteAllText(Path.Combine(package, "PBZB.xml"),
+                "<XiangMuInfo XiangMuMC=\"霍山县城区道路工程\" XiangMuBM=\"XM-2026-01\" BiaoDuanBM=\"HS-BD-01\" BiaoDuanMC=\"一标段\" ZhaoBiaoDL=\"霍山招标代理\" JianSheDW=\"霍山县住建局\""
+                + " ProjectType=\"1\" BiaoDuanType=\"1\" UseZBTempName=\"施工招标文件\" UseZBTempCode=\"HSSG\" AreaName=\"" + area + "\" TechAB=\"1\" TechPFLX=\"1\" ZBQDFileName=\"EcoMain.xml\">"
+                + "<BiaoShu>"
+                + "<ZBFileTender><ZBFile FileName=\"招标公告.pdf\" RealName=\"招标公告\" FileType=\"1\" FileLX=\"83\" SignatureType=\"0\"/></ZBFileTender>"
+                + "<TBFileTender>"
+                + "<TBFile FileName=\"投标函.xml\" RealName=\"投标函\" FileLX=\"0\" FileCatalog=\"商务标\" DisplayType=\"2\" IsNeedQianZhang=\"1\"/>"
+                + "<TBFile FileName=\"\" RealName=\"工程量清单\" FileLX=\"0\" FileCatalog=\"经济标\" DisplayType=\"3\" IsNeedQianZhang=\"0\"/>"
+                + "<TBFile FileName=\"\" RealName=\"施工组织设计\" FileLX=\"0\" FileCatalog=\"技术标\" DisplayType=\"1\" IsNeedQianZhang=\"1\"/>"
+                + "</TBFileTender>"
+                + "<TechPS><PS PSYS=\"施工方案与技术措施\" MapUrl=\"技术标/施工组织设计\" PFDMapDesp=\"0\"/><PS PSYS=\"BIM模型\" MapUrl=\"技术标\" PFDMapDesp=\"1\"/></TechPS>"
+                + "<KBInfo><Attribute MC=\"投标总价\" DW=\"元\" Type=\"1\" AttributeBeiZhu=\"Tbzj\"/><Attribute MC=\"工期\" DW=\"日历天\" Type=\"0\" AttributeBeiZhu=\"Gq\"/></KBInfo>"
+                + "<ZBExInfo><Info KeyName=\"TBQDFile\" Value=\"xml\"/><Info KeyName=\"XSDCode\" Value=\"\"/></ZBExInfo>"
+                + "</BiaoShu></XiangMuInfo>");
+            File.WriteAllText(Path.Combine(package, "投标函.xml"), "<TouBiaoHan/>");
+            File.WriteAllText(Path.Combine(package, "招标公告.pdf"), "%PDF-1.4 招标公告");
+            File.WriteAllText(Path.Combine(package, "EcoMain.xml"), "<JingJiBiao><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"道路\"/></JingJiBiao>");
+            string zip = Path.Combine(work, "package.zip");
+            System.IO.Compression.ZipFile.CreateFromDirectory(package, zip);
+            string signCert = Convert.ToBase64String(new byte[] { 0x30, 0x01, 0x02 });
+            string zbf = Path.Combine(work, "霍山县城区道路工程.HSZF");
+            File.WriteAllText(zbf, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n<ZBFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n"
+                + "<ZBGuid>9a1b6e20-0000-4000-8000-000000000024</ZBGuid><UserIdentifier>KEY-1</UserIdentifier>"
+                + "<ZBFileContent>" + Convert.ToBase64String(File.ReadAllBytes(zip)) + "</ZBFileContent>\r\n"
+                + "<ZBRPublicKey>" + signCert + "</ZBRPublicKey><ZBREncryptPublicKey>" + (encryptCert ?? signCert) + "</ZBREncryptPublicKey>"
+                + "<ZBFileDigitalSignal>" + Convert.ToBase64String(new byte[] { 9, 8, 7 }) + "</ZBFileDigitalSignal>"
+                + "<IsHaveCAD>0</IsHaveCAD><BiaoDuanNo>HS-BD-01</BiaoDuanNo><BiaoDuanName>一标段</BiaoDuanName><UnitName>霍山县住建局</UnitName>"
+                + "<Version>3.1</Version><SoftName>招标文件制作</SoftName></ZBFile>");
+            return zbf;
+        }
+
+        [Fact]
+        public void ProjectFileInfoCreatesAProjectFromATenderAndOpensIt()
+        {
+            var project = (TorveRex.Bizlogic.global.ProjectFileInfo)TBContext.Instance.ProjectFileInfo;
+            TBContext.Instance.TemplatePath = AsUnc(Path.Combine(work, "Template"));
+            TBContext.Instance.OpenModel = TBContext.OCType.Normal;
+
+            var zbInfo = new ZBFileInfo(Path.Combine(work, "zbtmp"));
+            zbInfo.InitFormFile(MakeTender());
+            zbInfo.SeparateZBFile();
+            string prj = AsUnc(Path.Combine(work, "霍山县城区道路工程.HSTF"));
+            project.CreateProject(prj, zbInfo);
+
+            Assert.True(File.Exists(Path.Combine(work, "霍山县城区道路工程.HSTF")));
+            Assert.Equal("HS-BD-01", project.CurrentProject.GCBH);
+            Assert.Equal(0, project.CurrentProject.IsZGYS);
+
+            // Open it again, as a fresh start of the program would.
+            project.CurrentProject = null;
+            Assert.True(project.OpenProject(prj));
+
+            Assert.True(TBContext.Instance.IsOpened);
+            Assert.Equal("霍山县城区道路工程", project.CurrentProject.XiangMuMC);
+            Assert.Equal("霍山专区", TBContext.Instance.DQInfo);
+            Assert.Equal("9a1b6e20-0000-4000-8000-000000000024", project.ExecuteToString("select UseZBFileGuid from ProjectInfor"));
+            Assert.Equal("1", project.ExecuteToString("select TechAB from ProjectInfor"));
+            Assert.Equal("xml", project.GetProjectInforEx("TBQDFile"));
+            // The tender's documents are the project's (amendment round 0), under the tender's id.
+            DataView zb = project.GetZBFileForm();
+            Assert.Equal("招标公告", zb[0]["RealName"]);
+            Assert.Equal("9a1b6e20-0000-4000-8000-000000000024", project.ExecuteToString("select FileGuid from TBFiles where RealName='招标公告'"));
+            Assert.Equal(3, project.ExecuteToInt("select count(*) from TBFileForm"));
+            Assert.Equal(2, project.ExecuteToInt("select count(*) from TBYiLanBiao"));
+            // The technical outline: the root, its three parts, the attachments, and the tender's review item for the Word outline.
+            Assert.Equal(1, project.ExecuteToInt("select count(*) from TechTreeList where NodeName='施工方案与技术措施'"));
+            Assert.Equal(0, project.ExecuteToInt("select count(*) from TechTreeList where NodeName='BIM模型'"));
+            // The bid letter's template was written out to the project's files when it opened.
+            Assert.Equal("<TouBiaoHan/>", File.ReadAllText(Path.Combine(work, "Template", "saveData", "投标函")));
+        }
+
+        /// <summary>The region's project class, made from a tender into a project file (as the program's new-project step).</summary>
+        private TorveRex.Bizlogic.global.ProjectFileInfo CreateFrom(string tender, string prj)
+        {
+            var project = (TorveRex.Bizlogic.global.ProjectFileInfo)TBContext.Instance.ProjectFileInfo;
+            TBContext.Instance.TemplatePath = AsUnc(Path.Combine(work, "Template"));
+            TBContext.Instance.OpenModel = TBContext.OCType.Normal;
+            var zbInfo = new ZBFileInfo(Path.Combine(work, "zbtmp"));
+            zbInfo.InitFormFile(tender);
+            zbInfo.SeparateZBFile();
+            project.CreateProject(AsUnc(prj), zbInfo);
+            return project;
+        }
+
+        [Fact]
+        public void ProjectFileInfoRefusesAProjectOfAnotherRegion()
+        {
+            string prj = Path.Combine(work, "外地工程.HSTF");
+            var project = CreateFrom(MakeTender("某地专区"), prj);
+            TBContext.Instance.IsOpened = false;
+
+            Assert.False(project.OpenProject(AsUnc(prj)));
+
+            Assert.Contains("此投标文件制作软件不能打开此文件，请选择对应的投标文件制作软件!", messages);
+            Assert.False(TBContext.Instance.IsOpened);
+        }
+
+        [Fact]
+        public void ProjectFileInfoWithEncryptionNeedsTheTenderersEncryptionCertificate()
+        {
+            var basic = new Alvorio.Data.DB(Path.Combine(TBContext.Instance.BinPath, "BasicDB", "ZJOpenGC.db3"), "AlvorioBZBTB", Alvorio.Data.ProviderType.SQLite);
+            basic.ExecuteNonQuery("insert into Frame_Config (ConfigName, ConfigValue) values ('JiaMi', @v)", new Alvorio.Data.P<string>(new Trip3DES().EncryptString("2", "JiaMi")));
+            basic.CloseConn();
+
+            Exception ex = Assert.ThrowsAny<Exception>(() => CreateFrom(MakeTender(encryptCert: ""), Path.Combine(work, "无加密证书.HSTF")));
+
+            Assert.Equal("您使用的招标文件加密证书有误，请联系代理！", ex.Message);
+            Assert.False(File.Exists(Path.Combine(work, "无加密证书.HSTF")));
+        }
+
+        [Fact]
+        public void CheckBSFormWithoutTheRegionsBillConverterSaysSo()
+        {
+            BaseForm form = Open("-101");
+            Assert.IsType<TorveRex.UI.AlraZo.CheckBSForm>(form);
+            string zb = Path.Combine(work, "zb.xml"), tb = Path.Combine(work, "tb.xml");
+            File.WriteAllText(zb, "<JingJiBiao/>");
+            File.WriteAllText(tb, "<JingJiBiao/>");
+
+            ((TorveRex.UI.AlraZo.CheckBSForm)form).CallQDCheck(zb, tb, "", "霍山专区");
+
+            // The older mode loads the region's QDPDFWriterDlg.dll first; this machine has none.
+            Assert.Contains("转换PDF处理程序不存在!", messages);
+            form.Dispose();
+        }
+
+        [Fact]
+        public void CheckBSFormSummaryShowsDashesBeforeAnyCheckAndCountsErrorsAfter()
+        {
+            var form = (TorveRex.UI.AlraZo.CheckBSForm)Open("-101");
+            TBContext.Instance.QDHandAreaPath = Path.Combine(work, "handler");
+            string file = Path.Combine(work, "123.db3");
+            Alvorio.ZTB.Core.ImportCommon.CopyDB2(file);
+            var db = new Alvorio.Data.DB(file, "", Alvorio.Data.ProviderType.SQLite);
+            db.ExecuteNonQuery("create table if not exists QD_BiaoDuan (Bh text)");
+            db.ExecuteNonQuery("create table if not exists QD_Eval_Errors (DanWeiGCNo text, IsOK text, ErrorCode text)");
+            db.ExecuteNonQuery("create table if not exists QD_TB_QingDan (DanWeiGCNo text, Dj real)");
+            MethodInfo show = typeof(TorveRex.UI.AlraZo.CheckBSForm).GetMethod("ShowTable", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo tableField = typeof(TorveRex.UI.GenBiaoShu.CheckBSForm).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            show.Invoke(form, new object[] { "汇总", "QBHZ", 0, db });
+            DataTable summary = (DataTable)tableField.GetValue(form);
+            Assert.Equal(6, summary.Rows.Count);
+            foreach (DataRow row in summary.Rows)
+                Assert.Equal("-", row["Value"]);
+
+            db.ExecuteNonQuery("insert into QD_BiaoDuan values ('1')");
+            db.ExecuteNonQuery("insert into QD_Eval_Errors values ('D1','0','10'), ('D1','0','10'), ('D1','1','10'), ('D1','0','35')");
+            db.ExecuteNonQuery("insert into QD_TB_QingDan values ('D1', 0), ('D1', 12.5)");
+            show.Invoke(form, new object[] { "汇总", "QBHZ", 0, db });
+            summary = (DataTable)tableField.GetValue(form);
+            Assert.Equal("2", summary.Rows[0]["Value"]);   // 清单符合性: the two open code-10 errors
+            Assert.Equal("1", summary.Rows[1]["Value"]);   // 单价为零
+            Assert.Equal("1", summary.Rows[5]["Value"]);   // 计算错误 (code 35)
+
+            // The detail list of a check shows its open errors, their code named by the check.
+            show.Invoke(form, new object[] { "清单符合性检查", "QD_Eval_Errors", 0, db });
+            DataGridView grid = (DataGridView)typeof(TorveRex.UI.GenBiaoShu.CheckBSForm).GetField("dgDataShow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            DataView rows = (DataView)grid.DataSource;
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("清单符合性检查", rows[0]["ErrorCode"]);
+            db.CloseConn();
+            form.Dispose();
+        }
+    }
+}

@@ -1129,5 +1129,23 @@ namespace ZaldaLio.Common.BaseForm
             new Thread(AutoSaveProject) { IsBackground = true }.Start(true);
         }
         #endregion
+
+        #region Opening a form in a tab, as 026's frmHomeTab asks its base (it has no OpenFormInTab of its own)
+        /// <summary>
+        /// Shows the form on a tab page of its own, named by the menu code (CloseTabPage finds and
+        /// removes the page by that name), and selects it.
+        /// </summary>
+        public override void OpenFormInTab(Form _f, string menuText)
+        {
+            DSkinTabPage page = new DSkinTabPage { Name = menuText, Text = _f.Text };
+            _f.TopLevel = false;
+            _f.FormBorderStyle = FormBorderStyle.None;
+            _f.Dock = DockStyle.Fill;
+            page.Controls.Add(_f);
+            mainTabControl.TabPages.Add(page);
+            mainTabControl.SelectedTab = page;
+            _f.Show();
+        }
+        #endregion
     }
 }

@@ -749,6 +749,12 @@ namespace TorveRex.Bizlogic
                 return m_LoginManage;
             }
         }
+
+        /// <summary>The CA certificate reader of the main program's windows.</summary>
+        public TorveRex.Bizlogic.Common.ZtbCaExternalProxy ZtbCaExternalProxy
+        {
+            get { return new TorveRex.Bizlogic.Common.ZtbCaExternalProxy(); }
+        }
         #endregion
 
         #region 主程序首页窗口调用的成员 (026's home windows frmHome, frmHomePro, frmHomeTab: the project and the window's texts)

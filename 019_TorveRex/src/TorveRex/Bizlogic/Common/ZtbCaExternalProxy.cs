@@ -57,5 +57,25 @@ namespace TorveRex.Bizlogic.Common
             }
             return info;
         }
+
+        #region 026's advanced home window (frmHomePro)
+        /// <summary>
+        /// The serial number and unit name of the certificate on the plugged key, read with the
+        /// region's CA driver (BasicDB.Bid_CAType); <paramref name="keyName"/> names the key's
+        /// maker as the caller knows it. A failure is the reply's ErrorInfo.
+        /// </summary>
+        public CaCerInfo GetCertInfo(string keyName)
+        {
+            int caType = TorveRex.Bizlogic.@global.BasicDB.Instance.Bid_CAType;
+            CaCerInfo info = GetCertInfo(caType, "", "GetCertSN", null);
+            if (string.IsNullOrEmpty(info.ErrorInfo))
+            {
+                CaCerInfo unit = GetCertInfo(caType, "", "GetCertUnitName", null);
+                info.CertUnitName = unit.CertUnitName;
+                info.ErrorInfo = unit.ErrorInfo;
+            }
+            return info;
+        }
+        #endregion
     }
 }

@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using LorroLin;
+using Security.Tests.ZaldaLioCommon;
+using TorveRex;
+using TorveRex.Bizlogic;
+using TorveRex.Bizlogic.EntityPro;
+using TorveRex.Pro.Component;
+using Xunit;
+using ZaldaLio.Common;
+using ZaldaLio.Common.BaseForm;
+using ZaldaLio.Common.Entity;
+using ZaldaLio.Common.Enum;
+
+namespace Security.Tests.TorveRexPart
+{
+    /// <summary>
+    /// The advanced edition's main windows, frmHomePro and frmHomeTab (issue 16), made on the
+    /// shipped region database (a temporary start folder, TBContext mock) and driven through their
+    /// own commands, as the program's menu (MenuBar.xml in the start folder of the process) offers
+    /// them; a dialog a command opens is answered as a user would, and the windows' message boxes
+    /// go to the trace (MsgBox.ZaldaLioMock). The windows are not closed: closing asks to end the
+    /// program, which ends the process.
+    /// </summary>
+    public class HomeWindowsTests : IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "HomeWindows_" + Guid.NewGuid().ToString("N"));
+        private readonly string menu = Application.StartupPath + "\\MenuBar.xml";
+        private readonly string savedMenu;
+        private readonly bool wasMock;
+        private readonly string wasBin;
+
+        public HomeWindowsTests()
+        {
+            TestSupport.UseClientConfiguration();
+            string bin = Path.Combine(root, "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            wasMock = TBContext.Instance.IsMock;
+            wasBin = TBContext.Instance.BinPath;
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = bin;
+            TorveRex.Bizlogic.@global.BasicDB.Instance.InitDB();
+            // The region's plug-in folder beside the start folder: it defines none of the types the
+            // windows ask for, so they make their own.
+            Directory.CreateDirectory(Path.Combine(bin, "..", TBContext.Instance.Area ?? ""));
+            AdvanceTBGlobalInfo.InitAdvTBGlobalInfo();
+            // The advanced window's tool bar: its own commands.
+            savedMenu = File.Exists(menu) ? File.ReadAllText(menu) : null;
+            File.WriteAllText(menu,
+                "<Root><ToolbarLMenu>" +
+                "<menu ModuleName=\"关于\" ModuleCode=\"HMC_About\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\"/>" +
+                "<menu ModuleName=\"关闭项目\" ModuleCode=\"HMC_CloseProject\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\"/>" +
+                "</ToolbarLMenu></Root>", System.Text.Encoding.UTF8);
+            MsgBox.ZaldaLioMock = true;
+        }
+
+        public void Dispose()
+        {
+            MsgBox.ZaldaLioMock = false;
+            if (savedMenu == null) File.Delete(menu); else File.WriteAllText(menu, savedMenu);
+            TBContext.Instance.ProjectFileInfo.CurrentProject = null;
+            TBContext.Instance.FormTypelst.Remove("TestPage");
+            TBContext.Instance.IsMock = wasMock;
+            TBContext.Instance.BinPath = wasBin;
+            AdvanceTBGlobalInfo.InitAdvTBGlobalInfo();
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>A page a plug-in registers for a menu code, as the splash registers [TBUI] forms.</summary>
+        public class TestPage : BaseForm
+        {
+        }
+
+        /// <summary>Answers the first shown dialog of type T on a tick of the UI thread's loop.</summary>
+        private static void Answer<T>(Action<T> answer) where T : Form
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Dispose();
+                answer(dialog);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Clicks the advanced window's tool bar item of the command, as the user does.</summary>
+        private static void ClickTool(frmHomePro home, string moduleCode)
+        {
+            object item = home.lstLToolbar.Items.Cast<object>().First(i => ((DSkin.DirectUI.DuiBaseControl)i).Tag is EpModule
+                && ((EpModule)((DSkin.DirectUI.DuiBaseControl)i).Tag).ModuleCode == moduleCode);
+            home.OneTool_MouseClick(item, (DSkin.DirectUI.DuiMouseEventArgs)null);
+        }
+
+        private static void LogIn(LoginForm dialog, string password)
+        {
+            dialog.Controls["txtRegion"].Text = LoginServer.Region;
+            dialog.Controls["txtLoginName"].Text = LoginServer.LoginName;
+            dialog.Controls["txtPassword"].Text = password;
+            ((Button)dialog.Controls["btnOK"]).PerformClick();
+        }
+
+        [Fact]
+        public void The_advanced_windows_HMC_About_opens_the_about_box_with_the_program_and_its_version()
+        {
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    string product = null, version = null;
+                    EpHomeBase opener = null;
+                    Answer<frmAbout>(about =>
+                    {
+                        product = about.Controls["lblProduct"].Text;
+                        version = about.Controls["lblVersion"].Text;
+                        opener = about.homeBase;
+                        ((Button)about.Controls["btnOK"]).PerformClick();
+                    });
+                    ClickTool(home, EpModuleCode.SPM.HMC_About);
+                    Assert.Same(home, opener);
+                    Assert.Equal(string.IsNullOrEmpty(TBContext.Instance.BasicDB.ProjectName) ? TBContext.Instance.BasicDB.SysName : TBContext.Instance.BasicDB.ProjectName, product);
+                    Assert.Equal("版本：v" + TBContext.Instance.BasicDB.BanBenHao, version);
+                }
+            });
+        }
+
+        [Fact]
+        public void The_advanced_windows_HMC_CloseProject_closes_the_open_project()
+        {
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    // A project is open (as a region's OpenProject leaves it): the window shows its name.
+                    TBContext.Instance.ProjectFileInfo.CurrentProject = new TorveRex.Bizlogic.Entities.ProjectInfor { GCMC = "某工程" };
+                    TBContext.Instance.ProjectFilePathName = Path.Combine(root, "某工程.tbp");
+                    TBContext.Instance.IsOpened = true;
+                    ClickTool(home, EpModuleCode.SPM.HMC_CloseProject);
+                    Assert.False(TBContext.Instance.IsOpened);
+                    Assert.Equal("", TBContext.Instance.ProjectFilePathName);
+                }
+            });
+        }
+
+        [Fact]
+        public void The_advanced_windows_login_panel_refuses_a_wrong_password_and_lets_the_VIP_it_signs_in_open_a_VIP_module()
+        {
+            using (new LoginServer())
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                    {
+                        LoginParams vip = new LoginParams { IsOpenForm = true };
+                        string refusal = null;
+                        Answer<LoginForm>(dialog =>
+                        {
+                            LogIn(dialog, "wrong");
+                            refusal = dialog.Controls["lblMessage"].Text;
+                            ((Button)dialog.Controls["btnCancel"]).PerformClick();
+                        });
+                        Assert.False(home.CheckUserType(vip));
+                        Assert.Equal("密码错误", refusal);
+                        Assert.False(AdvanceTBGlobalInfo.gUser.IsLogin);
+
+                        Answer<LoginForm>(dialog => LogIn(dialog, LoginServer.Password));
+                        Assert.True(home.CheckUserType(vip));
+                        Assert.True(AdvanceTBGlobalInfo.gUser.IsLogin);
+                        Assert.Equal(LoginServer.UserGuid, AdvanceTBGlobalInfo.gUser.UserGuid);
+                    }
+                });
+            }
+        }
+
+        [Fact]
+        public void The_tabbed_window_opens_a_menu_page_in_a_tab_and_closes_the_tab()
+        {
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomeTab home = new frmHomeTab(TBContext.Instance))
+                {
+                    TBContext.Instance.FormTypelst["TestPage"] = typeof(TestPage);
+                    home.OpenCustomForm(new EpModule { ModuleCode = "TestPage", ModuleName = "测试页", AssemblyName_Form = "Security.Tests", Target = FormTarget.tab }, null);
+                    Control tab = Assert.Single(home.Controls.Find("TestPage", true));
+                    TestPage page = Assert.IsType<TestPage>(Assert.Single(tab.Controls.Cast<Control>()));
+                    Assert.Same(home, page.frmHomeBase);
+
+                    home.CloseTabPage("TestPage");
+                    Assert.Empty(home.Controls.Find("TestPage", true));
+                }
+            });
+        }
+
+        [Fact]
+        public void The_tabbed_windows_login_signs_in_through_its_login_panel()
+        {
+            using (new LoginServer())
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHomeTab home = new frmHomeTab(TBContext.Instance))
+                    {
+                        home.LoadLoginTop(new CtrLoginRightLight { TBContext = TBContext.Instance });
+                        Answer<LoginForm>(dialog => LogIn(dialog, LoginServer.Password));
+                        home.ShowLogin();
+                        Assert.True(AdvanceTBGlobalInfo.gUser.IsLogin);
+                        Assert.True(home.CheckUserType(new LoginParams { IsOpenForm = true }));
+                    }
+                });
+            }
+        }
+    }
+}

@@ -312,6 +312,30 @@ namespace ZaldaLio.Common
             }
         }
 
+        #region 026's advanced home window
+        /// <summary>
+        /// An image named by its full resource path, "&lt;assembly&gt;.Properties.Resources.&lt;name&gt;"
+        /// (the name may hold dots, "homeTopBg_blue1.png"); null when the assembly has no such image.
+        /// </summary>
+        public static System.Drawing.Image GetImage(string ResourcePath)
+        {
+            const string marker = ".Properties.Resources.";
+            int at = ResourcePath == null ? -1 : ResourcePath.IndexOf(marker);
+            if (at < 0)
+                return null;
+            try
+            {
+                Assembly assembly = Reflect.LoadAssembly(ResourcePath.Substring(0, at));
+                ResourceManager resources = new ResourceManager(ResourcePath.Substring(0, at + marker.Length - 1), assembly);
+                return resources.GetObject(ResourcePath.Substring(at + marker.Length)) as System.Drawing.Image;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+        #endregion
+
         #region 026's home desks
         /// <summary>A theme image of the theme the splash set (ThemeEntity.ThemeType).</summary>
         public static Image GetThemeResource(string imageName)

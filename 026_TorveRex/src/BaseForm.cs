@@ -179,5 +179,13 @@ namespace TorveRex
                 ShowLoad();
         }
         #endregion
+
+        #region 026's advanced home windows (frmHomePro, frmHomeTab)
+        /// <summary>Asked before the tabbed window shows another tab; false keeps this one.</summary>
+        public virtual bool OnSwitchTab()
+        {
+            return true;
+        }
+        #endregion
     }
 }

@@ -1152,5 +1152,13 @@ namespace ZaldaLio.Common.BaseForm
             this.ResumeLayout(false);
         }
         #endregion
+
+        #region Members 026's frmHomePro uses (another version of this base)
+        /// <summary>The auto-save timer's tick: saves the project (AutoSaveProject(true)) off the window's thread.</summary>
+        protected void timerAutoSave_Tick(object sender, EventArgs e)
+        {
+            new Thread(AutoSaveProject) { IsBackground = true }.Start(true);
+        }
+        #endregion
     }
 }

@@ -1090,5 +1090,62 @@ namespace ZaldaLio.Common.BaseForm
             this.ResumeLayout(false);
         }
         #endregion
+
+        #region Members 026's frmHomeTab overrides (another version of this base)
+        // Plain behaviour: the base's contact button (below) does nothing, and it has no login panel
+        // or home desk of its own.
+        public virtual void btnContact_Click(object sender, EventArgs e) { }
+        public virtual void ShowLoadingMaskLayer(bool HideProcess = false, string Message = "") { ShowMaskLayer(); }
+        public virtual void ShowExchangeVIPForm() { }
+        public virtual void SetHomeDeskCtlEnabled(bool enable) { }
+        public virtual void LoadLoginTop(DSkinUserControl ctlLogin) { }
+        #endregion
+
+        #region Controls 026's frmHomeTab names as another version of this base does
+        protected DSkinPanel panTop { get { return pnlTop; } }
+        protected DSkinButton btnMax { get { return btnRestore; } }
+        protected DSkinButton btnMoveLeft { get { return btnLeft; } }
+        protected DSkinButton btnMoveRight { get { return btnRight; } }
+
+        private DSkinButton contactButton;
+        /// <summary>The top bar's contact button, hidden until a window shows it; a click is btnContact_Click.</summary>
+        protected DSkinButton btnContact
+        {
+            get
+            {
+                if (contactButton == null)
+                {
+                    contactButton = new DSkinButton { Name = "btnContact", Text = "联系我们", Visible = false, Dock = DockStyle.Right, Width = 70 };
+                    contactButton.Click += btnContact_Click;
+                    panControlBox.Controls.Add(contactButton);
+                }
+                return contactButton;
+            }
+        }
+
+        /// <summary>The auto-save timer's tick: saves the project (AutoSaveProject(true)) off the window's thread.</summary>
+        protected void timerAutoSave_Tick(object sender, EventArgs e)
+        {
+            new Thread(AutoSaveProject) { IsBackground = true }.Start(true);
+        }
+        #endregion
+
+        #region Opening a form in a tab, as 026's frmHomeTab asks its base (it has no OpenFormInTab of its own)
+        /// <summary>
+        /// Shows the form on a tab page of its own, named by the menu code (CloseTabPage finds and
+        /// removes the page by that name), and selects it.
+        /// </summary>
+        public override void OpenFormInTab(Form _f, string menuText)
+        {
+            DSkinTabPage page = new DSkinTabPage { Name = menuText, Text = _f.Text };
+            _f.TopLevel = false;
+            _f.FormBorderStyle = FormBorderStyle.None;
+            _f.Dock = DockStyle.Fill;
+            page.Controls.Add(_f);
+            mainTabControl.TabPages.Add(page);
+            mainTabControl.SelectedTab = page;
+            _f.Show();
+        }
+        #endregion
     }
 }

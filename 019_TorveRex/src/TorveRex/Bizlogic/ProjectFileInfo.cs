@@ -311,5 +311,55 @@ namespace TorveRex.Bizlogic
             return ExecuteToString("select KeyValue from ProjectInforEx where KeyName=@KeyName", new Alvorio.Data.P<string>(KeyName));
         }
         #endregion
+
+        #region 026's home windows (frmHome, frmHomePro, frmHomeTab)
+        /// <summary>The open project's name (the project file's name without its extension); the home windows name its backups after it.</summary>
+        public virtual string ProjectName
+        {
+            get { return context == null || string.IsNullOrEmpty(context.ProjectFilePathName) ? "" : System.IO.Path.GetFileNameWithoutExtension(context.ProjectFilePathName); }
+        }
+
+        /// <summary>Set while the home window's timer saves the project.</summary>
+        public bool IsAutoSaveProject { get; set; }
+
+        /// <summary>
+        /// Packs the project's database (ProjectFile) into the project file <paramref name="fileName"/>,
+        /// as a region's CreateProject packs a new one (ZTBProjectDB.db3 zipped beside it, then put
+        /// in place). Whether it was saved.
+        /// </summary>
+        public virtual bool SaveProject(string fileName, bool isAutoSave)
+        {
+            if (string.IsNullOrEmpty(ProjectFile) || !System.IO.File.Exists(ProjectFile))
+                return false;
+            string folder = System.IO.Path.GetDirectoryName(ProjectFile);
+            string packed = folder + "\\ZTBProjectDB.db3";
+            string zip = folder + "\\tmp.zip";
+            System.IO.File.Copy(ProjectFile, packed, true);
+            try
+            {
+                new ZipFile().MakeZipFile(folder + "\\", new string[] { packed }, zip, 6, "ZIP_PASSWORD_PLACEHOLDER", "", true, false);
+                System.IO.File.Copy(zip, fileName, true);
+                return true;
+            }
+            finally
+            {
+                FileOpi.Delete(zip);
+                FileOpi.Delete(packed);
+            }
+        }
+
+        /// <summary>
+        /// Empties the project's work folder (the folder of ProjectFile) when the program closes;
+        /// <paramref name="deleteSelf"/>: the folder itself goes too.
+        /// </summary>
+        public virtual void TruncateTempPath(bool deleteSelf)
+        {
+            if (string.IsNullOrEmpty(ProjectFile))
+                return;
+            string folder = System.IO.Path.GetDirectoryName(ProjectFile);
+            if (System.IO.Directory.Exists(folder))
+                ElnoLia.DirectoryOpi.TruncateDirPath(folder, !deleteSelf);
+        }
+        #endregion
     }
 }

@@ -708,5 +708,79 @@ namespace TorveRex.Bizlogic
             return "";
         }
         #endregion
+
+        #region 026's advanced home windows (frmHomePro, frmHomeTab)
+        // Members their commands call, written from those calls.
+
+        /// <summary>The program's temporary folder (start folder\Temp), emptied when it closes.</summary>
+        public string TempPath
+        {
+            get { return GetApplicationStartupPath() + "\\" + TEMP_SPACE_2; }
+        }
+
+        /// <summary>Closes the open project: no project, nothing open (the tool bar follows IsOpened).</summary>
+        public void CloseProject()
+        {
+            ProjectFilePathName = "";
+            IsOpened = false;
+        }
+
+        /// <summary>The title of the open project's tab: the project file's name.</summary>
+        public string GetOpenProjectTabName()
+        {
+            return string.IsNullOrEmpty(ProjectFilePathName) ? "" : Path.GetFileNameWithoutExtension(ProjectFilePathName);
+        }
+
+        /// <summary>An image of the theme given ("" for the current theme, BasicDB.ThemeType).</summary>
+        public System.Drawing.Image GetThemeResource(string imageName, string themeType)
+        {
+            return string.IsNullOrEmpty(themeType) ? GetThemeResource(imageName) : ZaldaLio.Common.ResourceHelper.GetThemeResource(imageName, themeType);
+        }
+
+        private LoginManage m_LoginManage;
+
+        /// <summary>How the user logs in (which CA the region's login uses).</summary>
+        public LoginManage LoginManage
+        {
+            get
+            {
+                if (m_LoginManage == null)
+                    m_LoginManage = new LoginManage();
+                return m_LoginManage;
+            }
+        }
+
+        /// <summary>The CA certificate reader of the main program's windows.</summary>
+        public TorveRex.Bizlogic.Common.ZtbCaExternalProxy ZtbCaExternalProxy
+        {
+            get { return new TorveRex.Bizlogic.Common.ZtbCaExternalProxy(); }
+        }
+        #endregion
+
+        #region 主程序首页窗口调用的成员 (026's home windows frmHome, frmHomePro, frmHomeTab: the project and the window's texts)
+        /// <summary>
+        /// Saves the open project (ProjectFileInfo.SaveProject into ProjectFilePathName);
+        /// <paramref name="isAutoSave"/> says whether the timer asks. With no project open there is
+        /// nothing to save. Whether it was saved (the home windows stop closing when not).
+        /// </summary>
+        public virtual bool SaveProject(bool isAutoSave)
+        {
+            if (!IsOpened || string.IsNullOrEmpty(ProjectFilePathName))
+                return true;
+            return ProjectFileInfo.SaveProject(ProjectFilePathName, isAutoSave);
+        }
+
+        /// <summary>Whether the embedded browser's cache folder (CefCachePath) is emptied when the program closes: when the browser ran.</summary>
+        public bool IsNeedClearCefCache
+        {
+            get { return IsInitCef; }
+        }
+
+        /// <summary>The embedded browser's cache folder (start folder\CefCache).</summary>
+        public string CefCachePath
+        {
+            get { return GetApplicationStartupPath() + "\\CefCache"; }
+        }
+        #endregion
     }
 }

@@ -147,5 +147,15 @@ namespace TorveRex.Bizlogic.Helper
                 : tBContext.PrefectureInfo.applicationlist.FirstOrDefault(a => a.applicationno == code);
             new AccessLogHelper().AddFuncLog(app == null ? code : app.applicationguid);
         }
+
+        #region 026's advanced home windows
+        /// <summary>Whether the region has an advert in use at that place (its locationtype, e.g. "7").</summary>
+        public static bool GetAdvertisingStatus(string locationType)
+        {
+            PrefectureInfo info = TBContext.Instance.PrefectureInfo;
+            return info != null && info.advertlist != null
+                && info.advertlist.Any(a => a.locationtype == locationType && a.isuse == "1");
+        }
+        #endregion
     }
 }

@@ -71,6 +71,7 @@ namespace Security.Tests.TorveRexPart
         public void Dispose()
         {
             MsgBox.ZaldaLioMock = false;
+            HomeWindowsTests.DetachWindows();
             TBContext.Instance.FormTypelst.Remove("DeskOpen");
             TBContext.Instance.FormTypelst.Remove("DeskVip");
             TBContext.Instance.IsMock = wasMock;

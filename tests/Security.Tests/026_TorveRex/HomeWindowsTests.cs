@@ -60,6 +60,7 @@ namespace Security.Tests.TorveRexPart
         public void Dispose()
         {
             MsgBox.ZaldaLioMock = false;
+            DetachWindows();
             if (savedMenu == null) File.Delete(menu); else File.WriteAllText(menu, savedMenu);
             TBContext.Instance.ProjectFileInfo.CurrentProject = null;
             TBContext.Instance.FormTypelst.Remove("TestPage");
@@ -67,6 +68,23 @@ namespace Security.Tests.TorveRexPart
             TBContext.Instance.BinPath = wasBin;
             AdvanceTBGlobalInfo.InitAdvTBGlobalInfo();
             try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// Takes the windows the tests made (never closed: closing ends the process) off the context's
+        /// events, which they join when made, so that later progress events don't go to a dead window.
+        /// </summary>
+        internal static void DetachWindows()
+        {
+            foreach (System.Reflection.FieldInfo field in typeof(TBContext).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+            {
+                Delegate handlers = field.GetValue(TBContext.Instance) as Delegate;
+                if (handlers == null) continue;
+                foreach (Delegate handler in handlers.GetInvocationList())
+                    if (handler.Target is System.Windows.Forms.Form)
+                        handlers = Delegate.Remove(handlers, handler);
+                field.SetValue(TBContext.Instance, handlers);
+            }
         }
 
         /// <summary>A page a plug-in registers for a menu code, as the splash registers [TBUI] forms.</summary>
@@ -192,6 +210,7 @@ namespace Security.Tests.TorveRexPart
 
                     home.CloseTabPage("TestPage");
                     Assert.Empty(home.Controls.Find("TestPage", true));
+                    page.Dispose();  // the window leaves the page to its owner (TabBaseForms is never filled)
                 }
             });
         }

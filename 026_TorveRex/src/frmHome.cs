@@ -1,7 +1,7 @@
 using DSkin.DirectUI;
 using AlvorioCtlDSkin.Common;
 using AlvorioCtlDSkin.Controls;
-using AlvorioCtlDSkin.Entities.ThemeEntity;
+using static AlvorioCtlDSkin.Entities.ThemeEntity;
 using TorveRex._config;
 using TorveRex.Bizlogic;
 using TorveRex.Bizlogic.@global;

@@ -1056,8 +1056,8 @@ namespace ZaldaLio.Common.BaseForm
             openMenuPanel.Margin = new Padding(10, 5, 10, 5);
             openMenuPanel.Name = "openMenuPanel";
             openMenuPanel.Size = new Size(13, 13);
-            openMenuPanel.MouseEnter += openMenuPanel_1_MouseEnter;
-            openMenuPanel.MouseLeave += openMenuPanel_1_MouseLeave;
+            openMenuPanel.MouseEnter += lblMore_MouseEnter;
+            openMenuPanel.MouseLeave += lblMore_MouseLeave;
             openMenuPanel.MouseClick += openMenuPanel_1_MouseClick;
             // 
             // minPanel
@@ -1071,8 +1071,8 @@ namespace ZaldaLio.Common.BaseForm
             minPanel.Margin = new Padding(10, 5, 10, 5);
             minPanel.Name = "minPanel";
             minPanel.Size = new Size(13, 13);
-            minPanel.MouseEnter += minPanel_MouseEnter;
-            minPanel.MouseLeave += minPanel_MouseLeave;
+            minPanel.MouseEnter += lblMin_MouseEnter;
+            minPanel.MouseLeave += lblMin_MouseLeave;
             minPanel.MouseClick += minPanel_1_MouseClick;
             // 
             // lblMax
@@ -1086,8 +1086,8 @@ namespace ZaldaLio.Common.BaseForm
             lblMax.Margin = new Padding(10, 5, 10, 5);
             lblMax.Name = "lblMax";
             lblMax.Size = new Size(13, 13);
-            lblMax.MouseEnter += menuPanel_MouseEnter;
-            lblMax.MouseLeave += menuPanel_MouseLeave;
+            lblMax.MouseEnter += lblMax_MouseEnter;
+            lblMax.MouseLeave += lblMax_MouseLeave;
             lblMax.MouseClick += menuPanel_MouseClick;
             // 
             // closePanel
@@ -1102,8 +1102,8 @@ namespace ZaldaLio.Common.BaseForm
             closePanel.Name = "closePanel";
             closePanel.Size = new Size(13, 13);
             closePanel.ToolTip = "退出系统";
-            closePanel.MouseEnter += closePanel_MouseEnter;
-            closePanel.MouseLeave += closePanel_MouseLeave;
+            closePanel.MouseEnter += lblClose_MouseEnter;
+            closePanel.MouseLeave += lblClose_MouseLeave;
             closePanel.MouseClick += closePanel_MouseClick;
             // 
             // picLogo
@@ -1247,5 +1247,21 @@ namespace ZaldaLio.Common.BaseForm
                 set { _SrcName = value; }
             }
         }
+            #region The title-bar buttons under the names the main program's home window uses (026's frmHome)
+        // frmHome restyles these buttons for a theme and overrides their hover handlers; here they
+        // keep their plain images (the handlers above).
+        protected DuiLabel lblClose { get { return closePanel; } }
+        protected DuiLabel lblMin { get { return minPanel; } }
+        protected DuiLabel lblMore { get { return openMenuPanel; } }
+
+        public virtual void lblClose_MouseEnter(object sender, MouseEventArgs e) { closePanel_MouseEnter(sender, e); }
+        public virtual void lblClose_MouseLeave(object sender, EventArgs e) { closePanel_MouseLeave(sender, e); }
+        public virtual void lblMax_MouseEnter(object sender, MouseEventArgs e) { menuPanel_MouseEnter(sender, e); }
+        public virtual void lblMax_MouseLeave(object sender, EventArgs e) { menuPanel_MouseLeave(sender, e); }
+        public virtual void lblMin_MouseEnter(object sender, MouseEventArgs e) { minPanel_MouseEnter(sender, e); }
+        public virtual void lblMin_MouseLeave(object sender, EventArgs e) { minPanel_MouseLeave(sender, e); }
+        public virtual void lblMore_MouseEnter(object sender, MouseEventArgs e) { openMenuPanel_1_MouseEnter(sender, e); }
+        public virtual void lblMore_MouseLeave(object sender, EventArgs e) { openMenuPanel_1_MouseLeave(sender, e); }
+        #endregion
     }
 }

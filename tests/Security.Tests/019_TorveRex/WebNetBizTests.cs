@@ -16,6 +16,14 @@ namespace Security.Tests.TorveRexBizlogicPart
     /// </summary>
     public class WebNetBizTests
     {
+        public WebNetBizTests()
+        {
+            // WebNetBiz reads BasicDB.Instance, which reads the region database of the start
+            // folder: the shipped one, beside the tests.
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        }
+
         [Fact]
         public void SignsThroughTheChosenDriverAndVerifiesOnlyTheSignedText()
         {

@@ -534,5 +534,59 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
+            #region 主程序启动时调用的成员 (026's splash: the licence, dongle and progress members)
+        // The licence of the program and of its dongle: the first commit holds no source for their
+        // values (no licence file, no key, no dongle description), so they grant nothing: no
+        // licence date (the splash's CheckSoft then finds the program lapsed), a dongle wanted but
+        // no dongle module or number known, and the dongle's own validity checked.
+
+        /// <summary>The date the program's licence runs to; with no licence none, so the earliest date.</summary>
+        public virtual string GetTime()
+        {
+            return DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+        }
+
+        /// <summary>What CheckSoft tells the user when the licence date has passed.</summary>
+        public virtual string GetTips()
+        {
+            return "软件已失效，请联系我们！";
+        }
+
+        /// <summary>Whether the program runs only with its dongle plugged in.</summary>
+        public virtual bool IsNeedDog()
+        {
+            return true;
+        }
+
+        /// <summary>The number of the dongle the licence names; none without a licence.</summary>
+        public virtual string GetDogNum()
+        {
+            return "";
+        }
+
+        /// <summary>The description of the region's Sense5 dongle module (VIDPID, Serial_number, …); null: none is known.</summary>
+        public virtual Dictionary<string, string> GetSense5Module()
+        {
+            return null;
+        }
+
+        /// <summary>Whether the dongle's own validity date is checked as well.</summary>
+        public virtual bool IsNeedCheckYXQ()
+        {
+            return true;
+        }
+
+        private TalmeLiaContext m_TalmeLiaContext;
+        /// <summary>What the main program hands on to the bid-checking tool (TalmeLia) that works beside it.</summary>
+        public TalmeLiaContext TalmeLiaContext
+        {
+            get
+            {
+                if (m_TalmeLiaContext == null)
+                    m_TalmeLiaContext = new TalmeLiaContext();
+                return m_TalmeLiaContext;
+            }
+        }
+        #endregion
     }
 }

@@ -39,5 +39,12 @@ namespace TorveRex.Bizlogic.Service
         {
             return DoHttpPost("PostHardwareInfo", new Dictionary<string, object> { { "hardwareinfo", hardwareInfo } }) != null;
         }
+            #region 026's splash: the use log
+        /// <summary>Sends the main program's use log (AccessLogHelper); whether the server took it.</summary>
+        public bool PostAccessLog(string log)
+        {
+            return DoHttpPost("PostAccessLog", new Dictionary<string, object> { { "log", log } }) != null;
+        }
+        #endregion
     }
 }

@@ -43,7 +43,10 @@ namespace TorveRex.Bizlogic.global
             get
             {
                 if (m_instance == null)
+                {
                     m_instance = new BasicDB();
+                    m_instance.InitDB();
+                }
                 return m_instance;
             }
         }
@@ -926,6 +929,67 @@ namespace TorveRex.Bizlogic.global
         private static string DecodeSetting(string name)
         {
             return string.IsNullOrEmpty(AppSetting.ConfigGetValue(name)) ? "" : new CryptData().DeCode(AppSetting.ConfigGetValue(name), name);
+        }
+        #endregion
+
+        #region 主程序的版本查找 (026's Program: which installed edition opens a project)
+        /// <summary>
+        /// The settings of another installed edition of the program, named by its start program
+        /// (Start.exe, in the edition's folder or its Lib folder, as Program.GetAllInstalledTools
+        /// finds it): the region database of that edition's folder, looked for as InitDB does
+        /// (..\BasicDB first, then BasicDB). Only what GetIsSupportExe reads is loaded.
+        /// </summary>
+        public BasicDB(string startExePath)
+        {
+            string exe = startExePath.Trim('"');
+            string folder = exe.Substring(0, Math.Max(0, exe.LastIndexOfAny(new char[] { '\\', '/' })));
+            string dbFile = folder + "\\..\\BasicDB\\ZJOpenGC.db3";
+            if (!File.Exists(dbFile))
+            {
+                dbFile = folder + "\\BasicDB\\ZJOpenGC.db3";
+            }
+            if (!File.Exists(dbFile))
+            {
+                throw new Exception("未找到数据库文件");
+            }
+            db = new DB(dbFile, "AlvorioBZBTB", ProviderType.SQLite);
+            try
+            {
+                SoftWareArea = ConfigValue("SoftWareArea");
+                AreaAliasName = ConfigValue("AreaAliasName");
+            }
+            finally
+            {
+                db.CloseConn();
+            }
+        }
+
+        /// <summary>
+        /// Whether the edition whose settings <paramref name="basicDB"/> holds opens a project of
+        /// the region <paramref name="info"/> names (T_ProjectInfo.DQInfo). Program.Main asks each
+        /// installed edition twice: first (<paramref name="currentVer"/> false) for the region's own
+        /// edition (its SoftWareArea is the region), then for an edition that lists the region
+        /// among the ones it also opens (a DQBasicInfo row, the table ReloadBasinInfo reads). A
+        /// project without a region is opened by none.
+        /// </summary>
+        public bool GetIsSupportExe(ProjectInfo info, BasicDB basicDB, bool currentVer)
+        {
+            if (info == null || string.IsNullOrEmpty(info.DQInfo))
+            {
+                return false;
+            }
+            if (!currentVer)
+            {
+                return info.DQInfo == basicDB.SoftWareArea;
+            }
+            try
+            {
+                return basicDB.db.ExecuteDataView("select SoftWare from DQBasicInfo where SoftWare=@SoftWare", new P<string>(info.DQInfo)).Count > 0;
+            }
+            finally
+            {
+                basicDB.db.CloseConn();
+            }
         }
         #endregion
     }

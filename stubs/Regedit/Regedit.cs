@@ -17,7 +17,8 @@ namespace Regedit
             string file = null;
             foreach (string arg in args)
             {
-                if (!arg.StartsWith("/"))
+                // Switches are one letter (/s); anything else is the file.
+                if (!(arg.Length == 2 && (arg[0] == '/' || arg[0] == '-')))
                     file = arg.Trim('"', ' ');
             }
             if (string.IsNullOrEmpty(file) || !File.Exists(file))

@@ -1247,7 +1247,8 @@ namespace ZaldaLio.Common.BaseForm
                 set { _SrcName = value; }
             }
         }
-            #region The title-bar buttons under the names the main program's home window uses (026's frmHome)
+
+        #region The title-bar buttons and the auto-save timer's handler under the names the main program's home window uses (026's frmHome)
         // frmHome restyles these buttons for a theme and overrides their hover handlers; here they
         // keep their plain images (the handlers above).
         protected DuiLabel lblClose { get { return closePanel; } }
@@ -1262,6 +1263,9 @@ namespace ZaldaLio.Common.BaseForm
         public virtual void lblMin_MouseLeave(object sender, EventArgs e) { minPanel_MouseLeave(sender, e); }
         public virtual void lblMore_MouseEnter(object sender, MouseEventArgs e) { openMenuPanel_1_MouseEnter(sender, e); }
         public virtual void lblMore_MouseLeave(object sender, EventArgs e) { openMenuPanel_1_MouseLeave(sender, e); }
+
+        /// <summary>The home window's auto-save timer (frmHome's timerAutoSave): the project is saved as an automatic save.</summary>
+        protected void timerAutoSave_Tick(object sender, EventArgs e) { AutoSaveProject(true); }
         #endregion
     }
 }

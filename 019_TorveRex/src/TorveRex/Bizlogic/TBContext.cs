@@ -534,7 +534,51 @@ namespace TorveRex.Bizlogic
             File.WriteAllText(ControlHtmlPath, ControlPageString, Encoding.UTF8);
         }
         #endregion
-            #region 主程序启动时调用的成员 (026's splash: the licence, dongle and progress members)
+
+        #region 026's advanced home windows (frmHomePro, frmHomeTab)
+        // Members their commands call, written from those calls.
+
+        /// <summary>The program's temporary folder (start folder\Temp), emptied when it closes.</summary>
+        public string TempPath
+        {
+            get { return GetApplicationStartupPath() + "\\" + TEMP_SPACE_2; }
+        }
+
+        /// <summary>Closes the open project: no project, nothing open (the tool bar follows IsOpened).</summary>
+        public void CloseProject()
+        {
+            ProjectFilePathName = "";
+            IsOpened = false;
+        }
+
+        /// <summary>The title of the open project's tab: the project file's name.</summary>
+        public string GetOpenProjectTabName()
+        {
+            return string.IsNullOrEmpty(ProjectFilePathName) ? "" : Path.GetFileNameWithoutExtension(ProjectFilePathName);
+        }
+
+        /// <summary>An image of the theme given ("" for the current theme, BasicDB.ThemeType).</summary>
+        public System.Drawing.Image GetThemeResource(string imageName, string themeType)
+        {
+            return string.IsNullOrEmpty(themeType) ? GetThemeResource(imageName) : ZaldaLio.Common.ResourceHelper.GetThemeResource(imageName, themeType);
+        }
+
+        private LoginManage m_LoginManage;
+
+        /// <summary>How the user logs in (which CA the region's login uses).</summary>
+        public LoginManage LoginManage
+        {
+            get
+            {
+                if (m_LoginManage == null)
+                    m_LoginManage = new LoginManage();
+                return m_LoginManage;
+            }
+        }
+        #endregion
+    
+
+        #region 主程序启动时调用的成员 (026's splash: the licence, dongle and progress members)
         // The licence of the program and of its dongle: the first commit holds no source for their
         // values (no licence file, no key, no dongle description), so they grant nothing: no
         // licence date (the splash's CheckSoft then finds the program lapsed), a dongle wanted but
@@ -586,6 +630,47 @@ namespace TorveRex.Bizlogic
                     m_TalmeLiaContext = new TalmeLiaContext();
                 return m_TalmeLiaContext;
             }
+        }
+        #endregion
+
+        #region 主程序首页窗口调用的成员 (026's home windows frmHome, frmHomePro, frmHomeTab: the project and the window's texts)
+        /// <summary>
+        /// Saves the open project (ProjectFileInfo.SaveProject into ProjectFilePathName);
+        /// <paramref name="isAutoSave"/> says whether the timer asks. With no project open there is
+        /// nothing to save. Whether it was saved (the home windows stop closing when not).
+        /// </summary>
+        public virtual bool SaveProject(bool isAutoSave)
+        {
+            if (!IsOpened || string.IsNullOrEmpty(ProjectFilePathName))
+                return true;
+            return ProjectFileInfo.SaveProject(ProjectFilePathName, isAutoSave);
+        }
+
+        /// <summary>Whether the embedded browser's cache folder (CefCachePath) is emptied when the program closes: when the browser ran.</summary>
+        public bool IsNeedClearCefCache
+        {
+            get { return IsInitCef; }
+        }
+
+        /// <summary>The embedded browser's cache folder (start folder\CefCache).</summary>
+        public string CefCachePath
+        {
+            get { return GetApplicationStartupPath() + "\\CefCache"; }
+        }
+
+        /// <summary>The program's name on the welcome page ("欢迎使用" + it): BasicDB.ProjectName.</summary>
+        public virtual string GetWelcomeProjectName()
+        {
+            return BasicDB.ProjectName;
+        }
+
+        /// <summary>
+        /// Lets a region's context write the home window's version label itself; true when it did
+        /// (the window then leaves it). This context writes nothing.
+        /// </summary>
+        public virtual bool ChageFormBasicInfo(Control lblVersion)
+        {
+            return false;
         }
         #endregion
     }

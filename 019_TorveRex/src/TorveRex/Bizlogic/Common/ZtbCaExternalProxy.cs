@@ -57,7 +57,7 @@ namespace TorveRex.Bizlogic.Common
             }
             return info;
         }
-            #region 026's Install
+        #region 026's Install
         /// <summary>
         /// Has the CA tool (EpZtbCaTool, run as ZtbExternalTool runs the maker's tools) record its
         /// data: Install calls it when the region reads its files with EpReadFile

@@ -39,7 +39,7 @@ namespace TorveRex.Bizlogic.Service
         {
             return DoHttpPost("PostHardwareInfo", new Dictionary<string, object> { { "hardwareinfo", hardwareInfo } }) != null;
         }
-            #region 026's splash: the use log
+        #region 026's splash: the use log
         /// <summary>Sends the main program's use log (AccessLogHelper); whether the server took it.</summary>
         public bool PostAccessLog(string log)
         {

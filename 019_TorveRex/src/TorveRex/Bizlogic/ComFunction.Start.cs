@@ -90,23 +90,5 @@ namespace TorveRex.Bizlogic
         {
             return ConfigurationManager.AppSettings["AutomationCefDebugMode"] == "1";
         }
-
-        /// <summary>
-        /// A long text made fit for a tooltip (the home windows show the project's name in one): a
-        /// line break after every 40 characters.
-        /// </summary>
-        public static string CutToolTip(string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return text;
-            System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            for (int i = 0; i < text.Length; i += 40)
-            {
-                if (i > 0)
-                    sb.Append("\r\n");
-                sb.Append(text.Substring(i, Math.Min(40, text.Length - i)));
-            }
-            return sb.ToString();
-        }
     }
 }

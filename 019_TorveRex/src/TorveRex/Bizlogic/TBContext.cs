@@ -619,18 +619,6 @@ namespace TorveRex.Bizlogic
         {
             return true;
         }
-
-        private TalmeLiaContext m_TalmeLiaContext;
-        /// <summary>What the main program hands on to the bid-checking tool (TalmeLia) that works beside it.</summary>
-        public TalmeLiaContext TalmeLiaContext
-        {
-            get
-            {
-                if (m_TalmeLiaContext == null)
-                    m_TalmeLiaContext = new TalmeLiaContext();
-                return m_TalmeLiaContext;
-            }
-        }
         #endregion
 
         #region 主程序首页窗口调用的成员 (026's home windows frmHome, frmHomePro, frmHomeTab: the project and the window's texts)
@@ -662,15 +650,6 @@ namespace TorveRex.Bizlogic
         public virtual string GetWelcomeProjectName()
         {
             return BasicDB.ProjectName;
-        }
-
-        /// <summary>
-        /// Lets a region's context write the home window's version label itself; true when it did
-        /// (the window then leaves it). This context writes nothing.
-        /// </summary>
-        public virtual bool ChageFormBasicInfo(Control lblVersion)
-        {
-            return false;
         }
         #endregion
     }

@@ -1,28 +1,49 @@
-using System;
+using System.IO;
 
 namespace TorveRex.Bizlogic
 {
     /// <summary>
-    /// What the main program hands on to the bid-checking tool (TalmeLia) that works beside it
-    /// (written for the build: 026's splash pushes its progress through TBContext.TalmeLiaContext;
-    /// the first commit holds no copy). Each push keeps the latest value and tells whoever listens.
+    /// The link to the program that started this one on a tender to make a bid file without saving a
+    /// project ("/new2019GenType /2019genbidfile id zbFile prjFile", OCType.NoSaveProject; written for
+    /// the build: 024's region project calls PushTBPrjPath once the project is open, the first commit
+    /// holds no copy). The project is handed back in the project file the start named
+    /// (TBContext.ProjectFilePathName), whose creation id is TBContext.CreateGuid.
     /// </summary>
     public class TalmeLiaContext
     {
-        /// <summary>The program's start progress (0–100) and its step, as pushed last.</summary>
+        private readonly TBContext context;
+
+        public TalmeLiaContext(TBContext context)
+        {
+            this.context = context;
+        }
+
+        /// <summary>
+        /// Hands the opened project back: its project file, with the creation id the start gave,
+        /// is where the starting program finds it; logged with the project's lot.
+        /// </summary>
+        public void PushTBPrjPath(Entities.ProjectInfor project)
+        {
+            Golobal.Log.Info("工程[" + (project == null ? "" : project.GCBH) + "] " + context.CreateGuid + " " + context.ProjectFilePathName
+                + (File.Exists(context.ProjectFilePathName) ? "" : " (不存在)"));
+        }
+
+        #region 026's splash: its progress
+        /// <summary>The program's start progress (0–100) and its step, as the splash pushed them last.</summary>
         public int TBProgress { get; private set; }
         public string TBProgressMessage { get; private set; }
 
-        /// <summary>Raised after each PushTBProgressInfo.</summary>
-        public event EventHandler TBProgressInfoPushed;
+        /// <summary>Raised after each PushTBProgressInfo, for the program that waits on this one.</summary>
+        public event System.EventHandler TBProgressInfoPushed;
 
-        /// <summary>Hands on the start progress and the step the program is at.</summary>
+        /// <summary>Hands on the start progress and the step the program is at (026's splash, at each step).</summary>
         public void PushTBProgressInfo(int progress, string message)
         {
             TBProgress = progress;
             TBProgressMessage = message;
             if (TBProgressInfoPushed != null)
-                TBProgressInfoPushed(this, EventArgs.Empty);
+                TBProgressInfoPushed(this, System.EventArgs.Empty);
         }
+        #endregion
     }
 }

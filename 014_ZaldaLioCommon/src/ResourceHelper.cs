@@ -312,6 +312,14 @@ namespace ZaldaLio.Common
             }
         }
 
+        #region 026's home desks
+        /// <summary>A theme image of the theme the splash set (ThemeEntity.ThemeType).</summary>
+        public static Image GetThemeResource(string imageName)
+        {
+            return GetThemeResource(imageName, AlvorioCtlDSkin.Entities.ThemeEntity.ThemeType);
+        }
+        #endregion
+
         #region 026's advanced home window
         /// <summary>
         /// An image named by its full resource path, "&lt;assembly&gt;.Properties.Resources.&lt;name&gt;"

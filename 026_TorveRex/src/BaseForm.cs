@@ -179,5 +179,13 @@ namespace TorveRex
                 ShowLoad();
         }
         #endregion
+
+        #region 026's tabbed home window (frmHomeTab)
+        /// <summary>Asked before the window shows another tab; false keeps this one.</summary>
+        public virtual bool OnSwitchTab()
+        {
+            return true;
+        }
+        #endregion
     }
 }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TorveRex.Pro.Interface;
 using ZaldaLio.Common;
 using System.Xml;
 using TorveRex.Bizlogic.@global;
 using ZaldaLio.Common.Entity;
 using ZaldaLio.Common.BaseForm;
-using TorveRex.Bizlogic.file;
 using TorveRex.Pro.Component;
 using DSkin;
 using System.Reflection;
@@ -218,8 +216,8 @@ namespace TorveRex.HomeDesk
                     // centre panel keeps its designer colour.
                     this.HomeDesk = TBContext.GetExtType<HomeDeskCtlT7>();
                 }
-                this.HomeDesk.ParentForm = this.ParentForm;
-                this.HomeDesk.TBContext = this.TBContext;
+                this.HomeDesk.parentForm = this.ParentForm;
+                this.HomeDesk.tBContext = this.TBContext;
                 this.HomeDesk.Dock = DockStyle.Fill;
             }
             this.pnlMid.Controls.Clear();

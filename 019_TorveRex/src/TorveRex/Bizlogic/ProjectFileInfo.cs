@@ -294,6 +294,24 @@ namespace TorveRex.Bizlogic
         }
         #endregion
 
+        #region 024's pages
+        // Members that 024's plug-in pages call on TBContext.ProjectFileInfo, written from those
+        // calls.
+
+        /// <summary>Logs the project (its lot number and name) at a step of making the bid file.</summary>
+        public virtual void GenProjectInfoLog(TBContext.OperateStep step, string message = "")
+        {
+            TorveRex.Bizlogic.Entities.ProjectInfor p = m_currentProject;
+            Golobal.Log.Info("工程[" + (p == null ? "" : p.GCBH + " " + p.GCMC) + "] " + step + " " + message);
+        }
+
+        /// <summary>One extra key/value pair of the project (ProjectInforEx); "" when the project has none.</summary>
+        public virtual string GetProjectInforEx(string KeyName)
+        {
+            return ExecuteToString("select KeyValue from ProjectInforEx where KeyName=@KeyName", new Alvorio.Data.P<string>(KeyName));
+        }
+        #endregion
+
         #region 026's home windows (frmHome, frmHomePro, frmHomeTab)
         /// <summary>The open project's name (the project file's name without its extension); the home windows name its backups after it.</summary>
         public virtual string ProjectName

@@ -57,6 +57,7 @@ namespace TorveRex.Bizlogic.Common
             }
             return info;
         }
+
         #region 026's Install
         /// <summary>
         /// Has the CA tool (EpZtbCaTool, run as ZtbExternalTool runs the maker's tools) record its
@@ -76,6 +77,35 @@ namespace TorveRex.Bizlogic.Common
                 Golobal.Log.Error("记录CA数据时出现异常", ex);
                 return ex.Message;
             }
+        }
+        #endregion
+
+        #region 026's advanced home window (frmHomePro's key check)
+        /// <summary>
+        /// The certificate's serial number and unit name on the key of the CA named
+        /// <paramref name="caName"/> (018's front end picks its driver by name, AlvoRioCA.CAInit);
+        /// with no key plugged in they stay empty, a driver's failure is the reply's ErrorInfo.
+        /// </summary>
+        public CaCerInfo GetCertInfo(string caName)
+        {
+            CaCerInfo info = new CaCerInfo();
+            try
+            {
+                if (AlvoRioCA.CAInit(caName) != 1)
+                {
+                    info.ErrorInfo = "CA初始化失败";
+                    return info;
+                }
+                if (AlvoRioCA.EpCertInit(0, "", "") != 1)
+                    return info;
+                info.CertSN = AlvoRioCA.GetCertSN();
+                info.CertUnitName = AlvoRioCA.GetCertUnitName();
+            }
+            catch (Exception e)
+            {
+                info.ErrorInfo = e.Message;
+            }
+            return info;
         }
         #endregion
     }

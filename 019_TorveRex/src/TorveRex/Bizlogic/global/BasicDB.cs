@@ -32,7 +32,7 @@ namespace TorveRex.Bizlogic.global
 
         private BasicDB()
         {
-            
+            ReadCreditServerSettings();
         }
         /// <summary>
         /// There is one shared instance for the whole application. Settings loaded by InitDB and
@@ -97,9 +97,9 @@ namespace TorveRex.Bizlogic.global
                 PdfDisplayCode = DecryptString(val, "PDF显示码");
 
                 val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF打开方式'");
-                // OrgPdfOpenType keeps the value as loaded. Only PdfOpenType is later rewritten by
-                // SwitchPdfOpenType, and OrgPdfOpenType has a private setter, so the original
-                // stays available.
+                // OrgPdfOpenType keeps the value as loaded (an opened project sets both). Only
+                // PdfOpenType is later rewritten by SwitchPdfOpenType, so the original stays
+                // available.
                 OrgPdfOpenType = this.PdfOpenType = DecryptString(val, "PDF打开方式");
 
                 val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_CAType'");
@@ -447,7 +447,7 @@ namespace TorveRex.Bizlogic.global
 
 
         public string BZT_PdfOpenType { get; set; }
-        public string OrgPdfOpenType { get; private set; }
+        public string OrgPdfOpenType { get; set; }
 
         public string EBUS_PdfOpenType { get; set; }
         public string SoftWareArea{get;set; }
@@ -929,6 +929,115 @@ namespace TorveRex.Bizlogic.global
         private static string DecodeSetting(string name)
         {
             return string.IsNullOrEmpty(AppSetting.ConfigGetValue(name)) ? "" : new CryptData().DeCode(AppSetting.ConfigGetValue(name), name);
+        }
+        #endregion
+
+        #region 024's pages
+        // Members that 024's plug-in pages read, written from those reads.
+
+        /// <summary>
+        /// Whether the 清标 work database is a SQLite file (123.db3) rather than an Access one
+        /// (123.mdb): the Frame_Config row IsSpliteQB decrypting to "1", as the settings above.
+        /// </summary>
+        public bool IsSpliteQB
+        {
+            get { return ConfigValue("IsSpliteQB") == "1"; }
+        }
+
+        /// <summary>
+        /// The XSD standard that the bid's bill of quantities is checked against ("" for none): the
+        /// open project's XSDCode setting (ProjectFileInfo.OpenProject sets it).
+        /// </summary>
+        public string XSDCheckArea { get; set; } = "";
+
+        /// <summary>
+        /// The largest document a page imports, in MB: the Frame_Config row FileSize, as the
+        /// settings above; 0 (no document) when the row is missing or not a number.
+        /// </summary>
+        public int FileSize
+        {
+            get
+            {
+                int size;
+                return int.TryParse(ConfigValue("FileSize"), out size) ? size : 0;
+            }
+        }
+
+        /// <summary>
+        /// The encryption level of the bid file (2 and above: the bid is sealed to the tenderer's
+        /// encryption certificate, which a project's tender must then carry): the Frame_Config row
+        /// JiaMi, as the settings above; 0 when missing.
+        /// </summary>
+        public int JiaMi
+        {
+            get
+            {
+                int level;
+                return int.TryParse(ConfigValue("JiaMi"), out level) ? level : 0;
+            }
+        }
+
+        /// <summary>
+        /// The region (AreaName) of an area given by its short or full name in the area list
+        /// (GetdvAreaSouse); the name itself when no area matches.
+        /// </summary>
+        public static string GetSoftWareArea(string area, DataView dvArea)
+        {
+            DataRow row = FindArea(area, dvArea);
+            return row == null ? (area ?? "") : row["AreaName"].ToString();
+        }
+
+        /// <summary>The name of the bid-making tool of an area (its AreaName in the area list); "" when no area matches.</summary>
+        public static string GetSoftWareName(string area, DataView dvArea)
+        {
+            DataRow row = FindArea(area, dvArea);
+            return row == null ? "" : row["AreaName"].ToString();
+        }
+
+        private static DataRow FindArea(string area, DataView dvArea)
+        {
+            foreach (DataRowView drv in dvArea)
+            {
+                if (string.Equals(drv["AreaSmallName"].ToString(), area, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(drv["AreaName"].ToString(), area, StringComparison.OrdinalIgnoreCase))
+                    return drv.Row;
+            }
+            return null;
+        }
+
+        /// <summary>The regions (SoftWare) whose projects this tool opens: the rows of DQBasicInfo.</summary>
+        public DataView GetSoftWares()
+        {
+            return db.ExecuteDataView("select * from DQBasicInfo");
+        }
+        #endregion
+
+        #region 027's credit-data server
+        // Settings that 027's GetHuiYuanInfo and ZDYZiLiaoInfo read, written for the build from
+        // their reads: the credit (member library) servers are reached through application
+        // settings (appSettings of the program's config) of these names; none is set by default.
+
+        /// <summary>
+        /// Which key the credit server knows the bidder by: "1" the CA certificate's serial number,
+        /// "3" the white dongle's number, "0" none asked beforehand.
+        /// </summary>
+        public string IsNeedCADogNum { get; set; }
+
+        /// <summary>The certificate kind of the bidder's CA key (as the CA driver takes it).</summary>
+        public string Bid_KeyType { get; set; }
+
+        /// <summary>The bid-file upload server; a SOAP one (".asmx") also gives the project's extra fields.</summary>
+        public string TBFileUploadIP { get; set; }
+
+        /// <summary>Reads the credit servers' settings: WebServiceIP, ShowZhiLiaoIP, HuiYuanIP, IsNeedCADogNum, Bid_KeyType, TBFileUploadIP.</summary>
+        private void ReadCreditServerSettings()
+        {
+            WebServiceIP = AppSetting.ConfigGetValue("WebServiceIP") ?? "";
+            ShowZhiLiaoIP = AppSetting.ConfigGetValue("ShowZhiLiaoIP") ?? "";
+            HuiYuanIP = AppSetting.ConfigGetValue("HuiYuanIP") ?? "";
+            IsNeedCADogNum = AppSetting.ConfigGetValue("IsNeedCADogNum") ?? "";
+            Bid_KeyType = AppSetting.ConfigGetValue("Bid_KeyType") ?? "";
+            TBFileUploadIP = AppSetting.ConfigGetValue("TBFileUploadIP") ?? "";
         }
         #endregion
 

@@ -81,7 +81,7 @@ namespace TorveRex
 
         public frmScreen()
         {
-            Image img = Image.FromFile(TBContext.Instance.GetApplicationStartupPath() + "Config\\Screen.jpg");
+            Image img = Image.FromFile(Path.Combine(TBContext.Instance.GetApplicationStartupPath(), "Config", "Screen.jpg"));
             ResourceCulture.LanguageType type = ResourceCulture.GetDefaultLanguageType();
             string streamScreenEN = Path.Combine(Application.StartupPath, "Config\\ScreenEN.jpg");
             if (type == ResourceCulture.LanguageType.英文 && File.Exists(streamScreenEN))

@@ -749,11 +749,48 @@ namespace TorveRex.Bizlogic
                 return m_LoginManage;
             }
         }
+        #endregion
 
-        /// <summary>The CA certificate reader of the main program's windows.</summary>
-        public TorveRex.Bizlogic.Common.ZtbCaExternalProxy ZtbCaExternalProxy
+        #region 主程序启动时调用的成员 (026's splash: the licence, dongle and progress members)
+        // The licence of the program and of its dongle: the first commit holds no source for their
+        // values (no licence file, no key, no dongle description), so they grant nothing: no
+        // licence date (the splash's CheckSoft then finds the program lapsed), a dongle wanted but
+        // no dongle module or number known, and the dongle's own validity checked.
+
+        /// <summary>The date the program's licence runs to; with no licence none, so the earliest date.</summary>
+        public virtual string GetTime()
         {
-            get { return new TorveRex.Bizlogic.Common.ZtbCaExternalProxy(); }
+            return DateTime.MinValue.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+        }
+
+        /// <summary>What CheckSoft tells the user when the licence date has passed.</summary>
+        public virtual string GetTips()
+        {
+            return "软件已失效，请联系我们！";
+        }
+
+        /// <summary>Whether the program runs only with its dongle plugged in.</summary>
+        public virtual bool IsNeedDog()
+        {
+            return true;
+        }
+
+        /// <summary>The number of the dongle the licence names; none without a licence.</summary>
+        public virtual string GetDogNum()
+        {
+            return "";
+        }
+
+        /// <summary>The description of the region's Sense5 dongle module (VIDPID, Serial_number, …); null: none is known.</summary>
+        public virtual Dictionary<string, string> GetSense5Module()
+        {
+            return null;
+        }
+
+        /// <summary>Whether the dongle's own validity date is checked as well.</summary>
+        public virtual bool IsNeedCheckYXQ()
+        {
+            return true;
         }
         #endregion
 
@@ -780,6 +817,24 @@ namespace TorveRex.Bizlogic
         public string CefCachePath
         {
             get { return GetApplicationStartupPath() + "\\CefCache"; }
+        }
+
+        private TorveRex.Bizlogic.Common.ZtbCaExternalProxy m_ZtbCaExternalProxy;
+        /// <summary>The CA proxy the home windows read the key's certificate through (frmHomePro's key check).</summary>
+        public TorveRex.Bizlogic.Common.ZtbCaExternalProxy ZtbCaExternalProxy
+        {
+            get
+            {
+                if (m_ZtbCaExternalProxy == null)
+                    m_ZtbCaExternalProxy = new TorveRex.Bizlogic.Common.ZtbCaExternalProxy();
+                return m_ZtbCaExternalProxy;
+            }
+        }
+
+        /// <summary>The program's name on the welcome page ("欢迎使用" + it): BasicDB.ProjectName.</summary>
+        public virtual string GetWelcomeProjectName()
+        {
+            return BasicDB.ProjectName;
         }
         #endregion
     }

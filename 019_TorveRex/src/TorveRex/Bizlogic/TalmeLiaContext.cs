@@ -27,5 +27,23 @@ namespace TorveRex.Bizlogic
             Golobal.Log.Info("工程[" + (project == null ? "" : project.GCBH) + "] " + context.CreateGuid + " " + context.ProjectFilePathName
                 + (File.Exists(context.ProjectFilePathName) ? "" : " (不存在)"));
         }
+
+        #region 026's splash: its progress
+        /// <summary>The program's start progress (0–100) and its step, as the splash pushed them last.</summary>
+        public int TBProgress { get; private set; }
+        public string TBProgressMessage { get; private set; }
+
+        /// <summary>Raised after each PushTBProgressInfo, for the program that waits on this one.</summary>
+        public event System.EventHandler TBProgressInfoPushed;
+
+        /// <summary>Hands on the start progress and the step the program is at (026's splash, at each step).</summary>
+        public void PushTBProgressInfo(int progress, string message)
+        {
+            TBProgress = progress;
+            TBProgressMessage = message;
+            if (TBProgressInfoPushed != null)
+                TBProgressInfoPushed(this, System.EventArgs.Empty);
+        }
+        #endregion
     }
 }

@@ -58,6 +58,28 @@ namespace TorveRex.Bizlogic.Common
             return info;
         }
 
+        #region 026's Install
+        /// <summary>
+        /// Has the CA tool (EpZtbCaTool, run as ZtbExternalTool runs the maker's tools) record its
+        /// data: Install calls it when the region reads its files with EpReadFile
+        /// (BasicDB.IsUseEpReadFile); <paramref name="isUnInstall"/> says whether the program is
+        /// being removed. "" when done, else the failure's text.
+        /// </summary>
+        public string RecordData(bool isUnInstall)
+        {
+            try
+            {
+                string result = ZtbExternalTool.Execute("EpZtbCaTool", "RecordData", new Dictionary<string, string> { { "IsUnInstall", isUnInstall.ToString() } });
+                return ZtbExternalTool.IsFailure(result) ? result : "";
+            }
+            catch (Exception ex)
+            {
+                Golobal.Log.Error("记录CA数据时出现异常", ex);
+                return ex.Message;
+            }
+        }
+        #endregion
+
         #region 026's advanced home window (frmHomePro)
         /// <summary>
         /// The serial number and unit name of the certificate on the plugged key, read with the

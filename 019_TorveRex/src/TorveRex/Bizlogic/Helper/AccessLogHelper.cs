@@ -34,6 +34,25 @@ namespace TorveRex.Bizlogic.Helper
             Append("Tool", type + "\t" + time);
         }
         #endregion
+
+        #region 026's splash: sending the log
+        /// <summary>
+        /// Sends the use log to the platform server (Service_Platform.PostAccessLog) and starts it
+        /// afresh when the server took it; kept for the next start when not.
+        /// </summary>
+        public void DoPostLog()
+        {
+            string path = TBContext.Instance.GetApplicationStartupPath() + "\\AccessLog.log";
+            lock (FileLock)
+            {
+                if (!File.Exists(path))
+                    return;
+                string log = File.ReadAllText(path);
+                if (log.Length > 0 && new TorveRex.Bizlogic.Service.Service_Platform(new System.Collections.Generic.Dictionary<string, object>()).PostAccessLog(log))
+                    File.WriteAllText(path, "");
+            }
+        }
+        #endregion
     }
 
     /// <summary>The kinds of program use AddToolLog records.</summary>

@@ -42,6 +42,7 @@ namespace Security.Tests.TorveRexPart
             TBContext.Instance.IsMock = true;
             TBContext.Instance.BinPath = Bin;
             saved = File.Exists(iniPath) ? File.ReadAllText(iniPath) : null;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(iniPath)));
         }
 
         public void Dispose()

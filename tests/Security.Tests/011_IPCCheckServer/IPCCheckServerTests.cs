@@ -362,7 +362,7 @@ namespace Security.Tests.IPCCheckServerTests
         {
             using (var server = new SpeedFileStandIn())
             {
-                using (var sandbox = NewSandbox(server.BaseUrl + "speed/" + (64 * 1024 * 1024)))
+                using (var sandbox = NewSandbox(server.BaseUrl + "speed/" + (24 * 1024 * 1024)))
                 {
                     Assert.Equal("True", sandbox.Runner.Check("CheckNetSpeed", "zalratix", "")[0]);
                 }

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
@@ -121,6 +121,11 @@ namespace Security.Tests.AlraZoPart
         /// </summary>
         private static Timer AnswerFileDialog(string file)
         {
+            // Mono's dialog opens in the folder it showed last (~/.mono/mwf_config) and hangs where
+            // that folder is gone: it opens in the file's folder instead.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")?
+                .GetMethod("SetValue", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)?
+                .Invoke(null, new object[] { "FileDialog", "LastFolder", Path.GetDirectoryName(file) });
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {

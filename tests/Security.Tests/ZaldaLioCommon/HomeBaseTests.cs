@@ -15,7 +15,8 @@ namespace Security.Tests.ZaldaLioCommon
     /// <summary>
     /// frmHomeBase as a program derives it: its own OpenCustomForm makes a menu entry's form by
     /// class name. The subclass only keeps the process alive on quit and hands a WM_HOTKEY
-    /// message to the window (RegisterHotKey is user32, which Mono does not have).
+    /// message to the window (under Mono no system hot key is registered: RegisterHotKey goes
+    /// to getpid through ZaldaLio.Common.dll.config's dllmap, so WM_HOTKEY never arrives).
     /// </summary>
     public class TestFrmHome : frmHomeBase
     {
@@ -45,6 +46,14 @@ namespace Security.Tests.ZaldaLioCommon
             f.ShowDialog(this);
         }
         protected override void ExitApplication() { }
+        /// <summary>What the window's Activated and Leave events run (frmHomePro wires them so).</summary>
+        public void Activated_() => frmHome_Activated(this, EventArgs.Empty);
+        public void Leave_() => frmHome_Leave(this, EventArgs.Empty);
+        public void HotKeyPressed(int id)
+        {
+            var m = Message.Create(Handle, 0x0312, (IntPtr)id, IntPtr.Zero);
+            WndProc(ref m);
+        }
     }
 
     [Collection("ZaldaLio.Common")]
@@ -242,6 +251,97 @@ namespace Security.Tests.ZaldaLioCommon
             {
                 MsgBox.ZaldaLioMock = false;
                 if (existed) File.WriteAllText(menu, saved); else File.Delete(menu);
+            }
+        }
+
+        [Fact]
+        public void AdvfrmHomeBase_MoreButton_PopsAMenuFormUnderItWithOneRowPerShownEntry()
+        {
+            string menu = Application.StartupPath + "\\MenuBar.xml";
+            bool existed = File.Exists(menu);
+            string saved = existed ? File.ReadAllText(menu) : null;
+            File.WriteAllText(menu,
+                "<Root><MoreToolbarMMenu>" +
+                "<menu code=\"0501\" ModuleName=\"导入\" ModuleCode=\"0501\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"blank\"/>" +
+                "<menu code=\"0502\" ModuleName=\"隐藏\" ModuleCode=\"0502\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"\" Target=\"blank\" IfHide=\"yes\"/>" +
+                "<menu code=\"0503\" ModuleName=\"导出\" ModuleCode=\"0503\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.ZaldaLioCommon.MenuTargetForm\" Target=\"blank\"/>" +
+                "</MoreToolbarMMenu></Root>", Encoding.UTF8);
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    MsgBox.ZaldaLioMock = true;
+                    using (var home = new TestAdvHome())
+                    {
+                        home.Show();
+                        home.InitMenus();
+                        Application.DoEvents();
+
+                        // PopMenuForm asks dwmapi whether the desktop composes (a dllmap answers
+                        // under Mono) and rounds its corners through gdi32/user32.
+                        home.lblMore.PerformClick();
+                        Application.DoEvents();
+                        var pop = Assert.Single(Application.OpenForms.OfType<PopMenuForm>());
+                        try
+                        {
+                            Assert.Same(home, pop.Owner);
+                            Assert.True(pop.Visible);
+                            // 120 wide, 5 pixels above and below two 28-pixel rows (the hidden entry takes none),
+                            // centred under the "more" label.
+                            Assert.Equal(new System.Drawing.Size(120, 5 * 2 + 28 * 2), pop.Size);
+                            Assert.Equal(new System.Drawing.Point(
+                                home.Location.X + home.lstTopMenu.Location.X + home.lblMore.Location.X - 60 + 5,
+                                home.Location.Y + home.lstTopMenu.Location.Y + home.lblMore.Location.Y + home.lblMore.Height + 7), pop.Location);
+                            var rows = pop.Controls.OfType<DSkin.Controls.DSkinPanel>().Single().Controls.OfType<DSkin.Controls.DSkinButton>().ToList();
+                            Assert.Equal(new[] { "导入", "导出" }, rows.Select(b => b.Text));
+                            Assert.Equal(new[] { 5, 33 }, rows.Select(b => b.Location.Y));
+                        }
+                        finally
+                        {
+                            if (!pop.IsDisposed) pop.Close();
+                        }
+                    }
+                });
+            }
+            finally
+            {
+                MsgBox.ZaldaLioMock = false;
+                if (existed) File.WriteAllText(menu, saved); else File.Delete(menu);
+            }
+        }
+
+        [Fact]
+        public void AdvfrmHomeBase_CtrlF12HotKey_RegisteredOnActivation_SavesAScreenCaptureInSecretFault()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "zl_hot_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            string oldAppPath = Config.AppPath;
+            try
+            {
+                Config.AppPath = root + Path.DirectorySeparatorChar;
+                TestSupport.RunOnSta(() =>
+                {
+                    MsgBox.ZaldaLioMock = true;
+                    using (var home = new TestAdvHome())
+                    {
+                        home.Show();
+                        Application.DoEvents();
+                        // RegisterHotKey / UnregisterHotKey are user32 (a dllmap answers under Mono).
+                        home.Activated_();
+                        home.HotKeyPressed(103);
+                        Assert.Empty(Directory.GetFiles(root, "*.jpg", SearchOption.AllDirectories));
+                        home.HotKeyPressed(100);
+                        string shot = Assert.Single(Directory.GetFiles(root, "*.jpg", SearchOption.AllDirectories));
+                        Assert.Contains("SecretFault", shot);
+                        home.Leave_();
+                    }
+                });
+            }
+            finally
+            {
+                MsgBox.ZaldaLioMock = false;
+                Config.AppPath = oldAppPath;
+                Directory.Delete(root, true);
             }
         }
 

@@ -76,6 +76,41 @@ namespace Security.Tests.DetectionTool2Tests
         }
 
         /// <summary>
+        /// frmMain judges a run in which every check passed, with the renewal setting given: the
+        /// windows it opens (each closed as it appears; one window per process).
+        /// </summary>
+        public string[] JudgeAllPassedWithRenewal(string renewCertUrl)
+        {
+            return OnSta(() =>
+            {
+                DetectionContext.Instance.PRODUCT_NAME_EN = "dt2test" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                DetectionContext.Instance.BZTRenewCertUrl = renewCertUrl;
+                List<string> opened = new List<string>();
+                using (frmMain form = new frmMain("test"))
+                using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    closer.Tick += (sender, e) =>
+                    {
+                        foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToArray())
+                        {
+                            opened.Add(open.GetType().FullName);
+                            open.Close();
+                        }
+                    };
+                    closer.Start();
+                    var messages = (Dictionary<string, IpcMsg>)typeof(frmMain).GetField("ResultMessages", Private).GetValue(form);
+                    messages["IECheck"] = new IpcMsg { msgHead = "DoCheckAction", msgType = "Check", rtnResut = "0", rtnMsg = "IECheck" };
+                    for (int attempt = 0; ; attempt++)
+                    {
+                        try { typeof(frmMain).GetMethod("EvaluateCheckResults", Private).Invoke(form, null); break; }
+                        catch (TargetInvocationException ex) when (attempt < 4 && ex.InnerException is InvalidOperationException) { }
+                    }
+                }
+                return opened.ToArray();
+            });
+        }
+
+        /// <summary>
         /// frmMain shows the worker's messages one by one as its listen loop posts them, then
         /// judges them: each row's name and state, then the result line.
         /// </summary>
@@ -243,6 +278,17 @@ namespace Security.Tests.DetectionTool2Tests
                 string[] shown = sandbox.Runner.JudgeResults(new[] { "IECheck", "SSLCheck" }, new[] { new[] { "0", "1" }, new[] { "0", "0" } });
 
                 Assert.Equal(new[] { "检测不通过", "一键修复", "检测不通过", "再试一次" }, shown);
+            }
+        }
+
+        // The renewal page's token comes from an address that is a hidden string (StringLookup
+        // 26948/27122), so the page opens and stays empty; that it opens is the window's rule.
+        [Fact]
+        public void The_main_window_opens_the_certificate_renewal_page_when_all_checks_pass_and_a_renewal_address_is_set()
+        {
+            using (var sandbox = new Sandbox<DetectionToolRunner>(WindowSettings("0")))
+            {
+                Assert.Contains("DetectionTool2.Forms.RenewCertMsgWeb", sandbox.Runner.JudgeAllPassedWithRenewal("http://127.0.0.1:1/renew/@app@secret@unit"));
             }
         }
 

@@ -720,7 +720,7 @@ namespace DSkin.Controls
     }
 
     /// <summary>Tree drawn as a column of rows; open nodes show their children below them.</summary>
-    public class DSkinTreeView : Panel
+    public class DSkinTreeView : Panel, ISupportInitialize
     {
         public DSkinTreeView() { AutoScroll = true; Nodes = new DSkinTreeViewNodeCollection(this); }
         public DSkinTreeViewNodeCollection Nodes { get; }
@@ -773,5 +773,8 @@ namespace DSkin.Controls
                 foreach (var c in n.Nodes) y = Place(c, level + 1, y);
             return y;
         }
+        // The designer code of 015's result views opens and closes the control's initialisation.
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 }

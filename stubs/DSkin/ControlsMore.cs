@@ -117,7 +117,7 @@ namespace DSkin.Controls
     }
 
     /// <summary>Grid of rows built from Columns and DataSource (a DataTable or a list of objects), with paging.</summary>
-    public class DSkinGridList : Panel
+    public class DSkinGridList : Panel, ISupportInitialize
     {
         private object dataSource;
 
@@ -208,5 +208,8 @@ namespace DSkin.Controls
             }
             Borders.Paint(g, ClientRectangle);
         }
+        // The designer code of 015's result views opens and closes the control's initialisation.
+        public void BeginInit() { }
+        public void EndInit() { }
     }
 }

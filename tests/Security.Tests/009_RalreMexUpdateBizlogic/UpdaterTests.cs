@@ -182,5 +182,42 @@ namespace Security.Tests.RalreMexUpdate
                 File.Delete(ini);
             }
         }
+
+        [Fact]
+        public void Update_exe_with_the_argument_021_builds_reads_that_Ver_INI_and_stops_at_the_hidden_key_of_its_list_address()
+        {
+            string ini = Path.Combine(Path.GetTempPath(), "ver-" + Guid.NewGuid().ToString("N") + ".ini");
+            File.WriteAllText(ini, "<root><title>升级</title><mainname>RalreMex</mainname><package>8</package><guid>abc</guid><url>AAAA</url></root>");
+            try
+            {
+                // As 021's UpdateThread.SoftUpdate builds it: "UPN001", the caller's window handle,
+                // "Select", the version, "H", the path of Ver.INI.
+                string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "out", "update.exe"));
+                var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" \"UPN0011234Select1.00.18H" + ini + "\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardError = true,
+                };
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
+                {
+                    string output = process.StandardError.ReadToEnd();
+                    Assert.True(process.WaitForExit(60000));
+
+                    // MainForm's check thread reads the Ver.INI the argument names (UpConfig.Init);
+                    // the list address in it is 3DES-decrypted with a key only the hidden-string
+                    // decoder holds, whose marker is no key: the thread ends the program before
+                    // any request is made.
+                    Assert.NotEqual(0, process.ExitCode);
+                    Assert.Contains("System.FormatException", output);
+                    Assert.Contains("at RalreMex.Update.Bizlogic.Trip3DES.DecryptString4One", output);
+                    Assert.Contains("at RalreMex.Update.Bizlogic.UpConfig.Init", output);
+                }
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
+        }
     }
 }

@@ -51,6 +51,7 @@ namespace Security.Tests.TalmeLiaQingBiaoControl
 
             List<string> shown = new List<string>();
             bool clicked = false, seen = false;
+            DateTime until = DateTime.Now.AddSeconds(90);
             using (DSkinForm baseForm = new DSkinForm())
             using (DSkinForm chooser = new DSkinForm())
             using (QingBiaoProcess process = new QingBiaoProcess(tbFile, zbFile, "450100", chooser, baseForm, "0", ""))
@@ -86,8 +87,9 @@ namespace Security.Tests.TalmeLiaQingBiaoControl
                             form.Close();
                         }
                     }
-                    // The process window hides itself once the summary is up.
-                    if (seen && !open.OfType<QingBiaoChecked>().Any() && !process.Visible)
+                    // The process window hides itself once the summary is up (or stays, offline: the
+                    // test then ends without the windows).
+                    if ((seen && !open.OfType<QingBiaoChecked>().Any() && !process.Visible) || DateTime.Now > until)
                         process.Close();
                 };
                 timer.Start();

@@ -109,5 +109,44 @@ namespace TorveRex.UI
         {
             return Alvorio.XSDHelper.Bizlogic.XSDCheckHelper.XsdCheck("", "", "", xmlPath, "", "", context.Area, xsdCode, projectType, biaoDuanType).Trim();
         }
+
+
+        #region The bid-information confirmation (BiaoShuInfoConfirm)
+        /// <summary>
+        /// The word that marks a remark row of the bid-opening summary (its name holds it): such a
+        /// row may stay empty.
+        /// </summary>
+        public const string RemarkFilterName = "备注";
+
+        /// <summary>
+        /// The value types of the bid-opening summary's fields (TBYiLanBiao.Type, from the tender's
+        /// KBInfo Type attribute): 0 a text, 1 a number.
+        /// </summary>
+        public static class BiaoShuDataType
+        {
+            public const string String = "0";
+            public const string Number = "1";
+        }
+
+        /// <summary>
+        /// Whether the file is zlib-compressed: a zlib header (RFC 1950: deflate method, header check
+        /// divisible by 31) at its start or after a four-byte length, as DotZLib.Decompress takes it.
+        /// </summary>
+        public static bool IsZlibFile(string filePath)
+        {
+            byte[] head = new byte[6];
+            int n;
+            using (FileStream fs = File.OpenRead(filePath))
+            {
+                n = fs.Read(head, 0, head.Length);
+            }
+            return (n >= 2 && IsZlibHeader(head[0], head[1])) || (n >= 6 && IsZlibHeader(head[4], head[5]));
+        }
+
+        private static bool IsZlibHeader(byte cmf, byte flg)
+        {
+            return (cmf & 0x0F) == 8 && ((cmf << 8) + flg) % 31 == 0;
+        }
+        #endregion
     }
 }

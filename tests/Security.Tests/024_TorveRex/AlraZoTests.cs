@@ -415,5 +415,68 @@ namespace Security.Tests.AlraZoPart
             db.CloseConn();
             form.Dispose();
         }
+
+
+        [Fact]
+        public void BiaoShuInfoConfirmHoldsTheBidPriceToTheBillAndKeepsTheConfirmedValues()
+        {
+            string area = BasicDB.Instance.XSDCheckArea;
+            BasicDB.Instance.XSDCheckArea = "145";   // a region whose bills hold the price at JingJiBiao/TouBiaoXx@Tbzj
+            try
+            {
+                MakeProject(
+                    "create table TBYiLanBiao (ID integer primary key autoincrement, MC text, DW text, Type text, AttributeBeiZhu text, Value text)",
+                    "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('投标总价','元','1','Tbzj','1000.00')",
+                    "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('工期','日历天','0','Gq','')",
+                    "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('备注','','0','Bz','')");
+                TBContext.Instance.ProjectFileInfo.ExecuteNonQuery("insert into TBFiles (FileName,RealName,FileType,ZBDYTimes,BinFile) values ('投标清单.xml','投标清单','330',0,@BinFile)",
+                    new Alvorio.Data.P<byte[]>(System.Text.Encoding.UTF8.GetBytes("<JingJiBiao><TouBiaoXx Tbzj=\"1200.00\"/></JingJiBiao>")));
+                TBContext.Instance.ProjectFileInfo.CurrentProject.UseZBTempCode = "HSSG";
+
+                // As GenTouBiaoFile's ShowConvertFrm opens it; the bidder fills the term in
+                // full-width digits and confirms, is told the price differs from the bill's, puts
+                // the bill's price and confirms again.
+                var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance, lstPdfLinks = new List<string>() };
+                int step = 0;
+                Timer timer = new Timer { Interval = 300 };
+                timer.Tick += delegate
+                {
+                    if (!dlg.Visible) return;
+                    Button ok = (Button)dlg.Controls.Find("btnOK", true)[0];
+                    if (step == 0)
+                    {
+                        dlg.KBYLB.Rows[1]["value"] = "３６５";
+                        ok.PerformClick();
+                        step = 1;
+                    }
+                    else if (step == 1)
+                    {
+                        dlg.KBYLB.Rows[0]["value"] = "1200.00";
+                        ok.PerformClick();
+                        step = 2;
+                    }
+                    else
+                    {
+                        dlg.Close();   // a third tick: the dialog did not close on the second OK
+                    }
+                };
+                timer.Start();
+                DialogResult result = dlg.ShowDialog();
+                timer.Stop();
+
+                Assert.Contains(messages, m => m.Contains("投标总价与清单中的不一致") && m.Contains("标书信息确认：1000.00元") && m.Contains("清单：1200.00元"));
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(2, step);
+                DataView kept = TBContext.Instance.ProjectFileInfo.ExecuteDataView("select MC,Value from TBYiLanBiao order by ID", null);
+                Assert.Equal("1200.00", kept[0]["Value"]);
+                Assert.Equal("365", kept[1]["Value"]);   // the full-width digits made plain
+                Assert.Equal(" ", kept[2]["Value"]);     // the remark may stay empty: a space
+                dlg.Dispose();
+            }
+            finally
+            {
+                BasicDB.Instance.XSDCheckArea = area;
+            }
+        }
     }
 }

@@ -361,5 +361,32 @@ namespace TorveRex.Bizlogic
                 ElnoLia.DirectoryOpi.TruncateDirPath(folder, !deleteSelf);
         }
         #endregion
+
+
+        #region The bid-file pages' reads (TorveRex.UI.GenBiaoShu and 024's pages)
+        /// <summary>
+        /// The stored file (TBFiles.BinFile) of the file type of the given round of amendments
+        /// (ZBDYTimes), with its file name; null when the project holds none.
+        /// </summary>
+        public virtual byte[] GetFileByFileType(string FileType, out string FileName, int ZBDYTimes)
+        {
+            FileName = "";
+            System.Data.DataView dv = ExecuteDataView("select FileName,RealName,BinFile from TBFiles where FileType=@FileType and ZBDYTimes=@ZBDYTimes and BinFile is not null",
+                new Alvorio.Data.P<string>(FileType), new Alvorio.Data.P<int>(ZBDYTimes));
+            if (dv.Count == 0)
+                return null;
+            FileName = System.Convert.ToString(dv[0]["FileName"]);
+            if (string.IsNullOrEmpty(FileName))
+                FileName = System.Convert.ToString(dv[0]["RealName"]);
+            return dv[0]["BinFile"] as byte[];
+        }
+
+        /// <summary>The stored file of the file type of the given round of amendments; null when none.</summary>
+        public virtual byte[] GetFileByFileType(string FileType, int ZBDYTimes)
+        {
+            string fileName;
+            return GetFileByFileType(FileType, out fileName, ZBDYTimes);
+        }
+        #endregion
     }
 }

@@ -165,5 +165,13 @@ namespace Alvorio.Data
             return count;
         }
         #endregion
+
+        #region 024's GenTouBiaoFile
+        /// <summary>A SQLite database file without a password (the work databases of the checks).</summary>
+        public DB(string file)
+            : this(file, "", ProviderType.SQLite)
+        {
+        }
+        #endregion
     }
 }

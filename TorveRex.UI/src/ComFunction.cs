@@ -148,5 +148,75 @@ namespace TorveRex.UI
             return (cmf & 0x0F) == 8 && ((cmf << 8) + flg) % 31 == 0;
         }
         #endregion
+
+        #region The bid-file page (024's GenTouBiaoFile)
+        /// <summary>A note of files the program still needs (019's ComFunction.GetRepositoryFile); "" when none.</summary>
+        public static string GetRepositoryFile()
+        {
+            return Bizlogic.ComFunction.GetRepositoryFile();
+        }
+
+        /// <summary>A project code or name made fit for a file or folder name: the characters a file name may not hold become "_" (019's ComFunction.ReplaceAndSubFileName, uncut).</summary>
+        public static string ReplaceFileName(string name)
+        {
+            return Bizlogic.ComFunction.ReplaceAndSubFileName(name, int.MaxValue);
+        }
+
+        /// <summary>A name escaped for the bid file's XML (019's ComFunction.ReplaceZhunYiFileName).</summary>
+        public static string ReplaceZhunYiFileName(string name)
+        {
+            return Bizlogic.ComFunction.ReplaceZhunYiFileName(name);
+        }
+
+        /// <summary>The hash (MD5, as hex) of the bytes: the bid file's type code from the program's version.</summary>
+        public static string ComputeHashString(byte[] data)
+        {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "");
+            }
+        }
+
+        /// <summary>Whether another program holds the file open (it can't be opened for writing alone).</summary>
+        public static bool IsFileOpen(string path)
+        {
+            if (!File.Exists(path))
+            {
+                return false;
+            }
+            try
+            {
+                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                {
+                }
+                return false;
+            }
+            catch (IOException)
+            {
+                return true;
+            }
+        }
+
+        /// <summary>Checks the bid file's XML against the region's XSD rules (CheckQDXML); "" when it passes.</summary>
+        public static string CheckGenTBXML(Bizlogic.TBContext context, string xmlPath, string xsdCode, string projectType, string biaoDuanType, string useZBTempCode)
+        {
+            return new ComFunction().CheckQDXML(context, xmlPath, xsdCode, projectType, biaoDuanType, useZBTempCode);
+        }
+
+        /// <summary>Starts a program through the shell (019's ComFunction.CallAppExRun).</summary>
+        public static void CallAppExRun(string fileName, string arguments)
+        {
+            Bizlogic.ComFunction.CallAppExRun(fileName, arguments, true);
+        }
+
+        /// <summary>Waits, up to the given tries of 100 ms, until the folder just deleted is gone.</summary>
+        public static void ContinueDirectoryNotExists(string path, int times)
+        {
+            for (int i = 0; i < times && Directory.Exists(path); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+        #endregion
     }
 }

@@ -174,5 +174,26 @@ namespace TorveRex.UI.GenBiaoShu
         {
             TBContext.FireDoProcess(stepName + " " + dWGCName, process);
         }
+
+        #region 024's GenTouBiaoFile: the check of a bid file just made
+        /// <summary>
+        /// Checks the bid's bill (TBQDXML) against the tender's (ZBQDXML) and the control price's
+        /// (BDQDXML, when given) through CallQDCheck, for the region DQInfo (the open one when
+        /// empty). IsShowForm: the results are then shown in this page, as a window of its own;
+        /// IsCheckBS: the check is the one of a bid file just made (named so in the progress).
+        /// </summary>
+        public virtual void CheckBS(string TBQDXML, string ZBQDXML, bool IsShowForm, bool IsCheckBS, string BDQDXML, string DQInfo)
+        {
+            if (IsCheckBS)
+            {
+                CheckName = "标书校验";
+            }
+            CallQDCheck(ZBQDXML, TBQDXML, BDQDXML, string.IsNullOrEmpty(DQInfo) ? TBContext.Area : DQInfo);
+            if (IsShowForm)
+            {
+                ShowDialog();
+            }
+        }
+        #endregion
     }
 }

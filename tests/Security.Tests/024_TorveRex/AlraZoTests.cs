@@ -478,5 +478,115 @@ namespace Security.Tests.AlraZoPart
                 BasicDB.Instance.XSDCheckArea = area;
             }
         }
+
+        /// <summary>A one-page PDF with the text, written by hand (objects, cross-reference table, trailer).</summary>
+        private string MakePdf(string name, string text)
+        {
+            string content = "BT /F1 12 Tf 72 720 Td (" + text + ") Tj ET";
+            string[] objs =
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 612 792] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>"
+            };
+            var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (int i = 0; i < objs.Length; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append(i + 1).Append(" 0 obj\n").Append(objs[i]).Append("\nendobj\n");
+            }
+            int xref = pdf.Length;
+            pdf.Append("xref\n0 ").Append(objs.Length + 1).Append("\n0000000000 65535 f \n");
+            foreach (int o in offsets) pdf.Append(o.ToString("D10")).Append(" 00000 n \n");
+            pdf.Append("trailer\n<< /Size ").Append(objs.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            string path = Path.Combine(work, name);
+            File.WriteAllBytes(path, System.Text.Encoding.ASCII.GetBytes(pdf.ToString()));
+            return path;
+        }
+
+        [Fact]
+        public void GenTouBiaoFileMakesTheBidFileFromTheProjectWithoutAKey()
+        {
+            // A project whose two nodes are done and turned into PDF, with its bid-opening summary.
+            string folder = Path.Combine(work, "Template");
+            Directory.CreateDirectory(folder);
+            string db = Path.Combine(folder, "Project.db3");
+            ProjectDB.CreateTemplate(db);
+            var project = TBContext.Instance.ProjectFileInfo;
+            project.ProjectFile = db;
+            project.ExecuteNonQuery("insert into ProjectInfor (XiangMuMC,GCBH,GCMC,ZBDL,JSDW) values ('霍山测试项目','HS-001','霍山测试标段','霍山招标代理','霍山建设单位')");
+            project.ExecuteNonQuery("insert into TBFileForm (FileName,FileLX,FileCatalog,DisplayType,IsNeedQianZhang) values ('投标函','0','商务标','2','0'), ('施工组织设计','0','技术标','1','0')");
+            project.ExecuteNonQuery("insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('投标总价','元','1','Tbzj','1200.00'), ('工期','日历天','0','Gq','365')");
+            project.SavePDF("投标函", "商务标", MakePdf("tbh.pdf", "letter"));
+            project.SavePDF("施工组织设计", "技术标", MakePdf("sgzz.pdf", "design"));
+            ProjectInfor info = project.CurrentProject;
+            info.XiangMuMC = "霍山测试项目"; info.ZBDL = "霍山招标代理"; info.JSDW = "霍山建设单位"; info.UseZBTempCode = "HSSG";
+            TBContext.Instance.ProjectFilePathName = Path.Combine(work, "霍山测试标段.prj");
+            TBContext.Instance.TemplatePath = Path.Combine(work, "gen");
+            Directory.CreateDirectory(TBContext.Instance.TemplatePath);
+            TBContext.Instance.TBDW = "霍山测试建设有限公司";
+            TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.Off;
+            // The region's folder beside the program's, where the context looks for the region's
+            // own types (the bid-file maker): none here, so the standard one makes the file.
+            Directory.CreateDirectory(Path.Combine(work, TBContext.Instance.Area));
+            string backup = Path.Combine(Application.StartupPath, "标书备份");
+            bool hadBackup = Directory.Exists(backup);
+
+            // The main program opens the page registered under -100; the bidder confirms the
+            // information dialog and makes the bid file (no CA key: the plain file only).
+            BaseForm page = Open("-100");
+            Assert.IsType<TorveRex.UI.AlraZo.GenTouBiaoFile>(page);
+            page.OnPrepareOpen();
+            page.ShowLoad();
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
+            {
+                Form confirm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is TorveRex.UI.AlraZo.BiaoShuInfoConfirm && f.Visible);
+                if (confirm != null)
+                    ((Button)confirm.Controls.Find("btnOK", true)[0]).PerformClick();
+            };
+            try
+            {
+                timer.Start();
+                typeof(TorveRex.UI.AlraZo.GenTouBiaoFile).GetMethod("pStepGen_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(page, new object[] { null, EventArgs.Empty });
+                timer.Stop();
+
+                Assert.Contains("未检测到CA锁，将无法生成加密文件！是否继续？", messages);
+                Assert.True(messages.Contains("文件生成成功!\r\n请务必携带当前生成标书时所插的CA锁按招标文件要求进行解密!"), string.Join(" | ", messages));
+                // Its last step shows the file in Windows' Explorer, which this machine has not:
+                // the start fails and the page's catch says so (the files are already saved).
+                Assert.Equal("生成失败:Cannot find the specified file", messages.Last());
+                string ext = BasicDB.Instance.FileFilter.Replace(".", ".n") + "TF";
+                string made = Path.Combine(work, "霍山测试标段(不加密)" + ext);
+                Assert.True(File.Exists(made), made);
+
+                // The bid file reads back as the opening reads one (019's TBFileInfo).
+                var read = new TBFileInfo(Path.Combine(work, "read"));
+                read.InitTBInfo(made);
+                Assert.Equal("霍山测试项目", read.XiangMuMC);
+                Assert.Equal("HS-001", read.BiaoDuanBM);
+                Assert.Equal("霍山测试建设有限公司", read.TBDW);
+                Assert.Equal("1200.00", read.KbInfor.Rows[0]["value"]);
+                Assert.Equal("元", read.KbInfor.Rows[0]["keyExt"]);
+                DataView files = read.GetTBFileTender();
+                Assert.Equal(2, files.Count);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(work, "tbh.pdf")), (byte[])files[0]["BinFile"]);
+                Assert.Equal("商务标", files[0]["FileCatalog"]);
+            }
+            finally
+            {
+                timer.Stop();
+                page.Dispose();
+                TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.NoSelected;
+                TBContext.Instance.TemplatePath = null;
+                TBContext.Instance.TBDW = null;
+                if (!hadBackup && Directory.Exists(backup))
+                    Directory.Delete(backup, true);
+            }
+        }
     }
 }

@@ -388,5 +388,27 @@ namespace TorveRex.Bizlogic
             return GetFileByFileType(FileType, out fileName, ZBDYTimes);
         }
         #endregion
+
+        #region The bid-file page's steps (TorveRex.UI.GenBiaoShu and 024's GenTouBiaoFile)
+        /// <summary>Keeps a node's sealed PDF as its PDF, with the PDF control it was sealed in (SignatureType).</summary>
+        public virtual void SaveSignedPDF(string RealName, string FileCatalog, string PdfPath, string PdfOpenType)
+        {
+            SavePDF(RealName, FileCatalog, PdfPath);
+            ExecuteNonQuery("update TBFiles set SignatureType=@SignatureType where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<string>(PdfOpenType), new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+        }
+
+        /// <summary>Whether the project's files are as they were opened; a project that recorded none is.</summary>
+        public virtual bool CheckMemoryHashTable()
+        {
+            return true;
+        }
+
+        /// <summary>When the company's credit data was last fetched into the project ("" when never).</summary>
+        public virtual string FetchHuiYuanInfoDate
+        {
+            get { return CurrentProject == null ? "" : CurrentProject.FetchHuiYuanInfoDate ?? ""; }
+        }
+        #endregion
     }
 }

@@ -86,5 +86,21 @@ namespace TorveRex.Bizlogic
             get { return GetCertUnitName(); }
         }
         #endregion
+
+        #region The bid-file page (024's GenTouBiaoFile)
+        /// <summary>Makes the encrypted bid file through the key's CA (cbase.CreateTBFile); without a key's CA, code "0" and why.</summary>
+        public NorvoBex.TBFile.RtnMsg CreateTBFile(Dictionary<string, string> paramTable)
+        {
+            if (cbase == null)
+                return new NorvoBex.TBFile.RtnMsg("0", "未检测到CA锁");
+            return cbase.CreateTBFile(paramTable);
+        }
+
+        /// <summary>This machine's key (AlvoRioCA.GetCurrentMachineKey2).</summary>
+        public string GetCurrentMachineKey2()
+        {
+            return AlvoRioCA.GetCurrentMachineKey2();
+        }
+        #endregion
     }
 }

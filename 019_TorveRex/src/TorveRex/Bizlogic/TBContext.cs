@@ -837,5 +837,36 @@ namespace TorveRex.Bizlogic
             return BasicDB.ProjectName;
         }
         #endregion
+
+        #region The bid-file page (TorveRex.UI.GenBiaoShu / 024's GenTouBiaoFile)
+        private global.BiaoShuManage m_BiaoShuManage;
+        /// <summary>Makes the bid file's XML from the open project (the region's type of it when its plug-in has one).</summary>
+        public global.BiaoShuManage BiaoShuManage
+        {
+            get
+            {
+                if (m_BiaoShuManage == null)
+                    m_BiaoShuManage = GetExtType<global.BiaoShuManage>(new object[] { this });
+                return m_BiaoShuManage;
+            }
+        }
+
+        /// <summary>
+        /// The CA type of the keys whose seal is put on the file itself (the sealed file, not the
+        /// viewer's copy, is kept); the parts name no such type: none unless set.
+        /// </summary>
+        public string ZZCAType { get; set; }
+
+        /// <summary>The work folder a bid file just made is opened in to be checked.</summary>
+        public string TemplateTmpKBPath
+        {
+            get { return GetTemplatePath() + "KB"; }
+        }
+        #endregion
+
+        #region 024's GenTouBiaoFile: the key
+        /// <summary>Whether the bid file being made has a CA key's certificate (then it is also encrypted).</summary>
+        public bool IsHaveCAZhengShu { get; set; }
+        #endregion
     }
 }

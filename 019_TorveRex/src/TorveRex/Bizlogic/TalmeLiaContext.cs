@@ -45,5 +45,25 @@ namespace TorveRex.Bizlogic
                 TBProgressInfoPushed(this, System.EventArgs.Empty);
         }
         #endregion
+
+        #region The bid-file page (024's GenTouBiaoFile)
+        /// <summary>Whether the bid machine (投标一体机) runs this program: it started it on a tender (OCType.NoSaveProject).</summary>
+        public bool IsInstallTalmeLia()
+        {
+            return context.OpenModel == TBContext.OCType.NoSaveProject;
+        }
+
+        /// <summary>The unit the bid machine is registered to (the copy's company, ComFunction.GetCompanyName).</summary>
+        public string GetCompanyName()
+        {
+            return ComFunction.GetCompanyName();
+        }
+
+        /// <summary>Hands the bid files just made back to the bid machine (logged with the project's creation id).</summary>
+        public void PushTBFilesPath(string createGuid, string tbPath, string tbEncPath, string tbPath2, string tbEncPath2)
+        {
+            Golobal.Log.Info("投标文件[" + createGuid + "] " + tbPath + " " + tbEncPath + " " + tbPath2 + " " + tbEncPath2);
+        }
+        #endregion
     }
 }

@@ -276,7 +276,7 @@ namespace TorveRex.UI.AlraZo
 
             ShowOpaqueLayer(mainPanel, 125, true);
 
-            if (global::TorveRex.Bizlogic.@global.TBContext.Instance.IsSelectedEntity == global::TorveRex.Bizlogic.@global.BasicDB.CAModeSelected.NoSelected)
+            if (global::TorveRex.Bizlogic.TBContext.Instance.IsSelectedEntity == global::TorveRex.Bizlogic.@global.BasicDB.CAModeSelected.NoSelected)
             {
                 MsgBoxA.ShowInformation("请先选择证书认证方式！");
                 HideOpaqueLayer();
@@ -613,7 +613,7 @@ namespace TorveRex.UI.AlraZo
                     paramTable["QrCodeType"] = "9";
 
                     paramTable["UnitName"] = base.TBContext.TBDW;
-                    if (!base.TBContext.CAContext.CAType.ToString().Equals(global::TorveRex.Bizlogic.@global.TBContext.Instance.EMPCAType))
+                    if (!base.TBContext.CAContext.CAType.ToString().Equals(global::TorveRex.Bizlogic.TBContext.Instance.EMPCAType))
                     {
                         paramTable["AppSecret"] = "";
                     }
@@ -716,10 +716,10 @@ namespace TorveRex.UI.AlraZo
 
                 #endregion
 
-                if (base.TBContext.OpenModel != global::TorveRex.Bizlogic.@global.TBContext.OCType.read || dlgSaveTBFile.ShowDialog() == DialogResult.OK)
+                if (base.TBContext.OpenModel != global::TorveRex.Bizlogic.TBContext.OCType.read || dlgSaveTBFile.ShowDialog() == DialogResult.OK)
                 {
                     string SavePath = dlgSaveTBFile.SelectedPath;
-                    if (base.TBContext.OpenModel != global::TorveRex.Bizlogic.@global.TBContext.OCType.read)
+                    if (base.TBContext.OpenModel != global::TorveRex.Bizlogic.TBContext.OCType.read)
                     {
                         SavePath = Path.GetDirectoryName(base.TBContext.ProjectFilePathName);
                     }
@@ -867,7 +867,7 @@ namespace TorveRex.UI.AlraZo
                         return;
                     }
                     #endregion
-                    if (base.TBContext.CAContext.CAType.ToString().Equals(TorveRex.Bizlogic.@global.TBContext.Instance.EMPCAType))
+                    if (base.TBContext.CAContext.CAType.ToString().Equals(TorveRex.Bizlogic.TBContext.Instance.EMPCAType))
                     {
                         MsgBoxA.ShowInformation("文件生成成功!\r\n请务必携带当前生成标书时所使用的手机证书按招标文件要求进行解密!");
                     }
@@ -975,7 +975,7 @@ namespace TorveRex.UI.AlraZo
 
         protected override bool ShowConvertFrm(ref bool IsRegistCert, ref DataTable KBYLB, ref bool IsNeedCheckBS, ref bool IsLimitBS, List<string> lstPdfLinks)
         {
-            if (global::TorveRex.Bizlogic.@global.TBContext.Instance.IsSelectedEntity == global::TorveRex.Bizlogic.@global.BasicDB.CAModeSelected.NoSelected)
+            if (global::TorveRex.Bizlogic.TBContext.Instance.IsSelectedEntity == global::TorveRex.Bizlogic.@global.BasicDB.CAModeSelected.NoSelected)
             {
                 MsgBoxA.ShowInformation("请先选择证书认证方式！");
                 return false;

@@ -226,5 +226,14 @@ namespace EpSignature.epsignature.api
                 { "result", ok && results.Count > 0 ? 0 : -1 }, { "count", results.Count }, { "signatures", results }
             });
         }
+
+
+        #region The bid-file page (TorveRex.UI.GenBiaoShu / 024's GenTouBiaoFile)
+        /// <summary>The number of seals in the file.</summary>
+        public static int getPdfSealCount(string pdfPath)
+        {
+            return Seals(pdfPath).Count;
+        }
+        #endregion
     }
 }

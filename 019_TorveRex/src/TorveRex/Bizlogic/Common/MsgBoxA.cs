@@ -21,5 +21,13 @@ namespace TorveRex.Bizlogic.Common
         {
             ZaldaLio.Common.MsgBox.ShowInformation(message);
         }
+
+        #region 024's GenTouBiaoFile
+        /// <summary>A yes/no question; true on yes (ZaldaLio.Common.MsgBox.ShowQuestionYesNo).</summary>
+        public static bool ShowQuestionYesNo(string message)
+        {
+            return ZaldaLio.Common.MsgBox.ShowQuestionYesNo(message);
+        }
+        #endregion
     }
 }

@@ -1101,5 +1101,28 @@ namespace TorveRex.Bizlogic.global
             }
         }
         #endregion
+
+        #region 024's GenTouBiaoFile
+        /// <summary>
+        /// How many encrypted files a bid split into economic and technical parts makes ("1" one for
+        /// both, "2" one each): the Frame_Config row TBFileCount, as the settings above.
+        /// </summary>
+        public string TBFileCount
+        {
+            get { return ConfigValue("TBFileCount"); }
+        }
+
+        /// <summary>The version of the bid file's data standard ("V1.0"): the Frame_Config row DataFileVersion.</summary>
+        public string DataFileVersion
+        {
+            get { return ConfigValue("DataFileVersion"); }
+        }
+
+        /// <summary>Whether the encrypted bid file carries the bidder's certificate information: the Frame_Config row IsNeedTBRCertInfo ("" when the region says nothing).</summary>
+        public string IsNeedTBRCertInfo
+        {
+            get { return ConfigValue("IsNeedTBRCertInfo"); }
+        }
+        #endregion
     }
 }

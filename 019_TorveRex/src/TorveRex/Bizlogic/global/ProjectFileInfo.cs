@@ -200,5 +200,29 @@ namespace TorveRex.Bizlogic.global
             table.Columns.Remove("bin");
             return table;
         }
+
+        #region The bid-file page's check (024's GenTouBiaoFile)
+        /// <summary>
+        /// Whether the files recorded when the project was opened (InitFileNameEhashTable) are all
+        /// still there with the same hash; false when one was changed or removed.
+        /// </summary>
+        public override bool CheckMemoryHashTable()
+        {
+            using (SHA1 sha = SHA1.Create())
+            {
+                foreach (KeyValuePair<string, string> file in FileNameEhashTable)
+                {
+                    if (!File.Exists(file.Key))
+                        return false;
+                    using (FileStream fs = File.OpenRead(file.Key))
+                    {
+                        if (BitConverter.ToString(sha.ComputeHash(fs)).Replace("-", "") != file.Value)
+                            return false;
+                    }
+                }
+            }
+            return true;
+        }
+        #endregion
     }
 }

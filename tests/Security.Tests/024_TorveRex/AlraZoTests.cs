@@ -507,10 +507,12 @@ namespace Security.Tests.AlraZoPart
             return path;
         }
 
-        [Fact]
-        public void GenTouBiaoFileMakesTheBidFileFromTheProjectWithoutAKey()
+        /// <summary>
+        /// A project of two nodes (投标函, 施工组织设计) with its bid-opening summary, open for the
+        /// bid-file page: the nodes' PDFs as given (null: the node is kept without a PDF), no CA key.
+        /// </summary>
+        private void MakeGenProject(string letterPdf, string designPdf)
         {
-            // A project whose two nodes are done and turned into PDF, with its bid-opening summary.
             string folder = Path.Combine(work, "Template");
             Directory.CreateDirectory(folder);
             string db = Path.Combine(folder, "Project.db3");
@@ -520,8 +522,11 @@ namespace Security.Tests.AlraZoPart
             project.ExecuteNonQuery("insert into ProjectInfor (XiangMuMC,GCBH,GCMC,ZBDL,JSDW) values ('霍山测试项目','HS-001','霍山测试标段','霍山招标代理','霍山建设单位')");
             project.ExecuteNonQuery("insert into TBFileForm (FileName,FileLX,FileCatalog,DisplayType,IsNeedQianZhang) values ('投标函','0','商务标','2','0'), ('施工组织设计','0','技术标','1','0')");
             project.ExecuteNonQuery("insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('投标总价','元','1','Tbzj','1200.00'), ('工期','日历天','0','Gq','365')");
-            project.SavePDF("投标函", "商务标", MakePdf("tbh.pdf", "letter"));
-            project.SavePDF("施工组织设计", "技术标", MakePdf("sgzz.pdf", "design"));
+            project.SavePDF("投标函", "商务标", letterPdf);
+            if (designPdf != null)
+                project.SavePDF("施工组织设计", "技术标", designPdf);
+            else
+                project.SaveFile("施工组织设计", "技术标", letterPdf, "0", "");
             ProjectInfor info = project.CurrentProject;
             info.XiangMuMC = "霍山测试项目"; info.ZBDL = "霍山招标代理"; info.JSDW = "霍山建设单位"; info.UseZBTempCode = "HSSG";
             TBContext.Instance.ProjectFilePathName = Path.Combine(work, "霍山测试标段.prj");
@@ -532,6 +537,18 @@ namespace Security.Tests.AlraZoPart
             // The region's folder beside the program's, where the context looks for the region's
             // own types (the bid-file maker): none here, so the standard one makes the file.
             Directory.CreateDirectory(Path.Combine(work, TBContext.Instance.Area));
+        }
+
+        private static void PressGen(BaseForm page)
+        {
+            typeof(TorveRex.UI.AlraZo.GenTouBiaoFile).GetMethod("pStepGen_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(page, new object[] { null, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void GenTouBiaoFileMakesTheBidFileFromTheProjectWithoutAKey()
+        {
+            MakeGenProject(MakePdf("tbh.pdf", "letter"), MakePdf("sgzz.pdf", "design"));
             string backup = Path.Combine(Application.StartupPath, "标书备份");
             bool hadBackup = Directory.Exists(backup);
 
@@ -551,8 +568,7 @@ namespace Security.Tests.AlraZoPart
             try
             {
                 timer.Start();
-                typeof(TorveRex.UI.AlraZo.GenTouBiaoFile).GetMethod("pStepGen_Click", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(page, new object[] { null, EventArgs.Empty });
+                PressGen(page);
                 timer.Stop();
 
                 Assert.Contains("未检测到CA锁，将无法生成加密文件！是否继续？", messages);
@@ -587,6 +603,82 @@ namespace Security.Tests.AlraZoPart
                 if (!hadBackup && Directory.Exists(backup))
                     Directory.Delete(backup, true);
             }
+        }
+
+        [Fact]
+        public void GenTouBiaoFileRefusesWhileANodeIsNotInPdf()
+        {
+            MakeGenProject(MakePdf("tbh.pdf", "letter"), null);
+            BaseForm page = Open("-100");
+            try
+            {
+                PressGen(page);
+
+                Assert.Contains("以下文件未转换PDF，请先转换：\r\n施工组织设计", messages);
+                Assert.Empty(Directory.GetFiles(work, "霍山测试标段*"));
+            }
+            finally
+            {
+                page.Dispose();
+                TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.NoSelected;
+                TBContext.Instance.TemplatePath = null;
+                TBContext.Instance.TBDW = null;
+            }
+        }
+
+        [Fact]
+        public void GenTouBiaoFileAsksForTheCertificateModeFirst()
+        {
+            MakeGenProject(MakePdf("tbh.pdf", "letter"), MakePdf("sgzz.pdf", "design"));
+            TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.NoSelected;
+            BaseForm page = Open("-100");
+            try
+            {
+                PressGen(page);
+
+                Assert.Equal(new[] { "请先选择证书认证方式！" }, messages);
+            }
+            finally
+            {
+                page.Dispose();
+                TBContext.Instance.TemplatePath = null;
+                TBContext.Instance.TBDW = null;
+            }
+        }
+
+        [Fact]
+        public void BiaoShuInfoConfirmHoldsTheManagerToTheOnePickedFromTheCreditData()
+        {
+            MakeProject(
+                "create table TBYiLanBiao (ID integer primary key autoincrement, MC text, DW text, Type text, AttributeBeiZhu text, Value text)",
+                "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('项目经理','','0','Xmjl','张三')",
+                "create table QyPMList (Guid text, PmName text, IsNode int, IsChoose boolean)",
+                "insert into QyPMList values ('pm1','李四',0,1), ('pm2','王五',0,0)");
+            TBContext.Instance.ProjectFileInfo.CurrentProject.UseZBTempCode = "HSSG";
+            var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance };
+            bool clicked = false;
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
+            {
+                if (!dlg.Visible) return;
+                if (!clicked)
+                {
+                    clicked = true;
+                    ((Button)dlg.Controls.Find("btnOK", true)[0]).PerformClick();
+                }
+                else
+                {
+                    dlg.Close();
+                }
+            };
+            timer.Start();
+            DialogResult result = dlg.ShowDialog();
+            timer.Stop();
+            dlg.Dispose();
+
+            Assert.NotEqual(DialogResult.OK, result);
+            Assert.Contains("项目经理与诚信库中挑选的项目经理不一致\r\n标书信息确认：张三\r\n诚信库：李四", messages);
+            Assert.Equal("张三", TBContext.Instance.ProjectFileInfo.ExecuteToString("select Value from TBYiLanBiao", null));
         }
     }
 }

@@ -284,8 +284,8 @@ namespace TorveRex
                     return;
                 }
 
-                MainForm.StartArgs = strArgs;
-                MainForm.TbContext = tbtx;
+                MainForm.CurrentProjectPath = strArgs;
+                MainForm.TBContext = tbtx;
                 Application.Run(MainForm);
             }
             catch (Exception ex)

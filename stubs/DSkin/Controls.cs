@@ -351,7 +351,7 @@ namespace DSkin.Controls
 
     public class DSkinProgressBar : ProgressBar
     {
-        public DSkinProgressBar() { DuiBackgroundRender = new DuiBackgroundRender(this); }
+        public DSkinProgressBar() { DuiBackgroundRender = new DuiBackgroundRender(this); SetStyle(ControlStyles.SupportsTransparentBackColor, true); }
         public DuiBackgroundRender DuiBackgroundRender { get; }
         public Color[] ForeColors { get; set; }
         public float ForeColorsAngle { get; set; }

@@ -215,5 +215,67 @@ namespace Security.Tests.TorveRexPart
                 }
             });
         }
+            private static List<string> Texts(Control root)
+        {
+            var texts = new List<string>();
+            foreach (Control c in root.Controls)
+            {
+                texts.Add(c.Text);
+                texts.AddRange(Texts(c));
+            }
+            return texts;
+        }
+
+        /// <summary>
+        /// The theme setting picks the advanced window's desk (frmHomePro.ShowDesk); each desk reads
+        /// its edition's menu (each its own form of MenuBar.xml, here one function) and shows it,
+        /// and the desks with a file list show the recent file. (Desk T1 and the tabbed window's
+        /// desk have tests of their own.)
+        /// </summary>
+        [Theory]
+        [InlineData("", "<AlvorioToolMenuBar><menuitems><menuitem ButtonType=\"OneIcon\" {0}/></menuitems></AlvorioToolMenuBar>", typeof(HomeDeskCtl), false)]
+        [InlineData("3", "<tbMenuBar><tbItem {0}/></tbMenuBar>", typeof(HomeDeskCtlT3), true)]
+        [InlineData("4", "<Root><APP><Parent Name=\"员工桌面\"><Items><Item URL=\"ForTest\" {0}/></Items></Parent></APP></Root>", typeof(HomeDeskCtlT4), false)]
+        [InlineData("5", "<functions><function {0}/></functions>", typeof(HomeDeskCtlT5), false)]
+        [InlineData("6", "<Items><Item {0}/></Items>", typeof(HomeDeskCtlT6), false)]
+        [InlineData("8", "<Root><Modules><Module {0}/></Modules></Root>", typeof(HomeDeskCtlT8), false)]
+        [InlineData("2", "<APP><MainModuleCollection><MainModule {0}/></MainModuleCollection></APP>", typeof(HomeDeskCtlLYT), true)]
+        [InlineData("9", "<root><MyPanel><MyGroup><MyMenu MenuName=\"快捷菜单\"><MyEle Page=\"home\" {0}/></MyMenu></MyGroup></MyPanel></root>", typeof(HomeDeskCtlT9), false)]
+        public void The_theme_setting_picks_the_advanced_windows_desk_which_shows_its_editions_menu_and_the_recent_file(string theme, string menuXml, Type desk, bool listsFiles)
+        {
+            File.WriteAllText(menu, string.Format(menuXml,
+                "ModuleName=\"投标文件制作\" ModuleCode=\"DeskOpen\" IconDLL=\"\" HoverIconDLL=\"\" ModuleDLL=\"Security.Tests;Security.Tests.TorveRexPart.DeskOpenRunner\""), Encoding.UTF8);
+            RecordHistory();
+            TorveRex.Bizlogic.@global.BasicDB.Instance.ThemeType = theme;
+            // The theme images (Skins.dll) are looked for beside the program, here the tests' folder.
+            Reflect.ZaldaLioBinPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            Reflect.ZaldaLioMock = true;
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (var home = new frmHomePro(TBContext.Instance))
+                    using (var host = new Form { Size = new System.Drawing.Size(1200, 800) })
+                    {
+                        home.ShowDesk();
+                        Control shown = Assert.Single(home.mainPanel.Controls.Cast<Control>());
+                        Assert.IsType(desk, shown);
+                        // The desk on screen (the window itself is not shown: closing it ends the process).
+                        host.Controls.Add(shown);
+                        host.Show();
+                        Application.DoEvents();
+                        List<string> texts = Texts(shown);
+                        Assert.Contains("投标文件制作", texts);
+                        Assert.Equal(listsFiles, texts.Contains("新项目.tbp") && texts.Contains("旧项目.tbp"));
+                    }
+                });
+            }
+            finally
+            {
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+                TorveRex.Bizlogic.@global.BasicDB.Instance.InitDB();
+            }
+        }
     }
 }

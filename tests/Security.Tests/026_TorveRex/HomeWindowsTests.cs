@@ -233,5 +233,56 @@ namespace Security.Tests.TorveRexPart
                 });
             }
         }
+            [Fact]
+        public void The_basic_window_opens_the_file_it_was_started_with_in_the_menus_bid_file_form()
+        {
+            // The basic edition's menu (menubar form): its bid-file entry (Const.MenuCode_BDSC) opens a form by class name.
+            File.WriteAllText(menu,
+                "<menubar><topbar/><leftbar>" +
+                "<menu ModuleName=\"标书生成\" ModuleCode=\"BDSC\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.Help\" HoverIconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.Help\" ModuleDLL=\"Security.Tests;Security.Tests.TorveRexPart.BidFileForm\" Target=\"blank\"/>" +
+                "</leftbar><rightbar/></menubar>", System.Text.Encoding.UTF8);
+            string file = Path.Combine(root, "某工程.byeectbp");
+            File.WriteAllBytes(file, new byte[16]);
+            Reflect.ZaldaLioBinPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            Reflect.ZaldaLioMock = true;
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHome home = new frmHome(TBContext.Instance))
+                    {
+                        // As Program.Main hands the window the file of its command line.
+                        home.CurrentProjectPath = file;
+                        string opened = null;
+                        // The form may come from its own load of the test assembly (Reflect loads it by path): found by name.
+                        Timer closer = new Timer { Interval = 100 };
+                        closer.Tick += (s, e) =>
+                        {
+                            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().FullName == typeof(BidFileForm).FullName);
+                            if (dialog == null) return;
+                            closer.Dispose();
+                            opened = dialog.Text + "|" + dialog.Tag;
+                            dialog.Close();
+                        };
+                        closer.Start();
+                        typeof(frmHome).GetMethod("InitApp_OnHomePage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(home, null);
+                        Assert.Equal("标书生成|" + file, opened);
+                    }
+                });
+            }
+            finally
+            {
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+            }
+        }
+    }
+
+    /// <summary>The form a menu's bid-file entry names: made with the project file it is to open.</summary>
+    public class BidFileForm : Form, ZaldaLio.Common.Interfaces.IModule
+    {
+        public BidFileForm(string projectFile) { Tag = projectFile; }
+        public string DisplayInfo => "";
+        public void RunModule(object[] args) { }
     }
 }

@@ -276,6 +276,28 @@ namespace Security.Tests.TorveRexPart
                 Reflect.ZaldaLioBinPath = null;
             }
         }
+
+        [Fact]
+        public void The_advanced_window_opens_a_menu_entrys_page_in_place_of_its_desk()
+        {
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    home.ShowDesk();
+                    Control desk = Assert.Single(home.mainPanel.Controls.Cast<Control>());
+                    TBContext.Instance.FormTypelst["TestPage"] = typeof(TestPage);
+                    // A menu entry as the desk's function items hand it to the window.
+                    home.DoItemClick(new EpModule { ModuleCode = "TestPage", ModuleName = "测试页", AssemblyName_Form = "Security.Tests", Target = FormTarget.tab });
+                    Control shown = Assert.Single(home.mainPanel.Controls.Cast<Control>());
+                    TestPage page = Assert.IsType<TestPage>(typeof(frmHomePro).GetField("CurrentMainForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(home));
+                    Assert.Same(page.GetMailPanel(), shown);
+                    Assert.Same(home, page.frmHomeBase);
+                    Assert.True(desk.IsDisposed);
+                    page.Dispose();
+                }
+            });
+        }
     }
 
     /// <summary>The form a menu's bid-file entry names: made with the project file it is to open.</summary>

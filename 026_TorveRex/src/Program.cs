@@ -550,8 +550,8 @@ namespace TorveRex
                 if (MainForm != null)
                 {
                     ((DSkinForm)eSender).Icon = MainForm.Icon;
-                    eSender.ProjectFilePath = MainForm.TbContext.ProjectFilePathName;
-                    eSender.SysNameAndVersion = TorveRex.Bizlogic.@global.BasicDB.Instance.SysName + " V" + MainForm.TbContext.VersionInfo.MainVersion + "\\" + MainForm.TbContext.VersionInfo.SubVersion;
+                    eSender.ProjectFilePath = MainForm.TBContext.ProjectFilePathName;
+                    eSender.SysNameAndVersion = TorveRex.Bizlogic.@global.BasicDB.Instance.SysName + " V" + MainForm.TBContext.VersionInfo.MainVersion + "\\" + MainForm.TBContext.VersionInfo.SubVersion;
                     // The log file name uses today's date as yyMMdd with invariant digits, for
                     // example MyLog240131.txt.
                     eSender.LogFile = Application.StartupPath + "\\log\\MyLog" + DateTime.Now.ToString("yyMMdd", DateTimeFormatInfo.InvariantInfo) + ".txt";

@@ -298,6 +298,42 @@ namespace Security.Tests.TorveRexPart
                 }
             });
         }
+
+        [Fact]
+        public void An_error_in_the_running_program_goes_to_the_error_report_with_the_project_and_the_programs_version()
+        {
+            Type program = typeof(frmHome).Assembly.GetType("TorveRex.Program");
+            System.Reflection.FieldInfo mainForm = program.GetField("MainForm", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    // The main window is running (the splash has made it) with a project open.
+                    mainForm.SetValue(null, home);
+                    TBContext.Instance.ProjectFilePathName = Path.Combine(root, "某工程.tbp");
+                    Exception error;
+                    try { throw new InvalidOperationException("页面数据读取失败"); } catch (Exception e) { error = e; }
+                    string report = null;
+                    Answer<ErrorSender>(dialog =>
+                    {
+                        report = dialog.ErrorInfo + "|" + dialog.ProjectFilePath + "|" + dialog.SysNameAndVersion;
+                        dialog.Close();
+                    });
+                    try
+                    {
+                        program.GetMethod("Application_ThreadException", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                            .Invoke(null, new object[] { home, new System.Threading.ThreadExceptionEventArgs(error) });
+                    }
+                    finally
+                    {
+                        mainForm.SetValue(null, null);
+                        TBContext.Instance.ProjectFilePathName = "";
+                    }
+                    TorveRex.Bizlogic.@global.BasicDB db = TorveRex.Bizlogic.@global.BasicDB.Instance;
+                    Assert.Equal("页面数据读取失败|" + Path.Combine(root, "某工程.tbp") + "|" + db.SysName + " V" + db.BanBenHao + "\\" + Application.ProductVersion, report);
+                }
+            });
+        }
     }
 
     /// <summary>The form a menu's bid-file entry names: made with the project file it is to open.</summary>

@@ -837,5 +837,23 @@ namespace TorveRex.Bizlogic
             return BasicDB.ProjectName;
         }
         #endregion
+
+        #region 主程序的错误报告 (026's Program.DealException: the version the error report names)
+        /// <summary>
+        /// The program's version as the error report names it (SysName V MainVersion\SubVersion):
+        /// the version number of the region database (BanBenHao, the one the splash and the about
+        /// box show) and the program file's own version.
+        /// </summary>
+        public ProgramVersion VersionInfo
+        {
+            get { return new ProgramVersion { MainVersion = BasicDB.BanBenHao, SubVersion = Application.ProductVersion }; }
+        }
+
+        public class ProgramVersion
+        {
+            public string MainVersion { get; set; }
+            public string SubVersion { get; set; }
+        }
+        #endregion
     }
 }

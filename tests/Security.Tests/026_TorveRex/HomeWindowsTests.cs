@@ -233,5 +233,114 @@ namespace Security.Tests.TorveRexPart
                 });
             }
         }
+            [Fact]
+        public void The_basic_window_opens_the_file_it_was_started_with_in_the_menus_bid_file_form()
+        {
+            // The basic edition's menu (menubar form): its bid-file entry (Const.MenuCode_BDSC) opens a form by class name.
+            File.WriteAllText(menu,
+                "<menubar><topbar/><leftbar>" +
+                "<menu ModuleName=\"标书生成\" ModuleCode=\"BDSC\" IconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.Help\" HoverIconDLL=\"ZaldaLio.Common;ZaldaLio.Common.Properties.Resources.Help\" ModuleDLL=\"Security.Tests;Security.Tests.TorveRexPart.BidFileForm\" Target=\"blank\"/>" +
+                "</leftbar><rightbar/></menubar>", System.Text.Encoding.UTF8);
+            string file = Path.Combine(root, "某工程.byeectbp");
+            File.WriteAllBytes(file, new byte[16]);
+            Reflect.ZaldaLioBinPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            Reflect.ZaldaLioMock = true;
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHome home = new frmHome(TBContext.Instance))
+                    {
+                        // As Program.Main hands the window the file of its command line.
+                        home.CurrentProjectPath = file;
+                        string opened = null;
+                        // The form may come from its own load of the test assembly (Reflect loads it by path): found by name.
+                        Timer closer = new Timer { Interval = 100 };
+                        closer.Tick += (s, e) =>
+                        {
+                            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().FullName == typeof(BidFileForm).FullName);
+                            if (dialog == null) return;
+                            closer.Dispose();
+                            opened = dialog.Text + "|" + dialog.Tag;
+                            dialog.Close();
+                        };
+                        closer.Start();
+                        typeof(frmHome).GetMethod("InitApp_OnHomePage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(home, null);
+                        Assert.Equal("标书生成|" + file, opened);
+                    }
+                });
+            }
+            finally
+            {
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+            }
+        }
+
+        [Fact]
+        public void The_advanced_window_opens_a_menu_entrys_page_in_place_of_its_desk()
+        {
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    home.ShowDesk();
+                    Control desk = Assert.Single(home.mainPanel.Controls.Cast<Control>());
+                    TBContext.Instance.FormTypelst["TestPage"] = typeof(TestPage);
+                    // A menu entry as the desk's function items hand it to the window.
+                    home.DoItemClick(new EpModule { ModuleCode = "TestPage", ModuleName = "测试页", AssemblyName_Form = "Security.Tests", Target = FormTarget.tab });
+                    Control shown = Assert.Single(home.mainPanel.Controls.Cast<Control>());
+                    TestPage page = Assert.IsType<TestPage>(typeof(frmHomePro).GetField("CurrentMainForm", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(home));
+                    Assert.Same(page.GetMailPanel(), shown);
+                    Assert.Same(home, page.frmHomeBase);
+                    Assert.True(desk.IsDisposed);
+                    page.Dispose();
+                }
+            });
+        }
+
+        [Fact]
+        public void An_error_in_the_running_program_goes_to_the_error_report_with_the_project_and_the_programs_version()
+        {
+            Type program = typeof(frmHome).Assembly.GetType("TorveRex.Program");
+            System.Reflection.FieldInfo mainForm = program.GetField("MainForm", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            TestSupport.RunOnSta(() =>
+            {
+                using (frmHomePro home = new frmHomePro(TBContext.Instance))
+                {
+                    // The main window is running (the splash has made it) with a project open.
+                    mainForm.SetValue(null, home);
+                    TBContext.Instance.ProjectFilePathName = Path.Combine(root, "某工程.tbp");
+                    Exception error;
+                    try { throw new InvalidOperationException("页面数据读取失败"); } catch (Exception e) { error = e; }
+                    string report = null;
+                    Answer<ErrorSender>(dialog =>
+                    {
+                        report = dialog.ErrorInfo + "|" + dialog.ProjectFilePath + "|" + dialog.SysNameAndVersion;
+                        dialog.Close();
+                    });
+                    try
+                    {
+                        program.GetMethod("Application_ThreadException", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+                            .Invoke(null, new object[] { home, new System.Threading.ThreadExceptionEventArgs(error) });
+                    }
+                    finally
+                    {
+                        mainForm.SetValue(null, null);
+                        TBContext.Instance.ProjectFilePathName = "";
+                    }
+                    TorveRex.Bizlogic.@global.BasicDB db = TorveRex.Bizlogic.@global.BasicDB.Instance;
+                    Assert.Equal("页面数据读取失败|" + Path.Combine(root, "某工程.tbp") + "|" + db.SysName + " V" + db.BanBenHao + "\\" + Application.ProductVersion, report);
+                }
+            });
+        }
+    }
+
+    /// <summary>The form a menu's bid-file entry names: made with the project file it is to open.</summary>
+    public class BidFileForm : Form, ZaldaLio.Common.Interfaces.IModule
+    {
+        public BidFileForm(string projectFile) { Tag = projectFile; }
+        public string DisplayInfo => "";
+        public void RunModule(object[] args) { }
     }
 }

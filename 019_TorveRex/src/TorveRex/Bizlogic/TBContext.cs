@@ -868,5 +868,23 @@ namespace TorveRex.Bizlogic
         /// <summary>Whether the bid file being made has a CA key's certificate (then it is also encrypted).</summary>
         public bool IsHaveCAZhengShu { get; set; }
         #endregion
+
+        #region 主程序的错误报告 (026's Program.DealException: the version the error report names)
+        /// <summary>
+        /// The program's version as the error report names it (SysName V MainVersion\SubVersion):
+        /// the version number of the region database (BanBenHao, the one the splash and the about
+        /// box show) and the program file's own version.
+        /// </summary>
+        public ProgramVersion VersionInfo
+        {
+            get { return new ProgramVersion { MainVersion = BasicDB.BanBenHao, SubVersion = Application.ProductVersion }; }
+        }
+
+        public class ProgramVersion
+        {
+            public string MainVersion { get; set; }
+            public string SubVersion { get; set; }
+        }
+        #endregion
     }
 }

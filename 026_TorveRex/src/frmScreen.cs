@@ -579,7 +579,7 @@ namespace TorveRex
             {
                 ReportProgress(60 + i / 10, "正在加载插件信息...", false);
                 i += Convert.ToInt32(100.0 / (double)files.Count);
-                if (!item.Contains("公共规范文档库") && item.Substring(item.LastIndexOf("\\") + 1).StartsWith("投标文件制作"))
+                if (!item.Contains("公共规范文档库") && Path.GetFileName(item).StartsWith("投标文件制作"))
                 {
                     try
                     {

@@ -27,7 +27,19 @@ namespace Security.Tests.AlvorioQB
         public QingBiaoPrepareTests() { Directory.CreateDirectory(dir); }
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
-        private static void Zip(string path, string entry, string content)
+        /// <summary>The state InitQingBiao sets up for the region plug-in's area (450100).</summary>
+        internal static void SetUpArea()
+        {
+            GlobalQingBiao.gUser = new QingBiao_User { UserGuid = "U-1", UserName = "张三" };
+            GlobalQingBiao.gInfo = new QingBiao_Info { listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } } };
+            GlobalQingBiao.gPro = new QingBiao_Pro();
+            GlobalQingBiao.gDate = new QingBiao_Date();
+            GlobalQingBiao.gSql = new QingBiao_Sql();
+            GlobalQingBiao.InitQBSetInfo();
+            GlobalQingBiao.InitQBProInfo(GlobalQingBiao.gInfo.listQingBiaoInfo[0]);
+        }
+
+        internal static void Zip(string path, string entry, string content)
         {
             using (ZipArchive a = ZipFile.Open(path, ZipArchiveMode.Create))
             using (StreamWriter w = new StreamWriter(a.CreateEntry(entry).Open(), new UTF8Encoding(false)))
@@ -43,13 +55,7 @@ namespace Security.Tests.AlvorioQB
         {
             // The state InitQingBiao sets up, without its network probe (it pings public hosts): the
             // area settings from the library, the area's service settings as Service_InitInfo gives them.
-            GlobalQingBiao.gUser = new QingBiao_User { UserGuid = "U-1", UserName = "张三" };
-            GlobalQingBiao.gInfo = new QingBiao_Info { listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } } };
-            GlobalQingBiao.gPro = new QingBiao_Pro();
-            GlobalQingBiao.gDate = new QingBiao_Date();
-            GlobalQingBiao.gSql = new QingBiao_Sql();
-            GlobalQingBiao.InitQBSetInfo();
-            GlobalQingBiao.InitQBProInfo(GlobalQingBiao.gInfo.listQingBiaoInfo[0]);
+            SetUpArea();
             string logFolder = (AppDomain.CurrentDomain.BaseDirectory.EndsWith("\\") ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"../../") : AppDomain.CurrentDomain.BaseDirectory) + @"\\Logs\\";
             string log = logFolder + "log-" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
             long before = File.Exists(log) ? new FileInfo(log).Length : 0;

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Windows.Forms;
 using Alvorio.CommonUI.Forms;
 using Alvorio.QB.QingBiaoModel;
-using Alvorio.ZTBIntelligentEvaluation.Entity;
 using DSkin.Controls;
 using DSkin.Forms;
 using Security.Tests.AlvorioXSDHelper;
@@ -26,13 +23,6 @@ namespace Security.Tests.TalmeLiaQingBiaoControl
         public QingBiaoProcessTests() { Directory.CreateDirectory(dir); }
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
-        private static void Zip(string path, string content)
-        {
-            using (ZipArchive a = ZipFile.Open(path, ZipArchiveMode.Create))
-            using (StreamWriter w = new StreamWriter(a.CreateEntry("qd.xml").Open(), new UTF8Encoding(false)))
-                w.Write(content);
-        }
-
         /// <summary>
         /// Shows the process window with the two bills for the region plug-in's area (450100), with
         /// the file choice window's "0"; its summary window's 查看详情 is clicked and every window that
@@ -41,13 +31,7 @@ namespace Security.Tests.TalmeLiaQingBiaoControl
         public static string Run(string tbFile, string zbFile)
         {
             // The state InitQingBiao sets up for the area, as the engine tests set it.
-            GlobalQingBiao.gUser = new QingBiao_User { UserGuid = "U-1", UserName = "张三" };
-            GlobalQingBiao.gInfo = new QingBiao_Info { listQingBiaoInfo = new List<QingBiaoInfo> { new QingBiaoInfo { AreaCode = "450100", CityCode = "450100", DBSJDecrypt = "" } } };
-            GlobalQingBiao.gPro = new QingBiao_Pro();
-            GlobalQingBiao.gDate = new QingBiao_Date();
-            GlobalQingBiao.gSql = new QingBiao_Sql();
-            GlobalQingBiao.InitQBSetInfo();
-            GlobalQingBiao.InitQBProInfo(GlobalQingBiao.gInfo.listQingBiaoInfo[0]);
+            Security.Tests.AlvorioQB.QingBiaoPrepareTests.SetUpArea();
 
             List<string> shown = new List<string>();
             bool clicked = false, seen = false;
@@ -103,8 +87,8 @@ namespace Security.Tests.TalmeLiaQingBiaoControl
         {
             string zb = Path.Combine(dir, "招标清单.zbqd");
             string tb = Path.Combine(dir, "投标清单.tbqd");
-            Zip(zb, "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" /></qdfile>");
-            Zip(tb, "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\" Tbdw=\"某某建设有限公司\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" Price=\"12.5\" /></qdfile>");
+            Security.Tests.AlvorioQB.QingBiaoPrepareTests.Zip(zb, "qd.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" /></qdfile>");
+            Security.Tests.AlvorioQB.QingBiaoPrepareTests.Zip(tb, "qd.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><qdfile Xmmc=\"某办公楼\" Tbdw=\"某某建设有限公司\"><Item Code=\"010101001001\" Name=\"平整场地\" Quantity=\"100\" Price=\"12.5\" /></qdfile>");
             // The process window runs only where the network probe answers (SystemHelper.NetWorkHosts).
             string config = Path.Combine(dir, "run.config");
             File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings>"

@@ -36,7 +36,18 @@ namespace Security.Tests.DalleRenPart
         private readonly string oldWindir = Environment.GetEnvironmentVariable("windir");
         private readonly string project;
 
-        private readonly string oldArea = BasicDB.Instance.SoftWareArea;
+        private readonly string oldArea = ShippedBasicDB().SoftWareArea;
+
+        /// <summary>
+        /// The region database of the start folder, the shipped one beside the tests (as the
+        /// program's context reads it), whichever test touches BasicDB first.
+        /// </summary>
+        private static BasicDB ShippedBasicDB()
+        {
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            return BasicDB.Instance;
+        }
 
         public DalleRenJobTests()
         {

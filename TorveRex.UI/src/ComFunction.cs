@@ -177,24 +177,10 @@ namespace TorveRex.UI
             }
         }
 
-        /// <summary>Whether another program holds the file open (it can't be opened for writing alone).</summary>
+        /// <summary>Whether another program holds the file open (003's PDFOperate.IsFileOpen).</summary>
         public static bool IsFileOpen(string path)
         {
-            if (!File.Exists(path))
-            {
-                return false;
-            }
-            try
-            {
-                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
-                {
-                }
-                return false;
-            }
-            catch (IOException)
-            {
-                return true;
-            }
+            return WELVILIA.PDFOperate.IsFileOpen(path);
         }
 
         /// <summary>Checks the bid file's XML against the region's XSD rules (CheckQDXML); "" when it passes.</summary>

@@ -31,6 +31,8 @@ namespace Security.Tests.TorveRexPart
         private readonly string savedMenu;
         private readonly bool wasMock;
         private readonly string wasBin;
+        private readonly string areaBesideHost;
+        private readonly bool madeAreaBesideHost;
 
         public HomeWindowsTests()
         {
@@ -46,6 +48,11 @@ namespace Security.Tests.TorveRexPart
             // The region's plug-in folder beside the start folder: it defines none of the types the
             // windows ask for, so they make their own.
             Directory.CreateDirectory(Path.Combine(bin, "..", TBContext.Instance.Area ?? ""));
+            // The one beside the process's start folder, where the context looks for the region's
+            // ProjectFileInfo (Application.StartupPath, the test host's folder): made if missing.
+            areaBesideHost = Path.Combine(Application.StartupPath, "..", TBContext.Instance.Area ?? "");
+            madeAreaBesideHost = !Directory.Exists(areaBesideHost);
+            Directory.CreateDirectory(areaBesideHost);
             AdvanceTBGlobalInfo.InitAdvTBGlobalInfo();
             // The advanced window's tool bar: its own commands.
             savedMenu = File.Exists(menu) ? File.ReadAllText(menu) : null;
@@ -67,6 +74,7 @@ namespace Security.Tests.TorveRexPart
             TBContext.Instance.IsMock = wasMock;
             TBContext.Instance.BinPath = wasBin;
             AdvanceTBGlobalInfo.InitAdvTBGlobalInfo();
+            if (madeAreaBesideHost) Directory.Delete(areaBesideHost, true);
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
 

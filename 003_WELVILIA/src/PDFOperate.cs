@@ -196,10 +196,6 @@ namespace WELVILIA
                 // GetErrorFilePath.
                 errorfilename = filename;
                 errormessage = e.Message.ToString();
-                if (document != null)
-                {
-                    document.Close();
-                }
                 return false;
             }
             return true;
@@ -293,10 +289,6 @@ namespace WELVILIA
             {
                 errorfilename = filename;
                 errormessage = ex.Message.ToString();
-                if (document != null)
-                {
-                    document.Close();
-                }
                 return false;
             }
             return true;

@@ -103,6 +103,18 @@ namespace Security.Tests.WELVILIA_
         }
     
         [Fact]
+        public void MergePDF_ReturnsFalseForAFileWithoutBnameAndForANonPdf()
+        {
+            string a = MakePdf("a.pdf", 1), notPdf = Path.Combine(_dir, "note.pdf");
+            File.WriteAllText(notPdf, "not a pdf");
+            var op = new PDFOperate();
+
+            Assert.False(op.MergePDF(Path.Combine(_dir, "m1.pdf"), "<files><file>" + a + "</file></files>", false));
+            Assert.False(op.MergePDF(Path.Combine(_dir, "m2.pdf"), "<files><file bname=\"N\">" + notPdf + "</file></files>", false));
+            Assert.Equal(notPdf, op.GetErrorFilePath());
+        }
+
+        [Fact]
         public void MergeWithWater_RewritesTheFileWithTheWatermarkAndKeepsItsBookmarks()
         {
             // FileTemp under the start folder is where the copy goes; the build makes it beside

@@ -59,6 +59,8 @@ namespace ElnoLia
                     }
                     DirectoryOpi.GetListFiles(sub, ref listfile);
                 }
+                // Entry names are written in GBK, the code page UnZipFile reads them in.
+                ZipConstants.DefaultCodePage = Encoding.GetEncoding("gbk").CodePage;
                 using (ZipFile = File.Open(Zipedfiledname, FileMode.Create))
                 {
                     using (ZipStream = new ZipOutputStream(ZipFile))

@@ -10,11 +10,13 @@ namespace Security.Tests.ElnoLiaPart
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "ElnoLiaZip_" + Guid.NewGuid().ToString("N"));
         private string zip;
+        private readonly int codePage = ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage;
 
         public void Dispose()
         {
             if (Directory.Exists(root)) Directory.Delete(root, true);
             if (zip != null && File.Exists(zip)) File.Delete(zip);
+            ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = codePage;
         }
 
         // MakeZipFile takes only a drive ("C:\...") or UNC ("\\server\...") target. With MONO_IOMAP=all
@@ -32,9 +34,9 @@ namespace Security.Tests.ElnoLiaPart
             File.WriteAllText(Path.Combine(src, "投标函.txt"), "报价 100 万元");
             File.WriteAllText(Path.Combine(src, "技术标", "施工方案.txt"), "方案");
             zip = AsUnc(Path.Combine(root, "标书.zip"));
-            // SharpZipLib writes names in the system code page: 936 on the Chinese Windows the suite is
-            // made for, UTF-8 here. Set what UnZipFile itself sets, so that both ways use GBK.
-            ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 936;
+            // Whatever code page the process has (437 where SharpZipLib finds none), MakeZipFile must
+            // write the names in GBK, the code page UnZipFile reads them in.
+            ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 437;
 
             string msg = ElnoLia.ZipFile.Instance.MakeZipFile(src, new[] { src }, zip, 6, "to:/", "");
             Assert.Equal("", msg);

@@ -19,8 +19,8 @@ namespace RalreMex.AnBiaoOptimization.Bizlogic
             bool ret = SysManage.NetWorkStatus();
             if (!ret) return;
 
-            string sUpfileName = Application.StartupPath + "\\update.exe";
-            string sSrvConfigInfo = Application.StartupPath + "\\Ver.INI";
+            string sUpfileName = Path.Combine(Application.StartupPath, "update.exe");
+            string sSrvConfigInfo = Path.Combine(Application.StartupPath, "Ver.INI");
 
             ret = File.Exists(sUpfileName);
             if (!ret)

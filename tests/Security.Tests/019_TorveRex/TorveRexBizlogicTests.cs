@@ -291,6 +291,13 @@ namespace Security.Tests.TorveRexBizlogicPart
             Directory.CreateDirectory(Path.Combine(Bin, "..", TBContext.Instance.Area ?? ""));
             Assert.IsType<PDFShowHelper>(TBContext.Instance.GetExtType<PDFShowHelper>("PDFShowHelper"));
         }
+
+        [Fact]
+        public void TheEmptyDocResourceLoadsAsAnEmptyFile()
+        {
+            // The splash writes it as the document of its Word-to-PDF check.
+            Assert.Empty(TorveRex.Bizlogic.Properties.Resources.EmptyDoc);
+        }
     }
 
     [CollectionDefinition("TorveRex.Bizlogic context")]

@@ -86,7 +86,7 @@ namespace TorveRex.Bizlogic.Common
                 ProcessStartInfo pInfo = new ProcessStartInfo();
                 pInfo.UseShellExecute = false;
                 pInfo.RedirectStandardOutput = true;
-                pInfo.FileName = System.Windows.Forms.Application.StartupPath + "\\iWebNet.exe";
+                pInfo.FileName = Path.Combine(System.Windows.Forms.Application.StartupPath, "iWebNet.exe");
                 pInfo.CreateNoWindow = true;
                 pInfo.Verb = "RunAs";
                 pInfo.Arguments = "-ca " + BasicDB.Instance.Bid_CAType.ToString();

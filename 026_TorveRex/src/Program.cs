@@ -641,16 +641,16 @@ namespace TorveRex
             {
                 // Every HKCR key ending in this tool's project registration name counts as an
                 // installed edition, region-prefixed or not. The tool folder is taken as the
-                // command text up to its last backslash.
-                if (subRoot.EndsWith(Program.GetProjectRegName()))
+                // command text up to its last directory separator.
+                if (subRoot.EndsWith(Program.GetProjectRegName(), StringComparison.OrdinalIgnoreCase))
                 {
                     regCommand = root.OpenSubKey(subRoot + @"\Shell\open\command");
                     if (regCommand != null)
                     {
                         string strCmd = Convert.ToString(regCommand.GetValue(null));
-                        if (strCmd.Contains("\\"))
+                        if (strCmd.IndexOf(Path.DirectorySeparatorChar) >= 0)
                         {
-                            string dirPath = strCmd.Substring(0, strCmd.LastIndexOf('\\') + 1);
+                            string dirPath = strCmd.Substring(0, strCmd.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
                             string exePath = Path.Combine(dirPath, "Start.exe");
                             // Start.exe is expected either in the folder itself or in its "Lib"

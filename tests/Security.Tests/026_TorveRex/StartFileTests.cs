@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Microsoft.Win32;
 using Alvorio.Data;
 using TorveRex;
 using TorveRex.Bizlogic;
@@ -12,7 +13,8 @@ namespace Security.Tests.TorveRexPart
 {
     /// <summary>
     /// A project file on TorveRex.exe's command line: Main unpacks it, reads its region
-    /// (T_ProjectInfo.DQInfo) and opens it only in the edition whose region database accepts it.
+    /// (T_ProjectInfo.DQInfo) and opens it only in the edition whose region database accepts it,
+    /// among the editions registered as openers of project files (GetAllInstalledTools).
     /// </summary>
     public class StartFileTests : IDisposable
     {
@@ -56,7 +58,7 @@ namespace Security.Tests.TorveRexPart
         }
 
         [Fact]
-        public void A_project_file_opens_here_only_when_this_editions_region_database_takes_its_region()
+        public void A_project_file_opens_here_only_when_this_editions_region_database_takes_its_region_else_in_the_installed_edition_that_does()
         {
             MethodInfo read = typeof(frmScreen).Assembly.GetType("TorveRex.Program").GetMethod("GetProjectDQInfo", BindingFlags.NonPublic | BindingFlags.Static);
             BasicDB.ProjectInfo here = (BasicDB.ProjectInfo)read.Invoke(null, new object[] { Project(BasicDB.Instance.SoftWareArea) });
@@ -70,6 +72,30 @@ namespace Security.Tests.TorveRexPart
             Assert.Equal("某某专区", other.DQInfo);
             Assert.False(BasicDB.Instance.GetIsSupportExe(other, BasicDB.Instance, false));
             Assert.False(BasicDB.Instance.GetIsSupportExe(other, BasicDB.Instance, true));
+
+            // An edition installed elsewhere, registered as Install does it under Mono (command
+            // "<folder>/TorveRex.exe "%1"", key name lower-cased by Mono's registry store), with
+            // its Start.exe and a region database that also takes 某某专区.
+            string edition = Path.Combine(root, "other");
+            Directory.CreateDirectory(Path.Combine(edition, "BasicDB"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BasicDB", "ZJOpenGC.db3"), Path.Combine(edition, "BasicDB", "ZJOpenGC.db3"));
+            DB db = new DB(Path.Combine(edition, "BasicDB", "ZJOpenGC.db3"), "AlvorioBZBTB", ProviderType.SQLite);
+            db.ExecuteNonQuery("insert into DQBasicInfo (SoftWare, IsShowPBBF) values ('某某专区', '1')");
+            db.CloseConn();
+            File.WriteAllBytes(Path.Combine(edition, "Start.exe"), new byte[0]);
+            string key = Guid.NewGuid().ToString("N") + "TorveRex";
+            Registry.ClassesRoot.CreateSubKey(key + @"\Shell\open\command").SetValue("", Path.Combine(edition, "TorveRex.exe") + " \"%1\"");
+            try
+            {
+                string[] tools = (string[])read.DeclaringType.GetMethod("GetAllInstalledTools", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                Assert.Contains(Path.Combine(edition, "Start.exe"), tools);
+                BasicDB installed = new BasicDB(Path.Combine(edition, "Start.exe"));
+                Assert.True(installed.GetIsSupportExe(other, installed, true));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(key);
+            }
         }
     }
 }

@@ -118,6 +118,10 @@ namespace TorveRex
             this.panWelcome = new DSkin.Controls.DSkinPanel();
             this.lblWelcome = new DSkin.Controls.DSkinLabel();
             InitializeComponent();
+            // The menu's tab pages open in mainPanel (OpenFormInTab); the base first looks for the
+            // page among the tabs of its tab control, which this window keeps empty.
+            this.tabControl = new Alvorio.CtlSkin.EpTabControl();
+            this.Parent_TabControl = this.tabControl;
         }
 
         public frmHome(TBContext context) : this()

@@ -466,10 +466,14 @@ namespace TorveRex.Bizlogic
 
         /// <summary>
         /// The context the main program starts with: the process-wide Instance (made on the first
-        /// call), so the splash and the plug-ins share it.
+        /// call), so the splash and the plug-ins share it. Its temporary folder for the open
+        /// project's files (TemplateTmpPath, which the region's OpenProject makes) is the work
+        /// folder's tmp folder.
         /// </summary>
         public static TBContext CreateInstance()
         {
+            if (string.IsNullOrEmpty(Instance.TemplateTmpPath))
+                Instance.TemplateTmpPath = Instance.TemplatePath + "\\tmp\\";
             return Instance;
         }
 

@@ -31,7 +31,7 @@ namespace Security.Tests.AlraZoPart
         private readonly List<string> messages = new List<string>();
         private readonly TraceListener listener;
 
-        private class Catcher : TraceListener
+        internal class Catcher : TraceListener
         {
             private readonly List<string> into;
             public Catcher(List<string> into) { this.into = into; }

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alvorio.Data;
+using Security.Tests.ZaldaLioCommon;
+using TorveRex;
+using TorveRex.Bizlogic;
+using Xunit;
+using ZaldaLio.Common;
+
+namespace Security.Tests.TorveRexPart
+{
+    /// <summary>
+    /// The basic window opens a project file through the program's own menu (MenuBar.xml, its
+    /// ProManage and BDSC entries) and TorveRex.UI's forms: the region's ProjectFileInfo, which
+    /// TBContext finds in the region folder beside the start folder, unpacks the file, and the
+    /// region's bid-file page lists its nodes. Messages go to the trace (MsgBox.ZaldaLioMock).
+    /// </summary>
+    public class OpenProjectTests : IDisposable
+    {
+        private static readonly string TestBin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+        private readonly string root = Path.Combine(Path.GetTempPath(), "OpenProject_" + Guid.NewGuid().ToString("N"));
+        private readonly string menu = Path.Combine(Application.StartupPath, "MenuBar.xml");
+        private readonly string region;
+        private readonly string savedMenu;
+        private readonly bool madeRegion;
+        private readonly bool madePlugin;
+        private readonly bool wasMock = TBContext.Instance.IsMock;
+        private readonly string wasBin = TBContext.Instance.BinPath;
+        private readonly string wasTmp = TBContext.Instance.TemplateTmpPath;
+        private readonly FieldInfo projectField = typeof(TBContext).GetField("m_ProjectFileInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+        private readonly object wasProject;
+        private readonly Dictionary<string, Type> wasPages = new Dictionary<string, Type>(TBContext.Instance.FormTypelst);
+        private readonly List<string> messages = new List<string>();
+        private readonly TraceListener listener;
+
+        public OpenProjectTests()
+        {
+            TestSupport.UseClientConfiguration();
+            string bin = Path.Combine(root, "bin");
+            Directory.CreateDirectory(Path.Combine(bin, "BasicDB"));
+            File.Copy(Path.Combine(TestBin, "BasicDB", "ZJOpenGC.db3"), Path.Combine(bin, "BasicDB", "ZJOpenGC.db3"));
+            TBContext.Instance.IsMock = true;
+            TBContext.Instance.BinPath = bin;
+            TorveRex.Bizlogic.@global.BasicDB.Instance.InitDB();
+            // The region's plug-in where TBContext.ProjectFileInfo looks for the region's project class.
+            region = Path.Combine(Application.StartupPath, "..", TBContext.Instance.Area);
+            madeRegion = !Directory.Exists(region);
+            madePlugin = !File.Exists(Path.Combine(region, "投标文件制作.UI.AlraZo.dll"));
+            Directory.CreateDirectory(region);
+            if (madePlugin) File.Copy(Path.Combine(TestBin, "投标文件制作.UI.AlraZo.dll"), Path.Combine(region, "投标文件制作.UI.AlraZo.dll"));
+            wasProject = projectField.GetValue(TBContext.Instance);
+            projectField.SetValue(TBContext.Instance, null);
+            TBContext.Instance.TemplateTmpPath = null;
+            TBContext.CreateInstance();
+            // The region's bid-file page, as the splash registers it.
+            TBContext.Instance.FormTypelst["-100"] = typeof(TorveRex.UI.AlraZo.GenTouBiaoFile);
+            savedMenu = File.Exists(menu) ? File.ReadAllText(menu) : null;
+            File.Copy(Path.Combine(TestBin, "MenuBar.xml"), menu, true);
+            listener = new Security.Tests.AlraZoPart.AlraZoTests.Catcher(messages);
+            Trace.Listeners.Add(listener);
+            MsgBox.ZaldaLioMock = true;
+        }
+
+        public void Dispose()
+        {
+            MsgBox.ZaldaLioMock = false;
+            Trace.Listeners.Remove(listener);
+            HomeWindowsTests.DetachWindows();
+            if (savedMenu == null) File.Delete(menu); else File.WriteAllText(menu, savedMenu);
+            TBContext.Instance.IsOpened = false;
+            TBContext.Instance.ProjectFilePathName = "";
+            projectField.SetValue(TBContext.Instance, wasProject);
+            TBContext.Instance.FormTypelst.Clear();
+            foreach (var page in wasPages) TBContext.Instance.FormTypelst.Add(page.Key, page.Value);
+            TBContext.Instance.TemplateTmpPath = wasTmp;
+            TBContext.Instance.IsMock = wasMock;
+            TBContext.Instance.BinPath = wasBin;
+            if (madeRegion) Directory.Delete(region, true);
+            else if (madePlugin) File.Delete(Path.Combine(region, "投标文件制作.UI.AlraZo.dll"));
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// A project file as the region's CreateProject packs one: its database (ZTBProjectDB.db3,
+        /// the template's tables, the project row of the region and two nodes) zipped under the
+        /// project password.
+        /// </summary>
+        private string Project()
+        {
+            string folder = Path.Combine(root, "p");
+            string file = Path.Combine(folder, "ZTBProjectDB.db3");
+            TorveRex.Bizlogic.@global.ProjectDB.CreateTemplate(file);
+            var db = new TorveRex.Bizlogic.@global.ProjectDB(file);
+            db.ExecuteNonQuery("insert into ProjectInfor (GCBH, GCMC, AreaName, XMType) values ('HS-001', @GCMC, @AreaName, '1')",
+                new P<string>("霍山测试标段"), new P<string>(TBContext.Instance.Area));
+            db.ExecuteNonQuery("insert into TBFileForm (FileName, FileLX, FileCatalog, DisplayType) values ('投标函', '0', '商务标', '2'), ('施工组织设计', '0', '技术标', '1')");
+            db.CloseConn();
+            // MakeZipFile takes a UNC target: with MONO_IOMAP=all "\\tmp\x" is /tmp/x.
+            string zip = @"\\" + Path.Combine(root, "霍山测试标段.byeectbp").TrimStart('/').Replace('/', '\\');
+            Assert.Equal("", new TorveRex.Bizlogic.Common.ZipFile().MakeZipFile(folder + "/", new[] { file }, zip, 6, "ZIP_PASSWORD_PLACEHOLDER", "", false));
+            return Path.Combine(root, "霍山测试标段.byeectbp");
+        }
+
+        [Fact]
+        public void The_basic_window_opens_its_start_file_in_the_bid_file_page_and_says_when_a_recent_file_is_damaged()
+        {
+            string file = Project();
+            string damaged = Path.Combine(root, "损坏.byeectbp");
+            File.WriteAllBytes(damaged, new byte[] { 0x50, 0x4B, 3, 4, 1, 2, 3 });
+            Reflect.ZaldaLioBinPath = TestBin;
+            Reflect.ZaldaLioMock = true;
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHome home = new frmHome(TBContext.Instance))
+                    {
+                        // As Program.Main hands the window the file of its command line.
+                        home.CurrentProjectPath = file;
+                        typeof(frmHome).GetMethod("InitApp_OnHomePage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, null);
+                        Assert.True(TBContext.Instance.IsOpened, string.Join(" | ", messages));
+                        Assert.Equal("霍山测试标段", TBContext.Instance.ProjectFileInfo.CurrentProject.GCMC);
+                        Assert.Equal("TorveRex.UI.GenBiaoShu.BDSC", home.CurrentMainForm.GetType().FullName);
+                        DataGridView nodes = (DataGridView)home.mainPanel.Controls.Find("dataGridView1", true).Single();
+                        Assert.Equal(new[] { "投标函", "施工组织设计" }, nodes.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+
+                        // The recent-file menu opens a damaged file: the project manager says so.
+                        ToolStripMenuItem recent = new ToolStripMenuItem("1 " + damaged);
+                        typeof(frmHome).GetMethod("tsHistoryItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { recent, EventArgs.Empty });
+                        Assert.Contains("文件已经损坏!", messages);
+                    }
+                });
+            }
+            finally
+            {
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+            }
+        }
+    }
+}

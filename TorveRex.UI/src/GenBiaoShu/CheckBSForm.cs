@@ -47,8 +47,8 @@ namespace TorveRex.UI.GenBiaoShu
             dgDataShow.Dock = DockStyle.Fill;
             dgDataShow.ReadOnly = true;
             dgDataShow.AllowUserToAddRows = false;
-            Controls.Add(dgDataShow);
-            Controls.Add(cbxDWGC);
+            mainPanel.Controls.Add(dgDataShow);
+            mainPanel.Controls.Add(cbxDWGC);
         }
 
         /// <summary>The error codes of the results, with the check each belongs to.</summary>

@@ -110,16 +110,13 @@ namespace TorveRex.UI.GenBiaoShu
 
         #region The list of nodes
         /// <summary>
-        /// The bid's nodes (TBFileForm) with their state: IsFinish "1" when the node's file is kept in
-        /// the project (a TBFiles row with content), IsPDFMarked "1" when its PDF is made, and the
-        /// same as text for the list.
+        /// The bid's nodes (TBFileForm) with their state: IsFinish "1" when the node's file or PDF is
+        /// kept in the project, IsPDFMarked "1" when its PDF is made, and the same as text for the list.
         /// </summary>
         protected DataView GetListData()
         {
             DataView dv = TBContext.ProjectFileInfo.ExecuteDataView(
-                "select f.FileName, f.FileCatalog, f.DisplayType, f.FileLX, ifnull(f.IsNeedQianZhang,'0') as IsNeedQianZhang,"
-                + " case when exists (select 1 from TBFiles t where t.RealName=f.FileName and t.FileCatalog=f.FileCatalog and (t.BinFile is not null or t.PDFFile is not null)) then '1' else '0' end as IsFinish,"
-                + " case when exists (select 1 from TBFiles t where t.RealName=f.FileName and t.FileCatalog=f.FileCatalog and t.PDFFile is not null) then '1' else '0' end as IsPDFMarked"
+                "select f.FileName, f.FileCatalog, f.DisplayType, f.FileLX, ifnull(f.IsNeedQianZhang,'0') as IsNeedQianZhang, '0' as IsFinish, '0' as IsPDFMarked"
                 + " from TBFileForm f order by f.FileCatalog, f.ID", null);
             DataTable table = dv.Table;
             table.Columns.Add("IsFinishText");
@@ -127,6 +124,9 @@ namespace TorveRex.UI.GenBiaoShu
             table.Columns.Add("IsNeedQianZhangText");
             foreach (DataRow row in table.Rows)
             {
+                bool pdf = TBContext.ProjectFileInfo.PDFIsGen(row["FileName"].ToString(), row["FileCatalog"].ToString());
+                row["IsPDFMarked"] = pdf ? "1" : "0";
+                row["IsFinish"] = pdf || TBContext.ProjectFileInfo.FileIsSave(row["FileName"].ToString(), row["FileCatalog"].ToString()) ? "1" : "0";
                 row["IsFinishText"] = Convert.ToString(row["IsFinish"]) == "1" ? "已完成" : "未完成";
                 row["IsPDFMarkedText"] = Convert.ToString(row["IsPDFMarked"]) == "1" ? "已转换" : "未转换";
                 row["IsNeedQianZhangText"] = Convert.ToString(row["IsNeedQianZhang"]) == "1" ? "需签章" : "";
@@ -376,10 +376,14 @@ namespace TorveRex.UI.GenBiaoShu
         protected bool IfAllNodesFinish()
         {
             DataView dv = TBContext.ProjectFileInfo.ExecuteDataView(
-                "select t.RealName from TBFiles t join TBFileForm f on t.RealName=f.FileName and t.FileCatalog=f.FileCatalog where t.BinFile is null and t.PDFFile is null", null);
+                "select t.RealName, t.FileCatalog from TBFiles t join TBFileForm f on t.RealName=f.FileName and t.FileCatalog=f.FileCatalog", null);
             List<string> open = new List<string>();
             foreach (DataRowView row in dv)
-                open.Add(row["RealName"].ToString());
+            {
+                if (!TBContext.ProjectFileInfo.FileIsSave(row["RealName"].ToString(), row["FileCatalog"].ToString())
+                    && !TBContext.ProjectFileInfo.PDFIsGen(row["RealName"].ToString(), row["FileCatalog"].ToString()))
+                    open.Add(row["RealName"].ToString());
+            }
             return Refuse("以下节点尚未完成：", open);
         }
 

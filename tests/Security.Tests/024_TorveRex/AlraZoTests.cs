@@ -70,6 +70,7 @@ namespace Security.Tests.AlraZoPart
             MsgBox.ZaldaLioMock = false;
             Trace.Listeners.Remove(listener);
             TBContext.Instance.QDHandAreaPath = "";
+            TBContext.Instance.TemplatePath = null;
         }
 
         /// <summary>Registers the plug-in's marked forms as the splash's LoadAssembly does.</summary>
@@ -99,7 +100,7 @@ namespace Security.Tests.AlraZoPart
             return form;
         }
 
-        /// <summary>A project database with the tables the pages write (TBFiles, ProjectInforEx).</summary>
+        /// <summary>A project database with the tables the pages write (TBFiles, ProjectInforEx), its node files in its work folder's saveData.</summary>
         private string MakeProject(params string[] sql)
         {
             string folder = Path.Combine(work, "Template");
@@ -112,6 +113,7 @@ namespace Security.Tests.AlraZoPart
             foreach (string q in sql) db.ExecuteNonQuery(q);
             db.CloseConn();
             TBContext.Instance.ProjectFileInfo.ProjectFile = file;
+            TBContext.Instance.TemplatePath = folder;
             return file;
         }
 
@@ -185,14 +187,14 @@ namespace Security.Tests.AlraZoPart
             Assert.Equal("附楼", items.Rows[1]["Name"]);
             // The node's copy (type 0) and the bill as imported (type 330) are kept in the project.
             var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
-            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType, BinFile from TBFiles order by FileType");
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType from TBFiles order by FileType");
             db.CloseConn();
             Assert.Equal(2, rows.Count);
             Assert.Equal("工程量清单", rows[0]["RealName"]);
             Assert.Equal("0", rows[0]["FileType"]);
             Assert.Equal("投标原始清单", rows[1]["RealName"]);
             Assert.Equal("330", rows[1]["FileType"]);
-            Assert.Equal(File.ReadAllBytes(bill), (byte[])rows[1]["BinFile"]);
+            Assert.Equal(File.ReadAllBytes(bill), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "投标原始清单")));
 
             // Converting the bill to its PDF needs the region's converter (清单\QDPDFWriterDlg.dll
             // beside the program), which this machine lacks: the page says so and stays usable.
@@ -225,14 +227,14 @@ namespace Security.Tests.AlraZoPart
             answer.Stop();
 
             var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
-            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX, BinFile, PDFFile from TBFiles");
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX from TBFiles");
             db.CloseConn();
             Assert.Single(rows.Cast<DataRowView>());
             Assert.Equal("营业执照", rows[0]["RealName"]);
             Assert.Equal("资格审查", rows[0]["FileCatalog"]);
             Assert.Equal("83", Convert.ToString(rows[0]["FileLX"]));   // an imported PDF
-            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["BinFile"]);
-            Assert.Equal(File.ReadAllBytes(licence), (byte[])rows[0]["PDFFile"]);
+            Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照")));
+            Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照.pdf")));
             form.Close();
         }
 
@@ -429,8 +431,9 @@ namespace Security.Tests.AlraZoPart
                     "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('投标总价','元','1','Tbzj','1000.00')",
                     "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('工期','日历天','0','Gq','')",
                     "insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('备注','','0','Bz','')");
-                TBContext.Instance.ProjectFileInfo.ExecuteNonQuery("insert into TBFiles (FileName,RealName,FileType,ZBDYTimes,BinFile) values ('投标清单.xml','投标清单','330',0,@BinFile)",
-                    new Alvorio.Data.P<byte[]>(System.Text.Encoding.UTF8.GetBytes("<JingJiBiao><TouBiaoXx Tbzj=\"1200.00\"/></JingJiBiao>")));
+                TBContext.Instance.ProjectFileInfo.ExecuteNonQuery("insert into TBFiles (FileName,RealName,FileType,ZBDYTimes) values ('投标清单.xml','投标清单','330',0)");
+                Directory.CreateDirectory(Path.Combine(work, "Template", "saveData"));
+                File.WriteAllText(Path.Combine(work, "Template", "saveData", "投标清单"), "<JingJiBiao><TouBiaoXx Tbzj=\"1200.00\"/></JingJiBiao>");
                 TBContext.Instance.ProjectFileInfo.CurrentProject.UseZBTempCode = "HSSG";
 
                 // As GenTouBiaoFile's ShowConvertFrm opens it; the bidder fills the term in
@@ -522,6 +525,8 @@ namespace Security.Tests.AlraZoPart
             project.ExecuteNonQuery("insert into ProjectInfor (XiangMuMC,GCBH,GCMC,ZBDL,JSDW) values ('霍山测试项目','HS-001','霍山测试标段','霍山招标代理','霍山建设单位')");
             project.ExecuteNonQuery("insert into TBFileForm (FileName,FileLX,FileCatalog,DisplayType,IsNeedQianZhang) values ('投标函','0','商务标','2','0'), ('施工组织设计','0','技术标','1','0')");
             project.ExecuteNonQuery("insert into TBYiLanBiao (MC,DW,Type,AttributeBeiZhu,Value) values ('投标总价','元','1','Tbzj','1200.00'), ('工期','日历天','0','Gq','365')");
+            TBContext.Instance.TemplatePath = Path.Combine(work, "gen");
+            Directory.CreateDirectory(TBContext.Instance.TemplatePath);
             project.SavePDF("投标函", "商务标", letterPdf);
             if (designPdf != null)
                 project.SavePDF("施工组织设计", "技术标", designPdf);
@@ -530,8 +535,6 @@ namespace Security.Tests.AlraZoPart
             ProjectInfor info = project.CurrentProject;
             info.XiangMuMC = "霍山测试项目"; info.ZBDL = "霍山招标代理"; info.JSDW = "霍山建设单位"; info.UseZBTempCode = "HSSG";
             TBContext.Instance.ProjectFilePathName = Path.Combine(work, "霍山测试标段.prj");
-            TBContext.Instance.TemplatePath = Path.Combine(work, "gen");
-            Directory.CreateDirectory(TBContext.Instance.TemplatePath);
             TBContext.Instance.TBDW = "霍山测试建设有限公司";
             TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.Off;
             // The region's folder beside the program's, where the context looks for the region's

@@ -77,8 +77,8 @@ namespace TorveRex.Bizlogic
         #region 027's credit-material pages
         // Members that 027's ZDYZiLiaoInfo, GetHuiYuanInfo and PMYeJiSelector (and 024's pages)
         // call, written from their calls: the project is a SQLite file (ProjectFile); its TBFiles
-        // table holds each node's file (BinFile) and PDF (PDFFile) by RealName and FileCatalog,
-        // ProjectInfor its one row of project fields, ProjectInforEx the extra key/value pairs.
+        // table lists each node by RealName and FileCatalog (its file and PDF are kept in
+        // saveData), ProjectInfor its one row of project fields, ProjectInforEx the extra key/value pairs.
 
         protected TorveRex.Bizlogic.Entities.ProjectInfor m_currentProject;
 
@@ -154,19 +154,56 @@ namespace TorveRex.Bizlogic
             return path;
         }
 
-        private string ExportBlob(string column, string RealName, string FileCatalog, string target)
+        /// <summary>
+        /// The open project's node files: the saveData folder of its work folder, where the region's
+        /// OpenProject writes them out (a node's file under its RealName, its PDF as RealName.pdf, in
+        /// its FileGuid's subfolder when it has one) and SaveProject packs them from.
+        /// </summary>
+        protected string SaveDataPath
         {
-            System.Data.DataView dv = ExecuteDataView("select " + column + " from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog",
-                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
-            if (dv.Count == 0 || !(dv[0][0] is byte[]) || ((byte[])dv[0][0]).Length == 0)
+            get { return context.TemplatePath + "\\saveData"; }
+        }
+
+        /// <summary>The hashes (SHA-1) of the open project's node files, as opened or last kept.</summary>
+        protected Dictionary<string, string> FileNameEhashTable = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+
+        protected static string FileHash(string file)
+        {
+            using (System.Security.Cryptography.SHA1 sha = System.Security.Cryptography.SHA1.Create())
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(file))
+                return System.BitConverter.ToString(sha.ComputeHash(fs)).Replace("-", "");
+        }
+
+        private string KeptFile(string FileGuid, string name)
+        {
+            string folder = string.IsNullOrEmpty(FileGuid) ? SaveDataPath : System.IO.Path.Combine(SaveDataPath, FileGuid);
+            System.IO.Directory.CreateDirectory(folder);
+            return System.IO.Path.Combine(folder, name);
+        }
+
+        private string NodeFile(string RealName, string FileCatalog)
+        {
+            return KeptFile(ExecuteToString("select FileGuid from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog",
+                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog)), RealName);
+        }
+
+        private void Keep(string source, string kept)
+        {
+            System.IO.File.Copy(source, kept, true);
+            FileNameEhashTable[kept] = FileHash(kept);
+        }
+
+        private string ExportFile(string kept, string target)
+        {
+            if (!System.IO.File.Exists(kept))
                 return "";
-            System.IO.File.WriteAllBytes(target, (byte[])dv[0][0]);
+            System.IO.File.Copy(kept, target, true);
             return target;
         }
 
         /// <summary>
         /// Keeps a node's file in the project: makes the node's TBFiles row when there is none and,
-        /// when a file is named, stores its content.
+        /// when a file is named, keeps a copy of it.
         /// </summary>
         public virtual void SaveFile(string RealName, string FileCatalog, string FilePath, string FileType, string FileGuid)
         {
@@ -179,9 +216,7 @@ namespace TorveRex.Bizlogic
             }
             if (!string.IsNullOrEmpty(FilePath) && System.IO.File.Exists(FilePath))
             {
-                ExecuteNonQuery("update TBFiles set BinFile=@BinFile where RealName=@RealName and FileCatalog=@FileCatalog",
-                    new Alvorio.Data.P<byte[]>(System.IO.File.ReadAllBytes(FilePath)),
-                    new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+                Keep(FilePath, NodeFile(RealName, FileCatalog));
             }
         }
 
@@ -189,41 +224,45 @@ namespace TorveRex.Bizlogic
         public virtual void SavePDF(string RealName, string FileCatalog, string PdfPath)
         {
             SaveFile(RealName, FileCatalog, "", "0", "");
-            ExecuteNonQuery("update TBFiles set PDFFile=@PDFFile where RealName=@RealName and FileCatalog=@FileCatalog",
-                new Alvorio.Data.P<byte[]>(System.IO.File.ReadAllBytes(PdfPath)),
-                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+            Keep(PdfPath, NodeFile(RealName, FileCatalog) + ".pdf");
         }
 
         /// <summary>Whether the node's PDF has been made.</summary>
         public virtual bool PDFIsGen(string RealName, string FileCatalog)
         {
-            return ExecuteToInt("select count(*) from TBFiles where RealName=@RealName and FileCatalog=@FileCatalog and PDFFile is not null",
-                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog)) > 0;
+            return System.IO.File.Exists(NodeFile(RealName, FileCatalog) + ".pdf");
+        }
+
+        /// <summary>Whether the node's file is kept in the project.</summary>
+        public virtual bool FileIsSave(string RealName, string FileCatalog)
+        {
+            return System.IO.File.Exists(NodeFile(RealName, FileCatalog));
         }
 
         /// <summary>Forgets the node's PDF (it was made from data that has changed).</summary>
         public virtual void DeletePDF(string RealName, string FileCatalog)
         {
-            ExecuteNonQuery("update TBFiles set PDFFile=null where RealName=@RealName and FileCatalog=@FileCatalog",
-                new Alvorio.Data.P<string>(RealName), new Alvorio.Data.P<string>(FileCatalog));
+            string pdf = NodeFile(RealName, FileCatalog) + ".pdf";
+            System.IO.File.Delete(pdf);
+            FileNameEhashTable.Remove(pdf);
         }
 
-        /// <summary>The node's PDF, written to the work folder as RealName.pdf; "" when none was made.</summary>
+        /// <summary>The node's PDF, copied to the work folder as RealName.pdf; "" when none was made.</summary>
         public virtual string GetPDFFile(string RealName, string FileCatalog)
         {
-            return ExportBlob("PDFFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + ".pdf"));
+            return ExportFile(NodeFile(RealName, FileCatalog) + ".pdf", System.IO.Path.Combine(WorkPath(), RealName + ".pdf"));
         }
 
-        /// <summary>The node's PDF, written to a file of its own name in the work folder; "" when none was made.</summary>
+        /// <summary>The node's PDF, copied to a file of its own name in the work folder; "" when none was made.</summary>
         public virtual string GetPDFFileReName(string RealName, string FileCatalog)
         {
-            return ExportBlob("PDFFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + System.Guid.NewGuid().ToString() + ".pdf"));
+            return ExportFile(NodeFile(RealName, FileCatalog) + ".pdf", System.IO.Path.Combine(WorkPath(), RealName + System.Guid.NewGuid().ToString() + ".pdf"));
         }
 
-        /// <summary>The node's stored file, written to the work folder (no extension); "" when none is stored.</summary>
+        /// <summary>The node's kept file, copied to the work folder (no extension); "" when none is kept.</summary>
         public virtual string GetFile(string RealName, string FileCatalog, string FileType, bool IsExport, int ZBDYTimes)
         {
-            return ExportBlob("BinFile", RealName, FileCatalog, System.IO.Path.Combine(WorkPath(), RealName + ".tmp"));
+            return ExportFile(NodeFile(RealName, FileCatalog), System.IO.Path.Combine(WorkPath(), RealName + ".tmp"));
         }
 
         /// <summary>The node's file type (FileLX; "" when the node holds none).</summary>
@@ -261,19 +300,17 @@ namespace TorveRex.Bizlogic
         }
 
         /// <summary>
-        /// The tender's PBZB.xml (the bid-evaluation data, FileType 199 in TBFiles), written to the
+        /// The tender's PBZB.xml (the bid-evaluation data, FileType 199 in TBFiles), copied to the
         /// work folder; "" when the project holds none.
         /// </summary>
         public virtual string PbzbPath
         {
             get
             {
-                System.Data.DataView dv = ExecuteDataView("select BinFile from TBFiles where FileType='199'");
-                if (dv.Count == 0 || !(dv[0][0] is byte[]))
+                System.Data.DataView dv = ExecuteDataView("select FileGuid,RealName from TBFiles where FileType='199'");
+                if (dv.Count == 0)
                     return "";
-                string path = System.IO.Path.Combine(WorkPath(), "PBZB.xml");
-                System.IO.File.WriteAllBytes(path, (byte[])dv[0][0]);
-                return path;
+                return ExportFile(KeptFile(System.Convert.ToString(dv[0]["FileGuid"]), System.Convert.ToString(dv[0]["RealName"])), System.IO.Path.Combine(WorkPath(), "PBZB.xml"));
             }
         }
 
@@ -324,26 +361,31 @@ namespace TorveRex.Bizlogic
 
         /// <summary>
         /// Packs the project's database (ProjectFile) into the project file <paramref name="fileName"/>,
-        /// as a region's CreateProject packs a new one (ZTBProjectDB.db3 zipped beside it, then put
-        /// in place). Whether it was saved.
+        /// as a region's CreateProject packs a new one (ZTBProjectDB.db3 zipped in the work folder,
+        /// then put in place), with the node files (saveData) in an inner zip, which the region's
+        /// OpenProject unpacks into saveData. Whether it was saved.
         /// </summary>
         public virtual bool SaveProject(string fileName, bool isAutoSave)
         {
             if (string.IsNullOrEmpty(ProjectFile) || !System.IO.File.Exists(ProjectFile))
                 return false;
-            string folder = System.IO.Path.GetDirectoryName(ProjectFile);
+            string folder = context.TemplatePath;
             string packed = folder + "\\ZTBProjectDB.db3";
+            string saved = folder + "\\saveData.zip";
             string zip = folder + "\\tmp.zip";
             System.IO.File.Copy(ProjectFile, packed, true);
             try
             {
-                new ZipFile().MakeZipFile(folder + "\\", new string[] { packed }, zip, 6, "ZIP_PASSWORD_PLACEHOLDER", "", true, false);
+                System.IO.Directory.CreateDirectory(SaveDataPath);
+                new ZipFile().MakeZipFile(SaveDataPath + "\\", System.IO.Directory.GetFiles(SaveDataPath, "*", System.IO.SearchOption.AllDirectories), saved, 6, "", "", true, false);
+                new ZipFile().MakeZipFile(folder + "\\", new string[] { packed, saved }, zip, 6, "ZIP_PASSWORD_PLACEHOLDER", "", true, false);
                 System.IO.File.Copy(zip, fileName, true);
                 return true;
             }
             finally
             {
                 FileOpi.Delete(zip);
+                FileOpi.Delete(saved);
                 FileOpi.Delete(packed);
             }
         }
@@ -365,20 +407,25 @@ namespace TorveRex.Bizlogic
 
         #region The bid-file pages' reads (TorveRex.UI.GenBiaoShu and 024's pages)
         /// <summary>
-        /// The stored file (TBFiles.BinFile) of the file type of the given round of amendments
-        /// (ZBDYTimes), with its file name; null when the project holds none.
+        /// The kept file of the file type of the given round of amendments (ZBDYTimes), with its
+        /// file name; null when the project holds none.
         /// </summary>
         public virtual byte[] GetFileByFileType(string FileType, out string FileName, int ZBDYTimes)
         {
             FileName = "";
-            System.Data.DataView dv = ExecuteDataView("select FileName,RealName,BinFile from TBFiles where FileType=@FileType and ZBDYTimes=@ZBDYTimes and BinFile is not null",
+            System.Data.DataView dv = ExecuteDataView("select FileName,RealName,FileGuid from TBFiles where FileType=@FileType and ZBDYTimes=@ZBDYTimes",
                 new Alvorio.Data.P<string>(FileType), new Alvorio.Data.P<int>(ZBDYTimes));
-            if (dv.Count == 0)
-                return null;
-            FileName = System.Convert.ToString(dv[0]["FileName"]);
-            if (string.IsNullOrEmpty(FileName))
-                FileName = System.Convert.ToString(dv[0]["RealName"]);
-            return dv[0]["BinFile"] as byte[];
+            foreach (System.Data.DataRowView row in dv)
+            {
+                string kept = KeptFile(System.Convert.ToString(row["FileGuid"]), System.Convert.ToString(row["RealName"]));
+                if (!System.IO.File.Exists(kept))
+                    continue;
+                FileName = System.Convert.ToString(row["FileName"]);
+                if (string.IsNullOrEmpty(FileName))
+                    FileName = System.Convert.ToString(row["RealName"]);
+                return System.IO.File.ReadAllBytes(kept);
+            }
+            return null;
         }
 
         /// <summary>The stored file of the file type of the given round of amendments; null when none.</summary>

@@ -76,14 +76,15 @@ namespace TorveRex.Bizlogic.global
             root.AppendChild(biaoShu);
 
             DataView nodes = project.ExecuteDataView(
-                "select f.FileName, f.FileCatalog, ifnull(f.FileLX,'') as FileLX, ifnull(t.FileType,'0') as FileType, ifnull(t.SignatureType,'') as SignatureType, t.PDFFile"
-                + " from TBFileForm f join TBFiles t on t.RealName=f.FileName and t.FileCatalog=f.FileCatalog where t.PDFFile is not null order by f.FileCatalog, f.ID", null);
+                "select f.FileName, f.FileCatalog, ifnull(f.FileLX,'') as FileLX, ifnull(t.FileType,'0') as FileType, ifnull(t.SignatureType,'') as SignatureType"
+                + " from TBFileForm f join TBFiles t on t.RealName=f.FileName and t.FileCatalog=f.FileCatalog order by f.FileCatalog, f.ID", null);
             foreach (DataRowView node in nodes)
             {
                 bool technical = Convert.ToString(node["FileCatalog"]).Contains("技术");
-                if ((genType == GenType.TECHNOLOGY && !technical) || (genType == GenType.ECONOMIC && technical))
+                string pdf = project.GetPDFFile(Convert.ToString(node["FileName"]), Convert.ToString(node["FileCatalog"]));
+                if ((genType == GenType.TECHNOLOGY && !technical) || (genType == GenType.ECONOMIC && technical) || pdf == "")
                     continue;
-                biaoShu.AppendChild(FileEntry(doc, Convert.ToString(node["FileName"]) + ".pdf", (byte[])node["PDFFile"],
+                biaoShu.AppendChild(FileEntry(doc, Convert.ToString(node["FileName"]) + ".pdf", File.ReadAllBytes(pdf),
                     Convert.ToString(node["FileType"]), Convert.ToString(node["FileLX"]), Convert.ToString(node["FileCatalog"]), Convert.ToString(node["SignatureType"])));
             }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
-using System.Security.Cryptography;
 using System.Xml;
 using Alvorio.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
@@ -14,7 +13,8 @@ namespace TorveRex.Bizlogic.global
     /// A region's project (written for the build: 024's TorveRex.Bizlogic.霍山专区.ProjectFileInfo
     /// derives from it and TBContext.ProjectFileInfo builds that one for the region, the first commit
     /// holds no copy). A project file is a zip (its password is the region's) of the project's
-    /// database, which a project is unpacked from into TBContext.TemplatePath and read from there.
+    /// database and, once saved, an inner zip of its node files, which a project is unpacked from
+    /// into TBContext.TemplatePath (the node files into saveData) and read from there.
     /// The region's class makes and opens its projects; this gives it the database access it uses.
     /// </summary>
     public abstract class ProjectFileInfo : TorveRex.Bizlogic.ProjectFileInfo
@@ -131,24 +131,14 @@ namespace TorveRex.Bizlogic.global
             return false;
         }
 
-        /// <summary>The hashes (SHA-1) of the open project's node files, as opened.</summary>
-        protected Dictionary<string, string> FileNameEhashTable = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-
         /// <summary>Records the hash of every file in the project's saveData folder.</summary>
         protected void InitFileNameEhashTable()
         {
             FileNameEhashTable.Clear();
-            string folder = Path.Combine(context.TemplatePath, "saveData");
-            if (!Directory.Exists(folder))
+            if (!Directory.Exists(SaveDataPath))
                 return;
-            using (SHA1 sha = SHA1.Create())
-            {
-                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
-                {
-                    using (FileStream fs = File.OpenRead(file))
-                        FileNameEhashTable[file] = BitConverter.ToString(sha.ComputeHash(fs)).Replace("-", "");
-                }
-            }
+            foreach (string file in Directory.GetFiles(SaveDataPath, "*", SearchOption.AllDirectories))
+                FileNameEhashTable[file] = FileHash(file);
         }
 
         /// <summary>Takes the project code (XiangMuBM) from the tender's PBZB.xml when the project has none.</summary>
@@ -203,23 +193,15 @@ namespace TorveRex.Bizlogic.global
 
         #region The bid-file page's check (024's GenTouBiaoFile)
         /// <summary>
-        /// Whether the files recorded when the project was opened (InitFileNameEhashTable) are all
-        /// still there with the same hash; false when one was changed or removed.
+        /// Whether the files recorded when the project was opened (InitFileNameEhashTable) or kept
+        /// since are all still there with the same hash; false when one was changed or removed.
         /// </summary>
         public override bool CheckMemoryHashTable()
         {
-            using (SHA1 sha = SHA1.Create())
+            foreach (KeyValuePair<string, string> file in FileNameEhashTable)
             {
-                foreach (KeyValuePair<string, string> file in FileNameEhashTable)
-                {
-                    if (!File.Exists(file.Key))
-                        return false;
-                    using (FileStream fs = File.OpenRead(file.Key))
-                    {
-                        if (BitConverter.ToString(sha.ComputeHash(fs)).Replace("-", "") != file.Value)
-                            return false;
-                    }
-                }
+                if (!File.Exists(file.Key) || FileHash(file.Key) != file.Value)
+                    return false;
             }
             return true;
         }

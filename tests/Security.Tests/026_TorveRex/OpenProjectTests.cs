@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -18,7 +19,8 @@ namespace Security.Tests.TorveRexPart
     /// The basic window opens a project file through the program's own menu (MenuBar.xml, its
     /// ProManage and BDSC entries) and TorveRex.UI's forms: the region's ProjectFileInfo, which
     /// TBContext finds in the region folder beside the start folder, unpacks the file, and the
-    /// region's bid-file page lists its nodes. Messages go to the trace (MsgBox.ZaldaLioMock).
+    /// region's bid-file page lists its nodes and makes the bid file. Messages go to the trace
+    /// (MsgBox.ZaldaLioMock).
     /// </summary>
     public class OpenProjectTests : IDisposable
     {
@@ -32,6 +34,10 @@ namespace Security.Tests.TorveRexPart
         private readonly bool wasMock = TBContext.Instance.IsMock;
         private readonly string wasBin = TBContext.Instance.BinPath;
         private readonly string wasTmp = TBContext.Instance.TemplateTmpPath;
+        private readonly string wasTBDW = TBContext.Instance.TBDW;
+        private readonly TorveRex.Bizlogic.@global.BasicDB.CAModeSelected wasMode = TBContext.Instance.IsSelectedEntity;
+        private readonly string backup = Path.Combine(Application.StartupPath, "标书备份");
+        private readonly bool hadBackup = Directory.Exists(Path.Combine(Application.StartupPath, "标书备份"));
         private readonly FieldInfo projectField = typeof(TBContext).GetField("m_ProjectFileInfo", BindingFlags.Instance | BindingFlags.NonPublic);
         private readonly object wasProject;
         private readonly Dictionary<string, Type> wasPages = new Dictionary<string, Type>(TBContext.Instance.FormTypelst);
@@ -56,6 +62,9 @@ namespace Security.Tests.TorveRexPart
             wasProject = projectField.GetValue(TBContext.Instance);
             projectField.SetValue(TBContext.Instance, null);
             TBContext.Instance.TemplateTmpPath = null;
+            // The region folder beside the start folder, where the context looks for the region's
+            // own types (the bid-file maker): none here.
+            Directory.CreateDirectory(Path.Combine(root, TBContext.Instance.Area));
             TBContext.CreateInstance();
             // The region's bid-file page, as the splash registers it.
             TBContext.Instance.FormTypelst["-100"] = typeof(TorveRex.UI.AlraZo.GenTouBiaoFile);
@@ -78,6 +87,10 @@ namespace Security.Tests.TorveRexPart
             TBContext.Instance.FormTypelst.Clear();
             foreach (var page in wasPages) TBContext.Instance.FormTypelst.Add(page.Key, page.Value);
             TBContext.Instance.TemplateTmpPath = wasTmp;
+            TBContext.Instance.TemplatePath = null;
+            TBContext.Instance.TBDW = wasTBDW;
+            TBContext.Instance.IsSelectedEntity = wasMode;
+            if (!hadBackup && Directory.Exists(backup)) Directory.Delete(backup, true);
             TBContext.Instance.IsMock = wasMock;
             TBContext.Instance.BinPath = wasBin;
             if (madeRegion) Directory.Delete(region, true);
@@ -87,8 +100,8 @@ namespace Security.Tests.TorveRexPart
 
         /// <summary>
         /// A project file as the region's CreateProject packs one: its database (ZTBProjectDB.db3,
-        /// the template's tables, the project row of the region and two nodes) zipped under the
-        /// project password.
+        /// the template's tables, the project row of the region and two nodes with their PDFs)
+        /// zipped under the project password.
         /// </summary>
         private string Project()
         {
@@ -99,6 +112,13 @@ namespace Security.Tests.TorveRexPart
             db.ExecuteNonQuery("insert into ProjectInfor (GCBH, GCMC, AreaName, XMType) values ('HS-001', @GCMC, @AreaName, '1')",
                 new P<string>("霍山测试标段"), new P<string>(TBContext.Instance.Area));
             db.ExecuteNonQuery("insert into TBFileForm (FileName, FileLX, FileCatalog, DisplayType) values ('投标函', '0', '商务标', '2'), ('施工组织设计', '0', '技术标', '1')");
+            foreach (string node in new[] { "投标函|商务标", "施工组织设计|技术标" })
+            {
+                string pdf = Path.Combine(root, node.Split('|')[0] + ".pdf");
+                Security.Tests.Zenlanix.TestFiles.WritePdf(pdf, new[] { node });
+                db.ExecuteNonQuery("insert into TBFiles (FileName, RealName, FileCatalog, FileType, ZBDYTimes, PDFFile) values (@n, @n, @c, '0', 0, @pdf)",
+                    new P<string>(node.Split('|')[0]), new P<string>(node.Split('|')[1]), new P<byte[]>(File.ReadAllBytes(pdf)));
+            }
             db.CloseConn();
             // MakeZipFile takes a UNC target: with MONO_IOMAP=all "\\tmp\x" is /tmp/x.
             string zip = @"\\" + Path.Combine(root, "霍山测试标段.byeectbp").TrimStart('/').Replace('/', '\\');
@@ -128,6 +148,42 @@ namespace Security.Tests.TorveRexPart
                         Assert.Equal("TorveRex.UI.GenBiaoShu.BDSC", home.CurrentMainForm.GetType().FullName);
                         DataGridView nodes = (DataGridView)home.mainPanel.Controls.Find("dataGridView1", true).Single();
                         Assert.Equal(new[] { "投标函", "施工组织设计" }, nodes.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                        Assert.Equal(new[] { "已转换", "已转换" }, nodes.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[2].Value));
+
+                        // A node sealed (the seal view keeps its PDF), then 生成投标文件 in the CA mode
+                        // frmHomeTab.CheckCA sets with no key plugged in; the bidder confirms the
+                        // information. The bid file beside the project reads back as the opening reads one.
+                        string sealedPdf = Path.Combine(root, "sealed.pdf");
+                        Security.Tests.Zenlanix.TestFiles.WritePdf(sealedPdf, new[] { "sealed" });
+                        TBContext.Instance.ProjectFileInfo.SaveSignedPDF("投标函", "商务标", sealedPdf, "");
+                        TBContext.Instance.IsSelectedEntity = TorveRex.Bizlogic.@global.BasicDB.CAModeSelected.Off;
+                        TBContext.Instance.TBDW = "霍山测试建设有限公司";
+                        Timer confirm = new Timer { Interval = 300 };
+                        confirm.Tick += delegate
+                        {
+                            Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is TorveRex.UI.AlraZo.BiaoShuInfoConfirm && f.Visible);
+                            if (dlg != null) ((Button)dlg.Controls.Find("btnOK", true)[0]).PerformClick();
+                        };
+                        confirm.Start();
+                        // The button's click (PerformClick skips a button of a window not shown).
+                        typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home.mainPanel.Controls.Find("pStepGen", true).Single(), new object[] { EventArgs.Empty });
+                        confirm.Stop();
+                        string made = Path.Combine(root, "霍山测试标段(不加密)" + TorveRex.Bizlogic.@global.BasicDB.Instance.FileFilter.Replace(".", ".n") + "TF");
+                        Assert.True(File.Exists(made), string.Join(" | ", messages));
+                        var read = new TorveRex.Bizlogic.@global.TBFileInfo(Path.Combine(root, "read"));
+                        read.InitTBInfo(made);
+                        DataView files = read.GetTBFileTender();
+                        Assert.Equal(2, files.Count);
+                        Assert.Equal(File.ReadAllBytes(sealedPdf), (byte[])files[0]["BinFile"]);
+
+                        // Saved, the project opens again from the recent-file menu with its PDFs. The
+                        // packer takes only a drive or UNC path (with MONO_IOMAP=all "\\tmp\x" is
+                        // /tmp/x), the unpacker of the inner zip only a local one.
+                        TBContext.Instance.TemplatePath = @"\\" + Path.Combine(root, "bin", "Template").TrimStart('/').Replace('/', '\\');
+                        Assert.True(TBContext.Instance.SaveProject(false));
+                        TBContext.Instance.TemplatePath = null;
+                        typeof(frmHome).GetMethod("tsHistoryItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { new ToolStripMenuItem("1 " + file), EventArgs.Empty });
+                        Assert.True(TBContext.Instance.ProjectFileInfo.PDFIsGen("施工组织设计", "技术标"));
 
                         // The recent-file menu opens a damaged file: the project manager says so.
                         ToolStripMenuItem recent = new ToolStripMenuItem("1 " + damaged);

@@ -81,8 +81,10 @@ namespace TorveRex.Bizlogic.global
             foreach (DataRowView node in nodes)
             {
                 bool technical = Convert.ToString(node["FileCatalog"]).Contains("技术");
+                if ((genType == GenType.TECHNOLOGY && !technical) || (genType == GenType.ECONOMIC && technical))
+                    continue;
                 string pdf = project.GetPDFFile(Convert.ToString(node["FileName"]), Convert.ToString(node["FileCatalog"]));
-                if ((genType == GenType.TECHNOLOGY && !technical) || (genType == GenType.ECONOMIC && technical) || pdf == "")
+                if (pdf == "")
                     continue;
                 biaoShu.AppendChild(FileEntry(doc, Convert.ToString(node["FileName"]) + ".pdf", File.ReadAllBytes(pdf),
                     Convert.ToString(node["FileType"]), Convert.ToString(node["FileLX"]), Convert.ToString(node["FileCatalog"]), Convert.ToString(node["SignatureType"])));

@@ -1125,6 +1125,9 @@ namespace TorveRex
             if (mainfrm == null)
                 return;
             DSkin.Controls.DSkinPanel panel =mainfrm.GetMailPanel();
+            mainfrm.frmHomeBase = this;
+            if (!mainfrm.OnPrepareOpen())
+                return;
             CurrentMainForm = mainfrm;
                 this.WindowState = FormWindowState.Maximized;
                 this.mainPanel.Controls.Clear();

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 using TorveRex.Bizlogic;
 using ZaldaLio.Common;
 
@@ -8,12 +9,15 @@ namespace TorveRex.UI.ProjectManage
     /// The project manager (项目管理; written for the build: 026's basic home window opens it by its
     /// menu code ProManage with a project file, the first commit holds no copy): when it loads, it
     /// opens the file as the open project through the region's ProjectFileInfo.OpenProject; a
-    /// failure (文件已经损坏!) is shown in the message box. Only what its callers ask: the manager's
-    /// project list is not written, so opened without a file it shows nothing.
+    /// failure (文件已经损坏!) is shown in the message box. Opened without a file (its left-bar
+    /// button), it asks for one in an open-file dialog on the program's project files, opens it and
+    /// shows it in the bid-file page, as the home window does for its start file. Only what its
+    /// callers ask: the manager's project list is not written.
     /// </summary>
     public class ProManage : BaseForm
     {
         private readonly string projectFile;
+        private string chosenFile;
 
         public ProManage()
         {
@@ -26,12 +30,39 @@ namespace TorveRex.UI.ProjectManage
             this.projectFile = projectFile;
         }
 
+        /// <summary>
+        /// Opened without a file (its left-bar button), it asks for one first: Cancel keeps it closed.
+        /// </summary>
+        public override bool OnPrepareOpen()
+        {
+            if (!string.IsNullOrEmpty(projectFile))
+            {
+                return true;
+            }
+            using (OpenFileDialog dlg = new OpenFileDialog())
+            {
+                string filter = TorveRex.Bizlogic.@global.BasicDB.Instance.FileFilter;
+                dlg.Filter = "项目文件(*" + filter + ")|*" + filter;
+                if (dlg.ShowDialog() != DialogResult.OK)
+                {
+                    return false;
+                }
+                chosenFile = dlg.FileName;
+            }
+            return true;
+        }
+
         public override void ShowLoad()
         {
             base.ShowLoad();
             if (!string.IsNullOrEmpty(projectFile))
             {
                 Open(TBContext, projectFile);
+            }
+            else if (chosenFile != null)
+            {
+                Open(TBContext, chosenFile);
+                frmHomeBase.OpenFormByModuleCode(TorveRex._config.Const.MenuCode_BDSC, new object[] { chosenFile });
             }
         }
 

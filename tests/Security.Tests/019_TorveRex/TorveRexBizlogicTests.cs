@@ -298,6 +298,16 @@ namespace Security.Tests.TorveRexBizlogicPart
             // The splash writes it as the document of its Word-to-PDF check.
             Assert.Empty(TorveRex.Bizlogic.Properties.Resources.EmptyDoc);
         }
+
+        [Fact]
+        public void MakeZipFilePacksOnlyToARootedTarget()
+        {
+            string file = Path.Combine(Bin, "BasicDB", "ZJOpenGC.db3");
+            string zip = Path.Combine(Bin, "packed.zip");
+            Assert.Equal("", new ZipFile().MakeZipFile(Bin + "/", new[] { file }, zip, 6, "", "", false));
+            Assert.True(File.Exists(zip));
+            Assert.Equal("压缩文件的路径有误!", new ZipFile().MakeZipFile(Bin + "/", new[] { file }, "packed_" + Guid.NewGuid().ToString("N") + ".zip", 6, "", "", false));
+        }
     }
 
     [CollectionDefinition("TorveRex.Bizlogic context")]

@@ -101,7 +101,7 @@ namespace Security.Tests.TorveRexPart
         }
 
         /// <summary>Answers the first shown dialog of type T on a tick of the UI thread's loop.</summary>
-        private static void Answer<T>(Action<T> answer) where T : Form
+        internal static void Answer<T>(Action<T> answer) where T : Form
         {
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>

@@ -120,10 +120,9 @@ namespace Security.Tests.TorveRexPart
                     new P<string>(node.Split('|')[0]), new P<string>(node.Split('|')[1]), new P<byte[]>(File.ReadAllBytes(pdf)));
             }
             db.CloseConn();
-            // MakeZipFile takes a UNC target: with MONO_IOMAP=all "\\tmp\x" is /tmp/x.
-            string zip = @"\\" + Path.Combine(root, "霍山测试标段.byeectbp").TrimStart('/').Replace('/', '\\');
+            string zip = Path.Combine(root, "霍山测试标段.byeectbp");
             Assert.Equal("", new TorveRex.Bizlogic.Common.ZipFile().MakeZipFile(folder + "/", new[] { file }, zip, 6, "ZIP_PASSWORD_PLACEHOLDER", "", false));
-            return Path.Combine(root, "霍山测试标段.byeectbp");
+            return zip;
         }
 
         [Fact]
@@ -176,12 +175,8 @@ namespace Security.Tests.TorveRexPart
                         Assert.Equal(2, files.Count);
                         Assert.Equal(File.ReadAllBytes(sealedPdf), (byte[])files[0]["BinFile"]);
 
-                        // Saved, the project opens again from the recent-file menu with its PDFs. The
-                        // packer takes only a drive or UNC path (with MONO_IOMAP=all "\\tmp\x" is
-                        // /tmp/x), the unpacker of the inner zip only a local one.
-                        TBContext.Instance.TemplatePath = @"\\" + Path.Combine(root, "bin", "Template").TrimStart('/').Replace('/', '\\');
+                        // Saved, the project opens again from the recent-file menu with its PDFs.
                         Assert.True(TBContext.Instance.SaveProject(false));
-                        TBContext.Instance.TemplatePath = null;
                         typeof(frmHome).GetMethod("tsHistoryItem_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, new object[] { new ToolStripMenuItem("1 " + file), EventArgs.Empty });
                         Assert.True(TBContext.Instance.ProjectFileInfo.PDFIsGen("施工组织设计", "技术标"));
 
@@ -197,6 +192,51 @@ namespace Security.Tests.TorveRexPart
                 Reflect.ZaldaLioMock = false;
                 Reflect.ZaldaLioBinPath = null;
             }
+        }
+
+        [Fact]
+        public void The_left_bar_project_manager_asks_for_the_project_file_and_shows_it_in_the_bid_file_page()
+        {
+            string file = Project();
+            Reflect.ZaldaLioBinPath = TestBin;
+            Reflect.ZaldaLioMock = true;
+            try
+            {
+                TestSupport.RunOnSta(() =>
+                {
+                    using (frmHome home = new frmHome(TBContext.Instance))
+                    {
+                        var button = home.lstLToolbar.Items.Cast<DSkin.DirectUI.DuiBaseControl>().Single(i => i.Name == "项目管理");
+                        Control[] shown = home.mainPanel.Controls.Cast<Control>().ToArray();
+                        HomeWindowsTests.Answer<Form>(dialog => Choose(dialog, null));
+                        home.OneTool_MouseClick(button, null);
+                        Assert.Equal(shown, home.mainPanel.Controls.Cast<Control>());
+                        Assert.False(TBContext.Instance.IsOpened);
+
+                        HomeWindowsTests.Answer<Form>(dialog => Choose(dialog, file));
+                        home.OneTool_MouseClick(button, null);
+                        Assert.True(TBContext.Instance.IsOpened, string.Join(" | ", messages));
+                        Assert.Equal(file, TBContext.Instance.ProjectFilePathName);
+                        Assert.Equal("TorveRex.UI.GenBiaoShu.BDSC", home.CurrentMainForm.GetType().FullName);
+                        DataGridView nodes = (DataGridView)home.mainPanel.Controls.Find("dataGridView1", true).Single();
+                        Assert.Equal(new[] { "投标函", "施工组织设计" }, nodes.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                    }
+                });
+            }
+            finally
+            {
+                Reflect.ZaldaLioMock = false;
+                Reflect.ZaldaLioBinPath = null;
+            }
+        }
+
+        /// <summary>Answers Mono's open-file dialog, whose controls its owner FileDialog holds: the file, or Cancel for null.</summary>
+        private static void Choose(Form dialog, string file)
+        {
+            object owner = dialog.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            Func<string, object> control = name => typeof(FileDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            if (file != null) ((ComboBox)control("fileNameComboBox")).Text = file;
+            ((Button)control(file == null ? "cancelButton" : "openSaveButton")).PerformClick();
         }
     }
 }

@@ -74,10 +74,10 @@ namespace TorveRex.Bizlogic.Common
             FileStream ObjFileStream = null;
             try
             {
-                // The target must be a drive-letter or UNC path, otherwise it is deleted and an
-                // error message returned. A return of "" means success, and is also returned after
+                // The target must be a drive-letter, UNC or "/"-rooted path, otherwise it is deleted
+                // and an error message returned. A return of "" means success, and is also returned after
                 // the fallback runs.
-                Regex r = new Regex(@"^(([a-zA-Z]:)|(\\{2}\w+)\$?)(\\(\w[\w   ]*.*))");
+                Regex r = new Regex(@"^(/|(([a-zA-Z]:)|(\\{2}\w+)\$?)(\\(\w[\w   ]*.*)))");
                 if (!r.Match(Zipedfiledname).Success)
                 {
                     File.Delete(Zipedfiledname);

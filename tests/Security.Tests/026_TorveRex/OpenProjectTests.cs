@@ -208,10 +208,11 @@ namespace Security.Tests.TorveRexPart
                     {
                         var button = home.lstLToolbar.Items.Cast<DSkin.DirectUI.DuiBaseControl>().Single(i => i.Name == "项目管理");
                         Control[] shown = home.mainPanel.Controls.Cast<Control>().ToArray();
+                        string opened = TBContext.Instance.ProjectFilePathName;
                         HomeWindowsTests.Answer<Form>(dialog => Choose(dialog, null));
                         home.OneTool_MouseClick(button, null);
                         Assert.Equal(shown, home.mainPanel.Controls.Cast<Control>());
-                        Assert.False(TBContext.Instance.IsOpened);
+                        Assert.Equal(opened, TBContext.Instance.ProjectFilePathName);
 
                         HomeWindowsTests.Answer<Form>(dialog => Choose(dialog, file));
                         home.OneTool_MouseClick(button, null);

@@ -51,8 +51,7 @@ namespace Security.Tests.TorveRexPart
             db.ExecuteNonQuery("create table T_ProjectInfo (DQInfo text, UseZBTempCode text)");
             db.ExecuteNonQuery("insert into T_ProjectInfo (DQInfo, UseZBTempCode) values (@DQInfo, @UseZBTempCode)", new P<string>(region), new P<string>("T1"));
             db.CloseConn();
-            // MakeZipFile takes a UNC target: with MONO_IOMAP=all "\\tmp\x" is /tmp/x.
-            string zip = @"\\" + Path.Combine(root, Path.GetFileName(folder) + ".zip").TrimStart('/').Replace('/', '\\');
+            string zip = Path.Combine(root, Path.GetFileName(folder) + ".zip");
             Assert.Equal("", new TorveRex.Bizlogic.Common.ZipFile().MakeZipFile(folder, new[] { folder }, zip, 6, "to:/", "", false));
             return zip;
         }

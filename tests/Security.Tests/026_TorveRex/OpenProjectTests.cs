@@ -195,6 +195,19 @@ namespace Security.Tests.TorveRexPart
         }
 
         [Fact]
+        public void Opening_a_project_in_the_default_work_folder_keeps_the_printers_template_database()
+        {
+            string file = Project();
+            string printer = Path.Combine(TBContext.Instance.BinPath, "Template", "Template.db3");
+            Directory.CreateDirectory(Path.GetDirectoryName(printer));
+            File.Copy(Path.Combine(TestBin, "Template", "Template.db3"), printer);
+            TBContext.Instance.TemplatePath = null;
+            Assert.True(((TorveRex.Bizlogic.@global.ProjectFileInfo)TBContext.Instance.ProjectFileInfo).OpenProject(file), string.Join(" | ", messages));
+            Assert.True(File.Exists(Path.Combine(TBContext.Instance.BinPath, "FileTemp", "Template", "Project.db3")));
+            Assert.True(File.Exists(printer));
+        }
+
+        [Fact]
         public void The_left_bar_project_manager_asks_for_the_project_file_and_shows_it_in_the_bid_file_page()
         {
             string file = Project();

@@ -568,11 +568,11 @@ namespace TorveRex.Bizlogic
 
         /// <summary>
         /// The work folder of the open project's files, ending in a backslash (TemplateTmpPath when
-        /// one is set, else the Template folder beside the program); made when missing.
+        /// one is set, else TemplatePath); made when missing.
         /// </summary>
         public string GetTemplatePath()
         {
-            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : Application.StartupPath + "\\Template\\";
+            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : TemplatePath + "\\";
             if (!path.EndsWith("\\") && !path.EndsWith("/"))
                 path += "\\";
             Directory.CreateDirectory(path);
@@ -619,11 +619,13 @@ namespace TorveRex.Bizlogic
         private string m_TemplatePath;
         /// <summary>
         /// The open project's work folder: its database (Project.db3) and its saveData folder of
-        /// node files; the Template folder beside the program unless set.
+        /// node files; unless set, the Template folder in the program's FileTemp folder (not the
+        /// Template folder beside the program, whose Template.db3 the credit-material printer reads:
+        /// opening a project empties the work folder).
         /// </summary>
         public string TemplatePath
         {
-            get { return string.IsNullOrEmpty(m_TemplatePath) ? GetApplicationStartupPath() + "\\Template" : m_TemplatePath; }
+            get { return string.IsNullOrEmpty(m_TemplatePath) ? GetApplicationStartupPath() + "\\FileTemp\\Template" : m_TemplatePath; }
             set { m_TemplatePath = value; }
         }
 

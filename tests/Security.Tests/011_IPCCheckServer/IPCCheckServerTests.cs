@@ -139,7 +139,11 @@ namespace Security.Tests.IPCCheckServerTests
         }
     }
 
-    /// <summary>Serves on 127.0.0.1 as many bytes as the last segment of the path says.</summary>
+    /// <summary>
+    /// Serves on 127.0.0.1 as many bytes as the last segment of the path says, chunked: Mono's client
+    /// reads a body of declared length 1 KB at a time (the check's buffer) at about the check's 5 MB/s
+    /// here, a chunked one several times faster.
+    /// </summary>
     public sealed class SpeedFileStandIn : IDisposable
     {
         public readonly string BaseUrl;
@@ -163,7 +167,6 @@ namespace Security.Tests.IPCCheckServerTests
                     string[] segments = context.Request.Url.AbsolutePath.Split('/');
                     byte[] body = new byte[int.Parse(segments[segments.Length - 1])];
                     context.Response.ContentType = "application/octet-stream";
-                    context.Response.ContentLength64 = body.Length;
                     try { context.Response.OutputStream.Write(body, 0, body.Length); } catch (Exception) { }
                     context.Response.Close();
                 }

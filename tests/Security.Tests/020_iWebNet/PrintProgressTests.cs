@@ -75,8 +75,12 @@ namespace Security.Tests.iWebNet
                     Set(form, "isUseDefaultPrintsetting", useDefault);
                     form.StartPosition = FormStartPosition.CenterScreen;
                     form.FormClosed += (s, e) => maximum = ((ProgressBar)Get(form, "progrssBar")).Maximum;
-                    Application.ThreadException += (s, e) => { failure = e.Exception; form.Dispose(); Application.ExitThread(); };
-                    Application.Run(form);
+                    // Removed once the form is gone: left on, it would answer other tests' window
+                    // exceptions with ExitThread, whose quit messages end modal dialogs elsewhere.
+                    ThreadExceptionEventHandler onError = (s, e) => { failure = e.Exception; form.Dispose(); Application.ExitThread(); };
+                    Application.ThreadException += onError;
+                    try { Application.Run(form); }
+                    finally { Application.ThreadException -= onError; }
                 }
                 catch (Exception ex) { failure = ex; }
             });

@@ -12,7 +12,6 @@ using TorveRex.Bizlogic.Entities;
 using TorveRex.Bizlogic.global;
 using Xunit;
 using ZaldaLio.Common;
-using Security.Tests.ZaldaLioCommon;
 
 namespace Security.Tests.AlraZoPart
 {
@@ -23,9 +22,6 @@ namespace Security.Tests.AlraZoPart
     /// takes the place of one already there); the page is then made from the registered type.
     /// TBContext and BasicDB are process-wide, as in 019's tests. Messages go to the trace log
     /// (MsgBox.ZaldaLioMock), where the tests read them. Run with MONO_IOMAP=all.
-    /// A page whose dialog a test answers runs on a UI thread of its own, as the program's window
-    /// does: Mono leaves quit messages of other tests' windows in the queue of the thread that first
-    /// used Windows Forms, and on that thread a modal dialog ends at once.
     /// </summary>
     [Collection("TorveRex.Bizlogic context")]
     public class AlraZoTests : IDisposable
@@ -170,46 +166,43 @@ namespace Security.Tests.AlraZoPart
         public void FrmXMLQDImportsAnXmlBillListsItsItemsAndKeepsItInTheProject()
         {
             string project = MakeProject("insert into ProjectInforEx values ('TBQDFile', 'xml')");
-            TestSupport.RunOnSta(() =>
-            {
-                var form = (TorveRex.UI.AlraZo.frmXMLQD)Open("3");
-                form.OpenNodeName = "工程量清单";
-                form.FileCatalog = "经济标";
-                string bill = Path.Combine(work, "bill.xml");
-                File.WriteAllText(bill, "<JingJiBiao Xmmc=\"霍山测试\"><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"主楼\"/><Dxgcxx Dxgcbh=\"DX02\" Dxgcmc=\"附楼\"/></JingJiBiao>");
-                form.Show();
-                ToolStripButton add = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolAdd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                Timer answer = AnswerFileDialog(bill);
+            var form = (TorveRex.UI.AlraZo.frmXMLQD)Open("3");
+            form.OpenNodeName = "工程量清单";
+            form.FileCatalog = "经济标";
+            string bill = Path.Combine(work, "bill.xml");
+            File.WriteAllText(bill, "<JingJiBiao Xmmc=\"霍山测试\"><Dxgcxx Dxgcbh=\"DX01\" Dxgcmc=\"主楼\"/><Dxgcxx Dxgcbh=\"DX02\" Dxgcmc=\"附楼\"/></JingJiBiao>");
+            form.Show();
+            ToolStripButton add = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolAdd", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            Timer answer = AnswerFileDialog(bill);
 
-                add.PerformClick();
-                answer.Stop();
+            add.PerformClick();
+            answer.Stop();
 
-                Assert.DoesNotContain(messages, m => m.StartsWith("请导入正确清单"));
-                DataGridView grid = (DataGridView)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("dgvList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                DataTable items = (DataTable)grid.DataSource;
-                Assert.Equal(2, items.Rows.Count);
-                Assert.Equal("2", items.Rows[1]["XH"]);
-                Assert.Equal("DX02", items.Rows[1]["BH"]);
-                Assert.Equal("附楼", items.Rows[1]["Name"]);
-                // The node's copy (type 0) and the bill as imported (type 330) are kept in the project.
-                var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
-                DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType from TBFiles order by FileType");
-                db.CloseConn();
-                Assert.Equal(2, rows.Count);
-                Assert.Equal("工程量清单", rows[0]["RealName"]);
-                Assert.Equal("0", rows[0]["FileType"]);
-                Assert.Equal("投标原始清单", rows[1]["RealName"]);
-                Assert.Equal("330", rows[1]["FileType"]);
-                Assert.Equal(File.ReadAllBytes(bill), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "投标原始清单")));
+            Assert.DoesNotContain(messages, m => m.StartsWith("请导入正确清单"));
+            DataGridView grid = (DataGridView)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("dgvList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            DataTable items = (DataTable)grid.DataSource;
+            Assert.Equal(2, items.Rows.Count);
+            Assert.Equal("2", items.Rows[1]["XH"]);
+            Assert.Equal("DX02", items.Rows[1]["BH"]);
+            Assert.Equal("附楼", items.Rows[1]["Name"]);
+            // The node's copy (type 0) and the bill as imported (type 330) are kept in the project.
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileType from TBFiles order by FileType");
+            db.CloseConn();
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("工程量清单", rows[0]["RealName"]);
+            Assert.Equal("0", rows[0]["FileType"]);
+            Assert.Equal("投标原始清单", rows[1]["RealName"]);
+            Assert.Equal("330", rows[1]["FileType"]);
+            Assert.Equal(File.ReadAllBytes(bill), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "投标原始清单")));
 
-                // Converting the bill to its PDF needs the region's converter (清单\QDPDFWriterDlg.dll
-                // beside the program), which this machine lacks: the page says so and stays usable.
-                ToolStripButton convert = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolBtnSCQD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                convert.PerformClick();
-                Assert.Contains("转换PDF处理程序不存在!", messages);
-                Assert.True(convert.Enabled);
-                form.Close();
-            });
+            // Converting the bill to its PDF needs the region's converter (清单\QDPDFWriterDlg.dll
+            // beside the program), which this machine lacks: the page says so and stays usable.
+            ToolStripButton convert = (ToolStripButton)typeof(TorveRex_UI.QDManage.frmXMLQD).GetField("toolBtnSCQD", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            convert.PerformClick();
+            Assert.Contains("转换PDF处理程序不存在!", messages);
+            Assert.True(convert.Enabled);
+            form.Close();
         }
 
         [Fact]
@@ -221,31 +214,28 @@ namespace Security.Tests.AlraZoPart
             basic.CloseConn();
             string project = MakeProject();
             Assert.Same(Register(typeof(TorveRex.UI.AlraZo.MeterialImport).Assembly)["8"], TBContext.Instance.FormTypelst["25"]);
-            TestSupport.RunOnSta(() =>
-            {
-                var form = (TorveRex.UI.AlraZo.MeterialImport)Open("25");
-                form.OpenNodeName = "营业执照";
-                form.FileCatalog = "资格审查";
-                form.Show();
-                Button import = (Button)typeof(TorveRex.UI.WordShow.MeterialImport).GetField("btnImportFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            var form = (TorveRex.UI.AlraZo.MeterialImport)Open("25");
+            form.OpenNodeName = "营业执照";
+            form.FileCatalog = "资格审查";
+            form.Show();
+            Button import = (Button)typeof(TorveRex.UI.WordShow.MeterialImport).GetField("btnImportFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
-                string licence = Path.Combine(work, "licence.pdf");
-                Security.Tests.Zenlanix.TestFiles.WritePdf(licence, new[] { "Huoshan licence" });
-                Timer answer = AnswerFileDialog(licence);
-                import.PerformClick();
-                answer.Stop();
+            string licence = Path.Combine(work, "licence.pdf");
+            Security.Tests.Zenlanix.TestFiles.WritePdf(licence, new[] { "Huoshan licence" });
+            Timer answer = AnswerFileDialog(licence);
+            import.PerformClick();
+            answer.Stop();
 
-                var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
-                DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX from TBFiles");
-                db.CloseConn();
-                Assert.Single(rows.Cast<DataRowView>());
-                Assert.Equal("营业执照", rows[0]["RealName"]);
-                Assert.Equal("资格审查", rows[0]["FileCatalog"]);
-                Assert.Equal("83", Convert.ToString(rows[0]["FileLX"]));   // an imported PDF
-                Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照")));
-                Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照.pdf")));
-                form.Close();
-            });
+            var db = new Alvorio.Data.DB(project, "", Alvorio.Data.ProviderType.SQLite);
+            DataView rows = db.ExecuteDataView("select RealName, FileCatalog, FileLX from TBFiles");
+            db.CloseConn();
+            Assert.Single(rows.Cast<DataRowView>());
+            Assert.Equal("营业执照", rows[0]["RealName"]);
+            Assert.Equal("资格审查", rows[0]["FileCatalog"]);
+            Assert.Equal("83", Convert.ToString(rows[0]["FileLX"]));   // an imported PDF
+            Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照")));
+            Assert.Equal(File.ReadAllBytes(licence), File.ReadAllBytes(Path.Combine(work, "Template", "saveData", "营业执照.pdf")));
+            form.Close();
         }
 
         /// <summary>A Windows-style (UNC) form of a local path: with MONO_IOMAP=all "\\\\tmp\\x" is /tmp/x.</summary>
@@ -449,45 +439,42 @@ namespace Security.Tests.AlraZoPart
                 // As GenTouBiaoFile's ShowConvertFrm opens it; the bidder fills the term in
                 // full-width digits and confirms, is told the price differs from the bill's, puts
                 // the bill's price and confirms again.
-                TestSupport.RunOnSta(() =>
+                var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance, lstPdfLinks = new List<string>() };
+                int step = 0;
+                Timer timer = new Timer { Interval = 300 };
+                timer.Tick += delegate
                 {
-                    var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance, lstPdfLinks = new List<string>() };
-                    int step = 0;
-                    Timer timer = new Timer { Interval = 300 };
-                    timer.Tick += delegate
+                    if (!dlg.Visible) return;
+                    Button ok = (Button)dlg.Controls.Find("btnOK", true)[0];
+                    if (step == 0)
                     {
-                        if (!dlg.Visible) return;
-                        Button ok = (Button)dlg.Controls.Find("btnOK", true)[0];
-                        if (step == 0)
-                        {
-                            dlg.KBYLB.Rows[1]["value"] = "３６５";
-                            ok.PerformClick();
-                            step = 1;
-                        }
-                        else if (step == 1)
-                        {
-                            dlg.KBYLB.Rows[0]["value"] = "1200.00";
-                            ok.PerformClick();
-                            step = 2;
-                        }
-                        else
-                        {
-                            dlg.Close();   // a third tick: the dialog did not close on the second OK
-                        }
-                    };
-                    timer.Start();
-                    DialogResult result = dlg.ShowDialog();
-                    timer.Stop();
+                        dlg.KBYLB.Rows[1]["value"] = "３６５";
+                        ok.PerformClick();
+                        step = 1;
+                    }
+                    else if (step == 1)
+                    {
+                        dlg.KBYLB.Rows[0]["value"] = "1200.00";
+                        ok.PerformClick();
+                        step = 2;
+                    }
+                    else
+                    {
+                        dlg.Close();   // a third tick: the dialog did not close on the second OK
+                    }
+                };
+                timer.Start();
+                DialogResult result = dlg.ShowDialog();
+                timer.Stop();
 
-                    Assert.Contains(messages, m => m.Contains("投标总价与清单中的不一致") && m.Contains("标书信息确认：1000.00元") && m.Contains("清单：1200.00元"));
-                    Assert.Equal(DialogResult.OK, result);
-                    Assert.Equal(2, step);
-                    DataView kept = TBContext.Instance.ProjectFileInfo.ExecuteDataView("select MC,Value from TBYiLanBiao order by ID", null);
-                    Assert.Equal("1200.00", kept[0]["Value"]);
-                    Assert.Equal("365", kept[1]["Value"]);   // the full-width digits made plain
-                    Assert.Equal(" ", kept[2]["Value"]);     // the remark may stay empty: a space
-                    dlg.Dispose();
-                });
+                Assert.Contains(messages, m => m.Contains("投标总价与清单中的不一致") && m.Contains("标书信息确认：1000.00元") && m.Contains("清单：1200.00元"));
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(2, step);
+                DataView kept = TBContext.Instance.ProjectFileInfo.ExecuteDataView("select MC,Value from TBYiLanBiao order by ID", null);
+                Assert.Equal("1200.00", kept[0]["Value"]);
+                Assert.Equal("365", kept[1]["Value"]);   // the full-width digits made plain
+                Assert.Equal(" ", kept[2]["Value"]);     // the remark may stay empty: a space
+                dlg.Dispose();
             }
             finally
             {
@@ -570,58 +557,55 @@ namespace Security.Tests.AlraZoPart
 
             // The main program opens the page registered under -100; the bidder confirms the
             // information dialog and makes the bid file (no CA key: the plain file only).
-            TestSupport.RunOnSta(() =>
+            BaseForm page = Open("-100");
+            Assert.IsType<TorveRex.UI.AlraZo.GenTouBiaoFile>(page);
+            page.OnPrepareOpen();
+            page.ShowLoad();
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
             {
-                BaseForm page = Open("-100");
-                Assert.IsType<TorveRex.UI.AlraZo.GenTouBiaoFile>(page);
-                page.OnPrepareOpen();
-                page.ShowLoad();
-                Timer timer = new Timer { Interval = 300 };
-                timer.Tick += delegate
-                {
-                    Form confirm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is TorveRex.UI.AlraZo.BiaoShuInfoConfirm && f.Visible);
-                    if (confirm != null)
-                        ((Button)confirm.Controls.Find("btnOK", true)[0]).PerformClick();
-                };
-                try
-                {
-                    timer.Start();
-                    PressGen(page);
-                    timer.Stop();
+                Form confirm = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is TorveRex.UI.AlraZo.BiaoShuInfoConfirm && f.Visible);
+                if (confirm != null)
+                    ((Button)confirm.Controls.Find("btnOK", true)[0]).PerformClick();
+            };
+            try
+            {
+                timer.Start();
+                PressGen(page);
+                timer.Stop();
 
-                    Assert.Contains("未检测到CA锁，将无法生成加密文件！是否继续？", messages);
-                    Assert.True(messages.Contains("文件生成成功!\r\n请务必携带当前生成标书时所插的CA锁按招标文件要求进行解密!"), string.Join(" | ", messages));
-                    // Its last step shows the file in Windows' Explorer, which this machine has not:
-                    // the start fails and the page's catch says so (the files are already saved).
-                    Assert.Equal("生成失败:Cannot find the specified file", messages.Last());
-                    string ext = BasicDB.Instance.FileFilter.Replace(".", ".n") + "TF";
-                    string made = Path.Combine(work, "霍山测试标段(不加密)" + ext);
-                    Assert.True(File.Exists(made), made);
+                Assert.Contains("未检测到CA锁，将无法生成加密文件！是否继续？", messages);
+                Assert.True(messages.Contains("文件生成成功!\r\n请务必携带当前生成标书时所插的CA锁按招标文件要求进行解密!"), string.Join(" | ", messages));
+                // Its last step shows the file in Windows' Explorer, which this machine has not:
+                // the start fails and the page's catch says so (the files are already saved).
+                Assert.Equal("生成失败:Cannot find the specified file", messages.Last());
+                string ext = BasicDB.Instance.FileFilter.Replace(".", ".n") + "TF";
+                string made = Path.Combine(work, "霍山测试标段(不加密)" + ext);
+                Assert.True(File.Exists(made), made);
 
-                    // The bid file reads back as the opening reads one (019's TBFileInfo).
-                    var read = new TBFileInfo(Path.Combine(work, "read"));
-                    read.InitTBInfo(made);
-                    Assert.Equal("霍山测试项目", read.XiangMuMC);
-                    Assert.Equal("HS-001", read.BiaoDuanBM);
-                    Assert.Equal("霍山测试建设有限公司", read.TBDW);
-                    Assert.Equal("1200.00", read.KbInfor.Rows[0]["value"]);
-                    Assert.Equal("元", read.KbInfor.Rows[0]["keyExt"]);
-                    DataView files = read.GetTBFileTender();
-                    Assert.Equal(2, files.Count);
-                    Assert.Equal(File.ReadAllBytes(Path.Combine(work, "tbh.pdf")), (byte[])files[0]["BinFile"]);
-                    Assert.Equal("商务标", files[0]["FileCatalog"]);
-                }
-                finally
-                {
-                    timer.Stop();
-                    page.Dispose();
-                    TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.NoSelected;
-                    TBContext.Instance.TemplatePath = null;
-                    TBContext.Instance.TBDW = null;
-                    if (!hadBackup && Directory.Exists(backup))
-                        Directory.Delete(backup, true);
-                }
-            });
+                // The bid file reads back as the opening reads one (019's TBFileInfo).
+                var read = new TBFileInfo(Path.Combine(work, "read"));
+                read.InitTBInfo(made);
+                Assert.Equal("霍山测试项目", read.XiangMuMC);
+                Assert.Equal("HS-001", read.BiaoDuanBM);
+                Assert.Equal("霍山测试建设有限公司", read.TBDW);
+                Assert.Equal("1200.00", read.KbInfor.Rows[0]["value"]);
+                Assert.Equal("元", read.KbInfor.Rows[0]["keyExt"]);
+                DataView files = read.GetTBFileTender();
+                Assert.Equal(2, files.Count);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(work, "tbh.pdf")), (byte[])files[0]["BinFile"]);
+                Assert.Equal("商务标", files[0]["FileCatalog"]);
+            }
+            finally
+            {
+                timer.Stop();
+                page.Dispose();
+                TBContext.Instance.IsSelectedEntity = BasicDB.CAModeSelected.NoSelected;
+                TBContext.Instance.TemplatePath = null;
+                TBContext.Instance.TBDW = null;
+                if (!hadBackup && Directory.Exists(backup))
+                    Directory.Delete(backup, true);
+            }
         }
 
         [Fact]
@@ -674,33 +658,30 @@ namespace Security.Tests.AlraZoPart
                 "create table QyPMList (Guid text, PmName text, IsNode int, IsChoose boolean)",
                 "insert into QyPMList values ('pm1','李四',0,1), ('pm2','王五',0,0)");
             TBContext.Instance.ProjectFileInfo.CurrentProject.UseZBTempCode = "HSSG";
-            TestSupport.RunOnSta(() =>
+            var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance };
+            bool clicked = false;
+            Timer timer = new Timer { Interval = 300 };
+            timer.Tick += delegate
             {
-                var dlg = new TorveRex.UI.AlraZo.BiaoShuInfoConfirm { TBContext = TBContext.Instance };
-                bool clicked = false;
-                Timer timer = new Timer { Interval = 300 };
-                timer.Tick += delegate
+                if (!dlg.Visible) return;
+                if (!clicked)
                 {
-                    if (!dlg.Visible) return;
-                    if (!clicked)
-                    {
-                        clicked = true;
-                        ((Button)dlg.Controls.Find("btnOK", true)[0]).PerformClick();
-                    }
-                    else
-                    {
-                        dlg.Close();
-                    }
-                };
-                timer.Start();
-                DialogResult result = dlg.ShowDialog();
-                timer.Stop();
-                dlg.Dispose();
+                    clicked = true;
+                    ((Button)dlg.Controls.Find("btnOK", true)[0]).PerformClick();
+                }
+                else
+                {
+                    dlg.Close();
+                }
+            };
+            timer.Start();
+            DialogResult result = dlg.ShowDialog();
+            timer.Stop();
+            dlg.Dispose();
 
-                Assert.NotEqual(DialogResult.OK, result);
-                Assert.Contains("项目经理与诚信库中挑选的项目经理不一致\r\n标书信息确认：张三\r\n诚信库：李四", messages);
-                Assert.Equal("张三", TBContext.Instance.ProjectFileInfo.ExecuteToString("select Value from TBYiLanBiao", null));
-            });
+            Assert.NotEqual(DialogResult.OK, result);
+            Assert.Contains("项目经理与诚信库中挑选的项目经理不一致\r\n标书信息确认：张三\r\n诚信库：李四", messages);
+            Assert.Equal("张三", TBContext.Instance.ProjectFileInfo.ExecuteToString("select Value from TBYiLanBiao", null));
         }
     }
 }

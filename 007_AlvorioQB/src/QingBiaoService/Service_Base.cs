@@ -37,6 +37,10 @@ namespace Alvorio.QB.QingBiaoService
         }
         public Task<bool> GetTask()
         {
+            // Started here, not in the constructor: the callers set the service's properties
+            // (isWithOutCnt) after making it, and Do reads them.
+            if (_task.Status == TaskStatus.Created)
+                _task.Start();
             return _task;
         }
         public Service_Base(Dictionary<string, object> arguments)
@@ -48,7 +52,6 @@ namespace Alvorio.QB.QingBiaoService
             _client.Encoding = Encoding.UTF8;
             _arguments = arguments;
             _task = new Task<bool>(Do);
-            _task.Start();
         }
         protected virtual bool Do()
         {

@@ -572,7 +572,7 @@ namespace TorveRex.Bizlogic
         /// </summary>
         public string GetTemplatePath()
         {
-            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : TemplatePath + "\\";
+            string path = !string.IsNullOrEmpty(TemplateTmpPath) ? TemplateTmpPath : TemplatePath;
             if (!path.EndsWith("\\") && !path.EndsWith("/"))
                 path += "\\";
             Directory.CreateDirectory(path);

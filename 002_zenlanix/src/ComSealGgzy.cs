@@ -26,7 +26,7 @@ namespace zenlanix
         public int SetCertBase64(String strCertbase64, String strSkfName, Int32 iKeyType)
         {
             Int32 iRet = -1;
-            g_hps.SetCertbase64(strCertbase64, strSkfName, iKeyType);
+            iRet = g_hps.SetCertbase64(strCertbase64, strSkfName, iKeyType);
             return iRet;
         }
 

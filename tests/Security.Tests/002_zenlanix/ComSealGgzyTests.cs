@@ -61,6 +61,17 @@ namespace Security.Tests.Zenlanix
         }
 
         [Fact]
+        public void SetCertBase64_AnswersZero_WhenTheKeyIsReady()
+        {
+            string pfx = Path.Combine(dir, "seal.pfx");
+            string cert = Convert.ToBase64String(TestFiles.WritePfx(pfx, "Test Seal Co", "1234"));
+            IComSealGgzy seal = new ComSealGgzy();
+
+            Assert.Equal(0, seal.SetCertBase64(cert, pfx + "##1234", 3));
+            Assert.Equal(-3, seal.SetCertBase64(cert, pfx + "##9999", 3));
+        }
+
+        [Fact]
         public void VerifySignature_FailsWhenTheSignedBytesAreChanged()
         {
             IComSealGgzy seal = SealWithCert("1234", "1234");

@@ -73,7 +73,7 @@ namespace Alvorio.XSDHelper.Bizlogic
         {
             string result = "";
             // A new GUID per call gives each check its own directory, so the existence check below
-            // normally finds nothing. The directory is not removed afterwards.
+            // normally finds nothing. The directory is removed once the checks finish.
             string qdFirstDir = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + System.Guid.NewGuid().ToString() + "\\";
             if (System.IO.Directory.Exists(qdFirstDir))//删除文件夹
             {
@@ -141,6 +141,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         catch (Exception ex)
                         {
+                            result += qdSecond + "--" + ex.Message + "\r\n";
                         }
                         finally
                         {
@@ -176,6 +177,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         catch (Exception ex)
                         {
+                            result += qdThird + "--" + ex.Message + "\r\n";
                         }
                         finally
                         {
@@ -233,6 +235,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         catch (Exception ex)
                         {
+                            result += qdSecond + "--" + ex.Message + "\r\n";
                         }
                         finally
                         {
@@ -268,6 +271,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         catch (Exception ex)
                         {
+                            result += qdThird + "--" + ex.Message + "\r\n";
                         }
                         finally
                         {
@@ -282,6 +286,17 @@ namespace Alvorio.XSDHelper.Bizlogic
                 // Any failure outside the per-attachment catches discards gathered messages and
                 // sets this fixed text, which makes the result false.
                 result = "程序自动删除不动产登记压缩包根目录上的'不动产登记.xml'和'不动产登记.xsd'文件后,包可正常导入成功!";
+            }
+            try
+            {
+                if (System.IO.Directory.Exists(qdFirstDir))//删除文件夹
+                {
+                    System.IO.Directory.Delete(qdFirstDir, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Write2LogFiles("删除临时文件夹异常!" + ex.Message + System.Environment.NewLine + ex.StackTrace);
             }
             if (!string.IsNullOrEmpty(result))
             {

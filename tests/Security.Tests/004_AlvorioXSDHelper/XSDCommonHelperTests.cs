@@ -16,13 +16,13 @@ namespace Security.Tests.AlvorioXSDHelper
         public void Dispose() { try { Directory.Delete(dir, true); } catch { } }
 
         /// <summary>A registration package (烟台, 370600): main file plus one XML attachment.</summary>
-        private string MakePackage(string documentElement)
+        private string MakePackage(string documentElement, string link = "单元.xml")
         {
             string zip = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".zip");
             using (ZipArchive a = ZipFile.Open(zip, ZipArchiveMode.Create))
             {
                 Write(a, "不动产登记.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><Doc><Content Version=\"1.0\">"
-                    + "<" + documentElement + " Type=\"XML\" Name=\"单元\" Link=\"单元.xml\" /></Content></Doc>");
+                    + "<" + documentElement + " Type=\"XML\" Name=\"单元\" Link=\"" + link + "\" /></Content></Doc>");
                 Write(a, "单元.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><不动产登记><不动产单元号>370602001001GB00001F00010001</不动产单元号>"
                     + "<坐落>芝罘区南大街1号</坐落><权利人>张三</权利人><面积>88.50</面积></不动产登记>");
             }
@@ -40,6 +40,12 @@ namespace Security.Tests.AlvorioXSDHelper
         {
             Assert.Equal("", InProgramFolder.Run(GetType(), nameof(Check), MakePackage("Document")));
             Assert.Equal("清单格式校验不通过,该清单不符合编制规范！", InProgramFolder.Run(GetType(), nameof(Check), MakePackage("Documnet")));
+        }
+
+        [Fact]
+        public void CheckXSDIsOk_fails_a_package_whose_listed_attachment_is_missing()
+        {
+            Assert.Equal("清单格式校验不通过,该清单不符合编制规范！", InProgramFolder.Run(GetType(), nameof(Check), MakePackage("Document", "单元2.xml")));
         }
 
         public static string Check(string package)

@@ -93,14 +93,13 @@ namespace Alvorio.XSDHelper.DQSiChuan
                 return soft_xsd_name;
             }
             string newVersionNumber = GetQDVersion(JsonObject);
-            // The override compares the city code field with a list-type label, so it only fires
-            // if that field holds that label, and then the switch gets a version with no matching
-            // city key.
-            if (newVersionNumber != "v1.1.0" && cityCode == "估算清单")
+            // The override fires when the list type is the estimate label and the version is not
+            // v1.1.0.
+            if (newVersionNumber != "v1.1.0" && qdType == "估算清单")
             {
                 newVersionNumber = "v1.2.0";
             }
-            // Same shape: the list-type field is compared with "是" and the city field with a
+            // Here the list-type field is compared with "是" and the city field with a
             // label.
             if (qdType == "是" && cityCode == "预算清单")
             {

@@ -34,9 +34,9 @@ namespace GalneNix.Bizlogic
                 // ".xlsx" is tested first because a name containing ".xlsx" also contains ".xls".
                 // Any other extension leaves workbook unchanged, so an earlier workbook stays
                 // loaded.
-                if (fileName.IndexOf(".xlsx") > 0) // 2007版本
+                if (fileName.IndexOf(".xlsx", StringComparison.OrdinalIgnoreCase) > 0) // 2007版本
                     workbook = new XSSFWorkbook(stream);
-                else if (fileName.IndexOf(".xls") > 0) // 2003版本
+                else if (fileName.IndexOf(".xls", StringComparison.OrdinalIgnoreCase) > 0) // 2003版本
                     workbook = new HSSFWorkbook(stream);
             }
             catch (Exception e)

@@ -63,11 +63,11 @@ namespace GalneNix.Bizlogic
                 // The main window handle goes to the updater so it can close this form; the
                 // version comes from the Version app setting, and a missing setting leaves it
                 // blank.
-                p = Process.Start(FilePath, "-normal -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " " + ConfigPath);
+                p = Process.Start(FilePath, "-normal -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " \"" + ConfigPath + "\"");
             }
             else
             {
-                p = Process.Start(FilePath, " -automation -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " " + ConfigPath);
+                p = Process.Start(FilePath, " -automation -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " \"" + ConfigPath + "\"");
             }
             if (p != null)
             {

@@ -194,7 +194,9 @@ namespace iWebNet.Forms
                         this.lblPrinterName.Text = printDialog.PrinterSettings.PrinterName;
                     }
                     else { // 点击 取消 若不退出，会报错
+                        this.isPrinting = false;
                         this.Close();
+                        return;
                     }
                 }
 

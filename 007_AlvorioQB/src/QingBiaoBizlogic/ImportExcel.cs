@@ -50,7 +50,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
                    //创建Sheet_汇总诊断
                 dtExcel.TableName = "Sheet_QBJGHZ";
                 dtExcel.Columns.Add("诊断内容", typeof(string));
-                dtExcel.Columns.Add("异常个数", typeof(int));
+                dtExcel.Columns.Add("异常个数", typeof(string));
                 //将汇总表添加到ds中
                 if (GlobalQingBiao.gPro.IsEcoCheck)
                 {
@@ -156,8 +156,8 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     {
                         case "tbl_QingDanFXJC":
                             dr["诊断内容"] = "清单分项不明确";
-                            // The count is written as a string into an int column, and the DataRow
-                            // converts it on assignment.
+                            // The count is written as a string into a string column, so text results
+                            // can share the column.
                             dr["异常个数"] = Convert.ToString(QingBiaoCommonHelper.getCheckItemResultCnt(k.Table));
                             dtExcel.Rows.Add(dr);
                             break;
@@ -861,9 +861,9 @@ namespace Alvorio.QB.QingBiaoBizlogic
             table.Rows.Add(newRow);
             newRow = table.NewRow();
             newRow[0] = "比对编码";
-            newRow[1] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdzbdl))?"": Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdzbdl);
+            newRow[1] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdbdbm))?"": Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdbdbm);
             newRow[2] = "相似度";
-            newRow[3] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdbdbm)) ? "" : Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdbdbm);
+            newRow[3] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdzbdl)) ? "" : Convert.ToString(GlobalQingBiao.gDate.gTbtz_Qdxx.qdzbdl);
             table.Rows.Add(newRow);
             newRow = table.NewRow();
             newRow[0] = "单位";
@@ -1045,11 +1045,8 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     newRow["清单名称"] = Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].QingDanName);
                     newRow["项目特征"] = Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].XiangMuTZ);
                     newRow["技术标预算单位"] = Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].DanWeiGCName);
-                    // This column is assigned again two lines below. The second assignment, which
-                    // replaces empty with "0", is the value that is kept.
-                    newRow["技术标综合单价"] = Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeTotalPrice);
-                    newRow["备案价综合单价"] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeUnitPrice)) ? "0" : Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeUnitPrice);
-                    newRow["技术标综合单价"] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeTotalPrice)) ? "0" : Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeTotalPrice);
+                    newRow["技术标综合单价"] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeUnitPrice)) ? "0" : Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeUnitPrice);
+                    newRow["备案价综合单价"] = string.IsNullOrEmpty(Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeTotalPrice)) ? "0" : Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ZongHeTotalPrice);
                     newRow["比例"] = Convert.ToString(GlobalQingBiao.gDate.listKzjBj_TbDjSx[i].ShowUnitPercent);
                     dt.Rows.Add(newRow);
                 }

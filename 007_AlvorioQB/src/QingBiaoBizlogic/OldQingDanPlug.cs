@@ -84,6 +84,10 @@ namespace Alvorio.QB.QingBiaoBizlogic
         private string _dllAreaCode;
 
         private MultiQDImport mQDImport;
+        /// <summary>
+        /// 汇总表后续专业导入时不删除已导入数据
+        /// </summary>
+        private bool _isAppendImport;
         private FormControlShow formControlShow;
         private SplitZTBFileUtil splitZTB;
 
@@ -272,6 +276,8 @@ namespace Alvorio.QB.QingBiaoBizlogic
             catch (Exception ex)
             {
                 Log.Write2LogFiles("清标插件清标结果出现异常:" + ex.Message + Environment.NewLine + ex.StackTrace);
+                new MessageForm("清标插件出错，请检查日志文件ErrInfo.txt", 2).ShowDialog();
+                return false;
             }
             // The hidden-bid error count is cleared on every run, so a run without the technical
             // check shows zero.
@@ -307,6 +313,8 @@ namespace Alvorio.QB.QingBiaoBizlogic
                 // The project type is "HZ" until a known discipline key sets it. An unknown key
                 // keeps the type left by the previous pair.
                 _projectType = "HZ";
+                _isAppendImport = false;
+                GlobalQingBiao.gPro.IsKzj = false;
                 string lastTbQDFile = "";
                 DataRow row;
                 // Each discipline pair is imported in turn into the same database. The "汇总" entry
@@ -353,11 +361,11 @@ namespace Alvorio.QB.QingBiaoBizlogic
                             return false;
                         }
                         Log.Write2LogFiles("导入投标清单结束");
+                        _isAppendImport = true;
 
-                        // IsKzj reflects only the last discipline that was imported, because it is
-                        // reset for each pair.
-                        GlobalQingBiao.gPro.IsKzj = false;
-                        if (!string.IsNullOrEmpty(_kzjQDFile) && File.Exists(_kzjQDFile))
+                        // The control price is imported once, with the first discipline that has
+                        // files; IsKzj stays set for the later pairs.
+                        if (!GlobalQingBiao.gPro.IsKzj && !string.IsNullOrEmpty(_kzjQDFile) && File.Exists(_kzjQDFile))
                         {
                             importResult = ImportKZJ();//控制价
                             if (importResult[0] == "false")
@@ -371,6 +379,7 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     }
                 }
 
+                _isAppendImport = false;
                 // A summary project row is written after all disciplines are imported, so that the
                 // review sees the "HZ" project.
                 DataTable projectTable = new DataTable() { Columns = { "ProjectType", "ProjectName", "Remark" } };
@@ -399,7 +408,10 @@ namespace Alvorio.QB.QingBiaoBizlogic
             }
             catch (Exception ex)
             {
+                _isAppendImport = false;
                 Log.Write2LogFiles("清标插件汇总表清标结果出现异常:" + ex.Message + Environment.NewLine + ex.StackTrace);
+                new MessageForm("清标插件出错，请检查日志文件ErrInfo.txt", 2).ShowDialog();
+                return false;
             }
             GlobalQingBiao.gDate.AnBiaoInfo.ErrCnt = 0;
             try
@@ -474,9 +486,13 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     MethodInfo handler = GetType().GetMethod("ImportProgressBar", BindingFlags.Instance | BindingFlags.NonPublic);
                     Delegate handlerDelegate = Delegate.CreateDelegate(processEvent.EventHandlerType, this, handler);
                     processEvent.AddEventHandler(importObj, handlerDelegate);
-                    // Existing tender data is deleted before the new import, so running the import
-                    // again does not duplicate rows.
-                    importObj.DeleteData("ZB", db, conn);
+                    // Existing tender data is deleted before the new import, except for later
+                    // disciplines of a summary review, so running the import again does not
+                    // duplicate rows.
+                    if (!_isAppendImport)
+                    {
+                        importObj.DeleteData("ZB", db, conn);
+                    }
                     importObj.ImportData("ZB", tfo.FileToStream(tempFile), db, conn, _projectType, "");
                 }
             }
@@ -539,8 +555,11 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     Delegate handlerDelegate = Delegate.CreateDelegate(processEvent.EventHandlerType, this, handler);
                     processEvent.AddEventHandler(importObj, handlerDelegate);
                     // The bid is stored as unit "1" with the name "投标单位". Only that unit's earlier
-                    // data is removed first.
-                    importObj.DeleteData("TB", "1", db, conn);
+                    // data is removed first, except for later disciplines of a summary review.
+                    if (!_isAppendImport)
+                    {
+                        importObj.DeleteData("TB", "1", db, conn);
+                    }
                     importObj.ImportData("TB", "1", "投标单位", tfo.FileToStream(tempFile), db, conn, _projectType, "");
                 }
             }

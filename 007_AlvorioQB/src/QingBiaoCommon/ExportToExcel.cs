@@ -35,12 +35,13 @@ namespace Alvorio.QB.QingBiaoCommon
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static System.IO.MemoryStream Export(DataSet ds)
         {
-            // All sheets share these three styles. Each is set up again for every table, but a
+            // All sheets share these four styles. Each is set up again for every table, but a
             // style object is shared, so the last table's settings apply to every sheet.
             NPOI.HSSF.UserModel.HSSFWorkbook workbook = new NPOI.HSSF.UserModel.HSSFWorkbook();
             NPOI.HSSF.UserModel.HSSFCellStyle titleStyle = (NPOI.HSSF.UserModel.HSSFCellStyle)workbook.CreateCellStyle();
             NPOI.HSSF.UserModel.HSSFCellStyle headerStyle = (NPOI.HSSF.UserModel.HSSFCellStyle)workbook.CreateCellStyle();
             NPOI.HSSF.UserModel.HSSFCellStyle cellStyle = (NPOI.HSSF.UserModel.HSSFCellStyle)workbook.CreateCellStyle();
+            NPOI.HSSF.UserModel.HSSFCellStyle dateStyle = (NPOI.HSSF.UserModel.HSSFCellStyle)workbook.CreateCellStyle();
             NPOI.HPSF.DocumentSummaryInformation documentSummaryInformation = PropertySetFactory.CreateDocumentSummaryInformation();
             documentSummaryInformation.Company = a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37500);
             workbook.DocumentSummaryInformation = documentSummaryInformation;
@@ -117,14 +118,15 @@ namespace Alvorio.QB.QingBiaoCommon
                 {
                     // An HSSF sheet holds at most 65536 rows. When row index 65535 is reached, the
                     // remaining rows go to a new sheet and start again at row 2. That new sheet
-                    // has no title or header rows, and it is created under the same table name.
+                    // has no title or header rows, and it is created under the table name with the
+                    // current sheet count appended.
                     if (rowIndex == 65535 || rowIndex == 0)
                     {
                         if (rowIndex != 0)
                         {
                             // Must come before rowIndex is reset, so the reset row index applies
                             // to the new sheet.
-                            sheet = (NPOI.HSSF.UserModel.HSSFSheet)workbook.CreateSheet(dataTable.TableName);
+                            sheet = (NPOI.HSSF.UserModel.HSSFSheet)workbook.CreateSheet(dataTable.TableName + "_" + workbook.NumberOfSheets);
                         }
                         rowIndex = 2;
                     }
@@ -148,10 +150,11 @@ namespace Alvorio.QB.QingBiaoCommon
                             // written without any error.
                             DateTime.TryParse(text, out dateValue);
                             cell.SetCellValue(dateValue);
-                            // This changes the shared cellStyle. Once any date column is seen,
-                            // every cell that uses cellStyle shows this format, including cells of
-                            // earlier rows.
-                            cellStyle.DataFormat = dataFormat.GetFormat(a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37900));
+                            // Date cells use their own shared dateStyle, so other cells keep
+                            // cellStyle without this format.
+                            dateStyle.DataFormat = dataFormat.GetFormat(a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37900));
+                            cell.CellStyle = dateStyle;
+                            continue;
                         }
                         else if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37666))
                         {
@@ -186,9 +189,8 @@ namespace Alvorio.QB.QingBiaoCommon
                     rowIndex++;
                 }
             }
-            // The using block disposes this stream on return. Dispose on a MemoryStream does not
-            // clear its buffer, so the caller can still use ToArray on the result.
-            using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
+            // The stream is returned open at position 0, and the caller disposes it.
+            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
             {
                 workbook.Write(memoryStream);
                 memoryStream.Flush();
@@ -201,8 +203,12 @@ namespace Alvorio.QB.QingBiaoCommon
         public static DataTable ExcelToDataTable(string fileName)
         {
             DataTable result = null;
-            // This stream is never disposed, so the file stays open until the stream is finalized.
-            NPOI.HSSF.UserModel.HSSFWorkbook workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(new FileStream(fileName, FileMode.Open, FileAccess.Read));
+            // The whole file is read while the workbook is built, so the stream is closed after that.
+            NPOI.HSSF.UserModel.HSSFWorkbook workbook;
+            using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+            {
+                workbook = new NPOI.HSSF.UserModel.HSSFWorkbook(fileStream);
+            }
             // Every sheet that has a non-empty row 1 overwrites result, so only the last such
             // sheet is returned. If no sheet qualifies, the result is null.
             int numberOfSheets = workbook.NumberOfSheets;

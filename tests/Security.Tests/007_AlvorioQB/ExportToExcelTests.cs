@@ -43,5 +43,34 @@ namespace Security.Tests.AlvorioQB
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void Export_puts_the_rows_past_a_sheets_last_row_on_a_further_sheet()
+        {
+            DataTable table = new DataTable("清单");
+            table.Columns.Add("清单编码");
+            // Rows 2 to 65534 fill the first sheet; the last row goes to a second one.
+            for (int i = 0; i < 65534; i++)
+                table.Rows.Add("010101001001");
+            DataSet ds = new DataSet();
+            ds.Tables.Add(table);
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xls");
+            try
+            {
+                ExportToExcel.Export(ds, file);
+
+                using (FileStream fs = File.OpenRead(file))
+                {
+                    HSSFWorkbook book = new HSSFWorkbook(fs);
+                    Assert.Equal(2, book.NumberOfSheets);
+                    Assert.Equal(65534, book.GetSheetAt(0).LastRowNum);
+                    Assert.Equal(2, book.GetSheetAt(1).LastRowNum);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -103,7 +103,7 @@ namespace Alvorio.QB.QingBiaoCommon
             ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
             foreach (ManagementObject mo in mc.GetInstances())
             {
-                if ((mo["IPEnabled"] != null) && (mo["IPEnabled"].ToString() != string.Empty))
+                if ((mo["IPEnabled"] != null) && Convert.ToBoolean(mo["IPEnabled"]) && (mo["MacAddress"] != null))
                 {
                     str = mo["MacAddress"].ToString();
                     break;
@@ -187,6 +187,10 @@ namespace Alvorio.QB.QingBiaoCommon
                 {
                     return false;
                 }
+                catch (OleDbException)
+                {
+                    return false;
+                }
                 finally
                 {
                     if (oleDbConnection != null)
@@ -237,7 +241,7 @@ namespace Alvorio.QB.QingBiaoCommon
             {
                 bool _exist = false;
                 RegistryKey local = Registry.LocalMachine;
-                RegistryKey runs = local.OpenSubKey("SOFTWARE//Microsoft//Windows//CurrentVersion//Run", true);
+                RegistryKey runs = local.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
                 if (runs == null)//若指定的「子项」不存在
                     runs = local.CreateSubKey("SOFTWARE").CreateSubKey("Microsoft").CreateSubKey("Windows").CreateSubKey("CurrentVersion").CreateSubKey("Run");
                 string[] runsName = runs.GetValueNames();//取得该「项」下所有键值的名称
@@ -269,11 +273,11 @@ namespace Alvorio.QB.QingBiaoCommon
             try
             {
                 RegistryKey local = Microsoft.Win32.Registry.LocalMachine;
-                RegistryKey key = local.OpenSubKey("SOFTWARE//Microsoft//Windows//CurrentVersion//Run", true);
+                RegistryKey key = local.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 
                 //判断系统中是否存在自启动项的键值
                 if (key == null)
-                    key = local.CreateSubKey("SOFTWARE//Microsoft//Windows//CurrentVersion//Run");//则创建相应键值
+                    key = local.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");//则创建相应键值
 
                 if (isStart)
                 {

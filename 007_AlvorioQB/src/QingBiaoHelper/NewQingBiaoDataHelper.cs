@@ -470,7 +470,7 @@ namespace Alvorio.QB.QingBiaoHelper
         {
             try
             {
-                // k numbers the rows from 1 in the order the BD001 rows appear in LstQDTBQingDan.
+                // k numbers the rows from 1 in the order the BD002 bid rows appear in LstQDTBQingDan.
                 int k = 1;
                 //单价添加前先移除之前的数据
                 GlobalQingBiao.gDate.listKzjBj_TbDj.Clear();
@@ -479,11 +479,11 @@ namespace Alvorio.QB.QingBiaoHelper
                 // loaded before this method is called.
                 if (LstQDTBQingDan.Count > 0)
                 {
-                    LstQDTBQingDan.Where(x => x.DanWeiGuid == "BD001").ToList().ForEach(s =>
+                    LstQDTBQingDan.Where(x => x.DanWeiGuid == "BD001" && x.BiaoDuanGuid == "BD002").ToList().ForEach(s =>
                     {
                         GlobalQingBiao.gDate.listKzjBj_TbDj.Add(new QingBiao_Data_KzjBj_TbDj { DanWeiGCName = s.DanWeiGCName, DanWeiGCNO = s.DanWeiGCNo, QingDanName = s.Mc, QingDanNO = s.Bh, Row_ID = k++, XiangMuTZ = s.Xmtz, ZongHeUnitPrice = Convert.ToString(s.Dj) });
                     });
-                    LstQDTBQingDan.Where(x => x.DanWeiGuid == "BD001").ToList().ForEach(s =>
+                    LstQDTBQingDan.Where(x => x.DanWeiGuid == "BD001" && x.BiaoDuanGuid == "BD001").ToList().ForEach(s =>
                     {
                         // Every row whose QingDanNO equals the item code gets the total and
                         // percentage. Rows that share an item code are all updated by each
@@ -595,9 +595,9 @@ namespace Alvorio.QB.QingBiaoHelper
                 foreach (var item in LstQDCsfQingDan)
                 {
 
-                    // Only measure-fee rows with JjcxId "4" under DanWeiGuid BD001 are included.
+                    // Only bid (BD002) measure-fee rows with JjcxId "4" under DanWeiGuid BD001 are included.
                     // Row_ID counts just those rows, starting from 1.
-                    if (item.DanWeiGuid == "BD001" && item.JjcxId == "4")
+                    if (item.DanWeiGuid == "BD001" && item.BiaoDuanGuid == "BD002" && item.JjcxId == "4")
                     {
 
                         QingBiao_Data_KzjBj_CsfDj kzjCsfQdInfo = new QingBiao_Data_KzjBj_CsfDj();
@@ -617,7 +617,7 @@ namespace Alvorio.QB.QingBiaoHelper
                 //BD001
                 foreach (var item in LstQDCsfQingDan)
                 {
-                    if (item.DanWeiGuid == "BD001" && item.JjcxId == "4")
+                    if (item.DanWeiGuid == "BD001" && item.BiaoDuanGuid == "BD001" && item.JjcxId == "4")
                     {
                         foreach (QingBiao_Data_KzjBj_CsfDj item1 in GlobalQingBiao.gDate.listKzjBj_CsfDj)
                         {

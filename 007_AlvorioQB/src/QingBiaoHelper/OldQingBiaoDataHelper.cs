@@ -90,14 +90,14 @@ namespace Alvorio.QB.QingBiaoHelper
                 //获取所有异常类型，错误编码
                 Dictionary<string, string> dicErrorTypeCode = new Dictionary<string, string>();
                 string checkSql = "";
-                // Codes are keyed by the error-type name in column 1 and map to the code in column
-                // 0. A duplicate name makes Add throw and fails the load.
+                // Names are keyed by the error-type code in column 0 and map to the name in column
+                // 1. A duplicate code makes Add throw and fails the load.
                 DbCommand getAllErrorTypeCommond = db.GetSqlStringCommand(@"SELECT [ErrorTypeCode],[ErrorType] FROM QingBiao_Sys_ErrorType");
                 DataView allErrorTable = db.ExecuteDataView(getAllErrorTypeCommond);
                 for (int l = 0; l < allErrorTable.Table.Rows.Count; l++)
                 {
                     Object[] objs = allErrorTable.Table.Rows[l].ItemArray;
-                    dicErrorTypeCode.Add(objs[1].ToString(), objs[0].ToString());
+                    dicErrorTypeCode.Add(objs[0].ToString(), objs[1].ToString());
                 }
                 //获取检查项
                 var lstCheckItem = GlobalQingBiao.gSet.showDQCheckInfo.Where(f => f.IsVisibility == true && f.ItemFrom == "OldQingBiao").ToList();

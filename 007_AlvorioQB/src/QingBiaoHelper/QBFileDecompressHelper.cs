@@ -388,7 +388,7 @@ namespace Alvorio.QB.QingBiaoHelper
             if (bzipTest[0] == 0x50 && bzipTest[1] == 0x4B)
             {
                 ZipFile.UnZipFile(tbFile, tempPath, "");
-                qdTempFile = Path.Combine(tempPath, "CljgTempFile.xml");
+                qdTempFile = Path.Combine(tempPath, "QD.qd");
                 CljgTempFile = Path.Combine(tempPath, "qd", "index.xml");
                 ZbFwTempFile = Path.Combine(tempPath, "QD.qd");
             }

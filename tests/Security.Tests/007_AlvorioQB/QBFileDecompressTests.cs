@@ -53,6 +53,20 @@ namespace Security.Tests.AlvorioQB
         }
 
         [Fact]
+        public void An_unencrypted_zipped_bid_gives_its_bill()
+        {
+            string zip = Path.Combine(dir, "投标文件.zip");
+            using (ZipArchive a = ZipFile.Open(zip, ZipArchiveMode.Create))
+            using (StreamWriter w = new StreamWriter(a.CreateEntry("QD.qd").Open(), new UTF8Encoding(false)))
+                w.Write(Bill);
+
+            string bill = new QBFileDecompressHelper().UnEncryptedTBDecompress(zip, Path.Combine(dir, "unzip"));
+
+            Assert.Equal(Path.Combine(dir, "unzip", "QD.qd"), bill);
+            Assert.Equal(Bill, File.ReadAllText(bill));
+        }
+
+        [Fact]
         public void A_missing_file_is_reported_not_thrown()
         {
             var kind = new QBFileTypeHelper().JudgeQBFile(Path.Combine(dir, "none.zbqd"));

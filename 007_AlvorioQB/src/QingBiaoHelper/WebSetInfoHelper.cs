@@ -16,7 +16,7 @@ namespace Alvorio.QB.QingBiaoHelper
                 XmlHelper _XmlHelper = new XmlHelper(AppDomain.CurrentDomain.BaseDirectory + "QingBiaoApp.ini", 1);
                 // The key is spliced into the XPath as is, so a key containing a quote changes the
                 // query. A missing node or Url attribute throws and yields an empty string.
-                string bidProsecution = _XmlHelper.doc.SelectSingleNode("/Root/QingBiao[@Key='" + Key).Attributes["Url"].Value;
+                string bidProsecution = _XmlHelper.doc.SelectSingleNode("/Root/QingBiao[@Key='" + Key + "']").Attributes["Url"].Value;
                 return bidProsecution;
             }
             catch (Exception ex)

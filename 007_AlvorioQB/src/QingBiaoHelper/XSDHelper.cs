@@ -158,7 +158,7 @@ namespace Alvorio.QB.QingBiaoHelper
 
                 // Reached only when every check failed; the message starts with the name of the
                 // last operation tried.
-                dic["msg"] = OpetionName + (GlobalQingBiao.gPro.IsYSQD ? "运算式校验通过" : "方式校验通过");
+                dic["msg"] = OpetionName + (GlobalQingBiao.gPro.IsYSQD ? "运算式校验未通过" : "方式校验未通过");
                 dic["flag"] = "0";
             }
             catch (Exception ex)

@@ -99,10 +99,10 @@ namespace Alvorio.QB.ZLGLCommon
             {
                 return null;
             }
-            using (System.IO.MemoryStream ms = new System.IO.MemoryStream(byteArrayIn))
+            System.IO.MemoryStream ms = new System.IO.MemoryStream(byteArrayIn);
             {
                 Image image = System.Drawing.Image.FromStream(ms);
-                // The stream is disposed on return while the Image keeps reading from it, which
+                // The stream is left open on return because the Image keeps reading from it, which
                 // GDI+ can require for some formats.
                 ms.Flush();
                 return image;
@@ -204,10 +204,9 @@ namespace Alvorio.QB.ZLGLCommon
             System.Text.StringBuilder hasBuilder = new System.Text.StringBuilder();
             foreach (byte b in hash)
             {
-                // This overload formats each byte with "x3", so every byte yields three hex digits
-                // and a 20-byte hash gives 60 characters, unlike the "x2" string overload that
-                // gives 40. Results of the two overloads are not interchangeable.
-                hasBuilder.Append(b.ToString("x3"));
+                // This overload formats each byte with "x2", so every byte yields two hex digits
+                // and a 20-byte hash gives 40 characters, like the string overload.
+                hasBuilder.Append(b.ToString("x2"));
             }            
             return hasBuilder.ToString();
         }
@@ -364,10 +363,11 @@ namespace Alvorio.QB.ZLGLCommon
                 WebRequest MyWebRequest = HttpWebRequest.Create(Url);
                 WebResponse MyWebResponse = MyWebRequest.GetResponse();
                 Stream ReceiveStream = MyWebResponse.GetResponseStream();
-                SaveBinaryFile(MyWebResponse, FileName);
+                if (!SaveBinaryFile(MyWebResponse, FileName))
+                    return 0;
                 // Returns the server's Content-Length, not the bytes actually written; it is -1
-                // when the header is absent and 0 on any exception. A failed SaveBinaryFile does
-                // not change this value.
+                // when the header is absent and 0 on any exception. A failed SaveBinaryFile
+                // returns 0.
                 FileLength = MyWebResponse.ContentLength;
             }
             catch (Exception)

@@ -15,11 +15,11 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common
     public static DataTable ListToDt<T>(IEnumerable<T> collection)
     {
       // Columns follow the public property order that reflection returns; nullable property types
-      // would be rejected by DataColumn.
+      // are stored as their underlying type, since DataColumn rejects Nullable<T>.
       PropertyInfo[] properties = typeof(T).GetProperties();
       DataTable dataTable = new DataTable();
       
-      dataTable.Columns.AddRange(properties.Select(p => new DataColumn(p.Name, p.PropertyType)).ToArray());
+      dataTable.Columns.AddRange(properties.Select(p => new DataColumn(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType)).ToArray());
       if(collection.Count()>0)
       {
         // Count and ElementAt re-walk lazy sequences on each pass, so the loop is quadratic for

@@ -5,6 +5,7 @@ using System.IO;
 using System.Resources;
 using Alvorio.ZTBIntelligentEvaluation.Common;
 using Alvorio.ZTBIntelligentEvaluation.Common.ClmSpace;
+using Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc;
 using Alvorio.ZTBIntelligentEvaluation.DataBase;
 using Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity;
 using Alvorio.ZTBIntelligentEvaluation.Entity;
@@ -72,6 +73,13 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
             Assert.Equal(990000m, basePrice);
             Assert.Equal(98.99m, calc.CalcEconMark(1000000m, basePrice, new Dictionary<string, object> { { CalcParameterKey.DanWeiGuid.ToString(), "A" } }));
             Assert.Equal(99.50m, calc.CalcEconMark(980000m, basePrice, new Dictionary<string, object> { { CalcParameterKey.DanWeiGuid.ToString(), "B" } }));
+        }
+
+        [Fact]
+        public void A_formula_takes_products_before_sums_and_subtracts_from_the_left()
+        {
+            Assert.Equal(14m, ScriptCalc.CalcStr("2+3*4"));
+            Assert.Equal(3m, ScriptCalc.CalcStr("10-4-3"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -98,9 +99,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc
                     case ' '://如果Expression[pos]是空白，跳过
                         pos++; break;
                     default:
-                        // A character right after '(' is always read by GetNum. So "(-3" gives the
-                        // literal -3, while a leading '-' only counts as a sign at position 0.
-                        if (Char.IsNumber(Expression[pos]) || (pos == 0 && Expression[pos] == '-') || (pos > 0 && Expression[pos - 1] == '(')) //如果是数字或是负数
+                        // A '-' right after '(' is read by GetNum as a sign. So "(-3" gives the
+                        // literal -3, and a leading '-' also counts as a sign at position 0.
+                        if (Char.IsNumber(Expression[pos]) || (pos == 0 && Expression[pos] == '-') || (pos > 0 && Expression[pos - 1] == '(' && Expression[pos] == '-')) //如果是数字或是负数
                         {
                             suffixExpress += GetNum(Expression, ref pos) + "|";
                             break;
@@ -124,12 +125,12 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc
                         else if (IsOperate(Expression[pos]))  //如果是操作符（"+":43	"-":45	"*":42	"/":47	"(":40	")":41）
                         {
                             string curOp = Expression[pos].ToString();	//在Expression[pos]里当前的操作符(+,-,*,/)
-                            if (stackOperate.Count > 0)					//如果stackOperate栈中有数据，表示有操作符还没有匹配到操作数。
+                            while (stackOperate.Count > 0 && stackOperate.Peek() != "(" && !verifyOperatorPriority(curOp, stackOperate.Peek()))					//如果stackOperate栈中有数据，表示有操作符还没有匹配到操作数。
                             {
                                 string peekOp = stackOperate.Peek();	//临时取得stackOperate中取得当前操作符的栈顶的操作符char类型
-                                // The top operator is moved to the output at most once, and only
-                                // when the pair is not both '+' or '-'. The rest wait until a ')'
-                                // or the end of the text.
+                                // Top operators of equal or higher priority are moved to the
+                                // output, one by one, until a '(' or a lower-priority operator
+                                // is on top.
                                 if (peekOp != "(" && !verifyOperatorPriority(curOp, peekOp))//当不是"("并且When the curOp priority is greater than peekOp，将curOp存入stackOperate栈
                                 {
                                     // curOp priority <=peekOp,将peekOp斥出并凿入suffixExpress 
@@ -174,9 +175,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc
                             }
                             else//否则作为变量处理
                             {
-                                // Drops the last character of the match. For the fallback above,
-                                // that character is the added '|'.
-                                Nums = Nums.Substring(0, Nums.Length - 1);
+                                // Drops the '|' added by the fallback above.
+                                if (Nums.EndsWith("|"))
+                                    Nums = Nums.Substring(0, Nums.Length - 1);
                                 pos += Nums.Length;
                                 Nums += "|";
                             }
@@ -204,9 +205,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc
                 // literal from GetNum.
                 if (Char.IsNumber(suffixExpressArr[i], 0) || (suffixExpressArr[i].Length > 1 && suffixExpressArr[i][0] == '-'))	//如果是数字或是负数
                 {
-                    // Convert.ToDecimal reads the literal with the current culture's decimal
-                    // separator, while GetNum only ever writes '.'.
-                    Res.Push(Convert.ToDecimal(suffixExpressArr[i]));
+                    // Convert.ToDecimal reads the literal with the invariant culture, matching
+                    // the '.' that GetNum writes.
+                    Res.Push(Convert.ToDecimal(suffixExpressArr[i], CultureInfo.InvariantCulture));
                 }
                 else if (IsOperate(suffixExpressArr[i][0]))//如果是操作符
                 {
@@ -267,13 +268,13 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common.ScriptCalc
         /// </summary>
         private static bool verifyOperatorPriority(string Operator1, string Operator2)
         {
-            if (Operator1 == "+" && Operator2 == "+")
+            if (Operator1 == "*" && Operator2 == "+")
                 return true;
-            if (Operator1 == "+" && Operator2 == "-")
+            if (Operator1 == "*" && Operator2 == "-")
                 return true;
-            if (Operator1 == "-" && Operator2 == "+")
+            if (Operator1 == "/" && Operator2 == "+")
                 return true;
-            if (Operator1 == "-" && Operator2 == "-")
+            if (Operator1 == "/" && Operator2 == "-")
                 return true;
             return false;
         }

@@ -81,5 +81,27 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
             Assert.Equal(14m, ScriptCalc.CalcStr("2+3*4"));
             Assert.Equal(3m, ScriptCalc.CalcStr("10-4-3"));
         }
+
+        [Fact]
+        public void A_benchmark_over_a_price_band_leaves_the_bidder_list_whole()
+        {
+            // f2fenzhong(low %, high %, min bidders, drop low, drop high): the mean of the prices within
+            // 80% to 120% of the plain mean (85), here A, B and C.
+            ZTBIntelligentEvaluationGlobalCache.Instance.AreaCode = "320000";
+            FormulaInfo bid = new FormulaInfo("", 1, "f2fenzhong(80,120,5,1,1)", "", "", "", "") { ParamValues = "" };
+            FormulaInfo kouFen = new FormulaInfo("", 2, "a1(0.5,1)", "", "", "", "") { ParamValues = "" };
+            BiaoJiaCalcHelper calc = new BiaoJiaCalcHelper(100, bid, kouFen);
+            DataTable bidders = new DataTable();
+            bidders.Columns.Add("sDanWeiGuid");
+            bidders.Columns.Add("bjffqj", typeof(decimal));
+            bidders.Columns.Add("ggppbsxh");
+            bidders.Rows.Add("A", 100m, "1");
+            bidders.Rows.Add("B", 100m, "2");
+            bidders.Rows.Add("C", 100m, "3");
+            bidders.Rows.Add("D", 40m, "4");
+
+            Assert.Equal(100m, calc.CalcBasePrice(bidders.DefaultView, new Dictionary<string, object> { { CalcParameterKey.ControlPrice.ToString(), 0 } }));
+            Assert.Equal(4, bidders.DefaultView.Count);
+        }
     }
 }

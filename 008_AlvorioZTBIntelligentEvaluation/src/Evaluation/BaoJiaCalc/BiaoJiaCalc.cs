@@ -87,6 +87,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
 
             // Evaluating the formula raises awk_Variable for every identifier. Those handlers read
             // the fields set above, so the assignments must come first.
+            m_RealMark = null;
             awk.L = sFormula;
             decimal KouFen = awk.Val;
 
@@ -94,8 +95,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
 
             decimal pfValue;
             // Formula b1 stores its own final score in m_RealMark, which then replaces TotalMark
-            // minus KouFen. The field is never cleared here, so a value set for one bidder carries
-            // into the next call on the same instance.
+            // minus KouFen. The field is cleared before the formula runs, so a value set for one
+            // bidder does not carry into the next call on the same instance.
             if (!m_RealMark.HasValue)
             {
                 pfValue = Convert.ToDecimal(Convert.ToDecimal(TotalMark) - Convert.ToDecimal(KouFen));
@@ -417,11 +418,11 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
                 }
                 else
                 {
-                    // f3 uses the first row in ascending order, the same as f1.
-                    Value = GetAssignedRowValue(dv, valueField, 1, "asc");
+                    // f3 uses the third row in ascending order.
+                    Value = GetAssignedRowValue(dv, valueField, 3, "asc");
                 }
 
-                string xuhao = GetAssignedRow(dv, valueField, 1, "asc")?["ggppbsxh"].ToString();
+                string xuhao = GetAssignedRow(dv, valueField, 3, "asc")?["ggppbsxh"].ToString();
 
                 AddSepFun(Variable, "#序号=" + xuhao + "#", Value,
                     "#投标单位第三名或前三名平均值所取的值#");
@@ -490,11 +491,10 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
 
             for (int j = 0; j < oValueList.Count; j++)
             {
-                // An argument that is a single quoted string or contains no comma is kept as text
+                // An argument that is a single quoted string or a plain number is kept as text
                 // with its single quotes trimmed. Only arguments that fail this match are
-                // evaluated. Any argument without a top-level comma matches, so plain expressions
-                // such as a+0.9*b stay as text, and later Convert calls must parse them directly.
-                Regex r = new Regex(@"\'[^\']+\'|\""[^\""]+\""|[^,]+");
+                // evaluated, so plain expressions such as a+0.9*b are computed before dispatch.
+                Regex r = new Regex(@"\'[^\']+\'|\""[^\""]+\""|-?\d*\.?\d+");
                 Match m = r.Match(oValueList[j].ToString());
                 if (m.Success && (m.Value == oValueList[j].ToString()))
                 {
@@ -756,10 +756,11 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
                 decimal AboveValue = oAver * decimal.Parse(oValueList[0].ToString()) / 100;
                 decimal DownValue = oAver * decimal.Parse(oValueList[1].ToString()) / 100;
 
-                // The RowFilter is set on the shared list view and is never cleared. Every later
-                // lookup, and later bidders' calls on the same view, see only rows in this band.
+                // The RowFilter is set on the shared list view and the previous filter is restored
+                // before returning, so later bidders' calls on the same view see the original rows.
                 // The decimal ToString uses the current culture, which the filter parser may not
                 // accept.
+                string oldFilter = dv.RowFilter;
                 dv.RowFilter = dwValueField + ">=" + AboveValue.ToString() + "and " +
                     dwValueField + "<=" + DownValue.ToString();
                 if (dv.Count > int.Parse(oValueList[2].ToString()))
@@ -802,6 +803,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
                         + AboveValue.ToString()
                         + "与" + DownValue.ToString() + "之间的记录不足,因此按平均值作为基准值#");
                 }
+
+                dv.RowFilter = oldFilter;
 
 
                 return true;
@@ -863,13 +866,12 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
                 double dTo = double.Parse(oValueList[1].ToString());
                 string dwValueField = "bjffqj";
 
-                foreach (DataRowView dr in dv)
-                {
-                    // The filter is set on the shared view inside its own enumeration. The result
-                    // is the lowest price between arg 0 and arg 1, or 0 when the view is empty.
-                    dv.RowFilter = dwValueField + ">=" + dFrom.ToString() + " and " + dwValueField + "<=" + dTo.ToString();
-                    dValue = GetAssignedRowValue(dv, dwValueField, 1, "asc");
-                }
+                // The filter is set once on the shared view and restored afterwards. The result
+                // is the lowest price between arg 0 and arg 1, or 0 when the view is empty.
+                string oldFilter = dv.RowFilter;
+                dv.RowFilter = dwValueField + ">=" + dFrom.ToString() + " and " + dwValueField + "<=" + dTo.ToString();
+                dValue = GetAssignedRowValue(dv, dwValueField, 1, "asc");
+                dv.RowFilter = oldFilter;
 
                 return true;
             }
@@ -1052,7 +1054,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
 
                 System.Data.DataView dv = m_dvDanWeiList;
                 // The valid band is arg 4 to arg 5 percent of the control price. As in f2fenzhong,
-                // this filter stays on the shared view.
+                // the previous filter is restored before returning.
+                string oldFilter = dv.RowFilter;
                 dv.RowFilter = "bjffqj>=" + (m_dZhaoBiaoKzj * LowPercent).ToString()
                     + " and bjffqj<=" + (m_dZhaoBiaoKzj * HighPercent).ToString();
 
@@ -1078,6 +1081,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc
                     AddSepFun(sFunName, oValueList, "", dValue,
                         "#有效报价单位数不足，取所有有效报价的平均值#");
                 }
+
+                dv.RowFilter = oldFilter;
 
                 return true;
             }

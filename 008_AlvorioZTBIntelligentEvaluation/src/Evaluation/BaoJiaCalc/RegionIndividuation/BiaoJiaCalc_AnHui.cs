@@ -49,7 +49,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                 return true;
             }
 
-            if (fname.ToUpper().Equals("ZZSThss"))//安徽的资质数计算-黄山市
+            if (fname.ToUpper().Equals("ZZSTHSS"))//安徽的资质数计算-黄山市
             {
                 //此处不需要传入参数
 
@@ -251,7 +251,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                 }
                 else
                 {
-                    ZC = DWJSum / ICount;
+                    ZC = ICount == 0 ? 0 : DWJSum / ICount;
                     dValue = (JZGJ * ABval + ZC * (1 - ABval)) * DYJ;
                 }
 
@@ -708,7 +708,10 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                 {
                     dSum += lstData[i];
                 }
-                dSum /= (lstData.Count - removeLow - removeHigh);
+                if (lstData.Count - removeLow - removeHigh != 0)
+                {
+                    dSum /= (lstData.Count - removeLow - removeHigh);
+                }
 
                 // Two coefficients are applied one after the other to the trimmed mean.
                 dValue = Math.Round(dSum * XS1 * XS2, 2, MidpointRounding.AwayFromZero);
@@ -804,7 +807,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                             break;
                         }
 
-                        int randValue = GetRandomIndex(ljListWVale.Count - 1);
+                        int randValue = GetRandomIndex(ljListWVale.Count);
                         dValue2 = dValue2 + ljListWVale[randValue];
                         ljListWVale.RemoveAt(randValue);
                     }

@@ -126,6 +126,25 @@ namespace Security.Tests.AlvorioZTBIntelligentEvaluation
         }
 
         [Fact]
+        public void A_bid_in_plain_xml_form_is_imported_as_the_zipped_one()
+        {
+            string user = Guid.NewGuid().ToString();
+            Directory.CreateDirectory(dir + "\\temp\\" + user);
+            ZTBIntelEvalHelper helper = new ZTBIntelEvalHelper(user, "张三", "127.0.0.1", "本机", "Linux", "1.0", "00-11-22-33-44-55", "320000", dir);
+            string bid = Path.Combine(dir, "bid.xml");
+            File.WriteAllText(bid, "<TBFile><BidDocDetailInfo CreateDate=\"2026-12-01 09:00:00\" BuilderTime=\"2026-12-02 17:30:00\" />" +
+                "<TechnicalInfoXml><DocMakeInfo MacAddress=\"00-11-22-33-44-55\" /></TechnicalInfoXml>" +
+                "<TechnicalProposeBasicInfo BuilderName=\"某某建设有限公司\" /><EconomicInfoXml /></TBFile>");
+
+            helper.ZTBFileIntelEvalModel.ExecValuation(MakeTenderFile(dir), bid, "");
+
+            DBCmdParameter bySection = new DBCmdParameter { FieldName = "BiaoDuanGuid", DbType = DbType.String, Value = ZTBIntelligentEvaluationGlobalCache.Instance.BiaoDuanGuid };
+            PingBiao_KaiBiaoTouBiao bidder = Assert.Single(PingBiao_KaiBiaoTouBiao.QueryList(helper.DBOptBase, "", bySection));
+            Assert.Equal("某某建设有限公司", bidder.DanWeiName);
+            Assert.Equal("00-11-22-33-44-55", bidder.TBMakeMacAddress);
+        }
+
+        [Fact]
         public void A_tender_file_without_a_section_file_is_refused()
         {
             string user = Guid.NewGuid().ToString();

@@ -302,6 +302,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.Load(p_sTech_ZbFilePath);
                 string sZBFilePath = m_sRootDirPath + @"\Temp\ImportedFile\招标文件\";
+                Directory.CreateDirectory(sZBFilePath);
 
 
                 XmlNodeList fileList = xDoc.GetElementsByTagName("BDAssets");
@@ -860,8 +861,6 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                                             string attributeValue = xmlReader.Value;
                                             strAttibutes.Add(attributeName, attributeValue);
                                         }
-                                        macWriter.WriteRaw("<" + strName + ">");
-                                        allWriter.WriteRaw("<" + strName + ">");
                                         macWriter.WriteStartElement(strName);
                                         allWriter.WriteStartElement(strName);
                                         foreach (string key in strAttibutes)
@@ -1082,7 +1081,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                             }
                             byte[] byte_file = System.Convert.FromBase64String(lnvc["Attach"]);
                             File.WriteAllBytes(str, byte_file);
-                            if (File.Exists(lnvc["BidJGZipPath"]))
+                            if (File.Exists(lnvc["BidJGZipPath"]) && Path.GetFullPath(lnvc["BidJGZipPath"]).StartsWith(Path.GetFullPath(p_sBiaoShuDirPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                             {
                                 File.Delete(lnvc["BidJGZipPath"]);
                             }
@@ -1232,6 +1231,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                 throw new Exception("通过标段导入投标文件：投标文件里的内容无法解析，解析后的投标文件不存在 " + sAttachFilePath);
             }
             string tempPath = m_sRootDirPath + @"/Temp";
+            string sBDAttachPath = tempPath + @"/BidAttachment";
             string Eco_TbFilePath = "";
             string Tech_TbFilePath = "";
             string BiaoShuFilePath = "";
@@ -1241,11 +1241,11 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                 {
                     if (xmlReader.Name == "BidAttachment")
                     {
-                        RestoreFileFromXtr(tempPath, xmlReader);
+                        RestoreFileFromXtr(sBDAttachPath, xmlReader);
                     }
                 }
             }
-            SeparateBDFile(tempPath, out Eco_TbFilePath, out Tech_TbFilePath, out BiaoShuFilePath);
+            SeparateBDFile(sBDAttachPath, out Eco_TbFilePath, out Tech_TbFilePath, out BiaoShuFilePath);
             if (File.Exists(Eco_TbFilePath))
             {
                 string BiaoDuanGuid = m_sBiaoDuanGuid;
@@ -1364,8 +1364,6 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                                             string attributeValue = xmlReader.Value;
                                             strAttibutes.Add(attributeName, attributeValue);
                                         }
-                                        macWriter.WriteRaw("<" + strName + ">");
-                                        allWriter.WriteRaw("<" + strName + ">");
                                         macWriter.WriteStartElement(strName);
                                         allWriter.WriteStartElement(strName);
                                         foreach (string key in strAttibutes)

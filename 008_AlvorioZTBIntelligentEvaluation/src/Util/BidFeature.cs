@@ -29,7 +29,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 pb.BiaoDuanName,pb.BiaoDuanGuid
                 ,pb.ZhaoBiaoFileIsEncrypt,pb.BiaoDuanNo,pb.PrjName,pb.ZhaoJingFileUploadCreateName,pb.BiaoDuanOpenDate,pb.KaiBiaoDate,pb.TenderProjectCode
                 ,pb.ZhaoJingFileUploadCreateGuid
-                   ,DaoYiFileIsEncrypt,CreateTime,DaoyiIsLostName,pb.GetMoneyStatus,pb.ShenHeStatus
+                   ,DaoYiFileIsEncrypt,CreateTime,DaoyiIsLostName,pb.GetMoneyStatus,pb.ShenHeStatus,0 as RowKind
                    from ""PingBiao_BiaoDuan"" pb
             where BiaoDuanGuid=';BiaoDuanGuid;'
             union 
@@ -37,9 +37,10 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 DanWeiName,DanWeiGuid
                 , null as ZhaoBiaoFileIsEncrypt,null as BiaoDuanNo,null as PrjName,null as ZhaoJingFileUploadCreateName,null as BiaoDuanOpenDate,null as KaiBiaoDate,null as TenderProjectCode
                 ,null as ZhaoJingFileUploadCreateGuid
-                   ,null as DaoYiFileIsEncrypt, null as CreateTime,null as DaoyiIsLostName,null as GetMoneyStatus,null as ShenHeStatus
-                   from ''PingBiao_KaiBiaoTouBiao''
+                   ,null as DaoYiFileIsEncrypt, null as CreateTime,null as DaoyiIsLostName,null as GetMoneyStatus,null as ShenHeStatus,1 as RowKind
+                   from ""PingBiao_KaiBiaoTouBiao""
             where BiaoDuanGuid=';BiaoDuanGuid;'
+            order by RowKind
             ";
             return this.ztbHelper.DBOptBase.ExecuteDataView(sourceSql);
         }
@@ -72,12 +73,12 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             BidFeatureEntity result = new BidFeatureEntity();
             if (dv1.Count > 0)
             {
-                // Only the first row is read. In the union, that row may be either the section row
-                // or a bidder row.
+                // Only the first row is read. The union is ordered so that the section row, when
+                // present, comes first.
                 result.DanweiGuid = dv1[0]["BiaoDuanGuid"].ToString();
                 result.DanWeiName = dv1[0]["BiaoDuanName"].ToString();
                 result.EndBiaoShuDate= dv1[0]["BiaoDuanOpenDate"].ToString();
-                result.TBMakeMacAddress = dv1[0]["TBMakeMacAddress"].ToString();
+                result.TBMakeMacAddress = dv1.Table.Columns.Contains("TBMakeMacAddress") ? dv1[0]["TBMakeMacAddress"].ToString() : string.Empty;
                 result.CreateGuid = dv1[0]["ZhaoJingFileUploadCreateGuid"].ToString();
 
 

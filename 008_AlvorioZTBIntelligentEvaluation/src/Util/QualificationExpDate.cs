@@ -240,9 +240,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 }
                 else
                 {
-                    // Matches Gregorian and Chinese-style dates with optional times. Each match
-                    // must still be readable by Convert.ToDateTime, or it throws and the caller's
-                    // catch drops the image.
+                    // Matches Gregorian and Chinese-style dates with optional times. A match that
+                    // cannot be read as a date is skipped.
                     Regex rg = new Regex(@"\d{4}[\-\/年]?((((0?[13578])|1[02]|十二|十一|正|一|三|七|八|十|闰一|闰三|闰八|闰十|闰冬|闰腊)[\-\/月]?((0?[1-9])|((1|2|1二)?[0-9])|30|31|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九|三十|二三|二四|二五|二六|二七|二八|二九|三一)?[日号]?)|(((0?[469])|11|九|十一|四|十|闰四|闰九|闰十一)[\-\/月]?((0?[1-9])|((1|2|1二)?[0-9])|30|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九|三十|二三|二四|二五|二六|二七|二八|二九)?[日号]?)|((0?2[\-\/月]?)((0?[1-9])|(1[0-9])|(2[0-8])|二|二一|二二|初一|初二|初三|初四|初五|初六|初七|初八|初九|初十|十一|十二|十三|十四|十五|十六|十七|十八|十九|二十|廿一|廿二|廿三|廿四|廿五|廿六|廿七|廿八|廿九)?[日号]?))((([0-1]?[0-9])|(2[0-3]))[:点时]([0-5]?[0-9])?([:分]([0-5]?[0-9])?)?秒?)?", RegexOptions.Singleline);
                     MatchCollection mc = rg.Matches(postImgValidityResult);
                     // The latest date found is taken as the expiry date. With no match it stays
@@ -252,12 +251,12 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                     {
                         if (i == 0)
                         {
-                            biggestTime = Convert.ToDateTime(mc[i].Groups[0].Value);
+                            DateTime.TryParse(mc[i].Groups[0].Value, out biggestTime);
                         }
                         else
                         {
-                            DateTime tempTime = Convert.ToDateTime(mc[i].Groups[0].Value);
-                            if (DateTime.Compare(tempTime, biggestTime) > 0)
+                            DateTime tempTime;
+                            if (DateTime.TryParse(mc[i].Groups[0].Value, out tempTime) && DateTime.Compare(tempTime, biggestTime) > 0)
                             {
                                 biggestTime = tempTime;
                             }
@@ -292,12 +291,12 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             {
                 if (i == 0)
                 {
-                    biggestTime = Convert.ToDateTime(mc[i].Groups[0].Value);
+                    DateTime.TryParse(mc[i].Groups[0].Value, out biggestTime);
                 }
                 else
                 {
-                    DateTime tempTime = Convert.ToDateTime(mc[i].Groups[0].Value);
-                    if (DateTime.Compare(tempTime, biggestTime) > 0)
+                    DateTime tempTime;
+                    if (DateTime.TryParse(mc[i].Groups[0].Value, out tempTime) && DateTime.Compare(tempTime, biggestTime) > 0)
                     {
                         biggestTime = tempTime;
                     }
@@ -310,9 +309,11 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
         private string ImgToBase64String(string imgFilePath)
         {
             // The image is re-encoded as JPEG before Base64 encoding, whatever its source format.
-            Bitmap bmp = new Bitmap(imgFilePath);
             MemoryStream ms = new MemoryStream();
-            bmp.Save(ms, ImageFormat.Jpeg);
+            using (Bitmap bmp = new Bitmap(imgFilePath))
+            {
+                bmp.Save(ms, ImageFormat.Jpeg);
+            }
             byte[] arr = new byte[ms.Length];
             ms.Position = 0;
             ms.Read(arr, 0, (int)ms.Length);

@@ -349,6 +349,8 @@ public class MainForm : DSkinForm
             IntPtr intPtr = new IntPtr(result);
             SetForegroundWindow(intPtr);
             SendMessage(intPtr, WM_CLOSE, IntPtr.Zero, (IntPtr)194571952);
+            for (int i = 0; i < 50 && IsExitMainProcess(); i++) Thread.Sleep(100);
+            break;
         }
     }
 

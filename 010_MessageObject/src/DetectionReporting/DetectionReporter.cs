@@ -29,9 +29,9 @@ namespace DetectionReporting
             CommitDataEnity commitDataEnity = new CommitDataEnity();
             try
             {
-                // "hh" is the 12-hour clock with no AM/PM marker, so 13:05 and 01:05 both show as
+                // "HH" is the 24-hour clock, so 13:05 and 01:05 show as 13:05 and
                 // 01:05.
-                commitDataEnity.Control.Date = DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss");
+                commitDataEnity.Control.Date = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 commitDataEnity.Control.MsgType = "HEART";
                 commitDataEnity.Control.StatusCode = "";
 
@@ -100,7 +100,7 @@ namespace DetectionReporting
             try
             {
 
-                commitDataEnity.Control.Date = DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss");
+                commitDataEnity.Control.Date = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 commitDataEnity.Control.MsgType = "SCANNED";
                 commitDataEnity.Control.StatusCode = "";
 

@@ -110,7 +110,7 @@ namespace Http
 
             if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == HttpMethod.PUT)
             {
-                byte[] array = Encoding.GetEncoding("GB2312").GetBytes(GetBody());
+                byte[] array = Encoding.UTF8.GetBytes(GetBody());
                 request.ContentLength = array.Length;
 
                 using (var requestStream = request.GetRequestStream())

@@ -452,12 +452,12 @@ namespace Security.Tests.MessageObjectTests
         }
 
         [Fact]
-        public void DownloadSetup_GetSetup_downloads_nothing_where_the_OS_architecture_is_not_8_or_10()
+        public void DownloadSetup_GetSetup_downloads_nothing_where_the_OS_architecture_is_unknown()
         {
             using (FileServerStandIn files = new FileServerStandIn())
             {
-                // GetIeVersionEx asks WMI, which Mono lacks (and Windows answers "64-bit"), so
-                // neither download branch is taken.
+                // GetIeVersionEx asks WMI, which Mono lacks, so the answer holds neither "32" nor
+                // "64" and neither download branch is taken.
                 sandbox.Runner.GetSetup(files.BaseUrl);
 
                 Assert.Empty(files.Paths);

@@ -29,11 +29,11 @@ namespace MessageObject.Bizlogic
         {
             try
             {
-                if (GetIeVersionEx() == "8")
+                if (GetIeVersionEx().Contains("32"))
                 {   //特征值判断
                     DownFile(DetectionContext.Instance.Download_UrlIEx86);
                 }
-                else if (GetIeVersionEx() == "10")
+                else if (GetIeVersionEx().Contains("64"))
                 {
                     DownFile(DetectionContext.Instance.Download_UrlIEx64);
                 }
@@ -62,13 +62,13 @@ namespace MessageObject.Bizlogic
                 string TempPath = Path.Combine(Application.StartupPath, @"WebDriver\temp");//目标路径
                 if (Vpath != "" && Vpath != null)
                 {
-                    Dpath = TempPath + @"\";//本地目录    
+                    Dpath = TempPath + @"\temp_setup\";//本地目录    
                 }
                 else
                 {
                     return;
                 }
-                if (!File.Exists(TempPath + Vpath.Replace(".zip", ".exe")))//如果没安装seal客户端，则执行如下
+                if (!File.Exists(TempPath + @"\" + Vpath.Replace(".zip", ".exe")))//如果没安装seal客户端，则执行如下
                 {
                     if (Directory.Exists(TempPath + @"\temp_setup"))//如果存在下载文件的临时目录，则删除该临时目录
                     {
@@ -82,7 +82,7 @@ namespace MessageObject.Bizlogic
                     {
                         return;
                     }
-                    File.Copy(Dpath + Vpath.Replace(".zip", ".exe"), TempPath + Vpath.Replace(".zip", ".exe")); //把从服务器上下载的.exe文件拷贝进temp文件夹下
+                    File.Copy(Dpath + Vpath.Replace(".zip", ".exe"), TempPath + @"\" + Vpath.Replace(".zip", ".exe")); //把从服务器上下载的.exe文件拷贝进temp文件夹下
                     File.Delete(Dpath + Vpath);                                             //删除解压后的.zip文件
                     File.Delete(Dpath + Vpath.Replace(".zip", ".exe"));              //删除.exe文件
                 }// end if
@@ -157,6 +157,10 @@ namespace MessageObject.Bizlogic
                             {
                                 continue;
                             }
+                        }
+                        if (fs != null)
+                        {
+                            fs.Close();
                         }
                         fs = File.Create(fileName);
 
@@ -295,7 +299,7 @@ namespace MessageObject.Bizlogic
         public static string GetRegistryData(RegistryKey root, string subkey, string name)
         {
             string path = "";
-            RegistryKey newsubkey = root.OpenSubKey(subkey, true);    //在HKEY_LOCAL_MACHINE\SOFTWARE下打开名为subkey的子项
+            RegistryKey newsubkey = root.OpenSubKey(subkey, false);    //在HKEY_LOCAL_MACHINE\SOFTWARE下打开名为subkey的子项
             if (newsubkey != null)
             {
                 try

@@ -117,6 +117,11 @@ namespace MessageObject.Helpers
                         DirectoryInfo toolRoot = new DirectoryInfo(drive + StringDecoder.ikhQPQs4TM(0x5af6));
                         try
                         {
+                            DriveType driveType = new DriveInfo(drive).DriveType;
+                            if (driveType == DriveType.Removable || driveType == DriveType.Network)
+                            {
+                                continue;
+                            }
                             toolRoot.GetFiles();
                             DirectoryInfo[] subDirectories = toolRoot.GetDirectories();
                             toolRoot.GetFileSystemInfos();

@@ -106,7 +106,7 @@ namespace MessageObject.Helpers
       cryptoServiceProvider.Key = rgbKey;
       cryptoServiceProvider.Mode = CipherMode.ECB;
       ICryptoTransform cryptoTransform = cryptoServiceProvider.CreateEncryptor();
-      byte[] bytes = Encoding.ASCII.GetBytes(SourceData);
+      byte[] bytes = Encoding.UTF8.GetBytes(SourceData);
       return Convert.ToBase64String(cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length));
     }
 
@@ -123,7 +123,7 @@ namespace MessageObject.Helpers
       try
       {
         byte[] inputBuffer = Convert.FromBase64String(SourceData);
-        str = Encoding.ASCII.GetString(cryptoTransform.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length));
+        str = Encoding.UTF8.GetString(cryptoTransform.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length));
       }
       catch
       {

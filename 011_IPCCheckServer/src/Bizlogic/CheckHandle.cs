@@ -15,7 +15,7 @@ namespace IPCCheckServer.Bizlogic
         public DoHandler doHandler;
         public CheckHandle()
         {
-            // Starts signaled; DoWithTimeOut resets it before each run.
+            // Starts signaled; DoWithTimeOut replaces it with a fresh event for each run.
             CheckTimeOut = new ManualResetEvent(true);
         }
         public ChkMsg DoWithTimeOut(object obj, TimeSpan timeSpan)
@@ -28,10 +28,12 @@ namespace IPCCheckServer.Bizlogic
                     rtnResut = true
                 };
             }
-            CheckTimeOut.Reset();
-            doHandler.BeginInvoke(obj, new AsyncCallback(DoAsyncCallBack), null);
-            // On timeout the handler keeps running, and its later callback can overwrite chkMsg.
-            if (!CheckTimeOut.WaitOne(timeSpan, false))
+            ManualResetEvent done = new ManualResetEvent(false);
+            CheckTimeOut = done;
+            object[] state = new object[] { done, null };
+            doHandler.BeginInvoke(obj, new AsyncCallback(DoAsyncCallBack), state);
+            // On timeout the handler keeps running, but its later callback only touches its own state.
+            if (!done.WaitOne(timeSpan, false))
             {
                 chkMsg = new ChkMsg
                 {
@@ -39,19 +41,24 @@ namespace IPCCheckServer.Bizlogic
                     rtnMsg = "超时"
                 };
             }
+            else
+            {
+                chkMsg = (ChkMsg)state[1];
+            }
             return chkMsg;
         }
         private void DoAsyncCallBack(IAsyncResult result)
         {
+            object[] state = (object[])result.AsyncState;
             try
             {
                 // Handler exceptions are turned into a failed result with the message and stack
                 // trace.
-                chkMsg = doHandler.EndInvoke(result);
+                state[1] = doHandler.EndInvoke(result);
             }
             catch (Exception ex)
             {
-                chkMsg = new ChkMsg
+                state[1] = new ChkMsg
                 {
                     rtnResut = false,
                     rtnMsg = ex.Message + ex.StackTrace
@@ -60,7 +67,7 @@ namespace IPCCheckServer.Bizlogic
             finally
             {
                 // Set in finally so the waiter always wakes, even on error.
-                CheckTimeOut.Set();
+                ((ManualResetEvent)state[0]).Set();
             }
         }
 

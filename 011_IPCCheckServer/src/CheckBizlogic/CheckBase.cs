@@ -263,7 +263,7 @@ namespace IPCCheckServer.CheckBizlogic
     /**
      * 计算机时间检测
      * 检测方法：
-     *   1、本地计算机日期须包含指定年份
+     *   1、本地计算机日期不得早于指定年份
      *   2、本地计算机时间与ntp网络时间的相差分钟数在5分钟内视为正常
      *   3、ntp网络时间不晚于基准时间时视为正常
      */
@@ -275,9 +275,8 @@ namespace IPCCheckServer.CheckBizlogic
             try
             {
                 DateTime dt = DateTime.Now;
-                // The local date must contain the configured year as a substring of its yyyy-MM-dd
-                // text.
-                if (!dt.ToString(MsgWFBank.b_客户端检测.setMsgValue("b.bn.“yyyy-MM-dd”")).Contains(MsgWFBank.b_客户端检测.setMsgValue("b.bo.“2018”")))
+                // The local date, as yyyy-MM-dd text, must not sort before the configured year.
+                if (string.CompareOrdinal(dt.ToString(MsgWFBank.b_客户端检测.setMsgValue("b.bn.“yyyy-MM-dd”")), MsgWFBank.b_客户端检测.setMsgValue("b.bo.“2018”")) < 0)
                 {
                     return new ChkMsg
                     {

@@ -430,6 +430,16 @@ namespace Security.Tests.IPCCheckServerTests
             }
         }
 
+        // The NTP server is a setting: 127.0.0.1 answers no NTP, and the check lets that pass.
+        [Fact]
+        public void Time_check_passes_a_clock_set_after_the_configured_year()
+        {
+            using (var sandbox = new Sandbox<CheckRunner>(new Dictionary<string, string> { { "MsgWFBank.b.br", "127.0.0.1" } }))
+            {
+                Assert.Equal("True", sandbox.Runner.Check("CheckTimeEnvironment", "", "")[0]);
+            }
+        }
+
         [Fact]
         public void An_unknown_check_fails()
         {

@@ -19,35 +19,35 @@ namespace IPCCheckServer.CheckBizlogic
 				RegistryKey registryKey;
 				if (flag2)
 				{
-					registryKey = Registry.LocalMachine.OpenSubKey(registryType);
+					registryKey = Registry.LocalMachine.OpenSubKey(registryPath);
 				}
 				else
 				{
 					bool flag3 = registryType == "HKEY_CURRENT_USER";
 					if (flag3)
 					{
-						registryKey = Registry.CurrentUser.OpenSubKey(registryType);
+						registryKey = Registry.CurrentUser.OpenSubKey(registryPath);
 					}
 					else
 					{
 						bool flag4 = registryType == "HKEY_CLASSES_ROOT";
 						if (flag4)
 						{
-							registryKey = Registry.ClassesRoot.OpenSubKey(registryType);
+							registryKey = Registry.ClassesRoot.OpenSubKey(registryPath);
 						}
 						else
 						{
 							bool flag5 = registryType == "HKEY_USERS";
 							if (flag5)
 							{
-								registryKey = Registry.Users.OpenSubKey(registryType);
+								registryKey = Registry.Users.OpenSubKey(registryPath);
 							}
 							else
 							{
 								bool flag6 = registryType == "HKEY_CURRENT_CONFIG";
 								if (flag6)
 								{
-									registryKey = Registry.CurrentConfig.OpenSubKey(registryType);
+									registryKey = Registry.CurrentConfig.OpenSubKey(registryPath);
 								}
 								else
 								{
@@ -64,7 +64,7 @@ namespace IPCCheckServer.CheckBizlogic
 					return true;
 				}
 			}
-			return true;
+			return false;
 		}
 	}
 }

@@ -62,9 +62,9 @@ namespace IPCCheckServer.CheckBizlogic
 			}
 			// Takes the parent of the System folder, e.g. C:\Windows\system32 becomes C:\Windows.
 			string text2 = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System));
-			// Only the exact text "32-bit" selects system32; any other value, including an empty
-			// one, selects syswow64.
-			bool flag3 = text.Equals("32-bit");
+			// Text starting with "32" (e.g. "32-bit" or a localized form) selects system32; any
+			// other value, including an empty one, selects syswow64.
+			bool flag3 = text.StartsWith("32", StringComparison.Ordinal);
 			if (flag3)
 			{
 				text2 += "\\system32\\";

@@ -161,8 +161,8 @@ namespace IPCCheckServer.CheckBizlogic
                 {
                     return new ChkMsg { rtnResut = false };
                 }
-                // On 32-bit address width SysWOW64 is appended, otherwise system32.
-                systemDir += "\\SysWOW64";
+                // On 32-bit address width SysWOW64 is appended when it exists, otherwise system32.
+                systemDir += System.IO.Directory.Exists(systemDir + "\\SysWOW64") ? "\\SysWOW64" : "\\system32";
             }
             else
             {

@@ -169,6 +169,7 @@ namespace ElnoLia
         /// <param name="password"></param>
         public void UnZipFile(string zipFile, string unzipPath, string[] allowFiles, string password)
         {
+            bool dirExisted = Directory.Exists(unzipPath);
             if (!Directory.Exists(unzipPath))
             {
                 Directory.CreateDirectory(unzipPath);
@@ -186,6 +187,7 @@ namespace ElnoLia
             FileStream fileStreamIn = null;
             ZipInputStream zipInStream = null;
             FileStream fileStreamOut = null;
+            List<string> createdFiles = new List<string>();
             try
             {
                 /*
@@ -247,6 +249,7 @@ namespace ElnoLia
                         }
                         //解压文件到指定的目录
                         fileStreamOut = File.Create(entryPath);
+                        createdFiles.Add(entryPath);
                         while (true)
                         {
                             // size is reused here as the byte count of each read, so it no longer
@@ -274,9 +277,13 @@ namespace ElnoLia
                 if (zipInStream != null) zipInStream.Close();
                 if (fileStreamOut != null) fileStreamOut.Close();
 
-                // Clearing the target folder on failure removes partly written output, but it also
-                // removes anything that was already in that folder.
-                DirectoryOpi.TruncateDirPath(unzipPath,false);
+                // On failure a folder created here is cleared; in a folder that already existed
+                // only the files written by this extraction are removed.
+                if (dirExisted)
+                {
+                    foreach (string created in createdFiles) File.Delete(created);
+                }
+                else DirectoryOpi.TruncateDirPath(unzipPath,false);
 
                 throw new Exception("减压文件失败：" + zipFile, ex);
             }

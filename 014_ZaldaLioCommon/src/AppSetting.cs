@@ -30,13 +30,20 @@ namespace ZaldaLio.Common
         public static string UpdateDownUrl = string.Empty;
         public static bool CheckVersion(string newver, string curVer)
         {
-            // Dots are stripped and the remaining digits compared as one integer, so "1.2.10"
-            // becomes 1210 and "1.3.0" becomes 130, making the first count as newer. The
-            // comparison only holds when both versions have the same number of digits in every
-            // part.
-            long num = Utils.StrToLong(newver.Replace(".", ""));
-            long num2 = Utils.StrToLong(curVer.Replace(".", ""));
-            return (num > num2);
+            // The versions are split on dots and compared part by part as integers, so "1.3.0"
+            // counts as newer than "1.2.10". A missing part counts as zero.
+            string[] newParts = newver.Split('.');
+            string[] curParts = curVer.Split('.');
+            for (int i = 0; i < Math.Max(newParts.Length, curParts.Length); i++)
+            {
+                long num = i < newParts.Length ? Utils.StrToLong(newParts[i]) : 0;
+                long num2 = i < curParts.Length ? Utils.StrToLong(curParts[i]) : 0;
+                if (num != num2)
+                {
+                    return (num > num2);
+                }
+            }
+            return false;
         }
 
         public static string ConfigGetValue(string appKey)

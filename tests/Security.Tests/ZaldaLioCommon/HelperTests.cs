@@ -78,12 +78,11 @@ namespace Security.Tests.ZaldaLioCommon
         }
 
         [Fact]
-        public void AppSetting_CheckVersion_ComparesDigitsAsOneNumber()
+        public void AppSetting_CheckVersion_ComparesPartByPart()
         {
             Assert.True(AppSetting.CheckVersion("5.2.1", "5.1.9"));
             Assert.False(AppSetting.CheckVersion("5.1.9", "5.1.9"));
-            // The documented quirk: dots are dropped, so 1.2.10 (1210) counts as newer than 1.3.0 (130).
-            Assert.True(AppSetting.CheckVersion("1.2.10", "1.3.0"));
+            Assert.False(AppSetting.CheckVersion("1.2.10", "1.3.0"));
         }
 
         [Fact]

@@ -686,6 +686,7 @@ namespace ZaldaLio.Common.BaseForm
                 _btn.ShowButtonBorder = false;
                 _btn.Radius = 0;
                 _btn.MouseClick += OneBtn_MouseClick;
+                this.panLogin2.Controls.Add(_btn);
                 _i++;
             }
         }

@@ -697,9 +697,9 @@ namespace ZaldaLio.Common.BaseForm
                 return;
             }
             if (!ShowDialog)
-                Process.Start(autoUpdateFileName, "request-update-slient " + iniFileName);
+                Process.Start(autoUpdateFileName, "request-update-slient \"" + iniFileName + "\"");
             else
-                Process.Start(autoUpdateFileName, "request-update " + iniFileName);
+                Process.Start(autoUpdateFileName, "request-update \"" + iniFileName + "\"");
         }
 
         #endregion

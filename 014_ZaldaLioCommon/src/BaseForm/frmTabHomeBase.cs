@@ -567,12 +567,13 @@ namespace ZaldaLio.Common.BaseForm
 
         #region 反复执行
         /// <summary>
-        /// Runs on the timer's pool thread.
+        /// Runs on the timer's pool thread and hands the action to the UI thread.
         /// </summary>
         public void Execute(Object o)
         {
-            if (doActionGo != null)
-                doActionGo();
+            Action act = doActionGo;
+            if (act != null && this.IsHandleCreated && !this.IsDisposed)
+                Invoke(act);
         }
         #endregion
 

@@ -204,7 +204,6 @@ namespace ZaldaLio.Common
                 return System.Windows.Forms.DialogResult.Yes;
             }
             if (inStr == null) return System.Windows.Forms.DialogResult.No;
-            Debugger.Launch(); 
             MessageForm inMsg = new MessageForm(inStr, MsgBoxType.ChooseHandle, ex, titleStr, btn1Text, btn2Text);
             return inMsg.ShowDialog();
         }

@@ -99,9 +99,12 @@ namespace ZaldaLio.Common.Web
                 requestStream.Close();
                 // Unlike PostAndGetHTML, an HTTP error status throws here and so ends in the
                 // catch.
-                Stream responseStream = ((HttpWebResponse)curHttpRequest.GetResponse()).GetResponseStream();
-                StreamReader streamReader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
-                return streamReader.ReadToEnd();
+                using (HttpWebResponse curHttpResponse = (HttpWebResponse)curHttpRequest.GetResponse())
+                {
+                    Stream responseStream = curHttpResponse.GetResponseStream();
+                    StreamReader streamReader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
+                    return streamReader.ReadToEnd();
+                }
             }
             catch (Exception ee)
             {

@@ -34,12 +34,19 @@ namespace ZaldaLio.Common.Web
                 // millisecondsTimeOutInterval 超时间隔
                 // return the registered wait handle
                 ThreadPool.RegisterWaitForSingleObject(_AsyncRequestResult.AsyncWaitHandle, new WaitOrTimerCallback(TimeoutCallback), _HttpWebRequest, 60000, true);
-                // Released by ReadCallBack at end of stream, by either WebException handler, or by
+                // Released by ReadCallBack at end of stream, by either exception handler, or by
                 // TimeoutCallback.
                 _ManualResetEvent.WaitOne();
-                // On timeout or request failure webResponse was never set, so this throws
-                // NullReferenceException to the caller.
-                _State.webResponse.Close();     //关闭连接
+                // On timeout or request failure webResponse was never set, so there is nothing to close.
+                if (_State.webResponse != null)
+                {
+                    _State.webResponse.Close();     //关闭连接
+                }
+                // A failed request or read is thrown to the caller; a timeout leaves no response.
+                if (_State.error != null || _State.webResponse == null)
+                {
+                    throw _State.error ?? new WebException("请求超时", WebExceptionStatus.Timeout);
+                }
                 // The body collected in memory; WebStream rewinds it before handing it out.
                 _stream = _State.streamRequest; //拿到目标Stream
             }
@@ -78,10 +85,10 @@ namespace ZaldaLio.Common.Web
                     _ManualResetEvent.Set();
                 }
             }
-            catch (System.Net.WebException we)
+            catch (Exception we)
             {
-                // Only WebException is caught; other exceptions in this callback leave the event
-                // unsignalled until the timeout fires.
+                // Any exception in this callback releases the waiting constructor.
+                ((RequestState)iar.AsyncState).error = we;
                 _ManualResetEvent.Set();
             }
         }
@@ -113,8 +120,9 @@ namespace ZaldaLio.Common.Web
                 //_RequestState异步状态对象,向异步回调中传入状态以备取用
                 IAsyncResult ar = _ResponseStream.BeginRead(_RequestState.BufferRead, 0, RequestState.DEFAULT_BUFFER_SIZE, new AsyncCallback(ReadCallBack), _RequestState);
             }
-            catch (System.Net.WebException we)
+            catch (Exception we)
             {
+                ((RequestState)iar.AsyncState).error = we;
                 _ManualResetEvent.Set();
             }
         }
@@ -148,6 +156,7 @@ namespace ZaldaLio.Common.Web
             public HttpWebResponse webResponse;
             public Stream streamResponse;
             public Stream streamRequest;
+            public Exception error;
             public byte[] BufferRead;
             public RequestState()
             {

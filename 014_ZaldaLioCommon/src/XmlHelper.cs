@@ -102,11 +102,10 @@ namespace ZaldaLio.Common
             {
                 return nodeList[0].Attributes[0].Value;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // On no match or no attributes the exception message is returned as if it were the
-                // value, so callers cannot tell failure from data by type.
-                return ex.Message;
+                // On no match or no attributes an empty string is returned.
+                return string.Empty;
             }
         }
 

@@ -51,6 +51,8 @@ namespace TalmeLia.QingBiao.Control.App
                 if (qbInfo == null)
                 {
                     new MessageForm("该地区该业务对应的清标配置信息为空！", 2).ShowDialog();
+                    this.Close();
+                    return;
                 }
                 GlobalQingBiao.InitQBProInfo(qbInfo);
             }
@@ -64,8 +66,8 @@ namespace TalmeLia.QingBiao.Control.App
         {
             if (e.Button == MouseButtons.Left)
             {
-                string filterStr = GetFilterName(qbInfo.ZBSuffix) + "|" +
-                    (string.IsNullOrEmpty(qbInfo.ZBFileSuffix) ? "" : ("|" + GetFilterName(qbInfo.ZBFileSuffix)));
+                string filterStr = GetFilterName(qbInfo.ZBSuffix) +
+                    (string.IsNullOrEmpty(qbInfo.ZBFileSuffix) ? "" : (";" + GetFilterName(qbInfo.ZBFileSuffix)));
                 OpenFileDialog fileDialog = new OpenFileDialog();
                 fileDialog.Multiselect = false;
                 fileDialog.Title = "请选择投标文件";
@@ -234,8 +236,10 @@ namespace TalmeLia.QingBiao.Control.App
                 }
                 catch (Exception ex)
                 {
-                    // Failures are only written to the log, and the user sees no message here.
+                    // Failures are written to the log, the form is shown again and the user sees a message.
                     Log.Write2LogFiles("异常错误:" + ex.Message + System.Environment.NewLine + ex.StackTrace);
+                    this.Show();
+                    new MessageForm("异常错误:" + ex.Message, 2).ShowDialog(this);
                 }
             }
         }
@@ -251,8 +255,8 @@ namespace TalmeLia.QingBiao.Control.App
             // Split never returns an empty array, so the list always has at least one entry.
             list = list.Union(suffixStr.Split(',')).ToList<string>();
             // Duplicate suffixes are merged and each one becomes a "*." pattern. For example,
-            // "a,b,a" gives "*.a|*.b". A lone empty suffix gives an empty filter instead of "*.".
-            string filterName = list.Count == 1 && list.Single() == "" ? "" : string.Join("|", list.Select(d => "*." + d));
+            // "a,b,a" gives "*.a;*.b". A lone empty suffix gives an empty filter instead of "*.".
+            string filterName = list.Count == 1 && list.Single() == "" ? "" : string.Join(";", list.Select(d => "*." + d));
             return filterName;
         }
 

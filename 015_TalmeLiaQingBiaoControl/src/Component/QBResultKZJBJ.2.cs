@@ -47,12 +47,11 @@ namespace TalmeLia.QingBiao.Control.Component
                 KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("影响因数", "影响因数", Convert.ToInt32(KZJBJRCJGridList.Width * 0.1), color, true, ""));
                 KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动前价格（元）", "波动前价格(元)", Convert.ToInt32(KZJBJRCJGridList.Width * 0.13), color, true, ""));
                 KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动前数量", "波动前数量", Convert.ToInt32(KZJBJRCJGridList.Width * 0.1), color, true, ""));
-                // The field name repeats the price column's key; only the header text differs.
-                // Both columns read the price field, so they show the same value.
-                KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动前价格（元）", "波动前金额（元）", Convert.ToInt32(KZJBJRCJGridList.Width * 0.13), color, true, ""));
+                // The amount columns read their own amount fields, separate from the price fields.
+                KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动前金额（元）", "波动前金额（元）", Convert.ToInt32(KZJBJRCJGridList.Width * 0.13), color, true, ""));
                 KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动后价格（元）", "波动后价格(元)", Convert.ToInt32(KZJBJRCJGridList.Width * 0.12), color, true, ""));
                 KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动后数量", "波动后数量", Convert.ToInt32(KZJBJRCJGridList.Width * 0.12), color, true, ""));
-                KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动后价格（元）", "波动后金额（元）", Convert.ToInt32(KZJBJRCJGridList.Width * 0.15 - 3), color, true, ""));
+                KZJBJRCJGridList.Columns.Add(formHelper.GetColumn("波动后金额（元）", "波动后金额（元）", Convert.ToInt32(KZJBJRCJGridList.Width * 0.15 - 3), color, true, ""));
 
                 KZJBJRCJGridList.ColumnFill = true;
                 // Binds the shared global list itself, not a copy, so rows stay tied to whatever

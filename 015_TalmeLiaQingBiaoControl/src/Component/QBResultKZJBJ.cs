@@ -105,17 +105,16 @@ namespace TalmeLia.QingBiao.Control.Component
                 item.Item.MouseClick += ChangeKzjBJResult;
             }
 
-            // An empty totals list means no comparison data, so only the empty page is shown and
-            // the right-hand tab control is never initialised.
-            if (GlobalQingBiao.gDate.listKzjBj_TbZj.Count < 1)
+            // A totals list with fewer than two entries means no comparison data, so only the empty
+            // page is shown and the right-hand tab control is never initialised.
+            if (GlobalQingBiao.gDate.listKzjBj_TbZj.Count < 2)
             {
                 formHelper.InitPage(KZJBJNDTabPage, KZJBJAllTabCtr.TabPages, KZJBJAllTabCtr);
             }
             else
             {
-                // Indexes 0 and 1 are read once the list has any entry, so a list holding exactly
-                // one value throws here; two entries are needed for the totals, and a third is
-                // optional.
+                // Indexes 0 and 1 are read once the list has at least two entries; two entries are
+                // needed for the totals, and a third is optional.
                 TBBJZJValueLbl.Text = GlobalQingBiao.gDate.listKzjBj_TbZj[0] + "%";
                 KZJZJValueLbl.Text = GlobalQingBiao.gDate.listKzjBj_TbZj[1] + "%";
                 // The third entry is the rate and is shown as given, with no "%" appended, unlike

@@ -83,6 +83,8 @@ namespace DetectionLauncher
             {
                 _mainForm = form;
                 _mainForm.WindowState = FormWindowState.Minimized;
+                _mainForm.FormClosed += OnMainFormClosed;
+                _mainForm.Show();
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             void OnMainFormClosed(object sender, FormClosedEventArgs e) { Application.Exit(); }

@@ -110,7 +110,7 @@ public class CAExistForm2 : Form
 		ipcProcess.WaitForExit();
 		// Depends on the loop above having dequeued a matching message; the loop only breaks after
 		// assigning ipcMsg, so it is non-null here.
-		if (ipcMsg.rtnMsg == StringLookup.UDFpzHcC5w(3474))
+		if (ipcMsg.rtnResut == StringLookup.UDFpzHcC5w(3474))
 		{
 			base.DialogResult = DialogResult.Cancel;
 		}

@@ -342,12 +342,12 @@ namespace DetectionTool2.Forms
                         UiContext.Post(HandleIpcMessage, _lastIpcMessage);
                     }
                     // After the helper process has exited, the remaining messages are drained
-                    // until the exit message is seen. listenCounter is then set past MAXLISTEN,
-                    // which routes the code to the kill branch below. That branch does nothing
-                    // because the process has already exited.
+                    // until the exit message is seen or the queue is empty. listenCounter is then
+                    // set past MAXLISTEN, which routes the code to the kill branch below. That
+                    // branch does nothing because the process has already exited.
                     if (proc.HasExited == true)
                     {
-                        while (_qMsg != null && stillListen != false)
+                        while (_qMsg != null && stillListen != false && _qMsg.Count > 0)
                         {
                             if (_qMsg.Count > 0)
                             {
@@ -681,6 +681,7 @@ namespace DetectionTool2.Forms
                         QUEUE.Dequeue();
                     else
                     {
+                        QUEUE.Dequeue();
                         Thread.Sleep(100);
                         continue;
                     }

@@ -334,10 +334,10 @@ namespace DetectionTool2.Forms
                 });
                 return;
             }
-            // When WMI fails, or reports a value other than "32" or "64", GetOsArchitecture
-            // returns something else and nothing is downloaded.
+            // When WMI fails, or reports a value that does not begin with "32" or "64",
+            // nothing is downloaded.
             string text2 = GetOsArchitecture();
-            if (text2 == "32")
+            if (text2.StartsWith("32"))
             {
                 // Only the file name without ".exe" is passed on; DownloadWorker receives it
                 // through IEname.
@@ -345,7 +345,7 @@ namespace DetectionTool2.Forms
                 StartIEDownload(text);
                 return;
             }
-            if (text2 == "64")
+            if (text2.StartsWith("64"))
             {
                 text = Path.GetFileName(DetectionContext.Instance.Download_UrlIEx64).Replace(".exe", "");
                 StartIEDownload(text);

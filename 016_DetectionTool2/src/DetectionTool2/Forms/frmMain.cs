@@ -251,7 +251,7 @@ namespace DetectionTool2.Forms
 				}
 				if (process2.HasExited)
 				{
-					while (qMsg != null && flag)
+					while (qMsg != null && flag && qMsg.Count > 0)
 					{
 						if (qMsg.Count > 0)
 						{
@@ -482,7 +482,7 @@ namespace DetectionTool2.Forms
 				}
 				if (process2.HasExited)
 				{
-					while (qMsg != null && flag)
+					while (qMsg != null && flag && qMsg.Count > 0)
 					{
 						if (qMsg.Count > 0)
 						{

@@ -103,7 +103,7 @@ namespace DetectionTool2.MPCAhelper
 			}
 			foreach (DecryBean current2 in this.decryptobjects)
 			{
-				if (!current2.org.Equals(current2.org))
+				if (string.IsNullOrEmpty(current2.encryed) || string.IsNullOrEmpty(current2.result))
 				{
 					return new RtnMsg("", "解密数据缺失，请检查数据源！");
 				}

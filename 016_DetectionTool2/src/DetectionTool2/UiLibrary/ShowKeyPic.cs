@@ -38,14 +38,14 @@ namespace DetectionTool2.UiLibrary
             {
                 return;
             }
-            // Every file is loaded as a bitmap, so a file that is not an image makes the Bitmap
-            // constructor throw and stops the layout part way.
+            // Every file is loaded as a bitmap; a file that is not an image is skipped and takes
+            // no place in the grid.
             string[] files = global::System.IO.Directory.GetFiles(text);
             if (files.Length == 0)
             {
                 return;
             }
-            // With a margin of 56, picture n sits at column n % 4 and row n / 4; the fifth file (n
+            // With a margin of 56, picture n sits at column n % 4 and row n / 4; the fifth picture (n
             // = 4) lands at (56, 162).
             int num = 56;
             int num2 = 0;
@@ -54,7 +54,15 @@ namespace DetectionTool2.UiLibrary
             {
                 int num3 = num2 / 4;
                 int num4 = num2 % 4;
-                Bitmap bitmap = new Bitmap(text2);
+                Bitmap bitmap;
+                try
+                {
+                    bitmap = new Bitmap(text2);
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
                 global::DetectionTool2.SkinControl.SkinPictureBox skinPictureBox = new global::DetectionTool2.SkinControl.SkinPictureBox();
                 skinPictureBox.Image = bitmap;
                 skinPictureBox.Location = new Point(num + num4 * (160 + num), num + num3 * (50 + num));

@@ -42,7 +42,7 @@ namespace DetectionTool2.Uninstall
 		}
 
 		/// <summary>
-		/// The GUID and dispatch id 273 must match the browser's DWebBrowserEvents2 source
+		/// The GUID and dispatch id 251 must match the browser's DWebBrowserEvents2 source
 		/// interface, or NewWindow2 is never delivered.
 		/// </summary>
 		[ComImport]
@@ -50,7 +50,7 @@ namespace DetectionTool2.Uninstall
 		[Guid("34A715A0-6587-11D0-924A-0020AFC7AC4D")]
 		public interface DWebBrowserEvents2
 		{
-			[DispId(273)]
+			[DispId(251)]
 			void NewWindow2([In] [Out] [MarshalAs(UnmanagedType.IDispatch)] ref object ppDisp, [In] [Out] ref bool cancel);
 		}
 	}

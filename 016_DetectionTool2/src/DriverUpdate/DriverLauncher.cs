@@ -17,7 +17,7 @@ namespace DriverUpdate
             var drvsPak = DetectionContext.Instance.DriverVersions;
             // Blocks the calling thread until the installer exits, so callers see installation
             // finished before continuing.
-            using (var setupInstallDriver = Process.Start(executablePath + drvsPak))
+            using (var setupInstallDriver = Process.Start(executablePath, drvsPak))
                 setupInstallDriver.WaitForExit();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

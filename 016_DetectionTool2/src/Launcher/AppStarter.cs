@@ -76,6 +76,8 @@ namespace Launcher
                 this.mainForm = form;
 
                 mainForm.WindowState = FormWindowState.Minimized;
+                mainForm.FormClosed += OnFormClosed;
+                mainForm.Show();
             }
 
             private void OnFormClosed(object sender,

@@ -153,9 +153,9 @@ namespace Launcher
                 {
                     str = StringLookup.GetString(30244);
                 }
-                // Opened with write access, so missing rights throw and end in the catch, which
-                // returns an empty path.
-                RegistryKey startKey = Registry.ClassesRoot.OpenSubKey(str, true);
+                // Opened read-only, so any registry error ends in the catch, which returns an
+                // empty path.
+                RegistryKey startKey = Registry.ClassesRoot.OpenSubKey(str, false);
 
                 if (startKey != null)
                 {
@@ -219,6 +219,7 @@ namespace Launcher
               this._form = form;
               // The form is set to start minimized before it is shown.
               this._form.WindowState = FormWindowState.Minimized;
+              this.MainForm = this._form;
             }
         }
     }

@@ -404,6 +404,29 @@ namespace Security.Tests.DetectionTool2Tests
             }
         }
 
+        // The minimized start runs the main window through Launcher.ToolLauncher's context: the
+        // window is shown, minimized, and closing it ends the message loop (else the give-up
+        // timer does).
+        [Fact]
+        public void The_minimized_start_shows_its_window_and_ends_when_it_is_closed()
+        {
+            List<string> seen = new List<string>();
+            Security.Tests.ZaldaLioCommon.TestSupport.RunOnSta(() =>
+            {
+                Type context = typeof(frmMain).Assembly.GetType("Launcher.ToolLauncher+MinimizedFormContext");
+                using (Form form = new Form())
+                using (System.Windows.Forms.Timer giveUp = new System.Windows.Forms.Timer { Interval = 5000 })
+                {
+                    form.Shown += (sender, e) => { seen.Add(form.WindowState.ToString()); form.Close(); };
+                    giveUp.Tick += (sender, e) => { seen.Add("gave up"); Application.ExitThread(); };
+                    giveUp.Start();
+                    Application.Run((ApplicationContext)Activator.CreateInstance(context, form));
+                }
+            });
+
+            Assert.Equal(new[] { "Minimized" }, seen);
+        }
+
         [Fact]
         public void The_sign_page_opens_its_window_from_the_shipped_ini()
         {

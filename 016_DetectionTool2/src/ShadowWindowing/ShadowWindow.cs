@@ -32,6 +32,14 @@ namespace ShadowWindowing
         private IntPtr shadowHandle;
 
         /// <summary>
+        /// Registered window class name.
+        /// </summary>
+        private string className;
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern bool UnregisterClassW(string lpClassName, IntPtr hInstance);
+
+        /// <summary>
         /// Value indicating whether resizing through the shadow is enabled or not.
         /// </summary>
         private bool resizeEnabled;
@@ -464,6 +472,7 @@ namespace ShadowWindowing
             // The delegate is stored in a field and pinned by a GCHandle because native code holds
             // only the function pointer; if the delegate were collected, the next message would
             // call freed code.
+            this.className = className;
             this.wndProc = new WndProcDelegate(this.WindowProc);
             this.wndProcHandle = GCHandle.Alloc(this.wndProc);
             WNDCLASS wndClass = new WNDCLASS
@@ -920,6 +929,7 @@ namespace ShadowWindowing
             User32.DestroyWindow(shadowHandle);
             // Clearing the handle marks the window as gone for later native calls.
             shadowHandle = IntPtr.Zero;
+            UnregisterClassW(this.className, IntPtr.Zero);
 
             // 释放GCHandle
             this.wndProcHandle.Free();

@@ -22,9 +22,12 @@ namespace V61AiMnOeibocXXaFt
 				// Each record is the item, a separator, the local time in the looked-up format, a
 				// separator and the managed id of the thread running this handler.
 				stringBuilder.Append(e.Item).Append(global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(DateTime.Now.ToString(global::ResourceStrings.StringLookup.UDFpzHcC5w(6346)) + global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(Thread.CurrentThread.ManagedThreadId);
-				// List<T> is not thread-safe; this is safe only if UserWork handlers never run
-				// concurrently.
-				ThreadPoolLogger.logLines.Add(stringBuilder.ToString());
+				// List<T> is not thread-safe, so every access to it is made under a lock on the
+				// list.
+				lock (ThreadPoolLogger.logLines)
+				{
+					ThreadPoolLogger.logLines.Add(stringBuilder.ToString());
+				}
 				// The 15 ms pause per item slows processing, so the queue can still hold items
 				// when Enter is pressed.
 				Thread.Sleep(15);
@@ -33,10 +36,13 @@ namespace V61AiMnOeibocXXaFt
 			// queued.
 			ThreadPool.QueueUserWorkItem(new WaitCallback(state.ProduceItems));
 			Console.ReadLine();
-			ThreadPoolLogger.logLines.ForEach(delegate(string str)
+			lock (ThreadPoolLogger.logLines)
 			{
-				ThreadPoolLogger.logWriter.WriteLine(str);
-			});
+				ThreadPoolLogger.logLines.ForEach(delegate(string str)
+				{
+					ThreadPoolLogger.logWriter.WriteLine(str);
+				});
+			}
 			Console.WriteLine(state.workQueue.IsEmpty());
 			// Closing flushes the buffered writer; without it appended lines can be lost.
 			ThreadPoolLogger.logWriter.Close();

@@ -285,9 +285,9 @@ namespace Alvorio.CaProvider
                 {
                     CertColl = new EpCertToolLib.CertificateCollectionX();
                 }
-                CertificateX = (EpCertToolLib.CertificateX)CertColl.CreateCertificateBase64(cert);
+                EpCertToolLib.CertificateX verifyCert = (EpCertToolLib.CertificateX)CertColl.CreateCertificateBase64(cert);
 
-                if (CertificateX.PKCS1Verify(signature, text).ToString() == "True")
+                if (verifyCert.PKCS1Verify(signature, text).ToString() == "True")
                 {
                     return "True";
                 }
@@ -313,9 +313,9 @@ namespace Alvorio.CaProvider
                 {
                     CertColl = new EpCertToolLib.CertificateCollectionX();
                 }
-                CertificateX = (EpCertToolLib.CertificateX)CertColl.CreateCertificateBase64(cert);
-                CertificateX.Quiet = 1;
-                if (CertificateX.PKCS1Verify(signature, text).ToString() == "True")
+                EpCertToolLib.CertificateX verifyCert = (EpCertToolLib.CertificateX)CertColl.CreateCertificateBase64(cert);
+                verifyCert.Quiet = 1;
+                if (verifyCert.PKCS1Verify(signature, text).ToString() == "True")
                 {
                     return "True";
                 }
@@ -373,8 +373,8 @@ namespace Alvorio.CaProvider
                     ServerCert = ServerCert.Replace("\r", "");
                     ServerCert = ServerCert.Replace("\n", "");
 
-                    _encMainCert = CertColl.CreateCertificateBase64(ServerCert);
-                    result = _encMainCert.PublicEncrypt(text);
+                    EpCertToolLib.CertificateX serverCert = CertColl.CreateCertificateBase64(ServerCert);
+                    result = serverCert.PublicEncrypt(text);
                 }
                 catch (Exception ex)
                 {

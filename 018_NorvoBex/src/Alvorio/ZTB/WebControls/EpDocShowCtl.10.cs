@@ -187,7 +187,7 @@ using System.Text;
                 // Width and Height are written with Unit.ToString, which keeps the unit, for
                 // example "600px" or "100%". DocURL takes parent.PDFTip as the document to load.
                 return @"<object classid=""clsid:360AA401-80B6-4828-AC7F-66DFE94C0AB5"" 
-        +id=""" + parent.ObjId + @""" width=""" + Width.ToString() + @""" height=""" + Height.ToString()
+        id=""" + parent.ObjId + @""" width=""" + Width.ToString() + @""" height=""" + Height.ToString()
                                                    + @""" align=""center"" 
         codebase=""https://www.pdfforge.cn/CertControl/WebProof.cab#version=18,0,0,199"">
             <param name=""DocURL"" value=""" + parent.PDFTip + @""">
@@ -466,7 +466,7 @@ using System.Text;
                 // Width and Height are written with Unit.ToString, which keeps the unit, for
                 // example "600px" or "100%". DocURL takes parent.PDFTip as the document to load.
                 return @"<object classid=""clsid:FAF2C49F-CA93-4E16-B9BB-8E09F203FDD2"" 
-        +id=""" + parent.ObjId + @""" width=""" + Width.ToString() + @""" height=""" + Height.ToString()
+        id=""" + parent.ObjId + @""" width=""" + Width.ToString() + @""" height=""" + Height.ToString()
                                                    + @""" align=""center"" 
         codebase=""https://www.pdfforge.cn/CertControl/ffsetup.cab#version=20,0,0,24"">
             <param name=""DocURL"" value=""" + parent.PDFTip + @"""></param>

@@ -106,7 +106,7 @@ namespace Alvorio.ZTB.WebControls
                 sbFunc.AppendLine(parent.ID + @"SetMark=function(Width,Height,PageIndex){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').SetLocalHL(Width,Height,PageIndex);}");
                 sbFunc.AppendLine(parent.ID + @"MarkClear=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').ClearLocalMark();}");
                 sbFunc.AppendLine(parent.ID + @"HandSign=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').GeneratePictureSignImageFile();}");
-                sbFunc.AppendLine(parent.ID + @"ShowSignPropertyEx=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').ShowSignPropertyEx;}");
+                sbFunc.AppendLine(parent.ID + @"ShowSignPropertyEx=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').ShowSignPropertyEx();}");
                 return sbFunc.ToString();
             }
 
@@ -180,26 +180,26 @@ namespace Alvorio.ZTB.WebControls
 
                 sb.Append("if(document.getElementById(\"BtnOpen\")!=null)document.getElementById(\"BtnOpen\").disabled=!" + parent.CanOpenCloseFile.ToString() + ";");
                 sb.Append("if(document.getElementById(\"文档打开\")!=null)document.getElementById(\"文档打开\").disabled=!" + parent.CanOpenCloseFile.ToString() + ";");
-                // These lines without a null check throw in the browser if the page lacks the
-                // element, stopping the remaining statements.
-                sb.Append(@"document.getElementById('btnDocOpen').disabled=true;");
+                // Each button is looked up first because a page may omit any of them; a missing id
+                // is skipped instead of throwing.
+                sb.Append(@"if(document.getElementById('btnDocOpen')!=null)document.getElementById('btnDocOpen').disabled=true;");
 
                 sb.Append("if(document.getElementById(\"btnPrintDoc\")!=null)document.getElementById(\"btnPrintDoc\").disabled=!" + parent.CanPrintFile.ToString() + ";");
 
                 sb.Append("if(document.getElementById(\"LocSep\")!=null)document.getElementById(\"LocSep\").disabled=!" + parent.CanSignFile.ToString() + ";");
-                sb.Append(@"document.getElementById('PasteSeal').disabled=!" + parent.CanSignFile.ToString() + ";");
-                sb.Append(@"document.getElementById('SetSeal').disabled=!" + parent.CanSignFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('PasteSeal')!=null)document.getElementById('PasteSeal').disabled=!" + parent.CanSignFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('SetSeal')!=null)document.getElementById('SetSeal').disabled=!" + parent.CanSignFile.ToString() + ";");
                 // HandSign is first disabled and then overwritten two lines later by the hand-sign
                 // permission, so the later line decides its final state.
                 sb.Append("if(document.getElementById(\"HandSign\")!=null)document.getElementById(\"HandSign\").disabled=true;");
 
-                sb.Append(@"document.getElementById('HandSign').disabled=!" + parent.CanHandSignFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('HandSign')!=null)document.getElementById('HandSign').disabled=!" + parent.CanHandSignFile.ToString() + ";");
 
-                sb.Append(@"document.getElementById('AddMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
-                sb.Append(@"document.getElementById('EditMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('AddMark')!=null)document.getElementById('AddMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('EditMark')!=null)document.getElementById('EditMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
                 sb.Append("if(document.getElementById(\"EraseBlack\")!=null)document.getElementById(\"EraseBlack\").disabled=!" + parent.CanRemarkFile.ToString() + ";");
-                sb.Append(@"document.getElementById('MarkClear').disabled=!" + parent.CanRemarkFile.ToString() + ";");
-                sb.Append(@"document.getElementById('DelMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('MarkClear')!=null)document.getElementById('MarkClear').disabled=!" + parent.CanRemarkFile.ToString() + ";");
+                sb.Append(@"if(document.getElementById('DelMark')!=null)document.getElementById('DelMark').disabled=!" + parent.CanRemarkFile.ToString() + ";");
                 // Same post-processing as the other InitScript: ".Value" is stripped and "== true"
                 // becomes a comparison with the string 'True', so emitted script must not contain
                 // those substrings unintentionally.
@@ -214,9 +214,7 @@ namespace Alvorio.ZTB.WebControls
 
             public override string CloseScript()
             {
-                // Closing and the SealClear and ShowSignPropertyEx helpers address the other
-                // element id, not the one used for opening and initialising.
-                return @"document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').DataObj().ClosePDFFile();";
+                return @"document.getElementById('42D6B729-F0B0-43EF-B37B-CCFB454C3C79').DataObj().ClosePDFFile();";
             }
 
             public string SignEvent(EpDocShowCtl parent)
@@ -242,8 +240,8 @@ namespace Alvorio.ZTB.WebControls
                 // arguments are not forwarded.
                 sbFunc.AppendLine(parent.ID + @"SetSeal=function(X,Y){document.getElementById('42D6B729-F0B0-43EF-B37B-CCFB454C3C79').SetLocalXsYsHL(X,Y);}");
                 sbFunc.AppendLine(parent.ID + @"PasteSeal=function(){document.getElementById('42D6B729-F0B0-43EF-B37B-CCFB454C3C79').DoCopySeal();}");
-                sbFunc.AppendLine(parent.ID + @"SealClear=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').ClearLocalSeal();}");
-                sbFunc.AppendLine(parent.ID + @"ShowSignPropertyEx=function(){document.getElementById('59945820-AEC0-4399-96FB-766E3319FC6E').ShowSignPropertyEx;}");
+                sbFunc.AppendLine(parent.ID + @"SealClear=function(){document.getElementById('42D6B729-F0B0-43EF-B37B-CCFB454C3C79').ClearLocalSeal();}");
+                sbFunc.AppendLine(parent.ID + @"ShowSignPropertyEx=function(){document.getElementById('42D6B729-F0B0-43EF-B37B-CCFB454C3C79').ShowSignPropertyEx();}");
                 return sbFunc.ToString();
             }
 

@@ -394,6 +394,10 @@ namespace Alvorio.ZTB.WebControls
                 }
                 finally
                 {
+                    if (f != null)
+                    {
+                        f.Dispose();
+                    }
                     f = null;
                 }
             }
@@ -412,12 +416,13 @@ namespace Alvorio.ZTB.WebControls
                 // Every failure path returns "", including an empty validity time read from the
                 // seal.
                 AxOCXTOCHENLib.AxOcxToChen axOCXTOCHEN1 = null;
+                Form f = null;
                 string result = "";
                 try
                 {
                     axOCXTOCHEN1 = new AxOCXTOCHENLib.AxOcxToChen();
                     ((System.ComponentModel.ISupportInitialize)(axOCXTOCHEN1)).BeginInit();
-                    Form f = new Form();
+                    f = new Form();
                     f.Controls.Add(axOCXTOCHEN1);
                     ((System.ComponentModel.ISupportInitialize)(axOCXTOCHEN1)).EndInit();
                     axOCXTOCHEN1.XSAddAboutLicense(strLic);//增加识别资源
@@ -427,6 +432,17 @@ namespace Alvorio.ZTB.WebControls
                 catch (System.Exception)
                 {
                     return "";
+                }
+                finally
+                {
+                    if (axOCXTOCHEN1 != null)
+                    {
+                        axOCXTOCHEN1.Dispose();
+                    }
+                    if (f != null)
+                    {
+                        f.Dispose();
+                    }
                 }
                 try
                 {

@@ -294,6 +294,12 @@ namespace Alvorio.ZTB.WebControls
                     ex.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    if (frmCheck != null)
+                        frmCheck.Dispose();
+                    frmCheck = null;
+                }
             }
             public Dictionary<string,string> T_PDFSignInfo()
             {

@@ -22,28 +22,27 @@ namespace Alvorio.ZTB.WebControls {
             public override string FunctionScript(EpDocShowCtl parent) {
                 StringBuilder rtnStr = new StringBuilder();
                 #region js
-                // Every emitted line starts with the control ID, so this script only runs as
-                // intended when that ID forms valid JavaScript with the text that follows.
+                // The completion handler is attached to the control named by its ID.
                 rtnStr.AppendLine(parent.ID + ".onReadyStateChange = ");
-                rtnStr.AppendLine(parent.ID + "Complete;");
-                rtnStr.AppendLine(parent.ID + " function Complete(readyState,objId){");
-                rtnStr.AppendLine(parent.ID + "    try {");
-                rtnStr.AppendLine(parent.ID + "        var OCX_CAPicCtlWeb = document.getElementById(objId);");
-                rtnStr.AppendLine(parent.ID + "        _blnSave = false;");
-                rtnStr.AppendLine(parent.ID + "        _isLodeOver = false;//是否下载完成。");
-                rtnStr.AppendLine(parent.ID + "        _isSaveOver = false;//是否保存完成。");
-                rtnStr.AppendLine(parent.ID + "        //if (readyState == 4) { //调试暂时去掉 5是操作成功   4是操作失败");
+                rtnStr.AppendLine("Complete;");
+                rtnStr.AppendLine(" function Complete(readyState,objId){");
+                rtnStr.AppendLine("    try {");
+                rtnStr.AppendLine("        var OCX_CAPicCtlWeb = document.getElementById(objId);");
+                rtnStr.AppendLine("        _blnSave = false;");
+                rtnStr.AppendLine("        _isLodeOver = false;//是否下载完成。");
+                rtnStr.AppendLine("        _isSaveOver = false;//是否保存完成。");
+                rtnStr.AppendLine("        //if (readyState == 4) { //调试暂时去掉 5是操作成功   4是操作失败");
                 // The load-complete flag is set on every state change, whatever readyState is.
-                rtnStr.AppendLine(parent.ID + "            _isLodeOver = true;");
-                rtnStr.AppendLine(parent.ID + "            //$('#DocLink').show();");
-                rtnStr.AppendLine(parent.ID + "            //$('#DocOpen').show();");
-                rtnStr.AppendLine(parent.ID + "        //}");
+                rtnStr.AppendLine("            _isLodeOver = true;");
+                rtnStr.AppendLine("            //$('#DocLink').show();");
+                rtnStr.AppendLine("            //$('#DocOpen').show();");
+                rtnStr.AppendLine("        //}");
                 // The image alignment value 2 centres the stamp.
-                rtnStr.AppendLine(parent.ID + "        OCX_CAPicCtlWeb.ImgAlign = 2;//盖章位置居中");
-                rtnStr.AppendLine(parent.ID + "    } catch (e) {");
-                rtnStr.AppendLine(parent.ID + "        alert(\"init document error: \" + e.message);");
-                rtnStr.AppendLine(parent.ID + "    }");
-                rtnStr.AppendLine(parent.ID + "}");
+                rtnStr.AppendLine("        OCX_CAPicCtlWeb.ImgAlign = 2;//盖章位置居中");
+                rtnStr.AppendLine("    } catch (e) {");
+                rtnStr.AppendLine("        alert(\"init document error: \" + e.message);");
+                rtnStr.AppendLine("    }");
+                rtnStr.AppendLine("}");
                 #endregion
                 return rtnStr.ToString();
             }

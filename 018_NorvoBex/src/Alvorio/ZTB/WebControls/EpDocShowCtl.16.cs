@@ -192,6 +192,11 @@ namespace Alvorio.ZTB.WebControls
 					ex.StackTrace.ToString();
 					return false;
 				}
+				finally
+				{
+					// Disposing the host form also disposes the viewer it contains.
+					form.Dispose();
+				}
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

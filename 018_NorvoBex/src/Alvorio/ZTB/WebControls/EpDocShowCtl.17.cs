@@ -73,22 +73,22 @@ public partial class EpDocShowCtl : WebControl
 			// the object must be rendered with that id for these settings to apply.
 			stringBuilder.Append("var docObj=document.all.JG_CTL;");
 			stringBuilder.Append("docObj.V_RegisterKey=\"" + parent.RegisterKey + "\";");
-			// The boolean flags are inserted through C# bool-to-string conversion, which gives
-			// "True"/"False".
-			stringBuilder.Append("docObj.V_ShowLookButton = " + parent.CanOpenCloseFile + ";");
-			stringBuilder.Append("docObj.V_ShowSignButton = " + parent.CanOpenCloseFile + ";");
+			// The boolean flags are written as the JavaScript literals "true"/"false".
+			stringBuilder.Append("docObj.V_ShowLookButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowSignButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
 			stringBuilder.Append("docObj.V_ShowVerifyButton = true;");
-			stringBuilder.Append("docObj.V_ShowPrintButton = " + parent.CanPrintFile + ";");
-			stringBuilder.Append("docObj.V_ShowSearSealButton = " + parent.CanSignFile + ";");
-			stringBuilder.Append("docObj.V_ShowPDFSearSealButton = " + parent.CanSignFile + ";");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + parent.CanSignFile + ";");
+			stringBuilder.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowPDFSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanSignFile ? "true" : "false") + ";");
 			stringBuilder.Append("docObj.V_ShowCloseButton = true;");
-			stringBuilder.Append("docObj.V_ShowHandSignButton = " + parent.CanHandSignFile + ";");
-			stringBuilder.Append("docObj.V_ShowRemarkButton = " + parent.CanRemarkFile + ";");
-			stringBuilder.Append("docObj.V_ShowNextPageButton = " + parent.CanRemarkFile + ";");
-			stringBuilder.Append("docObj.V_ShowPrevPageButton = " + parent.CanRemarkFile + ";");
-			stringBuilder.Append("docObj.V_ShowTransButton = " + parent.CanRemarkFile + ";");
-			stringBuilder.Append("docObj.V_ShowSaveAsOfficeButton = " + parent.CanRemarkFile + ";");
+			stringBuilder.Append("docObj.V_ShowHandSignButton = " + (parent.CanHandSignFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowRemarkButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowNextPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowPrevPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowTransButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowSaveAsOfficeButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			stringBuilder.Append("}catch(err){alert(err.message);}");
 			return stringBuilder.ToString().Replace("peofile::", "http://").Replace("@V_OpenUrl", "");
 		}
 
@@ -215,6 +215,10 @@ public partial class EpDocShowCtl : WebControl
 				// GetImgCnt then reports 1.
 				return "";
 			}
+			finally
+			{
+				form.Dispose();
+			}
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -265,6 +269,10 @@ public partial class EpDocShowCtl : WebControl
 			{
 				return false;
 			}
+			finally
+			{
+				form.Dispose();
+			}
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -301,10 +309,10 @@ public partial class EpDocShowCtl : WebControl
 			// Like PDF40, this targets a fixed element id, sifone_exec_ctrl, rather than
 			// parent.ObjId.
 			stringBuilder.Append("var docObj=document.all.sifone_exec_ctrl;");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + parent.CanOpenCloseFile + ";");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + parent.CanOpenCloseFile + ";");
-			stringBuilder.Append("docObj.V_ShowPrintButton = " + parent.CanPrintFile + ";");
-			stringBuilder.Append("docObj.V_ShowSearSealButton = " + parent.CanSignFile + ";");
+			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
+			stringBuilder.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
 			// V_DisCheckAddSealColor follows CanRemarkFile directly: false when remarks are off,
 			// true when they are on.
 			if (!parent.CanRemarkFile)

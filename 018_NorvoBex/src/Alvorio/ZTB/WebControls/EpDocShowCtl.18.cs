@@ -112,6 +112,10 @@ namespace Alvorio.ZTB.WebControls
                     e.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    iForm.Dispose();
+                }
             }
 
             public string GetImgStr(int idx, string strLicenseKey)
@@ -168,6 +172,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     throw new System.Exception("签章验证失败，请重新进行数字签名");
                 }
+                finally
+                {
+                    iForm.Dispose();
+                }
             }
 
             /// <summary>
@@ -177,9 +185,10 @@ namespace Alvorio.ZTB.WebControls
             public int GetImgCnt(string strLicenseKey)
             {
                 int cnt = 0;
+                Form iForm = null;
                 try
                 {
-                    Form iForm = new Form();
+                    iForm = new Form();
                     iForm.FormBorderStyle = FormBorderStyle.None;
                     iForm.AutoSize = true;
                     iForm.Location = new Point(-12000, -12000);
@@ -194,15 +203,20 @@ namespace Alvorio.ZTB.WebControls
                     // The idx argument passed here is always 0, and the license key is passed
                     // through unchanged.
                     string html = this.GetImgStr(0, strLicenseKey);
-                    // A result of 10 characters or fewer is treated as no seals. Otherwise the
-                    // count is the number of "<#-#>" separators. For example, "a<#-#>b<#-#>c"
-                    // splits into 3 pieces, which gives 2.
+                    // A result of 10 characters or fewer is treated as no seals. Otherwise each
+                    // seal adds two "<br>" breaks, so the count is half the number of breaks. For
+                    // example, "a<br>b<br>" splits into 3 pieces, which gives 1.
                     if (html.Length > 10)
-                        cnt = Regex.Split(html, "<#-#>").Length - 1;
+                        cnt = Regex.Split(html, "<br>").Length / 2;
                 }
                 catch
                 {
                     return 1;
+                }
+                finally
+                {
+                    if (iForm != null)
+                        iForm.Dispose();
                 }
                 if (cnt < 1)
                     cnt = 1;
@@ -567,13 +581,13 @@ namespace Alvorio.ZTB.WebControls
                 //业务逻辑
                 tmp.AppendLine("function " + parent.ID + "_Open(){");//定义大图功能
                 // The viewer is reached through the function <ID>Obj() and not through the objId
-                // variable. Open acts only while OpenTypeGet() is not 2.
-                tmp.AppendLine("    try {if("+parent.ID + "Obj().OpenTypeGet()!=2){OpenType=1;" + parent.ID + "Obj().OpenTypeSet(OpenType);}");
+                // variable. Open acts only while OpenTypeGet() is not 1.
+                tmp.AppendLine("    try {if("+parent.ID + "Obj().OpenTypeGet()!=1){OpenType=1;" + parent.ID + "Obj().OpenTypeSet(OpenType);}");
                 tmp.AppendLine("    } catch(e) { }");
                 tmp.AppendLine("}");
                 tmp.AppendLine("function " + parent.ID + "_Close(){");//定义小图功能
-                // Close uses the same guard as Open, so when the current type is 2, neither
-                // function changes it.
+                // Close acts only while the current type is not 2, so it does not change a type
+                // that is already 2.
                 tmp.AppendLine("    try {if(" + parent.ID + "Obj().OpenTypeGet()!=2){OpenType=2;" + parent.ID + "Obj().OpenTypeSet(OpenType);}");
                 tmp.AppendLine("    } catch(e) { }");
                 tmp.AppendLine("}");

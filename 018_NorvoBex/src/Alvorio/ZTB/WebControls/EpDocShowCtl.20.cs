@@ -83,6 +83,10 @@ namespace Alvorio.ZTB.WebControls
                     ex.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    Fm.Dispose();
+                }
             }
 
             /// <summary>
@@ -260,7 +264,7 @@ namespace Alvorio.ZTB.WebControls
                 // The script first tries WebOpenLocalFile and falls back to OpenPdfFile. Errors
                 // here are swallowed, so AddSeal is still attempted on whatever document is open.
                 sb.AppendLine(parent.ID + "        if(!PDFReader.WebOpenLocalFile(PDFReader.SaveName,null)){");
-                sb.AppendLine(parent.ID + "            if(!PDFReader.OpenPdfFile(PDFReader.SaveName,null,0)){");
+                sb.AppendLine(parent.ID + "            if(PDFReader.OpenPdfFile(PDFReader.SaveName,null,0)!=0){");
                 sb.AppendLine(parent.ID + "                alert(\"打开文件错误!盖章失败\");");
                 sb.AppendLine(parent.ID + "            }");
                 sb.AppendLine(parent.ID + "        }");
@@ -519,7 +523,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine(parent.ID + "            for(var c=0;c<yjs.length;c++){");
                 sb.AppendLine(parent.ID + "                if(yjs[c]==value)return true;");
                 sb.AppendLine(parent.ID + "            }");
-                sb.AppendLine(parent.ID + "            PDFReader.SignEnumNext();");
+                sb.AppendLine(parent.ID + "            vid=PDFReader.SignEnumNext();");
                 sb.AppendLine(parent.ID + "        }");
                 sb.AppendLine(parent.ID + "        PDFReader.SignEnumEnd();");
                 sb.AppendLine(parent.ID + "    }");
@@ -676,7 +680,7 @@ namespace Alvorio.ZTB.WebControls
                 // Splitting on the closing marker gives one more piece than the number of markers.
                 // For example, "A</xinxi>]]></root>B</xinxi>]]></root>" yields 3, including the
                 // empty trailing piece.
-                return System.Text.RegularExpressions.Regex.Split(str,"</xinxi>]]></root>").Length;
+                return System.Text.RegularExpressions.Regex.Split(str,"</xinxi>]]></root>").Length - 1;
             }
 
             //SignCheck
@@ -734,6 +738,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 finally
                 {
+                    Fm.Dispose();
                     Fm = null;
                 }
             }

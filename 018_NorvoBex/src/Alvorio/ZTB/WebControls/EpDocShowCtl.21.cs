@@ -32,10 +32,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     sb.Append("pdfreader_pPDFReader.OpenCloseFileControlVisible(false);");
                 }
-                // bool.ToString() writes "True" or "False", so the script depends on the viewer
-                // object accepting those capitalised words.
-                sb.Append("pdfreader_pPDFReader.PrintFileVisible(" + parent.CanPrintFile.ToString() + ");");
-                sb.Append("pdfreader_pPDFReader.SignFileVisible(" + parent.CanSignFile.ToString() + ");");
+                // The bool values are written in lower case so the script receives the JavaScript
+                // literals true and false.
+                sb.Append("pdfreader_pPDFReader.PrintFileVisible(" + parent.CanPrintFile.ToString().ToLowerInvariant() + ");");
+                sb.Append("pdfreader_pPDFReader.SignFileVisible(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");");
                 // Delete-all-seals is enabled exactly when signing is not allowed; this is the
                 // reverse of the CanSignFile flag written just above.
                 if (parent.CanSignFile)
@@ -82,7 +82,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine("   }");
                 sb.AppendLine(parent.ID + "_OpenLocalFile=function(){");
                 // Backslashes are doubled so that a Windows path survives as a JavaScript string
-                // literal; the OpenScript method further down inserts FilePath without doing this.
+                // literal; the OpenScript method further down does the same.
                 sb.AppendLine("				pdfreader_pPDFReader.WebOpenLocalFile(\"" + parent.FilePath.Replace(@"\", @"\\") + "\");");
                 sb.AppendLine("   }");
                 sb.AppendLine(parent.ID + "_OpenPDFFile=function(filePath){");
@@ -207,7 +207,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string OpenScript()
             {
-                return "pdfreader_pPDFReader.WebOpenLocalFile(\"" + this.parent.FilePath + "\");";
+                return "pdfreader_pPDFReader.WebOpenLocalFile(\"" + this.parent.FilePath.Replace(@"\", @"\\") + "\");";
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string CloseScript()
@@ -394,6 +394,10 @@ namespace Alvorio.ZTB.WebControls
                     ex.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    f.Dispose();
+                }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public Dictionary<string, string> T_PDFSignInfo()
@@ -530,20 +534,20 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append("pdfreader_pPDFReader.OpenCloseFileControlVisible(" + parent.CanOpenCloseFile.ToString() + ");");
-                sb.Append("pdfreader_pPDFReader.PrintFileVisible(" + parent.CanPrintFile.ToString() + ");");   
-                sb.Append("pdfreader_pPDFReader.SignFileVisible(" + parent.CanSignFile.ToString() + ");");
+                sb.Append("pdfreader_pPDFReader.OpenCloseFileControlVisible(" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ");");
+                sb.Append("pdfreader_pPDFReader.PrintFileVisible(" + parent.CanPrintFile.ToString().ToLowerInvariant() + ");");   
+                sb.Append("pdfreader_pPDFReader.SignFileVisible(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");");
                 
 
                 // In this class the delete-all switch follows CanDelSignFile and is turned on when
-                // deleting is not permitted; this differs from PDF48, where it follows
+                // deleting is permitted; this differs from PDF48, where it follows
                 // CanSignFile.
                 if (!parent.CanDelSignFile)
                 {
-                    sb.Append("pdfreader_pPDFReader.DelAllSealEnable(true);");
+                    sb.Append("pdfreader_pPDFReader.DelAllSealEnable(false);");
                 }
                 else {
-                    sb.Append("pdfreader_pPDFReader.DelAllSealEnable(false);");                
+                    sb.Append("pdfreader_pPDFReader.DelAllSealEnable(true);");                
                 }
 
                 if (!parent.CanRemarkFile)

@@ -355,6 +355,10 @@ namespace Alvorio.ZTB.WebControls
                     // Exception with this message only; the original exception is not attached.
                     throw new Exception("请确保HwPostil1正确安装");
                 }
+                finally
+                {
+                    testForm.Dispose();
+                }
 
             }
 
@@ -369,11 +373,9 @@ namespace Alvorio.ZTB.WebControls
                     if (string.IsNullOrEmpty(input))
                         return 0;
 
-                    // Regex.Split treats "~*~" as a pattern, not a literal: "~*" matches zero or
-                    // more tildes and then one tilde, so the split is on runs of tildes. For
-                    // example "a~*~b" splits on the single "~" before "*", giving 2 parts "a" and
-                    // "*~b".
-                    return System.Text.RegularExpressions.Regex.Split(input, "~*~").Length;
+                    // The image string is split on the literal three-character separator "~*~",
+                    // so "a~*~b" gives 2 parts "a" and "b".
+                    return input.Split(new string[] { "~*~" }, StringSplitOptions.None).Length;
                 }
                 catch
                 {
@@ -415,12 +417,12 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sbJs = new StringBuilder();
-                // bool.ToString gives "True" or "False", so the emitted browser script refers to
-                // identifiers named True and False rather than the lowercase boolean literals.
-                sbJs.Append("			var dcanOpenCloseFile=" + parent.CanOpenCloseFile.ToString() + ";\r\n");
-                sbJs.Append("			var dcanPrintFile=" + parent.CanPrintFile.ToString() + ";\r\n");
-                sbJs.Append("			var dcanSignFile=" + parent.CanSignFile.ToString() + ";\r\n");
-                sbJs.Append("			var dcanRemarkFile=" + parent.CanRemarkFile.ToString() + ";\r\n");
+                // bool.ToString gives "True" or "False", so it is lowered to emit the lowercase
+                // boolean literals in the browser script.
+                sbJs.Append("			var dcanOpenCloseFile=" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ";\r\n");
+                sbJs.Append("			var dcanPrintFile=" + parent.CanPrintFile.ToString().ToLowerInvariant() + ";\r\n");
+                sbJs.Append("			var dcanSignFile=" + parent.CanSignFile.ToString().ToLowerInvariant() + ";\r\n");
+                sbJs.Append("			var dcanRemarkFile=" + parent.CanRemarkFile.ToString().ToLowerInvariant() + ";\r\n");
 
 
                 // The Replace calls only change text present in the built string; these four
@@ -436,9 +438,9 @@ namespace Alvorio.ZTB.WebControls
 
             public override string CloseScript()
             {
-                // Close succeeds only when ClosePDF returns 0, the opposite sense from _Close in
+                // Close succeeds only when ClosePDF returns nonzero, the same sense as _Close in
                 // FunctionScript, which treats 0 as failure.
-                return "return document.getElementById(\"theDocument\").ClosePDF()==0;";
+                return "return document.getElementById(\"theDocument\").ClosePDF()!=0;";
             }
 
             public string SignEvent(EpDocShowCtl parent)

@@ -157,14 +157,14 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sb = new StringBuilder();
 
                 // Each appended fragment ends with ";" so the permission assignments form separate
-                // JavaScript statements. The bool values print as "True" or "False" from ToString.
-                sb.Append(StringTable.StringTable.GetString2(4207778) + parent.CanOpenCloseFile.ToString() + ";");
-                sb.Append(StringTable.StringTable.GetString2(4207836) + parent.CanPrintFile.ToString() + ";");
-                sb.Append(StringTable.StringTable.GetString2(4207894) + parent.CanSignFile.ToString() + ";");
+                // JavaScript statements. The bool values print as "true" or "false" in lower case.
+                sb.Append(StringTable.StringTable.GetString2(4207778) + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ";");
+                sb.Append(StringTable.StringTable.GetString2(4207836) + parent.CanPrintFile.ToString().ToLowerInvariant() + ";");
+                sb.Append(StringTable.StringTable.GetString2(4207894) + parent.CanSignFile.ToString().ToLowerInvariant() + ";");
                 // CanSignFile feeds three separate settings, so a single property enables or
                 // disables all of them together.
-                sb.Append(StringTable.StringTable.GetString2(4207954) + parent.CanSignFile.ToString() + ";");
-                sb.Append(StringTable.StringTable.GetString2(4208014) + parent.CanSignFile.ToString() + ";");
+                sb.Append(StringTable.StringTable.GetString2(4207954) + parent.CanSignFile.ToString().ToLowerInvariant() + ";");
+                sb.Append(StringTable.StringTable.GetString2(4208014) + parent.CanSignFile.ToString().ToLowerInvariant() + ";");
                 sb.Append(StringTable.StringTable.GetString2(4208074));
                 // The "CaOffice_doc" and "CaOffice_xls" placeholders in the generated text are
                 // forced to "false" for the PDF viewer.

@@ -467,6 +467,11 @@ namespace Alvorio.ZTB.WebControls
                 {
                     throw new Exception("获取签名信息失败，请检查是否安装华夏签名控件");
                 }
+                finally
+                {
+                    parentFrm.Close();
+                    parentFrm.Dispose();
+                }
             }
             #endregion
         }

@@ -270,6 +270,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine("var AllowDocumentAssembly = true;");
                 sb.AppendLine("var AllowAnnotationModify = true; ");
                 sb.AppendLine("var AllowFormsFill = true;");
+                sb.AppendLine("var AllowPageExtraction = true;");
                 sb.AppendLine("var AllowPrintingOfDocument = true;");
                 sb.AppendLine("var AllowCopyingContents = true;");
                 sb.AppendLine("var AllowDegradedPrinting = true; ");
@@ -462,7 +463,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                string wpdfApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/PDF/pdfook_main.js";
+                string wpdfApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/PDF/pdfook_main.js";
                 return "<object id=\"pdfookIocx\" " +
                        "classid=\"clsid:88E5C68D-CCB1-4246-BB0A-AB3B4A6B2F3C\"" + //白鲸ocx安装文件对应CLSID
                        "type=\"application/pdfook-plugin\" width=\"" + Width + "\"  height=\"" + Height + "\"" +

@@ -30,8 +30,8 @@ namespace Alvorio.ZTB.WebControls
 
                 //设置按钮可用状态
                 sb.AppendLine(parent.ID + ".PDF.ShowTooBar=true;");
-                sb.AppendLine(parent.ID + ".PDF.printable=;"); //打印
-                sb.AppendLine(parent.ID + ".PDF.signable=;"); //签章
+                sb.AppendLine(parent.ID + ".PDF.printable=" + (parent.CanPrintFile ? "true" : "false") + ";"); //打印
+                sb.AppendLine(parent.ID + ".PDF.signable=" + (parent.CanSignFile ? "true" : "false") + ";"); //签章
                 sb.AppendLine(parent.ID + ".PDF.savetoserver=false;");
                 sb.AppendLine(parent.ID + ".PDF.setVersionNO=false;");
                 sb.AppendLine(parent.ID + ".PDF.showVersion=false;");

@@ -388,6 +388,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     throw new Exception("图片章检查出错");
                 }
+                finally
+                {
+                    f.Dispose();
+                }
             }
             /// <summary>
             /// 获取加密图片数量

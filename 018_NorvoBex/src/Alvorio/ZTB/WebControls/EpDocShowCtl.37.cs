@@ -171,8 +171,8 @@ namespace Alvorio.ZTB.WebControls
                 sb.AppendLine(parent.ID + ".BF = function (){return SealHand.BF(" + parent.Guid + ");}");
                 // Both object literals are declared with `var`, so emitting this script twice on
                 // one page makes the later copy replace the earlier one.
-                sb.AppendLine("var SealHand = {");
                 sb.AppendLine(parent.ID + ".BF = function (){return SealHand.BF(" + parent.Guid + ");}");
+                sb.AppendLine("var SealHand = {");
                 sb.AppendLine("  BF: function (c){");
                 // `BF` ignores its argument `c` and always reads the object named by `Guid`. Null,
                 // undefined, an empty string, or an object with no `TraceData` property all yield
@@ -381,7 +381,7 @@ namespace Alvorio.ZTB.WebControls
                 // suffix, so every run gets its own file name.
                 sb.Append("if(checkfingersn){;");
 
-                sb.Append("var zgs = selfScan.ReadAsNv12Cpl2(false, 640, 480,30); //亮都比较高");
+                sb.Append("var zgs = selfScan.ReadAsNv12Cpl2(false, 640, 480,30); /*亮都比较高*/");
                 // A capture result of 5 characters or fewer is treated as a failed capture and
                 // only logs a message.
                 sb.Append("if (zgs.length > 5) {;");
@@ -390,7 +390,7 @@ namespace Alvorio.ZTB.WebControls
                 sb.Append("        return false");
                 sb.Append("    }");
                 sb.Append("    else{;");
-                sb.Append("        var filepath = 'D:\\CXSignpdf\\DismyPDFCpl' + getTimeByMillisend()  + '.pdf';");
+                sb.Append("        var filepath = 'D:\\\\CXSignpdf\\\\DismyPDFCpl' + getTimeByMillisend()  + '.pdf';");
                 sb.Append("        var _pdftitle = '<图文混排请客函>';");
                 sb.Append("        var _startpage = 1;");
                 sb.Append("        var _endpage = 1;");
@@ -410,8 +410,8 @@ namespace Alvorio.ZTB.WebControls
                 sb.Append("}");
 
                 sb.Append("}else{;");
-                sb.Append("var filepath = 'D:\\CXSignpdf\\DismyPDFCpl' + getTimeByMillisend()  + '.pdf';");
-                sb.Append("selfScan.HandSignCrt(116,true,true,220,88);//添加手机版边框;; ");
+                sb.Append("var filepath = 'D:\\\\CXSignpdf\\\\DismyPDFCpl' + getTimeByMillisend()  + '.pdf';");
+                sb.Append("selfScan.HandSignCrt(116,true,true,220,88);/*添加手机版边框*/;; ");
 
                 sb.Append("if (selfScan.PullTz(getregCommStr())){");
                 sb.Append("    selfScan.SetDespathSendToMisc(DefHd(),'0','','',filepath,0,100,100,'1','0',1);");
@@ -460,11 +460,10 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(parent.ID + ".GetFzrStr = function (){return DoGetSaomiao();}");
-                sb.AppendLine("var SealHand = {");
-                // This assignment sits inside the `SealHand` object literal, between `{` and the
-                // `BF` property. The emitted script depends on how the browser parses that
-                // position.
+                // This assignment comes before the `SealHand` object literal; `SealHand` is looked
+                // up only when `BF` is called.
                 sb.AppendLine(parent.ID + ".BF = function (){return SealHand.BF(" + parent.Guid + ");}");
+                sb.AppendLine("var SealHand = {");
                 sb.AppendLine("  BF: function (c){");
                 // The same empty checks as in the other scheme's `BF`; any missing trace data
                 // comes back as "".

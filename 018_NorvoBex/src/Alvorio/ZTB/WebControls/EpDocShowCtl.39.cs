@@ -53,9 +53,9 @@ namespace Alvorio.ZTB.WebControls
 			/// <returns></returns>
 			public override string CloseScript()
             {
-                // DocumentTitle is placed directly inside a double-quoted JavaScript string, so a
-                // quote or backslash in the title ends or changes the literal.
-                return "var trans = \"" + DocumentTitle + StringTable.StringTable.GetString2(4394068);
+                // DocumentTitle is placed inside a double-quoted JavaScript string, so it is
+                // encoded for a JavaScript string literal first.
+                return "var trans = \"" + HttpUtility.JavaScriptStringEncode(DocumentTitle) + StringTable.StringTable.GetString2(4394068);
             }
 			/// <summary>
 			/// 函数脚本
@@ -298,9 +298,9 @@ namespace Alvorio.ZTB.WebControls
 			/// <returns></returns>
 			public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                // The script path is built from the application path. When the site runs at the
-                // root, ApplicationPath is "/", which gives "//js".
-                string path =System.Web.HttpContext.Current.Request.ApplicationPath + "/js";
+                // The script path is built from the application path. A trailing slash is trimmed,
+                // so a site at the root, where ApplicationPath is "/", gives "/js".
+                string path =System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/js";
                 // Width and Height go into the style through Unit.ToString, so a value such as
                 // 800px stays as 800px in the CSS.
                 string html = "<div id='" + parent.ObjId + "' style='width:"+ Width.ToString() + ";height:"+Height.ToString() +";'></div>";

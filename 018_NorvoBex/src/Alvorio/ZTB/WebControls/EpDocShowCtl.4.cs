@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -89,6 +90,10 @@ namespace Alvorio.ZTB.WebControls
                     // inner exception.
                     throw new Exception("读取PDF文件数字签章错误,请确认是否为签章文件");
                 }
+                finally
+                {
+                    PDF2FM.Dispose();
+                }
             }
 
             /// <summary>
@@ -166,6 +171,10 @@ namespace Alvorio.ZTB.WebControls
                     // check fail.
                     ex.StackTrace.ToString();
                     return false;
+                }
+                finally
+                {
+                    PDF2FM.Dispose();
                 }
             }
 
@@ -420,8 +429,12 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception e1)
                 {
                     // Any failure while reading seals yields an empty string, which GetImgCnt
-                    // above still counts as 1.
+                    // below counts as 0.
                     return "";
+                }
+                finally
+                {
+                    PDF2FM.Dispose();
                 }
             }
 
@@ -434,10 +447,9 @@ namespace Alvorio.ZTB.WebControls
             public int GetImgCnt(string strLicenseKey)
             {
                 string imgPath = GetImgStr(0, strLicenseKey);
-                // Unlike PDF2, nothing is subtracted here: a result with no "];" still splits into
-                // one piece, so an empty seal string counts as 1, and a result ending in "];"
-                // counts one more than its entries.
-                return Regex.Split(imgPath, "];").Length;
+                // Only non-empty pieces are counted, so an empty seal string counts as 0 and a
+                // result ending in "];" counts exactly its entries.
+                return Regex.Split(imgPath, "];").Count(s => s.Length > 0);
             }
 
             /// <summary>
@@ -494,6 +506,10 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception ex)
                 {
                     return false;
+                }
+                finally
+                {
+                    PDF2FM.Dispose();
                 }
             }
 

@@ -268,7 +268,7 @@ namespace Alvorio.ZTB.WebControls
                             iCount = iCount + 1;
                         }
                     }
-                    if (iCount == 1)
+                    if (iCount >= 1)
                     {
                         return true;
                     }

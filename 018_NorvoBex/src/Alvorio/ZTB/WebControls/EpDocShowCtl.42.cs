@@ -219,10 +219,9 @@ namespace Alvorio.ZTB.WebControls
 				objId = parent.ObjId;
 				scriptBuilder.Append("var obj_"+ objId +"=null;");
 				scriptBuilder.Append("var param_="+ json +";");
-				// The object is assigned to obj_ alone, while the declared variable and
-				// OpenScript, CloseScript and FunctionScript all use "obj_" plus objId, so the two
-				// names match only when objId is empty.
-				scriptBuilder.Append("obj_=new EpSmartTools.EpSmartPDFProj("+ json +");");
+				// The object is assigned to the declared variable, which OpenScript, CloseScript
+				// and FunctionScript all name as "obj_" plus objId.
+				scriptBuilder.Append("obj_"+ objId +"=new EpSmartTools.EpSmartPDFProj("+ json +");");
 				// Line breaks are normalized to "\n" and tabs become four spaces; the same step
 				// appears in OFD3.InitScript.
 				return scriptBuilder.ToString().Replace("\r\n","\n").Replace("\t","    "); 
@@ -246,9 +245,9 @@ namespace Alvorio.ZTB.WebControls
 			/// <returns>脚本</returns>
 			public override string CloseScript()
 			{
-				// Unlike OpenScript, this one ends with ";", so any code appending call syntax
-				// must treat the two differently.
-				return "obj_"+ objId +".DestroyWindow;";
+				// Like OpenScript, this returns the method name without parentheses, so callers
+				// can treat the two the same way.
+				return "obj_"+ objId +".DestroyWindow";
 			}
 			
 			/// <summary>
@@ -361,16 +360,15 @@ namespace Alvorio.ZTB.WebControls
 				// the closing part after these lines or the script will not parse.
 				scriptBuilder.Append("try{");
 				scriptBuilder.Append("obj.PDFSignSupport=true;");
-				// bool.ToString() gives "True" or "False", which JavaScript reads as identifiers,
-				// not the literals true and false; CanOpenCloseFile drives all four open/close
-				// flags.
-				scriptBuilder.Append("obj.CanOpenCloseFile=" + parent.CanOpenCloseFile.ToString() + ";");
-				scriptBuilder.Append("obj.CanOpenCloseFileDirect=" + parent.CanOpenCloseFile.ToString() + ";");
-				scriptBuilder.Append("obj.CanOpenCloseFileDesign=" + parent.CanOpenCloseFile.ToString() + ";");
+				// The flags are lowercased so JavaScript reads them as the literals true and
+				// false; CanOpenCloseFile drives all four open/close flags.
+				scriptBuilder.Append("obj.CanOpenCloseFile=" + parent.CanOpenCloseFile.ToString().ToLower() + ";");
+				scriptBuilder.Append("obj.CanOpenCloseFileDirect=" + parent.CanOpenCloseFile.ToString().ToLower() + ";");
+				scriptBuilder.Append("obj.CanOpenCloseFileDesign=" + parent.CanOpenCloseFile.ToString().ToLower() + ";");
 
-				scriptBuilder.Append("obj.CanCloseFile=" + parent.CanOpenCloseFile.ToString() + ";");
-				scriptBuilder.Append("obj.CanPrintFile=" + parent.CanPrintFile.ToString() + ";");
-				scriptBuilder.Append("obj.CanSignFile=" + parent.CanSignFile.ToString() + ";");
+				scriptBuilder.Append("obj.CanCloseFile=" + parent.CanOpenCloseFile.ToString().ToLower() + ";");
+				scriptBuilder.Append("obj.CanPrintFile=" + parent.CanPrintFile.ToString().ToLower() + ";");
+				scriptBuilder.Append("obj.CanSignFile=" + parent.CanSignFile.ToString().ToLower() + ";");
 				return scriptBuilder.ToString().Replace("\r\n","\n").Replace("\t","    "); 
 			}
 		

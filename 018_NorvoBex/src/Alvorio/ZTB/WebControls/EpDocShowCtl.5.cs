@@ -189,9 +189,11 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
                     string sRandom = System.Guid.NewGuid().ToString().Replace("-", "");
                     string strData = "{\"cmdtype\":\"GetImage\",\"random\":\"" + sRandom + "\",\"imgNo\":\"0\"}";
                     Req.ContentLength = System.Text.Encoding.UTF8.GetBytes(strData).Length;
-                    System.IO.StreamWriter swp = new System.IO.StreamWriter(Req.GetRequestStream());
-                    swp.Write(strData);
-                    swp.Flush();
+                    using (System.IO.StreamWriter swp = new System.IO.StreamWriter(Req.GetRequestStream()))
+                    {
+                        swp.Write(strData);
+                        swp.Flush();
+                    }
 
                     System.Net.HttpWebResponse Rsp = (System.Net.HttpWebResponse)Req.GetResponse();
                     string coding = Rsp.ContentEncoding;
@@ -199,7 +201,12 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
                     {
                         coding = "UTF-8";
                     }
-                    string ret = new System.IO.StreamReader(Rsp.GetResponseStream(), System.Text.Encoding.GetEncoding(coding)).ReadToEnd();
+                    string ret;
+                    using (System.IO.StreamReader rdr = new System.IO.StreamReader(Rsp.GetResponseStream(), System.Text.Encoding.GetEncoding(coding)))
+                    {
+                        ret = rdr.ReadToEnd();
+                    }
+                    Rsp.Close();
                     Newtonsoft.Json.Linq.JObject jJsonResult = Newtonsoft.Json.Linq.JObject.Parse(ret);
 
                     Newtonsoft.Json.Linq.JToken jJsonVal = Newtonsoft.Json.Linq.JObject.Parse(jJsonResult["custom"].ToString())["imagedata"];

@@ -190,7 +190,7 @@ namespace Alvorio.ZTB.WebControls
                             + "document.getElementById(\"" + parent.ObjId
                             + "\").OnNewLogFile = function(bstrPDFBinStream,VerNum,bstrUtf16StrFileType,LogPageNum,NumOfPage,ScalFlagInFile){XS_Ajaxctl.AddNewLog(\"Stream\",bstrPDFBinStream,bstrUtf16StrFileType);return true;};"
                             + "XS_Ajaxctl.SignEvent();"
-                            + "eval(\"setTimeout(function() {XS_Ajaxctl.SignEvent_Done();}, \"+XS_Ajaxctl.SignDelay);}";
+                            + "eval(\"setTimeout(function() {XS_Ajaxctl.SignEvent_Done();}, \"+XS_Ajaxctl.SignDelay+\")\");}";
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string FunctionScript(EpDocShowCtl parent)
@@ -429,6 +429,14 @@ namespace Alvorio.ZTB.WebControls
                 {
                     var msg = ex.StackTrace.ToString();
                     return false;
+                }
+                finally
+                {
+                    if (fm != null)
+                    {
+                        fm.Dispose();
+                    }
+                    fm = null;
                 }
 
             }

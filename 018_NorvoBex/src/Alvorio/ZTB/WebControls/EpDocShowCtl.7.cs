@@ -33,9 +33,9 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder js = new StringBuilder();
 
                 //操作方式
-                js.Append("    Seal.IsCanOpenClose = " + parent.CanOpenCloseFile.ToString() + ";");
-                js.Append("    Seal.IsCanPrint = " + parent.CanPrintFile.ToString() + ";");
-                js.Append("    Seal.IsCanSign = " + parent.CanSignFile.ToString() + ";");
+                js.Append("    Seal.IsCanOpenClose = " + parent.CanOpenCloseFile.ToString().ToLower() + ";");
+                js.Append("    Seal.IsCanPrint = " + parent.CanPrintFile.ToString().ToLower() + ";");
+                js.Append("    Seal.IsCanSign = " + parent.CanSignFile.ToString().ToLower() + ";");
 
                 //初始化服务器
                 js.Append("   var m_urlPreFix = AlvorioServiceSecurityUtil.GetUrlPreFix();");
@@ -386,7 +386,7 @@ function " + parent.ID + @"_GetGaiZhangPersonInSHB(pdfPath,x,y,p) {
                 string imgStr = GetImgStr(0, strLicenseKey);
                 // A null or empty image string gives a count of 0 without splitting.
                 if (string.IsNullOrEmpty(imgStr)) return 0;
-                return Regex.Split(imgStr, "|~|").Length;
+                return Regex.Split(imgStr, Regex.Escape("|~|")).Length;
             }
 
             public bool SignCheck(string pdfPath, string pin, string LicenseKey)

@@ -580,10 +580,10 @@ namespace Alvorio.ZTB.WebControls
             // This div stays open until the last line of the method, so the script written in
             // between sits inside it. The mouseover handler reads a page-global object named after
             // ObjId.
-            output.Write("<div id=\"" + this.ID + "_div1\" onmouseover=\"var o=" + ObjId + ";if(o.isTouched){o.saveHistoryIfReady();}\">");
+            output.Write("<div id=\"" + this.ID + "_div2\"></div><div id=\"" + this.ID + "_div3\"></div><div id=\"" + this.ID + "_div1\" onmouseover=\"var o=" + ObjId + ";if(o.isTouched){o.saveHistoryIfReady();}\"><script language=\"javascript\">");
             output.WriteLine(this.ID + "_div1.style.height=\"1600px\";" + doc.InitScript(this) + ";\r\n");
-            // The _div2 and _div3 elements are only written at the end of this method, after the
-            // statements that refer to them.
+            // The _div2 and _div3 elements are written before _div1, ahead of the statements that
+            // refer to them.
             output.WriteLine(this.ID + "_div2.innerHTML=" + doc.OpenScript() + ";\r\n");
             output.WriteLine(this.ID + "_div3.innerHTML=" + doc.CloseScript() + ";\r\n");
 
@@ -600,7 +600,7 @@ namespace Alvorio.ZTB.WebControls
 
                 // The for/event attributes make this block run on the window load event, after the
                 // page elements exist.
-                output.WriteLine("<script language=\"javascript\" for=\"window\" event=\"load\">");
+                output.WriteLine("</script><script language=\"javascript\" for=\"window\" event=\"load\">");
 
                 // codeid goes into a script string and also into the element id "<codeid>_ewm". A
                 // click on any element whose class is not exactly "sc" hides every .ewm panel.
@@ -618,8 +618,8 @@ namespace Alvorio.ZTB.WebControls
             {
                 output.WriteLine(this.ID + "_Save=function(){}");
             }
-            // Closes the script and _div1 opened above, then emits the two placeholder divs.
-            output.WriteLine("</script></div><div id=\"" + this.ID + "_div2\"></div><div id=\"" + this.ID + "_div3\"></div>");
+            // Closes the script and _div1 opened above.
+            output.WriteLine("</script></div>");
         }
 
 

@@ -60,8 +60,8 @@ namespace Alvorio.ZTB.WebControls
                 // The URL ends with "&" so the fileName parameter can be appended straight after
                 // it.
                 functionScript.AppendLine(parent.ID + "    var str_url72=\"/Alvorio/AlvorioScanWebApi/AlvorioScanDownload/GetFile?fileID=\"+fileId+\"&\";");
-                functionScript.AppendLine(parent.ID + "    if(pdfName.substr(0,2)==\"pdf:\"){");
-                functionScript.AppendLine(parent.ID + "        pdfName=pdfName.substr(2);");
+                functionScript.AppendLine(parent.ID + "    if(pdfName.substr(0,4)==\"pdf:\"){");
+                functionScript.AppendLine(parent.ID + "        pdfName=pdfName.substr(4);");
                 functionScript.AppendLine(parent.ID + "        str_url72+=\"fileName=\"+pdfName+\"&\";");
                 functionScript.AppendLine(parent.ID + "    }");
                 functionScript.AppendLine(parent.ID + "    else");

@@ -31,10 +31,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     // The path is built from the application path, for example "/app" gives
                     // "/app/pdfview/PdfShow.aspx".
-                    string path = HttpContext.Current.Request.ApplicationPath + "/pdfview/PdfShow.aspx";
+                    string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pdfview/PdfShow.aspx";
 
                     string KingbasePath = @"document.body.appendChild(pdfObj);var pdfobject = document.getElementById(""pdfObj"");pdfobject.Load(""" + path + @""");";
-                    KingbasePath = KingbasePath + "pdfobject.Load(" + path + ");";
+                    KingbasePath = KingbasePath + "pdfobject.Load(\"" + path + "\");";
 
                     return @"var " + parent.ObjId + " = document.createElement(\"object\"); var objWidth = \"" + Width
                       + "\"; var objHeight = \"" + Height
@@ -82,13 +82,14 @@ namespace Alvorio.ZTB.WebControls
                 document.body.appendChild(personstamp);         
             }
         }");
-                functionScript.AppendLine("if (fileName.substr(0, 2) == \"pdf:\") { //查看签章");
+                functionScript.AppendLine("if (fileName.substr(0, 4) == \"pdf:\") { //查看签章");
                 // Seal viewing opens PdfShow.aspx in a new window with the URI-encoded file name
                 // and does not use the embedded object.
                 functionScript.AppendLine("      window.open(\"/pdfview/PdfShow.aspx?filename=\" + encodeURIComponent(fileName) + \"&fileId=\" + fileId + \"&file_title=\" + fileName, \"_blank\");");
                 functionScript.AppendLine(parent.ID + "return; }");
                 functionScript.AppendLine(parent.ID + "document.getElementById(\"ebDoc\").style.display = 'block';");
-                // A fresh object with id "pdfObj" is appended to the body on every call.
+                // Any earlier object with id "pdfObj" is removed, then a fresh one is appended to the body.
+                functionScript.AppendLine("var oldPdfObj = document.getElementById(\"pdfObj\"); if (oldPdfObj) { oldPdfObj.parentNode.removeChild(oldPdfObj); }");
                 functionScript.AppendLine(parent.ID + "var obj = document.createElement('object');");
                 functionScript.AppendLine(parent.ID + "obj.id = \"pdfObj\";");
                 functionScript.AppendLine("obj.setAttribute(\"width\", '100%');");

@@ -113,7 +113,7 @@ namespace Alvorio.ZTB.WebControls
                 strReturn.AppendLine("}");
 
                 strReturn.AppendLine("function " + parent.ID + "_HasSeal(bl){ ");
-                strReturn.AppendLine("  document.GetElementById(\"HasSeal\").value = bl;");
+                strReturn.AppendLine("  document.getElementById(\"HasSeal\").value = bl;");
                 strReturn.AppendLine("  if (bl){");
                 strReturn.AppendLine("         PDF.Login(\"0\", \"0\", \"" + SealService.LICENSE_KEY + "\");");
                 strReturn.AppendLine("         PDF.DrawPage(0,-1,\"#000000\");");
@@ -186,6 +186,10 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception)
                 {
                     return false;
+                }
+                finally
+                {
+                    frm.Dispose();
                 }
 
                 return false;

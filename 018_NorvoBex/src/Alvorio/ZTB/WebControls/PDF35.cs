@@ -30,7 +30,7 @@ namespace Alvorio.ZTB.WebControls
                 string tip = parent.PDFTip;
                 return @"		
 		<object id=""" + parent.ObjId + @""" 
-			style=""height:" + Width.ToString() + @"px;width:" + Height.ToString() + @"px;""
+			style=""height:" + Height.ToString() + @";width:" + Width.ToString() + @";""
 			classid=""CLSID:A4A7732B-76CA-415C-B11E-4A0AA924440F"">		
 			<span style=""color:red; text-align:center; font-size:20px;"">" + tip + @"</span>
 		</object>

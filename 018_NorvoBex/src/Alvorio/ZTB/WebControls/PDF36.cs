@@ -26,7 +26,7 @@ namespace Alvorio.ZTB.WebControls
                 string tip = parent.PDFTip;
                 return @"		
 		<object id=""" + parent.ObjId + @""" 
-			style=""height:" + Width.ToString() + @"px;width:" + Height.ToString() + @"px;""
+			style=""height:" + Height.ToString() + @";width:" + Width.ToString() + @";""
 			classid=""CLSID:A37C4B87-3B5F-466B-98F6-C5B23B4C7DED"">
 			<!--Webserver>
 				<webserver flag=""通信方式"" value=""1""/> <1>.TCP通讯方式>=4.0
@@ -42,22 +42,22 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder sb = new StringBuilder();
                 // Each layout mode is switched on or off from one permission flag: open/close
                 // rights, print rights, sign rights and remark rights. The flags are written as
-                // the .NET Boolean text.
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutInsertMode(" + parent.CanOpenCloseFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutEditTextMode(" + parent.CanOpenCloseFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutCommonMode(" + parent.CanOpenCloseFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutEditTableMode(" + parent.CanOpenCloseFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutPrintMode(" + parent.CanPrintFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutDesignMode(" + parent.CanSignFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutAnnotateMode(" + parent.CanSignFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutSignSealMode(" + parent.CanSignFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutPenMode(" + parent.CanSignFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutXSignMode(" + parent.CanSignFile.ToString() + ");\r\n");
+                // lowercase script boolean literals.
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutInsertMode(" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutEditTextMode(" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutCommonMode(" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutEditTableMode(" + parent.CanOpenCloseFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutPrintMode(" + parent.CanPrintFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutDesignMode(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutAnnotateMode(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutSignSealMode(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutPenMode(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutXSignMode(" + parent.CanSignFile.ToString().ToLowerInvariant() + ");\r\n");
 
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutRemarksMode(" + parent.CanRemarkFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutTextMode(" + parent.CanRemarkFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutSameLetterMode(" + parent.CanRemarkFile.ToString() + ");\r\n");
-                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutCheckMode(" + parent.CanRemarkFile.ToString() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutRemarksMode(" + parent.CanRemarkFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutTextMode(" + parent.CanRemarkFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutSameLetterMode(" + parent.CanRemarkFile.ToString().ToLowerInvariant() + ");\r\n");
+                sb.Append("\t\t" + parent.ObjId + ".XS_API_SetLayeoutCheckMode(" + parent.CanRemarkFile.ToString().ToLowerInvariant() + ");\r\n");
                 // The plug-in's resulting layout script is logged to the client only when this
                 // setting is exactly "1".
                 sealLicenseKey = System.Configuration.ConfigurationManager.AppSettings["ChushengUseZjgScript"];

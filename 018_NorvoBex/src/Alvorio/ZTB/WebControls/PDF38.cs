@@ -201,6 +201,11 @@ namespace Alvorio.ZTB.WebControls
                     // Every plug-in exception ends as false, the same as "no signature".
                     return false;
                 }
+                finally
+                {
+                    // Disposing the form also disposes the hosted plug-in control.
+                    fm.Dispose();
+                }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public Dictionary<string, string> T_PDFSignInfo()
@@ -298,8 +303,9 @@ namespace Alvorio.ZTB.WebControls
                 string localPath = Application.StartupPath + "\\" + "temppath.log";
                 string localHashSignLogpath = Application.StartupPath + "\\" + "hashsignedpath.log";
                 string localMergeLogpath = Application.StartupPath + "\\" + "mergedatapath.log";
-                // The data is appended, not overwritten. Anything left in these files from an
-                // earlier run that did not reach the deletes is merged in too.
+                // The data is appended, not overwritten.
+                try
+                {
                 AppendTextToFile(localPath, strMergeData);
                 AppendTextToFile(localHashSignLogpath, strHashSignData);
 
@@ -324,10 +330,14 @@ namespace Alvorio.ZTB.WebControls
                         sPr.RemoveAll();
                     }
                 }
-                // The temp files are removed only when no exception occurred. File.Delete does not
-                // throw when a file is already absent.
-                File.Delete(localPath);
-                File.Delete(localHashSignLogpath);
+                }
+                finally
+                {
+                    // The temp files are removed whether or not an exception occurred. File.Delete
+                    // does not throw when a file is already absent.
+                    File.Delete(localPath);
+                    File.Delete(localHashSignLogpath);
+                }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private void AppendTextToFile(string path, string result)

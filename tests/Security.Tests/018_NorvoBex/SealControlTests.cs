@@ -70,5 +70,19 @@ namespace Security.Tests.NorvoBex
             Assert.Equal(0, pdf.GetSealCnt(plain));
             Assert.False(pdf.HasSeal(plain));
         }
+
+        /// <summary>
+        /// The hwpostil seal control (PDF4) finds the signature dictionary ("/Type /Sig") of a
+        /// signed PDF, and none in a plain one.
+        /// </summary>
+        [Fact]
+        public void HwPostilControlSeesTheSignatureOfASignedPdf()
+        {
+            Type t = typeof(EpDocShowCtl).Assembly.GetType("Alvorio.ZTB.WebControls.EpDocShowCtl+PDF4");
+            var pdf = (EpDocShowCtl.IPdf)Activator.CreateInstance(t);
+
+            Assert.True(pdf.HasSeal(MakePdf("signed.pdf", 1)));
+            Assert.False(pdf.HasSeal(MakePdf("plain.pdf", 0)));
+        }
     }
 }

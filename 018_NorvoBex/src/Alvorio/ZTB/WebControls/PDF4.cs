@@ -75,7 +75,7 @@ namespace Alvorio.ZTB.WebControls
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        if (line.Contains("Type / Sig"))
+                        if (line.Contains("Type /Sig") || line.Contains("Type/Sig"))
                         {
                             found = true;
                             break;
@@ -116,6 +116,11 @@ namespace Alvorio.ZTB.WebControls
                 catch (System.Exception)
                 {
                     throw new System.Exception("没有安装hwpostil签章控件，请使用ie模式");
+                }
+                finally
+                {
+                    form.Close();
+                    form.Dispose();
                 }
             }
 

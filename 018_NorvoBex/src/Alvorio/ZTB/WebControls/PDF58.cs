@@ -69,7 +69,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    strJS.Append("<param name='DS_CanSign' value='1'>");
+                    strJS.Append("<param name='DS_CanSign' value='0'>");
                     strJS.Append("<param name='SignInServerFlag' value='0'>");
                     strJS.Append("<param name='AS_EnableSignMutex' value='0'>");
                     strJS.Append("<param name='DS_CanMarkSign' value='0'>");

@@ -43,15 +43,15 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 System.Text.StringBuilder logStr = new StringBuilder();
-                logStr.Append("doc.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + ";\r\n");
-                logStr.Append("doc.CanPrintFile  = " + parent.CanPrintFile.ToString() + ";\r\n");
-                logStr.Append("doc.CanSignFile  = " + parent.CanSignFile.ToString() + ";\r\n");
-                logStr.Append("doc.CanRemarkFile  = " + parent.CanRemarkFile.ToString() + ";\r\n");
+                logStr.Append("doc.CanOpenCloseFile = " + parent.CanOpenCloseFile.ToString().ToLower() + ";\r\n");
+                logStr.Append("doc.CanPrintFile  = " + parent.CanPrintFile.ToString().ToLower() + ";\r\n");
+                logStr.Append("doc.CanSignFile  = " + parent.CanSignFile.ToString().ToLower() + ";\r\n");
+                logStr.Append("doc.CanRemarkFile  = " + parent.CanRemarkFile.ToString().ToLower() + ";\r\n");
                 // The trailing break means this fragment is meant to sit inside a case of a switch
                 // in the page script.
                 logStr.Append("break;");
                 // Undoes HTML encoding of apostrophes and "<" in the assembled script. The boolean
-                // values are written in .NET casing, "True" or "False".
+                // values are written in script casing, "true" or "false".
                 return logStr.ToString().Replace("&#39;", "'").Replace("&lt;", "<");
             }
             /// <summary>

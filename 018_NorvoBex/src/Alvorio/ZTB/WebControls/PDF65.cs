@@ -120,10 +120,9 @@ namespace Alvorio.ZTB.WebControls
             /// <returns></returns>
             public string SignEvent(EpDocShowCtl parent)
             {
-                // The right-hand side is a call expression, so ObjId_OnSign(ret) runs once when
-                // this script block loads, and its return value is what gets assigned to
-                // OnSignCallBack.
-                return "<SCRIPT language=\"JavaScript\" >" + parent.ObjId + ".OnSignCallBack = " + parent.ObjId + "_OnSign(ret);" +
+                // OnSignCallBack is set to a function that passes its ret argument on to
+                // ObjId_OnSign when the control raises the sign callback.
+                return "<SCRIPT language=\"JavaScript\" >" + parent.ObjId + ".OnSignCallBack = function(ret){ return " + parent.ObjId + "_OnSign(ret); };" +
             "</SCRIPT>";
             }
             /// <summary>

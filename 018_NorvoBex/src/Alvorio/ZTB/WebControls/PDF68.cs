@@ -310,10 +310,11 @@ namespace Alvorio.ZTB.WebControls
                 if (deviceNum() == 1)
                 {
                     //云签章
+                    Form frm = null;
                     try
                     {
                         //签章管理器隐藏显示
-                        Form frm = new Form();
+                        frm = new Form();
                         frm.FormBorderStyle = FormBorderStyle.None;
                         // The form is visible but placed off screen, so the ActiveX control hosted
                         // in it gets a window without being seen.
@@ -360,6 +361,15 @@ namespace Alvorio.ZTB.WebControls
                     }
                     catch (Exception ex)
                     {
+                    }
+                    finally
+                    {
+                        // Disposing the form also disposes the hosted control on every path.
+                        if (frm != null)
+                        {
+                            frm.Dispose();
+                        }
+                        frm = null;
                     }
 
 

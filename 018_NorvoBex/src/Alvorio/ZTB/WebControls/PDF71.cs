@@ -52,10 +52,9 @@ namespace Alvorio.ZTB.WebControls
                 }
 
                 // Double quotes become single quotes so the markup can sit inside a quoted script
-                // string. ShowOpenFileButton is then written back with double quotes around its
-                // value, which also drops the apostrophe that ended the name.
+                // string.
                 return sb.ToString()
-                    .Replace("\"", "'").Replace("ShowOpenFileButton'", "ShowOpenFileButton=\"0\"");
+                    .Replace("\"", "'");
 
             }
 

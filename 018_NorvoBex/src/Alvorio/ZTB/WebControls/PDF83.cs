@@ -54,7 +54,7 @@ namespace Alvorio.ZTB.WebControls
                     builder.AppendLine("  if (commandValue[\"WebSave\"] != undefined) bCmdState = bCmdState + 0x0010;");
                 }
 
-                if (!parent.CanPrintFile)
+                if (!parent.CanPrintFile && parent.CanOpenCloseFile)
                 {
                     builder.AppendLine("  if (commandValue[\"WebPrint\"] != undefined) bCmdState = bCmdState + 0x0004;");
                 }
@@ -210,6 +210,11 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception)
                 {
                     throw new Exception("重新安装印章客户端，或查看网站管理员是否将印章控件设置为可以对外服务！");
+                }
+                finally
+                {
+                    form.Close();
+                    form.Dispose();
                 }
             }
 

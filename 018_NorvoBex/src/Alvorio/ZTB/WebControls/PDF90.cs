@@ -65,8 +65,8 @@ namespace Alvorio.ZTB.WebControls
 
             public override string CloseScript()
             {
-                // This close path calls the _pdf89 object, not _pdf90.
-                return "if (!EpDocShowCtl.bIsSavaOrPrint || _IsStatus == \"1\") { _pdf89.Closefile();}";
+                // This close path calls the _pdf90 object.
+                return "if (!EpDocShowCtl.bIsSavaOrPrint || _IsStatus == \"1\") { _pdf90.Closefile();}";
             }
 
             public string SignEvent(EpDocShowCtl parent)

@@ -23,10 +23,10 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder initBlock = new StringBuilder();
-                // The C# bool becomes "True" or "False" inside a JavaScript ternary, which selects
+                // The C# bool becomes "true" or "false" inside a JavaScript ternary, which selects
                 // "1" or "0" at runtime. The backslash doubling that follows does not touch this
                 // text.
-                initBlock.Append("\t_pdf91.iAEnabled = " + parent.CanSignFile.ToString() + " ? \"1\" : \"0\";\r\n\t\t");
+                initBlock.Append("\t_pdf91.iAEnabled = " + parent.CanSignFile.ToString().ToLowerInvariant() + " ? \"1\" : \"0\";\r\n\t\t");
                 return initBlock.ToString().Replace("[;view;]", " ").Replace("\\", "\\\\");
             }
 

@@ -135,7 +135,7 @@ namespace AlvorioCaAdapter
                 string oustr;
                 //搜索OU在DN串中出现的位置
                 int oupos = dn.IndexOf("OU=");
-                oustr = dn.Substring(oupos + 2);
+                oustr = dn.Substring(oupos + 3);
                 // The DN fields are split by ';' here; if none follows, the rest of the string
                 // after the match is kept as the unit name.
                 int commapos = oustr.IndexOf(";");
@@ -324,11 +324,11 @@ namespace AlvorioCaAdapter
         /// <summary>
         /// 调用服务端验证
         /// </summary>
+        /// <param name="text"></param>
         /// <param name="cert"></param>
         /// <param name="signature"></param>
-        /// <param name="text"></param>
         /// <returns></returns>
-        public override string DataVerifyOnServer(string cert, string signature, string text)
+        public override string DataVerifyOnServer(string text, string cert, string signature)
         {
             try
             {
@@ -340,8 +340,8 @@ namespace AlvorioCaAdapter
                 {
                     WriteLog(CABase.LogLevel.Error, "客户端没有配置hftp中的应用系统canameXML节点的svs_ip项");
                 }
-                string encodingName = "BASE64";
-                int ret = PostVerifyRequest(uiurl, method, cert, text, signature, encodingName);
+                string encodingName = "UTF-8";
+                int ret = PostVerifyRequest(uiurl, method, cert, signature, text, encodingName);
                 // Only 0 from the server counts as a pass; -1 from a failed request and any other
                 // server code both map to "false".
                 if (ret == 0)
@@ -508,10 +508,10 @@ namespace AlvorioCaAdapter
             strBulder.AppendLine("function SealBatch(inputData, strAutograph, uiMode) {");
             strBulder.AppendLine("var thisCity = '33';");
             strBulder.AppendLine("var j = '0';");
-            strBulder.AppendLine("cInputData = data.split(',');");
+            strBulder.AppendLine("cInputData = inputData.split(',');");
             strBulder.AppendLine("length = cInputData.length;");
             strBulder.AppendLine("while (j < length) {");
-            strBulder.AppendLine("ret = SealBatchBase(inputData[j], strAutograph, uiMode);");
+            strBulder.AppendLine("ret = SealBatchBase(cInputData[j], strAutograph, uiMode);");
             strBulder.AppendLine("rets = ret.split('#$');");
             strBulder.AppendLine("if (rets[rets.length - 1] != '') {");
             strBulder.AppendLine("alert(rets[rets.length - 1]);");

@@ -206,6 +206,8 @@ namespace AlvorioCaCertProvider
       this.storeSignCert = (CertificateXClass) null;
       this.storeEnvelopeCert = (CertificateXClass) null;
       this.signObject = (SignXObjectClass) null;
+      this.signObjectCreated = 0;
+      this.engineLoaded = 0;
       this.signCert = (ICert) null;
       this.signCerts = (ICerts) null;
       this.encryptCert = (ICert) null;

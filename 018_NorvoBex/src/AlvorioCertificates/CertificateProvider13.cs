@@ -330,9 +330,9 @@ namespace AlvorioCertificates
                     certificateCollection = new CertificateCollectionXClass();
                 }
 
-                signCertificate = ((ICertificateCollectionX)certificateCollection).CreateCertificateBase64(strCert);
+                CertificateX verifyCertificate = ((ICertificateCollectionX)certificateCollection).CreateCertificateBase64(strCert);
 
-                string bVerify = signCertificate.PKCS1Verify(strSignData, strData);
+                string bVerify = verifyCertificate.PKCS1Verify(strSignData, strData);
 
                 if (bVerify.ToString() == "0")
                 {
@@ -388,8 +388,8 @@ namespace AlvorioCertificates
                     strEncCert = File.ReadAllText(strEncCert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace(" ", "");
                     strEncCert = strEncCert.Replace(((char)10).ToString(), "");
                     strEncCert = strEncCert.Replace(((char)13).ToString(), "");
-                    encryptCertificate = ((ICertificateCollectionX)certificateCollection).CreateCertificateBase64(strEncCert);
-                    strEncText = encryptCertificate.PublicEncrypt(pText);
+                    CertificateX fileCertificate = ((ICertificateCollectionX)certificateCollection).CreateCertificateBase64(strEncCert);
+                    strEncText = fileCertificate.PublicEncrypt(pText);
                 }
                 catch (System.Exception e15)
                 {
@@ -445,7 +445,7 @@ namespace AlvorioCertificates
             }
             str.AppendLine("var LOCALHOST = false;");
             str.AppendLine("var LOCALOP = function(functionName, parmJson, userGetResultFuction){document.write(");
-            str.AppendLine("'<object id=\"certificateObjEdit\" event_OnMessagePrint=\"MyMessagePrint\" event_OnNodesClick=\"MyClick\" event_OnProgress=\"MyProgress\" classid=\"CLSID:2FF4C028-C3DA-4058-BCF6-7746EB5995D7\" codebase=\"<%= (Request.ApplicationPath.Equals(\"/\") ? \"\" : Request.ApplicationPath) %>/epoin/epCertificateV2.cab#version=2,2,0,0\">');");
+            str.AppendLine("'<object id=\"certificateObjEdit\" event_OnMessagePrint=\"MyMessagePrint\" event_OnNodesClick=\"MyClick\" event_OnProgress=\"MyProgress\" classid=\"CLSID:2FF4C028-C3DA-4058-BCF6-7746EB5995D7\" codebase=\"<%= (Request.ApplicationPath.Equals(\"/\") ? \"\" : Request.ApplicationPath) %>/epoin/epCertificateV2.cab#version=2,2,0,0\">'+");
             str.AppendLine("'<param name=\"_ExtentX\" value=\"3175\">'+");
             str.AppendLine("'<param name=\"_ExtentY\" value=\"1270\">'+");
             str.AppendLine("'</object>'+");
@@ -473,8 +473,8 @@ namespace AlvorioCertificates
             str.AppendLine("'<param name=\"_ExtentX\" value=\"3175\">' +");
             str.AppendLine("'<param name=\"_ExtentY\" value=\"1270\">' +");
             str.AppendLine("'</object>' +");
-            str.AppendLine("'<iframe id=\"net\" src=\"" + strPrefix + "cnca/Net/net.aspx?coding=\" title=\"通讯\" scrolling=\"No\" frameborder=\"0\" style=\"width: 0; height: 0; position: relative;_position:absolute;z-index: 9999;\"></iframe>' +");
-            str.AppendLine("');");
+            str.AppendLine("'<iframe id=\"net\" src=\"" + strPrefix + "cnca/Net/net.aspx?coding=\" title=\"通讯\" scrolling=\"No\" frameborder=\"0\" style=\"width: 0; height: 0; position: relative;_position:absolute;z-index: 9999;\"></iframe>'");
+            str.AppendLine(");");
             str.AppendLine("};");
             return str;
         }
@@ -535,7 +535,10 @@ namespace AlvorioCertificates
                 {
                     f.Close();
                 }
-                axDocEdit.Dispose();
+                if (axDocEdit != null)
+                {
+                    axDocEdit.Dispose();
+                }
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -613,7 +616,7 @@ namespace AlvorioCertificates
                     certificateCollection = new EpCertToolLib.CertificateCollectionXClass();
                     if (LoadSigningCertificate() && LoadEncryptCertificate())
                     {
-                        return true;
+                        return !signCertificate.Issuer.Replace("BJCA", "").Contains("SHEC");
                     }
                 }
                 if (signCertificate.Issuer.Replace("BJCA", "").Contains("SHEC"))

@@ -197,7 +197,7 @@ namespace App.CaClient
         {
             if (string.IsNullOrEmpty(data) || string.IsNullOrEmpty(signeddata) || string.IsNullOrEmpty(certBase64))
             {
-                return "success";
+                return "false";
             }
             var certInfo = new X509Certificate2(Encoding.UTF8.GetBytes(certBase64));
             string devNo = "";
@@ -236,7 +236,7 @@ namespace App.CaClient
                 }
             ShowLog("验签数据:" + validateInfo);
             ShowLog("验签失败：" + resposemsg);
-            return "success";
+            return "false";
         }
 
         /// <summary>

@@ -719,7 +719,7 @@ namespace App.CertSafe
 
             xmlb.AppendLine("function svsInterface_SignDataByP7(text)");
             xmlb.AppendLine("{");
-            xmlb.AppendLine("    return this.SignDataByP7('', text);");
+            xmlb.AppendLine("    return this.SignData('', text);");
             xmlb.AppendLine("}");
 
 

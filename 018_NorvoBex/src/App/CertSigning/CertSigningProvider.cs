@@ -132,17 +132,30 @@ namespace App.CertSigning
         ///
         /// <param name="myData">数据</param>
         /// 
-        /// <param name="strSignValue">签名结果</param>
-        ///
         /// <param name="strCertificate">服务器证书</param>
+        ///
+        /// <param name="strSignValue">签名结果</param>
         /// 
         /// <returns>返回验证结果，true成功，false失败</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public override string DataVerifyOnServer(string myData, string strSignValue, string strCertificate)
+        public override string DataVerifyOnServer(string myData, string strCertificate, string strSignValue)
         {
             try
             {
-                return "true";
+                using (Form form = new Form())
+                {
+                    AxphEncAndDecAtv atv = new AxphEncAndDecAtv();
+                    atv.BeginInit();
+                    form.Controls.Add(atv);
+                    atv.EndInit();
+                    int resultCode = atv.SOF_VerifySign(strCertificate, strSignValue, myData, 1);
+                    if (resultCode == 0)
+                    {
+                        return "true";
+                    }
+                    this.WriteLog(CABase.LogLevel.Error, "登录验签失败，resultCode: " + resultCode);
+                    return "false";
+                }
             }
             catch (Exception exception)
             {

@@ -301,7 +301,10 @@ namespace App.CertificateBridge
         {
             // This method does not open the key itself. When certPath is missing, the nested
             // GetCertEncrypt call does the opening instead.
-            UsbKey.ReadCertFromKey();
+            if (UsbKey != null)
+            {
+                UsbKey.ReadCertFromKey();
+            }
             string certText, result;
             if (System.IO.File.Exists(certPath))
             {

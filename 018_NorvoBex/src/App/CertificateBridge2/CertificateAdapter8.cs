@@ -220,8 +220,8 @@ namespace App.CertificateBridge2
             {
                 if (certificateCollection == null)
                     certificateCollection = new EpCertToolLib.CertificateCollectionXClass();
-                signCertificate = certificateCollection.CreateCertificateBase64(certContent);
-                if (string.Equals(signCertificate.PKCS1Verify(originalData, signedData).ToString(), "true", StringComparison.OrdinalIgnoreCase))
+                EpCertToolLib.CertificateX verifyCertificate = certificateCollection.CreateCertificateBase64(certContent);
+                if (string.Equals(verifyCertificate.PKCS1Verify(originalData, signedData).ToString(), "true", StringComparison.OrdinalIgnoreCase))
                     return "true";
                 else
                     return "false";
@@ -264,8 +264,8 @@ namespace App.CertificateBridge2
                     pubCert = System.IO.File.ReadAllText(encCertRoot).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     pubCert = pubCert.Replace(@",", "");
                     pubCert = pubCert.Replace(@"\n", "");
-                    encryptCertificate = certificateCollection.CreateCertificateBase64(pubCert);
-                    EncryptedText = encryptCertificate.PublicEncrypt(askEncryptyStr);
+                    EpCertToolLib.CertificateX fileCertificate = certificateCollection.CreateCertificateBase64(pubCert);
+                    EncryptedText = fileCertificate.PublicEncrypt(askEncryptyStr);
                 }
                 catch (Exception ex)
                 {
@@ -318,8 +318,8 @@ namespace App.CertificateBridge2
                 iss = "信安世纪";
 
             s.AppendLine("<script language=\"javascript\">\r\n    <!--\r\n    function ep_setCert() {");
-            s.AppendLine("        document.all." + issue + ".ForegroundColor = 0x000000; ");
-            s.AppendLine("        document.all." + issue + ".BackgroundColor = 0xFFFFFF;");
+            s.AppendLine("        document.all.CertCtrl.ForegroundColor = 0x000000; ");
+            s.AppendLine("        document.all.CertCtrl.BackgroundColor = 0xFFFFFF;");
             s.AppendLine("    }");
             s.AppendLine("    ");
             s.AppendLine("    function ep_getCert() { ");

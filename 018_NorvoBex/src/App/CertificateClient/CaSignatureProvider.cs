@@ -346,12 +346,13 @@ namespace App.CertificateClient
                 // whenever the certificate read from the key differs from the one the PIN was
                 // verified against. If no PIN is verified, VerifyPin prompts, and a failed check
                 // returns an empty string instead of a signature.
+                CertInit(0, "", "");
                 if (pinVerified || VerifyPin())
                 {
 
                     // The certificate is read again from the key right before signing, but the
-                    // result is discarded. Nothing here updates certContent, so the PIN-cache
-                    // comparison in CertInit is not refreshed by this call.
+                    // result is discarded. The PIN-cache comparison was already refreshed by the
+                    // CertInit call above.
                     certControl.GetType().InvokeMember(ResourceHost.StringTable.GetString(4379362), BindingFlags.InvokeMethod, null, certControl, new object[2]
                     {
                         1,
@@ -606,8 +607,13 @@ namespace App.CertificateClient
             //</API注释>
             try
             {
-                // There is no null check before this call. With no prior CAInit, the call throws
-                // and the method returns an empty string.
+                // A null control is created and the certificate reloaded first, as in the other
+                // getters. If CAInit fails, the call throws and the method returns an empty string.
+                if (certControl == null)
+                {
+                    CAInit(0);
+                    CertInit(0, "", "");
+                }
                 return certControl.GetType().InvokeMember(ResourceHost.StringTable.GetString(4379362), BindingFlags.InvokeMethod, null, certControl, new object[] { 2, "" }).ToString();
             }
             catch (Exception exception)
@@ -729,6 +735,11 @@ namespace App.CertificateClient
             {
                 // Decryption uses the private key and so shares the PIN gate and cache with
                 // SignData.
+                if (certControl == null)
+                {
+                    CAInit(0);
+                    CertInit(0, "", "");
+                }
                 if (pinVerified || VerifyPin())
                 {
                     return certControl.GetType().InvokeMember(ResourceHost.StringTable.GetString(4380312), BindingFlags.InvokeMethod, null, certControl, new object[] { d }).ToString();

@@ -256,8 +256,8 @@ namespace App.Certificates2
                 {
                     certCollection = new CertificateCollectionXClass();
                 }
-                authCert = (CertificateXClass)certCollection.CreateCertificateBase64(sX509CertB64);
-                if ((authCert.PKCS1Verify(sSig, sData)).ToString() == "true")
+                CertificateXClass verifyCert = (CertificateXClass)certCollection.CreateCertificateBase64(sX509CertB64);
+                if ((verifyCert.PKCS1Verify(sSig, sData)).ToString() == "true")
                 {
                     return "true";
                 }
@@ -329,8 +329,8 @@ namespace App.Certificates2
                     {
                         certCollection = new CertificateCollectionXClass();
                     }
-                    encryptCert = (CertificateXClass)certCollection.CreateCertificateBase64(pB);
-                    return encryptCert.PublicEncrypt(sSourceStr);
+                    CertificateXClass fileCert = (CertificateXClass)certCollection.CreateCertificateBase64(pB);
+                    return fileCert.PublicEncrypt(sSourceStr);
                 }
                 catch (Exception e)
                 {
@@ -572,10 +572,11 @@ namespace App.Certificates2
         /// <returns>0 失败 1 成功 2 控件有问题</returns>
         public override int CheckUserPin(string pin)
 		{
-			object myocxTOCHEN = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("{4CF0822D-756B-4772-B1A4-CAD634E26964}")));
+			object myocxTOCHEN = null;
 
             try
 			{
+				myocxTOCHEN = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("{4CF0822D-756B-4772-B1A4-CAD634E26964}")));
 				string retVal = myocxTOCHEN.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod,
 				null, myocxTOCHEN, new object[] { pin }).ToString();
 				if (retVal.Equals("true"))

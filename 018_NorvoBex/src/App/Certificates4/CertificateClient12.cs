@@ -428,6 +428,7 @@ namespace App.Certificates4
             // markup.
             sb.AppendLine("<!--<script src=\"/js/jquery-1.9.0.js\" type=\"text/javascript\"></script>-->");
             sb.AppendLine("<script language='JavaScript' type='text/javascript' src='" + ServerHttpIPPort + "/Scripts/ePublic/ePublic35/ePublic351.js'></script>");
+            sb.AppendLine("<script language='JavaScript' type='text/javascript'>");
 
             //证书列表信息
 

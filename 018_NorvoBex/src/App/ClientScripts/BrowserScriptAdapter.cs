@@ -25,7 +25,7 @@ namespace App.ClientScripts
                 epClientJs.AppendLine("var ayh4c_object = null;");
                 // The embedded objects are sized zero so they load without showing on the page.
                 epClientJs.AppendLine("document.write(\"<object id='epClient' classid='CLSID:9072B006-850E-4f88-8FFE-69B36A21DB17' width=0 height=0></object>\");");
-                epClientJs.AppendLine("document.write(\"<object id='t_js_epclient' codeBase='downloadWebFile/shuPro/SBClient.cab' classid='clsid:5F4EA3D3-6D80-4D0E-87B1-1D139465CC78' style='width: 0px; height: 0px>");
+                epClientJs.AppendLine("document.write(\"<object id='t_js_epclient' codeBase='downloadWebFile/shuPro/SBClient.cab' classid='clsid:5F4EA3D3-6D80-4D0E-87B1-1D139465CC78' style='width: 0px; height: 0px;'>");
                 epClientJs.AppendLine(" <param name='_Version' value='65536'>");
                 epClientJs.AppendLine(" <param name='_ExtentX' value='100'>");
                 epClientJs.AppendLine(" <param name='_ExtentY' value='100'>");
@@ -104,7 +104,7 @@ namespace App.ClientScripts
             {
                 // This needs a current HTTP request, because HttpContext.Current is null outside
                 // one.
-                string webPath = HttpContext.Current.Request.ApplicationPath;
+                string webPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
                 epClientJs.AppendLine("document.write(\"<script id='__8009_SaveCert' language='javaScript' src='"+webPath+"/\"+ jssubdirnamelb+\"/js/8009SaveCert.js'>\");");
                 epClientJs.AppendLine("document.write(\"</script>\");");
             }

@@ -450,7 +450,7 @@ namespace App.DeviceCertificates
                         }
                     }
                     bool stop = false;
-                    if (pos > 0)
+                    if (pos >= 0)
                     {
                         strHead = Encoding.UTF8.GetString(readbuffer);
                         strHead = strHead.Substring(0, pos);

@@ -266,9 +266,9 @@ namespace App.ScriptBase
 				if (certificateCollection == null)
 				{
 					certificateCollection = new CertificateCollectionXClass();
-					signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certificate);
 				}
-				if (signCertificate.PKCS1Verify(signedData, originalData).ToString() == StringTable.StringTable.GetString2(69826))
+				CertificateXClass verifyCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certificate);
+				if (verifyCertificate.PKCS1Verify(signedData, originalData).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					result = StringTable.StringTable.GetString2(69826);
 				}
@@ -309,8 +309,8 @@ namespace App.ScriptBase
 					string certContext = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
 					certContext = certContext.Replace(StringTable.StringTable.GetString2(80340), "");
 					certContext = certContext.Replace(StringTable.StringTable.GetString2(80346), "");
-					encryptCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certContext);
-					text = encryptCertificate.EnvSeal(sessionKey);
+					CertificateXClass peerCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certContext);
+					text = peerCertificate.EnvSeal(sessionKey);
 					return text;
 				}
 				catch (Exception ex)

@@ -337,7 +337,10 @@ namespace App.Signing
                 {
                     form.Close();
                 }
-                edit.Dispose();
+                if (edit != null)
+                {
+                    edit.Dispose();
+                }
             }
         }
 

@@ -329,7 +329,7 @@ namespace AvsAyOdJ4Fq1ddiR6By
                 int Ou1 = CertificateX.Subject.IndexOf("OU=");
                 String tou = CertificateX.Subject.Substring(Ou1);
                 int Ou2 = tou.IndexOf(",");
-                String OneOu = tou.Substring(2, Ou2 - 2);
+                String OneOu = tou.Substring(3, Ou2 - 3);
                 return OneOu;
             }
             catch (Exception ex)
@@ -425,8 +425,13 @@ namespace AvsAyOdJ4Fq1ddiR6By
                 }
 
                 // The PIN is read again from the control right before signing. The value the
-                // dialog stored in userPin is replaced here.
+                // dialog stored in userPin is kept when the control holds no PIN.
+                string enteredPin = userPin;
                 userPin = GetUserPin();
+                if (userPin == "")
+                {
+                    userPin = enteredPin;
+                }
                 this.CertificateX.UserPIN = userPin;
                 return CertificateX.PKCS1String(InData).ToString();
             }
@@ -651,7 +656,12 @@ namespace AvsAyOdJ4Fq1ddiR6By
                     pinState = 0;
                     return "";
                 }
+                string enteredPin = userPin;
                 userPin = GetUserPin();
+                if (userPin == "")
+                {
+                    userPin = enteredPin;
+                }
                 this.encryptCert.UserPIN = userPin;
                 String DecertContext = this.encryptCert.EnvOpen(InData);
                 // EnvOpen returns the opened data still Base64-encoded. It is decoded to match the
@@ -699,8 +709,8 @@ namespace AvsAyOdJ4Fq1ddiR6By
             js.AppendLine("document.write('<' + '/script>');");
             js.AppendLine("");
             js.AppendLine("document.write('<OBJECT id=\"KeyFactory\" CLASSID=\"CLSID:338D5BCB-7E50-41A1-957F-DC83DE87E9C4\">');");
-            js.AppendLine("document.write('<param name=\"Object4\" value=\"2121c5e2000000003402158e72bd84284838a865212968cd' />');");
-            js.AppendLine("document.write('<param name=\"Object5\" value=\"1a4e6e051be945be' />');");
+            js.AppendLine("document.write('<param name=\"Object4\" value=\"2121c5e2000000003402158e72bd84284838a865212968cd\" />');");
+            js.AppendLine("document.write('<param name=\"Object5\" value=\"1a4e6e051be945be\" />');");
             js.AppendLine("document.write('');");
             js.AppendLine("document.write('<OBJECT id=KeySafeObj1 CLASSID=\"CLSID:4A43C081-C38D-4ED4-B9BB-C300F38CFE26\" ');");
             js.AppendLine("document.write('CODEBASE=\"/eWebEditor/case/cert/client/WebSafeClient.CAB#version=1,4,2,1\">');");

@@ -57,6 +57,31 @@ namespace Security.Tests.NorvoBex
         }
 
         /// <summary>
+        /// A connection that is checked out while the NetSign agent's pool is cleared can still be
+        /// given back, and is then handed out again.
+        /// </summary>
+        [Fact]
+        public void A_socket_checked_out_across_a_clear_can_be_given_back()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                const string pool = "Brivetor.NetSign.Agent.ConnectionPool";
+                var first = (Socket)Call(pool, "getConnection", "127.0.0.1", port);
+                Call(pool, "clear");
+                Call(pool, "close", first);
+                Assert.Same(first, Call(pool, "getConnection", "127.0.0.1", port));
+                Call(pool, "forceClose", first);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        /// <summary>
         /// A connection that can't be made is reported as the agent's coded exception, which names
         /// the host and the port.
         /// </summary>

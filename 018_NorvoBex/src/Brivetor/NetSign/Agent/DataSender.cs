@@ -26,6 +26,7 @@ namespace Brivetor.NetSign.Agent {
 
 			Socket socket = new Socket(AddressFamily.InterNetwork, 
 				SocketType.Stream, ProtocolType.Tcp);
+			try {
 			IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Parse(strIP),iPort);
 			socket.NoDelay = true;
 			LingerOption lingerOption = new LingerOption(true, 0);
@@ -54,6 +55,9 @@ namespace Brivetor.NetSign.Agent {
 			byte[] responseContentData = ReadContent(new NetworkStream(socket), responseContentDataLength);
 
 			return ByteRotator.genMsg(responseContentData);
+			} finally {
+				socket.Close();
+			}
 		}
 
 		/// <summary>

@@ -70,9 +70,8 @@ namespace Brivetor.NetSign.Agent
          * */
         internal static double Date2JavaTime (DateTime dt)
         {
-            // This returns only the millisecond component (0 to 999) of the shifted date, not a
-            // full epoch offset.
-            return  dt.AddMilliseconds(-((double)JAVA_TIME.Millisecond)).Millisecond;
+            // This returns the milliseconds elapsed between the epoch (local time) and the date.
+            return  (dt - JAVA_TIME).TotalMilliseconds;
         }
 
 

@@ -31,7 +31,7 @@ namespace TorveRex.Bizlogic.Common
             {
                 return;
             }
-            Process p = Process.Start(FilePath, args + " -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " " + ConfigPath);
+            Process p = Process.Start(FilePath, args + " -close:" + mainfrm.Handle.ToString() + ",16,0 -version:" + ConfigurationManager.AppSettings["Version"] + " \"" + ConfigPath + "\"");
             if (p != null)
             {
                 while (!p.HasExited && !mainfrm.IsDisposed)

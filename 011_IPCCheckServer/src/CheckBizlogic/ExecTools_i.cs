@@ -30,6 +30,11 @@ namespace IPCCheckServer.CheckBizlogic
                     DirectoryInfo myDrcInfo = new DirectoryInfo( myDrive + @"\" );
                     try
                     {
+                        DriveType driveType = new DriveInfo( myDrive ).DriveType;
+                        if (driveType == DriveType.Removable || driveType == DriveType.Network)
+                        {
+                            continue;
+                        }
                         //开始检查电脑所有的文件夹目录
                         FileInfo[] myFileArr = myDrcInfo.GetFiles();   //可以获取主机盘下的文件
                         DirectoryInfo[] myDirectArr = myDrcInfo.GetDirectories();//可以获取主机盘下的目录

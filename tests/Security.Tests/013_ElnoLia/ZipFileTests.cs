@@ -50,6 +50,23 @@ namespace Security.Tests.ElnoLiaPart
         }
 
         [Fact]
+        public void AFailedUnzipIntoAnExistingFolderKeepsTheFilesThatWereThere()
+        {
+            string src = Path.Combine(root, "标书");
+            Directory.CreateDirectory(src);
+            File.WriteAllText(Path.Combine(src, "投标函.txt"), "报价 100 万元");
+            zip = AsUnc(Path.Combine(root, "标书.zip"));
+            Assert.Equal("", ElnoLia.ZipFile.Instance.MakeZipFile(src, new[] { src }, zip, 6, "to:/", ""));
+            string dest = Path.Combine(root, "项目");
+            Directory.CreateDirectory(dest);
+            File.WriteAllText(Path.Combine(dest, "项目.xml"), "<项目 />");
+
+            Assert.ThrowsAny<Exception>(() => ElnoLia.ZipFile.Instance.UnZipFile(zip, dest, "wrong"));
+
+            Assert.Equal("<项目 />", File.ReadAllText(Path.Combine(dest, "项目.xml")));
+        }
+
+        [Fact]
         public void UnzipReadsGbkNamesOfAZipWithoutTheUnicodeFlag()
         {
             // As a zip tool on a Chinese Windows writes it: names in code page 936, no UTF-8 flag.

@@ -254,6 +254,7 @@ namespace TorveRex.Bizlogic.Common
         {
             // allowFiles holds extensions without the dot, such as "pdf". Null or empty extracts
             // everything. Contains compares case-sensitively.
+            bool dirExisted = Directory.Exists(unzipPath);
             if (!Directory.Exists(unzipPath))
             {
                 Directory.CreateDirectory(unzipPath);
@@ -270,6 +271,7 @@ namespace TorveRex.Bizlogic.Common
             FileStream fs = null;
             ZipInputStream Inputstream = null;
             FileStream outputstream = null;
+            List<string> createdFiles = new List<string>();
             try
             {
                 // Entry names are decoded as GBK. This sets a static default for all SharpZipLib
@@ -313,6 +315,7 @@ namespace TorveRex.Bizlogic.Common
                             continue;
                         }
                         outputstream = File.Create(entryPath);
+                        createdFiles.Add(entryPath);
                         while (true)
                         {
                             bufferSize = Inputstream.Read(buff, 0, buff.Length);
@@ -336,8 +339,9 @@ namespace TorveRex.Bizlogic.Common
             }
             catch (Exception e)
             {
-                // On failure the target folder is emptied and recreated, then WinRAR extracts the
-                // whole archive. The allowFiles filter is not passed to WinRAR.
+                // On failure a folder created here is emptied and recreated (in a folder that already
+                // existed only the files written here are removed), then WinRAR extracts the whole
+                // archive. The allowFiles filter is not passed to WinRAR.
                 if (fs != null)
                     fs.Close();
                 if (Inputstream != null)
@@ -345,7 +349,11 @@ namespace TorveRex.Bizlogic.Common
                 if (outputstream != null)
                     outputstream.Close();
                 Golobal.Log.Error("解压文件失败：" + zipFile, e);
-                DirectoryOpi.TruncateDirPath(unzipPath, false);
+                if (dirExisted)
+                {
+                    foreach (string created in createdFiles) File.Delete(created);
+                }
+                else DirectoryOpi.TruncateDirPath(unzipPath, false);
                 DirectoryOpi.Exists(unzipPath, true);
                 UnRar(unzipPath, zipFile, password);
             }

@@ -348,9 +348,9 @@ namespace TorveRex.Bizlogic.Common
         {
             
             // Returns true only when the ACE OLEDB 12.0 provider is registered and the file opens
-            // with the given password. Only InvalidOperationException maps to false; other
-            // exceptions such as OleDbException reach the caller. The finally block closes the
-            // connection on every path.
+            // with the given password. InvalidOperationException and OleDbException map to false;
+            // other exceptions reach the caller. The finally block closes the connection on every
+            // path.
             RegistryKey LocalMachineKey = Registry.LocalMachine;
             RegistryKey CurrentKey = LocalMachineKey.OpenSubKey("SOFTWARE\\Classes\\Microsoft.ACE.OLEDB.12.0\\");
             if (CurrentKey != null)
@@ -368,6 +368,10 @@ namespace TorveRex.Bizlogic.Common
                     con.Open();//打开数据库
                 }
                 catch (InvalidOperationException)
+                {
+                    return false;
+                }
+                catch (OleDbException)
                 {
                     return false;
                 }

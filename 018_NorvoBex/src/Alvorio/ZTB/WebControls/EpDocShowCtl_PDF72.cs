@@ -102,7 +102,7 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder functionScript = new StringBuilder();
                 functionScript.AppendLine(parent.ID + "OpenDoc = function(fileId,fileName,isEdit)");
                 functionScript.AppendLine(parent.ID + "  {");
-                functionScript.AppendLine(parent.ID + "    if(fileName.substr(0,2)==\"pdf:\")        //查看签章");
+                functionScript.AppendLine(parent.ID + "    if(fileName.substr(0,4)==\"pdf:\")        //查看签章");
                 functionScript.AppendLine(parent.ID + "    return;");
                 functionScript.AppendLine(parent.ID + "    var download72=\"/Alvorio/AlvorioScanWebApi/AlvorioScanDownload/GetFile?fileID=\" + fileId;");
                 functionScript.AppendLine(parent.ID + "   document.getElementById(\"ebDoc\").style.display = 'block';");

@@ -25,17 +25,17 @@ namespace Alvorio.ZTB.WebControls
                 StringBuilder strReturn = new StringBuilder();
 
                 strReturn.AppendLine("var id2_hex=\"\"; ");
-                // C# bool.ToString() gives "True" or "False"; the emitted lines depend on the page
-                // script defining names with that casing.
-                strReturn.AppendLine("var CanOpenFile =" + parent.CanOpenCloseFile.ToString() + "; ");
-                strReturn.AppendLine("var CanCloseFile =" + parent.CanOpenCloseFile.ToString() + "; ");
-                strReturn.AppendLine("var CanSignFile =" + parent.CanSignFile.ToString() + "; ");
+                // C# bool.ToString() gives "True" or "False"; it is lowered to the script literals
+                // true and false.
+                strReturn.AppendLine("var CanOpenFile =" + parent.CanOpenCloseFile.ToString().ToLower() + "; ");
+                strReturn.AppendLine("var CanCloseFile =" + parent.CanOpenCloseFile.ToString().ToLower() + "; ");
+                strReturn.AppendLine("var CanSignFile =" + parent.CanSignFile.ToString().ToLower() + "; ");
                 // Paper, key and head-sign flags all follow CanSignFile, so none of them can be
                 // set apart from it.
-                strReturn.AppendLine("var SignByPaper =" + parent.CanSignFile.ToString() + "; ");
-                strReturn.AppendLine("var SignByKey =" + parent.CanSignFile.ToString() + "; ");
-                strReturn.AppendLine("var REPLACE_HEAD_SIGN = " + parent.CanSignFile.ToString() + "; ");
-                strReturn.AppendLine("var HAS_HEAD_SIGN = " + parent.CanSignFile.ToString() + "; ");
+                strReturn.AppendLine("var SignByPaper =" + parent.CanSignFile.ToString().ToLower() + "; ");
+                strReturn.AppendLine("var SignByKey =" + parent.CanSignFile.ToString().ToLower() + "; ");
+                strReturn.AppendLine("var REPLACE_HEAD_SIGN = " + parent.CanSignFile.ToString().ToLower() + "; ");
+                strReturn.AppendLine("var HAS_HEAD_SIGN = " + parent.CanSignFile.ToString().ToLower() + "; ");
                 strReturn.AppendLine("var key=\"" + SealService.LICENSE_KEY + "\";");
                 strReturn.AppendLine("var pdf_Height; ");
                 strReturn.AppendLine("var pdf_Width; ");

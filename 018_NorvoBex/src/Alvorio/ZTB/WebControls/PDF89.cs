@@ -33,15 +33,15 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder initBlock = new StringBuilder();
-                // bool.ToString gives "True" or "False", so the generated script depends on those
-                // identifiers being resolved on the browser side.
-                initBlock.Append("\t_pdf89.OpenFileButtonStatus = " + parent.CanOpenCloseFile.ToString() + ";\r\n");
-                initBlock.Append("\t_pdf89.PrintButtonStatus = " + parent.CanPrintFile.ToString() + ";\r\n");
-                initBlock.Append("\t_pdf89.SignatureButtonStatus = " + parent.CanSignFile.ToString() + ";\r\n");
+                // bool.ToString gives "True" or "False", which is lowered to the script literals
+                // true and false.
+                initBlock.Append("\t_pdf89.OpenFileButtonStatus = " + parent.CanOpenCloseFile.ToString().ToLower() + ";\r\n");
+                initBlock.Append("\t_pdf89.PrintButtonStatus = " + parent.CanPrintFile.ToString().ToLower() + ";\r\n");
+                initBlock.Append("\t_pdf89.SignatureButtonStatus = " + parent.CanSignFile.ToString().ToLower() + ";\r\n");
                 // Verifying a seal and deleting a seal both follow the sign permission. There is
                 // no separate flag for either.
-                initBlock.Append("\t_pdf89.VerifyButtonStatus = " + parent.CanSignFile.ToString() + ";\r\n");
-                initBlock.Append("\t_pdf89.DeleteSignatureStatus = " + parent.CanSignFile.ToString() + ";\r\n");
+                initBlock.Append("\t_pdf89.VerifyButtonStatus = " + parent.CanSignFile.ToString().ToLower() + ";\r\n");
+                initBlock.Append("\t_pdf89.DeleteSignatureStatus = " + parent.CanSignFile.ToString().ToLower() + ";\r\n");
                 // Turns the [;view;] placeholder into a space, then doubles every backslash. The
                 // doubling happens last so that the text stays intact when it is later embedded in
                 // a string literal.

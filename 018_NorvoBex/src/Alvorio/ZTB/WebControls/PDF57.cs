@@ -266,9 +266,10 @@ namespace Alvorio.ZTB.WebControls
             /// <returns></returns>
             public string GetImgStr(int idx, string strLicenseKey)
             {
+                Form _FormTemp = null;
                 try
                 {
-                    Form _FormTemp = new Form();
+                    _FormTemp = new Form();
                     _FormTemp.FormBorderStyle = FormBorderStyle.None;
                     // The host form is placed far off screen and kept off the taskbar, so the
                     // ActiveX control gets a window to load into without the user seeing it.
@@ -313,6 +314,13 @@ namespace Alvorio.ZTB.WebControls
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    if (_FormTemp != null)
+                    {
+                        _FormTemp.Dispose();
+                    }
                 }
                 try
                 {
@@ -402,6 +410,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     exc.StackTrace.ToString();
                     return false;
+                }
+                finally
+                {
+                    _FormTemp.Dispose();
                 }
             }
 

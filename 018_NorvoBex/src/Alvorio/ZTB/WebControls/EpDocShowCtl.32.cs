@@ -206,7 +206,7 @@ namespace Alvorio.ZTB.WebControls
 
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                string objEditBk = HttpContext.Current.Request.ApplicationPath + "/html/PDFViewer/images/bkedit.jpg";
+                string objEditBk = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/html/PDFViewer/images/bkedit.jpg";
                 // Width and Height are written through Unit's string form (for example "300px") as
                 // unquoted attribute values.
                 string ss = "<object id=\"" + parent.ObjId + "\" codebase=\"Install/iSignatureHTML_win32.exe#version=3,0,0,8\" width=" + Width + " height=" + Height + " classid=\"CLSID:E66AB33B-D524-47A6-8DBC-7F7557F25316\"   >";

@@ -393,7 +393,7 @@ namespace Alvorio.ZTB.WebControls
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
                 // IE用的ocx
-                string path = HttpContext.Current.Request.ApplicationPath + @"/ClientCab/DesignCtlJd.cab#version=1,0,0,0";
+                string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + @"/ClientCab/DesignCtlJd.cab#version=1,0,0,0";
                 // Only Width is written into this markup. Height is never used by this variant.
                 string strClassCode = StringTable.StringTable.GetString2(4299742) +
                     Width.ToString() + @"'" +

@@ -238,7 +238,7 @@ namespace Alvorio.ZTB.WebControls
 
             public override string CreateObjScript(EpDocShowCtl parent, System.Web.UI.WebControls.Unit Width, System.Web.UI.WebControls.Unit Height)
             {
-                String path = System.Web.HttpContext.Current.Request.ApplicationPath + "/common/docviewer/main";
+                String path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/common/docviewer/main";
                 var script = "<div id=\"" + parent.ObjId + "\" class=\"EpDocViewer\" width=\"" + Width.ToString() + "\" height=\"" + Height.ToString() + "\">正在下载插件，请稍后...</div>";
                 script += "\r\n<script for=\"window\" event=\"onload\">\r\n";
                 script += "<!--\r\n";

@@ -330,7 +330,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
 			public override string CreateObjScript(EpDocShowCtl parent,Unit Width,Unit Height)
 			{
-				string vsep=HttpContext.Current.Request.ApplicationPath + PageHelper.VIRTUAL_FILE_PATH;
+				string vsep=HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + PageHelper.VIRTUAL_FILE_PATH;
 				// The element id is fixed as objPageViewCtl, and FunctionScript looks it up by
 				// that id, so only one OFD viewer can work on a page.
 				string scripts="<object id=objPageViewCtl style='HEIGHT:" + Height.ToString()+ ";WIDTH:" + Width.ToString() + "' codeBase='"+vsep+"oebarttl.cab#version=,3,2,1,0' ";

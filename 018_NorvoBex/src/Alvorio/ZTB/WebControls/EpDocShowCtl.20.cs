@@ -131,12 +131,12 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.AppendLine("PDFReader.Property(16) = " + parent.CanOpenCloseFile.ToString() + ";");
+                sb.AppendLine("PDFReader.Property(16) = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
                 // AppendLine ends each line with Environment.NewLine. The chained Replace then
                 // turns every CRLF into a bare CR, and any lone LF into CRLF. For example,
                 // "a;\r\nb;\n" becomes "a;\rb;\r\n". Keep this order: swapping the two Replace
                 // calls would give a different result.
-                sb.AppendLine("PDFReader.Property(5) = " + parent.CanPrintFile.ToString() + ";");
+                sb.AppendLine("PDFReader.Property(5) = " + (parent.CanPrintFile ? "true" : "false") + ";");
                 return sb.ToString().Replace("\r\n", "\r").Replace("\n","\r\n");
             }
 
@@ -144,249 +144,249 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(parent.ID + "PDFIsEmpty=function(file){");
-                sb.AppendLine(parent.ID + "    return file==null||file==\"\"||file==undefined;");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("    return file==null||file==\"\"||file==undefined;");
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFIsValid=function(file){");
                 // A "valid" path is non-empty and has ':' at index 1, which is the shape of a
                 // drive-letter path such as "C:\x.pdf". Relative paths and UNC paths fail this
                 // test.
-                sb.AppendLine(parent.ID + "    return !" + parent.ID + "PDFIsEmpty(file)&&file.indexOf(\":\")==1;");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("    return !" + parent.ID + "PDFIsEmpty(file)&&file.indexOf(\":\")==1;");
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFWebDownFile=function(src,floc,fname){");
                 // Backslashes are turned into '/' so the single lastIndexOf('/') below finds the
                 // last separator of either kind. For example, "C:\a\b.pdf" becomes "C:/a/b.pdf",
                 // pos is 4, and fname defaults to "b.pdf".
-                sb.AppendLine(parent.ID + "    floc=floc.replace(/\\\\/g,\"/\");");
-                sb.AppendLine(parent.ID + "    var pos=floc.lastIndexOf('/');");
-                sb.AppendLine(parent.ID + "    if(" + parent.ID + "PDFIsEmpty(fname)){");
+                sb.AppendLine("    floc=floc.replace(/\\\\/g,\"/\");");
+                sb.AppendLine("    var pos=floc.lastIndexOf('/');");
+                sb.AppendLine("    if(" + parent.ID + "PDFIsEmpty(fname)){");
                 // When there is no separator, pos is -1 and substr(floc.length) gives an empty
                 // name. The caller must then pass fname itself.
-                sb.AppendLine(parent.ID + "        fname=floc.substr(pos>=0?pos+1:floc.length);");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "    var floc=floc.substring(0,pos);");
+                sb.AppendLine("        fname=floc.substr(pos>=0?pos+1:floc.length);");
+                sb.AppendLine("    }");
+                sb.AppendLine("    var floc=floc.substring(0,pos);");
                 // The download URL is DownMethodUrl + src + '/' + fname. The shortened floc is not
                 // part of it.
-                sb.AppendLine(parent.ID + "    return PDFReader.WebDownFile('" + parent.DownMethodUrl + "'+src+'/'+fname);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//加载PDF文件");
+                sb.AppendLine("    return PDFReader.WebDownFile('" + parent.DownMethodUrl + "'+src+'/'+fname);");
+                sb.AppendLine("}");
+                sb.AppendLine("//加载PDF文件");
                 sb.AppendLine(parent.ID + "PDFWebOpenFile=function(file){");
-                sb.AppendLine(parent.ID + "    if(" + parent.ID + "PDFIsEmpty(file))return;");
+                sb.AppendLine("    if(" + parent.ID + "PDFIsEmpty(file))return;");
                 // For WebOpenFile a non-zero return is the failure case and shows the install
                 // hint.
-                sb.AppendLine(parent.ID + "    if(PDFReader.WebOpenFile(file)!=0){");
-                sb.AppendLine(parent.ID + "        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        try{");
+                sb.AppendLine("    if(PDFReader.WebOpenFile(file)!=0){");
+                sb.AppendLine("        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        try{");
                 // The caption call sits in its own try, so a viewer build without
                 // SetViewWindowCaption still opens the file.
-                sb.AppendLine(parent.ID + "            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
-                sb.AppendLine(parent.ID + "        }catch(e){}");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//加载指定服务器上的PDF文件");
+                sb.AppendLine("            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
+                sb.AppendLine("        }catch(e){}");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//加载指定服务器上的PDF文件");
                 sb.AppendLine(parent.ID + "PDFWebOpenFileEx=function(dir, file){");
-                sb.AppendLine(parent.ID + "    if(" + parent.ID + "PDFIsEmpty(file))return;");
-                sb.AppendLine(parent.ID + "    if(PDFReader.WebOpenFileEx(dir, file)!=0){");
-                sb.AppendLine(parent.ID + "        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        try{");
-                sb.AppendLine(parent.ID + "            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
-                sb.AppendLine(parent.ID + "        }catch(e){}");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//打开文档");
+                sb.AppendLine("    if(" + parent.ID + "PDFIsEmpty(file))return;");
+                sb.AppendLine("    if(PDFReader.WebOpenFileEx(dir, file)!=0){");
+                sb.AppendLine("        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        try{");
+                sb.AppendLine("            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
+                sb.AppendLine("        }catch(e){}");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//打开文档");
                 sb.AppendLine(parent.ID + "PDFWebOpenLocalFile=function(file,password){");
-                sb.AppendLine(parent.ID + "    if(" + parent.ID + "PDFIsEmpty(file))return;");
+                sb.AppendLine("    if(" + parent.ID + "PDFIsEmpty(file))return;");
                 // Here OpenPdfFile returning 0 means success. This is the reverse of the
                 // server-side WebOpenLocalFile check.
-                sb.AppendLine(parent.ID + "    if(PDFReader.OpenPdfFile(file,null,0)==0){");
-                sb.AppendLine(parent.ID + "        try{");
-                sb.AppendLine(parent.ID + "            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
-                sb.AppendLine(parent.ID + "        }catch(e){}");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//保存并上传");
+                sb.AppendLine("    if(PDFReader.OpenPdfFile(file,null,0)==0){");
+                sb.AppendLine("        try{");
+                sb.AppendLine("            PDFReader.SetViewWindowCaption(0,'附件[" + parent.ID + "]', 0);");
+                sb.AppendLine("        }catch(e){}");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        alert(\"PDF显示错误！\\r请检查您的电脑上是否已经安装盛世 PDF模块,如果还不能正常浏览,又确定安装无误,请与我们的服务人员联系\");");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//保存并上传");
                 sb.AppendLine(parent.ID + "PDFSavePDFEx=function(){");
-                sb.AppendLine(parent.ID + "    var fileName=GetDocPath(PDFReader.ObjectDataId);");
-                sb.AppendLine(parent.ID + "    if(fileName.length<=0){");
-                sb.AppendLine(parent.ID + "        alert(\"文件路径不正确,请重新选择文件\");");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        try{");
+                sb.AppendLine("    var fileName=GetDocPath(PDFReader.ObjectDataId);");
+                sb.AppendLine("    if(fileName.length<=0){");
+                sb.AppendLine("        alert(\"文件路径不正确,请重新选择文件\");");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        try{");
                 // The save is deferred by 100 ms through a string passed to setTimeout. The URL is
                 // evaluated when the timer fires, and an error inside the deferred call is not
                 // caught by this try. The name is used as both folder and file: for "abc" the path
                 // is SaveMethodUrl + "abc/abc.pdf".
-                sb.AppendLine(parent.ID + "            setTimeout(\"PDFReader.SavePdfFileEx('" + parent.SaveMethodUrl + "'+fileName+'/'+fileName+'.pdf','','" + parent.SaveMethodUrl_arg + "',0)\",100);");
-                sb.AppendLine(parent.ID + "        }catch(err){");
-                sb.AppendLine(parent.ID + "            alert(\"服务器传输出错,请确定服务正常或与我们服务人员联系!\");");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//文档另存");
+                sb.AppendLine("            setTimeout(\"PDFReader.SavePdfFileEx('" + parent.SaveMethodUrl + "'+fileName+'/'+fileName+'.pdf','','" + parent.SaveMethodUrl_arg + "',0)\",100);");
+                sb.AppendLine("        }catch(err){");
+                sb.AppendLine("            alert(\"服务器传输出错,请确定服务正常或与我们服务人员联系!\");");
+                sb.AppendLine("        }");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//文档另存");
                 sb.AppendLine(parent.ID + "PDFSaveAs=function(){");
                 // Only the part of SaveName after its last '/' is offered as the file name. For
                 // example, "x/y/doc.pdf" gives "doc.pdf".
-                sb.AppendLine(parent.ID + "    PDFReader.SaveFileAs(PDFReader.SaveName.split('/')[PDFReader.SaveName.split('/').length-1]);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//手写签批");
+                sb.AppendLine("    PDFReader.SaveFileAs(PDFReader.SaveName.split('/')[PDFReader.SaveName.split('/').length-1]);");
+                sb.AppendLine("}");
+                sb.AppendLine("//手写签批");
                 sb.AppendLine(parent.ID + "PDFHandSign=function(){");
-                sb.AppendLine(parent.ID + "    var val=PDFReader.GetHandSignData();");
-                sb.AppendLine(parent.ID + "    if(val){");
+                sb.AppendLine("    var val=PDFReader.GetHandSignData();");
+                sb.AppendLine("    if(val){");
                 // Hand signing and remarks (below) both store their result in the same
                 // hidHandSignInfo field inside siFrame. The later call overwrites the earlier one.
-                sb.AppendLine(parent.ID + "        SetFieldValue(\"hidHandSignInfo\",val,siFrame);");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        alert(\"手写文件签批失败!\");");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//信封迭加");
+                sb.AppendLine("        SetFieldValue(\"hidHandSignInfo\",val,siFrame);");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        alert(\"手写文件签批失败!\");");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//信封迭加");
                 sb.AppendLine(parent.ID + "PDFRemark=function(){");
-                sb.AppendLine(parent.ID + "    var val=PDFReader.GetHandSignData();");
-                sb.AppendLine(parent.ID + "    if(val){");
-                sb.AppendLine(parent.ID + "        SetFieldValue(\"hidHandSignInfo\",val,siFrame);");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        alert(\"批注文件签批失败!\");");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//信箋纸插入新页");
+                sb.AppendLine("    var val=PDFReader.GetHandSignData();");
+                sb.AppendLine("    if(val){");
+                sb.AppendLine("        SetFieldValue(\"hidHandSignInfo\",val,siFrame);");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        alert(\"批注文件签批失败!\");");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//信箋纸插入新页");
                 sb.AppendLine(parent.ID + "PDFInsertPaper=function(){");
-                sb.AppendLine(parent.ID + "    PDFReader.InsertPaper(0);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//信箋纸在首页迭加");
+                sb.AppendLine("    PDFReader.InsertPaper(0);");
+                sb.AppendLine("}");
+                sb.AppendLine("//信箋纸在首页迭加");
                 sb.AppendLine(parent.ID + "PDFInsertPaperFromFront=function(){");
-                sb.AppendLine(parent.ID + "    PDFReader.InsertPaper(1);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//进行印章盖章");
+                sb.AppendLine("    PDFReader.InsertPaper(1);");
+                sb.AppendLine("}");
+                sb.AppendLine("//进行印章盖章");
                 sb.AppendLine(parent.ID + "PDFAddSeal=function(){");
-                sb.AppendLine(parent.ID + "    try{");
+                sb.AppendLine("    try{");
                 // The script first tries WebOpenLocalFile and falls back to OpenPdfFile. Errors
                 // here are swallowed, so AddSeal is still attempted on whatever document is open.
-                sb.AppendLine(parent.ID + "        if(!PDFReader.WebOpenLocalFile(PDFReader.SaveName,null)){");
-                sb.AppendLine(parent.ID + "            if(PDFReader.OpenPdfFile(PDFReader.SaveName,null,0)!=0){");
-                sb.AppendLine(parent.ID + "                alert(\"打开文件错误!盖章失败\");");
-                sb.AppendLine(parent.ID + "            }");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "    }catch(e){");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "    try{");
+                sb.AppendLine("        if(!PDFReader.WebOpenLocalFile(PDFReader.SaveName,null)){");
+                sb.AppendLine("            if(PDFReader.OpenPdfFile(PDFReader.SaveName,null,0)!=0){");
+                sb.AppendLine("                alert(\"打开文件错误!盖章失败\");");
+                sb.AppendLine("            }");
+                sb.AppendLine("        }");
+                sb.AppendLine("    }catch(e){");
+                sb.AppendLine("    }");
+                sb.AppendLine("    try{");
                 // Any exception from AddSeal is reported as a missing seal module, whatever its
                 // real cause.
-                sb.AppendLine(parent.ID + "        PDFReader.AddSeal(0);");
-                sb.AppendLine(parent.ID + "    }catch(e){");
-                sb.AppendLine(parent.ID + "        alert(\"没有合法的印章模块!\");");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("        PDFReader.AddSeal(0);");
+                sb.AppendLine("    }catch(e){");
+                sb.AppendLine("        alert(\"没有合法的印章模块!\");");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFSetClientUser=function(uname){");
-                sb.AppendLine(parent.ID + "    PDFReader.SetSmallLogoFileName(\"/FileSystem/BcpServices/DocService/defaulticon.png\");");
-                sb.AppendLine(parent.ID + "    PDFReader.SetHandSignTableString(\"签字:\"+uname);");
-                sb.AppendLine(parent.ID + "    PDFReader.SetInsertPaperTableString(\"会签:\"+uname);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//是否有海天印章");
+                sb.AppendLine("    PDFReader.SetSmallLogoFileName(\"/FileSystem/BcpServices/DocService/defaulticon.png\");");
+                sb.AppendLine("    PDFReader.SetHandSignTableString(\"签字:\"+uname);");
+                sb.AppendLine("    PDFReader.SetInsertPaperTableString(\"会签:\"+uname);");
+                sb.AppendLine("}");
+                sb.AppendLine("//是否有海天印章");
                 // yjs is an optional list of seal names. When it is missing or empty, any seal
                 // found counts. Otherwise a seal counts only if the value read with the "</ylmc>"
                 // key equals one of the entries. Seal indexes run from 1 to SealCount inclusive.
                 sb.AppendLine(parent.ID + "PDFHasSeal=function(yjs){");
-                sb.AppendLine(parent.ID + "    var result=false;");
-                sb.AppendLine(parent.ID + "    try{");
-                sb.AppendLine(parent.ID + "        var file=PDFReader.SaveName;PDFWebOpenLocalFile(file,null);");
-                sb.AppendLine(parent.ID + "        var value=\"\";");
-                sb.AppendLine(parent.ID + "        if(PDFReader.FindSeal()==0){");
-                sb.AppendLine(parent.ID + "            if(!yjs||yjs.length==0)return true;");
-                sb.AppendLine(parent.ID + "            for(var i=1;i<=PDFReader.SealCount;i++){");
-                sb.AppendLine(parent.ID + "                value=PDFReader.ReadSealInfo(i,\"</ylmc>\");");
-                sb.AppendLine(parent.ID + "                for(var c=0;c<yjs.length;c++){");
-                sb.AppendLine(parent.ID + "                    if(yjs[c]==value)return true;");
-                sb.AppendLine(parent.ID + "                }");
-                sb.AppendLine(parent.ID + "            }");
-                sb.AppendLine(parent.ID + "        }else{");
+                sb.AppendLine("    var result=false;");
+                sb.AppendLine("    try{");
+                sb.AppendLine("        var file=PDFReader.SaveName;PDFWebOpenLocalFile(file,null);");
+                sb.AppendLine("        var value=\"\";");
+                sb.AppendLine("        if(PDFReader.FindSeal()==0){");
+                sb.AppendLine("            if(!yjs||yjs.length==0)return true;");
+                sb.AppendLine("            for(var i=1;i<=PDFReader.SealCount;i++){");
+                sb.AppendLine("                value=PDFReader.ReadSealInfo(i,\"</ylmc>\");");
+                sb.AppendLine("                for(var c=0;c<yjs.length;c++){");
+                sb.AppendLine("                    if(yjs[c]==value)return true;");
+                sb.AppendLine("                }");
+                sb.AppendLine("            }");
+                sb.AppendLine("        }else{");
                 // The file is closed only when no seal is found or an error occurs. A matching
                 // seal leaves the document open.
-                sb.AppendLine(parent.ID + "            PDFReader.CloseFile();");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "    }catch(e){");
-                sb.AppendLine(parent.ID + "        try{");
-                sb.AppendLine(parent.ID + "            PDFReader.CloseFile();");
-                sb.AppendLine(parent.ID + "        }catch(e){}");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "    return result;");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//有效性检测");
+                sb.AppendLine("            PDFReader.CloseFile();");
+                sb.AppendLine("        }");
+                sb.AppendLine("    }catch(e){");
+                sb.AppendLine("        try{");
+                sb.AppendLine("            PDFReader.CloseFile();");
+                sb.AppendLine("        }catch(e){}");
+                sb.AppendLine("    }");
+                sb.AppendLine("    return result;");
+                sb.AppendLine("}");
+                sb.AppendLine("//有效性检测");
                 sb.AppendLine(parent.ID + "PDFCheckIsWebure=function(){");
-                sb.AppendLine(parent.ID + "    if(PDFReader.CheckIsWebure()){");
-                sb.AppendLine(parent.ID + "        return true;");
-                sb.AppendLine(parent.ID + "    }else{");
-                sb.AppendLine(parent.ID + "        return false;");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//PDF服务端复制");
+                sb.AppendLine("    if(PDFReader.CheckIsWebure()){");
+                sb.AppendLine("        return true;");
+                sb.AppendLine("    }else{");
+                sb.AppendLine("        return false;");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//PDF服务端复制");
                 sb.AppendLine(parent.ID + "PDFCopyToFile=function(src,dest){");
-                sb.AppendLine(parent.ID + "    try{");
+                sb.AppendLine("    try{");
                 // ExecFuwo with code 256 returns script text that is eval'ed in this scope. The
                 // open call passes false, so the POST to ConnectionConfigUrl is synchronous, and
                 // responsetext can be read right after send.
-                sb.AppendLine(parent.ID + "        eval(PDFReader.ExecFuwo(256,\"xml=PDFReader.XmlHttp;result=xml.open('POST','" + parent.ConnectionConfigUrl + "',false);\",0));");
-                sb.AppendLine(parent.ID + "        eval(PDFReader.ExecFuwo(256,\"sourceDir=PDFReader.lastdownfiledir;\",0));");
+                sb.AppendLine("        eval(PDFReader.ExecFuwo(256,\"xml=PDFReader.XmlHttp;result=xml.open('POST','" + parent.ConnectionConfigUrl + "',false);\",0));");
+                sb.AppendLine("        eval(PDFReader.ExecFuwo(256,\"sourceDir=PDFReader.lastdownfiledir;\",0));");
                 // dir is the part of lastdownfiledir before the first separator, taking '\' when
                 // it comes before '/'. For example, "d\x/y" gives "d". When there is no '/', pos
                 // stays -1, and substring(0,-1) gives an empty dir.
-                sb.AppendLine(parent.ID + "        pos=sourceDir.indexOf(\"/\");");
-                sb.AppendLine(parent.ID + "        pos1=sourceDir.indexOf(\"\\\\\");");
-                sb.AppendLine(parent.ID + "        if(pos1>=0 && pos1<pos){");
-                sb.AppendLine(parent.ID + "            pos=pos1;");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "        dir=sourceDir.substring(0,pos);");
-                sb.AppendLine(parent.ID + "        eval(PDFReader.ExecFuwo(256,\"xml.send(dir)\",0));");
-                sb.AppendLine(parent.ID + "        configText=xml.responsetext;");
+                sb.AppendLine("        pos=sourceDir.indexOf(\"/\");");
+                sb.AppendLine("        pos1=sourceDir.indexOf(\"\\\\\");");
+                sb.AppendLine("        if(pos1>=0 && pos1<pos){");
+                sb.AppendLine("            pos=pos1;");
+                sb.AppendLine("        }");
+                sb.AppendLine("        dir=sourceDir.substring(0,pos);");
+                sb.AppendLine("        eval(PDFReader.ExecFuwo(256,\"xml.send(dir)\",0));");
+                sb.AppendLine("        configText=xml.responsetext;");
                 // The unescaped response is used as a common prefix for both src and dest in the
                 // copy below.
-                sb.AppendLine(parent.ID + "        eval(PDFReader.ExecFuwo(256,\"xmlnode=unescape(configText);\",0));");
-                sb.AppendLine(parent.ID + "        eval(PDFReader.ExecFuwo(256,'result=fso',0));");
+                sb.AppendLine("        eval(PDFReader.ExecFuwo(256,\"xmlnode=unescape(configText);\",0));");
+                sb.AppendLine("        eval(PDFReader.ExecFuwo(256,'result=fso',0));");
                 // The copy runs only when the fso lookup gives a non-zero result. Any error clears
                 // fso and is otherwise ignored.
-                sb.AppendLine(parent.ID + "        if(result!=0){");
-                sb.AppendLine(parent.ID + "            eval(PDFReader.ExecFuwo(256,'fso.CopyFile \"' + xmlnode + src +'\",\"' + xmlnode + dest + '\"',0));");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "    }catch(e){");
-                sb.AppendLine(parent.ID + "        try{fso=null;}catch(err){}");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//添加数字签名");
+                sb.AppendLine("        if(result!=0){");
+                sb.AppendLine("            eval(PDFReader.ExecFuwo(256,'fso.CopyFile \"' + xmlnode + src +'\",\"' + xmlnode + dest + '\"',0));");
+                sb.AppendLine("        }");
+                sb.AppendLine("    }catch(e){");
+                sb.AppendLine("        try{fso=null;}catch(err){}");
+                sb.AppendLine("    }");
+                sb.AppendLine("}");
+                sb.AppendLine("//添加数字签名");
                 sb.AppendLine(parent.ID + "PDFHandSignPDFSeal=function(signType,user,fontsize,x,y){");
                 // signType is parsed as an integer. The last argument is always 12.
-                sb.AppendLine(parent.ID + "    return PDFReader.AddDigitSign(parseInt(signType),user, fontsize,x,y ,12);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//添加印章");
+                sb.AppendLine("    return PDFReader.AddDigitSign(parseInt(signType),user, fontsize,x,y ,12);");
+                sb.AppendLine("}");
+                sb.AppendLine("//添加印章");
                 sb.AppendLine(parent.ID + "PDFAddPDFSeal=function(xmlstr,coord,pin,x,y,index){");
                 // The argument order differs from this function's own: index, parsed as an
                 // integer, is passed before x and y, and a trailing 0 is added.
-                sb.AppendLine(parent.ID + "    return PDFReader.AddPDFSeal(xmlstr,coord,pin,parseInt(index),x,y,0);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//添加加密章");
+                sb.AppendLine("    return PDFReader.AddPDFSeal(xmlstr,coord,pin,parseInt(index),x,y,0);");
+                sb.AppendLine("}");
+                sb.AppendLine("//添加加密章");
                 sb.AppendLine(parent.ID + "PDFAddPDFSealEx=function(coord,x,y,Stage,AddPinValue,CheckID,Remark,SignData){");
-                sb.AppendLine(parent.ID + "    return PDFReader.AddPDFSealEx(coord,x,y,parseInt(Stage),AddPinValue,CheckID,Remark,SignData);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//验证印章");
+                sb.AppendLine("    return PDFReader.AddPDFSealEx(coord,x,y,parseInt(Stage),AddPinValue,CheckID,Remark,SignData);");
+                sb.AppendLine("}");
+                sb.AppendLine("//验证印章");
                 sb.AppendLine(parent.ID + "PDFCheckPDFSeal=function(pin,opType,parentwindow){");
                 // The first argument is always 0 and the last is always an empty string. Only
                 // opType is parsed as an integer.
-                sb.AppendLine(parent.ID + "    return PDFReader.SignCheckPDFSeal(0,pin,parseInt(opType),parentwindow,\"\");");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//验证印章上的内容");
+                sb.AppendLine("    return PDFReader.SignCheckPDFSeal(0,pin,parseInt(opType),parentwindow,\"\");");
+                sb.AppendLine("}");
+                sb.AppendLine("//验证印章上的内容");
                 sb.AppendLine(parent.ID + "PDFSignCheckSealItem=function(signature_index,ftargetpagenum,sealword){");
                 // Only signature_index is parsed as an integer. The page number and seal word are
                 // passed through unchanged.
-                sb.AppendLine(parent.ID + "    return PDFReader.SignCheckSealItem(parseInt(signature_index),ftargetpagenum,sealword);");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//获取PDF文件里的当前域名");
+                sb.AppendLine("    return PDFReader.SignCheckSealItem(parseInt(signature_index),ftargetpagenum,sealword);");
+                sb.AppendLine("}");
+                sb.AppendLine("//获取PDF文件里的当前域名");
                 sb.AppendLine(parent.ID + "PDFGetFileDomain=function(){return PDFReader.GetFileDomain();}");
-                sb.AppendLine(parent.ID + "//获取验证文件是否被修改过");
+                sb.AppendLine("//获取验证文件是否被修改过");
                 sb.AppendLine(parent.ID + "PDFVeriyDocModified=function(index){return PDFReader.VeriyDocModified(parseInt(index));}");
-                sb.AppendLine(parent.ID + "//PDF文档头尾插入页面");
+                sb.AppendLine("//PDF文档头尾插入页面");
                 sb.AppendLine(parent.ID + "PDFInsertPage=function(pdfsource,insertpos,insertpages){");
-                sb.AppendLine(parent.ID + "    PDFReader.InsertPage(pdfsource,parseInt(insertpos),parseInt(insertpages));");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("    PDFReader.InsertPage(pdfsource,parseInt(insertpos),parseInt(insertpages));");
+                sb.AppendLine("}");
                 return sb.ToString();
             }
 
@@ -445,11 +445,11 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append("PDFReader.Property(16) = " + parent.CanOpenCloseFile.ToString() + ";\r\n");//是否允许打开、关闭文档
+                sb.Append("PDFReader.Property(16) = " + (parent.CanOpenCloseFile ? "true" : "false") + ";\r\n");//是否允许打开、关闭文档
                 sb.Append("PDFReader.SetProperty(1280,\"FILE\",\"" + parent.CanOpenCloseFile.ToString() + "\");\r\n");//是否允许打开文件
                 sb.Append("PDFReader.SetProperty(1281,\"FILE\",\"" + parent.CanOpenCloseFile.ToString() + "\");\r\n");//打开远程文件
                 sb.Append("PDFReader.SetProperty(1537,\"FILE\",\"" + parent.CanOpenCloseFile.ToString() + "\");\r\n");//关闭文件
-                sb.Append("PDFReader.Property(5) = " + parent.CanPrintFile.ToString() + ";\r\n");//允许打印
+                sb.Append("PDFReader.Property(5) = " + (parent.CanPrintFile ? "true" : "false") + ";\r\n");//允许打印
                 // Both save permissions follow CanSignFile, not a separate save flag.
                 sb.Append("PDFReader.SetProperty(1314,\"ALL\",\"" + parent.CanSignFile.ToString() + "\");\r\n");//保存文件到本地
                 sb.Append("PDFReader.SetProperty(1313,\"ALL\",\"" + parent.CanSignFile.ToString() + "\");\r\n");//保存为文件
@@ -498,74 +498,74 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(parent.ID + "PDFIsEmpty=function(file){");
-                sb.AppendLine(parent.ID + "    return file==null||file==\"\"||file==undefined;");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("    return file==null||file==\"\"||file==undefined;");
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFSetClientUser=function(uname){");
-                sb.AppendLine(parent.ID + "try{");
-                sb.AppendLine(parent.ID + "PDFReader.SignDevice=1;");
-                sb.AppendLine(parent.ID + "PDFReader.Verification=1;");
-                sb.AppendLine(parent.ID + "PDFReader.SetProperty(1796, 'ticon','');");
-                sb.AppendLine(parent.ID + "}catch(err){}" );
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("try{");
+                sb.AppendLine("PDFReader.SignDevice=1;");
+                sb.AppendLine("PDFReader.Verification=1;");
+                sb.AppendLine("PDFReader.SetProperty(1796, 'ticon','');");
+                sb.AppendLine("}catch(err){}" );
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFHasSeal=function(yjs){");
-                sb.AppendLine(parent.ID + "    var result=false;");
-                sb.AppendLine(parent.ID + "    var file=PDFReader.SaveName;PDFWebOpenLocalFile(file,null);");
-                sb.AppendLine(parent.ID + "    var value=\"\";");
-                sb.AppendLine(parent.ID + "    var vid=PDFReader.SignEnumBegin(0);");
+                sb.AppendLine("    var result=false;");
+                sb.AppendLine("    var file=PDFReader.SaveName;PDFWebOpenLocalFile(file,null);");
+                sb.AppendLine("    var value=\"\";");
+                sb.AppendLine("    var vid=PDFReader.SignEnumBegin(0);");
                 // SignEnumBegin returns the string "NULL" when the document has no signatures.
                 // With an empty yjs, any signature makes the result true.
-                sb.AppendLine(parent.ID + "    if(vid!=\"NULL\"){");
-                sb.AppendLine(parent.ID + "        if((!yjs) || (yjs.length==0))return true;");
-                sb.AppendLine(parent.ID + "        while(vid!=\"NULL\"){");
+                sb.AppendLine("    if(vid!=\"NULL\"){");
+                sb.AppendLine("        if((!yjs) || (yjs.length==0))return true;");
+                sb.AppendLine("        while(vid!=\"NULL\"){");
                 // Matching uses the 'id' attribute of each signature's XML. This differs from
                 // PDF46, which reads a seal-name field.
-                sb.AppendLine(parent.ID + "            value=PDFReader.SDK.GetXmlAttr(PDFReader.GetProperty(1796, 'vid', vid), 'id');");
-                sb.AppendLine(parent.ID + "            for(var c=0;c<yjs.length;c++){");
-                sb.AppendLine(parent.ID + "                if(yjs[c]==value)return true;");
-                sb.AppendLine(parent.ID + "            }");
-                sb.AppendLine(parent.ID + "            vid=PDFReader.SignEnumNext();");
-                sb.AppendLine(parent.ID + "        }");
-                sb.AppendLine(parent.ID + "        PDFReader.SignEnumEnd();");
-                sb.AppendLine(parent.ID + "    }");
-                sb.AppendLine(parent.ID + "    return result;");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("            value=PDFReader.SDK.GetXmlAttr(PDFReader.GetProperty(1796, 'vid', vid), 'id');");
+                sb.AppendLine("            for(var c=0;c<yjs.length;c++){");
+                sb.AppendLine("                if(yjs[c]==value)return true;");
+                sb.AppendLine("            }");
+                sb.AppendLine("            vid=PDFReader.SignEnumNext();");
+                sb.AppendLine("        }");
+                sb.AppendLine("        PDFReader.SignEnumEnd();");
+                sb.AppendLine("    }");
+                sb.AppendLine("    return result;");
+                sb.AppendLine("}");
 
 
                 // This viewer has no digital hand-sign path, so callers always get -1.
                 sb.AppendLine(parent.ID + "PDFHandSignPDFSeal=function(signType,user,fontsize,x,y){return -1;}");
 
-                sb.AppendLine(parent.ID + "//显示印章信息");
-                sb.AppendLine(parent.ID + "function showImg(url, islluqian)");
-                sb.AppendLine(parent.ID + "{");
+                sb.AppendLine("//显示印章信息");
+                sb.AppendLine("function showImg(url, islluqian)");
+                sb.AppendLine("{");
                 // When islluqian is "1", the image is drawn through GDHandler. Otherwise a 150x300
                 // popup shows it. With clientWidth 1000 and availHeight 900, the popup's left is
                 // 425 and its top is 200, because top is based on 500 rather than h.
-                sb.AppendLine(parent.ID + "   if(islluqian==\"1\"){");
-                sb.AppendLine(parent.ID + "        obj.ry.GDHandler.OpenData('" + parent.ID + "', this, obj.style.posLeft, obj.style.posTop, obj.style.posWidth,");
-                sb.AppendLine(parent.ID + "            obj.style.posHeight, 0);");
-                sb.AppendLine(parent.ID + "        obj.ry.GDHandler.DrawImageData('" + parent.ID + "', url);");
-                sb.AppendLine(parent.ID + "        PDFReader.GDHandler.CloseData('" + parent.ID + "');");
-                sb.AppendLine(parent.ID + "   }else{");
-                sb.AppendLine(parent.ID + "       var w=150;var h=300;");
-                sb.AppendLine(parent.ID + "       var left = (document.body.clientWidth-w)/2;");
-                sb.AppendLine(parent.ID + "       var top = (window.screen.availHeight-500)/2;");
-                sb.AppendLine(parent.ID + "       var showWindow=window.open('','PDF_yzyz_ym_hwpdf', 'toolbar=no,location=yes,directories=no,status=yes,menubar=yes,scrollbars=yes,resizable=yes,width=' + w + 'px,height=' + h + 'px,top=' + top + 'px,left=' + left + 'px');");
-                sb.AppendLine(parent.ID + "       showWindow.document.open();");
+                sb.AppendLine("   if(islluqian==\"1\"){");
+                sb.AppendLine("        obj.ry.GDHandler.OpenData('" + parent.ID + "', this, obj.style.posLeft, obj.style.posTop, obj.style.posWidth,");
+                sb.AppendLine("            obj.style.posHeight, 0);");
+                sb.AppendLine("        obj.ry.GDHandler.DrawImageData('" + parent.ID + "', url);");
+                sb.AppendLine("        PDFReader.GDHandler.CloseData('" + parent.ID + "');");
+                sb.AppendLine("   }else{");
+                sb.AppendLine("       var w=150;var h=300;");
+                sb.AppendLine("       var left = (document.body.clientWidth-w)/2;");
+                sb.AppendLine("       var top = (window.screen.availHeight-500)/2;");
+                sb.AppendLine("       var showWindow=window.open('','PDF_yzyz_ym_hwpdf', 'toolbar=no,location=yes,directories=no,status=yes,menubar=yes,scrollbars=yes,resizable=yes,width=' + w + 'px,height=' + h + 'px,top=' + top + 'px,left=' + left + 'px');");
+                sb.AppendLine("       showWindow.document.open();");
                 // The page has context menus disabled on both the body and the image.
-                sb.AppendLine(parent.ID + "       showWindow.document.writeln('<html><head><title></title></head><body style=\"margin:0px;padding:0px;\" oncontextmenu=\"return false;\"><img oncontextmenu=\"return false;\" src=\" '+url+'\"/></body></html>');");
-                sb.AppendLine(parent.ID + "       showWindow.document.close();");
-                sb.AppendLine(parent.ID + "   }");
-                sb.AppendLine(parent.ID + "}");
-                sb.AppendLine(parent.ID + "//拉签验证通过PDF印章的Img");
-                sb.AppendLine(parent.ID + "//动态调用");
+                sb.AppendLine("       showWindow.document.writeln('<html><head><title></title></head><body style=\"margin:0px;padding:0px;\" oncontextmenu=\"return false;\"><img oncontextmenu=\"return false;\" src=\" '+url+'\"/></body></html>');");
+                sb.AppendLine("       showWindow.document.close();");
+                sb.AppendLine("   }");
+                sb.AppendLine("}");
+                sb.AppendLine("//拉签验证通过PDF印章的Img");
+                sb.AppendLine("//动态调用");
                 sb.AppendLine(parent.ID + "PDFGetImg=function(){");
-                sb.AppendLine(parent.ID + "    return \"\";");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("    return \"\";");
+                sb.AppendLine("}");
                 sb.AppendLine(parent.ID + "PDFCheckPDFSeal=function(pin,opType,parentwindow){");
                 // Seal checking is not offered by this viewer in the browser. It always returns
                 // -1.
-                sb.AppendLine(parent.ID + "   return -1;");
-                sb.AppendLine(parent.ID + "}");
+                sb.AppendLine("   return -1;");
+                sb.AppendLine("}");
                 return sb.ToString();
             }
 

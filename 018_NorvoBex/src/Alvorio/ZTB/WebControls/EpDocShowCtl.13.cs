@@ -114,20 +114,20 @@ namespace Alvorio.ZTB.WebControls
                 // XSSetToolBar takes positional flags, so keep this order. It is open/close twice,
                 // save, print, sign three times, a fixed false, hand sign, remark five times, two
                 // fixed falses, then the zoom text "100%".
-                sb.Append("DocObj.XSSetToolBar(" + parent.CanOpenCloseFile.ToString() + ",");
-                sb.Append("" + parent.CanOpenCloseFile.ToString() + ",");
-                sb.Append("" + parent.canFileSave.ToString() + ",");
-                sb.Append("" + parent.CanPrintFile.ToString() + ",");
-                sb.Append("" + parent.CanSignFile.ToString() + ",");
-                sb.Append("" + parent.CanSignFile.ToString() + ",");
-                sb.Append("" + parent.CanSignFile.ToString() + ",");
+                sb.Append("DocObj.XSSetToolBar(" + (parent.CanOpenCloseFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanOpenCloseFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.canFileSave ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanPrintFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanSignFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanSignFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanSignFile ? "true" : "false") + ",");
                 sb.Append("false,");
-                sb.Append("" + parent.CanHandSignFile.ToString() + ",");
-                sb.Append("" + parent.CanRemarkFile.ToString() + ",");
-                sb.Append("" + parent.CanRemarkFile.ToString() + ",");
-                sb.Append("" + parent.CanRemarkFile.ToString() + ",");
-                sb.Append("" + parent.CanRemarkFile.ToString() + ",");
-                sb.Append("" + parent.CanRemarkFile.ToString() + ",");
+                sb.Append("" + (parent.CanHandSignFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanRemarkFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanRemarkFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanRemarkFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanRemarkFile ? "true" : "false") + ",");
+                sb.Append("" + (parent.CanRemarkFile ? "true" : "false") + ",");
                 sb.Append("false,");
                 sb.Append("false,");
                 sb.Append("\"100%\");\r\n");

@@ -54,11 +54,11 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder strInitScript = new StringBuilder();
-                strInitScript.Append("  event_$$$ID$$$_PageLoaded();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileOpened();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileClosed();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileRequestFormFields();" + parent.CanPrintFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileSigned();" + parent.CanSignFile.ToString() + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_PageLoaded();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileOpened();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileClosed();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileRequestFormFields();" + (parent.CanPrintFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileSigned();" + (parent.CanSignFile ? "true" : "false") + ");\n");
                 // Once the plugin reports a result, this forwards it to EventResultFun. It then
                 // stops the plugin, closes the document, sets returnValue to 'true' and closes the
                 // window, so the opener sees the dialog finish.
@@ -336,14 +336,14 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder strInitScript = new StringBuilder();
-                strInitScript.Append("  event_$$$ID$$$_PageLoaded();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileOpened();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileClosed();" + parent.CanOpenCloseFile.ToString() + ");\n");
-                strInitScript.Append("  event_$$$ID$$$_FileRequestFormFields();" + parent.CanPrintFile.ToString() + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_PageLoaded();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileOpened();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileClosed();" + (parent.CanOpenCloseFile ? "true" : "false") + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_FileRequestFormFields();" + (parent.CanPrintFile ? "true" : "false") + ");\n");
                 // This line ends without ");" or a newline, so the ServerSignEvent call follows on
                 // the same line.
                 strInitScript.Append("  event_$$$ID$$$_FileSigned();");
-                strInitScript.Append("  event_$$$ID$$$_ServerSignEvent();" + parent.CanSignFile.ToString() + ");\n");
+                strInitScript.Append("  event_$$$ID$$$_ServerSignEvent();" + (parent.CanSignFile ? "true" : "false") + ");\n");
                 // The replacements here work the same way as in PDF29.InitScript.
                 return strInitScript.ToString().Replace("event_", "").Replace("window.event", "window");
             }

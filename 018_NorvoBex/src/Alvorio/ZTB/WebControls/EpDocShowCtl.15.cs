@@ -222,31 +222,31 @@ namespace Alvorio.ZTB.WebControls {
                 }
                 // Each permission is written into both the base hidden input and its _Value copy,
                 // so client code reading either one sees the same value.
-                strResult.Append("$(\"input[name='" + "canOpenCloseFile_" + "']\").val(" + parent.CanOpenCloseFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canOpenCloseFile_" + "_Value']\").val(" + parent.CanOpenCloseFile.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canOpenCloseFile_" + "']\").val(" + (parent.CanOpenCloseFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canOpenCloseFile_" + "_Value']\").val(" + (parent.CanOpenCloseFile ? "true" : "false") + ");");
 
                 // The PDF button bar is shown while the generic open and close buttons are hidden,
                 // because opening and closing are done through BzhOpen and BzhClose.
                 strResult.Append("$('#pdfDocBtns').show();" + "$('#" + "DocOpen').hide(); $('#" + "DocClose').hide();\r\n ");
 
-                strResult.Append("$(\"input[name='" + "canPrintFile_" + "']\").val(" + parent.CanPrintFile.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canPrintFile_" + "']\").val(" + (parent.CanPrintFile ? "true" : "false") + ");");
 
-                strResult.Append("$(\"input[name='" + "canSignFile_" + "']\").val(" + parent.CanSignFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canSignFile_" + "_Value']\").val(" + parent.CanSignFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canSignFile_" + "_Authority']\").val(" + parent.CanSignFile.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canSignFile_" + "']\").val(" + (parent.CanSignFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canSignFile_" + "_Value']\").val(" + (parent.CanSignFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canSignFile_" + "_Authority']\").val(" + (parent.CanSignFile ? "true" : "false") + ");");
 
-                strResult.Append("$(\"input[name='" + "canHandSignFile_" + "']\").val(" + parent.CanHandSignFile.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canHandSignFile_" + "']\").val(" + (parent.CanHandSignFile ? "true" : "false") + ");");
                 // The hand-sign authority input is always set to 1, whatever CanHandSignFile is;
                 // only the base input follows that flag.
                 strResult.Append("$(\"input[name='" + "canHandSignFile_" + "_Authority']\").val(1);");
 
-                strResult.Append("$(\"input[name='" + "canFullScreen_" + "']\").val(" + parent.CanFullScreen.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canFullScreen_" + "']\").val(" + (parent.CanFullScreen ? "true" : "false") + ");");
 
-                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "']\").val(" + parent.CanRemarkFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Value']\").val(" + parent.CanRemarkFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Authority']\").val(" + parent.CanRemarkFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Hand']\").val(" + parent.CanRemarkFile.ToString() + ");");
-                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Sign']\").val(" + parent.CanRemarkFile.ToString() + ");");
+                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "']\").val(" + (parent.CanRemarkFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Value']\").val(" + (parent.CanRemarkFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Authority']\").val(" + (parent.CanRemarkFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Hand']\").val(" + (parent.CanRemarkFile ? "true" : "false") + ");");
+                strResult.Append("$(\"input[name='" + "canRemarkFile_" + "_Sign']\").val(" + (parent.CanRemarkFile ? "true" : "false") + ");");
 
                 // The remarks button is always removed here, even when CanRemarkFile allows
                 // remarks.

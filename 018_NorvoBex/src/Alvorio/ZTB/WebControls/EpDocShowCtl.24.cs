@@ -59,17 +59,17 @@ document.write(""<object id='AX"""+parent.ObjId+ @"""classid='clsid:DD6BC5F9-E64
             {
                 StringBuilder sbScript = new StringBuilder();
                 sbScript.Append(@"try{axobj_bodatabject.setPDFProperty('HideToolbar',1);");
-                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSave'," + parent.CanOpenCloseFile.ToString() + @")"); //savefile
-                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowOpen'," + parent.CanOpenCloseFile.ToString() + @")"); //openfile
-                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowClose'," + parent.CanOpenCloseFile.ToString() + @")"); //closefile
-                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowPrint'," + parent.CanPrintFile.ToString() + @")"); //print
+                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSave'," + (parent.CanOpenCloseFile ? "true" : "false") + @")"); //savefile
+                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowOpen'," + (parent.CanOpenCloseFile ? "true" : "false") + @")"); //openfile
+                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowClose'," + (parent.CanOpenCloseFile ? "true" : "false") + @")"); //closefile
+                sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowPrint'," + (parent.CanPrintFile ? "true" : "false") + @")"); //print
 
                 if (parent.BZTCodeParam != "")
                 {
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSign'," + parent.CanSignFile.ToString() + @")"); //sign normal
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowQSign'," + parent.CanSignFile.ToString() + @")"); //sign seal
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowHandSign'," + parent.CanSignFile.ToString() + @")"); //show hand
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowBZTSign'," + parent.CanSignFile.ToString() + @")"); //sign bzt
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign normal
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowQSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign seal
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowHandSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //show hand
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowBZTSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign bzt
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableCACertificate',0);");
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableIECAService',0);");
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableServerCertificate',0);");
@@ -77,10 +77,10 @@ document.write(""<object id='AX"""+parent.ObjId+ @"""classid='clsid:DD6BC5F9-E64
                 }
                 else
                 {
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSign'," + parent.CanSignFile.ToString() + @")"); //sign normal
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowQSign'," + parent.CanSignFile.ToString() + @")"); //sign seal
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSignValidity'," + parent.CanSignFile.ToString() + @")"); //sign validate
-                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowHandSign'," + parent.CanHandSignFile.ToString() + @")"); //show hand
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign normal
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowQSign'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign seal
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowSignValidity'," + (parent.CanSignFile ? "true" : "false") + @")"); //sign validate
+                    sbScript.Append(@"axobj_bodatabject.setPDFProperty('ShowHandSign'," + (parent.CanHandSignFile ? "true" : "false") + @")"); //show hand
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableCACertificate',1);");
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableIECAService',1);");
                     sbScript.Append(@"axobj_bodatabject.setPDFProperty('DisableServerCertificate',1);");

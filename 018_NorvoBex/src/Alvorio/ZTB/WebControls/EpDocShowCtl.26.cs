@@ -191,10 +191,10 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder Str = new StringBuilder();
-                Str.Append("PDFObj.CanOpenClose=" + parent.CanOpenCloseFile.ToString() + ";");
-                Str.Append("PDFObj.CanPrint=" + parent.CanPrintFile.ToString() + ";");
-                Str.Append("PDFObj.CanSign=" + parent.CanSignFile.ToString() + ";");
-                Str.Append("PDFObj.CanHandSign=" + parent.CanHandSignFile.ToString() + ";");
+                Str.Append("PDFObj.CanOpenClose=" + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+                Str.Append("PDFObj.CanPrint=" + (parent.CanPrintFile ? "true" : "false") + ";");
+                Str.Append("PDFObj.CanSign=" + (parent.CanSignFile ? "true" : "false") + ";");
+                Str.Append("PDFObj.CanHandSign=" + (parent.CanHandSignFile ? "true" : "false") + ";");
                 Str.Append("PDFObj.SetLocale(\"zh-cn\");");
                 Str.Append(StringTable.StringTable.GetString2(4267006));
                 if (parent.CanRemarkFile)

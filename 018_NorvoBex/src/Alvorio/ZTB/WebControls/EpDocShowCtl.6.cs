@@ -117,10 +117,10 @@ namespace Alvorio.ZTB.WebControls
                 // closed. It then hands off to the matching ocxoption handler, so the default
                 // behaviour still runs. Errors from the first call are swallowed so the handoff
                 // always happens.
-                sb.Append("etdoc.OCX.SetFileState=function(state,windowid){try{ OptionOcxInterface.OpenCloseDoc(" + parent.CanOpenCloseFile.ToString() + ");}catch(e){}return ocxoption.SetFileState(state,windowid);};");
+                sb.Append("etdoc.OCX.SetFileState=function(state,windowid){try{ OptionOcxInterface.OpenCloseDoc(" + (parent.CanOpenCloseFile ? "true" : "false") + ");}catch(e){}return ocxoption.SetFileState(state,windowid);};");
                 // Only states 1000 and 1001 trigger the open/close rights update. Every state is
                 // still passed on to ocxoption.
-                sb.Append("etdoc.OCX.FileStateChanged=function(nstate,windowid){if(nstate==1000){try{ OptionOcxInterface.OpenCloseDoc(" + parent.CanOpenCloseFile.ToString() + ");}catch(e){}  }else if(nstate==1001){ try{ OptionOcxInterface.OpenCloseDoc(" + parent.CanOpenCloseFile.ToString() + ");}catch(e){} }return ocxoption.FileStateChanged(nstate,windowid);};");
+                sb.Append("etdoc.OCX.FileStateChanged=function(nstate,windowid){if(nstate==1000){try{ OptionOcxInterface.OpenCloseDoc(" + (parent.CanOpenCloseFile ? "true" : "false") + ");}catch(e){}  }else if(nstate==1001){ try{ OptionOcxInterface.OpenCloseDoc(" + (parent.CanOpenCloseFile ? "true" : "false") + ");}catch(e){} }return ocxoption.FileStateChanged(nstate,windowid);};");
                 // On each tool state change, the verify-signature button is re-enabled or disabled
                 // according to the permission check, then the default handler runs.
                 sb.Append("etdoc.OCX.SetToolState=function(strstate,windowid){try{ if(EasyToSign.ResolvePermission('" + parent.CanVerifySign.ToString() + "','VerifyDoc', '2')){$(etdoc.OCX.vyifysign).attr('disabled', false );}else{ $(etdoc.OCX.vyifysign).attr('disabled', true );}}catch(e){}return ocxoption.SetToolState(strstate,windowid);};");
@@ -131,20 +131,20 @@ namespace Alvorio.ZTB.WebControls
                     sb.Append("etdoc.UI.CanShowCtrl('verifyseal,verifyseals',false);");//隐藏印章验证按钮
                 }
                 // Save As is governed by the print right, not the sign right.
-                sb.Append("etdoc.OCX.CanSaveAs=function(){return " + parent.CanPrintFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanDownLoadFile=function(){return " + parent.CanSignFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanImportFile=function(){return " + parent.CanSignFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanExportFile=function(){return " + parent.CanSignFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanSetSealState=function(){return " + parent.CanSignFile.ToString() + "};");
+                sb.Append("etdoc.OCX.CanSaveAs=function(){return " + (parent.CanPrintFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanDownLoadFile=function(){return " + (parent.CanSignFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanImportFile=function(){return " + (parent.CanSignFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanExportFile=function(){return " + (parent.CanSignFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanSetSealState=function(){return " + (parent.CanSignFile ? "true" : "false") + "};");
 
-                sb.Append("etdoc.OCX.CanAddSign=function(){return " + parent.CanHandSignFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanSetHandTypeState=function(){return " + parent.CanRemarkFile.ToString() + "};");
+                sb.Append("etdoc.OCX.CanAddSign=function(){return " + (parent.CanHandSignFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanSetHandTypeState=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
 
-                sb.Append("etdoc.OCX.CanSetLastTypeView=function(){return " + parent.CanRemarkFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanSetAllTypeView=function(){return " + parent.CanRemarkFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanSetOnlyColorView=function(){return " + parent.CanRemarkFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanAddComment=function(){return " + parent.CanRemarkFile.ToString() + "};");
-                sb.Append("etdoc.OCX.CanHandCommentSet=function(){return " + parent.CanRemarkFile.ToString() + "};");
+                sb.Append("etdoc.OCX.CanSetLastTypeView=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanSetAllTypeView=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanSetOnlyColorView=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanAddComment=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
+                sb.Append("etdoc.OCX.CanHandCommentSet=function(){return " + (parent.CanRemarkFile ? "true" : "false") + "};");
                 if (!string.IsNullOrEmpty(SealConfigValue))
                 {
                     sb.AppendLine("var epocx = etdoc.OCX;");

@@ -193,18 +193,18 @@ function " + parent.ID + @"_GetGaiZhangPersonInSHB(pdfPath,x,y,p) {
                 // flags. Open and close share CanOpenCloseFile, and all signing menus share
                 // CanSignFile.
                 js.Append("    document.all." + parent.ObjId + ".withxfa = 1;");
-                js.Append("    document.all." + parent.ObjId + ".menuOpen = " + parent.CanOpenCloseFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuClose = " + parent.CanOpenCloseFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuPrint = " + parent.CanPrintFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuSignSave = " + parent.CanSignFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuSign = " + parent.CanSignFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuSignCancel = " + parent.CanSignFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuCancelAllSign = " + parent.CanSignFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuShowAllSignInfo = " + parent.CanSignFile.ToString() + @";");
-                js.Append("    document.all." + parent.ObjId + ".menuShowSignInfo = " + parent.CanSignFile.ToString() + @";");
+                js.Append("    document.all." + parent.ObjId + ".menuOpen = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuClose = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuPrint = " + (parent.CanPrintFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuSignSave = " + (parent.CanSignFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuSign = " + (parent.CanSignFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuSignCancel = " + (parent.CanSignFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuCancelAllSign = " + (parent.CanSignFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuShowAllSignInfo = " + (parent.CanSignFile ? "true" : "false") + @";");
+                js.Append("    document.all." + parent.ObjId + ".menuShowSignInfo = " + (parent.CanSignFile ? "true" : "false") + @";");
 
-                js.Append("    document.all." + parent.ObjId + ".menuRemark = " + parent.CanRemarkFile.ToString() + ";");
-                js.Append("    document.all." + parent.ObjId + ".menuShowAllRemarkInfo = " + parent.CanRemarkFile.ToString() + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuRemark = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+                js.Append("    document.all." + parent.ObjId + ".menuShowAllRemarkInfo = " + (parent.CanRemarkFile ? "true" : "false") + ";");
 
 
                 string serverIp = System.Configuration.ConfigurationManager.AppSettings["AppServerIP"];

@@ -354,6 +354,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     throw new Exception("请确定是否已安装PDF控件");
                 }
+                finally
+                {
+                    f.Dispose();
+                }
             }
             /// <summary>
             /// 获取图片印章数量，该方法需重写GetImgStr方法
@@ -417,6 +421,10 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception)
                 {
                     return false;
+                }
+                finally
+                {
+                    f.Dispose();
                 }
             }
             //pdf文件印章信息
@@ -538,9 +546,9 @@ namespace Alvorio.ZTB.WebControls
             public override string InitScript(EpDocShowCtl parent)
             {
                 StringBuilder sb = new StringBuilder();
-                sb.Append("document.all('" + parent.ObjId + "pdfocx').ShowToolBar=" + parent.CanOpenCloseFile.ToString() + ";");
-                sb.Append("document.all('" + parent.ObjId + "pdfocx').AllowPrintDoc=" + parent.CanPrintFile.ToString() + ";");
-                sb.Append("document.all('" + parent.ObjId + "pdfocx').SignSeal=" + parent.CanSignFile.ToString() + ";");
+                sb.Append("document.all('" + parent.ObjId + "pdfocx').ShowToolBar=" + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+                sb.Append("document.all('" + parent.ObjId + "pdfocx').AllowPrintDoc=" + (parent.CanPrintFile ? "true" : "false") + ";");
+                sb.Append("document.all('" + parent.ObjId + "pdfocx').SignSeal=" + (parent.CanSignFile ? "true" : "false") + ";");
                 if (!parent.CanRemarkFile)
                 {
                     sb.Append("document.all('" + parent.ObjId + "pdfocx').DispSignBarType=false;");
@@ -904,6 +912,10 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception)
                 {
                     throw new Exception("请确定是否已安装PDF控件或文件路径中是否含有空格");
+                }
+                finally
+                {
+                    f.Dispose();
                 }
             }
             /// <summary>

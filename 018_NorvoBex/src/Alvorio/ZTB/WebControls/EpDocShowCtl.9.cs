@@ -49,7 +49,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + ";");
+                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bOpenCloseFile = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
                 }
 
                 if (!parent.CanPrintFile)
@@ -58,7 +58,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bPrintFile = " + parent.CanPrintFile.ToString() + ";");
+                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bPrintFile = " + (parent.CanPrintFile ? "true" : "false") + ";");
                 }
 
                 if (!parent.CanSignFile)
@@ -68,7 +68,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bSignFile = " + parent.CanSignFile.ToString() + ";");
+                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bSignFile = " + (parent.CanSignFile ? "true" : "false") + ";");
                     // m_bGoSign follows CanSignFile but is always written as the literal 0 or 1.
                     retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bGoSign = 1;");
                 }
@@ -79,7 +79,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bHandSignFile = " + parent.CanHandSignFile.ToString() + ";");
+                    retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bHandSignFile = " + (parent.CanHandSignFile ? "true" : "false") + ";");
                 }
 
                 // These three properties are set the same way whatever permissions the parent
@@ -301,11 +301,12 @@ namespace Alvorio.ZTB.WebControls
             /// <returns></returns>
             public string GetImgStr(int idx, string strLicenseKey)
             {
+                Form f1 = null;
                 try
                 {
                     // A borderless form placed far off-screen hosts the ActiveX control. The form
                     // is visible but off-screen and kept out of the taskbar.
-                    Form f1 = new Form();
+                    f1 = new Form();
                     f1.FormBorderStyle = FormBorderStyle.None;
                     f1.Location = new Point(-22000, -22000);
                     f1.StartPosition = FormStartPosition.Manual;
@@ -353,6 +354,13 @@ namespace Alvorio.ZTB.WebControls
                 }
                 catch (System.Exception)
                 {
+                }
+                finally
+                {
+                    if (f1 != null)
+                    {
+                        f1.Dispose();
+                    }
                 }
 
                 //接口方式
@@ -446,6 +454,10 @@ namespace Alvorio.ZTB.WebControls
                     ex.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    f1.Dispose();
+                }
             }
 
             public Dictionary<string, string> T_PDFSignInfo()
@@ -489,9 +501,9 @@ namespace Alvorio.ZTB.WebControls
 
                 // The permission flags are written directly from the parent's boolean values, with
                 // no 0 branch as in PDF17.
-                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bOpenCloseFile = " + parent.CanOpenCloseFile.ToString() + ";");
-                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bPrintFile = " + parent.CanPrintFile.ToString() + ";");
-                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bSignFile = " + parent.CanSignFile.ToString() + ";");
+                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bOpenCloseFile = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bPrintFile = " + (parent.CanPrintFile ? "true" : "false") + ";");
+                retBuilder.Append("document.getElementById(\"" + parent.ObjId + "\").m_bSignFile = " + (parent.CanSignFile ? "true" : "false") + ";");
                 
                 if (!parent.CanRemarkFile)
                 {

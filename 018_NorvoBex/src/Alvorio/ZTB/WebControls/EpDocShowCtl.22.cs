@@ -171,12 +171,13 @@ jarrLMmWa3ii3RwpPWw.RemarkPosition((document.body).clientWidth-jarrLMmWa3ii3RwpP
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public string GetImgStr(int idx, string strLicenseKey)
             {
+                System.Windows.Forms.Form myForm = null;
                 try
                 {
                     // The ActiveX controls need a window host to be created and to run, so a
                     // borderless form is made visible far off screen and left out of the taskbar;
                     // the user never sees it.
-                    System.Windows.Forms.Form myForm = new System.Windows.Forms.Form();
+                    myForm = new System.Windows.Forms.Form();
                     myForm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
                     myForm.Location = new System.Drawing.Point(-22000, -22000);
                     myForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
@@ -217,6 +218,10 @@ jarrLMmWa3ii3RwpPWw.RemarkPosition((document.body).clientWidth-jarrLMmWa3ii3RwpP
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    if (myForm != null) myForm.Dispose();
                 }
                 // Reached when the signature control failed to load, reported no signatures, or
                 // threw; the COM object's own image string is then returned with the same "|*|"
@@ -301,6 +306,10 @@ jarrLMmWa3ii3RwpPWw.RemarkPosition((document.body).clientWidth-jarrLMmWa3ii3RwpP
                 {
                     ex.StackTrace.ToString();
                     return false;
+                }
+                finally
+                {
+                    myForm.Dispose();
                 }
 
             }

@@ -99,12 +99,13 @@ namespace Alvorio.ZTB.WebControls
             {
                 #region 方法1
 
+                Form frm = null;
                 try
                 {
                     // The ActiveX control needs a parent window with a handle. The borderless form
                     // is shown far off screen and kept out of the taskbar so the user never sees
                     // it.
-                    Form frm = new Form();
+                    frm = new Form();
                     frm.FormBorderStyle = FormBorderStyle.None;
                     frm.Location = new System.Drawing.Point(-22000, -22000);
                     frm.StartPosition = FormStartPosition.Manual;
@@ -151,6 +152,11 @@ namespace Alvorio.ZTB.WebControls
                 }
                 catch (Exception ex)
                 {
+                }
+                finally
+                {
+                    if (frm != null)
+                        frm.Dispose();
                 }
                 #endregion
                 #region 方法2
@@ -245,6 +251,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     exx.StackTrace.ToString();
                     return false;
+                }
+                finally
+                {
+                    frmBase.Dispose();
                 }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -487,6 +497,10 @@ namespace Alvorio.ZTB.WebControls
                     exx.StackTrace.ToString();
                     return false;
                 }
+                finally
+                {
+                    frmBase.Dispose();
+                }
 
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -532,14 +546,19 @@ namespace Alvorio.ZTB.WebControls
                     // message, so the original cause does not reach the caller.
                     throw new Exception("读取印章信息失败");
                 }
+                finally
+                {
+                    frmBase.Dispose();
+                }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int GetImgCnt(string strLicenseKey)
             {
                 int iCnt = 0;
+                Form frmBase = null;
                 try
                 {
-                    Form frmBase = new Form();
+                    frmBase = new Form();
                     frmBase.FormBorderStyle = FormBorderStyle.None;
                     frmBase.AutoSize = true;
                     frmBase.Location = new System.Drawing.Point(-12000, -12000);
@@ -566,6 +585,11 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception ex)
                 {
                     return 1;
+                }
+                finally
+                {
+                    if (frmBase != null)
+                        frmBase.Dispose();
                 }
                 // This variant never reports fewer than one image. A failure inside the try also
                 // returns 1, so callers cannot tell one real image from none read.

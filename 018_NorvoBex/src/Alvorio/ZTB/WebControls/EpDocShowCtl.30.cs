@@ -65,6 +65,10 @@ namespace Alvorio.ZTB.WebControls
                         ex.StackTrace.ToString();
                         return false;
                     }
+                    finally
+                    {
+                        form.Dispose();
+                    }
                 }
                 else  //龙源
                 {
@@ -106,6 +110,10 @@ namespace Alvorio.ZTB.WebControls
                     {
                         ex.StackTrace.ToString();
                         return false;
+                    }
+                    finally
+                    {
+                        formXS.Dispose();
                     }
                 }
 
@@ -414,6 +422,10 @@ namespace Alvorio.ZTB.WebControls
                 catch (Exception ex)
                 {
                     throw new Exception("初始化读写印章数据失败，请重试,或联系支持人员");
+                }
+                finally
+                {
+                    formHW.Dispose();
                 }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]

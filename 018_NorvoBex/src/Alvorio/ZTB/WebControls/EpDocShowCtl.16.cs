@@ -105,6 +105,7 @@ namespace Alvorio.ZTB.WebControls
 			public string GetImgStr(int idx, string strLicenseKey)
 			{
 				AxTZPDFViewerLib.AxTZPDFViewer axTZPDFViewer = null;
+				Form form = new Form();
 				try
 				{
 					// The AxHost must sit in a container between BeginInit and EndInit, or the
@@ -112,7 +113,7 @@ namespace Alvorio.ZTB.WebControls
 					// container.
 					axTZPDFViewer = new AxTZPDFViewerLib.AxTZPDFViewer();
 					axTZPDFViewer.BeginInit();
-					new Form().Controls.Add(axTZPDFViewer);
+					form.Controls.Add(axTZPDFViewer);
 					axTZPDFViewer.EndInit();
 					return axTZPDFViewer.ReadSealInfoBase64();
 				}
@@ -124,8 +125,9 @@ namespace Alvorio.ZTB.WebControls
 				}
 				finally
 				{
-					// Disposing releases the COM control even when the read throws.
+					// Disposing releases the COM control and its host form even when the read throws.
 					axTZPDFViewer?.Dispose();
+					form.Dispose();
 				}
 			}
 

@@ -103,14 +103,19 @@ public class CAExistForm2 : Form
 				}
 				break;
 			}
+			if (ipcProcess.HasExited && (qMsg == null || qMsg.Count == 0))
+			{
+				ipcMsg = null;
+				break;
+			}
 			Thread.Sleep(100);
 		}
 		// Blocks until the helper process exits, so the dialog result is only set after the helper
 		// has finished; a helper that never exits leaves this thread waiting.
 		ipcProcess.WaitForExit();
-		// Depends on the loop above having dequeued a matching message; the loop only breaks after
-		// assigning ipcMsg, so it is non-null here.
-		if (ipcMsg.rtnResut == StringLookup.UDFpzHcC5w(3474))
+		// ipcMsg is null when the helper exited without sending a matching message, which counts
+		// as Cancel.
+		if (ipcMsg == null || ipcMsg.rtnResut == StringLookup.UDFpzHcC5w(3474))
 		{
 			base.DialogResult = DialogResult.Cancel;
 		}

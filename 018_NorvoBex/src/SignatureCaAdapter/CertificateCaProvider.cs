@@ -217,6 +217,8 @@ namespace SignatureCaAdapter
 			signCertX = null;
 			encryptCertX = null;
 			signX = null;
+			engineCreated = 0;
+			engineLoaded = 0;
 			signCert = null;
 			signCerts = null;
 			encryptCert = null;

@@ -24,7 +24,7 @@ namespace SignXCa
         }
 
         /// <summary>
-        /// Set to 1 once LoadEngine has run, so the engine is loaded at most once per instance.
+        /// Set to 1 once LoadEngine has run, so the engine is loaded at most once per COM object.
         /// </summary>
         private int InitCAF = 0;
         /// <summary>
@@ -92,11 +92,13 @@ namespace SignXCa
         }
 
         /// <summary>
-        /// Drops the COM and certificate references. The init flags are not touched here.
+        /// Drops the COM and certificate references and clears the init flags.
         /// </summary>
         public override void CAClose()
         {
             SignXObj = null;
+            InitObjF = 0;
+            InitCAF = 0;
             SignX_Cert = null;
             SignX_Certs = null;
             SignX_Cert_Encrypt = null;

@@ -37,8 +37,7 @@ namespace NorvoBex.ZALLERIO
         /// </summary>
         public void Instantiation()
         {
-            // insState guards against creating a second COM object; CAClose clears signx but not
-            // this flag, so a later call after CAClose leaves signx null.
+            // insState guards against creating a second COM object; CAClose clears it with signx.
             if (insState == 0)
             {
                 signx = new SignXLib.SignXObjectClass();
@@ -52,8 +51,7 @@ namespace NorvoBex.ZALLERIO
         /// </summary>
         public void LoadEngine()
         {
-            // nowState makes the engine load happen once per instance; it is also never reset by
-            // CAClose.
+            // nowState makes the engine load happen once per COM object; CAClose resets it.
             if (nowState == 0)
             {
                 signx.LoadEngine(SignXLib.PROVIDER_TYPE.HSM_SIGNX_CANTEEN, "", 1);
@@ -84,6 +82,8 @@ namespace NorvoBex.ZALLERIO
         public override void CAClose()
         {
             signx = null;
+            insState = 0;
+            nowState = 0;
             signCert = null;
             signCerts = null;
 

@@ -307,8 +307,8 @@ namespace NorvoBex.QUAREREXCA
                     certX = new CertificateCollectionXClass();
                 }
 
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -355,8 +355,8 @@ namespace NorvoBex.QUAREREXCA
                     string certxmg = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     certxmg = certxmg.Replace("\r", "");
                     certxmg = certxmg.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(certxmg);
-                    return EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(certxmg);
+                    return fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -210,6 +210,7 @@ namespace NorvoBex.GDMZNCA
                     CAInit(0);
                     CertInit(0, "", "");
                 }
+                CertInit(0, "", "");
 
                 if (!MZFlag)
                 {
@@ -220,7 +221,7 @@ namespace NorvoBex.GDMZNCA
                     }
                 }
                 // The user certificate is exported again before signing, but the result is
-                // discarded.
+                // discarded; the cached-login check was refreshed by the CertInit call above.
                 SZCACtrl.GetType().InvokeMember("AxExportUserCert", BindingFlags.InvokeMethod, null, SZCACtrl, new object[] { 1, ""}).ToString();
                 return SZCACtrl.GetType().InvokeMember("AxSignData", BindingFlags.InvokeMethod, null, SZCACtrl, new object[] { strData}).ToString();
             }
@@ -408,6 +409,11 @@ namespace NorvoBex.GDMZNCA
         {
             try
             {
+                if (SZCACtrl == null)
+                {
+                    CAInit(0);
+                    CertInit(0, "", "");
+                }
                 return SZCACtrl.GetType().InvokeMember("AxExportUserCert", BindingFlags.InvokeMethod, null, SZCACtrl, new object[] { 2, "" }).ToString();
             }
             catch (System.Exception ex)
@@ -493,6 +499,11 @@ namespace NorvoBex.GDMZNCA
             {
                 // Decryption needs the same login as signing, so an uncached login prompts for the
                 // PIN first.
+                if (SZCACtrl == null)
+                {
+                    CAInit(0);
+                    CertInit(0, "", "");
+                }
                 if (!MZFlag)
                 {
                     if (!MZLogin()) //调用网证通的登录

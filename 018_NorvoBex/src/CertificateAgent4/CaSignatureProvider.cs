@@ -150,6 +150,7 @@ namespace CertificateAgent4
             // 开始验证卫士通的口令是否正确
             try
             {
+                CertInit(0, "", "");
                 if (WOSPinChecked || CheckWOSPin())
                 {
                     // 调用卫士通的签名

@@ -432,7 +432,7 @@ namespace CaContracts
                     }
                 }
                 bool bstag = false;
-                if (iIndex > 0)
+                if (iIndex >= 0)
                 {
                     decs = System.Text.Encoding.UTF8.GetString(bsdec);
                     decs = decs.Substring(0, iIndex);

@@ -451,7 +451,7 @@ namespace CertificateTbFiles
                     }
                 }
                 bool isEncryptEnd = false;
-                if (start > 0)
+                if (start >= 0)
                 {
                     text = UTF8Encoding.UTF8.GetString(buffer);
                     text = text.Substring(0, start);

@@ -288,8 +288,8 @@ namespace NorvoBex.TXCA
                     string EncryCert = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     EncryCert = EncryCert.Replace("\r", "");
                     EncryCert = EncryCert.Replace("\n", "");
-                    this.EncCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(EncryCert);
-                    data = this.EncCer.EnvSeal(strData);
+                    CertificateLib.CertificateX peerCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(EncryCert);
+                    data = peerCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

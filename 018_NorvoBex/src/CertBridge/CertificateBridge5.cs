@@ -508,9 +508,10 @@ namespace CertBridge
 				{
 					form.Close();
 				}
-				// If the AxDocEdit constructor throws, docEdit is still null here and this line
-				// throws from the finally block.
-				docEdit.Dispose();
+				if (docEdit != null)
+				{
+					docEdit.Dispose();
+				}
 			}
 			return result;
 		}

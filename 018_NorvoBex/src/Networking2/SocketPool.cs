@@ -22,17 +22,19 @@ namespace Networking2
         private static Object syncRoot = new object();
 
         /// <summary>
-        /// Drops queued sockets without closing them and resets the count, so sockets still in use
-        /// are no longer counted.
+        /// Drops queued sockets without closing them and uncounts them; sockets still in use stay
+        /// counted and can be given back to the emptied queue.
         /// </summary>
         public static void Clear()
         {
-            if (IdleSockets != null)
+            lock (syncRoot)
             {
-                IdleSockets.Clear();
-                IdleSockets = null;
+                if (IdleSockets != null)
+                {
+                    openCount -= IdleSockets.Count;
+                    IdleSockets.Clear();
+                }
             }
-            openCount = 0;
         }
         internal static void SetMaxSize(int size)
         {

@@ -35,6 +35,8 @@ namespace Networking
             string host = StringTable.StringTable.GetString2(77192);
             int port = 40013;
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            try
+            {
             IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(host), port);
             socket.NoDelay = true;
             // Lingering with a zero timeout makes a close reset the connection at once rather than
@@ -59,6 +61,11 @@ namespace Networking
             socket.Receive(lengthHeader);
             byte[] response = ReadPayload(new NetworkStream(socket), DecodeLength(lengthHeader));
             return PacketSerializer.Deserialize(response);
+            }
+            finally
+            {
+                socket.Close();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,13 +11,7 @@ namespace IPCCheckServer.Bizlogic
     public class CheckHandle
     {
         ChkMsg chkMsg;
-        ManualResetEvent CheckTimeOut;
         public DoHandler doHandler;
-        public CheckHandle()
-        {
-            // Starts signaled; DoWithTimeOut replaces it with a fresh event for each run.
-            CheckTimeOut = new ManualResetEvent(true);
-        }
         public ChkMsg DoWithTimeOut(object obj, TimeSpan timeSpan)
         {
             if (doHandler == null)
@@ -29,7 +23,6 @@ namespace IPCCheckServer.Bizlogic
                 };
             }
             ManualResetEvent done = new ManualResetEvent(false);
-            CheckTimeOut = done;
             object[] state = new object[] { done, null };
             doHandler.BeginInvoke(obj, new AsyncCallback(DoAsyncCallBack), state);
             // On timeout the handler keeps running, but its later callback only touches its own state.

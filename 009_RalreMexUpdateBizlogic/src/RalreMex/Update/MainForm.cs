@@ -337,20 +337,19 @@ public class MainForm : DSkinForm
 
     private void CloseCaller()
     {
-        while (IsExitMainProcess())
+        if (IsExitMainProcess())
         {
             int result = 0;
             int.TryParse(UpConfig.Instance.MainHandle, out result);
             if (result == 0)
             {
-                break;
+                return;
             }
 
             IntPtr intPtr = new IntPtr(result);
             SetForegroundWindow(intPtr);
             SendMessage(intPtr, WM_CLOSE, IntPtr.Zero, (IntPtr)194571952);
             for (int i = 0; i < 50 && IsExitMainProcess(); i++) Thread.Sleep(100);
-            break;
         }
     }
 

@@ -154,7 +154,12 @@ namespace CaAdapter
             {
                 if (RequestQrCode())
                 {
+                    certificate = null;
                     ShowQrAndWaitForCertificate();
+                    if (certificate == null)
+                    {
+                        return 0;
+                    }
                 }
                 else
                 {
@@ -785,7 +790,7 @@ namespace CaAdapter
 
                         System.Threading.Thread.Sleep(200);
                     } while (string.IsNullOrEmpty(sOut) && waiting);
-                    dialogThread.Abort();
+                    CloseQrDialog();
                     sEmergencyData = axEnc.outEmergencyData;
                     return sOut + StringTable.StringTable.GetString2(1210556) + sEmergencyData;
                 }
@@ -806,7 +811,10 @@ namespace CaAdapter
                 {
                     thisHost.Close();
                 }
-                axEnc.Dispose();
+                if (axEnc != null)
+                {
+                    axEnc.Dispose();
+                }
             }
         }
 
@@ -867,7 +875,7 @@ namespace CaAdapter
 
                         System.Threading.Thread.Sleep(200);
                     } while (string.IsNullOrEmpty(sOut) && waiting);
-                    dialogThread.Abort();
+                    CloseQrDialog();
                     string bussId = "";
                     string uniscId = "";
                     if (axEnc.SOF_VerifyToken(emergencyData) == 0)

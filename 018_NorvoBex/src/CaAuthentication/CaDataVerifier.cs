@@ -40,7 +40,7 @@ namespace CaAuthentication {
             if (HttpContext.Current != null)
             {
                 realpath =
-                    HttpContext.Current.Server.MapPath("BouncyCastle.Crypto.dll");
+                    System.IO.Path.GetDirectoryName(HttpContext.Current.Server.MapPath("BouncyCastle.Crypto.dll"));
             }
             else {
                 realpath = System.Windows.Forms.Application.StartupPath;

@@ -29,13 +29,12 @@ namespace CaBridge2
         /// </summary>
         object oMyObject;
         /// <summary>
-        /// This is set only from the component's initialisation result. It is never reset,
-        /// including by CAClose, so a reopened provider skips re-initialisation once it has
-        /// succeeded.
+        /// This is set from the component's initialisation result and reset by CAClose, so a
+        /// reopened provider initialises its new component again.
         /// </summary>
         bool m_bCertInit = false;
         /// <summary>
-        /// This is cached across calls and not cleared by CAClose.
+        /// This is cached across calls and cleared by CAClose.
         /// </summary>
         string m_CAValue = "";
 
@@ -75,9 +74,11 @@ namespace CaBridge2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void CAClose()
         {
-            // Only the reference is dropped here. The COM object is released when the runtime
-            // collects it, not at this point.
+            // The reference is dropped and the cached state reset here. The COM object is
+            // released when the runtime collects it, not at this point.
             oMyObject = null;            
+            m_bCertInit = false;
+            m_CAValue = "";
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -102,7 +102,7 @@ namespace CaCertificateBridge
                 string dname = CaControl.GetCertInfo(0, "");
                 string o;
                 int oindex = dname.IndexOf("O=");
-                o = dname.Substring(oindex + 3);
+                o = oindex == -1 ? "" : dname.Substring(oindex + 2);
                 int odcindex = o.IndexOf(",DC");
                 if (odcindex != -1)
                 {

@@ -640,6 +640,7 @@ namespace CaCertificateClient
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override String GetDeviceNum()
         {
+            object previousClient = hebcaClient;
             try
             {
                 Type HebcaClienCOMType2 = Type.GetTypeFromCLSID(new Guid(System.String.Concat(System.String.Concat("AA9C5", "FD9-90CE-4B43-81CE-6", "C8F1C53E8EF"))));
@@ -655,7 +656,7 @@ namespace CaCertificateClient
             finally
             {
                 //收尾工作。
-                hebcaClient = null;
+                hebcaClient = previousClient;
             }
         }
         #endregion

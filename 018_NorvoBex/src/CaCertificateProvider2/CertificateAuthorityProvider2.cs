@@ -247,8 +247,8 @@ namespace CaCertificateProvider2
     {
       try
       {
-        this.signCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certificate);
-        if (((object) this.signCertificate.PKCS1Verify((object) signature, (object) data)).ToString() == StringTable.StringTable.GetString2(69826))
+        CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certificate);
+        if (((object) verifyCertificate.PKCS1Verify((object) signature, (object) data)).ToString() == StringTable.StringTable.GetString2(69826))
           return StringTable.StringTable.GetString2(11324);
         return StringTable.StringTable.GetString2(69826);
       }
@@ -268,9 +268,9 @@ namespace CaCertificateProvider2
         if (this.certificateCollection == null)
         {
           this.certificateCollection = new CertificateLib.CertificateCollectionXClass();
-          this.signCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certificate);
         }
-        if (((object) this.signCertificate.PKCS1Verify((object) signature, (object) data)).ToString() == StringTable.StringTable.GetString2(69826))
+        CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certificate);
+        if (((object) verifyCertificate.PKCS1Verify((object) signature, (object) data)).ToString() == StringTable.StringTable.GetString2(69826))
           str = StringTable.StringTable.GetString2(69826);
         else
           str = this.VerifyWithComponent(data, certificate, signature);

@@ -301,8 +301,8 @@ namespace CaCertificates
                 {
                     this.certificateCollection = new CertificateCollectionXClass();
                 }
-                this.signCertificate = this.certificateCollection.CreateCertificateBase64(e);
-                if (Convert.ToString(this.signCertificate.PKCS1Verify(i, d)) == "False")
+                CertificateX peerCertificate = this.certificateCollection.CreateCertificateBase64(e);
+                if (Convert.ToString(peerCertificate.PKCS1Verify(i, d)) == "False")
                 {
                     return "False";
                 }
@@ -325,9 +325,9 @@ namespace CaCertificates
                 {
                     this.certificateCollection = new CertificateCollectionXClass();
                 }
-                this.signCertificate = this.certificateCollection.CreateCertificateBase64(e);
-                this.signCertificate.Quiet = 1;
-                if (Convert.ToString(this.signCertificate.PKCS1Verify(i, d)) == "False")
+                CertificateX peerCertificate = this.certificateCollection.CreateCertificateBase64(e);
+                peerCertificate.Quiet = 1;
+                if (Convert.ToString(peerCertificate.PKCS1Verify(i, d)) == "False")
                 {
                     return "False";
                 }
@@ -384,8 +384,8 @@ namespace CaCertificates
                     string b64ecStr = File.ReadAllText(e).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\n", "");
                     b64ecStr = b64ecStr.Replace(@"\n", "");
                     b64ecStr = b64ecStr.Replace(@"\r", "");
-                    this.encryptCertificate = this.certificateCollection.CreateCertificateBase64(b64ecStr);
-                    str2 = this.encryptCertificate.PublicEncrypt(d);
+                    CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(b64ecStr);
+                    str2 = fileCertificate.PublicEncrypt(d);
                 }
                 catch (Exception exception)
                 {

@@ -303,7 +303,7 @@ namespace CaCertificates
                     }
                 }
 
-                return "-1";
+                return "1";
             }
             catch (Exception ex)
             {

@@ -184,7 +184,9 @@ namespace CaCertificates3 {
 
         public override string GetCertSubject() {
             if (mCertificate == null) {
-                LoadSignCertificate();
+                if (!LoadSignCertificate() || mCertificate == null) {
+                    return "";
+                }
             }
             return mCertificate.OrganizationCode;
         }
@@ -232,8 +234,8 @@ namespace CaCertificates3 {
         /// <returns>返回验证信息</returns>
         public override string DataVerify(string vData, string vCert, string vSignedData, short bSignType, string DeviceInfo, short bType, short bCertType) {
             try {
-                mCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(vCert);
-                if (mCertificate.PKCS1Verify(vSignedData, vData).ToString() == "1111") {
+                CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(vCert);
+                if (verifyCertificate.PKCS1Verify(vSignedData, vData).ToString() == "1111") {
                     return "Success";
                 } else {
                     return "1111";
@@ -491,7 +493,8 @@ namespace CaCertificates3 {
                 }
                 return 2;
             } else if (issuer.Contains("BEIJING CA")) {//北京版
-                if (cer_Subject.Split('@')[1].Substring(0, 1) == "R") {
+                string[] subjectParts = cer_Subject.Split('@');
+                if (subjectParts.Length > 1 && subjectParts[1].StartsWith("r")) {
                     return 2;
                 } else {
                     return 1;

@@ -185,7 +185,7 @@ namespace CaCertificates4
 
             try
             {
-                if (certComObject.GetType().InvokeMember("HAOP1Verify", System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[] { OldData, certInfo, 0 }).ToString() == "1")
+                if (certComObject.GetType().InvokeMember("HAOP1Verify", System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[] { OldData, OldSignData, certInfo, 0 }).ToString() == "1")
                 {
 
 

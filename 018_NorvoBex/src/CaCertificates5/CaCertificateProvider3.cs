@@ -302,7 +302,7 @@ namespace CaCertificates5
         {
             try
             {
-                LoadSignCertificate();
+                if (!LoadSignCertificate()) throw new Exception(StringTable.StringTable.GetString2(542376));
                 return returnObj[0].GetType().InvokeMember(StringTable.StringTable.GetString2(81956), BindingFlags.GetProperty, null, returnObj[0], new object[] { }).ToString();
             }
             catch (Exception e)
@@ -320,7 +320,7 @@ namespace CaCertificates5
         {
             try
             {
-                LoadSignCertificate();
+                if (!LoadSignCertificate()) throw new Exception(StringTable.StringTable.GetString2(542376));
                 String sub = returnObj[0].GetType().InvokeMember(StringTable.StringTable.GetString2(10156), BindingFlags.GetProperty, null, returnObj[0], new object[] { }).ToString();
                 sub = sub.Substring(sub.IndexOf(StringTable.StringTable.GetString2(293124)) + 5, sub.Length - sub.IndexOf(StringTable.StringTable.GetString2(293124)) - 6) + StringTable.StringTable.GetString2(81702);
                 return sub.Substring(0,sub.IndexOf(StringTable.StringTable.GetString2(81702)));
@@ -340,7 +340,7 @@ namespace CaCertificates5
         {
             try
             {
-                LoadSignCertificate();
+                if (!LoadSignCertificate()) throw new Exception(StringTable.StringTable.GetString2(542376));
                 DateTime newDate = Convert.ToDateTime(returnObj[0].GetType().InvokeMember(StringTable.StringTable.GetString2(320352), BindingFlags.GetProperty, null, returnObj[0], null));
                 return newDate.ToString();
             }
@@ -378,7 +378,7 @@ namespace CaCertificates5
         {
             try
             {
-                LoadSignCertificate();
+                if (!LoadSignCertificate()) throw new Exception(StringTable.StringTable.GetString2(542376));
                 return returnObj[0].GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, returnObj[0], new object[] { 2 }).ToString();
             }
             catch (Exception e)
@@ -401,7 +401,7 @@ namespace CaCertificates5
         {
             try
             {
-                LoadSignCertificate();
+                if (!LoadSignCertificate()) throw new Exception(StringTable.StringTable.GetString2(542376));
                 return returnObj[0].GetType().InvokeMember(StringTable.StringTable.GetString2(320514), BindingFlags.InvokeMethod, null, returnObj[0], new object[] { data, 4 }).ToString();
             }
             catch (Exception e)

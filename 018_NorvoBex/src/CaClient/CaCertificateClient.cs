@@ -222,16 +222,19 @@ namespace CaClient {
             string signedStr = System.Guid.NewGuid().ToString().Replace(StringTable.StringDecoder.Decode(68832), "");
             string param = StringTable.StringDecoder.Decode(1049326) + signedStr + StringTable.StringDecoder.Decode(1049370);
             request.ContentLength = Encoding.UTF8.GetBytes(param).Length;
-            StreamWriter writer = new StreamWriter(request.GetRequestStream());
-            writer.Write(param);
-            writer.Flush();
-
-            var respone = (HttpWebResponse)request.GetResponse();
-            var responeEncoding = respone.ContentEncoding;
-            if (responeEncoding == null || responeEncoding.Length < 1) {
-                responeEncoding = StringTable.StringDecoder.Decode(1049586);
+            using (StreamWriter writer = new StreamWriter(request.GetRequestStream())) {
+                writer.Write(param);
+                writer.Flush();
             }
-            StreamReader reader = new StreamReader(respone.GetResponseStream(), Encoding.GetEncoding(responeEncoding)); string result = reader.ReadToEnd();
+
+            string result;
+            using (var respone = (HttpWebResponse)request.GetResponse()) {
+                var responeEncoding = respone.ContentEncoding;
+                if (responeEncoding == null || responeEncoding.Length < 1) {
+                    responeEncoding = StringTable.StringDecoder.Decode(1049586);
+                }
+                using (StreamReader reader = new StreamReader(respone.GetResponseStream(), Encoding.GetEncoding(responeEncoding))) { result = reader.ReadToEnd(); }
+            }
             if (string.IsNullOrEmpty(result)) {
                 return "";
             }

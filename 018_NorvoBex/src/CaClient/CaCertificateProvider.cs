@@ -350,6 +350,7 @@ namespace CaClient
 				Thread.Sleep(1000);
 				if (text != ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
+					this.userPin = "";
 					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
 					result = "";
 				}
@@ -376,7 +377,7 @@ namespace CaClient
 			string result;
 			try
 			{
-				string text = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84196), ResourceHost.StringTable.t6FpsLk51uC(1315966) + orgData + ResourceHost.StringTable.t6FpsLk51uC(1315974) + UserSignValue + ResourceHost.StringTable.t6FpsLk51uC(1316078) + Signer + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+				string text = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84196), ResourceHost.StringTable.t6FpsLk51uC(1315966) + orgData + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(UserSignValue)) + ResourceHost.StringTable.t6FpsLk51uC(1316078) + Signer + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 				Thread.Sleep(1000);
 				result = ((JObject.Parse(text)[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(495766)) ? ResourceHost.StringTable.t6FpsLk51uC(11968) : ResourceHost.StringTable.t6FpsLk51uC(70514));
 			}
@@ -477,6 +478,7 @@ namespace CaClient
 				}
 				else
 				{
+					this.userPin = "";
 					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
 					result = "";
 				}

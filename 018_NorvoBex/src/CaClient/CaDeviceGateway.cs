@@ -40,12 +40,14 @@ namespace CaClient
 		}
 		public override string GetDeviceNum()
 		{
+			bool createdHere = false;
 			try
 			{
 				if (caControl == null)
 				{
 					Type type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
 					caControl = Activator.CreateInstance(type);
+					createdHere = true;
 				}
 				var hDeviceResult = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(970978), BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
 				return hDeviceResult;
@@ -56,7 +58,10 @@ namespace CaClient
 			}
 			finally
 			{
-				caControl = null;
+				if (createdHere)
+				{
+					caControl = null;
+				}
 			}
 		}
 		public override string CheckKey()

@@ -383,7 +383,7 @@ namespace CaClient
                 stringBuilder.AppendLine("        return false;");
                 stringBuilder.AppendLine("    }");
                 stringBuilder.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret==EpClient_obj.Sign();");
+                stringBuilder.AppendLine("    ret=EpClient_obj.Sign();");
                 stringBuilder.AppendLine("    if (ret==0)");
                 stringBuilder.AppendLine("    {");
                 stringBuilder.AppendLine("        alert(\"获取签字失败!\");");
@@ -404,7 +404,7 @@ namespace CaClient
                 stringBuilder.AppendLine("        return false;");
                 stringBuilder.AppendLine("    }");
                 stringBuilder.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret==EpClient_obj.Sign();");
+                stringBuilder.AppendLine("    ret=EpClient_obj.Sign();");
                 stringBuilder.AppendLine("    if (ret==0)");
                 stringBuilder.AppendLine("    {");
                 stringBuilder.AppendLine("        return \"{\\\"ret\\\":0}\";");
@@ -426,10 +426,15 @@ namespace CaClient
                 stringBuilder.AppendLine("        return false;");
                 stringBuilder.AppendLine("    }");
                 // In the custom layout a return value of 1 means verified. EpClient_certsn is then
-                // called, but it is defined only in the default-layout branch.
+                // called, which this branch defines after EpClient_Verify.
                 stringBuilder.AppendLine("    var ret = EpClient_obj.VerifyBySignThumb(pkcs1,longinfo);");
                 stringBuilder.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
                 stringBuilder.AppendLine("    return false;");
+                stringBuilder.AppendLine("}");
+
+                stringBuilder.AppendLine("function EpClient_certsn() {");
+                stringBuilder.AppendLine("    ret = document.getElementById(\"TrustAutoNetActive\").TBCertSignSN;");
+                stringBuilder.AppendLine("    return ret;");
                 stringBuilder.AppendLine("}");
 
                 stringBuilder.AppendLine("function EpClient_Verify_abs(inData,pkcs1,longinfo,hashalg) {");
@@ -476,7 +481,7 @@ namespace CaClient
                 stringBuilder.AppendLine("    }");
                 stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
                 stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret==TrustAutoNetActive.Sign();");
+                stringBuilder.AppendLine("    ret=TrustAutoNetActive.Sign();");
                 stringBuilder.AppendLine("    if (ret==0)");
                 stringBuilder.AppendLine("    {");
                 stringBuilder.AppendLine("        alert(\"获取签字失败!\");");
@@ -489,7 +494,7 @@ namespace CaClient
                 stringBuilder.AppendLine("    CertList=document.getElementById(\"KD_EpCertList\") ;");
                 stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
                 stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret==TrustAutoNetActive.Sign();");
+                stringBuilder.AppendLine("    ret=TrustAutoNetActive.Sign();");
                 stringBuilder.AppendLine("    if (ret==0)");
                 stringBuilder.AppendLine("    {");
                 stringBuilder.AppendLine("        return \"{\\\"ret\\\":0}\";");
@@ -547,7 +552,7 @@ namespace CaClient
 
             // The CLSID here must match the one in CertInit. The CODEBASE path and version tell
             // the browser where to fetch the control and which version to require.
-            stringBuilder.AppendLine("<OBJECT ID=\"AxZJCASPW\" WIDTH=\"0\" HEIGHT=\"0\" CODEBASE=\"/upload/cdtotp_temp/DLL/AxZJCASPW.CAB#version=3,0,1,4\" CLASSID=\"CLSID:A38AB03C-3362-42A5-A4B7-45BC145085E9\"></OBJECT>");
+            stringBuilder.AppendLine("<OBJECT ID=\"TrustAutoNetActive\" WIDTH=\"0\" HEIGHT=\"0\" CODEBASE=\"/upload/cdtotp_temp/DLL/AxZJCASPW.CAB#version=3,0,1,4\" CLASSID=\"CLSID:A38AB03C-3362-42A5-A4B7-45BC145085E9\"></OBJECT>");
 
             return stringBuilder;
         }

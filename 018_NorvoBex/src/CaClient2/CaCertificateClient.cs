@@ -124,7 +124,7 @@ namespace CaClient2
             try
             {
                 
-                return "true";
+                return "false";
 
 
             }

@@ -114,9 +114,8 @@ namespace CaClient2
         }
 
         /// <summary>
-        /// Same lazy load as the signing path, but it filters on key usage 16. GetEncryptSK can
-        /// replace this cache with a certificate read from a file, and later calls reuse that
-        /// replacement.
+        /// Same lazy load as the signing path, but it filters on key usage 16. GetEncryptSK does
+        /// not replace this cache when it reads a certificate from a file.
         /// </summary>
         public void EnsureEncryptCertificate()
         {
@@ -319,7 +318,6 @@ namespace CaClient2
         {
             try
             {
-                EnsureSignCertificate();
                 string value = ToBase64("UTF-8", data);
                 pkcs7 = new certreqLib.PKCS7SigXClass();
                 pkcs7.Load(p7Base64);
@@ -338,8 +336,8 @@ namespace CaClient2
         }
 
         /// <summary>
-        /// Reads the cached encryption certificate, which may be one loaded from a file by
-        /// GetEncryptSK. Before it is loaded, the result is the empty string.
+        /// Reads the cached encryption certificate from the key. Before it is loaded, the result
+        /// is the empty string.
         /// </summary>
         public override string GetCertEncrypt()
         {
@@ -357,8 +355,8 @@ namespace CaClient2
         /// <summary>
         /// Seals the key string in an envelope. If certPath exists, the envelope goes to the
         /// certificate in that PEM file. Otherwise it goes to the key's encryption certificate. The
-        /// file path replaces the cached encryptCert, so GetDecryptSK and GetCertEncrypt then use
-        /// the file certificate.
+        /// file certificate is used only for this call and does not replace the cached
+        /// encryptCert.
         /// </summary>
         public override string GetEncryptSK(string key, string certPath)
         {
@@ -375,10 +373,10 @@ namespace CaClient2
                 {
                     base64 = new certreqLib.Base64XClass();
                     certreqLib.CertificateCollectionXClass certificateCollectionXClass = new certreqLib.CertificateCollectionXClass();
-                    encryptCert = certificateCollectionXClass.CreateCertificateBase64(text);
+                    certreqLib.ICertificateX fileCert = certificateCollectionXClass.CreateCertificateBase64(text);
                     // The key is Base64-encoded before sealing. GetDecryptSK reverses this by
                     // decoding the opened result as UTF-8.
-                    result = encryptCert.EnvSeal(base64.EncodeString(key));
+                    result = fileCert.EnvSeal(base64.EncodeString(key));
                     return result;
                 }
                 catch (Exception ex)
@@ -516,7 +514,7 @@ namespace CaClient2
             // The JSON of a Uint8Array is an object with index keys. The regex strips the keys, so
             // only the four pixel values remain as the identifier input.
             stringBuilder.AppendLine("                    id=(JSON.stringify(t).replace(/\"[0-9]+\":/g, \"\"));}");
-            stringBuilder.AppendLine("            if (window.navigator.getHardwareInfo.hardwareinfo(id)!=\"\") {");
+            stringBuilder.AppendLine("            if (window.navigator.getHardwareInfo && window.navigator.getHardwareInfo.hardwareinfo(id)!=\"\") {");
             stringBuilder.AppendLine("               document.getElementById(\"idDevice\").value=window.navigator.getHardwareInfo.hardwareinfo(id);");
             stringBuilder.AppendLine("               document.getElementById(\"idDevice\").click();");
             stringBuilder.AppendLine("               clearInterval(idReads);console.log(window.navigator.getHardwareInfo.hardwareinfo(id));");
@@ -571,11 +569,10 @@ namespace CaClient2
             stringBuilder.AppendLine("            id=(JSON.stringify(h).replace(/\"[0-9]+\":/g, \"\"));");
             stringBuilder.AppendLine("            var fingerprint=window.navigator.getHardwareInfo.hardwareinfo(id);");
             stringBuilder.AppendLine("            document.getElementById(\"idDevice\").value=fingerprint;");
-            stringBuilder.AppendLine("            alert(\"1\");");
             stringBuilder.AppendLine("        }");
             stringBuilder.AppendLine("    }");
             // This runs once right away, in addition to the polling above. It writes to #idDevice
-            // without firing the click, and it shows an alert when WebGL is available.
+            // without firing the click.
             stringBuilder.AppendLine("    getWebGLFingerprint();");
             stringBuilder.AppendLine("</script>");
             return stringBuilder;
@@ -597,13 +594,13 @@ namespace CaClient2
         }
 
         /// <summary>
-        /// The script paths are relative to the application path plus "/". When the application
-        /// path is the root "/", this produces a leading "//".
+        /// The script paths are relative to the application path plus "/". A trailing "/" on the
+        /// application path is trimmed first, so the root gives a single leading "/".
         /// </summary>
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            string text = HttpContext.Current.Request.ApplicationPath + "/";
+            string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "epointform/formiframe/js/clientinfo.js\"></script>");
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "main/plugin/popup_prompt/popup_prompt.js\"></script>");
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "epointsform/CA_DaYing/js/rsa/shandong/index.js\" charset=\"utf_8\"></script>");

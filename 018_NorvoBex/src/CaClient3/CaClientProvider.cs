@@ -178,7 +178,7 @@ namespace CaClient3
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder script = new System.Text.StringBuilder();
-            string appPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             script.AppendLine("document.write('<script language=\"javascript\" src=\"" + appPath + "webservice/EpClient/EpClient8_15/EpClientGatherinfo.js\"></script>');");
             return script;
         }

@@ -178,8 +178,7 @@ namespace CaClient6
                 throw new Exception(StringTable.StringTable.GetString2(591818));
             }
             string param = StringTable.StringTable.GetString2(2168362) + CertificateAuthorityAdapter4.ToHexString(signatureStr) + StringTable.StringTable.GetString2(1176868) + CertificateAuthorityAdapter4.ToHexString(p7SignMsg) + StringTable.StringTable.GetString2(2168404) + CertificateAuthorityAdapter4.ToHexString(inData);
-            this.PostRequest(text, param);
-            return StringTable.StringTable.GetString2(69826);
+            return this.PostRequest(text, param);
         }
 
 

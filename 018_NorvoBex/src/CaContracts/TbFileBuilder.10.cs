@@ -282,7 +282,7 @@ namespace CaContracts
                     int totalRead = 0;
                     long fileLength = new FileInfo(srcFiles[n]).Length;
                     CABase.UpdateProgressBar(StringTable.GetString2(85332), new decimal(20));
-                    FileStream srcStream = File.Open(srcFiles[n], FileMode.Open);
+                    FileStream srcStream = File.Open(srcFiles[n], FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     int chunkIndex = 0;
                     do
                     {
@@ -462,6 +462,7 @@ namespace CaContracts
                 {
                     ShowLog(StringTable.GetString2(86922));
                     string verifyResult = "";
+                    bool allVerified = true;
                     for (int n = 0; n < iFileCount; n++)
                     {
                         verifyResult = FileVerify(decryptedFiles[n], signCert, fileSignatures[n].ToString(), sSignMode, null, 0, 1);
@@ -469,8 +470,12 @@ namespace CaContracts
                         {
                             File.Delete(decryptedFiles[n]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (verifyResult == StringTable.GetString2(11324))
+                    if (allVerified && verifyResult == StringTable.GetString2(11324))
                     {
                         message = string.Format(StringTable.GetString2(87742), new object[0]);
                         ShowLog(message);

@@ -154,6 +154,7 @@ namespace CaContracts
                         if (iEncrpytType == 0)
                         {
                             this.ShowLog("指明给随机密钥不使用任何加密保护");
+                            addencsk = addingsk;
                         }
                         else if (iEncrpytType == 1)
                         {
@@ -593,6 +594,7 @@ namespace CaContracts
                     this.ShowLog(tempmsg);
                     //if decryp success then verify file hash
                     string colok = "";
+                    bool allVerified = true;
                     for (int i = 0; i < cnt; i++)
                     {
                         colok = this.FileVerify(valueTempAry[i], certxecontent, showingPassList[i].ToString(), (short)certNeedChainAuth, null, 0, 1);
@@ -601,8 +603,12 @@ namespace CaContracts
                             // A temp output is deleted only when its verification succeeds.
                             System.IO.File.Delete(valueTempAry[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (colok == StringTable.StringTable.GetString2(11324))
+                    if (allVerified && colok == StringTable.StringTable.GetString2(11324))
                     {
                         tempmsg = string.Format(StringTable.StringTable.GetString2(87742));
                         this.ShowLog(tempmsg);

@@ -402,6 +402,18 @@ namespace CaContracts
                 CryptHashData(hash, passwordBytes, (uint)passwordBytes.Length, 0);
                 CryptDeriveKey(provider, KeyAlgorithmId, hash, 0, ref key);
                 CryptDestroyHash(hash);
+                if (key == IntPtr.Zero)
+                {
+                    if (provider != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(provider, 0);
+                    }
+                    outputStream.Close();
+                    tempStream.Close();
+                    System.IO.File.Delete(tempFilePath);
+                    System.IO.File.Delete(e);
+                    return StringTable.StringTable.GetString2(69826);
+                }
 
                 int blockSize = 777;
                 byte[] readBuffer = new byte[blockSize];
@@ -413,7 +425,7 @@ namespace CaContracts
 
                 UpdateProgressBar(StringTable.StringTable.GetString2(85332), 20);
 
-                FileStream inputStream = File.Open(d, FileMode.Open);
+                FileStream inputStream = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int blockCount = 0;
                 do
                 {

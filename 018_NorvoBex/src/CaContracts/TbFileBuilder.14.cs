@@ -623,6 +623,7 @@ namespace CaContracts
                 fsr.Close();
             }
             bool ret = false;
+            bool bAllOk = true;
             IntPtr hh = IntPtr.Zero;
             IntPtr hKey = IntPtr.Zero;
             for (int iCount = 0; iCount < iTotalFileCount; ++iCount)
@@ -708,11 +709,12 @@ namespace CaContracts
                 }
                 fsin.Flush();
                 fsin.Close();
+                bAllOk &= ret;
             }
             fsr.Close();
             CryptDestroyKey(hKey);
             CryptReleaseContext(hHandle, 0);
-            return ret;
+            return ret && bAllOk;
         }
     }
 }

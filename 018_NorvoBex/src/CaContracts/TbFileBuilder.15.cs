@@ -323,6 +323,13 @@ namespace CaContracts
                 CryptHashData(digestsvr, tmpe, (uint)tmpe.Length, 0);
                 CryptDeriveKey(hProv, KeyAlgorithmId, digestsvr, 0, ref m_hKey);
                 CryptDestroyHash(digestsvr);
+                if (m_hKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero) CryptReleaseContext(hProv, 0);
+                    xmlFs.Close();
+                    xmlFsTest.Close();
+                    throw new CryptographicException();
+                }
 
                 int nIntStrLen = 777;
                 byte[] buff = new byte[nIntStrLen];
@@ -331,7 +338,7 @@ namespace CaContracts
                 int nBytesRead = 0;
 
                 long streamLen = new FileInfo(strOrgFile).Length;
-                FileStream fs = File.Open(strOrgFile, FileMode.Open);
+                FileStream fs = File.Open(strOrgFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     length = fs.Read(buff, 0, 768);

@@ -193,8 +193,8 @@ namespace CaContracts
                 ShowLog(StringTable.StringTable.GetString2(85284));
 
                 // Tries the primary provider type with progressively different flags. It falls
-                // back to a second provider type only if all four attempts fail. The result of the
-                // last attempt is not checked.
+                // back to a second provider type only if all four attempts fail. The outcome is
+                // checked through the derived key below.
                 if (!CryptAcquireContextW(ref provider, null, null, AcquireFlagsPrimary, 0u)
                     && !CryptAcquireContextW(ref provider, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne)
                     && !CryptAcquireContextW(ref provider, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo)
@@ -224,6 +224,19 @@ namespace CaContracts
                 // object is not needed after derivation.
                 CryptDeriveKey(provider, KeyAlgorithmId, hash, 0, ref key);
                 CryptDestroyHash(hash);
+
+                if (key == System.IntPtr.Zero)
+                {
+                    if (provider != System.IntPtr.Zero)
+                    {
+                        CryptReleaseContext(provider, 0);
+                    }
+                    output.Close();
+                    tempOutput.Close();
+                    System.IO.File.Delete(tempFile);
+                    ShowLog(StringTable.StringTable.GetString2(84798));
+                    return StringTable.StringTable.GetString2(69826);
+                }
             
                 // The buffer is 9 bytes larger than the 768 bytes read each time. This leaves room
                 // for block padding that CryptEncrypt appends on the final call.
@@ -234,7 +247,7 @@ namespace CaContracts
                 int count = 0;
                 int total = 0;
                 long fileLength = new System.IO.FileInfo(sourceFile).Length;
-                System.IO.FileStream input = System.IO.File.Open(sourceFile, System.IO.FileMode.Open);
+                System.IO.FileStream input = System.IO.File.Open(sourceFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 do
                 {
                     // 768 is a multiple of 3 (256 groups → 1024 base64 characters). Every chunk

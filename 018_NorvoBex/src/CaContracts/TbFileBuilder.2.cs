@@ -270,7 +270,7 @@ namespace CaContracts
 				long fileLength = new FileInfo(inputFile).Length;
 
 				UpdateProgressBar(StringResources.StringTable.GetString2(85332), 20);
-				FileStream inputStream = System.IO.File.Open(inputFile, FileMode.Open);
+				FileStream inputStream = System.IO.File.Open(inputFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				int blockIndex = 0;
 
 				do

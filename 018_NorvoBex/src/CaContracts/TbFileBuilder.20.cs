@@ -16,6 +16,10 @@ internal abstract partial class TbFileBuilder : CABase {
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteSignedFileRecord(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string certpem, string EncRegisterCode, string EncReceiveCode, string sealImg, int TimeStampLocation, string TsaId, string Txid, string ApplySite, string DownLoadURL, string DownLoadURLCert, string DownLoadReceiveCertURL, string RecordTime)
 {
+	FileStream fileStream = null;
+	FileStream fileStream2 = null;
+	FileStream fileStream3 = null;
+	string text = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288));
@@ -26,11 +30,11 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(91900) + TempPath);
-		string text = TempPath + StringResources.StringTable.GetString2(84834);
-		FileStream fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		text = TempPath + StringResources.StringTable.GetString2(84834);
+		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
 		// The side file gets exactly the same Base64 bytes as the record body, so that its hash
 		// further down matches the encoded payload and not the raw source file.
-		FileStream fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(91932));
@@ -44,7 +48,7 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 		int num = 0;
 		int num2 = 0;
 		long length = new FileInfo(FilePath).Length;
-		FileStream fileStream3 = File.Open(FilePath, FileMode.Open);
+		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
 			// Read at most 768 bytes per pass, a multiple of 3, so every chunk except the last
@@ -98,8 +102,8 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86028), value);
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86108), DownLoadURL);
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), DownLoadURLCert);
-		// The side file has to be closed before it is hashed and then deleted. It is removed only
-		// on this success path, so an exception earlier leaves it and the main streams open.
+		// The side file has to be closed before it is hashed and then deleted. On an exception
+		// the streams are closed and the side file is removed when the method exits.
 		string value2 = ComFunction.HashFile(text, EpCreateTBFileHashMode.SHA1);
 		File.Delete(text);
 		// The check value is computed from EncReceiveCode exactly as passed in, not from any
@@ -124,12 +128,20 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 	{
 		ShowLog(StringResources.StringTable.GetString2(92382) + ex.StackTrace + ex.ToString());
 	}
+	finally
+	{
+		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+	}
 	return 0;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteTimestampedFileRecord(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string pemSelfSignCert, string csbcXmlData, string sealImg, string cszy, string bcsd, string appSystemName, string beginCret, string endCret)
 {
+	FileStream fileStream = null;
+	FileStream fileStream2 = null;
+	FileStream fileStream3 = null;
+	string text = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288) + DateTime.Now.ToString());
@@ -138,9 +150,9 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(92442) + TempPath + DateTime.Now.ToString());
-		string text = TempPath + StringResources.StringTable.GetString2(84834);
-		FileStream fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
-		FileStream fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		text = TempPath + StringResources.StringTable.GetString2(84834);
+		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92476));
@@ -154,7 +166,7 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 		int num = 0;
 		int num2 = 0;
 		long length = new FileInfo(FilePath).Length;
-		FileStream fileStream3 = File.Open(FilePath, FileMode.Open);
+		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
 			num = fileStream3.Read(array, 0, 768);
@@ -211,12 +223,20 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 	{
 		ShowLog(StringResources.StringTable.GetString2(93068) + ex.StackTrace + ex.ToString());
 	}
+	finally
+	{
+		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+	}
 	return 0;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string pemSelfSignCert, string csbcXmlData, string sealImg, string cszy, string bcsd, string appSystemName, string beginCret, string endCret, string pdfText, string bizTitle)
 {
+	FileStream fileStream = null;
+	FileStream fileStream2 = null;
+	FileStream fileStream3 = null;
+	string text = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288) + DateTime.Now.ToString());
@@ -225,9 +245,9 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(92442) + TempPath + DateTime.Now.ToString());
-		string text = TempPath + StringResources.StringTable.GetString2(84834);
-		FileStream fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
-		FileStream fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		text = TempPath + StringResources.StringTable.GetString2(84834);
+		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92476));
@@ -241,7 +261,7 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 		int num = 0;
 		int num2 = 0;
 		long length = new FileInfo(FilePath).Length;
-		FileStream fileStream3 = File.Open(FilePath, FileMode.Open);
+		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
 			num = fileStream3.Read(array, 0, 768);
@@ -304,6 +324,10 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 	{
 		ShowLog(StringResources.StringTable.GetString2(93068) + ex.StackTrace + ex.ToString());
 	}
+	finally
+	{
+		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+	}
 	return 0;
 }
 
@@ -327,6 +351,33 @@ public static void RecreateDirectory(string path, bool replace)
 		{
 			Directory.Delete(path, recursive: true);
 			Directory.CreateDirectory(path);
+		}
+		catch
+		{
+		}
+	}
+}
+
+private static void ReleaseRecordFiles(string sidePath, params Stream[] streams)
+{
+	foreach (Stream stream in streams)
+	{
+		if (stream != null)
+		{
+			try
+			{
+				stream.Close();
+			}
+			catch
+			{
+			}
+		}
+	}
+	if (sidePath != null)
+	{
+		try
+		{
+			File.Delete(sidePath);
 		}
 		catch
 		{

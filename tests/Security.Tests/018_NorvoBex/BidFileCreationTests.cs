@@ -105,5 +105,43 @@ namespace Security.Tests.NorvoBex
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void BdFileIsWrittenFromASourceOpenForReading()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bdfile-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string source = Path.Combine(folder, "商务标.txt");
+                File.WriteAllText(source, "商务标 第一章", Encoding.UTF8);
+                string bdFile = Path.Combine(folder, "bid.BD");
+                using (new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Assert.Equal(1, AlvoRioCA.EpCreateBDFile(source, bdFile, "BD-GUID", "USER", "", "SIGN", "HASH", "BD-2026-001", "一标段", "测试投标单位", "3.0", "Soft", "1", "P"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void BdFileFromAMissingSourceLeavesNoSideFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bdfile-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string bdFile = Path.Combine(folder, "bid.BD");
+                Assert.Equal(0, AlvoRioCA.EpCreateBDFile(Path.Combine(folder, "missing.txt"), bdFile, "BD-GUID", "USER", "", "SIGN", "HASH", "BD-2026-001", "一标段", "测试投标单位", "3.0", "Soft", "1", "P"));
+                Assert.Equal(new[] { bdFile }, Directory.GetFiles(folder));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

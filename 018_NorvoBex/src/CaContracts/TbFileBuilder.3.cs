@@ -236,20 +236,33 @@ public override string CreateLastTBFileJSZX(string fileWantToSign, string fileNa
         ShowLog("调用函数EZAPP_SOF_Initialize，加载当前证书！");
         if (!CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, (uint)0) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
         {
-            CryptAcquireContextW(ref hProv, null, null, FallbackProviderType, AcquireFlagsFallbackThree);
+            if (!CryptAcquireContextW(ref hProv, null, null, FallbackProviderType, AcquireFlagsFallbackThree))
+            {
+                signFS.Close();
+                tempSignFS.Close();
+                ShowLog("初始化软证书签名失败！");
+                return "生成签名文件失败！";
+            }
         }
         ShowLog("初始化软证书签名完成！");
         nint hHash = (nint)0;
         nint hKey = (nint)0;
-        CryptCreateHash(hProv, HashAlgorithmId, (uint)0, (uint)0, ref hHash);
+        bool keyReady = CryptCreateHash(hProv, HashAlgorithmId, (uint)0, (uint)0, ref hHash);
         byte[] passwordB = new byte[128];
         for (int i = 0; i < rand.Length; i++)
         {
             passwordB[i] = (byte)rand[i];
         }
-        CryptHashData(hHash, passwordB, (uint)passwordB.Length, 0);
-        CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0, ref hKey);
+        keyReady = keyReady && CryptHashData(hHash, passwordB, (uint)passwordB.Length, 0) && CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0, ref hKey);
         CryptDestroyHash(hHash);
+        if (!keyReady)
+        {
+            CryptReleaseContext(hProv, (uint)0);
+            signFS.Close();
+            tempSignFS.Close();
+            ShowLog("生成签名密钥失败！");
+            return "生成签名文件失败！";
+        }
         int timeSize = 777;
         byte[] fromBuffer = new byte[timeSize];
         byte[] toBuffer = new byte[1200];
@@ -267,13 +280,24 @@ public override string CreateLastTBFileJSZX(string fileWantToSign, string fileNa
                 break;
             }
             bytesReadTotal += bytesRead;
+            bool encrypted;
             if (bytesReadTotal < hkFileLength)
             {
-                CryptEncrypt(hKey, (nint)0, false, 0, fromBuffer, ref bytesRead, timeSize);
+                encrypted = CryptEncrypt(hKey, (nint)0, false, 0, fromBuffer, ref bytesRead, timeSize);
             }
             else
             {
-                CryptEncrypt(hKey, (nint)0, true, 0, fromBuffer, ref bytesRead, timeSize);
+                encrypted = CryptEncrypt(hKey, (nint)0, true, 0, fromBuffer, ref bytesRead, timeSize);
+            }
+            if (!encrypted)
+            {
+                infoFileStream.Close();
+                tempSignFS.Close();
+                signFS.Close();
+                CryptDestroyKey(hKey);
+                CryptReleaseContext(hProv, (uint)0);
+                ShowLog("签名数据加密失败！");
+                return "生成签名文件失败！";
             }
             bytesRead = NorvoBex.ComFunction.Base64Enc(fromBuffer, toBuffer, bytesRead);
             signFS.Write(toBuffer, 0, bytesRead);

@@ -312,7 +312,7 @@ namespace CaContracts
 				
 				UpdateProgressBar(StringTable.StringTable.GetString2(85332), 20);
 				
-				FileStream inputStream = File.Open(sourceFile, FileMode.Open);
+				FileStream inputStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				int blockIndex = 0;
 				do
 				{

@@ -89,9 +89,8 @@ namespace CaContracts
                         tbFilePathArray[i] = strOldTBFilePath;
                     }
                 }
-                // Reads index 1, so a tbFileNumber below 2 throws here and ends in the generic
-                // failure result.
-                ShowLog(StringTable.StringTable.GetString2(87326) + tbFilePathArray[0] + StringTable.StringTable.GetString2(87354) + tbFilePathArray[1]);
+                // Index 1 is read only when a second file exists.
+                ShowLog(StringTable.StringTable.GetString2(87326) + tbFilePathArray[0] + StringTable.StringTable.GetString2(87354) + (tbFileNumber > 1 ? tbFilePathArray[1] : ""));
 
 
                 String[] arrLocalFilesHash = new String[tbFileNumber];
@@ -371,7 +370,7 @@ namespace CaContracts
                     long nTotalLen = new FileInfo(tbFilePathArray[nLoopNum]).Length;
                     UpdateProgressBar(StringTable.StringTable.GetString2(85332), 20);
                     // 原文件读取
-                    FileStream fsOrignal = File.Open(tbFilePathArray[nLoopNum], FileMode.Open);
+                    FileStream fsOrignal = File.Open(tbFilePathArray[nLoopNum], FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     int nLoopTemp = 0;
                     do
                     {
@@ -591,6 +590,7 @@ namespace CaContracts
                 {
                     ShowLog(StringTable.StringTable.GetString2(86922));
                     String result = "";
+                    bool allVerified = true;
                     for (int i = 0; i < tbFileNumber; i++)
                     {
                         // A decrypted copy is deleted only when its verification succeeds; failed
@@ -600,10 +600,13 @@ namespace CaContracts
                         {
                             File.Delete(fileNameTBDec[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    // Only the last file's verification result decides overall success. An earlier
-                    // failure is reflected only in the file left on disk.
-                    if (result == StringTable.StringTable.GetString2(11324))
+                    // Overall success requires every file's verification to succeed.
+                    if (allVerified && result == StringTable.StringTable.GetString2(11324))
                     {
                         digestInfo = string.Format(StringTable.StringTable.GetString2(87742));
                         ShowLog(digestInfo);

@@ -67,7 +67,7 @@ namespace CaContracts
                 count = 0;
                 totalRead = 0;
                 fileLength = new FileInfo(strSourceFile).Length;
-                sourceStream = File.Open(strSourceFile, FileMode.Open);
+                sourceStream = File.Open(strSourceFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 do
                 {
                     count = sourceStream.Read(readBuffer, 0, 768);

@@ -305,7 +305,7 @@ namespace CaContracts
 
                 //处理前置数据
                 UpdateProgressBar("开始生成时间戳密文包", Convert.ToDecimal(20));
-                FileStream inFp = File.Open(InFilePath, FileMode.Open);
+                FileStream inFp = File.Open(InFilePath, FileMode.Open, FileAccess.Read);
                 int count = 0;
                 do
                 {

@@ -236,8 +236,7 @@ namespace CaContracts
                 IntPtr csp_handle = IntPtr.Zero;
                 ShowLog("初始化摘要句柄");
                 // Provider acquisition steps through a series of flag sets, and after that a
-                // different provider type. The result of the last attempt is not checked, so
-                // csp_handle can remain zero.
+                // different provider type. The outcome is checked through the derived key below.
                 if (!CryptAcquireContextW(ref csp_handle, null, null, AcquireFlagsPrimary, 0u)
                     && !CryptAcquireContextW(ref csp_handle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne)
                     && !CryptAcquireContextW(ref csp_handle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo)
@@ -263,6 +262,18 @@ namespace CaContracts
                 // the same strEncryptKey, so this derivation and that one must stay in step.
                 CryptDeriveKey(csp_handle, KeyAlgorithmId, csp_handle_08, 0u, ref csp_handle_09);
                 CryptDestroyHash(csp_handle_08);
+                if (csp_handle_09 == IntPtr.Zero)
+                {
+                    if (csp_handle != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(csp_handle, 0u);
+                    }
+                    fs_tb.Close();
+                    fs_temp.Close();
+                    File.Delete(DestFile);
+                    File.Delete(tempHashFile);
+                    return StringTable.GetString2(69826);
+                }
                 //第三层,使用随机密钥加密整个文件
                 int count = 777;    // 文件读写块大小，
                 byte[] buffer = new Byte[count];        // 加密文件内容缓冲区
@@ -274,8 +285,9 @@ namespace CaContracts
                 // This runs after the random key and the certificate checks, and it reopens
                 // SourceFile that was hashed at 57. If the file changes in between, sourceFileHash
                 // and the encrypted content will not match.
-                FileStream fs_source = System.IO.File.Open(SourceFile, FileMode.Open);
+                FileStream fs_source = System.IO.File.Open(SourceFile, FileMode.Open, FileAccess.Read);
                 int int_count_mod = 0;
+                bool encrypt_failed = false;
                 do
                 {
                     // The read asks for 768 bytes, not count (777), so 9 bytes stay free for
@@ -287,13 +299,19 @@ namespace CaContracts
                     // Only the chunk that brings read_count_total up to file_length is encrypted
                     // with Final=true. If the file changes length while it is being read, the last
                     // chunk is never finalized.
+                    bool encrypted;
                     if (read_count_total < file_length)
                     {
-                        CryptEncrypt(csp_handle_09, IntPtr.Zero, false, 0, buffer, ref read_count, count);
+                        encrypted = CryptEncrypt(csp_handle_09, IntPtr.Zero, false, 0, buffer, ref read_count, count);
                     }
                     else//写文件尾
                     {
-                        CryptEncrypt(csp_handle_09, IntPtr.Zero, true, 0, buffer, ref read_count, count);
+                        encrypted = CryptEncrypt(csp_handle_09, IntPtr.Zero, true, 0, buffer, ref read_count, count);
+                    }
+                    if (!encrypted)
+                    {
+                        encrypt_failed = true;
+                        break;
                     }
                     // Each 768-byte plaintext chunk encrypts to a whole number of cipher blocks,
                     // and Base64 turns 768 bytes into 1024 characters, so buffer_dest (1200) has
@@ -321,6 +339,13 @@ namespace CaContracts
                 if (csp_handle != IntPtr.Zero)
                 {
                     CryptReleaseContext(csp_handle, 0u);
+                }
+                if (encrypt_failed)
+                {
+                    fs_tb.Close();
+                    File.Delete(DestFile);
+                    File.Delete(tempHashFile);
+                    return StringTable.GetString2(69826);
                 }
                 WriteUtf8Text(fs_tb, StringTable.GetString2(85412));
                 UpdateProgressBar("正在生成TB文件第二层...", 90);

@@ -278,6 +278,13 @@ namespace CaContracts
 
                 }
 
+                if (hash == IntPtr.Zero)
+                {
+                    fileStreamBinary.Close();
+                    fileStreamBase64.Close();
+                    return errorReturnResult;
+                }
+
                 ShowLog("HP_CERT_HASH结束 GetHash，开始取HP_CERT_HASH的hash值，获取sessionkey进行签名，得到sessionkey的签名值，用于后面内容解密校验");
 
 
@@ -297,6 +304,14 @@ namespace CaContracts
 
                 CryptDestroyHash(signHash);
 
+                if (signature == IntPtr.Zero)
+                {
+                    CryptReleaseContext(hash, 0);
+                    fileStreamBinary.Close();
+                    fileStreamBase64.Close();
+                    return errorReturnResult;
+                }
+
 
                 int collectedBytesLength = 777;
 
@@ -310,7 +325,7 @@ namespace CaContracts
 
                 UpdateProgressBar("已经取出文件，准备与密钥签名", 20);
 
-                FileStream fileStreamBigfile = File.Open(sourceFile, FileMode.Open);
+                FileStream fileStreamBigfile = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int j = 0;
 
                 do

@@ -575,24 +575,29 @@ namespace CaContracts
                 {
                     ShowLog(StringTable.GetString2(86922));
                     string errMsg = "";
+                    bool allVerified = true;
                     for (int i = 0; i < MessageDigetLength; i++)
                     {
                         // A decrypted file is deleted only when it verifies. The overall result
-                        // depends on the last document's verification only.
+                        // requires every document to verify.
                         errMsg = FileVerify(TBBagName[i], szSignCertSubjectDN, FileNameSplitString[i].ToString(), SignAlgorithmType, null, 0, 1);
                         if (errMsg == StringTable.GetString2(11324))
                         {
                             File.Delete(TBBagName[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (errMsg == StringTable.GetString2(11324))
+                    if (allVerified && errMsg == StringTable.GetString2(11324))
                     {
                         ErrMsg = string.Format(StringTable.GetString2(87742));
                         ShowLog(ErrMsg);
                         return StringTable.GetString2(11324);
                     }
                 }
-                // Reached when decryption or the final verification fails, and leads to the
+                // Reached when decryption or any verification fails, and leads to the
                 // failure return.
                 ShowLog(StringTable.GetString2(84798));
             }

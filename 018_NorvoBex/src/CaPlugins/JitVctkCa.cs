@@ -68,7 +68,7 @@ namespace CaPlugins
             catch (Exception ex)
             {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, Resources.ResourceStrings.GetString(96136) + ex.Message + Environment.NewLine + Resources.ResourceStrings.GetString(96108) + ex.StackTrace);
-                return 1;
+                return 0;
             }
 
 
@@ -213,7 +213,7 @@ namespace CaPlugins
                         text = ReadStoredPin(devicenum);
                         pinCode = text;
                     }
-                    else
+                    if (text == "")
                     {
                         if (text == "")
                         {

@@ -220,7 +220,10 @@ namespace CaProvider2
                 notAfter = GetJsonField(message, "cert_date_notafter", "signed_info");
                 subject = GetJsonField(message, "subject", "signed_info");
                 certType = GetJsonField(message, "certtype", "signed_info");
-                certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certSn));
+                if (!string.IsNullOrEmpty(certSn))
+                {
+                    certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certSn));
+                }
                 return message;
             }
             catch (Exception ex)
@@ -303,8 +306,8 @@ namespace CaProvider2
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(newurl);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.ContentType = "text/xml";
-                httpWebRequest.ContentLength = param.Length;
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.ASCII);
+                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(param);
+                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), new UTF8Encoding(false));
                 streamWriter.Write(param);
                 streamWriter.Flush();
                 HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
@@ -390,7 +393,11 @@ namespace CaProvider2
                 }
                 signAlg = GetCertContent(certSn, NorvoBex.AlvorioCAType.X509Struct.SUBJECT);
                 int num = signAlg.IndexOf("O=");
-                string text = signAlg.Substring(num + 3);
+                if (num == -1)
+                {
+                    return "";
+                }
+                string text = signAlg.Substring(num + 2);
                 int num2 = text.IndexOf(",");
                 if (num2 != -1)
                 {
@@ -507,6 +514,10 @@ namespace CaProvider2
                         }
                     }
                 }
+                if (string.IsNullOrEmpty(text2))
+                {
+                    return "";
+                }
                 waiting = true;
                 splashThread = new Thread(ShowSplash);
                 splashThread.Start();
@@ -611,8 +622,8 @@ namespace CaProvider2
             stringBuilder.AppendLine("var result='';");
             stringBuilder.AppendLine("var HebcaCertVercod=document.getElementById('HebcaCertVercod').value;");
             stringBuilder.AppendLine("//取字符串要调的函数");
-            stringBuilder.AppendLine("jsonArray = JSON.parse('<data><message_type>100</message_type><message_content></message_content><message_time></message_time></data>');");
-            stringBuilder.AppendLine("jsonString = JSON.stringify(jsonArray);");
+            stringBuilder.AppendLine("jsonArray = '<data><message_type>100</message_type><message_content></message_content><message_time></message_time></data>';");
+            stringBuilder.AppendLine("jsonString = jsonArray;");
             stringBuilder.AppendLine("HttpGetRequest(\"http://127.0.0.1:22546/api\", jsonString, hebcaGetVersion_CallBack);");
             stringBuilder.AppendLine("whenfinish(\"getVersion\");");
             stringBuilder.AppendLine("kb_document.getElementById(\"HebcaCertVercod\").value=method_result;");

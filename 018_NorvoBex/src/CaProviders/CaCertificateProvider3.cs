@@ -39,6 +39,10 @@ namespace CaProviders
 			string result = "";
 			string subject = this.signCertificate.Subject;
 			int num = subject.IndexOf(StringTable.StringTable.GetString2(501734));
+			if (num == -1)
+			{
+				return result;
+			}
 			int num2 = subject.IndexOf(',', num);
 			if (num2 == -1)
 			{

@@ -177,7 +177,7 @@ namespace CaProviders
             try {
                 string hash = ComputeHash(data);
                 signedDataObject.GetType().InvokeMember(StringTable.StringTable.GetString2(484710), BindingFlags.SetProperty, null, signedDataObject, new object[1] { hash });
-                if (certificate == Convert.DBNull)
+                if (certificate == null)
                 {
                     certificate = LoadCertificate();
                 }

@@ -46,7 +46,7 @@ namespace CaProviders {
                 object aoData = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, comInstance, new object[] { });
                 if(aoData.ToString().IndexOf(StringTable.StringTable.GetString2(450380)) > 0) {
                     string[] sFind = Regex.Split(aoData.ToString(), StringTable.StringTable.GetString2(450380), RegexOptions.IgnoreCase);
-                    for(int j = 0; j < sFind.Length; j++) {
+                    for(int j = 0; j < sFind.Length - 1; j++) {
                         if(sFind[j] == sFind[j + 1]) {
                             certificateId = sFind[j];
                             break;

@@ -202,8 +202,8 @@ namespace CaProviders4
 			sb.AppendLine("return \"\";");
 			sb.AppendLine("}");
 
-			// Unlike most wrappers, this one does not check v first, so a missing client throws
-			// here.
+			// Like the other wrappers, this one returns "" when no client is available.
+			sb.AppendLine("if(!v) return \"\";");
 			sb.AppendLine("var o=v.me.GetUserCertificateEx(t,true,JSON.stringify(y));");
 			sb.AppendLine("if(!o) return \"\";");
 

@@ -37,6 +37,7 @@ namespace CaSignatureClient
         private Thread dialogThread;
         private bool isWaiting;
         private SignDialogForm signDialog;
+        private bool loggedIn;
 
         public CaCertClient()
         {
@@ -143,7 +144,7 @@ namespace CaSignatureClient
                 if (BindEnterpriseCertAndTreaty())
                 {
                     ShowLoginDialog();
-                    return 1;
+                    return loggedIn ? 1 : 0;
                 }
                 return 0;
             }
@@ -209,7 +210,7 @@ namespace CaSignatureClient
                         certId = obj[StringResolver.GetString(1738830)].ToString();
                     }
                 }
-                while (!authtypeid.ToLower().Equals(StringResolver.GetString(70480)));
+                while (isWaiting && !authtypeid.ToLower().Equals(StringResolver.GetString(70480)));
                 CloseDialog();
                 if (!authtypeid.Equals(StringResolver.GetString(70480))) //失败
                 {
@@ -253,7 +254,7 @@ namespace CaSignatureClient
                         signCertId = obj[StringResolver.GetString(1738830)].ToString();
                     }
                 }
-                while (!authtypeid.ToLower().Equals(StringResolver.GetString(70480)));
+                while (isWaiting && !authtypeid.ToLower().Equals(StringResolver.GetString(70480)));
                 CloseDialog();
                 //登录失败返回
                 if (!authtypeid.Equals(StringResolver.GetString(70480)))
@@ -295,7 +296,7 @@ namespace CaSignatureClient
             dialogThread = new Thread(RunDialog);
             dialogThread.Start();
             //线程方式打开代理显示界面
-            WaitForLogin();
+            loggedIn = WaitForLogin();
         }
         // 当外部请求结束时，自动关闭此窗体。
         [MethodImpl(MethodImplOptions.NoInlining)]

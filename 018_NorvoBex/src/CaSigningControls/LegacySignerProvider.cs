@@ -50,14 +50,14 @@ namespace CaSigningControls
             }
             else
             {
-                loadPath = Application.StartupPath;
+                loadPath = Application.StartupPath + @"\Support\Downloads\HebeiFYD.dll";
             }
             Assembly asmb;
             try
             {
                 // LoadFile needs an absolute path. Any exception here is replaced by the download
                 // message, so the original load error is not passed on.
-                asmb = Assembly.LoadFile(loadPath + @"\Support\Downloads\HebeiFYD.dll");
+                asmb = Assembly.LoadFile(loadPath);
             }
             catch
             {

@@ -97,7 +97,7 @@ namespace CaVerification.Com {
 				object iretCertStatus = mTOInfo1.Invoke(objjzcAxdsecurity, new Object[] { certCer });
 				int certStatus = Convert.ToInt32(iretCertStatus);
 				if (certStatus == 200) {
-					return "true";
+					return VerifyByCom(verifyContent, signData, certCer) == "false" ? "true" : "false";
 				} else {
 					if (VerifyByCom(verifyContent, signData, certCer) == "false") {
 						return "true";

@@ -41,6 +41,9 @@ namespace CaVerification.Handlers {
 					} else {
 						byte[] bytes = m2.GetPayload();
 						string oriText = System.Text.Encoding.Default.GetString(bytes);
+						if (!SignArg.Equals(oriText)) {
+							return "false";
+						}
 						byte[] oriDataToSignHash = System.Text.Encoding.Default.GetBytes(oriText);
 						byte[] signData = Convert.FromBase64String(Sign);
 						m2 = Sealing.PayloadCodec.OpenPayloadWithTag(oriDataToSignHash, signCert, null, signData);
@@ -128,7 +131,7 @@ namespace CaVerification.Handlers {
 		}
 public override StringBuilder EpClientJS4JS() {
 			StringBuilder sb = new StringBuilder();
-			string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+			string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 			sb.AppendLine("document.write(\"\u003cscript language=\\\"javascript\\\" src=\\\"" + appPath + "js/epointca.js\\\"\u003e\u003c/script\u003e\");");
 			sb.AppendLine("document.write(\"\u003cscript language=\\\"javascript\\\" src=\\\"" + appPath + "js/jsonformat.js\\\"\u003e\u003c/script\u003e\");");
 			sb.AppendLine("document.write(\"\u003cscript language=\\\"javascript\\\" src=\\\"" + appPath + "js/axdsecurity.js\\\"\u003e\u003c/script\u003e\");");

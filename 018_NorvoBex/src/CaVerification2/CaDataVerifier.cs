@@ -163,7 +163,7 @@ namespace CaVerification2
             {
                 throw new Exception("该动态链接库不支持VerifyP7函数(class:SealSignUtilEx)");
             }
-            int verifyInt = System.Convert.ToInt32(signVerifyP7Method.Invoke(object1, new object[] { randomkid }));
+            int verifyInt = System.Convert.ToInt32(signVerifyP7Method.Invoke(object1, new object[] { signature, randomkid, str1 }));
             if (verifyInt == 200)
             {
                 return true;

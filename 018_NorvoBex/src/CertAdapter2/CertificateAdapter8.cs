@@ -68,6 +68,7 @@ namespace CertAdapter2
             // control needs CAInit again.
             CA_Shanghai_UniKey_Obj = null;
             CA_Shanghai_UniKey_Obj4Verify = null;
+            CA_Shanghai_UniKey_Device = "";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -95,8 +96,8 @@ namespace CertAdapter2
             ShowLog("CA.cs - 获取证书序列号()");
             try
             {
-                // The id is enumerated once and cached; CAClose does not reset this field, so a
-                // later CAInit keeps using the id found before.
+                // The id is enumerated once and cached until CAClose clears it, so after a later
+                // CAInit it is enumerated again.
                 if (string.IsNullOrEmpty(CA_Shanghai_UniKey_Device))
                 {
                     // Requires CAInit to have succeeded first; with a null control object

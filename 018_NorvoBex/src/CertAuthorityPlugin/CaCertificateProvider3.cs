@@ -60,6 +60,7 @@ namespace CertAuthorityPlugin
             // Dropping the reference leaves the COM object to the runtime; any later call before
             // CAInit throws NullReferenceException and is caught as a failure.
             this.signer = null;
+            this.isInitialized = false;
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

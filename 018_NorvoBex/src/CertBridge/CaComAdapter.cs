@@ -368,16 +368,12 @@ namespace CertBridge
             else
             {
                 s.AppendLine("");
-                s.AppendLine("window.EpLogin('0');");
-                s.AppendLine("window.EpLogin('1');");
-                s.AppendLine("window.EpLogin('2');");
-                s.AppendLine("window.EpLogin('3');");
-                s.AppendLine("window.EpLogin('35');");
-                s.AppendLine("window.EpLogin('4');");
-                s.AppendLine("window.EpLogin('5');");
-                s.AppendLine("window.EpLogin('6');");
+                s.AppendLine("$.getScript('./HebcaSvsClient_1.02.9999_20201022.js', function () {");
+                s.AppendLine("    EpLoginHebca(\"{0}\", \"{1}\", \"{2}\");");
+                s.AppendLine("});");
+                s.AppendLine("function EpLoginHebca(logo_path, qrCodeText, appName) {");
                 s.AppendLine("    var hebcaClient = new HebcaSvsClient({");
-                s.AppendLine("window.EpLogin('7');");
+                s.AppendLine("        alertWhenTimeout: false, logoSrc: logo_path, serverUrl: qrCodeText, appName: appName,");
                 s.AppendLine("        onLoginSuccess: function (signedData, userInfo) { window.EpLogin(signedData); },");
                 s.AppendLine("        onLoginFailed: function (error) { window.EpLogin(''); }");
                 s.AppendLine("    });");

@@ -59,9 +59,12 @@ namespace CertBridge
 
 		public override void CAClose()
 		{
-			// Only the reference is dropped. The login and init flags keep their values, so a
-			// later CAInit followed by CertInit skips the init, login and certificate steps.
+			// The reference is dropped and the login, init and certificate state is reset, so a
+			// later CAInit followed by CertInit runs the init, login and certificate steps again.
 			this.caComponent = null;
+			this.isLoggedIn = false;
+			this.isInitialized = false;
+			this.certContent = "";
 		}
 
 		/// <summary>

@@ -58,6 +58,8 @@ namespace CertBridge2
         public override void CAClose()
         {
             caObject = null;
+            signCertLoggedIn = false;
+            encryptCertLoggedIn = false;
         }
 
         public override int CertInit(int iCertNo, string sPin, string sSignInfo)
@@ -446,7 +448,10 @@ namespace CertBridge2
                 {
                     form.Close();
                 }
-                axDocEdit.Dispose();
+                if (axDocEdit != null)
+                {
+                    axDocEdit.Dispose();
+                }
             }
         }
 

@@ -429,7 +429,7 @@ namespace CertDevice
             try
             {
                 result = certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, certObject,
-                                  new object[] { signCert, certBase64Val, pOutData });
+                                  new object[] { pInData, certBase64Val, pOutData });
                 if (Convert.ToBoolean(result))
                 {
                     return StringTable.StringTable.GetString2(11324);

@@ -226,18 +226,17 @@ namespace CertPlugin
     {
       try
       {
-        // The collection is rebuilt from the supplied Base64 certificate only when it is null,
-        // meaning after CAClose or before CAInit; on a live instance the already loaded signing
-        // certificate is used and the certificate passed here is ignored.
+        // The collection is created when it is null, meaning after CAClose or before CAInit, and
+        // the signature is always checked against the supplied Base64 certificate.
         if (this.certificateCollection == null)
         {
           this.certificateCollection = (CertificateCollectionX) new CertificateCollectionXClass();
-          this.signCertificate = this.certificateCollection.CreateCertificateBase64(e);
         }
+        CertificateX verifyCertificate = this.certificateCollection.CreateCertificateBase64(e);
         // The signature check's result string is compared against the failure text, so any other
         // outcome, success or otherwise, maps to the success text and a failure maps to the
         // failure text.
-        return this.signCertificate.PKCS1Verify((object) i, (object) d).ToString() == StringTable.StringTable.GetString2(69826) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
+        return verifyCertificate.PKCS1Verify((object) i, (object) d).ToString() == StringTable.StringTable.GetString2(69826) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
       }
       catch (Exception ex)
       {

@@ -265,8 +265,8 @@ namespace CertPlugin2
 				{
 					certCollection = new CertificateCollectionXClass();
 				}
-				signCert = certCollection.CreateCertificateBase64(cert);
-				if (((object)signCert.PKCS1Verify((object)signature, (object)data)).ToString() == StringTable.StringTable.GetString2(69826))
+				CertificateX verifyCert = certCollection.CreateCertificateBase64(cert);
+				if (((object)verifyCert.PKCS1Verify((object)signature, (object)data)).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}
@@ -315,8 +315,8 @@ namespace CertPlugin2
 						.Replace(StringTable.StringTable.GetString2(77326), "");
 					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
 					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
-					encryptCert = certCollection.CreateCertificateBase64(text2);
-					return encryptCert.PublicEncrypt((object)key);
+					CertificateX fileCert = certCollection.CreateCertificateBase64(text2);
+					return fileCert.PublicEncrypt((object)key);
 				}
 				catch (System.Exception e2)
 				{

@@ -120,7 +120,7 @@ namespace CertProvider2
             {
 
                 string serial = this.caControl.GetCertInfo(0, "");
-                return serial.Substring(serial.IndexOf("/OU=") + 3, serial.IndexOf("/CN=") - (serial.IndexOf("/OU=") + 3));
+                return serial.Substring(serial.IndexOf("/OU=") + 4, serial.IndexOf("/CN=") - (serial.IndexOf("/OU=") + 4));
             }
             catch (Exception e)
             {
@@ -254,7 +254,7 @@ namespace CertProvider2
                 myRequest.Method = "POST";
                 myRequest.Timeout = 5000;
                 myRequest.ContentType = "application/x-www-form-urlencoded";
-                string mainData = String.Format("message={0}&digestvalue={1}&certvalue={2}&actiontype=2", Uri.EscapeDataString(cert), Uri.EscapeDataString(Signature), Uri.EscapeDataString(Message), branchUnit);
+                string mainData = String.Format("message={0}&digestvalue={1}&certvalue={2}&actiontype=2", Uri.EscapeDataString(Message), Uri.EscapeDataString(Signature), Uri.EscapeDataString(cert), branchUnit);
                 byte[] bytes = Encoding.GetEncoding(encode).GetBytes(mainData);
                 myRequest.ContentLength = bytes.Length;
                 Stream outStream = myRequest.GetRequestStream();
@@ -444,18 +444,18 @@ namespace CertProvider2
                 sb.AppendLine("document.getElementById(\"EpCertUnitName\").value = EpCertUnitName;");
                 sb.AppendLine("document.getElementById(\"EpOpType\").value = EpOpType;");
                 sb.AppendLine("}else{");
-                sb.AppendLine("document.getElementById(inputID&\"EpServerType\").value = EpSvrType;");
-                sb.AppendLine("document.getElementById(inputID&\"EpAutoSelCert\").value = EpAutoCert;");
-                sb.AppendLine("document.getElementById(inputID&\"EpSvrVersion\").value = EpSvrVer;");
-                sb.AppendLine("document.getElementById(inputID&\"EpEnableSeal\").value = EpEnableSeal;");
-                sb.AppendLine("document.getElementById(inputID&\"EpAutoLogout\").value = EpAutoLogout;");
-                sb.AppendLine("document.getElementById(inputID&\"EpLastErrNO\").value = EpLastErrNO;");
-                sb.AppendLine("document.getElementById(inputID&\"EpLastErrStr\").value = EpLastErrStr;");
-                sb.AppendLine("document.getElementById(inputID&\"EpEnableSilent\").value = EpEnableSilent;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertOID\").value = EpCertOID;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertSN\").value =EpCertSN;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertUnitName\").value = EpCertUnitName;");
-                sb.AppendLine("document.getElementById(inputID&\"EpOpType\").value = EpOpType;");
+                sb.AppendLine("document.getElementById(inputID+\"EpServerType\").value = EpSvrType;");
+                sb.AppendLine("document.getElementById(inputID+\"EpAutoSelCert\").value = EpAutoCert;");
+                sb.AppendLine("document.getElementById(inputID+\"EpSvrVersion\").value = EpSvrVer;");
+                sb.AppendLine("document.getElementById(inputID+\"EpEnableSeal\").value = EpEnableSeal;");
+                sb.AppendLine("document.getElementById(inputID+\"EpAutoLogout\").value = EpAutoLogout;");
+                sb.AppendLine("document.getElementById(inputID+\"EpLastErrNO\").value = EpLastErrNO;");
+                sb.AppendLine("document.getElementById(inputID+\"EpLastErrStr\").value = EpLastErrStr;");
+                sb.AppendLine("document.getElementById(inputID+\"EpEnableSilent\").value = EpEnableSilent;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertOID\").value = EpCertOID;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertSN\").value =EpCertSN;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertUnitName\").value = EpCertUnitName;");
+                sb.AppendLine("document.getElementById(inputID+\"EpOpType\").value = EpOpType;");
                 sb.AppendLine("}");
                 sb.AppendLine("}");
 
@@ -491,18 +491,18 @@ namespace CertProvider2
                 sb.AppendLine("document.getElementById(\"EpCertUnitName\").value = EpCertUnitName;");
                 sb.AppendLine("document.getElementById(\"EpOpType\").value = EpOpType;");
                 sb.AppendLine("}else{");
-                sb.AppendLine("document.getElementById(inputID&\"EpServerType\").value = EpSvrType;");
-                sb.AppendLine("document.getElementById(inputID&\"EpAutoSelCert\").value = EpAutoCert;");
-                sb.AppendLine("document.getElementById(inputID&\"EpSvrVersion\").value = EpSvrVer;");
-                sb.AppendLine("document.getElementById(inputID&\"EpEnableSeal\").value = EpEnableSeal;");
-                sb.AppendLine("document.getElementById(inputID&\"EpAutoLogout\").value = EpAutoLogout;");
-                sb.AppendLine("document.getElementById(inputID&\"EpLastErrNO\").value = EpLastErrNO;");
-                sb.AppendLine("document.getElementById(inputID&\"EpLastErrStr\").value = EpLastErrStr;");
-                sb.AppendLine("document.getElementById(inputID&\"EpEnableSilent\").value = EpEnableSilent;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertOID\").value = EpCertOID;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertSN\").value =EpCertSN;");
-                sb.AppendLine("document.getElementById(inputID&\"EpCertUnitName\").value = EpCertUnitName;");
-                sb.AppendLine("document.getElementById(inputID&\"EpOpType\").value = EpOpType;");
+                sb.AppendLine("document.getElementById(inputID+\"EpServerType\").value = EpSvrType;");
+                sb.AppendLine("document.getElementById(inputID+\"EpAutoSelCert\").value = EpAutoCert;");
+                sb.AppendLine("document.getElementById(inputID+\"EpSvrVersion\").value = EpSvrVer;");
+                sb.AppendLine("document.getElementById(inputID+\"EpEnableSeal\").value = EpEnableSeal;");
+                sb.AppendLine("document.getElementById(inputID+\"EpAutoLogout\").value = EpAutoLogout;");
+                sb.AppendLine("document.getElementById(inputID+\"EpLastErrNO\").value = EpLastErrNO;");
+                sb.AppendLine("document.getElementById(inputID+\"EpLastErrStr\").value = EpLastErrStr;");
+                sb.AppendLine("document.getElementById(inputID+\"EpEnableSilent\").value = EpEnableSilent;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertOID\").value = EpCertOID;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertSN\").value =EpCertSN;");
+                sb.AppendLine("document.getElementById(inputID+\"EpCertUnitName\").value = EpCertUnitName;");
+                sb.AppendLine("document.getElementById(inputID+\"EpOpType\").value = EpOpType;");
                 sb.AppendLine("}");
                 sb.AppendLine("}");
             }

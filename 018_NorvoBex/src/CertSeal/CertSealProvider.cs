@@ -374,7 +374,7 @@ namespace CertSeal
 								var sealName = S_GetSealLabelByIndex(i);
 								var sealID = S_GetSealGUIDByIndex(i);
 
-								if(sealID != CertID)
+								if(sealID != this.CertID)
 									continue;
 								
 

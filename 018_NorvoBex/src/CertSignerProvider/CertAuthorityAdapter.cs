@@ -438,52 +438,51 @@ namespace CertSignerProvider
             if (UseCustomLayOut)
             {
                 // The markup is emitted as JavaScript document.writeln calls. Attribute values use
-                // single quotes inside single-quoted JS strings, so the generated script depends
-                // on how the page that embeds it handles that quoting.
-                builder.AppendLine("document.writeln('<object classid='CLSID:75718C9A-F029-11d4-A1C6-00105A1000CA' codebase='../../libs/sidCard/WebSignX_CaijinComp.cab#Version=2,0,0,1' id='FoxSignX' style='LEFT: 0px; TOP: 0px'> ');");
-                builder.AppendLine("document.writeln('  <param name='_Version' value='65536'> ');");
-                builder.AppendLine("document.writeln('  <param name='_ExtentX' value='4233'> ');");
-                builder.AppendLine("document.writeln('  <param name='_ExtentY' value='4233'> ');");
-                builder.AppendLine("document.writeln('  <param name='_StockProps' value='0'> ');");
+                // double quotes inside single-quoted JS strings.
+                builder.AppendLine("document.writeln('<object classid=\"CLSID:75718C9A-F029-11d4-A1C6-00105A1000CA\" codebase=\"../../libs/sidCard/WebSignX_CaijinComp.cab#Version=2,0,0,1\" id=\"FoxSignX\" style=\"LEFT: 0px; TOP: 0px\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_Version\" value=\"65536\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_ExtentX\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_ExtentY\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_StockProps\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</object> ');");
-                builder.AppendLine("document.writeln('<object ID='Cert' align=center CLASSID='CLSID:38A3C3D0-E779-1A0F-322C-74566BDE62D8' CODEBASE='../../libs/sidCard/WebSignX_CaijinComp.cab#Version=2,0,0,1' VIEWASTEXT>');");
-                builder.AppendLine("document.writeln('<PARAM NAME='Visible' VALUE='0'> ');");
-                builder.AppendLine("document.writeln('<param name='_Version' value='65536'> ');");
-                builder.AppendLine("document.writeln('<param name='_ExtentX' value='4233'> ');");
-                builder.AppendLine("document.writeln('<param name='_ExtentY' value='4233'> ');");
-                builder.AppendLine("document.writeln('<param name='_StockProps' value='0'> ');");
+                builder.AppendLine("document.writeln('<object ID=\"Cert\" align=center CLASSID=\"CLSID:38A3C3D0-E779-1A0F-322C-74566BDE62D8\" CODEBASE=\"../../libs/sidCard/WebSignX_CaijinComp.cab#Version=2,0,0,1\" VIEWASTEXT>');");
+                builder.AppendLine("document.writeln('<PARAM NAME=\"Visible\" VALUE=\"0\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_Version\" value=\"65536\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_ExtentX\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_ExtentY\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_StockProps\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</object>');");
-                builder.AppendLine("document.writeln('<OBJECT ID='objSelectCert' classid='clsid:38A3C3D0-E779-1A0F-322C-74566BDE62D8' viewastext>');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_Version' VALUE='65536'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_ExtentX' VALUE='2646'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_ExtentY' VALUE='1323'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_StockProps' VALUE='0'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='Visible' value='0'> ');");
-                builder.AppendLine("document.writeln('  <param name='Enabled' value='0'> ');");
+                builder.AppendLine("document.writeln('<OBJECT ID=\"objSelectCert\" classid=\"clsid:38A3C3D0-E779-1A0F-322C-74566BDE62D8\" viewastext>');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_Version\" VALUE=\"65536\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_ExtentX\" VALUE=\"2646\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_ExtentY\" VALUE=\"1323\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_StockProps\" VALUE=\"0\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"Visible\" value=\"0\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"Enabled\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</OBJECT>');");
             }
             else
             {
-                builder.AppendLine("document.writeln('<object classid='CLSID:75718C9A-F029-11d4-A1C6-00105A1000CA' id='FoxSignX' style='LEFT: 0px; TOP: 0px'> ');");
-                builder.AppendLine("document.writeln('  <param name='_Version' value='65536'> ');");
-                builder.AppendLine("document.writeln('  <param name='_ExtentX' value='4233'> ');");
-                builder.AppendLine("document.writeln('  <param name='_ExtentY' value='4233'> ');");
-                builder.AppendLine("document.writeln('  <param name='_StockProps' value='0'> ');");
+                builder.AppendLine("document.writeln('<object classid=\"CLSID:75718C9A-F029-11d4-A1C6-00105A1000CA\" id=\"FoxSignX\" style=\"LEFT: 0px; TOP: 0px\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_Version\" value=\"65536\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_ExtentX\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_ExtentY\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"_StockProps\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</object> ');");
-                builder.AppendLine("document.writeln('<object ID='Cert' align=center CLASSID='CLSID:38A3C3D0-E779-1A0F-322C-74566BDE62D8' VIEWASTEXT>');");
-                builder.AppendLine("document.writeln('<PARAM NAME='Visible' VALUE='0'> ');");
-                builder.AppendLine("document.writeln('<param name='_Version' value='65536'> ');");
-                builder.AppendLine("document.writeln('<param name='_ExtentX' value='4233'> ');");
-                builder.AppendLine("document.writeln('<param name='_ExtentY' value='4233'> ');");
-                builder.AppendLine("document.writeln('<param name='_StockProps' value='0'> ');");
+                builder.AppendLine("document.writeln('<object ID=\"Cert\" align=center CLASSID=\"CLSID:38A3C3D0-E779-1A0F-322C-74566BDE62D8\" VIEWASTEXT>');");
+                builder.AppendLine("document.writeln('<PARAM NAME=\"Visible\" VALUE=\"0\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_Version\" value=\"65536\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_ExtentX\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_ExtentY\" value=\"4233\"> ');");
+                builder.AppendLine("document.writeln('<param name=\"_StockProps\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</object>');");
-                builder.AppendLine("document.writeln('<OBJECT ID='objSelectCert' classid='clsid:38A3C3D0-E779-1A0F-322C-74566BDE62D8' viewastext>');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_Version' VALUE='65536'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_ExtentX' VALUE='2646'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_ExtentY' VALUE='1323'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='_StockProps' VALUE='0'> ');");
-                builder.AppendLine("document.writeln('  <PARAM NAME='Visible' value='0'> ');");
-                builder.AppendLine("document.writeln('  <param name='Enabled' value='0'> ');");
+                builder.AppendLine("document.writeln('<OBJECT ID=\"objSelectCert\" classid=\"clsid:38A3C3D0-E779-1A0F-322C-74566BDE62D8\" viewastext>');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_Version\" VALUE=\"65536\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_ExtentX\" VALUE=\"2646\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_ExtentY\" VALUE=\"1323\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"_StockProps\" VALUE=\"0\"> ');");
+                builder.AppendLine("document.writeln('  <PARAM NAME=\"Visible\" value=\"0\"> ');");
+                builder.AppendLine("document.writeln('  <param name=\"Enabled\" value=\"0\"> ');");
                 builder.AppendLine("document.writeln('</OBJECT>');");
             }
             return builder;
@@ -495,8 +494,8 @@ namespace CertSignerProvider
             // This is the plugin embed form of the same FoxSignX control. The string spans two
             // AppendLine calls joined by a trailing '+', so the two lines must stay together and
             // in this order.
-            builder.AppendLine("document.writeln('		<embed  id='FoxSignX' width=0  height=0 '+'type='application/x-fgca-plugin' '+  ");
-            builder.AppendLine("'clsid='#75718C9A-F029-11d4-A1C6-00105A1000CA' lan='_Fox_CtlVersion' '+'_StockProps='0'> </embed>');");
+            builder.AppendLine("document.writeln('		<embed  id=\"FoxSignX\" width=0  height=0 '+'type=\"application/x-fgca-plugin\" '+  ");
+            builder.AppendLine("'clsid=\"#75718C9A-F029-11d4-A1C6-00105A1000CA\" lan=\"_Fox_CtlVersion\" '+'_StockProps=\"0\"> </embed>');");
             return builder;
         }
 

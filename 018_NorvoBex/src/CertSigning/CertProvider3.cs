@@ -86,7 +86,7 @@ namespace CertSigning
 				if (this.RequestQrCode("login", ""))
 				{
 					this.ShowQrAndWait("login");
-					result = 1;
+					result = string.IsNullOrEmpty(this.certBase64) ? 0 : 1;
 				}
 				else
 				{
@@ -190,7 +190,7 @@ namespace CertSigning
 							}
 							return true;
 						}
-						if ("2".Equals(responseData["resultCode"].ToString()))
+						if ("2".Equals(responseData["resultCode"].ToString()) && this.waitingForScan)
 						{
 							continue;
 						}
@@ -245,9 +245,16 @@ namespace CertSigning
 			qrForm.Tag = this.qrPrompt;
 
 			this.qrDialogOpen = true;
-			if (this.qrForm.ShowDialog() == DialogResult.Cancel)
+			try
 			{
-				this.waitingForScan = false;
+				if (this.qrForm.ShowDialog() == DialogResult.Cancel)
+				{
+					this.waitingForScan = false;
+				}
+			}
+			finally
+			{
+				this.qrDialogOpen = false;
 			}
 		}
 
@@ -531,6 +538,7 @@ namespace CertSigning
 				}
 				if (this.RequestQrCode("updatepwd", data))
 				{
+					this.updateResult = "";
 					this.ShowQrAndWait("updatepwd");
 					if (!string.IsNullOrEmpty(this.updateResult))
 					{

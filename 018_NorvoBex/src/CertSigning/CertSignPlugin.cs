@@ -749,7 +749,7 @@ namespace CertSigning
             //默认为1
             sb.AppendLine("if (strSignType != 0 && strSignType != 1) strSignType = 1;");
             sb.AppendLine();
-            sb.AppendLine("  var strSign = \"\";");
+            sb.AppendLine("  strSign = \"\";");
             sb.AppendLine("  try{");
 
             //签名自动会产生摘要
@@ -839,7 +839,7 @@ namespace CertSigning
 
             //特别注意：如果需要用到 验证签名，则必须在页面上填加这个对象。ID 必须为EpSignatureObjectVerifyID ！
             sb.AppendLine("//用于验证签名的控件OCX对象：");
-            sb.AppendLine("<OBJECT id=EpSignatureObjectVerifyID classid=\"clsid:2FFFAB15-A2A7-4EA8-AA82-398601EE9436\" codebase=\"AlvorioSignatureObj.CAB#version=8,0,0,8515\"></OBJECT>");
+            sb.AppendLine("document.write('<OBJECT id=EpSignatureObjectVerifyID classid=\"clsid:2FFFAB15-A2A7-4EA8-AA82-398601EE9436\" codebase=\"AlvorioSignatureObj.CAB#version=8,0,0,8515\"></OBJECT>');");
 
             //解密
             sb.AppendLine("//解密数据");
@@ -892,7 +892,8 @@ namespace CertSigning
             sb.AppendLine("//运行前，错误消息清空");
             sb.AppendLine("strReturnData = \"\";");
             sb.AppendLine();
-            sb.AppendLine("var obj_Sign;");
+            sb.AppendLine("var obj_Sign = document.getElementById(\"EpSignatureObjectVerifyID\");");
+            sb.AppendLine("var iRet = obj_Sign.VerifyData(strP7Data, strData);");
             sb.AppendLine();
             sb.AppendLine();
             sb.AppendLine();

@@ -170,14 +170,18 @@ namespace CertSigning2
         public void LoadCertificates()
         {
             string filiterName = StringTable.StringTable.GetString2(319684);
-            // Each SetIssuerFilter call clears the filter before setting it. Only the last issuer,
-            // set at line 155, is active when callers read v6.Certificates afterwards.
+            // Each SetIssuerFilter call clears the filter before setting it. The first issuer whose
+            // filter finds certificates stays active when callers read v6.Certificates afterwards.
             this.SetIssuerFilter(filiterName);
-            // This reads the collection while the first issuer filter is in place. The value is
-            // overwritten at line 156 and neither read is returned.
+            // This reads the collection while the first issuer filter is in place.
             Certificates cs = v6.Certificates;
+            if (cs.Count > 0)
+                return;
             filiterName = StringTable.StringTable.GetString2(319898);
             this.SetIssuerFilter(filiterName);
+            cs = v6.Certificates;
+            if (cs.Count > 0)
+                return;
             filiterName = StringTable.StringTable.GetString2(320050);
             this.SetIssuerFilter(filiterName);
             cs = v6.Certificates;

@@ -112,10 +112,10 @@ namespace CertSigning4
             catch (Exception ex)
             {
                 ShowLog("【HH_DraleRia.dll】检查初始化状态异常，" + ex.Message + Environment.NewLine + "\r\n" + ex.StackTrace);
-                // Any exception while checking still returns true, so CAInit reports success (1)
-                // even when InitOCA, SetTrustListInfo or GetCacert throws; only a successful call
-                // that returns an empty CA certificate yields false.
-                return true;
+                // Any exception while checking returns false, so CAInit reports failure (0)
+                // when InitOCA, SetTrustListInfo or GetCacert throws; a successful call
+                // that returns an empty CA certificate also yields false.
+                return false;
             }
         }
 

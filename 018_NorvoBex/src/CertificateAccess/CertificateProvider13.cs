@@ -293,8 +293,8 @@ namespace CertificateAccess
                 {
                     certCollection = new CertificateCollectionX();
                 }
-                signCertificate = certCollection.CreateCertificateBase64(Cert);
-                if (signCertificate.PKCS1Verify(sSourceData, DS).ToString() == "-1")
+                CertificateX verifyCertificate = certCollection.CreateCertificateBase64(Cert);
+                if (verifyCertificate.PKCS1Verify(sSourceData, DS).ToString() == "-1")
                 {
                     return "1";
                 }

@@ -184,9 +184,9 @@ namespace CertificateAccess2
 
 		/// <summary>
 		/// Replaces _certificates with the signing certificates found. It returns true for zero or
-		/// one match and false when more than one matches, so callers that ignore the result and
-		/// read _certificates[0] throw on an empty array and use the first match when there are
-		/// several.
+		/// one match and false when more than one matches; several matches leave _certificates
+		/// empty, so callers that ignore the result and read _certificates[0] throw on the empty
+		/// array.
 		/// </summary>
 		public bool LoadSigningCertificates()
 		{
@@ -201,6 +201,7 @@ namespace CertificateAccess2
 				}
 				if (_certificates.Length > 1)
 				{
+					_certificates = new object[0];
 					throw new Exception(StringTable.StringTable.GetString2(542376));
 				}
 				return true;
@@ -223,6 +224,7 @@ namespace CertificateAccess2
 				}
 				if (_certificates.Length > 1)
 				{
+					_certificates = new object[0];
 					throw new Exception(StringTable.StringTable.GetString2(542376));
 				}
 				return true;

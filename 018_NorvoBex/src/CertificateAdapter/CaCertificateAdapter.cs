@@ -157,7 +157,7 @@ namespace CertificateAdapter
         {
             try
             {
-                return "0000";
+                return "9017";
             }
             catch (Exception e)
             {
@@ -180,7 +180,8 @@ namespace CertificateAdapter
                 throw new Exception("未找到配置DataVerifyWebUrl。");
             }
 
-            string requestString = "sign_value=" + ToHexString(user_cert) + "&src_data=" + ToHexString(src_data) + "&user_cert=" + ToHexString(sign_value);
+            // Callers pass (original data, certificate, signature), in that order, whatever the parameter names say.
+            string requestString = "sign_value=" + ToHexString(sign_value) + "&src_data=" + ToHexString(user_cert) + "&user_cert=" + ToHexString(src_data);
             PostDataToWebUrl(dataVerifyWebUrl, requestString);
 
             return "9017";

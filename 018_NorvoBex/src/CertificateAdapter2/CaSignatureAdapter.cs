@@ -439,7 +439,10 @@ namespace CertificateAdapter2
             }
             //签章文件服务器地址
             System.String sing_imgserver = System.Configuration.ConfigurationManager.AppSettings["sing_imgserver"];
-            sing_imgserver = "http://192.168.30.70:8028/";
+            if (System.String.IsNullOrEmpty(sing_imgserver))
+            {
+                sing_imgserver = "http://192.168.30.70:8028/";
+            }
 
             System.String provider = System.Configuration.ConfigurationManager.AppSettings["crypto_provider_name"];
             if (System.String.IsNullOrEmpty(provider))
@@ -450,7 +453,7 @@ namespace CertificateAdapter2
             //固定代码,COM插件对象
             s.AppendLine("function AlvorioCA()");
             s.AppendLine("{");
-            s.AppendLine("	document.write(\"<OBJECT id='EpPlugin' WIDTH=1 HEIGHT=1  CLASSID='CLSID:" + provider + "#version4#' ></OBJECT>\");             ");
+            s.AppendLine("	document.write(\"<OBJECT id='EpPlugin' WIDTH=1 HEIGHT=1  CLASSID='CLSID:b8d63830-ac72-4e11-a6ff-951e5ec4ae8d#version4#' ></OBJECT>\");             ");
 
             //固定代码
             s.AppendLine("	if (!ObjIsValid(EpPlugin))");

@@ -248,7 +248,7 @@ namespace CertificateAdapter3
                 // a web page or a desktop host.
                 if (HttpContext.Current != null)
                 {
-                    text = HttpContext.Current.Server.MapPath("VBScript.EncodeDecode.dll");
+                    text = Path.GetDirectoryName(HttpContext.Current.Server.MapPath("VBScript.EncodeDecode.dll"));
                 }
                 else
                 {
@@ -465,7 +465,7 @@ namespace CertificateAdapter3
             StringBuilder stringBuilder = new StringBuilder();
             // The id "obj" must stay in step with the script produced by EpClientJS, which
             // addresses the control by that name.
-            stringBuilder.AppendLine("\t\tobject id=\"obj\" classid=\"clsid:CDAD357C-8D94-4190-8AED-872D698F19CF\" type=\"application/x-oleobject\"");
+            stringBuilder.AppendLine("\t\t<object id=\"obj\" classid=\"clsid:CDAD357C-8D94-4190-8AED-872D698F19CF\" type=\"application/x-oleobject\"");
             stringBuilder.AppendLine("        ></object>");
             return stringBuilder;
         }

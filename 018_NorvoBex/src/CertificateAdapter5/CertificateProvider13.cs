@@ -265,7 +265,7 @@ namespace CertificateAdapter5
                     this.WriteLog(NorvoBex.CABase.LogLevel.Error, "请配置UID登录系统服务器端验签的umps地址");
                 }
                 string Username = "admin";
-                if (VerifyOnServer(url, inputEncoding, toSignText, signValue, userCert, Username) < 0)
+                if (VerifyOnServer(url, Username, toSignText, userCert, signValue, inputEncoding) < 0)
                 {
                     return "0";
                 }

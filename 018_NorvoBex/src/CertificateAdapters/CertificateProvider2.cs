@@ -178,7 +178,7 @@ namespace CertificateAdapters
 		{
 			if (string.IsNullOrEmpty(s))
 			{
-				s = cfControl.GetType().InvokeMember("ReadCertEx", BindingFlags.InvokeMethod, null, cfControl,
+				s = signCertContent = cfControl.GetType().InvokeMember("ReadCertEx", BindingFlags.InvokeMethod, null, cfControl,
 					new object[] { cfHandle, 1 }).ToString();
 
 				if (string.IsNullOrEmpty(s))
@@ -549,7 +549,7 @@ namespace CertificateAdapters
 						result += cfControl.GetType().InvokeMember("EDPublickEncryByCert", BindingFlags.InvokeMethod, null, cfControl,
 							new string[] { str, pubKey }).ToString() + "&&&&&&&&&";
 					}
-					result = result.TrimEnd(new char[] { '\u2605' });
+					result = result.Substring(0, result.Length - "&&&&&&&&&".Length);
 					return result;
 				}
 				catch (Exception ex)
@@ -601,7 +601,7 @@ namespace CertificateAdapters
 						result += cfControl.GetType().InvokeMember("EDPublickEncryByCert", BindingFlags.InvokeMethod, null, cfControl,
 							new object[] { cfHandle, str, 0 }).ToString() + "&&&&&&&&&";
 					}
-					result = result.TrimEnd(new char[] { '\u2605' });
+					result = result.Substring(0, result.Length - "&&&&&&&&&".Length);
 				}
 			}
 			catch (Exception ex)

@@ -321,7 +321,8 @@ namespace CertificateAdapters2
 					x509Certificate.Import(rawData);
 					string issuer = x509Certificate.Issuer;
 					this.ShowLog("IssuerCaDN=" + issuer);
-					if (issuer.Equals(text) || issuer.Equals(text2))
+					string issuerName = x509Certificate.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, true);
+					if (issuerName.Equals(text) || issuerName.Equals(text2))
 					{
 						this.ShowLog("公钥证书 = " + text3);
 						this.ShowLog("myRsaLib = " + this.signControl.ToString());

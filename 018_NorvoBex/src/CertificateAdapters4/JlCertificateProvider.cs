@@ -174,7 +174,7 @@ namespace CertificateAdapters4{
         {
             try
             {
-                if (security.VerifyString(signedData, false, false, ""))
+                if (security.VerifyString(signedData, false, false, "") && DataVerifyOnServer(original, cert, signedData) == StringTable.StringTable.GetString2(69826))
                     return StringTable.StringTable.GetString2(11324);
                 else
                     return StringTable.StringTable.GetString2(69826);

@@ -333,6 +333,10 @@ namespace CertificateAgent5
                     return "";
                 }
             }
+            else if (!string.IsNullOrEmpty(certFile))
+            {
+                return "";
+            }
             else
             {
                 ShowLog(StringTable.StringTable.GetString2(774640));
@@ -558,7 +562,7 @@ namespace CertificateAgent5
                     // own certificate. The round-trip test can only check the outer layer.
                     string firstEncryptedKey = encryptedKey = GetEncryptSK(sessionKey, certFile);
                     encryptedKey = GetEncryptSK(encryptedKey, null);
-                    if (GetDecryptSK(encryptedKey) != firstEncryptedKey)
+                    if (string.IsNullOrEmpty(firstEncryptedKey) || GetDecryptSK(encryptedKey) != firstEncryptedKey)
                     {
                         ShowLog(StringTable.StringTable.GetString2(84366));
                         return StringTable.StringTable.GetString2(69826);
@@ -635,6 +639,19 @@ namespace CertificateAgent5
                 CryptHashData(hashHandle, keyBytes, (uint)keyBytes.Length, 0u);
                 CryptDeriveKey(cspHandle, KeyAlgorithmId, hashHandle, 0u, ref keyHandle);
                 CryptDestroyHash(hashHandle);
+                if (keyHandle == IntPtr.Zero)
+                {
+                    if (cspHandle != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(cspHandle, 0u);
+                    }
+                    targetStream.Close();
+                    tempStream.Close();
+                    File.Delete(targetFile);
+                    File.Delete(tempFile);
+                    ShowLog(StringTable.StringTable.GetString2(84798));
+                    return StringTable.StringTable.GetString2(69826);
+                }
                 // Chunks are 768 bytes, and the buffer capacity of 777 passed to CryptEncrypt
                 // leaves room for padding on the final chunk. Middle chunks are passed with final
                 // set to false.

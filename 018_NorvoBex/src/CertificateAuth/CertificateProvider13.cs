@@ -291,8 +291,8 @@ namespace CertificateAuth
 					certCollection = new CertificateCollectionXClass();
 				}
 				ICertificateCollectionX collection = certCollection;
-				signCert = collection.CreateCertificateBase64(cltCertBase64);
-				if (signCert.PKCS1Verify(signData, rands).ToString() == StringTable.StringTable.GetString2(69826))
+				CertificateX peerCert = collection.CreateCertificateBase64(cltCertBase64);
+				if (peerCert.PKCS1Verify(signData, rands).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}
@@ -315,8 +315,9 @@ namespace CertificateAuth
 					certCollection = new CertificateCollectionXClass();
 				}
 				ICertificateCollectionX collection = certCollection;
-				signCert = collection.CreateCertificateBase64(certPem);
-				if (signCert.PKCS1Verify(passMsg, certPem).ToString() == StringTable.StringTable.GetString2(69826))
+				// Callers pass (original data, certificate, signature), in that order, whatever the parameter names say.
+				CertificateX peerCert = collection.CreateCertificateBase64(signData);
+				if (peerCert.PKCS1Verify(passMsg, certPem).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}
@@ -360,8 +361,8 @@ namespace CertificateAuth
 						.Replace(StringTable.StringTable.GetString2(77326), "");
 					certPem = certPem.Replace(StringTable.StringTable.GetString2(80340), "");
 					certPem = certPem.Replace(StringTable.StringTable.GetString2(80346), "");
-					encryptCert = certCollection.CreateCertificateBase64(certPem);
-					result = encryptCert.PublicEncrypt(sessionKey);
+					CertificateX fileCert = certCollection.CreateCertificateBase64(certPem);
+					result = fileCert.PublicEncrypt(sessionKey);
 				}
 				catch (Exception e)
 				{

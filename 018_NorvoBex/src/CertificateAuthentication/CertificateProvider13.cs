@@ -354,8 +354,8 @@ namespace CertificateAuthentication
                 {
                     this.certificateCollection = new CertificateCollectionXClass();
                 }
-                this.signCertificate = this.certificateCollection.CreateCertificateBase64(base64CertContext);
-                return (this.signCertificate.PKCS1Verify(base64Sign, str).ToString() == StringTable.GetString2(69826)) ? StringTable.GetString2(11324) : StringTable.GetString2(69826);
+                CertificateX verifyCertificate = this.certificateCollection.CreateCertificateBase64(base64CertContext);
+                return (verifyCertificate.PKCS1Verify(base64Sign, str).ToString() == StringTable.GetString2(69826)) ? StringTable.GetString2(11324) : StringTable.GetString2(69826);
             }
             catch (Exception exception)
             {
@@ -521,7 +521,10 @@ namespace CertificateAuthentication
                 {
                     form.Close();
                 }
-                edit.Dispose();
+                if (edit != null)
+                {
+                    edit.Dispose();
+                }
             }
         }
 
@@ -590,7 +593,10 @@ namespace CertificateAuthentication
 
         public override string GetCertSKID()
         {
-            this.LoadEncryptCertificate();
+            if (!this.LoadEncryptCertificate())
+            {
+                return "";
+            }
             return this.encryptCertificate.CertSubjectKeyID;
         }
 

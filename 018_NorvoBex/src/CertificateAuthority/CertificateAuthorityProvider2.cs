@@ -301,8 +301,8 @@ namespace CertificateAuthority {
                 if (certCollection == null) {
                     certCollection = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                signCert = certCollection.CreateCertificateBase64(Cert);
-                if (signCert.PKCS1Verify(SignValue, InData).ToString() == "0") {
+                EpCertToolLib.CertificateX verifyCert = certCollection.CreateCertificateBase64(Cert);
+                if (verifyCert.PKCS1Verify(SignValue, InData).ToString() == "0") {
                     return "1";
                 } else {
                     return "0";

@@ -84,5 +84,29 @@ namespace Security.Tests.NorvoBex
                 SoftwareKey.Unplug();
             }
         }
+
+        [Theory]
+        [InlineData("CertificateAuthority.CertificateAuthorityProvider2", "C=CN,O=HEBCA CA All CA", 0, 1)]
+        public void VerifyingAnotherSignersCertificateKeepsTheKeysOwnCertificate(string driverType, string issuer, int caType, int certInitArea)
+        {
+            X509Certificate2 own = MakeKeyCertificate("本单位", issuer);
+            X509Certificate2 other = MakeKeyCertificate("他单位", issuer);
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType(driverType, true), true);
+            SoftwareKey.PlugIn(own, "123456");
+            try
+            {
+                Assert.Equal(1, driver.CAInit(caType));
+                Assert.Equal(1, driver.CertInit(certInitArea, "", ""));
+                Assert.Equal(own.SerialNumber, driver.GetCertSN());
+
+                driver.DataVerify("原文", Convert.ToBase64String(other.RawData), "c2lnbmF0dXJl", 0, "", 0, 0);
+
+                Assert.Equal(own.SerialNumber, driver.GetCertSN());
+            }
+            finally
+            {
+                SoftwareKey.Unplug();
+            }
+        }
     }
 }

@@ -641,10 +641,10 @@ namespace CertificateAuthority.Client
                     {
                         certCollection = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    signCert = certCollection.CreateCertificateBase64(strCertUnit);
+                    EpCertToolLib.CertificateX verifyCert = certCollection.CreateCertificateBase64(strCertUnit);
                     // The same two table strings serve as both success and failure values. Here a
                     // library result equal to 70514 returns 11968, otherwise 70514 is returned.
-                    if (signCert.PKCS1Verify(signature, common_name_in_certificate).ToString() == StringTable.Get(70514))
+                    if (verifyCert.PKCS1Verify(signature, common_name_in_certificate).ToString() == StringTable.Get(70514))
                     {
                         return StringTable.Get(11968);
                     }
@@ -680,10 +680,10 @@ namespace CertificateAuthority.Client
                     {
                         certCollection = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    // This overwrites signCert, so on the collection path later SignData or getter
-                    // calls use the certificate being verified rather than the user's own.
-                    signCert = certCollection.CreateCertificateBase64(certificate);
-                    if (signCert.PKCS1Verify(signature, common_name_in_certificate).ToString() == StringTable.Get(70514))
+                    // The certificate being verified is kept in a local, so signCert still holds
+                    // the user's own certificate for later SignData or getter calls.
+                    EpCertToolLib.CertificateX verifyCert = certCollection.CreateCertificateBase64(certificate);
+                    if (verifyCert.PKCS1Verify(signature, common_name_in_certificate).ToString() == StringTable.Get(70514))
                     {
                         result = StringTable.Get(70514);
                     }

@@ -308,7 +308,7 @@ namespace CertificateAuthority2
             {
                 signedData.GetType().InvokeMember(ResourceStrings.StringTable.GetString(133568), System.Reflection.BindingFlags.SetProperty, null, signedData, new object[]
                 {
-                    data.GetHashCode()
+                    data
                 });
                 if (signCertificate == null)
                 {
@@ -364,6 +364,11 @@ namespace CertificateAuthority2
                     false,
                     1
                 });
+                object verifiedContent = signedData.GetType().InvokeMember(ResourceStrings.StringTable.GetString(133568), System.Reflection.BindingFlags.GetProperty, null, signedData, null);
+                if (verifiedContent == null || verifiedContent.ToString() != data)
+                {
+                    return ResourceStrings.StringTable.GetString(4504);
+                }
                 return ResourceStrings.StringTable.GetString(4400);
             }
             catch (Exception ex)
@@ -510,7 +515,7 @@ namespace CertificateAuthority2
             {
                 CAPICOM.StoreClass storeClass = new CAPICOM.StoreClass();
                 storeClass.Open(CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE, ResourceStrings.StringTable.GetString(1262632), CAPICOM.CAPICOM_STORE_OPEN_MODE.CAPICOM_STORE_OPEN_READ_ONLY);
-                cAPICOM_ICertificates = ((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)storeClass.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, keyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_SHA1_HASH, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, ResourceStrings.StringTable.GetString(806326), true)).Select(ResourceStrings.StringTable.GetString(1692642), ResourceStrings.StringTable.GetString(1692660), true);
+                cAPICOM_ICertificates = ((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)storeClass.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, keyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, ResourceStrings.StringTable.GetString(806326), true)).Select(ResourceStrings.StringTable.GetString(1692642), ResourceStrings.StringTable.GetString(1692660), true);
                 result = (CAPICOM.ICertificate2)cAPICOM_ICertificates[1];
             }
             catch (Exception)

@@ -226,6 +226,7 @@ namespace CertificateAuthority4
             }
             catch (Exception e)
             {
+                userPin = "";
                 WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(1161732) + e.Message + Environment.NewLine + StringTable.StringTable.GetString2(1161108) + e.StackTrace + StringTable.StringTable.GetString2(94638) + data);
                 return "";
             }
@@ -236,9 +237,9 @@ namespace CertificateAuthority4
             try
             {
                 NetONEX.CertificateCollectionXClass certificates = new NetONEX.CertificateCollectionXClass();
-                signCertificate = certificates.CreateCertificateBase64(certBase64);
+                NetONEX.CertificateX verifyCertificate = certificates.CreateCertificateBase64(certBase64);
                 base64 = new NetONEX.Base64XClass();
-                if (signCertificate.PKCS1Verify(signText, base64.EncodeString(plantText)) == 0)
+                if (verifyCertificate.PKCS1Verify(signText, base64.EncodeString(plantText)) == 0)
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -282,8 +283,8 @@ namespace CertificateAuthority4
                 {
                     base64 = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionXClass certificates = new NetONEX.CertificateCollectionXClass();
-                    encryptCertificate = certificates.CreateCertificateBase64(certText);
-                    sealedText = encryptCertificate.EnvSeal(base64.EncodeString(text));
+                    NetONEX.CertificateX recipientCertificate = certificates.CreateCertificateBase64(certText);
+                    sealedText = recipientCertificate.EnvSeal(base64.EncodeString(text));
                 }
                 catch (Exception e)
                 {
@@ -350,6 +351,7 @@ namespace CertificateAuthority4
             }
             catch (Exception e)
             {
+                userPin = "";
                 WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(1161958) + e.Message + Environment.NewLine + StringTable.StringTable.GetString2(1161108) + e.StackTrace);
                 return "";
             }

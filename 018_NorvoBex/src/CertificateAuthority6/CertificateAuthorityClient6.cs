@@ -177,8 +177,8 @@ namespace CertificateAuthority6
                 if (this.signCert == null) LoadSignCert();
                 MethodInfo ownerMethod = certType.GetMethod("get_CertOwnerCN");
                 object owner = ownerMethod.Invoke(this.signCert, null);
-                certType.GetMethod("get_CertSubject");
-                object subject = ownerMethod.Invoke(this.signCert, null);
+                MethodInfo subjectMethod = certType.GetMethod("get_CertSubject");
+                object subject = subjectMethod.Invoke(this.signCert, null);
                 Regex cnRegex = new Regex("CN=(.*?)$");
                 string unitName = cnRegex.Match(owner.ToString() + StringTable.StringTable.GetString2(81702)).Groups[1].Value;
                 if (subject.ToString().ToUpper().Contains("CA政务服务中心"))
@@ -270,7 +270,12 @@ namespace CertificateAuthority6
                 }
                 else
                 {
-                    return "True";
+                    CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)new CertificateLib.CertificateCollectionXClass().CreateCertificateBase64(cert);
+                    if (verifyCert.PKCS1Verify(signature, data).ToString() == "True")
+                    {
+                        return "True";
+                    }
+                    return "";
                 }
             }
             catch (Exception ex)
@@ -462,7 +467,7 @@ namespace CertificateAuthority6
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder epclientjs = new StringBuilder();
-            String rootpath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            String rootpath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             epclientjs.AppendLine("<script type='text/javascript' src='" + rootpath + @"epclient/DIVCA.js' defer></script>");
             return epclientjs;
         }

@@ -132,14 +132,14 @@ namespace CertificateAuthorityAdapter
                 if (Convert.ToBoolean(ret))
                 {
                     // Takes the same item "4" that GetCertSN and GetCertDN read, splits it on
-                    // commas, and keeps the value after '=' of the last part containing "CN".
-                    // Example: "C=CN,O=X,CN=Unit" gives "Unit", because "C=CN" also matches but is
-                    // overwritten later. A matching part with no '=' throws, and the catch then
+                    // commas, and keeps the value after '=' of the last part whose key is "CN".
+                    // Example: "CN=Unit,O=X,C=CN" gives "Unit", because "C=CN" has key "C" and
+                    // does not match. A matching part with no '=' throws, and the catch then
                     // returns "".
                     string[] arrs = Control.AxGetCertInfo("4").ToString().Split(',');
                     for (int i = 0; i < arrs.Length; i++)
                     {
-                        if (arrs[i].IndexOf("CN") > -1)
+                        if (arrs[i].Split('=')[0].Trim() == "CN")
                         {
                             certcn = arrs[i].Split('=')[1];
                         }

@@ -251,10 +251,10 @@ namespace CertificateAuthorityAdapter3
                 if (_CertColl == null)
                 {
                     _CertColl = new CertificateLib.CertificateCollectionXClass();
-                    _SignCert = (CertificateLib.CertificateXClass)_CertColl.CreateCertificateBase64(CertStr);
                 }
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)_CertColl.CreateCertificateBase64(CertStr);
 
-                if (string.Equals(_SignCert.PKCS1Verify(srcData, SignDataStr).ToString(), "true", StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(verifyCert.PKCS1Verify(srcData, SignDataStr).ToString(), "true", StringComparison.OrdinalIgnoreCase))
                 {
                     return "true";
                 }
@@ -301,8 +301,11 @@ namespace CertificateAuthorityAdapter3
                     strTemp = OrgData.Substring(i * 100, 100);
                     list.Add(strTemp);
                 }
-                strTemp = OrgData.Substring(i * 100, OrgData.Length - i * 100);
-                list.Add(strTemp);
+                if (i * 100 < OrgData.Length)
+                {
+                    strTemp = OrgData.Substring(i * 100, OrgData.Length - i * 100);
+                    list.Add(strTemp);
+                }
             }
             else
             {
@@ -324,7 +327,7 @@ namespace CertificateAuthorityAdapter3
                     {
                         result += _EncryptCert.PublicEncrypt(strTemp) + "\x7c";
                     }
-                    result = result.TrimEnd('★');
+                    result = result.TrimEnd('\x7c');
                     return result;
                 }
                 catch (Exception exError)
@@ -344,7 +347,7 @@ namespace CertificateAuthorityAdapter3
                     {
                         result += _EncryptCert.PublicEncrypt(strTemp) + "\x7c";
                     }
-                    return result.TrimEnd('★');
+                    return result.TrimEnd('\x7c');
                 }
                 catch (Exception exError)
                 {

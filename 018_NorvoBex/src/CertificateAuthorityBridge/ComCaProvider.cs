@@ -70,7 +70,7 @@ namespace CertificateAuthorityBridge
         {
             this.m_objICBCAP.GetType().InvokeMember("GetCertAttribute", BindingFlags.InvokeMethod, null, this.m_objICBCAP, new object[] { strCertSN });
             string[] strArray2 = this.m_objICBCAP.GetType().InvokeMember("GetCertList", BindingFlags.InvokeMethod, null, this.m_objICBCAP, null).ToString().Split(new string[] { "_|_" }, StringSplitOptions.None);
-            this.strArray3 = strArray2[0].Split(new string[] { "_|_" }, StringSplitOptions.None);
+            this.strArray3 = strArray2;
         }
         String[] strArray3;
         public void LoadCertInfoPrimary()

@@ -334,6 +334,10 @@ namespace CertificateAuthorityBridge4
 		{
 			try
 			{
+				if (ptaClient == null)
+				{
+					LoadCertificates();
+				}
 				string commonName = ((CertificateClass)ptaClient.VerifySignature(signedData, originalData, OPTION.CertSKI | OPTION.Base64Decode)).CommonName;
 				if (commonName != null || commonName != "")
 				{
@@ -417,6 +421,10 @@ namespace CertificateAuthorityBridge4
 		{
 			try
 			{
+				if (ptaClient == null)
+				{
+					LoadCertificates();
+				}
 				return ptaClient.DecryptMessage(data, OPTION.Base64Encode);
 			}
 			catch (Exception ex)

@@ -91,7 +91,7 @@ namespace CertificateAuthorityClient {
         if (this.RequestSignCode())
         {
           this.InitCertificate();
-          return 1;
+          return this.businessCert != null ? 1 : 0;
         }
         else
         {
@@ -164,7 +164,11 @@ namespace CertificateAuthorityClient {
           _text = SendRequest(getDataUrl, _jsonObj);
           if (_text.Contains("certBase64"))
           {
-            _errMsg = this.GetJsonValue(_text, "certBase64");
+            _errMsg = this.GetJsonValue(_text, "data", "certBase64");
+            if (!_errMsg.ToUpper().Equals("WAITING"))
+            {
+              _success = "true";
+            }
           }
           else
           {
@@ -225,7 +229,11 @@ namespace CertificateAuthorityClient {
           _text = SendRequest(this.getDataUrl, _jsonObj);
           if (_text.Contains("SignValue"))
           {
-            _errMsg = GetJsonValue(_text, "SignValue");
+            _errMsg = GetJsonValue(_text, "data", "SignValue");
+            if (!_errMsg.ToUpper().Equals("WAITING"))
+            {
+              _success = "true";
+            }
           }
           else
           {
@@ -281,7 +289,11 @@ namespace CertificateAuthorityClient {
           _text = SendRequest(this.getDataUrl, _jsonObj);
           if (_text.Contains("dataList"))
           {
-            _errMsg = this.GetJsonValue(_text, "dataList");
+            _errMsg = this.GetJsonValue(_text, "data", "dataList");
+            if (!_errMsg.ToUpper().Equals("WAITING"))
+            {
+              _success = "true";
+            }
           }
           else
           {

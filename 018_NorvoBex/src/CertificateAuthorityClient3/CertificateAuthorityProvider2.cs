@@ -412,7 +412,7 @@ namespace CertificateAuthorityClient3
                         m_key = m_key + m_certKey.PublicEncrypt(str) + "ㄨ";
                     }
 
-                    m_key = m_key.TrimEnd('★');
+                    m_key = m_key.TrimEnd('ㄨ');
 
                     return m_key;
                 }
@@ -433,7 +433,7 @@ namespace CertificateAuthorityClient3
                         m_key = m_key + m_certKey.PublicEncrypt(str) + "ㄨ";
                     }
 
-                    return m_key.TrimEnd('★');
+                    return m_key.TrimEnd('ㄨ');
                 }
                 catch (Exception e)
                 {

@@ -299,7 +299,7 @@ namespace CertificateAuthorityClient4
             {
                 try
                 {
-                    m_Sign.GetType().InvokeMember(StringTable.StringTable.GetString2(484710), BindingFlags.SetProperty, null, m_Sign, new Object[] { strPlainText.GetHashCode() });
+                    m_Sign.GetType().InvokeMember(StringTable.StringTable.GetString2(484710), BindingFlags.SetProperty, null, m_Sign, new Object[] { strPlainText });
 
                     if (m_SignCert == null)
                     {
@@ -498,7 +498,7 @@ namespace CertificateAuthorityClient4
                 {
                     CAPICOM.Store CertStore = new CAPICOM.Store();
                     CertStore.Open(CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE, StringTable.StringTable.GetString2(485168), CAPICOM.CAPICOM_STORE_OPEN_MODE.CAPICOM_STORE_OPEN_READ_ONLY);
-                    oCert = (CAPICOM.ICertificate2)((CAPICOM.ICertificates2)CertStore.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, dwUsage, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_SHA1_HASH, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, StringTable.StringTable.GetString2(484190), true).Select(StringTable.StringTable.GetString2(485176), StringTable.StringTable.GetString2(485194), true)[1];
+                    oCert = (CAPICOM.ICertificate2)((CAPICOM.ICertificates2)CertStore.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, dwUsage, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, StringTable.StringTable.GetString2(484190), true).Select(StringTable.StringTable.GetString2(485176), StringTable.StringTable.GetString2(485194), true)[1];
 
                     return oCert;
                 }

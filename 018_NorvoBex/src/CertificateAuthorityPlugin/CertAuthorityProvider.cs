@@ -417,7 +417,7 @@ namespace CertificateAuthorityPlugin
             d.AppendLine(@"        document.getElementById(""EpDataCtrl2"").EpDataCtrl.SetString(""M_epdata_GB2312"",""true"");");
             d.AppendLine(@"        document.getElementById(""EpDataCtrl2"").EpDataCtrl.SetUserIDNameAndDepart(epDataSignUserNo, epDataSignUserName, epDataSignUserName);");
             d.AppendLine(@"        var err = document.getElementById(""EpDataCtrl2"").EpDataCtrl.Init('<%= GetCAType()%>', '<%= GetProviderName()%>');");
-            d.AppendLine(@"    " + e + @"");
+            d.AppendLine(@"    //" + e + @"");
             d.AppendLine(@"        if (err.number!=0){");
             d.AppendLine(@"        	alert(err.description);");
             d.AppendLine(@"        }");

@@ -374,7 +374,7 @@ namespace CertificateAuthorityPlugin
 			{
 				// The millisecond value, 0 to 999, is added as a query string so the installer URL
 				// changes between requests.
-				codebase = HttpContext.Current.Request.ApplicationPath + "/System/CaPage/JSSecurityTool4.msi?v=" + System.DateTime.Now.Millisecond.ToString() + "";
+				codebase = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/System/CaPage/JSSecurityTool4.msi?v=" + System.DateTime.Now.Millisecond.ToString() + "";
 			}
 			// The object id must match the one EpClientObj looks up; codebase is empty when there
 			// is no HTTP context.

@@ -275,9 +275,9 @@ namespace CertificateAuthorityPlugin2
                 if (this.certificateCollection == null)
                 {
                     this.certificateCollection = new CertificateLib.CertificateCollectionXClass();
-                    this.signingCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(pCert);
                 }
-                if (this.signingCertificate.PKCS1Verify(sourceStr, signedData).ToString() == StringTable.StringTable.GetString2(69826))
+                CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(pCert);
+                if (verifyCertificate.PKCS1Verify(sourceStr, signedData).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     result = StringTable.StringTable.GetString2(11324);
                 }

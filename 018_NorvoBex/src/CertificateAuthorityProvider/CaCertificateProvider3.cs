@@ -313,9 +313,9 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          if (certificateCollection == null)
          {
             certificateCollection = new CertificateCollectionXClass();
-            signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
          }
-         if (signCertificate.PKCS1Verify(i, d).ToString() == "验证失败")
+         CertificateXClass verifyCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
+         if (verifyCertificate.PKCS1Verify(i, d).ToString() == "0")
          {
             text = "验证通过";
          }

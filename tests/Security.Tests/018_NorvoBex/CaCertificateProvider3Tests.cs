@@ -1,0 +1,28 @@
+using System;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using Xunit;
+
+namespace Security.Tests.NorvoBex
+{
+    /// <summary>DataVerify of 018's CertificateAuthorityProvider.CaCertificateProvider3 (internal), which checks a
+    /// signature with the certificate it is given.</summary>
+    public class CaCertificateProvider3Tests
+    {
+        [Fact]
+        public void DataVerify_passes_a_good_signature_and_fails_changed_data()
+        {
+            X509Certificate2 cert = SoftwareKeyDriverTests.MakeKeyCertificate("测试投标单位");
+            string signature;
+            using (RSA rsa = cert.GetRSAPrivateKey())
+                signature = Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes("投标文件摘要 0123"), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+            string publicCert = Convert.ToBase64String(cert.RawData);
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CertificateAuthorityProvider.CaCertificateProvider3", true), true);
+
+            Assert.Equal("验证通过", provider.DataVerify("投标文件摘要 0123", publicCert, signature, 0, "", 0, 0));
+            Assert.Equal("验证失败", provider.DataVerify("投标文件摘要 0124", publicCert, signature, 0, "", 0, 0));
+        }
+    }
+}

@@ -513,13 +513,16 @@ namespace CertificateBridge
 					if (System.IO.File.Exists(this.pinFilePath))
 					{
 						string text = this.GetDeviceNum();
-						if (text != null)
+						if (!System.String.IsNullOrEmpty(text))
 						{
 							string input = "";
 							input = CaCertificateProvider.ReadSavedPin(text);
-							this.cachedPin = input;
-							result = this.cachedPin;
-							return result;
+							if (!System.String.IsNullOrEmpty(input))
+							{
+								this.cachedPin = input;
+								result = this.cachedPin;
+								return result;
+							}
 						}
 					}
 					PinEntryDialog rabForm = new PinEntryDialog();

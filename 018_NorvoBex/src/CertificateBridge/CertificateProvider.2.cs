@@ -362,14 +362,14 @@ namespace CertificateBridge
 			sb.AppendLine(StringTable.o7oUlc1uaB(13276) + text + StringTable.o7oUlc1uaB(13432));
 
 			sb.AppendLine("if (!Y7b4dsf) {");
-			sb.AppendLine("    document.write(\"<object id=\"12\" classid=\"6\" style=\"LEFT: 0px; TOP: 0px\" >\");");
-			sb.AppendLine("    document.write(\"<object id=\"10\" classid=\"2\" style=\"LEFT: 0px; TOP: 0px\" >\");");
+			sb.AppendLine("    document.write('<object id=\"12\" classid=\"6\" style=\"LEFT: 0px; TOP: 0px\" >');");
+			sb.AppendLine("    document.write('<object id=\"10\" classid=\"2\" style=\"LEFT: 0px; TOP: 0px\" >');");
 			sb.AppendLine(StringTable.o7oUlc1uaB(534238));
 			sb.AppendLine(StringTable.o7oUlc1uaB(534568));
 			sb.AppendLine(StringTable.o7oUlc1uaB(534914));
 			sb.AppendLine(StringTable.o7oUlc1uaB(535324));
 			sb.AppendLine(StringTable.o7oUlc1uaB(535656));
-			sb.AppendLine("    document.write(\"<param name=\"CertTypes\" value=\"6, 1, 4, 8\" />\");");
+			sb.AppendLine("    document.write('<param name=\"CertTypes\" value=\"6, 1, 4, 8\" />');");
 			sb.AppendLine(StringTable.o7oUlc1uaB(107132));
 			sb.AppendLine("document.write(");
 			sb.AppendLine("'<object ID=\"TPSignClient1\" WIDTH=0 HEIGHT=0 ' +");

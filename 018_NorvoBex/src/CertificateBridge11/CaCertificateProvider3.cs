@@ -236,9 +236,17 @@ namespace CertificateBridge11
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertSubject()
         {
-            if ((Factory == null))
-                LoadSignCertificate();
-            return Factory.OrganizationCode;
+            try
+            {
+                if ((Factory == null))
+                    LoadSignCertificate();
+                return Factory.OrganizationCode;
+            }
+            catch (Exception ex)
+            {
+                ShowLog("GetCertSubject" + ex.Message + System.Environment.NewLine + "StackTrac:" + ex.StackTrace);
+                return "";
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -349,8 +357,8 @@ namespace CertificateBridge11
                     String tempAppPath = System.IO.File.ReadAllText(certFilePath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\n", "");
                     tempAppPath = tempAppPath.Replace("\r", "");
                     tempAppPath = tempAppPath.Replace(" ", "");
-                    Factory_Enc = (CertificateXClass)FactoryCertificate.CreateCertificateBase64(tempAppPath);
-                    result = Factory_Enc.EnvSeal(priData);
+                    CertificateXClass fileCert = (CertificateXClass)FactoryCertificate.CreateCertificateBase64(tempAppPath);
+                    result = fileCert.EnvSeal(priData);
                 }
                 catch (Exception ex)
                 {
@@ -437,7 +445,7 @@ namespace CertificateBridge11
             sbScript.AppendLine("this.EnvType = bs;");
             sbScript.AppendLine("if(this.EnvType==100027 || this.EnvType==100034)return 'EP';");
             sbScript.AppendLine("if(this.EnvType==100029 || this.EnvType==100040)return 'TA';");
-            sbScript.AppendLine("if(this.EnvType==100018=100036)return 'LA';");
+            sbScript.AppendLine("if(this.EnvType==100018 || this.EnvType==100036)return 'LA';");
             sbScript.AppendLine("if(this.EnvType==100030 || this.EnvType==100040)return 'RA';");
             sbScript.AppendLine("return '';");
             sbScript.AppendLine("} catch (e) {");
@@ -446,7 +454,7 @@ namespace CertificateBridge11
             sbScript.AppendLine("};");
             sbScript.AppendLine("this.EnvelopEnd = function (ResultValue) {");
             sbScript.AppendLine("ASC.setMask(false);");
-            sbScript.AppendLine("if (!this.isEncrypt)ASC.SetState('';");
+            sbScript.AppendLine("if (!this.isEncrypt)ASC.SetState('');");
             sbScript.AppendLine("if (ASC.isFunc(that.onFinish)) that.onFinish(ResultValue);");
             sbScript.AppendLine("},");
             sbScript.AppendLine("this.onEnvelopEnd = function (ResultValue) {");
@@ -454,7 +462,7 @@ namespace CertificateBridge11
             sbScript.AppendLine("},");
             sbScript.AppendLine("this.DigestEnd = function (ResultValue) {");
             sbScript.AppendLine("ASC.setMask(false);");
-            sbScript.AppendLine("if (!this.isEncrypt)ASC.SetState('';");
+            sbScript.AppendLine("if (!this.isEncrypt)ASC.SetState('');");
             sbScript.AppendLine("if (ASC.isFunc(that.onFinish)) that.onFinish(ResultValue);");
             sbScript.AppendLine("}");
             return sbScript;
@@ -554,7 +562,7 @@ namespace CertificateBridge11
             }
             finally
             {
-                FactoryCertificate = null;
+                FactoryCertificate = new CertificateCollectionXClass();
             }
 
         }

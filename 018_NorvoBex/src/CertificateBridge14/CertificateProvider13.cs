@@ -253,8 +253,8 @@ namespace CertificateBridge14
             {
                 if (certsx == null)
                     certsx = new EpCertToolLib.CertificateCollectionXClass();
-                qianzidev = certsx.CreateCertificateBase64(Certbase64);
-                if (qianzidev.PKCS1Verify(SignDataString, DataBase64String).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCert = certsx.CreateCertificateBase64(Certbase64);
+                if (verifyCert.PKCS1Verify(SignDataString, DataBase64String).ToString() == "0")
                     return "1";
                 return "0";
             }
@@ -311,8 +311,8 @@ namespace CertificateBridge14
                     FileCerts = FileCerts.Replace("\r", "");
                     FileCerts = FileCerts.Replace("\n", "");
                     FileCerts = FileCerts.Replace(" ", "");
-                    jiamidev = certsx.CreateCertificateBase64(FileCerts);
-                    return jiamidev.PublicEncrypt(base64SK);
+                    EpCertToolLib.CertificateX fileCert = certsx.CreateCertificateBase64(FileCerts);
+                    return fileCert.PublicEncrypt(base64SK);
                 }
                 catch (Exception ex)
                 {

@@ -380,12 +380,12 @@ namespace CertificateBridge19
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDecryptSK(string d)
         {
-            object result = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10426), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
-            {
-                d
-            });
             try
             {
+                object result = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10426), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
+                {
+                    d
+                });
                 if (Convert.ToInt32(result) == 0)
                 {
                     return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309168), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[0]).ToString();

@@ -196,10 +196,8 @@ namespace CertificateBridge2
                 System.Text.RegularExpressions.MatchCollection matchCollection = regex.Matches(text);
                 if (matchCollection.Count > 0)
                 {
-                    // Only the first match is used, and its first three characters are dropped. A
-                    // match shorter than three characters makes Substring throw, which ends in the
-                    // catch with "".
-                    text = matchCollection[0].Value.Substring(3, matchCollection[0].Value.Length - 3);
+                    // Only the first match is used, and it is taken whole.
+                    text = matchCollection[0].Value;
                     if (text.Contains(","))
                     {
                         // Keeps only the part before the first comma, so a match that runs into
@@ -538,7 +536,7 @@ namespace CertificateBridge2
             stringBuilder.AppendLine("   var retxml=strxml=Cert.GetCertInfo(\"certkxcontext\"); \r\n\t");
             // The URL is inserted between double quotes without escaping, so it must not contain a
             // '"'. The "Cert" and "ini" names refer to the object ids written by EpClientObj.
-            stringBuilder.AppendLine("strxml=DataVerifyOnServer(\"" + text + "\",value,strxml);  \r\n\tif(strxml==\"true\"){" + text7 + "; Cert.CertLogon(certSel,\"000000\",1);}else{strxml=retxml;CertChoosed(value);}");
+            stringBuilder.AppendLine("strxml=DataVerifyOnServer(\"" + text + "\",value,strxml);  \r\n\tif(strxml==\"true\"){Cert.openxml(\"" + text7 + "\",0); Cert.CertLogon(certSel,\"000000\",1);}else{strxml=retxml;CertChoosed(value);}");
             stringBuilder.AppendLine("</SCRIPT>");
             stringBuilder.AppendLine("<SCRIPT language='VBScript' for='thisform' event='OnLoad' >");
             stringBuilder.AppendLine("   fun_Init();\r\n");

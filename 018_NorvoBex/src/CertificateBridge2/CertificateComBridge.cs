@@ -388,6 +388,10 @@ internal class CertificateComBridge : NorvoBex.CommonCA
 					}
 					byte[] array2 = cryptoResult.E32Wo5408v();
 					string @string = Encoding.Default.GetString(array2);
+					if (!data.Equals(@string))
+					{
+						return ResourceStrings.StringTable.uxNGTSVKIAB(4400);
+					}
 					byte[] bytes = Encoding.Default.GetBytes(@string);
 					certBase64 = ResourceStrings.StringTable.uxNGTSVKIAB(415956);
 					byte[] certBytes = Convert.FromBase64String(certBase64);

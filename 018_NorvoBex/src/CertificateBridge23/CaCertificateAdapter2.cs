@@ -792,7 +792,8 @@ namespace CertificateBridge23
                 // stay alive after each PIN check.
                 if (m_Form != null)
                     m_Form.Close();
-                m_DocEdit.Dispose();
+                if (m_DocEdit != null)
+                    m_DocEdit.Dispose();
             }
         }
 

@@ -311,8 +311,8 @@ namespace CertificateBridge28
             script.AppendLine("if(!isKeyInserted){");
             script.AppendLine("	alert('未检测到您的电子印章密钥，请检查是否插入密钥或是否正确安装《U-Key密码控件》！（' + axCryptoKitQDGCtrl.ErrCode + '）');");
             script.AppendLine("	if(typeof initCertificateCallback != 'undefined') initCertificateCallback();");
-            script.AppendLine("	return;");
             script.AppendLine("}");
+            script.AppendLine("else{");
 
             // 弹出密码
             script.AppendLine("if(userSign() && ");
@@ -323,6 +323,7 @@ namespace CertificateBridge28
             script.AppendLine("else{");
             script.AppendLine("	if(typeof initCertificateCallback != 'undefined') initCertificateCallback();");
             script.AppendLine("	else alert('初始化失败');");
+            script.AppendLine("}");
             script.AppendLine("}");
 
             script.AppendLine("//业务逻辑判断是否插入密钥");

@@ -40,7 +40,7 @@ namespace CertificateBridge3
             Type queryInterfaces;
             try
             {
-                queryInterfaces = Type.GetTypeFromCLSID(new Guid(GetProgID()[0]));
+                queryInterfaces = Type.GetTypeFromProgID(GetProgID()[0], true);
                 //服务器通过调用LateBinding.CreateInstance()得到COM的实例
                 dynEndCOM = Activator.CreateInstance(queryInterfaces);
                 //后期绑定技术要通过Late binding call调用对象中的方法,也就是COM的方法

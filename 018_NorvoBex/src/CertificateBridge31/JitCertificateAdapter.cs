@@ -262,10 +262,12 @@ namespace CertificateBridge31
                 certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    // The return value of SetCert is not checked on this path, so EncryptEnvelop
-                    // runs even if loading the file-based certificate failed.
-                    signer.SetCert(StringTable.StringTable.GetString2(308618), "", "", "", "", certText);
-                    return signer.EncryptEnvelop("", data);
+                    // EncryptEnvelop runs only if loading the file-based certificate succeeded.
+                    if (signer.SetCert(StringTable.StringTable.GetString2(308618), "", "", "", "", certText) == 0)
+                    {
+                        return signer.EncryptEnvelop("", data);
+                    }
+                    return "";
                 }
                 catch (Exception ex)
                 {

@@ -58,9 +58,10 @@ namespace CertificateBridge34{
 			try
 			{
 				// Cleared before the COM call so a failure cannot leave text from an earlier
-				// certificate in certInfo. certFields is not reset, though, so after a failure it
-				// still holds the previous split.
+				// certificate in certInfo. certFields is reset as well, so after a failure it
+				// holds no previous split.
 				certInfo="";
+				certFields=null;
 				comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(743994),BindingFlags.InvokeMethod,null,comObject,new object[]{script});
 				certInfo=comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79576),BindingFlags.InvokeMethod,null,comObject,null).ToString();
 				// The field order is fixed by the callers: index 0 is the serial number, 1 the
@@ -164,9 +165,9 @@ namespace CertificateBridge34{
 		{
 			try
 			{
-				// Unlike the other getters, this does not reload the fields. It relies on an
-				// earlier call having filled certFields, and the cert argument is ignored. If
-				// nothing was loaded yet, certFields is null and this returns "".
+				// Like the other getters, this reloads the fields first; the cert argument is
+				// ignored. If loading fails, certFields is null and this returns "".
+				LoadCertFields();
 				return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282),BindingFlags.InvokeMethod,null,comObject,new object[]{certFields[0],5}).ToString();
 			}
 			catch(Exception e)

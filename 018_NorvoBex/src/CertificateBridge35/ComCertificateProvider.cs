@@ -62,8 +62,8 @@ namespace CertificateBridge35
         {
             try
             {
-                // The Guid is built from index 1 of ProgID. Index 0 is kept empty.
-                System.Type type = Type.GetTypeFromCLSID(new Guid(ProgID[1]));
+                // The control type is looked up from index 1 of ProgID. Index 0 is kept empty.
+                System.Type type = Type.GetTypeFromProgID(ProgID[1]);
                 certCtrl = Activator.CreateInstance(type);
 
                 return 1;
@@ -101,8 +101,8 @@ namespace CertificateBridge35
             {
 
                 // Uses the stored device name, port and PIN set through SetLoginInfo. Here a
-                // non-zero InitKey return maps to 1.
-                if (Convert.ToInt32(certCtrl.GetType().InvokeMember("InitKey", BindingFlags.InvokeMethod, null, certCtrl, new object[] { DeviceName, Port, LoginPin })) != 0)
+                // zero InitKey return maps to 1.
+                if (Convert.ToInt32(certCtrl.GetType().InvokeMember("InitKey", BindingFlags.InvokeMethod, null, certCtrl, new object[] { DeviceName, Port, LoginPin })) == 0)
                 {
                     return 1;
                 }
@@ -413,7 +413,7 @@ namespace CertificateBridge35
             string path = "";
             if (HttpContext.Current != null)
             {
-                path = HttpContext.Current.Server.MapPath("./bin/AlvorioSysAdmincaImp.dll");
+                path = HttpContext.Current.Server.MapPath(".");
             }
             else
             {
@@ -823,7 +823,7 @@ namespace CertificateBridge35
         {
             // A fresh control instance is created and replaces certCtrl before the PIN check.
             // Creating it sits outside the try, so a failure here propagates to the caller.
-            System.Type type = Type.GetTypeFromCLSID(new Guid(ProgID[1]));
+            System.Type type = Type.GetTypeFromProgID(ProgID[1]);
             certCtrl = Activator.CreateInstance(type);
 
             try
@@ -859,7 +859,7 @@ namespace CertificateBridge35
         {
             try
             {
-                System.Type type = Type.GetTypeFromCLSID(new Guid(ProgID[1]));
+                System.Type type = Type.GetTypeFromProgID(ProgID[1]);
                 // A new control instance replaces certCtrl for this call only.
                 certCtrl = Activator.CreateInstance(type);
 

@@ -289,7 +289,7 @@ namespace CertificateBridge37
                 mSbHtml.AppendLine(" else{CaSignPic = true;mXmlDoc = parseXML(\"<P7SignatureNode />\");}}}");
                 // This line runs when CAType is not "82" and leaves an empty signature node,
                 // matching the else branch of the standard layout.
-                mSbHtml.AppendLine("                        CaSignPic = true;mXmlDoc = parseXML(\"<P7SignatureNode />\");}");
+                mSbHtml.AppendLine("                        else{CaSignPic = true;mXmlDoc = parseXML(\"<P7SignatureNode />\");}}");
             }
             else
             {
@@ -322,6 +322,7 @@ namespace CertificateBridge37
                 mSbHtml.AppendLine("        CaSignPic = true;");
                 mSbHtml.AppendLine("        mXmlDoc = parseXML(\"<P7SignatureNode />\");");
                 mSbHtml.AppendLine("    }");
+                mSbHtml.AppendLine("}");
             }
             return mSbHtml;
         }
@@ -350,7 +351,6 @@ namespace CertificateBridge37
         {
             try
             {
-                LoadCertificateId();
                 // The component is created here if CAInit was never called or CAClose has released
                 // it, so a PIN check does not depend on prior initialisation.
                 if (m_oEpCA == null)
@@ -358,6 +358,7 @@ namespace CertificateBridge37
                     System.Type is_type = System.Type.GetTypeFromCLSID(new Guid("{671C345E-3494-4AA8-AE0C-B0C5B9E52C58}"));
                     m_oEpCA = System.Activator.CreateInstance(is_type);
                 }
+                LoadCertificateId();
                 // The component answers "1" for a matching PIN; any other answer returns 0, and an
                 // exception returns 2, so callers can separate a wrong PIN from a failure to reach
                 // the key.

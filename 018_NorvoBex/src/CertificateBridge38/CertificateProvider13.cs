@@ -283,8 +283,8 @@ namespace CertificateBridge38
             {
                 if (m_pCertColX == null)
                     m_pCertColX = new CertificateCollectionX();
-                m_pCertSign = this.m_pCertColX.CreateCertificateBase64(strCert);
-                if (m_pCertSign.PKCS1Verify(strSign, strPlainText).ToString() == "1")
+                CertificateX pVerifyCert = this.m_pCertColX.CreateCertificateBase64(strCert);
+                if (pVerifyCert.PKCS1Verify(strSign, strPlainText).ToString() == "1")
                 {
                     return "T";
                 }
@@ -337,8 +337,8 @@ namespace CertificateBridge38
                     string strCert = System.IO.File.ReadAllText(strCertPath).Replace(@"-----BEGIN CERTIFICATE-----", "").Replace(@"-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCert = strCert.Replace("\r", "");
                     strCert = strCert.Replace("\n", "");
-                    m_pCertEnc = m_pCertColX.CreateCertificateBase64(strCert);
-                    strEnpKey = this.m_pCertEnc.PublicEncrypt(strReaSK);
+                    CertificateX pFileCert = m_pCertColX.CreateCertificateBase64(strCert);
+                    strEnpKey = pFileCert.PublicEncrypt(strReaSK);
                 }
                 catch (Exception ex)
                 {
@@ -389,21 +389,21 @@ namespace CertificateBridge38
 
             {
                 sbJs.AppendLine(@"<script language='VBScript'>
-var signOCX,encOCX;
+Dim signOCX,encOCX
 
 Function ActiveSign()
     Dim sbb
 
-    sbb=document.getElementById(""epSignData"").value;
+    sbb=document.getElementById(""epSignData"").value
     On Error Resume Next
-    Set signOCX = CreateObject(""CEnvelopedData.CertCtrlX.1"");
-    signOCX.CertXServerSignParameter = ""IssuerContain = " + strIssuer + @""";
+    Set signOCX = CreateObject(""CEnvelopedData.CertCtrlX.1"")
+    signOCX.CertXServerSignParameter = ""IssuerContain = " + strIssuer + @"""
     msgbox sbb
     call signOCX.PKCS1String(sbb)
-    document.getElementById(""epSignature"").value=signOCX.SignData;
-    document.getElementById(""epCertSN"").value=signOCX.CertSN;
-    document.getElementById(""epCertDN"").value=signOCX.CertSubject;
-    document.getElementById(""epCertText"").value=signOCX.CertContext;
+    document.getElementById(""epSignature"").value=signOCX.SignData
+    document.getElementById(""epCertSN"").value=signOCX.CertSN
+    document.getElementById(""epCertDN"").value=signOCX.CertSubject
+    document.getElementById(""epCertText"").value=signOCX.CertContext
 
     Set signOCX = Nothing
 End Function
@@ -411,18 +411,18 @@ End Function
 Function Encrypt()
     Dim sbb,ret1,ret2
 
-    sbb=document.getElementById(""epPwd"").value;
+    sbb=document.getElementById(""epPwd"").value
     
     On Error Resume Next
     Set encOCX = CreateObject(""CEnvelopedData.CertCtrlX.1"")
-    encOCX.CertXServerSignParameter = ""IssuerContain = " + strIssuer + @""";
+    encOCX.CertXServerSignParameter = ""IssuerContain = " + strIssuer + @"""
     ret1=encOCX.CertContext
     ret2=encOCX.PublicEncrypt(sbb)
     if Err.Number<>0 then
-        document.getElementById(""epEncText"").value="""";
+        document.getElementById(""epEncText"").value=""""
     else
-        document.getElementById(""epEncText"").value=ret2;
-    end if;
+        document.getElementById(""epEncText"").value=ret2
+    end if
     Set encOCX = Nothing
 End Function
 </script>

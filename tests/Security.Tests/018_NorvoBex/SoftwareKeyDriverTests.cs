@@ -86,6 +86,7 @@ namespace Security.Tests.NorvoBex
         }
 
         [Theory]
+        [InlineData("CertificateBridge38.CertificateProvider13", "C=CN,O=XSST CA,CN=XSST CA", 296, 0)]
         [InlineData("CertificateAuthority.CertificateAuthorityProvider2", "C=CN,O=HEBCA CA All CA", 0, 1)]
         public void VerifyingAnotherSignersCertificateKeepsTheKeysOwnCertificate(string driverType, string issuer, int caType, int certInitArea)
         {

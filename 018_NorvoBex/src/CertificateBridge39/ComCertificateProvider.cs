@@ -383,7 +383,7 @@ namespace CertificateBridge39{
                 builder.AppendLine("\t}");
                 builder.AppendLine("</script>");
                 // A 0% width and height keep the control on the page without showing it.
-                builder.AppendLine("<OBJECT id=\"fOAE\" classid=\"679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\tstyle=\"LEFT: 0px; TOP: 0px\" type=\"application/x-oleobject\" width=\"0%\" height=\"0%\">");
+                builder.AppendLine("<OBJECT id=\"fOAE\" classid=\"clsid:679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\tstyle=\"LEFT: 0px; TOP: 0px\" type=\"application/x-oleobject\" width=\"0%\" height=\"0%\">");
                 builder.AppendLine("<PARAM NAME=\"ShowErrorMessage\" VALUE=\"1\">");
                 builder.AppendLine("<PARAM NAME=\"FontName\" VALUE=\"宋体\">");
                 builder.AppendLine("<PARAM NAME=\"FontSize\" VALUE=\"9\">");
@@ -408,9 +408,9 @@ namespace CertificateBridge39{
                 builder.AppendLine("   pd.setAttribute(\"id\",\"hebcashowpwd\");");
                 // The PIN input is readonly, with maxlength 6. Its value is entered through
                 // showKeyBoard, which must be defined by the host page.
-                builder.AppendLine("    pd.innerHTML='<p >智能密码键盘：</p><input type=\"password\" maxlength=\"6\" id=\"pin\" readonly onclick=\"javascript:showKeyBoard(\"0\",this)\" placeholder=\"请输入pin密码\"  name=\"pin\"  class=\"form-control\">';");
+                builder.AppendLine("    pd.innerHTML='<p >智能密码键盘：</p><input type=\"password\" maxlength=\"6\" id=\"pin\" readonly onclick=\"javascript:showKeyBoard(&quot;0&quot;,this)\" placeholder=\"请输入pin密码\"  name=\"pin\"  class=\"form-control\">';");
                 builder.AppendLine("</script>");
-                builder.AppendLine("<OBJECT id=\"fOAE\" classid=\"679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\tstyle=\"LEFT: 0px; TOP: 0px\" type=\"application/x-oleobject\" width=\"0%\" height=\"0%\">");
+                builder.AppendLine("<OBJECT id=\"fOAE\" classid=\"clsid:679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\tstyle=\"LEFT: 0px; TOP: 0px\" type=\"application/x-oleobject\" width=\"0%\" height=\"0%\">");
                 builder.AppendLine("<PARAM NAME=\"ShowErrorMessage\" VALUE=\"1\">");
                 builder.AppendLine("<PARAM NAME=\"FontName\" VALUE=\"宋体\">");
                 builder.AppendLine("<PARAM NAME=\"FontSize\" VALUE=\"9\">");
@@ -427,7 +427,7 @@ namespace CertificateBridge39{
             var builder = new StringBuilder();
             // This tag uses the id "FOAE", while EpClientJS uses "fOAE". Page script has to use
             // the id that matches the method which wrote the tag.
-            builder.AppendLine("<OBJECT id=\"FOAE\" classid=\"679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\twidth=\"0%\" height=\"0%\">");
+            builder.AppendLine("<OBJECT id=\"FOAE\" classid=\"clsid:679AD405-79BB-4EEC-8F0E-5C7ED7CD56D6\" codebase=\"AlvorioCAServer\"\r\n\t\twidth=\"0%\" height=\"0%\">");
             builder.AppendLine("</OBJECT>");
             builder.AppendLine("                ");
             return builder;

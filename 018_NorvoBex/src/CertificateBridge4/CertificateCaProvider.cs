@@ -112,7 +112,8 @@ namespace CertificateBridge4
 
         public override string GetCertSubject()
         {
-            if (signCertificate == null) { LoadSignCertificate(); } return signCertificate.OrganizationCode;
+            try { if (signCertificate == null) { LoadSignCertificate(); } return signCertificate.OrganizationCode; }
+            catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace); return ""; }
         }
 
         public override string GetCertConext()
@@ -132,14 +133,15 @@ namespace CertificateBridge4
             try
             {
                 if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); }
-                if (signCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { return StringTable.StringTable.GetString2(0x2C3C); } return StringTable.StringTable.GetString2(0x110C2);
+                CertificateXClass verifyCertificate = string.IsNullOrEmpty(cert) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(cert);
+                if (verifyCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { return StringTable.StringTable.GetString2(0x2C3C); } return StringTable.StringTable.GetString2(0x110C2);
             }
             catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(0x1F7EB2) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace + StringTable.StringTable.GetString2(0x17228) + inData + StringTable.StringTable.GetString2(0x17236) + cert + StringTable.StringTable.GetString2(0x1724C) + signvalue); return StringTable.StringTable.GetString2(0x110C2); }
         }
 
         public override string DataVerifyOnServer(string inData, string cert, string signvalue)
         {
-            try { if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); }; string sResult = StringTable.StringTable.GetString2(0x2C3C); if (signCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { sResult = StringTable.StringTable.GetString2(0x110C2); } return sResult; }
+            try { if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); }; CertificateXClass verifyCertificate = string.IsNullOrEmpty(cert) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); string sResult = StringTable.StringTable.GetString2(0x2C3C); if (verifyCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { sResult = StringTable.StringTable.GetString2(0x110C2); } return sResult; }
             catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(0x1F7EC8) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace); return StringTable.StringTable.GetString2(0x2C3C); }
         }
 

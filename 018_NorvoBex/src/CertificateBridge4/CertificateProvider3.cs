@@ -71,7 +71,7 @@ namespace CertificateBridge4
             {
                 object o;
                 o = securityObject.GetType().InvokeMember("SVWPXTZGAIR2OBBN0HOM", System.Reflection.BindingFlags.InvokeMethod, null, securityObject, new object[] { serverAddress, serverPort, connectionOption });
-                if (Convert.ToInt32(o) == 0)
+                if (Convert.ToInt32(o) != 0)
                 {
                     return 0;
                 }

@@ -38,7 +38,7 @@ namespace CertificateBridge40
             string text = ConfigurationManager.AppSettings["CanAnIssuer"];
             if (string.IsNullOrEmpty(text))
             {
-                text = "湖北省电子政务云证书授权|江西省数字证书认证中心";
+                text = "湖北省电子政务云证书授权;江西省数字证书认证中心";
             }
             return text;
         }

@@ -61,12 +61,13 @@ namespace CertificateBridge41
         }
 
         /// <summary>
-        /// Only drops the reference. The initialized flag and the certInfo cache keep their values,
-        /// so a later CAInit reuses them without initializing the new object again.
+        /// Drops the reference and clears the initialized flag, so the object created by a later
+        /// CAInit is initialized again. The certInfo cache keeps its value.
         /// </summary>
         public override void CAClose()
         {
             caObject = null;
+            initialized = false;
         }
 
         /// <summary>
@@ -74,9 +75,9 @@ namespace CertificateBridge41
         /// </summary>
         public override int CertInit(int mode, string value1, string value2)
         {
-            // Initialization and the certificate-info read are each done at most once per
-            // instance: initialized stays true after the first success and certInfo stays set once
-            // non-empty.
+            // Initialization is done at most once per CAInit and the certificate-info read at
+            // most once per instance: initialized stays true after the first success until
+            // CAClose, and certInfo stays set once non-empty.
             try
             {
                 // Retried on every call until the component reports true, since a false result

@@ -549,9 +549,9 @@ namespace CertificateIntegration
 						this.certCollection = new CertificateCollectionXClass();
 						this.certCollection.Quiet = 1;
 					}
-					this.signCert = this.certCollection.CreateCertificateBase64(certInfo);
-					this.signCert.Quiet = 1;
-					if ((this.signCert.PKCS1Verify(signedData, originData)).ToString() == "True")
+					EpCertToolLib.CertificateX verifyCert = this.certCollection.CreateCertificateBase64(certInfo);
+					verifyCert.Quiet = 1;
+					if ((verifyCert.PKCS1Verify(signedData, originData)).ToString() == "True")
 					{
 						result = StringResources.StringTable.GetString(11934);
 						return result;
@@ -600,9 +600,9 @@ namespace CertificateIntegration
 					{
 						this.certCollection = new CertificateCollectionXClass();
 					}
-					this.signCert = this.certCollection.CreateCertificateBase64(certInfo);
-					this.signCert.Quiet = 1;
-					if ((this.signCert.PKCS1Verify(signedData, originData)).ToString() == "True")
+					EpCertToolLib.CertificateX verifyCert = this.certCollection.CreateCertificateBase64(certInfo);
+					verifyCert.Quiet = 1;
+					if ((verifyCert.PKCS1Verify(signedData, originData)).ToString() == "True")
 					{
 						result = "True";
 						return result;

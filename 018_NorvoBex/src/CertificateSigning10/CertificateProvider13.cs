@@ -434,10 +434,10 @@ namespace  CertificateSigning10
                 if (m_CertificateCollection == null)
                 {
                     m_CertificateCollection = new CertificateLib.CertificateCollectionXClass();
-                    m_signcert = (CertificateLib.CertificateXClass)m_CertificateCollection.CreateCertificateBase64(cert);
                 }
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)m_CertificateCollection.CreateCertificateBase64(cert);
 
-                if (m_signcert.PKCS1Verify(base64String, signData).ToString() == "1")
+                if (verifyCert.PKCS1Verify(base64String, signData).ToString() == "1")
                 {
                     return "1";
                 }

@@ -298,8 +298,17 @@ namespace CaContracts
 						array8[k] = (byte)array3[i][k];
 					}
 					CryptHashData(ptr2, array8, (uint)array8.Length, 0u);
-					CryptDeriveKey(hProv, KeyAlgorithmId, ptr2, 0u, ref hKey);
+					bool keyDerived = CryptDeriveKey(hProv, KeyAlgorithmId, ptr2, 0u, ref hKey);
 					CryptDestroyHash(ptr2);
+					if (!keyDerived)
+					{
+						if (hProv != IntPtr.Zero)
+						{
+							CryptReleaseContext(hProv, 0u);
+						}
+						fileStream.Close();
+						return StringResources.StringTable.GetString2(69826);
+					}
 					array7[i] = hKey;
 				}
 				string path = outputfile + StringResources.StringTable.GetString2(84834);
@@ -319,7 +328,7 @@ namespace CaContracts
 					int num6 = 0;
 					long num7 = new FileInfo(array[i]).Length;
 					NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85332), 20m);
-					FileStream fileStream3 = File.Open(array[i], FileMode.Open);
+					FileStream fileStream3 = File.Open(array[i], FileMode.Open, FileAccess.Read, FileShare.Read);
 					int num8 = 0;
 					do
 					{

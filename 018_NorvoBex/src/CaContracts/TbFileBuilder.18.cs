@@ -16,7 +16,10 @@ namespace CaContracts
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int ExportEncodedFile(String sourceFile, String targetFile, String certBase64, String hashMode, String ydjg, String qfw, String stampP7Sign, String whiteStampSign, int timeStampRec, String certP7, String signP7, String timeSignP7, String example, String exampleP7Sign, String uuid, String reserved)
         {
-
+            FileStream tbStream = null;
+            FileStream tbWhiteStream = null;
+            FileStream originalFileStream = null;
+            String tbFile = null;
             try
             {
                 ShowLog("create tbFile start");
@@ -35,9 +38,9 @@ namespace CaContracts
                     }
                 }
                 ShowLog("tbFile：" + targetFile);
-                String tbFile = targetFile + ".tbsign";
-                FileStream tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
-                FileStream tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
+                tbFile = targetFile + ".tbsign";
+                tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
+                tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
                 ShowLog("writting tbFile Header");
                 WriteUtf8Text(tbStream, "&<!--@AlvorioTBFile Ver.1.0.0-->");
                 WriteUtf8Text(tbStream, "<Doc>");
@@ -52,7 +55,7 @@ namespace CaContracts
                 int countOfOriginal = 0;
                 int count = 0;
                 long amountOfOriginal = new FileInfo(sourceFile).Length;
-                FileStream originalFileStream = File.Open(sourceFile, FileMode.Open);
+                originalFileStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // read file to tbFileStream
@@ -111,12 +114,19 @@ namespace CaContracts
             {
                 ShowLog("生成InitKG文件时, 服务器抛异常" + err.StackTrace + err.ToString());
             }
+            finally
+            {
+                ReleaseRecordFiles(tbWhiteStream != null ? tbFile : null, originalFileStream, tbWhiteStream, tbStream);
+            }
             return 0;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int ExportEncodedFileWithSecondHash(String sourceFile, String targetFile, String certBase64, String hashMode, String ydjg, String qfw, String stampP7Sign, String whiteStampSign, int timeStampRec, String certP7, String signP7, String timeSignP7, String example, String exampleP7Sign, String uuid, String reserved, String ydjgAttribute, String uuid2)
         {
-
+            FileStream tbStream = null;
+            FileStream tbWhiteStream = null;
+            FileStream originalFileStream = null;
+            String tbFile = null;
             try
             {
                 ShowLog("create tbFile start");
@@ -135,9 +145,9 @@ namespace CaContracts
                     }
                 }
                 ShowLog("tbFile：" + targetFile);
-                String tbFile = targetFile + ".tbsign";
-                FileStream tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
-                FileStream tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
+                tbFile = targetFile + ".tbsign";
+                tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
+                tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
                 ShowLog("writting tbFile Header");
                 WriteUtf8Text(tbStream, "&<!--@AlvorioTBFile Ver.1.0.0-->");
                 WriteUtf8Text(tbStream, "<Doc>");
@@ -152,7 +162,7 @@ namespace CaContracts
                 int countOfOriginal = 0;
                 int count = 0;
                 long amountOfOriginal = new FileInfo(sourceFile).Length;
-                FileStream originalFileStream = File.Open(sourceFile, FileMode.Open);
+                originalFileStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // read file to tbFileStream
@@ -219,11 +229,18 @@ namespace CaContracts
                 ShowLog("生成InitKG文件时, 服务器抛异常" + err.StackTrace + err.ToString());
                 throw err;
             }
+            finally
+            {
+                ReleaseRecordFiles(tbWhiteStream != null ? tbFile : null, originalFileStream, tbWhiteStream, tbStream);
+            }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int ExportEncodedFileLegacy(String sourceFile, String targetFile, String certBase64, String hashMode, String ydjg, String qfw, String stampP7Sign, String whiteStampSign, int timeStampRec, String certP7, String signP7, String timeSignP7, String example, String exampleP7Sign, String uuid, String reserved)
         {
-
+            FileStream tbStream = null;
+            FileStream tbWhiteStream = null;
+            FileStream originalFileStream = null;
+            String tbFile = null;
             try
             {
                 ShowLog("create tbFile start");
@@ -233,9 +250,9 @@ namespace CaContracts
                     return 0;
                 }
                 ShowLog("tbFile：" + targetFile);
-                String tbFile = targetFile + ".tbsign";
-                FileStream tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
-                FileStream tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
+                tbFile = targetFile + ".tbsign";
+                tbStream = File.Open(targetFile, FileMode.Create, FileAccess.Write);
+                tbWhiteStream = File.Open(tbFile, FileMode.Create, FileAccess.Write);
                 ShowLog("writting tbFile Header");
                 WriteUtf8Text(tbStream, "&<!--@AlvorioTBFile Ver.1.0.0-->");
                 WriteUtf8Text(tbStream, "<Doc>");
@@ -250,7 +267,7 @@ namespace CaContracts
                 int countOfOriginal = 0;
                 int count = 0;
                 long amountOfOriginal = new FileInfo(sourceFile).Length;
-                FileStream originalFileStream = File.Open(sourceFile, FileMode.Open);
+                originalFileStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // read file to tbFileStream
@@ -308,6 +325,10 @@ namespace CaContracts
             catch (Exception err)
             {
                 ShowLog("生成InitKG文件时, 服务器抛异常" + err.StackTrace + err.ToString());
+            }
+            finally
+            {
+                ReleaseRecordFiles(tbWhiteStream != null ? tbFile : null, originalFileStream, tbWhiteStream, tbStream);
             }
             return 0;
         }

@@ -696,7 +696,7 @@ namespace CaProviders
 				int num2 = 0;
 				int num3 = 0;
 				long length = new FileInfo(oldFilePathName).Length;
-				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open);
+				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					num2 = fileStream2.Read(array, 0, 768);
@@ -899,7 +899,7 @@ namespace CaProviders
 				int num2 = 0;
 				int num3 = 0;
 				long length = new FileInfo(oldFilePathName).Length;
-				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open);
+				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					num2 = fileStream2.Read(array2, 0, 768);

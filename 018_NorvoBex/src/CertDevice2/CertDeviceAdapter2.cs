@@ -794,7 +794,7 @@ namespace CertDevice2
 				int count = 0;
 				int num = 0;
 				long length = new FileInfo(d).Length;
-				FileStream fileStream3 = File.Open(d, FileMode.Open);
+				FileStream fileStream3 = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					count = fileStream3.Read(array, 0, 768);
@@ -985,7 +985,7 @@ namespace CertDevice2
 				int num2 = 0;
 				int num3 = 0;
 				long length = new FileInfo(d).Length;
-				FileStream fileStream3 = File.Open(d, FileMode.Open);
+				FileStream fileStream3 = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					num2 = fileStream3.Read(array2, 0, 768);

@@ -293,7 +293,7 @@ namespace CertificateTbFiles
                 UpdateProgressBar(LocalizedResources.TextResources.GetString(2774), 20);
 
 
-                FileStream fs = File.Open(sSourceFileName, FileMode.Open);
+                FileStream fs = File.Open(sSourceFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int nUpdateI = 0;
                 do
                 {

@@ -436,7 +436,7 @@ namespace CertificateTbFiles
 					readLength = totalRead = 0;
 					long fileLength = new FileInfo(sForFileNames[i]).Length;
 
-					FileStream FileWriteStream = File.Open(sForFileNames[i], FileMode.Open);
+					FileStream FileWriteStream = File.Open(sForFileNames[i], FileMode.Open, FileAccess.Read, FileShare.Read);
 					while (totalRead < fileLength)
 					{
 						// At most 768 bytes are read per pass. The buffer is 777 bytes so the

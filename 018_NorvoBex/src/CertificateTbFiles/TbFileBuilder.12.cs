@@ -335,7 +335,7 @@ namespace CertificateTbFiles
                 FileInfo objFileInfo = new FileInfo(txtFilePath);
                 long fileLength = objFileInfo.Length;
                 CABase.UpdateProgressBar("开始压缩文件", new decimal(20));
-                FileStream fs_s = File.Open(txtFilePath, FileMode.Open);
+                FileStream fs_s = File.Open(txtFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int n = 0;
                 for (;;)
                 {

@@ -408,7 +408,7 @@ namespace CertificateTbFiles
                     long nTBFileLen = new FileInfo(strContentTbs[i]).Length;
 
                     CABase.UpdateProgressBar(LocalizedResources.TextResources.GetString(2774), new decimal(20));
-                    FileStream fs = File.Open(strContentTbs[i], FileMode.Open);
+                    FileStream fs = File.Open(strContentTbs[i], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int nEncTimes = 0;
                     do
                     {

@@ -316,7 +316,7 @@ namespace CertificateTbFiles
                 int readlength = 0;
                 int readalllength = 0;
                 long filelength = new System.IO.FileInfo(InFilename).Length;
-                System.IO.FileStream stm = System.IO.File.Open(InFilename, System.IO.FileMode.Open);
+                System.IO.FileStream stm = System.IO.File.Open(InFilename, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 do
                 {
                     readlength = stm.Read(readallbytel, 0, 768);

@@ -59,7 +59,7 @@ namespace CertificateTbFiles
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open);
+                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {
@@ -187,7 +187,7 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open);
+                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {
@@ -308,7 +308,7 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open);
+                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {

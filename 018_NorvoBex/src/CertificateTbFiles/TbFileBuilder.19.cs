@@ -102,7 +102,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open);
+                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 
                 do
@@ -253,7 +253,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open);
+                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     nReadSize = SourceFile.Read(InFile, 0, 768);
@@ -409,7 +409,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open);
+                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     nReadSize = SourceFile.Read(InFile, 0, 768);

@@ -290,7 +290,7 @@ namespace CertificateTbFiles
                 int cur = 0, cursize = 0;
                 long flen = new System.IO.FileInfo(SourceFile).Length;
                 CABase.UpdateProgressBar("读取源文件", 20);
-                System.IO.FileStream FRF = System.IO.File.Open(SourceFile, FileMode.Open);
+                System.IO.FileStream FRF = System.IO.File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int idx = 0;
                 do
                 {

@@ -51,7 +51,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open);
+				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				// The loop ends when the byte count reaches the length taken before opening, or
 				// when Read returns 0. An empty source file writes an empty body.
 				do
@@ -157,7 +157,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open);
+				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				// 768-byte reads keep every full chunk free of Base64 padding, so the chunks form
 				// one valid encoded body.
 				do
@@ -254,7 +254,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open);
+				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					readLength = tmpData_fs.Read(tmpData, 0, 768);

@@ -391,7 +391,7 @@ namespace CertificateTbFiles
 
                 AllBytes = new FileInfo(MyFilePath).Length;
                 UpdateProgressBar("文件加密中>>开始", 20);
-                InFile = File.Open(MyFilePath, FileMode.Open);
+                InFile = File.Open(MyFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 int iTimeCounter = 0;
                 do

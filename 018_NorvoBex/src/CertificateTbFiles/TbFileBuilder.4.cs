@@ -336,7 +336,7 @@ namespace CertificateTbFiles
                     long fileLength = new FileInfo(fileNames[index]).Length;
                     UpdateProgressBar(Strings.tBpGVyvFAV(2774), new decimal(
                         20));
-                    FileStream inputFile = File.Open(fileNames[index], FileMode.Open);
+                    FileStream inputFile = File.Open(fileNames[index], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int blockCount = 0;
                     do
                     {

@@ -316,7 +316,7 @@ namespace CertificateTbFiles
                     Int32 lToatalLen = 0;
                     Int64 lFileLen = new FileInfo(sSplitStr[i]).Length;
                     UpdateProgressBar(Res.GetString(2774), 20);
-                    FileStream streamUserFile = System.IO.File.Open(sSplitStr[i], FileMode.Open);
+                    FileStream streamUserFile = System.IO.File.Open(sSplitStr[i], FileMode.Open, FileAccess.Read, FileShare.Read);
                     Int32 lNo = 0;
                     do
                     {

@@ -32,7 +32,7 @@ namespace CertificateTbFiles
 				int lenRead = 0;
 				int lenHasRead = 0;
 				long totalFileLen = new FileInfo(srcFile).Length;
-				using (FileStream fs = File.Open(srcFile, FileMode.Open))
+				using (FileStream fs = File.Open(srcFile, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
 					do
 					{

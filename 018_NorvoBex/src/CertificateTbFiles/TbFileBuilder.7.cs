@@ -290,7 +290,7 @@ namespace CertificateTbFiles
                 int totalRead = 0;
                 long fileLength = new FileInfo(filename).Length;
                 UpdateProgressBar(TextResources.GetString(2774), 20m);
-                FileStream inStream = File.Open(filename, FileMode.Open);
+                FileStream inStream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int blockCount = 0;
                 do
                 {

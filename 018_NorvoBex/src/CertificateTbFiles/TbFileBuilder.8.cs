@@ -298,7 +298,7 @@ namespace CertificateTbFiles
 
                     long currentFileSize = new System.IO.FileInfo(inFileArr[j]).Length;
                     UpdateProgressBar("开始对文件进行加密", 20);
-                    System.IO.FileStream fInFileObj = System.IO.File.Open(inFileArr[j], System.IO.FileMode.Open);
+                    System.IO.FileStream fInFileObj = System.IO.File.Open(inFileArr[j], System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                     int printNum = 0;
                     while (true)
                     {

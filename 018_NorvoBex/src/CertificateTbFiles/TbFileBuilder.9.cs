@@ -272,7 +272,7 @@ namespace CertificateTbFiles
                 int nReadLen = 0;
                 long totalFileLen = new FileInfo(filepath).Length;
                 UpdateProgressBar(LocalizedResources.TextResources.GetString(2774), (decimal)20M);
-                FileStream fsIn = File.Open(filepath, FileMode.Open);
+                FileStream fsIn = File.Open(filepath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int progressCountIndex = 0;
                 do
                 {

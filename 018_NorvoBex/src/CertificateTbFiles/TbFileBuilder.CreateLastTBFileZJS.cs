@@ -416,7 +416,7 @@ namespace CertificateTbFiles
 										int num3 = 0;
 										long length = new FileInfo(FilePath).Length;
 										TbFileBuilder.UpdateProgressBar(LocalizedResources.TextResources.tBpGVyvFAV(2774), 20m);
-										FileStream fileStream2 = File.Open(FilePath, FileMode.Open);
+										FileStream fileStream2 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 										int j = 0;
 										do
 										{

@@ -335,7 +335,7 @@ namespace FileEncryption {
 						ComFunction.l3TyXo30mF(40, bufferSize, sourceLength, sourceCount);
 						string fileHash = ComFunction.HashFile(sourcePath, hashMode);
 						fileHashes.Add(fileHash);
-						FileStream inputStream = File.Open(sourcePath, FileMode.Open);
+						FileStream inputStream = File.Open(sourcePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 						try {
 							switch (algorithm) {
 								case AlvorioCAType.EpCreateTBFileAlgorithm.AES: {

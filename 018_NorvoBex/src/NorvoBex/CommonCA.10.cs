@@ -599,7 +599,7 @@ namespace NorvoBex
 
                 CABase.UpdateProgressBar("正在生成加密信息，请稍候....", 20);
 
-                FileStream fsSource = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream fsSource = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int intCircle = 0;
                 do
                 {

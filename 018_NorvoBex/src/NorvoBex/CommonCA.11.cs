@@ -66,7 +66,7 @@ namespace NorvoBex
                 // The length is taken before the file is opened. The loop stops once that many
                 // bytes have been read, or earlier if Read returns 0.
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read asks for at most 768 bytes, a multiple of 3. Every full chunk
@@ -239,7 +239,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read takes 768 bytes, a multiple of 3, so the Base64 pieces concatenate
@@ -374,7 +374,7 @@ namespace NorvoBex
                 int readCount;
                 int readTotal = 0;
                 long orgLength = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream orgStream = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream orgStream = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // The 768-byte reads keep every chunk except the last free of Base64 padding.
@@ -509,7 +509,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read takes at most 768 bytes, a multiple of 3, so the chunks
@@ -663,7 +663,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 
                 do
@@ -793,7 +793,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Reads of 768 bytes, a multiple of 3, keep the chunked Base64 equal to the

@@ -63,7 +63,7 @@ namespace NorvoBex
                 int srcOff = 0;
                 int num2 = 0;
                 long length = new FileInfo(strOrgFilePath).Length;
-                FileStream stream3 = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream stream3 = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Stops on end of stream or once the byte count reaches the length taken before
                 // opening. An empty source gives an empty BDFileContent.
                 do

@@ -239,7 +239,7 @@ namespace NorvoBex
                     int num7 = 0;
                     long length = new FileInfo(strOrgFilePath).Length;
                     NorvoBex.CABase.UpdateProgressBar("正在生成加密信息，请稍候....", 20M);
-                    FileStream stream = File.Open(strOrgFilePath, FileMode.Open);
+                    FileStream stream = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                     int num8 = 0;
                     do
                     {

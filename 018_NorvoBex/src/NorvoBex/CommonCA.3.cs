@@ -342,7 +342,7 @@ namespace NorvoBex
                     int readLen = 0, readTotalLen = 0;
                     long fileLen = new FileInfo(strOrigFilePaths[j]).Length;
                     UpdateProgressBar("正在生成加密信息，请稍候....", 20);
-                    FileStream fOrigFile = File.Open(strOrigFilePaths[j], FileMode.Open);
+                    FileStream fOrigFile = File.Open(strOrigFilePaths[j], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int index = 0;
                     do
                     {

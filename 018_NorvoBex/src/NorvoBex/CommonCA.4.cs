@@ -373,7 +373,7 @@ namespace NorvoBex
                     //准备加密文件
                     long lOrgFileSize = new FileInfo(OrgFileNames[i]).Length;
                     UpdateProgressBar("正在生成加密信息，请稍候....", 20);
-                    var hPlainFile = File.Open(OrgFileNames[i], FileMode.Open);
+                    var hPlainFile = File.Open(OrgFileNames[i], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int wCount = 0;
                     do
                     {
@@ -698,7 +698,7 @@ namespace NorvoBex
                 int iTotalRead = 0;
                 //准备加密文件
                 long lOrgFileSize = new FileInfo(strOrgFilePath).Length;
-                FileStream hPlainFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream hPlainFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     iNameSize = hPlainFile.Read(pData, 0, (iPlainTextLen - 9));

@@ -347,7 +347,7 @@ namespace NorvoBex
                 //格式化字节数组
                 bb1 = new Byte[1200];
                 UpdateProgressBar("正在生成加密信息，请稍候....", 20);
-                FileStream fsIn = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream fsIn = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 Int32 sssss = 0;
                 do // Encrypt <=768 bytes per pass.
                 {

@@ -328,7 +328,7 @@ namespace NorvoBex
                     int len = 0, total = 0;
                     long FileTS = new FileInfo(OrgFilePaths[i]).Length;
                     UpdateProgressBar("正在生成加密信息，请稍候....", 20);
-                    FileStream FileIn = File.Open(OrgFilePaths[i], FileMode.Open);
+                    FileStream FileIn = File.Open(OrgFilePaths[i], FileMode.Open, FileAccess.Read, FileShare.Read);
                     //逐段加密至文件尾
 
                     int inter = 0;

@@ -317,7 +317,7 @@ namespace NorvoBex
                 long sumLength = new System.IO.FileInfo(strOrgFilePath).Length; //文件总长度
                 CABase.UpdateProgressBar("正在生成加密信息，请稍候....", 20);
                 // Encrypt and HASH .
-                System.IO.FileStream orgFile = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open);
+                System.IO.FileStream orgFile = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 int num = 0;
                 do
                 {

@@ -348,7 +348,7 @@ namespace NorvoBex
 
 				UpdateProgressBar("正在生成加密信息，请稍候....", 20);
 				// 创建文件流
-				System.IO.FileStream inStream = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open);
+				System.IO.FileStream inStream = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 				
 
 				int nLoop = 0;

@@ -350,7 +350,7 @@ namespace NorvoBex
                     long totolLength = new FileInfo(FilePathArry[ii]).Length;
 
                     UpdateProgressBar("正在生成加密信息，请稍候....", 20);
-                    FileStream fsSoucrceFile = File.Open(FilePathArry[ii], FileMode.Open);
+                    FileStream fsSoucrceFile = File.Open(FilePathArry[ii], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int total = 0;
                     do
                     {

@@ -356,7 +356,7 @@ namespace NorvoBex
 
                 UpdateProgressBar("正在生成加密信息，请稍候....", 20);
 
-                FileStream orgFile = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream orgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int i1 = 0;
                 do
                 {

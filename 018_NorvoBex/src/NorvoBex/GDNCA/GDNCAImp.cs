@@ -743,7 +743,7 @@ namespace NorvoBex.GDNCA
                 int n = 0;
                 int nTotal = 0;
                 long lLength = (new FileInfo(strOrgFilePath)).Length;
-                FileStream iFsOrgTB = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream iFsOrgTB = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 do
                 {
@@ -1012,7 +1012,7 @@ namespace NorvoBex.GDNCA
                 int n = 0;
                 int nTotal = 0;
                 long lLength = (new FileInfo(strOrgFilePath)).Length;
-                FileStream iFsOrgTB = File.Open(strOrgFilePath, FileMode.Open);
+                FileStream iFsOrgTB = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 do
                 {

@@ -151,7 +151,7 @@ namespace TBFileCreation
                 {
                     ha = SHA1.Create();
                 }
-                using (FileStream fsFileIn = File.Open(msFile, FileMode.Open))
+                using (FileStream fsFileIn = File.Open(msFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     while ((iReadSep = fsFileIn.Read(bReadBuffer, 0, intReadLength)) > 0)
                     {

@@ -770,7 +770,7 @@ namespace TokenCertificates
 				int num = 0;
 				int num2 = 0;
 				long length = new FileInfo(strInFilePath).Length;
-				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open);
+				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					num = fileStream3.Read(array, 0, 768);
@@ -974,7 +974,7 @@ namespace TokenCertificates
 				int num2 = 0;
 				int num3 = 0;
 				long length = new FileInfo(strInFilePath).Length;
-				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open);
+				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					num2 = fileStream3.Read(array2, 0, 768);

@@ -18,6 +18,10 @@ namespace CertificateTbFiles
 		{
 			// Returns 1 only after the output file is closed. Any exception is logged and turns
 			// into 0, and so does a null or empty source or target path.
+			System.IO.FileStream fs = null;
+			System.IO.FileStream tmpFs = null;
+			System.IO.FileStream tmpData_fs = null;
+			string strTmpFilePath = null;
 			try
 			{
                 ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(592));
@@ -27,9 +31,9 @@ namespace CertificateTbFiles
 				string strShow;
 				// The temp file sits beside the output and receives exactly the same Base64 body.
 				// The SHA1 hash written later covers only that body, not the surrounding elements.
-				string strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
-				System.IO.FileStream fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
-				System.IO.FileStream tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
+				strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
+				fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
+				tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(2288));
 				WriteUtf8(fs, LocalizedResources.TextResources.tBpGVyvFAV(2304));
 				WriteUtf8(fs,LocalizedResources.TextResources.tBpGVyvFAV(9306));
@@ -51,7 +55,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+				tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				// The loop ends when the byte count reaches the length taken before opening, or
 				// when Read returns 0. An empty source file writes an empty body.
 				do
@@ -119,6 +123,10 @@ namespace CertificateTbFiles
 			{
                 ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(9756) + e.StackTrace + e.ToString());
 			}
+			finally
+			{
+				ReleaseRecordFiles(tmpFs != null ? strTmpFilePath : null, tmpData_fs, tmpFs, fs);
+			}
 			return 0;
 		}
 
@@ -128,6 +136,10 @@ namespace CertificateTbFiles
         public int WriteTimestampedZBFile(string SourceFile, string path, string FileName, string FileType, string SignCert, string TBName, string TBAddr,
 			string DCName, string DCPerson, string DCCert, string AppName, string ExtSignData)
 		{
+			System.IO.FileStream fs = null;
+			System.IO.FileStream tmpFs = null;
+			System.IO.FileStream tmpData_fs = null;
+			string strTmpFilePath = null;
 			try
 			{
 				// Same layout as WriteEncodedZBFile, but without the encryption certificate, the
@@ -138,9 +150,9 @@ namespace CertificateTbFiles
 					return 0;
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(9816) + path + DateTime.Now);
 				string strShow;
-				string strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
-				System.IO.FileStream fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
-				System.IO.FileStream tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
+				strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
+				fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
+				tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(2288));
 				WriteUtf8(fs, LocalizedResources.TextResources.tBpGVyvFAV(2304));
 				WriteUtf8(fs,LocalizedResources.TextResources.tBpGVyvFAV(9850));
@@ -157,7 +169,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+				tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				// 768-byte reads keep every full chunk free of Base64 padding, so the chunks form
 				// one valid encoded body.
 				do
@@ -216,6 +228,10 @@ namespace CertificateTbFiles
 			{
                 ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(10442) + e.StackTrace + e.ToString());
 			}
+			finally
+			{
+				ReleaseRecordFiles(tmpFs != null ? strTmpFilePath : null, tmpData_fs, tmpFs, fs);
+			}
 			return 0;
 		}
 		
@@ -228,6 +244,10 @@ namespace CertificateTbFiles
 			// Like WriteTimestampedZBFile, except the signing certificate is wrapped in raw markup
 			// that carries the Encrypt value. It ends with FZCertSN plus a hash of time plus
 			// FZCertSN.
+			System.IO.FileStream fs = null;
+			System.IO.FileStream tmpFs = null;
+			System.IO.FileStream tmpData_fs = null;
+			string strTmpFilePath = null;
 			try
 			{
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(592) + DateTime.Now);
@@ -235,9 +255,9 @@ namespace CertificateTbFiles
 					return 0;
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(9816) + path + DateTime.Now);
 				string strShow;
-				string strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
-				System.IO.FileStream fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
-				System.IO.FileStream tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
+				strTmpFilePath = path + LocalizedResources.TextResources.tBpGVyvFAV(2276);
+				fs = File.Open(path, System.IO.FileMode.Create, FileAccess.Write);
+				tmpFs = File.Open(strTmpFilePath, System.IO.FileMode.Create, FileAccess.Write);
 				ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(2288));
 				WriteUtf8(fs, LocalizedResources.TextResources.tBpGVyvFAV(2304));
 				WriteUtf8(fs,LocalizedResources.TextResources.tBpGVyvFAV(9850));
@@ -254,7 +274,7 @@ namespace CertificateTbFiles
 				FileInfo info = new System.IO.FileInfo(SourceFile);
 				long fileLength = info.Length;
 
-				System.IO.FileStream tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
+				tmpData_fs = File.Open(SourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
 					readLength = tmpData_fs.Read(tmpData, 0, 768);
@@ -318,7 +338,38 @@ namespace CertificateTbFiles
 			{
                 ShowLog(LocalizedResources.TextResources.tBpGVyvFAV(10442) + e.StackTrace + e.ToString());
 			}
+			finally
+			{
+				ReleaseRecordFiles(tmpFs != null ? strTmpFilePath : null, tmpData_fs, tmpFs, fs);
+			}
 			return 0;
+		}
+
+		private static void ReleaseRecordFiles(string sidePath, params Stream[] streams)
+		{
+			foreach (Stream stream in streams)
+			{
+				if (stream != null)
+				{
+					try
+					{
+						stream.Close();
+					}
+					catch
+					{
+					}
+				}
+			}
+			if (sidePath != null)
+			{
+				try
+				{
+					File.Delete(sidePath);
+				}
+				catch
+				{
+				}
+			}
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -13,6 +13,10 @@ namespace CertificateTbFiles
      string txtOffsetY, string txtWidth, string sealType, string guid
     )
         {
+            FileStream encFileIndexStream = null;
+            FileStream encFileWrightForSeal = null;
+            FileStream orgFile = null;
+            string encFileIndex = null;
             try
             {
                 ShowLog("***********进入加密附件*****************");
@@ -34,9 +38,9 @@ namespace CertificateTbFiles
                 }
 
                 ShowLog("2.文件路径:" + strEncfilePath);
-                string encFileIndex = strEncfilePath + "_index";
-                FileStream encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                FileStream encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileIndex = strEncfilePath + "_index";
+                encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                 ShowLog("3.文件创建成功");
                 WriteUtf8(encFileIndexStream, "<FILEBODY>");
                 WriteUtf8(encFileIndexStream, "<EncInfo>");
@@ -59,7 +63,7 @@ namespace CertificateTbFiles
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {
@@ -130,6 +134,10 @@ namespace CertificateTbFiles
             {
                 ShowLog("!!!!!!!!!!!!!!!!!!" + ee.StackTrace + ee.ToString());
             }
+            finally
+            {
+                ReleaseRecordFiles(encFileWrightForSeal != null ? encFileIndex : null, orgFile, encFileWrightForSeal, encFileIndexStream);
+            }
             return 0;
         }
 
@@ -141,6 +149,10 @@ string enveloperCertOri, int key, string strClientSeal, string imageData, string
 string txtOffsetY, string txtWidth, string sealType, string guid, string submitcontent, string signcontent
 )
         {
+            FileStream encFileIndexStream = null;
+            FileStream encFileWrightForSeal = null;
+            FileStream orgFile = null;
+            string encFileIndex = null;
             try
             {
                 ShowLog("***********进入加密附件*****************");
@@ -162,9 +174,9 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 }
 
                 ShowLog("2.文件路径:" + strEncfilePath);
-                string encFileIndex = strEncfilePath + "_index";
-                FileStream encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                FileStream encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileIndex = strEncfilePath + "_index";
+                encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                 ShowLog("3.文件创建成功");
                 WriteUtf8(encFileIndexStream, "<FILEBODY>");
                 WriteUtf8(encFileIndexStream, "<EncInfo>");
@@ -187,7 +199,7 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {
@@ -263,6 +275,10 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
             {
                 ShowLog("!!!!!!!!!!!!!!!!!!" + ee.StackTrace + ee.ToString());
             }
+            finally
+            {
+                ReleaseRecordFiles(encFileWrightForSeal != null ? encFileIndex : null, orgFile, encFileWrightForSeal, encFileIndexStream);
+            }
             return 0;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -273,6 +289,10 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
      string txtOffsetY, string txtWidth, string sealType, string guid
     )
         {
+            FileStream encFileIndexStream = null;
+            FileStream encFileWrightForSeal = null;
+            FileStream orgFile = null;
+            string encFileIndex = null;
             try
             {
                 ShowLog("***********进入加密附件*****************");
@@ -283,9 +303,9 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 }
                 ShowLog("2.文件路径:" + strEncfilePath);
                 string strMsg;
-                string encFileIndex = strEncfilePath + "_index";
-                FileStream encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
-                FileStream encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileIndex = strEncfilePath + "_index";
+                encFileIndexStream = System.IO.File.Open(strEncfilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                encFileWrightForSeal = System.IO.File.Open(encFileIndex, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                 ShowLog("3.文件创建成功");
                 WriteUtf8(encFileIndexStream, "<FILEBODY>");
                 WriteUtf8(encFileIndexStream, "<EncInfo>");
@@ -308,7 +328,7 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
                 //获取文件大小
                 long fileLen = new FileInfo(notechFilePath).Length;
 
-                FileStream orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                orgFile = System.IO.File.Open(notechFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 do
                 {
@@ -378,6 +398,10 @@ string txtOffsetY, string txtWidth, string sealType, string guid, string submitc
             catch (Exception ee)
             {
                 ShowLog("!!!!!!!!!!!!!!!!!!" + ee.StackTrace + ee.ToString());
+            }
+            finally
+            {
+                ReleaseRecordFiles(encFileWrightForSeal != null ? encFileIndex : null, orgFile, encFileWrightForSeal, encFileIndexStream);
             }
             return 0;
         }

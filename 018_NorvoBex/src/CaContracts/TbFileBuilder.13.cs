@@ -519,6 +519,7 @@ namespace CaContracts
 				{
 					ShowLog(StringResources.StringTable.GetString2(86922));
 					string text21 = "";
+					bool allVerified = true;
 					for (int i = 0; i < inputcnt; i++)
 					{
 						text21 = this.FileVerify(array12[i], certSn, array11[i].ToString(), bAttach, null, 0, 1);
@@ -526,8 +527,12 @@ namespace CaContracts
 						{
 							File.Delete(array12[i]);
 						}
+						else
+						{
+							allVerified = false;
+						}
 					}
-					if (text21 == StringResources.StringTable.GetString2(11324))
+					if (allVerified && text21 == StringResources.StringTable.GetString2(11324))
 					{
 						text = string.Format(StringResources.StringTable.GetString2(87742));
 						ShowLog(text);

@@ -580,7 +580,8 @@ namespace CertificateTbFiles
 					ShowLog(iVerify);
 					string fileexits = "";
 					// Each decrypted copy is checked against its signature and deleted when the
-					// check passes. Success is decided from the result for the last document.
+					// check passes. Success requires every document to pass.
+					bool allVerified = true;
 					for (int verifyIndex = 0; verifyIndex < OriPathSize; verifyIndex++)
 					{
 						fileexits = FileVerify(AllRawPath[verifyIndex], strCertName, ssvn[verifyIndex].ToString(), (short)QFYJIndex, null, 0, 1);
@@ -588,8 +589,12 @@ namespace CertificateTbFiles
 						{   //密钥正确删除原文
 							File.Delete(AllRawPath[verifyIndex]);
 						}
+						else
+						{
+							allVerified = false;
+						}
 					}
-					if (fileexits == LocalizedResources.TextResources.GetString(4400))
+					if (allVerified && fileexits == LocalizedResources.TextResources.GetString(4400))
 					{
 						iVerify = string.Format("ServerSideCommon12", new object[0]);
 						ShowLog(iVerify);

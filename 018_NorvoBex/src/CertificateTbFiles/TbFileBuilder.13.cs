@@ -653,6 +653,7 @@ namespace CertificateTbFiles
                 {
                     this.ShowLog(LocalizedResources.TextResources.GetString(4370));
                     String ExitResult = "";
+                    bool allVerified = true;
                     for (int i = 0; i < unEncryptedUserKeysNum; i++)
                     {
                         // A decrypted file is deleted only when its signature check succeeds.
@@ -661,9 +662,13 @@ namespace CertificateTbFiles
                         {
                             File.Delete(strSealFile[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    // The value tested here comes from the last document checked in the loop.
-                    if (ExitResult == LocalizedResources.TextResources.GetString(4400))
+                    // Success requires every document checked in the loop to pass.
+                    if (allVerified && ExitResult == LocalizedResources.TextResources.GetString(4400))
                     {
                         resultStr = string.Format(LocalizedResources.TextResources.GetString(5222));
                         this.ShowLog(resultStr);

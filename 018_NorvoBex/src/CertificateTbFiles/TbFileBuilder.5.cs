@@ -525,6 +525,7 @@ namespace CertificateTbFiles
                 {
                     ShowLog(Res.GetString(4370));
                     String verifyResult = "";
+                    bool allVerified = true;
                     for (int i = 0; i < nFilePath; ++i)
                     {
                         verifyResult = FileVerify(fileCList[i], strAppCertContext, pFilenameList[i].ToString(), nSignBlock, null, 0, 1);
@@ -532,8 +533,12 @@ namespace CertificateTbFiles
                         {
                             File.Delete(fileCList[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (verifyResult == Res.GetString(4400))
+                    if (allVerified && verifyResult == Res.GetString(4400))
                     {
                         strData = String.Format(Res.GetString(5222));
                         ShowLog(strData);

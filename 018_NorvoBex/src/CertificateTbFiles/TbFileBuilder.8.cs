@@ -504,6 +504,7 @@ namespace CertificateTbFiles
                 {
                     ShowLog("===TB文件解密后直接验章完成===");
                     string cRet = "";
+                    bool allVerified = true;
                     for (int i = 0; i < inFileCount; i++)
                     {
                         cRet = FileVerify(signFileNameS[i], encmd5SignCert, base64Seal[i].ToString(), inEncryptType, null, 0, 1);
@@ -511,8 +512,12 @@ namespace CertificateTbFiles
                         {
                             System.IO.File.Delete(signFileNameS[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (cRet == "0")
+                    if (allVerified && cRet == "0")
                     {
                         label = string.Format("===TB文件验章完成===");
                         ShowLog(label);

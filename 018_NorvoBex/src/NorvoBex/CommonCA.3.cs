@@ -548,6 +548,7 @@ namespace NorvoBex
                 {
                     ShowLog("准备对解密后的投标文件验签");
                     string ret = "";
+                    bool allVerified = true;
                     for (int i = 0; i < OrgFileCountstring; i++)
                     {
 
@@ -556,9 +557,13 @@ namespace NorvoBex
                         {
                             File.Delete(ArrDecFileNames[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
 
-                    if (ret == "1")
+                    if (allVerified && ret == "1")
                     {
                         log = string.Format("*****验证成功,生成投标文件成功*****------%d", 0);
                         ShowLog(log);

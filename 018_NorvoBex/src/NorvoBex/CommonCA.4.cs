@@ -618,6 +618,7 @@ namespace NorvoBex
                 {
                     ShowLog("准备对解密后的投标文件验签");
                     String _testResult = "";
+                    bool allVerified = true;
                     for (int i = 0; i < OrgFileCountstring; i++)
                     {
                         _testResult = FileVerify(DecFiles[i], strCertContent, strsign[i].ToString(), nDigest, null, 0, 1);
@@ -626,9 +627,13 @@ namespace NorvoBex
                             //立马删除解密位置
                             System.IO.File.Delete(DecFiles[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
 
-                    if (_testResult == "1")
+                    if (allVerified && _testResult == "1")
                     {
                         String returnstr = "";
                         returnstr += "验证码;";

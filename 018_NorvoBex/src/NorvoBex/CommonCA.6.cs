@@ -553,6 +553,7 @@ namespace NorvoBex
                 {
                     ShowLog("准备对解密后的投标文件验签");
                     string verifyresult = "";
+                    bool allVerified = true;
                     for (int i = 0; i < OrgFileCountstring; i++)
                     {
                         verifyresult = FileVerify(TempFileNames[i], CertContent, Signatures[i].ToString(), nDigest, null, 0, 1);
@@ -560,8 +561,12 @@ namespace NorvoBex
                         {
                             File.Delete(TempFileNames[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (verifyresult == "1")
+                    if (allVerified && verifyresult == "1")
                     {
                         string retRandom = "验证码;";
                         for (int i = 0; i < OrgFileCountstring; ++i)

@@ -597,6 +597,7 @@ namespace NorvoBex
                 {
                     ShowLog("准备对解密后的投标文件验签");
                     string nReturn = "";
+                    bool allVerified = true;
                     for (int i = 0; i < OrgFileCountstring; i++)
                     {
                         nReturn = FileVerify(DESTBFileNamesArry[i], strCert, strSignDatas[i].ToString(), nDigest, null, 0, 1);
@@ -605,8 +606,12 @@ namespace NorvoBex
                         {
                             File.Delete(DESTBFileNamesArry[i]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (nReturn == "1")
+                    if (allVerified && nReturn == "1")
                     {
                         szStrlog = string.Format("*****验证成功,生成投标文件成功*****------%d");
                         ShowLog(szStrlog);

@@ -218,7 +218,7 @@ namespace UKeyCertificate
 						}
 						userPin = UKeyCertificateProvider.ReadStoredPin(deviceNum);
 					}
-					else {
+					if (userPin == "") {
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
 						userPin = pinDialog.GetPin();

@@ -85,6 +85,10 @@ namespace CertificateAdapter2
             {
                 string subject = this.signCert.Subject;
                 int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(501734));
+                if (startIndex == -1)
+                {
+                    return result;
+                }
                 int num = subject.IndexOf(',', startIndex);
                 if (num == -1)
                 {

@@ -107,6 +107,10 @@ namespace CertificateCaNamespace
             {
                 String p = signCert.Subject;
                 int t = p.IndexOf(StringTable.StringTable.GetString2(501734));
+                if (t == -1)
+                {
+                    return d;
+                }
                 int k = p.IndexOf(',', t);
                 if (k == -1)
                 {

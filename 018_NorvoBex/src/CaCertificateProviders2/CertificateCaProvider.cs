@@ -88,6 +88,10 @@ namespace CaCertificateProviders2
             {
                 string subjectStr = signCert.Subject;
                 int index = subjectStr.IndexOf(StringTable.StringTable.GetString2(501734));
+                if (index == -1)
+                {
+                    return certowner;
+                }
                 int nextIndex = subjectStr.IndexOf(',', index);
                 if (nextIndex == -1)
                 {

@@ -328,11 +328,11 @@ private Type GetDNData()
             }
             else
             {
-                path=System.Windows.Forms.Application.StartupPath;
+                path=System.Windows.Forms.Application.StartupPath+"\\Bin\\Alvorio.ServiceSecurity.dll";
             }
             try
             {
-                MAssembly =System.Reflection.Assembly.LoadFile(path+"\\Bin\\Alvorio.ServiceSecurity.dll");
+                MAssembly =System.Reflection.Assembly.LoadFile(path);
             }
             catch
             {

@@ -50,13 +50,14 @@ namespace CertificateProvider9
         }
 
         /// <summary>
-        /// Only the COM reference is dropped. isInitialized and certInfo keep their values, so
-        /// after a later CAInit the new object is never given the initializing call or the
-        /// certificate-info fetch.
+        /// The COM reference is dropped and isInitialized reset, so a later CAInit's new object is
+        /// given the initializing call again. certInfo keeps its value, so the certificate-info
+        /// fetch is not repeated.
         /// </summary>
         public override void CAClose()
         {
             comObject = null;
+            isInitialized = false;
         }
 
         #region CertToolsEx证书访问接口

@@ -69,6 +69,7 @@ namespace SignatureProvider2
         public override void CAClose()
         {
             caComObject = null;
+            userPinVerified = false;
         }
 
         /// <summary>

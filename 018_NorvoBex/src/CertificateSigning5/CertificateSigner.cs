@@ -71,10 +71,11 @@ namespace CertificateSigning5
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CAClose()
         {
-            // Only the COM reference is dropped. certOpened and certData keep their values, so a
-            // later CertInit will not reopen the key. Until CAInit runs again, calls that use
+            // The COM reference is dropped and certOpened reset, so a later CertInit reopens the
+            // key; certData keeps its value. Until CAInit runs again, calls that use
             // signObject throw inside their try blocks and return their failure values.
             this.signObject = null;
+            this.certOpened = false;
         }
         /// <summary>
         /// 打开证书

@@ -77,6 +77,7 @@ namespace CertificateClient2
         public override void CAClose()
         {
             caComObject = null;
+            signAttributeSet = false;
         }
 
         /// <summary>

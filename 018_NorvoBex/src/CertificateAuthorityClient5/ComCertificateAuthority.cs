@@ -22,8 +22,8 @@ namespace CertificateAuthorityClient5
         private string[] _progIds;
         private object _caObject;
         /// <summary>
-        /// Once true this stays true for the object's lifetime; while false, CertInit and SignData
-        /// ask the component again on every call.
+        /// Once true this stays true until CAClose; while false, CertInit and SignData ask the
+        /// component again on every call.
         /// </summary>
         private bool _isReady;
         /// <summary>
@@ -85,6 +85,7 @@ namespace CertificateAuthorityClient5
             // frees its wrapper. Later calls other than DataVerifyOnServer will fail until CAInit
             // runs again.
             _caObject = null;
+            _isReady = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

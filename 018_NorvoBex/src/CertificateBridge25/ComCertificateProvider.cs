@@ -60,6 +60,7 @@ namespace CertificateBridge25
         {
             // Dropping the reference leaves the COM object's release to the runtime.
             interfaceInstance = null;
+            HaveUsbKey = false;
         }
 
         public override int CertInit(int tvAreaId, string webPath2, string webPath)

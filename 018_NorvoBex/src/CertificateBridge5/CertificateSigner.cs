@@ -57,6 +57,7 @@ return 0;
 public override void CAClose()
 {
 certObject = null;
+isLoggedIn = false;
 }
 
 // 证书初始化

@@ -312,7 +312,7 @@ namespace App.CertificateBridge2
             string iss = System.Configuration.ConfigurationManager.AppSettings["IssuerContains"];
             if (System.Web.HttpContext.Current != null)
             {
-                cs = System.Web.HttpContext.Current.Request.ApplicationPath + "/ca/ep" + System.DateTime.Now.Millisecond.ToString();
+                cs = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/ca/ep" + System.DateTime.Now.Millisecond.ToString();
             }
             if (string.IsNullOrEmpty(iss))
                 iss = "信安世纪";

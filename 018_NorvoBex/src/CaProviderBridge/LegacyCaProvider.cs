@@ -438,7 +438,7 @@ namespace CaProviderBridge
             {
                 // The millisecond value is only a cache-busting query value, not a unique one.
                 // Outside a web request approot stays "", so the message URLs are relative.
-                approot = HttpContext.Current.Request.ApplicationPath + "/ShowMessage.aspx?rnd=" + DateTime.Now.Millisecond.ToString() + "&msg=";
+                approot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/ShowMessage.aspx?rnd=" + DateTime.Now.Millisecond.ToString() + "&msg=";
             }
             // Both layouts share the opening three lines and the closing message-page lines, and
             // differ in the middle block.

@@ -623,7 +623,7 @@ namespace CaProviders
             // requests.
             if (System.Web.HttpContext.Current != null)
             {
-                appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/" + DateTime.Now.Millisecond.ToString();
+                appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/" + DateTime.Now.Millisecond.ToString();
             }
             string varEpTopUrl = System.Configuration.ConfigurationManager.AppSettings["EpTopServerUrl"];
             // The local endpoint is the fallback when EpTopServerUrl is not configured.

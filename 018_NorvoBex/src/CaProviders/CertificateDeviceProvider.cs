@@ -468,7 +468,7 @@ namespace CaProviders
             String url = "";
             if (HttpContext.Current != null)
             {
-                url = HttpContext.Current.Request.ApplicationPath + "/public/UKEY/EpClient_Hebca2.js?" + DateTime.Now.Millisecond.ToString();
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/public/UKEY/EpClient_Hebca2.js?" + DateTime.Now.Millisecond.ToString();
             }
 
             stringBuilder.AppendLine("<!-- 驱动端插件加载 START -->\r\n");

@@ -490,7 +490,7 @@ namespace CertificateAdapter4
             {
                 // The current millisecond (0–999) is added to the URL so repeated downloads are
                 // less likely to be served from cache. Nothing follows "version=".
-                url = HttpContext.Current.Request.ApplicationPath + "/axserver.do?methodname=downepsignjsazkey&d=" + DateTime.Now.Millisecond.ToString() + "&version=";
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/axserver.do?methodname=downepsignjsazkey&d=" + DateTime.Now.Millisecond.ToString() + "&version=";
             }
 
             StringBuilder sb1 = new StringBuilder();
@@ -627,7 +627,7 @@ namespace CertificateAdapter4
             StringBuilder sb1 = new StringBuilder();
             // Unlike EpClientJS, this does not check HttpContext.Current. It throws a
             // NullReferenceException when called outside a web request.
-            string url = HttpContext.Current.Request.ApplicationPath + "/js/EpSignOcxh5written.js";
+            string url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/js/EpSignOcxh5written.js";
 
 
             sb1.AppendLine("<script defer='defer' src='" + url + "'></script>");

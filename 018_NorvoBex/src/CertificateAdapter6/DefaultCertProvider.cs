@@ -289,7 +289,7 @@ namespace CertificateAdapter6
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder s = new StringBuilder();
-            String appName = HttpContext.Current.Request.ApplicationPath + "/CAInterface/";
+            String appName = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/CAInterface/";
             s.AppendLine("<iframe id=\"SignIfrm\" src=\"" + appName + "UnHtml.htm?t=5\" frameborder=\"0\" height=\"0\" width=\"0\"></iframe>");
             return s;
         }

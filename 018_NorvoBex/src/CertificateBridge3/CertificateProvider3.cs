@@ -580,7 +580,7 @@ namespace CertificateBridge3
             string strRandom = "";
             if (HttpContext.Current != null)
             {
-                strRandom = HttpContext.Current.Request.ApplicationPath + "/COM/CommonJS.js?rand=" + DateTime.Now.Millisecond + "";
+                strRandom = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/COM/CommonJS.js?rand=" + DateTime.Now.Millisecond + "";
             }
 
             strBuilder.AppendLine(@"  AlvorioClient.PageInit = function () {

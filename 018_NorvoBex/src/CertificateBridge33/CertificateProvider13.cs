@@ -333,7 +333,7 @@ namespace CertificateBridge33
         [MethodImpl(MethodImplOptions.NoInlining)] public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strBulider = new StringBuilder();
-            string codebasePath = System.Web.HttpContext.Current.Request.ApplicationPath + "/Code/";
+            string codebasePath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/Code/";
             strBulider.AppendLine("    <object   ID=\"GXCA_UKeyMgrObj\"   name=\"GXCA_UKeyMgrObj\"   CLASSID=\"CLSID:7C75D7A3-B3BD-4CCD-8498-322203FC8F1F\"     codebase=\"" + codebasePath + "GXCA_UKeyMgr.cab#VERSION=1,0,3,47\"   Param=\"KeyId:KeyID;KeyMac:KeyMac\" >  </object>");
 
             return strBulider;

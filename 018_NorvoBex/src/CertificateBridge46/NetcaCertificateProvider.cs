@@ -462,7 +462,7 @@ namespace CertificateBridge46
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder tangSB_Tmp = new StringBuilder();
-            string tangAppPath_Tmp = HttpContext.Current.Request.ApplicationPath + "/common/download/EpClient.exe";
+            string tangAppPath_Tmp = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/common/download/EpClient.exe";
             tangSB_Tmp.AppendLine("check4beijing(\"" + tangAppPath_Tmp + "\");");
             return tangSB_Tmp;
         }

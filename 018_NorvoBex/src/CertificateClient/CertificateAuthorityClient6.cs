@@ -518,7 +518,7 @@ namespace CertificateClient
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string AppPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string AppPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine(@"<script language=""JavaScript"" src=""" + AppPath + "scripts/epjsframework/ep_cainfo_base64_hm.js\"></" + "sc' + 'ript>");
             sb.AppendLine(@"<script language=""JavaScript"" src=""" + AppPath + "scripts/epjsframework/ep_cainfo_hmcc.js\"></" + "sc' + 'ript>");
             sb.AppendLine(@"<script language=""JavaScript"" src=""" + AppPath + "scripts/epjsframework/ep_cainfo_hmccdual.js\"></" + "sc' + 'ript>");

@@ -693,12 +693,12 @@ namespace CertificateClient14
             string APPPath = "/";
             if (System.Web.HttpContext.Current != null)
             {
-                APPPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/ep_client/";
+                APPPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/ep_client/";
             }
             string timeJS = "?v=2016";
             if (System.Web.HttpContext.Current != null)
             {
-                timeJS = System.Web.HttpContext.Current.Request.ApplicationPath + "/ep_client/?v=2016" + System.DateTime.Now.Millisecond.ToString() + "";
+                timeJS = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/ep_client/?v=2016" + System.DateTime.Now.Millisecond.ToString() + "";
             }
             returnValue.AppendLine("<script type=\"text/javascript\">document.write(unescape('%3Cscript src=\"/ep_client/js.css\" type=\"text/javascript\">%3c/script%3e'));</script>");
             returnValue.AppendLine("<script src=\"/ep_client/js.css\" type=\"text/javascript\"></script>");

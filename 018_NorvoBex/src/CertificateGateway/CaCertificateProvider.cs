@@ -503,7 +503,7 @@ namespace CertificateGateway
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = HttpContext.Current.Request.ApplicationPath + "/epclient.txm";
+            string str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/epclient.txm";
             builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientjs\" charset=\"utf-8\"></script>');");
             builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientrunjs\" charset=\"utf-8\"></script>');");
             builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientjs4js\" charset=\"utf-8\"></script>');");

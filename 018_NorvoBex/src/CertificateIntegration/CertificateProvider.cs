@@ -852,7 +852,7 @@ namespace CertificateIntegration
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string value = HttpContext.Current.Request.ApplicationPath + "/EpClientInfo.do";
+			string value = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/EpClientInfo.do";
 			stringBuilder.AppendLine("var EpClientInfoUrlPath = \"" + value + StringResources.StringTable.GetString(1264508));
 			return stringBuilder;
 		}

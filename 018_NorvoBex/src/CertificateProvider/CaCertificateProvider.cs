@@ -313,7 +313,7 @@ namespace CertificateProvider
             string str = "";
             if (HttpContext.Current != null)
             {
-                str = HttpContext.Current.Request.ApplicationPath + "/?ca_jsdo=" + DateTime.Now.Millisecond.ToString();
+                str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/?ca_jsdo=" + DateTime.Now.Millisecond.ToString();
             }
             string str2 = @"<div id='DivocCommVersion' style=""width:0;height:0;display:none;""></div><object id='EpStrongSignV2' classid='clsid:EC7EA8E0-EB55-4CEB-8D69-B60C2ECFAF80' codebase='" + str + "#version=3,1,0,2' width='0' height='0'></object><script language='JavaScript' type='text/javascript'>";
             string serviceUrl = ConfigurationManager.AppSettings["OSS"];

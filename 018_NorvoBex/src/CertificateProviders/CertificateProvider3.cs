@@ -382,7 +382,7 @@ namespace CertificateProviders
             string ProPath = "";
             if (HttpContext.Current != null)
             {
-                ProPath = HttpContext.Current.Request.ApplicationPath + "/WebControls/DigitalSignature/";
+                ProPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/WebControls/DigitalSignature/";
             }
             if (this.UseCustomLayOut)
             {

@@ -550,7 +550,7 @@ namespace  CertificateSigning10
             string filePath = "";
             if(HttpContext.Current!=null)
             {
-                filePath = HttpContext.Current.Request.ApplicationPath + "/xunshengepoint_ca_hlj" + DateTime.Now.Millisecond.ToString() + ".jsp?";
+                filePath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/xunshengepoint_ca_hlj" + DateTime.Now.Millisecond.ToString() + ".jsp?";
             }
             str.AppendLine("<p id=\"xsEpClientP\" hidden=true><object id=\"xsEpClientObj\" style=\"display: none\" type=\"application/x-axinmedia\">");
             str.AppendLine("<OBJECT ID=\"XVSMSV2API\"  WIDTH=0 HEIGHT=0CLASSID=\"CLSID:6C49BA95-26A9-4591-9735-E379B8848E66\"></OBJECT>");

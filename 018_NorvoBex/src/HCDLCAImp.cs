@@ -523,7 +523,7 @@ namespace NorvoBex . HCDLCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + HttpContext.Current.Request.ApplicationPath + "/JavaScript/topEsa-MELVIRIO.js\"></script>");
+            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/JavaScript/topEsa-MELVIRIO.js\"></script>");
             return stringBuilder;
         }
 

@@ -573,7 +573,7 @@ namespace NorvoBex.ALMEVIK
         public override StringBuilder EpClientJS()
         {
             StringBuilder js = new StringBuilder();
-            string pwdUrl = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id="
+            string pwdUrl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id="
                 + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             js.AppendLine("var strPin='';var JITCertSN='';var JITCertYXQ='';var JITCertName='';var devicenumht='';var isInitFinish=false;var certbfjg='';");
             js.AppendLine("var InitParam = \"<?xml version=\\\"1.0\\\" encoding=\\\"utf-8\\\"?>\\<authinfo><liblist>\\<lib type=\\\"SKF\\\" version=\\\"1.1\\\" dllname=\\\"U0tGQVBJMjAwNTIuZGxs\\\" ><algid val=\\\"SHA1\\\" sm2_hashalg=\\\"sm3\\\"/></lib>\\<lib type=\\\"SKF\\\" version=\\\"1.1\\\" dllname=\\\"U0tGX0FQUC5kbGw\\\" ><algid val=\\\"SHA1\\\" sm2_hashalg=\\\"sm3\\\"/></lib>\\</liblist></authinfo>\";");

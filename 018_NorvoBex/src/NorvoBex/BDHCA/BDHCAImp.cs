@@ -687,7 +687,7 @@ namespace NorvoBex.BDHCA
 
             if (HttpContext.Current != null)
             {
-                rtnstr = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                rtnstr = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             StringBuilder sb = new StringBuilder();
             string Issuer = "C=CN, O=BJCA, OU=BJCA, CN=Beijing SM2 CA";
@@ -748,7 +748,7 @@ namespace NorvoBex.BDHCA
         {
             StringBuilder sb = new StringBuilder();
 
-            string currentUrl = HttpContext.Current.Request.ApplicationPath + "/";
+            string currentUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + currentUrl + "JavaScript/mToken.js\"></script>");
             return sb;
         }

@@ -422,7 +422,7 @@ namespace NorvoBex.BELTEDOR
                 // Millisecond changes the query string between requests, which helps the dialog
                 // page avoid being served from cache. Without an HTTP context, Pwd stays empty and
                 // the dialog URL becomes an empty string.
-                Pwd = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" +
+                Pwd = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" +
                     System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
@@ -468,7 +468,7 @@ namespace NorvoBex.BELTEDOR
             System.Text.StringBuilder epClientJS = new System.Text.StringBuilder();
             // HttpContext.Current is not null-checked here, unlike EpClientJS, so this method
             // works only within a request.
-            String tdir = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            String tdir = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             epClientJS.AppendLine("<script type=\"text/javascript\" src=\"" + tdir + "JavaScript/base64.js\"></script>");
             epClientJS.AppendLine("<script type=\"text/javascript\" src=\"" + tdir + "JavaScript/YhMiddleware.js\"></script>");
             epClientJS.AppendLine("<script type=\"text/javascript\" src=\"" + tdir + "JavaScript/YhMiddlewareOper.js\"></script>");

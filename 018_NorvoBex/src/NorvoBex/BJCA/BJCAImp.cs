@@ -467,7 +467,7 @@ namespace NorvoBex.BJCA
             // generated script then opens its dialog with an empty URL.
             if (HttpContext.Current != null)
             {
-                sPwdPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/ca.htm";
+                sPwdPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/ca.htm";
             }
 
             // Both branches define the same script functions. The non-custom branch also writes

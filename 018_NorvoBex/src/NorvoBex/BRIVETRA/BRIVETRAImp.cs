@@ -288,7 +288,7 @@ namespace NorvoBex.BRIVETRA
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            var path = HttpContext.Current.Request.ApplicationPath + "/";
+            var path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/topEsa.min.efde3647.js\"></script>");
             return sb;
         }

@@ -255,7 +255,7 @@ namespace NorvoBex.CATest0
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strInTextarea = new StringBuilder();
-            string currWeb = HttpContext.Current.Request.ApplicationPath + "/";
+            string currWeb = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strInTextarea.AppendLine("<script type=\"text/javascript\" src=\"" + currWeb + "UI/jquery.cookie.js\"></script>");
 
             return strInTextarea;

@@ -366,7 +366,7 @@ namespace NorvoBex.CJEPHTCA
             string pwdapage = "";
             if (System.Web.HttpContext.Current != null)
             {
-                pwdapage = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
+                pwdapage = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
             }
 
             var defaultLicense = System.Configuration.ConfigurationManager.AppSettings["NORLATRALicenseKey"];

@@ -738,7 +738,7 @@ namespace NorvoBex.CYSARO
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder js = new StringBuilder();
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/SecX.js\"></script>");
             return js;
         }

@@ -574,7 +574,7 @@ namespace NorvoBex.CYVELIX
             }
             if (HttpContext.Current != null)
             {
-                pinUrl = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+                pinUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
             }
 
             sbJS.AppendLine("var sigcert = '';var enccert='';var tempPin='';var tempCertSN='';var uinfocontainer='';var uinfocn='';var encert = '';var CAType ='';");
@@ -676,7 +676,7 @@ namespace NorvoBex.CYVELIX
         public override StringBuilder EpClientObj()
         {
             StringBuilder sbJS = new StringBuilder();
-            string path = HttpContext.Current.Request.ApplicationPath + "/";
+            string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sbJS.AppendLine("<object classid='clsid:BFEAA574-D032-49EE-BAB4-D09D0D511D52' height='0' width='0' id='GMCom' ></object>");
             sbJS.AppendLine("<object classid='clsid:FB5AD56C-F06C-3019-B26A-4E4A36103C87' width='0' height='0' id='TrustSTAMPX' style=display:none></object>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/fs/gdca-common.js\"></script>");

@@ -426,7 +426,7 @@ namespace NorvoBex.DORROVIK
         /// <returns></returns>
         public override StringBuilder EpClientJS4JS()
         {
-            var path = HttpContext.Current.Request.ApplicationPath + "/"; //应用程序路径
+            var path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/"; //应用程序路径
 
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/axios.min.js\"></script>");

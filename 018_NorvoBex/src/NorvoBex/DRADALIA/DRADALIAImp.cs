@@ -380,7 +380,7 @@ namespace NorvoBex.DRADALIA
         {
             StringBuilder strObj = new StringBuilder();
             strObj.AppendLine("<object classid='clsid:3F367B74-92D9-4C5E-AB93-234F8A91D5E6' height='0' width='0' id='xtxsync' ></object>");
-            string strAPP = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strAPP = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strObj.AppendLine("<script type=\"text/javascript\" src=\"" + strAPP + "JavaScript/BJCAWebSign.js\"></script>");
             strObj.AppendLine("<script type=\"text/javascript\" src=\"" + strAPP + "JavaScript/clientSealSync.js\"></script>");
             strObj.AppendLine("<script type=\"text/javascript\" src=\"" + strAPP + "JavaScript/config.js\"></script>");

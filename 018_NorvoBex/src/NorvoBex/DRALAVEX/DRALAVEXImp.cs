@@ -451,7 +451,7 @@ namespace NorvoBex.DRALAVEX
             if (System.Web.HttpContext.Current != null)
             {
 
-                url = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                url = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             stb.AppendLine("var InitParam = '<?xml version=\"1.0\" encoding=\"utf-8\"?><authinfo><liblist><lib type=\"SKF\" version=\"1.1\" dllname=\"QU5YSU5Dc3AxMV8zMDAwR01BLmRsbA==\" ><algid val=\"SHA1\" sm2_hashalg=\"sm3\"/></lib><lib type=\"SKF\" version=\"1.1\" dllname=\"QU5YSU5Dc3AxMV8zMDAwR00uZGxs\" ><algid val=\"SHA1\" sm2_hashalg=\"sm3\"/></lib><lib type=\"SKF\" version=\"1.1\" dllname=\"bXRva2VuX2dtMzAwMF9wY3NjLmRsbA==\" ><algid val=\"SHA1\" sm2_hashalg=\"sm3\"/></lib></liblist></authinfo>';");
             stb.AppendLine("var SignCer=null; var EncCer=null;var Encrycrtx='';var strCertSN = '';var PIN = '';var CertSN='';var EncCer1=null;");

@@ -284,7 +284,7 @@ namespace NorvoBex.DRAMEVEX
             string url = "";
             if (System.Web.HttpContext.Current != null)
             {
-                url = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                url = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             if (UseCustomLayOut)

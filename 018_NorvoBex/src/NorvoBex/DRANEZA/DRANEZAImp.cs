@@ -486,7 +486,7 @@ namespace NorvoBex.DRANEZA
             string strPwd = "";
             if (System.Web.HttpContext.Current != null)
             {
-                strPwd = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+                strPwd = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
             }
 
             sb.AppendLine("var Signcrtx = null; var Encrycrtx= null;" + "var colx=''; var b64x ='';" + "var pin = ''; var bfz = ''");

@@ -387,7 +387,7 @@ namespace NorvoBex.EVMELIN
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sbJs = new StringBuilder();
-            string path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sbJs.AppendLine("<script type=\"text/javascript\" src=\"" + path + "UI/jquery.cookie.js\"></script>");
             return sbJs;
         }

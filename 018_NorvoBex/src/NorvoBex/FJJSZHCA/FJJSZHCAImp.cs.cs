@@ -377,7 +377,7 @@ namespace NorvoBex.FJJSZHCA
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
             //加载独立版js
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/base64.js\"></script>");

@@ -627,7 +627,7 @@ namespace NorvoBex.FSCA
             if (string.IsNullOrEmpty(detail)) { detail = GetIssuerFS(); }
             if (System.Web.HttpContext.Current != null)
             {
-                pwdURL = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString();
+                pwdURL = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString();
             }
 
             //签名验证部分和FSAPI保持一致

@@ -25,7 +25,7 @@ namespace NorvoBex.FSNCA
 
             string url = "";
             if (HttpContext.Current != null)
-                url = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
 
             // These script globals are shared by every generated function. An empty SignCert or
             // EncCert means "not loaded yet", so each is read from the key at most once per page
@@ -142,7 +142,7 @@ namespace NorvoBex.FSNCA
             StringBuilder sb = new StringBuilder();
             // Unlike EpClientJS, this reads HttpContext.Current without a null check, so it must
             // run inside a request.
-            string path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             // The include order is kept as listed, because later scripts may depend on ones loaded
             // earlier.
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/gdca/async.js\"></script>");

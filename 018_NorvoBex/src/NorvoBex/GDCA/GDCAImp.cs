@@ -418,7 +418,7 @@ namespace NorvoBex.GDCA
                 // The millisecond value (0 to 999) changes the dialog URL between page builds,
                 // which keeps a cached pwd.htm from being reused. Outside a web request the path
                 // stays empty.
-                mStrXFilePath = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
+                mStrXFilePath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             //初始化
             sb.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return this.Login2(); }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");

@@ -71,7 +71,7 @@ namespace NorvoBex.GDHYNCA
             string strPwdUrl = "";
             if (HttpContext.Current != null)
             {
-                strPwdUrl = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                strPwdUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             builder.AppendLine("var sigcert = '';var enccert='';var tempPin='';var tempCertSN='';var uinfocontainer='';var uinfocn='';");
             builder.AppendLine("function sz_login(type) {try{var rv = $$('GMCom').SOF_Config(11,1048576);if(rv!=0){throw($$('GMCom').SOF_GetLastError());}var sUserList = $$('GMCom').SOF_GetUserList();if($$('GMCom').SOF_GetLastError()!=0){throw($$('GMCom').SOF_GetLastError());}sofGetUserList(sUserList);if(type==1){if(tempPin==''||tempPin==undefined) tempPin=window.showModalDialog('" + strPwdUrl + "', null, 'dialogHeight:50px;dialogWidth:100px;edge:raised;center:Yes;help:No;unadorned:no;status:no;resizable:no;center:yes');$$('GMCom').SOF_Login(uinfocontainer,tempPin);if($$('GMCom').SOF_GetLastError()!=0)return false;}return true;}catch(e){return false;}}");

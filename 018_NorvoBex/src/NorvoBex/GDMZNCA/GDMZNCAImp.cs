@@ -533,7 +533,7 @@ namespace NorvoBex.GDMZNCA
             {
                 // The millisecond value is appended as a query value so each generated URL
                 // differs.
-                pwdaddress = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                pwdaddress = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
 
             //客户端方法

@@ -592,7 +592,7 @@ namespace NorvoBex.GDSTCA
             }
             if (System.Web.HttpContext.Current != null)
             {
-                ShowPinPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+                ShowPinPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
             }
 
             sb.AppendLine("var sigcert = '';var enccert='';var tempPin='';var tempCertSN='';var uinfocontainer='';var uinfocn='';var encert = '';");

@@ -482,7 +482,7 @@ namespace NorvoBex.GSNHTCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string _path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string _path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + _path + "JavaScript/topEsa-20180810-3.6.0.2.js\"></script>");
             return sb;
         }

@@ -130,7 +130,7 @@ namespace NorvoBex.GSNHTDCA
             StringBuilder sb = new StringBuilder();           
             // Script paths are rooted at the application path so pages in subfolders load the same
             // files.
-            string ApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string ApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/topEsa-20180810-3.6.0.2.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/kg-xhr.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/KG_HARD_FACE.js\"></script>");

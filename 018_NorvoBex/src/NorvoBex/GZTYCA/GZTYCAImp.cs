@@ -452,7 +452,7 @@ namespace NorvoBex.GZTYCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string root = HttpContext.Current.Request.ApplicationPath + "/";
+            string root = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + root + "JavaScript/jquery.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + root + "JavaScript/jquery.sprintf.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + root + "JavaScript/objectclass.js\"></script>");

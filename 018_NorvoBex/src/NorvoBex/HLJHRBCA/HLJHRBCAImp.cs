@@ -493,7 +493,7 @@ namespace NorvoBex.HLJHRBCA
             {
                 // The millisecond value changes the query string between calls. The title and
                 // prompt are passed to pwd.htm as query parameters.
-                SrcUrl = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
+                SrcUrl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             StringBuilder str = new StringBuilder();
@@ -569,7 +569,7 @@ namespace NorvoBex.HLJHRBCA
             StringBuilder strJs = new StringBuilder();
             // HttpContext.Current is used without a null check, so this must only be called during
             // an ASP.NET request.
-            string path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strJs.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/mToken.js\"></script>");
             return strJs;
         }

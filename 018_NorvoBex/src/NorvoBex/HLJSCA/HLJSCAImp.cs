@@ -500,7 +500,7 @@ namespace NorvoBex.HLJSCA
             {
                 // The current millisecond is appended as a query value, so repeated dialog opens
                 // use differing URLs. It only ranges from 0 to 999.
-                page = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                page = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             StringBuilder sub = new StringBuilder();
             // These page-level globals are shared by every EpCaObj method. InitClientCert must run
@@ -577,7 +577,7 @@ namespace NorvoBex.HLJSCA
             StringBuilder sub = new StringBuilder();
             // This needs a live HttpContext. Outside a web request, Current is null and the call
             // throws.
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sub.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/mToken.js\"></script>");
             return sub;
         }

@@ -215,7 +215,7 @@ namespace NorvoBex.HNXAOCA
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder script = new System.Text.StringBuilder();
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/secCtrl.js\"></script>");
             script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/base64.js\"></script>");
             script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/xjl.js\"></script>");

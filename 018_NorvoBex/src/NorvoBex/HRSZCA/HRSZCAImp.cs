@@ -522,7 +522,7 @@ namespace NorvoBex.HRSZCA
             StringBuilder RetBB = new StringBuilder();
             // Script paths are rooted at the application path, so the JavaScript folder must sit
             // under the application root.
-            string rqName = HttpContext.Current.Request.ApplicationPath + "/";
+            string rqName = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
 
             // The order of the script tags is the order the browser loads them, so the certkit

@@ -363,7 +363,7 @@ namespace NorvoBex.IXTANOR
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             if (System.Web.HttpContext.Current != null)
             {
-                string text = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             stringBuilder.AppendLine("var certs=''; var signCert=''; var certsArr=''; ");
             stringBuilder.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ } catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
@@ -398,7 +398,7 @@ namespace NorvoBex.IXTANOR
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            string text = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/jquery-3.4.1.js\"></script>");
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/multibrowser.js\"></script>");
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/usbkeyMonitor2.js\"></script>");

@@ -553,7 +553,7 @@ namespace NorvoBex.JLAXCA
             String url = "";
             if (HttpContext.Current != null)
             {
-                url = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id="
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id="
                 + System.DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 

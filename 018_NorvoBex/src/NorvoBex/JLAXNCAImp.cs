@@ -648,7 +648,7 @@ namespace NorvoBex
             {
                 StringBuilder js4js = new StringBuilder();
 
-                string ApplicationPath = HttpContext.Current.Request.ApplicationPath + "/";
+                string ApplicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
                 js4js.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "AnXinJS/base64-polyfill.js\"></script>");
                 js4js.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "AnXinJS/initfun.js\"></script>");
                 js4js.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "AnXinJS/initxml.js\"></script>");

@@ -424,7 +424,7 @@ namespace NorvoBex.JSGXNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder stbJS = new StringBuilder();
-            string curPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";            
+            string curPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";            
             stbJS.AppendLine("<script type=\"text/javascript\" src=\"" + curPath + "JavaScript/ggzy-client-kits-1.1.0.js\"></script>");
             return stbJS;
         }

@@ -84,7 +84,7 @@ namespace NorvoBex.JSGXNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder jsStr = new StringBuilder();
-            string strApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strApplicationPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             jsStr.AppendLine("<script type=\"text/javascript\" src=\"" + strApplicationPath + "JavaScript/ggzy-client-kits-1.1.0.js\"></script>");
             return jsStr;
         }

@@ -586,7 +586,7 @@ namespace NorvoBex.JSSGXNCA
 
             if (!IsIEBrowser)//谷歌和火狐使用api形式
             {
-                string ApplicationPath = HttpContext.Current.Request.ApplicationPath + "/";
+                string ApplicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
                 sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/ggzy-client-kits.umd.js\"></script>");
                 sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/gxjs/Constants.js\"></script>");
                 sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/gxjs/BrivetorNetSeal-jsAgent.js\"></script>");

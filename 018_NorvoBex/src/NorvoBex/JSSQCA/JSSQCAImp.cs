@@ -349,7 +349,7 @@ namespace NorvoBex.JSSQCA
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string path = HttpContext.Current.Request.ApplicationPath + "/";
+            string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/jquery.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/jquery.sprintf.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/objectclass.js\"></script>");

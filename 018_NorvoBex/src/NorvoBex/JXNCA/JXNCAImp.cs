@@ -601,7 +601,7 @@ namespace NorvoBex.JXNCA
             {
                 // The millisecond value changes the query string between page builds. When there
                 // is no HTTP context, the URL is empty.
-                pwdUrl = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                pwdUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             // strPin is a page-level cache. It is filled by the first dialog or by a successful
             // CheckPin, and later signing and decryption reuse it.

@@ -1026,7 +1026,7 @@ namespace NorvoBex.LNGGZYCA
 
             if (!CheckIsIE())
             {
-                string rootpath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+                string rootpath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
                 sbObj.AppendLine("<script type=\"text/javascript\" src=\"" + rootpath + "UI/jquery.cookie.js\"></script>");
 
             }

@@ -465,7 +465,7 @@ namespace NorvoBex.LORVEBEX
 			string str = "";
 			if (HttpContext.Current != null)
 			{
-				str = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+				str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
 			}
 			stringBuilder.AppendLine("var certBase64 = '';var enccertBase64 = '';var pin = '';var device = '';");
 			stringBuilder.AppendLine("var devtype = 0x10029;var devparam = 'usb1';");
@@ -739,7 +739,7 @@ namespace NorvoBex.LORVEBEX
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string str = HttpContext.Current.Request.ApplicationPath + "/";
+			string str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 			stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + str + "JavaScript/browser.min.js\"></script>");
 			stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + str + "JavaScript/SheCa.min.js\"></script>");
 			return stringBuilder;

@@ -509,7 +509,7 @@ namespace NorvoBex.MELRITEC
 
             // ApplicationPath is "/" for a site-root application, which makes this path start with
             // "//".
-            string strRoot = HttpContext.Current.Request.ApplicationPath + "/";
+            string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             obj.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "UI/jquery.cookie.js\"></script>");
             return obj;
         }

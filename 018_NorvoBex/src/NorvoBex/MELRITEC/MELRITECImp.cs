@@ -947,7 +947,7 @@ namespace NorvoBex.MELRITEC
             StringBuilder sb = new StringBuilder();
 
 
-            string basePath = HttpContext.Current.Request.ApplicationPath + "/";
+            string basePath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + basePath + "UI/jquery.cookie.js\"></script>");
             return sb;
         }

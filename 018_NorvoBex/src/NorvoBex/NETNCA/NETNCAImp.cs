@@ -94,7 +94,7 @@ namespace NorvoBex.NETNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sbJS = new StringBuilder();
-            string ApplicationPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string ApplicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/NetcaPDFReader.js\"></script>");
             return sbJS;
         }

@@ -76,7 +76,7 @@ namespace NorvoBex.NETNDXCA
             //windows phone 不支持系统级别弹窗密码
             if (HttpContext.Current != null)
             {
-                password = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                password = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             //证书信息缓存

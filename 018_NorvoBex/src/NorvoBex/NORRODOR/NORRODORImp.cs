@@ -495,7 +495,7 @@ namespace NorvoBex.NORRODOR
             string strPinPath = "";
             if (System.Web.HttpContext.Current != null)
             {
-                strPinPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                strPinPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             string istt = GetIssuer();
             string lic = ConfigurationManager.AppSettings["NORRODORLicenseKey"];        //证书授权字符串

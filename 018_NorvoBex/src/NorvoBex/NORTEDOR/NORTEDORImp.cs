@@ -536,7 +536,7 @@ namespace NorvoBex.NORTEDOR
             {
                 // The millisecond value is appended to make the dialog URL vary between requests,
                 // so a cached page is less likely to be served.
-                tmp = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm" + "?id=" +
+                tmp = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm" + "?id=" +
                     DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 

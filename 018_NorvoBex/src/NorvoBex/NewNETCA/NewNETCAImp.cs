@@ -444,7 +444,7 @@ namespace NorvoBex.NewNETCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder oJsCode = new StringBuilder();
-            string appPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             oJsCode.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/NetcaPDFReader.js\"></script>");
             return oJsCode;
         }

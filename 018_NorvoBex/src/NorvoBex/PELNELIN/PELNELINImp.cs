@@ -408,7 +408,7 @@ namespace NorvoBex.PELNELIN
         public override StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            string ApPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string ApPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + ApPath + "JavaScript/iWebNet.js\"></script>");
 
 

@@ -639,7 +639,7 @@ namespace NorvoBex.PELTAVIA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder yztJs = new StringBuilder();
-            string appendStr = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appendStr = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             yztJs.AppendLine("<script type=\"text/javascript\" src=\"" + appendStr + "JavaScript/appYSTPackage.js\"></script>");
             yztJs.AppendLine("<script type=\"text/javascript\" src=\"" + appendStr + "JavaScript/NetcaPDFReader.js\"></script>");
             return yztJs;

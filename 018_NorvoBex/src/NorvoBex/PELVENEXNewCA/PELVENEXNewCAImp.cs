@@ -287,7 +287,7 @@ namespace NorvoBex.PELVENEXNewCA
             string url = "";
             if (HttpContext.Current != null)
             {
-                url = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
 
@@ -335,7 +335,7 @@ namespace NorvoBex.PELVENEXNewCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder str = new StringBuilder();
-            string applicationPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string applicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/axios.js\"></script>");
             str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey.js\"></script>");
             str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey-utils.js\"></script>");

@@ -501,7 +501,7 @@ namespace NorvoBex.PELVOVEX
             string frmurl = "";
             if (System.Web.HttpContext.Current != null)
             {
-                frmurl = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
+                frmurl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
             }
 
             sb.AppendLine("var SignCer=null; var EncCer=null;var Encrycrtx='';var pin = '';var id = '';");

@@ -617,7 +617,7 @@ String StrDs, Int16 nDigest, String strAddress, Int16 intPort, Int16 intSerVerif
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder r = new System.Text.StringBuilder();
-            string path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             r.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/netca.base.1.1.0.js\"></script>");
             r.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/netca.multica.1.1.0.js\"></script>");
             r.AppendLine("<script type=\"text/javascript\" src=\"" + path + "JavaScript/netca.seal.1.1.1.js\"></script>");

@@ -21,7 +21,7 @@ namespace NorvoBex.QUALANEX
         {
             StringBuilder jsFun = new StringBuilder();
             jsFun.AppendLine("<object classid='clsid:3F367B74-92D9-4C5E-AB93-234F8A91D5E6' height='0' width='0' id='xtxsync' ></object>");
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             jsFun.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/xtxsync.js\"></script>");
             return jsFun;
         }

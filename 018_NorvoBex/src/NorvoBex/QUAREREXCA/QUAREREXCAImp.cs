@@ -403,7 +403,7 @@ namespace NorvoBex.QUAREREXCA
             string InitSignCertpath = "";
             string issuer = GetIssuer();
             string appLicense = System.Configuration.ConfigurationManager.AppSettings["QUAREREXLicenseKey"];
-            if (System.Web.HttpContext.Current != null) InitSignCertpath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+            if (System.Web.HttpContext.Current != null) InitSignCertpath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             if (string.IsNullOrEmpty(appLicense)) appLicense = "LICENSE_KEY_PLACEHOLDER";
 
             returnValue.AppendLine("var SignCer=null; var EncCer=null;var Encrycrtx='';var cercom;var SN='';var strPin='';");

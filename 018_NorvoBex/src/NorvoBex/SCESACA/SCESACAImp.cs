@@ -557,7 +557,7 @@ namespace NorvoBex.SCESACA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sbJS = new StringBuilder();
-            string strApp = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strApp = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + strApp + "JavaScript/topEsa.min.js\"></script>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + strApp + "JavaScript/pta.js\"></script>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + strApp + "JavaScript/jquery.min.js\"></script>");

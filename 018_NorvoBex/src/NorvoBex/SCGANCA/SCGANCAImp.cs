@@ -639,7 +639,7 @@ namespace NorvoBex.SCGANCA
         {
             StringBuilder strResult = new StringBuilder();
             // This reads HttpContext.Current, so it only works during an ASP.NET request.
-            string AppPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string AppPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strResult.AppendLine("<script type=\"text/javascript\" src=\"" + AppPath + "JavaScript/pta.js\"></script>");
             strResult.AppendLine("<script type=\"text/javascript\" src=\"" + AppPath + "JavaScript/jquery.min.js\"></script>");
             strResult.AppendLine("<script type=\"text/javascript\" src=\"" + AppPath + "JavaScript/itrusca.func.js\"></script>");

@@ -466,7 +466,7 @@ namespace NorvoBex.SDCA
             string pwdPage = "";
             if (System.Web.HttpContext.Current != null)
             {
-                pwdPage = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                pwdPage = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             sBulider.AppendLine("var KeyCert='';var PWD = \"\";");
             sBulider.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ $$('Ocx').SetCertChooseType(1);if($$('Ocx').SetCert('SC', '', '', '', '', '')){return false;}else{return true;}}catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");

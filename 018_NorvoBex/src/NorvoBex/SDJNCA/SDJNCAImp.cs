@@ -339,7 +339,7 @@ namespace NorvoBex.SDJNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder JS = new StringBuilder();
-            string urlPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string urlPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             JS.AppendLine("<script type=\"text/javascript\" src=\"http://203.0.113.10:9000/tradecenter/CryptoKit/CryptoKitJNSCtrl.js\"></script>");
 
             return JS;

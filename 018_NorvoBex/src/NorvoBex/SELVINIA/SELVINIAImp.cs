@@ -587,7 +587,7 @@ namespace NorvoBex.SELVINIA
             string pwdPage = "";
             if (System.Web.HttpContext.Current != null)
             {
-                pwdPage = "" + System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond;
+                pwdPage = "" + System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond;
             }
          
             sb.AppendLine("var Signcrtx = null; var Encrycrtx= null;var colx=''; var b64x ='';var pin = ''; var bfz = ''");

@@ -135,7 +135,7 @@ namespace NorvoBex.SNNCA
 			string mypagePath = "";
 			if(System.Web.HttpContext.Current!= null)
 			{
-				mypagePath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id="+System.DateTime.Now.Millisecond.ToString()
+				mypagePath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id="+System.DateTime.Now.Millisecond.ToString()
 					+ "&Title=输入口令&Info=请输入设备的用户口令:";
 			}
 

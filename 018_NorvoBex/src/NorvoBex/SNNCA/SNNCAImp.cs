@@ -701,7 +701,7 @@ namespace NorvoBex.SNNCA
             string strURL = "";
             if (System.Web.HttpContext.Current!= null)
             {
-                strURL = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                strURL = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             string filterString = @"C=CN,S=Guangdong,L=Shenzhen,O=ShenZhen Certificate Authority,OU=szca,CN=SZCA SM2 CA|C=CN,S=Ningxia,L=Yinchuan,O=CWCA,CN=NXCA|C=CN,O=BJCA,OU=BJCA,CN=Beijing SM2 CA|C=CN,O=北京天威诚信电子商务服务有限公司,OU=SM2证书系统,CN=天威诚信数字认证中心CA";
             string strLicenses = System.Configuration.ConfigurationManager.AppSettings["SNNCALicenseKey"];
@@ -795,7 +795,7 @@ namespace NorvoBex.SNNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strBuiClientJS4JS = new StringBuilder();
-            string strURL = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strURL = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strBuiClientJS4JS.AppendLine("<script type=\"text/javascript\" src=\"" + strURL + "UI/jquery.cookie.js\"></script>");
             return strBuiClientJS4JS;
         }

@@ -407,7 +407,7 @@ namespace NorvoBex.SOLVOVIK
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            string pwdurl =System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+            string pwdurl =System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
            
             StringBuilder strResult = new StringBuilder();
             strResult.AppendLine("var strPin='';var signcert='';var enccert='';var certyxq='';var certsn='';var certDN='';var certName='';");

@@ -389,7 +389,7 @@ namespace NorvoBex.SXNCA
             if (System.Web.HttpContext.Current!=null)
             {
                 // The millisecond value only varies the query string between page loads.
-                strKey = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                strKey = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             WriteStr.AppendLine("var SignCer=null; var EncCer=null;var Encrycrtx='';var hascontrol=0;var obj,c;var strLicence = 'YOUR_HEBCA_LICENCE';var temppin='';");

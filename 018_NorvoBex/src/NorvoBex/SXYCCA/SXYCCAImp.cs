@@ -390,7 +390,7 @@ namespace NorvoBex.SXYCCA
             string urlPath="";
             if (HttpContext.Current != null)
             {
-                urlPath = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm" + "?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                urlPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm" + "?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             
 

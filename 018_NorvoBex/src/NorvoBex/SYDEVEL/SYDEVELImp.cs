@@ -426,7 +426,7 @@ namespace NorvoBex.SYDEVEL
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder stringBuilder = new StringBuilder();
-            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/sdcqbase64.js\"></script>");
             return stringBuilder;
         }

@@ -606,7 +606,7 @@ namespace NorvoBex.SYVALIX
             {
                 // The millisecond value is added to the dialog URL so that each request differs.
                 // The Title and Info values are placed in the query unencoded.
-                strCAUrl = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                strCAUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             // The script keeps its own certId, signCert, encCert and pin in the page. This is
@@ -666,7 +666,7 @@ namespace NorvoBex.SYVALIX
         {
             StringBuilder strRtn = new StringBuilder();
             // HttpContext.Current is used here without the null check that EpClientJS makes.
-            string strUrl = HttpContext.Current.Request.ApplicationPath + "/";
+            string strUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strRtn.AppendLine("<script type=\"text/javascript\" src=\"" + strUrl + "JavaScript/CWCAPlugin.js\"></script>");
             return strRtn;
         }

@@ -396,7 +396,7 @@ namespace NorvoBex.SZZCCA
 
             if (HttpContext.Current != null)
             {
-                url = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+                url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
             }
 
             res.AppendLine("var sigcert = '';var enccert='';var tempPin='';"+

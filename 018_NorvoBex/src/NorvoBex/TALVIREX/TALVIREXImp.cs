@@ -382,7 +382,7 @@ namespace NorvoBex.TALVIREX
             //读取路径，拼接出弹出URL
             if (System.Web.HttpContext.Current != null)
             {
-                strPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
+                strPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
             StringBuilder sb = new StringBuilder();

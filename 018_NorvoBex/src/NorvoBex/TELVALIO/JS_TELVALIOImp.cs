@@ -260,7 +260,7 @@ namespace NorvoBex.TELVALIO
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder returnStr = new StringBuilder();
-            string APath = HttpContext.Current.Request.ApplicationPath + "/";
+            string APath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             returnStr.AppendLine("<script type=\"text/javascript\" src=\"" + APath + "UI/jquery.cookie.js\"></script>");
             return returnStr;
         }

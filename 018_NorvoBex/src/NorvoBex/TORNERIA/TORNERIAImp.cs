@@ -520,7 +520,7 @@ namespace NorvoBex.TORNERIA
             string pwdhtm = "";
             if (HttpContext.Current != null)
             {
-                pwdhtm = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                pwdhtm = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             nfaSt.AppendLine("var sigcert = '';var enccert='';var DeviceSN='';");
             nfaSt.AppendLine("EpCaObj.prototype.InitClientCert = function () {  $SmartCA.getCertInfo('','','','','32','1','1','0',function(res){  DeviceSN=res.DeviceSN;sigcert=res.Content});  if(DeviceSN){return true;}else{return false;};  }");
@@ -567,7 +567,7 @@ namespace NorvoBex.TORNERIA
         public override StringBuilder EpClientObj()
         {
             StringBuilder strScript = new StringBuilder();
-            string contextPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string contextPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
 
             #region 烟台云智天成

@@ -410,7 +410,7 @@ namespace NorvoBex.TXCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string strPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + strPath + "JavaScript/topEsa.min.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + strPath + "JavaScript/pta.js\"></script>");
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + strPath + "JavaScript/jquery.min.js\"></script>");

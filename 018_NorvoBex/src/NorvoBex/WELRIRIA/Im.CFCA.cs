@@ -559,7 +559,7 @@ namespace NorvoBex.WELRIRIA
                 // The millisecond value (0–999) is appended as a query parameter so the PIN dialog
                 // URL varies between requests. The path depends on the application root, so it
                 // stays empty outside an HTTP request.
-                cfcasignPage = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                cfcasignPage = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
 
             // The issuer and licence are inserted into single-quoted JavaScript strings. A value

@@ -668,7 +668,7 @@ namespace NorvoBex.XJJYCA
             string pwdUrl = "";
             if (HttpContext.Current != null)
             {
-                pwdUrl = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
+                pwdUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=密码:";
             }
 
             sBuilder.AppendLine(@"var SignCer=null; var EncCer=null;var Encrycrtx='';var pin = '';var id = '';");//签名变量    

@@ -656,7 +656,7 @@ namespace NorvoBex.XJYGCGCA
             {
                 // Only the millisecond part of the current time (0–999) goes into the query
                 // string. Without an HttpContext, the dialog URL is empty.
-                src = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                src = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             script.AppendLine("var token = new mToken(\"mTokenPlugin\");");
             script.AppendLine("var containerName = '',deviceName='', signcert='', enccert='',tempPin='';");
@@ -709,7 +709,7 @@ namespace NorvoBex.XJYGCGCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder js = new StringBuilder();
-            string src = HttpContext.Current.Request.ApplicationPath + "/";
+            string src = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             // The script path is relative to the web application's root.
             js.AppendLine(@"<script type=""text/javascript"" src=""" + src + @"JavaScript/zenlato/mToken.js""></script>");
             return js;

@@ -476,7 +476,7 @@ namespace NorvoBex.XLHTCA
                 // The millisecond value changes the query string between requests. Without a
                 // current HTTP context the URL stays empty, and the script then opens an empty
                 // dialog address.
-                pwdurl = System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                pwdurl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             
 

@@ -45,7 +45,7 @@ namespace NorvoBex.XSBZBDCA
             {
                 // The millisecond suffix varies the URL of the PIN page so the browser is less
                 // likely to serve a cached copy. Without a current request the URL stays empty.
-                strPwd = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString();
+                strPwd = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString();
             }
             // The license key comes from appSettings and is written verbatim into the script, so a
             // key containing a single quote would break the generated JavaScript string.

@@ -500,7 +500,7 @@ internal class XSBZBDCAImp : CommonCA
 		string issuer = GetIssuer();
 		if (HttpContext.Current != null)
 		{
-			text = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+			text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
 		}
 		string text2 = ConfigurationManager.AppSettings["XSBZBDCALicenseKey"];
 		if (string.IsNullOrEmpty(text2))

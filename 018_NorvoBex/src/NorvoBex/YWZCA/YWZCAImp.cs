@@ -578,7 +578,7 @@ namespace NorvoBex.YWZCA
             // query string from one call to the next.
             if (HttpContext.Current != null)
             {
-                pwd = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                pwd = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + System.DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             
 
@@ -670,7 +670,7 @@ namespace NorvoBex.YWZCA
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder sbJS4Js = new System.Text.StringBuilder();
-            String sHTML = HttpContext.Current.Request.ApplicationPath + "/";
+            String sHTML = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
             sbJS4Js.AppendLine(@"<script type=""text/javascript"" src=""" + sHTML + "JavaScript/CWCAPlugin.js\">" + "</script>");
 

@@ -952,7 +952,7 @@ namespace NorvoBex.ZALBEVAN
             StringBuilder script = new StringBuilder();
             // Needs a live HttpContext. ApplicationPath plus "/" makes the script URL relative to
             // the application root, so SecX.js is loaded before the script from EpClientJS runs.
-            string fromDirectory = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string fromDirectory = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             script.AppendLine("<script type=\"text/javascript\" src=\"" + fromDirectory + "JavaScript/SecX.js\"></script>");
             return script;
         }

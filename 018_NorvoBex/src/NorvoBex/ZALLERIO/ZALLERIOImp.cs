@@ -494,7 +494,7 @@ namespace NorvoBex.ZALLERIO
             StringBuilder srb = new StringBuilder();
             // ApplicationPath starts with "/", so the script path is rooted at the web
             // application; this needs a live request context.
-            String Path = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            String Path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             //插入前端js文件
             srb.AppendLine("<script type=\"text/javascript\" src=\"" + Path + "JavaScript/SignXObject2.js" + "\"></script>");
 

@@ -391,7 +391,7 @@ namespace NorvoBex.ZENVIDEX
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder result = new StringBuilder();
-            string IsoRoot = HttpContext.Current.Request.ApplicationPath + "/";
+            string IsoRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             result.AppendLine("<script type=\"text/javascript\" src=\"" + IsoRoot + "UI/jquery.cookie.js\"></script>");
             return result;
         }

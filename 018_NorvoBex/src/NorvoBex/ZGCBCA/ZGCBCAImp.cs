@@ -114,7 +114,7 @@ namespace NorvoBex.ZGCBCA
             StringBuilder builder = new StringBuilder();
             // The script path is built from the current ASP.NET request. It therefore only works
             // while an HttpContext exists.
-            builder.AppendLine("<script type=\"text/javascript\" src=\"" + System.Web.HttpContext.Current.Request.ApplicationPath + "/JavaScript/xtxsync.js\"></script>");
+            builder.AppendLine("<script type=\"text/javascript\" src=\"" + System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/JavaScript/xtxsync.js\"></script>");
             return builder;
         }
 

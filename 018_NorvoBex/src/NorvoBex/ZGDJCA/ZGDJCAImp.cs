@@ -582,7 +582,7 @@ namespace NorvoBex.ZGDJCA
             string pwPage = "";
             if (HttpContext.Current != null)
             {
-                pwPage = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=密码输入框&Info=密码:";
+                pwPage = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=密码输入框&Info=密码:";
             }
             sb.AppendLine(" var strPin='';");
 

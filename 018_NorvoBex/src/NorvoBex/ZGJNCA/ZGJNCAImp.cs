@@ -704,7 +704,7 @@ namespace NorvoBex.ZGJNCA
             string urlshow = "";
             if (HttpContext.Current != null)
             {
-                urlshow = HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=请输入密码:";
+                urlshow = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=密码输入框&Info=请输入密码:";
             }
             string issuer = GetIssuer();
 
@@ -755,7 +755,7 @@ namespace NorvoBex.ZGJNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strJS4JS = new StringBuilder();
-            string s1 = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string s1 = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strJS4JS.AppendLine("<script type=\"text/javascript\" src=\"" + s1 + "UI/jquery.cookie.js\"></script>");
             return strJS4JS;
         }

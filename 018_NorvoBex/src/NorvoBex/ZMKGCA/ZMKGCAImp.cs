@@ -494,7 +494,7 @@ namespace NorvoBex.ZMKGCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strResult = new StringBuilder();
-            string strPath = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             return strResult;
         }
 

@@ -363,7 +363,7 @@ namespace NorvoBex.ZMKGMULCA
             {
                 // The millisecond value is added to the query string so that the popup page URL
                 // changes between loads.
-                pwdPage=System.Web.HttpContext.Current.Request.ApplicationPath + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+                pwdPage=System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
             strB.AppendLine("var signCert =\"\";var enccert=\"\";var pin='';var epcertinfo = {};var wd;");
 			strB.AppendLine("EpCaObj.prototype.InitClientCert = function () { return true;}");
@@ -602,7 +602,7 @@ namespace NorvoBex.ZMKGMULCA
         {
             StringBuilder strB = new StringBuilder();
             // Unlike EpClientJS, this does not check for null and needs a live HttpContext.
-            string appPath=System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string appPath=System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             strB.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/bootstrap.min.js\"></script>");
             strB.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/browser.min.js\"></script>");
             strB.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/jquery-3.4.1.min.js\"></script>");

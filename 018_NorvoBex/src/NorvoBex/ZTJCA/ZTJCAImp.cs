@@ -928,7 +928,7 @@ namespace NorvoBex.ZTJCA
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder buildJS = new StringBuilder();
-			string strRootPath = HttpContext.Current.Request.ApplicationPath + "/";
+			string strRootPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             buildJS.AppendLine("<script type=\"text/javascript\" src=\"" + strRootPath + "JavaScript/NetcaPDFReader.js\"></script>");	
 			return buildJS;
 		}

@@ -266,7 +266,7 @@ namespace NorvoBex.iWebNetCA
         {
             System.Text.StringBuilder js = new System.Text.StringBuilder();
 
-            string strRootDir = System.Web.HttpContext.Current.Request.ApplicationPath + "/";
+            string strRootDir = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             js.AppendLine("<script type=\"text/javascript\" src=\"" + strRootDir + "UI/jquery.cookie.js\"></script>");
 
             return js;

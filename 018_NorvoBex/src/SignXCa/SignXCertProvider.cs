@@ -511,7 +511,7 @@ namespace SignXCa
         {
             StringBuilder sBuilderJS = new StringBuilder();
 
-            String strURL = HttpContext.Current.Request.ApplicationPath + "/";
+            String strURL = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
             //For loading addin's job element class
             sBuilderJS.AppendLine(@"_jobElementClassName[""9000""] = """ + strURL + @"GTCaOrgAddIn/JobElement.js"";");

@@ -572,7 +572,7 @@ namespace SignatureCertificates
 
             if (HttpContext.Current != null)
             {
-                URL = HttpContext.Current.Request.ApplicationPath + "/NorvoBex/LoadTimes/" + DateTime.Now.Millisecond.ToString() + "/time.htm";
+                URL = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/NorvoBex/LoadTimes/" + DateTime.Now.Millisecond.ToString() + "/time.htm";
 
             }
             

@@ -1186,7 +1186,7 @@ namespace Storage
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath + "/";
+			string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 			stringBuilder.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + text + "Res/Epjs/Css/font-awesome.min.css\">");
 			return stringBuilder;
 		}

@@ -65,6 +65,11 @@ namespace SignatureVerification2
                     }
                     var array3 = hebcaReturnValue.GetPayload();
                     var @string = Encoding.Default.GetString(array3);
+                    if (!d.Equals(@string))
+                    {
+                        o = StringTable.StringTable.GetString2(11324);
+                        return o;
+                    }
                     var bytes = Encoding.Default.GetBytes(@string);
                     e = StringTable.StringTable.GetString2(2316112);
                     var signedData = Convert.FromBase64String(e);

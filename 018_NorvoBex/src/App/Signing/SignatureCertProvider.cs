@@ -55,6 +55,9 @@ namespace App.Signing
         public override void CAClose()
         {
             this.caObject = null;
+            this.passwordSet = false;
+            this.certInitialized = false;
+            this.machineCode = "";
         }
 
         public override int CertInit(int option, string certId, string pin)

@@ -491,7 +491,7 @@ namespace CertificateBridge45
 				string methodName = StringTable.StringTable.GetString2(80142);
 				object[] args = new object[3]
 				{
-					signCert,
+					e,
 					d,
 					i
 				};

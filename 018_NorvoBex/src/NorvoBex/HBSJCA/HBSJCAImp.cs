@@ -606,8 +606,8 @@ namespace NorvoBex.HBSJCA
         }
 
         /// <summary>
-        /// Recreates the manager and reselects the signing certificate. It returns "0" only when
-        /// the HBJTIndex subject check fails, and "1" on any exception.
+        /// Recreates the manager and reselects the signing certificate. It returns "0" when the
+        /// HBJTIndex subject check fails or on any exception.
         /// </summary>
         public override string CheckCert()
         {
@@ -633,7 +633,7 @@ namespace NorvoBex.HBSJCA
             }
             catch (Exception)
             {
-                return "1";
+                return "0";
             }
         }
 

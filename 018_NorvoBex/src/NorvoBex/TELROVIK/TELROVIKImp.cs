@@ -466,7 +466,7 @@ namespace NorvoBex.TELROVIK
             }
             catch (Exception)
             {
-                return "1";
+                return "0";
             }
         }
 

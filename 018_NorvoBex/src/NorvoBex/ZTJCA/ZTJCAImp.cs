@@ -190,9 +190,14 @@ namespace NorvoBex.ZTJCA
 			string issuerDN = "CN = ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU = GFA TRUST NETWORK,O = CIECC,L = BETDA,S = BEIJING,C = CN";
 			Issuer(issuerDN);
 			DS20SignLib.Certificates certs = objectGFA.Certificates;
+			if (certs.Count > 0)
+				return;
 
 			issuerDN = "CN = Demo_RSASign,E = demo@ec.com.cn,OU = CIECC,O = GFA,S = BEIJING,C = CN";
 			Issuer(issuerDN);
+			certs = objectGFA.Certificates;
+			if (certs.Count > 0)
+				return;
 
 			issuerDN = "C=CN, S=BEIJING, L=BETDA, O=CIECC, OU=GFA TRUST NETWORK, CN=ROOT CERTIFICATE FOR GFA TRUST NETWORK";
 			Issuer(issuerDN);

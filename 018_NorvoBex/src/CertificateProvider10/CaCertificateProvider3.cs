@@ -509,8 +509,8 @@ namespace CertificateProvider10
                 if (this.certificates.Length > 1)
                 {
                     // This throws inside the try, so more than one match ends up as a false
-                    // return, not an exception. Callers ignore the return value and keep the
-                    // filtered list in certificates.
+                    // return, not an exception, with certificates left empty.
+                    this.certificates = new object[0];
                     throw new Exception(StringTable.StringTable.GetString2(542376));
                 }
                 return true;
@@ -534,6 +534,7 @@ namespace CertificateProvider10
                 }
                 if (this.certificates.Length > 1)
                 {
+                    this.certificates = new object[0];
                     throw new Exception(StringTable.StringTable.GetString2(542376));
                 }
                 return true;

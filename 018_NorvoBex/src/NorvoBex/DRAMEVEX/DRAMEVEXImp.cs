@@ -170,7 +170,7 @@ namespace NorvoBex.DRAMEVEX
         {
             try
             {
-                return "1";
+                return "0";
             }
             catch (Exception e)
             {

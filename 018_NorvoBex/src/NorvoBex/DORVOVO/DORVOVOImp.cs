@@ -233,7 +233,7 @@ namespace NorvoBex.DORVOVO
             try
             {
                 // 1.验签
-                if (AXSecurity.VerifyString(StrDs, false, false, ""))
+                if (AXSecurity.VerifyString(StrDs, false, false, "") && DataVerifyOnServer(strOrgData, strCer, StrDs) == "0")
                 {
                     return "1";
                 }

@@ -338,9 +338,9 @@ namespace NorvoBex.SCSDCA
                 {
                     certX = new CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer) as CertificateX;
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer) as CertificateX;
 
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -367,9 +367,9 @@ namespace NorvoBex.SCSDCA
                 {
                     certX = new CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(Cer) as CertificateX;
+                CertificateX verifyCer = certX.CreateCertificateBase64(Cer) as CertificateX;
 
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -423,8 +423,8 @@ namespace NorvoBex.SCSDCA
 
                     certificateString = certificateString.Replace("\r", "");
                     certificateString = certificateString.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(certificateString) as CertificateX;
-                    strReturn = EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(certificateString) as CertificateX;
+                    strReturn = fileCer.PublicEncrypt(strData);
 
                 }
                 catch (Exception ex)

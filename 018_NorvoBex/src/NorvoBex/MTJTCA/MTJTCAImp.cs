@@ -384,8 +384,8 @@ namespace NorvoBex.MTJTCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -606,7 +606,10 @@ namespace NorvoBex.MTJTCA
                     wndOffice.Close();
 
                 }
-                oWebOffice.Dispose();
+                if (oWebOffice != null)
+                {
+                    oWebOffice.Dispose();
+                }
             }
         }
 
@@ -684,7 +687,10 @@ namespace NorvoBex.MTJTCA
 
         public override string GetCertSKID()
         {
-            InitEncCer();
+            if (!InitEncCer())
+            {
+                return "";
+            }
             return EncCer.CertSubjectKeyID;
         }
     }

@@ -498,13 +498,11 @@ namespace NorvoBex.CALRALIA
                 {
                     certX = new CertificateCollectionXClass();
                 }
-                // This replaces SignCer with the certificate being verified. Later calls that only
-                // load when SignCer is null, such as SignData and GetCertSN, then work with this
-                // certificate.
-                SignCer = certX.CreateCertificateBase64(strCer);
+                // The certificate being verified is kept in a local, so SignCer stays the own one.
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
                 // PKCS1Verify returns 0 on success, and this method turns that into "1". Any other
                 // result, or an exception, gives "0".
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

@@ -245,7 +245,7 @@ namespace NorvoBex.WNCA
         {
             try
             {
-                SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[] { strData.GetHashCode() });
+                SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[] { strData });
                 if (DigitalCert == null)
                 {
                     DigitalCert = getDigitalCert();//获取数字证书对象
@@ -272,6 +272,9 @@ namespace NorvoBex.WNCA
             {
                 SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[] { strOrgData });//原文
                 SignedData.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, SignedData, new object[] { StrDs, false, 1 });
+                object verifiedContent = SignedData.GetType().InvokeMember("Content", BindingFlags.GetProperty, null, SignedData, null);
+                if (verifiedContent == null || verifiedContent.ToString() != strOrgData)
+                    return "0";
                 return "1";
             }
             catch (Exception ex)
@@ -429,7 +432,7 @@ namespace NorvoBex.WNCA
 
                 FilteredCertificates = (ICertificate2)((ICertificates2)((ICertificates2)((ICertificates2)((ICertificates2)MyStore.Certificates)
                 .Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, uSel, true))
-                .Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_SHA1_HASH, true))
+                .Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true))
                 .Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, "ShaanxiCA", true))
                 .Select("请选择用户证书", "选择您想使用的证书", true)[1];
             }

@@ -297,8 +297,7 @@ namespace NorvoBex.SNCA
         {
             try
             {
-            //转换JAVA或者其他语言strData的字节数组hascode,然后转换为C#的lint类型签名
-            SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[]{ strData.GetHashCode()});
+            SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[]{ strData });
 
             if (DigitalCert == null)
                 {
@@ -333,6 +332,11 @@ namespace NorvoBex.SNCA
             {
                 SignedData.GetType().InvokeMember("Content", BindingFlags.SetProperty, null, SignedData, new object[] { strOrgData });
                 SignedData.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, SignedData, new object[] { StrDs, false, 1 });
+                object verifiedContent = SignedData.GetType().InvokeMember("Content", BindingFlags.GetProperty, null, SignedData, null);
+                if (verifiedContent == null || verifiedContent.ToString() != strOrgData)
+                {
+                    return "0";
+                }
                 return "1";
             }
             catch (Exception exce)
@@ -474,7 +478,7 @@ namespace NorvoBex.SNCA
                 myStore = new CAPICOM.Store();
 
                 myStore.Open(CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE, "MY", CAPICOM_STORE_OPEN_MODE.CAPICOM_STORE_OPEN_READ_ONLY);
-                selCert = (CAPICOM.ICertificate2)myStore.Certificates.Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, uSel, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_SHA1_HASH, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, "ShaanxiCA", true).Select("请选择用户证书", "选择您想使用的证书", true)[1];
+                selCert = (CAPICOM.ICertificate2)myStore.Certificates.Find(CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, uSel, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, "ShaanxiCA", true).Select("请选择用户证书", "选择您想使用的证书", true)[1];
             }
             catch (Exception)
             {

@@ -331,7 +331,7 @@ namespace CertificateClient3
         {
             try
             {
-                m_oSignDataCode.GetType().InvokeMember(StringTable.StringTable.GetString2(484710) /* "Content" */, System.Reflection.BindingFlags.SetProperty, null, m_oSignDataCode, new object[] { dataIn.GetHashCode() });
+                m_oSignDataCode.GetType().InvokeMember(StringTable.StringTable.GetString2(484710) /* "Content" */, System.Reflection.BindingFlags.SetProperty, null, m_oSignDataCode, new object[] { dataIn });
 
                 if (m_UserCert == null)
                 {
@@ -478,7 +478,7 @@ namespace CertificateClient3
                 CAPICOM.Store oStore = new CAPICOM.Store();
                 oStore.Open(CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE, StringTable.StringTable.GetString2(485168) /* "My" */, CAPICOM.CAPICOM_STORE_OPEN_MODE.CAPICOM_STORE_OPEN_READ_ONLY);
 
-                Cert = (CAPICOM.ICertificate2)(((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)oStore.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, strKeyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_SHA1_HASH, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, StringTable.StringTable.GetString2(484190) /* "01" */, true)).Select(StringTable.StringTable.GetString2(485176) /* "Alvorio" */, StringTable.StringTable.GetString2(485194) /* "提交证书" */, true))[1];
+                Cert = (CAPICOM.ICertificate2)(((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)oStore.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, strKeyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, StringTable.StringTable.GetString2(484190) /* "01" */, true)).Select(StringTable.StringTable.GetString2(485176) /* "Alvorio" */, StringTable.StringTable.GetString2(485194) /* "提交证书" */, true))[1];
             }
             catch (Exception)
             {

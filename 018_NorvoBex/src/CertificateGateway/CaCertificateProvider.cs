@@ -367,6 +367,10 @@ namespace CertificateGateway
         {
             try
             {
+                if (this.ptaExt == null)
+                {
+                    this.LoadCertificates();
+                }
                 PTALib.CertificateClass signer = (PTALib.CertificateClass) this.ptaExt.VerifySignature(data, signature, PTALib.OPTION.OP_NONEST_SIGNEDDATA);
                 string commonName = signer.CommonName;
                 if ((commonName != null) && (commonName != ""))
@@ -457,6 +461,10 @@ namespace CertificateGateway
         {
             try
             {
+                if (this.ptaExt == null)
+                {
+                    this.LoadCertificates();
+                }
                 return this.ptaExt.DecryptMessage(data, PTALib.OPTION.OP_NONEST_SIGNEDDATA);
             }
             catch (Exception exception)

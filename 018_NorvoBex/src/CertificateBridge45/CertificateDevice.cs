@@ -243,12 +243,15 @@ namespace CertificateBridge45
 					if (File.Exists(pinConfigPath))
 					{
 						string deviceNum = GetDeviceNum();
-						if (deviceNum != null)
+						if (!string.IsNullOrEmpty(deviceNum))
 						{
 							string savedPin = "";
 							savedPin = ReadSavedPin(deviceNum);
-							userPin = savedPin;
-							return userPin;
+							if (!string.IsNullOrEmpty(savedPin))
+							{
+								userPin = savedPin;
+								return userPin;
+							}
 						}
 					}
 					PinDialog pinDialog = new PinDialog();

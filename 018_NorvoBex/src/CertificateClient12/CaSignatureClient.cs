@@ -254,8 +254,11 @@ namespace CertificateClient12
                     {
                         string sPin = "";
                         sPin = ReadSavedPin(deviceId);
-                        pin = sPin;
-                        return pin;
+                        if (!string.IsNullOrEmpty(sPin))
+                        {
+                            pin = sPin;
+                            return pin;
+                        }
                     }
 
                     PinDialogs.PinDialog fmGetPin = new PinDialogs.PinDialog();

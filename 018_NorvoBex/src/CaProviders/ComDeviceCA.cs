@@ -609,7 +609,7 @@ namespace CaProviders
 						text = ReadSavedPin(deviceNum);
 						_userPin = text;
 					}
-					else
+					if (string.IsNullOrEmpty(_userPin))
 					{
 						NorvoBex.frmPassWord pinDialog = new NorvoBex.frmPassWord();
 						pinDialog.ShowDialog();

@@ -113,11 +113,8 @@ namespace CertEncapsulation
                     // The separator is used as a regex pattern, so any regex metacharacters in it
                     // are interpreted, not matched literally; IgnoreCase applies to letters in it.
                     string[] strsArr = Regex.Split(obj.ToString(), Res.GetString2(450380), RegexOptions.IgnoreCase);
-                    for (int i = 0; i < strsArr.Length; i++)
+                    for (int i = 0; i < strsArr.Length - 1; i++)
                     {
-                        // The i + 1 read has no bound check, so if no two adjacent pieces match,
-                        // the loop reaches the last piece and throws IndexOutOfRangeException; the
-                        // catch then logs it and CertInit returns 0 with CertificateId unchanged.
                         if (strsArr[i] == strsArr[i + 1])
                         {
                             CertificateId = strsArr[i];

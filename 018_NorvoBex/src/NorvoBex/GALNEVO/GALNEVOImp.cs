@@ -79,7 +79,7 @@ namespace NorvoBex.GALNEVO
                     string[] groupID = System.Text.RegularExpressions.Regex.Split(obj.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     // Selects the first entry that equals the entry after it. If no pair matches,
                     // ClientID keeps its previous value.
-                    for (int i = 0; i < groupID.Length; i++)
+                    for (int i = 0; i < groupID.Length - 1; i++)
                     {
                         if (groupID[i] == groupID[i + 1])
                         {

@@ -96,6 +96,11 @@ namespace CaVerification
                     // Converting the payload through the default code page to a string and back
                     // yields the bytes that are checked against the signature.
                     string certBase64 = System.Text.Encoding.Default.GetString(certBytes);
+                    if (!rawdata.Equals(certBase64))
+                    {
+                        ret = "invalid";
+                        return ret;
+                    }
                     byte[] baseCert = System.Text.Encoding.Default.GetBytes(certBase64);
 
                     byte[] sign = Convert.FromBase64String(signData);

@@ -245,7 +245,8 @@ namespace App.ScriptBase
 				{
 					LoadSignCertificate();
 				}
-				if (signCertificate.PKCS1Verify(signedData, originalData).ToString() == StringTable.StringTable.GetString2(69826))
+				CertificateXClass verifyCertificate = string.IsNullOrEmpty(certificate) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(certificate);
+				if (verifyCertificate.PKCS1Verify(signedData, originalData).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}

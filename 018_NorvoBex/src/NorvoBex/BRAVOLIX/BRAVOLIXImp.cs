@@ -246,10 +246,12 @@ namespace NorvoBex.BRAVOLIX
                 strCert = strCert.Replace("\n", "");
                 try
                 {
-                    // The return code of SetCert is not checked here, so EncryptEnvelop runs even
-                    // when loading the file certificate fails.
-                    axJITDSign1.SetCert("EC", "", "", "", "", strCert);
-                    return axJITDSign1.EncryptEnvelop("", strData);
+                    // EncryptEnvelop runs only if loading the file certificate succeeded.
+                    if (axJITDSign1.SetCert("EC", "", "", "", "", strCert) == 0)
+                    {
+                        return axJITDSign1.EncryptEnvelop("", strData);
+                    }
+                    return "";
                 }
                 catch (System.Exception ex)
                 {

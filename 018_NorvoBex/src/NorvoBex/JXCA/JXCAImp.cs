@@ -269,7 +269,10 @@ namespace NorvoBex.JXCA
                     {
                         CAInit(-1);
                     }
-                    axJITDSign2.SetCert("EC", "", "", "", "", sCerCon);
+                    if (axJITDSign2.SetCert("EC", "", "", "", "", sCerCon) != 0)
+                    {
+                        return "";
+                    }
                     rtn = axJITDSign2.EncryptEnvelop("", strData).ToString();
                 }
                 catch (Exception e)

@@ -352,7 +352,10 @@ namespace CertSigning
 						CAInit(-1);
 
 					}
-					Signer.SetCert(ResourceStrings.StringTable.tBpGVyvFAV(279154), "", "", "", "", cerTxt);
+					if (Convert.ToBoolean(Signer.SetCert(ResourceStrings.StringTable.tBpGVyvFAV(279154), "", "", "", "", cerTxt)))
+					{
+						return "";
+					}
 					var cipher = Signer.EncryptEnvelop("", encryCert);
 					
 					return cipher.ToString();

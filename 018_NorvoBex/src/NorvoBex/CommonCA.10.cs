@@ -579,6 +579,18 @@ namespace NorvoBex
 
 
                 CryptDestroyHash(hHash);
+                if (phKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hProv, 0);
+                    }
+                    FSTBFile.Close();
+                    FSTmpFile.Close();
+                    File.Delete(strTBFilePath_tmp);
+                    File.Delete(strTBFilePath);
+                    return "0";
+                }
 
 
 

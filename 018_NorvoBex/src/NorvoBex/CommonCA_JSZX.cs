@@ -345,6 +345,18 @@ namespace NorvoBex
                 CryptDeriveKey(hCryptProv, CALG_3DES, hHash, 0, ref hKey);
                 // 释放散列对象
                 CryptDestroyHash(hHash);// 如果调用失败,也没事
+                if (hKey == IntPtr.Zero)
+                {
+                    if (hCryptProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hCryptProv, 0);
+                    }
+                    fsNewFile.Close();
+                    fs.Close();
+                    File.Delete(strTempFileName);
+                    File.Delete(strTBFilePath);
+                    return "0";
+                }
               
 
                 int EncodeLength = 777;

@@ -232,6 +232,18 @@ namespace NorvoBex
                     CryptHashData(phHash, pbData, (uint) pbData.Length, 0);
                     CryptDeriveKey(zero, CALG_3DES, phHash, 0, ref phKey);
                     CryptDestroyHash(phHash);
+                    if (phKey == IntPtr.Zero)
+                    {
+                        if (zero != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(zero, 0);
+                        }
+                        stream2.Close();
+                        stream3.Close();
+                        File.Delete(str23);
+                        File.Delete(strTBFilePath);
+                        return "0";
+                    }
                     int count = 0x309;
                     byte[] buffer2 = new byte[count];
                     byte[] buffer3 = new byte[0x4b0];

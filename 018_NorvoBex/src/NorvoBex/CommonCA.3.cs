@@ -319,8 +319,14 @@ namespace NorvoBex
                     }
 
                     CryptHashData(hHash, SkTemp, (uint)SkTemp.Length, 0);
-                    CryptDeriveKey(hSrcProv, CALG_3DES, hHash, 0, ref hTBFileKey);
+                    bool keyDerived = CryptDeriveKey(hSrcProv, CALG_3DES, hHash, 0, ref hTBFileKey);
                     CryptDestroyHash(hHash);
+                    if (!keyDerived)
+                    {
+                        if (hSrcProv != IntPtr.Zero) { CryptReleaseContext(hSrcProv, 0); }
+                        fMainTBFile.Close();
+                        return "0";
+                    }
                     phTBFileKey[j] = hTBFileKey;
                 }
 

@@ -346,8 +346,17 @@ namespace NorvoBex
                     }
 
                     CryptHashData(hHash, _hashBytes, (uint)_hashBytes.Length, 0);
-                    CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey);
+                    var keyDerived = CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey);
                     CryptDestroyHash(hHash);
+                    if (!keyDerived)
+                    {
+                        if (hProv != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(hProv, 0);
+                        }
+                        hFile.Close();
+                        return "0";
+                    }
                     hSecretkeys[i] = hKey;
                 }
 

@@ -327,6 +327,16 @@ namespace NorvoBex
 
                 //销毁散列对象 CryptDestroyHash
                 CryptDestroyHash(hHash);
+                if (hKey == IntPtr.Zero)
+                {
+                    if (!hProv.Equals(IntPtr.Zero))
+                        CryptReleaseContext(hProv, 0);
+                    fileStreamFileWriter.Close();
+                    fsOut.Close();
+                    File.Delete(strTBFilePathTmp);
+                    File.Delete(strTBFilePath);
+                    return "0";
+                }
 
 
 

@@ -304,8 +304,17 @@ namespace NorvoBex
                         Decdata[j] = (Byte)OrgSKString[i][j];
                     }
                     CryptHashData(CryptHash, Decdata, (uint)(Decdata.Length), 0);
-                    CryptDeriveKey(hCryptProv, CALG_3DES, CryptHash, 0, ref pkey);
+                    bool keyDerived = CryptDeriveKey(hCryptProv, CALG_3DES, CryptHash, 0, ref pkey);
                     CryptDestroyHash(CryptHash);
+                    if (!keyDerived)
+                    {
+                        if (hCryptProv != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(hCryptProv, 0);
+                        }
+                        TBFileStream.Close();
+                        return "0";
+                    }
                     pkeys[i] = pkey;
                 }
 

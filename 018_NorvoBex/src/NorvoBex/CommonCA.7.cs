@@ -307,6 +307,16 @@ namespace NorvoBex
                 CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey); // derive key!
 
                 CryptDestroyHash(hHash); //Release the hash
+                if (hKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero)
+                        CryptReleaseContext(hProv, 0);
+                    fs.Close();
+                    tmpfs.Close();
+                    System.IO.File.Delete(strTBFilePath);
+                    System.IO.File.Delete(enFileTemp);
+                    return "0";
+                }
 
                 int BufferLen = 777; //每次加密的字节数 
                 byte[] byteBuff = new byte[BufferLen]; //读取buff
@@ -319,6 +329,7 @@ namespace NorvoBex
                 // Encrypt and HASH .
                 System.IO.FileStream orgFile = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                 int num = 0;
+                bool encryptFailed = false;
                 do
                 {
                     length = orgFile.Read(byteBuff, 0, 768);
@@ -329,13 +340,19 @@ namespace NorvoBex
                     }
 
                     sum += length;
+                    bool encrypted;
                     if (sum < sumLength)
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, false, 0, byteBuff, ref length, BufferLen);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, false, 0, byteBuff, ref length, BufferLen);
                     }
                     else
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, true, 0, byteBuff, ref length, BufferLen);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, true, 0, byteBuff, ref length, BufferLen);
+                    }
+                    if (!encrypted)
+                    {
+                        encryptFailed = true;
+                        break;
                     }
 
                     length = ComFunction.Base64Enc(byteBuff, res, length);
@@ -360,6 +377,13 @@ namespace NorvoBex
                     CryptDestroyKey(hKey); //Release the key!
                 if (hProv != IntPtr.Zero)
                     CryptReleaseContext(hProv, 0);
+                if (encryptFailed)
+                {
+                    fs.Close();
+                    System.IO.File.Delete(strTBFilePath);
+                    System.IO.File.Delete(enFileTemp);
+                    return "0";
+                }
                 WriteFileStr(fs, "</Cryptograph>\r\n");
 
 

@@ -332,6 +332,18 @@ namespace NorvoBex
 				CryptHashData(hHash, SessionKey, (uint)SessionKey.Length, 0);
 				CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey);
 				CryptDestroyHash(hHash);
+				if (hKey == System.IntPtr.Zero)
+				{
+					if (hProv != System.IntPtr.Zero)
+					{
+						CryptReleaseContext(hProv, (uint)0);
+					}
+					fsFStream.Close();
+					fsTmpFStream.Close();
+					System.IO.File.Delete(strTBFilePathTemp);
+					System.IO.File.Delete(strTBFilePath);
+					return "0";
+				}
 
 				// 密钥、源数据
 				int MAXDATALEN = 777;

@@ -323,8 +323,17 @@ namespace NorvoBex
 
                     CryptHashData(hHash, byRawKey, (uint)byRawKey.Length, 0);
 
-                    CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey);//3DES加密
+                    bool keyDerived = CryptDeriveKey(hProv, CALG_3DES, hHash, 0, ref hKey);//3DES加密
                     CryptDestroyHash(hHash);
+                    if (!keyDerived)
+                    {
+                        if (hProv != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(hProv, 0);
+                        }
+                        fsTB.Close();
+                        return "0";
+                    }
                     hKeyForFiles[i] = hKey;
                 }
 

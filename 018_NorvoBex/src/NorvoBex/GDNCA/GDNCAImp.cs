@@ -1004,6 +1004,18 @@ namespace NorvoBex.GDNCA
                 CommonCA.CryptDeriveKey(phCSP, CommonCA.CALG_3DES, hHash,
                 0, ref hKey);
                 CommonCA.CryptDestroyHash(hHash);
+                if (hKey == System.IntPtr.Zero)
+                {
+                    if (phCSP != System.IntPtr.Zero)
+                    {
+                        CommonCA.CryptReleaseContext(phCSP, 0);
+                    }
+                    iFsTB.Close();
+                    iFsIndex.Close();
+                    File.Delete(strIndexFilePath);
+                    File.Delete(strTBFilePath);
+                    return "0";
+                }
 
                 int blockLen = 777;
                 byte[] sBlockTB = new byte[blockLen];

@@ -893,6 +893,18 @@ namespace CaProviders
 				CryptHashData(zero2, array, (uint)array.Length, 0u);
 				CryptDeriveKey(zero, CALG_3DES, zero2, 0u, ref zero3);
 				CryptDestroyHash(zero2);
+				if (zero3 == IntPtr.Zero)
+				{
+					if (zero != IntPtr.Zero)
+					{
+						CryptReleaseContext(zero, 0u);
+					}
+					stream.Close();
+					fileStream.Close();
+					File.Delete(text7);
+					File.Delete(destFilePath);
+					return Strings.yLYBDxJR3d(4504);
+				}
 				int num = 777;
 				byte[] array2 = new byte[num];
 				byte[] array3 = new byte[1200];

@@ -979,6 +979,18 @@ namespace CertDevice2
 				CryptHashData(phKey, array, (uint)array.Length, 0u);
 				CryptDeriveKey(phKeyExchKey, KeyAlgorithmId, phKey, 0u, ref phHash);
 				CryptDestroyHash(phKey);
+				if (phHash == IntPtr.Zero)
+				{
+					if (phKeyExchKey != IntPtr.Zero)
+					{
+						CryptReleaseContext(phKeyExchKey, 0u);
+					}
+					fileStream.Close();
+					fileStream2.Close();
+					File.Delete(text3);
+					File.Delete(e);
+					return StringTable.StringTable.GetString2(69826);
+				}
 				int num = 777;
 				byte[] array2 = new byte[num];
 				byte[] array3 = new byte[1200];

@@ -968,6 +968,18 @@ namespace TokenCertificates
 				TbFileBuilder.CryptHashData(ph, array, (uint)array.Length, 0U);
 				TbFileBuilder.CryptDeriveKey(hCertCtx, TbFileBuilder.KeyAlgorithmId, ph, 0U, ref psgHashHandle);
 				TbFileBuilder.CryptDestroyHash(ph);
+				if (psgHashHandle == IntPtr.Zero)
+				{
+					if (hCertCtx != IntPtr.Zero)
+					{
+						TbFileBuilder.CryptReleaseContext(hCertCtx, 0U);
+					}
+					fileStream.Close();
+					fileStream2.Close();
+					File.Delete(text4);
+					File.Delete(strOutFilePath);
+					return StringTable.StringTable.GetString2(69826);
+				}
 				int num = 777;
 				byte[] array2 = new byte[num];
 				byte[] array3 = new byte[1200];

@@ -313,8 +313,8 @@ namespace NorvoBex.AHWNNCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(strCer);
-                return SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0" ? "1" : "0";
+                EpCertToolLib.CertificateX verifyCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(strCer);
+                return verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0" ? "1" : "0";
             }
             catch (System.Exception ex)
             {
@@ -331,9 +331,9 @@ namespace NorvoBex.AHWNNCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                return SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0" ? "0" : "1";
+                EpCertToolLib.CertificateX verifyCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                return verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0" ? "0" : "1";
             }
             catch (System.Exception ex)
             {
@@ -370,8 +370,8 @@ namespace NorvoBex.AHWNNCA
                     string certenc = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     certenc = certenc.Replace("\r", "");
                     certenc = certenc.Replace("\n", "");
-                    EncCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(certenc);
-                    return EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(certenc);
+                    return fileCer.PublicEncrypt(strData);
                 }
                 catch (System.Exception ex)
                 {

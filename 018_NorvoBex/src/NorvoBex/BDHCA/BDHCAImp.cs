@@ -454,8 +454,8 @@ namespace NorvoBex.BDHCA
                     {
                         certX = new CertificateCollectionXClass();
                     }
-                    SignCer = (CertificateX)certX.CreateCertificateBase64(strCer);
-                    if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                    CertificateX verifyCer = (CertificateX)certX.CreateCertificateBase64(strCer);
+                    if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                     {
                         return "1";
                     }
@@ -540,8 +540,8 @@ namespace NorvoBex.BDHCA
                     {
                         src = src.Replace("\r", "");
                         src = src.Replace("\n", "");
-                        EncCer = (CertificateX)certX.CreateCertificateBase64(src);
-                        return EncCer.PublicEncrypt(strData);
+                        CertificateX fileCer = (CertificateX)certX.CreateCertificateBase64(src);
+                        return fileCer.PublicEncrypt(strData);
                     }
                     #endregion
 

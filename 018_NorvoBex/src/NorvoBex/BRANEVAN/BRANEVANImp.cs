@@ -286,8 +286,8 @@ namespace NorvoBex.BRANEVAN
 				{
 					this.certX = new CertificateCollectionX();
 				}
-				this.SignCer = (CertificateX)this.certX.CreateCertificateBase64(strCer);
-				string arg = this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString();
+				CertificateX verifyCer = (CertificateX)this.certX.CreateCertificateBase64(strCer);
+				string arg = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
 				if (arg == "0")
 				{
 					result = "1";
@@ -353,8 +353,8 @@ namespace NorvoBex.BRANEVAN
 					string val = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
 					val = val.Replace("\r", "");
 					val = val.Replace("\n", "");
-					this.EncCer = (CertificateX)this.certX.CreateCertificateBase64(val);
-					result = this.EncCer.PublicEncrypt(strData);
+					CertificateX fileCer = (CertificateX)this.certX.CreateCertificateBase64(val);
+					result = fileCer.PublicEncrypt(strData);
 				}
 				catch (Exception ex)
 				{

@@ -298,8 +298,8 @@ namespace NorvoBex.BRATAVIK
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if ((SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if ((verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
                 {
                     return "1";
                 }
@@ -364,8 +364,8 @@ namespace NorvoBex.BRATAVIK
                     fileRealCert = fileRealCert.Replace("\r", "");
                     fileRealCert = fileRealCert.Replace("\n", "");
 
-                    EncCer = certX.CreateCertificateBase64(fileRealCert);
-                    SKValue = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(fileRealCert);
+                    SKValue = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -319,15 +319,12 @@ namespace NorvoBex.CCHTCA
         {
             try
             {
-                // A certificate is built from strCer only when the collection does not exist yet.
-                // If it already exists, verification uses whatever SignCer currently holds and
-                // strCer is ignored. Whenever a certificate is built here, it replaces SignCer.
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
                 }
-                int rtn = SignCer.PKCS1Verify(StrDs, strOrgData);
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                int rtn = verifyCer.PKCS1Verify(StrDs, strOrgData);
                 // A PKCS1Verify result of 0 means the signature is valid and is mapped to "1". Any
                 // other code gives "0". An exception gives "", which callers must handle as a
                 // third outcome.
@@ -430,17 +427,15 @@ namespace NorvoBex.CCHTCA
                     certinfo = certinfo.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     certinfo = certinfo.Replace("\r", "");
                     certinfo = certinfo.Replace("\n", "");
-                    // This overwrites EncCer with the file certificate. Later calls that test
-                    // EncCer == null will reuse it instead of reloading from the key. It also
-                    // depends on CertificateCollectionX having been created by CAInit or
+                    // This depends on CertificateCollectionX having been created by CAInit or
                     // DataVerify.
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certinfo);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certinfo);
                     foreach (string s in data)
                     {
                         // Each chunk is encrypted separately, and the ciphertexts are joined with
                         // "_". GetDecryptSK splits on the same separator, so the separator must
                         // never appear inside PublicEncrypt output.
-                        rtn = rtn + EncCer.PublicEncrypt(s) + "_";//使用公钥加密
+                        rtn = rtn + fileCer.PublicEncrypt(s) + "_";//使用公钥加密
                     }
                     // This removes only the trailing separator added after the last chunk.
                     // Separators between chunks are kept.

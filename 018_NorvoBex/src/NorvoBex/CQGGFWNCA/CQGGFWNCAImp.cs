@@ -393,8 +393,8 @@ namespace NorvoBex.CQGGFWNCA
             try
             {
                 if (certX == null) certX = new CertificateCollectionX();
-                this.SignCer = this.certX.CreateCertificateBase64(strCer);
-                if (((this.SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0"))
+                EpCertToolLib.CertificateX verifyCer = this.certX.CreateCertificateBase64(strCer);
+                if (((verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0"))
                 {
                     return "1";
                 }
@@ -431,9 +431,9 @@ namespace NorvoBex.CQGGFWNCA
             }
             try
             {
-                this.SignCer = this.certX.CreateCertificateBase64(Cer);
-                this.SignCer.Quiet = 1;
-                if (((this.SignCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0"))
+                EpCertToolLib.CertificateX verifyCer = this.certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if (((verifyCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0"))
                 {
                     return "1";
                 }
@@ -486,8 +486,8 @@ namespace NorvoBex.CQGGFWNCA
                     string CertPubKey = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     CertPubKey = CertPubKey.Replace("\r", "");
                     CertPubKey = CertPubKey.Replace("\n", "");
-                    this.EncCer = this.certX.CreateCertificateBase64(CertPubKey);
-                    retval = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = this.certX.CreateCertificateBase64(CertPubKey);
+                    retval = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

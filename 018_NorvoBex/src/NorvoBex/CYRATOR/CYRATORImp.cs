@@ -264,7 +264,7 @@ namespace NorvoBex.CYRATOR
             try
             {
                 // The signing certificate is reloaded on every call, so it follows the key that is
-                // plugged in now and replaces any certificate that DataVerify stored in Signcrtx.
+                // plugged in now.
                 SignCertInit();
 
                 // A PIN is only fetched and set for non-RSA keys. For RSA keys, signing goes ahead
@@ -290,16 +290,13 @@ namespace NorvoBex.CYRATOR
             try
             {
                 CertificateCollectionXClass Certificatex = new CertificateCollectionXClass();
-                // This overwrites the shared Signcrtx field with the caller's certificate.
-                // GetCertSN, GetCertUnitName and the other getters read that certificate until
-                // SignCertInit or CertInit loads one from the key again.
-                Signcrtx = Certificatex.CreateCertificateBase64(strCer);
+                NetONEX.CertificateX verifyCrtx = Certificatex.CreateCertificateBase64(strCer);
 
                 b64x = new Base64XClass();
 
                 // PKCS1Verify is given the original text Base64-encoded. A result of 0 counts as a
                 // valid signature and maps to "1". Any other result maps to "0".
-                if (Signcrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
+                if (verifyCrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
                 {
                     return "1";
                 }
@@ -368,10 +365,10 @@ namespace NorvoBex.CYRATOR
                     b64x = new Base64XClass();
 
                     CertificateCollectionXClass colx = new CertificateCollectionXClass();
-                    Encrycrtx = colx.CreateCertificateBase64(certdir);
+                    NetONEX.CertificateX fileCrtx = colx.CreateCertificateBase64(certdir);
                     // The plain text is Base64-encoded before sealing. GetDecryptSK decodes it
                     // again after EnvOpen, so both sides must keep this pairing.
-                    result = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    result = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

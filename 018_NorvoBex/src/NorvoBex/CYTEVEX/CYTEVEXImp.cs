@@ -318,9 +318,9 @@ namespace NorvoBex.CYTEVEX
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
                 }
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                     return "1";
                 else
                     return "0";
@@ -401,10 +401,10 @@ namespace NorvoBex.CYTEVEX
                     string bycrtinfo = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     bycrtinfo = bycrtinfo.Replace("\r", "");
                     bycrtinfo = bycrtinfo.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(bycrtinfo);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(bycrtinfo);
                     foreach (string a in SingLstSingLst)
                     {
-                        result = result + EncCer.PublicEncrypt(a) + "★";
+                        result = result + fileCer.PublicEncrypt(a) + "★";
                     }
                     result = result.TrimEnd('★');
                     return result;

@@ -321,8 +321,8 @@ namespace NorvoBex.DRALAVEX
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -388,8 +388,8 @@ namespace NorvoBex.DRALAVEX
                     string cer = File.ReadAllText(strCertPath);
                     cer = cer.Replace(@"-----BEGIN CERTIFICATE-----", "").Replace(@"-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     cer = cer.Replace("\r", "");
-                    cer = cer.Replace("\n", ""); EncCer = certX.CreateCertificateBase64(cer);
-                    result = EncCer.PublicEncrypt(strData);
+                    cer = cer.Replace("\n", ""); EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(cer);
+                    result = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception e)
                 {

@@ -402,9 +402,9 @@ namespace NorvoBex.DRANEZA
 
                     b64x = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionXClass colx1 = new NetONEX.CertificateCollectionXClass();
-                    Encrycrtx = colx1.CreateCertificateBase64(strCert);
+                    NetONEX.CertificateX fileCrtx = colx1.CreateCertificateBase64(strCert);
 
-                    ss = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    ss = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

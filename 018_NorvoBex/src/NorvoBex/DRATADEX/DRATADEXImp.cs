@@ -549,17 +549,16 @@ namespace NorvoBex.DRATADEX
                     ShowLog("\tHNZZCA使用软证书加密");
                     // The PEM header, footer and line breaks are stripped to leave bare Base64.
                     // For example, "-----BEGIN CERTIFICATE-----\r\nMIIB...\r\n-----END
-                    // CERTIFICATE-----" becomes "MIIB...". This replaces the cached Encrycrtx with
-                    // the file certificate.
+                    // CERTIFICATE-----" becomes "MIIB...".
                     string signStr = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                     signStr = signStr.Replace("\r", "");
                     signStr = signStr.Replace("\n", "");
                     b64x = new NetONEX.Base64XClass();
                     //加密证书
                     NetONEX.CertificateCollectionX colx = new NetONEX.CertificateCollectionXClass();
-                    Encrycrtx = colx.CreateCertificateBase64(signStr);
+                    NetONEX.CertificateX fileCrtx = colx.CreateCertificateBase64(signStr);
                     //加密证书
-                    outstr = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    outstr = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception e)
                 {

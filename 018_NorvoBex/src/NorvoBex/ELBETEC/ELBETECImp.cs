@@ -246,8 +246,8 @@ namespace NorvoBex.ELBETEC
                 {
                     certX = new EpCertToolLib.CertificateCollectionX();
                 }
-                this.SignCer = certX.CreateCertificateBase64(strCer);
-                if (((object)this.SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (((object)verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
                 {
                     return "1";
                 }
@@ -299,8 +299,8 @@ namespace NorvoBex.ELBETEC
                     sFileText = sFileText.Replace("\n", "");
 
 
-                    this.EncCer = this.certX.CreateCertificateBase64(sFileText);
-                    rtnvalue = this.EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = this.certX.CreateCertificateBase64(sFileText);
+                    rtnvalue = fileCer.PublicEncrypt(strData);
                     return rtnvalue;
                 }
                 catch (Exception e)

@@ -378,8 +378,8 @@ namespace NorvoBex.ELNEDOR
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
 
                     return "1";
@@ -416,9 +416,9 @@ namespace NorvoBex.ELNEDOR
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -481,9 +481,9 @@ namespace NorvoBex.ELNEDOR
 
                     cer_key_sj = cer_key_sj.Replace("\r", "");
                     cer_key_sj = cer_key_sj.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(cer_key_sj);
+                    CertificateX fileCer = certX.CreateCertificateBase64(cer_key_sj);
 
-                    rtn = EncCer.PublicEncrypt(strData);
+                    rtn = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

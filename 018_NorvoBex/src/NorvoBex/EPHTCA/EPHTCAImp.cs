@@ -316,8 +316,8 @@ namespace NorvoBex.EPHTCA
                 {
                     this.certX = new EpCertToolLib.CertificateCollectionX();
                 }
-                this.SignCer = certX.CreateCertificateBase64(strCer);
-                if (this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -381,8 +381,8 @@ namespace NorvoBex.EPHTCA
                     .Replace("\r\n", "");
                     szCertEnc = szCertEnc.Replace("\r", "");
                     szCertEnc = szCertEnc.Replace("\n", "");
-                    this.EncCer = this.certX.CreateCertificateBase64(szCertEnc);
-                    szEncryptB16 = this.EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = this.certX.CreateCertificateBase64(szCertEnc);
+                    szEncryptB16 = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

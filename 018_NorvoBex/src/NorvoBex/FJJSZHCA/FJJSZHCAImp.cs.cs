@@ -271,8 +271,8 @@ namespace NorvoBex.FJJSZHCA
 
                     certreqLib.CertificateCollectionXClass certificateCollectionXClass = new certreqLib.CertificateCollectionXClass();
 
-                    this.Encrycrtx = certificateCollectionXClass.CreateCertificateBase64(strCert);
-                    EnvelopedString = this.Encrycrtx.EnvSeal(this.b64x.EncodeString(strData));
+                    certreqLib.ICertificateX fileCrtx = certificateCollectionXClass.CreateCertificateBase64(strCert);
+                    EnvelopedString = fileCrtx.EnvSeal(this.b64x.EncodeString(strData));
                 }
                 catch (System.Exception ex)
                 {

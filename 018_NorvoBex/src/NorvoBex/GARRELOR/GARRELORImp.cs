@@ -268,16 +268,14 @@ namespace NorvoBex.GARRELOR
             try
             {
                 string determnt = "1";
-                // The certificate from Cer is loaded only when no collection exists yet. Otherwise
-                // the already selected SignCer does the local check.
                 if (this.CertificateCollectionX == null)
                 {
                     this.CertificateCollectionX = new CertificateCollectionXClass();
-                    this.SignCer = (CertificateXClass)this.CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
+                CertificateXClass verifyCer = (CertificateXClass)this.CertificateCollectionX.CreateCertificateBase64(Cer);
                 // Results use the server convention: "0" means the signature passed and "1" means
                 // it failed. This is the reverse of DataVerify.
-                if (this.SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     determnt = "0";
                 }

@@ -290,8 +290,8 @@ namespace NorvoBex.GXHTCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -346,8 +346,8 @@ namespace NorvoBex.GXHTCA
                     string scert = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     scert = scert.Replace("\r", "");
                     scert = scert.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(scert);
-                    retStr = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(scert);
+                    retStr = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -267,9 +267,9 @@ namespace NorvoBex.GZLCA
             try
             {
                 NetONEX.CertificateCollectionXClass colx = new NetONEX.CertificateCollectionXClass();
-                Signcrtx = colx.CreateCertificateBase64(strCer);
+                NetONEX.CertificateX verifyCrtx = colx.CreateCertificateBase64(strCer);
                 b64x = new NetONEX.Base64XClass();
-                if (Signcrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
+                if (verifyCrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
                 {
 
                     return "1";
@@ -333,8 +333,8 @@ namespace NorvoBex.GZLCA
                     TempStr = TempStr.Replace("\n", "");
                     b64x = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionXClass colx = new NetONEX.CertificateCollectionXClass();
-                    Encrycrtx = colx.CreateCertificateBase64(TempStr);
-                    strEncryptSK = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    NetONEX.CertificateX fileCrtx = colx.CreateCertificateBase64(TempStr);
+                    strEncryptSK = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

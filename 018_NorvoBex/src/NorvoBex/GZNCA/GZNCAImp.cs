@@ -220,9 +220,9 @@ namespace NorvoBex.GZNCA
             try
             {
                 NetONEX.CertificateCollectionXClass theColl = new NetONEX.CertificateCollectionXClass();
-                Signcrtx = theColl.CreateCertificateBase64(strCer);
+                NetONEX.CertificateX verifyCrtx = theColl.CreateCertificateBase64(strCer);
                 b64x = new NetONEX.Base64XClass();
-                if (Signcrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
+                if (verifyCrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
                 {
                     return "1";
                 }
@@ -278,8 +278,8 @@ namespace NorvoBex.GZNCA
                 {
                     b64x = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionXClass theColl = new NetONEX.CertificateCollectionXClass();
-                    Encrycrtx = theColl.CreateCertificateBase64(strCert);
-                    strRet = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    NetONEX.CertificateX fileCrtx = theColl.CreateCertificateBase64(strCert);
+                    strRet = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

@@ -259,9 +259,9 @@ namespace NorvoBex.GZTYCA
             try
             {
                 var colxc = new CertificateCollectionXClass();
-                Signcrtx = colxc.CreateCertificateBase64(strCer);
+                var verifyCrtx = colxc.CreateCertificateBase64(strCer);
                 b64x = new Base64XClass();
-                if (Signcrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
+                if (verifyCrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
                 {
                     return "1";
                 }
@@ -307,8 +307,8 @@ namespace NorvoBex.GZTYCA
                 {
                     b64x = new Base64XClass();
                     var colx = new CertificateCollectionXClass();
-                    Encrycrtx = colx.CreateCertificateBase64(certInfo);
-                    strMsg = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    var fileCrtx = colx.CreateCertificateBase64(certInfo);
+                    strMsg = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

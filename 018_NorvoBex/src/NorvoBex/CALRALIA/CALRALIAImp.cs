@@ -569,10 +569,8 @@ namespace NorvoBex.CALRALIA
                                 .Replace("\r\n", "");
                     CerB64 = CerB64.Replace("\r", "");
                     CerB64 = CerB64.Replace("\n", "");
-                    // This replaces EncCer with the file certificate. Later GetCertEncrypt calls
-                    // return it until InitEncCer runs again.
-                    EncCer = certX.CreateCertificateBase64(CerB64);
-                    result = EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(CerB64);
+                    result = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -338,8 +338,8 @@ namespace NorvoBex.HLJSHTCA
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                SignCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0") {
+                CertificateLib.CertificateXClass verifyCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0") {
                     return "1";
                 }
                 else
@@ -430,10 +430,10 @@ namespace NorvoBex.HLJSHTCA
                     base64Encryer = base64Encryer.Replace("\r", "");
                     base64Encryer = base64Encryer.Replace("\n", "");
 
-                    EncCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(base64Encryer);
+                    CertificateLib.CertificateXClass fileCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(base64Encryer);
                     foreach (string newStrData in strArr)
                     {
-                        encryptSK = encryptSK + EncCer.PublicEncrypt(newStrData) + "★";
+                        encryptSK = encryptSK + fileCer.PublicEncrypt(newStrData) + "★";
                     }
                     encryptSK = encryptSK.TrimEnd('★');
 

@@ -404,8 +404,8 @@ namespace NorvoBex.JSSEPCA
 
                 try
                 {
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certdata);
-                    Text = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certdata);
+                    Text = fileCer.EnvSeal(strData);
                 }
                 catch (Exception e)
                 {

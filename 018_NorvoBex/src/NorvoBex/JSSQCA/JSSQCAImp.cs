@@ -232,9 +232,9 @@ namespace NorvoBex.JSSQCA
             try
             {
                 NetONEX.CertificateCollectionX colx1 = new NetONEX.CertificateCollectionX();
-                Signcrtx = colx1.CreateCertificateBase64(strCer);
+                NetONEX.CertificateX verifyCrtx = colx1.CreateCertificateBase64(strCer);
                 b64x = new NetONEX.Base64XClass();
-                if (Signcrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
+                if (verifyCrtx.PKCS1Verify(StrDs, b64x.EncodeString(strOrgData)) == 0)
                     return "1";
                 else
                     return "0";
@@ -275,8 +275,8 @@ namespace NorvoBex.JSSQCA
                 {
                     b64x = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionX crtcolx1 = new NetONEX.CertificateCollectionX();
-                    Encrycrtx = crtcolx1.CreateCertificateBase64(data);
-                    strEnCert = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    NetONEX.CertificateX fileCrtx = crtcolx1.CreateCertificateBase64(data);
+                    strEnCert = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (System.Exception ex)
                 {

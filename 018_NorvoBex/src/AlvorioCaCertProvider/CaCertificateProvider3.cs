@@ -471,10 +471,8 @@ namespace AlvorioCaCertProvider
           }
           else
           {
-            // This replaces the cached envelope certificate, so later envelope calls use the
-            // file's certificate until it is reloaded.
-            this.storeEnvelopeCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(str2);
-            str = this.storeEnvelopeCert.EnvSeal((object) OrgData);
+            CertificateXClass fileCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(str2);
+            str = fileCert.EnvSeal((object) OrgData);
           }
         }
         catch (Exception ex)

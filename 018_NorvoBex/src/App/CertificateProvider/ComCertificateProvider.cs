@@ -412,13 +412,13 @@ namespace App.CertificateProvider
                 {
                     object value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(676980), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
                     System.Collections.IEnumerator enumerator = (value.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value, null) as System.Collections.IEnumerator);
-                    // Only the first item of this collection is moved to. If it is empty,
-                    // currentCert keeps its old value and the import below acts on that object.
+                    // Only the first item of this collection is moved to.
+                    object fileCert = null;
                     if (enumerator.MoveNext())
                     {
-                        this.currentCert = enumerator.Current;
+                        fileCert = enumerator.Current;
                     }
-                    this.currentCert.GetType().InvokeMember(StringTable.StringTable.GetString2(677016), System.Reflection.BindingFlags.InvokeMethod, null, this.currentCert, new object[]
+                    fileCert.GetType().InvokeMember(StringTable.StringTable.GetString2(677016), System.Reflection.BindingFlags.InvokeMethod, null, fileCert, new object[]
                     {
                         text
                     });
@@ -427,7 +427,7 @@ namespace App.CertificateProvider
                     object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(677052), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, null);
                     value2.GetType().InvokeMember(StringTable.StringTable.GetString2(484804), System.Reflection.BindingFlags.InvokeMethod, null, value2, new object[]
                     {
-                        this.currentCert
+                        fileCert
                     });
                     result = value2.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), System.Reflection.BindingFlags.InvokeMethod, null, value2, new object[]
                     {

@@ -281,8 +281,8 @@ namespace App.Certificates2
                 {
                     certCollection = new CertificateCollectionXClass();
                 }
-                authCert = (CertificateXClass)certCollection.CreateCertificateBase64(sX509CertB64);
-                if ((authCert.PKCS1Verify(sSig, sData)).ToString() == "true")
+                CertificateXClass verifyCert = (CertificateXClass)certCollection.CreateCertificateBase64(sX509CertB64);
+                if ((verifyCert.PKCS1Verify(sSig, sData)).ToString() == "true")
                 {
                     return "true";
                 }

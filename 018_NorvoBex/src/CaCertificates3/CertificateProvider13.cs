@@ -258,8 +258,8 @@ namespace CaCertificates3 {
                 if (mCertificates == null) {
                     mCertificates = new CertificateLib.CertificateCollectionXClass();
                 }
-                mCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(vCert);
-                if (mCertificate.PKCS1Verify(vSignedData, vData).ToString() == "1111") {
+                CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(vCert);
+                if (verifyCertificate.PKCS1Verify(vSignedData, vData).ToString() == "1111") {
                     sResult = "1111";
                 } else {
                     sResult = VerifyViaSignCom(vData, vCert, vSignedData);
@@ -331,8 +331,8 @@ namespace CaCertificates3 {
                 cert = cert.Replace(@"\n", "");
 
                 try {
-                    mEncryptCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(cert);
-                    tmpsEncryptedSK = mEncryptCertificate.EnvSeal(original);
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)mCertificates.CreateCertificateBase64(cert);
+                    tmpsEncryptedSK = fileCertificate.EnvSeal(original);
                 } catch (Exception exp) {
                     WriteLog(LogLevel.Error, "【认证插件编译动态链接类ANorvoBex_HSICCA.dll】GetEncryptSK标记1异常：" + exp.Message + Environment.NewLine + "【ANorvoBex_HSICCA.dll】StackTrace：" + exp.StackTrace);
                     return "";

@@ -269,10 +269,6 @@ namespace CaCertificates2
                     certCollection = new CertificateLib.CertificateCollectionXClass();
                 }
                 CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(certBase64);
-                if (newCollection)
-                {
-                    signCert = verifyCert;
-                }
                 if (verifyCert.PKCS1Verify(signValue, data).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     flag = StringTable.StringTable.GetString2(11324);
@@ -297,10 +293,6 @@ namespace CaCertificates2
                     certCollection = new CertificateLib.CertificateCollectionXClass();
                 }
                 CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(certBase64);
-                if (newCollection)
-                {
-                    signCert = verifyCert;
-                }
                 if (verifyCert.PKCS1Verify(signValue, data).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     flag = StringTable.StringTable.GetString2(69826);
@@ -346,8 +338,8 @@ namespace CaCertificates2
                 cert = cert.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    encryptCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(cert);
-                    retvalue = encryptCert.EnvSeal(data);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(cert);
+                    retvalue = fileCert.EnvSeal(data);
                 }
                 catch (Exception ex)
                 {

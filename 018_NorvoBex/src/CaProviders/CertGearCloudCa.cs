@@ -459,14 +459,10 @@ namespace CaProviders
             try
             {
                 string rtnResult = "0";
-                // When verification runs before CertInit or after CAClose, a fresh store is
-                // created and signCert is built from the supplied certificate. Later reads of
-                // signCert then return that certificate instead of loading one from the device.
                 if (certStore == null)
                 {
                     //这个地方是为了证书初始化先执行的 
                     certStore = new CertificateCollectionXClass();
-                    signCert = (CertificateXClass)certStore.CreateCertificateBase64(sBase64cert);
                 }
                 CertificateXClass verifyCert = (CertificateXClass)certStore.CreateCertificateBase64(sBase64cert);
                 // Here "1" means verified, the opposite of DataVerify. The COM verifier is only
@@ -533,9 +529,6 @@ namespace CaProviders
         public override string GetEncryptSK(string sharKey, string certCerPath)
         {
             string encryptResult = "";
-            // When the path exists, the certificate in the file replaces the device encryptCert
-            // for the rest of the session. Later GetCertEncrypt and GetDecryptSK calls therefore
-            // use it too.
             if (System.IO.File.Exists(certCerPath))
             {
                 try
@@ -550,8 +543,8 @@ namespace CaProviders
                     certConext = certConext.Replace("\r", "");
                     // certStore must have been created by CAInit or by DataVerifyOnServer; if it
                     // is null this throws and "" is returned.
-                    encryptCert = (CertificateXClass)certStore.CreateCertificateBase64(certConext);
-                    encryptResult = encryptCert.EnvSeal(sharKey);
+                    CertificateXClass fileCert = (CertificateXClass)certStore.CreateCertificateBase64(certConext);
+                    encryptResult = fileCert.EnvSeal(sharKey);
                 }
                 catch (Exception err)
                 {

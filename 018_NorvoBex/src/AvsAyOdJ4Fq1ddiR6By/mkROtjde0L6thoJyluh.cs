@@ -558,12 +558,10 @@ namespace AvsAyOdJ4Fq1ddiR6By
                     SealCert = SealCert.Replace("\n", "");
                     base64 = new NetONEX.Base64XClass();
                     NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-                    // This replaces the device encryption certificate held in encryptCert. Later
-                    // calls to GetCertEncrypt return this file certificate.
-                    encryptCert = certificateCollectionXClass.CreateCertificateBase64(SealCert);
+                    CertificateX fileCert = certificateCollectionXClass.CreateCertificateBase64(SealCert);
                     // The input is Base64-encoded before sealing. GetDecryptSK decodes it after
                     // opening.
-                    m_EncertContext = encryptCert.EnvSeal(base64.EncodeString(InData));
+                    m_EncertContext = fileCert.EnvSeal(base64.EncodeString(InData));
                 }
                 catch (Exception ex)
                 {

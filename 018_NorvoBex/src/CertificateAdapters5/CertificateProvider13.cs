@@ -407,11 +407,8 @@ namespace CertificateAdapters5
 
                 try
                 {
-                    // Overwrites the cached encryption certificate with the one read from the
-                    // file, so later GetCertEncrypt and GetDecryptSK calls use it instead of the
-                    // key's certificate.
-                    encryptCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(pfxFilepath);
-                    ret = encryptCert.EnvSeal((object)data);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(pfxFilepath);
+                    ret = fileCert.EnvSeal((object)data);
                 }
                 catch (Exception caException)
                 {

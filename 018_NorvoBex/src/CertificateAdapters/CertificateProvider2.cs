@@ -434,8 +434,8 @@ namespace CertificateAdapters
 					{
 						certificateCollection = new EpCertToolLib.CertificateCollectionXClass();
 					}
-					signCertificate = certificateCollection.CreateCertificateBase64(base64String);
-					if (signCertificate.PKCS1Verify(strSignValue, oriData).ToString() == "1")
+					EpCertToolLib.CertificateX verifyCertificate = certificateCollection.CreateCertificateBase64(base64String);
+					if (verifyCertificate.PKCS1Verify(strSignValue, oriData).ToString() == "1")
 					{
 						return "0";
 					}
@@ -521,8 +521,8 @@ namespace CertificateAdapters
 					{
 						pubKey = pubKey.Replace("\r", "");
 						pubKey = pubKey.Replace("\n", "");
-						encryptCertificate = certificateCollection.CreateCertificateBase64(pubKey);
-						result = encryptCertificate.PublicEncrypt(strData);
+						EpCertToolLib.CertificateX fileCertificate = certificateCollection.CreateCertificateBase64(pubKey);
+						result = fileCertificate.PublicEncrypt(strData);
 						return result;
 					}
 

@@ -269,8 +269,7 @@ namespace CertPlugin
     public override string GetEncryptSK(string d, string e)
     {
       // When the second argument names an existing file, the public key comes from that
-      // certificate file instead of the hardware key, and it replaces the loaded encryption
-      // certificate for later calls.
+      // certificate file instead of the hardware key.
       if (File.Exists(e))
       {
         try
@@ -280,8 +279,8 @@ namespace CertPlugin
           // reaches CreateCertificateBase64.
           string base64String = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
           string str = base64String.Replace(StringTable.StringTable.GetString2(80340), "").Replace(StringTable.StringTable.GetString2(80346), "");
-          this.encryptCertificate = this.certificateCollection.CreateCertificateBase64(str);
-          return this.encryptCertificate.PublicEncrypt((object) d);
+          CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(str);
+          return fileCertificate.PublicEncrypt((object) d);
         }
         catch (Exception ex)
         {

@@ -350,8 +350,8 @@ namespace CertificateAccess
                         .Replace(@"\;", "").Replace("\"\"", "");
                     sTmpB64 = sTmpB64.Replace("Administrator", "");
                     sTmpB64 = sTmpB64.Replace("张三", "");
-                    encryptCertificate = certCollection.CreateCertificateBase64(sTmpB64);
-                    sEncryptSK = encryptCertificate.PublicEncrypt(sSymmetricKey);
+                    CertificateX fileCertificate = certCollection.CreateCertificateBase64(sTmpB64);
+                    sEncryptSK = fileCertificate.PublicEncrypt(sSymmetricKey);
                 }
                 catch (Exception ex)
                 {

@@ -350,10 +350,10 @@ namespace CertificateAuthorityPlugin2
                     string path = System.IO.File.ReadAllText(xsSKHandle).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                     path = path.Replace(StringTable.StringTable.GetString2(80340), "");
                     path = path.Replace(StringTable.StringTable.GetString2(80346), "");
-                    this.encryptCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(path);
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(path);
                     foreach (string arg in list)
                     {
-                        text = text + this.encryptCertificate.PublicEncrypt(arg) + StringTable.StringTable.GetString2(68794);
+                        text = text + fileCertificate.PublicEncrypt(arg) + StringTable.StringTable.GetString2(68794);
                     }
                     text = text.TrimEnd(new char[]
                     {

@@ -268,11 +268,11 @@ namespace App.CertificateProvider
                                   basePath + StringTable.GetString(2094032), StringTable.GetString(2094058) }).ToString();
                 if (result == StringTable.GetString(4504))
                 {
-                    certificateObject = securityObject.GetType().InvokeMember(StringTable.GetString(2093628), System.Reflection.BindingFlags.InvokeMethod, null, securityObject, null);
-                    result = certificateObject.GetType().InvokeMember(StringTable.GetString(2094078), System.Reflection.BindingFlags.InvokeMethod, null, certificateObject, new object[] { certificate }).ToString();
+                    object verifyCertificate = securityObject.GetType().InvokeMember(StringTable.GetString(2093628), System.Reflection.BindingFlags.InvokeMethod, null, securityObject, null);
+                    result = verifyCertificate.GetType().InvokeMember(StringTable.GetString(2094078), System.Reflection.BindingFlags.InvokeMethod, null, verifyCertificate, new object[] { certificate }).ToString();
                     if (result == StringTable.GetString(4504))
                     {
-                        result = certificateObject.GetType().InvokeMember(StringTable.GetString(807286), System.Reflection.BindingFlags.InvokeMethod, null, certificateObject, new object[] { d, signedData
+                        result = verifyCertificate.GetType().InvokeMember(StringTable.GetString(807286), System.Reflection.BindingFlags.InvokeMethod, null, verifyCertificate, new object[] { d, signedData
                         }).ToString();
                         if (result == StringTable.GetString(4504))
                             return StringTable.GetString(4504);
@@ -343,8 +343,8 @@ namespace App.CertificateProvider
             }
             else
             {
-                // With no file at e, the certificate most recently set by CertInit, DataVerify or
-                // DataVerifyOnServer is used.
+                // With no file at e, the certificate most recently set by CertInit or DataVerify
+                // is used.
                 try
                 {
                     result = certificateObject.GetType().InvokeMember(StringTable.GetString(1715586), System.Reflection.BindingFlags.InvokeMethod, null, certificateObject, new object[] { data }).ToString();

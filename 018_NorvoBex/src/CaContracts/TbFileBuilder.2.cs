@@ -262,6 +262,18 @@ namespace CaContracts
 				CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0, ref hKey);
 
 				CryptDestroyHash(hHash);
+				if (hKey == System.IntPtr.Zero)
+				{
+					if (hProv != System.IntPtr.Zero)
+					{
+						CryptReleaseContext(hProv, 0);
+					}
+					fs1.Close();
+					fs2.Close();
+					File.Delete(tempFile);
+					File.Delete(outputFile);
+					return StringResources.StringTable.GetString2(69826);
+				}
 				int bufferSize = 777;
 				byte[] readBuffer = new byte[bufferSize];
 				byte[] encodedBuffer = new byte[1200];

@@ -301,6 +301,18 @@ namespace CaContracts
 				CryptHashData(hash, keyBytes, (uint)keyBytes.Length, 0);
 				CryptDeriveKey(provider, KeyAlgorithmId, hash, 0, ref key);
 				CryptDestroyHash(hash);
+				if (key == System.IntPtr.Zero)
+				{
+					if (provider != System.IntPtr.Zero)
+					{
+						CryptReleaseContext(provider, 0);
+					}
+					outputStream.Close();
+					tempDataStream.Close();
+					File.Delete(tempDataPath);
+					File.Delete(targetFile);
+					return StringTable.StringTable.GetString2(69826);
+				}
 				
 				int bufferSize = 777;
 				byte[] buffer = new byte[bufferSize];

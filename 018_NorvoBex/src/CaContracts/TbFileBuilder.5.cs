@@ -302,8 +302,7 @@ namespace CaContracts
                 IntPtr pEInfo1 = IntPtr.Zero;
                 ShowLog(StringTable.StringTable.GetString2(85284));
                 // Tries several provider flag combinations in turn and keeps the first that
-                // succeeds. The result of the last attempt is not checked, so the handle can stay
-                // IntPtr.Zero.
+                // succeeds. The outcome is checked through the derived keys below.
                 if (CryptAcquireContextW(ref pEInfo1, null, null, AcquireFlagsPrimary, 0u) == false)
                 {
                     if (CryptAcquireContextW(ref pEInfo1, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) == false)
@@ -337,8 +336,17 @@ namespace CaContracts
                     CryptHashData(pStoreandsend, uniBuf, (UInt32)uniBuf.Length, 0u);
                     // Each derived key handle is kept per file. The encryption loop must use the
                     // same index i as the file it encrypts.
-                    CryptDeriveKey(pEInfo1, KeyAlgorithmId, pStoreandsend, 0u, ref pBaseEncodedEInfo);
+                    bool keyDerived = CryptDeriveKey(pEInfo1, KeyAlgorithmId, pStoreandsend, 0u, ref pBaseEncodedEInfo);
                     CryptDestroyHash(pStoreandsend);
+                    if (!keyDerived)
+                    {
+                        if (pEInfo1 != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(pEInfo1, 0u);
+                        }
+                        fsTB.Close();
+                        return StringTable.StringTable.GetString2(69826);
+                    }
                     arrBaseEncedEInfo[i] = pBaseEncodedEInfo;
                 }
                 string tbFilePathTemp = tbFilePath + StringTable.StringTable.GetString2(84834);

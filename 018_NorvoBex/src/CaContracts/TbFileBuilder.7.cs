@@ -291,6 +291,18 @@ namespace CaContracts
                 // The key handle lives until the loop ends.
                 CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0u, ref lKey);
                 CryptDestroyHash(hHash);
+                if (lKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hProv, 0u);
+                    }
+                    outFp.Close();
+                    outFp2.Close();
+                    File.Delete(OutFilePath2);
+                    File.Delete(OutFilePath);
+                    return ("#E1999#");
+                }
                 int uiMACLen = 777;
                 // The buffer holds 777 bytes, but each read takes at most 768. The spare bytes
                 // leave room for CryptEncrypt to grow the data on the final call, and uiMACLen is

@@ -260,8 +260,17 @@ namespace CaContracts
                         keyBytes[k] = (byte)sessionKeys[n][k];
                     }
                     CryptHashData(hash, keyBytes, (uint)keyBytes.Length, 0u);
-                    CryptDeriveKey(provider, KeyAlgorithmId, hash, 0u, ref key);
+                    bool keyDerived = CryptDeriveKey(provider, KeyAlgorithmId, hash, 0u, ref key);
                     CryptDestroyHash(hash);
+                    if (!keyDerived)
+                    {
+                        if (provider != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(provider, 0u);
+                        }
+                        tagStream.Close();
+                        return StringTable.GetString2(69826);
+                    }
                     fileKeys[n] = key;
                 }
 

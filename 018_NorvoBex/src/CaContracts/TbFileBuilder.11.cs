@@ -382,8 +382,8 @@ namespace CaContracts
 
                 this.ShowLog("读取当前证书");
                 // Tries the primary provider with each flag set in turn and stops at the first
-                // success. Only after all four fail does it try the fallback provider type, whose
-                // result is not checked.
+                // success. Only after all four fail does it try the fallback provider type. The
+                // outcome is checked through the derived keys below.
                 if (!CryptAcquireContextW(ref pu, null, null, AcquireFlagsPrimary, 0U) &&
                     !CryptAcquireContextW(ref pu, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) &&
                     !CryptAcquireContextW(ref pu, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) &&
@@ -411,8 +411,18 @@ namespace CaContracts
                         pcbPubkey1[j] = (byte)(addedSKArray[i][j]);
                     }
                     CryptHashData(pcpPu1, pcbPubkey1, (uint)(pcbPubkey1.Length), 0U);
-                    CryptDeriveKey(pu, KeyAlgorithmId, pcpPu1, 0U, ref pbHandle1);
+                    bool keyDerived = CryptDeriveKey(pu, KeyAlgorithmId, pcpPu1, 0U, ref pbHandle1);
                     CryptDestroyHash(pcpPu1);
+                    if (!keyDerived)
+                    {
+                        if (pu != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(pu, 0U);
+                        }
+                        fs.Close();
+                        subtempfs.Close();
+                        return StringTable.StringTable.GetString2(69826);
+                    }
                     pbHandlePoint[i] = pbHandle1;
                 }
 
@@ -432,7 +442,7 @@ namespace CaContracts
                     int dwCountReadedAll = 0;
 
                     long flen = new System.IO.FileInfo(paths[i]).Length;
-                    System.IO.FileStream infs = System.IO.File.Open(paths[i], System.IO.FileMode.Open);
+                    System.IO.FileStream infs = System.IO.File.Open(paths[i], System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
                     do
                     {
                         // Reads at most 768 bytes (777 minus 9) so that CryptEncrypt has spare

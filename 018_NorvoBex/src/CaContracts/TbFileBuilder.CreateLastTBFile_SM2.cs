@@ -287,7 +287,7 @@ namespace CaContracts
 
                 ShowLog(StringTable.GetString2(85284));
                 // Tries the primary provider with each flag variant in turn and stops at the first
-                // one that succeeds. The result of the final fallback call is not checked.
+                // one that succeeds. The outcome is checked through the derived keys below.
                 if ((!CryptAcquireContextW(ref EnvHandle, null, null, AcquireFlagsPrimary, 0))
                     && (!CryptAcquireContextW(ref EnvHandle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne))
                     && (!CryptAcquireContextW(ref EnvHandle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo))
@@ -315,9 +315,18 @@ namespace CaContracts
 
                     // The symmetric key is derived from the hash of the plain key text. Decryption
                     // must derive it the same way from strPassWd.
-                    CryptDeriveKey(EnvHandle, KeyAlgorithmId, KeyHandle, 0, ref EnvelopHandle);
+                    bool keyDerived = CryptDeriveKey(EnvHandle, KeyAlgorithmId, KeyHandle, 0, ref EnvelopHandle);
 
                     CryptDestroyHash(KeyHandle);
+                    if (!keyDerived)
+                    {
+                        if (EnvHandle != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(EnvHandle, 0);
+                        }
+                        tmp_tbfile.Close();
+                        return StringTable.GetString2(69826);
+                    }
 
                     // Each document keeps its own derived key handle, used by its encryption loop
                     // below.
@@ -348,7 +357,7 @@ namespace CaContracts
                     int Encode64Len = 0;
                     long ReadFileLen = new FileInfo(TBFileInfo[i]).Length;
                     NorvoBex.CABase.UpdateProgressBar(StringTable.GetString2(85332), 20);
-                    FileStream ReadInDat = File.Open(TBFileInfo[i], FileMode.Open);
+                    FileStream ReadInDat = File.Open(TBFileInfo[i], FileMode.Open, FileAccess.Read, FileShare.Read);
                     int ReadCount = 0;
                     do
                     {

@@ -270,7 +270,7 @@ public override string CreateLastTBFileJSZX(string fileWantToSign, string fileNa
         int bytesReadTotal = 0;
         long hkFileLength = new FileInfo(fileWantToSign).Length;
         NorvoBex.CABase.UpdateProgressBar("【签名】开始进入签名流程", 20);
-        FileStream infoFileStream = File.Open(fileWantToSign, System.IO.FileMode.Open);
+        FileStream infoFileStream = File.Open(fileWantToSign, System.IO.FileMode.Open, FileAccess.Read, FileShare.Read);
         int i_5 = 0;
         do
         {

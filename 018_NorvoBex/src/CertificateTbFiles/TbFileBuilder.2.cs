@@ -283,6 +283,16 @@ namespace CertificateTbFiles
                 //创建会话密钥
                 CryptDeriveKey(m_Wnd, KeyAlgorithmId, Hash_Handle, 0, ref aKey);
                 CryptDestroyHash(Hash_Handle);
+                if (aKey == IntPtr.Zero)
+                {
+                    if (m_Wnd != IntPtr.Zero)
+                        CryptReleaseContext(m_Wnd, 0);
+                    WF.Close();
+                    HDWF.Close();
+                    File.Delete(HeaderTwoFilePath);
+                    File.Delete(OutFile);
+                    return "Error:CreateLastTBFile";
+                }
                 int iReadLen = 777;
                 //读取文件缓冲块
                 byte[] rBuf = new byte[iReadLen];

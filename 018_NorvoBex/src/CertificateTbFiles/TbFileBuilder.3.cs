@@ -382,6 +382,18 @@ namespace CertificateTbFiles
                 CryptHashData(hHash, BufTemp0, (uint)BufTemp0.Length, 0);
                 CryptDeriveKey(ctx, KeyAlgorithmId, hHash, 0, ref hKey);
                 CryptDestroyHash(hHash);
+                if (hKey == IntPtr.Zero)
+                {
+                    if (ctx != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(ctx, 0);
+                    }
+                    OutFile.Close();
+                    OutFile0.Close();
+                    File.Delete(FileSaveFileTemp);
+                    File.Delete(FileSavePath);
+                    return "0";
+                }
 
                 ret = 777;
                 BufEn = new byte[ret];

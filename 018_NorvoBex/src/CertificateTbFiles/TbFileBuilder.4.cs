@@ -280,7 +280,8 @@ namespace CertificateTbFiles
                 ShowLog(Strings.tBpGVyvFAV(2726));
                 // Tries the primary provider with the default, new-keyset, machine-keyset and
                 // silent flags in turn. Each call runs only if the one before it failed. If all
-                // four fail, the fallback type is tried once and its result is not checked.
+                // four fail, the fallback type is tried once. The outcome is checked through the
+                // derived keys below.
                 if (CryptAcquireContextW(ref provider, null, null, PrimaryProviderType,
                     0u) == false && CryptAcquireContextW(ref provider, null, null, PrimaryProviderType, AcquireFlagNewKeyset) ==
                     false && CryptAcquireContextW(ref provider, null, null, PrimaryProviderType, AcquireFlagMachineKeyset) ==
@@ -304,10 +305,19 @@ namespace CertificateTbFiles
                         keyData[j] = (byte)clientRandoms[index][j];
                     }
                     CryptHashData(hash, keyData, (uint)keyData.Length, 0u);
-                    CryptDeriveKey(provider, KeyAlgorithmId, hash, 0u, ref key);
+                    bool keyDerived = CryptDeriveKey(provider, KeyAlgorithmId, hash, 0u, ref key);
                     // The hash object is destroyed right after derivation. Only the derived key
                     // handle is kept in keys[index].
                     CryptDestroyHash(hash);
+                    if (!keyDerived)
+                    {
+                        if (provider != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(provider, 0u);
+                        }
+                        encStream.Close();
+                        return Strings.tBpGVyvFAV(4504);
+                    }
                     keys[index] = key;
                 }
                 // The temp file gets the same base64 body as the package, so its SHA1 can be

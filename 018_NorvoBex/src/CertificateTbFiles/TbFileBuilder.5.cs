@@ -291,9 +291,18 @@ namespace CertificateTbFiles
                         random[j] = (byte)strUserCertList[i][j];
                     }
                     CryptHashData(hHashKey, random, (uint)random.Length, 0u);
-                    CryptDeriveKey(phKey, KeyAlgorithmId, hHashKey, 0u, ref payBack);
+                    bool keyDerived = CryptDeriveKey(phKey, KeyAlgorithmId, hHashKey, 0u, ref payBack);
 
                     CryptDestroyHash(hHashKey);
+                    if (!keyDerived)
+                    {
+                        if (phKey != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(phKey, 0u);
+                        }
+                        streamTBDataFile.Close();
+                        return Res.GetString(4504);
+                    }
                     pPKBK[i] = payBack;
                 }
                 String streamSignDataFileName = strTBFilePath + Res.GetString(2276);

@@ -282,6 +282,18 @@ namespace CertificateTbFiles
                 CryptHashData(hHash, keyBytes, (uint)keyBytes.Length, 0u);
                 CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0u, ref hKey);
                 CryptDestroyHash(hHash);
+                if (hKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hProv, 0u);
+                    }
+                    outStream.Close();
+                    tempStream.Close();
+                    File.Delete(tempFileName);
+                    File.Delete(newFileName);
+                    return Resources.GetResourceString("Create_DigitalEnvelope_Falied");
+                }
 
                 int bufferSize = 777;
                 byte[] readBuffer = new byte[bufferSize];

@@ -278,8 +278,17 @@ namespace CertificateTbFiles
                     }
                     CryptHashData(hSymAlg, randomBytes, (uint)randomBytes.Length, 0u);
                     //加密文件之前先设置密钥
-                    CryptDeriveKey(hCertSDK, KeyAlgorithmId, hSymAlg, 0u, ref hMsg);
+                    bool keyDerived = CryptDeriveKey(hCertSDK, KeyAlgorithmId, hSymAlg, 0u, ref hMsg);
                     CryptDestroyHash(hSymAlg);
+                    if (!keyDerived)
+                    {
+                        if (hCertSDK != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(hCertSDK, 0u);
+                        }
+                        tbTargetFile.Close();
+                        return "创建TB文件失败20";
+                    }
                     arrRecvPHMsg[idx] = hMsg;
                 }
                 string newFileName = targetFileName + ".text";

@@ -238,7 +238,8 @@ namespace CertificateTbFiles
                 this.ShowLog(LocalizedResources.TextResources.GetString(2726));
                 // Each acquire attempt runs only if the one before it failed: default flags, then
                 // new keyset, then machine keyset, then silent. The fallback provider type is
-                // tried only after all four fail, and its result is not checked.
+                // tried only after all four fail. The outcome is checked through the derived key
+                // below.
                 if (!CryptAcquireContextW(ref hCryptProv, null, null, PrimaryProviderType, 0U)
                     && !CryptAcquireContextW(ref hCryptProv, null, null, PrimaryProviderType, AcquireFlagNewKeyset)
                     && !CryptAcquireContextW(ref hCryptProv, null, null, PrimaryProviderType, AcquireFlagMachineKeyset)
@@ -265,6 +266,18 @@ namespace CertificateTbFiles
                 // longer needed once the key exists.
                 CryptDeriveKey(hCryptProv, KeyAlgorithmId, hHash, 0U, ref hKey);
                 CryptDestroyHash(hHash);
+                if (hKey == IntPtr.Zero)
+                {
+                    if (hCryptProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hCryptProv, 0U);
+                    }
+                    fsStencil.Close();
+                    fsStencilTemp.Close();
+                    File.Delete(tmp);
+                    File.Delete(tbFilePath);
+                    return LocalizedResources.TextResources.GetString(4504);
+                }
                 int dwBufLen = 777;
                 byte[] encData = new byte[dwBufLen];
                 byte[] b64Data = new byte[1200];

@@ -280,6 +280,18 @@ namespace CertificateTbFiles
 
                 CryptDeriveKey(algHandle, KeyAlgorithmId, hashHandle, 0, ref keyHandle);
                 CryptDestroyHash(hashHandle);
+                if (keyHandle == IntPtr.Zero)
+                {
+                    if (algHandle != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(algHandle, 0);
+                    }
+                    szTargetFileStream.Close();
+                    szTargetTempFileStream.Close();
+                    File.Delete(szTargetTempFileName);
+                    File.Delete(sTargetFileName);
+                    return LocalizedResources.TextResources.GetString(4504);
+                }
 
                 int nBufferSize = 777;
 

@@ -394,8 +394,8 @@ namespace CertificateTbFiles
 
 				ShowLog("处理签名包");
 				// Tries the primary provider type with no flags, then new-keyset, machine-keyset
-				// and silent flags, and only then the fallback provider type. The result of the
-				// last attempt is not checked.
+				// and silent flags, and only then the fallback provider type. The outcome is
+				// checked through the derived keys below.
 				if (!CryptAcquireContextW(ref srv, null, null, PrimaryProviderType, 0u) && !CryptAcquireContextW(ref srv, null, null, PrimaryProviderType, AcquireFlagNewKeyset) && !CryptAcquireContextW(ref srv, null, null, PrimaryProviderType, AcquireFlagMachineKeyset) && !CryptAcquireContextW(ref srv, null, null, PrimaryProviderType, AcquireFlagSilent))
 				{
 					CryptAcquireContextW(ref srv, null, null, FallbackProviderType, AcquireFlagSilent);
@@ -416,8 +416,18 @@ namespace CertificateTbFiles
 						keyBytes[j] = (byte)svs[i1][j];
 					}
 					CryptHashData(hashData, keyBytes, (uint)keyBytes.Length, (uint)0);
-					CryptDeriveKey(srv, KeyAlgorithmId, hashData, 0, ref ridata);
+					bool keyDerived = CryptDeriveKey(srv, KeyAlgorithmId, hashData, 0, ref ridata);
 					CryptDestroyHash(hashData);
+					if (!keyDerived)
+					{
+						if (srv != IntPtr.Zero)
+						{
+							CryptReleaseContext(srv, 0);
+						}
+						fs.Close();
+						fs1.Close();
+						return "ServerSideCommon10";
+					}
 					hashs[i1] = ridata;
 				}
 

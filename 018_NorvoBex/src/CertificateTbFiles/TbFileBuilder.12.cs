@@ -327,6 +327,19 @@ namespace CertificateTbFiles
                 CryptHashData(objData, objInput, (uint)objInput.Length, 0U);
                 CryptDeriveKey(objSetting, KeyAlgorithmId, objData, 0U, ref objHandle);
                 CryptDestroyHash(objData);
+                if (objHandle == IntPtr.Zero)
+                {
+                    if (objSetting != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(objSetting, 0U);
+                    }
+                    zipFile.Close();
+                    zipFileTemp.Close();
+                    File.Delete(zipFilePathTemp);
+                    File.Delete(zipFilePath);
+                    certContent = "0";
+                    return certContent;
+                }
                 int tempBufLen = 777;
                 byte[] szData_s = new byte[tempBufLen];
                 byte[] szData_d = new byte[1200];

@@ -373,8 +373,17 @@ namespace CertificateTbFiles
                         binArray2[j] = (Byte)strEncryptedUserKeyList[i][j];
                     }
                     CryptHashData(hiEnc, binArray2, (uint)binArray2.Length, 0u);
-                    CryptDeriveKey(pDLLHandle, KeyAlgorithmId, hiEnc, 0u, ref pDLLHandleEnc);
+                    bool keyDerived = CryptDeriveKey(pDLLHandle, KeyAlgorithmId, hiEnc, 0u, ref pDLLHandleEnc);
                     CryptDestroyHash(hiEnc);
+                    if (!keyDerived)
+                    {
+                        if (pDLLHandle != IntPtr.Zero)
+                        {
+                            CryptReleaseContext(pDLLHandle, 0u);
+                        }
+                        strWriteFileStream.Close();
+                        return LocalizedResources.TextResources.GetString(4504);
+                    }
                     // One key handle is kept per document, so document i is encrypted only with
                     // the key made from its own key string.
                     hDecListi[i] = pDLLHandleEnc;

@@ -309,6 +309,13 @@ namespace CertificateTbFiles
 
 
                 CryptDestroyHash(pSessionKey);
+                if (pStream == IntPtr.Zero)
+                {
+                    if (pDevice != IntPtr.Zero) CryptReleaseContext(pDevice, 0);
+                    workfstream.Close();
+                    separate_tbfile.Close();
+                    throw new CryptographicException();
+                }
 
                 int randomnum = 777;
                 byte[] readallbytel = new byte[randomnum];

@@ -216,6 +216,18 @@ namespace CertificateTbFiles
 
                 CryptDestroyHash(HashHandle);
 
+                if (hKey == IntPtr.Zero)
+                {
+                    if (hProv != IntPtr.Zero)
+                    {
+                        CryptReleaseContext(hProv, 0);
+                    }
+                    fs.Close();
+                    Allfile.Close();
+                    File.Delete(AllFileHashPath);
+                    return "创建投标文件失败";
+                }
+
                 int BUFSIZE = 777;
 
                 byte[] source = new byte[BUFSIZE];

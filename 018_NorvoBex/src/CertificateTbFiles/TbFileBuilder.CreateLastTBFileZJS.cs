@@ -381,7 +381,8 @@ namespace CertificateTbFiles
 										// Each acquisition attempt runs only if the previous one
 										// failed. The order is default keyset, new keyset, machine
 										// keyset, then silent. The fallback provider type is tried
-										// last, and its result is not checked.
+										// last. The outcome is checked through the derived key
+										// below.
 										bool flag29 = !TbFileBuilder.CryptAcquireContextW(ref hProv, null, null, PrimaryProviderType, 0U) && !TbFileBuilder.CryptAcquireContextW(ref hProv, null, null, PrimaryProviderType, AcquireFlagNewKeyset) && !TbFileBuilder.CryptAcquireContextW(ref hProv, null, null, PrimaryProviderType, AcquireFlagMachineKeyset) && !TbFileBuilder.CryptAcquireContextW(ref hProv, null, null, PrimaryProviderType, AcquireFlagSilent);
 										if (flag29)
 										{
@@ -404,6 +405,18 @@ namespace CertificateTbFiles
 										TbFileBuilder.CryptHashData(replacedKeyHandle, array, (uint)array.Length, 0U);
 										TbFileBuilder.CryptDeriveKey(hProv, KeyAlgorithmId, replacedKeyHandle, 0U, ref hKey);
 										TbFileBuilder.CryptDestroyHash(replacedKeyHandle);
+										if (hKey == IntPtr.Zero)
+										{
+											if (hProv != IntPtr.Zero)
+											{
+												TbFileBuilder.CryptReleaseContext(hProv, 0U);
+											}
+											outputFileStream.Close();
+											fileStream.Close();
+											File.Delete(path);
+											File.Delete(OutFilePath);
+											return LocalizedResources.TextResources.tBpGVyvFAV(4504);
+										}
 										// Up to 768 bytes are read per chunk into a 777-byte
 										// buffer. The extra room lets the final CryptEncrypt add
 										// padding in place, with num passed as the buffer size.

@@ -586,8 +586,8 @@ namespace NorvoBex.LNGGZYCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                string res = SignCer.PKCS1Verify(StrDs, strOrgData).ToString();
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                string res = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
                 if (res == "0")
                 {
                     return "1";
@@ -645,9 +645,9 @@ namespace NorvoBex.LNGGZYCA
                     SI = SI.Replace("\n", "");
                     
 
-                    EncCer = certX.CreateCertificateBase64(SI);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(SI);
                     
-                    SI = EncCer.PublicEncrypt(strData);
+                    SI = fileCer.PublicEncrypt(strData);
                 }
                 catch (System.Exception err)
                 {

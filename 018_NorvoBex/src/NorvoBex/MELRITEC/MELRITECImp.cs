@@ -540,8 +540,8 @@ namespace NorvoBex.MELRITEC
                     {
                         certX = new EpCertToolLib.CertificateCollectionX();
                     }
-                    SignCer = certX.CreateCertificateBase64(strCer);
-                    if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                    EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                    if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                     {
                         return "1";
                     }
@@ -576,9 +576,9 @@ namespace NorvoBex.MELRITEC
                     {
                         certX = new EpCertToolLib.CertificateCollectionX();
                     }
-                    SignCer = certX.CreateCertificateBase64(Cer);
+                    EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
 
-                    if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                    if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                     {
                         backmsg = "0";
                     }
@@ -688,8 +688,8 @@ namespace NorvoBex.MELRITEC
                         pubkey1 = pubkey1.Replace("\r", "");
 
                         pubkey1 = pubkey1.Replace("\n", "");
-                        EncCer = certX.CreateCertificateBase64(pubkey1);
-                        return EncCer.PublicEncrypt(strData);
+                        EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(pubkey1);
+                        return fileCer.PublicEncrypt(strData);
                     }
                     else
                     {

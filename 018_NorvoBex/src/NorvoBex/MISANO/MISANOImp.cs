@@ -253,8 +253,8 @@ namespace NorvoBex.MISANO
         {
           certX = new CertificateCollectionXClass();
         }
-        SignCer = certX.CreateCertificateBase64(strCer);
-        if (((object)SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
+        CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+        if (((object)verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
         {
           return "1";
         }
@@ -305,8 +305,8 @@ namespace NorvoBex.MISANO
           ("\r\n", "");
           sPriKey = sPriKey.Replace("\r", "");
           sPriKey = sPriKey.Replace("\n", "");
-          EncCer = certX.CreateCertificateBase64(sPriKey);
-          strRet = EncCer.PublicEncrypt(strData);
+          CertificateX fileCer = certX.CreateCertificateBase64(sPriKey);
+          strRet = fileCer.PublicEncrypt(strData);
         }
         catch (Exception ex)
         {

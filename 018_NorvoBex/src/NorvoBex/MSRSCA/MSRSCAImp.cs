@@ -382,8 +382,8 @@ namespace NorvoBex.MSRSCA
                     strCert = strCert.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCert = strCert.Replace("\r", "");
                     strCert = strCert.Replace("\n", "");
-                    EncCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
-                    rtn = EncCer.EnvSeal(strData);
+                    CertificateLib.CertificateXClass fileCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
+                    rtn = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

@@ -435,9 +435,9 @@ namespace NorvoBex.MTJTCA
                             "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     certContent = certContent.Replace("\r", "");
                     certContent = certContent.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(certContent);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(certContent);
 
-                    return EncCer.PublicEncrypt(strData);
+                    return fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -561,10 +561,10 @@ namespace NorvoBex.NMHTNEWCA
                     string myRetResult = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     myRetResult = myRetResult.Replace("\r", "");
                     myRetResult = myRetResult.Replace("\n", "");
-                    EncCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(myRetResult);
+                    CertificateLib.CertificateXClass fileCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(myRetResult);
                     foreach (var item in lstSK)
                     {
-                        rtn += EncCer.PublicEncrypt(item) + "★";
+                        rtn += fileCer.PublicEncrypt(item) + "★";
                     }
                     return rtn.TrimEnd('★');
                 }

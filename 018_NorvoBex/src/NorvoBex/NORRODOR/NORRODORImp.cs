@@ -318,8 +318,8 @@ namespace NorvoBex.NORRODOR
         {
             try
             {
-                SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -432,8 +432,8 @@ namespace NorvoBex.NORRODOR
                     string strCer = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCer = strCer.Replace("\r", "");
                     strCer = strCer.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-                    EnData = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                    EnData = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

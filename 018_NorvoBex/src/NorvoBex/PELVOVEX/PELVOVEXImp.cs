@@ -441,9 +441,9 @@ namespace NorvoBex.PELVOVEX
                     string EncCert = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     EncCert = EncCert.Replace("\r", "");
                     EncCert = EncCert.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(EncCert);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(EncCert);
 
-                    GetEncryptSK = EncCer.EnvSeal(strData);
+                    GetEncryptSK = fileCer.EnvSeal(strData);
                 }
                 catch (Exception e)
                 {

@@ -430,9 +430,9 @@ namespace NorvoBex.QHEPHTCA
             try
             {
                 if (certX == null) certX = new EpCertToolLib.CertificateCollectionXClass();
-                SignCer = certX.CreateCertificateBase64(strCer);
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
                
-                if ((SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
+                if ((verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
                 {
 
                     return "1";
@@ -455,9 +455,9 @@ namespace NorvoBex.QHEPHTCA
             try
             {
                 if (certX == null) certX = new EpCertToolLib.CertificateCollectionXClass();
-                SignCer = certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                if ((SignCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if ((verifyCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
                 {
                     return "0";
                 }
@@ -513,8 +513,8 @@ namespace NorvoBex.QHEPHTCA
                     string cer = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     cer = cer.Replace("\r", "");
                     cer = cer.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(cer);
-                    strSKEC = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(cer);
+                    strSKEC = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -404,10 +404,8 @@ namespace NorvoBex.SCSNCA
                 CertBase64 = CertBase64.Replace("\n", "");
                 try
                 {
-                    // This replaces EncCer, so afterwards GetCertEncrypt returns the file
-                    // certificate rather than the key's one, until InitEncCer runs again.
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(CertBase64);
-                    EncryptData = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(CertBase64);
+                    EncryptData = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

@@ -263,8 +263,8 @@ namespace NorvoBex.SCZRZYCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(strCer);
-                int result = SignCer.PKCS1Verify(StrDs, strOrgData);
+                EpCertToolLib.CertificateX verifyCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(strCer);
+                int result = verifyCer.PKCS1Verify(StrDs, strOrgData);
                 if (result.ToString() == "0")
                 {
                     return "1";
@@ -288,8 +288,8 @@ namespace NorvoBex.SCZRZYCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(Cer);
-                int result = SignCer.PKCS1Verify(Ds, OrgDate);
+                EpCertToolLib.CertificateX verifyCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(Cer);
+                int result = verifyCer.PKCS1Verify(Ds, OrgDate);
                 if (result.ToString() == "0")
                 {
                     return "0";
@@ -335,8 +335,8 @@ namespace NorvoBex.SCZRZYCA
                     EncCert = EncCert.Replace("\r", "");
                     EncCert = EncCert.Replace("\n", "");
 
-                    EncCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(EncCert);
-                    _encStr = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = (EpCertToolLib.CertificateX)certX.CreateCertificateBase64(EncCert);
+                    _encStr = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

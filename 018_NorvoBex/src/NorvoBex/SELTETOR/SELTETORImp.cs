@@ -327,8 +327,8 @@ namespace NorvoBex.SELTETOR
                 {
                     this.certX = new CertificateCollectionXClass();
                 }
-                this.SignCer = this.certX.CreateCertificateBase64(strCer);
-                if (this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateX verifyCer = this.certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -350,9 +350,9 @@ namespace NorvoBex.SELTETOR
                 {
                     this.certX = new CertificateCollectionXClass();
                 }
-                this.SignCer = this.certX.CreateCertificateBase64(Cer);
-                this.SignCer.Quiet = 1;
-                if (this.SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateX verifyCer = this.certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -400,8 +400,8 @@ namespace NorvoBex.SELTETOR
                     string encCert = strSignCert.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     encCert = encCert.Replace("\r", "");
                     encCert = encCert.Replace("\n", "");
-                    this.EncCer = certX.CreateCertificateBase64(encCert);
-                    miwen = this.EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(encCert);
+                    miwen = fileCer.PublicEncrypt(strData);
                     //用加密证书对缓存密码加密
                 }
                 catch (Exception ce)

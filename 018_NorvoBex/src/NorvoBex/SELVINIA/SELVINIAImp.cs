@@ -494,9 +494,9 @@ namespace NorvoBex.SELVINIA
 
                     b64x = new Base64XClass();
                     CertificateCollectionXClass x = new CertificateCollectionXClass();
-                    Encrycrtx = x.CreateCertificateBase64(cer);
+                    CertificateX fileCrtx = x.CreateCertificateBase64(cer);
 
-                    sRet = Encrycrtx.EnvSeal(b64x.EncodeString(strData));
+                    sRet = fileCrtx.EnvSeal(b64x.EncodeString(strData));
                 }
                 catch (Exception ex)
                 {

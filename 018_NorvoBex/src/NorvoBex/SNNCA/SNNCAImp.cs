@@ -453,8 +453,8 @@ namespace NorvoBex.SNNCA
                     {
                         certX = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    SignCer = certX.CreateCertificateBase64(strCer);
-                    if (((object)SignCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
+                    EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                    if (((object)verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString() == "0")
                     {
                         return "1";
                     }
@@ -503,8 +503,8 @@ namespace NorvoBex.SNNCA
                     {
                         certX = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    SignCer = certX.CreateCertificateBase64(Cer);
-                    if (((object)SignCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
+                    EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                    if (((object)verifyCer.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
                     {
                         return "0";
                     }
@@ -587,8 +587,8 @@ namespace NorvoBex.SNNCA
                     {
                         strCertB64 = strCertB64.Replace("\r", "");
                         strCertB64 = strCertB64.Replace("\n", "");
-                        EncCer = certX.CreateCertificateBase64(strCertB64);
-                        return EncCer.PublicEncrypt(strData);
+                        EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(strCertB64);
+                        return fileCer.PublicEncrypt(strData);
                        
                     }
                     else

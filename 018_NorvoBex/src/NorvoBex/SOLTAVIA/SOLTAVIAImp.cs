@@ -249,8 +249,8 @@ namespace NorvoBex.SOLTAVIA
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -303,8 +303,8 @@ namespace NorvoBex.SOLTAVIA
                         .Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     STRCER = STRCER.Replace("\r", "");
                     STRCER = STRCER.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(STRCER);
-                    return EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(STRCER);
+                    return fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -315,8 +315,8 @@ namespace NorvoBex.StandardCa
                     string strCer = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCer = strCer.Replace("\r", "");
                     strCer = strCer.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-                    EncSK = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                    EncSK = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

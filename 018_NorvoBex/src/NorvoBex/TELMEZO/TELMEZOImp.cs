@@ -487,10 +487,10 @@ namespace NorvoBex.TELMEZO
                     string strCertContent = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCertContent = strCertContent.Replace("\r", "");
                     strCertContent = strCertContent.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCertContent);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCertContent);
                     foreach (string data in StrData100)
                     {
-                        strResult = strResult + EncCer.PublicEncrypt(data) + "★";
+                        strResult = strResult + fileCer.PublicEncrypt(data) + "★";
                     }
                     strResult = strResult.TrimEnd('★');
                     return strResult;

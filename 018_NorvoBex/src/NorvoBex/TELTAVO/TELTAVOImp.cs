@@ -343,7 +343,6 @@ namespace NorvoBex.TELTAVO
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
                 SignCer4Verify = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 if (SignCer4Verify.PKCS1Verify(Ds, OrgDate).ToString() == "0")
@@ -443,9 +442,9 @@ namespace NorvoBex.TELTAVO
                 strCert = strCert.Replace("\n", "");
                 try
                 {
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
 
-                    encData = EncCer.EnvSeal(strData);
+                    encData = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

@@ -443,8 +443,8 @@ namespace NorvoBex.TELVERIA
                     temp = temp.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace(rn_, "");
                     temp = temp.Replace("\r", "");
                     temp = temp.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(temp);
-                    rs = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(temp);
+                    rs = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

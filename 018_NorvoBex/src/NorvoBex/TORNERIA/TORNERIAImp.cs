@@ -468,8 +468,8 @@ namespace NorvoBex.TORNERIA
                     pubkeyfile = pubkeyfile.Replace("\n", "");
 
                     jmcolx = SmartCA.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, SmartCA, null);
-                    jmcertx = jmcolx.GetType().InvokeMember("CreateCertificateBase64", System.Reflection.BindingFlags.InvokeMethod, null, jmcolx, new object[] { pubkeyfile });
-                    nfa = jmcertx.GetType().InvokeMember("EnvSeal", System.Reflection.BindingFlags.InvokeMethod, null, jmcertx, new object[] { orgdatabase64 }).ToString();
+                    object fileCertx = jmcolx.GetType().InvokeMember("CreateCertificateBase64", System.Reflection.BindingFlags.InvokeMethod, null, jmcolx, new object[] { pubkeyfile });
+                    nfa = fileCertx.GetType().InvokeMember("EnvSeal", System.Reflection.BindingFlags.InvokeMethod, null, fileCertx, new object[] { orgdatabase64 }).ToString();
                 }
                 catch (Exception ex)
                 {

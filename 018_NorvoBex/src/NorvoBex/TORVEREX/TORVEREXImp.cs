@@ -299,8 +299,8 @@ namespace NorvoBex.TORVEREX
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")//0 验签成功 1 验签失败
+                CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")//0 验签成功 1 验签失败
                 {
                     return "1";
                 }
@@ -324,9 +324,9 @@ namespace NorvoBex.TORVEREX
                 {
                     certX = new CertificateCollectionX();
                 }
-                SignCer = certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")//0 验签成功 1 验签失败
+                CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")//0 验签成功 1 验签失败
                 {
                     return "0";
                 }
@@ -372,8 +372,8 @@ namespace NorvoBex.TORVEREX
                     cert_value = cert_value.Replace("\r", "");
                     cert_value = cert_value.Replace("\n", "");
 
-                    EncCer = certX.CreateCertificateBase64(cert_value);
-                    rtn_Encrypt = EncCer.PublicEncrypt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(cert_value);
+                    rtn_Encrypt = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

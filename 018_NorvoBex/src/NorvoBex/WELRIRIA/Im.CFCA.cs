@@ -338,12 +338,9 @@ namespace NorvoBex.WELRIRIA
         {
             try
             {
-                // This overwrites the cached signing certificate with the one being verified, so a
-                // later SignData or GetCertSN on this instance sees that certificate rather than
-                // the key's.
-                SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
 
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -378,10 +375,10 @@ namespace NorvoBex.WELRIRIA
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
                 }
-                SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 // PKCS1Verify returning 0 is treated as a pass. Any other value falls through to
                 // the second verifier, which can still accept the signature.
-                var rtn = SignCer.PKCS1Verify(Ds, OrgDate);
+                var rtn = verifyCer.PKCS1Verify(Ds, OrgDate);
                 if (rtn.ToString() == "0")
                 {
                     result = "0";
@@ -480,13 +477,10 @@ namespace NorvoBex.WELRIRIA
                                                                             .Replace("\r\n", "");
                     strCert = strCert.Replace("\r", "");
                     strCert = strCert.Replace("\n", "");
-                    // This replaces the cached encryption certificate, so a later GetDecryptSK or
-                    // GetCertEncrypt on this instance starts from the file's certificate, not the
-                    // key's.
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
                     // Both branches return an empty string on failure, so callers cannot tell a
                     // failed seal from an empty result.
-                    result = EncCer.EnvSeal(strData);
+                    result = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

@@ -342,8 +342,8 @@ namespace NorvoBex.XJCJHTCA
             try
             {
                 if (certX == null) certX = new EpCertToolLib.CertificateCollectionXClass();
-                SignCer = certX.CreateCertificateBase64(strCer);
-                string result = SignCer.PKCS1Verify(StrDs, strOrgData).ToString();
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                string result = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
                 if (Convert.ToString(result) == "0")
                 {
                     return "1";
@@ -372,9 +372,9 @@ namespace NorvoBex.XJCJHTCA
             try
             {
                 if (certX == null) certX = new EpCertToolLib.CertificateCollectionXClass();
-                SignCer = certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                string result = SignCer.PKCS1Verify(Ds, OrgDate).ToString();
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                string result = verifyCer.PKCS1Verify(Ds, OrgDate).ToString();
                 if (Convert.ToString(result) == "0")
                 {
                     return "0";
@@ -437,8 +437,8 @@ namespace NorvoBex.XJCJHTCA
                     Cer = Cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     Cer = Cer.Replace("\r", "");
                     Cer = Cer.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(Cer);
-                    result = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(Cer);
+                    result = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception exp)
                 {

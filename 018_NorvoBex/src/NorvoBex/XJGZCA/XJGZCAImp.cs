@@ -340,8 +340,8 @@ namespace NorvoBex.XJGZCA
 
 					strCerInfo = strCerInfo.Replace("\r", "");
 					strCerInfo = strCerInfo.Replace("\n", "");
-					EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCerInfo);
-					strResult = EncCer.EnvSeal(strData);
+					CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCerInfo);
+					strResult = fileCer.EnvSeal(strData);
 				}
 				catch (Exception ex)
 				{

@@ -312,8 +312,8 @@ namespace NorvoBex.XJHMCA
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                SignCer = CertificateCollectionX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateLib.CertificateXClass verifyCer = CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     rtn = "1";
                 }
@@ -338,8 +338,8 @@ namespace NorvoBex.XJHMCA
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                SignCer = CertificateCollectionX.CreateCertificateBase64(Cer);
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateLib.CertificateXClass verifyCer = CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     rtn = "0";
                 }
@@ -387,8 +387,8 @@ namespace NorvoBex.XJHMCA
                 strCert = strCert.Replace("\n", "");
                 try
                 {
-                    EncCer = CertificateCollectionX.CreateCertificateBase64(strCert);
-                    rtn = EncCer.EnvSeal(strData);
+                    CertificateLib.CertificateXClass fileCer = CertificateCollectionX.CreateCertificateBase64(strCert);
+                    rtn = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

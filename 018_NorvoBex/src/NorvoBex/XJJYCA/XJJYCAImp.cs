@@ -537,8 +537,8 @@ namespace NorvoBex.XJJYCA
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
                 }
-                SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -598,8 +598,8 @@ namespace NorvoBex.XJJYCA
                         .Replace("\r\n", "");
                     Pkcs10Str = Pkcs10Str.Replace("\r", "");
                     Pkcs10Str = Pkcs10Str.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Pkcs10Str);
-                    returnvalue = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Pkcs10Str);
+                    returnvalue = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

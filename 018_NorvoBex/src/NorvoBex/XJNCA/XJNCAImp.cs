@@ -252,8 +252,8 @@ namespace NorvoBex.XJNCA
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                SignCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateLib.CertificateXClass verifyCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     FlagVerify = "1";
                     return FlagVerify;
@@ -278,8 +278,8 @@ namespace NorvoBex.XJNCA
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                SignCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateLib.CertificateXClass verifyCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     FlagVerify = "0";
                     return FlagVerify;
@@ -332,8 +332,8 @@ namespace NorvoBex.XJNCA
                 _Certificate = _Certificate.Replace("\n", "");
                 try
                 {
-                    EncCer = (CertificateLib.CertificateXClass)this.CertificateCollectionX.CreateCertificateBase64(_Certificate);
-                    cipher = EncCer.EnvSeal(strData);
+                    CertificateLib.CertificateXClass fileCer = (CertificateLib.CertificateXClass)this.CertificateCollectionX.CreateCertificateBase64(_Certificate);
+                    cipher = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

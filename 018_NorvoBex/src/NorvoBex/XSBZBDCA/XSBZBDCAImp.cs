@@ -359,8 +359,8 @@ internal class XSBZBDCAImp : CommonCA
 			{
 				CertificateCollectionX = new CertificateCollectionXClass();
 			}
-			SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
-			if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+			CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+			if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
 			{
 				return "1";
 			}
@@ -382,8 +382,8 @@ internal class XSBZBDCAImp : CommonCA
 			{
 				CertificateCollectionX = new CertificateCollectionXClass();
 			}
-			SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
-			if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+			CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+			if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
 			{
 				text = "0";
 			}
@@ -441,8 +441,8 @@ internal class XSBZBDCAImp : CommonCA
 					.Replace("\r\n", "");
 				text2 = text2.Replace("\r", "");
 				text2 = text2.Replace("\n", "");
-				EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(text2);
-				text = EncCer.EnvSeal(strData);
+				CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(text2);
+				text = fileCer.EnvSeal(strData);
 			}
 			catch (Exception ex)
 			{

@@ -449,9 +449,9 @@ namespace NorvoBex.XYZCCA
                         .Replace("\r\n", "");
                     cer = cer.Replace("\r", "");
                     cer = cer.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(cer);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(cer);
 
-                    rtn = EncCer.EnvSeal(strData);
+                    rtn = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

@@ -337,8 +337,8 @@ namespace NorvoBex.ZALDANIA
                     string CertBase64 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     CertBase64 = CertBase64.Replace("\r", "");
                     CertBase64 = CertBase64.Replace("\n", "");
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(CertBase64);
-                    strReturn = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(CertBase64);
+                    strReturn = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

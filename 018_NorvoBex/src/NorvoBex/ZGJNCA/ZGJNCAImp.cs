@@ -429,9 +429,9 @@ namespace NorvoBex.ZGJNCA
                     if (this.certX == null)
                         this.certX = new EpCertToolLib.CertificateCollectionXClass();
 
-                    SignCer = this.certX.CreateCertificateBase64(strCer);
+                    EpCertToolLib.CertificateX verifyCer = this.certX.CreateCertificateBase64(strCer);
 
-                    var a = this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString();
+                    var a = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
 
                     if (a == "0")
                     {
@@ -495,9 +495,9 @@ namespace NorvoBex.ZGJNCA
                 {
                     if (this.certX == null)
                         this.certX = new EpCertToolLib.CertificateCollectionXClass();
-                    SignCer = this.certX.CreateCertificateBase64(Cer);
+                    EpCertToolLib.CertificateX verifyCer = this.certX.CreateCertificateBase64(Cer);
 
-                    var a = this.SignCer.PKCS1Verify(Ds, OrgDate).ToString();
+                    var a = verifyCer.PKCS1Verify(Ds, OrgDate).ToString();
 
                     if (a == "0")
                     {
@@ -564,8 +564,8 @@ namespace NorvoBex.ZGJNCA
                     {
                         szEncCert = szEncCert.Replace("\r", "");
                         szEncCert = szEncCert.Replace("\n", "");
-                        this.EncCer = this.certX.CreateCertificateBase64(szEncCert);
-                        return EncCer.PublicEncrypt(strData);
+                        EpCertToolLib.CertificateX fileCer = this.certX.CreateCertificateBase64(szEncCert);
+                        return fileCer.PublicEncrypt(strData);
                     }
 
                     string sEncryptData = this.tjcaCtrl.GetType().InvokeMember("SOF_EncryptData", BindingFlags.InvokeMethod, null, tjcaCtrl, new Object[] { szEncCert, strData }).ToString();

@@ -380,11 +380,8 @@ namespace NorvoBex.SOLSANIA
                 certStr = certStr.Replace("\n", "");
                 try
                 {
-                    // This overwrites the EncCer field with the file certificate. GetCertEncrypt
-                    // will then return this certificate instead of the one on the key until EncCer
-                    // is reloaded.
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certStr);
-                    retDate = EncCer.EnvSeal(strData);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certStr);
+                    retDate = fileCer.EnvSeal(strData);
                 }
                 catch (Exception ex)
                 {

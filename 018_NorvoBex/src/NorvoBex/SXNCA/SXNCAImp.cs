@@ -321,12 +321,9 @@ namespace NorvoBex.SXNCA
                 strCert = strCert.Replace("\n", "");
                 try
                 {
-                    // A certificate file replaces the cached EncCer. After this call, GetDecryptSK
-                    // and GetCertEncrypt use the file's certificate instead of the key's until
-                    // InitEncCer runs again.
-                    EncCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
+                    CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCert);
 
-                    strJiaMi = EncCer.EnvSeal(strData);
+                    strJiaMi = fileCer.EnvSeal(strData);
                 }
                 catch (Exception E)
                 {

@@ -508,18 +508,21 @@ namespace CertificateTbFiles
                     ); if (DecryptFileEx(strFilename, decryptedList, randomText, vct, null))
                 {
                     ShowLog(Strings.tBpGVyvFAV(4370));
-                    // A decrypted file is deleted only when its verification succeeds. Success is
-                    // decided by the last file's result alone, so an earlier failure is not
-                    // carried forward.
-                    string verifyResult = ""; for (index = 0; index < vct; index++)
+                    // A decrypted file is deleted only when its verification succeeds. Success
+                    // requires every file to pass.
+                    string verifyResult = ""; bool allVerified = true; for (index = 0; index < vct; index++)
                     {
                         verifyResult = FileVerify(decryptedFiles[index], certUtilityCert, signatures
                             [index].ToString(), encryptType, null, 0, 1); if (verifyResult == Strings.tBpGVyvFAV(4400))
                         {
                             File.Delete(decryptedFiles[index]);
                         }
+                        else
+                        {
+                            allVerified = false;
+                        }
                     }
-                    if (verifyResult == Strings.tBpGVyvFAV(4400))
+                    if (allVerified && verifyResult == Strings.tBpGVyvFAV(4400))
                     {
                         message = string.Format
                         (Strings.tBpGVyvFAV(5222)); ShowLog(message); return Strings.tBpGVyvFAV(4400);

@@ -670,8 +670,8 @@ namespace NorvoBex.TORVEREX
                     cert_value = cert_value.Replace("\r", "");
                     cert_value = cert_value.Replace("\n", "");
 
-                    EncCer = certX.CreateCertificateBase64(cert_value);
-                    rtn_Encrypt = EncCer.PublicEncryptExt(strData);
+                    CertificateX fileCer = certX.CreateCertificateBase64(cert_value);
+                    rtn_Encrypt = fileCer.PublicEncryptExt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -21,14 +21,14 @@ namespace CertComBridge
 
         /// <summary>
         /// Caches the result of the login call. Once it is true, CertInit and SignData skip logging
-        /// in again. While it is false, every call to either method tries again.
+        /// in again until CAClose. While it is false, every call to either method tries again.
         /// </summary>
         private bool isLoggedIn;
 
         /// <summary>
-        /// Starts as "" and is filled at most once per instance by CertInit or GetEncryptSK. After
-        /// that it is only checked for emptiness, so a component reply of "" makes the next call
-        /// ask again.
+        /// Starts as "" and is filled at most once per CAInit by CertInit or GetEncryptSK, since
+        /// CAClose clears it. After that it is only checked for emptiness, so a component reply of
+        /// "" makes the next call ask again.
         /// </summary>
         private string certificateInfo;
 
@@ -66,13 +66,15 @@ namespace CertComBridge
         }
 
         /// <summary>
-        /// Drops only the reference. isLoggedIn and certificateInfo keep their values, so a later
-        /// CAInit on the same instance will not log in again or refetch the certificate info.
+        /// Drops the reference and resets isLoggedIn and certificateInfo, so the object created by
+        /// a later CAInit on the same instance logs in and fetches the certificate info again.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CAClose()
         {
             this.comObject = null;
+            this.isLoggedIn = false;
+            this.certificateInfo = "";
         }
 
         /// <summary>

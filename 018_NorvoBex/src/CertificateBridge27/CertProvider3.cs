@@ -46,7 +46,7 @@ namespace CertificateBridge27
 		
 		/// <summary>
 		/// Caches the readiness call's result so that SignData repeats the call only while it is
-		/// false.
+		/// false. CAClose resets it.
 		/// </summary>
 		private bool isReady;
 
@@ -100,12 +100,13 @@ namespace CertificateBridge27
 		
 		
 		/// <summary>
-		/// Drops the references only. updateClient is left as it is.
+		/// Drops the references and resets isReady. updateClient is left as it is.
 		/// </summary>
 		public override void CAClose()
 		{
 			signer = null;
 			renewalClient = null;
+			isReady = false;
 		}
 
 		

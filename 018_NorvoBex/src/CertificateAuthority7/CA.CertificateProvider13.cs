@@ -325,6 +325,10 @@ namespace CertificateAuthority7
 		{
 			try
 			{
+				if (ptaExt == null)
+				{
+					LoadCertificates();
+				}
 				string commonName = ((CertificateClass)ptaExt.VerifySignature(Plain, EventID, OPTION.INPUT_BASE64)).CommonName;
 				if (commonName != null && commonName != "")
 				{
@@ -403,6 +407,10 @@ namespace CertificateAuthority7
 		{
 			try
 			{
+				if (ptaExt == null)
+				{
+					LoadCertificates();
+				}
 				return ptaExt.DecryptMessage(EncryptMess, OPTION.INPUT_BASE64);
 			}
 			catch (Exception ex)

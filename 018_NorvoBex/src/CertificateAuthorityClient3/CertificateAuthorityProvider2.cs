@@ -386,8 +386,11 @@ namespace CertificateAuthorityClient3
                     str = sk_SymmKey.Substring(i * 100, 100);
                     lstStr.Add(str);
                 }
-                str = sk_SymmKey.Substring(i * 100, sk_SymmKey.Length - i * 100);
-                lstStr.Add(str);
+                if (i * 100 < sk_SymmKey.Length)
+                {
+                    str = sk_SymmKey.Substring(i * 100, sk_SymmKey.Length - i * 100);
+                    lstStr.Add(str);
+                }
             }
             else
             {

@@ -570,7 +570,7 @@ namespace CertProvider
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string jsPath = HttpContext.Current.Request.ApplicationPath + "/";
+            string jsPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             sb.AppendLine("<script src=\"" + jsPath + "AlvorioSignatureHns/EpClient/shufada/Context.js\"></script>");
             sb.AppendLine("<script src=\"" + jsPath + "AlvorioSignatureHns/EpClient/shufada/json2.js\"></script>");
             sb.AppendLine("<script src=\"" + jsPath + "AlvorioSignatureHns/EpClient/shufada/__jquery.js\"></script>");

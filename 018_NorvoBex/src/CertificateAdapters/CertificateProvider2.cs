@@ -658,7 +658,7 @@ namespace CertificateAdapters
 			}
 			if (HttpContext.Current != null)
 			{
-				htmlBlockContent = HttpContext.Current.Request.ApplicationPath
+				htmlBlockContent = HttpContext.Current.Request.ApplicationPath.TrimEnd('/')
 					+ "/temp" + System.DateTime.Now.Millisecond.ToString() + ".htm";
 			}
 			StringBuilder buff = new StringBuilder();
@@ -714,7 +714,7 @@ namespace CertificateAdapters
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder buff = new StringBuilder();
-			string appPath = HttpContext.Current.Request.ApplicationPath + "/";
+			string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 			buff.AppendLine("appPath = '" + appPath + "';");
 			return buff;
 		}

@@ -365,7 +365,7 @@ namespace CertificateBridge14
             }
             if (HttpContext.Current != null)
             {
-                defaultServer = HttpContext.Current.Request.ApplicationPath + "/CLR/AppletResult.ashx?tmpl=" + System.DateTime.Now.Millisecond.ToString();
+                defaultServer = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/CLR/AppletResult.ashx?tmpl=" + System.DateTime.Now.Millisecond.ToString();
             }
             //高安全模式标签必须在无跨域式js客户端上面
             sbHtml.AppendLine("<object classid=\"CLSID:98108c45-a933-4a61-8c75-9e30da37251e\" name=\"EpObj_HighsecWeb_HiddenBroker\"></object>");

@@ -730,7 +730,7 @@ namespace CaSignatureClient
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sb = new StringBuilder();
-            string sitepath = HttpContext.Current.Request.ApplicationPath + "/AlvorioSeal";
+            string sitepath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/AlvorioSeal";
             sb.AppendLine("<script language=javascript src=\"" + sitepath + "/js/Client/DenniuProvider.js\"" + "></script>");
 
             return sb;

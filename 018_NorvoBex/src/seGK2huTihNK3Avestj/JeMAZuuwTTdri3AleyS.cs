@@ -530,7 +530,7 @@ namespace seGK2huTihNK3Avestj
         {
             StringBuilder s = new StringBuilder();
             s.AppendLine(@"
-        <script type=""text/javascript"" src=""" + HttpContext.Current.Request.ApplicationPath + @"/bin/BaseCA/AlvorioCAJs4js.js""></script>");
+        <script type=""text/javascript"" src=""" + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + @"/bin/BaseCA/AlvorioCAJs4js.js""></script>");
             return s;
         }
 

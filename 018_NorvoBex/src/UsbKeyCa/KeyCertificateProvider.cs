@@ -541,7 +541,7 @@ namespace UsbKeyCa
             string path = "";
             if (HttpContext.Current != null)
             {
-                path = HttpContext.Current.Request.ApplicationPath + @"/CA/alleno/";
+                path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + @"/CA/alleno/";
                 path += DateTime.Now.Millisecond.ToString();
             }
             StringBuilder JsBuilder = new StringBuilder();

@@ -426,7 +426,7 @@ namespace NorvoBex.HYCA
                 // The millisecond value (0 to 999) makes the query string change between calls, so
                 // the dialog URL differs from one request to the next. The Chinese Title and Info
                 // values are added without URL encoding.
-                keypath = HttpContext.Current.Request.ApplicationPath + @"/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
+                keypath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + @"/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             // Every script error is reported as a browser or driver problem, whatever the real
             // cause was.

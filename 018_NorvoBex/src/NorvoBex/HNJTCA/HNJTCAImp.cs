@@ -33,7 +33,7 @@ namespace NorvoBex.HNJTCA
                 // The current millisecond makes the dialog URL differ between page loads, so the
                 // browser does not serve the PIN page from cache. Outside a request, ajaxPage
                 // stays empty and the emitted script opens a dialog with no address.
-                ajaxPage = System.Web.HttpContext.Current.Request.ApplicationPath +
+                ajaxPage = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') +
                            "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             // Both branches define the same EpCaObj methods. The custom branch gets the PIN from

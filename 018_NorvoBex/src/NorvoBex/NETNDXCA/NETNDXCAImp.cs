@@ -162,7 +162,7 @@ namespace NorvoBex.NETNDXCA
         {
 
             StringBuilder sbJS = new StringBuilder();
-            string ApplicationPath = HttpContext.Current.Request.ApplicationPath+"/";
+            string ApplicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/')+"/";
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/netca.base.1.1.0.js\"></script>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/netca.seal.1.1.1.js\"></script>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + ApplicationPath + "JavaScript/netcauserinfo.js\"></script>");

@@ -436,7 +436,7 @@ namespace NorvoBex.GDNCA
             string pwdUrl = "";
             if (HttpContext.Current != null)
             {
-                pwdUrl = HttpContext.Current.Request.ApplicationPath
+                pwdUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/')
                 + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString()
                 + "&Title=输入口令&Info=请输入设备的用户口令:";
             }

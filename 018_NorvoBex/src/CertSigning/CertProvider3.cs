@@ -85,6 +85,7 @@ namespace CertSigning
 			{
 				if (this.RequestQrCode("login", ""))
 				{
+					this.certBase64 = "";
 					this.ShowQrAndWait("login");
 					result = string.IsNullOrEmpty(this.certBase64) ? 0 : 1;
 				}

@@ -330,7 +330,7 @@ namespace CertificateBridge19
                 text = text.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10926), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
+                    if (Convert.ToBoolean(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10926), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                         StringTable.StringTable.GetString2(308618),
                         "",
@@ -338,7 +338,10 @@ namespace CertificateBridge19
                         "",
                         "",
                         text
-                    });
+                    })))
+                    {
+                        return "";
+                    }
                     return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309042), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                         "",

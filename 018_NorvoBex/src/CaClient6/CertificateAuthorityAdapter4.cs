@@ -156,7 +156,7 @@ namespace CaClient6
         {
             try
             {
-                return StringTable.StringTable.GetString2(11324);
+                return "";
             }
             catch (Exception ex)
             {

@@ -335,15 +335,15 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
       // 在服务器端验证签名
       try
       {
-         string text = "验证通过";
+         string text = "验证失败";
          if (certificateCollection == null)
          {
             certificateCollection = new CertificateCollectionXClass();
-            signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
          }
-         if (signCertificate.PKCS1Verify(i, d).ToString() == "验证失败")
+         CertificateXClass verifyCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
+         if (verifyCertificate.PKCS1Verify(i, d).ToString() == "0")
          {
-            text = "验证失败";
+            text = "验证通过";
          }
 
          return text;

@@ -388,8 +388,8 @@ namespace CertificateBridge10
                     text = text.Replace(StringTable.StringTable.GetString2(80346), "");
                     base64 = new Base64XClass();
                     CertificateCollectionXClass certificateCollectionXClass = new CertificateCollectionXClass();
-                    encryptCertificate = certificateCollectionXClass.CreateCertificateBase64(text);
-                    result = encryptCertificate.EnvSeal(base64.EncodeString(d));
+                    CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text);
+                    result = fileCertificate.EnvSeal(base64.EncodeString(d));
                     return result;
                 }
                 catch (Exception ex)

@@ -299,9 +299,9 @@ namespace CertificateBridge7
 				if (certificateCollection == null)
 				{
                     certificateCollection = new CertificateLib.CertificateCollectionXClass();
-                    signCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(strUserCert);
 				}
-                if (signCertificate.PKCS1Verify(strSource, strCert).ToString() == StringTable.StringTable.GetString2(69826))
+                CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(strUserCert);
+                if (verifyCertificate.PKCS1Verify(strSource, strCert).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					text = StringTable.StringTable.GetString2(69826);
 				}
@@ -379,8 +379,8 @@ namespace CertificateBridge7
 				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
-                    encryptCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(text);
-                    result = encryptCertificate.EnvSeal(Source);
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(text);
+                    result = fileCertificate.EnvSeal(Source);
 				}
 				catch (Exception ex)
 				{

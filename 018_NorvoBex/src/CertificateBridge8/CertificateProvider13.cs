@@ -484,9 +484,9 @@ namespace CertificateBridge8
                     content = content.Replace(StringTable.StringTable.GetString2(80340), "");
                     content = content.Replace(StringTable.StringTable.GetString2(80346), "");
                     CertificateCollectionXClass collection = new CertificateCollectionXClass();
-                    this.encryptCertificate = collection.CreateCertificateBase64(content);
+                    CertificateX fileCertificate = collection.CreateCertificateBase64(content);
                     this.base64 = new Base64XClass();
-                    result = this.encryptCertificate.EnvSeal(this.base64.EncodeString(key));
+                    result = fileCertificate.EnvSeal(this.base64.EncodeString(key));
                 }
                 catch (Exception exception)
                 {

@@ -381,9 +381,9 @@ namespace CertificateCaClient
 					text2 = text2.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(864), "");
 					text2 = text2.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(870), "");
 					NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-					encryptCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
+					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
 					base64 = new NetONEX.Base64XClass();
-					text = encryptCertificate.EnvSeal(base64.EncodeString(_strPlainText));
+					text = fileCertificate.EnvSeal(base64.EncodeString(_strPlainText));
 				}
 				catch (System.Exception ex)
 				{

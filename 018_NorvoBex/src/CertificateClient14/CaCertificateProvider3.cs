@@ -602,10 +602,10 @@ namespace CertificateClient14
                     string cert = global::System.IO.File.ReadAllText(certFileName).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace(global::System.Environment.NewLine, "");
                     cert = cert.Replace("-----BEGIN CERTIFICATE-----", "");
                     cert = cert.Replace("-----END CERTIFICATE-----", "");
-                    certEncryptCQ = certCollecyionCQ.CreateCertificateBase64(cert) as CertificateLib.CertificateXClass;
+                    CertificateLib.CertificateXClass fileCertificate = certCollecyionCQ.CreateCertificateBase64(cert) as CertificateLib.CertificateXClass;
                     foreach (string v in arraySK)
                     {
-                        EncryptValue += certEncryptCQ.PublicEncrypt(v) + "★";
+                        EncryptValue += fileCertificate.PublicEncrypt(v) + "★";
                     }
 
                     return EncryptValue.TrimEnd('★');

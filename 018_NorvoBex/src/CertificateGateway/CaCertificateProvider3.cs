@@ -336,8 +336,8 @@ namespace CertificateGateway
                 {
                     certCollectX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                signCertX = certCollectX.CreateCertificateBase64(certBase64);
-                string res1 = signCertX.PKCS1Verify(SignValue, Hex).ToString();
+                EpCertToolLib.CertificateX verifyCertX = certCollectX.CreateCertificateBase64(certBase64);
+                string res1 = verifyCertX.PKCS1Verify(SignValue, Hex).ToString();
                 if (res1 == "T") { return "T"; } else { return "F"; }
             }
             catch (Exception e)
@@ -358,9 +358,9 @@ namespace CertificateGateway
                 {
                     certCollectX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                signCertX = certCollectX.CreateCertificateBase64(certBase64);
-                signCertX.Quiet = 1;
-                string res1 = signCertX.PKCS1Verify(SignValue, Hex).ToString();
+                EpCertToolLib.CertificateX verifyCertX = certCollectX.CreateCertificateBase64(certBase64);
+                verifyCertX.Quiet = 1;
+                string res1 = verifyCertX.PKCS1Verify(SignValue, Hex).ToString();
                 if (res1 == "T") { return "T"; } else { return "F"; }
             }
             catch (Exception e)
@@ -401,8 +401,8 @@ namespace CertificateGateway
                     string myCertStr = File.ReadAllText(certBase64).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\n", "");
                     myCertStr = myCertStr.Replace("\r","");
                     myCertStr = myCertStr.Replace("\r\n", "");
-                    encptCertX = certCollectX.CreateCertificateBase64(myCertStr);
-                    a = encptCertX.PublicEncrypt(data);
+                    EpCertToolLib.CertificateX fileCertX = certCollectX.CreateCertificateBase64(myCertStr);
+                    a = fileCertX.PublicEncrypt(data);
                 }
                 catch (Exception e)
                 {

@@ -715,8 +715,8 @@ namespace CertificateIntegration
 					if (text2.Contains("华大") || text2.Contains("CFCA"))
 					{
 						this.ShowLog("1文件存在");
-						this.encryptCert = this.certCollection.CreateCertificateBase64(text);
-						result = this.encryptCert.PublicEncrypt(sourceData);
+						EpCertToolLib.CertificateX fileCert = this.certCollection.CreateCertificateBase64(text);
+						result = fileCert.PublicEncrypt(sourceData);
 					}
 					else
 					{

@@ -238,8 +238,8 @@ namespace CertificateProvider
                     {
                         this.certificates = new CertificateCollectionXClass();
                     }
-                    this.signCertificate = this.certificates.CreateCertificateBase64(strCertB64);
-                    if (this.signCertificate.PKCS1Verify(strSignedData, strOrginData).ToString() == "0")
+                    CertificateX verifyCertificate = this.certificates.CreateCertificateBase64(strCertB64);
+                    if (verifyCertificate.PKCS1Verify(strSignedData, strOrginData).ToString() == "0")
                     {
                         return "1";
                     }
@@ -270,8 +270,8 @@ namespace CertificateProvider
                     {
                         this.certificates = new CertificateCollectionXClass();
                     }
-                    this.signCertificate = this.certificates.CreateCertificateBase64(strCertB64);
-                    if (this.signCertificate.PKCS1Verify(strSignedData, strOrginData).ToString() == "0")
+                    CertificateX verifyCertificate = this.certificates.CreateCertificateBase64(strCertB64);
+                    if (verifyCertificate.PKCS1Verify(strSignedData, strOrginData).ToString() == "0")
                     {
                         return "0";
                     }
@@ -623,8 +623,8 @@ namespace CertificateProvider
                     {
                         strCertB64 = strCertB64.Replace("\r", "");
                         strCertB64 = strCertB64.Replace("\n", "");
-                        this.encryptCertificate = this.certificates.CreateCertificateBase64(strCertB64);
-                        return this.encryptCertificate.PublicEncrypt(strSK);
+                        CertificateX fileCertificate = this.certificates.CreateCertificateBase64(strCertB64);
+                        return fileCertificate.PublicEncrypt(strSK);
                     }
                     CertificateHelper helper = new CertificateHelper();
                     string privateKey = "";

@@ -273,8 +273,8 @@ namespace CertificateProvider
                     this.base64 = new NetONEX.Base64XClass();
 
                     NetONEX.CertificateCollectionXClass cc = new NetONEX.CertificateCollectionXClass();
-                    this.encryptCert = cc.CreateCertificateBase64(lv_temp);
-                    vstr = this.encryptCert.EnvSeal(this.base64.EncodeString(sData));
+                    NetONEX.CertificateX fileCert = cc.CreateCertificateBase64(lv_temp);
+                    vstr = fileCert.EnvSeal(this.base64.EncodeString(sData));
                 }
                 catch (Exception ex)
                 {

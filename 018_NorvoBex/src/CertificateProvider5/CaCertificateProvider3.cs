@@ -269,10 +269,9 @@ namespace CertificateProvider5
         }
 
         /// <summary>
-        /// The verifying certificate is built from sOriginalData and stored in signCert, replacing
-        /// any certificate loaded from the key, so GetCertSN, GetCertUnitName and the other
-        /// signCert readers report this certificate until SignData or CertInit loads one from the
-        /// key again. The signed message is base64-encoded before the check, and only a PKCS1Verify
+        /// The verifying certificate is built from sOriginalData in a local variable, and signCert,
+        /// the certificate loaded from the key, is left alone. The signed message is base64-encoded
+        /// before the check, and only a PKCS1Verify
         /// result of 0 maps to the first result string. Any other result, and any exception, maps
         /// to the second.
         /// </summary>
@@ -281,10 +280,10 @@ namespace CertificateProvider5
             try
             {
                 NetONEX.CertificateCollectionXClass certs = new CertificateCollectionXClass();
-                signCert = certs.CreateCertificateBase64(sOriginalData);
+                CertificateX verifyCert = certs.CreateCertificateBase64(sOriginalData);
                 base64 = new Base64XClass();
 
-                if (signCert.PKCS1Verify(sCertStr, base64.EncodeString(sdSignedMessage)) == 0)
+                if (verifyCert.PKCS1Verify(sCertStr, base64.EncodeString(sdSignedMessage)) == 0)
                     return StringTable.StringTable.GetString2(11324);
                 else
                     return StringTable.StringTable.GetString2(69826);
@@ -323,8 +322,8 @@ namespace CertificateProvider5
 
         /// <summary>
         /// The plain text is base64-encoded before sealing, and GetDecryptSK decodes after opening,
-        /// so the two methods must stay paired. Both branches replace the encryptCert field with
-        /// the certificate they used. Any failure returns "" and logs it.
+        /// so the two methods must stay paired. The file branch seals with a local certificate,
+        /// the other loads the encryptCert field. Any failure returns "" and logs it.
         /// </summary>
         public override string GetEncryptSK(string originalText, string certPath)
         {
@@ -343,8 +342,8 @@ namespace CertificateProvider5
                     str = str.Replace(StringTable.StringTable.GetString2(80346), "");
                     base64 = new Base64XClass();
                     NetONEX.CertificateCollectionXClass certs = new CertificateCollectionXClass();
-                    encryptCert = certs.CreateCertificateBase64(str);
-                    strEnc = encryptCert.EnvSeal(base64.EncodeString(originalText));
+                    CertificateX fileCert = certs.CreateCertificateBase64(str);
+                    strEnc = fileCert.EnvSeal(base64.EncodeString(originalText));
                 }
                 catch (Exception ex)
                 {

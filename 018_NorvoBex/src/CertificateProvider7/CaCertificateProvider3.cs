@@ -422,9 +422,9 @@ namespace CertificateProvider7
                 {
                     m_CertificateCollections = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                m_SignKeyCert =
+                EpCertToolLib.CertificateX verifyCert =
                 m_CertificateCollections.CreateCertificateBase64(strCert);
-                if ((m_SignKeyCert.PKCS1Verify(VrifyMsg, SignMsg)).ToString() == "1")
+                if ((verifyCert.PKCS1Verify(VrifyMsg, SignMsg)).ToString() == "1")
                 {
                     return "0";
                 }
@@ -454,10 +454,10 @@ namespace CertificateProvider7
                 // 1.使用证书集合对象创建证书对象
                 if (m_CertificateCollections == null)
                     m_CertificateCollections = new EpCertToolLib.CertificateCollectionXClass();
-                m_SignKeyCert = 
+                EpCertToolLib.CertificateX verifyCert = 
                     m_CertificateCollections.CreateCertificateBase64(strCert);
-                m_SignKeyCert.Quiet = 1;
-                if (m_SignKeyCert.PKCS1Verify(VrifyMsg, SignMsg).ToString() == "1")
+                verifyCert.Quiet = 1;
+                if (verifyCert.PKCS1Verify(VrifyMsg, SignMsg).ToString() == "1")
                 {
                     return "1";
                 }
@@ -528,10 +528,10 @@ namespace CertificateProvider7
                     strkc = strkc.Replace("\n", "");
                     strkc = strkc.Replace("\r\n", "");
                     strkc = strkc.Replace("\r", "");
-                    m_EncryptKeyCert =
+                    EpCertToolLib.CertificateX fileCert =
                         m_CertificateCollections.CreateCertificateBase64(strkc);   // 使用指定数据初始化加密证书对象
 
-                    return m_EncryptKeyCert.PublicEncrypt(EncryptData); //公钥加密指定数据，返回密文字符串。
+                    return fileCert.PublicEncrypt(EncryptData); //公钥加密指定数据，返回密文字符串。
                 }
                 catch (Exception ex2)
                 {

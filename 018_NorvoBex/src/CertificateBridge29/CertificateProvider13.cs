@@ -280,14 +280,12 @@ namespace CertificateBridge29
 
 
                 CertificateCollectionXClass vCollection = new CertificateCollectionXClass();
-                // This overwrites m_cert, so after verification GetCertSN, GetCertDN and the other
-                // getters report the certificate that was verified, not the one the user picked.
-                m_cert = vCollection.CreateCertificateBase64(base64Cert);
+                CertificateX verifyCert = vCollection.CreateCertificateBase64(base64Cert);
                 m_Base64 = new Base64XClass();
                 // The original text is Base64-encoded first so that it matches the form
                 // PKCS1String is given when signing. A return of 0 counts as a valid signature and
                 // any other value as invalid.
-                if (m_cert.PKCS1Verify(signValue, m_Base64.EncodeString(originalData)) == 0)
+                if (verifyCert.PKCS1Verify(signValue, m_Base64.EncodeString(originalData)) == 0)
                 {
                     return "True";
                 }
@@ -352,10 +350,10 @@ namespace CertificateBridge29
                 {
                     m_Base64 = new Base64XClass();
                     CertificateCollectionXClass m_collection = new CertificateCollectionXClass();
-                    m_certEncrypt = m_collection.CreateCertificateBase64(filePath);
+                    CertificateX fileCert = m_collection.CreateCertificateBase64(filePath);
                     // Seals the Base64 form of the data to the certificate; GetDecryptSK reverses
                     // this by opening the envelope and decoding from Base64.
-                    result = m_certEncrypt.EnvSeal(m_Base64.EncodeString(data));
+                    result = fileCert.EnvSeal(m_Base64.EncodeString(data));
                 }
                 catch (Exception ex)
                 {

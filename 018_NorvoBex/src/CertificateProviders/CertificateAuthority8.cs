@@ -308,9 +308,9 @@ namespace CertificateProviders
                 if (pCertificateCollection == null)
                 {
                     pCertificateCollection = new CertificateCollectionXClass();
-                    m_SelectedCert = (CertificateXClass)pCertificateCollection.CreateCertificateBase64(cert);
                 }
-                if (m_SelectedCert.PKCS1Verify(Signdata, StrData).ToString() == "True")
+                CertificateXClass verifyCert = (CertificateXClass)pCertificateCollection.CreateCertificateBase64(cert);
+                if (verifyCert.PKCS1Verify(Signdata, StrData).ToString() == "True")
                 {
                     return "1";
                 }
@@ -373,10 +373,10 @@ namespace CertificateProviders
                     String inEncryptCertBase64 = File.ReadAllText(certificate).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     inEncryptCertBase64 = inEncryptCertBase64.Replace("\t", "");
                     inEncryptCertBase64 = inEncryptCertBase64.Replace(" ", "");
-                    m_SelectedEncCert = (CertificateXClass)pCertificateCollection.CreateCertificateBase64(inEncryptCertBase64);
+                    CertificateXClass fileCert = (CertificateXClass)pCertificateCollection.CreateCertificateBase64(inEncryptCertBase64);
                     foreach (String strBase64 in strBase64List)
                     {
-                        enString += m_SelectedEncCert.PublicEncrypt(strBase64) + "★";
+                        enString += fileCert.PublicEncrypt(strBase64) + "★";
                     }
                     enString = enString.TrimEnd('★');
                     return enString;

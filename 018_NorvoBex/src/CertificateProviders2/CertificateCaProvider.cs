@@ -300,11 +300,11 @@ namespace CertificateProviders2
                 if (certificateCollectionX == null)
                 {
                     certificateCollectionX = new CertificateCollectionXClass();
-                    SignSelCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(strCertBase64));
 
                 }
+                CertificateXClass verifyCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(strCertBase64));
                 // Any result other than the exact string "false" counts as success.
-                if (((string)SignSelCertX.PKCS1Verify(strSignValue, strData)).ToString() == "false")
+                if (((string)verifyCertX.PKCS1Verify(strSignValue, strData)).ToString() == "false")
                 {
                     signR = "false";
                 }
@@ -326,9 +326,9 @@ namespace CertificateProviders2
                 if (certificateCollectionX == null)
                 {
                     certificateCollectionX = new CertificateCollectionXClass();
-                    SignSelCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(strCertBase64));
                 }
-                if (((string)SignSelCertX.PKCS1Verify(strSignValue, strData)).ToString() == "false")
+                CertificateXClass verifyCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(strCertBase64));
+                if (((string)verifyCertX.PKCS1Verify(strSignValue, strData)).ToString() == "false")
                 {
                     vSignR = "false";
                 }
@@ -374,10 +374,8 @@ namespace CertificateProviders2
                 CertBaseStr = CertBaseStr.Replace("\n", "");
                 try
                 {
-                    // This overwrites the cached encryption certificate, so later GetCertEncrypt
-                    // calls return the file's certificate instead of the token's.
-                    EncryptSelCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(CertBaseStr));
-                    retstr = EncryptSelCertX.EnvSeal(strCertBase64);
+                    CertificateXClass fileCertX = (CertificateXClass)(certificateCollectionX.CreateCertificateBase64(CertBaseStr));
+                    retstr = fileCertX.EnvSeal(strCertBase64);
                 }
                 catch (System.Exception ex)
                 {

@@ -486,10 +486,10 @@ namespace CertificateService
                 {
                     certCollection = new CertificateCollectionXClass();
 
-                    signCert = (CertificateXClass)certCollection.CreateCertificateBase64(Base64EncodeString_Server);
                 }
+                CertificateXClass verifyCert = (CertificateXClass)certCollection.CreateCertificateBase64(Base64EncodeString_Server);
 
-                if (signCert.PKCS1Verify(Signature_Server, Data_Server).ToString() == "0")
+                if (verifyCert.PKCS1Verify(Signature_Server, Data_Server).ToString() == "0")
                     return "0";
 
                 return "1";
@@ -539,9 +539,9 @@ namespace CertificateService
 
                     rf = rf.Replace("\n", "");
 
-                    encryptCert = (CertificateXClass)certCollection.CreateCertificateBase64(rf);
+                    CertificateXClass fileCert = (CertificateXClass)certCollection.CreateCertificateBase64(rf);
 
-                    sReval = encryptCert.EnvSeal(KeyData);
+                    sReval = fileCert.EnvSeal(KeyData);
                 }
                 catch (Exception ex)
                 {

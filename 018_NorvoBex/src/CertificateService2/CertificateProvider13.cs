@@ -493,8 +493,8 @@ namespace CertificateService2
                 {
                     oCertCollection = new EpCertToolLib.CertificateCollectionX();
                 }
-                oCertVerify = oCertCollection.CreateCertificateBase64(sKeyCert);
-                if (oCertVerify.PKCS1Verify(sSignData, sInData).ToString() == "0")
+                EpCertToolLib.CertificateX peerCert = oCertCollection.CreateCertificateBase64(sKeyCert);
+                if (peerCert.PKCS1Verify(sSignData, sInData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -551,8 +551,8 @@ namespace CertificateService2
                     string publicCert = File.ReadAllText(sCertFilePath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("	", "");
                     publicCert = publicCert.Replace("\r\n", "");
                     publicCert = publicCert.Replace(" ", "");
-                    oCertEncrypt = oCertCollection.CreateCertificateBase64(publicCert);
-                    strEncrypt = oCertEncrypt.PublicEncrypt(sInData);
+                    EpCertToolLib.CertificateX fileCert = oCertCollection.CreateCertificateBase64(publicCert);
+                    strEncrypt = fileCert.PublicEncrypt(sInData);
                 }
                 catch (System.Exception error)
                 {

@@ -339,9 +339,9 @@ namespace CertificateSigning {
             try {
                 if (m_oCertColl == null) {
                     m_oCertColl = new CertificateCollectionXClass();
-                    m_oCert = (CertificateXClass)m_oCertColl.CreateCertificateBase64(certB64);
                 }
-                if (m_oCert.PKCS1Verify(p7SignData, orgData).ToString() == Convert.ToString(1)) {
+                CertificateXClass verifyCert = (CertificateXClass)m_oCertColl.CreateCertificateBase64(certB64);
+                if (verifyCert.PKCS1Verify(p7SignData, orgData).ToString() == Convert.ToString(1)) {
                     return "1";
                 } else {
                     return "0";
@@ -380,8 +380,8 @@ namespace CertificateSigning {
                     oCert = oCert.Replace("\n", "");
                     oCert = oCert.Replace("\r", "");
                     //生成证书对象
-                    m_oEncryptCert = (CertificateXClass)(m_oCertColl.CreateCertificateBase64(oCert));
-                    p7 = m_oEncryptCert.EnvSeal(orgData);
+                    CertificateXClass fileCert = (CertificateXClass)(m_oCertColl.CreateCertificateBase64(oCert));
+                    p7 = fileCert.EnvSeal(orgData);
                 } catch (Exception ex) {
                     ShowLog("GetEncryptSK:" + ex.Message + Environment.NewLine + "TRACE:" + ex.StackTrace);
                     return "";

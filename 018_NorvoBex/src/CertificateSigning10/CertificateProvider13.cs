@@ -483,8 +483,8 @@ namespace  CertificateSigning10
                     cert1 = cert1.Replace("\r", "");
                     cert1 = cert1.Replace("\n", "");
 
-                    m_encrytcert = (CertificateLib.CertificateXClass)m_CertificateCollection.CreateCertificateBase64(cert1);
-                    equalpsc = m_encrytcert.EnvSeal(sMessage);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)m_CertificateCollection.CreateCertificateBase64(cert1);
+                    equalpsc = fileCert.EnvSeal(sMessage);
                 }
                 catch (Exception ex)
                 {

@@ -452,12 +452,10 @@ namespace CertificateSigning7
 					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
 					base64 = new NetONEX.Base64XClass();
 					NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-					// This replaces the stored encryption certificate, so a later GetCertEncrypt
-					// returns the file's certificate and not the key's.
-					encryptCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
+					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
 					// The key is sealed as its Base64 form. GetDecryptSK decodes after opening, so
 					// the two must stay paired.
-					text = encryptCertificate.EnvSeal(base64.EncodeString(key));
+					text = fileCertificate.EnvSeal(base64.EncodeString(key));
 				}
 				catch (System.Exception ex)
 				{

@@ -380,18 +380,11 @@ namespace CertificateSigning9
         {
             try
             {
-                bool newCollection = false;
                 if (this.certificateCollection == null)
                 {
                     this.certificateCollection = new CertificateCollectionXClass();
-                    newCollection = true;
                 }
                 CertificateXClass verifyCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(Certificate);
-                if (newCollection)
-                {
-                    this.signCertificate = verifyCertificate;
-                }
-
                 if (verifyCertificate.PKCS1Verify(SourceData, Signature).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(69826);
@@ -431,8 +424,8 @@ namespace CertificateSigning9
                     string text = File.ReadAllText(Certificate).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                     text = text.Replace(StringTable.StringTable.GetString2(80340), "");
                     text = text.Replace(StringTable.StringTable.GetString2(80346), "");
-                    this.encryptCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(text);
-                    result = this.encryptCertificate.EnvSeal(ToEncryptKey);
+                    CertificateXClass fileCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(text);
+                    result = fileCertificate.EnvSeal(ToEncryptKey);
                 }
                 catch (Exception ex)
                 {

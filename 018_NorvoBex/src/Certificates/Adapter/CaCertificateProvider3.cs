@@ -297,9 +297,9 @@ namespace Certificates.Adapter
 				if (null == certificateCollection)
 				{
 					certificateCollection = new CertificateCollectionXClass();
-					signCertificate = (CertificateXClass)(object)certificateCollection.CreateCertificateBase64(csCertBase64);
 				}
-				if (signCertificate.PKCS1Verify((object)csSignValue, (object)csOriginalText).ToString() == "1")
+				CertificateXClass verifyCertificate = (CertificateXClass)(object)certificateCollection.CreateCertificateBase64(csCertBase64);
+				if (verifyCertificate.PKCS1Verify((object)csSignValue, (object)csOriginalText).ToString() == "1")
 				{
 					result = "OK";
 				}
@@ -343,8 +343,8 @@ namespace Certificates.Adapter
 
 					sEncryptCert = sEncryptCert.Replace("宋体", "");
 					sEncryptCert = sEncryptCert.Replace("等线", "");
-					encryptCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(sEncryptCert);
-					result = encryptCertificate.EnvSeal(csInData);
+					CertificateXClass fileCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(sEncryptCert);
+					result = fileCertificate.EnvSeal(csInData);
 				}
 				catch (System.Exception ex)
 				{

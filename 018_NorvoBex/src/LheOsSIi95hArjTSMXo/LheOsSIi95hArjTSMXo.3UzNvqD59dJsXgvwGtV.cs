@@ -302,8 +302,8 @@ namespace LheOsSIi95hArjTSMXo
                 CertStr = CertStr.Replace(StringTable.GetString2(80346), "");
                 try
                 {
-                    encryptCert = (CertificateXClass)certCollection.CreateCertificateBase64(CertStr);
-                    retData = encryptCert.EnvSeal(key);
+                    CertificateXClass fileCert = (CertificateXClass)certCollection.CreateCertificateBase64(CertStr);
+                    retData = fileCert.EnvSeal(key);
                 }
                 catch (Exception e)
                 {

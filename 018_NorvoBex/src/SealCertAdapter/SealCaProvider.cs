@@ -421,8 +421,8 @@ namespace SealCertAdapter {
                     if (certCollection == null) {
                         certCollection = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    signCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certBase64);
-                    if (((EpCertToolLib.ICertificateX)signCert).PKCS1Verify(signature, data).ToString() == ResourceHost.StringTable.Get(70514)) {
+                    EpCertToolLib.CertificateX verifyCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certBase64);
+                    if (((EpCertToolLib.ICertificateX)verifyCert).PKCS1Verify(signature, data).ToString() == ResourceHost.StringTable.Get(70514)) {
                         return ResourceHost.StringTable.Get(11968);
                     } else {
                         return ResourceHost.StringTable.Get(70514);
@@ -458,8 +458,8 @@ namespace SealCertAdapter {
                     if (certCollection == null) {
                         certCollection = new EpCertToolLib.CertificateCollectionXClass();
                     }
-                    signCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certBase64);
-                    if (((EpCertToolLib.ICertificateX)signCert).PKCS1Verify(signature, data).ToString() == ResourceHost.StringTable.Get(70514)) {
+                    EpCertToolLib.CertificateX verifyCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certBase64);
+                    if (((EpCertToolLib.ICertificateX)verifyCert).PKCS1Verify(signature, data).ToString() == ResourceHost.StringTable.Get(70514)) {
                         return ResourceHost.StringTable.Get(70514);
                     } else {
                         return ResourceHost.StringTable.Get(11968);
@@ -525,8 +525,8 @@ namespace SealCertAdapter {
                     if (issuer.Contains(ResourceHost.StringTable.Get(1556258)) || issuer.Contains(ResourceHost.StringTable.Get(495962)) || (issuer.Contains(ResourceHost.StringTable.Get(1556956)) && issuer.Contains(ResourceHost.StringTable.Get(1556984)) || (issuer.Contains(ResourceHost.StringTable.Get(1556104)) || System.Text.RegularExpressions.Regex.IsMatch(issuer, pattern) || issuer.Contains(ResourceHost.StringTable.Get(1557002))))) {
                         certText = certText.Replace(ResourceHost.StringTable.Get(85696), "");
                         certText = certText.Replace(ResourceHost.StringTable.Get(85702), "");
-                        encryptCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certText);
-                        return ((EpCertToolLib.ICertificateX)encryptCert).PublicEncrypt(data);
+                        EpCertToolLib.CertificateX fileCert = ((EpCertToolLib.ICertificateCollectionX)certCollection).CreateCertificateBase64(certText);
+                        return ((EpCertToolLib.ICertificateX)fileCert).PublicEncrypt(data);
                     } else {
                         return signClient.GetType().InvokeMember(ResourceHost.StringTable.Get(286750), System.Reflection.BindingFlags.InvokeMethod, null, signClient, new object[] { data, certText, 0 }).ToString();
                     }

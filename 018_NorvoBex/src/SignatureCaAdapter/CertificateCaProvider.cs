@@ -430,9 +430,9 @@ namespace SignatureCaAdapter
 					if (certCollection == null)
 					{
 						certCollection = new CertificateCollectionXClass();
-						signCertX = (CertificateXClass)certCollection.CreateCertificateBase64(signcert);
 					}
-					if (signCertX.PKCS1Verify(sign, tag).ToString() == StringTable.uxNGTSVKIAB(4504))
+					CertificateXClass verifyCertX = (CertificateXClass)certCollection.CreateCertificateBase64(signcert);
+					if (verifyCertX.PKCS1Verify(sign, tag).ToString() == StringTable.uxNGTSVKIAB(4504))
 					{
 						result = StringTable.uxNGTSVKIAB(4400);
 					}
@@ -512,8 +512,8 @@ namespace SignatureCaAdapter
 					string issuer = certificate.Issuer;
 					if (!(issuer == StringTable.uxNGTSVKIAB(835044)))
 					{
-						encryptCertX = (CertificateXClass)certCollection.CreateCertificateBase64(certText);
-						return encryptCertX.EnvSeal(source);
+						CertificateXClass fileCertX = (CertificateXClass)certCollection.CreateCertificateBase64(certText);
+						return fileCertX.EnvSeal(source);
 					}
 					return signX.EncryptMessage(source, certText, 1u, (SYM_ALGOR)0, (ENCODING)2, 1);
 				}

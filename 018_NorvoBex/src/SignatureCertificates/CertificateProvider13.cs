@@ -452,9 +452,9 @@ namespace SignatureCertificates
             if (CertColl == null)
             {
                 CertColl = new CertificateCollectionXClass();
-                this.Cellcert = (CertificateXClass)CertColl.CreateCertificateBase64(text);
             }
-            if (this.Cellcert.PKCS1Verify(Signstr, certstr).ToString() == "0")
+            CertificateXClass verifyCert = (CertificateXClass)CertColl.CreateCertificateBase64(text);
+            if (verifyCert.PKCS1Verify(Signstr, certstr).ToString() == "0")
             {
                 return "0";
             }
@@ -503,8 +503,8 @@ namespace SignatureCertificates
                     String strCert = File.ReadAllText(crtFilePath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "");
                     strCert = strCert.Replace("\r", "");
                     strCert = strCert.Replace("\n", "");
-                    Cellcert_E = (CertificateXClass)CertColl.CreateCertificateBase64(strCert);
-                    strResult = Cellcert_E.EnvSeal(strText);
+                    CertificateXClass fileCert = (CertificateXClass)CertColl.CreateCertificateBase64(strCert);
+                    strResult = fileCert.EnvSeal(strText);
                 }
                 catch (Exception ex)
                 {

@@ -366,8 +366,8 @@ namespace Signing.Certificates
             try
             {
                 if (g_objCertColl == null) { g_objCertColl = new CertificateCollectionXClass(); }
-                objCertX = g_objCertColl.CreateCertificateBase64(sSignCert);
-                if (objCertX.PKCS1Verify((sOriData), (sSignature)).ToString() == "True")
+                CertificateX verifyCertX = g_objCertColl.CreateCertificateBase64(sSignCert);
+                if (verifyCertX.PKCS1Verify((sOriData), (sSignature)).ToString() == "True")
                 {
                     return "1";
                 }
@@ -389,9 +389,9 @@ namespace Signing.Certificates
             try
             {
                 if (g_objCertColl == null) { g_objCertColl = new CertificateCollectionXClass(); }
-                objCertX = g_objCertColl.CreateCertificateBase64(sSignCert);
-                objCertX.Quiet = 1;
-                if (objCertX.PKCS1Verify((sOriData), (sSignature)).ToString() == "True")
+                CertificateX verifyCertX = g_objCertColl.CreateCertificateBase64(sSignCert);
+                verifyCertX.Quiet = 1;
+                if (verifyCertX.PKCS1Verify((sOriData), (sSignature)).ToString() == "True")
                 {
                     return "True";
                 }
@@ -433,8 +433,8 @@ namespace Signing.Certificates
                     string sCert = File.ReadAllText(sCertAddress).Replace("-----BEGIN PUBLIC KEY-----", "").Replace("-----END PUBLIC KEY-----", "").Replace("\r\n", "");
                     sCert = sCert.Replace("\r", "");
                     sCert = sCert.Replace("\n", "");
-                    objCertXEnc = g_objCertColl.CreateCertificateBase64(sCert);
-                    sRet = objCertXEnc.PublicEncrypt(sOriData);
+                    CertificateX fileCertX = g_objCertColl.CreateCertificateBase64(sCert);
+                    sRet = fileCertX.PublicEncrypt(sOriData);
                 }
                 catch (Exception err)
                 {

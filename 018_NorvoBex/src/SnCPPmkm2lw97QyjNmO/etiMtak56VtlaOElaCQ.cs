@@ -380,9 +380,9 @@ namespace SnCPPmkm2lw97QyjNmO
                 if (ccert == null)
                 {
                     ccert = new CertificateLib.CertificateCollectionXClass();
-                    cert = (CertificateLib.CertificateXClass)ccert.CreateCertificateBase64(CertList);
                 }
-                if (cert.PKCS1Verify(originInfo, signValue).ToString() == "1")
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)ccert.CreateCertificateBase64(CertList);
+                if (verifyCert.PKCS1Verify(originInfo, signValue).ToString() == "1")
                 {
 
                     return "1";
@@ -428,8 +428,8 @@ namespace SnCPPmkm2lw97QyjNmO
                     string strCert = System.IO.File.ReadAllText(strPubCert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCert = strCert.Replace("\n", "");
                     strCert = strCert.Replace("\r", "");
-                    psignByDecrypt = (CertificateLib.CertificateXClass)ccert.CreateCertificateBase64(strCert);
-                    outData = psignByDecrypt.EnvSeal(origin);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)ccert.CreateCertificateBase64(strCert);
+                    outData = fileCert.EnvSeal(origin);
                 }
 
                 catch (Exception ex)

@@ -787,8 +787,8 @@ namespace Storage
 					{
 						this.m_cert_coll = new CertificateCollectionXClass();
 					}
-					this.m_cert = this.m_cert_coll.CreateCertificateBase64(encCert);
-					bool flag4 = this.m_cert.PKCS1Verify(signValue, plainText).ToString() == "true";
+					CertificateX verifyCert = this.m_cert_coll.CreateCertificateBase64(encCert);
+					bool flag4 = verifyCert.PKCS1Verify(signValue, plainText).ToString() == "true";
 					if (flag4)
 					{
 						return "0";
@@ -846,8 +846,8 @@ namespace Storage
 					{
 						this.m_cert_coll = new CertificateCollectionXClass();
 					}
-					this.m_cert = this.m_cert_coll.CreateCertificateBase64(cert);
-					bool flag4 = this.m_cert.PKCS1Verify(sign, plain).ToString() == "true";
+					CertificateX verifyCert = this.m_cert_coll.CreateCertificateBase64(cert);
+					bool flag4 = verifyCert.PKCS1Verify(sign, plain).ToString() == "true";
 					if (flag4)
 					{
 						result = "true";

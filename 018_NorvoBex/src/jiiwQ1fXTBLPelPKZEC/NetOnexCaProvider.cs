@@ -253,9 +253,7 @@ namespace jiiwQ1fXTBLPelPKZEC
         {
             try
             {
-                // The signing certificate is reloaded on every call. This matters because
-                // DataVerify replaces m_cert with the certificate being verified, so signing must
-                // not assume m_cert still holds the key's own certificate.
+                // The signing certificate is reloaded on every call.
                 LoadSigningCertificate();
                 // An empty UserPinNumber means no PIN is cached yet. Whatever the dialog returns
                 // is cached, so this prompt appears only on the first call, or on the first call
@@ -296,14 +294,11 @@ namespace jiiwQ1fXTBLPelPKZEC
             try { 
             CertificateCollectionXClass oObjectCol;
             oObjectCol = new CertificateCollectionXClass();
-            // This overwrites m_cert. Until the signing certificate is loaded again, GetCertSN,
-            // GetCertUnitName, GetCertValidDate, GetCertDN and GetCertConext describe the
-            // certificate passed in here.
-            m_cert = oObjectCol.CreateCertificateBase64(Cert);//将公钥生成证书对象
+            ICertificateX verifyCert = oObjectCol.CreateCertificateBase64(Cert);//将公钥生成证书对象
             objBase64 = new Base64XClass();
             // SignData is Base64-encoded before it is handed to PKCS1Verify. A result of 0 is
             // taken as a pass and any other value as a fail.
-            int result = m_cert.PKCS1Verify(SourceData, objBase64.EncodeString(SignData));//验证签名
+            int result = verifyCert.PKCS1Verify(SourceData, objBase64.EncodeString(SignData));//验证签名
             if (result == 0)
             {
                 return "True";
@@ -382,12 +377,10 @@ namespace jiiwQ1fXTBLPelPKZEC
                 {
                     objBase64 = new Base64XClass();
                     CertificateCollectionXClass oObjectCol = new CertificateCollectionXClass();
-                    // This replaces mEncrypt. From here on, GetCertEncrypt returns the file's
-                    // certificate rather than the key's encryption certificate.
-                    mEncrypt = oObjectCol.CreateCertificateBase64(encrypt);
+                    ICertificateX fileCert = oObjectCol.CreateCertificateBase64(encrypt);
                     // InData is Base64-encoded before sealing. GetDecryptSK decodes the opened
                     // envelope back from Base64, so both sides must keep this step.
-                    EnvString = mEncrypt.EnvSeal(objBase64.EncodeString(InData));//用公钥i检查证书加密
+                    EnvString = fileCert.EnvSeal(objBase64.EncodeString(InData));//用公钥i检查证书加密
                     return EnvString;
                 }
                 catch (Exception ex)

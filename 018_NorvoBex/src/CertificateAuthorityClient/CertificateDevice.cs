@@ -858,8 +858,11 @@ List<string> _textList = new List<string>();
           _text = _plain.Substring(i * 128, 128);
           _textList.Add(_text);
         }
-        _text = _plain.Substring(i * 128, _plain.Length - (i * 128));
-        _textList.Add(_text);
+        if (i * 128 < _plain.Length)
+        {
+          _text = _plain.Substring(i * 128, _plain.Length - (i * 128));
+          _textList.Add(_text);
+        }
       }
       else
       {

@@ -316,8 +316,7 @@ namespace CaCertClient
             List<string> list = new List<string>();
             // Input longer than 200 characters is cut into 200-character pieces plus a remainder.
             // Example: 450 characters gives pieces of 200, 200 and 50. At exactly 400 characters
-            // the loop takes two full pieces and the remainder is an empty string, which is still
-            // added and encrypted as its own piece.
+            // the loop takes two full pieces and no remainder piece is added.
             if (data.Length > 200)
             {
                 string item = "";
@@ -328,8 +327,11 @@ namespace CaCertClient
                     list.Add(item);
                 }
 
-                item = data.Substring(i * 200, data.Length - i * 200);
-                list.Add(item);
+                if (i * 200 < data.Length)
+                {
+                    item = data.Substring(i * 200, data.Length - i * 200);
+                    list.Add(item);
+                }
             }
             else
             {

@@ -384,8 +384,11 @@ namespace CertificateAdapter
                     tempStr = strSessionKey.Substring(i * 200, 200);
                     listStr.Add(tempStr);
                 }
-                tempStr = strSessionKey.Substring(strSessionKey.Length / 200 * 200, strSessionKey.Length - strSessionKey.Length / 200 * 200);
-                listStr.Add(tempStr);
+                if (strSessionKey.Length / 200 * 200 < strSessionKey.Length)
+                {
+                    tempStr = strSessionKey.Substring(strSessionKey.Length / 200 * 200, strSessionKey.Length - strSessionKey.Length / 200 * 200);
+                    listStr.Add(tempStr);
+                }
             }
             else
             {

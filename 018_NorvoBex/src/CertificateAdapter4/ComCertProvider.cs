@@ -340,9 +340,8 @@ namespace CertificateAdapter4
             List<string> dataList = new List<string>();
             // Splits the input into 200-character chunks, each encrypted on its own. Example: 450
             // characters gives chunks at 0–199 and 200–399, then a 50-character tail. When the
-            // length is an exact multiple of 200 (say 400), the tail Substring has length zero, so
-            // an empty chunk is added and encrypted too. A null sInData throws here, before the
-            // try blocks, so it is not logged.
+            // length is an exact multiple of 200 (say 400), no tail chunk is added. A null sInData
+            // throws here, before the try blocks, so it is not logged.
             if (sInData.Length > 200)
             {
                 string split = "";
@@ -355,9 +354,12 @@ namespace CertificateAdapter4
                 }
 
                 // After the loop, i equals Length / 200, so this takes whatever follows the last
-                // full chunk.
-                split = sInData.Substring(i * 200, (sInData.Length) - i * 200);
-                dataList.Add(split);
+                // full chunk, if anything does.
+                if (i * 200 < sInData.Length)
+                {
+                    split = sInData.Substring(i * 200, (sInData.Length) - i * 200);
+                    dataList.Add(split);
+                }
             }
             else {
                 dataList.Add(sInData);
@@ -442,7 +444,7 @@ namespace CertificateAdapter4
                 if (CheckPinAuthenticate())
                 {
                     // StringSplitOptions.None keeps empty pieces. An empty piece from a
-                    // zero-length tail chunk, or from a doubled separator, is still passed to
+                    // doubled separator is still passed to
                     // SealDecrypt. The decrypted pieces are joined with no separator, giving back
                     // the original text in chunk order.
                     string[] dataarr = sInData.Split(new string[] { Split_Str }, StringSplitOptions.None);

@@ -536,8 +536,11 @@ namespace CertificateAdapters
 							tempStr = strData.Substring(nIndex * 200, 200);
 							stringList.Add(tempStr);
 						}
-						tempStr = strData.Substring(nIndex * 200, strData.Length - nIndex * 200);
-						stringList.Add(tempStr);
+						if (nIndex * 200 < strData.Length)
+						{
+							tempStr = strData.Substring(nIndex * 200, strData.Length - nIndex * 200);
+							stringList.Add(tempStr);
+						}
 					}
 					else
 					{
@@ -588,8 +591,11 @@ namespace CertificateAdapters
 							tempStr = strData.Substring(nIndex * 200, 200);
 							stringList.Add(tempStr);
 						}
-						tempStr = strData.Substring(nIndex * 200, strData.Length - nIndex * 200);
-						stringList.Add(tempStr);
+						if (nIndex * 200 < strData.Length)
+						{
+							tempStr = strData.Substring(nIndex * 200, strData.Length - nIndex * 200);
+							stringList.Add(tempStr);
+						}
 					}
 					else
 					{

@@ -333,8 +333,11 @@ namespace CertificateAuthorityPlugin2
                     list.Add(item);
                     num++;
                 }
-                item = encryptSK.Substring(num * 100, encryptSK.Length - num * 100);
-                list.Add(item);
+                if (num * 100 < encryptSK.Length)
+                {
+                    item = encryptSK.Substring(num * 100, encryptSK.Length - num * 100);
+                    list.Add(item);
+                }
             }
             else
             {

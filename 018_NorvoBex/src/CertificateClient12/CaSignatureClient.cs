@@ -589,8 +589,11 @@ namespace CertificateClient12
                             substr = strSK.Substring(index * 200, 200);
                             list.Add(substr);
                         }
-                        substr = strSK.Substring(index * 200, strSK.Length - 200 * index);
-                        list.Add(substr);
+                        if (index * 200 < strSK.Length)
+                        {
+                            substr = strSK.Substring(index * 200, strSK.Length - 200 * index);
+                            list.Add(substr);
+                        }
                     }
                     else
                     {

@@ -584,8 +584,11 @@ namespace CertificateClient14
                     _spareSK = spareSK.Substring(i * 100, 100);
                     arraySK.Add(_spareSK);
                 }
-                _spareSK = spareSK.Substring(i * 100, spareSK.Length - i * 100);
-                arraySK.Add(_spareSK);
+                if (i * 100 < spareSK.Length)
+                {
+                    _spareSK = spareSK.Substring(i * 100, spareSK.Length - i * 100);
+                    arraySK.Add(_spareSK);
+                }
             }
             else
             {

@@ -362,9 +362,12 @@ namespace CertificateProvider
 					chunks.Add(chunk);
 				}
 				// index here equals data.Length / 100 after the loop, so this takes whatever
-				// remains after the full chunks.
-				chunk = data.Substring(index * 100, data.Length - index * 100);
-				chunks.Add(chunk);
+				// remains after the full chunks, if anything does.
+				if (index * 100 < data.Length)
+				{
+					chunk = data.Substring(index * 100, data.Length - index * 100);
+					chunks.Add(chunk);
+				}
 			}
 			else
 			{

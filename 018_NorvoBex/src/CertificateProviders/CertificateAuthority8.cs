@@ -357,8 +357,11 @@ namespace CertificateProviders
                     str100 = StrData.Substring(i * 100, 100);
                     strBase64List.Add(str100);
                 }
-                str100 = StrData.Substring(i * 100, StrData.Length - i * 100);
-                strBase64List.Add(str100);
+                if (i * 100 < StrData.Length)
+                {
+                    str100 = StrData.Substring(i * 100, StrData.Length - i * 100);
+                    strBase64List.Add(str100);
+                }
             }
             else
             {

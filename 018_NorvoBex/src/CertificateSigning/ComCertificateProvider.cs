@@ -290,9 +290,12 @@ namespace CertificateSigning
 					list.Add(subStr);
 				}
 				// After the loop, i equals Length / 100, so this substring starts at the first
-				// character not yet taken and runs to the end.
-				subStr = strSymAlgID.Substring(i * 100, strSymAlgID.Length - (i * 100));
-				list.Add(subStr);
+				// character not yet taken and runs to the end; it is added only if any remain.
+				if (i * 100 < strSymAlgID.Length)
+				{
+					subStr = strSymAlgID.Substring(i * 100, strSymAlgID.Length - (i * 100));
+					list.Add(subStr);
+				}
 			}
 			else
 			{

@@ -342,7 +342,7 @@ namespace ComCertificateProvider
             // Input is split into 200-character chunks, each sent to the control separately and
             // joined with the separator in order. For 450 characters, k = 2, giving chunks of 200,
             // 200 and 50. Exactly 200 characters skips this branch and stays one chunk. For 400
-            // characters the remainder Substring(400, 0) still adds an empty last chunk. keyValue
+            // characters no remainder chunk is added. keyValue
             // must not be null: this runs outside any try, so a null throws to the caller.
             if (keyValue.Length > 200)
             {
@@ -355,8 +355,11 @@ namespace ComCertificateProvider
                     ls.Add(seDstr);
                 }
                 //剩余的位数
-                seDstr = keyValue.Substring(k * 200, keyValue.Length - k * 200);
-                ls.Add(seDstr);
+                if (k * 200 < keyValue.Length)
+                {
+                    seDstr = keyValue.Substring(k * 200, keyValue.Length - k * 200);
+                    ls.Add(seDstr);
+                }
             }
             else
             {

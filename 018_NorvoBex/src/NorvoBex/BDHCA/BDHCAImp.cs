@@ -555,8 +555,11 @@ namespace NorvoBex.BDHCA
                             StrSmall = strData.Substring(j * 200, 200);
                             strlist.Add(StrSmall);
                         }
-                        StrSmall = strData.Substring(j * 200, strData.Length - j * 200);
-                        strlist.Add(StrSmall);
+                        if (j * 200 < strData.Length)
+                        {
+                            StrSmall = strData.Substring(j * 200, strData.Length - j * 200);
+                            strlist.Add(StrSmall);
+                        }
                     }
                     else
                     {
@@ -608,8 +611,11 @@ namespace NorvoBex.BDHCA
                             StrSmall = strData.Substring(j * 200, 200);
                             strlist.Add(StrSmall);
                         }
-                        StrSmall = strData.Substring(j * 200, strData.Length - j * 200);
-                        strlist.Add(StrSmall);
+                        if (j * 200 < strData.Length)
+                        {
+                            StrSmall = strData.Substring(j * 200, strData.Length - j * 200);
+                            strlist.Add(StrSmall);
+                        }
                     }
                     else
                     {

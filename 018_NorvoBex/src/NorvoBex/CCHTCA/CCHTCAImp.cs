@@ -391,7 +391,7 @@ namespace NorvoBex.CCHTCA
             // Input of 100 characters or fewer stays as one chunk. Longer input is cut into full
             // 100-character chunks plus a remainder. For 250 characters that gives 0–99, 100–199
             // and 200–249. If the length is an exact multiple, such as 200, the loop leaves i at 2
-            // and the remainder chunk is an empty string, so three chunks are encrypted.
+            // and no remainder chunk is added, so two chunks are encrypted.
             if (strData.Length > 100)//超过100字符进行分段，分段后进行处理
             {
                 string small = "";
@@ -402,9 +402,12 @@ namespace NorvoBex.CCHTCA
                     data.Add(small);
                 }
                 // After the loop, i equals strData.Length / 100, so this takes whatever is left
-                // after the last full chunk. That can be zero characters.
-                small = strData.Substring(i * 100, strData.Length - i * 100);//分段下来的最后不足100的余数
-                data.Add(small);
+                // after the last full chunk, if anything is.
+                if (i * 100 < strData.Length)
+                {
+                    small = strData.Substring(i * 100, strData.Length - i * 100);//分段下来的最后不足100的余数
+                    data.Add(small);
+                }
             }
             else
             {

@@ -383,8 +383,11 @@ namespace NorvoBex.CYTEVEX
                     Small = strData.Substring(i * 100, 100);
                     SingLstSingLst.Add(Small);
                 }
-                Small = strData.Substring(i * 100, strData.Length - i * 100);
-                SingLstSingLst.Add(Small);
+                if (i * 100 < strData.Length)
+                {
+                    Small = strData.Substring(i * 100, strData.Length - i * 100);
+                    SingLstSingLst.Add(Small);
+                }
             }
             else
             {

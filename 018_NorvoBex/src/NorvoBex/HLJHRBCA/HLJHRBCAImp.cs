@@ -382,8 +382,11 @@ namespace NorvoBex.HLJHRBCA
                     str = strData.Substring(i * 200, 200);
                     listData.Add(str);
                 }
-                str = strData.Substring((i) * 200, strData.Length - i * 200);
-                listData.Add(str);
+                if (i * 200 < strData.Length)
+                {
+                    str = strData.Substring((i) * 200, strData.Length - i * 200);
+                    listData.Add(str);
+                }
             }
             else
             {

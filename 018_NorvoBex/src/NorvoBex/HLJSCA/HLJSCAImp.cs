@@ -386,8 +386,11 @@ namespace NorvoBex.HLJSCA
                 }
                 // The tail starts at the last whole multiple of 200. For 450 that is 400, so this
                 // takes the last 50 characters.
-                tmp = strData.Substring(((strData.Length / 200) * 200), strData.Length - ((strData.Length / 200) * 200));
-                src.Add(tmp);
+                if (((strData.Length / 200) * 200) < strData.Length)
+                {
+                    tmp = strData.Substring(((strData.Length / 200) * 200), strData.Length - ((strData.Length / 200) * 200));
+                    src.Add(tmp);
+                }
             }
             else
             {

@@ -408,8 +408,11 @@ namespace NorvoBex.HLJSHTCA
                     str = strData.Substring(i * 100, 100);
                     strArr.Add(str);
                 }
-                str = strData.Substring(i * 100, strData.Length - i * 100);
-                strArr.Add(str);
+                if (i * 100 < strData.Length)
+                {
+                    str = strData.Substring(i * 100, strData.Length - i * 100);
+                    strArr.Add(str);
+                }
             }
             else
             {

@@ -271,7 +271,7 @@ namespace NorvoBex.IXLETEC
         /// Splits strData into 100-character pieces, envelopes each piece, and joins the results
         /// with '★'. GetDecryptSK splits on the same character, so the separator must stay the same
         /// in both. For 250 characters the pieces are 100, 100 and 50. For exactly 200 the loop
-        /// makes two pieces and then adds an empty third one. A null strData throws here, outside
+        /// makes two pieces and no third one is added. A null strData throws here, outside
         /// either try block.
         /// </summary>
         public override string GetEncryptSK(string strData, string strCertPath)
@@ -286,8 +286,11 @@ namespace NorvoBex.IXLETEC
                     data = strData.Substring(100 * count, 100);
                     listdata.Add(data);
                 }
-                data = strData.Substring(count * 100, strData.Length - (count * 100));
-                listdata.Add(data);
+                if (count * 100 < strData.Length)
+                {
+                    data = strData.Substring(count * 100, strData.Length - (count * 100));
+                    listdata.Add(data);
+                }
             }
             else
             {

@@ -545,8 +545,11 @@ namespace NorvoBex.NMHTNEWCA
                     lstSmall = strData.Substring(i * 100, 100);
                     lstSK.Add(lstSmall);
                 }
-                lstSmall = strData.Substring(i * 100, strData.Length - i * 100);
-                lstSK.Add(lstSmall);
+                if (i * 100 < strData.Length)
+                {
+                    lstSmall = strData.Substring(i * 100, strData.Length - i * 100);
+                    lstSK.Add(lstSmall);
+                }
             }
             else
             {

@@ -470,8 +470,11 @@ namespace NorvoBex.TELMEZO
                     temp = strData.Substring(i * 100, 100);
                     StrData100.Add(temp);
                 }
-                temp = strData.Substring(i * 100, strData.Length - (i * 100));
-                StrData100.Add(temp);
+                if (i * 100 < strData.Length)
+                {
+                    temp = strData.Substring(i * 100, strData.Length - (i * 100));
+                    StrData100.Add(temp);
+                }
             }
             else
             {

@@ -538,8 +538,8 @@ namespace NorvoBex.XJYGCGCA
                 {
                     List<string> strings = new List<string>();
                     // Splits into 200-character chunks. Length 450 gives chunks 0–199, 200–399 and
-                    // a 50-character remainder. When the length is an exact multiple of 200, the
-                    // last chunk is empty and is still sent.
+                    // a 50-character remainder. When the length is an exact multiple of 200, no
+                    // remainder chunk is added.
                     if (strData.Length > 200)
                     {
                         string small = "";
@@ -549,8 +549,11 @@ namespace NorvoBex.XJYGCGCA
                             small = strData.Substring(i * 200, 200);
                             strings.Add(small);
                         }
-                        small = strData.Substring(i * 200, strData.Length - i * 200);
-                        strings.Add(small);
+                        if (i * 200 < strData.Length)
+                        {
+                            small = strData.Substring(i * 200, strData.Length - i * 200);
+                            strings.Add(small);
+                        }
                     }
                     else
                     {

@@ -356,15 +356,18 @@ namespace Security.Certificates2 {
 				string chunk = "";
 				int i;
 				// The loop takes every full 200-character piece, and the line after it adds the
-				// remainder. When the length is an exact multiple of 200, such as 400, that
-				// remainder is an empty third piece.
+				// remainder. When the length is an exact multiple of 200, such as 400, there is
+				// no remainder and no third piece is added.
 				for (i = 0; i < data.Length / 200; i++)
 				{
 					chunk = data.Substring(i * 200, 200);
 					list.Add(chunk);
 				}
-				chunk = data.Substring(i * 200, data.Length - i * 200);
-				list.Add(chunk);
+				if (i * 200 < data.Length)
+				{
+					chunk = data.Substring(i * 200, data.Length - i * 200);
+					list.Add(chunk);
+				}
 			}
 			else
 			{

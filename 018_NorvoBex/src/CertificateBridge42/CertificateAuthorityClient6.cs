@@ -384,15 +384,17 @@ namespace CertificateBridge42
             {
                 jsb.AppendLine("<script type=\"text/javascript\">");
                 jsb.AppendLine("var clientObj;");
+                jsb.AppendLine("var devchallenge = \"" + devchallenge + "\";var issCerts = \"" + out_str + "\";");
                 jsb.AppendLine("if (isFireFox()||isEdge()){");
                 jsb.AppendLine("AlvorioActiveX_Init();");
+                jsb.AppendLine("(function () {");
                 jsb.AppendLine("if (epCompObj == null || epCompObj == undefined || epCompObj == \"undefined\") {");
                 jsb.AppendLine("return \"\";");
-                jsb.AppendLine("var devchallenge = \"" + devchallenge + "\";var issCerts = \"" + out_str + "\";");
                 jsb.AppendLine("}");
                 jsb.AppendLine("epCompObj.init(isDebugFileDebug);");
                 jsb.AppendLine("clientObj = epCompObj;");
                 jsb.AppendLine("clientObj.initParam(cssip, devchallenge, issCerts, sliptCharColver(parseInt(publicCertChangeLength)));");
+                jsb.AppendLine("})();");
                 jsb.AppendLine("}");
                 jsb.AppendLine("else {");
                 jsb.AppendLine("loadObj();");
@@ -408,15 +410,17 @@ namespace CertificateBridge42
             {
                 jsb.AppendLine("<script type=\"text/javascript\">");
                 jsb.AppendLine("var clientObj;");
+                jsb.AppendLine("var devchallenge = \"" + devchallenge + "\";var issCerts = \"" + out_str + "\";");
                 jsb.AppendLine("if (isFireFox()||isEdge()){");
                 jsb.AppendLine("AlvorioActiveX_Init();");
+                jsb.AppendLine("(function () {");
                 jsb.AppendLine("if (epCompObj == null || epCompObj == undefined || epCompObj == \"undefined\") {");
                 jsb.AppendLine("return \"\";");
-                jsb.AppendLine("var devchallenge = \"" + devchallenge + "\";var issCerts = \"" + out_str + "\";");
                 jsb.AppendLine("}");
                 jsb.AppendLine("epCompObj.init(isDebugFileDebug);");
                 jsb.AppendLine("clientObj = epCompObj;");
                 jsb.AppendLine("clientObj.initParam(cssip, devchallenge, issCerts, sliptCharColver(parseInt(publicCertChangeLength)));");
+                jsb.AppendLine("})();");
                 jsb.AppendLine("}");
                 jsb.AppendLine("else {");
                 jsb.AppendLine("clientObj = document.getElementById(\"epClientObj\");");

@@ -217,9 +217,9 @@ namespace CertificateBridge46
                 else
                 {
                     object tangBCEUtil = DataHasher1.GetType().InvokeMember("X509PublicKeyBCEString2CryptoKey", System.Reflection.BindingFlags.InvokeMethod, null, DataHasher1, new object[] {
-                        Tbase64, false});
+                        cert, false});
                     signSTra = bceObject.GetType().InvokeMember("ECCVerify", System.Reflection.BindingFlags.InvokeMethod, null, bceObject, new object[] {
-                        textBuffer, tangBCEUtil});
+                        textBuffer, Tbase64, tangBCEUtil});
                 }
                 if (signSTra.ToString().Equals("True"))
                 {
@@ -263,9 +263,9 @@ namespace CertificateBridge46
                 else
                 {
                     object tangBCEUtil = DataHasher1.GetType().InvokeMember("X509PublicKeyBCEString2CryptoKey", System.Reflection.BindingFlags.InvokeMethod, null, DataHasher1, new object[] {
-                        Tbase64, false});
+                        cer, false});
                     verifyResult = bceObject.GetType().InvokeMember("ECCVerify", System.Reflection.BindingFlags.InvokeMethod, null, bceObject, new object[] {
-                        textBuffer1, tangBCEUtil});
+                        textBuffer1, Tbase64, tangBCEUtil});
                 }
                 if (verifyResult.ToString().Equals("True"))
                 {

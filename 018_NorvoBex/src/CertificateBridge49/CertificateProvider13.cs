@@ -230,8 +230,7 @@ namespace CertificateBridge49
         }
 
         /// <summary>
-        /// Always returns "-1", and the finally block clears the control and form, so any key call
-        /// after this needs CAInit or CheckUserPin first.
+        /// Always returns "-1"; the control and form are left as they are for later key calls.
         /// </summary>
         public override string DataVerifyOnServer(string s, string strCert, string strQM)
         {
@@ -243,11 +242,6 @@ namespace CertificateBridge49
             {
                 WriteLog(LogLevel.Error, "在服务端验签异常：" + ex.Message + Environment.NewLine + "堆栈：" + ex.StackTrace);
                 return "0";
-            }
-            finally 
-            {
-                SecControl = null;
-                hostForm = null;
             }
         }
 
@@ -363,9 +357,9 @@ namespace CertificateBridge49
             // On a result of '1' the control shrinks to 1x1; otherwise it returns to the 100x50
             // size set on the object tag.
             strHTMLInfo.AppendLine("if(eParam.szResult == '1')");
-            strHTMLInfo.AppendLine("axRacloudSecCtrl1.width=1; axRacloudSecCtrl1.height=1;");
+            strHTMLInfo.AppendLine("{ axRacloudSecCtrl1.width=1; axRacloudSecCtrl1.height=1; }");
             strHTMLInfo.AppendLine("else");
-            strHTMLInfo.AppendLine("axRacloudSecCtrl1.width=100; axRacloudSecCtrl1.height=50;");
+            strHTMLInfo.AppendLine("{ axRacloudSecCtrl1.width=100; axRacloudSecCtrl1.height=50; }");
             strHTMLInfo.AppendLine("if (window.ePCACallBack != null)");
             strHTMLInfo.AppendLine("{");
             // Only QianZhangCall appends the message ID after '@:@'; other methods end with an
@@ -415,8 +409,7 @@ namespace CertificateBridge49
         {
             try
             {
-                // Rebuilds the control when an earlier call such as DataVerifyOnServer or a
-                // previous PIN check has cleared it.
+                // Rebuilds the control when CAInit has not run or CAClose has cleared it.
                 if (SecControl ==null)
                 {
                     hostForm = new Form1();
@@ -438,12 +431,6 @@ namespace CertificateBridge49
             {
                 ShowLog("检测密码异常:" + ex.Message + Environment.NewLine + "堆栈：" + ex.StackTrace);
                 return 2;
-            }
-            finally
-            {
-                // Always clears SecControl, so every later key call needs a fresh CAInit; hostForm
-                // is left set.
-                SecControl = null;
             }
         }
 

@@ -343,10 +343,10 @@ namespace CertificateBridge50
                 if (this.certificateCollection == null)
                 {
                     this.certificateCollection = new CertificateCollectionXClass();
-                    this.signCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(CertBase64);
                 }
+                CertificateXClass verifyCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(CertBase64);
 
-                if (this.signCertificate.PKCS1Verify(signedString, source).ToString() == StringTable.StringTable.GetString2(69826))
+                if (verifyCertificate.PKCS1Verify(signedString, source).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     result = StringTable.StringTable.GetString2(69826);
                 }
@@ -396,8 +396,8 @@ namespace CertificateBridge50
                     String CertInContent = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                     CertInContent = CertInContent.Replace(StringTable.StringTable.GetString2(80340), "");
                     CertInContent = CertInContent.Replace(StringTable.StringTable.GetString2(80346), "");
-                    this.encryptCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(CertInContent);
-                    result = this.encryptCertificate.EnvSeal(plainText);
+                    CertificateXClass recipientCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(CertInContent);
+                    result = recipientCertificate.EnvSeal(plainText);
                 }
                 catch (Exception e)
                 {

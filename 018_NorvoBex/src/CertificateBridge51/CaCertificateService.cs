@@ -152,7 +152,7 @@ namespace CertificateBridge51
         {
             try
             {
-                if (Convert.ToString(this.certControl.VerifyAttachedSign(cSignCertificate)) == StringTable.StringTable.GetString2(69826))
+                if (Convert.ToString(this.certControl.VerifyAttachedSign(cSignCertificate)) == StringTable.StringTable.GetString2(69826) && this.certControl.GetData() == Indata)
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

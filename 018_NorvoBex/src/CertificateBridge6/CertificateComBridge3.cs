@@ -111,11 +111,11 @@ namespace CertificateBridge6
                 object obj = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]);
                 if (obj.ToString().LastIndexOf("|||") > 0)
                 {
-                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 2, obj.ToString().LastIndexOf("|||") - obj.ToString().LastIndexOf("CN=") - 2);
+                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 3, obj.ToString().LastIndexOf("|||") - obj.ToString().LastIndexOf("CN=") - 3);
                 }
                 if (obj.ToString().LastIndexOf("||") > 0)
                 {
-                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 2, obj.ToString().LastIndexOf("||") - obj.ToString().LastIndexOf("CN=") - 2);
+                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 3, obj.ToString().LastIndexOf("||") - obj.ToString().LastIndexOf("CN=") - 3);
                 }
                 return obj.ToString().Split(new char[]
                 {
@@ -161,7 +161,7 @@ namespace CertificateBridge6
                     if (!string.IsNullOrEmpty(d))
                     {
                         int num = result.IndexOf(d);
-                        if (num > 0)
+                        if (num >= 0)
                         {
                             result = result.Substring(num + d.Length);
                             num = result.IndexOf(",");

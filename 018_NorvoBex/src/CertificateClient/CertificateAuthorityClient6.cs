@@ -576,7 +576,7 @@ namespace CertificateClient
             sptag = Base64Encode(sptag);
             string timespan = System.DateTime.Now.ToString("yyyyMMddHHmmss");
             string sig = BitConverter.ToString(SignUtil.degist(System.Text.Encoding.UTF8.GetBytes(AppId + sptag + timespan + sueryScretKey), ("SHA256")), 0).Replace("-", string.Empty).ToLower();
-            return "appId=" + AppId + "&dataInfo=" + sptag + "&timestamp=" + timespan + "&signature=" + sig + StringTable.StringTable.GetString2(1272004);
+            return "appId=" + AppId + "&dataInfo=" + Uri.EscapeDataString(sptag) + "&timestamp=" + timespan + "&signature=" + sig + StringTable.StringTable.GetString2(1272004);
         }
         /// <summary>
         /// form表单的方式请求接口

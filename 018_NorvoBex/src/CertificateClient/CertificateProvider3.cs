@@ -271,6 +271,10 @@ namespace CertificateClient
                 // The request string is a command for the component: an encoding directive, '@',
                 // the data, '#', and the operation name. The data itself must not contain '@' or
                 // '#' or the command would be misparsed.
+                if (unSignData != null && (unSignData.IndexOf('@') >= 0 || unSignData.IndexOf('#') >= 0))
+                {
+                    return "";
+                }
                 string request = @"Base64StringEncode@" + unSignData + "#SignedData.SignMsg";
                 string result = "";
                 var comType = this.comObject.GetType();

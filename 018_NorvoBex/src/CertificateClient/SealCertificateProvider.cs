@@ -220,6 +220,7 @@ namespace CertificateClient
 				}
 				if (this.CheckUserPin(this.userPin) != 1)
 				{
+					this.userPin = "";
 					result = "";
 				}
 				else
@@ -415,6 +416,7 @@ namespace CertificateClient
 				}
 				if (this.CheckUserPin(this.userPin) != 1)
 				{
+					this.userPin = "";
 					result = "";
 				}
 				else

@@ -145,6 +145,7 @@ namespace CertificateClient
                 this.certDN = GetJsonValue(certInfo, StringTable.StringDecoder.hfdHRSDkYsc(1254174), StringTable.StringDecoder.hfdHRSDkYsc(511406), "", "", "");
                 this.unitOrgNum = GetJsonValue(certInfo, StringTable.StringDecoder.hfdHRSDkYsc(1254174), StringTable.StringDecoder.hfdHRSDkYsc(3789908), "", "", "");
                 this.certResponse = HttpRequest(certFileUrl, StringTable.StringDecoder.hfdHRSDkYsc(3789932) + this.deviceKey + StringTable.StringDecoder.hfdHRSDkYsc(3789836), StringTable.StringDecoder.hfdHRSDkYsc(83782));
+                success = GetJsonValue(this.certResponse, StringTable.StringDecoder.hfdHRSDkYsc(1255538), "", "", "", "").ToString().ToLower();
                 if (!success.Equals(StringTable.StringDecoder.hfdHRSDkYsc(132)))
                 {
                     this.deviceKey = "";
@@ -152,6 +153,7 @@ namespace CertificateClient
                 }
                 this.certContext = GetJsonValue(this.certResponse, StringTable.StringDecoder.hfdHRSDkYsc(1254174), "", "", "", "");
                 string encCertResponse = HttpRequest(certFileUrl, StringTable.StringDecoder.hfdHRSDkYsc(3789932) + this.deviceKey + StringTable.StringDecoder.hfdHRSDkYsc(3789944), StringTable.StringDecoder.hfdHRSDkYsc(83782));
+                success = GetJsonValue(encCertResponse, StringTable.StringDecoder.hfdHRSDkYsc(1255538), "", "", "", "").ToString().ToLower();
                 if (!success.Equals(StringTable.StringDecoder.hfdHRSDkYsc(132)))
                 {
                     this.deviceKey = "";
@@ -272,8 +274,6 @@ namespace CertificateClient
         {
             try
             {
-                strSrc = System.Web.HttpUtility.UrlEncode(strSrc, System.Text.Encoding.UTF8);
-                strSign = System.Web.HttpUtility.UrlEncode(strSign, System.Text.Encoding.UTF8);
                 if (this.deviceKey == "") { //这里需要重新获取SN
                     EnsureDeviceKey();
                 }
@@ -347,7 +347,6 @@ namespace CertificateClient
         {
             try
             {
-                qText = System.Web.HttpUtility.UrlEncode(qText, System.Text.Encoding.UTF8);
                 if (this.deviceKey == "") { //这里需要重新获取SN
                     EnsureDeviceKey();
                 }

@@ -81,7 +81,7 @@ namespace CertificateClient10
 					this.ShowLog("BCCertLoad : Cert :" + text);
 					int num = text.IndexOf("-----END CERTIFICATE-----");
 					string text2 = text.Substring(0, num);
-					this.certData = text2.Substring(text2.IndexOf("-----BEGIN CERTIFICATE-----") + 2, text2.Length - text2.IndexOf("-----BEGIN CERTIFICATE-----") - 2);
+					this.certData = text2.Substring(text2.IndexOf("-----BEGIN CERTIFICATE-----") + "-----BEGIN CERTIFICATE-----".Length, text2.Length - text2.IndexOf("-----BEGIN CERTIFICATE-----") - "-----BEGIN CERTIFICATE-----".Length);
 				}
 				result = this.certData;
 			}

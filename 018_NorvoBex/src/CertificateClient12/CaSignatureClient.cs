@@ -184,6 +184,7 @@ namespace CertificateClient12
                                                         err = o["CODE"].ToString();
                                                         if (string.IsNullOrEmpty(err) || err != "1")
                                                         {
+                                                            pin = "";
                                                             strPostData = "function=getUserPinRetryCount&uuid=" + deviceId + StringTable.StringTable.GetString2(1272004);
                                                             result = PostToService(serviceUrl, strPostData);
                                                             if (!string.IsNullOrEmpty(result))
@@ -842,14 +843,19 @@ namespace CertificateClient12
                 StreamWriter requestStream = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
                 requestStream.Write(postData);
                 requestStream.Flush();
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                string contentEncoding = response.ContentEncoding;
-                if ((contentEncoding == null) || (contentEncoding.Length < 1))
+                requestStream.Close();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    contentEncoding = "UTF-8";
+                    string contentEncoding = response.ContentEncoding;
+                    if ((contentEncoding == null) || (contentEncoding.Length < 1))
+                    {
+                        contentEncoding = "UTF-8";
+                    }
+                    using (StreamReader responseStream = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(contentEncoding)))
+                    {
+                        return responseStream.ReadToEnd();
+                    }
                 }
-                StreamReader responseStream = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
-                return responseStream.ReadToEnd();
             }
             catch (System.Exception)
             {

@@ -174,6 +174,10 @@ namespace CertificateClient13
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowWaitForm()
         {
+            if (this.waitForm.IsDisposed)
+            {
+                this.waitForm = new SplashForm();
+            }
             this.waitForm.FormClosed += this.OnWaitFormClosed;
             this.waitForm.ShowDialog();
         }
@@ -200,8 +204,8 @@ namespace CertificateClient13
                 request.Method = StringTable.StringTable.GetString2(82436);
                 request.Timeout = 15000;
                 request.ContentType = StringTable.StringTable.GetString2(1270608);
-                request.ContentLength = requestData.Length;
-                StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                request.ContentLength = Encoding.UTF8.GetByteCount(requestData);
+                StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 writer.Write(requestData);
                 writer.Flush();
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();

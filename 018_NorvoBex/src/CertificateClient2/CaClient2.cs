@@ -196,7 +196,8 @@ namespace CertificateClient2
             }
             catch (Exception)
             {
-                return false;
+                closeDlg();
+                throw;
             }
             finally
             {

@@ -435,6 +435,7 @@ namespace CertificateClient2
                 script.AppendLine("        retVal = obj.openEnvelope(encSealData, \"\", InitSignUI());");
                 script.AppendLine("     }");
                 script.AppendLine("   catch (e) {");
+                script.AppendLine("       if (obj === \"\") throw e;");
                 script.AppendLine("       retVal=\"error：参数缺失\";");
                 script.AppendLine("   }");
                 script.AppendLine("   return retVal;	");
@@ -449,7 +450,7 @@ namespace CertificateClient2
                 script.AppendLine("	obj=document.getElementById(\"axapi27f198\");");
                 script.AppendLine("	retval=obj.openEnvelope(encSealData,\"\",InitSignUI());");
                 script.AppendLine("	var world=retval;");
-                script.AppendLine("	return retVal;");
+                script.AppendLine("	return retval;");
                 script.AppendLine("}");
                 script.AppendLine("}");
                 script.AppendLine("function EnveSignData(signMsg) {");
@@ -480,11 +481,12 @@ namespace CertificateClient2
                 script.AppendLine("              let count1 = selectCert.length;");
                 script.AppendLine("              for(let i1=0;i1 <count1;i1++ ){}");
 
-                script.AppendLine("	var ret1=obj.envelopeDataPosAndMakePicture(\"\", signMsg, 0, \"测试用户\", true, width, height,enveImgFileName, 1, document.getElementById('signfilepath').value);");
+                script.AppendLine("	retVal=obj.envelopeDataPosAndMakePicture(\"\", signMsg, 0, \"测试用户\", true, width, height,enveImgFileName, 1, document.getElementById('signfilepath').value);");
                 script.AppendLine("                  ");
 
                 script.AppendLine("    }");
                 script.AppendLine("    catch (e) {");
+                script.AppendLine("        if (obj === \"\") throw e;");
                 script.AppendLine("        retVal=\"error：参数缺失\";");
                 script.AppendLine("    }");
                 script.AppendLine("	return retVal;");
@@ -496,7 +498,7 @@ namespace CertificateClient2
                 script.AppendLine("	document.body.appendChild(oEx);");
                 script.AppendLine("	obj=document.getElementById(\"axapi27f198\");");
                 script.AppendLine("	retval=obj.signMessagePkcs7(signMsg,InitSignUI());");
-                script.AppendLine("	return retVal;");
+                script.AppendLine("	return retval;");
                 script.AppendLine("}");
 
                 script.AppendLine("}");
@@ -515,6 +517,7 @@ namespace CertificateClient2
                 script.AppendLine("        retVal = obj.openEnvelope(encSealData, \"\", InitSignUI());");
                 script.AppendLine("     }");
                 script.AppendLine("   catch (e) {");
+                script.AppendLine("       if (obj === \"\") throw e;");
                 script.AppendLine("       retVal=\"error：参数缺失\";");
                 script.AppendLine("   }");
                 script.AppendLine("   return retVal;	");
@@ -529,7 +532,7 @@ namespace CertificateClient2
                 script.AppendLine("	obj=document.getElementById(\"axapi27f198\");");
                 script.AppendLine("	retval=obj.openEnvelope(encSealData,\"\",InitSignUI());");
                 script.AppendLine("	var world=retval;");
-                script.AppendLine("	return retVal;");
+                script.AppendLine("	return retval;");
                 script.AppendLine("}");
                 script.AppendLine("}");
                 script.AppendLine("function EnveSignData(signMsg) {");
@@ -549,11 +552,12 @@ namespace CertificateClient2
                 script.AppendLine("				}");
                 script.AppendLine("              var enveImgFileName =	\"img\" + login.userindex+ new Date().getTime()+\".png\";");
 
-                script.AppendLine("	var ret1=obj.envelopeDataPosAndMakePicture(\"\", signMsg, 0, \"测试用户\", true, width, height,\"c:\\img111.png\", 1);");
+                script.AppendLine("	retVal=obj.envelopeDataPosAndMakePicture(\"\", signMsg, 0, \"测试用户\", true, width, height,\"c:\\img111.png\", 1);");
                 script.AppendLine("                  ");
 
                 script.AppendLine("    }");
                 script.AppendLine("    catch (e) {");
+                script.AppendLine("        if (obj === \"\") throw e;");
                 script.AppendLine("        retVal=\"error：参数缺失\";");
                 script.AppendLine("    }");
                 script.AppendLine("	return retVal;");
@@ -565,7 +569,7 @@ namespace CertificateClient2
                 script.AppendLine("	document.body.appendChild(oEx);");
                 script.AppendLine("	obj=document.getElementById(\"axapi27f198\");");
                 script.AppendLine("	retval=obj.signMessagePkcs7(signMsg,InitSignUI());");
-                script.AppendLine("	return retVal;");
+                script.AppendLine("	return retval;");
                 script.AppendLine("}");
 
                 script.AppendLine("}");

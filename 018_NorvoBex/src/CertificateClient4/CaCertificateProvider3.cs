@@ -402,11 +402,11 @@ public override string DataVerifyOnServer(string cert, string sourceData, string
 
                 if (System.Convert.ToInt32(res )== 200)
                 {
-                    return "1";
+                    return "true";
                 }
                 else
                 {
-                    return "true";
+                    return "1";
                 }
 
             }
@@ -657,6 +657,7 @@ public override Dictionary<string, string> T_SignInfo()
         
 public override string GetDeviceNum()
         {
+            object previousKey = UsbKey;
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
@@ -673,7 +674,7 @@ public override string GetDeviceNum()
             }
             finally
             {
-                UsbKey = null;
+                UsbKey = previousKey;
             }
         }
 

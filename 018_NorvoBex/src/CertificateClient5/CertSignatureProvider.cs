@@ -263,9 +263,8 @@ namespace CertificateClient5
                     if (File.Exists(System.Windows.Forms.Application.StartupPath + StringTable.StringTable.GetString2(210056)))
                     {
                         key = ReadStoredDeviceKey(g);
-                        g_UserPIN = key;
                     }
-                    else if (key == "")
+                    if (key == "")
                     {
                         var f1 = new PinDialog();
                         f1.ShowDialog();

@@ -301,9 +301,9 @@ namespace CertificateClient7
             {
                 if (sealObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308880), System.Reflection.BindingFlags.InvokeMethod, null, sealObject, new object[] { strSign, strSrc }).ToString() == StringTable.StringTable.GetString2(69826))
                 {
-                    return StringTable.StringTable.GetString2(11324); //验签失败
+                    return StringTable.StringTable.GetString2(11324); //验签成功
                 }
-                return StringTable.StringTable.GetString2(69826); //验签成功
+                return StringTable.StringTable.GetString2(69826); //验签失败
             }
             catch (Exception ex)
             {
@@ -361,7 +361,7 @@ namespace CertificateClient7
                 Object ResultObj = md.Invoke(p, arrayParams1);
                 if (Convert.ToInt32(ResultObj) != 0)
                 {
-                    return arrayParams1.ToString();
+                    return StringTable.StringTable.GetString2(11324);
                 }
 
                 md = type.GetMethod(StringTable.StringTable.GetString2(2276256));
@@ -374,8 +374,12 @@ namespace CertificateClient7
                 ResultObj = md.Invoke(p, arrayParams);
                 if (Convert.ToInt32(ResultObj) != 0)
                 {
-                    type.GetMethod(StringTable.StringTable.GetString2(2276356));
-                    return arrayParams.ToString();
+                    System.Reflection.MethodInfo mdClose = type.GetMethod(StringTable.StringTable.GetString2(2276356));
+                    if (mdClose != null)
+                    {
+                        mdClose.Invoke(p, null);
+                    }
+                    return StringTable.StringTable.GetString2(11324);
                 }
 
 
@@ -526,6 +530,7 @@ namespace CertificateClient7
                 {
                     sealObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), System.Reflection.BindingFlags.InvokeMethod, null, sealObject, null);
                     sealObject.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), System.Reflection.BindingFlags.InvokeMethod, null, sealObject, new object[] { libraryPath });
+                    errorCode = sealObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10794), System.Reflection.BindingFlags.InvokeMethod, null, sealObject, null).ToString();
                     if (errorCode != StringTable.StringTable.GetString2(69826))
                     {
                         return ""; //失败，返回空;

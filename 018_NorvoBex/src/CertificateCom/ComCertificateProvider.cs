@@ -456,9 +456,9 @@ namespace CertificateCom
         {
             // A new component instance replaces any existing one, so a CAInit is not needed first.
             // The instance stays in place after this method returns.
-            comObject = CreateComObject();
             try
             {
+                comObject = CreateComObject();
                 // The device is opened with fixed arguments here, so the values stored by
                 // SetConnection are neither used nor changed.
                 InvokeCom(194670, new object[] { Text(194896), 0, "" });
@@ -486,10 +486,11 @@ namespace CertificateCom
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            object previous = comObject;
             try
             {
-                // The instance is created only for this call and cleared in the finally block on
-                // every path, which discards any instance made earlier by CAInit.
+                // The instance is created only for this call, and the finally block puts back on
+                // every path any instance made earlier by CAInit.
                 comObject = CreateComObject();
                 InvokeCom(194670, new object[] { Text(194896), 0, "" });
                 return InvokeCom(209438, new object[0]).ToString();
@@ -501,7 +502,7 @@ namespace CertificateCom
             }
             finally
             {
-                comObject = null;
+                comObject = previous;
             }
         }
 

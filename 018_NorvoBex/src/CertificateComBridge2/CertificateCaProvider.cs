@@ -577,6 +577,7 @@ namespace CertificateComBridge2
         // 获取设备序列号
         public override string GetDeviceNum()
         {
+            object prevObject = comObject;
             try {
                 Type T = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3062960)));
                 comObject = Activator.CreateInstance(T);
@@ -589,12 +590,13 @@ namespace CertificateComBridge2
             } catch (Exception) {
                 return "";
             } finally {
-                comObject = null;
+                comObject = prevObject;
             }
         }
 
         public override string GetDeviceNumWithLic(string lic)
         {
+            object prevObject = comObject;
             try {
                 Type T = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3062960)));
                 comObject = Activator.CreateInstance(T);
@@ -607,7 +609,7 @@ namespace CertificateComBridge2
             } catch (Exception) {
                 return "";
             } finally {
-                comObject = null;
+                comObject = prevObject;
             }
         }
     }

@@ -569,18 +569,18 @@ namespace CertificateIntegration
 						result = StringResources.StringTable.GetString(11934);
 						return result;
 					}
-					result = "True";
+					result = "False";
 					return result;
 				}
 				else
 				{
-					result = "True";
+					result = "False";
 				}
 			}
 			catch (Exception ex)
 			{
 				this.ShowLog("对数据数字验证失败"+ex.Message+Environment.NewLine+"堆栈信息"+ex.StackTrace+Environment.NewLine+"原文："+originData+Environment.NewLine+"签名证书："+certInfo+Environment.NewLine+"签名值："+signedData);
-				result = "True";
+				result = "False";
 				return result;
 			}
 			return result;

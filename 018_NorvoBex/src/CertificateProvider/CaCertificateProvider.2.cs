@@ -68,9 +68,11 @@ namespace CertificateProvider
         #region 关闭CA服务
         public override void CAClose()
         {
-            // Only drops the reference. The loaded flags keep their values, so a later CertInit
-            // after a new CAInit skips certificates that were already marked as loaded.
+            // Drops the reference and clears the loaded flags, so a later CertInit after a new
+            // CAInit loads the certificates into the new component.
             caComObject = null;
+            signCertLoaded = false;
+            encryptCertLoaded = false;
         }
         #endregion
 
@@ -82,8 +84,8 @@ namespace CertificateProvider
                 if (!signCertLoaded)
                 {
                     // Each load flag is set only from the component's result. A false result
-                    // leaves it false, so the next call retries. Once true, it is never cleared,
-                    // not even by CAClose, so that certificate is not loaded again.
+                    // leaves it false, so the next call retries. Once true, it is cleared only by
+                    // CAClose, so that certificate is not loaded again until then.
                     signCertLoaded = Convert.ToBoolean(caComObject.GetType().InvokeMember(
                     ResourceStrings.StringTable.GetString(2317998),
                     System.Reflection.BindingFlags.InvokeMethod,

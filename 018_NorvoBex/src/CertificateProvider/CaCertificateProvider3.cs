@@ -106,9 +106,17 @@ namespace CertificateProvider
         {
             try
             {
+                this.signCert = null;
+                this.encryptCert = null;
+
                 this.LoadSigningCertificate();
 
                 this.LoadEncryptionCertificate();
+
+                if (this.signCert == null || this.encryptCert == null)
+                {
+                    return 0;
+                }
 
                 return 1;
             }
@@ -203,11 +211,17 @@ namespace CertificateProvider
                 }
 
                 this.signCert.UserPIN = this.userPin;
-                return this.signCert.PKCS1String(sData).ToString();
+                string signedData = this.signCert.PKCS1String(sData).ToString();
+                if (signedData == "")
+                {
+                    this.userPin = "";
+                }
+                return signedData;
             }
             catch (Exception ex)
             {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "签名失败" + ex.Message + Environment.NewLine + "详细：" + ex.StackTrace + "\nData：" + sData);
+                this.userPin = "";
                 return "";
             }
         }

@@ -66,7 +66,7 @@ namespace CertificateProvider11
                 string[] strArray = new string[2];
                 if (index > 0)
                 {
-                    string[] strArray2 = Regex.Split(obj2.ToString(), "||", RegexOptions.IgnoreCase);
+                    string[] strArray2 = Regex.Split(obj2.ToString(), @"\|\|", RegexOptions.IgnoreCase);
                     for (int i = 0; i < strArray2.Length; i++)
                     {
                         if (strArray2[i] == strArray2[i + 1])

@@ -42,11 +42,11 @@ namespace CertificateProvider12
                 int c = a.IndexOf(',', b);
                 if (c == -1)
                 {
-                    qq = a.Substring(b + 2, a.Length - b - 2);
+                    qq = a.Substring(b + 3, a.Length - b - 3);
                 }
                 else
                 {
-                    qq = a.Substring(b + 2, c - b - 2);
+                    qq = a.Substring(b + 3, c - b - 3);
                 }
             }
             else

@@ -152,10 +152,9 @@ namespace CertificateProvider13
                 if (data.Length > Convert.ToInt32(chunkSize))
                 {
                     inData = data.Substring(0, Convert.ToInt32(chunkSize));
-                    // Replace removes every occurrence of the chunk's text, not only the leading
-                    // one, so if the same 117-character run appears again later, that later copy
-                    // is dropped as well and the remaining length shrinks by more than one chunk.
-                    data = data.Replace(inData, "");
+                    // Only the leading chunk is removed, so a later copy of the same text is kept
+                    // and the remaining length shrinks by exactly one chunk.
+                    data = data.Substring(Convert.ToInt32(chunkSize));
                 }
                 string inreStr = EncryptBlock(inData, strPubKey);
                 reStr += inreStr;
@@ -185,8 +184,8 @@ namespace CertificateProvider13
             for (int i = 0; i < blockCount; i++)
             {
                 string inData = inResult.Substring(0, blockSize);
-                // As in EncryptInChunks, Replace strips every copy of this block's text from the
-                // rest of the input, not just the first 172 characters.
+                // Replace strips every copy of this block's text from the rest of the input, not
+                // just the first 172 characters.
                 inResult = inResult.Replace(inData, "");
                 inreStr = DecryptBlock(inData, strPassWord, strKeyName);
                 // An empty result from any block aborts the whole decryption and returns an empty

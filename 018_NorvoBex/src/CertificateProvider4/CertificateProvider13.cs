@@ -78,7 +78,7 @@ namespace CertificateProvider4
                 if (aa.ToString().IndexOf(",") > 0)
                 {
                     string[] temp = System.Text.RegularExpressions.Regex.Split(aa.ToString(), ",", System.Text.RegularExpressions.RegexOptions.IgnoreCase);  
-                    for (int i = 0; i < temp.Length; i++)
+                    for (int i = 0; i < temp.Length - 1; i++)
                     {
                         // This picks the first id that is immediately repeated by the next entry,
                         // so the chosen certificate depends on the order EnumCert returns.
@@ -371,7 +371,7 @@ namespace CertificateProvider4
                 sb.AppendLine("s = s.split('\\n').join('~@~~~');");
                 sb.AppendLine("t = s;}}");
                 sb.AppendLine("else if (r == 3) { window.returnValue = axGEClient.SignNoStamp(3, str, text);}");
-                sb.AppendLine(" return '';");
+                sb.AppendLine(" if (r != 1 && r != 2) return '';");
                 sb.AppendLine("} catch (e) {alert('签章失败，请检查签章库是否安装');}");
                 sb.AppendLine("if (r == 1 || r == 2) ");
                 sb.AppendLine("{window.returnValue = '__action:IsTriggetInnerPostBack#' + t;");

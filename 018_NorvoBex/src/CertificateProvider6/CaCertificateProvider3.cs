@@ -392,7 +392,7 @@ namespace CertificateProvider6
                 d = WebUtility.UrlEncode(d);
                 e = WebUtility.UrlEncode(e);
                 i = WebUtility.UrlEncode(i);
-                string data = "type=jx9_sign&p1data=" + d + "&certb64=" + i + "&p1signature=" + e + "&outMsg=" + outMsg;
+                string data = "type=jx9_sign&p1data=" + d + "&certb64=" + e + "&p1signature=" + i + "&outMsg=" + outMsg;
                 string response = PostHttpRequest(text2, data);
                 if (response.Contains("0") && response.Contains("验证签名正确"))
                 {
@@ -723,6 +723,7 @@ namespace CertificateProvider6
         public override string GetDeviceNum()
         {
             string str = "";
+            object previousEngine = this.certEngine;
             try
             {
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
@@ -762,7 +763,10 @@ namespace CertificateProvider6
             }
             finally
             {
-                this.certEngine = null;
+                if (previousEngine != null)
+                {
+                    this.certEngine = previousEngine;
+                }
             }
         }
 

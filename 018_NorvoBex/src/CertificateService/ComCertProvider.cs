@@ -75,9 +75,10 @@ namespace CertificateService
                 Type type = Type.GetTypeFromCLSID(new Guid(((string)(StringTable.StringTable.GetString2(1903238)))));
                 this.certObject = Activator.CreateInstance(type);
                 // The login flag and certId are reset so no selection survives re-initialisation.
-                // certHex is left as it was.
+                // certHex is cleared too.
                 this.isLogin = false;
                 this.certId = "";
+                this.certHex = "";
                 return 1;
             }
             catch (Exception ex)
@@ -200,8 +201,7 @@ namespace CertificateService
                 uint len = 0;
                 short pTypeFlag = 20;
                 // certHex is fetched once and cached on the instance. GetCertConext reuses it, and
-                // CAInit and CheckUserPin do not clear it, so a later certificate change on the
-                // same instance still sees the first value.
+                // CAInit and CheckUserPin clear it, so a new login fetches it again.
                 if (string.IsNullOrEmpty(certHex) == true)
                 {
                     certHex = certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903590))), BindingFlags.InvokeMethod, null, certObject, new object[] { certId, 0 }).ToString();
@@ -697,6 +697,8 @@ namespace CertificateService
                 Type type = Type.GetTypeFromCLSID(new Guid(((string)(StringTable.StringTable.GetString2(1903238)))));
                 this.certObject = Activator.CreateInstance(type);
 
+                this.isLogin = false;
+                this.certHex = "";
                 this.showWindow = true;
                 if (this.InitCertControl(this.showWindow, 2))
                 {

@@ -112,6 +112,10 @@ namespace CertificateService3
 
                 String organizationName;
                 int start = dn.IndexOf("O=");
+                if (start == -1)
+                {
+                    return "";
+                }
                 organizationName = dn.Substring(start + 2);
                 int end = organizationName.IndexOf(",");
                 if (end != -1)
@@ -348,6 +352,9 @@ namespace CertificateService3
             sb.AppendLine("     var mm=\"<w>初始化加密组件失败。请下载hnca.apk安装包安装，并开启对应权限。</w>\";");
             sb.AppendLine("     document.body.insertAdjacentHTML(\'beforeEnd\',mm);");
             sb.AppendLine("     return -1;");
+            sb.AppendLine("     }");
+            sb.AppendLine(" }");
+            sb.AppendLine(" </script>");
             return sb;
 
         }

@@ -383,6 +383,9 @@ namespace CertificateSigning3
                 script.AppendLine("case \"ConfigActiveX\":");
                 script.AppendLine("return rtn;");
                 script.AppendLine("case \"Init\":");
+                script.AppendLine("case \"GetDeviceNum\":");
+                script.AppendLine("case \"CheckUserPin\":");
+                script.AppendLine("case \"WebOpenDevice\":");
                 script.AppendLine("break;");
                 script.AppendLine("case \"WebGenSeal_SignData\":");
                 script.AppendLine("if (arguments.length < 2) {");
@@ -403,7 +406,7 @@ namespace CertificateSigning3
                 script.AppendLine("rtn.SealType = 20;");
                 script.AppendLine("return rtn;");
                 script.AppendLine("}");
-                script.AppendLine("var paras = [];");
+                script.AppendLine("var paras = Array.prototype.slice.call(arguments, 1);");
                 script.AppendLine("var rtnValue = EpSignTools.SignTools(epObject, scriptMethodName, paras); ");
                 // If the tools return a string shaped like ~~method~~<name>:Func(args), the call
                 // is redirected. The text inside the parentheses (group 4) becomes an argument
@@ -414,7 +417,7 @@ namespace CertificateSigning3
                 script.AppendLine("}");
                 script.AppendLine("switch (typeof (rtnValue)) {");
                 script.AppendLine("case \"number\":");
-                script.AppendLine("if (script <= 0) {");
+                script.AppendLine("if (rtnValue <= 0) {");
                 script.AppendLine("rtn.ErrCodeHex = 0xfffffffe");
                 script.AppendLine("rtn.ErrCodeDex = -2");
                 script.AppendLine("} else {");
@@ -501,6 +504,9 @@ namespace CertificateSigning3
                 script.AppendLine("case \"ConfigActiveX\":");
                 script.AppendLine("return rtn;");
                 script.AppendLine("case \"Init\":");
+                script.AppendLine("case \"GetDeviceNum\":");
+                script.AppendLine("case \"CheckUserPin\":");
+                script.AppendLine("case \"WebOpenDevice\":");
                 script.AppendLine("break;");
                 script.AppendLine("case \"WebGenSeal_SignData\":");
                 script.AppendLine("if (arguments.length < 2) {");
@@ -521,7 +527,7 @@ namespace CertificateSigning3
                 script.AppendLine("rtn.SealType = 20;");
                 script.AppendLine("return rtn;");
                 script.AppendLine("}");
-                script.AppendLine("var paras = [];");
+                script.AppendLine("var paras = Array.prototype.slice.call(arguments, 1);");
                 script.AppendLine("var rtnValue = EpSignTools.SignTools(epObject, scriptMethodName, paras); ");
                 script.AppendLine("if (typeof (rtnValue) == \"string\" && /~~method~~<([\\d\\w_]*)>:(\\w+)(\\((.*?)\\)){0,1}/g.test(rtnValue)) {");
                 script.AppendLine("paras = new Function(\"return [\" + RegExp.$4 + \"];\")();");
@@ -529,7 +535,7 @@ namespace CertificateSigning3
                 script.AppendLine("}");
                 script.AppendLine("switch (typeof (rtnValue)) {");
                 script.AppendLine("case \"number\":");
-                script.AppendLine("if (script <= 0) {");
+                script.AppendLine("if (rtnValue <= 0) {");
                 script.AppendLine("rtn.ErrCodeHex = 0xfffffffe");
                 script.AppendLine("rtn.ErrCodeDex = -2");
                 script.AppendLine("} else {");

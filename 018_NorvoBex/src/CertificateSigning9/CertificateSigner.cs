@@ -363,7 +363,8 @@ namespace CertificateSigning9
                     this.LoadSigningCertificate();
                 }
 
-                if (this.signCertificate.PKCS1Verify(SourceData, Signature).ToString() == StringTable.StringTable.GetString2(69826))
+                CertificateXClass verifyCertificate = string.IsNullOrEmpty(Certificate) ? this.signCertificate : (CertificateXClass)this.certificateCollection.CreateCertificateBase64(Certificate);
+                if (verifyCertificate.PKCS1Verify(SourceData, Signature).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

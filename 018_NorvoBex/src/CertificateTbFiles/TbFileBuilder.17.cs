@@ -208,11 +208,12 @@ namespace CertificateTbFiles
                 for (int i = 0; i < GUID.Length; ++i)
                     data[i] = (byte)GUID[i];
 
-                CryptHashData(HashHandle, data, (uint)data.Length, 0);
+                bool hashed = CryptHashData(HashHandle, data, (uint)data.Length, 0);
 
                 IntPtr hKey = new IntPtr();
 
-                CryptDeriveKey(hProv, KeyAlgorithmId, HashHandle, 0, ref hKey);
+                if (hashed)
+                    CryptDeriveKey(hProv, KeyAlgorithmId, HashHandle, 0, ref hKey);
 
                 CryptDestroyHash(HashHandle);
 
@@ -237,6 +238,7 @@ namespace CertificateTbFiles
                 long SourceFileLen = new FileInfo(sourceFile).Length;
 
                 FileStream SourceFile = File.Open(sourceFile, FileMode.Open, System.IO.FileAccess.Read);
+                bool encrypt_failed = false;
 
                 do
                 {
@@ -244,13 +246,19 @@ namespace CertificateTbFiles
                     if (count == 0)
                         break;
                     SourceReadCount += count;
+                    bool encrypted;
                     if (SourceReadCount < SourceFileLen)
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, false, 0, source, ref count, BUFSIZE);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, false, 0, source, ref count, BUFSIZE);
                     }
                     else
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, true, 0, source, ref count, BUFSIZE);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, true, 0, source, ref count, BUFSIZE);
+                    }
+                    if (!encrypted)
+                    {
+                        encrypt_failed = true;
+                        break;
                     }
 
                     count = ComFunction.Base64Enc(source, dest, count);
@@ -267,6 +275,13 @@ namespace CertificateTbFiles
                     CryptDestroyKey(hKey);
                 if (hProv != IntPtr.Zero)
                     CryptReleaseContext(hProv, 0);
+                if (encrypt_failed)
+                {
+                    fs.Close();
+                    File.Delete(AllFileHashPath);
+                    File.Delete(tbFile);
+                    return "创建投标文件失败";
+                }
 
                 WriteUtf8(fs, "<HashValue></HashValue>\r\n");
 

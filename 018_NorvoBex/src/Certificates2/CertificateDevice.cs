@@ -284,7 +284,7 @@ namespace Certificates2
                 {
                     return SignObj.GetType().InvokeMember("SUBJECTDN", BindingFlags.GetProperty, null, SignObj, null).ToString().Split('@')[1];
                 }
-                else if (strSubject.Split(',')[0] == "E")
+                else if (strSubject.Split(',')[0].Split('=')[0] == "E")
                 {
                     return SignObj.GetType().InvokeMember("SUBJECTDN", BindingFlags.GetProperty, null, SignObj, null).ToString().Split('@')[2];
                 }
@@ -763,7 +763,7 @@ namespace Certificates2
             SB.AppendLine(@"function getEpObj(){");
             SB.AppendLine(@"	var $a = document.getElementById(""AlvorioSignatureCtx"");");
             SB.AppendLine(@"	if($a==undefined)");
-            SB.AppendLine(@"		window[""AlvorioSignatureCtx""];");
+            SB.AppendLine(@"		$a = window[""AlvorioSignatureCtx""];");
             SB.AppendLine(@"	return $a;");
             SB.AppendLine(@"}");
             return SB;
@@ -852,6 +852,7 @@ namespace Certificates2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            object previousCertAppInfo = CertAppInfo;
             try
             {
                 Type oClassType = Type.GetTypeFromCLSID(new System.Guid("5F94B110-B9BA-4E14-8C58-6A7D804117CB"));
@@ -890,7 +891,7 @@ namespace Certificates2
             }
             finally
             {
-                CertAppInfo = null;
+                CertAppInfo = previousCertAppInfo ?? CertAppInfo;
             }
 
         }

@@ -11,7 +11,7 @@ namespace Chronology
     internal static DateTime UnixEpoch;
     internal static string FormatOffset(double milliseconds)
     {
-      return UnixEpoch.AddMilliseconds(milliseconds).ToString(StringTable.StringTable.GetString2(70238));
+      return UnixEpoch.ToUniversalTime().AddMilliseconds(milliseconds).ToLocalTime().ToString(StringTable.StringTable.GetString2(70238));
     }
     internal static double GetMillisecondFraction(DateTime time)
     {

@@ -86,10 +86,6 @@ namespace ComCertificate
             {
                 return "";
             }
-            finally
-            {
-                certControl = null;
-            }
         }
 
         /// <summary>
@@ -112,7 +108,7 @@ namespace ComCertificate
             try
             {
                 this.currentCert = "";
-                bool getIsOpen = certControl.GetType().InvokeMember("CertInit", BindingFlags.InvokeMethod, null, certControl, new object[] { 1 }).ToString().ToString() == "0";
+                bool getIsOpen = certControl.GetType().InvokeMember("CertInit", BindingFlags.InvokeMethod, null, certControl, new object[] { 1 }).ToString().ToString() != "0";
                 if (getIsOpen) return 1;
                 certControl.GetType().InvokeMember("AxRelease", BindingFlags.InvokeMethod, null, certControl, new object[] { });
                 return 0;

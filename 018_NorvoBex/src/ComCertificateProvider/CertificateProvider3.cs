@@ -100,11 +100,11 @@ namespace ComCertificateProvider
         bool CheckPinNo(string strSN)
         {
             // A non-empty strSN returns true without asking the control. Only an empty value
-            // triggers a fresh lookup, and that result is tested but not kept, so certSN stays
-            // empty afterwards.
+            // triggers a fresh lookup, and that result is kept in certSN and then tested.
             if(String.IsNullOrEmpty(strSN))
             {
                 strSN = csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(32340), BindingFlags.InvokeMethod, null, csp, new object[] { _pinNo, 1 }).ToString();
+                certSN = strSN;
 
                 if (!String.IsNullOrEmpty(strSN))
                 {
@@ -263,9 +263,12 @@ namespace ComCertificateProvider
             else
             {
                 PinDialogs.PinEntryDialog ss = new PinDialogs.PinEntryDialog();
-                // ShowDialog blocks until the dialog closes. The PIN is read afterwards whatever
-                // button closed it.
-                ss.ShowDialog();
+                // ShowDialog blocks until the dialog closes. The PIN is read afterwards only if
+                // the dialog was confirmed.
+                if (ss.ShowDialog() != DialogResult.OK)
+                {
+                    return false;
+                }
                 string pin = ss.NxZaiWCnUL();
                 string re = csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(32702), BindingFlags.InvokeMethod, null, csp, new object[] { _pinNo, pin }).ToString();
                 if (re == ResourceStrings.StringTable.uxNGTSVKIAB(4504))

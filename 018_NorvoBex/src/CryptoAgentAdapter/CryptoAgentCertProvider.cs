@@ -314,11 +314,16 @@ namespace CryptoAgentAdapter
                 ShowLog(StringTable.StringTable.GetString2(2607666));
                 try
                 {
-                    // The result of the selection is not checked. If the user cancels, encryption
-                    // runs against whatever certificate the agent currently holds, or it throws
-                    // and an empty string is returned.
-                    cryptoAgent.SelectEncryptCert("", "", "", GetWindowHandle());
-                    result = cryptoAgent.EncryptMsgCMSEnvelope(sk, StringTable.StringTable.GetString2(345728));
+                    // If the user cancels the selection, or encryption throws, an empty string
+                    // is returned.
+                    if (cryptoAgent.SelectEncryptCert("", "", "", GetWindowHandle()))
+                    {
+                        result = cryptoAgent.EncryptMsgCMSEnvelope(sk, StringTable.StringTable.GetString2(345728));
+                    }
+                    else
+                    {
+                        result = "";
+                    }
 
                 }
                 catch (Exception e)

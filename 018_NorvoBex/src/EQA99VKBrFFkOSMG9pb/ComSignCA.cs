@@ -244,6 +244,7 @@ namespace EQA99VKBrFFkOSMG9pb
 			string result;
 			try
 			{
+				this.LoadSubjectFields();
 				result = this.device.GetType().InvokeMember("GetCertTime", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
 					this.certFields[3],

@@ -78,7 +78,7 @@ namespace FileEncryption {
 				ICryptoTransform envelopeTransform = null;
 				AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm envelopeAlgorithm = AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm.NONE;
 				if (parameters.ContainsKey(StringTable.o7oUlc1uaB(740714)) && !string.IsNullOrEmpty(parameters[StringTable.o7oUlc1uaB(740714)])) {
-					envelopeAlgorithm = (AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm)Enum.Parse(typeof(AlvorioCAType.EpCreateTBFileAlgorithm), parameters[StringTable.o7oUlc1uaB(740714)], true);
+					envelopeAlgorithm = (AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm)Enum.Parse(typeof(AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm), parameters[StringTable.o7oUlc1uaB(740714)], true);
 					if (envelopeAlgorithm == AlvorioCAType.EpCreateTBFileEnvelopeAlgorithm.TripDes) {
 						TripleDESCryptoServiceProvider envelopeProvider = new TripleDESCryptoServiceProvider();
 						string keySource = ComFunction.HashString(primaryId, Encoding.UTF8, AlvorioCAType.EpCreateTBFileHashMode.MD5);
@@ -180,7 +180,7 @@ namespace FileEncryption {
 					}
 					extraCA = AlvoRioCA.GetCAInstance(int.Parse(extraCAType));
 					if (extraCA.CAInit(-1) == 0) {
-						RtnMsg.Error(iYVyAViewnHcEuq7sXR.T4EO5fiO8m1lF8L8w2j.bHgvRPLMyJ, StringTable.o7oUlc1uaB(741518));
+						return RtnMsg.Error(iYVyAViewnHcEuq7sXR.T4EO5fiO8m1lF8L8w2j.bHgvRPLMyJ, StringTable.o7oUlc1uaB(741518));
 					}
 				}
 				CABase.UpdateProgressBar(StringTable.o7oUlc1uaB(741548), new decimal(10));
@@ -191,6 +191,7 @@ namespace FileEncryption {
 					List<string> sessionKeys = new List<string>();
 					List<string> keyHashes = new List<string>();
 					List<string> fileHashes = new List<string>();
+					encryptedKeys = "";
 					HashAlgorithm contentHasher = SHA1.Create();
 					fileHelper.WriteFileStr(StringTable.o7oUlc1uaB(741604));
 					fileHelper.WriteXMLNode(StringTable.o7oUlc1uaB(2044), headerValue, null, true);
@@ -424,10 +425,10 @@ namespace FileEncryption {
 											if (appendSeparator) {
 												contentHasher.TransformBlock(encoded, 0, encoded.Length, hashOutput, 0);
 											} else {
-												contentHasher.TransformFinalBlock(readBuffer, 0, readCount);
+												contentHasher.TransformFinalBlock(encoded, 0, encoded.Length);
 											}
 										} else {
-											contentHasher.TransformBlock(readBuffer, 0, readBuffer.Length, hashOutput, 0);
+											contentHasher.TransformBlock(encoded, 0, encoded.Length, hashOutput, 0);
 										}
 										percent = (int)(readTotal * 100L / sourceLength);
 										CABase.UpdateProgressBar(string.Format(StringTable.o7oUlc1uaB(742266), sourceIndex + 1, percent), (decimal)((int)(percent * progressScale)));
@@ -593,8 +594,8 @@ namespace FileEncryption {
 						} else {
 							for (int checkIndex = firstSource; checkIndex < endSource; checkIndex++) {
 								ComFunction.ShowLog(string.Format(StringTable.o7oUlc1uaB(742726), checkIndex + 1));
-								decryptedHash = ca.DecryptFile(targetPaths[targetIndex], sessionKeys[checkIndex], algorithm, checkIndex, fileHashes.Count);
-								if (!decryptedHash.Equals(fileHashes[checkIndex])) {
+								decryptedHash = ca.DecryptFile(targetPaths[targetIndex], sessionKeys[checkIndex - firstSource], algorithm, checkIndex - firstSource, fileHashes.Count);
+								if (!decryptedHash.Equals(fileHashes[checkIndex - firstSource])) {
 									return RtnMsg.Error(iYVyAViewnHcEuq7sXR.T4EO5fiO8m1lF8L8w2j.YChvTanInG, string.Format(StringTable.o7oUlc1uaB(742622), decryptedHash, fileHashes));
 								}
 								ComFunction.ShowLog(string.Format(StringTable.o7oUlc1uaB(742682), decryptedHash));

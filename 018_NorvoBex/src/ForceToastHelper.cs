@@ -37,8 +37,8 @@ public static class ForceToastHelper
         lbl.Font = new Font("微软雅黑", 11, FontStyle.Bold);
         lbl.ForeColor = Color.Black;
         lbl.Padding = new Padding(20);
-        // The label fills the whole client area; the button added after it sits on top of it in
-        // that area.
+        // The label fills the whole client area; the button added after it is brought in front of
+        // it below.
         form.Controls.Add(lbl);
 
         // 确认按钮
@@ -46,11 +46,12 @@ public static class ForceToastHelper
         btn.Text = "确定";
         btn.Width = 80;
         btn.Height = 30;
-        // The button is placed from the outer form size, title bar and borders included, so
-        // 400x200 puts its left edge at 160 and its top at 140.
-        btn.Location = new Point((form.Width - 80) / 2, form.Height - 60);
+        // The button is placed from the client area size, so it stays inside the visible area
+        // below the title bar and borders.
+        btn.Location = new Point((form.ClientSize.Width - 80) / 2, form.ClientSize.Height - 60);
         btn.DialogResult = DialogResult.OK;
         form.Controls.Add(btn);
+        btn.BringToFront();
 
         // Enter closes the dialog through the button's DialogResult.OK.
         form.AcceptButton = btn;

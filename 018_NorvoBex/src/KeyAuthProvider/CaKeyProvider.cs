@@ -291,7 +291,7 @@ namespace KeyAuthProvider
 						text = DecryptStoredPin(deviceNum);
 						pin = text;
 					}
-					else if (text == "")
+					if (text == "")
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
@@ -570,7 +570,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("var retStr = '';");
 			stringBuilder.AppendLine("try{");
 			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("$.get(path + \"/convert/FWrandom.jsp?ran=2\", function (randomStr) {");
+			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
 			stringBuilder.AppendLine("var encrypStr = BCSignObject.EncryptDecodedData(randomStr);");
 			stringBuilder.AppendLine("if((encrypStr.length>0)&&(encrypStr!='error!'))");
 			stringBuilder.AppendLine("	{");
@@ -580,7 +580,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("	{");
 			stringBuilder.AppendLine("		retStr ='-1|获取密电失败';");
 			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("});");
+			stringBuilder.AppendLine("}});");
 			stringBuilder.AppendLine("}");
 			stringBuilder.AppendLine("catch(e)");
 			stringBuilder.AppendLine("{");
@@ -593,7 +593,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("try{");
 			stringBuilder.AppendLine("setCAInfo();");
 			stringBuilder.AppendLine("var signStr;");
-			stringBuilder.AppendLine("$.get(path + \"/convert/FWrandom.jsp?ran=2\", function (randomStr) {");
+			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
 			stringBuilder.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
 			stringBuilder.AppendLine("if(signStr.length > 0){");
 			stringBuilder.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
@@ -604,7 +604,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("else if(signStr.length == 0){");
 			stringBuilder.AppendLine("retStr = \"-1|获取签名失败\";");
 			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("});");
+			stringBuilder.AppendLine("}});");
 			stringBuilder.AppendLine("}catch(e){");
 			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
 			stringBuilder.AppendLine("}");
@@ -615,7 +615,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("try{");
 			stringBuilder.AppendLine("setCAInfo();");
 			stringBuilder.AppendLine("var signStr;");
-			stringBuilder.AppendLine("$.get(path + \"/convert/FWrandom.jsp?ran=2\", function (randomStr) {");
+			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
 			stringBuilder.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
 			stringBuilder.AppendLine("if(signStr.length > 0){");
 			stringBuilder.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
@@ -626,7 +626,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("else if(signStr.length == 0){");
 			stringBuilder.AppendLine("retStr = \"-1|获取签名失败\";");
 			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("});");
+			stringBuilder.AppendLine("}});");
 			stringBuilder.AppendLine("}catch(e){");
 			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
 			stringBuilder.AppendLine("}");
@@ -636,7 +636,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("var retStr = '';");
 			stringBuilder.AppendLine("try{");
 			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("$.get(path + \"/convert/FWrandom.jsp?ran=2\", function (randomStr) {");
+			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
 			stringBuilder.AppendLine("var signedData = BCSignObject.SignedData(randomStr);");
 			stringBuilder.AppendLine("if((signedData.length>0)&&(signedData!='error!'))");
 			stringBuilder.AppendLine("	{");
@@ -646,7 +646,7 @@ namespace KeyAuthProvider
 			stringBuilder.AppendLine("	{");
 			stringBuilder.AppendLine("		retStr ='-1|刷新签名失败';");
 			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("});");
+			stringBuilder.AppendLine("}});");
 			stringBuilder.AppendLine("}");
 			stringBuilder.AppendLine("catch(e)");
 			stringBuilder.AppendLine("{");

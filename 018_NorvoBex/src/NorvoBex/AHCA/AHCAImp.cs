@@ -258,7 +258,7 @@ namespace NorvoBex.AHCA
                 string certContent = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                 try
                 {
-                    if (Convert.ToInt32(signx.GetType().InvokeMember("SealEnvelope", BindingFlags.InvokeMethod, null, signx, new object[] { strData, certContent, '1' })) == 0)
+                    if (Convert.ToInt32(signx.GetType().InvokeMember("SealEnvelope", BindingFlags.InvokeMethod, null, signx, new object[] { strData, certContent, "1" })) == 0)
                     {
                         encryValue = signx.GetType().InvokeMember("GetSealEnvelopeData", BindingFlags.InvokeMethod, null, signx, new object[] { }).ToString();
                     }
@@ -279,7 +279,7 @@ namespace NorvoBex.AHCA
                     signx.GetType().InvokeMember("SetSelectCertMode", BindingFlags.InvokeMethod, null, signx, new object[] { 1 });
                     signx.GetType().InvokeMember("selectcert", BindingFlags.InvokeMethod, null, signx, new object[] { });
                     object value = signx.GetType().InvokeMember("GetCurrentUsedCertInfo", BindingFlags.InvokeMethod, null, signx, new object[] { 9 });
-                    if (value.ToString() != "" && Convert.ToInt32(signx.GetType().InvokeMember("SealEnvelope", BindingFlags.InvokeMethod, null, signx, new object[] { strData, value, '1' })) == 0)
+                    if (value.ToString() != "" && Convert.ToInt32(signx.GetType().InvokeMember("SealEnvelope", BindingFlags.InvokeMethod, null, signx, new object[] { strData, value, "1" })) == 0)
                     {
                         encryValue = signx.GetType().InvokeMember("GetSealEnvelopeData", BindingFlags.InvokeMethod, null, signx, new object[] { }).ToString();
                     }

@@ -525,7 +525,7 @@ namespace NorvoBex.ALDAREN
             //获取证书使用者密钥标识符
             sb.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ if(encCert == '')InitEncCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(encCert, 62); $$('[PID]CK').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
             //获取有效期
-            sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 12); var date = new Date(rtn.substr(0,4), rtn.substr(4,2), rtn.substr(6,2), rtn.substr(8,2), rtn.substr(10,2), rtn.substr(12,2)); var rtnnew = date2str(date, \"yyyy年MM月dd日 hh时mm分ss秒\"); $$('[PID]YXQ').value=rtnnew; return rtnnew;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 12); var date = new Date(rtn.substr(0,4), rtn.substr(4,2) - 1, rtn.substr(6,2), rtn.substr(8,2), rtn.substr(10,2), rtn.substr(12,2)); var rtnnew = date2str(date, \"yyyy年MM月dd日 hh时mm分ss秒\"); $$('[PID]YXQ').value=rtnnew; return rtnnew;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             //获取签章信息
             sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{  if(signCert == '')InitSignCer(); var certsn ='';var certsn1= certId;var i =certsn1.indexOf('/');if(i>0){certsn = certsn1.substring(i+1,certsn1.length)};var result = $$('xtxsync').EnumESeal(certsn);var rtn = '1 - 公章@@@' + eval(result)[0].PicData; $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             //签名

@@ -321,8 +321,8 @@ namespace NorvoBex.ALTCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -348,9 +348,9 @@ namespace NorvoBex.ALTCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = certX.CreateCertificateBase64(Cer);
-                SignCer.Quiet = 1;
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
+                verifyCer.Quiet = 1;
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -416,8 +416,8 @@ namespace NorvoBex.ALTCA
                     strCert = strCert.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCert = strCert.Replace("\r", "");
                     strCert = strCert.Replace("\n", "");
-                    EncCer = certX.CreateCertificateBase64(strCert);
-                    Result = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(strCert);
+                    Result = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception e)
                 {

@@ -77,8 +77,8 @@ namespace NorvoBex.ALVELIO
                     if (Classes.GetValue("") != null)
                     {
                         _BrowserPath = _BrowserPath.ToString();
-                        // If neither casing is found, _ExeLength stays -1 and Substring takes 2
-                        // characters from index 1.
+                        // If neither casing is found, _ExeLength stays -1 and the IExplore.exe
+                        // and shell fallbacks are used instead.
                         int _ExeLength = _BrowserPath.IndexOf(".exe", StringComparison.Ordinal);
                         if (_ExeLength == -1)
                         {
@@ -86,7 +86,7 @@ namespace NorvoBex.ALVELIO
                         }
                         // Substring(1, ...) skips the opening quote and keeps ".exe"; for
                         // "\"C:\b.exe\" %1", index 5 gives length 8.
-                        if (Process.Start(_BrowserPath.Substring(1, _ExeLength + 3), IEPath.ToString()) == null)
+                        if (_ExeLength == -1 || Process.Start(_BrowserPath.Substring(1, _ExeLength + 3), IEPath.ToString()) == null)
                         {
                             if (Process.Start("IExplore.exe", IEPath.ToString()) == null)
                             {

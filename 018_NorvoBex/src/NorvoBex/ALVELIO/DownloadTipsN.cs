@@ -59,7 +59,7 @@ namespace NorvoBex.ALVELIO
             {
                 //Classes 代表Registry.ClassesRoot
                 //CurrentUser 代表Registry.CurrentUser
-                Microsoft.Win32.RegistryKey Classes = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("http");
+                Microsoft.Win32.RegistryKey Classes = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command");
                 Microsoft.Win32.RegistryKey currentUser = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice");
 
                 // UserChoice is checked first because it holds the browser the user picked, which

@@ -133,9 +133,9 @@ namespace NorvoBex.ALVELIO
             {
                 num++;
                 RtnMsg msg = ComFunction.PostMsg(string.Format("{0}/rest/mcert/frame/qrinfo/createQR", this.STR_MP_SERVERURL), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(this.request)));
-                if (msg.IsGood)
+                TBFileCAQRResponse response = msg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(msg.RtnContent) : null;
+                if ((response != null) && (response.custom != null))
                 {
-                    TBFileCAQRResponse response = JsonConvert.DeserializeObject<TBFileCAQRResponse>(msg.RtnContent);
                     string strContent = "";
                     this.strQRInfoCode = response.custom.qrcodeid;
                     // A server-rendered image takes precedence; only when it is empty is the code

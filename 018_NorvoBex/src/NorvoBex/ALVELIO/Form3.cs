@@ -245,9 +245,9 @@ namespace NorvoBex.ALVELIO
             {
                 times++;
                 RtnMsg rtn = ComFunction.PostMsg(String.Format("{0}/rest/mcert/frame/qrinfo/createQR", STR_MP_SERVERURL), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request)));
-                if (rtn.IsGood)
+                TBFileCAQRResponse response = rtn.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtn.RtnContent) : null;
+                if (response != null && response.custom != null)
                 {
-                    TBFileCAQRResponse response = JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtn.RtnContent);
                     String content = "";
                     // Every later poll queries this id, so it must be stored before the image is
                     // built.

@@ -438,8 +438,8 @@ namespace NorvoBex.BELTEDOR
             epClientJS.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ return ''; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             epClientJS.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{var rtn =ocxPI.SOF_GetCertInfo(strCert, ocxPI.SGD_CERT_VALID_TIME);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             // SOF_SignData is called only when LX_CheckPin succeeds. Otherwise the value written
-            // to DS is the return value of SOF_SetSignMethod.
-            epClientJS.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{var strSigned=ocxPI.SOF_SetSignMethod('0x00020201'); $$('[PID]OrgData').value=OrgData; if(LX_CheckPin()) {strSigned = ocxPI.SOF_SignData(containerName,OrgData);}$$('[PID]DS').value = strSigned;return strSigned;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            // to DS is an empty string.
+            epClientJS.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{var strSigned=''; ocxPI.SOF_SetSignMethod('0x00020201'); $$('[PID]OrgData').value=OrgData; if(LX_CheckPin()) {strSigned = ocxPI.SOF_SignData(containerName,OrgData);}$$('[PID]DS').value = strSigned;return strSigned;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             epClientJS.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{var ret = ocxPI.SOF_VerifySignedData(SingCerInfo,OrgData,SinInfo );return ret==1;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             epClientJS.AppendLine("EpCaObj.prototype.Bfjg = function () {return ocxPI.SOF_GetCertInfo(strCert, ocxPI.SGD_CERT_ISSUE);}");
             // Returns 2 for an empty password, 1 when SOF_Login accepts it and 0 otherwise.

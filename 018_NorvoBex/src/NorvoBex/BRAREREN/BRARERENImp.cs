@@ -271,7 +271,7 @@ namespace NorvoBex.BRAREREN
                 }                
                 else                
                 {                    
-                    return "0";         
+                    return "1";         
                 } 
 
                 string beCert = Cer;               
@@ -312,7 +312,7 @@ namespace NorvoBex.BRAREREN
                     throw new Exception("CA模块函数丢失，请检查。");                
                 }              
                 // Only a status of 200 from SVSVerifyPKCS1 yields "0"; any other status, a missing
-                // member or any exception yields "1". A missing ZKCAVerifyURL setting returns "0"
+                // member or any exception yields "1". A missing ZKCAVerifyURL setting returns "1"
                 // before any call. These values are the opposite way round from DataVerify, so
                 // callers must read each method by its own mapping.
                 if (Convert.ToInt32(method.Invoke(obj, new object[] { beCert, bSign, bOrgBase64 })) == 200)              

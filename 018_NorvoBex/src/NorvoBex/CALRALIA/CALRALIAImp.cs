@@ -179,9 +179,8 @@ namespace NorvoBex.CALRALIA
             try
             {
                 // Runs in order and stops at the first failure: the signing certificate, then the
-                // encryption certificate, then the project check. CheckCert loads its own
-                // collection, so with several keys present the user can be prompted more than
-                // once.
+                // encryption certificate, then the project check, which checks the signing
+                // certificate chosen first.
                 if (InitSignCer() && InitEncCer() && CheckCert() == "1")
                 {
                     return 1;
@@ -775,9 +774,9 @@ namespace NorvoBex.CALRALIA
             //老解密 
             sb.AppendLine("function InitOldEncCer(){ try{ $$('CertificateCollectionO').Quiet = 1;$$('CertificateCollectionO').CryptoInterface = 3; $$('CertificateCollectionO').CF_KeyUsage = '16';$$('CertificateCollectionO').CF_Issuer_Contains = '" + CALRALIAIssuer + "';$$('CertificateCollectionO').ProviderModuleName = 'SKF_USBKeyAPI_Alvorio.dll'; var rtn = $$('CertificateCollectionO').Load(); if(rtn == 1){ OldEncCer = $$('CertificateCollectionO').GetAt(0);} else{ OldEncCer = $$('CertificateCollectionO').SelectCertificateDialog();}}catch(ex){ThrowEx('初始化加密证书选择模式失败！');}}");
             // Script version of GetOldDecryptSK with the same "★" splitting and abort-on-empty
-            // rule. decode64 returns one character per decoded byte and does no UTF-8 decoding, so
-            // multibyte text can differ from the server result.
-            sb.AppendLine("function Decrypt1(JiaMiData){try{if (JiaMiData == '')return '';InitOldEncCer();var OrgstrData = new Array(); OrgstrData = JiaMiData.split('★');var rtn = ''; var result = '';for (var i = 0; i< OrgstrData.length; i++){var basertn = OldEncCer.PrivateDecrypt(OrgstrData[i]);if (basertn == '')return '';else{rtn = decode64(basertn);if (rtn != '')result += rtn;else return '';}}return result;} catch(ex) { ThrowEx('解密过程出现异常');}}");
+            // rule. decode64 returns one character per decoded byte, so each chunk is then decoded
+            // as UTF-8 to match the server result.
+            sb.AppendLine("function Decrypt1(JiaMiData){try{if (JiaMiData == '')return '';InitOldEncCer();var OrgstrData = new Array(); OrgstrData = JiaMiData.split('★');var rtn = ''; var result = '';for (var i = 0; i< OrgstrData.length; i++){var basertn = OldEncCer.PrivateDecrypt(OrgstrData[i]);if (basertn == '')return '';else{rtn = decode64(basertn);if (rtn != '')result += decodeURIComponent(escape(rtn));else return '';}}return result;} catch(ex) { ThrowEx('解密过程出现异常');}}");
             return sb;
         }
         /// <summary>
@@ -904,8 +903,8 @@ namespace NorvoBex.CALRALIA
         public override string CheckCert()
         {
             // This local certX hides the field. The check uses its own collection with no issuer
-            // filter and Quiet = 0. It can therefore accept a certificate other than the one held
-            // in SignCer.
+            // filter and Quiet = 0. When SignCer is already held, that certificate is the one
+            // checked.
             CertificateX certX = null;
             CertificateCollectionX certcol = null;
             try
@@ -923,7 +922,11 @@ namespace NorvoBex.CALRALIA
                     return "0";
                 }
 
-                if (result == 1)
+                if (SignCer != null)
+                {
+                    certX = SignCer;
+                }
+                else if (result == 1)
                 {
                     certX = certcol.GetAt(0); //直接用加载到的证书
                 }

@@ -263,8 +263,8 @@ namespace NorvoBex.CJEPHTCA
                 if (certX == null)
                     certX = new EpCertToolLib.CertificateCollectionX();
 
-                SignCer = certX.CreateCertificateBase64(strCer);
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                     return "1";
                 else
                     return "0";
@@ -310,8 +310,8 @@ namespace NorvoBex.CJEPHTCA
                     Certbase64 = Certbase64.Replace("\r", "");
                     Certbase64 = Certbase64.Replace("\n", "");
 
-                    EncCer = certX.CreateCertificateBase64(Certbase64);
-                    strEnc = EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = certX.CreateCertificateBase64(Certbase64);
+                    strEnc = fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception ex)
                 {

@@ -538,7 +538,8 @@ namespace NorvoBex.CQGGFWNCA
                     string re = this.EncCer.PrivateDecrypt(arrText[i]);
                     if (string.IsNullOrEmpty(re))
                     {
-                        return "";
+                        PlainText = "";
+                        break;
                     }
                     else
                     {

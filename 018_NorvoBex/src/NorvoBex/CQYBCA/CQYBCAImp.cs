@@ -99,11 +99,11 @@ namespace NorvoBex.CQYBCA
                     //有重复用户
                     string[] temp = System.Text.RegularExpressions.Regex.Split(strRetUserList.ToString(), "&&&",
                        System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    for (int i = 0; i < temp.Length; i++)
+                    szCertUserList = temp[0].Split(charSeparator);
+                    for (int i = 0; i < temp.Length - 1; i++)
                     {
                         // The first entry equal to the one after it is used. If no neighbours
-                        // match, i + 1 runs past the end and the error is caught, giving 0;
-                        // szCertUserList is also left with null elements when no pair matches.
+                        // match, the first entry is used.
                         if (temp[i] == temp[i + 1])
                         {
                             szCertUserList = temp[i].Split(charSeparator);

@@ -144,6 +144,7 @@ namespace NorvoBex.CYSANO
             }
             if (j == 1)
             {
+                certcount = Convert.ToInt16(type_CertSet.GetMethod("size").Invoke(certset, null));
                 if (certcount == 2)
                 {
                     method = type_CertSet.GetMethod("get");
@@ -357,8 +358,9 @@ namespace NorvoBex.CYSANO
                 {
                     return "0";
                 }
-                string b64str = type_Certificate.GetMethod("toBase64").Invoke(signcertobj,null).ToString();
-                string publicKeyAlg = type_Certificate.GetMethod("publicKeyAlg").Invoke(signcertobj,null).ToString();
+                object vercert = string.IsNullOrEmpty(strCer) ? signcertobj : System.Activator.CreateInstance(type_Certificate, new object[] { strCer });
+                string b64str = type_Certificate.GetMethod("toBase64").Invoke(vercert,null).ToString();
+                string publicKeyAlg = type_Certificate.GetMethod("publicKeyAlg").Invoke(vercert,null).ToString();
                 int temp = 33;
                 if (string.IsNullOrEmpty(publicKeyAlg))
                 {
@@ -641,7 +643,7 @@ namespace NorvoBex.CYSANO
             sb.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
 
             //过滤证书
-            sb.AppendLine("function filterCert(certs) {try {var rtn;var r = certs;var temp;var issuer = new Array();var strCQSCerDN = '" + strCQSCerDN + "';issuer = strCQSCerDN.split(';');var j = 0;var certcount = 0;for (var i = 0; i < issuer.length; i++) {r = certs.byIssuer(issuer[i]);certcount = r.size();if (r.size() == 1 || (r.size() == 2 && i == 5)|| (r.size() == 2 && i == 6)) {j++; temp = r;}}if (j > 1) {ThrowEx('发现多本证书，请清理证书后重试！');rtn = false;}else if (j == 1) {if (certcount == 2) {var cert1 = temp.get(0);if ((cert1.getkeyusage() & 128) === 128) {cert = cert1;} else if ((cert1.getkeyusage() & 32) === 32) {encert = cert1;}var cert2 = temp.get(1);if ((cert2.getkeyusage() & 128) === 128) {cert = cert2;} else if ((cert2.getkeyusage() & 32) === 32) {encert = cert2; }rtn = true;}else {rtn = true;cert = temp.get(0);}}else {rtn = false;}return rtn;} catch (e) {ThrowEx('设置过滤项出现异常，原因为：' + ex.description);}}");
+            sb.AppendLine("function filterCert(certs) {try {var rtn;var r = certs;var temp;var issuer = new Array();var strCQSCerDN = '" + strCQSCerDN + "';issuer = strCQSCerDN.split(';');var j = 0;var certcount = 0;for (var i = 0; i < issuer.length; i++) {r = certs.byIssuer(issuer[i]);certcount = r.size();if (r.size() == 1 || (r.size() == 2 && i == 5)|| (r.size() == 2 && i == 6)) {j++; temp = r;}}if (j > 1) {ThrowEx('发现多本证书，请清理证书后重试！');rtn = false;}else if (j == 1) {if (temp.size() == 2) {var cert1 = temp.get(0);if ((cert1.getkeyusage() & 128) === 128) {cert = cert1;} else if ((cert1.getkeyusage() & 32) === 32) {encert = cert1;}var cert2 = temp.get(1);if ((cert2.getkeyusage() & 128) === 128) {cert = cert2;} else if ((cert2.getkeyusage() & 32) === 32) {encert = cert2; }rtn = true;}else {rtn = true;cert = temp.get(0);}}else {rtn = false;}return rtn;} catch (e) {ThrowEx('设置过滤项出现异常，原因为：' + e.description);}}");
             return sb;
         }
         /// <summary>

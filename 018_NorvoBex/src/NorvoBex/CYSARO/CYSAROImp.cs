@@ -842,6 +842,10 @@ namespace NorvoBex.CYSARO
         {
             try
             {
+                if (this.conStr == "" || this.conStr == null)
+                {
+                    this.UserList();
+                }
                 SOFSDK.Device obj2 = new SOFSDK.Device();
                 //获取唯一标识符
                 string uuidNumber = obj2.SOF_GetDeviceInfo(conStr, 520);

@@ -433,7 +433,7 @@ namespace NorvoBex.CYVELIX
             try
             {
                 //锁的厂商提供的验签方式为验签签名证书产生的签名串而非待签名串
-                ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, GMCom, new Object[] { sigCert, strOrgData, StrDs });
+                ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, GMCom, new Object[] { strCer, strOrgData, StrDs });
                 if (Convert.ToBoolean(ret))
                 {
                     strVerifyFlag = "1";
@@ -643,7 +643,7 @@ namespace NorvoBex.CYVELIX
                 sbJS.AppendLine("EpCaObj.prototype.GetCertDerPublickey = function (sInData) {try{if(sInData)certBase64=sInData;else{certBase64=this.SignCert();} return gPKISvc.SOF_GetCertInfo(certBase64, 8);}catch(ex){return '';} }");
                 sbJS.AppendLine("function decode64(input){ var keyStr = \"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=\"; var output = ''; var chr1, chr2, chr3 = ''; var enc1, enc2, enc3, enc4 = ''; var i = 0; if (input.length % 4 != 0) { return ''; } var base64test = /[^A-Za-z0-9\\+\\/\\=]/g; if (base64test.exec(input)) { return '';} do { enc1 = keyStr.indexOf(input.charAt(i++)); enc2 = keyStr.indexOf(input.charAt(i++)); enc3 = keyStr.indexOf(input.charAt(i++)); enc4 = keyStr.indexOf(input.charAt(i++)); chr1 = (enc1 << 2) | (enc2 >> 4); chr2 = ((enc2 & 15) << 4) | (enc3 >> 2); chr3 = ((enc3 & 3) << 6) | enc4;  output = output + String.fromCharCode(chr1);  if (enc3 != 64) { output += String.fromCharCode(chr2); } if (enc4 != 64) { output += String.fromCharCode(chr3); } chr1 = chr2 = chr3 = '';enc1 = enc2 = enc3 = enc4 = ''; } while (i < input.length); return output;}");
 
-                sbJS.AppendLine("EpCaObj.prototype.GetCertSN = function () { try{ var rtn = gPKISvc.SOF_GetCertInfo(sigcert,2); return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                sbJS.AppendLine("EpCaObj.prototype.GetCertSN = function () { try{ var rtn = gPKISvc.SOF_GetCertInfo(sigcert,2).Result.Info; rtn=gPKISvc.base64Decode(rtn); return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
 
                 sbJS.AppendLine("EpCaObj.prototype.ClientOrganizationID = function () {  var rtn =''; if(CAType ==0){rtn = gPKISvc.SOF_GetCertInfoByOid(sigcert,'1.2.86.11.7.3');if(rtn.ErrorCode==0)rtn = gPKISvc.base64Decode(rtn.Result.Info);}else if(CAType ==1 ){rtn = gPKISvc.SOF_GetCertInfoByOid(sigcert,'1.3.6.1.4.1.18760.15');if(rtn.ErrorCode==0)rtn = gPKISvc.base64Decode(rtn.Result.Info);}else if(CAType == 2){rtn = gPKISvc.SOF_GetCertInfoByOid(sigcert,'1.2.156.112562.2.1.1.17');if(rtn.ErrorCode==0)rtn = gPKISvc.base64Decode(rtn.Result.Info);}else{rtn = '';}  if(rtn.indexOf('.')>-1)rtn = rtn.substring(2,rtn.length);  return rtn;}");
 

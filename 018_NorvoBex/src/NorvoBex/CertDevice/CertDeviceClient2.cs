@@ -18,7 +18,7 @@ namespace NorvoBex.CertDevice
         {
             try
             {
-                Assembly assembly = Assembly.Load("SXHTCA.dll");
+                Assembly assembly = Assembly.Load("SXHTCA");
                 deviceType = assembly.GetType("SXHTCA.SXHT");
                 method = deviceType.GetMethod("initCA");
                 instance = Activator.CreateInstance(deviceType);

@@ -58,6 +58,7 @@ public override void CAClose()
 {
 certObject = null;
 isLoggedIn = false;
+certData = "";
 }
 
 // 证书初始化

@@ -67,6 +67,8 @@ namespace CertificateCaClient2
 			// internally and returns its failure value. DataVerifyOnServer is the exception,
 			// because it recreates the object.
 			cspObject = null;
+			isCertLoaded = false;
+			certContent = "";
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -81,8 +83,8 @@ namespace CertificateCaClient2
 				{
 					StringTable.uxNGTSVKIAB(1488020)
 				}).ToString();
-				// Loading happens at most once per instance. After isCertLoaded becomes true, the
-				// load call is skipped here and in SignData.
+				// Loading happens at most once per CAInit. After isCertLoaded becomes true, the
+				// load call is skipped here and in SignData until CAClose.
 				if (!isCertLoaded)
 				{
 					isCertLoaded = Convert.ToBoolean(cspObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(272490), BindingFlags.InvokeMethod, null, cspObject, new object[3]
@@ -92,9 +94,8 @@ namespace CertificateCaClient2
 						""
 					}));
 				}
-				// certContent is read only while empty, so the first successful read is kept for
-				// the provider's lifetime. A later CertInit never refreshes it, even if a
-				// different key is inserted.
+				// certContent is read only while empty, so the first successful read is kept
+				// until CAClose.
 				if (string.IsNullOrEmpty(certContent))
 				{
 					certContent = cspObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(272546), BindingFlags.InvokeMethod, null, cspObject, new object[3]

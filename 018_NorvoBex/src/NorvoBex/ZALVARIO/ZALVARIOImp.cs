@@ -47,6 +47,8 @@ namespace NorvoBex.ZALVARIO
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         bool Istrue = false;

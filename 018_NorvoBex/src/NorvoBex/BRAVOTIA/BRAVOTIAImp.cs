@@ -99,6 +99,8 @@ namespace NorvoBex.BRAVOTIA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = 0;
+            Istrue1 = 0;
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)
@@ -106,9 +108,8 @@ namespace NorvoBex.BRAVOTIA
             try
             {
                 // Istrue and Istrue1 stay 0 until a selection returns non-zero, and after that
-                // they are never reset. CertInit, SignData, CheckUserPin and GetDeviceNum share
-                // them, so once they are set a later call skips selection, even on a different
-                // control instance.
+                // only CAClose resets them. CertInit, SignData, CheckUserPin and GetDeviceNum share
+                // them, so once they are set a later call skips selection.
                 if (Istrue == 0)
                 {
                     Istrue = CryptoAgent.SelectCertificate("", "", "");

@@ -25,7 +25,7 @@ namespace NorvoBex.BRIREREN
             catch
             { return 0; }
         }
-        public override void CAClose() { this.CryptoAgent = null; }
+        public override void CAClose() { this.CryptoAgent = null; this.Istrue = false; this.Istrue1 = ""; }
         public override int CertInit(int CertType, string szSignCert, string szEncCert)
         {
             

@@ -50,6 +50,8 @@ namespace NorvoBex.BRIREREN
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, String szSignCert, String szEncCert)

@@ -57,6 +57,8 @@ namespace NorvoBex.CCYQCA
         {
 
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
        /// <summary>
        ///证书初始化

@@ -47,6 +47,8 @@ namespace NorvoBex.DALTANO
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
 

@@ -54,6 +54,8 @@ namespace NorvoBex.DORTENIA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         /* 初始化业务数字证书

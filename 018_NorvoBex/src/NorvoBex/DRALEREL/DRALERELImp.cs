@@ -44,6 +44,8 @@ namespace NorvoBex.DRALEREL
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

@@ -34,6 +34,8 @@ namespace NorvoBex.GGFWCA
         public override void CAClose()
         {
             CryptoAgent = null;//清空控件
+            Istrue = false;
+            Istrue1 = false;
         }
         public override int CertInit(int CertType, string szSignCert, string szEncCert)
         {

@@ -50,6 +50,8 @@ namespace NorvoBex.HZCFCA
         public override void CAClose()
         {
             this.CryptoAgent = null;
+            this.Istrue = false;
+            this.Istrue1 = "";
         }
 
         public override int CertInit(int CertType, String szSignCert, String szEncCert)

@@ -55,6 +55,8 @@ namespace NorvoBex.PELNELIN
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
             CryptoAgent_renew = null;
         }
 

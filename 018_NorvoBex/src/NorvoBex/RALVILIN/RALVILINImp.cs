@@ -41,6 +41,8 @@ namespace NorvoBex.RALVILIN
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

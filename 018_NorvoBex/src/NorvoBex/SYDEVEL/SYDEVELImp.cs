@@ -49,6 +49,8 @@ namespace NorvoBex.SYDEVEL
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

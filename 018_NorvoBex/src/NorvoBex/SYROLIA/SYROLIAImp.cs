@@ -45,6 +45,8 @@ namespace NorvoBex.SYROLIA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

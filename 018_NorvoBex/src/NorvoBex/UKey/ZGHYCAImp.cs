@@ -46,6 +46,9 @@ namespace NorvoBex.UKey
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
+            CspName = false;
         }
 
 

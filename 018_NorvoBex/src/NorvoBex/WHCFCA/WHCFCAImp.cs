@@ -56,6 +56,8 @@ namespace NorvoBex.WHCFCA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, String szSignCert, String szEncCert)

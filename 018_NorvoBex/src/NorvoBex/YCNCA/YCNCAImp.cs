@@ -62,7 +62,7 @@ namespace NorvoBex.YCNCA
         /// </summary>
         /// <returns></returns>
         public override void CAClose()
-        {CryptoAgent = null;
+        {CryptoAgent = null; Istrue = false; Istrue1 = "";
         }
 
         /// <summary>

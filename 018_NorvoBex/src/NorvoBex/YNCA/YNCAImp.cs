@@ -45,6 +45,8 @@ namespace NorvoBex.YNCA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

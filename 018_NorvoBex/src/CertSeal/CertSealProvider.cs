@@ -79,6 +79,7 @@ namespace CertSeal
         public override void CAClose()
         {
             certObject = null;
+            usbKeySelected = false;
         }
         /// <summary>
         /// 初始化证书

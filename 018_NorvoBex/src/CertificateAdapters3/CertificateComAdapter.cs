@@ -71,9 +71,9 @@ namespace CertificateAdapters3
         /// </summary>
         public override void CAClose()
         {
-            // The flags are not reset here, so after a new CAInit the sign and encrypt
-            // initialisation calls are skipped if they already succeeded once.
             this.certObject = null;
+            this.signInitialized = false;
+            this.encryptInitialized = false;
         }
 
         /// <summary>

@@ -75,6 +75,8 @@ namespace CertificateAuthority.ComAdapters {
 
         public override void CAClose() {
             comObject = null;
+            loggedIn = false;
+            certData = "";
         }
 
         public override int CertInit(int type, string first, string second) {

@@ -56,6 +56,8 @@ namespace CertificateBridge
 		public override void CAClose()
 		{
 			comObject = null;
+			signInitDone = false;
+			encryptInitDone = false;
 		}
 
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

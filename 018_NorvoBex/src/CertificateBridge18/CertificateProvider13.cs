@@ -47,6 +47,8 @@ namespace CertificateBridge18 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CAClose() {
 			certObject = null;
+			isLogin = false;
+			deviceInfo = "";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -67,6 +67,8 @@ namespace uhgXCwk6ojI9fvyHQg0
         public override void CAClose()
         {
             Obj = null;
+            CertInitOK = false;
+            _userCertInfo = "";
         }
         /// <summary>
         /// 证书初始化接口（注意：此操作的结果将影响到其他接口的进度）

@@ -386,9 +386,9 @@ namespace NorvoBex.TELVERIA
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     result = "0";
                 }

@@ -392,17 +392,14 @@ namespace AlvorioCaCertProvider
           return this.signObject.VerifySignedData(sSignedData, this.signCert.GetContent(CERT_ENCODING.ENCODING_UTF8), OriginalData).ToString();
         if (this.certMode != 2)
           return StringResources.GetString2(69826);
-        // A missing collection means CAInit was not run, so the certificate is built from the
-        // supplied Base64 text; otherwise the loaded store certificate is used and Cert is
-        // ignored.
         if (this.certCollection == null)
         {
           this.certCollection = new CertificateCollectionXClass();
-          this.storeSignCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(Cert);
         }
+        CertificateXClass verifyCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(Cert);
         // The verifier's textual result is mapped onto this adapter's two result strings rather
         // than passed through.
-        return this.storeSignCert.PKCS1Verify((object) sSignedData, (object) OriginalData).ToString() == StringResources.GetString2(69826) ? StringResources.GetString2(11324) : StringResources.GetString2(69826);
+        return verifyCert.PKCS1Verify((object) sSignedData, (object) OriginalData).ToString() == StringResources.GetString2(69826) ? StringResources.GetString2(11324) : StringResources.GetString2(69826);
       }
       catch (Exception ex)
       {

@@ -176,9 +176,9 @@ namespace NorvoBex.DORROVIK
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
-                    SignCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0") rtn = "0";
+                CertificateLib.CertificateXClass verifyCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0") rtn = "0";
                 return rtn;
             }
             catch (Exception e)

@@ -347,9 +347,9 @@ namespace NorvoBex.NORRODOR
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     rtn = "0";
                 }

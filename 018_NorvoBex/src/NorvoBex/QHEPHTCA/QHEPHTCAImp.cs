@@ -22,7 +22,6 @@ namespace NorvoBex.QHEPHTCA
         EpCertToolLib.CertificateX EncCer = null;
         EpCertToolLib.CertificateCollectionX certX;
 
-        CertificateLib.CertificateXClass SignCer2 = null;
         CertificateLib.CertificateCollectionXClass CertificateCollectionX2 = null;
 
         private string[] ProgIDS = new string[] { "", "" };
@@ -466,9 +465,9 @@ namespace NorvoBex.QHEPHTCA
                     if (CertificateCollectionX2 == null)
                     {
                         CertificateCollectionX2 = new CertificateLib.CertificateCollectionXClass();
-                        SignCer2 = (CertificateLib.CertificateXClass)(CertificateCollectionX2.CreateCertificateBase64(Cer));
                     }
-                    if ((SignCer2.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
+                    CertificateLib.CertificateXClass verifyCer2 = (CertificateLib.CertificateXClass)CertificateCollectionX2.CreateCertificateBase64(Cer);
+                    if ((verifyCer2.PKCS1Verify(Ds, OrgDate)).ToString() == "0")
                     {
                         return "0";
                     }

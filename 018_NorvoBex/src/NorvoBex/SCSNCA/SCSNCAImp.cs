@@ -310,16 +310,14 @@ namespace NorvoBex.SCSNCA
             {
                 string rtn = "1";
 
-                // Cer is loaded into SignCer only when the collection is still null. Once CAInit
-                // has run, the certificate already held in SignCer is used instead.
                 if (CertificateCollectionX == null)
                 {
                     //新建证书读取对象
                     CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 //调取服务器端验证方法
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     //服务器验证合法
                     rtn = "0";

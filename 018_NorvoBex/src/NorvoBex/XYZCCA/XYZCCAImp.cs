@@ -399,9 +399,9 @@ namespace NorvoBex.XYZCCA
                 if (CertificateCollectionX == null)
                 {
                     CertificateCollectionX = new CertificateCollectionXClass();
-                    SignCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
                 }
-                if (SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }

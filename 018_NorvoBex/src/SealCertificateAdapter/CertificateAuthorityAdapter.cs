@@ -457,10 +457,10 @@ namespace SealCertificateAdapter
                 if (certCollection == null)
                 {
                     certCollection = new CertificateLib.CertificateCollectionXClass();
-                    signCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(strCertContent);
                 }
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(strCertContent);
                 //先用证书验证签名
-                if ((signCert.PKCS1Verify(strSignData, strOriDigest)).ToString() == ResourceHost.StringTable.t6FpsLk51uC(70514))
+                if ((verifyCert.PKCS1Verify(strSignData, strOriDigest)).ToString() == ResourceHost.StringTable.t6FpsLk51uC(70514))
                 {
                     sRet = ResourceHost.StringTable.t6FpsLk51uC(70514);
                 }

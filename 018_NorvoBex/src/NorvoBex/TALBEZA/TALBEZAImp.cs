@@ -149,7 +149,7 @@ namespace NorvoBex.TALBEZA
         {
             try
             {
-                if (Convert.ToString(this.g_clsTALBEZA.VerifyAttachedSign(StrDs)) == "0")
+                if (Convert.ToString(this.g_clsTALBEZA.VerifyAttachedSign(StrDs)) == "0" && this.g_clsTALBEZA.GetData() == strOrgData)
                 {
                     return "1";
                 }

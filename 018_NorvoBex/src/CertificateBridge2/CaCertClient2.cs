@@ -195,10 +195,8 @@ namespace CertificateBridge2
 					text = obj2.ToString();
 					if (!string.IsNullOrEmpty(field))
 					{
-						// As with the > 0 checks above, a field at position 0 is treated as not
-						// found and the whole string comes back.
 						int num = text.IndexOf(field);
-						if (num > 0)
+						if (num >= 0)
 						{
 							text = text.Substring(num + field.Length);
 							num = text.IndexOf(ResourceStrings.StringTable.GetString(279238));

@@ -261,9 +261,7 @@ namespace CertificateBridge47
                         // certDN is matched as plain text with a culture-sensitive IndexOf. The
                         // value is taken from right after the match.
                         int certStartIndex = CertificateInfo.IndexOf(certDN);
-                        // A match at index 0 is treated as no match, and the whole subject string
-                        // is returned unchanged.
-                        if (certStartIndex > 0)
+                        if (certStartIndex >= 0)
                         {
                             CertificateInfo = CertificateInfo.Substring(certStartIndex + certDN.Length);
                             certStartIndex = CertificateInfo.IndexOf(StringTable.StringTable.GetString2(81702));

@@ -172,11 +172,11 @@ namespace NorvoBex.JSCA
                         JSReadInfo, new object[] { }).ToString();
                     if (!string.IsNullOrEmpty(WhichDN))
                     {
-                        // When WhichDN is found after the first character, the value starts just
-                        // past the key and ends before the next comma. If WhichDN is not found,
-                        // the full DN string comes back unchanged.
+                        // When WhichDN is found, the value starts just past the key and ends
+                        // before the next comma. If WhichDN is not found, the full DN string comes
+                        // back unchanged.
                         var j = rt.IndexOf(WhichDN);
-                        if (j > 0)
+                        if (j >= 0)
                         {
                             rt = rt.Substring(j + WhichDN.Length);
                             j = rt.IndexOf(",");

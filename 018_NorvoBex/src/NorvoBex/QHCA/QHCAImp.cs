@@ -139,7 +139,7 @@ namespace NorvoBex.QHCA
                     if (!string.IsNullOrEmpty(WhichDN))
                     {
                         int num = str.IndexOf(WhichDN);
-                        if (num > 0)
+                        if (num >= 0)
                         {
                             str = str.Substring(num + WhichDN.Length);
                             num = str.IndexOf(",");

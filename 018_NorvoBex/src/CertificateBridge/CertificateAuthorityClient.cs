@@ -270,7 +270,7 @@ namespace CertificateBridge
                 string timestamp = System.DateTime.Now.ToString(Decoding.StringLookup.Get(3131064));
                 byte[] payload = System.Text.Encoding.UTF8.GetBytes(appKey + request + timestamp + appSecret);
                 string digest = System.BitConverter.ToString(EpSignature.epsignature.utils.SignUtil.degist(payload, Decoding.StringLookup.Get(1332230)), 0).Replace(Decoding.StringLookup.Get(68730), string.Empty).ToLower();
-                string body = Decoding.StringLookup.Get(3131096) + appKey + Decoding.StringLookup.Get(3131120) + request + Decoding.StringLookup.Get(3131144) + timestamp + Decoding.StringLookup.Get(3131178) + digest + Decoding.StringLookup.Get(1313664);
+                string body = Decoding.StringLookup.Get(3131096) + appKey + Decoding.StringLookup.Get(3131120) + System.Uri.EscapeDataString(request) + Decoding.StringLookup.Get(3131144) + timestamp + Decoding.StringLookup.Get(3131178) + digest + Decoding.StringLookup.Get(1313664);
                 string response = HttpPost(verifyServiceUrl + Decoding.StringLookup.Get(3130940), body);
                 if (!string.IsNullOrEmpty(response))
                 {
@@ -456,7 +456,7 @@ namespace CertificateBridge
             request = ToBase64(request);
             string timestamp = System.DateTime.Now.ToString(Decoding.StringLookup.Get(3131064));
             string digest = System.BitConverter.ToString(EpSignature.epsignature.utils.SignUtil.degist(System.Text.Encoding.UTF8.GetBytes(appKey + request + timestamp + appSecret), Decoding.StringLookup.Get(1332230)), 0).Replace(Decoding.StringLookup.Get(68730), string.Empty).ToLower();
-            return Decoding.StringLookup.Get(3131096) + appKey + Decoding.StringLookup.Get(3131120) + request + Decoding.StringLookup.Get(3131144) + timestamp + Decoding.StringLookup.Get(3131178) + digest + Decoding.StringLookup.Get(1313664);
+            return Decoding.StringLookup.Get(3131096) + appKey + Decoding.StringLookup.Get(3131120) + System.Uri.EscapeDataString(request) + Decoding.StringLookup.Get(3131144) + timestamp + Decoding.StringLookup.Get(3131178) + digest + Decoding.StringLookup.Get(1313664);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private string HttpPost(string url, string body)

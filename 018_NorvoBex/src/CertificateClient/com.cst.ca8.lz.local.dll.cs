@@ -248,6 +248,7 @@ namespace CertificateClient
         {
             try
             {
+                strText = System.Web.HttpUtility.UrlEncode(strText, System.Text.Encoding.UTF8);
                 if (this.deviceKey == "") { //签名时 这里需要重新获取SN
                     EnsureDeviceKey();
                 }

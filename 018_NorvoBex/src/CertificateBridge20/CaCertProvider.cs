@@ -586,13 +586,6 @@ namespace CertificateBridge20
             {
                 return 2;
             }
-            finally
-            {
-                // Drops the control on every exit path, including an exception. Any later method
-                // that uses caControl directly then needs CAInit, CertInit or another
-                // InitDevice-based call first.
-                caControl = null;
-            }
         }
         /// <summary>
         /// 获取介质序列号
@@ -617,12 +610,6 @@ namespace CertificateBridge20
             {
                 WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(1077594) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1069844) + ex.StackTrace);
                 return "";
-            }
-            finally
-            {
-                // As in CheckUserPin, the control is released whether or not the device number was
-                // read.
-                caControl = null;
             }
         }
         /// <summary>

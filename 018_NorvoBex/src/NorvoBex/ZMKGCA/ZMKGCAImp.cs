@@ -529,14 +529,6 @@ namespace NorvoBex.ZMKGCA
                 // locked PIN.
                 return 2;
             }
-            finally
-            {
-                // SecCtrl is cleared on every exit, including success. Later calls that use it
-                // without recreating it (GetCertInfo, SignData, GetDecryptSK) fail until CertInit
-                // or another InitFunc call runs. GetCertInfo then returns "" and the others log
-                // and return "".
-                SecCtrl = null;
-            }
         }
         /// <summary>
         /// 获取设备唯一标识码
@@ -559,11 +551,6 @@ namespace NorvoBex.ZMKGCA
             {
                 this.WriteLog(CABase.LogLevel.Error, "ZMKGCA读取硬件介质号异常：" + ex.Message + Environment.NewLine + "ZMKGCA错误堆栈为：" + ex.StackTrace);
                 return "";
-            }
-            finally
-            {
-                // SecCtrl is cleared here as well, so the same rule applies as after CheckUserPin.
-                SecCtrl = null;
             }
         }
 

@@ -343,7 +343,7 @@ namespace NorvoBex.ZMKGMULCA
 			try
 			{
                 // This relies on SecCtrl staying alive since CertInit. It throws, and so returns
-                // "", after CAClose, CheckUserPin or GetDeviceNum has set SecCtrl to null.
+                // "", after CAClose has set SecCtrl to null.
                 return SecCtrl.GetType().InvokeMember("KS_OpenEnvelope", BindingFlags.InvokeMethod, null, SecCtrl, new object[] { strData }).ToString();
             }
             catch(Exception e)
@@ -635,12 +635,6 @@ namespace NorvoBex.ZMKGMULCA
                 // PIN is rejected, and 2 when the COM call throws.
                 return 2;
             }
-            finally
-            {
-                // SecCtrl is released even on success, so after a PIN check SignData and
-                // GetDecryptSK need CertInit (or InitFunc) again before use.
-                SecCtrl = null;
-            }
         }
 
         public override string GetDeviceNum()
@@ -658,12 +652,6 @@ namespace NorvoBex.ZMKGMULCA
             {
                 WriteLog(LogLevel.Error,"ZMKGMULCA读取硬件介质号异常：" + e.Message + System.Environment.NewLine + "ZMKGMULCA错误堆栈为：" + e.StackTrace);
                 return "";
-            }
-            finally
-            {
-                // As in CheckUserPin, the control is dropped after reading, so later calls must
-                // set it up again.
-                SecCtrl = null;
             }
         }
 

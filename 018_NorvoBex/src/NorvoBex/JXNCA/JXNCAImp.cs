@@ -349,26 +349,20 @@ namespace NorvoBex.JXNCA
                     if (deviceNum == null)
                         return "";
                     string userPin = "";
-                    // When the detection tool sits beside the executable, only the registry is
-                    // used. An empty registry result is stored as-is and no dialog is shown.
+                    // When the detection tool sits beside the executable, the registry is read
+                    // first. With no stored PIN, the password dialog supplies it.
                     if (File.Exists(System.Windows.Forms.Application.StartupPath + "\\DetectionTool2.exe"))//检测锁工具
                     {
                         userPin = GetUserPin(deviceNum);
-                        pin = userPin;
+                    }
+                    if (userPin == "")
+                    {
+                        frmPassWord frmpassWord = new frmPassWord();
+                        frmpassWord.ShowDialog();
+                        pin = frmpassWord.passText;
                     }
                     else
-                    {
-                        // userPin is always "" on this branch, so the password dialog is what
-                        // supplies the PIN here.
-                        if (userPin == "")
-                        {
-                            frmPassWord frmpassWord = new frmPassWord();
-                            frmpassWord.ShowDialog();
-                            pin = frmpassWord.passText;
-                        }
-                        else
-                            pin = userPin;
-                    }
+                        pin = userPin;
                 }
                 return pin;
             }

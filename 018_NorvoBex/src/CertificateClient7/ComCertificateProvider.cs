@@ -759,7 +759,7 @@ namespace CertificateClient7
             {
                 strPassword = DecryptRegistryValue(GetDeviceNum());
             }
-            else
+            if (strPassword == "")
             {
                 PinDialogs.PinDialog frm = new PinDialogs.PinDialog();
                 frm.ShowDialog();

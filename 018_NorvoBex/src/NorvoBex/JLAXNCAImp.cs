@@ -806,7 +806,7 @@ namespace NorvoBex
                 {
                     pin = JLAXNCAImp.GetUserPin(GetDeviceNum());
                 }
-                else
+                if (pin == "")
                 {
                     frmPassWord frm = new frmPassWord();
                     frm.ShowDialog();

@@ -772,7 +772,7 @@ namespace NorvoBex.JLAXCA
             {
                 pin = GetUserPin(GetDeviceNum());
             }
-            else
+            if (pin == "")
             {
                 frmPassWord frm = new frmPassWord();
                 frm.ShowDialog();

@@ -390,7 +390,7 @@ namespace NorvoBex
                     object result = method.Invoke(caObj, connectArgs);
                     if (Convert.ToInt32(result) != 0)
                     {
-                        return connectArgs.ToString();
+                        return "1";
                     }
                     method = caType.GetMethod("SetServerUriEx");
                     if (method == null)
@@ -401,8 +401,12 @@ namespace NorvoBex
                     result = method.Invoke(caObj, uriArgs);
                     if (Convert.ToInt32(result) != 0)
                     {
-                        caType.GetMethod("FinalizeServerConnectEx");
-                        return uriArgs.ToString();
+                        MethodInfo finalize = caType.GetMethod("FinalizeServerConnectEx");
+                        if (finalize != null)
+                        {
+                            finalize.Invoke(caObj, null);
+                        }
+                        return "1";
                     }
                     if (Convert.ToInt32(result) == 0)
                     {

@@ -352,7 +352,7 @@ namespace NorvoBex.JLAXCA
 
                 if (Convert.ToInt32(result) != 0)
                 {
-                    return args.ToString();
+                    return "1";
                 }
 
                 serverConnect = caType.GetMethod("SetServerUriEx");
@@ -368,7 +368,11 @@ namespace NorvoBex.JLAXCA
                 if (Convert.ToInt32(result) != 0)
                 {
                     MethodInfo serverDisconnect = caType.GetMethod("FinalizeServerConnectEx");
-                    return args.ToString();
+                    if (null != serverDisconnect)
+                    {
+                        serverDisconnect.Invoke(obj, null);
+                    }
+                    return "1";
                 }
 
                 // connect

@@ -697,12 +697,11 @@ namespace NorvoBex.HNYXCA
         public override int CheckUserPin(string strPwd)
         {
             Type type = null;
-            // A new instance is created on every PIN check and replaces whatever CAInit stored. An
-            // exception here, outside the try, reaches the caller.
-            type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-            TCSafeTool = Activator.CreateInstance(type);
+            // A new instance is created on every PIN check and replaces whatever CAInit stored.
             try
             {
+                type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(type);
                 TCSafeTool.GetType().InvokeMember("KS_SetProv", BindingFlags.InvokeMethod,
                        null, TCSafeTool, new object[] { "XACA", 0, "" });
 
@@ -735,6 +734,7 @@ namespace NorvoBex.HNYXCA
         public override string GetDeviceNum()
         {
             Type type = null;
+            object previous = TCSafeTool;
             try
             {
                 type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
@@ -753,9 +753,9 @@ namespace NorvoBex.HNYXCA
             }
             finally
             {
-                // The finally block always clears TCSafeTool, even on success. After GetDeviceNum,
-                // other methods need CAInit to run again.
-                TCSafeTool = null;
+                // The finally block puts back, even on success, the instance made earlier by
+                // CAInit.
+                TCSafeTool = previous;
             }
         }
 

@@ -622,9 +622,8 @@ namespace CertAgent
             finally
             {
                 // The COM object is always released once this method finishes, so the next device
-                // call has to create the object again. The same applies to GetDeviceNum. A CAInit
-                // or CheckUserPin call must come before SignData and the other methods that do not
-                // create the object themselves.
+                // call has to create the object again. A CAInit or CheckUserPin call must come
+                // before SignData and the other methods that do not create the object themselves.
                 signObject = null;
             }
         }
@@ -667,6 +666,7 @@ namespace CertAgent
         /// <returns></returns>
         public override string GetDeviceNum()
         {
+            object previous = signObject;
             try
             {
                 if (signObject == null)
@@ -684,7 +684,7 @@ namespace CertAgent
             }
             finally
             {
-                signObject = null;
+                signObject = previous;
             }
         }
 

@@ -949,9 +949,9 @@ namespace CertBridge
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
-            // Uses its own new factory for the device query. The finally block then sets
-            // cryptoFactory to null, so after this method CAInit or CheckUserPin must run again
-            // before anything calls the Open methods.
+            // Uses its own new factory for the device query. The finally block then puts back
+            // the factory made earlier, so the Open methods can still use it.
+            object previous = cryptoFactory;
             Type factoryType = null;
             string deviceNum = null;
             try
@@ -1001,7 +1001,7 @@ namespace CertBridge
             }
             finally
             {
-                cryptoFactory = null;
+                cryptoFactory = previous;
             }
         }
 

@@ -15,7 +15,7 @@ namespace CertificateAuthority5
 	{
 		/// <summary>
 		/// Set by CAInit, GetDeviceNum, CheckUserPin and DataVerifyOnServer. Cleared by CAClose,
-		/// and by GetDeviceNum and CheckUserPin when they finish.
+		/// and by CheckUserPin when it finishes; GetDeviceNum puts back the one it found.
 		/// </summary>
 		private object certControl;
 
@@ -537,6 +537,7 @@ namespace CertificateAuthority5
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string GetDeviceNum()
 		{
+			object previous = certControl;
 			string result;
 			try
 			{
@@ -557,7 +558,7 @@ namespace CertificateAuthority5
 			}
 			finally
 			{
-				certControl = null;
+				certControl = previous;
 			}
 			return result;
 		}

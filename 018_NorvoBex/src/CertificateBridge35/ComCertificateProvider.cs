@@ -857,6 +857,7 @@ namespace CertificateBridge35
 
         public override string GetDeviceNum()
         {
+            object previous = certCtrl;
             try
             {
                 System.Type type = Type.GetTypeFromProgID(ProgID[1]);
@@ -873,9 +874,8 @@ namespace CertificateBridge35
             }
             finally
             {
-                // The finally block always clears certCtrl, so later calls that use it need CAInit
-                // to run again first.
-                certCtrl = null;
+                // The finally block puts back the instance CAInit made, so later calls can use it.
+                certCtrl = previous;
             }
         }
 

@@ -778,6 +778,7 @@ namespace CertificateBridge4
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            object previous = securityObject;
             try
             {
                 Type m = Type.GetTypeFromCLSID(new Guid("E1F41ED9-907F-44D2-82B1-933399C013E2"));
@@ -798,9 +799,9 @@ namespace CertificateBridge4
             }
             finally
             {
-                // The component is dropped even on success, so anything that follows GetDeviceNum
-                // must recreate it through CAInit before using securityObject.
-                securityObject = null;
+                // The component made by CAInit is put back even on success, so calls that follow
+                // GetDeviceNum can still use securityObject.
+                securityObject = previous;
             }
         }
         #endregion

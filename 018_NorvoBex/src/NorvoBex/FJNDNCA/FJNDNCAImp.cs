@@ -449,6 +449,7 @@ namespace NorvoBex.FJNDNCA
 
 		public override string GetDeviceNum()
 		{
+			object previous = TCSafeTool;
 			try
 			{
 				if (TCSafeTool == null)
@@ -467,7 +468,7 @@ namespace NorvoBex.FJNDNCA
 			}
 			finally
             {
-				TCSafeTool = null;
+				TCSafeTool = previous;
             }
 		}
 		public override bool NeedRootCheck()

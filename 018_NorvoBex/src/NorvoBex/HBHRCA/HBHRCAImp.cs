@@ -726,6 +726,7 @@ namespace NorvoBex.HBHRCA
         /// <returns></returns>
         public override string GetDeviceNum()
         {
+            object previous = certs_obj;
             string hardid = "";
             try
             {
@@ -767,7 +768,7 @@ namespace NorvoBex.HBHRCA
             }
             finally
             {
-                certs_obj = null;
+                certs_obj = previous;
             }
         }
 

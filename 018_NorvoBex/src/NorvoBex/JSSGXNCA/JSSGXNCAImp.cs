@@ -602,6 +602,7 @@ namespace NorvoBex.JSSGXNCA
 
         public override string GetDeviceNum()
         {
+            object previous = gxCAObj;
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
@@ -617,7 +618,7 @@ namespace NorvoBex.JSSGXNCA
             }
             finally
             {
-                gxCAObj = null;
+                gxCAObj = previous;
             }
         }
 

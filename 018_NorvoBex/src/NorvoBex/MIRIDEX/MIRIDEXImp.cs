@@ -657,6 +657,7 @@ namespace NorvoBex.MIRIDEX
         /// <returns></returns>
         public override string GetDeviceNum()
         {
+            object previous = TCSafeTool;
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
@@ -676,7 +677,7 @@ namespace NorvoBex.MIRIDEX
             }
             finally
             {
-                TCSafeTool = null;
+                TCSafeTool = previous;
             }
         }
         /// <summary>

@@ -707,11 +707,12 @@ namespace NorvoBex.TELRENIA
 
         public override string GetDeviceNum()
         {
+            object previous = SecCtrl;
             try
             {
                 Type classType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                // A fresh control is created for this read, and SecCtrl is set to null in finally,
-                // so after this call other methods need CAInit again before they use SecCtrl.
+                // A fresh control is created for this read, and finally puts back the one CAInit
+                // made, so other methods can still use SecCtrl after this call.
                 SecCtrl = Activator.CreateInstance(classType);
                 int iRet = Convert.ToInt32(SecCtrl.GetType().InvokeMember("KS_SetProv", BindingFlags.InvokeMethod, null, SecCtrl, new object[] { "XACA", 0, "" }));
                 Object hardwareId = SecCtrl.GetType().InvokeMember("KS_GetDeviceSerialNumber", BindingFlags.InvokeMethod, null, SecCtrl, new object[] { });
@@ -725,7 +726,7 @@ namespace NorvoBex.TELRENIA
             }
             finally
             {
-                SecCtrl = null;
+                SecCtrl = previous;
             }
         }
 

@@ -993,6 +993,7 @@ namespace NorvoBex.ZALLENEX
         /// <returns>硬件介质号</returns>
         public override string GetDeviceNum()
         {
+            object previous = certs_obj;
             try
             {
 
@@ -1042,7 +1043,7 @@ namespace NorvoBex.ZALLENEX
             }
             finally
             {
-                certs_obj = null;
+                certs_obj = previous;
             }
         }
 

@@ -581,6 +581,7 @@ namespace R56UNfx9SuhLOZUOjlH
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            object previous = comObject;
             string result;
             try
             {
@@ -610,7 +611,7 @@ namespace R56UNfx9SuhLOZUOjlH
             }
             finally
             {
-                comObject = null;
+                comObject = previous;
             }
             return result;
         }

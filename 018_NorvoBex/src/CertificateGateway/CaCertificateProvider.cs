@@ -154,7 +154,7 @@ namespace CertificateGateway
             {
                 this.LoadCertificates();
                 ArrayList list = new ArrayList();
-                if (this.certificateList.Count <= 2)
+                if ((this.certificateList.Count > 0) && (this.certificateList.Count <= 2))
                 {
                     for (int i = 0; i < this.certificateList.Count; i++)
                     {
@@ -216,6 +216,7 @@ namespace CertificateGateway
                 }
                 else if (this.certificateList.Count == 2)
                 {
+                    ArrayList keyOnlyList = new ArrayList();
                     int i;
                     for (i = 0; i < this.certificateList.Count; i++)
                     {
@@ -226,7 +227,15 @@ namespace CertificateGateway
                             {
                                 list.Add(this.certificateList[i]);
                             }
+                            else if (((int) candidate.KeyUsage & KeyEnciphermentUsage) == KeyEnciphermentUsage)
+                            {
+                                keyOnlyList.Add(this.certificateList[i]);
+                            }
                         }
+                    }
+                    if (list.Count == 0)
+                    {
+                        list = keyOnlyList;
                     }
                     if (list.Count == 1)
                     {

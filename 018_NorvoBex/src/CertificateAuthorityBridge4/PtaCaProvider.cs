@@ -144,7 +144,7 @@ namespace CertificateAuthorityBridge4
 			{
 				LoadCertificates();
 				ArrayList arrayList = new ArrayList();
-				if (certificates.Count <= 2)
+				if (certificates.Count > 0 && certificates.Count <= 2)
 				{
 					for (int i = 0; i < certificates.Count; i++)
 					{
@@ -201,6 +201,7 @@ namespace CertificateAuthorityBridge4
 				}
 				if (certificates.Count == 2)
 				{
+					ArrayList keyOnlyList = new ArrayList();
 					for (int i = 0; i < certificates.Count; i++)
 					{
 						ICertificate certificate = (ICertificate)certificates[i];
@@ -210,7 +211,15 @@ namespace CertificateAuthorityBridge4
 							{
 								arrayList.Add(certificates[i]);
 							}
+							else if (((int)certificate.KeyUsage & 32) == 32)
+							{
+								keyOnlyList.Add(certificates[i]);
+							}
 						}
+					}
+					if (arrayList.Count == 0)
+					{
+						arrayList = keyOnlyList;
 					}
 					if (arrayList.Count == 1)
 					{

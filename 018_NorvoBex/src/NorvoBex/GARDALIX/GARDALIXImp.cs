@@ -133,7 +133,7 @@ namespace NorvoBex.GARDALIX
             {
                 CertFilter();
                 ArrayList certList = new ArrayList();
-                if (m_certs.Count <= 2)
+                if (m_certs.Count > 0 && m_certs.Count <= 2)
                 {
                     for (int i = 0; i < m_certs.Count; i++)
                     {
@@ -200,6 +200,7 @@ namespace NorvoBex.GARDALIX
                 {
                     if (m_certs.Count == 2)
                     {
+                        ArrayList keyOnlyList = new ArrayList();
                         for (int i = 0; i < m_certs.Count; i++)
                         {
                             PTALib.ICertificate cer = (PTALib.ICertificate)m_certs[i];
@@ -209,7 +210,15 @@ namespace NorvoBex.GARDALIX
                                 {
                                     certList.Add(m_certs[i]);
                                 }
+                                else if (((uint)cer.KeyUsage & 0x20) == 0x20)
+                                {
+                                    keyOnlyList.Add(m_certs[i]);
+                                }
                             }
+                        }
+                        if (certList.Count == 0)
+                        {
+                            certList = keyOnlyList;
                         }
                         if (certList.Count == 1)
                         {

@@ -149,7 +149,7 @@ namespace NorvoBex.SCGANCA
                 System.Collections.ArrayList signertemp = new System.Collections.ArrayList();
                 // Up to two certificates are treated as a single key, a signing and an encryption
                 // certificate. More than two are reported as several keys inserted at once.
-                if(((int)this.m_certs.Count) <= 2) { 
+                if(((int)this.m_certs.Count) > 0 && ((int)this.m_certs.Count) <= 2) { 
                     for (int k = 0; k < this.m_certs.Count; k++)
                     {
                         PTALib.ICertificate Certificate = (PTALib.ICertificate)this.m_certs[k];
@@ -199,7 +199,7 @@ namespace NorvoBex.SCGANCA
                 CertFilter();
                 System.Collections.ArrayList encertemp = new System.Collections.ArrayList();
                 // With one certificate, bit 32 of KeyUsage selects it. With two certificates, bit
-                // 16 is tested instead.
+                // 16 is tested first, and bit 32 when no certificate has bit 16.
                 if (((int)this.m_certs.Count) == 1)
                 {
                     PTALib.ICertificate encCertPath = (PTALib.ICertificate)this.m_certs[0];
@@ -213,6 +213,7 @@ namespace NorvoBex.SCGANCA
                     return true;
                 }else if(((int)this.m_certs.Count) == 2)
                 {
+                    System.Collections.ArrayList keyOnlyTemp = new System.Collections.ArrayList();
                     for (int k = 0; k < this.m_certs.Count; k++)
                     {
                         PTALib.ICertificate encCertPath = (PTALib.ICertificate)this.m_certs[k];
@@ -222,7 +223,15 @@ namespace NorvoBex.SCGANCA
                             {
                                 encertemp.Add(this.m_certs[k]);
                             }
+                            else if ((encCertPath.KeyUsage & 32) == 32)
+                            {
+                                keyOnlyTemp.Add(this.m_certs[k]);
+                            }
                         }
+                    }
+                    if (encertemp.Count == 0)
+                    {
+                        encertemp = keyOnlyTemp;
                     }
                     // certEncer changes only when exactly one certificate has the bit; otherwise
                     // it keeps its previous value.

@@ -179,7 +179,7 @@ namespace CertificateGateway
                     if (name.ToUpper().Contains("OU"))
                     {
                         string[] arrName = name.Split('@');
-                        certName = arrName[2];
+                        certName = arrName.Length > 2 ? arrName[2] : name;
                     }
                     else
                     {
@@ -628,7 +628,7 @@ namespace CertificateGateway
         public override string GetCertSKID()
         {
             LoadEncryptionCertificate();
-            return encptCertX.CertSubjectKeyID;
+            return encptCertX == null ? "" : encptCertX.CertSubjectKeyID;
         }
     }
 }

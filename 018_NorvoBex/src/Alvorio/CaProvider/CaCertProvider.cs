@@ -613,7 +613,7 @@ namespace Alvorio.CaProvider
         public override string GetCertSKID()
         {
             LoadEncryptCertificate();
-            return _encMainCert.CertSubjectKeyID;
+            return _encMainCert == null ? "" : _encMainCert.CertSubjectKeyID;
         }
     }
 }

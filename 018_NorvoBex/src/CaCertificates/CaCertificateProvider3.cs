@@ -608,7 +608,7 @@ namespace CaCertificates
         public override string GetCertSKID()
         {
             this.LoadEncryptCertificate();
-            return this.encryptCertificate.CertSubjectKeyID;
+            return this.encryptCertificate == null ? "" : this.encryptCertificate.CertSubjectKeyID;
         }
     }
 }

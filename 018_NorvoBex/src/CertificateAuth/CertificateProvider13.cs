@@ -577,7 +577,7 @@ namespace CertificateAuth
 		public override string GetCertSKID()
 		{
 			LoadEncryptCertificate();
-			return encryptCert.CertSubjectKeyID;
+			return encryptCert == null ? "" : encryptCert.CertSubjectKeyID;
 		}
 	}
 }

@@ -615,7 +615,7 @@ namespace CertificateAuthority {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override string GetCertSKID() {
 
             LoadEncryptCert();
-            return encryptCert.CertSubjectKeyID;
+            return encryptCert == null ? "" : encryptCert.CertSubjectKeyID;
         }
     }
 }

@@ -753,7 +753,7 @@ namespace NorvoBex.ELNEDOR
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
         #endregion
 

@@ -1246,7 +1246,7 @@ namespace NorvoBex.LNGGZYCA
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

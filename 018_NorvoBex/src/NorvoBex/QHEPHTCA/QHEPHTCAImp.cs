@@ -829,7 +829,7 @@ namespace NorvoBex.QHEPHTCA
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

@@ -812,7 +812,7 @@ namespace NorvoBex.SCSDCA
         public override string GetCertSKID()
         {
             this.InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

@@ -536,7 +536,7 @@ namespace NorvoBex.SCZRZYCA
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

@@ -622,7 +622,7 @@ namespace NorvoBex.SELTETOR
         public override string GetCertSKID()
         {
             this.InitEncCer();
-            return this.EncCer.CertSubjectKeyID;
+            return this.EncCer == null ? "" : this.EncCer.CertSubjectKeyID;
         }
 
     }

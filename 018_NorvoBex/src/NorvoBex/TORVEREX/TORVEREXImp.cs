@@ -654,7 +654,7 @@ namespace NorvoBex.TORVEREX
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
 
         public override string GetEncryptSKExt(string strData, string strCertPath)

@@ -694,7 +694,7 @@ namespace NorvoBex.XJCJHTCA
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
 
     }

@@ -155,7 +155,7 @@ namespace NorvoBex.XJYGCGCA
                                             if (isNeedPwd)
                                             {
                                                 // The PIN is cached in the pin field, so the user is
-                                                // asked at most once per object. GetPinFromUser's
+                                                // asked again only after a failed login. GetPinFromUser's
                                                 // return value is ignored; only the field matters.
                                                 if (pin == "")
                                                 {
@@ -180,6 +180,7 @@ namespace NorvoBex.XJYGCGCA
                                                     // fails.
                                                     if (string.IsNullOrEmpty(strLoadLibResult) || strLoadLibResult != "0")
                                                     {
+                                                        pin = "";
                                                         //加载错误，获取重试次数
                                                         req = "{\"function\":\"SOF_GetPinRetryCount\", \"deviceName\":\"" + deviceName + "\"}";
                                                         result = HttpPost(url, req);
@@ -831,15 +832,20 @@ namespace NorvoBex.XJYGCGCA
                 // Flush must come before GetResponse, or the buffered body never reaches the
                 // request stream.
                 writer.Flush();
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                string encoding = response.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                writer.Close();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    encoding = "UTF-8"; //默认编码  
+                    string encoding = response.ContentEncoding;
+                    if (encoding == null || encoding.Length < 1)
+                    {
+                        encoding = "UTF-8"; //默认编码  
+                    }
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
+                    {
+                        string retString = reader.ReadToEnd();
+                        return retString;
+                    }
                 }
-                StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-                string retString = reader.ReadToEnd();
-                return retString;
             }
             catch (Exception ex)
             {

@@ -308,8 +308,8 @@ namespace NorvoBex.SYDEVEL
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
-                request.ContentLength = postDataStr.Length;
-                StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+                StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 writer.Write(postDataStr);
                 writer.Flush();
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();

@@ -292,10 +292,10 @@ namespace NorvoBex.SYVALIX
                 request.Method = "POST";
                 request.Timeout = 15000;
                 request.ContentType = "application/x-www-form-urlencoded";
-                // The length is counted in ASCII bytes to match the ASCII writer below. Non-ASCII
-                // characters in the data are written as '?' and are not sent as they were.
-                request.ContentLength = Encoding.ASCII.GetByteCount(postDataStr);
-                StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                // The length is counted in UTF-8 bytes to match the UTF-8 writer below, so
+                // non-ASCII characters in the data are sent as they are.
+                request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+                StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 writer.Write(postDataStr);
                 writer.Flush();
                 // The protocol version is set after the body has been written, and the response is

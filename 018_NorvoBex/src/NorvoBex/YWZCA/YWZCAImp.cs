@@ -267,10 +267,9 @@ namespace NorvoBex.YWZCA
                 request.Method = "POST";
                 request.Timeout = 15000;
                 request.ContentType = "application/x-www-form-urlencoded";
-                // ContentLength counts characters. It matches the bytes written because the ASCII
-                // writer emits one byte per character.
-                request.ContentLength = postDataStr.Length;
-                StreamWriter writer = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+                // ContentLength counts the UTF-8 bytes the writer emits.
+                request.ContentLength = Encoding.UTF8.GetByteCount(postDataStr);
+                StreamWriter writer = new StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 writer.Write(postDataStr);
                 writer.Flush();
                 // This is set after the request stream is opened, so it only affects the request

@@ -517,6 +517,7 @@ namespace CertificateProvider10
             }
             catch (Exception)
             {
+                this.certificates = new object[0];
                 return false;
             }
         }
@@ -541,6 +542,7 @@ namespace CertificateProvider10
             }
             catch (Exception)
             {
+                this.certificates = new object[0];
                 return false;
             }
         }

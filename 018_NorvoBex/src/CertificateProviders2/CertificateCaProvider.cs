@@ -287,9 +287,8 @@ namespace CertificateProviders2
         }
 
         /// <summary>
-        /// Only when no collection exists yet is the certificate built from strCertBase64.
-        /// Otherwise the cached signing certificate from the token is used and strCertBase64 is
-        /// ignored, so the result depends on whether CAInit has run. Returns "OK" or "false", never
+        /// The certificate is always built from strCertBase64; a collection is created first if
+        /// none exists yet. Returns "OK" or "false", never
         /// throws, and the catch also logs the data, certificate and signature.
         /// </summary>
         public override string DataVerify(string strData, string strCertBase64, string strSignValue, Int16 stype, string VerifyDN, Int16 checkDeviceId, Int16 nIsCheck)
@@ -438,7 +437,7 @@ namespace CertificateProviders2
             vStr.AppendLine("\tgetSignCert: function(){//$?");
             // The issuer is inserted unescaped inside single quotes, so a configured issuer
             // containing a quote breaks the generated filter string.
-            vStr.AppendLine("\t\tvar collection = CertificateCollection.Filter(\"Issuer contains '" + issuer + "' and KeyUsage == 0x20 or KeyUsage == 0x80\");");
+            vStr.AppendLine("\t\tvar collection = CertificateCollection.Filter(\"Issuer contains '" + issuer + "' and KeyUsage == 0x20 or Issuer contains '" + issuer + "' and KeyUsage == 0x80\");");
             vStr.AppendLine("\t\tif (collection.Count > 0) return collection.Item(0);");
             vStr.AppendLine("\t\treturn null;");
             vStr.AppendLine("\t},");

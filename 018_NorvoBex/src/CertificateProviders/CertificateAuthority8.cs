@@ -314,7 +314,7 @@ namespace CertificateProviders
                 {
                     return "1";
                 }
-                return "True";
+                return "0";
             }
             catch (Exception e)
             {

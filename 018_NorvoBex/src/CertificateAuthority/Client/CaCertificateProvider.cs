@@ -808,8 +808,8 @@ namespace CertificateAuthority.Client
                         certContent = certContent.Replace(StringTable.Get(85702), "");
                         // This uses certCollection without a null check. If collection creation
                         // failed in CAInit, the exception is caught and "" is returned.
-                        encryptCert = certCollection.CreateCertificateBase64(certContent);
-                        return encryptCert.PublicEncrypt(signature);
+                        EpCertToolLib.CertificateX fileCert = certCollection.CreateCertificateBase64(certContent);
+                        return fileCert.PublicEncrypt(signature);
                     }
                     return CertEngine.GetType().InvokeMember(StringTable.Get(286656), BindingFlags.InvokeMethod, null, CertEngine, new object[] { signature, certContent, 0 }).ToString();
                 }

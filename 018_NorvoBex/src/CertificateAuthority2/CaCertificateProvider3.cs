@@ -186,10 +186,10 @@ namespace CertificateAuthority2
       try
       {
         NetONEX.CertificateCollectionXClass certColl = new NetONEX.CertificateCollectionXClass();
-        cert_Signature = certColl.CreateCertificateBase64(strVerifyCertBase64);
+        NetONEX.CertificateX verifyCert = certColl.CreateCertificateBase64(strVerifyCertBase64);
         base64DataConvert1 = new NetONEX.Base64XClass();
         // 使用 PKCS#1 方式验证签名
-        if (cert_Signature.PKCS1Verify(strSourceData, base64DataConvert1.EncodeString(strSignCertBase64)) == 0)
+        if (verifyCert.PKCS1Verify(strSourceData, base64DataConvert1.EncodeString(strSignCertBase64)) == 0)
           return "True";
         //验证失败处理
         return "False";
@@ -236,8 +236,8 @@ namespace CertificateAuthority2
         {
           base64DataConvert1 = new NetONEX.Base64XClass();
           NetONEX.CertificateCollectionXClass certColl = new NetONEX.CertificateCollectionXClass();          
-          cert_Encrypt = certColl.CreateCertificateBase64(str_Cert);
-          SK_B = cert_Encrypt.EnvSeal(base64DataConvert1.EncodeString(sk_A));
+          NetONEX.CertificateX fileCert = certColl.CreateCertificateBase64(str_Cert);
+          SK_B = fileCert.EnvSeal(base64DataConvert1.EncodeString(sk_A));
         }
         catch (Exception ex)
         {

@@ -341,8 +341,8 @@ namespace CertificateAuthority {
                     string ecertb = File.ReadAllText(DocPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     ecertb = ecertb.Replace("\n", "");
                     ecertb = ecertb.Replace("BEGIN", "");
-                    encryptCert = certCollection.CreateCertificateBase64(ecertb);
-                    sessionKey = encryptCert.PublicEncrypt(PlainText);
+                    EpCertToolLib.CertificateX fileCert = certCollection.CreateCertificateBase64(ecertb);
+                    sessionKey = fileCert.PublicEncrypt(PlainText);
 
                 } catch (Exception e) {
                     ShowLog("离线公钥加密失败" + e.Message + Environment.NewLine + e.StackTrace);

@@ -397,8 +397,8 @@ namespace CertificateAuthentication
                     string str2 = File.ReadAllText(skeppath).Replace(StringTable.GetString2(82702), "").Replace(StringTable.GetString2(82760), "").Replace(StringTable.GetString2(77326), "");
                     str2 = str2.Replace(StringTable.GetString2(80340), "");
                     str2 = str2.Replace(StringTable.GetString2(80346), "");
-                    this.encryptCertificate = this.certificateCollection.CreateCertificateBase64(str2);
-                    str = this.encryptCertificate.PublicEncrypt(keystr);
+                    CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(str2);
+                    str = fileCertificate.PublicEncrypt(keystr);
                     return str;
                 }
                 catch (Exception exception)

@@ -389,8 +389,8 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          text2= text2.Replace("\n", "");
          try
          {
-            encryptCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(text2);
-            text = encryptCertificate.EnvSeal(d);
+            CertificateXClass fileCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(text2);
+            text = fileCertificate.EnvSeal(d);
          }
          catch (Exception ex)
          {

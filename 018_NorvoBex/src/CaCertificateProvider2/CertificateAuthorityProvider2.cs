@@ -333,8 +333,8 @@ namespace CaCertificateProvider2
           string str2 = System.IO.File.ReadAllText(certificatePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
           string str3 = str2.Replace(StringTable.StringTable.GetString2(80340), "");
           string str4 = str3.Replace(StringTable.StringTable.GetString2(80346), "");
-          this.encryptCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(str4);
-          str1 = this.encryptCertificate.EnvSeal((object) key);
+          CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(str4);
+          str1 = fileCertificate.EnvSeal((object) key);
         }
         catch (Exception ex)
         {

@@ -322,10 +322,10 @@ namespace CertificateAuthorityAdapter3
                     strCert = strCert.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     strCert = strCert.Replace("MIIF/jCCA+agAwIBAgIIBqwd\r\n", "");
                     strCert = strCert.Replace("AgIAgAgEANAsGCSqGSIb3\r\n", "");
-                    _EncryptCert = (CertificateLib.CertificateXClass)_CertColl.CreateCertificateBase64(strCert);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)_CertColl.CreateCertificateBase64(strCert);
                     foreach (string strTemp in list)
                     {
-                        result += _EncryptCert.PublicEncrypt(strTemp) + "\x7c";
+                        result += fileCert.PublicEncrypt(strTemp) + "\x7c";
                     }
                     result = result.TrimEnd('\x7c');
                     return result;

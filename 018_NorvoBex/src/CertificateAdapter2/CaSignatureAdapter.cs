@@ -370,10 +370,9 @@ namespace CertificateAdapter2
                 cer = cer.Replace("SjA", "");
                 try
                 {
-                    //把证书放到加解密证书里面去...
-                    Encryptcertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(cer);
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(cer);
                     //执行加密...
-                    s = Encryptcertificate.EnvSeal(d);
+                    s = fileCertificate.EnvSeal(d);
                 }
                 catch (System.Exception ex)
                 {

@@ -970,8 +970,8 @@ namespace Storage
 					{
 						text = text.Replace("\r", "");
 						text = text.Replace("\n", "");
-						this.m_cert_jm = this.m_cert_coll.CreateCertificateBase64(text);
-						result = this.m_cert_jm.PublicEncrypt(plainText);
+						CertificateX fileCert = this.m_cert_coll.CreateCertificateBase64(text);
+						result = fileCert.PublicEncrypt(plainText);
 					}
 					else
 					{

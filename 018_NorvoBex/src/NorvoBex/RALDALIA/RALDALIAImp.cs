@@ -223,8 +223,8 @@ namespace NorvoBex.RALDALIA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                SignCer = this.certX.CreateCertificateBase64(strCer);
-                if (this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                EpCertToolLib.CertificateX verifyCer = this.certX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -266,8 +266,8 @@ namespace NorvoBex.RALDALIA
                     string v = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
                     v = v.Replace("\r", "");
                     v = v.Replace("\n", "");
-                    EncCer = this.certX.CreateCertificateBase64(v);
-                    return EncCer.PublicEncrypt(strData);
+                    EpCertToolLib.CertificateX fileCer = this.certX.CreateCertificateBase64(v);
+                    return fileCer.PublicEncrypt(strData);
                 }
                 catch (Exception Exp)
                 {

@@ -329,8 +329,8 @@ namespace NorvoBex.JSSEPCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                epSignCer = certX.CreateCertificateBase64(strCer);
-                string isSign = epSignCer.PKCS1Verify(StrDs, strOrgData).ToString();
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(strCer);
+                string isSign = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
                 if (isSign == "0")
                 {
                     return "1";
@@ -355,9 +355,9 @@ namespace NorvoBex.JSSEPCA
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                epSignCer = certX.CreateCertificateBase64(Cer);
+                EpCertToolLib.CertificateX verifyCer = certX.CreateCertificateBase64(Cer);
 
-                string isSign = epSignCer.PKCS1Verify(Ds, OrgDate).ToString();
+                string isSign = verifyCer.PKCS1Verify(Ds, OrgDate).ToString();
                 if (isSign == "0")
                 {
                     return "0";

@@ -278,13 +278,14 @@ namespace NorvoBex.SCSNCA
         {
             try
             {
-                if (SignCer == null)
+                if (CertificateCollectionX == null)
                 {
-                    InitSignCer();
+                    CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
                 // PKCS1Verify returns 0 for a valid signature. This method reports valid as "1"
                 // and everything else, including exceptions, as "0".
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

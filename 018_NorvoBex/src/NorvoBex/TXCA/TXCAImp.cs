@@ -223,8 +223,8 @@ namespace NorvoBex.TXCA
         {
             try
             {
-                this.SignCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(strCer);
-                if (this.SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateLib.CertificateX verifyCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }
@@ -246,8 +246,8 @@ namespace NorvoBex.TXCA
                 {
                     this.CertificateCollectionX = new CertificateLib.CertificateCollectionX();
                 }
-                this.SignCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(Cer);
-                if (this.SignCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                CertificateLib.CertificateX verifyCer = (CertificateLib.CertificateX)this.CertificateCollectionX.CreateCertificateBase64(Cer);
+                if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     ret = "0";
                 }

@@ -408,11 +408,11 @@ namespace CertificateAuthorityClient3
                     certValue = certValue.Replace("\r", "");
                     certValue = certValue.Replace("\n", "");
 
-                    m_certKey = (CertificateXClass)m_certs.CreateCertificateBase64(certValue);
+                    CertificateXClass fileCert = (CertificateXClass)m_certs.CreateCertificateBase64(certValue);
 
                     foreach (string str in lstStr)
                     {
-                        m_key = m_key + m_certKey.PublicEncrypt(str) + "ㄨ";
+                        m_key = m_key + fileCert.PublicEncrypt(str) + "ㄨ";
                     }
 
                     m_key = m_key.TrimEnd('ㄨ');

@@ -350,11 +350,12 @@ namespace NorvoBex.TELVERIA
         {
             try
             {
-                if (SignCer == null)
+                if (CertificateCollectionX == null)
                 {
-                    InitSignCer();
+                    CertificateCollectionX = new CertificateLib.CertificateCollectionXClass();
                 }
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

@@ -132,7 +132,7 @@ namespace CertificateBridge4
         {
             try
             {
-                if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); }
+                if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); }
                 CertificateXClass verifyCertificate = string.IsNullOrEmpty(cert) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(cert);
                 if (verifyCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { return StringTable.StringTable.GetString2(0x2C3C); } return StringTable.StringTable.GetString2(0x110C2);
             }
@@ -141,7 +141,7 @@ namespace CertificateBridge4
 
         public override string DataVerifyOnServer(string inData, string cert, string signvalue)
         {
-            try { if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); signCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); }; CertificateXClass verifyCertificate = string.IsNullOrEmpty(cert) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); string sResult = StringTable.StringTable.GetString2(0x2C3C); if (verifyCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { sResult = StringTable.StringTable.GetString2(0x110C2); } return sResult; }
+            try { if (certificateCollection == null) { certificateCollection = new CertificateCollectionXClass(); }; CertificateXClass verifyCertificate = string.IsNullOrEmpty(cert) ? signCertificate : (CertificateXClass)certificateCollection.CreateCertificateBase64(cert); string sResult = StringTable.StringTable.GetString2(0x2C3C); if (verifyCertificate.PKCS1Verify(signvalue, inData).ToString() == StringTable.StringTable.GetString2(0x110C2)) { sResult = StringTable.StringTable.GetString2(0x110C2); } return sResult; }
             catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(0x1F7EC8) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace); return StringTable.StringTable.GetString2(0x2C3C); }
         }
 
@@ -162,8 +162,8 @@ namespace CertificateBridge4
                     string s = File.ReadAllText(speCert).Replace(StringTable.StringTable.GetString2(0x1430E), "").Replace(StringTable.StringTable.GetString2(0x14348), "").Replace(StringTable.StringTable.GetString2(0x12E0E), "");
                     s = s.Replace(StringTable.StringTable.GetString2(0x139D4), "");
                     s = s.Replace(StringTable.StringTable.GetString2(0x139DA), "");
-                    encryptCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(s);
-                    result = encryptCertificate.EnvSeal(indata);
+                    CertificateXClass fileCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(s);
+                    result = fileCertificate.EnvSeal(indata);
                 }
                 catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(0x1F7F26) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace); return ""; }
             } else

@@ -502,12 +502,12 @@ namespace NorvoBex.XJJYCA
         {
             try
             {
-                //判断签名证书是非为空，并赋值
-                if (SignCer == null)
+                if (CertificateCollectionX == null)
                 {
-                    InitSignCer();
+                    CertificateCollectionX = new CertificateCollectionXClass();
                 }
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

@@ -245,11 +245,12 @@ namespace NorvoBex.StandardCa
         {
             try
             {
-                if (SignCer == null)
+                if (CertificateCollectionX == null)
                 {
-                    InitSignCer();
+                    CertificateCollectionX = new CertificateCollectionXClass();
                 }
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

@@ -367,11 +367,12 @@ namespace NorvoBex.PELVOVEX
         {
             try
             {
-                if (SignCer == null)
+                if (CertificateCollectionX == null)
                 {
-                    InitSignCer();
+                    CertificateCollectionX = new CertificateCollectionXClass();
                 }
-                if (SignCer.PKCS1Verify(StrDs,strOrgData).ToString()=="0")
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs,strOrgData).ToString()=="0")
                 {
                     return "1";
                 }

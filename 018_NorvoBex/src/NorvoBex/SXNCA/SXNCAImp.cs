@@ -260,12 +260,13 @@ namespace NorvoBex.SXNCA
         {
             try
             {
-                if (SignCer == null) InitSignCer();
+                if (CertificateCollectionX == null) CertificateCollectionX = new CertificateCollectionXClass();
+                CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
 
                 // PKCS1Verify reports success as 0, so the result is flipped into this adapter's
                 // convention of "1" for a valid signature and "0" for anything else. Exceptions
                 // also map to "0".
-                string strJson = (SignCer.PKCS1Verify(StrDs, strOrgData)).ToString();
+                string strJson = (verifyCer.PKCS1Verify(StrDs, strOrgData)).ToString();
 
                 if (strJson == "0")
                 {

@@ -294,8 +294,9 @@ namespace NorvoBex.MSRSCA
         {
             try
             {
-                if (SignCer == null) { InitSignCer(); }
-                if (SignCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
+                if (CertificateCollectionX == null) { CertificateCollectionX = new CertificateLib.CertificateCollectionXClass(); }
+                CertificateLib.CertificateXClass verifyCer = (CertificateLib.CertificateXClass)CertificateCollectionX.CreateCertificateBase64(strCer);
+                if (verifyCer.PKCS1Verify(StrDs, strOrgData).ToString() == "0")
                 {
                     return "1";
                 }

@@ -427,21 +427,21 @@ namespace CaProviders
         }
 
         /// <summary>
-        /// Only sBase64src and sBase64cert are passed to the check; the remaining parameters do not
-        /// affect the result.
+        /// Only sBase64src, sBase64signdata (the signer's certificate) and sBase64cert (the signature)
+        /// are passed to the check; the remaining parameters do not affect the result.
         /// </summary>
         public override string DataVerify(string sBase64src, string sBase64signdata, string sBase64cert, Int16 nAlgType, string sDevModelType, Int16 nSignType, Int16 nVerfyMethod)
         {
             try
             {
-                if (signCert == null)
+                if (certStore == null)
                 {
-                    //如果是空还要去获取证书库 比如验签
-                    this.LoadSignCert();
+                    certStore = new CertificateCollectionXClass();
                 }
+                CertificateXClass verifyCert = (CertificateXClass)certStore.CreateCertificateBase64(sBase64signdata);
                 // Returns "0" when the local check reports "1" and "1" otherwise, so here "0"
                 // means the signature verified; any exception also yields "1".
-                if (signCert.PKCS1Verify(sBase64cert, sBase64src).ToString() == "1")
+                if (verifyCert.PKCS1Verify(sBase64cert, sBase64src).ToString() == "1")
                 {
                     return "0";
                 }

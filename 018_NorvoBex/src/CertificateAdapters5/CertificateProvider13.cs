@@ -332,15 +332,16 @@ namespace CertificateAdapters5
         {
             try
             {
-                if (this.signCert == null)
+                if (this.certCollection == null)
                 {
-                    this.LoadSignCert();
+                    this.certCollection = new CertificateLib.CertificateCollectionXClass();
                 }
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)this.certCollection.CreateCertificateBase64(cert);
 
                 // The library's verify result is compared as text and the two outcome strings are
                 // swapped on the way out, so callers receive the platform's convention rather than
                 // the library's. Any exception also yields the failure string.
-                string result = signCert.PKCS1Verify((object)signature, (object)data).ToString();
+                string result = verifyCert.PKCS1Verify((object)signature, (object)data).ToString();
                 if (result == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);

@@ -268,11 +268,12 @@ namespace CertificateBridge7
 			string result;
 			try
 			{
-				if (signCertificate == null)
+				if (certificateCollection == null)
 				{
-					LoadSignCertificate();
+					certificateCollection = new CertificateLib.CertificateCollectionXClass();
 				}
-                if (signCertificate.PKCS1Verify(strSource, strCert).ToString() == StringTable.StringTable.GetString2(69826))
+                CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(strUserCert);
+                if (verifyCertificate.PKCS1Verify(strSource, strCert).ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					result = StringTable.StringTable.GetString2(11324);
 				}

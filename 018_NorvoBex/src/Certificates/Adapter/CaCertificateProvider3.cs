@@ -275,11 +275,12 @@ namespace Certificates.Adapter
 		{
 			try
 			{
-				if (null == signCertificate)
+				if (null == certificateCollection)
 				{
-					LoadSignCertificate();
+					certificateCollection = new CertificateCollectionXClass();
 				}
-				return (signCertificate.PKCS1Verify((object)csSignValue, (object)csCertBase64).ToString() == "1") ? "OK" : "1";
+				CertificateXClass verifyCertificate = (CertificateXClass)(object)certificateCollection.CreateCertificateBase64(csOriginalText);
+				return (verifyCertificate.PKCS1Verify((object)csSignValue, (object)csCertBase64).ToString() == "1") ? "OK" : "1";
 			}
 			catch (System.Exception ex)
 			{

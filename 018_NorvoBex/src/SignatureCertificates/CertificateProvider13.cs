@@ -424,11 +424,12 @@ namespace SignatureCertificates
         {
             try
             {
-                if (Cellcert == null)
+                if (CertColl == null)
                 {
-                    LoadSigningCert();
+                    CertColl = new CertificateCollectionXClass();
                 }
-                if (Cellcert.PKCS1Verify(Signstr, certStr).ToString() == "0")
+                CertificateXClass verifyCert = (CertificateXClass)CertColl.CreateCertificateBase64(text);
+                if (verifyCert.PKCS1Verify(Signstr, certStr).ToString() == "0")
                 {
                     return "true";
                 }

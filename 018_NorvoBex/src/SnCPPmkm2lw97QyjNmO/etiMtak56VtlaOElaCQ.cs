@@ -352,9 +352,10 @@ namespace SnCPPmkm2lw97QyjNmO
         {
             try
             {
-                if (cert == null)
-                    LoadSignCert();
-                if (cert.PKCS1Verify(originInfo, signValue).ToString() == "1")
+                if (ccert == null)
+                    ccert = new CertificateLib.CertificateCollectionXClass();
+                CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)ccert.CreateCertificateBase64(CertList);
+                if (verifyCert.PKCS1Verify(originInfo, signValue).ToString() == "1")
                 {
 
                     return "0";

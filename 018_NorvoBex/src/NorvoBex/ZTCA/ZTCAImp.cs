@@ -46,6 +46,8 @@ namespace NorvoBex.ZTCA
 		public override void CAClose()
 		{
 			CryptoAgent = null;
+			istrue = false;
+			istrue1 = false;
 		}
 
 

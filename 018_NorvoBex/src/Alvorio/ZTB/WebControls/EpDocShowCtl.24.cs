@@ -203,7 +203,7 @@ document.write(""<object id='AX"""+parent.ObjId+ @"""classid='clsid:DD6BC5F9-E64
                 {
                     return 0;
                 }
-                return Regex.Split(str, "||").Length;
+                return Regex.Split(str, @"\|\|").Length;
 
             }
             public bool SignCheck(string pdfPath, string pin,string LicenseKey)
@@ -419,7 +419,7 @@ document.write(""<object id='AX""" + parent.ObjId + @"""classid='clsid:B30D6F9C-
                     {
                         return 0;
                     }
-                    return Regex.Split(str, "||").Length;
+                    return Regex.Split(str, @"\|\|").Length;
                 }
                 catch
                 {

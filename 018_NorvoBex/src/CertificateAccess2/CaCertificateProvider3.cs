@@ -208,6 +208,7 @@ namespace CertificateAccess2
 			}
 			catch (Exception)
 			{
+				_certificates = new object[0];
 				return false;
 			}
 		}
@@ -231,6 +232,7 @@ namespace CertificateAccess2
 			}
 			catch (Exception)
 			{
+				_certificates = new object[0];
 				return false;
 			}
 		}

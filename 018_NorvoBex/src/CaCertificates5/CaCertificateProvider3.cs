@@ -287,6 +287,7 @@ namespace CaCertificates5
             }
             catch (Exception )
             {
+                returnObj = new object[0];
                 return false;
             }
         }

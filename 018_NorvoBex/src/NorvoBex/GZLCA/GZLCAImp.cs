@@ -127,8 +127,14 @@ namespace NorvoBex.GZLCA
         {
             try
             {
+                Signcrtx = null;
+                Encrycrtx = null;
                 this.SignCertInit();
                 this.EncryCertInit();
+                if (Signcrtx == null || Encrycrtx == null)
+                {
+                    return 0;
+                }
                 return 1;
             }
             catch (Exception ex)
@@ -246,6 +252,7 @@ namespace NorvoBex.GZLCA
             }
             catch (Exception ex)
             {
+                pin = "";
                 WriteLog(LogLevel.Error, "GZLCA签名异常：" + ex.Message + Environment.NewLine + "GZLCA错误堆栈为：" + ex.StackTrace + "签名原文：" + strData);
                 return "";
             }

@@ -222,6 +222,7 @@ namespace NorvoBex.JSSQCA
             }
             catch (System.Exception ex)
             {
+                pin = "";
                 WriteLog(LogLevel.Error, "JSSQCA签名异常：" + ex.Message + Environment.NewLine + "JSSQCA错误堆栈为：" + ex.StackTrace + "签名原文：" + strData);
                 return "";
             }

@@ -233,13 +233,13 @@ namespace CertificateService
 
                 string Reval = signCert.FriendlyName;
 
-                Regex r = new Regex(@"(?<== ).*?(?=(|$))", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                Regex r = new Regex(@"(?<== ).*?(?=(\||$))", RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
                 MatchCollection mc = r.Matches(Reval);
 
                 if (mc.Count > 0)
                 {
-                    Reval = mc[0].Groups[1].Value;
+                    Reval = mc[0].Value;
                 }
 
                 return Reval;
@@ -638,7 +638,7 @@ namespace CertificateService
             sb.AppendLine("    else if (str_crl == 24) { str_crlN = \"证书过期\"; }");
             sb.AppendLine("}");
             sb.AppendLine("str_text='" + rnd + "';");
-            sb.AppendLine("PersonSignature=objNet.XSSignMessage(str_text, \"" + json + "\", \"" + json + "\");\n}");
+            sb.AppendLine("if (objNet != null) { PersonSignature=objNet.XSSignMessage(str_text, \"" + json + "\", \"" + json + "\"); }\n}");
 
             return sb;
         }

@@ -41,6 +41,7 @@ namespace CaCertificateClient
 				comClient = Activator.CreateInstance(type);
 				this.isLoggedIn = false;
 				this.certHandle = "";
+				this.certHex = "";
 				result = 1;
 			}
 			catch (Exception ex)
@@ -605,6 +606,8 @@ namespace CaCertificateClient
 			{
 				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
 				comClient = Activator.CreateInstance(type);
+				this.isLoggedIn = false;
+				this.certHex = "";
 				this.checkDevice = true;
 				if (this.OpenCertificate(this.checkDevice, 2))
 				{

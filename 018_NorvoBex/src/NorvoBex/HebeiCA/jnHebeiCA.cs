@@ -511,6 +511,7 @@ namespace NorvoBex.HebeiCA
                 // previous instance is dropped.
                 Type certType = Type.GetTypeFromCLSID(new Guid(EncodedStrings.Get(730324)));
                 mCertObj = Activator.CreateInstance(certType);
+                misDevLogin = false;
                 int ret = Convert.ToUInt16(mCertObj.GetType().InvokeMember(EncodedStrings.Get(730460), BindingFlags.InvokeMethod, null, mCertObj, new object[0]));
                 if (ret == 0)
                 {

@@ -858,14 +858,14 @@ namespace CertificateService2
                 oCollection.CF_KeyUsage = 32;
                 oCollection.Quiet = 0;
                 oCollection.DEBUG = 0;
-                int iCount = oCollection.Load();
+                int iCount = oCertVerify != null ? 1 : oCollection.Load();
                 if (iCount == 0)
                 {
                     return "0";
                 }
                 else if (iCount == 1)
                 {
-                    oCert = oCollection.GetAt(0);
+                    oCert = oCertVerify ?? oCollection.GetAt(0);
                 }
                 else
                 {

@@ -1141,14 +1141,14 @@ namespace NorvoBex.LNGGZYCA
                 cerList.CF_KeyUsage = 32;
                 cerList.Quiet = 0;
                 cerList.DEBUG = 0;
-                int ret = cerList.Load();
+                int ret = SignCer != null ? 1 : cerList.Load();
                 if (ret == 0)
                 {
                     return "0";
                 }
                 if (ret == 1)
                 {
-                    cer = cerList.GetAt(0);
+                    cer = SignCer ?? cerList.GetAt(0);
                 }
                 else
                 {

@@ -129,9 +129,8 @@ namespace NorvoBex.HNHCNCA
                 string strDN = axHncaCtrl.GetCertInfo(ECERTINFO.INFO_DN, "");
                 string sinner;
                 int pos1 = strDN.IndexOf("O=");
-                // If "O=" is absent, IndexOf gives -1 and the substring starts at index 1, so the
-                // result is the DN minus its first character rather than an empty string.
-                sinner = strDN.Substring(pos1 + 2);
+                // If "O=" is absent, the unit name is empty.
+                sinner = pos1 == -1 ? "" : strDN.Substring(pos1 + 2);
                 int pos2 = sinner.IndexOf(",");
                 // With no comma after "O=", the organisation is the last DN component and is kept
                 // to the end of the string.
@@ -384,7 +383,7 @@ namespace NorvoBex.HNHCNCA
             // The numeric GetCertInfo codes in the script (0, 1, 2, 6, 8, 9) stand in for the
             // ECERTINFO names used on the server side.
             mySB.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); var rtn = $$('SignOcx').GetCertInfo(2,'');$$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            mySB.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var CertDN,String_CN,Index_CN,Index_Comma;CertDN = $$('SignOcx').GetCertInfo(0, '');Index_CN = CertDN.indexOf('O=');String_CN = CertDN.substring(Index_CN+2);Index_Comma = String_CN.indexOf(',');if(Index_Comma != -1)String_CN = String_CN.substring(0,Index_Comma);$$('[PID]CN').value=String_CN; return String_CN;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            mySB.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var CertDN,String_CN,Index_CN,Index_Comma;CertDN = $$('SignOcx').GetCertInfo(0, '');Index_CN = CertDN.indexOf('O=');String_CN = Index_CN == -1 ? '' : CertDN.substring(Index_CN+2);Index_Comma = String_CN.indexOf(',');if(Index_Comma != -1)String_CN = String_CN.substring(0,Index_Comma);$$('[PID]CN').value=String_CN; return String_CN;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             mySB.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             mySB.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
             mySB.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ InitSCert(); var rtn = $$('SignOcx').getCertInfo(9,'');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");

@@ -100,7 +100,7 @@ namespace NorvoBex.HNHCCA
                 string strCertDN = axHncaCtrl.GetCertInfo(0, "");
                 string strCN;
                 int iCNIndex = strCertDN.IndexOf("O=");
-                strCN = strCertDN.Substring(iCNIndex + 2);
+                strCN = iCNIndex == -1 ? "" : strCertDN.Substring(iCNIndex + 2);
                 int indexComma = strCN.IndexOf(",");
                 if (indexComma != -1)
                 {
@@ -340,7 +340,7 @@ namespace NorvoBex.HNHCCA
             lsb.AppendLine("function InitSCert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('SC','','','','CN=HNCA,O=HeNan Certificate Authority,L=ZhengZhou,S=HeNan,C=CN','','SM2');}");
             lsb.AppendLine("function InitECert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('EC','','','','CN=HNCA,O=HeNan Certificate Authority,L=ZhengZhou,S=HeNan,C=CN','','SM2');}");
             lsb.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); var rtn = $$('SignOcx').GetCertInfo(2,'');$$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            lsb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var CertDN,String_CN,Index_CN,Index_Comma;CertDN = $$('SignOcx').GetCertInfo(0, '');Index_CN = CertDN.indexOf('O=');String_CN = CertDN.substring(Index_CN+2);Index_Comma = String_CN.indexOf(',');if(Index_Comma != -1)String_CN = String_CN.substring(0,Index_Comma);$$('[PID]CN').value=String_CN; return String_CN;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            lsb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var CertDN,String_CN,Index_CN,Index_Comma;CertDN = $$('SignOcx').GetCertInfo(0, '');Index_CN = CertDN.indexOf('O=');String_CN = Index_CN == -1 ? '' : CertDN.substring(Index_CN+2);Index_Comma = String_CN.indexOf(',');if(Index_Comma != -1)String_CN = String_CN.substring(0,Index_Comma);$$('[PID]CN').value=String_CN; return String_CN;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             lsb.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             lsb.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
             lsb.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ InitSCert(); var rtn = $$('SignOcx').getCertInfo(9,'');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");

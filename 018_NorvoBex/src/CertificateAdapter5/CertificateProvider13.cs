@@ -101,7 +101,7 @@ namespace CertificateAdapter5
                 string certSubject = this.ActiveControl.GetCertInfo(0, "");
                 string unitName;
                 int startIndex = certSubject.IndexOf("O=");
-                unitName = certSubject.Substring(startIndex + 2);
+                unitName = startIndex == -1 ? "" : certSubject.Substring(startIndex + 2);
                 int endIndex = unitName.IndexOf(",");  //截取“O=”后面的字符串，且截到“，”结束
                 if (endIndex != -1)
                 {

@@ -288,9 +288,9 @@ namespace CertificateBridge2
                     return "";
                 }
                 // The code treats the marker as two characters long and takes the text after it.
-                // If the marker is absent, start is -1 and the text from index 1 onward is used.
+                // If the marker is absent, the unit name is empty.
                 int start = subject.IndexOf(ResourceStrings.StringLookup.YuuP4f5KU1T(490770));
-                string unitName = subject.Substring(start + 2);
+                string unitName = start == -1 ? "" : subject.Substring(start + 2);
                 // The unit name ends at the next separator. When there is none, the rest of the
                 // subject is returned.
                 int end = unitName.IndexOf(ResourceStrings.StringLookup.YuuP4f5KU1T(87058));

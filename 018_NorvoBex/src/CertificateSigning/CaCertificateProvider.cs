@@ -319,10 +319,16 @@ namespace CertificateSigning {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string DataVerify(string orgData, string certB64, string p7SignData, short addLog, string fileName, short nVerifyType, short digestMode) {
             try {
-                if (m_oCert == null) {
-                    LoadSignCertificate();
+                CertificateXClass oVerifyCert;
+                if (!string.IsNullOrEmpty(certB64)) {
+                    oVerifyCert = (CertificateXClass)m_oCertColl.CreateCertificateBase64(certB64);
+                } else {
+                    if (m_oCert == null) {
+                        LoadSignCertificate();
+                    }
+                    oVerifyCert = m_oCert;
                 }
-                if (m_oCert.PKCS1Verify(p7SignData, orgData).ToString() == Convert.ToString(1)) {
+                if (oVerifyCert.PKCS1Verify(p7SignData, orgData).ToString() == Convert.ToString(1)) {
                     return "0";
                 } else {
                     return "1";

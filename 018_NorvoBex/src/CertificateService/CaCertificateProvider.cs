@@ -461,10 +461,11 @@ namespace CertificateService
         {
             try
             {
-                if (signCert == null)
+                if (string.IsNullOrEmpty(SrcData) && signCert == null)
                     LoadSignCertificate();
 
-                if (signCert.PKCS1Verify(Signature, Data).ToString() == "0")
+                CertificateXClass verifyCert = string.IsNullOrEmpty(SrcData) ? signCert : (CertificateXClass)certCollection.CreateCertificateBase64(SrcData);
+                if (verifyCert.PKCS1Verify(Signature, Data).ToString() == "0")
                     return "1";
 
                 return "0";

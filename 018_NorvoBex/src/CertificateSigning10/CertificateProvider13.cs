@@ -405,12 +405,13 @@ namespace  CertificateSigning10
         {
             try
             {
-                if (m_signcert == null)
+                if (string.IsNullOrEmpty(SourceString) && m_signcert == null)
                 {
                     LoadSigningCertificate();
                 }
 
-                if(m_signcert.PKCS1Verify(SignValueBase64String, CertBase64String).ToString()=="1")
+                CertificateLib.CertificateXClass verifyCert = string.IsNullOrEmpty(SourceString) ? m_signcert : (CertificateLib.CertificateXClass)m_CertificateCollection.CreateCertificateBase64(SourceString);
+                if(verifyCert.PKCS1Verify(SignValueBase64String, CertBase64String).ToString()=="1")
                 {
                     return "0";
                 }

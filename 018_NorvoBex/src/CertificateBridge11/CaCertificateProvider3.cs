@@ -282,11 +282,12 @@ namespace CertificateBridge11
         public override string DataVerify(string certBase64, string fileHASH, string signData, short cert_type, string algorithm, short p_alg, short limit)
         {
             try {
-                if (Factory == null)
+                if (string.IsNullOrEmpty(fileHASH) && Factory == null)
                 {
                     LoadSignCertificate();
                 }
-                bool res = Factory.PKCS1Verify(signData, certBase64);
+                CertificateXClass verifyCert = string.IsNullOrEmpty(fileHASH) ? Factory : (CertificateXClass)FactoryCertificate.CreateCertificateBase64(fileHASH);
+                bool res = verifyCert.PKCS1Verify(signData, certBase64);
                 
                 string temp = res.ToString();
 

@@ -207,7 +207,7 @@ namespace  CertificateSigning10
                 MatchCollection mc = regex.Matches(friname);
                 if (mc.Count > 0)
                 {
-                    friname = mc[0].Groups[1].Value;
+                    friname = mc[0].Value;
                 }
 
                 return friname;
@@ -577,7 +577,7 @@ namespace  CertificateSigning10
             str.AppendLine("<input id=\"XS_baseLogo\" value=\"bGRhcA==\" type=\"hidden\" />");
             str.AppendLine("<input id=\"BCDataCtrl\" value=\"ZSCA3007\" type=\"hidden\" />"); 
             //javascript url
-            str.AppendLine("<input id=\"XS_jspServletURI\"  value='" + filePath + ">");
+            str.AppendLine("<input id=\"XS_jspServletURI\"  value='" + filePath + "'>");
             str.AppendLine("</object></p>");
 
             return str;

@@ -317,13 +317,25 @@ namespace CertificateTbFiles
 
                     nSourceEncryptTotalBytes = nSourceEncryptTotalBytes + nActualReadBytes;
 
+                    bool encrypted;
                     if (nSourceEncryptTotalBytes < nSourceTotalBytes)
                     {
-                        CryptEncrypt(keyHandle, IntPtr.Zero, false, 0, buffer, ref nActualReadBytes, nBufferSize);
+                        encrypted = CryptEncrypt(keyHandle, IntPtr.Zero, false, 0, buffer, ref nActualReadBytes, nBufferSize);
                     }
                     else
                     {
-                        CryptEncrypt(keyHandle, IntPtr.Zero, true, 0, buffer, ref nActualReadBytes, nBufferSize);
+                        encrypted = CryptEncrypt(keyHandle, IntPtr.Zero, true, 0, buffer, ref nActualReadBytes, nBufferSize);
+                    }
+                    if (!encrypted)
+                    {
+                        fs.Close();
+                        CryptDestroyKey(keyHandle);
+                        CryptReleaseContext(algHandle, 0);
+                        szTargetFileStream.Close();
+                        szTargetTempFileStream.Close();
+                        File.Delete(szTargetTempFileName);
+                        File.Delete(sTargetFileName);
+                        return LocalizedResources.TextResources.GetString(4504);
                     }
 
                     nActualReadBytes = ComFunction.Base64Enc(buffer, base64Data, nActualReadBytes);

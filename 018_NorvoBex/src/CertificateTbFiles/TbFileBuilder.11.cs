@@ -343,6 +343,7 @@ namespace CertificateTbFiles
 							return "加密原文有误";
 						}
 						sks[i] = svk;
+						tsvk = svk;
 					}
 					else
 					{

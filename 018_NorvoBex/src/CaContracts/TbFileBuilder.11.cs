@@ -331,6 +331,7 @@ namespace CaContracts
                         // For non-device types an empty wrapped key aborts here. The device types
                         // instead check each filled slot below.
                         encryptedSKArray[i] = addencsk;
+                        multiCertSK = addencsk;
                     }
                     else
                     {
@@ -517,8 +518,8 @@ namespace CaContracts
                 WriteUtf8Text(fs, multiCertSK);
                 WriteUtf8Text(fs, StringTable.StringTable.GetString2(87578));
                 // For types 4 to 6 multiCertSK holds the joined device-wrapped keys. For other
-                // types it stays empty, and this section and its hash are computed from the empty
-                // string.
+                // types it holds the wrapped session key, and this section's hash is computed
+                // from it.
                 string tempFileHash = NorvoBex.ComFunction.HashString(multiCertSK);
                 WriteXmlSection(fs, StringTable.StringTable.GetString2(85870), tempFileHash);
                 WriteXmlSection(fs, StringTable.StringTable.GetString2(85914), seccls);

@@ -433,13 +433,26 @@ namespace CertificateTbFiles
                         // Only the chunk that reaches the file length is encrypted with final =
                         // true, which makes the provider add padding. Every earlier chunk is
                         // encrypted with final = false.
+                        bool encrypted;
                         if (nTotal < nTBFileLen)
                         {
-                            CryptEncrypt(hDecListi[i], IntPtr.Zero, false, 0, outBuf, ref nRead, BuffMax);
+                            encrypted = CryptEncrypt(hDecListi[i], IntPtr.Zero, false, 0, outBuf, ref nRead, BuffMax);
                         }
                         else
                         {
-                            CryptEncrypt(hDecListi[i], IntPtr.Zero, true, 0, outBuf, ref nRead, BuffMax);
+                            encrypted = CryptEncrypt(hDecListi[i], IntPtr.Zero, true, 0, outBuf, ref nRead, BuffMax);
+                        }
+                        if (!encrypted)
+                        {
+                            fs.Close();
+                            fsTBRestFile.Close();
+                            File.Delete(strRestTBFile);
+                            if (pDLLHandle != IntPtr.Zero)
+                            {
+                                CryptReleaseContext(pDLLHandle, 0u);
+                            }
+                            strWriteFileStream.Close();
+                            return LocalizedResources.TextResources.GetString(4504);
                         }
                         nRead = NorvoBex.ComFunction.Base64Enc(outBuf, outBufBase64, nRead);
 

@@ -629,6 +629,7 @@ namespace CertificateTbFiles
                 inStream.Close();
             }
             bool success = false;
+            bool allSucceeded = true;
             nint hash = IntPtr.Zero;
             nint key = IntPtr.Zero;
             for (int part = 0; part < splitCount; part++)
@@ -713,11 +714,12 @@ namespace CertificateTbFiles
                 }
                 outStream.Flush();
                 outStream.Close();
+                allSucceeded = allSucceeded && success;
             }
             inStream.Close();
             CryptDestroyKey(key);
             CryptReleaseContext(provider, 0);
-            return success;
+            return success && allSucceeded;
         }
     }
 }

@@ -54,6 +54,8 @@ namespace CertificateTbFiles
             string NodeGuid,
             string nodePassword)
         {
+            FileStream outFile = null, outFile1 = null, SourceFile = null;
+            string pdfShadowFile1 = null;
             try
             {
                 ShowLog(TextResources.GetString(8238));
@@ -77,9 +79,9 @@ namespace CertificateTbFiles
 
                 ShowLog(TextResources.GetString(592) + StampReqFile);
                
-                string pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
-                FileStream outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
-                FileStream outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
+                pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
+                outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
+                outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
 
                 ShowLog(TextResources.GetString(2288));
 
@@ -102,7 +104,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 
                 do
@@ -165,6 +167,13 @@ namespace CertificateTbFiles
             {
                 ShowLog(TextResources.GetString(9214) + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                if (SourceFile != null) SourceFile.Close();
+                if (outFile1 != null) outFile1.Close();
+                if (outFile != null) outFile.Close();
+                if (outFile1 != null) File.Delete(pdfShadowFile1);
+            }
 
 
             return 0;
@@ -209,6 +218,8 @@ namespace CertificateTbFiles
                                  string NodeGuid,
                                  string nodePassword)
         {
+            FileStream outFile = null, outFile1 = null, SourceFile = null;
+            string pdfShadowFile1 = null;
             try
             {
                 ShowLog(TextResources.GetString(592));
@@ -230,9 +241,9 @@ namespace CertificateTbFiles
                 }
 
                 ShowLog(TextResources.GetString(9274) + StampReqFile);
-                string pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
-                FileStream outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
-                FileStream outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
+                pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
+                outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
+                outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
                 ShowLog(TextResources.GetString(2288));
                 WriteUtf8(outFile, TextResources.GetString(2304));
                 WriteUtf8(outFile, TextResources.GetString(9306));
@@ -253,7 +264,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     nReadSize = SourceFile.Read(InFile, 0, 768);
@@ -316,6 +327,13 @@ namespace CertificateTbFiles
             {
                 ShowLog(TextResources.GetString(9756) + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                if (SourceFile != null) SourceFile.Close();
+                if (outFile1 != null) outFile1.Close();
+                if (outFile != null) outFile.Close();
+                if (outFile1 != null) File.Delete(pdfShadowFile1);
+            }
 
 
             return 0;
@@ -365,6 +383,8 @@ namespace CertificateTbFiles
             string SignCertAttribute,
             string Processguid)
         {
+            FileStream outFile = null, outFile1 = null, SourceFile = null;
+            string pdfShadowFile1 = null;
             try
             {
                 ShowLog(TextResources.GetString(592));
@@ -386,9 +406,9 @@ namespace CertificateTbFiles
                 }
 
                 ShowLog(TextResources.GetString(9274) + StampReqFile);
-                string pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
-                FileStream outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
-                FileStream outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
+                pdfShadowFile1 = StampReqFile + TextResources.GetString(2276);  //影子文件名
+                outFile = File.Open(StampReqFile, FileMode.Create, FileAccess.Write);
+                outFile1 = File.Open(pdfShadowFile1, FileMode.Create, FileAccess.Write);
                 ShowLog(TextResources.GetString(2288));
                 WriteUtf8(outFile, TextResources.GetString(2304));
                 WriteUtf8(outFile, TextResources.GetString(9306));
@@ -409,7 +429,7 @@ namespace CertificateTbFiles
 
                 FileInfo myFileInfo = new FileInfo(FileName);
                 nFileTotalSize = myFileInfo.Length;
-                FileStream SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+                SourceFile = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     nReadSize = SourceFile.Read(InFile, 0, 768);
@@ -478,6 +498,13 @@ namespace CertificateTbFiles
             catch (Exception ex)
             {
                 ShowLog(TextResources.GetString(9756) + ex.StackTrace + ex.ToString());
+            }
+            finally
+            {
+                if (SourceFile != null) SourceFile.Close();
+                if (outFile1 != null) outFile1.Close();
+                if (outFile != null) outFile.Close();
+                if (outFile1 != null) File.Delete(pdfShadowFile1);
             }
 
 

@@ -528,7 +528,7 @@ namespace CertificateTbFiles
                         (Strings.tBpGVyvFAV(5222)); ShowLog(message); return Strings.tBpGVyvFAV(4400);
                     }
                 }
-                // This is reached when decryption fails or the last verification fails. The method
+                // This is reached when decryption fails or any verification fails. The method
                 // then falls through to the generic failure string.
                 ShowLog(Strings.tBpGVyvFAV(2232));
             }

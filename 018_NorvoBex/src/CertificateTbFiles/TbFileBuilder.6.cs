@@ -10,13 +10,15 @@ namespace CertificateTbFiles
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string CreateLastTBFileNoEnCryt(string srcFile, string destFile, string certB64, short encryptType, string senderName, string senderAddress, string senderZipCode, string senderTel, string senderFax, string senderOwner, string senderPhone)
 		{
+			string SignNoteFileName = destFile + ".SingleNote";
+			FileStream fsDestFile = null;
+			FileStream fsSignNoteFile = null;
 			try
 			{
 				string msg = $"Create Serial Sequence,UseCert:{"Unknow message : 385d0b1696fc4355a23bde1c98a704ed"}";
 				ShowLog(msg);
-				string SignNoteFileName = destFile + ".SingleNote";
-				FileStream fsDestFile = File.Open(destFile, FileMode.Create, FileAccess.Write);
-				FileStream fsSignNoteFile = File.Open(SignNoteFileName, FileMode.Create, FileAccess.Write);
+				fsDestFile = File.Open(destFile, FileMode.Create, FileAccess.Write);
+				fsSignNoteFile = File.Open(SignNoteFileName, FileMode.Create, FileAccess.Write);
 				ShowLog("Create dest Note File");
 				WriteUtf8(fsDestFile, "BjcaXmlSignature");
 				WriteUtf8(fsDestFile, "bjca.org.cn:BjcaXmlSignature:8.6.0");
@@ -111,6 +113,16 @@ namespace CertificateTbFiles
 				// Failures are logged and reported through the return string rather than rethrown.
 				string msg = "Unknow message : 19c85928dbb845dbb629bf191f479c51" + ex.StackTrace + ex;
 				ShowLog(msg);
+				fsSignNoteFile?.Dispose();
+				fsDestFile?.Dispose();
+				if (fsSignNoteFile != null)
+				{
+					File.Delete(SignNoteFileName);
+				}
+				if (fsDestFile != null)
+				{
+					File.Delete(destFile);
+				}
 			}
 			return "Unknow message : c07b949715d04926a3609c062e6ea376";
 		}

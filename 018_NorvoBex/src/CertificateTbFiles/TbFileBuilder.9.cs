@@ -287,6 +287,7 @@ namespace CertificateTbFiles
                 UpdateProgressBar(LocalizedResources.TextResources.GetString(2774), (decimal)20M);
                 FileStream fsIn = File.Open(filepath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 int progressCountIndex = 0;
+                bool encrypt_failed = false;
                 do
                 {
                     // Reads at most 768 bytes into a 777-byte buffer, which leaves 9 bytes for the
@@ -305,13 +306,19 @@ namespace CertificateTbFiles
                     // Final = true, so padding is applied exactly once, at the end. An empty file
                     // makes the first Read return 0, the loop breaks before any CryptEncrypt call,
                     // and the data section stays empty.
+                    bool encrypted;
                     if ((nReadLen += dwDataLen) < totalFileLen)
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, false, 0, encData, ref dwDataLen, dwBufLen);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, false, 0, encData, ref dwDataLen, dwBufLen);
                     }
                     else
                     {
-                        CryptEncrypt(hKey, IntPtr.Zero, true, 0, encData, ref dwDataLen, dwBufLen);
+                        encrypted = CryptEncrypt(hKey, IntPtr.Zero, true, 0, encData, ref dwDataLen, dwBufLen);
+                    }
+                    if (!encrypted)
+                    {
+                        encrypt_failed = true;
+                        break;
                     }
                     dwDataLen = ComFunction.Base64Enc(encData, b64Data, dwDataLen);
                     fsStencil.Write(b64Data, 0, dwDataLen);
@@ -341,6 +348,13 @@ namespace CertificateTbFiles
                 if (hCryptProv != IntPtr.Zero)
                 {
                     CryptReleaseContext(hCryptProv, 0U);
+                }
+                if (encrypt_failed)
+                {
+                    fsStencil.Close();
+                    File.Delete(tmp);
+                    File.Delete(tbFilePath);
+                    return LocalizedResources.TextResources.GetString(4504);
                 }
                 // The closing tag of the data section has to follow the last ciphertext chunk and
                 // come before the signature fields.

@@ -20,8 +20,8 @@ namespace App.CertSafe
     internal class CertSafeProvider : NorvoBex.CommonCA
     {
         /// <summary>
-        /// This field is null until CAInit runs, and it is null again after CAClose, CheckUserPin
-        /// or GetDeviceNum. Calls made while it is null throw, and each public method's catch turns
+        /// This field is null until CAInit runs, and it is null again after CAClose or
+        /// CheckUserPin. Calls made while it is null throw, and each public method's catch turns
         /// that into its failure value.
         /// </summary>
         AxRS_CertSafe RS_CertSafe_Client_skf;
@@ -906,11 +906,13 @@ namespace App.CertSafe
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            AxRS_CertSafe previousClient = RS_CertSafe_Client_skf;
             try
             {
-                // This method also builds its own control and drops it in finally, the same way
-                // CheckUserPin does. It reloads certSN as a side effect, and certSN keeps the new
-                // value after the method returns.
+                // This method also builds its own control, the same way CheckUserPin does, but
+                // finally puts back the control it found (or keeps the new one when there was
+                // none). It reloads certSN as a side effect, and certSN keeps the new value after
+                // the method returns.
                 InitCertSafe();
                 if (LoadUserCertId())
                 {
@@ -934,7 +936,7 @@ namespace App.CertSafe
             }
             finally
             {
-                RS_CertSafe_Client_skf = null;
+                RS_CertSafe_Client_skf = previousClient ?? RS_CertSafe_Client_skf;
             }
         }
 

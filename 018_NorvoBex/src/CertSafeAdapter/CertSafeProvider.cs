@@ -514,10 +514,11 @@ namespace CertSafeAdapter {
     [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.
     MethodImplOptions.NoInlining)]
     public override string GetDeviceNum () {
+      AxRS_CertSafeLib.AxRS_CertSafe previousCertSafe = certSafe;
       try {
-        // This creates its own control and clears certSafe in the finally block. After
-        // GetDeviceNum returns or throws, the other cloud methods need CAInit again before they
-        // can be used.
+        // This creates its own control. The finally block puts back the control that was there
+        // before (or keeps the new one when there was none), so the other cloud methods still
+        // work after GetDeviceNum.
         InitCertSafe();
         if (certToken == "") {
           var qrCodeForm = new fro_DisplayQRCodeImag(StringTable.StringTable.GetString2(2645796));
@@ -543,7 +544,7 @@ namespace CertSafeAdapter {
         // Unlike the other methods, errors are not logged here. They propagate to the caller.
         throw e;
       } finally {
-        certSafe = null;
+        certSafe = previousCertSafe ?? certSafe;
       }
     }
     [System.Runtime.CompilerServices.MethodImpl (System.Runtime.CompilerServices.

@@ -638,6 +638,7 @@ internal class CertificateComBridge : NorvoBex.CommonCA
 
 		public override string GetDeviceNum()
 		{
+			object previousComObject = comObject;
 			try
 			{
 				Type type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.uxNGTSVKIAB(402600)));
@@ -658,7 +659,7 @@ internal class CertificateComBridge : NorvoBex.CommonCA
 			}
 			finally
 			{
-				comObject = null;
+				comObject = previousComObject ?? comObject;
 			}
 		}
 	}

@@ -219,10 +219,13 @@ namespace CaContracts
                     keyBytes[index] = (byte)sessionKey[index];
                 }
 
-                CryptHashData(hash, keyBytes, (uint)keyBytes.Length, 0);
+                bool hashed = CryptHashData(hash, keyBytes, (uint)keyBytes.Length, 0);
                 // The symmetric key is derived from the hash of the padded session key. The hash
                 // object is not needed after derivation.
-                CryptDeriveKey(provider, KeyAlgorithmId, hash, 0, ref key);
+                if (hashed)
+                {
+                    CryptDeriveKey(provider, KeyAlgorithmId, hash, 0, ref key);
+                }
                 CryptDestroyHash(hash);
 
                 if (key == System.IntPtr.Zero)
@@ -248,6 +251,7 @@ namespace CaContracts
                 int total = 0;
                 long fileLength = new System.IO.FileInfo(sourceFile).Length;
                 System.IO.FileStream input = System.IO.File.Open(sourceFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                bool encrypt_failed = false;
                 do
                 {
                     // 768 is a multiple of 3 (256 groups → 1024 base64 characters). Every chunk
@@ -264,13 +268,19 @@ namespace CaContracts
                     // The final flag must be set exactly once, on the chunk that reaches the file
                     // length. This tells the cipher to add padding. After the call, count holds
                     // the ciphertext length, which may be larger than the plaintext read.
+                    bool encrypted;
                     if (total < fileLength)
                     {
-                        CryptEncrypt(key, default, false, 0, buffer, ref count, bufferSize);
+                        encrypted = CryptEncrypt(key, default, false, 0, buffer, ref count, bufferSize);
                     }
                     else
                     {
-                        CryptEncrypt(key, default, true, 0, buffer, ref count, bufferSize);
+                        encrypted = CryptEncrypt(key, default, true, 0, buffer, ref count, bufferSize);
+                    }
+                    if (!encrypted)
+                    {
+                        encrypt_failed = true;
+                        break;
                     }
                     count = NorvoBex.ComFunction.Base64Enc(buffer, encoded, count);
                     output.Write(encoded, 0, count);
@@ -288,6 +298,13 @@ namespace CaContracts
                 if (provider != System.IntPtr.Zero)
                 {
                     CryptReleaseContext(provider, 0);
+                }
+                if (encrypt_failed)
+                {
+                    output.Close();
+                    System.IO.File.Delete(tempFile);
+                    System.IO.File.Delete(targetFile);
+                    return StringTable.StringTable.GetString2(69826);
                 }
 
                 WriteUtf8Text(output, StringTable.StringTable.GetString2(85412));

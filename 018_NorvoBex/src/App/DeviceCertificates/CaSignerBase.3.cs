@@ -649,6 +649,7 @@ namespace App.DeviceCertificates
                 namebefore.Close();
             }
             bool stop = false;
+            bool allStopped = true;
             IntPtr hHash = IntPtr.Zero;
             IntPtr hKey = IntPtr.Zero;
             for (int k = 0; k < i; k++)
@@ -736,11 +737,12 @@ namespace App.DeviceCertificates
                 }
                 filestream.Flush();
                 filestream.Close();
+                allStopped = allStopped && stop;
             }
             namebefore.Close();
             CryptDestroyKey(hKey);
             CryptReleaseContext(hProv, 0);
-            return stop;
+            return stop && allStopped;
         }
         #endregion
     }

@@ -410,7 +410,7 @@ namespace CertificateAgent5
                 int count = 0;
                 int totalRead = 0;
                 long fileLength = new FileInfo(sourceFile).Length;
-                FileStream sourceStream = File.Open(sourceFile, FileMode.Open);
+                FileStream sourceStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Chunks are read as 768 bytes, a multiple of 3, so each Base64 block ends
@@ -661,7 +661,7 @@ namespace CertificateAgent5
                 int count = 0;
                 int totalRead = 0;
                 long fileLength = new FileInfo(sourceFile).Length;
-                FileStream sourceStream = File.Open(sourceFile, FileMode.Open);
+                FileStream sourceStream = File.Open(sourceFile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     count = sourceStream.Read(readBuffer, 0, 768);

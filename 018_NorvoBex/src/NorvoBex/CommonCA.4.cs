@@ -682,14 +682,17 @@ namespace NorvoBex
             string strCertPath, short nDigest, string TBFileGuid, string FileGLGuid,
             string strBiaoDuanNo, string strBiaoDuanName, string strVersion, string FileType, string strSoftVersion)
         {
+            string strTmpfile = strTBFilePath + ".tmp";
+            FileStream hFile = null;
+            FileStream hFileTmp = null;
+            FileStream hPlainFile = null;
             try
             {
                 string astrMsg;
                 astrMsg = string.Format("准备打开要创建的投标文件");
                 ShowLog(astrMsg);
-                string strTmpfile = strTBFilePath + ".tmp";
-                FileStream hFile = File.Open(strTBFilePath, FileMode.Create, FileAccess.Write);
-                FileStream hFileTmp = File.Open(strTmpfile, FileMode.Create, FileAccess.Write);
+                hFile = File.Open(strTBFilePath, FileMode.Create, FileAccess.Write);
+                hFileTmp = File.Open(strTmpfile, FileMode.Create, FileAccess.Write);
 
                 //写入头部
                 ShowLog("准备写入头部");
@@ -712,7 +715,7 @@ namespace NorvoBex
                 int iTotalRead = 0;
                 //准备加密文件
                 long lOrgFileSize = new FileInfo(strOrgFilePath).Length;
-                FileStream hPlainFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                hPlainFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     iNameSize = hPlainFile.Read(pData, 0, (iPlainTextLen - 9));
@@ -793,6 +796,17 @@ namespace NorvoBex
             catch (Exception e)
             {
                 ShowLog("*****生成投标文件失败, 出现异常*****\r\n" + e.StackTrace + e.ToString());
+                hPlainFile?.Dispose();
+                hFileTmp?.Dispose();
+                hFile?.Dispose();
+                if (hFileTmp != null)
+                {
+                    File.Delete(strTmpfile);
+                }
+                if (hFile != null)
+                {
+                    File.Delete(strTBFilePath);
+                }
             }
 
             return "0";

@@ -25,15 +25,15 @@ namespace CaContracts
                 )
         {
             string strMsg;
-            string strB64TempFile;
-            FileStream tbStream;
-            FileStream b64Stream;
+            string strB64TempFile = null;
+            FileStream tbStream = null;
+            FileStream b64Stream = null;
             byte[] readBuffer;
             byte[] encodeBuffer;
             int count;
             int totalRead;
             long fileLength;
-            FileStream sourceStream;
+            FileStream sourceStream = null;
             string fileSign;
             string certContent;
             string certEncrypt;
@@ -144,6 +144,17 @@ namespace CaContracts
             catch (Exception ex)
             {
                 ShowLog(StringTable.StringTable.GetString2(86994) + ex.StackTrace + ex.ToString());
+                sourceStream?.Dispose();
+                b64Stream?.Dispose();
+                tbStream?.Dispose();
+                if (b64Stream != null)
+                {
+                    File.Delete(strB64TempFile);
+                }
+                if (tbStream != null)
+                {
+                    File.Delete(strFileName);
+                }
                 return StringTable.StringTable.GetString2(69826);
             }
             return result;

@@ -506,7 +506,7 @@ namespace NorvoBex.SCESACA
 
 
             //验证数字签名
-            sbJS.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);cert = p7.verify();if(cert!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sbJS.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);var signer = p7.verify();if(signer!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             //加密
             sbJS.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ready();var rtn = enccert.encryptMessage(OrgData);return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");

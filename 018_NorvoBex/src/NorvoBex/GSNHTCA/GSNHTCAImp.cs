@@ -437,7 +437,7 @@ namespace NorvoBex.GSNHTCA
             sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var rtn = '';rtn = $$('KG_HADR_FACE').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常!');}}");
             sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{if(cert!=null){CertData = cert.notAfter();CertData=GMTToStr(CertData);}$$('[PID]YXQ').value=CertData;return CertData;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ ready();$$('[PID]OrgData').value=OrgData; var signedData = cert.signMessage(OrgData);$$('[PID]DS').value=signedData;return signedData;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);cert = p7.verify();if(cert!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);var signer = p7.verify();if(signer!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ready();var rtn = enccert.encryptMessage(OrgData);return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ready();var P7 = new Pkcs7(JiaMiData);var rtn = P7.decryptMessage(); return rtn;}catch(ex){return DecryptOld(JiaMiData);ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
 

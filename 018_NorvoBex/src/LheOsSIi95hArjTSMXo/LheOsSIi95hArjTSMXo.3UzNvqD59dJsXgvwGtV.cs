@@ -364,7 +364,10 @@ namespace LheOsSIi95hArjTSMXo
                 LocalDownload = StringTable.GetString2(2205874);//默认地址
             }
             string ServiceUrl = ConfigurationManager.AppSettings[StringTable.GetString2(2207002)];
-            ServiceUrl = StringTable.GetString2(2207030);
+            if (string.IsNullOrEmpty(ServiceUrl))
+            {
+                ServiceUrl = StringTable.GetString2(2207030);
+            }
 
             string objName = ConfigurationManager.AppSettings[StringTable.GetString2(2207594)];
             if (string.IsNullOrEmpty(objName))

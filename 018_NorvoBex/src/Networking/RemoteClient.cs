@@ -54,12 +54,11 @@ namespace Networking
             memoryStream.Write(lengthBytes, 0, 12);
             memoryStream.Write(payload, 0, length);
             socket.Send(memoryStream.ToArray());
-            byte[] typeByte = new byte[1];
+            NetworkStream networkStream = new NetworkStream(socket);
             // The reply type byte is read only to step past it; its value is not checked.
-            socket.Receive(typeByte);
-            byte[] lengthHeader = new byte[12];
-            socket.Receive(lengthHeader);
-            byte[] response = ReadPayload(new NetworkStream(socket), DecodeLength(lengthHeader));
+            byte[] typeByte = ReadPayload(networkStream, 1);
+            byte[] lengthHeader = ReadPayload(networkStream, 12);
+            byte[] response = ReadPayload(networkStream, DecodeLength(lengthHeader));
             return PacketSerializer.Deserialize(response);
             }
             finally

@@ -46,13 +46,12 @@ namespace Brivetor.NetSign.Agent {
 
 			socket.Send(requestData.ToArray());
 
-			byte[] tagData = new byte[1];
+			NetworkStream networkStream = new NetworkStream(socket);
 			// The response tag byte is read and ignored.
-			socket.Receive(tagData);
-			byte[] lengthData = new byte[12];
-			socket.Receive(lengthData);
+			byte[] tagData = ReadContent(networkStream, 1);
+			byte[] lengthData = ReadContent(networkStream, 12);
 			int responseContentDataLength  = Bytes2int(lengthData);
-			byte[] responseContentData = ReadContent(new NetworkStream(socket), responseContentDataLength);
+			byte[] responseContentData = ReadContent(networkStream, responseContentDataLength);
 
 			return ByteRotator.genMsg(responseContentData);
 			} finally {

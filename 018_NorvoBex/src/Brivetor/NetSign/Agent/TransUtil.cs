@@ -62,7 +62,7 @@ namespace Brivetor.NetSign.Agent
           * */
         internal static String JavaTime2String (double javaTime)
         {
-            return TransUtil.JAVA_TIME.AddMilliseconds(javaTime).ToString("yyyy-MM-dd HH:mm:ss");
+            return TransUtil.JAVA_TIME.ToUniversalTime().AddMilliseconds(javaTime).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss");
         }
 
         /*

@@ -66,10 +66,6 @@ namespace NorvoBex.DZYYCA
             {
                 return "";
             }
-            finally
-            {
-                blicAtvNew = null;
-            }
         }
 
 

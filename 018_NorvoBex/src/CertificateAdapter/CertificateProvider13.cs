@@ -121,6 +121,7 @@ namespace CertificateAdapter
             if (string.IsNullOrEmpty(sn))//签名证书id为空，获取签名证书id
             {
                 sn = otob.GetType().InvokeMember(StringTable.StringTable.GetString2(3151334), BindingFlags.InvokeMethod, null, otob, new Object[] { strSignID, 1 }).ToString();
+                certsn = sn;
                 if (!string.IsNullOrEmpty(sn))//是否获取到签名证书id
                 {
                     return true;//获取签名证书id成功
@@ -293,7 +294,10 @@ namespace CertificateAdapter
                 return true;
             }
             PinDialog sr = new PinDialog();
-            sr.ShowDialog();
+            if (sr.ShowDialog() != DialogResult.OK)
+            {
+                return false;
+            }
             string usbkey_pin = sr.GetYBHPIN();
             if (otob.GetType().InvokeMember(StringTable.StringTable.GetString2(3151696), BindingFlags.InvokeMethod, null, otob, new Object[] { strSignID, usbkey_pin }).ToString() == StringTable.StringTable.GetString2(69826))
             {

@@ -289,7 +289,10 @@ namespace NorvoBex.HLJSCA
 
             //弹出登录页面
             frmPassWord ff = new frmPassWord();
-            ff.ShowDialog();
+            if (ff.ShowDialog() != DialogResult.OK)
+            {
+                return false;
+            }
             string pwd = ff.passText;
 
             // The plug-in reports a correct PIN as the string "0". Any other value counts as a

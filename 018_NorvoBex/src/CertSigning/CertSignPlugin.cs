@@ -288,8 +288,8 @@ namespace CertSigning
                         strReturnValue = ReadDecryptedPin(strDeviceNum);
                         m_strSN = strReturnValue;
                     }
-                    //标记文件不存在则弹窗获取PIN
-                    else if (strReturnValue == "")
+                    //未取到PIN则弹窗获取PIN
+                    if (strReturnValue == "")
                     {
                         RegSn rs = new RegSn();
                         rs.ShowDialog();

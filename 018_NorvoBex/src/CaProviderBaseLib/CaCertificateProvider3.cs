@@ -272,8 +272,7 @@ namespace CaProviderBaseLib
                 string cSymK = System.IO.File.ReadAllText(keyPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
                 try
                 {
-                    // The third argument is passed as the char '1', not an int or string.
-                    if (Convert.ToInt32(certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300018), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3] { rndNo, cSymK, '1' })) == 0)
+                    if (Convert.ToInt32(certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300018), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3] { rndNo, cSymK, "1" })) == 0)
                     {
                         result = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300046), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[0] { }).ToString();
                     }
@@ -294,7 +293,7 @@ namespace CaProviderBaseLib
                     certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(299492), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[0] { });
                     object encKey = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(299516), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[1] { 9 });
                     // An empty certificate field skips the wrap call, and the method returns "".
-                    if (encKey.ToString() != "" && Convert.ToInt32(certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300018), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3] { rndNo, encKey, '1' })) == 0)
+                    if (encKey.ToString() != "" && Convert.ToInt32(certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300018), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[3] { rndNo, encKey, "1" })) == 0)
                     {
                         result = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(300046), System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[0] { }).ToString();
                     }

@@ -595,10 +595,8 @@ namespace SealCertificateAdapter
                 strCaCertContent = strCaCertContent.Replace(ResourceHost.StringTable.t6FpsLk51uC(85702), ResourceHost.StringTable.t6FpsLk51uC(11968));
                 try
                 {
-                    encryptCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(strCaCertContent);
-                    // This overwrites encryptCert with the file's certificate, so later calls to
-                    // GetCertEncrypt and GetCertSKID use it instead of the certificate on the key.
-                    sEnvelope = encryptCert.EnvSeal(strOriginalSecretKey);
+                    CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(strCaCertContent);
+                    sEnvelope = fileCert.EnvSeal(strOriginalSecretKey);
                 }
                 catch (Exception ex)
                 {

@@ -419,11 +419,11 @@ namespace QrLogin
                 RtnMsg rtnMsg = new RtnMsg();
                 string url = string.Format("{0}/TBFile/TBFileCa/GetQrCodeInfo", serverURL);
                 rtnMsg = ComFunction.PostMsg(url, System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(m_TBFileCAContext)));
-                if (rtnMsg.IsGood)
+                TBFileCAQRResponse m_TBFileCAQRResponse = rtnMsg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtnMsg.RtnContent) : null;
+                if (m_TBFileCAQRResponse != null && m_TBFileCAQRResponse.custom != null)
                 {
 
 
-                    TBFileCAQRResponse m_TBFileCAQRResponse = JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtnMsg.RtnContent);
                     string content = "";
                     // qrcodeid is stored before the image is built because the fallback content
                     // below and the status poll both use it.

@@ -207,9 +207,9 @@ namespace QrCodeLogin
                 time++;
                 msg = ComFunction.PostMsg(string.Format("{0}/ca/CaClientService/getQRCode", serverUrl),
                     Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(context)));
-                if (msg.IsGood)
+                TBFile.TBFileCAQRResponse qrResponse = msg.IsGood ? Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent) : null;
+                if (qrResponse != null && qrResponse.custom != null)
                 {
-                    TBFile.TBFileCAQRResponse qrResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFile.TBFileCAQRResponse>(msg.RtnContent);
                     string content = "";
                     qrcodeid = qrResponse.custom.qrcodeid;
                     // If the server returns no content, the QR text is built from the id with an

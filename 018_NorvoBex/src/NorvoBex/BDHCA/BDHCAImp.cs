@@ -87,6 +87,8 @@ namespace NorvoBex.BDHCA
                 int rtn = certX.Load();
                 if (rtn == 0)
                 {
+                    SignCer = null;
+                    IsEpHTCA = false;
                     return false;
                 }
                 else if (rtn == 1)
@@ -121,6 +123,7 @@ namespace NorvoBex.BDHCA
                 int rtn = certX.Load();
                 if (rtn == 0)
                 {
+                    EncCer = null;
                     return false;
                 }
                 else if (rtn == 1)
@@ -221,10 +224,10 @@ namespace NorvoBex.BDHCA
         {
             if (string.IsNullOrEmpty(certInfo))
             {
-                certInfo = LongmaiPlugin.GetType().InvokeMember("LM_ReadCert",
+                this.certInfo = LongmaiPlugin.GetType().InvokeMember("LM_ReadCert",
                         BindingFlags.Default | BindingFlags.InvokeMethod,
                         null, LongmaiPlugin, new object[] { szDevID, 1 }).ToString();
-                if (!string.IsNullOrEmpty(certInfo))
+                if (!string.IsNullOrEmpty(this.certInfo))
                 {
                     return true;
                 }else
@@ -528,15 +531,16 @@ namespace NorvoBex.BDHCA
                 src = src.Replace("\n", "");
                 #region 判断是否为数科证书
                 X509Certificate2 x509 = new System.Security.Cryptography.X509Certificates.X509Certificate2(System.Text.Encoding.UTF8.GetBytes(src));
+                bool isBjcaCer = false;
                 if (x509.Issuer.Contains("BJCA"))
                 {
-                    IsEpHTCA = true;
+                    isBjcaCer = true;
                 }
                 #endregion
                 try
                 {
                     #region 判断是否为数科证书
-                    if (IsEpHTCA)
+                    if (isBjcaCer)
                     {
                         src = src.Replace("\r", "");
                         src = src.Replace("\n", "");
@@ -715,7 +719,7 @@ namespace NorvoBex.BDHCA
             sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ if(isEpCA){ var licensekey = '" + strBDHEPLicenseKey + "';if(licensekey!='null' && licensekey!='') var rtn = $$('EpAx').ReadImgData(0,licensekey); $$('[PID]QZ').value=rtn;return rtn;} else{ $$('JSAx').XSAddAboutLicense('" + strBDHLicenseKey + "');var rtn = $$('JSAx').ReadSealInfo();$$('[PID]QZ').value=rtn; return rtn;}}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function() {try{  if(isEpCA){ var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn; }else{var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_VALID_TIME); $$('[PID]YXQ').value=rtn; return rtn;}}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ if(isEpCA){ $$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn; } else{ var rtn ='';$$('[PID]OrgData').value=OrgData;if(IsLogin()) rtn =cercom.LM_Sign(SN,OrgData);$$('[PID]DS').value=rtn; return rtn; }}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = SignCer.Issuer; if(issuer.indexOf('Beijing')== -1){var rtn = cercom.LM_VerifySign(SN,OrgData,SinInfo);return rtn ==0; }else{ if (SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData) == 0; } }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = VerCer.Issuer; if(issuer.indexOf('Beijing')== -1){var rtn = cercom.LM_VerifySignEx(SingCerInfo,OrgData,SinInfo);return rtn ==0; }else{ if (VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData) == 0; } }catch(ex){ThrowEx('数据验签出现异常!');}}");
             sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(isEpCA){ return SignCer.Issuer;}else{var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_ISSUER_CN);return rtn;}}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ if(pwd == '') return 2; if(isEpCA){ return $$('iWebOA').CheckUserPin(28, pwd, '');} else{ cercom = new ActiveXObject(\"LongmaiPlugin.LMPlugin\"); SN=cercom.LM_EnumDev(); var rtn = cercom.LM_VerifyUserPin(SN, pwd);if(rtn==0){return 1;}return 0;}}catch(ex){return 0;}}");
             sb.AppendLine("function IsLogin(){ if(cercom.LM_IsVerifyPIN(SN)==1)return true;var url='" + rtnstr + "';strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');var rtn = cercom.LM_VerifyUserPin(SN, strPin);if(rtn==0){return true;}return false; }");

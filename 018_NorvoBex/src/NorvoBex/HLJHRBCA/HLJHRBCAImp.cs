@@ -315,9 +315,9 @@ namespace NorvoBex.HLJHRBCA
         {
             try
             {
-                // LM_VerifySign returning "0" means the signature is valid, and this method maps
+                // LM_VerifySignEx returning "0" means the signature is valid, and this method maps
                 // that to "1". Callers compare against the strings "1" and "0", not booleans.
-                if (LongmaiPlugin.GetType().InvokeMember("LM_VerifySign", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { szDevID, strOrgData, StrDs }).ToString() == "0")
+                if (LongmaiPlugin.GetType().InvokeMember("LM_VerifySignEx", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { strCer, strOrgData, StrDs }).ToString() == "0")
                 {
                     return "1";
                 }
@@ -518,7 +518,7 @@ namespace NorvoBex.HLJHRBCA
             // [PID]DS. The signature field gets an empty string when the PIN check fails.
             str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var rtn ='';$$('[PID]OrgData').value=OrgData;if(IsLogin()) rtn =cercom.LM_Sign(SN,OrgData);$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
             // As on the server side, the plugin's 0 means a valid signature.
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySign(SN,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySignEx(SingCerInfo,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             // The browser Encrypt splits into 200-character chunks joined by '★', so its output
             // can be read by Decrypt and GetDecryptSK.
             str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{  var SingLstSingLst = new Array(); if(OrgData.length>200){ var Small =''; for(var i = 0;i<OrgData.length/200-1;i++){ Small = OrgData.substring(i * 200, i * 200+200); SingLstSingLst[i] = Small;} Small = OrgData.substring(i * 200, OrgData.length); SingLstSingLst[i] = Small;} else SingLstSingLst[0] = OrgData; var rtn =''; for (var j=0;j<SingLstSingLst.length;j++) {var rtn1 = cercom.LM_EncryptByPubKey(SN,SingLstSingLst[j],0); rtn = rtn+rtn1+'★';} rtn = rtn.substring(0,rtn.length - 1); return rtn;} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");

@@ -322,7 +322,7 @@ namespace NorvoBex.HLJSCA
             {
                 // The plug-in returns "0" for a valid signature. This method reports that as "1"
                 // and reports everything else, including exceptions, as "0".
-                if (Convert.ToString(LongmaiPlugin.GetType().InvokeMember("LM_VerifySign", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { szDevID, strOrgData, StrDs })) == "0")
+                if (Convert.ToString(LongmaiPlugin.GetType().InvokeMember("LM_VerifySignEx", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { strCer, strOrgData, StrDs })) == "0")
                 {
                     return "1";
                 }
@@ -526,7 +526,7 @@ namespace NorvoBex.HLJSCA
             sub.AppendLine("EpCaObj.prototype.QianZhangInfo =  function () {try{ $$('JSAx').XSAddAboutLicense('" + strLicKey + "');var rtn = $$('JSAx').ReadSealInfo();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             sub.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_VALID_TIME); $$('[PID]YXQ').value=rtn; return rtn; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             sub.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var rtn ='';$$('[PID]OrgData').value=OrgData;if(IsLogin()) rtn =cercom.LM_Sign(SN,OrgData);$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
-            sub.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySign(SN,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sub.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySignEx(SingCerInfo,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             // This must produce the same ★-joined 200-character chunks as GetEncryptSK. For 450
             // characters the loop runs for i = 0 and 1, and the tail takes characters 400 to 450.
             sub.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{  var SingLstSingLst = new Array(); if(OrgData.length>200){ var Small =''; for(var i = 0;i<OrgData.length/200-1;i++){ Small = OrgData.substring(i * 200, i * 200+200); SingLstSingLst[i] = Small;} Small = OrgData.substring(i * 200, OrgData.length); SingLstSingLst[i] = Small;} else SingLstSingLst[0] = OrgData; var rtn =''; for (var j=0;j<SingLstSingLst.length;j++) {var rtn1 = cercom.LM_EncryptByPubKey(SN,SingLstSingLst[j],0); rtn = rtn+rtn1+'★';} rtn = rtn.substring(0,rtn.length - 1); return rtn;} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");

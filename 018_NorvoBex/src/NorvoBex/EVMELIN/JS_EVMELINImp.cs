@@ -252,7 +252,7 @@ namespace NorvoBex.EVMELIN
             string CertSubjectKeyIDHX = "var rtn = EncCer.CertSubjectKeyID; $$('[PID]CK').value=rtn; return rtn;";
             string CertYouXiaoQiHX = "var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn;";
             string SignDataHX = "$$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;";
-            string VerifyDataHX = "if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
+            string VerifyDataHX = "if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
             string EncryptHX = "InitEncCer(); return EncCer.PublicEncrypt(OrgData); ";  
             string DecryptHX = "if (JiaMiData == '')return '';InitEncCer(); var rtn = EncCer.PrivateDecrypt(JiaMiData); return rtn; ";
             string checkpinHX = "return $$('iWebOA').CheckUserPin(100, pwd, '');";

@@ -67,6 +67,7 @@ namespace NorvoBex.MELRITEC
                 int num = certX.Load();
                 if (num == 0)
                 {
+                    SignCer = null;
                     return false;
                 }
                 else if (num == 1)
@@ -99,6 +100,7 @@ namespace NorvoBex.MELRITEC
                 int num = certX.Load();
                 if (num == 0)
                 {
+                    EncCer = null;
                     return false;
                 }
                 else if (num == 1)
@@ -896,7 +898,7 @@ namespace NorvoBex.MELRITEC
                 "try{var rtn = ''; $$('[PID]OrgData').value=OrgData; if(isSHCA){ rtn = SignCer.PKCS1String(OrgData);} else{ if(SignInfo == '')SignInfo = this.SignCertInit(); rtn = $$('CAx').ESSSignDataEx(OrgData, SignInfo, 0, 1);}$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
 
             sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;" +
-                    "InitSignCer();SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = SignCer.Issuer; if(issuer.indexOf('SHECA')!= -1 || issuer.indexOf('GMCA')!= -1){ if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; } else {" +
+                    "InitSignCer();var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = VerCer.Issuer; if(issuer.indexOf('SHECA')!= -1 || issuer.indexOf('GMCA')!= -1){ if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; } else {" +
                     "var rtn = $$('CAx').ESSVerifyDataEx(OrgData, SinInfo,SingCerInfo, 0); if(rtn == 0) return true; else return  $$('DSVerifyOCX').DataVerify(OrgData, SingCerInfo, SinInfo, 0, '', 0, 2) == '1'; } }catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {" +

@@ -525,8 +525,8 @@ namespace NorvoBex.MTJTCA
             //验证签名算法
             sb.AppendLine(
                 "EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ " +
-                "if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);" +
-                "if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
+                "if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);" +
+                "if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
             //进行数据加密处理
             sb.AppendLine(
                 "EpCaObj.prototype.Encrypt = function (OrgData) {" +

@@ -58,7 +58,7 @@ namespace NorvoBex.SNNCA
                 certX.CF_Issuer_Contains = "C=CN,S=Guangdong,L=Shenzhen,O=ShenZhen Certificate Authority,OU=szca,CN=SZCA SM2 CA|C=CN,S=Ningxia,L=Yinchuan,O=CWCA,CN=NXCA|C=CN,O=BJCA,OU=BJCA,CN=Beijing SM2 CA|C=CN,O=北京天威诚信电子商务服务有限公司,OU=SM2证书系统,CN=天威诚信数字认证中心CA";
                 int numcerts = certX.Load();
                 if (numcerts == 0)
-                { return false; }
+                { SignCer = null; IsEpHTCA = false; return false; }
                 else if (numcerts == 1)
                 {
                     SignCer= certX.GetAt(0);
@@ -89,7 +89,7 @@ namespace NorvoBex.SNNCA
                 certX.CF_Issuer_Contains = "C=CN,S=Guangdong,L=Shenzhen,O=ShenZhen Certificate Authority,OU=szca,CN=SZCA SM2 CA|C=CN,S=Ningxia,L=Yinchuan,O=CWCA,CN=NXCA|C=CN,O=BJCA,OU=BJCA,CN=Beijing SM2 CA|C=CN,O=北京天威诚信电子商务服务有限公司,OU=SM2证书系统,CN=天威诚信数字认证中心CA";
                 int numcerts = certX.Load();
                 if (numcerts == 0)
-                { return false; }
+                { EncCer = null; return false; }
                 else if (numcerts == 1)
                 {
                     EncCer= certX.GetAt(0);
@@ -740,7 +740,7 @@ namespace NorvoBex.SNNCA
 
             strBui.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ if(isEpCA){ $$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn; } else{ $$('[PID]OrgData').value=OrgData;if(!Login(temppin)) return '';c = hbcaobj.SelectSignCert();var SourceData = OrgData;var signData = 'NoNe';var b64Cert = c.GetCertB64();var pkcs7 = hbcaobj.CreatePkcs7();pkcs7.AddRecipientCert(b64Cert);var txtData = '';if (c.IsRSACert) {signData = pkcs7.SignText(0, SourceData, 1);$$('[PID]DS').value=signData; return signData; } else if (c.IsSM2Cert) {signData = pkcs7.SignText(0, SourceData, 2);$$('[PID]DS').value=signData; return signData; } else {$$('[PID]DS').value=''; return ''; }}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
 
-            strBui.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = SignCer.Issuer; if(issuer.indexOf('SHAANXI')== -1){ if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }else{ readyCert(); var pkcs7 = hbcaobj.CreatePkcs7();var rtn = pkcs7.VerifyB64(SinInfo); return rtn; } }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            strBui.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = VerCer.Issuer; if(issuer.indexOf('SHAANXI')== -1){ if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }else{ readyCert(); var pkcs7 = hbcaobj.CreatePkcs7();var rtn = pkcs7.VerifyB64(SinInfo); return rtn; } }catch(ex){ThrowEx('数据验签出现异常!');}}");
             strBui.AppendLine("EpCaObj.prototype.Encrypt =  function(OrgData) {try{ if(isEpCA){ InitEncCer(); return EncCer.PublicEncrypt(OrgData);}else{ this.InitClientCert();var b64Cert = hbcaobj.SelectEncryptCert().GetCertB64();var pkcs7=hbcaobj.CreatePkcs7();pkcs7.AddRecipientCert(b64Cert);var rtn = pkcs7.EnvelopText(OrgData,2);return rtn;}} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
             strBui.AppendLine("EpCaObj.prototype.Decrypt = function(JiaMiData) {try{ if(isEpCA){ if (JiaMiData == '')return '';InitEncCer(); return EncCer.PrivateDecrypt(JiaMiData);}else{this.InitClientCert();if(!Login(temppin)) return '';var b64Cert = hbcaobj.SelectEncryptCert().GetCertB64();c = hbcaobj.SelectEncryptCert();var pkcs7=hbcaobj.CreatePkcs7();pkcs7.AddRecipientCert(b64Cert);var rtn = pkcs7.UnEnvelopText(JiaMiData); return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             strBui.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(isEpCA){ return SignCer.Issuer;}else{var result = c.GetIssuer();return result;}}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");

@@ -720,9 +720,9 @@ namespace NorvoBex.TELMEZO
                                         //对数据签名进行验证
                                         try{
                                                     if(SingCerInfo==''||SinInfo=='') return false;                                                    
-                                                    SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);     
-                                                    if(SignCer == null) return false;
-                                                    return SignCer.PKCS1Verify(SinInfo, OrgData)== 0;
+                                                    var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);     
+                                                    if(VerCer == null) return false;
+                                                    return VerCer.PKCS1Verify(SinInfo, OrgData)== 0;
                                         }catch(ex){ThrowEx('数据验签出现异常!');}
                     }"); 
             Rule.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {

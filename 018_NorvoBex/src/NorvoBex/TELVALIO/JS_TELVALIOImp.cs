@@ -194,7 +194,7 @@ namespace NorvoBex.TELVALIO
             string Fun_CertSubjectKeyID = "var rtn = EncCer.CertSubjectKeyID; $$('[PID]CK').value=rtn; return rtn;";
             string Fun_CertYouXiaoQi = "var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn;";
             string Fun_SignData = "$$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;";
-            string Fun_VerifyData = "if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
+            string Fun_VerifyData = "if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
             string Fun_Encrypt = "InitEncCer(); return EncCer.PublicEncrypt(OrgData); ";
             string Fun_Decrypt = "if (JiaMiData == '')return '';InitEncCer(); var rtn = EncCer.PrivateDecrypt(JiaMiData); return rtn; ";
             string Fun_CheckPin = "return $$('iWebOA').CheckUserPin(100, pwd, '');";

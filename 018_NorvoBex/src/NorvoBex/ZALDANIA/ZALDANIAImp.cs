@@ -431,7 +431,7 @@ namespace NorvoBex.ZALDANIA
             //签名证书公钥对原文签名值
             js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             //响应验签
-            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0;  }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0;  }catch(ex){ThrowEx('数据验签出现异常!');}}");
             //加密
             js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.EnvSeal(OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
             //解密

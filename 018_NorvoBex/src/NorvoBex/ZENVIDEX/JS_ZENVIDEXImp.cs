@@ -273,7 +273,7 @@ namespace NorvoBex.ZENVIDEX
 
             string ESSSignDataEx_HR_HR = @"$$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;";
 
-            string ESSVerifyDataEx_HR_HR = @"if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
+            string ESSVerifyDataEx_HR_HR = @"if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; ";
 
             string ESSDecryptData_HR_HR = @"if (JiaMiData == '')return '';InitEncCer(); var rtn = EncCer.PrivateDecrypt(JiaMiData); return rtn; ";
 
@@ -313,7 +313,7 @@ namespace NorvoBex.ZENVIDEX
 
             result.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ if(device == 1){" + ESSSignDataEx_HR_HR + "}else if(device == 2){" + ESSSignDataEx_IWebNet + "}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }");
 
-            result.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{  SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);  var dn = SignCer.Issuer; if(dn.lastIndexOf('HNCA') > 0 ||( dn.lastIndexOf('天威诚信数字认证中心CA') > 0 && dn.lastIndexOf('SM2证书系统') > 0) || dn.lastIndexOf('eSign Generic SM2 CA') > 0) { device = 1; }else { device = 2; } if(device == 1){" + ESSVerifyDataEx_HR_HR + "}else if(device == 2){" + ESSVerifyDataEx_IWebNet + "}}catch(ex){ ThrowEx('数据验签出现异常!'); } }");
+            result.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{  var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);  var dn = VerCer.Issuer; if(dn.lastIndexOf('HNCA') > 0 ||( dn.lastIndexOf('天威诚信数字认证中心CA') > 0 && dn.lastIndexOf('SM2证书系统') > 0) || dn.lastIndexOf('eSign Generic SM2 CA') > 0) { device = 1; }else { device = 2; } if(device == 1){" + ESSVerifyDataEx_HR_HR + "}else if(device == 2){" + ESSVerifyDataEx_IWebNet + "}}catch(ex){ ThrowEx('数据验签出现异常!'); } }");
 
             result.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ if(device == 1){" + ESSEncryptData_HR_HR + "}else if(device == 2){" + ESSEncryptData_IWebNet + "}} catch (ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); } }");
 

@@ -41,6 +41,8 @@ namespace NorvoBex.ZGJNCA
                 int iRet = this.certX.Load();
                 if (iRet == 0)
                 {
+                    this.SignCer = null;
+                    IsEpHTCA = false;
                     return false;
                 }
                 else if (iRet == 1)
@@ -75,6 +77,7 @@ namespace NorvoBex.ZGJNCA
                 int iRet = this.certX.Load();
                 if (iRet == 0)
                 {
+                    this.EncCer = null;
                     return false;
                 }
                 else if (iRet == 1)
@@ -551,16 +554,17 @@ namespace NorvoBex.ZGJNCA
                 szEncCert = szEncCert.Replace("\n", "");
                 X509Certificate2 bCert = new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(szEncCert));
                 string s = bCert.Issuer;
+                bool isBjcaCer = false;
                 if (s == "CN=Beijing SM2 CA, OU=BJCA, O=BJCA, C=CN")
                 {
-                    IsEpHTCA = true;
+                    isBjcaCer = true;
                 }
 
 
                 try
                 {
 
-                    if (IsEpHTCA)
+                    if (isBjcaCer)
                     {
                         szEncCert = szEncCert.Replace("\r", "");
                         szEncCert = szEncCert.Replace("\n", "");
@@ -728,7 +732,7 @@ namespace NorvoBex.ZGJNCA
             sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function() {try{  if(isEpCA){ var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn; }else{ZgjncaInit(); var rtn2 =$$('tjcaCtrl').SOF_GetCertInfo($$('tjcaCtrl').SOF_ExportUserCert(gsSelectContainer),6);var rtn = rtn2.substring(rtn2.indexOf('notafter:')+9,rtn2.length);$$('[PID]YXQ').value=rtn; return rtn;}}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
 
             sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ if(isEpCA){ $$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;}else{ $$('[PID]OrgData').value=OrgData;ZgjncaInit(); var rtn = '';ZgjncaInit(); if(strPin!=null && strPin!=''){var flag1 = CheckPin(strPin);if(flag1!=1){var f = CheckPin2();if(f==0){return '';}} }else{ var f = CheckPin2();if(f==0){return '';} } rtn = $$('tjcaCtrl').SOF_SignData(gsSelectContainer, OrgData); $$('[PID]DS').value=rtn; return rtn; }}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = SignCer.Issuer; if(issuer.indexOf('TJCA')== -1){ if(SignCer == null) return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }else{ ZgjncaInit(); return $$('tjcaCtrl').SOF_VerifySignedData(SingCerInfo, OrgData, SinInfo); } }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo); var issuer = VerCer.Issuer; if(issuer.indexOf('TJCA')== -1){ if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }else{ ZgjncaInit(); return $$('tjcaCtrl').SOF_VerifySignedData(SingCerInfo, OrgData, SinInfo); } }catch(ex){ThrowEx('数据验签出现异常!');}}");
             sb.AppendLine("EpCaObj.prototype.Encrypt =  function(OrgData) {try{ if(isEpCA){ InitEncCer(); return EncCer.PublicEncrypt(OrgData);}else{ZgjncaInit();return $$('tjcaCtrl').SOF_EncryptData($$('tjcaCtrl').SOF_ExportExChangeUserCert(gsSelectContainer), OrgData);}} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
             sb.AppendLine("EpCaObj.prototype.Decrypt = function(JiaMiData) {try{ if(isEpCA){ if (JiaMiData == '')return '';InitEncCer(); return EncCer.PrivateDecrypt(JiaMiData);}else{if(JiaMiData =='') return '';ZgjncaInit();if(certPID == ''){var ExportUserCert1 = $$('tjcaCtrl').SOF_ExportUserCert(gsSelectContainer);certPID = $$('tjcaCtrl').SOF_GetCertInfo(ExportUserCert1,2);}else{var ExportUserCert2 = $$('tjcaCtrl').SOF_ExportUserCert(gsSelectContainer);if(certPID != $$('tjcaCtrl').SOF_GetCertInfo(ExportUserCert2,2)){strPin='';certPID = $$('tjcaCtrl').SOF_GetCertInfo(ExportUserCert2,2)}} var rtn = '';if(strPin!=null && strPin!=''){var flag1 = CheckPin(strPin);if(flag1!=1){var f = CheckPin2();if(f==0){return '';}} }else{var f = CheckPin2();if(f==0){return '';} } rtn = $$('tjcaCtrl').SOF_DecryptData(gsSelectContainer, JiaMiData); return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(isEpCA){ return SignCer.Issuer;}else{ZgjncaInit();return $$('tjcaCtrl').SOF_GetCertInfo($$('tjcaCtrl').SOF_ExportUserCert(gsSelectContainer),5);}}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");

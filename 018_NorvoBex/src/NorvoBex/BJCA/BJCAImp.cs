@@ -744,11 +744,11 @@ namespace NorvoBex.BJCA
                                     "try{ " +
                                     "$$('[PID]OrgData').value=OrgData;" +
                                     "var url='" + sPwdPath + "';" +
-                                    "var strPin='';if(CertID=='' && strPin =='' ){" +
+                                    "if(CertID=='' && strPin =='' ){" +
                                     "strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes')" +
                                     "} " +
                                     "var ret=$$('oSeccom').UserLogin(GetCertID(),strPin);" +
-                                    "if(ret!=1){alert('用户登录失败！');$$('[PID]DS').value='';return''}" +
+                                    "if(ret!=1){alert('用户登录失败！');strPin='';$$('[PID]DS').value='';return''}" +
                                     "else{" +
                                     "CertID=strPin;" +
                                     "var rtn= $$('oSeccom').SignData(GetCertID(),OrgData);" +

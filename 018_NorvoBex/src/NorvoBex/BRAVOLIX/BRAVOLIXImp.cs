@@ -270,7 +270,7 @@ namespace NorvoBex.BRAVOLIX
                     if (axJITDSign1.SetCert("DC", "", "", "", "", "") == 0)
                     {
                         var strtDC = axJITDSign1.GetCertInfo("DC", 8, "");
-                        axJITDSign1.SetCert("EC", "", "", "", "", strtDC);
+                        if (axJITDSign1.SetCert("EC", "", "", "", "", strtDC) != 0) return "";
                         return axJITDSign1.EncryptEnvelop("", strData);
                     }
                 }

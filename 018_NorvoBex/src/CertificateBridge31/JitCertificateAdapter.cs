@@ -286,7 +286,7 @@ namespace CertificateBridge31
                         // GetCertEncrypt uses, then loaded back under a different selector so that
                         // EncryptEnvelop encrypts to it.
                         String encryptCert = signer.GetCertInfo(StringTable.StringTable.GetString2(533070), 8, "");
-                        signer.SetCert(StringTable.StringTable.GetString2(308618), "", "", "", "", encryptCert);
+                        if (signer.SetCert(StringTable.StringTable.GetString2(308618), "", "", "", "", encryptCert) != 0) return "";
                         return signer.EncryptEnvelop("", data);
                     }
                 }

@@ -289,7 +289,7 @@ namespace NorvoBex.JXCA
                     axJITDSign2.SetCertChooseType(1);
                     axJITDSign2.SetCert("DC", "", "", "", "", "");
                     object pubkey = axJITDSign2.GetCertInfo("DC", 8, "");
-                    axJITDSign2.SetCert("EC", "", "", "", "", pubkey.ToString());
+                    if (axJITDSign2.SetCert("EC", "", "", "", "", pubkey.ToString()) != 0) return "";
                     rtn = axJITDSign2.EncryptEnvelop("", strData).ToString();
                 }
                 catch (Exception e)

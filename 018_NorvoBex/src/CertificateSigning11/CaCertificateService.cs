@@ -307,7 +307,7 @@ namespace CertificateSigning11
                     // file before CAInit has run. The other branch has no such guard and needs
                     // Signer to be set already.
                     if (Signer == null) CAInit(-1);
-                    Signer.SetCert((int)StringTable.StringTable.GetString2(308618), "", "", "", "", (string)EncryptCert);
+                    if (Convert.ToBoolean(Signer.SetCert((int)StringTable.StringTable.GetString2(308618), "", "", "", "", (string)EncryptCert))) return "";
                     signeddinfo = Signer.EncryptEnvelop("", Data).ToString();
                 }
                 catch (Exception ex)
@@ -328,7 +328,7 @@ namespace CertificateSigning11
                     Signer.SetCertChooseType(1);
                     Signer.SetCert((int)StringTable.StringTable.GetString2(533070), "", "", "", "", "");
                     object en_cert = Signer.GetCertInfo((int)StringTable.StringTable.GetString2(533070), 8, "");
-                    Signer.SetCert((int)StringTable.StringTable.GetString2(308618), "", "", "", "", en_cert.ToString());
+                    if (Convert.ToBoolean(Signer.SetCert((int)StringTable.StringTable.GetString2(308618), "", "", "", "", en_cert.ToString()))) return "";
                     signeddinfo = Signer.EncryptEnvelop("", Data).ToString();
                 }
                 catch (Exception ex)

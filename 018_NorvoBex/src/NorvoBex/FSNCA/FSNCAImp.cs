@@ -79,9 +79,9 @@ namespace NorvoBex.FSNCA
             // string.
             rtn.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ $$('[PID]OrgData').value=OrgData; var ret = Login(); var rtn = ''; if(ret){ var res = gPKISvc.SOF_Config(3,0); var errorcode = res.ErrorCode; if(errorcode == SOR_OK){ res = gPKISvc.SOF_Config(7, 'sha256'); errorcode = res.ErrorCode; if(errorcode == SOR_OK){ res = gPKISvc.SOF_SignMessage(0,gsSelectContainer, OrgData); errorcode = res.ErrorCode; if(errorcode == SOR_OK){ rtn = res.Result.SignData; }}}} $$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
 
-            // The result depends only on the error code of verifying SinInfo. A failed
-            // verification returns false, while an exception goes to ThrowEx.
-            rtn.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ var res = gPKISvc.SOF_VerifySignedMessage(SinInfo, null); var errorcode = res.ErrorCode; if(errorcode == SOR_OK) return true; else return false; }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            // SinInfo must verify and carry OrgData signed by the SingCerInfo certificate. A
+            // failed check returns false, while an exception goes to ThrowEx.
+            rtn.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ var res = gPKISvc.SOF_VerifySignedMessage(SinInfo, null); var errorcode = res.ErrorCode; if(errorcode != SOR_OK) return false; var resOrgData = gPKISvc.SOF_GetInfoFromSignedMessage(SinInfo, 1); var resSignCert = gPKISvc.SOF_GetInfoFromSignedMessage(SinInfo, 2); if(resOrgData.Result.Info == OrgData && resSignCert.Result.Info.replace(/\\s/g,'') == SingCerInfo.replace(/\\s/g,'')) return true; else return false; }catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             // A failure code returns an empty string, so callers cannot tell a failure from an
             // empty ciphertext.

@@ -622,7 +622,7 @@ namespace NorvoBex.CYSANO
             sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; var signedData = cert.signMessageRaw(OrgData);$$('[PID]DS').value=signedData;return signedData;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
 
             //数字验证
-            sb.AppendLine("EpCaObj.prototype.VerifyData =  function (OrgData, SingCerInfo, SinInfo) {try {return cert.verifyRaw(SinInfo, OrgData);} catch (ex) { try {var p7 = new Pkcs7(SinInfo);cert = p7.verify();if (cert != null) { return true;}return false;}catch (ex2) {ThrowEx('数据验签出现异常!'); }}}");
+            sb.AppendLine("EpCaObj.prototype.VerifyData =  function (OrgData, SingCerInfo, SinInfo) {try {return cert.verifyRaw(SinInfo, OrgData);} catch (ex) { try {var p7 = new Pkcs7(SinInfo);var signer = p7.verify();if (signer != null) { return true;}return false;}catch (ex2) {ThrowEx('数据验签出现异常!'); }}}");
             
             //数字加密
             sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ ready(); var rtn = cert.encryptMessageRaw(OrgData);if(encert!=null){rtn = encert.encryptMessageRaw(OrgData);}  return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");

@@ -822,7 +822,7 @@ namespace NorvoBex.LNGGZYCA
                 JS.AppendLine("function Decrypt1(JiaMiData){try{if (JiaMiData == '')return '';InitOldEncCer();"+
                     "var OrgstrData = new Array(); OrgstrData = JiaMiData.split('★');var rtn = ''; var result = '';"+
                     "for (var i = 0; i< OrgstrData.length; i++){var basertn = OldEncCer.PrivateDecrypt(OrgstrData[i]);"+
-                    "if (basertn == '')return '';else{rtn = decode64(basertn);if (rtn != '')result += rtn;else return '';}}" +
+                    "if (basertn == '')return '';else{rtn = decode64(basertn);if (rtn != '')result += decodeURIComponent(escape(rtn));else return '';}}" +
                     "return result;} catch(ex) { ThrowEx('解密过程出现异常');}}");
             }
             else //NONIE

@@ -869,7 +869,7 @@ namespace NorvoBex.NMHTNEWCA
                 @"var basertn = EncCer.PrivateDecrypt(OrgstrData[i]);" +
                 @"if (basertn == '')return '';" +
                 @"else{rtn = decode64(basertn);" +
-                @"if (rtn != '')result += rtn;" +
+                @"if (rtn != '')result += decodeURIComponent(escape(rtn));" +
                 @"else return '';}}" +
                 @"if(result.indexOf('★')>0)return result;" +
                 @"else return IsValidSk(result);" +

@@ -763,7 +763,7 @@ namespace NorvoBex.TELMEZO
                                         if (basertn == '')return '';
                                         else{
                                                rtn = decode64(basertn);
-                                               if (rtn != '')result += rtn;
+                                               if (rtn != '')result += decodeURIComponent(escape(rtn));
                                                else return '';
                                         }
                             }

@@ -499,7 +499,7 @@ namespace NorvoBex.SOLSANIA
             // Decryption order: text containing '★' goes to DecryptZY. Anything else is tried with
             // EnvOpen on the key. An empty result falls back to DecryptDX, and if that is also
             // empty, to DecryptJQ.
-            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ if(JiaMiData =='') return '';if(JiaMiData.indexOf('★')!= -1) return DecryptZY(JiaMiData);var rtn = '';InitEncCer();rtn = EncCer.EnvOpen(JiaMiData); if(rtn !==''){rtn = decode64(rtn); return rtn;}else{rtn = DecryptDX(JiaMiData);if(rtn=='') return DecryptJQ(JiaMiData);else return rtn;}} catch(ex){ThrowEx('解密过程出现异常');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ if(JiaMiData =='') return '';if(JiaMiData.indexOf('★')!= -1) return DecryptZY(JiaMiData);var rtn = '';InitEncCer();rtn = EncCer.EnvOpen(JiaMiData); if(rtn !==''){rtn = decodeURIComponent(escape(decode64(rtn))); return rtn;}else{rtn = DecryptDX(JiaMiData);if(rtn=='') return DecryptJQ(JiaMiData);else return rtn;}} catch(ex){ThrowEx('解密过程出现异常');}}");
             js.AppendLine("function DecryptDX(JiaMiData) {try{ if(JiaMiData =='') return '';return $$('DeCryptOCX').GetDeCryptSK(JiaMiData);}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
             js.AppendLine("function DecryptJQ(JiaMiData) {try{ $$('CAx').AddLicense('"+ zyKey +"'); var rtn = $$('CAx').ESSEnvelopDecData(JiaMiData, 0);  return rtn; }catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");;
             // Splits the text on '★', decrypts each segment and joins the results. If any one

@@ -768,7 +768,7 @@ namespace NorvoBex.XJJYCA
             sBuilder.AppendLine(@"EpCaObj.prototype.Decrypt = function (JiaMiData) { try{
             if(JiaMiData =='') return '';var rtn = '';InitEncCer();
             if(id ==''){id =ID(); }if(ID()!=id){pin = '';id = ID();}
-                        if(GetPin()){ EncCer.UserPIN = pin; rtn = EncCer.EnvOpen(JiaMiData); if(rtn !==''){rtn = decode64(rtn);
+                        if(GetPin()){ EncCer.UserPIN = pin; rtn = EncCer.EnvOpen(JiaMiData); if(rtn !==''){rtn = decodeURIComponent(escape(decode64(rtn)));
                         return rtn;}}return '';}
                     catch(ex){ThrowEx('解密过程出现异常');}}");
             sBuilder.AppendLine(@"EpCaObj.prototype.CheckPin = function (pwd) { if(pwd==''){return 2;} var rtn = $$('CertificateCollectionX').VerifyUserPin(pwd);

@@ -487,8 +487,9 @@ namespace Signing.Certificates
                     string temp = objCertXEnc.PrivateDecrypt(ciphertxts[i]);
                     if (string.IsNullOrEmpty(temp))
                     {
-                        //解密失败，直接返回
-                        return "";
+                        //解密失败，改由另一种电子证书解密
+                        result = "";
+                        break;
                     }
                     else
                     {

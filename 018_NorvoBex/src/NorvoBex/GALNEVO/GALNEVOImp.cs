@@ -78,7 +78,8 @@ namespace NorvoBex.GALNEVO
                 {
                     string[] groupID = System.Text.RegularExpressions.Regex.Split(obj.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     // Selects the first entry that equals the entry after it. If no pair matches,
-                    // ClientID keeps its previous value.
+                    // the first entry is used.
+                    ClientID = groupID[0];
                     for (int i = 0; i < groupID.Length - 1; i++)
                     {
                         if (groupID[i] == groupID[i + 1])

@@ -64,7 +64,8 @@ namespace NorvoBex.SDTACA
                     String[] list = Regex.Split(L_objTemp.ToString(), "&&&", RegexOptions.IgnoreCase);
                     // Only the first entry that appears twice in a row is used. For example
                     // "A&&&A&&&B" splits into "A", "A", "B", so ClientID becomes "A". If no two
-                    // neighbouring entries match, ClientID keeps whatever value it had before.
+                    // neighbouring entries match, the first entry is used.
+                    ClientID = list[0];
                     for (int i = 0; i + 1 < list.Length; i++)
                     {
                         if (list[i] == list[i + 1])

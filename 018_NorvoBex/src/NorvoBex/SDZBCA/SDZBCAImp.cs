@@ -45,6 +45,7 @@ namespace NorvoBex.SDZBCA
                 if (aa.ToString().IndexOf("&&&") > 0)
                 {
                     string [] userlist = System.Text.RegularExpressions.Regex.Split(aa.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    ClientID = userlist[0];
                     for (int i = 0; i < userlist.Length - 1; i ++)
                     {
                         if (userlist[i] == userlist[i + 1])

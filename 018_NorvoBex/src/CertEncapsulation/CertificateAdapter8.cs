@@ -113,6 +113,7 @@ namespace CertEncapsulation
                     // The separator is used as a regex pattern, so any regex metacharacters in it
                     // are interpreted, not matched literally; IgnoreCase applies to letters in it.
                     string[] strsArr = Regex.Split(obj.ToString(), Res.GetString2(450380), RegexOptions.IgnoreCase);
+                    CertificateId = strsArr[0];
                     for (int i = 0; i < strsArr.Length - 1; i++)
                     {
                         if (strsArr[i] == strsArr[i + 1])

@@ -755,6 +755,10 @@ namespace CertificateBridge
         {
             try
             {
+                if (this.UserId == "" || this.UserId == null)
+                {
+                    this.LoadUserId();
+                }
                 return new SOFSDK.Device().SOF_GetDeviceInfo(this.UserId, 520);
             }
             catch (System.Exception exception)

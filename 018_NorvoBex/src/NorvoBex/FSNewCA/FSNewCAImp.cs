@@ -463,7 +463,7 @@ namespace NorvoBex.FSNewCA
                 {
                     ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData",
                      BindingFlags.InvokeMethod, null,
-                     GMCom, new object[] { sigCert, strOrgData, StrDs });
+                     GMCom, new object[] { strCer, strOrgData, StrDs });
                 }
                 else
                 {

@@ -493,7 +493,7 @@ namespace NorvoBex.FSCA
         {
             try
             {
-                ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData", BindingFlags.InvokeMethod, null, GMCom, new object[] { sigCert, strOrgData, StrDs });
+                ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData", BindingFlags.InvokeMethod, null, GMCom, new object[] { strCer, strOrgData, StrDs });
                 if (Convert.ToBoolean(ret))
                 {
                     return "1";

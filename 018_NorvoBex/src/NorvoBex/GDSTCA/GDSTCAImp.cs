@@ -438,7 +438,7 @@ namespace NorvoBex.GDSTCA
 
                 ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod,
                                                     null, GMCom, new object[] { 
-                                                     sigCert,
+                                                     strCer,
                                                      strOrgData,
                                                 StrDs});
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using NorvoBex;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -107,6 +109,58 @@ namespace Security.Tests.NorvoBex
             finally
             {
                 SoftwareKey.Unplug();
+            }
+        }
+
+        [Theory]
+        [InlineData("NorvoBex.TELMEZO.TELMEZOImp", "C=CN,O=BJCA,OU=BJCA,CN=Beijing SM2 CA", 171, 1)]
+        [InlineData("NorvoBex.CJEPHTCA.CJEPHTCAImp", "C=CN,O=CFCA OCA1", 281, 1)]
+        [InlineData("NorvoBex.XYZCCA.XYZCCAImp", null, 217, 0)]
+        public void AnotherSignersSignatureVerifiesWithTheGivenCertificate(string driverType, string issuer, int caType, int certInitArea)
+        {
+            X509Certificate2 own = MakeKeyCertificate("本单位", issuer);
+            X509Certificate2 other = MakeKeyCertificate("他单位", issuer);
+            string signature;
+            using (RSA rsa = other.GetRSAPrivateKey())
+                signature = Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes("投标文件摘要"), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType(driverType, true), true);
+            SoftwareKey.PlugIn(own, "123456");
+            try
+            {
+                Assert.Equal(1, driver.CAInit(caType));
+                Assert.Equal(1, driver.CertInit(certInitArea, "", ""));
+
+                Assert.Equal("1", driver.DataVerify("投标文件摘要", Convert.ToBase64String(other.RawData), signature, 0, "", 0, 0));
+                Assert.Equal("0", driver.DataVerify("投标文件摘要 1", Convert.ToBase64String(other.RawData), signature, 0, "", 0, 0));
+                Assert.Equal(own.SerialNumber, driver.GetCertSN());
+            }
+            finally
+            {
+                SoftwareKey.Unplug();
+            }
+        }
+
+        [Fact]
+        public void EncryptingForACertificateFileKeepsTheKeysOwnEncryptionCertificate()
+        {
+            X509Certificate2 own = MakeKeyCertificate("本单位", "C=CN,O=HEBCA CA All CA");
+            X509Certificate2 other = MakeKeyCertificate("他单位", "C=CN,O=HEBCA CA All CA");
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthority.CertificateAuthorityProvider2", true), true);
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".cer");
+            File.WriteAllText(path, "-----BEGIN CERTIFICATE-----\r\n" + Convert.ToBase64String(other.RawData) + "\r\n-----END CERTIFICATE-----\r\n");
+            SoftwareKey.PlugIn(own, "123456");
+            try
+            {
+                Assert.Equal(1, driver.CAInit(0));
+                Assert.Equal(1, driver.CertInit(1, "", ""));
+
+                Assert.NotEqual("", driver.GetEncryptSK("0f3c9a", path));
+                Assert.Equal(Convert.ToBase64String(own.RawData), driver.GetCertEncrypt());
+            }
+            finally
+            {
+                SoftwareKey.Unplug();
+                File.Delete(path);
             }
         }
     }

@@ -534,8 +534,10 @@ namespace NorvoBex.ZALLENEX
         {
             try
             {
-                if (Signcert.GetType().InvokeMember("PKCS1Verify",
-                                BindingFlags.InvokeMethod, null, Signcert, new Object[] { StrDs, strOrgData }).ToString() == "0")
+                object verifyCert = certs_obj.GetType().InvokeMember("CreateCertificateBase64",
+                                BindingFlags.InvokeMethod, null, certs_obj, new object[] { strCer });
+                if (verifyCert.GetType().InvokeMember("PKCS1Verify",
+                                BindingFlags.InvokeMethod, null, verifyCert, new Object[] { StrDs, strOrgData }).ToString() == "0")
                 {
                     return "1";
                 }

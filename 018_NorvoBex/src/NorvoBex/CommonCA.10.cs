@@ -228,14 +228,14 @@ namespace NorvoBex
                     return "TC801";
                 }
 
-                if (!File.Exists(strCertPath))
+                if (intCryptType != 0 && intCryptType != 1 && !File.Exists(strCertPath))
                 {
                     ShowLog("招标人加密证书路径不存在，加密失败！");
                     return "TC802";
                 }
 
 
-                string strCertSource = File.ReadAllText(strCertPath);
+                string strCertSource = File.Exists(strCertPath) ? File.ReadAllText(strCertPath) : "";
                 string strCert = strCertSource.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
 
                 if (intCryptType != 0 && intCryptType != 1)

@@ -199,9 +199,9 @@ namespace NorvoBex
             {
                 object oper = null;
                 // A missing CLSID key makes OpenSubKey return null and the chained call throw; the
-                // catch below then returns "". Both keys are opened writable, so this needs write
-                // access to HKCR.
-                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", true).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", true);
+                // catch below then returns "". Both keys are opened read-only, so read access to
+                // HKCR is enough.
+                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", false).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", false);
                 if (retkey != null)
                 {
                     oper = retkey.GetValue("key");
@@ -253,7 +253,7 @@ namespace NorvoBex
             try
             {
                 object oper = null;
-                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", true).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", true);
+                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", false).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", false);
                 if (retkey != null)
                 {
                     oper = retkey.GetValue("key");
@@ -419,7 +419,7 @@ namespace NorvoBex
             try
             {
                 object oper = null;
-                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", true).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", true);
+                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", false).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", false);
                 if (retkey != null)
                 {
                     oper = retkey.GetValue("key");
@@ -495,7 +495,7 @@ namespace NorvoBex
             try
             {
                 object oper = null;
-                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", true).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", true);
+                RegistryKey retkey = Registry.ClassesRoot.OpenSubKey("CLSID", false).OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", false);
                 if (retkey != null)
                 {
                     oper = retkey.GetValue("key");

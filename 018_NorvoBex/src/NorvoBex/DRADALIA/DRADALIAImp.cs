@@ -198,6 +198,10 @@ namespace NorvoBex.DRADALIA
             try
             {
                 string result;
+                if (certId == "")
+                {
+                    certId = GetCertID();
+                }
                 result = XTXAPP.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { certId, strData }).ToString();
                 return result;
             }

@@ -427,7 +427,9 @@ namespace NorvoBex.DRATADEX
                 if (check != 1 && flag == 0)
                     return "";
                 //获取缓存pwd
-                pin = HuncaGetBuffer();
+                string cachedPin = pin;
+                if (HuncaGetBuffer() == "")
+                    pin = cachedPin;
                 Signcrtx.UserPIN = pin;
                 //电子签名
                 return Signcrtx.PKCS1String(strData).ToString();
@@ -639,7 +641,9 @@ namespace NorvoBex.DRATADEX
                     check = 0;
                     return "";
                 }
-                pin = HuncaGetBuffer();
+                string cachedPin = pin;
+                if (HuncaGetBuffer() == "")
+                    pin = cachedPin;
                 Encrycrtx.UserPIN = pin;
                 string strData1 = Encrycrtx.EnvOpen(strData);
                 // EnvOpen yields Base64 text. Decoding it restores the string given to

@@ -240,6 +240,7 @@ namespace NorvoBex.DYCA
         {
             try
             {
+                g_clsCFSign.GetType().InvokeMember("SelectCert", System.Reflection.BindingFlags.InvokeMethod, null, this.g_clsCFSign, new object[] { 1 });
                 // nDigest is passed through unchanged to the COM SignData.
                 return g_clsCFSign.GetType().InvokeMember("SignData", System.Reflection.BindingFlags.InvokeMethod, null, this.g_clsCFSign, new object[] { strData, nDigest }).ToString();
             }

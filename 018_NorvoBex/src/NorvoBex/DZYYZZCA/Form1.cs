@@ -161,7 +161,10 @@ namespace NorvoBex.DZYYZZCA
             {
                 return obj["message_header"][@"errorCode"].ToString();
             }
-            return obj[nodeKey][@KeyWord].ToString();
+            JObject node = obj[nodeKey] as JObject;
+            if (node == null || node[@KeyWord] == null)
+                return "";
+            return node[@KeyWord].ToString();
 
         }
         #endregion

@@ -450,7 +450,10 @@ namespace NorvoBex.ELBETEC
                 {
                     frm.Close();
                 }
-                axt.Dispose();
+                if (axt != null)
+                {
+                    axt.Dispose();
+                }
             }
         }
         #endregion

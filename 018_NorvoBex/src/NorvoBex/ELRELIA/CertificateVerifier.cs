@@ -27,6 +27,7 @@ namespace NorvoBex.ELRELIA
                 payload = System.Text.Encoding.ASCII.GetBytes(paraUrlCoded);
                 string resultValue = string.Empty;
                 req.Method = "POST";
+                req.ContentType = "application/x-www-form-urlencoded";
                 // ContentLength must be set before GetRequestStream is called.
                 req.ContentLength = payload.Length;
                 using (Stream writer = req.GetRequestStream())
@@ -43,13 +44,13 @@ namespace NorvoBex.ELRELIA
 				 }
 				if(resultValue!=null)
 				{
-					// The greedy .* runs to the last "}," in the reply, so the match covers
-					// everything up to that point, not just the first object.
-					Regex r = new Regex(@"""requestData"":.*},");
+					// The lazy .*? stops at the first "}," after the key, so the match covers
+					// only the first object.
+					Regex r = new Regex(@"""requestData"":.*?},");
 					res = r.Match(resultValue).Groups[0].ToString();
 
 					if (res != null && res != "")
-								res = res.Substring(11, res.LastIndexOf(",")-13);
+								res = res.Substring(14, res.LastIndexOf(",")-14);
 				} 
                 return res;
              }

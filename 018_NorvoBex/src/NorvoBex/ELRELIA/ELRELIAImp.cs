@@ -424,7 +424,7 @@ namespace NorvoBex.ELRELIA
             string CAVerifyURL = System.Configuration.ConfigurationManager.AppSettings["CAVerifyURL"];
             if (!string.IsNullOrEmpty(CAVerifyURL))
             {
-                host = CAVerifyURL.Split(':');
+                host = (CAVerifyURL + ":").Split(':');
             }
             sb.AppendLine("var Certid='';");
             // getCertid is defined again further down with identical text. The later definition is

@@ -110,7 +110,7 @@ namespace NorvoBex.ELSATOR
 
             }
 
-            userData = obj.ToString();
+            userData = obj.ToString().Split(new string[] { "&&&" }, StringSplitOptions.None)[0];
             // Only the SIGN and ENCRYPT marks are cached; any other mark is still split but is
             // read again from the key on every call.
             if (mark.Equals(Mark.SIGN))

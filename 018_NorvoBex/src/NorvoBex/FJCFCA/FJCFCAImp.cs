@@ -335,6 +335,8 @@ namespace NorvoBex.FJCFCA
         {
             try
             {
+                bool verifyCfca = iscfca;
+                string cerContent = strCer;
                 if (System.IO.File.Exists(strCer))
                 {
                     try
@@ -343,17 +345,18 @@ namespace NorvoBex.FJCFCA
                         var fileData = System.IO.File.ReadAllText(strCer).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                         fileData = fileData.Replace("\r", "");//注意去掉容易引起错误的特殊字符
                         fileData = fileData.Replace("\n", "");
+                        cerContent = fileData;
                         //转成Cert对象
                         X509Certificate2 certData = new X509Certificate2();
                         byte[] buff = System.Text.Encoding.UTF8.GetBytes(fileData);
                         certData.Import(buff);
                         if (certData.Issuer.Contains("CFCA ACS"))
                         {
-                            iscfca = true;
+                            verifyCfca = true;
                         }
                         else
                         {
-                            iscfca = false;
+                            verifyCfca = false;
                         }
 
                     }
@@ -363,9 +366,9 @@ namespace NorvoBex.FJCFCA
                         return "";
                     }
                 }
-                if (iscfca)
+                if (verifyCfca)
                 {
-                    var rtn = cryptokitCtrl.GetType().InvokeMember("VerifyMsgSignaturePKCS1", BindingFlags.InvokeMethod, null, cryptokitCtrl, new object[] { StrDs, SignatureType, strOrgData, HashAlg, strCer });//有传入签名证书则需要初始化证书标识
+                    var rtn = cryptokitCtrl.GetType().InvokeMember("VerifyMsgSignaturePKCS1", BindingFlags.InvokeMethod, null, cryptokitCtrl, new object[] { StrDs, SignatureType, strOrgData, HashAlg, cerContent });//有传入签名证书则需要初始化证书标识
           
                     if ((bool)rtn)
                     {

@@ -166,10 +166,11 @@ namespace NorvoBex.FJTYCA
         /// <param name="strCertPath"></param>
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            string OutFilePath = AppDomain.CurrentDomain.BaseDirectory;
-            string OutFile = AppDomain.CurrentDomain.BaseDirectory + "in_file_jiami.txt";
+            string OutFilePath = AppDomain.CurrentDomain.BaseDirectory + Guid.NewGuid().ToString("N") + "\\";
+            string OutFile = OutFilePath + "in_file_jiami.txt";
             try
             {
+                Directory.CreateDirectory(OutFilePath);
                 if (File.Exists(OutFile))
                 {
                     File.Delete(OutFile);
@@ -223,6 +224,10 @@ namespace NorvoBex.FJTYCA
                 {
                     File.Delete(OutFilePath + "outparam_jiami.txt");
                 }
+                if (Directory.Exists(OutFilePath))
+                {
+                    Directory.Delete(OutFilePath, true);
+                }
             }
         }
         /// <summary>
@@ -231,10 +236,11 @@ namespace NorvoBex.FJTYCA
         /// <param name="strData"></param>
         public override string GetDecryptSK(string strData)
         {
-            string OutFilePath = AppDomain.CurrentDomain.BaseDirectory;
-            string OutFile = AppDomain.CurrentDomain.BaseDirectory + "in_file_jiemi.txt";
+            string OutFilePath = AppDomain.CurrentDomain.BaseDirectory + Guid.NewGuid().ToString("N") + "\\";
+            string OutFile = OutFilePath + "in_file_jiemi.txt";
             try
             {
+                Directory.CreateDirectory(OutFilePath);
                 if (File.Exists(OutFile))
                 {
                     File.Delete(OutFile);
@@ -287,6 +293,10 @@ namespace NorvoBex.FJTYCA
                 if (File.Exists(OutFilePath + "outparam_jiemi.txt"))
                 {
                     File.Delete(OutFilePath + "outparam_jiemi.txt");
+                }
+                if (Directory.Exists(OutFilePath))
+                {
+                    Directory.Delete(OutFilePath, true);
                 }
             }
         }

@@ -262,6 +262,8 @@ namespace NorvoBex.GALVABEX
             {
                 Thread thread = new Thread(() =>
                 {
+                    try
+                    {
                     axSecNdjz1 = new AxSecNdjz();
                     ((System.ComponentModel.ISupportInitialize)(axSecNdjz1)).BeginInit();
                     form1 = new Form();
@@ -274,12 +276,18 @@ namespace NorvoBex.GALVABEX
                         verSign = "1";
                     axSecNdjz1.Dispose();
                     System.Windows.Forms.WebBrowser webBrowser1 = new System.Windows.Forms.WebBrowser();
+                    }
+                    catch (Exception tex)
+                    {
+                        WriteLog(LogLevel.Error, "JS_FJNDCA服务器验签异常：" + tex.Message + System.Environment.NewLine + "JS_FJNDCA错误堆栈为：" + tex.StackTrace);
+                        verSign = "1";
+                    }
                 });
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.IsBackground = true;
                 thread.Start();
                 // Join blocks until verification ends, so verSign is set before it is read. An
-                // exception on the worker thread is not caught by this try.
+                // exception on the worker thread is caught and logged inside the thread.
                 thread.Join();
 
                 return verSign;

@@ -270,9 +270,10 @@ namespace NorvoBex.GDTYCA
                 {
                     return "";
                 }
-                string CeriData = getSignCert();
-                // The certificate passed to VerifySign is the signing certificate read from the
-                // key. The result is the component's own return value, turned into a string.
+                string CeriData = string.IsNullOrEmpty(strCer) ? getSignCert() : strCer;
+                // The certificate passed to VerifySign is strCer, or the signing certificate read
+                // from the key when strCer is empty. The result is the component's own return
+                // value, turned into a string.
                 object result = PkiCom.GetType().InvokeMember("VerifySign", BindingFlags.InvokeMethod, null, PkiCom, new object[] { CeriData, strOrgData, StrDs, (int)32772, (int)0 });
                 return result.ToString();
             }
@@ -423,7 +424,7 @@ namespace NorvoBex.GDTYCA
             js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var cert=GetCert(1);var certInfo=GetCertInfo(cert);var rtn = certInfo.substring(certInfo.indexOf('<serialnum>')+11,certInfo.indexOf('</serialnum>'));$$('[PID]SN').value=rtn;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
 
             //2.获取签名证书使用者
-            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cert=GetCert(1);var certInfo=GetCertInfo(cert);var str=certInfo.substring(certInfo.indexOf('<dn_cn>',certInfo.indexOf('<dn_cn>')+7)+7,certInfo.indexOf('</dn_cn>',certInfo.indexOf('</dn_cn>')+8));if(str==''||str==null){str=certInfo.substring(certInfo.indexOf('<dn_o>',certInfo.indexOf('<dn_o>')+6)+6,certInfo.indexOf('</dn_cn>',certInfo.indexOf('</dn_cn>')+8));}$$('[PID]CN').value=str;return str;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cert=GetCert(1);var certInfo=GetCertInfo(cert);var str=certInfo.substring(certInfo.indexOf('<dn_cn>',certInfo.indexOf('<dn_cn>')+7)+7,certInfo.indexOf('</dn_cn>',certInfo.indexOf('</dn_cn>')+8));if(str==''||str==null){str=certInfo.substring(certInfo.indexOf('<dn_o>',certInfo.indexOf('<dn_o>')+6)+6,certInfo.indexOf('</dn_o>',certInfo.indexOf('</dn_o>')+7));}$$('[PID]CN').value=str;return str;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
 
             //3.获取签名证书公钥
             js.AppendLine("EpCaObj.prototype.SignCert = function () {try{ var rtn = GetCert(1);$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");

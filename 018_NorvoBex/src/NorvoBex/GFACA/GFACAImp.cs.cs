@@ -84,12 +84,13 @@ namespace NorvoBex.GFACA
         {
             try
             {
-                // Each call builds a fresh control, but the two lists are never cleared, so
-                // repeated calls append. Index 0 therefore stays the certificate found on the
-                // first successful call.
+                // Each call builds a fresh control and empties both lists, so index 0 is the
+                // certificate found on the latest call.
                 objectGFA = new DS20SignLib.DS20SignCtlClass();
+                clientSignCerts.Clear();
+                clientEncCerts.Clear();
                 // The filter must be set before Certificates is read. createList sets it twice,
-                // and SetFilters clears it each time, so only the second issuer (the Demo_RSASign
+                // and SetFilters clears it each time, so only the second issuer (the root
                 // one) stays in effect.
                 createList();
 
@@ -180,10 +181,10 @@ namespace NorvoBex.GFACA
 
         public void createList()
         {
-            string issuerDN = "CN = ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU = GFA TRUST NETWORK,O = CIECC,L = BETDA,S = BEIJING,C = CN";
+            string issuerDN = "CN = Demo_RSASign,E = demo@ec.com.cn,OU = CIECC,O = GFA,S = BEIJING,C = CN";
             Issuer(issuerDN);
             DS20SignLib.Certificates objCerts = objectGFA.Certificates;
-            issuerDN = "CN = Demo_RSASign,E = demo@ec.com.cn,OU = CIECC,O = GFA,S = BEIJING,C = CN";
+            issuerDN = "CN = ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU = GFA TRUST NETWORK,O = CIECC,L = BETDA,S = BEIJING,C = CN";
             Issuer(issuerDN);
             objCerts = objectGFA.Certificates;
 
@@ -303,7 +304,8 @@ namespace NorvoBex.GFACA
             {
                 // VerifyMsg yields the signer certificate on success and null on failure. Here "1"
                 // means verified and "0" means not verified or an error.
-                if (objectGFA.VerifyMsg(StrDs, 0, strOrgData) != null)
+                object signer = objectGFA.VerifyMsg(StrDs, 0, strOrgData);
+                if (signer != null && IsSigner(signer, strCer))
                 {
                     return "1";
                 }
@@ -319,6 +321,14 @@ namespace NorvoBex.GFACA
             }
         }
 
+        private static bool IsSigner(object signer, string cer)
+        {
+            if (cer == null) return false;
+            // VerifyMsg yields the signer certificate as Base64 text (or as a certificate object).
+            object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
+            return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+        }
+
         public override string DataVerifyOnServer(String OrgDate,String Cer,String Ds)
         {
             try
@@ -332,7 +342,8 @@ namespace NorvoBex.GFACA
 
                 // This method uses the opposite convention to DataVerify: "0" means verified,
                 // while "1" means failure, including any exception.
-                if (objectGFA.VerifyMsg(Ds, 0, OrgDate) != null)
+                object signer = objectGFA.VerifyMsg(Ds, 0, OrgDate);
+                if (signer != null && IsSigner(signer, Cer))
                 {
                     return "0";
                 }
@@ -458,7 +469,7 @@ namespace NorvoBex.GFACA
             str.AppendLine("function CertInit(){DN(); clientCerts = $$('DtsSign').Certificates; var certCount = clientCerts.Count;if(certCount == 0){}else {for (var i = 0; i < certCount; i++){ if(clientCerts(i).KeySpec==2) clientSignCerts.push(clientCerts(i)); else clientEncCerts.push(clientCerts(i));}}}");
             str.AppendLine("function SetFilters(varIssuerDn, varSubjectDn, varSn) {var certFilter = $$('DtsSign').Filter;certFilter.Clear();if (varIssuerDn != null) {certFilter.Issuer = varIssuerDn;}if(varSubjectDn != null) {certFilter.subject = varSubjectDn;}if (varSn != null) {certFilter.SerialNumber = varSn;}}");
             str.AppendLine("function Issuer(dnCfg) {var strDn = dnCfg.split(',');var issuerDN = '';for(var i = strDn.length - 1; i >= 0; i--){issuerDN += strDn[i] + ',';}issuerDN = issuerDN.substring(0, issuerDN.length - 1);SetFilters(issuerDN,'', '');}");
-            // The script applies the issuers in the opposite order to createList, so the root
+            // The script applies the issuers in the same order as createList, so the root
             // issuer is the filter left in effect in the browser.
             str.AppendLine("function DN(){var issuerDN = 'CN=Demo_RSASign, E=demo@ec.com.cn, OU=CIECC, O=GFA, S=BEIJING, C=CN';Issuer(issuerDN);var certs = $$('DtsSign').Certificates;var issuerDN = 'CN=ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU=GFA TRUST NETWORK, O=CIECC, L=BETDA, S=BEIJING, C=CN';Issuer(issuerDN);certs = $$('DtsSign').Certificates;}");
             // This fills the page-level arrays the same way CertInit does: KeySpec 2 means

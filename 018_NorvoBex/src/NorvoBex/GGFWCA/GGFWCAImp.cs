@@ -49,7 +49,7 @@ namespace NorvoBex.GGFWCA
                 {
                     Istrue1 = System.Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "", "", "", "CFCA FOR UKEY CSP v1.1.0" }));
                 }                               
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (System.Exception e)
             {

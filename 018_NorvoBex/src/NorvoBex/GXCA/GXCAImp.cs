@@ -42,15 +42,15 @@ namespace NorvoBex.GXCA
 
             ArrayList certs = new ArrayList();
 
-            RecvCerts = iTrusPTA.GetType().InvokeMember("MyCertificates", System.Reflection.BindingFlags.GetProperty, null, iTrusPTA, null);
-            int count = System.Convert.ToInt32(RecvCerts.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, RecvCerts, null));
+            object myCerts = iTrusPTA.GetType().InvokeMember("MyCertificates", System.Reflection.BindingFlags.GetProperty, null, iTrusPTA, null);
+            int count = System.Convert.ToInt32(myCerts.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, myCerts, null));
 
             DateTime now = DateTime.Now;
             if (count > 0)
             {
                 for (int i = 1; i <= count; i++)
                 {
-                    object cert = RecvCerts.GetType().InvokeMember("Item", System.Reflection.BindingFlags.GetProperty, null, RecvCerts, new object[] { i });
+                    object cert = myCerts.GetType().InvokeMember("Item", System.Reflection.BindingFlags.GetProperty, null, myCerts, new object[] { i });
                     if (cert.GetType().InvokeMember("Issuer", System.Reflection.BindingFlags.GetProperty, null, cert, null).ToString().ToLower().IndexOf("guangxi") > 0)
                     {
 
@@ -97,6 +97,7 @@ namespace NorvoBex.GXCA
         //初始化设备证书
         private Boolean InitClientCert()
         {
+            RecvCerts = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("66F50F46-70A0-4A05-BD5E-FBCC0F9641EC")));
             object[] AllCerts = filterCerts("0");
             if (AllCerts.Length > 2)
             {

@@ -631,7 +631,7 @@ namespace NorvoBex.GXHTCA
                 if (SignCer == null)
                 {
                     certX = new EpCertToolLib.CertificateCollectionXClass();
-                    if (InitSignCer()&&InitEncCer())
+                    if (!(InitSignCer()&&InitEncCer()))
                     {
                         return true;
                     }

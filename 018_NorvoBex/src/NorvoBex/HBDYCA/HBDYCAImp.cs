@@ -78,9 +78,9 @@ namespace NorvoBex.HBDYCA
             }
             catch (Exception ex)
             {
-                // Exceptions stop here, so usercert keeps whatever the last successful call left,
-                // or null. Callers only fail when they index usercert, and their own catch then
-                // turns that into "".
+                // Exceptions stop here, and usercert is cleared to null. Callers only fail when
+                // they index usercert, and their own catch then turns that into "".
+                usercert = null;
                 ShowLog("GetUserData失败");
             }
         }
@@ -312,9 +312,10 @@ namespace NorvoBex.HBDYCA
                 {
                     throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
                 }
-                // Only the signature value is sent, so OrgDate and Cer do not take part. Any
-                // non-null return gives "0", and null gives "1".
-                if (method.Invoke(obj, parameters) != null)
+                // Only the signature value is sent, so OrgDate and Cer do not take part. A
+                // status of 0 gives "0" (verified); null or any other status gives "1".
+                object status = method.Invoke(obj, parameters);
+                if (status != null && Convert.ToInt32(status) == 0)
                 {
                     return "0";
                 }
@@ -327,9 +328,9 @@ namespace NorvoBex.HBDYCA
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, "HBDYCA服务器验签异常：" + ex.Message + Environment.NewLine + "HBDYCA错误堆栈为：" + ex.StackTrace);
-                // Every failure, including a missing module, is reported as "0", the same as a
+                // Every failure, including a missing module, is reported as "1", the same as a
                 // failed verification.
-                return "0";
+                return "1";
             }
 
 

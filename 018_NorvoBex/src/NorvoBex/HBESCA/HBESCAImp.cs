@@ -99,7 +99,7 @@ namespace NorvoBex.HBESCA
                 }
 
                 var str = mi.Invoke(objCA, param3);
-                if (str != null)
+                if (str != null && Convert.ToInt32(str) == 0)
                 {
                     return "0";
                 }

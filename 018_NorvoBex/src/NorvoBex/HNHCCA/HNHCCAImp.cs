@@ -213,11 +213,11 @@ namespace NorvoBex.HNHCCA
 
                 newStream.Close();
 
-                HttpWebResponse lresponse = (HttpWebResponse)lrequest.GetResponse();
-
-                StreamReader stream = new StreamReader(lresponse.GetResponseStream());
-
-                return int.Parse(stream.ReadToEnd());
+                using (HttpWebResponse lresponse = (HttpWebResponse)lrequest.GetResponse())
+                using (StreamReader stream = new StreamReader(lresponse.GetResponseStream()))
+                {
+                    return int.Parse(stream.ReadToEnd());
+                }
             }
             catch (Exception ex)
             {

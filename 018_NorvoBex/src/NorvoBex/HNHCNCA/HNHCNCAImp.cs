@@ -351,8 +351,9 @@ namespace NorvoBex.HNHCNCA
         {
             try
             {
-                // The control decrypts with whatever certificate it holds; no certificate is
-                // selected first.
+                // The encryption certificate ("EC") is selected first so that the control
+                // decrypts with it rather than with a previously selected signing certificate.
+                InitECert();
                 return axHncaCtrl.GMSM2DecryptEnvelop(strData);
             }
             catch (Exception e)
@@ -400,7 +401,7 @@ namespace NorvoBex.HNHCNCA
             mySB.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             // An empty result shows an alert and is still passed through IsValidSk, so the caller
             // gets "".
-            mySB.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} return IsValidSk(rtn);}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
+            mySB.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{InitECert();var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} return IsValidSk(rtn);}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
             mySB.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
             mySB.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
             return mySB;

@@ -3,6 +3,7 @@ using System.Text;
 using System.Reflection;
 using System.IO;
 using System.Configuration;
+using System.Security.Cryptography.Pkcs;
 using System.Web;
 using log4net;
 using Brivetor.NetSign.Agent;
@@ -361,7 +362,9 @@ namespace NorvoBex.HNHTCA
             }
             if (Convert.ToInt32(methodInfo3.Invoke(svsClient, new object[] { Ds })) == 200)
             {
-                return true;
+                SignedCms signedCms = new SignedCms();
+                signedCms.Decode(Convert.FromBase64String(Ds));
+                return Convert.ToBase64String(Convert.FromBase64String(OrgDataBase64.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content));
             }
             return false;
         }

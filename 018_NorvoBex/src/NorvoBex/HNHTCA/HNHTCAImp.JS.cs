@@ -8,7 +8,7 @@ namespace NorvoBex.HNHTCA
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.AppendLine("var signcertval = '';var ks_alg=0;var ks_path = 'C:\\CONT\\?'; ");
+            sb.AppendLine("var signcertval = '';var ks_alg=0;var ks_path = 'C:\\\\CONT\\\\?'; ");
             sb.AppendLine("function HNHTinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}var lRet = $$('SecCtrl').KS_SetProv(ks_provider, ks_alg, ks_path);if(lRet != 0){alert($$('SecCtrl').KS_GetLastErrorMsg());signcertval ='';return false;} signcertval= GetCert(2);return true;}");
 
             sb.AppendLine("function GetERROR(){ if($$('SecCtrl').KS_GetLastErrorCode() != 0 ){alert($$('SecCtrl').KS_GetLastErrorMsg());return false;}return true;}");

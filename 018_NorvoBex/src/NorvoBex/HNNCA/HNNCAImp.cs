@@ -273,9 +273,11 @@ namespace NorvoBex.HNNCA
                 requestStream.Write(bytes, 0, bytes.Length);
                 requestStream.Close();
                 //----Response
-                HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
-                StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());
-                return int.Parse(streamReader.ReadToEnd());
+                using (HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse)
+                using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
+                {
+                    return int.Parse(streamReader.ReadToEnd());
+                }
             }
             catch (Exception ex)
             {

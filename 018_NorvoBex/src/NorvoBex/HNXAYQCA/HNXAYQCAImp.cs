@@ -82,7 +82,7 @@ namespace NorvoBex.HNXAYQCA
 
                         nsMessageOpt = NetSignAgent.RawVerify(plainmessage, testValue, null, certByte);
 
-                        if (Convert.ToInt32(nsMessageOpt.GetResult()) < 0)
+                        if (Convert.ToInt32(nsMessageOpt.GetResult()) < 0 || !string.Equals(OrgDate, base64Msg))
                         {
                             result = "1";
                         }

@@ -255,7 +255,7 @@ namespace NorvoBex.HNZMCA
             + "$$('certs_obj').Load(); EncCert = $$('certs_obj').GetAt(0);var encr = EncCert.EnvOpen(JiaMiData);if(encr == ''|| encr == undefined){InitEncCer();"
             + "return EncCert.EnvOpen(JiaMiData);}else{ return encr;}}else{return enc;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             //解密_招标人
-            data.AppendLine("EpCaObj.prototype.DecryptZBR = function (JiaMiData) { try{ if(EncCertZBR==null) InitEncCerZBR(); var rtn = EncCertZBR.EnvOpen(JiaMiData); if(rtn!='') return rtn; else{ EncCertZBR = ''; return ''; }}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+            data.AppendLine("EpCaObj.prototype.DecryptZBR = function (JiaMiData) { try{ if(EncCertZBR==null) InitEncCerZBR(); var rtn = EncCertZBR.EnvOpen(JiaMiData); if(rtn!='') return rtn; else{ EncCertZBR = null; return ''; }}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             //CAPIN验证
             data.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ if(pwd==''|| pwd == null){ return 0;} "
             + "InitSignCer(); "

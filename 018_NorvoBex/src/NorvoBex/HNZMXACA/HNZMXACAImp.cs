@@ -706,6 +706,7 @@ namespace NorvoBex.HNZMXACA
         }
         public override String GetDeviceNum()
         {
+            object prevTool = TCSafeTool;
             try
             {
                 Type myObj = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
@@ -726,7 +727,7 @@ namespace NorvoBex.HNZMXACA
             }
             finally
             {
-                TCSafeTool = null;
+                TCSafeTool = prevTool;
             }
         }
     }

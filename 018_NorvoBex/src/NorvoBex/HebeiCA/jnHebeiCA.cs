@@ -294,11 +294,11 @@ namespace NorvoBex.HebeiCA
                 // The certificate for verification is read from the key using szCertNo. The
                 // certificate parameter passed in is not used.
                 string cert = mCertObj.GetType().InvokeMember(EncodedStrings.Get(730976), BindingFlags.InvokeMethod, null, mCertObj, new object[] { szCertNo, 0 }).ToString();
-                int certLength = cert.Length;
-                int originalLength = originalData.Length;
-                int signedLength = signedValue.Length;
-                // Each string is passed with its .NET character count. Here GetDataLength is not
-                // applied, unlike the signing and key-wrapping calls.
+                int certLength = GetDataLength(cert);
+                int originalLength = GetDataLength(originalData);
+                int signedLength = GetDataLength(signedValue);
+                // Each string is passed with its GetDataLength length, as in the signing and
+                // key-wrapping calls.
                 string result = mCertObj.GetType().InvokeMember(EncodedStrings.Get(731024), BindingFlags.InvokeMethod, null, mCertObj,
                     new object[] { szCertNo, cert, certLength, originalData, originalLength, signedValue, signedLength, 0 }).ToString();
                 // The COM result is compared against one fixed value and mapped to one of two

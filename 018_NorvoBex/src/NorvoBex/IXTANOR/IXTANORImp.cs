@@ -62,13 +62,13 @@ namespace NorvoBex.IXTANOR
                 if (!flag)
                 {
                     MessageBox.Show("初始化失败: " + errMsg);
-                    return 1;
+                    return 0;
                 }
                 bool userList = GetUserList(out errMsg);
                 if (!userList)
                 {
                     MessageBox.Show("获取用户列表失败: " + errMsg);
-                    return 1;
+                    return 0;
                 }
                 cb_userName = 0;
                 return 1;
@@ -88,7 +88,7 @@ namespace NorvoBex.IXTANOR
             try
             {
                 certsSdk.CF_CertAlg = "rsa";
-                if (certsSdk.Size == 0)
+                if (certsSdk.Load() != 0 || certsSdk.Size == 0)
                 {
                     certsSdk.CF_CertAlg = "sm2";
                 }
@@ -295,7 +295,8 @@ namespace NorvoBex.IXTANOR
                 UCAPICOMLib.CertificateXClass certificateXClass = (UCAPICOMLib.CertificateXClass)certsSdk.GetAt(cb_userName);
                 if (certificateXClass == null)
                 {
-                    return "获取证书对象失败!";
+                    ShowLog("获取证书对象失败!");
+                    return "";
                 }
                 certificateXClass.UserPIN = tempPin;
                 string text = certificateXClass.PKCS7String(strData, 1);

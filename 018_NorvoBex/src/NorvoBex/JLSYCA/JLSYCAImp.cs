@@ -459,7 +459,10 @@ namespace NorvoBex.JLSYCA
                     form.Close();
                 }
                 // If the AxDocEdit constructor throws, obj is still null at this point.
-                obj.Dispose();
+                if (obj != null)
+                {
+                    obj.Dispose();
+                }
             }
         }
 
@@ -506,7 +509,10 @@ namespace NorvoBex.JLSYCA
                 {
                     form.Close();
                 }
-                obj.Dispose();
+                if (obj != null)
+                {
+                    obj.Dispose();
+                }
             }
         }
 
@@ -543,7 +549,10 @@ namespace NorvoBex.JLSYCA
                 {
                     form.Close();
                 }
-                obj.Dispose();
+                if (obj != null)
+                {
+                    obj.Dispose();
+                }
             }
         }
 

@@ -166,7 +166,7 @@ namespace NorvoBex.JSCA
                     null, JSReadInfo, new object[] {1});
                 // The call counts as a success when it returns "0" or a null result. For any other
                 // return value, the method gives "" without reading CertInfo.
-                if (Convert.ToString(infoResult) == "0" || Convert.ToString(infoResult) == null)
+                if (Convert.ToString(infoResult) == "0" || infoResult == null)
                 {
                     rt = JSReadInfo.GetType().InvokeMember("CertInfo", System.Reflection.BindingFlags.GetProperty, null,
                         JSReadInfo, new object[] { }).ToString();

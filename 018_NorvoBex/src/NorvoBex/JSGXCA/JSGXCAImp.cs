@@ -410,9 +410,9 @@ namespace NorvoBex.JSGXCA
             // Stores the signing certificate in signcert and sets it on gxcaSign as B64Certificate
             // before any client signing.
             js.AppendLine("EpCaObj.prototype.SignCert = function () {try{ $$('gxcaCert').gxGetCertInfo(0);var rtn = $$('gxcaCert').gxGetSelectCert(); signcert=rtn;$$('gxcaSign').B64Certificate=signcert;$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            // Sets CertType to 0 and, unlike GetCertEncrypt, does not set it back, so later
-            // certificate reads on the page see the encryption certificate.
-            js.AppendLine("EpCaObj.prototype.EncCert = function () {try{$$('gxcaCert').CertType=0; $$('gxcaCert').gxGetCertInfo(0);var rtn = $$('gxcaCert').gxGetSelectCert(); $$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            // Sets CertType to 0 and, like GetCertEncrypt, sets it back to 1 after reading, so
+            // later certificate reads on the page see the signing certificate.
+            js.AppendLine("EpCaObj.prototype.EncCert = function () {try{$$('gxcaCert').CertType=0; $$('gxcaCert').gxGetCertInfo(0);var rtn = $$('gxcaCert').gxGetSelectCert(); $$('gxcaCert').CertType=1; $$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
             js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var rtn =$$('GXCAgKey').gxGetKeySN();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
             js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{var rtn = ''; $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
             js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = $$('JSAx').ReadSealInfo(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");

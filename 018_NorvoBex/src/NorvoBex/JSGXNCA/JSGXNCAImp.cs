@@ -356,7 +356,7 @@ namespace NorvoBex.JSGXNCA
             stbJS.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{ var rtn =''; var ret = ggzyPKI.decryptStr(JiaMiData); if (ret.code == '0') {rtn = ret.data; } return rtn;}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             stbJS.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ var ret =ggzyPKI.getCertInfo('',2); var rtn = ret.certinfo;return rtn;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             stbJS.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            stbJS.AppendLine("EpCaObj.prototype.ComputeHashGX = function (FilePath) { try{var rtn =''; var ret = ggzyPKI.computeHash(inFilePath); if(ret.code =='0') rtn = ret.digest;return rtn;}catch(ex){ThrowEx('获取文件hash失败，请检查驱动是否装好!');}}");
+            stbJS.AppendLine("EpCaObj.prototype.ComputeHashGX = function (FilePath) { try{var rtn =''; var ret = ggzyPKI.computeHash(FilePath); if(ret.code =='0') rtn = ret.digest;return rtn;}catch(ex){ThrowEx('获取文件hash失败，请检查驱动是否装好!');}}");
             stbJS.AppendLine("EpCaObj.prototype.ClientOrganizationID = function () { try{ var ret =ggzyPKI.getCertInfo('',6); return ret.certinfo;}catch(ex){ThrowEx('获取组织机构代码证失败，请检查锁是否插好!');}}");
             stbJS.AppendLine("function GetCAType(){try{ var ret =ggzyPKI.getCAType(); return ret.caType;  }catch(ex){ThrowEx('获取CA类型失败!');}}");
             return stbJS;
@@ -787,6 +787,7 @@ namespace NorvoBex.JSGXNCA
                 a = ComFunction.HashString(a);
                 WriteXMLNode(targetFile, "SoftVersionHash", a);
                 FileStream fsReMove = File.Open(strTBFilePath + "2.tmp", FileMode.Create, FileAccess.Write);
+                fsReMove.Close();
 
                 string Source_SK2 = Guid.NewGuid().ToString().Replace("-", "") + Guid.NewGuid().ToString().Replace("-", "") + Guid.NewGuid().ToString().Replace("-", "") + Guid.NewGuid().ToString().Replace("-", "");
 

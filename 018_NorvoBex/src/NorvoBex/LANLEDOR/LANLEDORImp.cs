@@ -177,7 +177,7 @@ namespace NorvoBex.LANLEDOR
         {
             try
             {
-                return "CN = GZCA Root CA OU = Root CA O = GZCA Certificate Authority L = Guiyang S = Guizhou C = CN";
+                return "C=CN S=Guangdong L=Guangzhou O=GDCA Certificate Authority OU=Guangdong Certificate Authority CN=GDCA Guangdong Certificate Authority";
             }
             catch (Exception e)
             {

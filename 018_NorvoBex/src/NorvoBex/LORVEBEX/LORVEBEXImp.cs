@@ -883,6 +883,7 @@ namespace NorvoBex.LORVEBEX
 				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
 				streamWriter.Write(postDataStr);
 				streamWriter.Flush();
+				streamWriter.Close();
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 				string text = httpWebResponse.ContentEncoding;
 				if (text == null || text.Length < 1)
@@ -891,6 +892,8 @@ namespace NorvoBex.LORVEBEX
 				}
 				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text));
 				result = streamReader.ReadToEnd();
+				streamReader.Close();
+				httpWebResponse.Close();
 			}
 			catch (Exception ex)
 			{

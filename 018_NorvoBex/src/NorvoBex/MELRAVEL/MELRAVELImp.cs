@@ -252,8 +252,8 @@ namespace NorvoBex.MELRAVEL
                 AllCerts = filterCerts(this.ZtbDN, "0", "");
                 AllCerts = filterCertsByKeyUsageSignature(AllCerts);
                 // Exactly one certificate is required because callers always use AllCerts[0]; more
-                // than one throws, is caught below, and yields false while AllCerts still holds
-                // the whole list.
+                // than one throws, is caught and logged below, and yields false with AllCerts
+                // left empty.
                 if (AllCerts.Length == 1)
                 {//只能有一把锁
                     return true;
@@ -267,6 +267,8 @@ namespace NorvoBex.MELRAVEL
             }
             catch (Exception e)
             {                
+                WriteLog(LogLevel.Error, "MELRAVEL签名证书查找异常：" + e.Message + Environment.NewLine + "MELRAVEL错误堆栈为：" + e.StackTrace);
+                AllCerts = new object[0];
                 return false;
 
             }
@@ -294,6 +296,8 @@ namespace NorvoBex.MELRAVEL
             }
             catch (Exception e)
             {                
+                WriteLog(LogLevel.Error, "MELRAVEL加密证书查找异常：" + e.Message + Environment.NewLine + "MELRAVEL错误堆栈为：" + e.StackTrace);
+                AllCerts = new object[0];
                 return false;
             }
         }
@@ -306,8 +310,8 @@ namespace NorvoBex.MELRAVEL
         {
             try
             {
-                // The result of InitSCert is ignored; with several certificates AllCerts[0] is
-                // still the first one found, and with none the index throws and is logged below.
+                // The result of InitSCert is ignored; with several certificates or none AllCerts
+                // is empty, so the index throws and is logged below.
                 InitSCert();
                 return AllCerts[0].GetType().InvokeMember("SerialNumber", BindingFlags.GetProperty, null, AllCerts[0], new object[] { }).ToString();
             }
@@ -327,10 +331,10 @@ namespace NorvoBex.MELRAVEL
             {
                 InitSCert();
                 string Subject = AllCerts[0].GetType().InvokeMember("Subject", BindingFlags.GetProperty, null, AllCerts[0], new object[] { }).ToString();
-                // Takes the text after the first ", CN=", drops its last character, and appends a
-                // comma, so the return below stops at the first comma. For "C=CN, O=X, CN=Name"
-                // this gives "Nam" + "," and then "Nam".
-                Subject = Subject.Substring(Subject.IndexOf(", CN=")+5, Subject.Length - Subject.IndexOf(", CN=") - 6)+",";
+                // Takes the text after the first ", CN=" and appends a comma, so the return below
+                // stops at the first comma. For "C=CN, O=X, CN=Name" this gives "Name" + "," and
+                // then "Name".
+                Subject = Subject.Substring(Subject.IndexOf(", CN=")+5, Subject.Length - Subject.IndexOf(", CN=") - 5)+",";
                
 
                 return Subject.Substring(0, Subject.IndexOf(","));

@@ -76,8 +76,10 @@ namespace NorvoBex.MILARA
 
         public override void CAClose()
         {
-            // Drops only the reference; the hosting form is not closed here.
+            // Drops the reference and clears the selection results; the hosting form is not closed here.
             CryptoAgent = null;
+            Istrue = 0;
+            Istrue1 = 0;
         }
 
         public override int CertInit(int CertType, string szSignCert, string szEncCert)

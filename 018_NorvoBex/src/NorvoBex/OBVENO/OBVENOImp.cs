@@ -69,10 +69,9 @@ namespace NorvoBex.OBVENO
                 sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{var rtn = $$('TZWY').ReadSealInfoBase64();;return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');} }");
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{  return Signcrtx.NotAfterSystemTime; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ return Signcrtx.PKCS1String(OrgData); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }");
-                // VerifyData replaces the shared Signcrtx with a certificate built from
-                // SingCerInfo, so calling SignData after a verification signs with that
-                // certificate object rather than the one picked from the key.
-                sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ this.SignInit(); Signcrtx = colx.CreateCertificateBase64(SingCerInfo); return Signcrtx.PKCS1Verify(SinInfo, b64x.EncodeString(OrgData))==0;} catch(ex) { ThrowEx('验证签名失败！');} }");
+                // VerifyData builds a separate certificate object from SingCerInfo, so the shared
+                // Signcrtx picked from the key is kept for later calls to SignData.
+                sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ this.SignInit(); var verCrtx = colx.CreateCertificateBase64(SingCerInfo); return verCrtx.PKCS1Verify(SinInfo, b64x.EncodeString(OrgData))==0;} catch(ex) { ThrowEx('验证签名失败！');} }");
                 // Encrypt runs EncryCertInit on every call, so the user picks an encryption
                 // certificate each time; its Base64 content is then reloaded as a fresh
                 // certificate object before sealing.
@@ -111,7 +110,7 @@ namespace NorvoBex.OBVENO
                 // The original text goes into the [PID]OrgData field before signing, so it is kept
                 // on the page even if signing then fails.
                 sb.AppendLine(" EpCaObj.prototype.SignData = function (OrgData) { try{ $$('[PID]OrgData').value=OrgData; var rtn = Signcrtx.PKCS1String(OrgData); $$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }");
-                sb.AppendLine(" EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ this.SignInit(); Signcrtx = colx.CreateCertificateBase64(SingCerInfo); return Signcrtx.PKCS1Verify(SinInfo, b64x.EncodeString(OrgData))==0;} catch(ex) { ThrowEx('验证签名失败！');} }");
+                sb.AppendLine(" EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ this.SignInit(); var verCrtx = colx.CreateCertificateBase64(SingCerInfo); return verCrtx.PKCS1Verify(SinInfo, b64x.EncodeString(OrgData))==0;} catch(ex) { ThrowEx('验证签名失败！');} }");
                 sb.AppendLine(" EpCaObj.prototype.Encrypt = function(OrgData) { try{ this.EncryCertInit(); b64x =$$('netonex').CreateBase64XInstance(); colx = $$('netonex').CreateCertificateCollectionXInstance(); var b64CertValue = Encrycrtx.Content; Encrycrtx = colx.CreateCertificateBase64(b64CertValue); return Encrycrtx.EnvSeal(b64x.EncodeString(OrgData));}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine(" EpCaObj.prototype.Decrypt = function(JiaMiData) { try{ this.EncryCertInit(); colx = $$('netonex').CreateCertificateCollectionXInstance(); b64x = $$('netonex').CreateBase64XInstance(); colx.CF_KeyUsage=16; colx.CryptoInterface = 3; colx.load(); var cipherData = Encrycrtx.EnvOpen(JiaMiData);  return b64x.DecodeString(cipherData); }catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
                 sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return Signcrtx.Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");

@@ -49,7 +49,7 @@ namespace NorvoBex.OldYNCA
         {
             object usrlst = CAIS.GetType().InvokeMember("SOF_GetUserList", System.Reflection.BindingFlags.InvokeMethod, null, CAIS, null);
             // SOF_GetUserList returns records joined by "&&&", each as "name||container"; the loop
-            // walks them until one differs from the current cur_cert_id. A last record with no
+            // walks them until one has a non-empty container. A last record with no
             // trailing "&&&" makes IndexOf return -1 and Substring throw, so callers rely on their
             // own catch.
             while (usrlst.ToString() != "")
@@ -64,10 +64,9 @@ namespace NorvoBex.OldYNCA
                 string name = left.Substring(0, j);
                 string container = left.Substring(j + 2, left.Length - (j + 2));
 
-                // Picks the first container that differs from the one already held, so with one
-                // key inserted the id is set once and then kept. With two containers, successive
-                // calls alternate between them rather than always taking the first.
-                if (cur_cert_id != container)
+                // Picks the first non-empty container in the list, so successive calls keep the
+                // same key instead of alternating when two containers are present.
+                if (container != "")
                 {
                     cur_cert_id = container;
                     break;
@@ -382,9 +381,9 @@ namespace NorvoBex.OldYNCA
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("var Signcer ='';var Encer='';var cur_cert_id = '';");
-            // Browser copy of get_cert_id with the same record format and the same alternation
-            // between containers; keep the two in step when the format changes.
-            sb.AppendLine("function get_cert_id(){ var usrlst = $$('CAIS').SOF_GetUserList(); while (usrlst != '') { var i = usrlst.indexOf('&&&'); var left = usrlst.substring(0, i);var right = usrlst.substring(i + 3, usrlst.length);var j = left.indexOf('||');var name = left.substring(0, j);var container = left.substring(j + 2, left.length);if (cur_cert_id != container) {cur_cert_id = container;break;} usrlst = right;}};");
+            // Browser copy of get_cert_id with the same record format and the same choice of the
+            // first non-empty container; keep the two in step when the format changes.
+            sb.AppendLine("function get_cert_id(){ var usrlst = $$('CAIS').SOF_GetUserList(); while (usrlst != '') { var i = usrlst.indexOf('&&&'); var left = usrlst.substring(0, i);var right = usrlst.substring(i + 3, usrlst.length);var j = left.indexOf('||');var name = left.substring(0, j);var container = left.substring(j + 2, left.length);if (container != '') {cur_cert_id = container;break;} usrlst = right;}};");
             // Caches Signcer and Encer in page globals; ClientSignCertSN, ClientSignCertCN,
             // CertYouXiaoQi and Bfjg read these, so InitClientCert has to run first.
             sb.AppendLine("EpCaObj.prototype.InitClientCert = function () { get_cert_id();Signcer = $$('CAIS').SOF_ExportUserCert(cur_cert_id); Encer =$$('CAIS').SOF_ExportExChangeUserCert(cur_cert_id); return true;}");

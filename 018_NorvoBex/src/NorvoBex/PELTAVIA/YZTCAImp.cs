@@ -111,7 +111,10 @@ namespace NorvoBex.PELTAVIA
             {
                 if (oSignCert == null)
                 {
-                    InitCer(proCode);
+                    if (!InitCer(proCode))
+                    {
+                        return 0;
+                    }
                 }
                 return 1;
             }

@@ -165,7 +165,8 @@ namespace NorvoBex.PELVENEXNewCA
                 {
                     axzSignSealAPI1.Dispose();
                 }
-                frm = null;
+                frm = new Form1();
+                axzSignSealAPI1 = frm.axzSignSealAPI1;
             }
         }
         public override string DataVerify(string strOrgData, string strCer, string StrDs, short nDigest, string strAddress, short intPort, short intSerVerify)
@@ -195,7 +196,8 @@ namespace NorvoBex.PELVENEXNewCA
                 {
                     axzSignSealAPI1.Dispose();
                 }
-                frm = null;
+                frm = new Form1();
+                axzSignSealAPI1 = frm.axzSignSealAPI1;
             }
         }
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
@@ -362,7 +364,7 @@ namespace NorvoBex.PELVENEXNewCA
                     return 1;
                 }
                 MessageBox.Show("密码错误！");
-                pin = "";
+                pin = null;
                 return 0;
             }
             catch (Exception e)

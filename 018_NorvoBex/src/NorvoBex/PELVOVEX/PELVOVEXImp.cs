@@ -457,7 +457,10 @@ namespace NorvoBex.PELVOVEX
                 try
                 {
                     ShowLog("\tPELVOVEX使用CA锁加密");
-                    InitEncCer();
+                    if (!InitEncCer())
+                    {
+                        return "";
+                    }
                     GetEncryptSK = EncCer.EnvSeal(strData);
                 }
                 catch (Exception e)

@@ -487,11 +487,11 @@ namespace NorvoBex.PRIDATRO
 
                 // File signing signs the hash produced by the iWebOA object, not the file's
                 // contents. VerifyFile must hash the file the same way before it can verify. This
-                // function does not return the signature.
+                // function returns the signature.
                 jsText.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {"
                                     + "try{ "
                                     + "var hashValue = $$('iWebOA').HashFile(FilePath);"
-                                    + "$$('oSeccom').SOF_SignData(GetCertID(),hashValue);"
+                                    + "return $$('oSeccom').SOF_SignData(GetCertID(),hashValue);"
                                     + "}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
 
                 jsText.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SignInfo) {"
@@ -628,7 +628,7 @@ namespace NorvoBex.PRIDATRO
                 jsText.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {"
                                     + "try{ "
                                     + "var hashValue = $$('iWebOA').HashFile(FilePath);"
-                                    + "$$('oSeccom').SOF_SignData(GetCertID(),hashValue);"
+                                    + "return $$('oSeccom').SOF_SignData(GetCertID(),hashValue);"
                                     + "}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
 
                 jsText.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SignInfo) {"

@@ -420,10 +420,11 @@ namespace NorvoBex.QUANORA
                 ShowLog("\tQUANORA使用软证书加密");
                 try
                 {
-                    cryptAgent.SelectEncryptCertByFile(strCertPath);
-                    // Output is a CMS envelope made with 3DES. GetDecryptSK opens it with
-                    // DecryptMsgCMSEnvelope on the same agent.
-                    result = cryptAgent.EncryptMsgCMSEnvelope(strData, "3DES");
+                    CryptoKitLib.ICryptoAgent fileAgent = new CryptoKitLib.CryptoAgentClass();
+                    fileAgent.SelectEncryptCertByFile(strCertPath);
+                    // Output is a CMS envelope made with 3DES. GetDecryptSK opens such envelopes
+                    // with DecryptMsgCMSEnvelope on the agent.
+                    result = fileAgent.EncryptMsgCMSEnvelope(strData, "3DES");
                 }
                 catch (Exception ex)
                 {

@@ -276,14 +276,15 @@ namespace NorvoBex.SCCA
                 AllCerts = filterCertsByKeyUsageSignature(AllCerts);
                 // An empty result still returns true. Callers then index AllCerts[0], which
                 // throws, and their own catch logs the error and returns "". With more than one
-                // certificate the exception is caught below and false is returned, but AllCerts
-                // keeps the whole set, so callers go on to use the first entry.
+                // certificate AllCerts is emptied, the exception is caught below and false is
+                // returned, so callers fail the same way as with no certificate.
                 if (AllCerts.Length == 1)
                 {
                     return true;
                 }
                 else if (AllCerts.Length > 1)
                 {
+                    AllCerts = new Object[0];
                     throw new Exception("系统检测到您有多把锁，请只插入一把！");
                 }
                 else
@@ -454,14 +455,21 @@ namespace NorvoBex.SCCA
             try
             {
                 InitSCert();
-                // Any non-null result from VerifySignature counts as valid ("1"). A null result or
-                // an exception gives "0". The result is a string flag, not a bool.
-                if (iTrusPTA.GetType().InvokeMember(
+                // A non-null result from VerifySignature whose signer certificate matches strCer
+                // counts as valid ("1"). Anything else or an exception gives "0". The result is a
+                // string flag, not a bool.
+                object signer = iTrusPTA.GetType().InvokeMember(
                       "VerifySignature",
                       System.Reflection.BindingFlags.InvokeMethod,
                       null,
                       iTrusPTA,
-                      new object[] { strOrgData, StrDs, 1 }) != null)
+                      new object[] { strOrgData, StrDs, 1 });
+                if (signer != null && signer.GetType().InvokeMember(
+                      "GetEncodedCert",
+                      System.Reflection.BindingFlags.InvokeMethod,
+                      null,
+                      signer,
+                      new object[] { 2 }).ToString().Replace("\r", "").Replace("\n", "") == strCer.Replace("\r", "").Replace("\n", ""))
                 {
                     return "1";
                 }

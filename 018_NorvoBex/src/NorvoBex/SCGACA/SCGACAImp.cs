@@ -398,9 +398,12 @@ namespace NorvoBex.SCGACA
             try
             {
                 InitSCert();
-                // Any non-null result from VerifySignature counts as valid and gives "1". A null
-                // result or any exception gives "0".
-                if ((iTrusPTA.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null,iTrusPTA, new object[] { strOrgData,StrDs, 1 })) != null) return "1";
+                // A non-null result from VerifySignature whose encoded certificate matches strCer
+                // gives "1". A null result, a different signer or any exception gives "0".
+                object signer = iTrusPTA.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null,iTrusPTA, new object[] { strOrgData,StrDs, 1 });
+                if (signer == null) return "0";
+                string signerCer = Convert.ToString(signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, new object[] { 2 }));
+                if (NormalizeCer(signerCer) == NormalizeCer(strCer)) return "1";
                 return "0";
             }
             catch (Exception e)
@@ -408,6 +411,12 @@ namespace NorvoBex.SCGACA
                 WriteLog(LogLevel.Error, "SCGACA验签异常：" + e.Message + Environment.NewLine + "SCGACA错误堆栈为：" + e.StackTrace + "验签原文：" + strOrgData + "验签签名证书公钥：" + strCer + "验签签名值：" + StrDs);
                 return "0";
             }
+        }
+
+        private static string NormalizeCer(string cer)
+        {
+            if (cer == null) return "";
+            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
         }
 
         /// <summary>

@@ -5,6 +5,8 @@ using System.Web;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.SCLSCA
 {
@@ -229,7 +231,7 @@ namespace NorvoBex.SCLSCA
             bool Result = false;
             try
             {
-                Result = Convert.ToBoolean((
+                Result = IsSignedBy(StrDs, strCer) && Convert.ToBoolean((
                     CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                         BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { StrDs, "RSA", strOrgData })));
                 if (Result == true)
@@ -267,7 +269,7 @@ namespace NorvoBex.SCLSCA
                     CryptoAgent = Activator.CreateInstance(T);
                 }
 
-                Result = Convert.ToBoolean((
+                Result = IsSignedBy(Ds, Cer) && Convert.ToBoolean((
                     CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                         BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { Ds, "RSA", OrgDate })));
                 if (Result == true)
@@ -284,6 +286,21 @@ namespace NorvoBex.SCLSCA
                 WriteLog(CABase.LogLevel.Error, "SCLSCA服务器验签异常：" + ex.Message + Environment.NewLine + "SCLSCA错误堆栈为：" + ex.StackTrace);
                 return "1";
             }
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
 
         /// <summary>

@@ -88,11 +88,12 @@ namespace NorvoBex.SDDYCA
                 {
                     String[] list = System.Text.RegularExpressions.Regex.Split(objRet.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-                    for (int x = 0; x < list.Length; x++)
+                    ClientID = list[0];
+                    for (int x = 0; x < list.Length - 1; x++)
                     {
                         // ClientID is taken from the first entry that equals the entry right after
                         // it. The key list comes back joined by "&&&". For example, "A&&&A&&&B"
-                        // gives ClientID "A".
+                        // gives ClientID "A". If no pair matches, the first entry is used.
                         if (list[x] == list[x + 1])
                         {
                             ClientID = list[x];

@@ -71,11 +71,12 @@ namespace NorvoBex.SDDZCA
                 if (userlist.ToString().IndexOf("&&&") > 0)
                 {
                     string[] temp = Regex.Split(userlist.ToString(), "&&&", RegexOptions.IgnoreCase);
-                    for (int x = 0; x < temp.Length; x++)
+                    ClientID = temp[0];
+                    for (int x = 0; x < temp.Length - 1; x++)
                     {
-                        // The first entry equal to its successor becomes ClientID; the list is
-                        // split on the "&&&" separator, and when no separator appears past
-                        // position 0 the whole returned list is used as the ID.
+                        // The first entry equal to its successor becomes ClientID (the first entry
+                        // when none matches); the list is split on the "&&&" separator, and when
+                        // no separator appears past position 0 the whole returned list is used as the ID.
                         if (temp[x] == temp[x + 1])
                         {
                             ClientID = temp[x];

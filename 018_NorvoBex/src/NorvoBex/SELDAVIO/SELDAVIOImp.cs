@@ -352,7 +352,8 @@ namespace NorvoBex.SELDAVIO
             string strDataResult = "";
             // If the file exists, the certificate text is stripped of its PEM header, footer and
             // line breaks, leaving a single Base64 line. That line is loaded with Create, and the
-            // loaded certificate then replaces the key's certificate inside cert_obj.
+            // loaded certificate then replaces the key's certificate inside cert_obj until the
+            // key's context is fetched again after encrypting.
             if (File.Exists(strCertPath))//如果从共享文件夹获取加密公钥不为空（软证书）
             {
                 ShowLog("\tHBXGCA使用软证书加密");
@@ -380,6 +381,12 @@ namespace NorvoBex.SELDAVIO
                         cert_obj,
                         new object[] { strData }).ToString();
                     }
+                    cert_obj = inte_obj.GetType().InvokeMember("GetCertContext",
+                    BindingFlags.InvokeMethod |
+                    BindingFlags.Public,
+                    null,
+                    inte_obj,
+                    null);
                 }
                 catch (Exception e)
                 {

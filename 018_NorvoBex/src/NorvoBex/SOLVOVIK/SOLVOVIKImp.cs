@@ -130,7 +130,7 @@ namespace NorvoBex.SOLVOVIK
                 unitOrgNum = ParsingJson(pinCert, "data", "userNumber", "", "", "");
                 //3.通导出签名证书
                 getSignCertStr = ClientRequest(exportCertUrl, "pin=" + hbpin + "&type=1");
-                if (!pinErrCertcode.Equals("true"))
+                if (!ParsingJson(getSignCertStr, "success", "", "", "", "").ToString().ToLower().Equals("true"))
                 {
                     hbpin = "";
                     return 0;
@@ -140,7 +140,7 @@ namespace NorvoBex.SOLVOVIK
 
                 //4.导出加密证书
                 string getEncCertStr = ClientRequest(exportCertUrl, "pin=" + hbpin + "&type=0");
-                if (!pinErrCertcode.Equals("true"))
+                if (!ParsingJson(getEncCertStr, "success", "", "", "", "").ToString().ToLower().Equals("true"))
                 {
                     hbpin = "";
                     return 0;
@@ -254,7 +254,7 @@ namespace NorvoBex.SOLVOVIK
                     GetPinFromUser();
                 }
                 //3.请求签名
-                string signDataStr = ClientRequest(signDataUrl, "pin=" + hbpin + "&originalData=" + strData);
+                string signDataStr = ClientRequest(signDataUrl, "pin=" + hbpin + "&originalData=" + HttpUtility.UrlEncode(strData, System.Text.Encoding.UTF8));
                 string pinSignDatacode = ParsingJson(signDataStr, "success", "", "", "", "").ToString().ToLower();
                 if (!pinSignDatacode.Equals("true"))
                 {
@@ -428,7 +428,7 @@ namespace NorvoBex.SOLVOVIK
             strResult.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{OrgData =encodeURIComponent(OrgData);var dataSend={'pin':strPin,'originalData':OrgData};$.ajax({ url: '" + getCerturl + "/encryptDataSm2',data: dataSend, contentType : 'application/x-www-form-urlencoded',type:'POST',async:false,success: function(r){console.log(r);rtn=r.data.toString();},error: function(r){rtn='';strPin='';if(r.statusText.indexOf('NetworkError')>-1){alert('连接本地服务失败，请确认本地服务程序是否已运行！');}else{alert(r.responseJSON.data);}}});return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             strResult.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{JiaMiData =encodeURIComponent(JiaMiData);var dataSend={'pin':strPin,'encryptData':JiaMiData};$.ajax({ url: '" + getCerturl + "/decryptDataSm2',data: dataSend, contentType : 'application/x-www-form-urlencoded',type:'POST',async:false,success: function(r){console.log(r);rtn=r.data.toString();},error: function(r){rtn='';strPin='';if(r.statusText.indexOf('NetworkError')>-1){alert('连接本地服务失败，请确认本地服务程序是否已运行！');}else{alert(r.responseJSON.data);}}});return rtn;}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
             strResult.AppendLine("EpCaObj.prototype.Bfjg = function () { try{var rtn =certDN; return rtn;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-            strResult.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd==undefined||pwd=='')return '2';try{ $.ajax({ url: '" + getCerturl + "/getUkeyCertificate?pin='+pwd+'&type=1',data: '', contentType : 'application/x-www-form-urlencoded',type:'GET',async:false,success: function(r){console.log(r);rtn=r;strPin=pwd;},error: function(r){strPin='';if(r.statusText.indexOf('NetworkError')>-1){alert('连接本地服务失败，请确认本地服务程序是否已运行！');}else{alert(r.responseJSON.data);}}});if(rtn){return '1';}else return '0'; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            strResult.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd==undefined||pwd=='')return '2';try{ var rtn=''; $.ajax({ url: '" + getCerturl + "/getUkeyCertificate?pin='+pwd+'&type=1',data: '', contentType : 'application/x-www-form-urlencoded',type:'GET',async:false,success: function(r){console.log(r);if(String(r.success).toLowerCase()=='true'){rtn=r;strPin=pwd;}else{strPin='';}},error: function(r){strPin='';if(r.statusText.indexOf('NetworkError')>-1){alert('连接本地服务失败，请确认本地服务程序是否已运行！');}else{alert(r.responseJSON.data);}}});if(rtn){return '1';}else return '0'; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
 
             return strResult;
         }

@@ -441,9 +441,8 @@ namespace NorvoBex.MELRITEC
             js.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(isSHCA){ return SignCer.Issuer;} else{if(SignInfo == '')SignInfo = this.SignCertInit(); return $$('CAx').ESSGetCertItemInfo(SignInfo,1);}}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             js.AppendLine("EpCaObj.prototype.IsXSSign = function () { return  $$('XS').USBKeyReady();}");
             js.AppendLine("EpCaObj.prototype.SignNum = function () { return  $$('XS').ReadSealNum();}");
-            // The substring length used here is the total length minus the comma position, not the
-            // comma position itself, so the result only stops at the comma when the two happen to
-            // match.
+            // The substring length used here is the comma position, so the result stops at the
+            // first comma.
             js.AppendLine("function formate(orgdate) {" +
 "var value =orgdate;" +
 "var bracketEndWithReg = /CN=.*/;" +
@@ -453,7 +452,7 @@ namespace NorvoBex.MELRITEC
 "matchValue = matchValue.substr(3,matchValue.length-3);" +
 "if (matchValue.indexOf(',') > 0)" +
 "{" +
-"matchValue = matchValue.substr(0, (matchValue.length - matchValue.indexOf(',')))" +
+"matchValue = matchValue.substr(0, matchValue.indexOf(','))" +
 "}" +
 "}" +
 "return matchValue;" +
@@ -507,8 +506,8 @@ namespace NorvoBex.MELRITEC
         {
             StringBuilder obj = new StringBuilder();
 
-            // ApplicationPath is "/" for a site-root application, which makes this path start with
-            // "//".
+            // ApplicationPath is "/" for a site-root application, so its trailing slash is trimmed
+            // before one is appended.
             string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             obj.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "UI/jquery.cookie.js\"></script>");
             return obj;

@@ -983,7 +983,7 @@ namespace NorvoBex.MELRITEC
             }
             catch (Exception ex)
             {
-                return "{\"code\": 1 ,\"errormsg\": \"\"}";
+                return "{\"code\": 0 ,\"errormsg\": \"您当前使用的非" + ahgmpjname + "的锁\"}";
             }
         }
 

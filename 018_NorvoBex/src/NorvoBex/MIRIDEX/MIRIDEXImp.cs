@@ -687,6 +687,7 @@ namespace NorvoBex.MIRIDEX
         /// <returns></returns>
         public override int CheckUserPin(string strPwd)
         {
+            object previous = TCSafeTool;
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
@@ -717,7 +718,7 @@ namespace NorvoBex.MIRIDEX
             }
             finally
             {
-                TCSafeTool = null;
+                TCSafeTool = previous;
             }
         }
 

@@ -223,8 +223,16 @@ namespace NorvoBex.MSRSCA
         /// <returns></returns>
         public override string GetCertSubject()
         {
-            if (SignCer == null) { InitSignCer(); }
-            return SignCer.OrganizationCode;
+            try
+            {
+                if (SignCer == null) { InitSignCer(); }
+                return SignCer.OrganizationCode;
+            }
+            catch (Exception ex)
+            {
+                ShowLog("MSRSCA证书获取组织机构代码异常：" + ex.Message + Environment.NewLine + "MSRSCA错误堆栈为：" + ex.StackTrace);
+                return "";
+            }
         }
         /// <summary>
         /// 获取签名证书公钥

@@ -922,7 +922,7 @@ namespace NorvoBex.MELRITEC
             sb.AppendLine("var matchValue = value.match(bracketEndWithReg)[0];");
             sb.AppendLine("matchValue = matchValue.substr(3,matchValue.length-3);");
             sb.AppendLine("if (matchValue.indexOf(',') > 0){");
-            sb.AppendLine("matchValue = matchValue.substr(0, (matchValue.length - matchValue.indexOf(',')))}");
+            sb.AppendLine("matchValue = matchValue.substr(0, matchValue.indexOf(','))}");
             sb.AppendLine("}return matchValue;");
             sb.AppendLine("}");
 

@@ -50,6 +50,8 @@ namespace CertificateBridge28
         public override void CAClose()
         {
             cryptoCtrl = null;
+            signCertHandle = 0;
+            encryptCertHandle = 0;
         }
 
         public override int CertInit(int v, string certName, string certPassword)

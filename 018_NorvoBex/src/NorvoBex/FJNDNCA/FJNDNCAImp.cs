@@ -386,6 +386,7 @@ namespace NorvoBex.FJNDNCA
 
 		public override int CheckUserPin(string strPwd)
         {
+			object previous = TCSafeTool;
 			try
 			{
 				if (TCSafeTool == null)
@@ -421,7 +422,7 @@ namespace NorvoBex.FJNDNCA
 			}
             finally
             {
-				TCSafeTool = null;
+				TCSafeTool = previous;
             }
 		}
 

@@ -566,6 +566,7 @@ namespace CertificateAuthority5
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override int CheckUserPin(string d)
 		{
+			object previous = certControl;
 			int result;
 			try
 			{
@@ -603,7 +604,7 @@ namespace CertificateAuthority5
 			}
 			finally
 			{
-				certControl = null;
+				certControl = previous;
 			}
 			return result;
 		}

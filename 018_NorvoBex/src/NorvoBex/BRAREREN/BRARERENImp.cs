@@ -563,12 +563,12 @@ namespace NorvoBex.BRAREREN
         }
 
         /// <summary>
-        /// Creates and configures its own COM instance instead of using the one from CAInit, and
-        /// the finally block sets TCSafeTool to null even on success. After this call, every other
-        /// method needs CAInit again; until then they fail and return their error values.
+        /// Creates and configures its own COM instance instead of using the one from CAInit; the
+        /// finally block puts the instance from CAInit back, so the other methods keep working.
         /// </summary>
         public override string GetDeviceNum()
         {
+            object previous = TCSafeTool;
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
@@ -585,7 +585,7 @@ namespace NorvoBex.BRAREREN
             }
             finally
             {
-                TCSafeTool = null;
+                TCSafeTool = previous;
             }
 
         }

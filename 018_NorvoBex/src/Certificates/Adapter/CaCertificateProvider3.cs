@@ -213,11 +213,19 @@ namespace Certificates.Adapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetCertSubject()
 		{
-			if (null == signCertificate)
+			try
 			{
-				LoadSignCertificate();
+				if (null == signCertificate)
+				{
+					LoadSignCertificate();
+				}
+				return signCertificate.OrganizationCode;
 			}
-			return signCertificate.OrganizationCode;
+			catch (System.Exception ex)
+			{
+				ShowLog("GetCertSubject发生异常：" + ex.Message + Environment.NewLine + "异常堆栈：" + ex.StackTrace);
+				return "";
+			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -143,7 +143,15 @@ namespace CertificateBridge16
       {
          try
          {
-             return StringTable.StringTable.GetString2(11324);
+            Type t = GetEpClientDllType();
+            System.Reflection.MethodInfo mi = t.GetMethod(StringTable.StringTable.GetString2(105358));
+            if (mi == null)
+            {
+                throw new System.Exception(StringTable.StringTable.GetString2(195464));
+            }
+            object t1 = Activator.CreateInstance(t);
+            object obj = mi.Invoke(t1, new object[] {cert, p7sign, plainText, cerType, plainTextFilePath, signType, bContainsCert});
+            return (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324)) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
          }
          catch (Exception ex)
          {

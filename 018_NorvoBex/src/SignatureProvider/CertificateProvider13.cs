@@ -96,10 +96,9 @@ namespace SignatureProvider
                 // The name is taken from two characters past the marker found above; if the marker
                 // is missing, nameIndex is -1 and Substring throws.
                 string name = entry.Substring(nameIndex + 2, entry.Length - (nameIndex + 2));
-                // Takes the first container whose name differs from the one already stored and
-                // stops there, so every call that finds a different entry moves containerName to
-                // it.
-                if (containerName != name)
+                // Takes the first non-empty container name and stops there, so successive calls
+                // keep the same key instead of alternating when two containers are present.
+                if (name != "")
                 {
                     this.containerName = name;
                     break;

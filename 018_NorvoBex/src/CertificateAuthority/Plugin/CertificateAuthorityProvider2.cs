@@ -119,7 +119,10 @@ namespace CertificateAuthority.Plugin
             {
                 if (signCert == null)
                 {
-                    LoadCertificates(serialNumber);
+                    if (!LoadCertificates(serialNumber))
+                    {
+                        return 0;
+                    }
                 }
                 return 1;
             }

@@ -673,9 +673,9 @@ namespace NorvoBex.CQGGFWNCA
                 + "catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}"
             );
             JSSB.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {"
-                + "try{ if(SingCerInfo==''||SinInfo=='') return false;SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);"
-                + "if(SignCer == null) return false;"
-                + "return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }"
+                + "try{ if(SingCerInfo==''||SinInfo=='') return false;var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);"
+                + "if(VerCer == null) return false;"
+                + "return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }"
                 + "catch(ex){ThrowEx('数据验签出现异常!');}}"
             );
 

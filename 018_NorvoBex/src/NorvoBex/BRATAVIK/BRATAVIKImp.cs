@@ -492,8 +492,8 @@ namespace NorvoBex.BRATAVIK
             str.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {
                     try{
                         if(SingCerInfo==''||SinInfo=='') return false;
-                        SignCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(SignCer == null) return false;
-                        return SignCer.PKCS1Verify(SinInfo, OrgData)== 0;
+                        var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false;
+                        return VerCer.PKCS1Verify(SinInfo, OrgData)== 0;
                     }catch(ex){ThrowEx('数据验签出现异常!');}}");
             //数据加密
             str.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.PublicEncrypt(OrgData);

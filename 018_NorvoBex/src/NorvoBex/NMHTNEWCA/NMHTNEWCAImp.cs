@@ -839,9 +839,9 @@ namespace NorvoBex.NMHTNEWCA
             strScript.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {" +
                 @"try {" +
                 @"if (SingCerInfo == '' || SinInfo == '') return false;" +
-                @"SignCer2 = $$('EpCertificateCollectionX').CreateCertificateBase64(SingCerInfo);" +
-                @"if (SignCer2 == null) return false;" +
-                @"return SignCer2.PKCS1Verify(SinInfo, OrgData) == 0;" +
+                @"var VerCer = $$('EpCertificateCollectionX').CreateCertificateBase64(SingCerInfo);" +
+                @"if (VerCer == null) return false;" +
+                @"return VerCer.PKCS1Verify(SinInfo, OrgData) == 0;" +
                 @"} catch (ex) {" +
                 @"ThrowEx('数据验签出现异常!');}" +
                 @" }");

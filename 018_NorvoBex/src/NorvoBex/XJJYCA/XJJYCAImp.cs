@@ -760,7 +760,7 @@ namespace NorvoBex.XJJYCA
                         if(GetPin()){SignCer.UserPIN = pin;rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn;return rtn;}return '';}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }");
             sBuilder.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{
                            if(SingCerInfo==''||SinInfo=='') return false;
-                        if(SignCer.PKCS1Verify(SinInfo, OrgData)== 0){return true;}else{return false;} }catch(ex){ThrowEx('数据验签出现异常!');}}");
+                        if($$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)== 0){return true;}else{return false;} }catch(ex){ThrowEx('数据验签出现异常!');}}");
             sBuilder.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.EnvSeal(OrgData);  
                             }
                      catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");

@@ -165,7 +165,7 @@ namespace NorvoBex.SCZWYCA
                                 + "return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             result.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {"
                                 + "try{ if(SingCerInfo==''||SinInfo=='') return false; "
-                                + "return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; "
+                                + "return $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)== 0; "
                                 + "}catch(ex){ThrowEx('数据验签出现异常!');}}");
             result.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {"
                                 + "try{return EncCer.EnvSeal(OrgData); "

@@ -70,7 +70,7 @@ namespace NorvoBex.CYNOLIX
             sb.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value = OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             // Empty certificate or signature text returns false without calling the control; a
             // result of 0 from PKCS1Verify means the signature matched.
-            sb.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData,SingCerInfo,SinInfo) {try{if(SingCerInfo==''||SinInfo=='') return false; return SignCer.PKCS1Verify(SinInfo,OrgData)==0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sb.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData,SingCerInfo,SinInfo) {try{if(SingCerInfo==''||SinInfo=='') return false; return $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo,OrgData)==0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
             sb.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{ return EncCer.EnvSeal(OrgData); }catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             // Reloads the encryption certificate before opening, so decryption works even if
             // InitClientCert was not called; the opened content is Base64 and is decoded before

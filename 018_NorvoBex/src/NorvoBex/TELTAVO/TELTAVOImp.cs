@@ -583,7 +583,7 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
             //数据验签
             objScript.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{
            if(SingCerInfo==''||SinInfo=='') return false;
-              return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}
+              return $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}
     ");
 
             //加密

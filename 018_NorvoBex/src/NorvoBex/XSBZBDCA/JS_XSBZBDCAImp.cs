@@ -123,10 +123,9 @@ namespace NorvoBex.XSBZBDCA
             #endregion
 
             #region 数据验签
-            // The verification uses the signing certificate currently held in SignCer, not the
-            // certificate content passed in. That argument is only checked for being empty, and an
-            // empty argument returns false.
-            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; return SignCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            // The verification uses a certificate built from the certificate content passed in,
+            // not the signing certificate held in SignCer; an empty argument returns false.
+            sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; return $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
             #endregion
 
             #region 加密

@@ -570,7 +570,7 @@ namespace NorvoBex.HNYXCA
                 // "20"-prefix conversion. Keep the two in step so client and server dates match.
                 sbReturn.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {try{ XINANinit('XACA','',''); var signCert = GetCert(2); var rtn = GetCertInfo(signCert, 12).substring(0,6); var ret1= '20'+ rtn; var ret2=ret1.substring(0,4)+'-'+ret1.substring(4,6)+'-'+ret1.substring(6,8); return ret2; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
 
-                sbReturn.AppendLine(@"EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                sbReturn.AppendLine(@"EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
 
                 sbReturn.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{ XINANinit('XACA','',''); return XASignData(OrgData, 0); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
 
@@ -632,8 +632,8 @@ namespace NorvoBex.HNYXCA
                 // result into the [PID]YXQ field.
                 sbReturn.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {try{ XINANinit('XACA','',''); var signCert = GetCert(2); var rtn = GetCertInfo(signCert, 12).substring(0,6); var ret1= '20'+ rtn; var ret2=ret1.substring(0,4)+'-'+ret1.substring(4,6)+'-'+ret1.substring(6,8); $$('[PID]YXQ').value=ret2; return ret2;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
 
-                // Here seal reading goes through the local ReadSealInfo helper. The custom layout
-                // calls pObj.ReadSealInfo on the control instead.
+                // Here seal reading goes through the local ReadSealInfo helper, as in the custom
+                // layout.
                 sbReturn.AppendLine(@"EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
 
                 // The original text goes into [PID]OrgData before signing, so the field is set

@@ -281,7 +281,7 @@ namespace NorvoBex.XJBTCA
             DotNetRes.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ var rtn = $$('KG').ESSCertSubjectKeyID();$$('[PID]CK').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
             DotNetRes.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             DotNetRes.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,4);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            DotNetRes.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            DotNetRes.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
             DotNetRes.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('KG').ESSSignData( OrgData, signbase64, 0,1); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             // The comparison with 0 turns the component's result into a true/false value for the
             // page.

@@ -280,7 +280,7 @@ namespace NorvoBex.HNXACA
                 sb.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ var cert= $$('TCSafeTool').ClientEncCert(); return $$('TCSafeTool').SOF_GetCertInfoByOid( cert, '2.13.7.2')}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ return ReadSealInfo(-1); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ return $$('TCSafeTool').CertNotAffter(); }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ return $$('TCSafeTool').DetachedSignData(OrgData); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('TCSafeTool').VerifyDetachedSign(OrgData,SinInfo) == 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
                 sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ $$('TCSafeTool').InitClientCert();return $$('TCSafeTool').SOF_PubKeyEncrypt(OrgData,1); }catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
@@ -300,7 +300,7 @@ namespace NorvoBex.HNXACA
                 sb.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ var cert= $$('TCSafeTool').ClientEncCert(); var rtn = $$('TCSafeTool').SOF_GetCertInfoByOid( cert, '2.13.7.2');$$('[PID]CK').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn=  $$('TCSafeTool').CertNotAffter(); $$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData;var rtn = $$('TCSafeTool').DetachedSignData(OrgData);$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('TCSafeTool').VerifyDetachedSign(OrgData,SinInfo) == 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
                 sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ $$('TCSafeTool').InitClientCert();return $$('TCSafeTool').SOF_PubKeyEncrypt(OrgData,1); }catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");

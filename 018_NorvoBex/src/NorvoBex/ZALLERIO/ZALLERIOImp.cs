@@ -448,7 +448,7 @@ namespace NorvoBex.ZALLERIO
             // the colon separators.
             sb.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{var sc = this.getFirstEncCert();var rtn = sc.GetExtension('2.5.29.14').replace(/:/g,''); $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者秘钥标识符出现异常，请检查锁是否插好!');}}");
             sb.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = ReadSealInfo(-1);$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
             // For each seal (or only index xh when it is not -1) the entry is "index-name@@@data",
             // joined by "|||". The final separator is trimmed, and a result of 10 characters or
             // fewer is treated as no seal and yields ''.

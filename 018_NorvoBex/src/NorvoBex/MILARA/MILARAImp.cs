@@ -365,7 +365,7 @@ namespace NorvoBex.MILARA
             // returns ''.
             scriptStr.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = $$('AlvorioDevTool').Alvorio_GetStampInfo();if(rtn==''){rtn=$$('SMObj').ReadSignature();} return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");//总线读取签章数据
             scriptStr.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertTimeOut');rtn = rtn.substr(0,rtn.length-4);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            scriptStr.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            scriptStr.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
             scriptStr.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; SignInit(); var rtn = $$('CryptoAgent').SignMsgPKCS1(OrgData); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");//签名
             scriptStr.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{var rtn =  $$('CryptoAgent').VerifyMsgSignaturePKCS1(SinInfo,OrgData,SingCerInfo); return rtn;}catch(ex){ThrowEx('数据验签出现异常!');}}");//验签：参数 原文 签名证书数据 签名值
             scriptStr.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,this.EncCert());}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");//加密

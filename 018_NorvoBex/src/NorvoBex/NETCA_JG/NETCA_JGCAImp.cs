@@ -193,7 +193,7 @@ namespace NorvoBex.NETCA_JG
                 outString.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ return ''; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ return ReadSealInfo(-1); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ return $$('KG').ESSGetCertItemInfo(signbase64,4);}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                outString.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                outString.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ return $$('KG').ESSSignData( OrgData, signbase64, 0,1); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ return $$('KG').ESSVerifyData(OrgData, SinInfo, 0)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
                 outString.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) { try{ var hashvalue='';hashvalue=$$('iWebOA').HashFile(FilePath); return $$('KG').ESSSignData( hashvalue, signbase64, 0,1);}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
@@ -215,7 +215,7 @@ namespace NorvoBex.NETCA_JG
                 outString.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,4);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                outString.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return $$('pObj').ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                outString.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('KG').ESSSignData( OrgData, signbase64, 0,1); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
                 outString.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ return $$('KG').ESSVerifyData(OrgData, SinInfo, 0)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
                 outString.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) { try{ var hashvalue='';hashvalue=$$('iWebOA').HashFile(FilePath); return $$('KG').ESSSignData( hashvalue, signbase64, 0,1);}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");

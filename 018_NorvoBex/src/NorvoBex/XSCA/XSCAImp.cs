@@ -131,8 +131,15 @@ namespace NorvoBex.XSCA
         {
             try
             {
-                
-                return "1";
+                Type caType = GetDynCAType();
+                System.Reflection.MethodInfo mi = caType.GetMethod("DataVerify");
+                if (mi == null)
+                {
+                    throw new Exception("CA模块函数丢失，请检查。");
+                }
+                object caObj = Activator.CreateInstance(caType);
+                object result = mi.Invoke(caObj, new object[] { strOrgData, strCer, StrDs, nDigest, strAddress, intPort, intSerVerify });
+                return (result != null && Convert.ToString(result) == "1") ? "1" : "0";
             }
             catch (Exception ex)
             {

@@ -117,6 +117,7 @@ namespace NorvoBex.GARDALIX
             {
                 certFilter.Clear();
                 certFilter.Issuer = arrayCerts[i].Replace("\0", "");
+                icerts = (PTALib.CertificatesClass)iTrusPTA.MyCertificates;
                 for (int j = 1; j <= icerts.Count; j++)
                 {
                     PTALib.ICertificate cert = (PTALib.ICertificate)icerts[j];
@@ -132,6 +133,7 @@ namespace NorvoBex.GARDALIX
             try
             {
                 CertFilter();
+                certSigner = null;
                 ArrayList certList = new ArrayList();
                 if (m_certs.Count > 0 && m_certs.Count <= 2)
                 {
@@ -349,6 +351,10 @@ namespace NorvoBex.GARDALIX
         {
             try
             {
+                if (iTrusPTA == null)
+                {
+                    CertFilter();
+                }
                 PTALib.CertificateClass PTASigner = (PTALib.CertificateClass)iTrusPTA.VerifySignature(strOrgData, StrDs, PTALib.OPTION.INPUT_BASE64);
                 if (PTASigner == null)
                 {
@@ -497,6 +503,10 @@ namespace NorvoBex.GARDALIX
         {
             try
             {
+                if (iTrusPTA == null)
+                {
+                    CertFilter();
+                }
                 return iTrusPTA.DecryptMessage(strData, PTALib.OPTION.INPUT_BASE64);
             }
             catch (Exception e3)
@@ -529,7 +539,7 @@ namespace NorvoBex.GARDALIX
             sbJS.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
             sbJS.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn = SignCert[0].ValidTo; var rtn1 = formatDate(rtn);$$('[PID]YXQ').value=rtn1; return rtn1; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             sbJS.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = SignMessage('txt','base64',true,OrgData,SignCert[0]); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            sbJS.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{ var signer = ''; signer = VerifySignature('txt','base64',true,OrgData,SinInfo);if(signer!=null){return true;}else{return false;} }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sbJS.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{ var signer = ''; signer = VerifySignature('txt','base64',true,OrgData,SinInfo);if(signer!=null && signer!==''){return true;}else{return false;} }catch(ex){ThrowEx('数据验签出现异常!');}}");
             sbJS.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ iTrusPTA = document.getElementById('iTrusPTA'); return encrypt(OrgData);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             sbJS.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ iTrusPTA = document.getElementById('iTrusPTA'); return decrypt(JiaMiData); } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
             sbJS.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return SignCert[0].Issuer; }catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");

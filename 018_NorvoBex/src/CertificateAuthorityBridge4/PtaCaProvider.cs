@@ -128,6 +128,7 @@ namespace CertificateAuthorityBridge4
 			{
 				certFilter.Clear();
 				certFilter.Issuer = issuerNames[j].Replace(StringTable.StringTable.GetString2(1019734), "");
+				myCertificates = (CertificatesClass)ptaClient.MyCertificates;
 				for (int k = 1; k <= myCertificates.Count; k++)
 				{
 					ICertificate certificate = (ICertificate)myCertificates[k];
@@ -143,6 +144,7 @@ namespace CertificateAuthorityBridge4
 			try
 			{
 				LoadCertificates();
+				signCertificate = null;
 				ArrayList arrayList = new ArrayList();
 				if (certificates.Count > 0 && certificates.Count <= 2)
 				{

@@ -153,6 +153,7 @@ namespace CertificateGateway
             try
             {
                 this.LoadCertificates();
+                this.signCertificate = null;
                 ArrayList list = new ArrayList();
                 if ((this.certificateList.Count > 0) && (this.certificateList.Count <= 2))
                 {

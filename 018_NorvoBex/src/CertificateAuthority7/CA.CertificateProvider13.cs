@@ -142,8 +142,9 @@ namespace CertificateAuthority7
 			try
 			{
 				LoadCertificates();
+				signCert = null;
 				ArrayList arrayList = new ArrayList();
-				if (certList.Count <= 2)
+				if (certList.Count > 0 && certList.Count <= 2)
 				{
 					for (int i = 0; i < certList.Count; i++)
 					{
@@ -199,6 +200,7 @@ namespace CertificateAuthority7
 				}
 				if (certList.Count == 2)
 				{
+					ArrayList keyOnlyList = new ArrayList();
 					for (int i = 0; i < certList.Count; i++)
 					{
 						ICertificate iCertificate = (ICertificate)certList[i];
@@ -208,7 +210,15 @@ namespace CertificateAuthority7
 							{
 								arrayList.Add(certList[i]);
 							}
+							else if (((uint)iCertificate.KeyUsage & 0x20u) == 32)
+							{
+								keyOnlyList.Add(certList[i]);
+							}
 						}
+					}
+					if (arrayList.Count == 0)
+					{
+						arrayList = keyOnlyList;
 					}
 					if (arrayList.Count == 1)
 					{

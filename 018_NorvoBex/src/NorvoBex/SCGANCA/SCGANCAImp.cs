@@ -146,6 +146,7 @@ namespace NorvoBex.SCGANCA
             try
             {
                 CertFilter();
+                certSigner = null;
                 System.Collections.ArrayList signertemp = new System.Collections.ArrayList();
                 // Up to two certificates are treated as a single key, a signing and an encryption
                 // certificate. More than two are reported as several keys inserted at once.
@@ -266,8 +267,8 @@ namespace NorvoBex.SCGANCA
             {
                 SignCertInit();
                 // Every getter reruns SignCertInit, so each call enumerates the key again. If no
-                // single signing certificate was picked, certSigner stays at its earlier value or
-                // null; the resulting exception is caught and "" is returned.
+                // single signing certificate was picked, certSigner is null; the resulting
+                // exception is caught and "" is returned.
                 return certSigner.SerialNumber;
             }
             catch (Exception ex)
@@ -397,9 +398,12 @@ namespace NorvoBex.SCGANCA
         {
             try
             {
-                // iTrusPTA is only created inside CertFilter, so some certificate lookup must have
-                // run on this instance first. Otherwise this throws, the catch logs it, and "" is
-                // returned.
+                // iTrusPTA is only created inside CertFilter, so it runs first when no certificate
+                // lookup has run on this instance yet.
+                if (iTrusPTA == null)
+                {
+                    CertFilter();
+                }
                 PTALib.ICertificate Certificate = (PTALib.ICertificate)iTrusPTA.VerifySignature(strOrgData, StrDs, PTALib.OPTION.ASCOPTION);
                 if (Certificate == null)
                 {
@@ -555,8 +559,11 @@ namespace NorvoBex.SCGANCA
         {
             try
             {
-                // This depends on iTrusPTA the same way DataVerify does, so a certificate lookup
-                // must precede it.
+                // This depends on iTrusPTA the same way DataVerify does.
+                if (iTrusPTA == null)
+                {
+                    CertFilter();
+                }
                 return iTrusPTA.DecryptMessage(strData, PTALib.OPTION.ASCOPTION);
             }
             catch (Exception ex)

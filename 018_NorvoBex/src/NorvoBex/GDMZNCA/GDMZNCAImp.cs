@@ -4,6 +4,8 @@ using System.Text;
 using System.Configuration;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.GDMZNCA
 {
@@ -76,7 +78,7 @@ namespace NorvoBex.GDMZNCA
         public override void CAClose()
         {
             // After this, the next call that checks for null recreates the control. GetCertEncrypt
-            // and GetDecryptSK do not check for null.
+            // and GetDecryptSK also check for null.
             SZCACtrl = null;
         }
 
@@ -340,11 +342,11 @@ namespace NorvoBex.GDMZNCA
                         if (objVerify == null)
                             objVerify = Activator.CreateInstance(Type.GetTypeFromCLSID(new System.Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C")));
 
-                        // An empty certificate is passed, so the local check relies on the
-                        // signature data alone.
+                        // The control checks the signature data alone (the third argument is its
+                        // message text), so the signer is then matched against Cer.
                         string strCertA = "";
                         object txtReturn = objVerify.GetType().InvokeMember("Adv_VerifyDetachB64", BindingFlags.InvokeMethod, null, objVerify, new object[] { Ds, OrgDate, strCertA });
-                        if (txtReturn != null && Convert.ToInt32(txtReturn) == 1)
+                        if (txtReturn != null && Convert.ToInt32(txtReturn) == 1 && IsSignedBy(Ds, Cer))
                         {
                             return "0";
                         }
@@ -368,6 +370,21 @@ namespace NorvoBex.GDMZNCA
                 // objVerify is local, so each call creates the verification control again.
                 objVerify = null;
             }
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
 
         private string DataVerifyOnServerBySZCANew(string OrgDate, string Cer, string Ds)

@@ -11,6 +11,7 @@ using System.Diagnostics;
 using NorvoBex;
 using NorvoBex.szcaService;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography;
 using System.Net.Security;
 
@@ -230,6 +231,21 @@ namespace CertificateAgent4
             }
         }
 
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string DataVerifyOnServer(string origindata, string strCertContext1, string signeddata)
         {
@@ -257,7 +273,7 @@ namespace CertificateAgent4
                         string errorString = "";
 
                         object _state = activeXObject.GetType().InvokeMember(StringTable.StringTable.GetString2(502022), BindingFlags.InvokeMethod, null, activeXObject, new object[] { signeddata, origindata, errorString });
-                        if (_state != null && Convert.ToInt32(_state) == 1)
+                        if (_state != null && Convert.ToInt32(_state) == 1 && IsSignedBy(signeddata, strCertContext1))
                         {
                             return StringTable.StringTable.GetString2(69826);
                         }

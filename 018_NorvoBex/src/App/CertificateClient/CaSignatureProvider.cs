@@ -11,6 +11,7 @@ using System.IO;
 using System.Configuration;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Pkcs;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using NorvoBex;
@@ -459,6 +460,21 @@ namespace App.CertificateClient
             }
         }
 
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
+        }
+
         /// <summary>
         /// 服务端验证签名
         /// </summary>
@@ -516,7 +532,7 @@ namespace App.CertificateClient
                         // A null or non-1 result from the RSA control is a failure.
                         // Convert.ToInt32 throws on non-numeric results, and the catch block turns
                         // that into the failure string as well.
-                        if (rsaResult != null && Convert.ToInt32(rsaResult) == 1)
+                        if (rsaResult != null && Convert.ToInt32(rsaResult) == 1 && IsSignedBy(f, e))
                         {
                             return ResourceHost.StringTable.GetString(70514);
                         }

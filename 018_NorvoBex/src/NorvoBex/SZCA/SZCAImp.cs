@@ -5,6 +5,8 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Reflection;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 
 //深证
 
@@ -249,6 +251,21 @@ namespace NorvoBex.SZCA
                     return "0";
                 }
             }
+            private static bool IsSignedBy(string signature, string cert)
+            {
+                SignedCms cms = new SignedCms();
+                cms.Decode(Convert.FromBase64String(signature));
+                X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+                foreach (SignerInfo si in cms.SignerInfos)
+                {
+                    if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                    {
+                        return false;
+                    }
+                }
+                return cms.SignerInfos.Count > 0;
+            }
+
             //服务器端验签
             public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
             {
@@ -273,7 +290,7 @@ namespace NorvoBex.SZCA
                     // A control result of 1 maps to "0" here, and anything else, including null,
                     // maps to "1". So on this path "0" means the check passed, which is the
                     // reverse of DataVerify.
-                    if (Temp != null && Convert.ToInt32(Temp) == 1)
+                    if (Temp != null && Convert.ToInt32(Temp) == 1 && IsSignedBy(Ds, Cer))
                     {
                         return "0";
                     }

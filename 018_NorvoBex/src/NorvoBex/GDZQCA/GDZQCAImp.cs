@@ -7,6 +7,8 @@ using AxSZCAPKIALib;
 using System.Windows.Forms;
 using System.Configuration;
 using System.Runtime.CompilerServices;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.GDZQCA
 {
@@ -225,6 +227,21 @@ namespace NorvoBex.GDZQCA
             }
         }
 
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
+        }
+
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
             try
@@ -240,7 +257,7 @@ namespace NorvoBex.GDZQCA
                 String objResult = "";
                 object3[2] = objResult;
                 object objvalue = SZCAOcx.GetType().InvokeMember("Adv_VerifyDetachB64", System.Reflection.BindingFlags.InvokeMethod, null, this.SZCAOcx, object3);
-                if (objvalue != null && (int)Convert.ToInt32(objvalue) == 1)
+                if (objvalue != null && (int)Convert.ToInt32(objvalue) == 1 && IsSignedBy(Ds, Cer))
                 {
                     return "0";
                 }

@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 using CertHostUi;
 using System.Windows.Forms;
 using System.IO;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 using CaContracts;
 using AxSZCAPKIALib2;
 
@@ -278,6 +280,21 @@ namespace CertSignerProvider
             }
         }
 
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
+        }
+
         /// <summary>
         /// The server object is created once through its CLSID and cached for the adapter's
         /// lifetime. A creation failure is not cached, so the next call tries again.
@@ -301,7 +318,7 @@ namespace CertSignerProvider
                 // A server result of exactly 1 maps to "0". Anything else, including null, a
                 // non-numeric value or an exception, maps to "1". Callers must read this string
                 // with that mapping in mind, not as the return value of DataVerify.
-                if (invokeResult != null && Convert.ToInt32(invokeResult) == 1)
+                if (invokeResult != null && Convert.ToInt32(invokeResult) == 1 && IsSignedBy(szSigedData, szSrc))
                 {
                     return "0";
                 }

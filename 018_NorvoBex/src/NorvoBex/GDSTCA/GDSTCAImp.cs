@@ -227,7 +227,8 @@ namespace NorvoBex.GDSTCA
                                 register = GetUserPin(deviceNum);
                                 userpin = register;
                                 pin = userpin;
-                                return pin;
+                                if (pin != "")
+                                    return pin;
                             }
                         }
                     }

@@ -631,7 +631,7 @@ namespace NorvoBex.GDNCA
                         userPin = GetUserPin(DeviceNum); //从注册表中取密码
                         pin = userPin;
                     }
-                    else
+                    if (pin == "")
                     {
                         frmPassWord frmInstance = new frmPassWord();
                         frmInstance.ShowDialog();

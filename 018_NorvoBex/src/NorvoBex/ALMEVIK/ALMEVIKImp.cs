@@ -308,7 +308,7 @@ namespace NorvoBex.ALMEVIK
                         pin1 = GetUserPin(deviceNum);
                         pin = pin1;
                     }
-                    else if (pin1 == "")
+                    if (pin1 == "")
                     {
                         NorvoBex.frmPassWord pass = new NorvoBex.frmPassWord();
                         pass.ShowDialog();

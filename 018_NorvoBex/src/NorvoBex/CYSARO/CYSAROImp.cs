@@ -555,7 +555,8 @@ namespace NorvoBex.CYSARO
                             string data = "";
                             data = GetUserPin(deviceNum);
                             this.pin = data;
-                            return this.pin;
+                            if (this.pin != "")
+                                return this.pin;
                         }
                     }
                     frmPassWord obj = new frmPassWord();

@@ -254,7 +254,8 @@ namespace NorvoBex.XJYGCGCA
                         string userPin = "";
                         userPin = GetUserPin(deviceName);
                         pin = userPin;
-                        return pin;
+                        if (pin != "")
+                            return pin;
                     }
                     frmPassWord pass = new frmPassWord();
                     pass.ShowDialog();

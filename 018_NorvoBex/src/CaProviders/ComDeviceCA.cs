@@ -200,6 +200,7 @@ namespace CaProviders
 				return true;
 			}
 			_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145936), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
+			_userPin = "";
 			ShowLog(Strings.yLYBDxJR3d(146086));
 			return false;
 		}

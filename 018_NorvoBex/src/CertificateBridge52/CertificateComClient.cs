@@ -223,7 +223,7 @@ namespace CertificateBridge52
                 {
                     return "";
                 }
-                String SignCertStr = GetSignCertificate();
+                String SignCertStr = String.IsNullOrEmpty(e) ? GetSignCertificate() : e;
                 Object verifyResult = sealComObject.GetType().InvokeMember(Strings.GetString2(74376), System.Reflection.BindingFlags.InvokeMethod, null, sealComObject, new object[] { SignCertStr, d, i, 32772, 0 });
                 return verifyResult.ToString();
             }

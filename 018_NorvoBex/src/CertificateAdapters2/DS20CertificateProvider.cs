@@ -64,6 +64,8 @@ namespace CertificateAdapters2
 			try
 			{
 				this.signControl = new DS20SignCtlClass();
+				this.signCertificates.Clear();
+				this.encryptCertificates.Clear();
 				this.LoadCertificates();
 				ICertificates certificates = this.signControl.Certificates;
 				int count = certificates.Count;
@@ -249,7 +251,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				if (this.signControl.VerifyMsg(signData, 0, content) != null)
+				object signer = this.signControl.VerifyMsg(signData, 0, content);
+				if (signer != null && IsSigner(signer, cert))
 				{
 					return "0";
 				}
@@ -262,6 +265,14 @@ namespace CertificateAdapters2
 			}
 		}
 
+		private static bool IsSigner(object signer, string cer)
+		{
+			if (cer == null) return false;
+			// VerifyMsg yields the signer certificate as Base64 text (or as a certificate object).
+			object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
+			return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string DataVerifyOnServer(string content, string cert, string signData)
 		{
@@ -271,7 +282,8 @@ namespace CertificateAdapters2
 				{
 					this.signControl = new DS20SignCtlClass();
 				}
-				if (this.signControl.VerifyMsg(signData, 0, content) != null)
+				object signer = this.signControl.VerifyMsg(signData, 0, content);
+				if (signer != null && IsSigner(signer, cert))
 				{
 					return "1";
 				}

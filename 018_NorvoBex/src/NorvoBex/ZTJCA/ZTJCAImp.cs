@@ -550,6 +550,14 @@ namespace NorvoBex.ZTJCA
             }
         }
 
+        private static bool IsSigner(object signer, string cer)
+        {
+            if (cer == null) return false;
+            // VerifyMsg yields the signer certificate as Base64 text (or as a certificate object).
+            object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
+            return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+        }
+
         public string TELNOTORDataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
             try
@@ -559,7 +567,7 @@ namespace NorvoBex.ZTJCA
                     objectGFA = new DS20SignLib.DS20SignCtlClass();
                 }
                 var signcert = objectGFA.VerifyMsg(Ds, 0, OrgDate);
-                if (signcert == null)
+                if (signcert == null || !IsSigner(signcert, Cer))
                 {
                     return "1";
                 }
@@ -901,7 +909,7 @@ namespace NorvoBex.ZTJCA
 			string DuSeQianZhang = "var rtn=  $$('DJAx').GetValueEx('GET_SEAL_PREDEFBMP',0,'gif',0,'');$$('[PID]QZ').value=rtn; return rtn;";
 			string DuSeYouXiaoQi = "var rtn= formatDate(clientSignCerts[0].ValidTo);$$('[PID]YXQ').value=rtn; return rtn;";
 			string DuSeSigData = "$$('[PID]OrgData').value=OrgData; var rtn= clientSignCerts[0].SignMessage(OrgData);$$('[PID]DS').value=rtn; return rtn;";
-			string DuseVerify = "var signcert = $$('DtsSign').VerifyMsg(SinInfo, 0,OrgData); if(signcert==null) return false; else return true;";
+			string DuseVerify = "var signcert = $$('DtsSign').VerifyMsg(SinInfo, 0,OrgData); if(signcert==null) return false; var c = typeof(signcert)=='string' ? signcert : signcert.GetEncodedCert(); return c.replace(/\\s/g,'')==SingCerInfo.replace(/\\s/g,'');";
 			string DuseEncode = "CertInit(); var cert = clientEncCerts[0]; return cert.EnvelopedEncryptMsg(OrgData,OrgData.length);";
 			string DuseDncode = "CertInit(); var cert = clientEncCerts[0]; var rtn = $$('DtsSign').EnvelopedDecryptMsg(JiaMiData,JiaMiData.length); if(rtn=='') alert('解密失败！！'); return rtn;";
             string funGetCertBfi = "return clientSignCerts[0].Issuer;";

@@ -86,7 +86,7 @@ namespace CertificateBridge
 						ResourceStrings.GetString(111096)
 					}));
 				}
-				result = 1;
+				result = signInitDone ? 1 : 0;
 			}
 			catch (Exception ex)
 			{

@@ -461,13 +461,12 @@ namespace NorvoBex._CppAlvorioCA
         /// <returns></returns>
         public override string GetCurrentMachineKey()
         {
-            // The key is opened with write access, which can fail without sufficient rights. If
-            // CLSID cannot be opened, the whole machine key is "".
-            RegistryKey CLSID = Registry.ClassesRoot.OpenSubKey("CLSID", true);
+            // The key is opened read-only. If CLSID cannot be opened, the whole machine key is "".
+            RegistryKey CLSID = Registry.ClassesRoot.OpenSubKey("CLSID", false);
             if (CLSID != null)
             {
                 // The registry value is optional. When the subkey is missing, regValue stays null.
-                RegistryKey cartomCommon = CLSID.OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", true);
+                RegistryKey cartomCommon = CLSID.OpenSubKey("{BB6188B8-1C4E-4AF8-A9BA-518D4E4B10AD}", false);
 
                 object regValue = null;
                 if (cartomCommon != null)

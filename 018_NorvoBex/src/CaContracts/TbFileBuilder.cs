@@ -200,7 +200,7 @@ namespace CaContracts
                 object storedId = null;
                 // Only the inner key is null-checked. If the outer key is missing, the exception
                 // is caught and the method returns an empty string.
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(StringTable.StringTable.GetString2(83104), true).OpenSubKey(StringTable.StringTable.GetString2(83118), true);
+                RegistryKey key = Registry.ClassesRoot.OpenSubKey(StringTable.StringTable.GetString2(83104), false).OpenSubKey(StringTable.StringTable.GetString2(83118), false);
                 if (key!=null)
                 {
                     storedId = key.GetValue(StringTable.StringTable.GetString2(83198));
@@ -245,7 +245,7 @@ namespace CaContracts
             {
                 object storedId = null;
                 // A missing outer key makes this method return an empty string.
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(StringTable.StringTable.GetString2(83104), true).OpenSubKey(StringTable.StringTable.GetString2(83118), true);
+                RegistryKey key = Registry.ClassesRoot.OpenSubKey(StringTable.StringTable.GetString2(83104), false).OpenSubKey(StringTable.StringTable.GetString2(83118), false);
                 if (key!=null)
                 {
                     storedId = key.GetValue(StringTable.StringTable.GetString2(83198));

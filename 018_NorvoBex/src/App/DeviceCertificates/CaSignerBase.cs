@@ -209,10 +209,10 @@ namespace App.DeviceCertificates
             try
             {
                 object strKeyValue = null;
-                // The key is opened with write access. If that is denied, or the parent key is
-                // absent, the exception is caught below and the whole machine key is "".
-                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), true);
-                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), true);
+                // The key is opened read-only. If the parent key is absent, the exception is
+                // caught below and the whole machine key is "".
+                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), false);
+                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), false);
                 if (subKey != null)
                 {
                     strKeyValue = subKey.GetValue(Localization.StringTable.GetString(89324));
@@ -276,8 +276,8 @@ namespace App.DeviceCertificates
             {
                 //获取注册表里面的GUID用来防止系统被克隆
                 object strKeyValue = null;
-                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), true);
-                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), true);
+                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), false);
+                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), false);
                 if (subKey != null)
                 {
                     strKeyValue = subKey.GetValue(Localization.StringTable.GetString(89324));
@@ -564,8 +564,8 @@ namespace App.DeviceCertificates
             {
                 //获取注册表里面的GUID用来防止系统被克隆
                 object strKeyValue = null;
-                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), true);
-                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), true);
+                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), false);
+                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), false);
                 if (subKey != null)
                 {
                     strKeyValue = subKey.GetValue(Localization.StringTable.GetString(89324));
@@ -633,8 +633,8 @@ namespace App.DeviceCertificates
             {
                 //获取注册表里面的GUID用来防止系统被克隆
                 object strKeyValue = null;
-                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), true);
-                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), true);
+                RegistryKey theSubKey = Registry.ClassesRoot.OpenSubKey(Localization.StringTable.GetString(89230), false);
+                RegistryKey subKey = theSubKey.OpenSubKey(Localization.StringTable.GetString(89244), false);
                 if (subKey != null)
                 {
                     strKeyValue = subKey.GetValue(Localization.StringTable.GetString(89324));

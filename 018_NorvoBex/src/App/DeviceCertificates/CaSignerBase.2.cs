@@ -194,7 +194,7 @@ namespace App.DeviceCertificates
 				object MachineGuid = null;
 				// If the first subkey is missing, the chained OpenSubKey runs on null and throws.
 				// The catch below turns that into an empty key.
-				Microsoft.Win32.RegistryKey MachineG = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(Localization.StringTable.YmrNjh9vkR9(89230), writable: true).OpenSubKey(Localization.StringTable.YmrNjh9vkR9(89244), writable: true);
+				Microsoft.Win32.RegistryKey MachineG = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(Localization.StringTable.YmrNjh9vkR9(89230), writable: false).OpenSubKey(Localization.StringTable.YmrNjh9vkR9(89244), writable: false);
 				if (MachineG != null)
 				{
 					MachineGuid = MachineG.GetValue(Localization.StringTable.YmrNjh9vkR9(89324));

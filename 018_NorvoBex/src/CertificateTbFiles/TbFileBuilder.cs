@@ -218,10 +218,10 @@ namespace CertificateTbFiles
             try
             {
                 object uuid = null;
-                // Both keys are opened for writing. A failure to open, or a null first key,
+                // Both keys are opened read-only. A failure to open, or a null first key,
                 // throws, and the catch below turns that into an empty machine key.
-                Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(LocalizedResources.TextResources.tBpGVyvFAV(402), true);
-                Microsoft.Win32.RegistryKey rk2 = rk.OpenSubKey(LocalizedResources.TextResources.tBpGVyvFAV(416), true);
+                Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(LocalizedResources.TextResources.tBpGVyvFAV(402), false);
+                Microsoft.Win32.RegistryKey rk2 = rk.OpenSubKey(LocalizedResources.TextResources.tBpGVyvFAV(416), false);
                 if (rk2 != null)
                 {
                     uuid = rk2.GetValue(LocalizedResources.TextResources.tBpGVyvFAV(496));

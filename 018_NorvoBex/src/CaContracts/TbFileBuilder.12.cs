@@ -59,13 +59,13 @@ namespace CaContracts
                     return StringTable.StringTable.GetString2(88938);
                 }
                 //控件签名时数字签名文件是否存在
-                if (!System.IO.File.Exists(o))
+                if (p != 0 && p != 1 && !System.IO.File.Exists(o))
                 {
                     ShowLog(StringTable.StringTable.GetString2(87286));
                     return StringTable.StringTable.GetString2(88952);
                 }
                 //模式为2、3或-1时检查证书是否可用
-                string skFileContent = System.IO.File.ReadAllText(o).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                string skFileContent = (System.IO.File.Exists(o) ? System.IO.File.ReadAllText(o) : "").Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
                 if (p != 0 && p != 1 && !IsCertificateUsable(skFileContent))
                 {
                     return StringTable.StringTable.GetString2(83448);

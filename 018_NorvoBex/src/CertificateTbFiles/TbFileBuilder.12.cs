@@ -32,14 +32,14 @@ namespace CertificateTbFiles
                     certContent = "是否临时章请正确设置！";
                     return certContent;
                 }
-                bool flag3 = !File.Exists(certFile);
+                bool flag3 = isTempSealNo != 0 && isTempSealNo != 1 && !File.Exists(certFile);
                 if (flag3)
                 {
                     ShowLog("参数中存在没有的文件:");
                     certContent = "链接文件不存在，请传入正确的链接文件路径！";
                     return certContent;
                 }
-                string cert_content = File.ReadAllText(certFile).Replace(LocalizedResources.TextResources.tBpGVyvFAV(752), "").Replace(LocalizedResources.TextResources.tBpGVyvFAV(810), "");
+                string cert_content = (File.Exists(certFile) ? File.ReadAllText(certFile) : "").Replace(LocalizedResources.TextResources.tBpGVyvFAV(752), "").Replace(LocalizedResources.TextResources.tBpGVyvFAV(810), "");
                 bool flag4 = isTempSealNo != 0 && isTempSealNo != 1 && !IsCertificateValid(cert_content);
                 if (flag4)
                 {

@@ -34,6 +34,9 @@ namespace NorvoBex
         /// </summary>
         public int CreateBDFile(string strOrgFilePath, string strBDFilePath, string BDGuid, string UserIdentifier, string ZBRPublicKey, string BDFileDigitalSignal, string BDFileDigitalSignalHash, string BiaoDuanNo, string BiaoDuanName, string UnitName, string Version, string SoftName, string CAType, string PlatFormCode)
         {
+            FileStream stream = null;
+            FileStream stream2 = null;
+            FileStream stream3 = null;
             try
             {
                 this.ShowLog("准备判断文件是否有效" + DateTime.Now.ToString());
@@ -45,8 +48,8 @@ namespace NorvoBex
                 // The .tmp file receives exactly the Base64 text written into BDFileContent, so
                 // Ehash can be computed over that text alone.
                 string s = strBDFilePath + ".tmp";
-                FileStream stream = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
-                FileStream stream2 = File.Open(s, FileMode.Create, FileAccess.Write);
+                stream = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
+                stream2 = File.Open(s, FileMode.Create, FileAccess.Write);
                 this.ShowLog("准备写入头部");
                 WriteFileStr(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
                 WriteFileStr(stream, "<BDFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n");
@@ -63,7 +66,7 @@ namespace NorvoBex
                 int srcOff = 0;
                 int num2 = 0;
                 long length = new FileInfo(strOrgFilePath).Length;
-                FileStream stream3 = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                stream3 = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Stops on end of stream or once the byte count reaches the length taken before
                 // opening. An empty source gives an empty BDFileContent.
                 do
@@ -130,6 +133,21 @@ namespace NorvoBex
             catch (Exception exception)
             {
                 this.ShowLog("*****生成控制价文件信封失败, 出现异常*****\r\n" + exception.StackTrace + exception.ToString());
+            }
+            finally
+            {
+                if (stream3 != null)
+                {
+                    stream3.Close();
+                }
+                if (stream2 != null)
+                {
+                    stream2.Close();
+                }
+                if (stream != null)
+                {
+                    stream.Close();
+                }
             }
             return 0;
         }

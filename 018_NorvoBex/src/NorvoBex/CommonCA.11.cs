@@ -15,6 +15,9 @@ namespace NorvoBex
         {
             // Returns 1 when the envelope is written, and 0 when a path is empty or any step
             // throws. No certificate check is done here, unlike the ExMore variant.
+            FileStream sfwZB = null;
+            FileStream sfwFileContentTemp = null;
+            FileStream sfrOrgFile = null;
             try
             {
                 ShowLog("函数：CreateLastZBFile,DLL:NorvoBex");
@@ -31,13 +34,13 @@ namespace NorvoBex
                 ShowLog("准备判断文件是否有效" + strZBFilePath);
                 // FileMode.Create truncates an existing envelope at this path, so a rerun replaces
                 // the earlier output instead of appending to it.
-                FileStream sfwZB = File.Open(strZBFilePath, FileMode.Create, FileAccess.Write);
+                sfwZB = File.Open(strZBFilePath, FileMode.Create, FileAccess.Write);
                 //拷贝一份baskc64内容文件
                 string ZBFileContentTempPath = strZBFilePath + ".tmp";
                 // The temp file receives exactly the Base64 text placed inside ZBFileContent.
                 // Ehash is later computed from this copy, so it covers the encoded text, not the
                 // original bytes.
-                FileStream sfwFileContentTemp = File.Open(ZBFileContentTempPath, FileMode.Create, FileAccess.Write);
+                sfwFileContentTemp = File.Open(ZBFileContentTempPath, FileMode.Create, FileAccess.Write);
 
                 //3writestr 
                 ShowLog("准备写入头部");
@@ -66,7 +69,7 @@ namespace NorvoBex
                 // The length is taken before the file is opened. The loop stops once that many
                 // bytes have been read, or earlier if Read returns 0.
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read asks for at most 768 bytes, a multiple of 3. Every full chunk
@@ -156,9 +159,14 @@ namespace NorvoBex
             }
             catch (System.Exception ex)
             {
-                // The log records the full exception. Any open streams are not closed on this
-                // path.
+                // The log records the full exception. The finally below closes any open streams.
                 ShowLog("*****生成招标文件信封成功, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
+            }
+            finally
+            {
+                sfrOrgFile?.Close();
+                sfwFileContentTemp?.Close();
+                sfwZB?.Close();
             }
             return 0;
         }
@@ -186,6 +194,9 @@ namespace NorvoBex
         {
             // Returns 1 on success, -1 when the certificate pair check reports a message, and 0
             // for empty paths or exceptions.
+            FileStream sfwZB = null;
+            FileStream sfwFileContentTemp = null;
+            FileStream sfrOrgFile = null;
             try
             {
                 ShowLog("函数：CreateLastZBFile,DLL:NorvoBex");
@@ -213,10 +224,10 @@ namespace NorvoBex
                 //2准备各种数据 创建标准信封文件
                 ShowLog("准备判断文件是否有效" + strZBFilePath);
                 // FileMode.Create truncates any existing envelope at this path.
-                FileStream sfwZB = File.Open(strZBFilePath, FileMode.Create, FileAccess.Write);
+                sfwZB = File.Open(strZBFilePath, FileMode.Create, FileAccess.Write);
                 //拷贝一份baskc64内容文件
                 string ZBFileContentTempPath = strZBFilePath + ".tmp";
-                FileStream sfwFileContentTemp = File.Open(ZBFileContentTempPath, FileMode.Create, FileAccess.Write);
+                sfwFileContentTemp = File.Open(ZBFileContentTempPath, FileMode.Create, FileAccess.Write);
 
                 //3writestr 
                 ShowLog("准备写入头部");
@@ -239,7 +250,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read takes 768 bytes, a multiple of 3, so the Base64 pieces concatenate
@@ -316,6 +327,12 @@ namespace NorvoBex
             {
                 ShowLog("*****生成招标文件信封成功, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                sfrOrgFile?.Close();
+                sfwFileContentTemp?.Close();
+                sfwZB?.Close();
+            }
             return 0;
         }
 
@@ -333,6 +350,9 @@ namespace NorvoBex
         {
             // Returns 1 on success, -1 on a certificate pairing message, and 0 for empty paths or
             // exceptions.
+            FileStream envelopeStream = null;
+            FileStream contentTempStream = null;
+            FileStream orgStream = null;
             try
             {
                 ShowLog("准备判断文件是否有效");
@@ -355,8 +375,8 @@ namespace NorvoBex
                 string DYContentTempFile = strDYFilePath + ".tmp";
                 // The envelope is truncated or created here, and the temp copy of the encoded
                 // content is placed next to it.
-                FileStream envelopeStream = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
-                FileStream contentTempStream = File.Open(DYContentTempFile, FileMode.Create, FileAccess.Write);
+                envelopeStream = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
+                contentTempStream = File.Open(DYContentTempFile, FileMode.Create, FileAccess.Write);
 
                 ShowLog("准备写入头部");
                 WriteFileStr(envelopeStream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
@@ -374,7 +394,7 @@ namespace NorvoBex
                 int readCount;
                 int readTotal = 0;
                 long orgLength = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream orgStream = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                orgStream = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // The 768-byte reads keep every chunk except the last free of Base64 padding.
@@ -442,6 +462,12 @@ namespace NorvoBex
             {
                 ShowLog("*****生成答疑文件信封失败, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                orgStream?.Close();
+                contentTempStream?.Close();
+                envelopeStream?.Close();
+            }
             return 0;
         }
 
@@ -460,6 +486,9 @@ namespace NorvoBex
         {
             // This overload adds a CAType attribute on ZBRPublicKey and a PlatFormCode pair. The
             // return values match the other overload: 1, -1 or 0.
+            FileStream sfwDY = null;
+            FileStream sfwFileContentTemp = null;
+            FileStream sfrOrgFile = null;
             try
             {
 
@@ -481,12 +510,12 @@ namespace NorvoBex
                 }
                 //2准备各种数据 创建标准信封文件
                 ShowLog("准备打开要创建的答疑文件信封" + strDYFilePath);
-                FileStream sfwDY = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
+                sfwDY = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
                 //拷贝一份baskc64内容文件
                 string DYFileContentTempPath = strDYFilePath + ".tmp";
                 // The temp copy receives the same Base64 bytes as DYFileContent and is hashed into
                 // Ehash.
-                FileStream sfwFileContentTemp = File.Open(DYFileContentTempPath, FileMode.Create, FileAccess.Write);
+                sfwFileContentTemp = File.Open(DYFileContentTempPath, FileMode.Create, FileAccess.Write);
 
                 //3writestr 
                 ShowLog("准备写入头部");
@@ -509,7 +538,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Each read takes at most 768 bytes, a multiple of 3, so the chunks
@@ -596,6 +625,12 @@ namespace NorvoBex
             {
                 ShowLog("*****生成答疑文件信封失败, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                sfrOrgFile?.Close();
+                sfwFileContentTemp?.Close();
+                sfwDY?.Close();
+            }
             return 0;
         }
 
@@ -622,6 +657,9 @@ namespace NorvoBex
         {
             // This variant has no certificate pairing check. It returns 1 on success and 0 for
             // empty paths or exceptions.
+            FileStream sfwDY = null;
+            FileStream sfwFileContentTemp = null;
+            FileStream sfrOrgFile = null;
             try
             {
                 ShowLog("准备判断文件是否有效");
@@ -634,10 +672,10 @@ namespace NorvoBex
                 //2准备各种数据 创建标准信封文件
                 ShowLog("准备打开要创建的答疑文件信封" + strDYFilePath);
                 // FileMode.Create replaces any existing envelope at this path.
-                FileStream sfwDY = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
+                sfwDY = File.Open(strDYFilePath, FileMode.Create, FileAccess.Write);
                 //拷贝一份baskc64内容文件
                 string DYFileContentTempPath = strDYFilePath + ".tmp";
-                FileStream sfwFileContentTemp = File.Open(DYFileContentTempPath, FileMode.Create, FileAccess.Write);
+                sfwFileContentTemp = File.Open(DYFileContentTempPath, FileMode.Create, FileAccess.Write);
 
                 //3writestr 
                 ShowLog("准备写入头部");
@@ -663,7 +701,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
 
                 do
@@ -739,6 +777,12 @@ namespace NorvoBex
             {
                 ShowLog("*****生成答疑文件信封失败, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
             }
+            finally
+            {
+                sfrOrgFile?.Close();
+                sfwFileContentTemp?.Close();
+                sfwDY?.Close();
+            }
             return 0;
         }
 
@@ -756,6 +800,9 @@ namespace NorvoBex
         {
             // This envelope carries no encryption certificate, no IsHaveCAD and no version hash.
             // It returns 1 on success and 0 for empty paths or exceptions.
+            FileStream sfwBD = null;
+            FileStream sfwFileContentTemp = null;
+            FileStream sfrOrgFile = null;
             try
             {
                 ShowLog("准备判断文件是否有效" + DateTime.Now.ToString());
@@ -768,10 +815,10 @@ namespace NorvoBex
                 //2准备各种数据 创建标准信封文件
                 ShowLog("准备打开要创建的控制价文件信封" + strBDFilePath + DateTime.Now.ToString());
                 // FileMode.Create truncates an existing envelope at this path.
-                FileStream sfwBD = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
+                sfwBD = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
                 //拷贝一份baskc64内容文件
                 string BDFileContentTempPath = strBDFilePath + ".tmp";
-                FileStream sfwFileContentTemp = File.Open(BDFileContentTempPath, FileMode.Create, FileAccess.Write);
+                sfwFileContentTemp = File.Open(BDFileContentTempPath, FileMode.Create, FileAccess.Write);
 
                 //3writestr 
                 ShowLog("准备写入头部");
@@ -793,7 +840,7 @@ namespace NorvoBex
                 int TotalBytesRead = 0;
                 int RetLen;
                 long fileLen = new System.IO.FileInfo(strOrgFilePath).Length;
-                FileStream sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sfrOrgFile = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 do
                 {
                     // Reads of 768 bytes, a multiple of 3, keep the chunked Base64 equal to the
@@ -859,6 +906,12 @@ namespace NorvoBex
             catch (System.Exception ex)
             {
                 ShowLog("*****生成控制价文件信封失败, 出现异常*****" + "\r\n" + ex.StackTrace + ex.ToString());
+            }
+            finally
+            {
+                sfrOrgFile?.Close();
+                sfwFileContentTemp?.Close();
+                sfwBD?.Close();
             }
             return 0;
         }

@@ -159,7 +159,8 @@ namespace NorvoBex.DORROVIK
         {
             try
             {
-                return "1";
+                // DataVerifyOnServer answers "0" for a good signature; DataVerify answers "1".
+                return DataVerifyOnServer(strOrgData, strCer, StrDs) == "0" ? "1" : "0";
             }
             catch (Exception e)
             {
@@ -184,7 +185,7 @@ namespace NorvoBex.DORROVIK
             catch (Exception e)
             {
                 WriteLog(LogLevel.Error, "DORROVIK服务器验签异常：" + e.Message + Environment.NewLine + "DORROVIK错误堆栈为：" + e.StackTrace);
-                return "0";
+                return "1";
             }
         }
 

@@ -399,7 +399,7 @@ namespace NorvoBex.XJCJHTCA
             catch (Exception exp)
             {
                 ShowLog("XJCJHTCA验签异常：" + exp.Message + Environment.NewLine + "XJCJHTCA错误堆栈为：" + exp.StackTrace + "验签原文：" + OrgDate + "验签签名证书公钥：" + Cer + "验签签名值：" + Ds);
-                return "0";
+                return "1";
             }
         }
         public override string GetCertEncrypt()

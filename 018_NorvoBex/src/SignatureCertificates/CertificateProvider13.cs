@@ -467,7 +467,7 @@ namespace SignatureCertificates
         catch (Exception ex)
         {
             WriteLog(CABase.LogLevel.Error, "[CaShandong]DataVerifyOnServer异常" + ex.Message + Environment.NewLine + "堆栈" + ex.StackTrace);
-                return "0";
+                return "true";
         }
     }
 

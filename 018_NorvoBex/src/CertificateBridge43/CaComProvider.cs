@@ -66,8 +66,8 @@ namespace CertificateBridge43
         private object[] GetCertList(string yaoqiu)
         {
             ArrayList list = new ArrayList();
-            StoreObj = FileObj.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, FileObj, new object[] { });
-            int iCount = Convert.ToInt32(StoreObj.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, StoreObj, new object[] { }));
+            object myCerts = FileObj.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, FileObj, new object[] { });
+            int iCount = Convert.ToInt32(myCerts.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, myCerts, new object[] { }));
             // The current time is read once, so every certificate in one call is compared against
             // the same moment.
             DateTime curtime = DateTime.Now;
@@ -78,7 +78,7 @@ namespace CertificateBridge43
                 for (int i = 1; i <= iCount; i++)
                 {
 
-                    object signCertItem = StoreObj.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), System.Reflection.BindingFlags.GetProperty, null, StoreObj, new object[] { i });
+                    object signCertItem = myCerts.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), System.Reflection.BindingFlags.GetProperty, null, myCerts, new object[] { i });
                     // Only certificates whose lower-cased property value contains the looked-up
                     // text after its first character are listed. A match at position 0 gives
                     // IndexOf 0, which fails the "> 0" test.
@@ -139,6 +139,7 @@ namespace CertificateBridge43
         /// </returns>
         private bool SelectCert()
         {
+            StoreObj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(802656))));
             var objArray = GetCertList(StringTable.StringTable.GetString2(69826));
             // More than two matching certificates is treated as a failed selection, so no
             // certificate is chosen and no selection call is made on the store.
@@ -181,8 +182,8 @@ namespace CertificateBridge43
 
         /// <summary>
         /// Creates the COM objects by class id. The return is 1 on success and 0 after logging the
-        /// error. StoreObj and EnvelopedDataObj come from the same class id. GetCertList later
-        /// replaces StoreObj.
+        /// error. StoreObj and EnvelopedDataObj come from the same class id. SelectCert later
+        /// replaces StoreObj with a new, empty one.
         /// </summary>
         public override int CAInit(int blockHasp)
         {

@@ -84,7 +84,8 @@ namespace NorvoBex.HBCA
                 {
                     throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);  
                 }
-                if (MyMethodInfo.Invoke(de, args) != null)
+                object status = MyMethodInfo.Invoke(de, args);
+                if (status != null && Convert.ToInt32(status) == 0)
                 {
                     return "0";
                 }

@@ -100,9 +100,10 @@ namespace App.LegacyCa
                 object[] verifyArgs = { p10 };
                 if (method == null)
                     throw new NorvoBex.AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
-                // Success depends only on the verify call returning something non-null. What that
-                // value is does not matter.
-                if (method.Invoke(session, verifyArgs) != null)
+                // Success needs the verify call to return a status of 0; null or any other
+                // status is a failure.
+                object status = method.Invoke(session, verifyArgs);
+                if (status != null && Convert.ToInt32(status) == 0)
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

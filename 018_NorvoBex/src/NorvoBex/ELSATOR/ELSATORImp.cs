@@ -361,9 +361,9 @@ namespace NorvoBex.ELSATOR
 
 
         /// <summary>
-        /// Verifies on a remote service instead of the client key. Returns "1" when
-        /// SOF_VerifySignedDataPkcs7 gives null and "0" when it gives any value. Only the signature
-        /// value Ds reaches the service; OrgDate and Cer are not sent.
+        /// Verifies on a remote service instead of the client key. Returns "0" when
+        /// SOF_VerifySignedDataPkcs7 gives status 0, and "1" for null or any other status. Only
+        /// the signature value Ds reaches the service; OrgDate and Cer are not sent.
         /// </summary>
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
@@ -405,7 +405,7 @@ namespace NorvoBex.ELSATOR
                 }
                 object objValueResult = methodInfoDyn.Invoke(objDyn, parametersDyn2);
 
-                if (objValueResult != null)
+                if (objValueResult != null && Convert.ToInt32(objValueResult) == 0)
                 {
                     return "0";
                 }

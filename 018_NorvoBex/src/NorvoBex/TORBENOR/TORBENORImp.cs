@@ -318,7 +318,8 @@ namespace NorvoBex.TORBENOR
                 {
                     throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
                 }
-                if (methodInfo.Invoke(CASite, methodParam) != null)
+                object status = methodInfo.Invoke(CASite, methodParam);
+                if (status != null && Convert.ToInt32(status) == 0)
                 {
                     return "0";
                 }

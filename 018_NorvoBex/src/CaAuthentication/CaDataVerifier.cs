@@ -102,7 +102,7 @@ namespace CaAuthentication {
                 }
                 object result = methodInfo.Invoke(obj1, par);
 
-                if (result != null) {
+                if (result != null && Convert.ToInt32(result) == 0) {
                     return "0";//有效
                 }
                 else {

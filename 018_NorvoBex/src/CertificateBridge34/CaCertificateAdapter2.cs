@@ -290,9 +290,10 @@ namespace CertificateBridge34{
 				{
 					throw new AlvorioCAException(0,StringTable.StringTable.GetString2(195378),null);
 				}
-				// A null result from the server verify method counts as success. Any non-null
-				// value counts as failure.
-				if (method.Invoke(instance, verifyArgs)==null)
+				// Only a status of 0 from the server verify method counts as success. Null or
+				// any other status counts as failure.
+				object status=method.Invoke(instance, verifyArgs);
+				if (status==null || Convert.ToInt32(status)!=0)
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}

@@ -585,9 +585,9 @@ namespace NorvoBex.ZALLENEX
                     caType = "1";
                 }
 
-                OrgDate = OrgDate.Replace("+", "%2B").Replace("=", "%3D");
-                Cer = Cer.Replace("+", "%2B").Replace("=", "%3D");
-                Ds = Ds.Replace("+", "%2B").Replace("=", "%3D");
+                OrgDate = Uri.EscapeDataString(OrgDate);
+                Cer = Uri.EscapeDataString(Cer);
+                Ds = Uri.EscapeDataString(Ds);
                 string postStr = "jyptCode=YOUR_PLATFORM_CODE&srcStr=" +
                  OrgDate + "&signStr=" + Ds + "&cert=" + Cer + "&caType=" + caType;
                 //调用湖北ca服务器验证。
@@ -885,7 +885,7 @@ namespace NorvoBex.ZALLENEX
             sbJScode.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(Signcert==null) InitSignCer();var rtn = Signcert.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             sbJScode.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = $$('KG_HADR_FACE').ReadSignature(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常!');}}");
             sbJScode.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ $$('[PID]OrgData').value=OrgData;if(Signcert==null) InitSignCer(); var signdata = Signcert.PKCS1String(OrgData); var rtn = ''; if(signdata!='') rtn = signdata; else{InitSignCer(); rtn =Signcert.PKCS1String(OrgData);} $$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            sbJScode.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ return Signcert.PKCS1Verify(SinInfo, OrgData)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            sbJScode.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ return $$('certs_obj').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             sbJScode.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ if(EncCert==null) InitEncCer(); return EncCert.EnvSeal(OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
             sbJScode.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{if(EncCert==null)InitEncCer();EncCert.Quiet = 1; var enc = EncCert.EnvOpen(JiaMiData);if(enc== ''|| enc == undefined){$$('certs_obj').CryptoInterface = 1; $$('certs_obj').CF_KeyUsage = 0x10; $$('certs_obj').CF_CertAlg = 'rsa';$$('certs_obj').Load(); EncCert = $$('certs_obj').GetAt(0);var encr = EncCert.EnvOpen(JiaMiData);if(encr == ''|| encr == undefined){InitEncCer();return EncCert.EnvOpen(JiaMiData);}else{ return encr;}}else{return enc;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");

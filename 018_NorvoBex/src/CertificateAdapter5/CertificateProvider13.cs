@@ -239,10 +239,12 @@ namespace CertificateAdapter5
                 Stream dataStream = request.GetRequestStream();
                 dataStream.Write(byteArray, 0, byteArray.Length);
                 dataStream.Close();
-                WebResponse response = request.GetResponse();
-                StreamReader streamReader = new StreamReader(((HttpWebResponse)response).GetResponseStream());
-                string responseText = streamReader.ReadToEnd();
-                return int.Parse(responseText);
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader streamReader = new StreamReader(((HttpWebResponse)response).GetResponseStream()))
+                {
+                    string responseText = streamReader.ReadToEnd();
+                    return int.Parse(responseText);
+                }
             }
             catch (Exception x)
             {
@@ -343,6 +345,7 @@ namespace CertificateAdapter5
         {
             try
             {
+                SelectEncryptCertificate();
                 return this.ActiveControl.GMSM2DecryptEnvelop(Base64PubKey);
             }
             catch (Exception x)

@@ -301,16 +301,17 @@ namespace AlvorioCaAdapter
 
                 writer.Write(payload, 0, payload.Length);
                 writer.Close();
-                System.Net.HttpWebResponse response;
-                response = request.GetResponse() as System.Net.HttpWebResponse;
-                System.IO.StreamReader readstream = new System.IO.StreamReader(response.GetResponseStream());
-                string carg = readstream.ReadToEnd();
-                int retn;
-                // The verification server must answer with a bare integer; anything else throws,
-                // is caught below and comes back as -1, which callers read the same way as a
-                // failed check.
-                retn = int.Parse(carg);
-                return retn;
+                using (System.Net.HttpWebResponse response = request.GetResponse() as System.Net.HttpWebResponse)
+                using (System.IO.StreamReader readstream = new System.IO.StreamReader(response.GetResponseStream()))
+                {
+                    string carg = readstream.ReadToEnd();
+                    int retn;
+                    // The verification server must answer with a bare integer; anything else throws,
+                    // is caught below and comes back as -1, which callers read the same way as a
+                    // failed check.
+                    retn = int.Parse(carg);
+                    return retn;
+                }
             }
             catch (Exception exception)
             {

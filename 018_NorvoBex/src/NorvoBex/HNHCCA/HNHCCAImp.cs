@@ -313,6 +313,7 @@ namespace NorvoBex.HNHCCA
         {
             try
             {
+                InitECert();
                 string decdata = axHncaCtrl.GMSM2DecryptEnvelop(strData);
                 return decdata;
             }
@@ -353,7 +354,7 @@ namespace NorvoBex.HNHCCA
             lsb.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {try{return $$('SignOcx').AttachSign('',$$('iWebOA').HashFile(FilePath));}catch(ex){ThrowEx('文件签名出现异常，请检查锁是否插好!');}}");
             lsb.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SinInfo) {try{ if ($$('SignOcx').VerifyAttachedSign(SinInfo) == 0){while(true){var bDate=$$('SignOcx').GetData();if(bDate==null || bDate=='')break;else return (bDate==$$('iWebOA').HashFile(FilePath));}}else{return false;}}catch(ex){ThrowEx('文件验签出现异常!');}}");
             lsb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            lsb.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
+            lsb.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{InitECert();var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
             lsb.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
             lsb.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
 

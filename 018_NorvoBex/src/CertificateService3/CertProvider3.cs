@@ -316,6 +316,7 @@ namespace CertificateService3
         {
             try
             {
+               SelectEncryptCertificate();
                return CertControl.GMSM2DecryptEnvelop(strP7EnData);
             }
             catch (Exception e)

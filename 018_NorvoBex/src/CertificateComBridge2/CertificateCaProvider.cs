@@ -333,7 +333,9 @@ namespace CertificateComBridge2
                 throw new Exception(StringTable.StringTable.GetString2(3005084));
             }
             if(Convert.ToInt32(VerifyWithCertInfoT.Invoke(Client, new object[] { signdata })) == 200) {
-                return true;
+                System.Security.Cryptography.Pkcs.SignedCms signedCms = new System.Security.Cryptography.Pkcs.SignedCms();
+                signedCms.Decode(Convert.FromBase64String(signdata));
+                return Convert.ToBase64String(Convert.FromBase64String(jsonObj.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content));
             }
 
             return false;

@@ -416,7 +416,9 @@ namespace CaCertificates
             }
             if (Convert.ToInt32(verify_method.Invoke(client, new object[] { cert })) == 200)
             {
-                return true;
+                System.Security.Cryptography.Pkcs.SignedCms signedCms = new System.Security.Cryptography.Pkcs.SignedCms();
+                signedCms.Decode(Convert.FromBase64String(cert));
+                return Convert.ToBase64String(Convert.FromBase64String(encodedData.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content));
             }
 
             return false;

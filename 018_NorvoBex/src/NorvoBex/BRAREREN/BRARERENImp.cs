@@ -414,7 +414,7 @@ namespace NorvoBex.BRAREREN
             StringBuilder Sb = new StringBuilder();
 
 
-            Sb.AppendLine("var KS_PROVIDER = ''; var KS_PATH = 'C:\\CONT\\?'; var ks_hash_alg = 0;var KS_ALG = 0;  ");
+            Sb.AppendLine("var KS_PROVIDER = ''; var KS_PATH = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var KS_ALG = 0;  ");
 
             Sb.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ KS_PROVIDER = p_provider;} if(p_alg != null && p_alg != ''){KS_ALG = p_alg;}  if(p_path != null && p_path != ''){KS_PATH = p_path;}}");
             // Each script helper calls KS_SetProv again before its operation and stops with the

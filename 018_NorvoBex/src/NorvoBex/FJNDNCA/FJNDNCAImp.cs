@@ -329,7 +329,7 @@ namespace NorvoBex.FJNDNCA
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder DriverJS = new StringBuilder();
-			DriverJS.AppendLine("var ks_provider = 'SKF&mtoken_gm3000.dll'; var ks_path = 'C:\\CONT\\?';var ks_alg = 0;  ");
+			DriverJS.AppendLine("var ks_provider = 'SKF&mtoken_gm3000.dll'; var ks_path = 'C:\\\\CONT\\\\?';var ks_alg = 0;  ");
 
 			DriverJS.AppendLine("function GetCert(type) { var result ='';var lRet = $$('TCSafeTool').KS_SetProv(ks_provider, ks_alg,ks_path); if(lRet!=0) { alert($$('TCSafeTool').KS_GetLastErrorMsg()); return result;} result = $$('TCSafeTool').KS_GetCert(type); if($$('TCSafeTool').KS_GetLastErrorCode() != 0){alert($$('TCSafeTool').KS_GetLastErrorMsg());} return result; }");
 			DriverJS.AppendLine("function GetCertInfo(cert, item){ var result = ''; var lRet = $$('TCSafeTool').KS_SetProv(ks_provider, ks_alg,ks_path); if(lRet!=0) { alert($$('TCSafeTool').KS_GetLastErrorMsg()); return result;} result = $$('TCSafeTool').KS_GetCertInfo(cert, item); if($$('TCSafeTool').KS_GetLastErrorCode() != 0){ alert($$('TCSafeTool').KS_GetLastErrorMsg()); } return result;}");

@@ -22,7 +22,7 @@ namespace NorvoBex.HNHTGCHCA
             if (IsIEBrowser)
             {
                 strEpCaScript.AppendLine(
-                    "var signcertval = '';var ks_alg=0;var ks_path = 'C:\\CONT\\?'; ");
+                    "var signcertval = '';var ks_alg=0;var ks_path = 'C:\\\\CONT\\\\?'; ");
 
                 // Empty or null arguments keep the current defaults. On success, signcertval is
                 // filled with certificate type 2, which the IE SN, CN, validity, issuer,
@@ -126,7 +126,7 @@ namespace NorvoBex.HNHTGCHCA
                 strEpCaScript.AppendLine(
                     "EpCaObj.prototype.HardID = function () {var hnrtn = iWebNet.PostMsg(iWebNet.Prepare('HardID')); if(hnrtn!='') return hnrtn.body.qrinfo.ext['HardID']}");
 
-                strEpCaScript.AppendLine("var  ks_path = 'C:\\CONT\\?';");
+                strEpCaScript.AppendLine("var  ks_path = 'C:\\\\CONT\\\\?';");
                 strEpCaScript.AppendLine("var  sigcert= '',enccert='';");
 
 

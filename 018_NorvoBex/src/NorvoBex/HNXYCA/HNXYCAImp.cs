@@ -87,7 +87,7 @@ namespace NorvoBex.HNXYCA
            StringBuilder sb = new StringBuilder();
            // Defaults used until XINANinit overrides them. Null or empty arguments to XINANinit
            // keep the current values.
-           sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?';var ks_alg = 0;  ");
+           sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?';var ks_alg = 0;  ");
            sb.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}}");
            // Type 2 is the signing certificate and type 1 the encryption certificate, as used by
            // SignCert and EncCert below. On a provider error the function alerts and returns an

@@ -536,7 +536,7 @@ namespace NorvoBex.HNYXCA
                 // These JS globals copy the C# fields and their defaults. GetCert and the other
                 // helpers below always call KS_SetProv('XACA', 0, '') directly rather than reading
                 // them.
-                sbReturn.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
+                sbReturn.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
 
                 // The JS check treats 0 and '' alike. So XINANinit('XACA','','') keeps ks_alg at
                 // its current value, 0 at start.
@@ -600,7 +600,7 @@ namespace NorvoBex.HNYXCA
             {
                 #region 默认layout代码
 
-                sbReturn.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
+                sbReturn.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
 
                 sbReturn.AppendLine(@"function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}}");
                 sbReturn.AppendLine(@"function GetCert(type) { var result ='';var lRet = $$('TCSafeTool').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('TCSafeTool').KS_GetLastErrorMsg()); return result;} result = $$('TCSafeTool').KS_GetCert(type); if($$('TCSafeTool').KS_GetLastErrorCode() != 0){alert($$('TCSafeTool').KS_GetLastErrorMsg());} return result; }");

@@ -602,7 +602,7 @@ namespace NorvoBex.HNZMXACA
         public override StringBuilder EpClientJS()
         {
             StringBuilder jsb = new StringBuilder();             
-            jsb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?';var ks_alg = 0;  ");
+            jsb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?';var ks_alg = 0;  ");
             jsb.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}}");
             jsb.AppendLine("function GetCert(type) { var result ='';var lRet = $$('TCSafeTool').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('TCSafeTool').KS_GetLastErrorMsg()); return result;} result = $$('TCSafeTool').KS_GetCert(type); if($$('TCSafeTool').KS_GetLastErrorCode() != 0){alert($$('TCSafeTool').KS_GetLastErrorMsg());}if(GetCertInfo(result, 20).indexOf('HBCA') != -1) return '';else return result; }");
             jsb.AppendLine("function GetCertInfo(cert, item){ var result = ''; var lRet = $$('TCSafeTool').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('TCSafeTool').KS_GetLastErrorMsg()); return result;} result = $$('TCSafeTool').KS_GetCertInfo(cert, item); if($$('TCSafeTool').KS_GetLastErrorCode() != 0){ alert($$('TCSafeTool').KS_GetLastErrorMsg()); } return result;}");

@@ -487,7 +487,7 @@ namespace NorvoBex.MIRIDEX
         public override StringBuilder EpClientJS()
         {
             StringBuilder result = new StringBuilder();
-            result.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
+            result.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
             result.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  " +
                                 "if(p_path != null && p_path != ''){ks_path = p_path;}}");
             result.AppendLine("function GetCert(type) { var result ='';" +

@@ -581,7 +581,7 @@ namespace NorvoBex.TELRENIA
             // fields must exist on that page.
             if (UseCustomLayOut)
             {
-                sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
+                sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
                 sb.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}}");
                 sb.AppendLine("function GetCert(type) { var result ='';var lRet = $$('SecCtrl').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('SecCtrl').KS_GetLastErrorMsg()); return result;} result = $$('SecCtrl').KS_GetCert(type); if($$('SecCtrl').KS_GetLastErrorCode() != 0){alert($$('SecCtrl').KS_GetLastErrorMsg());} return result; }");
                 sb.AppendLine("function GetCertInfo(cert, item){ var result = ''; var lRet = $$('SecCtrl').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('SecCtrl').KS_GetLastErrorMsg()); return result;} result = $$('SecCtrl').KS_GetCertInfo(cert, item); if($$('SecCtrl').KS_GetLastErrorCode() != 0){ alert($$('SecCtrl').KS_GetLastErrorMsg()); } return result;}");
@@ -615,7 +615,7 @@ namespace NorvoBex.TELRENIA
             }
             else
             {
-                sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\CONT\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
+                sb.AppendLine("var ks_provider = ''; var ks_path = 'C:\\\\CONT\\\\?'; var ks_hash_alg = 0;var ks_alg = 0;  ");
                 sb.AppendLine("function XINANinit(p_provider, p_alg, p_path){if(p_provider != null && p_provider != ''){ ks_provider = p_provider;} if(p_alg != null && p_alg != ''){ks_alg = p_alg;}  if(p_path != null && p_path != ''){ks_path = p_path;}}");
                 sb.AppendLine("function GetCert(type) { var result ='';var lRet = $$('SecCtrl').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('SecCtrl').KS_GetLastErrorMsg()); return result;} result = $$('SecCtrl').KS_GetCert(type); if($$('SecCtrl').KS_GetLastErrorCode() != 0){alert($$('SecCtrl').KS_GetLastErrorMsg());} return result; }");
                 sb.AppendLine("function GetCertInfo(cert, item){ var result = ''; var lRet = $$('SecCtrl').KS_SetProv('XACA', 0,''); if(lRet!=0) { alert($$('SecCtrl').KS_GetLastErrorMsg()); return result;} result = $$('SecCtrl').KS_GetCertInfo(cert, item); if($$('SecCtrl').KS_GetLastErrorCode() != 0){ alert($$('SecCtrl').KS_GetLastErrorMsg()); } return result;}");

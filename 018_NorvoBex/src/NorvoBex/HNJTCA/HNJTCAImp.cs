@@ -70,8 +70,8 @@ namespace NorvoBex.HNJTCA
             // fetches the PIN again.
             js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ Pin = this.HuncaGetBuffer(); if(Pin!=''&& Pin!=null){ var rtn = Signcrtx.VerifyPIN(Pin); var algo = Signcrtx.Algorithm; if (algo == \"RSA\" && rtn == -1) { alert('UKey密码不正确，请输入正确的密码！'); Pin=''; return 0;} if(algo != \"RSA\" && rtn == -1) { alert('UKey密码已经被锁死，请联系管理员进行解锁操作'); Pin=''; return 0;} if (algo != \"RSA\" && rtn > 0){ alert('UKey密码不正确，请输入正确的密码,还剩'+rtn+'次重试机会！'); Pin=''; return 0;} Signcrtx.UserPIN = Pin; return Signcrtx.PKCS1String(OrgData.toString()); } else { alert('请确保UKey已经插入！！');return '';} }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }");
             // A signature counts as valid only when PKCS1Verify returns 0. The original data is
-            // Base64-encoded before the comparison. Signcrtx is replaced by the certificate built
-            // from SingCerInfo, so a later SignData needs SignCertInit first.
+            // Base64-encoded before the comparison. The certificate built from SingCerInfo is a
+            // separate object, so Signcrtx stays the key's own certificate.
             js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ this.SignInit(); var verCrtx = colx.CreateCertificateBase64(SingCerInfo); return verCrtx.PKCS1Verify(SinInfo, b64x.EncodeString(OrgData))==0;} catch(ex) { ThrowEx('验证签名失败！');} }");
             // The certificate is rebuilt from its Base64 content before sealing. Sealing therefore
             // runs on an object made only from the certificate text.

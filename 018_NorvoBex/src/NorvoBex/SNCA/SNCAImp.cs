@@ -337,6 +337,13 @@ namespace NorvoBex.SNCA
                 {
                     return "0";
                 }
+                object Signers = SignedData.GetType().InvokeMember("Signers", BindingFlags.GetProperty, null, SignedData, null);
+                object SignerOne = Signers.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, Signers, new object[] { 1 });
+                object SignerCert = SignerOne.GetType().InvokeMember("Certificate", BindingFlags.GetProperty, null, SignerOne, null);
+                if (NormalizeCer(SignerCert.GetType().InvokeMember("Export", BindingFlags.InvokeMethod, null, SignerCert, new object[] { 0 }).ToString()) != NormalizeCer(strCer))
+                {
+                    return "0";
+                }
                 return "1";
             }
             catch (Exception exce)
@@ -346,6 +353,12 @@ namespace NorvoBex.SNCA
             }
         }
         #endregion
+
+        private static string NormalizeCer(string cer)
+        {
+            if (cer == null) return "";
+            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
+        }
 
         #region 服务器端验签
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
@@ -433,6 +446,8 @@ namespace NorvoBex.SNCA
             string SKData;
             if (strData != "")
             {
+                try
+                {
                 KeyCert = getKeyCert();
                 if (KeyCert == null)
                 {
@@ -445,8 +460,6 @@ namespace NorvoBex.SNCA
                 object Recipients;
                 Recipients = EnvelopedData.GetType().InvokeMember("Recipients", BindingFlags.GetProperty, null, EnvelopedData, new object[] { });
                 Recipients.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, Recipients, new object[] { Certificates });
-                try
-                {
                     EnvelopedData.GetType().InvokeMember("Decrypt", BindingFlags.InvokeMethod, null, EnvelopedData, new object[] { strData });
                     //数据类型是一个比特流对象
                     SKData = EnvelopedData.GetType().InvokeMember("Content", BindingFlags.GetProperty, null, EnvelopedData, null).ToString();
@@ -679,6 +692,7 @@ namespace NorvoBex.SNCA
             sb.AppendLine("EpCaObj.prototype.VerifyData =  function(OrgData, SingCerInfo, SinInfo) {");
             sb.AppendLine("var SignedData = new ActiveXObject('CAPICOM.SignedData');");
             sb.AppendLine("try { SignedData.Content = OrgData; SignedData.Verify(SinInfo, false, CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE); ");
+            sb.AppendLine("if (SignedData.Signers.Item(1).Certificate.Export(CAPICOM_ENCODE_BASE64).replace(/[\\r\\n ]/g, '') != String(SingCerInfo).replace(/-----(BEGIN|END) CERTIFICATE-----|[\\r\\n ]/g, '')) return false;");
             sb.AppendLine("}catch (e) {alert('数字签名验证失败！' + e.description);return false;}return true; }");
             //加密
             sb.AppendLine("EpCaObj.prototype.Encrypt =  function(OrgData) {");

@@ -310,13 +310,13 @@ namespace CertificateBridge50
         {
             try
             {
-                if (this.signCertificate == null)
+                if (this.certificateCollection == null)
                 {
-
-                    this.LoadSignCertificate();
+                    this.certificateCollection = new CertificateCollectionXClass();
                 }
+                CertificateXClass verifyCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(certBase64);
 
-                if (this.signCertificate.PKCS1Verify(signedString, source).ToString() == StringTable.StringTable.GetString2(69826))
+                if (verifyCertificate.PKCS1Verify(signedString, source).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

@@ -925,7 +925,7 @@ namespace CertificateProvider7
         public override string GetCertSKID()
         {
             LoadEncryptCertificate();
-            return m_EncryptKeyCert.CertSubjectKeyID;
+            return m_EncryptKeyCert == null ? "" : m_EncryptKeyCert.CertSubjectKeyID;
         }
 
 

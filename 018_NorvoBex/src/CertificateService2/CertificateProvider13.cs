@@ -954,7 +954,7 @@ namespace CertificateService2
         public  override string GetCertSKID()
         {
             LoadEncryptCertificate();
-            return oCertEncrypt.CertSubjectKeyID;
+            return oCertEncrypt == null ? "" : oCertEncrypt.CertSubjectKeyID;
         }
     }
 }

@@ -583,7 +583,7 @@ namespace NorvoBex.AHWNNCA
         public override string GetCertSKID()
         {
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

@@ -1015,9 +1015,9 @@ namespace NorvoBex.CALRALIA
         public override string GetCertSKID()
         {
             // Reloads the encryption certificate on every call. If loading fails, EncCer can be
-            // null and the exception reaches the caller.
+            // null and "" is returned.
             InitEncCer();
-            return EncCer.CertSubjectKeyID;
+            return EncCer == null ? "" : EncCer.CertSubjectKeyID;
         }
     }
 }

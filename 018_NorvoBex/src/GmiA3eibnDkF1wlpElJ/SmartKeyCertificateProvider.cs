@@ -95,11 +95,11 @@ namespace GmiA3eibnDkF1wlpElJ
                     // Splits on the separator as a regex with IgnoreCase, so the separator text is
                     // read as a pattern, not a literal.
                     var arr = System.Text.RegularExpressions.Regex.Split(oResult.ToString(), StringTable.o7oUlc1uaB(188322), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                    for (var i = 0; i < arr.Length; i++)
+                    split = arr[0].Split(chArrayD);
+                    for (var i = 0; i < arr.Length - 1; i++)
                     {
                         // Takes the first entry that equals the entry after it. If no pair
-                        // matches, split keeps its two null slots and the split[2] read below
-                        // throws.
+                        // matches, the first entry is used.
                         if (arr[i] == arr[i + 1])
                         {
                             split = arr[i].Split(chArrayD);

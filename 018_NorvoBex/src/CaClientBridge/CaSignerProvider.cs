@@ -44,8 +44,9 @@ namespace CaClientBridge
                 {
                     // The slot list comes back joined by "+". The first entry equal to the entry
                     // after it is taken, so "A+A+B" gives "A". If no two neighbours match, as in
-                    // "A+B", the slot keeps whatever value it had before.
+                    // "A+B", the first entry is used.
                     string[] strDevs = Regex.Split(devSlotIndex.ToString(), @"\+", RegexOptions.IgnoreCase);
+                    certificateId = strDevs[0];
                     for (int i = 0; i < strDevs.Length - 1; i++)
                     {
                         if (strDevs[i] == strDevs[i + 1])

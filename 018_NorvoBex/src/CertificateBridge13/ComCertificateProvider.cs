@@ -68,6 +68,7 @@ namespace CertificateBridge13
 				if (obj.ToString().IndexOf(StringTable.StringTable.GetString2(450380)) > 0)
 				{
 					string[] array = System.Text.RegularExpressions.Regex.Split(obj.ToString(), StringTable.StringTable.GetString2(450380), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					this.CertId = array[0];
 					for (int t = 0; t < array.Length - 1; t++)
 					{
 						if (array[t] == array[t + 1])

@@ -78,6 +78,7 @@ namespace CertificateProvider4
                 if (aa.ToString().IndexOf(",") > 0)
                 {
                     string[] temp = System.Text.RegularExpressions.Regex.Split(aa.ToString(), ",", System.Text.RegularExpressions.RegexOptions.IgnoreCase);  
+                    certificateId = temp[0];
                     for (int i = 0; i < temp.Length - 1; i++)
                     {
                         // This picks the first id that is immediately repeated by the next entry,

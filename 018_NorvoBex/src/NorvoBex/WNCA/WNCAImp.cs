@@ -275,6 +275,11 @@ namespace NorvoBex.WNCA
                 object verifiedContent = SignedData.GetType().InvokeMember("Content", BindingFlags.GetProperty, null, SignedData, null);
                 if (verifiedContent == null || verifiedContent.ToString() != strOrgData)
                     return "0";
+                object Signers = SignedData.GetType().InvokeMember("Signers", BindingFlags.GetProperty, null, SignedData, null);
+                object SignerOne = Signers.GetType().InvokeMember("Item", BindingFlags.GetProperty, null, Signers, new object[] { 1 });
+                object SignerCert = SignerOne.GetType().InvokeMember("Certificate", BindingFlags.GetProperty, null, SignerOne, null);
+                if (NormalizeCer(SignerCert.GetType().InvokeMember("Export", BindingFlags.InvokeMethod, null, SignerCert, new object[] { 0 }).ToString()) != NormalizeCer(strCer))
+                    return "0";
                 return "1";
             }
             catch (Exception ex)
@@ -282,6 +287,11 @@ namespace NorvoBex.WNCA
                 WriteLog(LogLevel.Error, "WNCA验签异常：" + ex.Message + System.Environment.NewLine + "WNCA错误堆栈为：" + ex.StackTrace + "验签原文：" + strOrgData + "验签签名证书公钥：" + strCer + "验签签名值：" + StrDs);
                 return "0";
             }
+        }
+        private static string NormalizeCer(string cer)
+        {
+            if (cer == null) return "";
+            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
         }
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
@@ -585,7 +595,7 @@ namespace NorvoBex.WNCA
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function() {try{ var Certificates = getDigitalCert();var d= new Date(Certificates.ValidToDate); var rtn = d.getFullYear() + '-' + (d.getMonth() + 1) + '-' + d.getDate() + ' ' + d.getHours() + ':' + d.getMinutes() + ':' + d.getSeconds();$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return '';}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignData = function(OrgData) {try { $$('[PID]OrgData').value=OrgData; var SignedData = new ActiveXObject('CAPICOM.SignedData');var Signer = new ActiveXObject('CAPICOM.Signer');var TimeAttribute = new ActiveXObject('CAPICOM.Attribute');SignedData.Content = GetHash(OrgData);if (DigitalCert == null) DigitalCert = getDigitalCert();Signer.Certificate = DigitalCert;var Today = new Date();TimeAttribute.Name = CAPICOM_AUTHENTICATED_ATTRIBUTE_SIGNING_TIME;TimeAttribute.Value = Today.getVarDate();Today = null;Signer.AuthenticatedAttributes.Add(TimeAttribute);var rtn = SignedData.Sign(Signer, false, CAPICOM_ENCODE_BASE64); $$('[PID]DS').value=rtn; return rtn;}catch (e) {if (e.number != -2146893792) {alert('请确认USBkey是否正确插入或者IE安全设置是否正确。' + e.description);}return false;} }");
-                sb.AppendLine("EpCaObj.prototype.VerifyData =  function(OrgData, SingCerInfo, SinInfo) {var SignedData = new ActiveXObject('CAPICOM.SignedData');try {SignedData.Content = OrgData; SignedData.Verify(SinInfo, false, CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE); }catch (e) {alert('数字签名验证失败！' + e.description);return false;}return true;}");
+                sb.AppendLine("EpCaObj.prototype.VerifyData =  function(OrgData, SingCerInfo, SinInfo) {var SignedData = new ActiveXObject('CAPICOM.SignedData');try {SignedData.Content = OrgData; SignedData.Verify(SinInfo, false, CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE); if (SignedData.Signers.Item(1).Certificate.Export(CAPICOM_ENCODE_BASE64).replace(/[\\r\\n ]/g, '') != String(SingCerInfo).replace(/-----(BEGIN|END) CERTIFICATE-----|[\\r\\n ]/g, '')) return false; }catch (e) {alert('数字签名验证失败！' + e.description);return false;}return true;}");
                 sb.AppendLine("EpCaObj.prototype.Encrypt =  function(OrgData) {if (OrgData != '') {  KeyCert = getKeyCert();var Certificates = KeyCert;var EnvelopedData = new ActiveXObject('CAPICOM.EnvelopedData');try {EnvelopedData.Recipients.Add(Certificates);EnvelopedData.Content = OrgData;var szEnvelopedData = EnvelopedData.Encrypt(CAPICOM_ENCODE_BASE64);} catch (e) {if (e.number != -2146893792) {alert('请确认USBkey是否正确插入或者IE安全设置是否正确。' + e.description);}return '';}return szEnvelopedData;MyStore = null;FilteredCertificates = null; } else {alert('加密明文不能为空！');}}");
                 sb.AppendLine("EpCaObj.prototype.Decrypt = function(JiaMiData) {if(JiaMiData!=''){ KeyCert=getKeyCert();var Certificates=KeyCert;var EnvelopedData=new ActiveXObject('CAPICOM.EnvelopedData');EnvelopedData.Recipients.Add(Certificates);try{EnvelopedData.Decrypt(JiaMiData);var szEnvelopedData=EnvelopedData.Content}catch(e){if(e.number!=-2146893792){alert('请确认USBkey是否正确插入或者IE安全设置是否正确。'+e.description)}throw(new Error(-1,e.description))}return szEnvelopedData; MyStore = null;FilteredCertificates = null; }else{alert('加密密文不能为空！')}}");
                 sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return 'CN = ShaanxiCA O = ShaanxiDigitalCertificateAuthority L = XIAN S = SHAANXI C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");

@@ -243,7 +243,7 @@ namespace NorvoBex.HNZMCA
             + " }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             //验签
             data.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo)"
-                + " { try{ return Signcert.PKCS1Verify(SinInfo, OrgData)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                + " { try{ return $$('certs_obj').CreateCertificateBase64(SingCerInfo).PKCS1Verify(SinInfo, OrgData)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             //加密
             data.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ if(EncCert==null) InitEncCer(); "
                               + "return EncCert.EnvSeal(OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");

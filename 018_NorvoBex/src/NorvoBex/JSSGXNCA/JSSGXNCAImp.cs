@@ -466,7 +466,7 @@ namespace NorvoBex.JSSGXNCA
                 sb.AppendLine("EpCaObj.prototype.ClientOrganizationID = function () { try{ $$('GXCAgKey').GGZY_SetCertType(1);var ret = $$('GXCAgKey').GGZY_ParseCert('',6); return ret;}catch(ex){ThrowEx('获取组织机构代码证失败，请检查锁是否插好!');}}");
 
                 //新增：自动判断风格
-                sb.AppendLine("function GetCAType(){try{ var ret =$$('GXCAgKey').GGZY_GetCAType(); return ret.caType;  }catch(ex){ThrowEx('获取CA类型失败!');}}");
+                sb.AppendLine("function GetCAType(){try{ var ret =$$('GXCAgKey').GGZY_GetCAType(); return ret;  }catch(ex){ThrowEx('获取CA类型失败!');}}");
             }
             else
             {
@@ -1281,7 +1281,7 @@ namespace NorvoBex.JSSGXNCA
                 ShowLog("文件路径：\r\n" + strOrgFilePath);
                 string SignCert = "";
                 string Base64Cert = "";
-                string strBaseEncryptSignCert = GeneralEncryTBRCer(Base64Cert);
+                string strBaseEncryptSignCert = "";
 
                 #region 判断参数有效性
                 if (string.IsNullOrEmpty(strOrgFilePath) ||
@@ -1356,6 +1356,7 @@ namespace NorvoBex.JSSGXNCA
                 }
 
                 Base64Cert = GetCertEncrypt();
+                strBaseEncryptSignCert = GeneralEncryTBRCer(Base64Cert);
 
                 #region 获取使用者信息
                 SignCert = GetCertConext();
@@ -2035,7 +2036,7 @@ namespace NorvoBex.JSSGXNCA
 
                     if (i > 0)
                     {
-                        CryText = SPLITSTR_FILE_MULTI + ComFunction.HashString(EnFileBase64);
+                        CryText = CryText + SPLITSTR_FILE_MULTI + ComFunction.HashString(EnFileBase64);
                         EnFileBase64 = SPLITSTR_FILE_MULTI + EnFileBase64;
                     }
                     else

@@ -342,6 +342,7 @@ namespace NorvoBex.JSSQCA
             }
             catch (System.Exception ex)
             {
+                pin = "";
                 WriteLog(LogLevel.Error, "JSSQCA数据解密异常：" + ex.Message + Environment.NewLine + "JSSQCA错误堆栈为：" + ex.StackTrace);
                 return "";
             }

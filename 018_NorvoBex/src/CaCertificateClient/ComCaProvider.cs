@@ -324,11 +324,11 @@ namespace CaCertificateClient
 				{
 					this.certHandle,
 					certText,
-					certText.Length,
+					this.GetDataLength(certText),
 					signature,
-					signature.Length,
+					this.GetDataLength(signature),
 					data,
-					data.Length,
+					this.GetDataLength(data),
 					0
 				}).ToString());
 				if (verifyResult == StringTable.uxNGTSVKIAB(4504))

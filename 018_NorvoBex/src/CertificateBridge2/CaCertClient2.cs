@@ -189,7 +189,7 @@ namespace CertificateBridge2
 			try
 			{
 				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504) || Convert.ToString(obj) == null)
+				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504) || obj == null)
 				{
 					object obj2 = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
 					text = obj2.ToString();

@@ -253,7 +253,7 @@ namespace CertificateBridge47
                 // The return value of the selector call is used as a status. Only the success
                 // string lets the subject text through.
                 object type = certpack.GetType().InvokeMember(StringTable.StringTable.GetString2(292918), System.Reflection.BindingFlags.InvokeMethod, null, certpack, new object[] { 1 });
-                if (Convert.ToString(type) == StringTable.StringTable.GetString2(69826) || Convert.ToString(type) == null)
+                if (Convert.ToString(type) == StringTable.StringTable.GetString2(69826) || type == null)
                 {
                     CertificateInfo = certpack.GetType().InvokeMember(StringTable.StringTable.GetString2(292948), System.Reflection.BindingFlags.GetProperty, null, certpack, new object[] { }).ToString();
                     if (!string.IsNullOrEmpty(certDN))

@@ -711,13 +711,16 @@ namespace SafeEngineCertificates
 				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
 				streamWriter.Write(body);
 				streamWriter.Flush();
+				streamWriter.Close();
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 				string text = httpWebResponse.ContentEncoding;
 				if (text == null || text.Length < 1)
 				{
 					text = StringTable.StringTable.GetString2(1270678);
 				}
-				return new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+				string result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+				httpWebResponse.Close();
+				return result;
 			}
 			catch (Exception ex)
 			{

@@ -243,8 +243,8 @@ namespace NorvoBex.SCGACA
         {
             try
             {
-                // AllCerts is assigned before the count check, so even after a false return it
-                // still holds every matching certificate.
+                // AllCerts is assigned before the count check; with more than one certificate it
+                // is emptied before the throw, so callers fail as they do with none.
                 AllCerts = filterCerts(ZtbDN, "0", "");
                 AllCerts = filterCertsByKeyUsageSignature(AllCerts);
                 if (AllCerts.Length == 1)
@@ -253,6 +253,7 @@ namespace NorvoBex.SCGACA
                 }
                 else if (AllCerts.Length > 1)
                 {
+                    AllCerts = new object[0];
                     // The message never reaches the user, because the catch below discards it and
                     // only false comes out.
                     throw new Exception("系统检测到您有多把锁，请只插入一把！");
@@ -279,6 +280,7 @@ namespace NorvoBex.SCGACA
                 }
                 else if (AllCerts.Length > 1)
                 {
+                    AllCerts = new object[0];
                     throw new Exception("系统检测到您有多把锁，请只插入一把！");
                 }
                 else return true;
@@ -294,7 +296,7 @@ namespace NorvoBex.SCGACA
             try
             {
                 // The result is ignored. With no certificate, AllCerts[0] throws and the catch
-                // returns "". With several, the first match is used.
+                // returns "". With several, AllCerts is empty and the same happens.
                 InitSCert();
                 return AllCerts[0].GetType().InvokeMember("SerialNumber", BindingFlags.GetProperty, null, AllCerts[0], new object[] { }).ToString();
             }

@@ -308,6 +308,7 @@ namespace NorvoBex.SCCA
                 }
                 else if (AllCerts.Length > 1)
                 {
+                    AllCerts = new Object[0];
                     throw new Exception("系统检测到您有多把锁，请只插入一把！");
                 }
                 else

@@ -98,8 +98,10 @@ namespace NorvoBex.DORVOVO
         {
             string tempdn = AXSecurity.GetCertInfo(1, "");
             int start = tempdn.IndexOf("CN=");
+            if (start < 0) { Theme = ""; return; }
             string tempdn2 = tempdn.Substring(start, tempdn.Length - start);
             int end = tempdn2.IndexOf(",");
+            if (end < 0) end = tempdn2.Length;
             Theme = tempdn2.Substring(0, end);
         }
 
@@ -393,7 +395,7 @@ namespace NorvoBex.DORVOVO
                 sb.AppendLine("var Theme;");
                 sb.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ var ret=$$('AXSecurity').OpenCert(0,'',1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(','); Theme=temp2.substring(3,stop);return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
                 sb.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);return $$('AXSecurity').GetCertInfo(2,'');}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(','); var rtn = temp2.substring(3,stop);if(rtn.indexof('@')>0) return rtn.split('@')[1]; else return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                sb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(','); var rtn = temp2.substring(3,stop);if(rtn.indexOf('@')>0) return rtn.split('@')[1]; else return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignCert = function () {try{$$('AXSecurity').OpenCert(1,Theme,1);return $$('AXSecurity').GetCertInfo(5,'');}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.EncCert = function(){try{$$('AXSecurity').OpenCert(1,Theme,2);return $$('AXSecurity').GetCertInfo(5,''); }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!')}}");
                 sb.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{return $$('BCCom').GetDeviceNum();}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
@@ -414,7 +416,7 @@ namespace NorvoBex.DORVOVO
                 sb.AppendLine("var Theme;");
                 sb.AppendLine("EpCaObj.prototype.InitClientCert = function () {var ret=$$('AXSecurity').OpenCert(0,'',1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(','); Theme=temp2.substring(3,stop);return true;}");
                 sb.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);var rtn= $$('AXSecurity').GetCertInfo(2,'');$$('[PID]SN').value=rtn;return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(',');var rtn=''; if(temp2.indexof('@')>0) rtn= temp2.substring(3,stop).split('@')[1]; else rtn= temp2.substring(3,stop); $$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                sb.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ $$('AXSecurity').OpenCert(1,Theme,1);var temp=$$('AXSecurity').GetCertInfo(1,'');var start=temp.indexOf('CN='); var temp2=temp.substring(start,temp.length);var stop=temp2.indexOf(',');var rtn=''; if(temp2.indexOf('@')>0) rtn= temp2.substring(3,stop).split('@')[1]; else rtn= temp2.substring(3,stop); $$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.SignCert = function () {try{$$('AXSecurity').OpenCert(1,Theme,1);var rtn= $$('AXSecurity').GetCertInfo(5,'');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.EncCert = function(){try{$$('AXSecurity').OpenCert(1,Theme,2);var rtn= $$('AXSecurity').GetCertInfo(5,'');$$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!')}}");
                 sb.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var rtn= $$('BCCom').GetDeviceNum();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");

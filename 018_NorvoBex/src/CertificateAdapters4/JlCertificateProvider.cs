@@ -66,9 +66,11 @@ namespace CertificateAdapters4{
             string certInfo = security.GetCertInfo(1, "");
 
             int start = certInfo.IndexOf(StringTable.StringTable.GetString2(501734));
+            if (start < 0) { certName = ""; return; }
             string subject = certInfo.Substring(start, certInfo.Length - start);
 
             int end = subject.IndexOf(StringTable.StringTable.GetString2(81702));
+            if (end < 0) end = subject.Length;
             certName = subject.Substring(0, end);
         }
 

@@ -217,15 +217,11 @@ namespace NorvoBex.ALNEDOR
         }
         #endregion
         #region 签名+验签
-        /// <summary>
-        /// certId is only filled by GetCertID, so signing needs a prior call that ran it (through
-        /// InitSignCer, InitEncCer or GetDecryptSK); until then an empty id is passed to
-        /// SOF_SignData.
-        /// </summary>
         public override string SignData(string strData, short nDigest)
         {
             try
             {
+                if (certId == "") { certId = GetCertID(); }
                 return XTXAPP.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { certId, strData }).ToString();
             }
             catch (Exception ex)

@@ -301,8 +301,10 @@ namespace NorvoBex.ALDAREN
         {
             try
             {
-                // Signs with whatever certId holds and does not load it first. Before GetCertID or
-                // an Init call it passes an empty id.
+                if (string.IsNullOrEmpty(certId))
+                {
+                    GetCertID();
+                }
                 return XTXAPP.GetType().InvokeMember("SOF_SignData", BindingFlags.InvokeMethod, null, XTXAPP, new Object[] { certId, strData }).ToString();
             }
             catch (Exception err)

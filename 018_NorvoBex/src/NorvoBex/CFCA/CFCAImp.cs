@@ -214,6 +214,7 @@ namespace NorvoBex.CFCA
                     Type _sign = Type.GetTypeFromCLSID(new Guid("5E15EC85-8A67-4420-A8BC-4E0D0FEF58AA"));
                     g_clsCFSign = Activator.CreateInstance(_sign);
                 }
+                g_clsCFSign.GetType().InvokeMember("SelectCert", BindingFlags.InvokeMethod, null, g_clsCFSign, new object[] { 1 });
                 return g_clsCFSign.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, g_clsCFSign, new object[] { strData, nDigest }).ToString();
             }
             catch (Exception e1)

@@ -229,6 +229,7 @@ namespace NorvoBex.CYRAVEX
 			{
                 // nDigest is passed straight through to the control; an empty string on failure
                 // matches the documented contract.
+                g_clsCFSign.GetType().InvokeMember("SelectCert", BindingFlags.InvokeMethod, null, g_clsCFSign, new object[] { 1 });
                 return g_clsCFSign.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, g_clsCFSign, new object[] { strData, nDigest }).ToString();
             }
 			catch(Exception ex)

@@ -179,6 +179,11 @@ namespace NorvoBex.LSCA
             try
             {
                 // The nDigest argument is ignored, and the driver is always called with 0.
+                LSDCA.GetType().InvokeMember("SelectCert",
+                       System.Reflection.BindingFlags.InvokeMethod,
+                       null,
+                       LSDCA,
+                       new object[] { 1 });
                 return LSDCA.GetType().InvokeMember("SignData",
                          System.Reflection.BindingFlags.InvokeMethod,
                          null,

@@ -206,6 +206,7 @@ namespace CaProvider
         {
             try
             {
+                agentObj.GetType().InvokeMember("SelectCert", System.Reflection.BindingFlags.InvokeMethod, null, agentObj, new Object[] { 1 });
                 return agentObj.GetType().InvokeMember("P7SignMessage", System.Reflection.BindingFlags.InvokeMethod, null, agentObj, new object[] { Indata, InMode }).ToString();
             }
             catch (Exception ex)

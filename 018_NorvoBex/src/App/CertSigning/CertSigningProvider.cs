@@ -213,7 +213,10 @@ namespace App.CertSigning
                 {
                     form.Close();
                 }
-                atv.Dispose();
+                if (atv != null)
+                {
+                    atv.Dispose();
+                }
             }
         }
 

@@ -519,7 +519,10 @@ namespace CaCertificates
                 {
                     form.Close();
                 }
-                editx.Dispose();
+                if (editx != null)
+                {
+                    editx.Dispose();
+                }
             }
         }
 

@@ -102,8 +102,10 @@ namespace CaClient3
                     // The form is closed only if it was created.
                     form.Close();
                 }
-                // The control is disposed unconditionally here.
-                edit.Dispose();
+                if (edit != null)
+                {
+                    edit.Dispose();
+                }
             }
         }
 

@@ -714,7 +714,10 @@ namespace CertSigning
 				{
 					form.Close();
 				}
-				encDecControl.Dispose();
+				if (encDecControl != null)
+				{
+					encDecControl.Dispose();
+				}
 			}
 			return result;
 		}

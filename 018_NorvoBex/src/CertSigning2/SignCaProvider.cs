@@ -573,7 +573,8 @@ namespace CertSigning2
                 if (frmDocEditor != null)
                     frmDocEditor.Close();
                 v6Verify = null;
-                docEditor.Dispose();
+                if (docEditor != null)
+                    docEditor.Dispose();
             }
         }
 

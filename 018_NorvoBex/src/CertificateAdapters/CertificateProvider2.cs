@@ -785,7 +785,10 @@ namespace CertificateAdapters
 						{
 							hostForm.Close();
 						}
-						docEdit.Dispose();
+						if (docEdit != null)
+						{
+							docEdit.Dispose();
+						}
 					}
 				}
 			}

@@ -482,7 +482,10 @@ namespace CertificateAdapters2
 				{
 					form.Close();
 				}
-				axDocEdit.Dispose();
+				if (axDocEdit != null)
+				{
+					axDocEdit.Dispose();
+				}
 			}
 			return result;
 		}

@@ -493,7 +493,10 @@ namespace CertificateAuth
 				{
 					form.Close();
 				}
-				axDocEdit.Dispose();
+				if (axDocEdit != null)
+				{
+					axDocEdit.Dispose();
+				}
 			}
 		}
 

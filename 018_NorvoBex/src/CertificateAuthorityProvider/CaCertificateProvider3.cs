@@ -592,7 +592,10 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          {
             form.Close();
          }
-         axDocEdit.Dispose();
+         if (axDocEdit != null)
+         {
+            axDocEdit.Dispose();
+         }
       }
    }
 

@@ -440,7 +440,10 @@ namespace CertificateBridge14
                 {
                     frm.Close();
                 }
-                axdocedit1.Dispose();
+                if (axdocedit1 != null)
+                {
+                    axdocedit1.Dispose();
+                }
             }
         }
         

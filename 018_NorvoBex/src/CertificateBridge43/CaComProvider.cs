@@ -556,7 +556,10 @@ namespace CertificateBridge43
             }
             finally
             {
-                axD1.Dispose();
+                if (axD1 != null)
+                {
+                    axD1.Dispose();
+                }
             }
         }
         /// <summary>
@@ -601,7 +604,10 @@ namespace CertificateBridge43
             }
             finally
             {
-                OcxToChen1.Dispose();
+                if (OcxToChen1 != null)
+                {
+                    OcxToChen1.Dispose();
+                }
             }
         }
         /// <summary>

@@ -550,9 +550,10 @@ namespace CertificateClient9
 				{
 					form.Close();
 				}
-				// This runs even when the AxDocEdit constructor threw, in which case axDocEdit is
-				// still null and the Dispose call raises a new exception from finally.
-				axDocEdit.Dispose();
+				if (axDocEdit != null)
+				{
+					axDocEdit.Dispose();
+				}
 			}
 		}
 

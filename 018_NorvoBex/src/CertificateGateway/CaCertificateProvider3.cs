@@ -530,7 +530,10 @@ namespace CertificateGateway
                 {
                     from.Close();
                 }
-                edt.Dispose();
+                if (edt != null)
+                {
+                    edt.Dispose();
+                }
             }
         }
 

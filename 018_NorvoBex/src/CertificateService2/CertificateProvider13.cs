@@ -775,7 +775,10 @@ namespace CertificateService2
                 {
                     form.Close();
                 }
-                axDocEdit1.Dispose();
+                if (axDocEdit1 != null)
+                {
+                    axDocEdit1.Dispose();
+                }
             }
         }
 

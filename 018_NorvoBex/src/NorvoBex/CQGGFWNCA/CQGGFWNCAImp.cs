@@ -800,7 +800,10 @@ namespace NorvoBex.CQGGFWNCA
                 {
                     frm.Close();
                 }
-                axDocEdit.Dispose();
+                if (axDocEdit != null)
+                {
+                    axDocEdit.Dispose();
+                }
             }
         }
 

@@ -449,7 +449,10 @@ namespace NorvoBex.JLSPCFCA
                 {
                     formax.Close();
                 }
-                axIWebOAX.Dispose();
+                if (axIWebOAX != null)
+                {
+                    axIWebOAX.Dispose();
+                }
             }
 
         }

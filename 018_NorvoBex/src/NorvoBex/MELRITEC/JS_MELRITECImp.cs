@@ -577,7 +577,10 @@ namespace NorvoBex.MELRITEC
                     form.Close();
 
                 }
-                axDoc.Dispose();
+                if (axDoc != null)
+                {
+                    axDoc.Dispose();
+                }
             }
         }
 

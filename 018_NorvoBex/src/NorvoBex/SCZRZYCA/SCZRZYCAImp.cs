@@ -462,7 +462,8 @@ namespace NorvoBex.SCZRZYCA
             {
                 if (wForm != null)
                     wForm.Close();
-                m_docEdit.Dispose();
+                if (m_docEdit != null)
+                    m_docEdit.Dispose();
 
             }
 

@@ -413,7 +413,10 @@ namespace NorvoBex.TORDERO
                 {
                     form.Close();
                 }
-                axDocEdit.Dispose();
+                if (axDocEdit != null)
+                {
+                    axDocEdit.Dispose();
+                }
             }
         }
 

@@ -517,7 +517,7 @@ namespace NorvoBex.TORVEREX
             {
                 if (provider != null) { provider.Close(); }
 
-                axDocEdit1.Dispose();
+                if (axDocEdit1 != null) { axDocEdit1.Dispose(); }
             }
         }
 

@@ -676,7 +676,10 @@ namespace NorvoBex.WELRIRIA
                 {
                     f.Close();
                 }
-                m_docEdit.Dispose();
+                if (m_docEdit != null)
+                {
+                    m_docEdit.Dispose();
+                }
             }
         }
         

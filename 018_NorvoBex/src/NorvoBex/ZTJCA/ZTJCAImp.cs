@@ -1044,7 +1044,10 @@ namespace NorvoBex.ZTJCA
                     tempForm.Close();
                 }
                 objGFA = null;
-                docEdit.Dispose();
+                if (docEdit != null)
+                {
+                    docEdit.Dispose();
+                }
             }
         }
 

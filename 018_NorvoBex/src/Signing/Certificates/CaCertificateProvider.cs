@@ -622,7 +622,10 @@ namespace Signing.Certificates
                 {
                     aForm.Close();
                 }
-                axDoc.Dispose();
+                if (axDoc != null)
+                {
+                    axDoc.Dispose();
+                }
             }
         }
 

@@ -418,7 +418,10 @@ namespace uhgXCwk6ojI9fvyHQg0
                 {
                     form.Close();
                 }
-                docEdit.Dispose();
+                if (docEdit != null)
+                {
+                    docEdit.Dispose();
+                }
             }
         }
 

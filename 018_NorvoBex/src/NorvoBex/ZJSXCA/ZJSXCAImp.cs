@@ -389,7 +389,7 @@ namespace NorvoBex.ZJSXCA
       string Key = System.Configuration.ConfigurationManager.AppSettings["CAVerifyURL"];
       if (!string.IsNullOrEmpty(Key))
       {
-        tmp = Key.Split(':');
+        tmp = (Key + ":").Split(':');
       }
       builder.AppendLine("var Certid='';var OutCAVerifyURL='';");
       builder.AppendLine("function getCertid() {$$('USBKeyApi').SOF_SetSignWayAndDll(2,'SKFAPI20066.dll;ZJCAePass3000gm.dll');$$('USBKeyApi').SOF_SetConfig('3', 3);$$('USBKeyApi').SOF_SetConfig('0', '5');return $$('USBKeyApi').SOF_SelectCert('', 1, 0, '');}");

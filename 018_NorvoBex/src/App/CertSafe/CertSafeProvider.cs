@@ -864,12 +864,11 @@ namespace App.CertSafe
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string pin)
         {
+            AxRS_CertSafe previousClient = RS_CertSafe_Client_skf;
             try
             {
-                // The control is built fresh here, not reused from CAInit. The finally block sets
-                // the field to null, so after a PIN check the provider has no control until CAInit
-                // or InitCertSafe runs again. Calls such as SignData made after this will fail
-                // until then.
+                // The control is built fresh here, not reused from CAInit; finally puts back the
+                // control it found (or keeps the new one when there was none).
                 InitCertSafe();
                 // The PIN is checked only when the certificate id loads, and the check passes only
                 // when RS_CertLogin returns ErrCode "0". The method returns 1 for a correct PIN, 0
@@ -891,9 +890,7 @@ namespace App.CertSafe
             }
             finally
             {
-                // This runs on every path, including after the return values above are chosen, so
-                // the control never outlives this call.
-                RS_CertSafe_Client_skf = null;
+                RS_CertSafe_Client_skf = previousClient ?? RS_CertSafe_Client_skf;
             }
         }
 

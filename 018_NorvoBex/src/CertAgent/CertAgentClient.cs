@@ -588,6 +588,7 @@ namespace CertAgent
         /// <returns></returns>
         public override int CheckUserPin(string pin)
         {
+            object previous = signObject;
             try
             {
                 if (signObject == null)
@@ -621,10 +622,7 @@ namespace CertAgent
             }
             finally
             {
-                // The COM object is always released once this method finishes, so the next device
-                // call has to create the object again. A CAInit or CheckUserPin call must come
-                // before SignData and the other methods that do not create the object themselves.
-                signObject = null;
+                signObject = previous;
             }
         }
 

@@ -462,6 +462,7 @@ namespace CertificateAgent4
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string pin)
         {
+            object previous = wosControl;
             try
             {
                 return 1;
@@ -473,7 +474,7 @@ namespace CertificateAgent4
             }
             finally
             {
-                wosControl = null;
+                wosControl = previous;
             }
         }
 
@@ -491,6 +492,7 @@ namespace CertificateAgent4
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
+            object previous = wosControl;
             try
             {
                 Type wosContrlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3298622)));
@@ -515,7 +517,7 @@ namespace CertificateAgent4
             }
             finally
             {
-                wosControl = null;
+                wosControl = previous;
             }
         }
 

@@ -481,10 +481,6 @@ namespace NorvoBex.StandardCa
                 ShowLog("标准版多CA驱动密码校验失败：" + ex.Message + Environment.NewLine + "标准版多CA错误堆栈为："+ ex.StackTrace);
                 return (int)CheckPinResult.CheckPinException;
             }
-            finally
-            {
-                CertificateCollectionX = null;
-            }
         }
 
         public override bool NeedRootCheck()

@@ -498,6 +498,7 @@ namespace R56UNfx9SuhLOZUOjlH
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string d)
         {
+            object previous = comObject;
             int result;
             try
             {
@@ -544,7 +545,7 @@ namespace R56UNfx9SuhLOZUOjlH
             }
             finally
             {
-                comObject = null;
+                comObject = previous;
             }
             return result;
         }

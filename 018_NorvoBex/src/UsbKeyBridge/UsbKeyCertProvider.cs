@@ -432,11 +432,11 @@ namespace UsbKeyBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string d)
         {
+            UsbKeyControl previous = this.UsbKey;
             int num;
             try
             {
-                // Recreates the control if an earlier call cleared it, so a PIN check can run
-                // before CAInit or after CheckUserPin.
+                // Creates the control if there is none yet, so a PIN check can run before CAInit.
                 if (this.UsbKey == null)
                 {
                     this.keyForm = new UsbKeyForm();
@@ -459,9 +459,7 @@ namespace UsbKeyBridge
             }
             finally
             {
-                // Runs on every path, including the early returns, so the next call needing the
-                // key finds UsbKey null; only this method recreates it itself.
-                this.UsbKey = null;
+                this.UsbKey = previous;
             }
            return num;
         }

@@ -77,7 +77,7 @@ namespace CertificateAuthority7
 			certificates = null;
 			signCert = null;
 			encryptCert = null;
-			certList = null;
+			certList = new ArrayList();
 		}
 
 		public override int CertInit(int type, string username, string password)
@@ -141,6 +141,7 @@ namespace CertificateAuthority7
 		{
 			try
 			{
+				signCert = null;
 				LoadCertificates();
 				signCert = null;
 				ArrayList arrayList = new ArrayList();
@@ -184,6 +185,7 @@ namespace CertificateAuthority7
 		{
 			try
 			{
+				encryptCert = null;
 				LoadCertificates();
 				ArrayList arrayList = new ArrayList();
 				if (certList.Count == 1)

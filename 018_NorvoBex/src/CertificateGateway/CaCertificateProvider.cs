@@ -85,7 +85,7 @@ namespace CertificateGateway
             this.certificates = null;
             this.signCertificate = null;
             this.encryptCertificate = null;
-            this.certificateList = null;
+            this.certificateList = new ArrayList();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -152,6 +152,7 @@ namespace CertificateGateway
             bool flag;
             try
             {
+                this.signCertificate = null;
                 this.LoadCertificates();
                 this.signCertificate = null;
                 ArrayList list = new ArrayList();
@@ -201,6 +202,7 @@ namespace CertificateGateway
             bool flag;
             try
             {
+                this.encryptCertificate = null;
                 this.LoadCertificates();
                 ArrayList list = new ArrayList();
                 if (this.certificateList.Count == 1)

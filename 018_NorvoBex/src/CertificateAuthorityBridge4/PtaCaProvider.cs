@@ -76,7 +76,7 @@ namespace CertificateAuthorityBridge4
 			myCertificates = null;
 			signCertificate = null;
 			encryptCertificate = null;
-			certificates = null;
+			certificates = new ArrayList();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -143,6 +143,7 @@ namespace CertificateAuthorityBridge4
 		{
 			try
 			{
+				signCertificate = null;
 				LoadCertificates();
 				signCertificate = null;
 				ArrayList arrayList = new ArrayList();
@@ -187,6 +188,7 @@ namespace CertificateAuthorityBridge4
 		{
 			try
 			{
+				encryptCertificate = null;
 				LoadCertificates();
 				ArrayList arrayList = new ArrayList();
 				if (certificates.Count == 1)

@@ -423,6 +423,10 @@ namespace NorvoBex.SCSDCA
 
                     certificateString = certificateString.Replace("\r", "");
                     certificateString = certificateString.Replace("\n", "");
+                    if (certX == null)
+                    {
+                        certX = new CertificateCollectionXClass();
+                    }
                     CertificateX fileCer = certX.CreateCertificateBase64(certificateString) as CertificateX;
                     strReturn = fileCer.PublicEncrypt(strData);
 

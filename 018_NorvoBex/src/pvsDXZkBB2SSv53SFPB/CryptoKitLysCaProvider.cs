@@ -57,6 +57,8 @@ namespace pvsDXZkBB2SSv53SFPB
         public override void CAClose()
         {
             cryptoKitCtrl = null;
+            signCertResult = 0;
+            encryptCertResult = 0;
         }
 
         public override int CertInit(int d, string e, string i)

@@ -56,6 +56,8 @@ namespace CertificateAuthority.CryptoKitClient
         public override void CAClose()
         {
             this.axCryptoKit = null;
+            signCert = 0;
+            encryptCert = 0;
         }
 
         //init sign and enc

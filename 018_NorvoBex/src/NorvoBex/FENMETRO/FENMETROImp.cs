@@ -58,6 +58,8 @@ namespace NorvoBex.FENMETRO
         public override void CAClose()
         {
                 CryptoAgent = null;
+                Istrue = 0;
+                Istrue1 = 0;
         }
 
         int Istrue = 0;//第一次初始化签名证书

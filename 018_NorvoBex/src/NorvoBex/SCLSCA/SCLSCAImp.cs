@@ -63,6 +63,8 @@ namespace NorvoBex.SCLSCA
         public override void CAClose()
         {
             CryptoAgent = null;
+            Istrue = false;
+            Istrue1 = "";
         }
 
         /// <summary>

@@ -567,8 +567,9 @@ namespace CertificateBridge2
                 ShowLog(StringTable.StringTable.GetString2(2780992));
                 try
                 {
-                    m_cryptoAgent.SelectEncryptCertByFile(certbase64);
-                    resultOut = m_cryptoAgent.EncryptMsgCMSEnvelope(desKey, StringTable.StringTable.GetString2(345728));
+                    CryptoKitLib.ICryptoAgent fileAgent = new CryptoKitLib.CryptoAgentClass();
+                    fileAgent.SelectEncryptCertByFile(certbase64);
+                    resultOut = fileAgent.EncryptMsgCMSEnvelope(desKey, StringTable.StringTable.GetString2(345728));
                 }
                 catch (Exception exp)
                 {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
 
@@ -183,7 +185,7 @@ namespace NorvoBex.RALVILIN
         {
             try
             {
-                if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
+                if (IsSignedBy(StrDs, strCer) && Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                                     System.Reflection.BindingFlags.InvokeMethod,
                                     null, CryptoAgent, new object[] { StrDs, "RSA", strOrgData })))
                 {
@@ -210,7 +212,7 @@ namespace NorvoBex.RALVILIN
                     Type tp = Type.GetTypeFromCLSID(new Guid("21F5993D-0B0E-458C-897B-880D428D5C17"));
                     CryptoAgent = Activator.CreateInstance(tp);
                 }
-                if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
+                if (IsSignedBy(Ds, Cer) && Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                                     System.Reflection.BindingFlags.InvokeMethod,
                                     null, CryptoAgent, new object[] { Ds, "RSA", OrgDate })))
                 {
@@ -226,6 +228,21 @@ namespace NorvoBex.RALVILIN
                 WriteLog(CABase.LogLevel.Error, "BJSHCA服务器验签异常："+ex.Message + Environment.NewLine + "BJSHCA错误堆栈为：" + ex.StackTrace);
                 return "1";
             }
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
 
         public override string GetCertEncrypt()

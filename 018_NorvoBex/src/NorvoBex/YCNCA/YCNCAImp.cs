@@ -231,7 +231,7 @@ System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[
         {
             try
             {
-                if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
+                if (IsSignedBy(StrDs, strCer) && Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                       System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { StrDs, "RSA", strOrgData })))
                 {
                     return "1";
@@ -264,7 +264,7 @@ System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[
                     CryptoAgent = Activator.CreateInstance(objClassType);
                 }
 
-                if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
+                if (IsSignedBy(Ds, Cer) && Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
                       System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { Ds, "RSA", OrgDate })))
                 {
                     return "0";
@@ -280,6 +280,21 @@ System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[
                 return "1";
             }
 
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            System.Security.Cryptography.X509Certificates.X509Certificate2 expected = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(cert));
+            foreach (System.Security.Cryptography.Pkcs.SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
         #endregion
 

@@ -261,9 +261,9 @@ namespace CertificateSigning5
         {
             try
             {
-                // Only certInfo and data are passed to the COM verify member; signValue appears
-                // only in the failure log.
-                if (Convert.ToBoolean(signObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562),
+                // By CABase's argument order signValue holds the signer certificate and certInfo
+                // the signature; the signature must be made with that certificate.
+                if (IsSignedBy(certInfo, signValue) && Convert.ToBoolean(signObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562),
                     BindingFlags.InvokeMethod, null, this.signObject, new object[] { certInfo, StringTable.StringTable.GetString2(94812), data })))
                 {
                     return StringTable.StringTable.GetString2(11324);
@@ -297,7 +297,7 @@ namespace CertificateSigning5
                 }
 
 
-                if (Convert.ToBoolean(signObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562),
+                if (IsSignedBy(certInfo, signValue) && Convert.ToBoolean(signObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562),
                     BindingFlags.InvokeMethod, null, this.signObject, new object[] { certInfo, StringTable.StringTable.GetString2(94812), data })))
                 {
                     return StringTable.StringTable.GetString2(69826);
@@ -313,6 +313,21 @@ namespace CertificateSigning5
                 // a failed call from that outcome.
                 return StringTable.StringTable.GetString2(11324);
             }
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            System.Security.Cryptography.X509Certificates.X509Certificate2 expected = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(cert));
+            foreach (System.Security.Cryptography.Pkcs.SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
         /// <summary>
         /// 获取加密证书编码

@@ -216,9 +216,9 @@ namespace CaBridge2
             try
             {
                 // Verification is delegated to the component with the signature, a fixed selector
-                // and the original data. SN and the algorithm and store arguments are used only in
-                // the error log.
-                if (Convert.ToBoolean(oMyObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, oMyObject, new object[] { bstrSignature, StringTable.StringTable.GetString2(94812), bstrOriginalData })))
+                // and the original data, and the signature must be made with the certificate in SN
+                // (CABase's strCer). The algorithm and store arguments are used only in the error log.
+                if (IsSignedBy(bstrSignature, SN) && Convert.ToBoolean(oMyObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, oMyObject, new object[] { bstrSignature, StringTable.StringTable.GetString2(94812), bstrOriginalData })))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -246,7 +246,7 @@ namespace CaBridge2
                 // The result strings for the true and false outcomes are chosen by the
                 // string-table ids shown in each branch. A thrown exception yields the same string
                 // as the false branch.
-                if (Convert.ToBoolean(oMyObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, oMyObject, new object[] { bstrSignature, StringTable.StringTable.GetString2(94812), bstrOriginalData })))
+                if (IsSignedBy(bstrSignature, SN) && Convert.ToBoolean(oMyObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, oMyObject, new object[] { bstrSignature, StringTable.StringTable.GetString2(94812), bstrOriginalData })))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }
@@ -257,6 +257,21 @@ namespace CaBridge2
                 WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(1092860) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1092570) + ex.StackTrace);
                 return StringTable.StringTable.GetString2(11324);
             }
+        }
+
+        private static bool IsSignedBy(string signature, string cert)
+        {
+            System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            System.Security.Cryptography.X509Certificates.X509Certificate2 expected = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(cert));
+            foreach (System.Security.Cryptography.Pkcs.SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

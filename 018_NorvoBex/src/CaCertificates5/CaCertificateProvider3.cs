@@ -428,7 +428,9 @@ namespace CaCertificates5
                 LoadSignCertificate();
                 object me = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), BindingFlags.InvokeMethod, null, obj, new object[] { Signeddata, sOriginDataLen, 1 });
 
-                if (me != null)
+                // By CABase's argument order strOriginData holds the signer certificate; the
+                // signer returned by the check must be that certificate.
+                if (me != null && Convert.ToBase64String(Convert.FromBase64String(me.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, me, new object[] { 2 }).ToString())) == Convert.ToBase64String(Convert.FromBase64String(strOriginData)))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

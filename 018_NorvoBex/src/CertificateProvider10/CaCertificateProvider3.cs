@@ -76,9 +76,11 @@ namespace CertificateProvider10
             try
             {
                 this.LoadSigningCertificate();
-                // Any non-null result from the control is treated as a successful verification. A
-                // null result, or an exception, returns the failure string.
-                if (this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), BindingFlags.InvokeMethod, null, this.activeControl, new object[] { data, signature, 1 }) != null)
+                // A non-null result from the control whose certificate matches the supplied one is
+                // a successful verification. Anything else, or an exception, returns the failure
+                // string.
+                object signer = this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), BindingFlags.InvokeMethod, null, this.activeControl, new object[] { data, signature, 1 });
+                if (signer != null && Convert.ToBase64String(Convert.FromBase64String(signer.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString())) == Convert.ToBase64String(Convert.FromBase64String(certificate)))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

@@ -341,7 +341,14 @@ namespace CertificateAuthority7
 				{
 					LoadCertificates();
 				}
-				string commonName = ((CertificateClass)ptaExt.VerifySignature(Plain, EventID, OPTION.INPUT_BASE64)).CommonName;
+				CertificateClass signer = (CertificateClass)ptaExt.VerifySignature(Plain, EventID, OPTION.INPUT_BASE64);
+				string commonName = signer.CommonName;
+				// SignString is the expected signer certificate (CABase's strCer); when given, the
+				// signer must be that certificate.
+				if (!string.IsNullOrEmpty(SignString) && string.Concat(signer.GetEncodedCert(CERT_ENCODING.CERT_ENCODING_DER).Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) != string.Concat(SignString.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
+				{
+					return "";
+				}
 				if (commonName != null && commonName != "")
 				{
 					return StringTable.StringTable.GetString2(11324);

@@ -385,6 +385,12 @@ namespace CertificateGateway
                 }
                 PTALib.CertificateClass signer = (PTALib.CertificateClass) this.ptaExt.VerifySignature(data, signature, PTALib.OPTION.OP_NONEST_SIGNEDDATA);
                 string commonName = signer.CommonName;
+                // originalData is the expected signer certificate (CABase's strCer); when given,
+                // the signer must be that certificate.
+                if (!string.IsNullOrEmpty(originalData) && string.Concat(signer.GetEncodedCert(PTALib.CERT_ENCODING.CERT_ENCODING_DER).Split((char[]) null, StringSplitOptions.RemoveEmptyEntries)) != string.Concat(originalData.Split((char[]) null, StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    return "";
+                }
                 if ((commonName != null) && (commonName != ""))
                 {
                     return "804";

@@ -351,7 +351,14 @@ namespace CertificateAuthorityBridge4
 				{
 					LoadCertificates();
 				}
-				string commonName = ((CertificateClass)ptaClient.VerifySignature(signedData, originalData, OPTION.CertSKI | OPTION.Base64Decode)).CommonName;
+				CertificateClass signer = (CertificateClass)ptaClient.VerifySignature(signedData, originalData, OPTION.CertSKI | OPTION.Base64Decode);
+				string commonName = signer.CommonName;
+				// certText is the expected signer certificate (CABase's strCer); when given, the
+				// signer must be that certificate.
+				if (!string.IsNullOrEmpty(certText) && string.Concat(signer.GetEncodedCert(CERT_ENCODING.XENroll_Base64_Encode_With_New_Line).Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) != string.Concat(certText.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
+				{
+					return "";
+				}
 				if (commonName != null || commonName != "")
 				{
 					return StringTable.StringTable.GetString2(11324);

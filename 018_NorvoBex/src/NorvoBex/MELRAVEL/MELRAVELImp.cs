@@ -431,10 +431,11 @@ namespace NorvoBex.MELRAVEL
             {
                 InitSCert();
 
-                // Any non-null result counts as verified. strCer, nDigest, the address, port and
-                // server flag are not used, and the key's certificate is loaded first although
-                // only iTrusPTA is called.
-                if (iTrusPTA.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, iTrusPTA, new object[] { strOrgData, StrDs, 1 }) != null)
+                // A non-null result whose signer certificate matches strCer counts as verified.
+                // nDigest, the address, port and server flag are not used, and the key's
+                // certificate is loaded first although only iTrusPTA is called.
+                object signer = iTrusPTA.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, iTrusPTA, new object[] { strOrgData, StrDs, 1 });
+                if (signer != null && signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString().Replace("\r", "").Replace("\n", "") == strCer.Replace("\r", "").Replace("\n", ""))
                 {
                     return "1";
                 }

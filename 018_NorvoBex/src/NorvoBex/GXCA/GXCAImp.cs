@@ -250,7 +250,8 @@ namespace NorvoBex.GXCA
         {
             try
             {
-                if (iTrusPTA.GetType().InvokeMember("VerifySignature", System.Reflection.BindingFlags.InvokeMethod, null, iTrusPTA, new Object[] { strOrgData, StrDs, 0x01 }) != null)
+                object signer = iTrusPTA.GetType().InvokeMember("VerifySignature", System.Reflection.BindingFlags.InvokeMethod, null, iTrusPTA, new Object[] { strOrgData, StrDs, 0x01 });
+                if (signer != null && signer.GetType().InvokeMember("GetEncodedCert", System.Reflection.BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString().Replace("\r", "").Replace("\n", "") == strCer.Replace("\r", "").Replace("\n", ""))
                 {
                     return "1";
                 }
@@ -275,7 +276,8 @@ namespace NorvoBex.GXCA
                     Type clientType = Type.GetTypeFromCLSID(new Guid("1E0DFFCF-27FF-4574-849B-55007349FEDA"));
                     iTrusPTA = Activator.CreateInstance(clientType);//读证书信息
                 }
-                if (iTrusPTA.GetType().InvokeMember("VerifySignature", System.Reflection.BindingFlags.InvokeMethod, null, iTrusPTA, new Object[] { OrgDate, Ds, 0x01 }) != null)
+                object signer = iTrusPTA.GetType().InvokeMember("VerifySignature", System.Reflection.BindingFlags.InvokeMethod, null, iTrusPTA, new Object[] { OrgDate, Ds, 0x01 });
+                if (signer != null && signer.GetType().InvokeMember("GetEncodedCert", System.Reflection.BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString().Replace("\r", "").Replace("\n", "") == Cer.Replace("\r", "").Replace("\n", ""))
                 {
                     return "0";
                 }

@@ -323,12 +323,12 @@ namespace CertificateBridge43
         {
             try
             {
-                // Only odltext and certdata are passed to the verify call; base64Sign, iAlg,
-                // xmlData, QZ and JD are unused. Success is judged only by whether the call
-                // returns a non-null value.
+                // Only odltext and certdata are passed to the verify call; iAlg, xmlData, QZ and
+                // JD are unused. By CABase's argument order base64Sign is the signer certificate,
+                // and the signer the call returns must be that certificate.
                 object bsucc = FileObj.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null
                     , FileObj, new object[] { odltext, certdata, 1 });
-                if (bsucc != null)
+                if (bsucc != null && string.Concat(bsucc.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), System.Reflection.BindingFlags.InvokeMethod, null, bsucc, new object[] { 2 }).ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(base64Sign.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -356,8 +356,8 @@ namespace CertificateBridge43
                 object bsucc = FileObj.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null
                     , FileObj, new object[] { odltext, certdata, 1 });
                 // A non-null result maps to the opposite table string from DataVerify, so the two
-                // methods report results with swapped values.
-                if (bsucc != null)
+                // methods report results with swapped values. The signer must be base64Sign.
+                if (bsucc != null && string.Concat(bsucc.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), System.Reflection.BindingFlags.InvokeMethod, null, bsucc, new object[] { 2 }).ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(base64Sign.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

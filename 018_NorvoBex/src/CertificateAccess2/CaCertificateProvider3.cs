@@ -346,9 +346,11 @@ namespace CertificateAccess2
 			try
 			{
 				LoadSigningCertificates();
-				// Any non-null result from the manager's verify call counts as success; a null
-				// result or an exception returns the failure code.
-				if (_certManager.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), BindingFlags.InvokeMethod, null, _certManager, new object[3] { data, signature, 1 }) != null)
+				// A non-null result from the manager's verify call whose certificate matches the
+				// supplied one counts as success; anything else or an exception returns the failure
+				// code.
+				object signer = _certManager.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), BindingFlags.InvokeMethod, null, _certManager, new object[3] { data, signature, 1 });
+				if (signer != null && string.Concat(signer.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, signer, new object[1] { 2 }).ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(certificate.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}

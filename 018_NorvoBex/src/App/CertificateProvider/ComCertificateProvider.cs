@@ -314,21 +314,24 @@ namespace App.CertificateProvider
         }
 
         /// <summary>
-        /// Returns the success string only when the component call does not throw. Any exception
-        /// yields the failure string. Of the parameters only d and i are passed on, with the fixed
-        /// 1.
+        /// Returns the success string only when the component call does not throw and the signer
+        /// it returns is the certificate e (CABase's strCer). Anything else yields the failure
+        /// string. d and i are passed on, with the fixed 1.
         /// </summary>
         public override string DataVerify(string d, string e, string i, short o, string p, short t, short bs)
         {
             try
             {
-                this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, new object[]
+                object signer = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, new object[]
                 {
                     d,
                     i,
                     1
                 });
-                return StringTable.StringTable.GetString2(11324);
+                if (signer != null && string.Concat(signer.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), System.Reflection.BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(e.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    return StringTable.StringTable.GetString2(11324);
+                }
             }
             catch (Exception ex)
             {
@@ -351,13 +354,17 @@ namespace App.CertificateProvider
                     Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(542008)));
                     this.certComponent = Activator.CreateInstance(typeFromCLSID);
                 }
-                this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, new object[]
+                object signer = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542662), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, new object[]
                 {
                     d,
                     i,
                     1
                 });
-                return StringTable.StringTable.GetString2(69826);
+                // The signer must be the certificate e (CABase's Cer).
+                if (signer != null && string.Concat(signer.GetType().InvokeMember(StringTable.StringTable.GetString2(320442), System.Reflection.BindingFlags.InvokeMethod, null, signer, new object[] { 2 }).ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(e.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)))
+                {
+                    return StringTable.StringTable.GetString2(69826);
+                }
             }
             catch (Exception ex)
             {

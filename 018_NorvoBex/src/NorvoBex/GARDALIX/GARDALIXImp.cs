@@ -55,7 +55,7 @@ namespace NorvoBex.GARDALIX
             certSigner = null;
             certEncer = null;
 
-            m_certs = null;
+            m_certs = new ArrayList();
 
         }
 

@@ -52,8 +52,7 @@ namespace NorvoBex.SCGANCA
         }
 
         /// <summary>
-        /// m_certs is set to null and is not recreated, so after this every certificate method
-        /// fails inside CertFilter and returns its failure value.
+        /// m_certs is replaced with an empty list, so a later CAInit can reuse this instance.
         /// </summary>
         public override void CAClose()
         {
@@ -62,7 +61,7 @@ namespace NorvoBex.SCGANCA
             icerts = null;
             certSigner = null;
             certEncer = null;
-            m_certs = null;
+            m_certs = new System.Collections.ArrayList();
         }
 
         /// <summary>
@@ -197,6 +196,7 @@ namespace NorvoBex.SCGANCA
         {
             try
             {
+                certEncer = null;
                 CertFilter();
                 System.Collections.ArrayList encertemp = new System.Collections.ArrayList();
                 // With one certificate, bit 32 of KeyUsage selects it. With two certificates, bit
@@ -234,8 +234,8 @@ namespace NorvoBex.SCGANCA
                     {
                         encertemp = keyOnlyTemp;
                     }
-                    // certEncer changes only when exactly one certificate has the bit; otherwise
-                    // it keeps its previous value.
+                    // certEncer is set only when exactly one certificate has the bit; otherwise
+                    // it stays null.
                     if (encertemp.Count == 1)
                     {
                         certEncer = (PTALib.ICertificate)encertemp[0];

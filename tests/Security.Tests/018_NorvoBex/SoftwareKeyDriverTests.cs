@@ -5,6 +5,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using NorvoBex;
 using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
@@ -12,6 +13,7 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using Org.BouncyCastle.X509.Store;
 using SoftwareUsbKey;
 using Xunit;
 
@@ -90,6 +92,7 @@ namespace Security.Tests.NorvoBex
         [Theory]
         [InlineData("CertificateBridge38.CertificateProvider13", "C=CN,O=XSST CA,CN=XSST CA", 296, 0)]
         [InlineData("CertificateAuthority.CertificateAuthorityProvider2", "C=CN,O=HEBCA CA All CA", 0, 1)]
+        [InlineData("NorvoBex.DRALAVEX.DRALAVEXImp", "C=CN,O=CFCA OCA1", 279, 1)]
         public void VerifyingAnotherSignersCertificateKeepsTheKeysOwnCertificate(string driverType, string issuer, int caType, int certInitArea)
         {
             X509Certificate2 own = MakeKeyCertificate("本单位", issuer);
@@ -138,6 +141,23 @@ namespace Security.Tests.NorvoBex
             {
                 SoftwareKey.Unplug();
             }
+        }
+
+        [Fact]
+        public void ServerVerifyOfAPkcs7SignatureChecksTheGivenSignersCertificate()
+        {
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            X509Certificate2 other = MakeKeyCertificate("他单位");
+            CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
+            Org.BouncyCastle.X509.X509Certificate signerCert = DotNetUtilities.FromX509Certificate(signer);
+            generator.AddSigner(DotNetUtilities.GetKeyPair(signer.PrivateKey).Private, signerCert, CmsSignedGenerator.DigestSha256);
+            generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { signerCert })));
+            string p7 = Convert.ToBase64String(generator.Generate(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("投标文件摘要")), false).GetEncoded());
+
+            // GFACA (CA type 58): "0" is a good signature on the server side.
+            Assert.Equal("0", AlvoRioCA.EpDataVerify(58, "投标文件摘要", Convert.ToBase64String(signer.RawData), p7));
+            Assert.Equal("1", AlvoRioCA.EpDataVerify(58, "投标文件摘要", Convert.ToBase64String(other.RawData), p7));
+            Assert.Equal("1", AlvoRioCA.EpDataVerify(58, "投标文件摘要 1", Convert.ToBase64String(signer.RawData), p7));
         }
 
         [Fact]

@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using CertHostUi;
 using System.Windows.Forms;
 using System.IO;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 using CaContracts;
 using AxSZCAPKIALib2;
 
@@ -278,21 +276,6 @@ namespace CertSignerProvider
                 ShowLog("DataVerify方法出错:" + exp.Message + Environment.NewLine + "初始化错误堆栈:" + exp.StackTrace + "src=" + originalStr + "signedStr=" + signedStr + "signCert=" + signCert);
                 return "0";
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         /// <summary>

@@ -265,14 +265,6 @@ namespace CertificateAdapters2
 			}
 		}
 
-		private static bool IsSigner(object signer, string cer)
-		{
-			if (cer == null) return false;
-			// VerifyMsg yields the signer certificate as Base64 text (or as a certificate object).
-			object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
-			return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
-		}
-
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string DataVerifyOnServer(string content, string cert, string signData)
 		{

@@ -11,7 +11,6 @@ using System.Diagnostics;
 using NorvoBex;
 using NorvoBex.szcaService;
 using System.Security.Cryptography.X509Certificates;
-using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography;
 using System.Net.Security;
 
@@ -229,21 +228,6 @@ namespace CertificateAgent4
                 ShowLog(string.Concat(StringTable.StringTable.GetString2(3299208), ex.Message, Environment.NewLine, StringTable.StringTable.GetString2(3298732), ex.StackTrace, StringTable.StringTable.GetString2(94760), strOrgText, StringTable.StringTable.GetString2(94774), strSignedText, StringTable.StringTable.GetString2(94796), strCertContext));
                 return StringTable.StringTable.GetString2(69826);
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -7,6 +7,9 @@ using System.Text;
 using Alvorio.Ebpu.Api.EbpuSaas;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Reflection;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex
 {
@@ -737,6 +740,47 @@ namespace NorvoBex
                 return "";
                 
             }
+        }
+        #endregion
+
+        #region 签名者校验
+        /// <summary>
+        /// True when every signer of the PKCS#7 signature (Base64) is the certificate cert (Base64)
+        /// and there is at least one signer.
+        /// </summary>
+        protected static bool IsSignedBy(string signature, string cert)
+        {
+            SignedCms cms = new SignedCms();
+            cms.Decode(Convert.FromBase64String(signature));
+            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
+            foreach (SignerInfo si in cms.SignerInfos)
+            {
+                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
+                {
+                    return false;
+                }
+            }
+            return cms.SignerInfos.Count > 0;
+        }
+
+        /// <summary>
+        /// True when the signer a verify call returned (Base64 text, or a certificate object with
+        /// GetEncodedCert) is the certificate cer (Base64), whitespace aside.
+        /// </summary>
+        protected static bool IsSigner(object signer, string cer)
+        {
+            if (cer == null) return false;
+            object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
+            return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        /// <summary>
+        /// A certificate's Base64 text without PEM armour, line breaks and spaces, for comparing.
+        /// </summary>
+        protected static string NormalizeCer(string cer)
+        {
+            if (cer == null) return "";
+            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
         }
         #endregion
     }

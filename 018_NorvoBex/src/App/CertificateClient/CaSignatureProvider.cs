@@ -11,7 +11,6 @@ using System.IO;
 using System.Configuration;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using System.Security.Cryptography.Pkcs;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using NorvoBex;
@@ -458,21 +457,6 @@ namespace App.CertificateClient
                 ShowLog(ResourceHost.StringTable.GetString(4379808) + exception.Message + Environment.NewLine + ResourceHost.StringTable.GetString(4379332) + exception.StackTrace + ResourceHost.StringTable.GetString(266666) + d + ResourceHost.StringTable.GetString(266680) + e + ResourceHost.StringTable.GetString(266702) + f);
                 return ResourceHost.StringTable.GetString(70514);
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.Text;
 using System.Configuration;
 using System.Reflection;
 using System.Security.Cryptography;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.GDMZNCA
 {
@@ -370,21 +368,6 @@ namespace NorvoBex.GDMZNCA
                 // objVerify is local, so each call creates the verification control again.
                 objVerify = null;
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         private string DataVerifyOnServerBySZCANew(string OrgDate, string Cer, string Ds)

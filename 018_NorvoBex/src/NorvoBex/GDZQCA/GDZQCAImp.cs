@@ -7,8 +7,6 @@ using AxSZCAPKIALib;
 using System.Windows.Forms;
 using System.Configuration;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.GDZQCA
 {
@@ -225,21 +223,6 @@ namespace NorvoBex.GDZQCA
                 WriteLog(LogLevel.Error, "GDZQCA验签异常：" + ex.Message + Environment.NewLine + "GDZQCA错误堆栈为：" + ex.StackTrace + "验签原文：" + strOrgData + "验签签名证书公钥：" + strCer + "验签签名值：" + StrDs);
                 return "0";//验签失败
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)

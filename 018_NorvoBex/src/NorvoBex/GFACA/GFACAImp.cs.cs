@@ -321,14 +321,6 @@ namespace NorvoBex.GFACA
             }
         }
 
-        private static bool IsSigner(object signer, string cer)
-        {
-            if (cer == null) return false;
-            // VerifyMsg yields the signer certificate as Base64 text (or as a certificate object).
-            object enc = signer as string ?? signer.GetType().InvokeMember("GetEncodedCert", BindingFlags.InvokeMethod, null, signer, null);
-            return enc != null && string.Concat(enc.ToString().Split((char[])null, StringSplitOptions.RemoveEmptyEntries)) == string.Concat(cer.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
-        }
-
         public override string DataVerifyOnServer(String OrgDate,String Cer,String Ds)
         {
             try

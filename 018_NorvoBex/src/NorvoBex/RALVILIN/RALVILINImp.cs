@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
 
@@ -228,21 +226,6 @@ namespace NorvoBex.RALVILIN
                 WriteLog(CABase.LogLevel.Error, "BJSHCA服务器验签异常："+ex.Message + Environment.NewLine + "BJSHCA错误堆栈为：" + ex.StackTrace);
                 return "1";
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         public override string GetCertEncrypt()

@@ -415,12 +415,6 @@ namespace NorvoBex.SCGACA
             }
         }
 
-        private static string NormalizeCer(string cer)
-        {
-            if (cer == null) return "";
-            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
-        }
-
         /// <summary>
         /// Always reports failure. No server-side verification is done by this adapter.
         /// </summary>

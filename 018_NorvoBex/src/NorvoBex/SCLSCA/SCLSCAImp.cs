@@ -5,8 +5,6 @@ using System.Web;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 
 namespace NorvoBex.SCLSCA
 {
@@ -288,21 +286,6 @@ namespace NorvoBex.SCLSCA
                 WriteLog(CABase.LogLevel.Error, "SCLSCA服务器验签异常：" + ex.Message + Environment.NewLine + "SCLSCA错误堆栈为：" + ex.StackTrace);
                 return "1";
             }
-        }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            SignedCms cms = new SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-            foreach (SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
         }
 
         /// <summary>

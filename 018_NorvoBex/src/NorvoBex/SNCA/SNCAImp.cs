@@ -354,12 +354,6 @@ namespace NorvoBex.SNCA
         }
         #endregion
 
-        private static string NormalizeCer(string cer)
-        {
-            if (cer == null) return "";
-            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
-        }
-
         #region 服务器端验签
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {

@@ -5,8 +5,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Reflection;
-using System.Security.Cryptography.Pkcs;
-using System.Security.Cryptography.X509Certificates;
 
 //深证
 
@@ -251,21 +249,6 @@ namespace NorvoBex.SZCA
                     return "0";
                 }
             }
-            private static bool IsSignedBy(string signature, string cert)
-            {
-                SignedCms cms = new SignedCms();
-                cms.Decode(Convert.FromBase64String(signature));
-                X509Certificate2 expected = new X509Certificate2(Convert.FromBase64String(cert));
-                foreach (SignerInfo si in cms.SignerInfos)
-                {
-                    if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                    {
-                        return false;
-                    }
-                }
-                return cms.SignerInfos.Count > 0;
-            }
-
             //服务器端验签
             public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
             {

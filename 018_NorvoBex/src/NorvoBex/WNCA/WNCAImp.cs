@@ -288,11 +288,6 @@ namespace NorvoBex.WNCA
                 return "0";
             }
         }
-        private static string NormalizeCer(string cer)
-        {
-            if (cer == null) return "";
-            return cer.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r", "").Replace("\n", "").Replace(" ", "").Trim();
-        }
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
             #region 服务器验签

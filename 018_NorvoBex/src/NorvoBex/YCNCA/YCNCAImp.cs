@@ -281,21 +281,6 @@ System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[
             }
 
         }
-
-        private static bool IsSignedBy(string signature, string cert)
-        {
-            System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms();
-            cms.Decode(Convert.FromBase64String(signature));
-            System.Security.Cryptography.X509Certificates.X509Certificate2 expected = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(cert));
-            foreach (System.Security.Cryptography.Pkcs.SignerInfo si in cms.SignerInfos)
-            {
-                if (si.Certificate == null || si.Certificate.Thumbprint != expected.Thumbprint)
-                {
-                    return false;
-                }
-            }
-            return cms.SignerInfos.Count > 0;
-        }
         #endregion
 
 

@@ -143,7 +143,6 @@ namespace CertificateAuthority7
 			{
 				signCert = null;
 				LoadCertificates();
-				signCert = null;
 				ArrayList arrayList = new ArrayList();
 				if (certList.Count > 0 && certList.Count <= 2)
 				{

@@ -145,7 +145,6 @@ namespace CertificateAuthorityBridge4
 			{
 				signCertificate = null;
 				LoadCertificates();
-				signCertificate = null;
 				ArrayList arrayList = new ArrayList();
 				if (certificates.Count > 0 && certificates.Count <= 2)
 				{

@@ -154,7 +154,6 @@ namespace CertificateGateway
             {
                 this.signCertificate = null;
                 this.LoadCertificates();
-                this.signCertificate = null;
                 ArrayList list = new ArrayList();
                 if ((this.certificateList.Count > 0) && (this.certificateList.Count <= 2))
                 {

@@ -49,14 +49,14 @@ namespace NorvoBex.SYBEVEX
             // This service exposes no subject key identifier, so the field is cleared and '' is
             // returned.
             data.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{$$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");//读取总线读取使用者密钥标识符
-            data.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var status = PostMsg('','getSealPic');if(status.ret ==0){rtn = status.data.seals;}$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");//总线读取签章数据
+            data.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = ''; var status = PostMsg('','getSealPic');if(status.ret ==0){rtn = status.data.seals;}$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");//总线读取签章数据
             data.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{var rtn= certinfo.certValidate;$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             // The original text goes to the 'sign' endpoint with withOrign set to '1'. When ret is
             // not 0, the DS field and the return value are ''.
-            data.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;var rtn = '';var inputdata = '{\"orign\":\"'+OrgData+'\",\"withOrign\":\"1\"}'; var status = PostMsg(inputdata,'sign');if(status.ret ==0){rtn = status.data.signature;}$$('[PID]DS').value=rtn;return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");//签名
+            data.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;var rtn = '';var inputdata = JSON.stringify({orign:''+OrgData,withOrign:'1'}); var status = PostMsg(inputdata,'sign');if(status.ret ==0){rtn = status.data.signature;}$$('[PID]DS').value=rtn;return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");//签名
             // Only ret 0 counts as verified. The SingCerInfo argument is never sent; the service
             // checks only the signature and the original text.
-            data.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{   var inputdata = '{\"signature\":\"'+SinInfo+'\",\"orign\":\"'+OrgData+'\"}'; var status = PostMsg(inputdata,'verifyP7Sign'); if(status.ret ==0 )return true;return false; }catch(ex){ThrowEx('数据验签出现异常!');}}");//验签：参数 原文 签名证书数据 签名值
+            data.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{   var inputdata = JSON.stringify({signature:''+SinInfo,orign:''+OrgData}); var status = PostMsg(inputdata,'verifyP7Sign'); if(status.ret ==0 )return true;return false; }catch(ex){ThrowEx('数据验签出现异常!');}}");//验签：参数 原文 签名证书数据 签名值
             // Encrypts for the encryption certificate cached at init. Returns '' when ret is not
             // 0.
             data.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{var inputdata =  '{\"encStr\":\"'+OrgData+'\",\"cert\":\"'+certinfo.encCert+'\"}'; var status = PostMsg(inputdata,'encStr'); if(status.ret ==0 )return status.data.encRet;return ''; } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");//客户端加密

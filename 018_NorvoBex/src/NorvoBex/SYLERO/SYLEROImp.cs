@@ -111,7 +111,11 @@ namespace NorvoBex.SYLERO
                 SOF_ExportExChangeUserCert(encCert);
                 enccertBase64 = encCert.ToString();
 
-                
+                if (string.IsNullOrEmpty(certBase64) || string.IsNullOrEmpty(enccertBase64))
+                {
+                    this.ShowLog("SYLERO证书初始化失败：未能导出证书");
+                    Ret = 0;
+                }
             }
             catch (Exception ex)
             {

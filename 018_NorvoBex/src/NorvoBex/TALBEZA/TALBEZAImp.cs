@@ -272,8 +272,9 @@ namespace NorvoBex.TALBEZA
             {
                 string sCer = "";
                 StreamReader sr = new StreamReader(strCertPath, Encoding.Default);
-                while(sr.ReadLine()!=null){
-                    sCer += sr.ReadLine();
+                string sLine;
+                while((sLine = sr.ReadLine())!=null){
+                    if (!sLine.StartsWith("-----")) sCer += sLine;
                 }
                 ShowLog("HBEZCA使用软证书加密");
                 ShowLog("HBEZCA软证书:" + sCer);

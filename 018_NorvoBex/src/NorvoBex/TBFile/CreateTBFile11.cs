@@ -49,6 +49,7 @@ namespace NorvoBex.TBFile
             CABase zbbCABase = cABase;  //默认是传的投标CA接口
             String EHash = "";      //投标文件唯一性标识
             System.Version specVersion = new Version("3.0");//软件版本
+            FileStream openWrite = null; //当前打开的输出文件句柄
 
             try
             {
@@ -375,6 +376,7 @@ namespace NorvoBex.TBFile
                     //创建文件句柄
                     FileStream isWrite = File.Open(NowOutFileBean.OutFilePath, FileMode.Create, FileAccess.Write);
                     fhelper.Write = isWrite;
+                    openWrite = isWrite;
 
                     HashAlgorithm hash2TotalFile = null;
 
@@ -1031,6 +1033,13 @@ namespace NorvoBex.TBFile
             {
                 ComFunction.ShowLog(CABase.LogLevel.Error, "*****生成投标文件失败, 出现异常*****\r\n" + ex.StackTrace + "\r\n" + ex.Message);
                 return RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_UNKNOWN_EXCEPTION, "出现未识别异常，" + ex.Message);
+            }
+            finally
+            {
+                if (openWrite != null)
+                {
+                    openWrite.Close();
+                }
             }
 
         }

@@ -39,6 +39,7 @@ namespace NorvoBex.TBFile
             string ehash = "";
             Version kMaxVersion = new Version("3.0");
             TBFileCAContext cAContext = null;
+            FileStream outStream = null;
             try
             {
                 ComFunction.ShowLog("开始生成逻辑....");
@@ -404,7 +405,7 @@ namespace NorvoBex.TBFile
                     OutFileBean fileBean = fileBeanList[absI];
                     ComFunction.ShowLog(string.Format("正在处理:{0}", fileBean.OutFilePath));
 
-                    FileStream outStream = File.Open(fileBean.OutFilePath, FileMode.Create, FileAccess.Write);
+                    outStream = File.Open(fileBean.OutFilePath, FileMode.Create, FileAccess.Write);
                     fh.Write = outStream;
                     HashAlgorithm kSHA1 = null;
 
@@ -816,6 +817,13 @@ namespace NorvoBex.TBFile
                 ComFunction.ShowLog(CABase.LogLevel.Error, "*****生成投标文件失败, 出现异常*****\r\n" + ex.StackTrace + "\r\n" + ex.Message);
                 rm = RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_UNKNOWN_EXCEPTION, "出现未识别异常，" + ex.Message);
             }
+            finally
+            {
+                if (outStream != null)
+                {
+                    outStream.Dispose();
+                }
+            }
             return rm;
         }
 
@@ -864,6 +872,7 @@ namespace NorvoBex.TBFile
             }
             catch (Exception)
             {
+                throw;
             }
             return result;
         }

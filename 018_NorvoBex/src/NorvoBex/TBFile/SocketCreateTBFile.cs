@@ -302,7 +302,7 @@ namespace NorvoBex.TBFile
                     CABase ca2 = AlvoRioCA.GetCAInstance(Int32.Parse(tbFileCertName));
                     if (ca2.CAInit(-1) == 0)
                     {
-                        RtnMsg.Error(Defined.ERR_CA_INIT, "解密CA初始化失败，请至专业客服人员处检测！");
+                        return RtnMsg.Error(Defined.ERR_CA_INIT, "解密CA初始化失败，请至专业客服人员处检测！");
                     }
 
                     foreach (string encryKeyFile in encryCertFilepath)
@@ -387,7 +387,7 @@ namespace NorvoBex.TBFile
                                     }
                                     else
                                     {
-                                        for (int i = 0; i < randSKByteLen / 32; i++)
+                                        for (int i = 0; i * 32 < randSKByteLen; i++)
                                         {
                                             ssofBean.Sk += Guid.NewGuid().ToString().Replace("-", "");
                                         }
@@ -733,7 +733,7 @@ namespace NorvoBex.TBFile
             string bidderName = dinfo["BIDDERNAME"];
             string bidderCreditCode = dinfo["BIDDERCREDITCODE"];
             string baseFilePath = Path.GetFileName(fileName);//文件名
-            string extending = baseFilePath.Split('.')[1];//后缀
+            string extending = Path.GetExtension(baseFilePath).TrimStart('.');//后缀
             string ZSUnzipPath = Path.Combine(Application.StartupPath, "TempFolder");//解压路径
             string fileDataPath = string.Format("{0}_{1}", Guid.NewGuid().ToString(), ".zip");//数据文件
             string ZSunzipcontentPath = Path.Combine(ZSUnzipPath, fileDataPath);//解压路径
@@ -877,6 +877,7 @@ namespace NorvoBex.TBFile
             }
             catch (Exception)
             {
+                throw;
             }
             return myResponse.result;
         }

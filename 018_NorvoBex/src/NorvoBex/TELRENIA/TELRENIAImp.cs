@@ -76,9 +76,9 @@ namespace NorvoBex.TELRENIA
             try
             {
                 int iRet = Convert.ToInt32(SecCtrl.GetType().InvokeMember("KS_SetProv", BindingFlags.InvokeMethod, null, SecCtrl, new object[] { ks_provider, ks_alg, ks_path }));
-                // A nonzero result from KS_SetProv means success in this method's 1/0 convention,
-                // which differs from GetCert, where nonzero means failure.
-                if (iRet != 0)
+                // A zero result from KS_SetProv means success, as in GetCert, and is reported here
+                // as 1; a nonzero result is reported as 0.
+                if (iRet == 0)
                 {
                     return 1;
                 }

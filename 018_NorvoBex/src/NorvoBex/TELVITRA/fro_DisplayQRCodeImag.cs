@@ -153,7 +153,9 @@ namespace NorvoBex.TELVITRA
 					// written; the copy is decoded so qrImage no longer depends on the file at
 					// text5, which the next refresh overwrites.
 					MemoryStream memoryStream2 = new MemoryStream(memoryStream.GetBuffer());
-					this.qrImage = Image.FromStream(memoryStream2);
+					Image streamImage = Image.FromStream(memoryStream2);
+					this.qrImage = new Bitmap(streamImage);
+					streamImage.Dispose();
 					bitmap.Dispose();
 					memoryStream2.Dispose();
 					memoryStream.Dispose();

@@ -146,6 +146,7 @@ namespace NorvoBex.TORBENOR
 
             try
             {
+                InitSCert();
                 return ClientSDK.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, ClientSDK, new object[] { usercert[0], 16 }).ToString();
             }
             catch (Exception ex)
@@ -164,6 +165,7 @@ namespace NorvoBex.TORBENOR
         {
             try
             {
+                InitSCert();
                 return ClientSDK.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, ClientSDK, new object[] { usercert[0], 5 }).ToString();
             }
             catch (Exception ex)

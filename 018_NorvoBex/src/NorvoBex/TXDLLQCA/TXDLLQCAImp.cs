@@ -153,7 +153,7 @@ namespace NorvoBex.TXDLLQCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strCode = new StringBuilder();
-            string path = HttpContext.Current.Request.ApplicationPath;
+            string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             strCode.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/axios.min.js\"></script>");
             strCode.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/polyfill.min.js\"></script>");
             strCode.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/qs.js\"></script>");

@@ -433,9 +433,8 @@ namespace NorvoBex.VALLEMEX
             catch (Exception Ex)
             {
                 WriteLog(LogLevel.Error, "FJCA证书获取加密证书公钥异常：" + Ex.Message + Environment.NewLine + "FJCA错误堆栈为：" + Ex.StackTrace);
-                // On failure this returns "1", not "". A caller cannot tell that value apart by
-                // emptiness alone.
-                return "1";
+                // On failure this returns "".
+                return "";
             }
         }
 
@@ -565,11 +564,15 @@ namespace NorvoBex.VALLEMEX
             // UTF-8 by default, so the two lengths agree.
             httpWebRequest.ContentLength = requestBytes.Length;
 
-            System.IO.StreamWriter requestStreamWriter = new System.IO.StreamWriter(httpWebRequest.GetRequestStream());
+            using (System.IO.StreamWriter requestStreamWriter = new System.IO.StreamWriter(httpWebRequest.GetRequestStream()))
+            {
             requestStreamWriter.Write(PluginRequestValue);
             requestStreamWriter.Flush();
+            }
 
-            System.Net.HttpWebResponse httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse();
+            String responseContent;
+            using (System.Net.HttpWebResponse httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse())
+            {
             String encoding = httpWebResponse.ContentEncoding;
             // When the response declares no Content-Encoding, UTF-8 is assumed so that GetEncoding
             // receives a valid name.
@@ -577,8 +580,11 @@ namespace NorvoBex.VALLEMEX
             {
                 encoding = "UTF-8";
             }
-            System.IO.StreamReader httpStreamReader = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding));
-            String responseContent = httpStreamReader.ReadToEnd();
+            using (System.IO.StreamReader httpStreamReader = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)))
+            {
+            responseContent = httpStreamReader.ReadToEnd();
+            }
+            }
             // An empty body, or an empty PluginResponseValue, yields "" instead of an empty JSON
             // array.
             if (String.IsNullOrEmpty(responseContent))

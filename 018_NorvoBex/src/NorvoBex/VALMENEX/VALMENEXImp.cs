@@ -52,7 +52,8 @@ namespace NorvoBex.VALMENEX
             try
             {
                 X509Certificate2 objcert1 = new X509Certificate2(Encoding.Default.GetBytes(Cer));
-                if (objcert1.Issuer.Contains("Operation CA2"))
+                if (objcert1.Issuer.Contains("Operation CA2") && objcert1.Verify()
+                    && ((CertificateXClass)new CertificateCollectionXClass().CreateCertificateBase64(Cer)).PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }
@@ -88,7 +89,7 @@ namespace NorvoBex.VALMENEX
                 CertificateCollectionXClass collection = new CertificateCollectionXClass();
                 CertificateXClass excert = (CertificateXClass)collection.CreateCertificateBase64(Cer);
 
-                if (excert.PKCS1Verify(Ds, OrgDate).ToString() == "0")
+                if (objcert1.Verify() && excert.PKCS1Verify(Ds, OrgDate).ToString() == "0")
                 {
                     return "0";
                 }

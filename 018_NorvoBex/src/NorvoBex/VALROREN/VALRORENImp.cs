@@ -343,7 +343,7 @@ namespace NorvoBex.VALROREN
                 // This mirrors the browser's encode64(utf16to8(...)) chain, so the server and the
                 // page pass the control the same base64 form of the wrapped original for
                 // Kii_PKCS7VerifyEx.
-                string oriB64 = encode64(Utf16ToUtf8(strOrgData1));
+                string oriB64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(strOrgData1));
                 string rtn = signx.GetType().InvokeMember("Kii_PKCS7VerifyEx", BindingFlags.InvokeMethod, null, signx, new object[] { StrDs, oriB64 }).ToString();
                 // The control's "0" (success) is mapped to this class's "1" (verified). Every
                 // other code, and any exception, yields "0".

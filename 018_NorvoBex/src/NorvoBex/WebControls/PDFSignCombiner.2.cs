@@ -197,7 +197,7 @@ namespace NorvoBex.WebControls
                         // SealInfo XML with a closing "&". A hash "H" gives
                         // "...</SealInfo>&H1.1.2&". A null builder text leaves "&1.1.2".
                         string content = separator + hashText + "1.1.2";
-                        return "< SealInfo><Package SealSN=\"SEAL_SN_PLACEHOLDER\" Type=\"PKCS\"/> <Stamp><Mode>1</Mode><Side>1</Side></Stamp></SealInfo>" + content + "&";
+                        return "<SealInfo><Package SealSN=\"SEAL_SN_PLACEHOLDER\" Type=\"PKCS\"/> <Stamp><Mode>1</Mode><Side>1</Side></Stamp></SealInfo>" + content + "&";
                     }
                     catch
                     {

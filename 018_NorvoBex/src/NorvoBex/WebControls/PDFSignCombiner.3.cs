@@ -49,13 +49,13 @@ namespace NorvoBex.WebControls
                }
                else
                {
-                   path = Application.StartupPath;
+                   path = Application.StartupPath + Path.DirectorySeparatorChar;
                }
 
                if (File.Exists(path + "Alvorio_AX.dll"))
                {
 
-                   iSignPDF = Assembly.Load("EpSignature").GetType("AlvorioCommonLib.PDFSignCombiner").GetMethod("loadlisenseandlogincheckvalid").Invoke(null, new object[] { sourceFilePath });
+                   iSignPDF = Assembly.Load("EpSignature").GetType("AlvorioCommonLib.PDFSignCombiner").GetMethod("loadlisenseandlogincheckvalid", new Type[] { typeof(string) }).Invoke(null, new object[] { sourceFilePath });
                    RaiseLog(LogLevel.Info, "class AlvorioCommonLib.PDFSignCombiner.loadlisenseandlogincheckvalid.sourceFilePath:" + sourceFilePath);
 
                    if (File.Exists(sourceFilePath))
@@ -235,8 +235,9 @@ namespace NorvoBex.WebControls
            string temptempStorFilePath = Path.GetDirectoryName(VersionNumber) + "\\" + temptempPath + ".pdf";
            FileStream writer = null;
            // The temporary file is created before the try block, so a failure here is thrown to
-           // the caller. From the try block onward, the finally always runs the copy back.
+           // the caller. From the try block onward, the finally runs the copy back on success.
            writer = new FileStream(temptempStorFilePath, FileMode.Create, FileAccess.ReadWrite);
+           bool signSucceeded = false;
            string Seal_Code = "";
            string Seal_StorFilePath = "";
            string Save_IsDrawSeal = "";
@@ -308,6 +309,7 @@ namespace NorvoBex.WebControls
                    oXSignServer.GetType().InvokeMember("addSeal", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServer, new object[] { Convert.ToInt32(Seal_Values_sort), Convert.ToInt32(Seal_Page) });
                    oXSignServerSdk.GetType().InvokeMember("addVerifyInfoOfflineEx", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, new object[] { oXSignServer });
                    oXSignServerSdk.GetType().InvokeMember("dispose", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, null);
+                   signSucceeded = true;
                    return true;
                }
                else
@@ -340,10 +342,13 @@ namespace NorvoBex.WebControls
                {
                    oXSignServerSdk.GetType().InvokeMember("dispose", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, null);
                }
-               // The finally block always copies the temporary file over the source path, even
-               // when signing failed or returned false. The writer has to be closed first so that
+               // The finally block copies the temporary file over the source path only when
+               // signing succeeded. The writer has to be closed first so that
                // the temporary file is complete and not locked when it is copied.
-               File.Copy(temptempStorFilePath, VersionNumber, true);
+               if (signSucceeded)
+               {
+                   File.Copy(temptempStorFilePath, VersionNumber, true);
+               }
                File.Delete(temptempStorFilePath);
            }
        }
@@ -416,8 +421,8 @@ namespace NorvoBex.WebControls
        {
            string pdffolder = Path.GetDirectoryName(VersionNumber);
            string filenamenoex = Path.GetFileNameWithoutExtension(VersionNumber);
-           // For a .pdf input this cache path equals VersionNumber, so the copy below copies a
-           // file onto itself.
+           // For a .pdf input this cache path equals VersionNumber, so the copy below is
+           // skipped in that case.
            string pdffoldercache = pdffolder + "\\" + filenamenoex + ".pdf";
 
            byte[] temp = null;
@@ -448,7 +453,10 @@ namespace NorvoBex.WebControls
            pdfFilePath = pdfFilePath.Substring(0, pdfFilePath.LastIndexOf("\\"));
            try
            {
-               File.Copy(VersionNumber, pdffoldercache, true);
+               if (!string.Equals(Path.GetFullPath(VersionNumber), Path.GetFullPath(pdffoldercache), StringComparison.OrdinalIgnoreCase))
+               {
+                   File.Copy(VersionNumber, pdffoldercache, true);
+               }
                if (File.Exists(pdfFilePath + "\\Alvorio_AX.dll"))
                {
                    Assembly assembly = Assembly.Load("AlvorioCaDesDLL");
@@ -493,6 +501,7 @@ namespace NorvoBex.WebControls
            string temptempStorFilePath = Path.GetDirectoryName(VersionNumber) + "\\" + temptempPath + ".pdf";
            FileStream writer = null;
            writer = new FileStream(temptempStorFilePath, FileMode.Create, FileAccess.ReadWrite);
+           bool signSucceeded = false;
            string reason = "";
            string location = "";
            string name = "";
@@ -533,6 +542,7 @@ namespace NorvoBex.WebControls
                    oXSignServer.GetType().InvokeMember("setName", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServer, new object[] { name });
                    oXSignServerSdk.GetType().InvokeMember("addVerifyInfoOfflineEx", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, new object[] { oXSignServer });
                    oXSignServerSdk.GetType().InvokeMember("dispose", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, null);
+                   signSucceeded = true;
                    return true;
                }
                else
@@ -563,9 +573,12 @@ namespace NorvoBex.WebControls
                {
                    oXSignServerSdk.GetType().InvokeMember("dispose", System.Reflection.BindingFlags.InvokeMethod, null, oXSignServerSdk, null);
                }
-               // The source is overwritten from the temporary file on every exit, including after
-               // an exception. The writer is closed just above so the copy sees the whole file.
-               File.Copy(temptempStorFilePath, VersionNumber, true);
+               // The source is overwritten from the temporary file only when signing succeeded.
+               // The writer is closed just above so the copy sees the whole file.
+               if (signSucceeded)
+               {
+                   File.Copy(temptempStorFilePath, VersionNumber, true);
+               }
                File.Delete(temptempStorFilePath);
            }
        }

@@ -69,14 +69,14 @@ namespace NorvoBex.WebControls
                 if (lastBarCode.Contains("|"))
                 {
                     lastBarCode = lastBarCode.Replace("|", "★");
-                    // b_success is passed by ref on every call, so only the result of the last bar
-                    // code reaches the check below. An earlier failure is not seen if a later call
-                    // succeeds.
+                    // b_success is passed by ref on every call. The loop stops at the first failure,
+                    // so that failure reaches the check below.
                     foreach (string barCode in lastBarCode.Split(new char[] { '★' }))
                     {
 
                         RaiseLog(LogLevel.Debug, "串联加锁操作Begin，当前expression24为：" + barCode);
                         o_SealCltClass.first_add_seal_by_key(u_epointusbkeysn, barCode, false, 0, 0, true, ref b_success);
+                        if (!b_success) break;
                     }
                 }
                 else
@@ -175,12 +175,12 @@ namespace NorvoBex.WebControls
                     if (File.Exists(docPath))
                     {
                         string tmpFile1, tmpFile2;
-                        // The temporary data file names are built by appending to docPath itself,
-                        // not to its directory. Each file holds one field, written as one line.
-                        tmpFile1 = docPath + @"\" + Guid.NewGuid().ToString();
+                        // The temporary data files are created in the document's directory. Each
+                        // file holds one field, written as one line.
+                        tmpFile1 = Path.GetDirectoryName(docPath) + @"\" + Guid.NewGuid().ToString();
                         AppendLineToFile(tmpFile1, position[0]);
 
-                        tmpFile2 = docPath + @"\" + Guid.NewGuid().ToString();
+                        tmpFile2 = Path.GetDirectoryName(docPath) + @"\" + Guid.NewGuid().ToString();
                         AppendLineToFile(tmpFile2, position[1]);
 
                         xsServer.XSAddMergeDataFromFileEx(tmpFile1, tmpFile2);
@@ -480,12 +480,14 @@ namespace NorvoBex.WebControls
                     writer.Write(controlInfo);
                     writer.Close();
                     // Each pass copies the current docPath to signedtemp.pdf before merging, and
-                    // that working copy replaces docPath after the loop. Only the last entry's
-                    // merge result is returned. With an empty list, the copy at the end throws and
-                    // the method returns false.
+                    // after a successful merge that working copy replaces docPath, so the next pass
+                    // builds on it. A failed merge ends the loop. With an empty list, the copy at
+                    // the end throws and the method returns false.
                     File.Copy(docPath, dir + @"\signedtemp.pdf", true);
                     merged = XS_API_MergeSignature(docPath, infoFile, Convert.ToInt32(controlInfoLength), dir + @"\signedtemp.pdf", Convert.ToInt32(signatureLength));
                     RaiseLog(LogLevel.Info, "串联结果：" + merged.ToString());
+                    if (!merged) break;
+                    File.Copy(dir + @"\signedtemp.pdf", docPath, true);
                 }
                 File.Copy(dir + @"\signedtemp.pdf", docPath, true);
                 File.Delete(dir + @"\signedtemp.pdf");

@@ -120,10 +120,10 @@ namespace NorvoBex.WebControls
                             InternalCmd(500008, m_id, "CERTTYPE", "Alvorio_KeyDriver", null);
                             nReturn = InternalCmd(500008, m_id, "1.3.6.1.4.1.23177.1.1", item, null);
                             InternalCmd(500003, m_id, spdfpath, "", null);
-                            // The same item is applied twice per loop: first through the prepared
-                            // session, then through the direct call. Only the second return value
-                            // is kept.
-                            nReturn = InternalCmd(930188, 0, item, spdfpath, null);
+                            // The item is applied through the prepared session first. The direct
+                            // call is used only when the session did not return 1.
+                            if (nReturn != 1)
+                                nReturn = InternalCmd(930188, 0, item, spdfpath, null);
                             RaiseLog(LogLevel.Debug, "InternalCmd返回值：" + nReturn.ToString());
                             #endregion
 
@@ -197,8 +197,8 @@ namespace NorvoBex.WebControls
                         catch (Exception ex)
                         {
                             // A failure on one item is logged and the loop moves on to the next
-                            // item. nReturn keeps its earlier value, so a failure on the last item
-                            // can still report an earlier success.
+                            // item. nReturn is set to a failure value for that item.
+                            nReturn = 1;
                             RaiseLog(LogLevel.Error, "UsbKeySign反射调用错误：" + ex.ToString());
                         }
                     }
@@ -245,10 +245,9 @@ namespace NorvoBex.WebControls
             {
                 sPath = Application.StartupPath;
             }
-            // No separator is added here. This relies on MapPath returning a path that ends in a
-            // backslash, and under a WinForms StartupPath the file is looked up in the parent
-            // folder's namespace.
-            if (File.Exists(sPath + "ExtendUsbKeySign.dll"))
+            // Path.Combine adds a separator only when the folder path does not already end in
+            // one, so both MapPath and a WinForms StartupPath are handled.
+            if (File.Exists(System.IO.Path.Combine(sPath, "ExtendUsbKeySign.dll")))
             {
 
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
@@ -491,10 +490,11 @@ namespace NorvoBex.WebControls
 
                 string sCode = ((object)(p_array["code"])).ToString();
 
-                // Any code other than 200 stops the loop. nReturn then keeps the value from the
-                // previous successful pass, or -1 if there was none.
+                // Any code other than 200 stops the loop. nReturn then holds that code, so the
+                // method returns false.
                 if (Convert.ToInt32(sCode) != 200)
                 {
+                    nReturn = Convert.ToInt32(sCode);
                     break;
                 }
 
@@ -578,7 +578,7 @@ namespace NorvoBex.WebControls
                         String parentpath = System.IO.Path.GetDirectoryName(spdfpath);
                         // Only an exact match of that decimal string selects the .pdf copy. Any
                         // other header, including an unreadable one, selects the .edc copy.
-                        if (pdffromOfficeServer != "255037")
+                        if (pdffromOfficeServer != "3780")
                         {
                             inputfilepath = parentpath + "\\" + guidSystem + "-inputApp.edc";
                             File.Copy(spdfpath, inputfilepath, true);

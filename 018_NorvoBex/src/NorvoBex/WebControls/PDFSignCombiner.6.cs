@@ -61,12 +61,11 @@ namespace NorvoBex.WebControls
 					{
 						return false;
 					}
-					obj.GetType().InvokeMember("iAddMergeSignatureInfo", BindingFlags.InvokeMethod, null, obj, new object[]
+					obj2 = obj.GetType().InvokeMember("iAddMergeSignatureInfo", BindingFlags.InvokeMethod, null, obj, new object[]
 					{
 						text2
 					});
-					// This checks the SignatureInfoVersion result again, since the
-					// iAddMergeSignatureInfo return value is not stored.
+					// This checks the iAddMergeSignatureInfo return value.
 					if (obj2.ToString() != "0")
 					{
 						return false;
@@ -390,11 +389,11 @@ namespace NorvoBex.WebControls
 		private bool MergeSignaturesWithConfig(string d, List<string> list)
 		{
 			bool result = false;
-			// When this setting is non-empty, the web-service batch sign runs first and its result
-			// is discarded. The local merge below then runs as well.
+			// When this setting is non-empty, the web-service batch sign runs and its result
+			// is returned. The local merge below is then skipped.
 			if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["GM_USING_DOTNET"]))
 			{
-				this.BatchSignViaWebService(d, list);
+				return this.BatchSignViaWebService(d, list);
 			}
 			try
 			{

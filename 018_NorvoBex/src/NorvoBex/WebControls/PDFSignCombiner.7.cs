@@ -140,6 +140,7 @@ namespace NorvoBex.WebControls
                 // Starts at 1, so an empty list, or one where every entry has type 0, returns
                 // false.
                 int iRet = 1;
+                bool failed = false;
 
                 foreach (String s in SingLst)
                 {
@@ -168,18 +169,20 @@ namespace NorvoBex.WebControls
                         }
                         //调用规则为规范原文件放到服务器类似 c：/c：/test/test.pdf;第二个参数为签章数据
                         iRet = gTXD_MergeSeal_API(PDFPath, s);
+                        if (iRet != 0) failed = true;
                         RaiseLog(LogLevel.Debug, "************************返回************************" + iRet.ToString());
                     }
                     else
                     {
                         iRet = GTXD_MergeSealByFileName(PDFPath, "GTXD_MergeSealByFileName", s);
+                        if (iRet != 0) failed = true;
                         RaiseLog(LogLevel.Debug, "************************返回************************" + iRet.ToString());
                     }
 
                 }
-                // Only the return code of the last merged entry decides the result. A non-zero
+                // The result is true only if no merged entry returned a non-zero code. A non-zero
                 // code from an earlier entry does not stop the loop.
-                if (iRet == 0)
+                if (iRet == 0 && !failed)
                 return true;
                 else
                     return false;
@@ -201,11 +204,10 @@ namespace NorvoBex.WebControls
             {
                 XmlDocument xmlData = ConvertStringToXmlDocument(signdata);
                 // Only the document's top-level nodes are inspected, and a later match overwrites
-                // an earlier one. Each node is cast to XmlElement, so a non-element top-level node
-                // throws and falls into the catch.
+                // an earlier one. Non-element top-level nodes match neither name.
                 foreach (XmlNode node in xmlData)
                 {
-                    string name = ((XmlElement)node).Name.ToLower();
+                    string name = node.Name.ToLower();
                     if (name == "sign")
                     {
                         ret = 1;
@@ -262,9 +264,8 @@ namespace NorvoBex.WebControls
                         {
                             return false;
                         }
-                        W7xXIVaukV.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, new object[] { s });
-                        // This check still tests the LoadDoc result, because the Document_Add
-                        // return value is not assigned to obj.
+                        obj = W7xXIVaukV.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, new object[] { s });
+                        // This check tests the Document_Add result.
                         if (obj.ToString() != "S_OK")
                         {
                             return false;
@@ -314,6 +315,7 @@ namespace NorvoBex.WebControls
             try
             {
                 int iRet = 1;
+                bool failed = false;
                 foreach (String s in SingLst)
                 {
                     RaiseLog(LogLevel.Debug, "盖章数据:" + s);
@@ -332,11 +334,12 @@ namespace NorvoBex.WebControls
                     }
                     //调用规则为规范原文件放到服务器类似 c：/c：/test/test.pdf;第二个参数为签章数据
                     iRet = gTXD_MergeSeal_API(PDFPath, s);
+                    if (iRet != 0) failed = true;
                     RaiseLog(LogLevel.Debug, "************************返回************************" + iRet.ToString());
 
 
                 }
-                if (iRet == 0)
+                if (iRet == 0 && !failed)
                     return true;
                 else
                     return false;
@@ -445,6 +448,7 @@ namespace NorvoBex.WebControls
                     //这里需要盖章的 章datas
                     RaiseLog(LogLevel.Debug, "盖章数据：" + s);
                     int j = pc.Pdf_PackLastSignPart(cApdata, cApdata1, s);
+                    File.Delete(pdfPathNew);
                     // The first non-zero code stops the loop. Entries already packed remain in
                     // effect.
                     if (j != 0)
@@ -511,6 +515,7 @@ namespace NorvoBex.WebControls
                     // The invoked method must return an int, because the result is unboxed
                     // directly.
                     int i = (int)m.Invoke(c, new object[] { gbPdfPath, gbPdfPathOld, s });
+                    File.Delete(pdfPathNew);
                     if (Convert.ToInt32(i) != 0)
                     {
                         RaiseLog(LogLevel.Error, "==================返回错误=====================" + i.ToString());
@@ -639,6 +644,7 @@ namespace NorvoBex.WebControls
                     fileStream = new FileStream(pdfPathNew, FileMode.Open);
                     byte[] fileConut = new byte[(int)fileStream.Length];
                     fileStream.Read(fileConut, 0, fileConut.Length);
+                    fileStream.Close();
                     String fileText = Convert.ToBase64String(fileConut);
                     //合并签章
                     XmlDocument xd = new XmlDocument();

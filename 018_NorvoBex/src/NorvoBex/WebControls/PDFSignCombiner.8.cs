@@ -55,6 +55,7 @@ namespace NorvoBex.WebControls {
                     objPDF.Read(fileByte, 0, fileByte.Length);
                     pdfFileStreamBase64 = Convert.ToBase64String(fileByte);
                 }
+                File.Delete(tmpSaveFile);
                 // This flattens every '|'-separated tuple into one list and drops empty pieces.
                 // For example, "a|b||c" gives a, b and c.
                 List<string> tmpPList = new List<string>();
@@ -76,7 +77,7 @@ namespace NorvoBex.WebControls {
                 // lookup throws and the catch returns false.
                 if (o["success"].ToString() == "true") {
                     MemoryStream ms = new MemoryStream(Convert.FromBase64String(o["ret"]["pdfStreamBase64"].ToString()));
-                    FileStream s = new FileStream(strSaveFile, FileMode.OpenOrCreate, FileAccess.Write);
+                    FileStream s = new FileStream(strSaveFile, FileMode.Create, FileAccess.Write);
                     byte[] by = ms.ToArray();
                     s.Write(by, 0, by.Length);
                     s.Close();

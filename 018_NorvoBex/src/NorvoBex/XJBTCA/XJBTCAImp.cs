@@ -338,10 +338,12 @@ namespace NorvoBex.XJBTCA
         {
             // Fresh component instances are created here instead of using CryptoAgent_JG, so a PIN
             // check works even if CAInit or CertInit never ran.
-            Object xjBTCA = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4F5C67DF-A70C-452C-B898-2EC74AB22B89")));
-            Object xjStateControl = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("1A90914C-7DA9-4638-B9CF-838F9DDF2AD1")));
+            Object xjBTCA = null;
+            Object xjStateControl = null;
             try
             {
+                xjBTCA = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("4F5C67DF-A70C-452C-B898-2EC74AB22B89")));
+                xjStateControl = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("1A90914C-7DA9-4638-B9CF-838F9DDF2AD1")));
                 xjBTCA.GetType().InvokeMember("ESSInitClientCert", BindingFlags.InvokeMethod, null, xjBTCA, null); ;
                 string signbase64 = xjBTCA.GetType().InvokeMember("ESSSignCert", BindingFlags.InvokeMethod, null, xjBTCA, new object[] { 0 }).ToString();
                 string temp = xjBTCA.GetType().InvokeMember("ESSGetCertItemInfo", BindingFlags.InvokeMethod, null, xjBTCA, new object[] { signbase64, 1 }).ToString();

@@ -450,7 +450,7 @@ System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[
 
                 sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('CryptoAgent').VerifyMsgSignaturePKCS7Detached(SinInfo, 'RSA', OrgData);}catch(ex){ThrowEx('数据验签出现异常!');}}");
                 sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,'RC4');}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var rtn= $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData, 'RSA','');if(rtn==0)alert('解密失败!');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var rtn= $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData, 'RSA','');if(rtn==0)alert('解密失败!');return rtn;}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
 
                 sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('CryptoAgent').GetSignCertInfo('IssuerDN');}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
                 sb.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return $$('iWebOA').CheckUserPin(4, pwd, 'YCRA01 CSP v1.0');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");

@@ -582,15 +582,16 @@ namespace NorvoBex.ZJCA
         private Type GetDynCAType()
         {
             string startPath = "";
-            // The interop assembly is expected next to the executable's startup folder.
-            startPath = Application.StartupPath;
+            // The interop assembly is expected in the web application's bin folder when hosted by
+            // a web server, otherwise next to the executable's startup folder.
+            startPath = HttpRuntime.AppDomainAppId != null ? HttpRuntime.BinDirectory : Application.StartupPath;
 
             System.Reflection.Assembly assembly;
             try
             {
                 // Any load failure is replaced by a message naming the missing file, and the
                 // original exception is discarded.
-                assembly = System.Reflection.Assembly.LoadFile(startPath + @"\Interop.ZJCAPILib.dll");
+                assembly = System.Reflection.Assembly.LoadFile(Path.Combine(startPath, "Interop.ZJCAPILib.dll"));
             }
             catch
             {

@@ -267,16 +267,16 @@ namespace NorvoBex._CppAlvorioCA
             if (epCAVer < epCAVerComp)
             {
                 this.ShowLog("使用的EpointCA版本号小于26.3.2.0");
-                // IntPtr.ToString gives the pointer's numeric value as decimal text, not the ANSI
-                // text it points at, so callers receive that number.
-                return AlvoRioCA.oldVersion.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion).ToString();
+                // PtrToStringAnsi reads the ANSI text the returned pointer points at, so callers
+                // receive the native result string.
+                return Marshal.PtrToStringAnsi(AlvoRioCA.oldVersion.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion));
             }
             else
             {
                 this.ShowLog("使用的EpointCA版本号大于26.3.2.0");
                 // The newer entry takes a FileType and a soft version in addition to the older
                 // arguments. FileType is always passed as "0" here.
-                return AlvoRioCA.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion).ToString();
+                return Marshal.PtrToStringAnsi(AlvoRioCA.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion));
             }
         }
 
@@ -294,12 +294,12 @@ namespace NorvoBex._CppAlvorioCA
                 this.ShowLog("使用的EpointCA版本号小于26.3.2.0");
                 // DEoldVersion binds the same export name with the older 10-argument signature. A
                 // separate nested class lets both signatures exist next to the newer one.
-                return AlvoRioCA.DEoldVersion.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion).ToString();
+                return Marshal.PtrToStringAnsi(AlvoRioCA.DEoldVersion.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion));
             }
             else
             {
                 this.ShowLog("使用的EpointCA版本号大于26.3.2.0");
-                return AlvoRioCA.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion).ToString();
+                return Marshal.PtrToStringAnsi(AlvoRioCA.EpCreateLastTBFile(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion));
             }
         }
 
@@ -317,7 +317,7 @@ namespace NorvoBex._CppAlvorioCA
             else
             {
                 this.ShowLog("使用的EpointCA版本号大于34.2.0.0");
-                return AlvoRioCA.EpCreateLastTBFileMore(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion,strPMName).ToString();
+                return Marshal.PtrToStringAnsi(AlvoRioCA.EpCreateLastTBFileMore(strOrgFilePath, strTBFilePath, strCertPath, intCryptType, nDigest, TBFileGuid, FileGLGuid, strBiaoDuanNo, strBiaoDuanName, strVersion, "0", strSoftVersion,strPMName));
             }
         }
 

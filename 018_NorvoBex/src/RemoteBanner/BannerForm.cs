@@ -68,6 +68,8 @@ namespace RemoteBanner
 			}
 
 			isBusy = true;
+			try
+			{
 			// Cleared first so that a failed request leaves it empty and the current picture stays
 			// in place.
 			this.deviceImage = "";
@@ -89,7 +91,11 @@ namespace RemoteBanner
 				args.Content = this.deviceName;
 				this.ContentReady?.Invoke(this, args);
 			}
-			isBusy = false;
+			}
+			finally
+			{
+				isBusy = false;
+			}
 		}
 
 		private bool Get()
@@ -98,8 +104,8 @@ namespace RemoteBanner
 			// client_hour is sent as local time in the current culture's format.
 			string hour = DateTime.Now.ToString();
 
-			string sReq = sUrl + sBody1 + hour + sBody2;
-			resultstr = Post(sApi1, sReq);
+			string sReq = sUrl + sApi1 + sBody1 + hour + sBody2;
+			resultstr = Post(sReq, "");
 			if (!string.IsNullOrEmpty(resultstr) == true)
 			{
 				// The response JSON holds both values under a "device_info" object.

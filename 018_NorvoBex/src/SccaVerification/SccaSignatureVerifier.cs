@@ -50,9 +50,13 @@ namespace SccaVerification
             {
                 X509Certificate2 x509Cert = new X509Certificate2(Encoding.Default.GetBytes(vCert));
 
-                if (x509Cert.Issuer.Contains("CN=SCCA-G2-CA100000000000002rootca"))
+                if (x509Cert.Issuer.Contains("CN=SCCA-G2-CA100000000000002rootca") && x509Cert.Verify())
                 {
-                    return "true";
+                    CertificateXClass rootCert = (CertificateXClass)new CertificateCollectionXClass().CreateCertificateBase64(vCert);
+                    if (rootCert.PKCS1Verify(signeddata, sourcedata).ToString() == "true")
+                    {
+                        return "true";
+                    }
                 }
 
                 string AppId = ConfigurationManager.AppSettings["SccaAppId"];

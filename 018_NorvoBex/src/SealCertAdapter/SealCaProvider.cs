@@ -114,7 +114,13 @@ namespace SealCertAdapter {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private int DetectCertMode() {
             try {
-                if (new HSICCERTXLib.CertXClass().Alvorio_GetDevSN(0).ToString().Substring(0, 2) == ResourceHost.StringTable.Get(85174)) {
+                string devSN = "";
+                try {
+                    devSN = new HSICCERTXLib.CertXClass().Alvorio_GetDevSN(0).ToString();
+                } catch (System.Exception) {
+                    devSN = "";
+                }
+                if (devSN.Length >= 2 && devSN.Substring(0, 2) == ResourceHost.StringTable.Get(85174)) {
                     return 1;
                 }
                 if (LoadSignCert()) {

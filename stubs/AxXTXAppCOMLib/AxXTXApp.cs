@@ -17,6 +17,7 @@ namespace AxXTXAppCOMLib
         public virtual bool SOF_LoginEx(string certId, string pin, int flag) { throw Absent("SOF_LoginEx"); }
         public virtual bool SOF_Logout(string certId) { throw Absent("SOF_Logout"); }
         public virtual string SOF_ExportUserCert(string certId) { throw Absent("SOF_ExportUserCert"); }
+        public virtual string SOF_ExportExChangeUserCert(string certId) { throw Absent("SOF_ExportExChangeUserCert"); }
         public virtual string SOF_GetCertInfo(string cert, int type) { throw Absent("SOF_GetCertInfo"); }
         public virtual string SOF_SignData(string certId, string data) { throw Absent("SOF_SignData"); }
         public virtual bool SOF_VerifySignedData(string cert, string data, string signature) { throw Absent("SOF_VerifySignedData"); }

@@ -86,7 +86,7 @@ namespace SealCertificateProvider
                     strSigCert = "";
                     return 0;
                 }
-                strEncCert = axHitrusUsbKey1.SOF_ExportUserCert(usrPin);
+                strEncCert = axHitrusUsbKey1.SOF_ExportExChangeUserCert(usrPin);
                 return 1;
             }
             catch (Exception ex)

@@ -315,9 +315,9 @@ namespace Security.CertificateAuthority
             strJS.AppendLine("AlvorioCertPath = document.esDocCert.getCertContext2();");
 
             strJS.AppendLine("}");
+            strJS.AppendLine("}");
             strJS.AppendLine("");
             strJS.AppendLine("");
-            strJS.AppendLine("" + strip + "");
             strJS.AppendLine("");
             strJS.AppendLine("");
 

@@ -141,8 +141,9 @@ namespace SignatureClient {
             if (errorType == "1") {
                 this.requestId = this.GetJsonValue(urlResult, "requestid");
                 this.sessionCookie = this.GetJsonValue(urlResult, "subject");
+                return this.sessionCookie;
             }
-            return this.sessionCookie;
+            return "";
         }
 
         private void LoadCertificates() {
@@ -156,7 +157,7 @@ namespace SignatureClient {
                 this.dialogThread.Start();
                 string str3 = this.WaitForConfirmation();
                 if (string.IsNullOrEmpty(str3)) {
-                    return;
+                    throw new Exception("网络繁忙，请稍后再试");
                 }
                 string resultStr = Post(certInfoUrl, "", str3);
                 this.ShowLog("debug 证书信息：" + resultStr);

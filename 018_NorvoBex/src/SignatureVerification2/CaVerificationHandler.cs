@@ -70,7 +70,7 @@ namespace SignatureVerification2
                         o = StringTable.StringTable.GetString2(11324);
                         return o;
                     }
-                    var bytes = Encoding.Default.GetBytes(@string);
+                    var bytes = array3;
                     e = StringTable.StringTable.GetString2(2316112);
                     var signedData = Convert.FromBase64String(e);
                     hebcaReturnValue = PayloadCodec.OpenPayloadWithTag(bytes, text4, null, signedData);

@@ -533,7 +533,7 @@ namespace Storage
 									{
 										','
 									})[0];
-									text4 = text4.Substring(2, text4.Length - 2);
+									text4 = text4.Substring(3, text4.Length - 3);
 									text4 = this.ShangDingCA(certDesc.ToUpper(), text4);
 									result = text4;
 								}
@@ -579,7 +579,7 @@ namespace Storage
 						bool flag2 = !"(安徽省商鼎电子CA)".Equals(text);
 						if (flag2)
 						{
-							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - text.Length - 2);
+							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - text.Length);
 						}
 					}
 					result = DN_O_Value;
@@ -1911,9 +1911,9 @@ namespace Storage
 						text6 = jarray[i]["pictype"].ToString();
 						text8 = jarray[i]["name"].ToString();
 						text7 = jarray[i]["picdata"].ToString();
-						text = text + text6 + "-" + text8 + "#alvorio-zhengshi-niubi#" + text7 + "@@@";
+						text = text + text6 + "-" + text8 + "#alvorio-zhengshi-niubi#" + text7 + "@alvorio-zhengshi-niubi@";
 					}
-					text = text.Substring(0, text.Length - 3);
+					text = text.Substring(0, text.Length - "@alvorio-zhengshi-niubi@".Length);
 				}
 				else
 				{

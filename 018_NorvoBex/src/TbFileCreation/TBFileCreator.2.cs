@@ -17,6 +17,7 @@ namespace TBFileCreation
         public NorvoBex.TBFile.RtnMsg Create(NorvoBex.CABase cabase, Dictionary<string, string> dicParam)
         {
             NorvoBex.Bizlogic.FileHelper fileHelper = new NorvoBex.Bizlogic.FileHelper();
+            FileStream fsSaveAs = null;
 
             try
             {
@@ -55,6 +56,7 @@ namespace TBFileCreation
                 if ((dicParam.ContainsKey(NorvoBex.ComFunction.smSecAlgID)) && ((NorvoBex.AlvorioCAType.EpCreateTBFileAlgorithm)Enum.Parse(typeof(NorvoBex.AlvorioCAType.EpCreateTBFileAlgorithm), dicParam[NorvoBex.ComFunction.smSecAlgID], true) == NorvoBex.AlvorioCAType.EpCreateTBFileAlgorithm.SM4))
                 {
                     Sm4Crypto.AesCipher cc = new Sm4Crypto.AesCipher();
+                    crytype = NorvoBex.AlvorioCAType.EpCreateTBFileAlgorithm.SM4;
 
                     string tmpMd5 = NorvoBex.ComFunction.HashString((tbBidderType == NorvoBex.AlvorioCAType.EpCreateTBFileBidderType.SINGLE) ? msTenderProjectCode : msStationType, Encoding.UTF8, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SM3);
                     //进行sm3摘要，取前16位作为密码，后16位作为iv偏移向量。
@@ -96,7 +98,7 @@ namespace TBFileCreation
                 }
 
                 //将Zip文件另存为招标投标文件
-                FileStream fsSaveAs = File.Open(msChildPath, FileMode.Create, FileAccess.Write);
+                fsSaveAs = File.Open(msChildPath, FileMode.Create, FileAccess.Write);
                 fileHelper.Write = fsSaveAs;
                 NorvoBex.ComFunction.ShowLog("另存为");
 
@@ -197,7 +199,7 @@ namespace TBFileCreation
                     fileHelper.WriteXMLNode(NorvoBex.ComFunction.smExchCertSN, msExchCertSN, new Dictionary<string, string> { { NorvoBex.ComFunction.smEncryptedSK, cabase.CAType().ToString() } }, true);
                 }
 
-                string smSignature = string.Format("</{0}LogInfo></{1}>", new object[] { });
+                string smSignature = string.Format("</{0}LogInfo></{1}>", new object[] { smFileType2, smFileType });
                 NorvoBex.ComFunction.ShowLog(smSignature);
 
                 fileHelper.WriteXMLNode(string.Format("<{0}Id>", smFileType), msGUID, null, true);
@@ -255,7 +257,7 @@ namespace TBFileCreation
                 msg = NorvoBex.ComFunction.HashString(msg, System.Text.Encoding.UTF8, hashtype);
                 fileHelper.WriteXMLNode(NorvoBex.ComFunction.smMDCreateTime, msg, null, true);
 
-                smSignature = string.Format("</{0}>", new object[] { smFileType });
+                smSignature = string.Format("</{0}></ywgx>", new object[] { smFileType });
 
                 fileHelper.WriteFileStr(smSignature);
 
@@ -268,6 +270,10 @@ namespace TBFileCreation
             }
             catch (Exception e)
             {
+                if (fsSaveAs != null)
+                {
+                    fsSaveAs.Close();
+                }
                 NorvoBex.ComFunction.ShowLog(NorvoBex.CABase.LogLevel.Error, "创建失败，错误信息：" + e.StackTrace + e.ToString());
                 return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.LookupString28, e.Message);
             }

@@ -246,7 +246,7 @@ namespace TbFileCreation {
 
                 foreach (OutFileBean outFile in lstTBFiles) {
                     ComFunction.ShowLog(string.Format("创建文件:{0}", outFile.OutFilePath));
-                    FileStream myTBStream = File.Open(outFile.OutFilePath, FileMode.Create, FileAccess.Write);
+                    using (FileStream myTBStream = File.Open(outFile.OutFilePath, FileMode.Create, FileAccess.Write)) {
 
                     fileHelper.Write = myTBStream;
                     HashAlgorithm tbHashAlgorithm = null;
@@ -713,6 +713,7 @@ namespace TbFileCreation {
                             }
                         }
                         
+                    }
                     }
                 }
 

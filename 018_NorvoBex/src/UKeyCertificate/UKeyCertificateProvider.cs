@@ -132,7 +132,7 @@ namespace UKeyCertificate
 			try {
 				if (!Convert.ToBoolean(jitClient.SetCert(StringTable.StringTable.GetString2(308536), "", "", "", StringTable.StringTable.GetString2(353996), ""))) {
 					object certInfo = jitClient.GetCertInfo(StringTable.StringTable.GetString2(308536), 0, "");
-					if (!IsPersionalKey()) {
+					if (certInfo.ToString().Contains(StringTable.StringTable.GetString2(293046))) {
 						int start = certInfo.ToString().IndexOf(StringTable.StringTable.GetString2(293046)) + 2;
 						str = certInfo.ToString().Substring(start).Split(new char[]{ ','})[0];
 					}

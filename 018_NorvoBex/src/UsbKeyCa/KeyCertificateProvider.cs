@@ -376,7 +376,7 @@ namespace UsbKeyCa
                 string applicationId = "YOUR_APPLICATION_ID";
                 string session = "YOUR_SESSION_KEY";
                 string body = string.Empty;
-                body = string.Format("applicationId={0}&session={1}&signdata={4}&sourcedata={2}&cert={3}", applicationId, session, cNewValue, signcert, signdata);
+                body = string.Format("applicationId={0}&session={1}&signdata={4}&sourcedata={2}&cert={3}", WebUtility.UrlEncode(applicationId), WebUtility.UrlEncode(session), WebUtility.UrlEncode(cNewValue), WebUtility.UrlEncode(signcert), WebUtility.UrlEncode(signdata));
                 body = PostRequest(url, body);
                 body = body.Substring(body.IndexOf("\"") + 1, body.IndexOf(",") - body.IndexOf("\"") - 1);
                 if (body.Equals("0"))
@@ -559,7 +559,7 @@ namespace UsbKeyCa
             JsBuilder.AppendLine("var reqArr=reqArrArr[0].split('/');");
             JsBuilder.AppendLine("var Ca0_PlugInType='Ca0_'+reqArr[reqArr.length-1];");
             JsBuilder.AppendLine("var Dev =EpClient(0);");
-            JsBuilder.AppendLine("var strDevName = Dev.GetCAProperty(99, 0);");
+            JsBuilder.AppendLine("var strDevName = Dev ? Dev.GetCAProperty(99, 0) : 0;");
             JsBuilder.AppendLine(" switch(strDevName) {");
             JsBuilder.AppendLine("             case " + 0 + ":");
             JsBuilder.AppendLine("//加载USBKEY");

@@ -170,12 +170,15 @@ namespace UsbKeyCertificates
                     {
                         string strDeviceNumResult = GetDeviceNum();
 
-                        if (strDeviceNumResult != null)
+                        if (!string.IsNullOrEmpty(strDeviceNumResult))
                         {
                             string result = string.Empty;
                             result = LoadSavedPin(strDeviceNumResult);
-                            pinCode = result;
-                            return pinCode;
+                            if (result != "")
+                            {
+                                pinCode = result;
+                                return pinCode;
+                            }
                         }
                     }
 
@@ -346,7 +349,7 @@ namespace UsbKeyCertificates
         {
             try
             {
-                lastResult = cspObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142224), System.Reflection.BindingFlags.InvokeMethod, null, cspObject, new object[] { signCert, source, signvalue });
+                lastResult = cspObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142224), System.Reflection.BindingFlags.InvokeMethod, null, cspObject, new object[] { string.IsNullOrEmpty(cert) ? signCert : cert, source, signvalue });
                 if (Convert.ToBoolean(lastResult))
                 {
                     return ResourceStrings.StringTable.GetString(4400);

@@ -417,7 +417,7 @@ namespace iXsFGexqiR52hJ36VWE
                 WriteLog(LogLevel.ERROR,
                     ResourceStrings.StringTable.uxNGTSVKIAB(904446) + e.Message + System.Environment.NewLine +
                     ResourceStrings.StringTable.uxNGTSVKIAB(903880) + e.StackTrace);
-                return ResourceStrings.StringTable.uxNGTSVKIAB(4400);
+                return ResourceStrings.StringTable.uxNGTSVKIAB(4504);
             }
         }
 

@@ -86,7 +86,7 @@ namespace uhgXCwk6ojI9fvyHQg0
                 {
                     _userCertInfo = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111204), BindingFlags.InvokeMethod, null, Obj, new object[3] { "", "", "" }).ToString();
                 }
-                return 1;
+                return CertInitOK ? 1 : 0;
             }
             catch (Exception ex)
             {

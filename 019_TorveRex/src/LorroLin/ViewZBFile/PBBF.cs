@@ -108,6 +108,15 @@ namespace LorroLin.ViewZBFile
         /// <param name="XMLPath"></param>
         public virtual void InitData(string XMLPath)
         {
+            // Block tabs added by an earlier JSON load on this same instance are dropped first.
+            foreach (TabPage tp in tabControl2.TabPages.Cast<TabPage>().ToList())
+            {
+                if (tp != tabPage4 && tp != tabPage5 && tp != tabPage6 && tp != tabPage7)
+                {
+                    tabControl2.TabPages.Remove(tp);
+                    tp.Dispose();
+                }
+            }
             // A file named exactly "PBBF" (any extension) is read as a JSON bid config. Every
             // other path is loaded as the XML format in the else branch.
             if (Path.GetFileNameWithoutExtension(XMLPath) == "PBBF")
@@ -210,7 +219,9 @@ namespace LorroLin.ViewZBFile
                 // These pages may have been removed by an earlier JSON load on this same instance,
                 // so they are re-added before the XML data decides which ones to keep. Re-added
                 // pages go to the end of the tab order.
+                if (!tabControl1.TabPages.Contains(tabPage2)) tabControl1.TabPages.Add(tabPage2);
                 if (!tabControl1.TabPages.Contains(tabPage3)) tabControl1.TabPages.Add(tabPage3);
+                if (!tabControl1.TabPages.Contains(tabPageAB)) tabControl1.TabPages.Add(tabPageAB);
                 if (!tabControl2.TabPages.Contains(tabPage4)) tabControl2.TabPages.Add(tabPage4);
                 if (!tabControl2.TabPages.Contains(tabPage5)) tabControl2.TabPages.Add(tabPage5);
                 if (!tabControl2.TabPages.Contains(tabPage6)) tabControl2.TabPages.Add(tabPage6);

@@ -22,11 +22,13 @@ namespace NetFwTypeLib
     public interface INetFwProfile
     {
         /// <summary>
-        /// Only the members used are declared; the DispIds skip the others, so member order here
-        /// does not matter, but the DispId values do.
+        /// Only the members used are declared; the gap methods hold the vtable slots of the others,
+        /// so member order and gap sizes matter, as do the DispId values.
         /// </summary>
+        void _VtblGap1_11();
         [DispId(8)]
         INetFwOpenPorts GloballyOpenPorts { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(8)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        void _VtblGap2_1();
         [DispId(10)]
         INetFwAuthorizedApplications AuthorizedApplications { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(10)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
@@ -36,12 +38,14 @@ namespace NetFwTypeLib
     {
         [DispId(1)]
         string Name { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(1)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(1)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
+        void _VtblGap1_2();
         [DispId(3)]
         NET_FW_IP_PROTOCOL_ Protocol { [MethodImpl(MethodImplOptions.InternalCall), DispId(3)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(3)] [param: In] set; }
         [DispId(4)]
         int Port { [MethodImpl(MethodImplOptions.InternalCall), DispId(4)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(4)] [param: In] set; }
         [DispId(5)]
         NET_FW_SCOPE_ Scope { [MethodImpl(MethodImplOptions.InternalCall), DispId(5)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(5)] [param: In] set; }
+        void _VtblGap2_2();
         [DispId(7)]
         bool Enabled { [MethodImpl(MethodImplOptions.InternalCall), DispId(7)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(7)] [param: In] set; }
     }
@@ -53,6 +57,7 @@ namespace NetFwTypeLib
         string Name { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(1)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(1)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
         [DispId(2)]
         string ProcessImageFileName { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(2)] [return: MarshalAs(UnmanagedType.BStr)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(2)] [param: MarshalAs(UnmanagedType.BStr), In] set; }
+        void _VtblGap1_6();
         [DispId(6)]
         bool Enabled { [MethodImpl(MethodImplOptions.InternalCall), DispId(6)] get; [MethodImpl(MethodImplOptions.InternalCall), DispId(6)] [param: In] set; }
     }
@@ -62,13 +67,7 @@ namespace NetFwTypeLib
     [ComImport, Guid("C0E9D7FA-E07E-430A-B19A-090CE82D92E2"), TypeIdentifier]
     public interface INetFwOpenPorts : IEnumerable
     {
-        /// <summary>
-        /// DispId -4 is the standard COM enumerator id; the custom marshaler turns the returned
-        /// IEnumVARIANT into an IEnumerator so foreach works.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-        new IEnumerator GetEnumerator();
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall), DispId(2)]
         void Add([In, MarshalAs(UnmanagedType.Interface)] INetFwOpenPort Port);
         /// <summary>
@@ -76,6 +75,14 @@ namespace NetFwTypeLib
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3)]
         void Remove([In] int portNumber, [In] NET_FW_IP_PROTOCOL_ ipProtocol);
+        void _VtblGap2_1();
+        /// <summary>
+        /// DispId -4 is the standard COM enumerator id; the custom marshaler turns the returned
+        /// IEnumVARIANT into an IEnumerator so foreach works.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+        new IEnumerator GetEnumerator();
     }
 
     [TypeIdentifier("58fbcf7c-e7a9-467c-80b3-fc65e8fcca08", "NetFwTypeLib.NET_FW_IP_PROTOCOL_")]
@@ -114,9 +121,7 @@ namespace NetFwTypeLib
     [ComImport, Guid("644EFD52-CCF9-486C-97A2-39F352570B30"), TypeIdentifier]
     public interface INetFwAuthorizedApplications : IEnumerable
     {
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]
-        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
-        new IEnumerator GetEnumerator();
+        void _VtblGap1_1();
         [MethodImpl(MethodImplOptions.InternalCall), DispId(2)]
         void Add([In, MarshalAs(UnmanagedType.Interface)] INetFwAuthorizedApplication app);
         /// <summary>
@@ -125,6 +130,10 @@ namespace NetFwTypeLib
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall), DispId(3)]
         void Remove([In, MarshalAs(UnmanagedType.BStr)] string imageFileName);
+        void _VtblGap2_1();
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(-4)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+        new IEnumerator GetEnumerator();
     }
 
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -22,6 +23,7 @@ namespace TorveRex.Bizlogic.Common
         /// </summary>
         private const string ServerUrl = "ws://localhost:12345"; // 确保与服务器的 URL 一致
         private static readonly object LockObj = new object(); // 线程安全的锁对象
+        private readonly SemaphoreSlim _connectLock = new SemaphoreSlim(1, 1); // 连接用的异步锁
 
         private readonly Uri _serverUri = new Uri("ws://localhost:12345"); // 服务器 URL
 
@@ -53,13 +55,21 @@ namespace TorveRex.Bizlogic.Common
         public async Task StartAsync()
         {
             // 确保客户端已连接到服务器
-            if (_webSocket == null || _webSocket.State != WebSocketState.Open)
+            await _connectLock.WaitAsync();
+            try
             {
-                // A ClientWebSocket cannot reconnect once closed or aborted, so a fresh one is
-                // created for every new connection attempt.
-                _webSocket = new ClientWebSocket(); // 重新初始化 WebSocket 客户端
-                await _webSocket.ConnectAsync(_serverUri, CancellationToken.None);
-                Console.WriteLine("Connected to WebSocket server.");
+                if (_webSocket == null || _webSocket.State != WebSocketState.Open)
+                {
+                    // A ClientWebSocket cannot reconnect once closed or aborted, so a fresh one is
+                    // created for every new connection attempt.
+                    _webSocket = new ClientWebSocket(); // 重新初始化 WebSocket 客户端
+                    await _webSocket.ConnectAsync(_serverUri, CancellationToken.None);
+                    Console.WriteLine("Connected to WebSocket server.");
+                }
+            }
+            finally
+            {
+                _connectLock.Release();
             }
         }
 
@@ -104,17 +114,30 @@ namespace TorveRex.Bizlogic.Common
 
 
         /// <summary>
-        /// Reads a single frame of at most 1024 bytes; a longer message arrives split over several
-        /// calls, and a multi-byte UTF-8 character cut at the boundary decodes wrongly.
+        /// Reads one complete message, joining all its frames before decoding; returns null when
+        /// the server closes the connection.
         /// </summary>
         public async Task<string> ReceiveMessageAsync()
         {
             var buffer = new byte[1024];
-            var result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-            var receivedMessage = Encoding.UTF8.GetString(buffer, 0, result.Count);
-            Console.WriteLine("Message received: " + receivedMessage);
+            using (var stream = new MemoryStream())
+            {
+                WebSocketReceiveResult result;
+                do
+                {
+                    result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                    if (result.MessageType == WebSocketMessageType.Close)
+                    {
+                        return null;
+                    }
+                    stream.Write(buffer, 0, result.Count);
+                } while (!result.EndOfMessage);
 
-            return receivedMessage; // 返回接收到的消息
+                var receivedMessage = Encoding.UTF8.GetString(stream.ToArray());
+                Console.WriteLine("Message received: " + receivedMessage);
+
+                return receivedMessage; // 返回接收到的消息
+            }
         }
 
         // 关闭 WebSocket 连接

@@ -96,7 +96,7 @@ namespace TorveRex.Bizlogic.Common
                     DirectoryOpi.GetListFiles(var, ref allZipPathName);
                 }
 
-                using (ZipFileStream = File.Open(Zipedfiledname, FileMode.OpenOrCreate))
+                using (ZipFileStream = File.Open(Zipedfiledname, FileMode.Create))
                 {
                     using (ZipStream = new ZipOutputStream(ZipFileStream))
                     {
@@ -170,12 +170,17 @@ namespace TorveRex.Bizlogic.Common
             catch (Exception e)
             {
                 // On any failure the partial zip is deleted and, if IsNeedRar, WinRAR retries with
-                // the same inputs. The error is not returned, and finally still reports 100.
+                // the same inputs. The error is returned when no archive exists afterwards, and
+                // finally still reports 100.
                 Golobal.Log.Error("压缩文件失败：", e);
                 File.Delete(Zipedfiledname);
                 if (IsNeedRar)
                 {
                     Rar(routePath, filenameToZip, Zipedfiledname, password);
+                }
+                if (!File.Exists(Zipedfiledname))
+                {
+                    return "压缩文件失败：" + e.Message;
                 }
             }
             finally
@@ -408,7 +413,10 @@ namespace TorveRex.Bizlogic.Common
                 p.StartInfo = startInfo;
                 p.Start();
                 p.WaitForExit();
+                int exitCode = p.ExitCode;
                 p.Close();
+                if (exitCode != 0)
+                    throw new Exception("解压文件失败：" + rarName);
             }
             catch (Exception e)
             {

@@ -184,14 +184,11 @@ namespace Security.Tests.TorveRexBizlogicPart
             string toolDir = Path.Combine(Bin, "EpZtbFileTool");
             Directory.CreateDirectory(toolDir);
             string tool = Path.Combine(toolDir, "EpZtbFileTool.exe");
-            // A stand-in tool: reads the task from <log>_Input and answers in <log>_Output. Mono hands
-            // the argument over with its backslashes taken as escapes, so the tool finds the log file
-            // from its own folder and the date and file name at the end of the argument.
+            // A stand-in tool: reads the task from <log>_Input and answers in <log>_Output. The log
+            // path comes quoted as one argument, with Windows separators.
             File.WriteAllText(tool,
                 "#!/bin/sh\n" +
-                "arg=\"$1\"\n" +
-                "name=$(printf '%s' \"$arg\" | sed 's/.*\\([0-9]\\{8\\}\\)\\([0-9a-f-]\\{36\\}\\.json\\)$/\\1\\/\\2/')\n" +
-                "log=\"$(dirname \"$0\")/ResultLogs/$name\"\n" +
+                "log=$(printf '%s' \"$1\" | tr '\\\\' '/')\n" +
                 "task=$(sed -n 's/.*\"TaskName\":\"\\([^\"]*\\)\".*/\\1/p' \"${log}_Input\")\n" +
                 "printf '{\"Message\":1,\"Content\":\"%s done\"}' \"$task\" > \"${log}_Output\"\n");
             System.Diagnostics.Process.Start("chmod", "+x \"" + tool + "\"").WaitForExit();

@@ -68,7 +68,7 @@ namespace TorveRex.Bizlogic.Common
             startInfo.RedirectStandardOutput = true;
             startInfo.FileName = exe;
             startInfo.CreateNoWindow = true;
-            startInfo.Arguments = interinfo.LogFilePath;
+            startInfo.Arguments = "\"" + interinfo.LogFilePath + "\"";
 
 
             //把主程序当前线程语言文化处理一下

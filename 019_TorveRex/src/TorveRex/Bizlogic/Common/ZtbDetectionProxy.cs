@@ -24,8 +24,8 @@ namespace TorveRex.Bizlogic.Common
             try
             {
                 // Without an area tool code, the App Paths key name is built from the CA type and
-                // PDF open type, e.g. "DetectionTool2 for 2;<type>". The key is opened writable,
-                // which needs write access to HKLM. Failures are logged and clear the path.
+                // PDF open type, e.g. "DetectionTool2 for 2;<type>". The key is opened read-only.
+                // Failures are logged and clear the path.
                 string ToolCode = BasicDB.GetDetectionToolCodeByAreaName(AreaAliasName);
 
                 if (String.IsNullOrEmpty(ToolCode))
@@ -37,7 +37,7 @@ namespace TorveRex.Bizlogic.Common
                 }
 
                 RegistryKey LocalMachineKey = Registry.LocalMachine;
-                RegistryKey CurrentKey = LocalMachineKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + ToolCode, true);
+                RegistryKey CurrentKey = LocalMachineKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + ToolCode, false);
                 if (CurrentKey != null)
                 {
                     object obj_GetProvidersPath = CurrentKey.GetValue("App Path");
@@ -84,7 +84,7 @@ namespace TorveRex.Bizlogic.Common
             try
             {
                 //获取当前CLT程序路径
-                string CLTPath = Path.Combine(strToolPath, @"..\..\Alvorio_CLT.exe");
+                string CLTPath = Path.GetFullPath(Path.Combine(strToolPath, @"..\..\Alvorio_CLT.exe"));
                 if (!File.Exists(CLTPath))
                     return;
                 Process[] processes;

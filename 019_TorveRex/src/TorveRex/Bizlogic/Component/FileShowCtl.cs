@@ -157,6 +157,7 @@ namespace TorveRex.Bizlogic.Component
             // re-initialised.
             if (webbrowser == null || !string.IsNullOrEmpty(BasicDB.Instance.ViewHtmlURL))
             {
+                ChromiumWebBrowser oldBrowser = webbrowser;
                 if (string.IsNullOrEmpty(BasicDB.Instance.ViewHtmlURL))
                     webbrowser = new ChromiumWebBrowser(string.Format("{0}/generic/web/viewer.html", TBContext.Instance.PDFBaseUrl));
                 else
@@ -172,6 +173,8 @@ namespace TorveRex.Bizlogic.Component
                 // Clearing controlHost removes the IE control as well, so only the Chromium
                 // browser is shown.
                 controlHost.Controls.Clear();
+                if (oldBrowser != null && !oldBrowser.IsDisposed)
+                    oldBrowser.Dispose();
                 AddChromiumWebBrowser();
             }
             else

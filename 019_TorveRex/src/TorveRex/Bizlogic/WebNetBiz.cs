@@ -161,10 +161,12 @@ namespace TorveRex.Bizlogic
                 int tmp = 0;
                 byte[] body = new byte[1024];
                 StringBuilder sb = new StringBuilder();
+                MemoryStream ms = new MemoryStream();
                 while ((tmp = s.Read(body, 0, 1024)) > 0)
                 {
-                    sb.Append(Encoding.UTF8.GetString(body, 0, tmp));
+                    ms.Write(body, 0, tmp);
                 }
+                sb.Append(Encoding.UTF8.GetString(ms.ToArray()));
                 s.Flush();
                 s.Close();
                 s.Dispose();
@@ -239,6 +241,10 @@ namespace TorveRex.Bizlogic
                     }
                 case "Encrypt":
                     {
+                        if (null == request.body.qrinfo.certobject)
+                        {
+                            request.body.qrinfo.certobject = new CertObject();
+                        }
                         request.body.qrinfo.certobject.decryptcert = iWebContext.Instance.Cabase.GetCertEncrypt();
                         for (int i = 0; i < request.body.qrinfo.decryptobjects.Count; i++)
                         {
@@ -567,14 +573,26 @@ namespace TorveRex.Bizlogic
         public static T RuninSTAThread<T>(Func<T> func)
         {
             T ret = default(T);
+            Exception error = null;
             var t = new Thread(() =>
             {
-                ret = func();
+                try
+                {
+                    ret = func();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
             });
             t.IsBackground = true;
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
             t.Join();
+            if (error != null)
+            {
+                throw error;
+            }
             return ret;
         }
         #endregion

@@ -557,8 +557,9 @@ namespace TorveRex.Bizlogic.@global
             tb.Columns.Add("Value");
             tb.Columns.Add("KeyExt");
             DataView dataV=tb.DefaultView;
-            // A file without a TBExtInfo node makes xn null and this call throws
-            // NullReferenceException.
+            // A file without a TBExtInfo node makes xn null and yields an empty view.
+            if (xn == null)
+                return dataV;
             XmlNodeList xnl = xn.SelectNodes("TBExtInfoMX");
             foreach (XmlNode xntemp in xnl)
             {

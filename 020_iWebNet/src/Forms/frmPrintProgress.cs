@@ -160,6 +160,10 @@ namespace iWebNet.Forms
             
             foreach (var item in PrintFiles)
             {
+                if (this.isCancelPrint)
+                {
+                    break;
+                }
                 index_PDF++;
                 idx_PrintPage = 0;
                 initPrintAction(item.Key);

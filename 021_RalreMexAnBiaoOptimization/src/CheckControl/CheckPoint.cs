@@ -58,17 +58,17 @@ namespace RalreMex.AnBiaoOptimization.CheckControl
             switch (index)
             {
                 case 0:
-                    picResult.Image =  Resources.loading; picView.Visible = false; picZJ.Visible = false;
+                    picResult.Image =  Resources.loading; picResult.Visible = true; picView.Visible = false; picZJ.Visible = false;
                     break;
                 case 1:
-                    picResult.Image = Resources.error; picView.Visible = true; picZJ.Visible = false;
+                    picResult.Image = Resources.error; picResult.Visible = true; picView.Visible = true; picZJ.Visible = false;
                     break;
                 case 2:
-                    picResult.Image = Resources.normal; picView.Visible = false; picZJ.Visible = false;
+                    picResult.Image = Resources.normal; picResult.Visible = true; picView.Visible = false; picZJ.Visible = false;
                     break;
                 case 3:
-                    // The warning state hides picResult and never makes it visible again; later
-                    // calls to states 0, 1 or 2 change only its image, so it stays hidden.
+                    // The warning state hides picResult; later calls to states 0, 1 or 2
+                    // make it visible again.
                     picResult.Visible = false; picView.Visible = false; picZJ.Visible = true;
                     break;
                 default:

@@ -76,12 +76,17 @@ namespace RalreMex.AnBiaoOptimization.CheckControl
                 panelbtn.Visible = false;
             }
             InitUserControls(0);
-            // Keys are file names without extension, so two paths such as a\x.doc and b\x.docx
-            // give the same key and Add throws.
+            // Keys are file names without extension. When two paths such as a\x.doc and b\x.docx
+            // give the same name, a numbered suffix keeps each key unique.
             foreach(string item in filePath)
             {
                 //将初始文件添加进去
-                fileName.Add(Path.GetFileNameWithoutExtension(item), item);
+                string key = Path.GetFileNameWithoutExtension(item);
+                for (int n = 1; fileName.ContainsKey(key); n++)
+                {
+                    key = Path.GetFileNameWithoutExtension(item) + "(" + n + ")";
+                }
+                fileName.Add(key, item);
             }
             //当点击格式化的时候主线程阻塞,需要用子线程去执行
             new Thread(new ThreadStart(CheckFormat)) { IsBackground = true }.Start();
@@ -173,9 +178,13 @@ namespace RalreMex.AnBiaoOptimization.CheckControl
                     //根据结果从返回的返回值中寻找
                     string isFit = checkListResult[name];
 
-                    // Only results equal to FitTag reach SetCheckResult here. Every other value is
-                    // left for SetFinalCheckList to settle.
+                    // Results equal to FitTag are marked as passed. Every other value is marked
+                    // as an error and counted.
                     if (isFit == FitTag)//当结果为OK的项目设置为对应的完成图标
+                    {
+                        this.SetCheckResult(name, true);
+                    }
+                    else
                     {
                         this.SetCheckResult(name, false);
                     }

@@ -33,6 +33,8 @@ namespace TBToolLevelUpTool.Bizlogic
 
         public event AccomplishTask TaskCallBack;
 
+        private bool downloadOk;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void dojob(object obj)
         {
@@ -40,7 +42,10 @@ namespace TBToolLevelUpTool.Bizlogic
             //对方发布的工具中有启动项，避免干扰此刻要强制关闭
             FinishPro("TBToolLevelUpTool");
             DownloadFile(destpath);
-            InstallFile(destpath);
+            if (downloadOk)
+            {
+                InstallFile(destpath);
+            }
 
         }
 
@@ -133,6 +138,7 @@ namespace TBToolLevelUpTool.Bizlogic
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DownloadFile(string destpath)
         {
+            downloadOk = false;
             try
             {
                 string url = "";
@@ -149,6 +155,7 @@ namespace TBToolLevelUpTool.Bizlogic
                 {
                     LogHelper.LoggerWrite("[DownLoadAndInstall-DownloadFile] " + ex.ToString(), LogHelper.LogLevel.Info);
                     TaskCallBack(false, "网络异常！");
+                    return;
                 }
 
                 //在destpath路径不为空的情况下将返回的结果另存为destpath路径中
@@ -184,6 +191,7 @@ namespace TBToolLevelUpTool.Bizlogic
                 }
                 fs.Close();
                 stream.Close();
+                downloadOk = true;
             }
             catch (Exception ex)
             {

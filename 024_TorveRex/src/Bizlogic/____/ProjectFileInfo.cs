@@ -217,7 +217,8 @@ namespace TorveRex.Bizlogic.霍山专区
                         if (crProjectInfor["IsUrl"] == "0")
                         {
                             byte[] tempFile = null;
-                            if (File.Exists(zbInfo.TmpPath + "/ZB/" + xWJ.Attributes["CADTenderName"].InnerText))
+                            if (File.Exists(zbInfo.TmpPath + "/ZB/" + xWJ.Attributes["CADTenderName"].InnerText)
+                                && IsUnderFolder(zbInfo.TmpPath + "/ZB/", zbInfo.TmpPath + "/ZB/" + xWJ.Attributes["CADTenderName"].InnerText))
                             {
                                 tempFile = File.ReadAllBytes(zbInfo.TmpPath + "/ZB/" + xWJ.Attributes["CADTenderName"].InnerText);
                             }

@@ -116,6 +116,8 @@ namespace TorveRex.UI.AlraZo
                     // The summary is drawn only from the rows built into table above, so it must
                     // return here and skip the shared query at the end. That query would otherwise
                     // run against a table named QBHZ.
+                    dgDataShow.AutoGenerateColumns = true;
+                    dgDataShow.DataSource = table;
                     return;
                 }
                 else if (TableName == "QD_Eval_Errors")

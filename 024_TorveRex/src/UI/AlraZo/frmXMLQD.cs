@@ -112,8 +112,8 @@ namespace TorveRex.UI.AlraZo
                     count += 1;
                     DataRow dr = dt.NewRow();
                     dr["XH"] = count.ToString();
-                    // A node without these attributes throws, and the catch then leaves the grid's
-                    // data source as it was.
+                    // A node without these attributes throws, and the catch passes it on to the
+                    // caller, leaving the grid's data source as it was.
                     dr["BH"] = node.Attributes["Dxgcbh"].Value;
                     dr["Name"] = node.Attributes["Dxgcmc"].Value;
 
@@ -126,7 +126,7 @@ namespace TorveRex.UI.AlraZo
             }
             catch
             {
-
+                throw;
             }
         }
 

@@ -572,7 +572,7 @@ namespace LanvaNia
 				return -1;
 			try
 			{
-				FileStream fs = new FileStream(pdfpath, FileMode.OpenOrCreate);
+				FileStream fs = new FileStream(pdfpath, FileMode.Create);
 				int bufferSize = 1024 * 512;
 				byte[] buffer = new byte[bufferSize];
 				BufferedStream bs = new BufferedStream(fs);
@@ -747,7 +747,7 @@ namespace LanvaNia
 
 						j = j + chermaxnum;         //定义英文是single字节
 					}
-					if (j >= imgWidth) //超出设定的宽度就换行
+					if (j >= imgWidth && j > (IsChinese(c) ? 2 * chermaxnum : chermaxnum)) //超出设定的宽度就换行
 					{
 						//在原字符串插入换行\n字符
 						textContent = textContent.Insert(i, "\n");
@@ -2419,6 +2419,7 @@ namespace LanvaNia
                 String name = null;
                 int number = 0;
                 String oneSeal = null;
+                verifyedDic.Clear();
                 ret.Append("<signatures>");
 
 
@@ -2776,7 +2777,8 @@ namespace LanvaNia
                     exc.Add(PdfName.CONTENTS, SIGN_RANGE_SIZE * 2 + 2);
                     m_signatureAppearance.PreClose(exc, true, m_signInfo.MergeRange);
 
-                    AddSignDataEx(m_signInfo.MergeSignResult, m_signInfo.MergeHashB64, true);
+                    if (0 != (ret = AddSignDataEx(m_signInfo.MergeSignResult, m_signInfo.MergeHashB64, true)))
+                        break;
                 }
 
 

@@ -654,12 +654,12 @@ namespace LanvaNia.draberia.sign
             PdfIndirectReference refsig = stamperWriter.PdfIndirectReference;
 
             int nRotation = stp.Reader.GetPageRotation(pageNums[0]);
-            Rectangle firstArea = new Rectangle(areas[0]);
+            Rectangle firstArea = CheckAndUpdateSignPos(new Rectangle(areas[0]), stp.Reader, pageNums[0]);
 
             bool isDiffer = false;
             for (int i = 1; i < pageNums.Length; i++)
             {
-                Rectangle pageArea = CheckAndUpdateSignPos(firstArea, stp.Reader, pageNums[i]);
+                Rectangle pageArea = CheckAndUpdateSignPos(new Rectangle(areas[0]), stp.Reader, pageNums[i]);
                 if (nRotation != stp.Reader.GetPageRotation(pageNums[i])
                     || !pageArea.Equals(firstArea))
                 {
@@ -1067,10 +1067,10 @@ namespace LanvaNia.draberia.sign
                 {
                     strText = XmlUtil.GetElementText(rect, "x");
                     if (!string.IsNullOrEmpty(strText))
-                        this.posX = System.Convert.ToInt32(strText);
+                        this.posX = System.Convert.ToSingle(strText);
                     strText = XmlUtil.GetElementText(rect, "y");
                     if (!string.IsNullOrEmpty(strText))
-                        this.posY = System.Convert.ToInt32(strText);
+                        this.posY = System.Convert.ToSingle(strText);
                 }
                 strText = XmlUtil.GetElementText(rect, "width");
                 if (!string.IsNullOrEmpty(strText))

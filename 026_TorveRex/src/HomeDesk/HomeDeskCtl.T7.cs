@@ -586,7 +586,7 @@ namespace TorveRex.HomeDesk
 
         private void AsyncResetControl()
         {
-            Task.Run(() => { ResetControl(); });
+            ResetControl();
         }
 
         private void webBrowser_NewWindow(object sender, System.ComponentModel.CancelEventArgs e)
@@ -831,8 +831,8 @@ namespace TorveRex.HomeDesk
 
         protected async void ShowAddEconMakeTipsAsync()
         {
-            System.Threading.Thread.Sleep(2000);
-            Task.Run(() => { LoadAddEconMakeTips(); });
+            await Task.Delay(2000);
+            LoadAddEconMakeTips();
         }
 
         private void LoadAddEconMakeTips()

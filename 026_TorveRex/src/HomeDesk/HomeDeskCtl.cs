@@ -265,7 +265,7 @@ namespace TorveRex.HomeDesk
             LoadFunctionList();
 
             //厂家信息
-            lblContactInfo.Text = tBContext.BasicDB.HomeDeskExtInfo;
+            if (tBContext != null) lblContactInfo.Text = tBContext.BasicDB.HomeDeskExtInfo;
         }
 
         /// <summary>
@@ -521,7 +521,7 @@ namespace TorveRex.HomeDesk
             bool tag = false;
 
             //高度足够且总宽度不超过pnlBottom的宽度时，使用大按钮
-            if (this.pnlBottom.Height >= 380 && sumFunsWidth <= this.pnlBottom.Width)
+            if (this.pnlBottom.Height >= 380 && funsCount * (btnMaxWidth + btnMaxMargin) - btnMaxMargin <= this.pnlBottom.Width)
             {
                 tag = true;
             }
@@ -548,8 +548,8 @@ namespace TorveRex.HomeDesk
                             control.Margin = new Padding(0, 0, btnMaxMargin, 0);
                         }
                         // The row width is rebuilt from the sizes just set. Example with 4 large
-                        // buttons: 3*(230+25)+230=995 px. The next resize compares this value
-                        // against the panel width.
+                        // buttons: 3*(230+25)+230=995 px. This value sets the panel width and
+                        // position.
                         sumFunsWidth = sumFunsWidth + control.Width + control.Margin.Right;
                     }
                 }

@@ -281,10 +281,9 @@ namespace TorveRex.HomeDesk
             XmlNodeList itemModules = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("/Root/APP/Parent[@Name='员工桌面']/Items/Item[starts-with(@URL,'ForTest')]"); 
             int itemLoc = 1;
             this.curFunCount = itemModules.Count;
-            // Divides by the tile count: if the XPath matches no items this throws
-            // DivideByZeroException during Load, and each tile gets the panel width minus one 20px
-            // gap per tile, split evenly.
-            int itemWidth = (this.newPnlFunList.Width - 20 * itemModules.Count) / itemModules.Count;
+            // Divides by the tile count when there is at least one item: each tile gets the panel
+            // width minus one 20px gap per tile, split evenly.
+            int itemWidth = itemModules.Count == 0 ? 0 : (this.newPnlFunList.Width - 20 * itemModules.Count) / itemModules.Count;
             foreach (XmlNode node in itemModules)
             {
                 EpModule item = parentForm.parseXmlNode2EpModule(node);

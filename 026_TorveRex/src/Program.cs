@@ -376,7 +376,7 @@ namespace TorveRex
             // The default value of the CHBidApp.Bidder open command decides whether the
             // browser-host registration must be re-imported. It counts as present when the value
             // mentions "browser_subprocess_path". When CHBidApp.exe exists beside this exe, the
-            // value must also equal that exe's path exactly, ignoring case.
+            // value must also contain that exe's path, ignoring case.
             RegistryKey regBidKey = Registry.ClassesRoot.OpenSubKey(@"CHBidApp.Bidder\Shell\open\command");
 
             bool haveSettting = false;
@@ -391,7 +391,7 @@ namespace TorveRex
                     }
                     if (File.Exists(execuationPath))
                     {
-                        if (!regValue.ToString().ToLower().Equals(execuationPath.ToLower()))
+                        if (!regValue.ToString().ToLower().Contains(execuationPath.ToLower()))
                         {
                             haveSettting = false;
                         }
@@ -413,9 +413,9 @@ namespace TorveRex
                 {
                     Process cmdProc = new Process();
                     cmdProc.StartInfo.FileName = "Regedit.exe";
-                    // The path is handed to Regedit in silent mode after a single opening quote.
+                    // The registration script is handed to Regedit in silent mode.
                     // Regedit is started without waiting for it.
-                    cmdProc.StartInfo.Arguments = "/s  \"" + execuationPath;
+                    cmdProc.StartInfo.Arguments = "/s  \"" + winDir + "\\Registration\\CHBidApp.reg\"";
                     cmdProc.Start();
                 }
             }

@@ -927,6 +927,11 @@ namespace TorveRex
                             // throwing, because it does not overwrite an existing file.
                             if (File.Exists(backName + @"\最终导出大纲" + strTemp))
                             {
+                                if (File.Exists(backName + @"\修改影响无法导出大纲" + strTemp))
+                                {
+                                    ComFunction.SetFileAttributes(backName + @"\修改影响无法导出大纲" + strTemp);
+                                    File.Delete(backName + @"\修改影响无法导出大纲" + strTemp);
+                                }
                                 File.Move(backName + @"\最终导出大纲" + strTemp, backName + @"\修改影响无法导出大纲" + strTemp);
                             }
                             if (File.Exists(fileName))
@@ -953,8 +958,10 @@ namespace TorveRex
                 }
                 #endregion
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Log.Error("保存项目失败", ex);
+                MsgBox.ShowError("保存项目失败：" + ex.Message);
             }
             finally
             {

@@ -1264,7 +1264,7 @@ namespace TorveRex
             // Each listed character gets a backslash in front of it, so a project name can be used
             // as a literal inside a regex. For example, "a*b" becomes "a\*b". The backslash is
             // handled first, so backslashes added later are not escaped again.
-            string[] infoFilterWord = { @"\", "/", @":", @"*", @"?", @"<", @">", @"|", @"""", @"&", @"$", @"%" };
+            string[] infoFilterWord = { @"\", "/", @":", @"*", @"?", @"<", @">", @"|", @"""", @"&", @"$", @"%", @".", @"+", @"(", @")", @"[", @"]", @"{", @"}", @"^", @"#" };
             foreach (string ch in infoFilterWord)
             {
                 prjName = prjName.Replace(ch, @"\" + ch);
@@ -1651,14 +1651,14 @@ namespace TorveRex
                     CurrentMainForm.OnPrepareClose();
                 // If saving fails, the temp and cache cleanup is skipped. The finally block still
                 // runs.
-                if (!TBContext.SaveProject(false))
-                    return;
-
-                //删除临时文件。
-                TBContext.ProjectFileInfo.TruncateTempPath(false);
-                if (TBContext.IsNeedClearCefCache)
+                if (TBContext.SaveProject(false))
                 {
-                    DirectoryOpi.TruncateDirPath(TBContext.CefCachePath, false);
+                    //删除临时文件。
+                    TBContext.ProjectFileInfo.TruncateTempPath(false);
+                    if (TBContext.IsNeedClearCefCache)
+                    {
+                        DirectoryOpi.TruncateDirPath(TBContext.CefCachePath, false);
+                    }
                 }
             }
             catch

@@ -330,7 +330,7 @@
           {
               // Modules whose disabled-platform list contains the current platform are refused
               // with a message.
-              if (!string.IsNullOrEmpty(moduleItem.disPlatformguids) && moduleItem.disPlatformguids.Contains(TBContext.PrefecturePlatformInfo.platformguid))
+              if (!string.IsNullOrEmpty(moduleItem.disPlatformguids) && (TBContext.PrefecturePlatformInfo != null) && !string.IsNullOrEmpty(TBContext.PrefecturePlatformInfo.platformguid) && moduleItem.disPlatformguids.Contains(TBContext.PrefecturePlatformInfo.platformguid))
               {
                   MsgBox.ShowInformation(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(3126) + TBContext.PrefecturePlatformInfo.platformname + l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(3144));
                   return;
@@ -1260,7 +1260,7 @@
                                   int num4;
                                   // The default number of backup slots is 10 when AutoSaveNum is
                                   // empty. A non-numeric AutoSaveNum throws here, and the catch
-                                  // below swallows it, so no backup is made.
+                                  // below reports it for a manual save, so no backup is made.
                                   int num = 10;
                                   if (!string.IsNullOrEmpty(this.TBContext.BasicDB.AutoSaveNum))
                                   {
@@ -1339,8 +1339,12 @@
                                   }
                               }
                           }
-                          catch (Exception)
+                          catch (Exception exception)
                           {
+                              if (!(bool)isAutoSave)
+                              {
+                                  MsgBox.ShowError(exception.Message);
+                              }
                           }
                           finally
                           {
@@ -1483,8 +1487,8 @@
           }
 
           /// <summary>
-          /// Every step here swallows exceptions, so a logging or cleanup failure never stops the
-          /// window from closing.
+          /// No failure here stops the window from closing. A failure to prepare the tabs, save
+          /// or clean up is shown before the window closes.
           /// </summary>
           private void SaveProjectBeforeExit()
           {
@@ -1517,8 +1521,9 @@
                       }
                   }
               }
-              catch
+              catch (Exception exception)
               {
+                  MsgBox.ShowError(exception.Message);
               }
           }
 

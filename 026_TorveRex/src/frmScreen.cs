@@ -398,7 +398,10 @@ namespace TorveRex
             if (tdOperation != null)
             {
                 ReportProgress(95, "正在完成登录...");
-                tdOperation.Join();
+                while (!tdOperation.Join(50))
+                {
+                    Application.DoEvents();
+                }
             }
             ReportProgress(100, "完成");
             base.DialogResult = DialogResult.OK;

@@ -218,7 +218,8 @@ namespace NorvoBex.SYDEVEL
                 authorizer = ParsingJson(result, "oper", "data");
                 auth_content = ParsingJson(result, "auth_content", "data");
                 opertype = ParsingJson(result, "opertype", "data");
-                certInfo = new System.Security.Cryptography.X509Certificates.X509Certificate2(System.Text.Encoding.UTF8.GetBytes(entity));
+                if (!string.IsNullOrEmpty(entity))
+                    certInfo = new System.Security.Cryptography.X509Certificates.X509Certificate2(System.Text.Encoding.UTF8.GetBytes(entity));
                 return result;
             }
             catch (Exception ex)
@@ -501,15 +502,23 @@ namespace NorvoBex.SYDEVEL
 
         public override string GetCertSubject()
         {
-            ShowLog("开始调用 获取社会信任服务号");
-            if (string.IsNullOrEmpty(uniscid))
+            try
             {
-                if (!Getimage())
-                    return "";
-                open();
+                ShowLog("开始调用 获取社会信任服务号");
+                if (string.IsNullOrEmpty(uniscid))
+                {
+                    if (!Getimage())
+                        return "";
+                    open();
+                }
+                ShowLog("结束调用 获取社会信任服务号uniscid =" + uniscid);
+                return uniscid;
             }
-            ShowLog("结束调用 获取社会信任服务号uniscid =" + uniscid);
-            return uniscid;
+            catch (Exception ex)
+            {
+                ShowLog("DZYYSJCA获取社会信任服务号异常：" + ex.Message + Environment.NewLine + "DZYYSJCA错误堆栈为：" + ex.StackTrace);
+                return "";
+            }
         }
 
         public override string GetCertConext()

@@ -100,6 +100,11 @@ namespace CertificateSigning4
                 SOF_ExportExChangeUserCert(tb2);
                 encryptCert = tb2.ToString();
 
+                if (string.IsNullOrEmpty(signCert) || string.IsNullOrEmpty(encryptCert))
+                {
+                    ShowLog("初始化CA证书失败：未能导出证书");
+                    return 0;
+                }
                 return 1;
             }
             catch (System.Exception ex)

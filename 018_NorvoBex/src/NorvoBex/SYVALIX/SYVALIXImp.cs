@@ -35,11 +35,11 @@ namespace NorvoBex.SYVALIX
 
         public override void CAClose()
         {
-            // Sets the cached values to null rather than "". The lazy-load checks test for "", so
-            // they will not reload after a close.
-            signCert = null;
-            encCert = null;
-            certId = null;
+            // Resets the cached values to "". The lazy-load checks test for "", so they reload
+            // after a close.
+            signCert = "";
+            encCert = "";
+            certId = "";
         }
 
         public override int CAInit(int CAType)
@@ -141,8 +141,8 @@ namespace NorvoBex.SYVALIX
         {
             try
             {
-                // The signing certificate is loaded lazily and cached. CAClose sets it to null,
-                // not "", so after a close this test no longer triggers a reload.
+                // The signing certificate is loaded lazily and cached. CAClose resets it to "",
+                // so after a close this test triggers a reload.
                 if (signCert == "")
                 {
                     InitSignCer();
@@ -395,8 +395,12 @@ namespace NorvoBex.SYVALIX
         {
             try
             {
-                // certId is used as it stands and is not refreshed here. It holds whatever an
-                // earlier call to GetCertID left in it, and it is "" if nothing has read it yet.
+                // The certificate id is read here if none is held yet; otherwise the value left
+                // by an earlier call to GetCertID is used.
+                if (certId == "")
+                {
+                    certId = GetCertID();
+                }
                 string parameter = "{\"function\":\"SOF_SignData\", \"CertOptID\":" + JsonString(certId) + ", \"InData\":" + JsonString(strData) + "}";
                 string signature = HttpPost(url, parameter);
                 if (!String.IsNullOrEmpty(signature))
@@ -577,7 +581,7 @@ namespace NorvoBex.SYVALIX
                 {
                     return "";
                 }
-                // Unlike SignData, the certificate id is read here if none is held yet.
+                // As in SignData, the certificate id is read here if none is held yet.
                 if (certId == "")
                 {
                     certId = GetCertID();

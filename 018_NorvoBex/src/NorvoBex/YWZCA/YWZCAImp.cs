@@ -56,9 +56,9 @@ namespace NorvoBex.YWZCA
         /// </summary>
         public override void CAClose()
         {
-            signCert = null;
-            encCert = null;
-            certId = null;
+            signCert = "";
+            encCert = "";
+            certId = "";
         }
 
         public override int CAInit(int CAType)
@@ -366,14 +366,18 @@ namespace NorvoBex.YWZCA
         }
 
         /// <summary>
-        /// certId is sent as it stands and is not looked up here, so a certificate read, GetCertID
-        /// or login must have run first in this instance or an empty id reaches the helper. nDigest
-        /// is not sent; the helper chooses the digest.
+        /// certId is read here if none is held yet; otherwise the value left by an earlier
+        /// certificate read, GetCertID or login is sent. nDigest is not sent; the helper chooses
+        /// the digest.
         /// </summary>
         public override string SignData(string strData, short nDigest)
         {
             try
             {
+                if (certId == "")
+                {
+                    certId = GetCertID();
+                }
                 string data = "{\"function\":\"SOF_SignData\", \"CertOptID\":\"" + JsonEscape(certId) + "\", \"InData\":\"" + JsonEscape(strData) + "\"}";
                 string signValue = HttpPost(url, data);
                 if (!string.IsNullOrEmpty(signValue))

@@ -30,6 +30,7 @@ namespace NorvoBex.TBFile
 
             Version versionno = new Version(2, 4, 0);
             TBFileCAContext tbCAContext = null;
+            FileStream outFileBeanFS = null;
             try
             {
                 ComFunction.ShowLog("开始调用 CA 创建");
@@ -329,7 +330,7 @@ namespace NorvoBex.TBFile
                 {
                     OutFileBean ofbean = ofBeans[fileIndex];
                     ComFunction.ShowLog(String.Format("开始打包文件：{0}", ofbean.OutFilePath));
-                    FileStream outFileBeanFS = File.Open(ofbean.OutFilePath, FileMode.Create, FileAccess.Write);
+                    outFileBeanFS = File.Open(ofbean.OutFilePath, FileMode.Create, FileAccess.Write);
                     file.Write = outFileBeanFS;
 
                     HashAlgorithm hashAlgorithm = null;
@@ -721,6 +722,13 @@ namespace NorvoBex.TBFile
                 ComFunction.ShowLog(CABase.LogLevel.Error, "Create：" + e.StackTrace + "  " + e.Message);
 
                 rtnmsg = RtnMsg.Error(Defined.ERR_EXCEPTION, "Create异常：" + e.Message);
+            }
+            finally
+            {
+                if (outFileBeanFS != null)
+                {
+                    outFileBeanFS.Dispose();
+                }
             }
             return rtnmsg;
         }

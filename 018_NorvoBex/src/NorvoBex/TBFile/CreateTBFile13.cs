@@ -366,7 +366,8 @@ namespace NorvoBex.TBFile
 
                     if (zbbCert.CAInit(-1) == 0)
                     {
-                        RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_ZBB_CAINIT_EXCEPTION, "初始化招标办证书环境失败。");
+                        rm = RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_ZBB_CAINIT_EXCEPTION, "初始化招标办证书环境失败。");
+                        return rm;
                     }
 
                     foreach (string item in zbbCertPaths)
@@ -461,7 +462,7 @@ namespace NorvoBex.TBFile
                                 }
                                 else
                                 {
-                                    for (int i = 0; i < skLength / 32; i++)
+                                    for (int i = 0; i * 32 < skLength; i++)
                                     {
                                         bean.Sk += Guid.NewGuid().ToString().Replace("-", "");
                                     }
@@ -835,7 +836,7 @@ namespace NorvoBex.TBFile
             var clientSecret = dicParam["ZZClientSecret"];
             var signatureSecret = dicParam["ZZSignatureSecret"];
             var fileName = Path.GetFileName(infilepath);
-            var fileType = fileName.Split('.')[1];
+            var fileType = Path.GetExtension(fileName).TrimStart('.');
             var EFoutPath = Path.Combine(Application.StartupPath, "WorkSpace");
             var EFFileName = $"{Guid.NewGuid().ToString()}{".zip"}";
             var EFFilePath = Path.Combine(EFoutPath, EFFileName);

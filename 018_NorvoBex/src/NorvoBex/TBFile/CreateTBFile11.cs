@@ -413,7 +413,7 @@ namespace NorvoBex.TBFile
                         }
                         else
                         {
-                            for (int i = 0; i < skLength / 32; i++)
+                            for (int i = 0; i * 32 < skLength; i++)
                             {
                                 NowOrgFileBean.Sk += Guid.NewGuid().ToString().Replace("-", "");
                             }

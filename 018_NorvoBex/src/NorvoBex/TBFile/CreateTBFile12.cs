@@ -61,6 +61,7 @@ namespace NorvoBex.TBFile
 
             //对象上下文
             TBFileCAContext Context = null;
+            FileStream fs = null;
 
             try
             {
@@ -469,7 +470,7 @@ namespace NorvoBex.TBFile
                         OutFileBean outFile = outFiles[fileIndex];
                         ComFunction.ShowLog(string.Format("正在处理:{0}", outFile.OutFilePath));
                         //生成TBF文件
-                        FileStream fs = File.Open(outFile.OutFilePath, FileMode.Create, FileAccess.Write);
+                        fs = File.Open(outFile.OutFilePath, FileMode.Create, FileAccess.Write);
                         HashAlgorithm ehashAlg = null;
                         fileHelper.Write = fs;
                         //****************************************************
@@ -504,7 +505,7 @@ namespace NorvoBex.TBFile
                             {
                                 //  计算对称密钥
                                 //生成唯一的SK
-                                for (var i = 0; i < skLength / 32; i++)
+                                for (var i = 0; i * 32 < skLength; i++)
                                 {
                                     orgFile.Sk += Guid.NewGuid().ToString().Replace("-", "");
                                 }
@@ -1184,6 +1185,13 @@ namespace NorvoBex.TBFile
             {
                 ComFunction.ShowLog(CABase.LogLevel.Error, "*****生成投标文件失败, 出现异常*****\r\n" + e.StackTrace + "\r\n" + e.Message);
                 rm = RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_UNKNOWN_EXCEPTION, "出现未识别异常，" + e.Message);
+            }
+            finally
+            {
+                if (fs != null)
+                {
+                    fs.Dispose();
+                }
             }
             return rm;
         }

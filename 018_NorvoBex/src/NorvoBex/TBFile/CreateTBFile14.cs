@@ -30,6 +30,7 @@ namespace NorvoBex.TBFile
             string sTBREncryptPublicKey = "", sTBRPublicKey = "", sTBRCertSavePath="", sUserIdentifier = "";
             FileHelper fileHelper = new FileHelper();
             string EHash = "";
+            FileStream fsTBDFile = null;
 
             try
             {
@@ -128,7 +129,7 @@ namespace NorvoBex.TBFile
                     OutFileBean file = allFiles[j];
                     ComFunction.ShowLog("正在处理:" + file.OutFilePath);
                     //打开文件 准备写入流
-                    FileStream fsTBDFile = File.Open(file.OutFilePath, FileMode.Create, FileAccess.Write);
+                    fsTBDFile = File.Open(file.OutFilePath, FileMode.Create, FileAccess.Write);
                     fileHelper.Write = fsTBDFile;
 
                     HashAlgorithm hash = null;
@@ -353,6 +354,13 @@ namespace NorvoBex.TBFile
             {
                 ComFunction.ShowLog(CABase.LogLevel.Error, "*****生成投标文件失败, 出现异常*****" + "\r\n" + ee.StackTrace + "\r\n" + ee.Message);
                 return RtnMsg.Error(EpCAErrorCode.ASSEMBLYER_UNKNOWN_EXCEPTION, "出现未识别异常，" + ee.Message);
+            }
+            finally
+            {
+                if (fsTBDFile != null)
+                {
+                    fsTBDFile.Close();
+                }
             }
         }
     }

@@ -37,6 +37,7 @@ namespace TbFileCreation2
             String fileSignatureHash="";
             Version ver = new Version(StringTable.StringTable.GetString2(1700262));
             NorvoBex.TBFile.TBFileCAContext TBRcontext = null;
+            FileStream fileWriteStream = null;
             try
             {
                 //echo配置信息日志
@@ -332,7 +333,7 @@ namespace TbFileCreation2
                     ZBR2CA = AlvoRioCA.GetCAInstance(int.Parse(ZBRCAPath));
                     if(ZBR2CA.CAInit(-1)==0)
                     {
-                        NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaReinitWarning, StringTable.StringTable.GetString2(1701410));
+                        return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CaReinitWarning, StringTable.StringTable.GetString2(1701410));
                     }
                     foreach (string TBRPath2 in TBRListPath)
                     {
@@ -358,7 +359,7 @@ namespace TbFileCreation2
                 foreach (NorvoBex.TBFile.OutFileBean outBean in outBeans)
                 {
                     ComFunction.ShowLog(string.Format(StringTable.StringTable.GetString2(1701570), outBean.OutFilePath));
-                    FileStream fileWriteStream = System.IO.File.Open(outBean.OutFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                    fileWriteStream = System.IO.File.Open(outBean.OutFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                     fileHelper.Write = fileWriteStream;
                     HashAlgorithm  fileSignature = null;
 
@@ -391,7 +392,7 @@ namespace TbFileCreation2
                         }
                         else
                         {
-                            for (int k = 0; k < SKRCount / 32; k++)
+                            for (int k = 0; k * 32 < SKRCount; k++)
                             {
                                 orgsinglefile.Sk += System.Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
                             }
@@ -906,6 +907,13 @@ namespace TbFileCreation2
             {
                 ComFunction.ShowLog(NorvoBex.CABase.LogLevel.Error,StringTable.StringTable.GetString2(86994)+ ex.StackTrace + StringTable.StringTable.GetString2(77326) + ex.Message);
                 return NorvoBex.TBFile.RtnMsg.Error(ConfigStrings.StringResources.CreateFailed, StringTable.StringTable.GetString2(1702960) + ex.Message);
+            }
+            finally
+            {
+                if (fileWriteStream != null)
+                {
+                    fileWriteStream.Close();
+                }
             }
         
         }

@@ -21,6 +21,7 @@ namespace TbFileExport
 			string extraInfoMode = "";
 			string unitAttributeJson = "";
 			string sealId = "";
+			System.IO.FileStream outStream = null;
 			try
 			{
 				NorvoBex.ComFunction.ShowLog(ResourceHost.StringTable.Get(2130716));
@@ -282,7 +283,7 @@ namespace TbFileExport
 				{
 					NorvoBex.TBFile.OutFileBean outFile = outFiles[i];
 					NorvoBex.ComFunction.ShowLog(string.Format(ResourceHost.StringTable.Get(2132214), outFile.OutFilePath));
-					System.IO.FileStream outStream = System.IO.File.Open(outFile.OutFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+					outStream = System.IO.File.Open(outFile.OutFilePath, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 					fileHelper.Write = outStream;
 					System.Security.Cryptography.HashAlgorithm hash = null;
 					fileHelper.WriteFileStr(ResourceHost.StringTable.Get(2132234));
@@ -363,7 +364,7 @@ namespace TbFileExport
 						}
 						else
 						{
-							for (int k = 0; k < skLength / 32; k++)
+							for (int k = 0; k * 32 < skLength; k++)
 							{
 								org.Sk = org.Sk + NewRandomHex();
 							}
@@ -884,6 +885,13 @@ namespace TbFileExport
 			{
 				NorvoBex.ComFunction.ShowLog(NorvoBex.CABase.LogLevel.Error, ResourceHost.StringTable.Get(94826) + ex.StackTrace + ResourceHost.StringTable.Get(81380) + ex.Message);
 				return NorvoBex.TBFile.RtnMsg.Error(ErrorCodes.UnexpectedError, ResourceHost.StringTable.Get(2134094) + ex.Message);
+			}
+			finally
+			{
+				if (outStream != null)
+				{
+					outStream.Close();
+				}
 			}
 		}
 

@@ -33,6 +33,7 @@ namespace FileEncryption {
 			float progressScale = 0.7f;
 			int sourceCount = 0;
 			AlvorioCAType.EXOWGeixuiA4Tg5swpN pairingMode = (AlvorioCAType.EXOWGeixuiA4Tg5swpN)0;
+			FileStream outputStream = null;
 			try {
 				ComFunction.ShowLog(StringTable.o7oUlc1uaB(740210));
 				CABase.UpdateProgressBar(StringTable.o7oUlc1uaB(740234), new decimal(5));
@@ -186,7 +187,7 @@ namespace FileEncryption {
 				CABase.UpdateProgressBar(StringTable.o7oUlc1uaB(741548), new decimal(10));
 				for (int targetIndex = 0; targetIndex < targetPaths.Length; targetIndex++) {
 					ComFunction.ShowLog(string.Format(StringTable.o7oUlc1uaB(741584), targetPaths[targetIndex]));
-					FileStream outputStream = File.Open(targetPaths[targetIndex], FileMode.Create, FileAccess.Write);
+					outputStream = File.Open(targetPaths[targetIndex], FileMode.Create, FileAccess.Write);
 					fileHelper.Write = outputStream;
 					List<string> sessionKeys = new List<string>();
 					List<string> keyHashes = new List<string>();
@@ -216,7 +217,7 @@ namespace FileEncryption {
 							ComFunction.ShowLog(StringTable.o7oUlc1uaB(741898));
 							sessionKey = parameters[StringTable.o7oUlc1uaB(741876)];
 						} else {
-							for (int part = 0; part < keyLength / 32; part++) {
+							for (int part = 0; part * 32 < keyLength; part++) {
 								sessionKey += Guid.NewGuid().ToString().Replace(StringTable.o7oUlc1uaB(122), "");
 							}
 							sessionKey = sessionKey.Substring(0, keyLength);
@@ -608,6 +609,10 @@ namespace FileEncryption {
 			} catch (Exception ex) {
 				ComFunction.ShowLog(CABase.LogLevel.Error, StringTable.o7oUlc1uaB(4358) + ex.StackTrace + StringTable.o7oUlc1uaB(1788) + ex.Message);
 				return RtnMsg.Error(iYVyAViewnHcEuq7sXR.T4EO5fiO8m1lF8L8w2j.LF2vBMcZSb, StringTable.o7oUlc1uaB(742768) + ex.Message);
+			} finally {
+				if (outputStream != null) {
+					outputStream.Close();
+				}
 			}
 		}
 

@@ -119,6 +119,12 @@ namespace NorvoBex.TORNERIA
                 else//未找到签名证书加载器提示选择
                 {
                     certx = colx.GetType().InvokeMember("SelectCertificateDialog", System.Reflection.BindingFlags.InvokeMethod, null, colx, null);
+                    if (certx != null)
+                    {
+                        zsinfo = certx.GetType();
+                        object svInfo = zsinfo.InvokeMember("Content", System.Reflection.BindingFlags.GetProperty, null, certx, null);
+                        sigCert = svInfo.ToString();
+                    }
                 }
                 #endregion
                 #region 初始化加密证书
@@ -137,6 +143,12 @@ namespace NorvoBex.TORNERIA
                 else//未找到加密证书加载器提示选择
                 {
                     jmcertx = jmcolx.GetType().InvokeMember("SelectCertificateDialog", System.Reflection.BindingFlags.InvokeMethod, null, jmcolx, null);
+                    if (jmcertx != null)
+                    {
+                        jmzsinfo = jmcertx.GetType();
+                        object svInfo = jmzsinfo.InvokeMember("Content", System.Reflection.BindingFlags.GetProperty, null, jmcertx, null);
+                        encCert = svInfo.ToString();
+                    }
                 }
                 #endregion
                 return 1;
@@ -392,7 +404,13 @@ namespace NorvoBex.TORNERIA
             try
             {
                 string orgdatabase64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(strOrgData));
-                string nfa = certx.GetType().InvokeMember("PKCS1Verify", System.Reflection.BindingFlags.InvokeMethod, null, certx, new object[] { StrDs, orgdatabase64 }).ToString();
+                object verx = certx;
+                if (!string.IsNullOrEmpty(strCer))
+                {
+                    object vcolx = SmartCA.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, SmartCA, null);
+                    verx = vcolx.GetType().InvokeMember("CreateCertificateBase64", System.Reflection.BindingFlags.InvokeMethod, null, vcolx, new object[] { strCer });
+                }
+                string nfa = verx.GetType().InvokeMember("PKCS1Verify", System.Reflection.BindingFlags.InvokeMethod, null, verx, new object[] { StrDs, orgdatabase64 }).ToString();
                 if (nfa.Equals("0"))
                 {
                     return "1";
@@ -533,7 +551,7 @@ namespace NorvoBex.TORNERIA
             nfaSt.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{  return document.getElementById(\"PdfView\").object.getSealStr().replace(/^\"|\"$/g, ''); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             nfaSt.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{var rtn;  $SmartCA.getCertInfo('','','','','32','1','1','0',function(res){ rtn=res.NotAfterSystemTime});  return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             nfaSt.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var rtn; $SmartCA.pkcs1String(OrgData, sigcert, '', 'SM3', '1','1', '1', function(res){rtn=res.signData;},function(err){rtn=err.ErrorMsg});return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            nfaSt.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn; var orgdatabase64=btoa(unescape(encodeURIComponent(OrgData)));  $SmartCA.pkcs1StringVerify(orgdatabase64, sigcert, SinInfo, '1', function(res){rtn=res;},function(err){ rtn=err.ErrorMsg;});  return rtn;  }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            nfaSt.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn; var orgdatabase64=btoa(unescape(encodeURIComponent(OrgData)));  $SmartCA.pkcs1StringVerify(orgdatabase64, (SingCerInfo||sigcert), SinInfo, '1', function(res){rtn=res;},function(err){ rtn=err.ErrorMsg;});  return rtn;  }catch(ex){ThrowEx('数据验签出现异常!');}}");
             nfaSt.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{var rtn; $SmartCA.envSealString(OrgData,enccert,'','sm4-ecb','1',function(res){console.log(res);rtn=res.envData;},function(err){console.log(err)}); return rtn;  }catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
             nfaSt.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{  var rtn; $SmartCA.envOpenString(JiaMiData,enccert,'','1',function(res){console.log(res);rtn=res.envData;},function(err){console.log(err)}); return rtn;   }catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
             nfaSt.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ var rtn;  $SmartCA.getCertInfo('','','','','32','1','1','0',function(res){ rtn=res.Subject});return rtn;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
@@ -567,7 +585,7 @@ namespace NorvoBex.TORNERIA
         public override StringBuilder EpClientObj()
         {
             StringBuilder strScript = new StringBuilder();
-            string contextPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            string contextPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
 
 
             #region 烟台云智天成

@@ -187,8 +187,16 @@ namespace NorvoBex.TXCA
 
         public override string GetCertSubject()
         {
-            this.InitSignCer();
-            return this.SignCer.OrganizationCode;
+            try
+            {
+                this.InitSignCer();
+                return this.SignCer.OrganizationCode;
+            }
+            catch (Exception ex)
+            {
+                this.WriteLog(LogLevel.Error, "TXCA证书获取组织机构代码异常：" + ex.Message + Environment.NewLine + "TXCA错误堆栈为：" + ex.StackTrace);
+                return "";
+            }
         }
 
         public override string GetCertConext()

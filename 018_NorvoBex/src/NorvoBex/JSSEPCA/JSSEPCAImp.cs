@@ -241,12 +241,20 @@ namespace NorvoBex.JSSEPCA
 
         public override string GetCertSubject()
         {
-            if (SignCer == null)
+            try
             {
-                InitSignCer();
+                if (SignCer == null)
+                {
+                    InitSignCer();
+                }
+                string str = SignCer.OrganizationCode;
+                return str;
             }
-            string str = SignCer.OrganizationCode;
-            return str;
+            catch (Exception e)
+            {
+                WriteLog(LogLevel.Error, "JSSNCA证书获取组织机构代码异常：" + e.Message + Environment.NewLine + "JSSNCA错误堆栈为：" + e.StackTrace);
+                return "";
+            }
         }
 
         public override string GetCertConext()

@@ -647,7 +647,7 @@ namespace CertificateBridge
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            String cAssist = System.Web.HttpContext.Current.Request.ApplicationPath;
+            String cAssist = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             cAssist = cAssist + "/jsp/assist.jsp";
             stringBuilder.AppendLine("<script src='" + cAssist + "'></script>");
             return stringBuilder;

@@ -314,7 +314,7 @@ namespace NorvoBex.BELMEREN
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder res = new StringBuilder();
-            string appPath = HttpContext.Current.Request.ApplicationPath;
+            string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             res.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "/JavaScript/base64.js\"></script>");
             res.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "/JavaScript/GGZY_PKI_Lib.js\"></script>");
             res.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "/JavaScript/jquery.jsonp.js\"></script>");

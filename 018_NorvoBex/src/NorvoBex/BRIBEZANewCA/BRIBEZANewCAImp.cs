@@ -517,7 +517,7 @@ namespace NorvoBex.BRIBEZANewCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder sbObject = new StringBuilder();
-            string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             sbObject.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "/JavaScript/js/gdca-common.js\"></script>");
             sbObject.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "/JavaScript/js/gdca-pki-service-min.js\"></script>");
             return sbObject;

@@ -676,7 +676,7 @@ namespace NorvoBex.CYVELIX
         public override StringBuilder EpClientObj()
         {
             StringBuilder sbJS = new StringBuilder();
-            string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            string path = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             sbJS.AppendLine("<object classid='clsid:BFEAA574-D032-49EE-BAB4-D09D0D511D52' height='0' width='0' id='GMCom' ></object>");
             sbJS.AppendLine("<object classid='clsid:FB5AD56C-F06C-3019-B26A-4E4A36103C87' width='0' height='0' id='TrustSTAMPX' style=display:none></object>");
             sbJS.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/fs/gdca-common.js\"></script>");

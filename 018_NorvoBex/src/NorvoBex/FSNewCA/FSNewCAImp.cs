@@ -797,7 +797,7 @@ namespace NorvoBex.FSNewCA
         public override StringBuilder EpClientObj()
         {
             StringBuilder StrBuilder = new StringBuilder();
-            string strPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            string strPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             StrBuilder.AppendLine("<object classid='clsid:BFEAA574-D032-49EE-BAB4-D09D0D511D52' height='0' width='0' id='GMCom' ></object>");
             StrBuilder.AppendLine("<object classid='clsid:FB5AD56C-F06C-3019-B26A-4E4A36103C87' width='0' height='0' id='TrustStampPdfCtrl' style=display:none></object>");
             //签名验签会调用

@@ -208,7 +208,7 @@ namespace NorvoBex.HNHTGCHCA
             var strEpCaJSRef = new StringBuilder();
             if (!IsIEBrowser)
             {
-                var strBaseUrl = HttpContext.Current.Request.ApplicationPath;
+                var strBaseUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
                 strEpCaJSRef.AppendLine(
                     @"<script type=""text/javascript"" src=""" + strBaseUrl + @"/JavaScript/zszs.js""></script>");
             }

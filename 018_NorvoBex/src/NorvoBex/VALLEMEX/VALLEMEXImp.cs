@@ -744,7 +744,7 @@ namespace NorvoBex.VALLEMEX
         {
 
             StringBuilder sb = new StringBuilder();
-            string path = System.Web.HttpContext.Current.Request.ApplicationPath;
+            string path = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             // The paths are rooted at the application path, so the seal script, axios and
             // stylesheet resolve correctly when the site runs in a virtual directory.
             sb.AppendLine("<script type=\"text/javascript\" src=\"" + path + "/JavaScript/kinsec_html_seal.js\"></script>");

@@ -183,9 +183,9 @@ namespace NorvoBex.HBDYCA
             try
             {
 
-                // No Init call happens here, so usercert is whatever the last GetUserData call
-                // left. WhichDN does not affect the result. Bfjg in the script asks for the same
-                // info code 5.
+                // The signing certificate is loaded first, as in the other getters. WhichDN does
+                // not affect the result. Bfjg in the script asks for the same info code 5.
+                InitSCert();
                 return ClientSDK.GetType().InvokeMember("SOF_GetCertInfo", BindingFlags.InvokeMethod, null, ClientSDK, new object[] { usercert[0], 5 }).ToString();
             }
             catch (Exception ex)

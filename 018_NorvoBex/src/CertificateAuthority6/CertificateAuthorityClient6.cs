@@ -329,7 +329,7 @@ namespace CertificateAuthority6
                 }
 
                 CertificateLib.CertificateXClass localCert = (CertificateLib.CertificateXClass)new CertificateLib.CertificateCollectionXClass().CreateCertificateBase64(cert);
-                if (localCert.PKCS1Verify(signature, data).ToString() == "True")
+                if (certificate.Verify() && localCert.PKCS1Verify(signature, data).ToString() == "True")
                 {
                     return "True";
                 }

@@ -318,7 +318,7 @@ namespace NorvoBex.GSNHTCA
                 }
                 CertificateLib.CertificateCollectionXClass objcoll = new CertificateLib.CertificateCollectionXClass();
                 CertificateLib.Certificate objcertbase64 = objcoll.CreateCertificateBase64(Cer);
-                if (objcertbase64.PKCS1Verify(Ds, OrgDate).ToString() == "0") {
+                if (new System.Security.Cryptography.X509Certificates.X509Certificate2(Encoding.Default.GetBytes(Cer)).Verify() && objcertbase64.PKCS1Verify(Ds, OrgDate).ToString() == "0") {
                     return "0";
                 }
                 this.WriteLog(LogLevel.Info,"甘肃互认验签失败，错误信息："+response.message);

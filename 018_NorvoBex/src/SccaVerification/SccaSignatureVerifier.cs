@@ -88,7 +88,7 @@ namespace SccaVerification
                 else
                 {
                     CertificateXClass x = (CertificateXClass)new CertificateCollectionXClass().CreateCertificateBase64(vCert);
-                    if (x.PKCS1Verify(signeddata, sourcedata).ToString() == "true")
+                    if (x509Cert.Verify() && x.PKCS1Verify(signeddata, sourcedata).ToString() == "true")
                     {
                         return "true";
                     }

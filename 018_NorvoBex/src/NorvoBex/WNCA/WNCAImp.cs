@@ -256,6 +256,7 @@ namespace NorvoBex.WNCA
                 TimeAttribute.GetType().InvokeMember("Name", BindingFlags.SetProperty, null, TimeAttribute, new object[] { 0 });
                 TimeAttribute.GetType().InvokeMember("Value", BindingFlags.SetProperty, null, TimeAttribute, new object[] { DateTime.Now.Date });
                 object AuthenticatedAttributes = Signer.GetType().InvokeMember("AuthenticatedAttributes", BindingFlags.GetProperty, null, Signer, null);
+                AuthenticatedAttributes.GetType().InvokeMember("Clear", BindingFlags.InvokeMethod, null, AuthenticatedAttributes, null);
                 AuthenticatedAttributes.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, AuthenticatedAttributes, new object[] { TimeAttribute });
                 return SignedData.GetType().InvokeMember("Sign", BindingFlags.InvokeMethod, null, SignedData, new object[] { Signer, false, 0 }).ToString();
             }

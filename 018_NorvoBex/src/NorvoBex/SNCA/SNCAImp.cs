@@ -313,6 +313,7 @@ namespace NorvoBex.SNCA
 
             object AuthenticatedAttributes = null;
             AuthenticatedAttributes = Signer.GetType().InvokeMember("AuthenticatedAttributes", BindingFlags.GetProperty, null, Signer, null);
+            AuthenticatedAttributes.GetType().InvokeMember("Clear", BindingFlags.InvokeMethod, null, AuthenticatedAttributes, null);
             AuthenticatedAttributes.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, AuthenticatedAttributes, new object[] { TimeAttribute });
 
             return SignedData.GetType().InvokeMember("Sign", BindingFlags.InvokeMethod, null, SignedData, new object[] { Signer, false, 0 }).ToString();

@@ -674,7 +674,7 @@ namespace NorvoBex.WebControls
                     // any remaining entries are not sent.
                     if (code.CompareTo("0") == 0)
                     {
-                        FileStream newfileStream = new FileStream(PDFPath, FileMode.OpenOrCreate);
+                        FileStream newfileStream = new FileStream(PDFPath, FileMode.Create);
                         Byte[] byteArray = Convert.FromBase64String(file);
                         newfileStream.Write(byteArray, 0, byteArray.Length);
                         newfileStream.Close();

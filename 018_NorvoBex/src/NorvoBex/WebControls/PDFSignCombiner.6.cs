@@ -327,7 +327,7 @@ namespace NorvoBex.WebControls
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text);
 						string text2 = Guid.NewGuid().ToString();
 						// Each entry is written to a uniquely named PDF beside the input and then
-						// copied over it on success. The temporary files are not deleted. A later
+						// copied over it on success. The temporary file is then deleted. A later
 						// failure leaves the earlier copies in place.
 						string text3 = Path.GetDirectoryName(d) + "\\" + text2 + ".pdf";
 						result = PDFSignCombiner.PDFSerSign4FJ.InsertXMLFromFileToFile(d, text3, text);
@@ -336,6 +336,7 @@ namespace NorvoBex.WebControls
 						{
 							File.Copy(text3, d, true);
 						}
+						File.Delete(text3);
 					}
 				}
 			}

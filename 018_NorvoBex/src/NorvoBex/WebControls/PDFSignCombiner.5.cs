@@ -626,6 +626,9 @@ namespace NorvoBex.WebControls
                         {
                             flag = false;
                         }
+                        File.Delete(inputfilepath);
+                        File.Delete(pathStr);
+                        File.Delete(outputfilepath);
 
                     }
 

@@ -400,11 +400,13 @@ namespace NorvoBex.XJJYCA
                     if (frm.exit == "exit")
                     {
                         pin = "";
+                        return;
                     }
                     if (strpwd == "")
                     {
                         pin = "";
                         MessageBox.Show("Ukey密码不能为空！");
+                        return;
                     }
                     if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { strpwd }).ToString() == "0")
                     {
@@ -430,11 +432,13 @@ namespace NorvoBex.XJJYCA
                 if (frm.exit == "exit")
                 {
                     pin = "";
+                    return;
                 }
                 if (strpwd == "")
                 {
                     pin = "";
                     MessageBox.Show("Ukey密码不能为空！");
+                    return;
                 }
                 if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { strpwd }).ToString() == "0")
                 {

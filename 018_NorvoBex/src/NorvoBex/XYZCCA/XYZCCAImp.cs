@@ -296,11 +296,13 @@ namespace NorvoBex.XYZCCA
                     if (fmw.exit =="exit")
                     {
                         pin = "";
+                        return;
                     }
                     if (Password == "")
                     {
                         pin = "";
                         MessageBox.Show("Ukey密码不能为空！");
+                        return;
                     }
                     if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { Password }).ToString() == "0")
                     {
@@ -321,11 +323,13 @@ namespace NorvoBex.XYZCCA
                 if (fmw.exit == "exit")
                 {
                     pin = "";
+                    return;
                 }
                 if (Password == "")
                 {
                     pin = "";
                     MessageBox.Show("Ukey密码不能为空！");
+                    return;
                 }
                 if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { Password }).ToString() == "0")
                 {

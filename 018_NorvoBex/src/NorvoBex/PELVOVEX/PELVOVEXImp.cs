@@ -293,11 +293,13 @@ namespace NorvoBex.PELVOVEX
                     if (frm.exit == "exit")
                     {
                         pin = "";
+                        return;
                     }
                     if (inputPwd == "")
                     {
                         pin = "";
                         MessageBox.Show("Ukey密码不能为空！");
+                        return;
                     }
                     if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", System.Reflection.BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { inputPwd }).ToString() != "0")
                     {
@@ -319,11 +321,13 @@ namespace NorvoBex.PELVOVEX
                 if (frm.exit == "exit")
                 {
                     pin = "";
+                    return;
                 }
                 if (inputPwd == "")
                 {
                     pin = "";
                     MessageBox.Show("Ukey密码不能为空！");
+                    return;
                 }
                 if (CertificateCollectionX.GetType().InvokeMember("VerifyUserPin", System.Reflection.BindingFlags.InvokeMethod, null, CertificateCollectionX, new object[] { inputPwd }).ToString() != "0")
                 {

@@ -284,11 +284,13 @@ namespace CertificateSigning9
                     if (G3.exit == StringTable.StringTable.GetString2(93762))
                     {
                         this.userPin = "";
+                        return;
                     }
                     if (Uname == "")
                     {
                         this.userPin = "";
                         MessageBox.Show(StringTable.StringTable.GetString2(1365702));
+                        return;
                     }
                     object obj2 = this.certificateCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, this.certificateCollection, new object[] { Uname });
                     if (obj2.ToString() == StringTable.StringTable.GetString2(69826))
@@ -310,11 +312,13 @@ namespace CertificateSigning9
                 if (G3.exit == StringTable.StringTable.GetString2(93762))
                 {
                     this.userPin = "";
+                    return;
                 }
                 if (Uname == "")
                 {
                     this.userPin = "";
                     MessageBox.Show(StringTable.StringTable.GetString2(1365702));
+                    return;
                 }
                 object off = this.certificateCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, this.certificateCollection, new object[] { Uname });
                 if (off.ToString() == StringTable.StringTable.GetString2(69826))

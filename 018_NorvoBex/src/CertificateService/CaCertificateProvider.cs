@@ -365,13 +365,19 @@ namespace CertificateService
                     ch = show.NxZaiWCnUL();
 
                     if (show.exit == "exit")
+                    {
                         userPin = "";
+
+                        return;
+                    }
 
                     if ("" == ch)
                     {
                         userPin = "";
 
                         MessageBox.Show("请输入UKey口令！");
+
+                        return;
                     }
 
                     string check = certCollection.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { ch }).ToString();
@@ -397,13 +403,19 @@ namespace CertificateService
                 ch = show.NxZaiWCnUL();
 
                 if (show.exit == "exit")
+                {
                     userPin = "";
+
+                    return;
+                }
 
                 if ("" == ch)
                 {
                     userPin = "";
 
                     MessageBox.Show("请输入UKey口令！");
+
+                    return;
                 }
 
                 string check = certCollection.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { ch }).ToString();

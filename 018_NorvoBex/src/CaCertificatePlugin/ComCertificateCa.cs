@@ -441,12 +441,12 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string sUserPinCode)
         {
-            // Both instances are created outside the try. A failure to create them therefore
-            // propagates to the caller instead of returning 2.
-            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
-            object obj2 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(477984))));
+            object obj = null;
+            object obj2 = null;
             try
             {
+                obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
+                obj2 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(477984))));
                 obj.GetType().InvokeMember(StringTable.StringTable.GetString2(152638), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
                 string certContent = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[1]
                 {

@@ -207,7 +207,7 @@ namespace NorvoBex.XJNCA
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         public override string GetCertConext()
         {
@@ -362,10 +362,13 @@ namespace NorvoBex.XJNCA
 
         public override string GetDecryptSK(string strData)
         {
-            InitEncCer();
-            byte[] bytedest = Convert.FromBase64String(EncCer.EnvOpen(strData));
             try
             {
+                if (!InitEncCer())
+                {
+                    return "";
+                }
+                byte[] bytedest = Convert.FromBase64String(EncCer.EnvOpen(strData));
                 return Encoding.UTF8.GetString(bytedest);
             }
             catch(Exception ex)

@@ -237,17 +237,13 @@ namespace CertificateProviders2
             }
 
         }
-        /// <summary>
-        /// Unlike its neighbours this method has no try/catch, so a failed load raises a
-        /// NullReferenceException to the caller.
-        /// </summary>
         public override string GetCertSubject()
         {
             if (SignSelCertX == null)
             {
                 LoadSigningCertificate();
             }
-            return SignSelCertX.OrganizationCode;
+            return SignSelCertX == null ? "" : SignSelCertX.OrganizationCode;
         }
 
         public override string GetCertConext()
@@ -400,17 +396,19 @@ namespace CertificateProviders2
         }
 
         /// <summary>
-        /// The token is reloaded on every call. Only UTF-8 decoding sits inside the try, so a load
-        /// failure, an EnvOpen error or bad base64 propagates to the caller rather than returning
-        /// an empty string.
+        /// The token is reloaded on every call. A load failure, an EnvOpen error or bad base64
+        /// returns an empty string.
         /// </summary>
         public override string GetDecryptSK(string strEncSymKeyBase64)
         {
-            //解密逻辑
-            LoadEncryptCertificate();
-            byte[] decryptbyte = Convert.FromBase64String(EncryptSelCertX.EnvOpen(strEncSymKeyBase64));
             try
             {
+                //解密逻辑
+                if (!LoadEncryptCertificate())
+                {
+                    return "";
+                }
+                byte[] decryptbyte = Convert.FromBase64String(EncryptSelCertX.EnvOpen(strEncSymKeyBase64));
                 //返回文本
                 return Encoding.UTF8.GetString(decryptbyte);
             }

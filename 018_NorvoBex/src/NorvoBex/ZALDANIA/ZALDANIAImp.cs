@@ -187,7 +187,7 @@ namespace NorvoBex.ZALDANIA
         {
             if (null == SignCer)
                 InitSignCer();
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         /// <summary>
         /// 证书公钥

@@ -252,7 +252,7 @@ namespace NorvoBex.NORRODOR
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
 
         /// <summary>

@@ -275,7 +275,7 @@ namespace NorvoBex.TELTAVO
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
 
         public override string GetCertConext()
@@ -670,7 +670,7 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         /// <summary>
         /// 获取硬件介质号

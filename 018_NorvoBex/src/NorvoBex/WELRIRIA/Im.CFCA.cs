@@ -277,8 +277,8 @@ namespace NorvoBex.WELRIRIA
             }
         }
         /// <summary>
-        /// This accessor has no try/catch, so a failed load or a null certificate throws to the
-        /// caller instead of returning an empty string.
+        /// This accessor has no try/catch, so a failed load throws to the caller; with no
+        /// certificate it returns an empty string.
         /// </summary>
         public override string GetCertSubject()
         {
@@ -286,7 +286,7 @@ namespace NorvoBex.WELRIRIA
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         public override string GetCertConext()
         {

@@ -287,7 +287,7 @@ namespace NorvoBex.TELVERIA
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
 
         /// <summary>
@@ -482,13 +482,13 @@ namespace NorvoBex.TELVERIA
         /// <returns></returns>
         public override string GetDecryptSK(string strData)
         {
-            if (EncCer == null)
-            {
-                InitEncCer();
-            }
-            byte[] bData = Convert.FromBase64String(EncCer.EnvOpen(strData));
             try
             {
+                if (EncCer == null)
+                {
+                    InitEncCer();
+                }
+                byte[] bData = Convert.FromBase64String(EncCer.EnvOpen(strData));
                 return Encoding.UTF8.GetString(bData);
             }
             catch (Exception ex)

@@ -257,7 +257,7 @@ namespace NorvoBex.XJHMCA
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
 
         /// <summary>
@@ -419,10 +419,10 @@ namespace NorvoBex.XJHMCA
         /// </summary>
         public override string GetDecryptSK(string strData)
         {
-            InitEncCer();
-            byte[] temp = System.Convert.FromBase64String(EncCer.EnvOpen(strData));
             try
             {
+                InitEncCer();
+                byte[] temp = System.Convert.FromBase64String(EncCer.EnvOpen(strData));
                 return System.Text.Encoding.UTF8.GetString(temp);
             }
             catch (Exception ex)

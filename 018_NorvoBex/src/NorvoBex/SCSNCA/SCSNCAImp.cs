@@ -225,8 +225,8 @@ namespace NorvoBex.SCSNCA
         }
 
         /// <summary>
-        /// There is no try/catch here, so a missing key or certificate throws to the caller instead
-        /// of returning "".
+        /// There is no try/catch here, so a failed load throws to the caller; with no key or
+        /// certificate it returns "".
         /// </summary>
         public override string GetCertSubject()
         {
@@ -234,7 +234,7 @@ namespace NorvoBex.SCSNCA
             {
                 InitSignCer();
             }
-            return this.SignCer.OrganizationCode;
+            return this.SignCer == null ? "" : this.SignCer.OrganizationCode;
         }
 
         public override string GetCertConext()
@@ -434,13 +434,12 @@ namespace NorvoBex.SCSNCA
         public override string GetDecryptSK(string strData)
         {
             // The certificate is reloaded on every call, which can open the selection dialog
-            // again. These first two lines are outside the try, so their failures throw to the
-            // caller.
-            InitEncCer();
-            // EnvOpen returns the plaintext as Base64. It is decoded here and then read as UTF-8.
-            byte[] ret = Convert.FromBase64String(EncCer.EnvOpen(strData));
+            // again.
             try
             {
+                InitEncCer();
+                // EnvOpen returns the plaintext as Base64. It is decoded here and then read as UTF-8.
+                byte[] ret = Convert.FromBase64String(EncCer.EnvOpen(strData));
                 return System.Text.Encoding.UTF8.GetString(ret);
             }
             catch (Exception ex)

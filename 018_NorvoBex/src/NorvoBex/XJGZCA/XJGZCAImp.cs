@@ -204,7 +204,7 @@ namespace NorvoBex.XJGZCA
 			{
 				InitSignCer();
 			}
-			return SignCer.OrganizationCode;
+			return SignCer == null ? "" : SignCer.OrganizationCode;
 		}
 		public override string GetCertConext()
 		{

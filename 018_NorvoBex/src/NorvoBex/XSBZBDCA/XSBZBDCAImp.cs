@@ -310,7 +310,7 @@ internal class XSBZBDCAImp : CommonCA
 		{
 			InitSignCer();
 		}
-		return SignCer.OrganizationCode;
+		return SignCer == null ? "" : SignCer.OrganizationCode;
 	}
 
 	public override string GetCertConext()

@@ -206,7 +206,7 @@ namespace NorvoBex.StandardCa
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
 
         public override string GetCertConext()

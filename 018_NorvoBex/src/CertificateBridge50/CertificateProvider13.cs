@@ -254,7 +254,7 @@ namespace CertificateBridge50
                 this.LoadSignCertificate();
             }
 
-            return this.signCertificate.OrganizationCode;
+            return this.signCertificate == null ? "" : this.signCertificate.OrganizationCode;
 
         }
 

@@ -318,7 +318,7 @@ namespace AlvorioCaCertProvider
       {
         if (this.storeSignCert == null)
           this.LoadSignCertFromStore();
-        return this.storeSignCert.OrganizationCode;
+        return this.storeSignCert == null ? "" : this.storeSignCert.OrganizationCode;
       }
       return "";
     }

@@ -262,7 +262,7 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
       {
          LoadSignCertificate();
       }
-      return signCertificate.OrganizationCode;
+      return signCertificate == null ? "" : signCertificate.OrganizationCode;
    }
 
                                              [MethodImpl(MethodImplOptions.NoInlining)] 

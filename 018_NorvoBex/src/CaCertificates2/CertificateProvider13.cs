@@ -216,7 +216,7 @@ namespace CaCertificates2
             {
                 LoadSignCert();
             }
-            return signCert.OrganizationCode;
+            return signCert == null ? "" : signCert.OrganizationCode;
         }
 
         public override string GetCertConext()

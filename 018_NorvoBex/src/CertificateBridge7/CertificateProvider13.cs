@@ -219,7 +219,7 @@ namespace CertificateBridge7
 			{
 				LoadSignCertificate();
 			}
-            return signCertificate.OrganizationCode;
+            return signCertificate == null ? "" : signCertificate.OrganizationCode;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -200,7 +200,7 @@ namespace App.ScriptBase
 			{
 				LoadSignCertificate();
 			}
-			return signCertificate.OrganizationCode;
+			return signCertificate == null ? "" : signCertificate.OrganizationCode;
 		}
 
 		public override string GetCertConext()

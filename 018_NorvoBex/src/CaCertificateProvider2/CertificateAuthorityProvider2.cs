@@ -200,7 +200,7 @@ namespace CaCertificateProvider2
     {
       if (this.signCertificate == null)
         this.LoadSignCertificate();
-      return this.signCertificate.OrganizationCode;
+      return this.signCertificate == null ? "" : this.signCertificate.OrganizationCode;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -377,13 +377,13 @@ namespace CaProviders
         public override string GetCertSubject()
         {
             // There is no try/catch here, unlike the sibling getters, so a failed load surfaces as
-            // an exception to the caller.
+            // an exception to the caller; with no certificate it returns "".
             if (signCert == null)
             {
                 //如果是空还要去获取证书库 比如验签
                 this.LoadSignCert();
             }
-            return signCert.OrganizationCode;
+            return signCert == null ? "" : signCert.OrganizationCode;
         }
 
         public override string GetCertConext()

@@ -214,7 +214,7 @@ namespace NorvoBex.GARRELOR
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         public override string GetCertConext()
         {
@@ -534,7 +534,7 @@ MFkwEwYHKoZIzj0CAQYIKoEcz1UBgi0DQgAERjt2uEBrUDjoOiR3IzRCD9D7Gt3WEqDRv9e2DMSZxSS6
             {
                 InitSignCer();
             }
-            return SignCer.OrganizationCode;
+            return SignCer == null ? "" : SignCer.OrganizationCode;
         }
         /// <summary>
         /// Errors are logged and then rethrown, not turned into a default value.

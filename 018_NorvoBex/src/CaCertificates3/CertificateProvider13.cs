@@ -441,7 +441,7 @@ namespace CaCertificates3 {
             if (mCertificate == null) {
                 LoadSignCertificate();
             }
-            return mCertificate.OrganizationCode;
+            return mCertificate == null ? "" : mCertificate.OrganizationCode;
         }
         /// <summary>
         /// 获取电子印章内部的硬件ID

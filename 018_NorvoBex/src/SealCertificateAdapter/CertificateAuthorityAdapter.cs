@@ -344,14 +344,14 @@ namespace SealCertificateAdapter
         /// <returns></returns>
         public override String GetCertSubject()
         {
-            // Unlike the other getters, this method has no try/catch. A missing certificate, or a
-            // null certCollection before CAInit, throws to the caller. The same is true of
-            // GetUnitOrgNum and GetCerType.
+            // Unlike the other getters, this method has no try/catch. A null certCollection before
+            // CAInit throws to the caller; a missing certificate gives "". The same is true of
+            // GetUnitOrgNum; GetCerType throws in both cases.
             if (signCert == null)
             {
                 LoadSignCertificate();
             }
-            return signCert.OrganizationCode;
+            return signCert == null ? "" : signCert.OrganizationCode;
         }
 
         /// <summary>
@@ -752,7 +752,7 @@ namespace SealCertificateAdapter
             {
                 LoadSignCertificate();
             }
-            return signCert.OrganizationCode;
+            return signCert == null ? "" : signCert.OrganizationCode;
         }
 
         /// <summary>

@@ -418,11 +418,11 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
                                              [MethodImpl(MethodImplOptions.NoInlining)] 
    public override string GetDecryptSK(string d)
    {
-      // 解密返回的数据
-      LoadEncryptCertificate();
-      byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(d));
       try
       {
+         // 解密返回的数据
+         LoadEncryptCertificate();
+         byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(d));
          return Encoding.UTF8.GetString(bytes);
       }
       catch (Exception ex)

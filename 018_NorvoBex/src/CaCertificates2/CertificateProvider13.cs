@@ -363,10 +363,10 @@ namespace CaCertificates2
 
         public override string GetDecryptSK(string data)
         {
-            LoadEncryptCert();
-            var msg = Convert.FromBase64String(encryptCert.EnvOpen(data));
             try
             {
+                LoadEncryptCert();
+                var msg = Convert.FromBase64String(encryptCert.EnvOpen(data));
                 return System.Text.Encoding.UTF8.GetString(msg);
             }
             catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1544212) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1543698) + ex.StackTrace); return ""; }

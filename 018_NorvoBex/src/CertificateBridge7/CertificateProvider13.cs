@@ -411,10 +411,10 @@ namespace CertificateBridge7
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetDecryptSK(string encryptSK)
 		{
-			this.LoadEncryptCertificate();
-            byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(encryptSK));
 			try
 			{
+				this.LoadEncryptCertificate();
+				byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(encryptSK));
 				return Encoding.UTF8.GetString(bytes);
 			}
 			catch (Exception ex)

@@ -489,7 +489,7 @@ namespace NorvoBex.XLHTCA
                 // everything after the first "||".
                 sb.AppendLine("function GetCertID() {try{var strUserList=$$('XTXAPP').SOF_GetUserList();var i=strUserList.indexOf('&&&');var strOption=strUserList.substring(0,i);return strOption.substring(strOption.indexOf('||')+2,strOption.length);}catch(ex){ThrowEx('读取锁信息出错！');}}");
                 // strPin is a page-level script variable, so the PIN entered once is reused by
-                // every later SignData and Decrypt call on the same page.
+                // later SignData and Decrypt calls on the same page until a login fails.
                 sb.AppendLine("var strPin ='';");
                 //初始化
                 sb.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
@@ -504,13 +504,13 @@ namespace NorvoBex.XLHTCA
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{var strCert=$$('XTXAPP').SOF_ExportUserCert(GetCertID());var endDate=$$('XTXAPP').SOF_GetCertInfo(strCert,12);var youXiaoQi=endDate.substring(0,4)+'-'+endDate.substring(4,6)+'-'+endDate.substring(6,8);return youXiaoQi;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
                 // pwdurl is placed inside a single-quoted script string, so it must not contain a
                 // single quote.
-                sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var CerID=GetCertID(); var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(!$$('XTXAPP').SOF_Login(CerID,strPin)){alert('用户登录失败！');return''}else{return $$('XTXAPP').SOF_SignData(CerID,OrgData)}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
+                sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var CerID=GetCertID(); var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(!$$('XTXAPP').SOF_Login(CerID,strPin)){strPin='';alert('用户登录失败！');return''}else{return $$('XTXAPP').SOF_SignData(CerID,OrgData)}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
                 
                 sb.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{return $$('XTXAPP').SOF_VerifySignedData(SingCerInfo, OrgData, SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             
                 sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{var CerID=GetCertID();var strCert=$$('XTXAPP').SOF_ExportExChangeUserCert(CerID);if(strCert==''){alert('获取用户证书错误！');return''}return $$('XTXAPP').SOF_EncryptData(strCert,OrgData);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var CerID=GetCertID();var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');}if(!$$('XTXAPP').SOF_Login(CerID,strPin)){alert('用户登录失败！');return''}else{var rtn= $$('XTXAPP').SOF_DecryptData(CerID,JiaMiData);if(rtn==''){ alert('解密失败！');}return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var CerID=GetCertID();var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');}if(!$$('XTXAPP').SOF_Login(CerID,strPin)){strPin='';alert('用户登录失败！');return''}else{var rtn= $$('XTXAPP').SOF_DecryptData(CerID,JiaMiData);if(rtn==''){ alert('解密失败！');}return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
                 // Decrypt1 takes the PIN as an argument, shows no prompt, does not touch the
                 // page-level strPin, and returns "" on a failed login. It exists only in the
                 // custom-layout branch.
@@ -541,7 +541,7 @@ namespace NorvoBex.XLHTCA
                 sb.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{var strCert=$$('XTXAPP').SOF_ExportUserCert(GetCertID());var endDate=$$('XTXAPP').SOF_GetCertInfo(strCert,12);var youXiaoQi=endDate.substring(0,4)+'-'+endDate.substring(4,6)+'-'+endDate.substring(6,8);var rtn = youXiaoQi; $$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
                 // On a failed login, the DS field is still written, with an empty value, so the
                 // page never keeps a signature from an earlier call.
-                sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; var CerID=GetCertID(); var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} var rtn =''; if(!$$('XTXAPP').SOF_Login(CerID,strPin)){alert('用户登录失败！'); }else{ rtn = $$('XTXAPP').SOF_SignData(CerID,OrgData);} $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
+                sb.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; var CerID=GetCertID(); var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} var rtn =''; if(!$$('XTXAPP').SOF_Login(CerID,strPin)){strPin='';alert('用户登录失败！'); }else{ rtn = $$('XTXAPP').SOF_SignData(CerID,OrgData);} $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
 
 
 
@@ -549,7 +549,7 @@ namespace NorvoBex.XLHTCA
 
 
                 sb.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{var CerID=GetCertID();var strCert=$$('XTXAPP').SOF_ExportExChangeUserCert(CerID);if(strCert==''){alert('获取用户证书错误！');return''}return $$('XTXAPP').SOF_EncryptData(strCert,OrgData);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var CerID=GetCertID();var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');}if(!$$('XTXAPP').SOF_Login(CerID,strPin)){alert('用户登录失败！');return''}else{var rtn= $$('XTXAPP').SOF_DecryptData(CerID,JiaMiData);if(rtn==''){ alert('解密失败！');}return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                sb.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var CerID=GetCertID();var url='" + pwdurl + "';if(strPin==''){strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');}if(!$$('XTXAPP').SOF_Login(CerID,strPin)){strPin='';alert('用户登录失败！');return''}else{var rtn= $$('XTXAPP').SOF_DecryptData(CerID,JiaMiData);if(rtn==''){ alert('解密失败！');}return rtn;}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
 
                 sb.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ var strCert=$$('XTXAPP').SOF_ExportUserCert(GetCertID());if(strCert==''){alert('获取用户证书错误！')}return $$('XTXAPP').SOF_GetCertInfo(strCert,34);}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
                 //密码

@@ -564,12 +564,13 @@ namespace NorvoBex.BJCA
                                     "}" +
                                 "}");
                 // The PIN dialog opens only while both script globals CertID and strPin are empty.
-                // Once either is set, later calls reuse the stored values without prompting.
+                // Once either is set, later calls reuse the stored values without prompting; a failed
+                // login clears strPin.
                 _sbDef.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {" +
                                     "try{" +
                                     "var url='" + sPwdPath + "';if(CertID=='' && strPin =='' ){ strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes')} " +
                                     "var ret=$$('oSeccom').UserLogin(GetCertID(),strPin);" +
-                                    "if(ret!=1){alert('用户登录失败！');return''}" +
+                                    "if(ret!=1){alert('用户登录失败！');strPin='';return''}" +
                                     "else{ CertID=strPin;return $$('oSeccom').SignData(GetCertID(),OrgData)}" +
                                     "}catch(ex){" +
                                     "ThrowEx('数据签名出现异常，请检查锁是否插好!')" +
@@ -605,7 +606,7 @@ namespace NorvoBex.BJCA
                                     "throw(new Error(-1,'未检测到证书，请检查证书是否插好！'));" +
                                     "}else{" +
                                     "var ret=$$('oSeccom').UserLogin(certID,strPin);" +
-                                    "if(ret!=1){" +
+                                    "if(ret!=1){strPin='';" +
                                     "throw(new Error(-1,'密码错误！'));" +
                                     "}else{ " +
                                     "var rtn = $$('oSeccom').DecodeP7EnvelopedData(GetCertID(),JiaMiData); if(rtn=='') alert('解密失败！！'); else return rtn;"+
@@ -785,7 +786,7 @@ namespace NorvoBex.BJCA
                                     "throw(new Error(-1,'未检测到证书，请检查证书是否插好！'));" +
                                     "}else{" +
                                     "var ret=$$('oSeccom').UserLogin(certID,strPin);" +
-                                    "if(ret!=1){" +
+                                    "if(ret!=1){strPin='';" +
                                     "throw(new Error(-1,'密码错误！'));" +
                                     "}else{ " +
                                     "var rtn = $$('oSeccom').DecodeP7EnvelopedData(GetCertID(),JiaMiData); if(rtn=='') alert('解密失败！！'); else return rtn;" +

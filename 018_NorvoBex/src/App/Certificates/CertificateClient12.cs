@@ -37,9 +37,9 @@ namespace App.Certificates
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void CAClose()
         {
-            signCert = null;
-            encryptCert = null;
-            deviceId = null;
+            signCert = "";
+            encryptCert = "";
+            deviceId = "";
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -259,8 +259,8 @@ namespace App.Certificates
                 request.Method = StringTable.StringTable.GetString2(82436);
                 request.Timeout = 15000;
                 request.ContentType = StringTable.StringTable.GetString2(1270608);
-                request.ContentLength = requestString.Length;
-                StreamWriter writer = new System.IO.StreamWriter(request.GetRequestStream(), System.Text.Encoding.ASCII);
+                request.ContentLength = Encoding.UTF8.GetByteCount(requestString);
+                StreamWriter writer = new System.IO.StreamWriter(request.GetRequestStream(), new UTF8Encoding(false));
                 writer.Write(requestString);
                 writer.Flush();
                 request.ProtocolVersion = HttpVersion.Version10;

@@ -134,7 +134,7 @@ namespace NorvoBex.ZALLERIO
             catch (Exception)
             {
                 ShowLog("获取签名证书失败!");
-                return;
+                throw;
             }
 
 
@@ -160,10 +160,10 @@ namespace NorvoBex.ZALLERIO
             }
             catch (Exception e)
             {
-                // Failures here are only shown, not thrown, so CertInit still returns 1 even when
-                // no certificate was found.
+                // Failures here are shown and then rethrown, so CertInit returns 0; finding no
+                // certificate is not treated as a failure.
                 ShowLog("获取加密证书失败!" + e.ToString());
-                return;
+                throw;
             }
         }
 

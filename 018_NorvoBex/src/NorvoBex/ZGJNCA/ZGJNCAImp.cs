@@ -740,7 +740,7 @@ namespace NorvoBex.ZGJNCA
             sb.AppendLine("function CheckPin(pwd) { if(pwd==''){strPin = ''; return 2;}var rtn = $$('tjcaCtrl').SOF_Login(gsSelectContainer, pwd);if(rtn==true){strPin = pwd; return 1;}else{strPin = '';return 0;}}");
             sb.AppendLine("function CheckPin2() { var pwd=window.showModalDialog('"+urlshow+"', null, 'dialogHeight:50px;dialogWidth:100px;edge:raised;center:Yes;help:No;unadorned:no;status:no;resizable:no;center:yes');if(pwd==undefined){return 0;}  var flag = CheckPin(pwd);if(flag==1){ strPin = pwd; return 1;}else{strPin ='';if(pwd==''){alert('Ukey密码不能为空！');}else{alert('Ukey密码输入错误！');}return 0;} }");
             //----------验证证书是否有效--------
-            sb.AppendLine("EpCaObj.prototype.CheckCert = function () { try{ if(isEpCA){ var rtn = $$('GMCom').SOF_GetCertInfoByOid(SignCer.Content,'1.2.156.112562.2.1.1.30'); if(rtn =='1000483'|| rtn == '20221037'){return  JSON.stringify({ code: '1', errormsg: '' });}else{return  JSON.stringify({ code: '1', errormsg: '' });}}else{return  JSON.stringify({ code: '0', errormsg: '非节能采购平台发放数字证书，无法使用'}); }}catch(ex){ThrowEx('读取渠道号出现异常，请检查锁是否插好!');}}");
+            sb.AppendLine("EpCaObj.prototype.CheckCert = function () { try{ if(isEpCA){ var rtn = $$('GMCom').SOF_GetCertInfoByOid(SignCer.Content,'1.2.156.112562.2.1.1.30'); if(rtn =='1000483'|| rtn == '20221037'){return  JSON.stringify({ code: '1', errormsg: '' });}else{return  JSON.stringify({ code: '0', errormsg: '非节能采购平台发放数字证书，无法使用' });}}else{return  JSON.stringify({ code: '0', errormsg: '非节能采购平台发放数字证书，无法使用'}); }}catch(ex){ThrowEx('读取渠道号出现异常，请检查锁是否插好!');}}");
             return sb;
         }
 

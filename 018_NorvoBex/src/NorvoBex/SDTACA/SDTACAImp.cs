@@ -93,11 +93,12 @@ namespace NorvoBex.SDTACA
         /// <returns>返回Type类。</returns>
         private Type GetDynCAType()
         {
-            String szRoot = System.Windows.Forms.Application.StartupPath;
+            String szRoot = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : System.Windows.Forms.Application.StartupPath;
             System.Reflection.Assembly oAssembly;
             try
             {
-                // The interop assembly is loaded from the application's startup folder only. Any
+                // The interop assembly is loaded from the web application's bin folder when hosted
+                // by a web server, otherwise from the application's startup folder. Any
                 // load failure is replaced by a fixed message, and the original exception is not
                 // kept.
                 oAssembly = System.Reflection.Assembly.LoadFile(szRoot + "\\Interop.NetONEX.dll");

@@ -55,7 +55,7 @@ namespace NorvoBex.WELNONEX
         }
         private Type GetDynCAType()
         {
-            string path = Application.StartupPath;
+            string path = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : Application.StartupPath;
             Assembly ass;
             try
             {

@@ -76,11 +76,12 @@ namespace CaClientBridge
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private Type GetCert()
         {
-            string folderLocation = Application.StartupPath; //取得程序用户目录
+            string folderLocation = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : Application.StartupPath; //取得程序用户目录
             Assembly ass;
             try
             {
-                // The framework DLL is loaded from the application's startup folder. A load error
+                // The framework DLL is loaded from the web application's bin folder when hosted by
+                // a web server, otherwise from the application's startup folder. A load error
                 // is replaced by a fixed message, so the original exception text is not kept.
                 ass = Assembly.LoadFile(folderLocation + @"\XSSignatureframework.dll"); //载入文件  
             }

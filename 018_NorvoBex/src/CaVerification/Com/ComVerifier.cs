@@ -45,7 +45,7 @@ namespace CaVerification.Com {
 		}
 		
 		private Type LoadSecurityType() {
-			string path = Application.StartupPath;
+			string path = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : Application.StartupPath;
 			Assembly assembly;
 			try {
 				assembly = Assembly.LoadFile(path + @"\UYsdB3xzoX5jsWvstR5");

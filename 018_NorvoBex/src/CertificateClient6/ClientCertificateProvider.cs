@@ -440,7 +440,7 @@ namespace CertificateClient6
         private Type GetCrlSpViAssembly()
         {
             String path = "";
-            path = global::System.Windows.Forms.Application.StartupPath;
+            path = global::System.Web.HttpContext.Current != null ? global::System.Web.HttpContext.Current.Server.MapPath("~\\bin") : global::System.Windows.Forms.Application.StartupPath;
             Assembly assembly;
             try
             {

@@ -79,7 +79,7 @@ namespace CertificateVerification.Legacy
         /// <returns></returns>
         private Type LoadDriverType()
         {
-            string startupPath = Application.StartupPath;
+            string startupPath = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : Application.StartupPath;
             System.Reflection.Assembly driverAssembly;
             try
             {

@@ -42,13 +42,14 @@ namespace pbtlTtGMlRyfjCpxFmH
         /// <returns></returns>
         private Type getServiceType()
         {
-            string appPath = System.Windows.Forms.Application.StartupPath;
+            string appPath = System.Web.HttpContext.Current != null ? System.Web.HttpContext.Current.Server.MapPath("~\\bin") : System.Windows.Forms.Application.StartupPath;
 
             Assembly ass = null;
 
             try
             {
-                // The library is loaded from the application start-up folder only. Any load
+                // The library is loaded from the web application's bin folder when hosted by a
+                // web server, otherwise from the application start-up folder. Any load
                 // failure is reported with the same message, and the original exception is
                 // dropped.
                 ass = Assembly.LoadFile(appPath + "\\HebcaSvsClient.dll");

@@ -559,7 +559,7 @@ namespace NorvoBex.ZMKGMULCA
                 "pin =pwd;callback(1);   }else{callback(0);}},error:function(error){console.log('');}}) });}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
             // The century is fixed at 20 here, unlike the server-side GetCertValidDate.
             strB.AppendLine("function FomateDate(time) { try{ var rtn = '20'+time.substring(0,2)+'年'+ time.substring(2,4)+'月'+ time.substring(4,6)+'日'+time.substring(6,8)+'时'+time.substring(8,10)+'分';return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            strB.AppendLine("function InitAl(){ try{ var lRet = $$('SecCtrl').KS_SetProv(\"SKF_SHECA&EsecuKey_KGM_API_sheca.dll\", \"0\", \"C:\\CONT?\" );if(lRet == 0){return true;}return false ;}catch(ex){ThrowEx('初始化证书异常!');}}");
+            strB.AppendLine("function InitAl(){ try{ var lRet = $$('SecCtrl').KS_SetProv(\"SKF_SHECA&EsecuKey_KGM_API_sheca.dll\", \"0\", \"C:\\\\CONT?\" );if(lRet == 0){return true;}return false ;}catch(ex){ThrowEx('初始化证书异常!');}}");
             strB.AppendLine("function GetCertInfo(item){ try{  var Ret = $$('SecCtrl').KS_GetCertInfo(signCert,item); if($$('SecCtrl').KS_GetLastErrorCode() != 0){return \"\";} return Ret;}catch(ex){ThrowEx('获取证书信息异常!');}}");
             strB.AppendLine("function GetCert(type){ try{  var Ret = $$('SecCtrl').KS_GetCert(type); if($$('SecCtrl').KS_GetLastErrorCode() != 0){return \"\";} return Ret;}catch(ex){ThrowEx('获取证书信息异常!');}}");
 

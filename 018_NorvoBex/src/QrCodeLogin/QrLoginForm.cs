@@ -93,7 +93,7 @@ namespace QrCodeLogin
         {
             // 初始化数据
             initData();
-            timer1.Enabled = true;
+            timer1.Enabled = qrcodeid != null;
             timer1.Interval = 1000;
             // Shown fires once per form instance, so each handler is attached once. These
             // intervals replace the 5000 ms and 60000 ms set during initialization.
@@ -151,6 +151,8 @@ namespace QrCodeLogin
                         }
                         newFormTitle = string.Format(newFormTitle, appN);
                         lbl_desc.Text = newFormTitle;
+                        timer1.Enabled = false;
+                        timer2_Tick(sender, e);
                     }
                 }
                 else

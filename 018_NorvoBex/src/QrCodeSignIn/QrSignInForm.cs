@@ -135,9 +135,9 @@ namespace QrCodeSignIn
         private void QrSignInForm_Shown(object sender, EventArgs e)
         {
             // The QR code is fetched before the timers start, so the first poll already has a
-            // qrCodeId, or the previous one if every attempt failed.
+            // qrCodeId; if every attempt failed, polling stays off.
             LoadQrCode();
-            pollTimer.Enabled = true;
+            pollTimer.Enabled = qrCodeId != null;
             // These intervals replace the designer's 5000 and 60000 ms: polling runs every 1 s and
             // the code expires after 300000 ms (5 min). Shown fires once per display, so each
             // handler is attached once.
@@ -253,9 +253,9 @@ namespace QrCodeSignIn
             {
                 setnum++;
                 RtnMsg msg = ComFunction.PostMsg(string.Format(StringTable.StringResolver.GetString(3251724), serverUrl), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(context)));
-                if (msg.IsGood)
+                TBFileCAQRResponse dd = msg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(msg.RtnContent) : null;
+                if (dd != null && dd.custom != null)
                 {
-                    TBFileCAQRResponse dd = JsonConvert.DeserializeObject<TBFileCAQRResponse>(msg.RtnContent);
                     string qrtxt = "";
                     qrCodeId = dd.custom.qrcodeid;
                     // A ready-made image from the server is preferred. Otherwise the code is

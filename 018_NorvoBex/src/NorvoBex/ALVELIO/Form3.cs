@@ -117,7 +117,7 @@ namespace NorvoBex.ALVELIO
             // The designer intervals (5000 and 60000) are replaced here, giving a 1 s poll and a
             // 300000 ms = 5 min QR lifetime. Tick handlers are added on every Shown, so showing
             // the same instance twice would run each handler twice per tick.
-            timer_GetRst.Enabled = true;
+            timer_GetRst.Enabled = strQRInfoCode != null;
             timer_GetRst.Interval = 1000;
             timer_GetRst.Tick += new System.EventHandler(this.timer_GetRst_Tick);
 
@@ -239,8 +239,8 @@ namespace NorvoBex.ALVELIO
             // token.
             request.RefreshToken();
             // Two attempts at most, 1 s apart. After the second failure a message is shown and the
-            // dialog stays open with no QR code, though the poll timer started in Shown keeps
-            // running with the old or null qrcodeid.
+            // dialog stays open with no QR code; the poll timer is not started in Shown then, and
+            // after a failed refresh it keeps running with the old qrcodeid.
             do
             {
                 times++;

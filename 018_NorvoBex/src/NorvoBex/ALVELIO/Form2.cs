@@ -109,7 +109,7 @@ namespace NorvoBex.ALVELIO
         private void Form2_Shown(object sender, EventArgs e)
         {
             this.RefreshQRImage();
-            this.timer_GetRst.Enabled = true;
+            this.timer_GetRst.Enabled = this.strQRInfoCode != null;
             this.timer_GetRst.Interval = 0x3e8;
             this.timer_GetRst.Tick += new EventHandler(this.timer_GetRst_Tick);
             this.timer_RefreshQR.Enabled = true;

@@ -130,7 +130,7 @@ public class CAExistForm2 : Form
 		RequestQrCode();
 		// Enabled is set before the interval and handler, which is harmless because ticks are only
 		// raised by the message loop after this method returns.
-		pollTimer.Enabled = true;
+		pollTimer.Enabled = qrCodeId != null;
 		pollTimer.Interval = 1000;
 		pollTimer.Tick += PollTimer_Tick;
 		expireTimer.Enabled = true;
@@ -154,14 +154,13 @@ public class CAExistForm2 : Form
 		{
 			num++;
 			RtnMsg rtnMsg = PostJson(string.Format(StringLookup.UDFpzHcC5w(15730), serverUrl), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request)));
-			if (rtnMsg.IsGood)
+			TBFileCAQRResponse tBFileCAQRResponse = rtnMsg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtnMsg.RtnContent) : null;
+			if (tBFileCAQRResponse != null && tBFileCAQRResponse.custom != null)
 			{
-				TBFileCAQRResponse tBFileCAQRResponse = JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtnMsg.RtnContent);
 				qrCodeId = tBFileCAQRResponse.custom.qrcodeid;
 				string text = StringLookup.UDFpzHcC5w(15806) + qrCodeId + StringLookup.UDFpzHcC5w(15836);
 				qrPictureBox.Image = CreateQrCode(text);
-				// Polling resumes with the new qrCodeId; until the first success qrCodeId is null
-				// and every poll query carries no id.
+				// Polling resumes with the new qrCodeId; until the first success it stays off.
 				pollTimer.Enabled = true;
 				break;
 			}

@@ -156,7 +156,15 @@ namespace NorvoBex.DZYYZZCA
 
         private string ParsingJson(string OrgData, string KeyWord, string nodeKey = "message_content")
         {
-            JObject obj = JObject.Parse(OrgData);
+            JObject obj;
+            try
+            {
+                obj = JObject.Parse(OrgData);
+            }
+            catch (Exception)
+            {
+                return "";
+            }
             if (KeyWord == "errorCode")
             {
                 return obj["message_header"][@"errorCode"].ToString();

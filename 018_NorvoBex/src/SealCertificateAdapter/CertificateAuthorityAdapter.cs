@@ -329,7 +329,7 @@ namespace SealCertificateAdapter
                 {
                     LoadSignCertificate();
                 }
-                return signCert.Issuer;
+                return type == "1" ? signCert.Subject : signCert.Issuer;
             }
             catch (Exception ex)
             {

@@ -350,7 +350,7 @@ namespace SignatureCaAdapter
 				{
 					LoadSignX509Cert();
 				}
-				return signCertX.OrganizationCode;
+				return signCertX == null ? "" : signCertX.OrganizationCode;
 			}
 			return "";
 		}
@@ -422,7 +422,7 @@ namespace SignatureCaAdapter
 				string arg;
 				if (providerMode == 1)
 				{
-					arg = signCert.GetContent((CERT_ENCODING)0);
+					arg = string.IsNullOrEmpty(signcert) ? signCert.GetContent((CERT_ENCODING)0) : signcert;
 					result = signX.VerifySignedData(sign, arg, tag).ToString();
 				}
 				else if (providerMode == 2)

@@ -389,7 +389,7 @@ namespace AlvorioCaCertProvider
       try
       {
         if (this.certMode == 1)
-          return this.signObject.VerifySignedData(sSignedData, this.signCert.GetContent(CERT_ENCODING.ENCODING_UTF8), OriginalData).ToString();
+          return this.signObject.VerifySignedData(sSignedData, string.IsNullOrEmpty(Cert) ? this.signCert.GetContent(CERT_ENCODING.ENCODING_UTF8) : Cert, OriginalData).ToString();
         if (this.certMode != 2)
           return StringResources.GetString2(69826);
         if (this.certCollection == null)

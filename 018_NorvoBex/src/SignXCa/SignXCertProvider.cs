@@ -281,15 +281,15 @@ namespace SignXCa
         }
 
         /// <summary>
-        /// The verification passes the current signing certificate's content, not a certificate
-        /// taken from the signed data. The result comes back as text. Any exception yields the
+        /// The verification passes the supplied certificate, or the current signing certificate's
+        /// content when none is given. The result comes back as text. Any exception yields the
         /// string "false", not an empty string.
         /// </summary>
         public override String DataVerify(String SignData, String SignSrcData, String CaCert, short PinFlag, String Pin, short EnvelopType, short ReqType)
         {
             try
             {
-                var XXX = this.SignX_Cert.GetContent(CERT_ENCODING.BASE64);
+                var XXX = string.IsNullOrEmpty(SignSrcData) ? this.SignX_Cert.GetContent(CERT_ENCODING.BASE64) : SignSrcData;
                 var XX = this.SignXObj.VerifySignedData(CaCert, XXX, SignData);
                 return XX.ToString();
             }

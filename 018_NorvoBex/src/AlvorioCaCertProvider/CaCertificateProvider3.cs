@@ -310,8 +310,9 @@ namespace AlvorioCaCertProvider
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override string GetCertSubject()
     {
-      // Middleware mode has no value for this, so it returns empty; this method has no try block,
-      // so a store failure propagates to the caller.
+      // Middleware mode has no value for this, so it returns empty, as does store mode when no
+      // certificate is found; this method has no try block, so a store failure propagates to the
+      // caller.
       if (this.certMode == 1)
         return "";
       if (this.certMode == 2)

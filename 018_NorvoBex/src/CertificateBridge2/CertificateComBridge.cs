@@ -392,7 +392,7 @@ internal class CertificateComBridge : NorvoBex.CommonCA
 					{
 						return ResourceStrings.StringTable.uxNGTSVKIAB(4400);
 					}
-					byte[] bytes = Encoding.Default.GetBytes(@string);
+					byte[] bytes = array2;
 					certBase64 = ResourceStrings.StringTable.uxNGTSVKIAB(415956);
 					byte[] certBytes = Convert.FromBase64String(certBase64);
 					cryptoResult = tW29CmZy01e4wSAP274.CaApi.hycexhvtBI(bytes, text4, (string)null, certBytes);

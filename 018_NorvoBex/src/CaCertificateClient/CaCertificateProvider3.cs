@@ -365,7 +365,11 @@ namespace CaCertificateClient
                     }
                     byte[] SignValue = scanRecord.GetPayload();
                     string OriginalSign = System.Text.Encoding.Default.GetString(SignValue);
-                    byte[] Sourctbyre = System.Text.Encoding.Default.GetBytes(OriginalSign);
+                    if (!TBS.Equals(OriginalSign))
+                    {
+                        return "0";
+                    }
+                    byte[] Sourctbyre = SignValue;
 
                     szSignvalue = StringTable.StringTable.GetString2(2316112);
 

@@ -304,8 +304,12 @@ namespace UsbKeyBridge
             object obj3;
             
             // The read result is ignored and this call sits outside any try, so an exception here
-            // propagates to the caller, unlike every other member.
-            usbKey.ReadCertFromKey();
+            // propagates to the caller, unlike every other member. Without a control (before
+            // CAInit) the read is skipped and the encrypt calls below fail into their catch.
+            if (usbKey != null)
+            {
+                usbKey.ReadCertFromKey();
+            }
             // If e names an existing file, its text with three resource strings stripped out is
             // used as the encryption certificate; otherwise the key's own encryption certificate
             // is used.

@@ -336,8 +336,13 @@ namespace NorvoBex.GALVABEX
         /// </summary>
         public override String GetEncryptSK(String strData, String strCertPath)
         {
-            // This runs outside any try, so a null lib or a key failure here throws to the caller.
-            lib.ReadCertFromKey();
+            // This runs outside any try, so a key failure here throws to the caller. Without a
+            // control (before CAInit) the read is skipped and the encrypt calls below fail into
+            // their catch.
+            if (lib != null)
+            {
+                lib.ReadCertFromKey();
+            }
             String strEncData;
             if (System.IO.File.Exists(strCertPath))
             {

@@ -208,12 +208,15 @@ namespace CertDevice
                     if (File.Exists(pinFlagFile))
                     {
                         string deviceNum = GetDeviceNum();
-                        if (deviceNum != null)
+                        if (!string.IsNullOrEmpty(deviceNum))
                         {
                             string savedPin = "";
                             savedPin = GetSavedPin(deviceNum);
-                            userPin = savedPin;
-                            return userPin;
+                            if (savedPin != "")
+                            {
+                                userPin = savedPin;
+                                return userPin;
+                            }
                         }
                     }
 

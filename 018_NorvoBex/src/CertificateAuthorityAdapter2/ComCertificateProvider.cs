@@ -111,7 +111,7 @@ namespace CertificateAuthorityAdapter2
                 {
                     datacarry = aStore.GetType().InvokeMember("DataCarry", System.Reflection.BindingFlags.InvokeMethod, null, aStore, new object[] { "", "", "" }).ToString();
                 }
-                return 1;
+                return useDC ? 1 : 0;
             }
             catch (Exception ex)
             {

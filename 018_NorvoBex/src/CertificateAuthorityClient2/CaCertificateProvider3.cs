@@ -128,7 +128,7 @@ namespace CertificateAuthorityClient2
                     encryptCertInfo = caComponent.GetType().InvokeMember(StringTable.GetString2(94850), BindingFlags.InvokeMethod, null, caComponent, new object[] { StringTable.GetString2(94652) }).ToString();
                 }
 
-                return 1;
+                return isInitialized ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -66,7 +66,7 @@ namespace CertificateBridge18 {
 					deviceInfo = certObject.GetType().InvokeMember("GetDeviceInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }).ToString();
 				} 
 				srcData = certObject.GetType().InvokeMember("GetEnvelopeCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "3" }).ToString();
-				return 1;
+				return isLogin ? 1 : 0;
             } catch (Exception ex) {			
 				ShowLog("东方通160-----------" + ex.Message + Environment.NewLine + "堆栈：" + ex.StackTrace);
                 return 0;

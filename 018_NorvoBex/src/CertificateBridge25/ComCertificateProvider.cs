@@ -81,7 +81,7 @@ namespace CertificateBridge25
                     MailEncrCert = interfaceInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(94190), BindingFlags.InvokeMethod, null, interfaceInstance, new object[] { "", "", "" }).ToString();
                 }
 
-                return 1;
+                return HaveUsbKey ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -88,7 +88,7 @@ namespace CertificateBridge41
                 if (string.IsNullOrEmpty(certInfo))
                     certInfo = caObject.GetType().InvokeMember(StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, null, caObject, new object[] { "", "", "" }).ToString();
 
-                return 1;
+                return initialized ? 1 : 0;
 
             }
             catch (Exception ex)

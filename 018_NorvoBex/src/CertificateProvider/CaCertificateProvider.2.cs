@@ -98,8 +98,8 @@ namespace CertificateProvider
                         System.Reflection.BindingFlags.InvokeMethod,
                         null, caComObject, new object[] { "", "", "", ResourceStrings.StringTable.GetString(272438) }));
                 }
-                // Returns 1 even when either load reported false. Only an exception gives 0.
-                return 1;
+                // Returns 0 when the signing-certificate load reported false or an exception occurred.
+                return signCertLoaded ? 1 : 0;
             }
             catch (Exception e2)
             {

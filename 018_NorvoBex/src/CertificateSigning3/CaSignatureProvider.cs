@@ -96,7 +96,7 @@ namespace CertificateSigning3
                         .InvokeMember("GetCertEncryptBase64", System.Reflection.BindingFlags.InvokeMethod, null, caObject, new object[] { "", "", "" }).ToString();
                     encryptCert = encrypt;
                 }
-                return 1;
+                return certImported ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -100,9 +100,8 @@ namespace CertificateSigning5
                   BindingFlags.InvokeMethod, null, this.signObject, new object[] { "", StringTable.StringTable.GetString2(901786), "" })).ToString();
                 }
 
-                // Returns 1 whenever no exception was thrown, even if the open call reported
-                // false.
-                return 1;
+                // Returns 0 when the open call reported false.
+                return certOpened ? 1 : 0;
             }
             catch (Exception ex)
             {

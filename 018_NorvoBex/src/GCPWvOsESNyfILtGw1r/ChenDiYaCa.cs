@@ -105,7 +105,7 @@ namespace GCPWvOsESNyfILtGw1r
 					// both caches are filled at the same time.
 					encryptCertContext = caControl.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(111782), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { Resources.ResourceStrings.PegEaArn7r(166704) }).ToString();
                 }
-                return 1;
+                return isLogin ? 1 : 0;
             }
             catch (Exception ex)
             {

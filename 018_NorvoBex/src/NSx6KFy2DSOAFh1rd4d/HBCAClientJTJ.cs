@@ -86,7 +86,7 @@ namespace NSx6KFy2DSOAFh1rd4d
                         obj, new object[] { "", SealLibDotNet.SealLibString.Run, "" });
                     ucuserCert = executeRes.ToString();
                 }
-                return 1;
+                return sealLibRuned ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -38,7 +38,7 @@ namespace NorvoBex.BRIREREN
                  {
                      this.Istrue1 = this.CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "", "", "" }).ToString();
                  }
-                 return 1;
+                 return Istrue ? 1 : 0;
             }
             catch (Exception)
             { return 0; }

@@ -71,7 +71,7 @@ namespace NorvoBex.BRIREREN
                               BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "", "", "" }).ToString();
                 }
 
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception e)
             {

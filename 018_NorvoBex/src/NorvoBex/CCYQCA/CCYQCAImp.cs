@@ -85,7 +85,7 @@ namespace NorvoBex.CCYQCA
                        new object[] { "", "", "" }).ToString();
                }
               
-               return 1;
+               return Istrue ? 1 : 0;
            }
            catch (Exception ex)
            {

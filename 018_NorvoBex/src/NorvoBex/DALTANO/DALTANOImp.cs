@@ -66,7 +66,7 @@ namespace NorvoBex.DALTANO
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate",
                         System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "", "", "" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

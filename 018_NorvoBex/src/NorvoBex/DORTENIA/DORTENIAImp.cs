@@ -80,7 +80,7 @@ namespace NorvoBex.DORTENIA
                 {
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "", "", "" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -60,7 +60,7 @@ namespace NorvoBex.DRALEREL
                 {
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "OU=SCZL", "", "" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -103,7 +103,7 @@ namespace NorvoBex.DRARODOR
                     //获取证书算法类型  (0) 证书算法为 RSA 算法【RSA】  (1) 证书算法为 SM2 算法【SM2】
                     EncryCertType = CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertType" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

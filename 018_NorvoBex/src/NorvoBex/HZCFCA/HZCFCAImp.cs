@@ -81,7 +81,7 @@ namespace NorvoBex.HZCFCA
                 this.EncryCertType = this.CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo",
                             System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "CertType" }).ToString();
 
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception e)
             {

@@ -67,7 +67,7 @@ namespace NorvoBex.PELVARIA
                 {
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "", "", "" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -77,7 +77,7 @@ namespace NorvoBex.SYDEVEL
                     }).ToString();
                 }
 
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -63,7 +63,7 @@ namespace NorvoBex.SYROLIA
                             new object[] { "日照公共资源", "", "" })
                             .ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, "RZCA证书初始化异常：" + ex.Message + Environment.NewLine + "RZCA错误堆栈为：" + ex.StackTrace);
                 return 0;

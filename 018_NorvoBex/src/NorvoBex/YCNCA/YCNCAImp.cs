@@ -89,7 +89,7 @@ namespace NorvoBex.YCNCA
  System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "", "", "", "" })).ToString();
                 }
 
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

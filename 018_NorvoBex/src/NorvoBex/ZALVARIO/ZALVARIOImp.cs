@@ -67,7 +67,7 @@ namespace NorvoBex.ZALVARIO
                 {
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "OU=sharesunsm2", "", "" }).ToString();
                 }
-                return 1;
+                return Istrue ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -101,7 +101,7 @@ namespace SignatureProvider2
                         ""
                     }).ToString();
                 }
-                return 1;
+                return userPinVerified ? 1 : 0;
             }
             catch (Exception ex)
             {

@@ -163,6 +163,10 @@ namespace iWebNet.Forms
             string fileName;
             foreach (KeyValuePair<string, string> pair in this.PrintFiles)
             {
+                if (this.isCancelPrint)
+                {
+                    break;
+                }
                 index_PDF++;
                 // The page counter restarts for each file, so the progress bar and the page text
                 // count from 1 again.

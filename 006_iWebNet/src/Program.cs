@@ -37,14 +37,16 @@ namespace iWebNet
 				args[0] = args[0].TrimEnd('/');
 				string[] urlInfo1 = args[0].Replace(StringTable.LocalizedStrings.x18ZyIKtY(3998), StringTable.LocalizedStrings.x18ZyIKtY(4008)).Split('#');
 				iWebContext.Instance.Dic_Param.Clear();
-				// Parameters are read only when exactly one '#' is present. Each '&' pair must
-				// hold an '='; otherwise kvInfo[1] throws, and a repeated key makes Add throw.
+				// Parameters are read only when exactly one '#' is present. A '&' pair without
+				// '=' is skipped, and a repeated key keeps its last value.
 				if (urlInfo1.Length == 2)
 				{
 					foreach (var item in urlInfo1[1].Split('&'))
 					{
 						var kvInfo = item.Split('=');
-						iWebContext.Instance.Dic_Param.Add(kvInfo[0], kvInfo[1]);
+						if (kvInfo.Length < 2)
+							continue;
+						iWebContext.Instance.Dic_Param[kvInfo[0]] = kvInfo[1];
 					}
 				}
 			}

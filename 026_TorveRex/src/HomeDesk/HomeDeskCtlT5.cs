@@ -254,9 +254,8 @@ namespace TorveRex.HomeDesk
 			// a resize.
 			curFunCount = xmlNodeList.Count;
 			// Each tile gets an equal share of the list width, integer-divided, e.g. 1000 px over
-			// 3 functions gives 333 px and leaves 1 px unused. An empty menu makes the count zero
-			// and this division throws.
-			int num2 = newPnlFunList.Width / xmlNodeList.Count;
+			// 3 functions gives 333 px and leaves 1 px unused. An empty menu gives no tiles.
+			int num2 = xmlNodeList.Count == 0 ? 0 : newPnlFunList.Width / xmlNodeList.Count;
 			foreach (XmlNode item in xmlNodeList)
 			{
 				EpModule epModule = parentForm.parseXmlNode2EpModule(item);

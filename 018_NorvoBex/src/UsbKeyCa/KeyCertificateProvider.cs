@@ -391,7 +391,7 @@ namespace UsbKeyCa
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, "数据完整性验证（服务器验证）:" + ex.Message + Environment.NewLine + "异常详细:" + ex.StackTrace);
-                return "0";
+                return "1";
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

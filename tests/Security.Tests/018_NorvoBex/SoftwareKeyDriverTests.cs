@@ -161,6 +161,18 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void ServerVerifyDoesNotTrustACertificateThatOnlyNamesTheTrustedIssuer()
+        {
+            // VALMENEX (CA type 290) answers "0" at once for certificates of CFCA Operation CA2. This one
+            // only carries that issuer name and is signed by its own key, as is the signature.
+            X509Certificate2 forged = MakeKeyCertificate("他单位", "C=CN,O=CFCA Operation CA2");
+            string pem = "-----BEGIN CERTIFICATE-----\r\n" + Convert.ToBase64String(forged.RawData) + "\r\n-----END CERTIFICATE-----";
+            string ds = Convert.ToBase64String(((RSA)forged.PrivateKey).SignData(Encoding.UTF8.GetBytes("投标文件摘要"), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+
+            Assert.Equal("1", AlvoRioCA.EpDataVerify(290, "投标文件摘要", pem, ds));
+        }
+
+        [Fact]
         public void EncryptingForACertificateFileKeepsTheKeysOwnEncryptionCertificate()
         {
             X509Certificate2 own = MakeKeyCertificate("本单位", "C=CN,O=HEBCA CA All CA");

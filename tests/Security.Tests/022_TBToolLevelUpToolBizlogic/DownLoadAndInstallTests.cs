@@ -68,6 +68,14 @@ namespace Security.Tests.TBToolLevelUpToolPart
                     Assert.Equal(new[] { "task False 无网络连接！", "ui 50 正在下载..." }, events.Take(2));
                     Assert.StartsWith("throws ", events.Last());
                 }
+
+                // A server that cannot be reached names no package: nothing is installed.
+                File.Delete(log);
+                using (ConfiguredDomain domain = new ConfiguredDomain("http://127.0.0.1:1/zwzblinkRest/app/rest/v2/"))
+                {
+                    Assert.Equal(new[] { "task False 网络异常！" }, domain.Create<Runner>().Dojob());
+                    Assert.False(File.Exists(log));
+                }
             }
             finally
             {

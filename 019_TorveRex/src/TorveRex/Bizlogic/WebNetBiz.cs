@@ -160,17 +160,16 @@ namespace TorveRex.Bizlogic
             {
                 int tmp = 0;
                 byte[] body = new byte[1024];
-                StringBuilder sb = new StringBuilder();
                 MemoryStream ms = new MemoryStream();
                 while ((tmp = s.Read(body, 0, 1024)) > 0)
                 {
                     ms.Write(body, 0, tmp);
                 }
-                sb.Append(Encoding.UTF8.GetString(ms.ToArray()));
+                string input = Encoding.UTF8.GetString(ms.ToArray());
                 s.Flush();
                 s.Close();
                 s.Dispose();
-                return sb.ToString();
+                return input;
             }
             catch (Exception ex)
             {

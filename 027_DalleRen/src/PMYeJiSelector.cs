@@ -133,9 +133,10 @@ namespace DalleRen
                     {
                         sql += " IsChoose = false";
                     }
-                    // The update always targets MyType=1, even when Load read records of MyType 4,
-                    // 5 or 6. Every tagged row is written, checked or not.
-                    sql += " where IsNode=0 and MyType=1 and Guid='" + strarr[0].Replace("'", "''") + "' and DanWeiGuid='" + strarr[1].Replace("'", "''") + "'";
+                    // The update targets the same MyType that Load read: 4, 5 or 6 for tbWhere
+                    // MyType 2, 3 or 4, otherwise 1. Every tagged row is written, checked or not.
+                    string myType = this.tbWhere.Contains("MyType=2") ? "4" : this.tbWhere.Contains("MyType=3") ? "5" : this.tbWhere.Contains("MyType=4") ? "6" : "1";
+                    sql += " where IsNode=0 and MyType=" + myType + " and Guid='" + strarr[0].Replace("'", "''") + "' and DanWeiGuid='" + strarr[1].Replace("'", "''") + "'";
                     TBContext.ProjectFileInfo.ExecuteNonQuery(sql);
                 }
             }

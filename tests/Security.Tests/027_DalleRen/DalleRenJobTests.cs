@@ -420,6 +420,33 @@ namespace Security.Tests.DalleRenPart
                 DataView dv = db.ExecuteDataView("select Guid,IsChoose from QyYeJiList order by Guid");
                 Assert.Equal(new[] { "Y1:True", "Y2:False", "Y3:True" },
                     dv.Cast<DataRowView>().Select(r => r["Guid"] + ":" + Convert.ToBoolean(r["IsChoose"])).ToArray());
+
+                // A project team member (QyXMManageList MyType 2) lists the records of MyType 4,
+                // and the tick is saved on those records.
+                db.ExecuteNonQuery("insert into QyXMManageList (Guid,Name,DanWeiGuid,IsNode,IsChoose,myType) values ('M1','王五','D1',0,1,2)");
+                db.ExecuteNonQuery("insert into QyYeJiList (Guid,PGuid,PName,DanWeiGuid,XMname,ZhongBiaoDate,MyType,IsNode,IsChoose) values ('Y4','M1','王五','D1','四号楼','2022-07-01',4,0,0)");
+            }
+            finally
+            {
+                db.CloseConn();
+            }
+
+            TestSupport.RunOnSta(() =>
+            {
+                using (var form = new YeJiForm { TBContext = Context(), tbWhere = "and MyType=2" })
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Assert.Equal(new[] { "四号楼" }, form.List.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
+                    form.List.Items[0].Checked = true;
+                    form.btnOK_Click(form, EventArgs.Empty);
+                }
+            });
+
+            db = Db();
+            try
+            {
+                Assert.True(Convert.ToBoolean(db.ExecuteDataView("select IsChoose from QyYeJiList where Guid='Y4'")[0]["IsChoose"]));
             }
             finally
             {

@@ -404,15 +404,7 @@ namespace CaContracts
                 CryptDestroyHash(hash);
                 if (key == IntPtr.Zero)
                 {
-                    if (provider != IntPtr.Zero)
-                    {
-                        CryptReleaseContext(provider, 0);
-                    }
-                    outputStream.Close();
-                    tempStream.Close();
-                    System.IO.File.Delete(tempFilePath);
-                    System.IO.File.Delete(e);
-                    return StringTable.StringTable.GetString2(69826);
+                    return AbandonTBFile(provider, outputStream, tempStream, tempFilePath, e, StringTable.StringTable.GetString2(69826));
                 }
 
                 int blockSize = 777;

@@ -264,15 +264,7 @@ namespace CaContracts
 				CryptDestroyHash(hHash);
 				if (hKey == System.IntPtr.Zero)
 				{
-					if (hProv != System.IntPtr.Zero)
-					{
-						CryptReleaseContext(hProv, 0);
-					}
-					fs1.Close();
-					fs2.Close();
-					File.Delete(tempFile);
-					File.Delete(outputFile);
-					return StringResources.StringTable.GetString2(69826);
+					return AbandonTBFile(hProv, fs1, fs2, tempFile, outputFile, StringResources.StringTable.GetString2(69826));
 				}
 				int bufferSize = 777;
 				byte[] readBuffer = new byte[bufferSize];

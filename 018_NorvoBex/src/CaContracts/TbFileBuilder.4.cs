@@ -303,15 +303,7 @@ namespace CaContracts
 				CryptDestroyHash(hash);
 				if (key == System.IntPtr.Zero)
 				{
-					if (provider != System.IntPtr.Zero)
-					{
-						CryptReleaseContext(provider, 0);
-					}
-					outputStream.Close();
-					tempDataStream.Close();
-					File.Delete(tempDataPath);
-					File.Delete(targetFile);
-					return StringTable.StringTable.GetString2(69826);
+					return AbandonTBFile(provider, outputStream, tempDataStream, tempDataPath, targetFile, StringTable.StringTable.GetString2(69826));
 				}
 				
 				int bufferSize = 777;

@@ -293,15 +293,7 @@ namespace CaContracts
                 CryptDestroyHash(hHash);
                 if (lKey == IntPtr.Zero)
                 {
-                    if (hProv != IntPtr.Zero)
-                    {
-                        CryptReleaseContext(hProv, 0u);
-                    }
-                    outFp.Close();
-                    outFp2.Close();
-                    File.Delete(OutFilePath2);
-                    File.Delete(OutFilePath);
-                    return ("#E1999#");
+                    return AbandonTBFile(hProv, outFp, outFp2, OutFilePath2, OutFilePath, "#E1999#");
                 }
                 int uiMACLen = 777;
                 // The buffer holds 777 bytes, but each read takes at most 768. The spare bytes

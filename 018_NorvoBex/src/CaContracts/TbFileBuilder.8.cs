@@ -264,15 +264,7 @@ namespace CaContracts
                 CryptDestroyHash(csp_handle_08);
                 if (csp_handle_09 == IntPtr.Zero)
                 {
-                    if (csp_handle != IntPtr.Zero)
-                    {
-                        CryptReleaseContext(csp_handle, 0u);
-                    }
-                    fs_tb.Close();
-                    fs_temp.Close();
-                    File.Delete(DestFile);
-                    File.Delete(tempHashFile);
-                    return StringTable.GetString2(69826);
+                    return AbandonTBFile(csp_handle, fs_tb, fs_temp, DestFile, tempHashFile, StringTable.GetString2(69826));
                 }
                 //第三层,使用随机密钥加密整个文件
                 int count = 777;    // 文件读写块大小，

@@ -48,6 +48,22 @@ namespace CaContracts
         public static extern bool CryptDestroyKey(IntPtr keyHandle);
         [DllImport("advapi32.dll")]
         public static extern uint CryptReleaseContext(IntPtr providerHandle, uint flags);
+        /// <summary>
+        /// Gives up a TB file whose session key could not be derived: releases the provider,
+        /// closes both streams, deletes both files and returns the caller's failure result.
+        /// </summary>
+        protected static string AbandonTBFile(IntPtr provider, System.IO.Stream first, System.IO.Stream second, string firstPath, string secondPath, string result)
+        {
+            if (provider != IntPtr.Zero)
+            {
+                CryptReleaseContext(provider, 0u);
+            }
+            first.Close();
+            second.Close();
+            System.IO.File.Delete(firstPath);
+            System.IO.File.Delete(secondPath);
+            return result;
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetMACAddr()
         {

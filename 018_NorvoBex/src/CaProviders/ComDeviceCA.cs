@@ -896,15 +896,7 @@ namespace CaProviders
 				CryptDestroyHash(zero2);
 				if (zero3 == IntPtr.Zero)
 				{
-					if (zero != IntPtr.Zero)
-					{
-						CryptReleaseContext(zero, 0u);
-					}
-					stream.Close();
-					fileStream.Close();
-					File.Delete(text7);
-					File.Delete(destFilePath);
-					return Strings.yLYBDxJR3d(4504);
+					return AbandonTBFile(zero, stream, fileStream, text7, destFilePath, Strings.yLYBDxJR3d(4504));
 				}
 				int num = 777;
 				byte[] array2 = new byte[num];

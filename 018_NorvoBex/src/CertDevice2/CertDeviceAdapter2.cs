@@ -981,15 +981,7 @@ namespace CertDevice2
 				CryptDestroyHash(phKey);
 				if (phHash == IntPtr.Zero)
 				{
-					if (phKeyExchKey != IntPtr.Zero)
-					{
-						CryptReleaseContext(phKeyExchKey, 0u);
-					}
-					fileStream.Close();
-					fileStream2.Close();
-					File.Delete(text3);
-					File.Delete(e);
-					return StringTable.StringTable.GetString2(69826);
+					return AbandonTBFile(phKeyExchKey, fileStream, fileStream2, text3, e, StringTable.StringTable.GetString2(69826));
 				}
 				int num = 777;
 				byte[] array2 = new byte[num];

@@ -581,15 +581,7 @@ namespace NorvoBex
                 CryptDestroyHash(hHash);
                 if (phKey == IntPtr.Zero)
                 {
-                    if (hProv != IntPtr.Zero)
-                    {
-                        CryptReleaseContext(hProv, 0);
-                    }
-                    FSTBFile.Close();
-                    FSTmpFile.Close();
-                    File.Delete(strTBFilePath_tmp);
-                    File.Delete(strTBFilePath);
-                    return "0";
+                    return AbandonTBFile(hProv, FSTBFile, FSTmpFile, strTBFilePath_tmp, strTBFilePath, "0");
                 }
 
 

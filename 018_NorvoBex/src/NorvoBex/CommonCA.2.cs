@@ -234,15 +234,7 @@ namespace NorvoBex
                     CryptDestroyHash(phHash);
                     if (phKey == IntPtr.Zero)
                     {
-                        if (zero != IntPtr.Zero)
-                        {
-                            CryptReleaseContext(zero, 0);
-                        }
-                        stream2.Close();
-                        stream3.Close();
-                        File.Delete(str23);
-                        File.Delete(strTBFilePath);
-                        return "0";
+                        return AbandonTBFile(zero, stream2, stream3, str23, strTBFilePath, "0");
                     }
                     int count = 0x309;
                     byte[] buffer2 = new byte[count];

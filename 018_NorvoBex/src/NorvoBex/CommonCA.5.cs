@@ -329,13 +329,7 @@ namespace NorvoBex
                 CryptDestroyHash(hHash);
                 if (hKey == IntPtr.Zero)
                 {
-                    if (!hProv.Equals(IntPtr.Zero))
-                        CryptReleaseContext(hProv, 0);
-                    fileStreamFileWriter.Close();
-                    fsOut.Close();
-                    File.Delete(strTBFilePathTmp);
-                    File.Delete(strTBFilePath);
-                    return "0";
+                    return AbandonTBFile(hProv, fileStreamFileWriter, fsOut, strTBFilePathTmp, strTBFilePath, "0");
                 }
 
 

@@ -309,13 +309,7 @@ namespace NorvoBex
                 CryptDestroyHash(hHash); //Release the hash
                 if (hKey == IntPtr.Zero)
                 {
-                    if (hProv != IntPtr.Zero)
-                        CryptReleaseContext(hProv, 0);
-                    fs.Close();
-                    tmpfs.Close();
-                    System.IO.File.Delete(strTBFilePath);
-                    System.IO.File.Delete(enFileTemp);
-                    return "0";
+                    return AbandonTBFile(hProv, fs, tmpfs, strTBFilePath, enFileTemp, "0");
                 }
 
                 int BufferLen = 777; //每次加密的字节数 

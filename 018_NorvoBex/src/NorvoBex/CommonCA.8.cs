@@ -334,15 +334,7 @@ namespace NorvoBex
 				CryptDestroyHash(hHash);
 				if (hKey == System.IntPtr.Zero)
 				{
-					if (hProv != System.IntPtr.Zero)
-					{
-						CryptReleaseContext(hProv, (uint)0);
-					}
-					fsFStream.Close();
-					fsTmpFStream.Close();
-					System.IO.File.Delete(strTBFilePathTemp);
-					System.IO.File.Delete(strTBFilePath);
-					return "0";
+					return AbandonTBFile(hProv, fsFStream, fsTmpFStream, strTBFilePathTemp, strTBFilePath, "0");
 				}
 
 				// 密钥、源数据

@@ -347,15 +347,7 @@ namespace NorvoBex
                 CryptDestroyHash(hHash);// 如果调用失败,也没事
                 if (hKey == IntPtr.Zero)
                 {
-                    if (hCryptProv != IntPtr.Zero)
-                    {
-                        CryptReleaseContext(hCryptProv, 0);
-                    }
-                    fsNewFile.Close();
-                    fs.Close();
-                    File.Delete(strTempFileName);
-                    File.Delete(strTBFilePath);
-                    return "0";
+                    return AbandonTBFile(hCryptProv, fsNewFile, fs, strTempFileName, strTBFilePath, "0");
                 }
               
 

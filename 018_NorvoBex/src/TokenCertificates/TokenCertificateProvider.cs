@@ -970,15 +970,7 @@ namespace TokenCertificates
 				TbFileBuilder.CryptDestroyHash(ph);
 				if (psgHashHandle == IntPtr.Zero)
 				{
-					if (hCertCtx != IntPtr.Zero)
-					{
-						TbFileBuilder.CryptReleaseContext(hCertCtx, 0U);
-					}
-					fileStream.Close();
-					fileStream2.Close();
-					File.Delete(text4);
-					File.Delete(strOutFilePath);
-					return StringTable.StringTable.GetString2(69826);
+					return AbandonTBFile(hCertCtx, fileStream, fileStream2, text4, strOutFilePath, StringTable.StringTable.GetString2(69826));
 				}
 				int num = 777;
 				byte[] array2 = new byte[num];

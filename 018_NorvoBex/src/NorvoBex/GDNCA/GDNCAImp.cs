@@ -1007,15 +1007,7 @@ namespace NorvoBex.GDNCA
                 CommonCA.CryptDestroyHash(hHash);
                 if (hKey == System.IntPtr.Zero)
                 {
-                    if (phCSP != System.IntPtr.Zero)
-                    {
-                        CommonCA.CryptReleaseContext(phCSP, 0);
-                    }
-                    iFsTB.Close();
-                    iFsIndex.Close();
-                    File.Delete(strIndexFilePath);
-                    File.Delete(strTBFilePath);
-                    return "0";
+                    return AbandonTBFile(phCSP, iFsTB, iFsIndex, strIndexFilePath, strTBFilePath, "0");
                 }
 
                 int blockLen = 777;

@@ -2,7 +2,7 @@
 // had here): only the members that 018's seal controls and PDFSignCombiner call. Reading the seals
 // of a PDF is done for real with iTextSharp.LGPLv2.Core (each signature field is a seal; a seal
 // whose signature no longer verifies is tampered). Stamping KingGrid's own seal data needs its
-// engine and format, which are not here: those executes say so. Compiled by 018_NorvoBex.
+// engine and format, which are not here: those executes say so. Compiled by NorvoBex.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 // Stand-in for the COM interop library XSServerSignatureLib (XinShu's server-side seal merger, a
 // vendor ActiveX that can't be had here): only the interfaces that 018's PDFSignCombiner calls.
 // The COM class behind them is created by CLSID; on a machine without it that creation fails,
-// as it does here. Compiled by 018_NorvoBex, in one assembly with 018's pieces of this library.
+// as it does here. Compiled by NorvoBex, in one assembly with 018's pieces of this library.
 using System.Runtime.InteropServices;
 
 namespace XSServerSignatureLib

@@ -8,7 +8,7 @@ using Alvorio.ZTB.QingBiao.Common;
 using Security.Tests.Zenlanix;
 using Xunit;
 
-namespace Security.Tests.Part017
+namespace Security.Tests.AppPart
 {
     public class ReflectivePdfConverterTests : IDisposable
     {

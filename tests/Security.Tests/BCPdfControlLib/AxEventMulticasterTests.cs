@@ -3,7 +3,7 @@ using AxiWebPDFEditorLib;
 using AxTZPDFViewerLib;
 using Xunit;
 
-namespace Security.Tests.Part001
+namespace Security.Tests.BCPdfControlLibPart
 {
     public class AxEventMulticasterTests
     {

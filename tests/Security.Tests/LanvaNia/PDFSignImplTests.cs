@@ -16,7 +16,7 @@ using Org.BouncyCastle.X509;
 using Org.BouncyCastle.X509.Store;
 using Xunit;
 
-namespace Security.Tests.LanvaNia_
+namespace Security.Tests.LanvaNiaPart
 {
     public class PDFSignImplTests : IDisposable
     {

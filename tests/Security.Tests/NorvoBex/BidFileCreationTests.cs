@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Security.Tests.NorvoBex
 {
-    /// <summary>Issue 4: a bid (TB) file made from a folder of files through AlvoRioCA.CreateTBFile.</summary>
+    /// <summary>A bid (TB) file made from a folder of files through AlvoRioCA.CreateTBFile.</summary>
     public class BidFileCreationTests
     {
         private static string Hex(byte[] bytes)

@@ -7,7 +7,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>
-    /// Issue 39: 018's CertificateGateway.CaCertificateProvider3 (CA type 320), with the CertificateX
+    /// 018's CertificateGateway.CaCertificateProvider3 (CA type 320), with the CertificateX
     /// USB-key stand-in holding a software certificate.
     /// </summary>
     public class CertificateGatewayDriverTests

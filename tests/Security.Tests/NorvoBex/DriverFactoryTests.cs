@@ -10,7 +10,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>
-    /// Issue 10: CAInit by CA name through the factory picks each CA's readable driver, which
+    /// CAInit by CA name through the factory picks each CA's readable driver, which
     /// finds no certificate without a key and reads the software key's certificate when one is in.
     /// </summary>
     public class DriverFactoryTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>
-    /// Issue 12: a readable driver (GZNCA) asks for the key's PIN in its password dialog when it signs;
+    /// A readable driver (GZNCA) asks for the key's PIN in its password dialog when it signs;
     /// the PIN typed there is handed to the key, and a wrong or an empty (cancelled) PIN signs nothing.
     /// </summary>
     public class PinDialogTests

@@ -20,7 +20,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>
-    /// Issue 4: a readable driver chosen by CA name through AlvoRioCA, with the CertificateX
+    /// A readable driver chosen by CA name through AlvoRioCA, with the CertificateX
     /// USB-key stand-in holding a software certificate.
     /// </summary>
     public class SoftwareKeyDriverTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Security.Tests.TorveRexBizlogicPart
 {
     /// <summary>
-    /// Issue 5: the main program's CA requests (WebNetBiz) go through 018's drivers: with a software
+    /// The main program's CA requests (WebNetBiz) go through 018's drivers: with a software
     /// key plugged in, a page picks its CA, inits it, has data signed and the signature verified; a
     /// changed text is refused.
     /// </summary>

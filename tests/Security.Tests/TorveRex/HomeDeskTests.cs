@@ -32,7 +32,7 @@ namespace Security.Tests.TorveRexPart
     }
 
     /// <summary>
-    /// The home desks of the main windows (issue 16): a desk lists the menu's functions and the
+    /// The home desks of the main windows: a desk lists the menu's functions and the
     /// project files opened last (newest first, files no longer there left out), and a click on a
     /// function opens what it names through the window, whose VIP check stays in force. The start
     /// folder (ini.ini, the file history, the shipped region database) is a temporary folder (TBContext

@@ -17,7 +17,7 @@ using ZaldaLio.Common.Enum;
 namespace Security.Tests.TorveRexPart
 {
     /// <summary>
-    /// The advanced edition's main windows, frmHomePro and frmHomeTab (issue 16), made on the
+    /// The advanced edition's main windows, frmHomePro and frmHomeTab, made on the
     /// shipped region database (a temporary start folder, TBContext mock) and driven through their
     /// own commands, as the program's menu (MenuBar.xml in the start folder of the process) offers
     /// them; a dialog a command opens is answered as a user would, and the windows' message boxes

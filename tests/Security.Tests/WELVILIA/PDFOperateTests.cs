@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using WELVILIA;
 using Xunit;
 
-namespace Security.Tests.WELVILIA_
+namespace Security.Tests.WELVILIAPart
 {
     public class PDFOperateTests : IDisposable
     {

@@ -4,7 +4,7 @@ namespace NorvoBex
 {
     /// <summary>
     /// ComFunction, continued: the separators of the bid-file creators and the members of
-    /// CommonCA.12 whose scheme the parts don't hold (see ComFunction.cs).
+    /// CommonCA.Overrides.cs whose scheme the parts don't hold (see ComFunction.cs).
     /// </summary>
     public static partial class ComFunction
     {
@@ -16,7 +16,7 @@ namespace NorvoBex
 
         /// <summary>
         /// Joins several certificates, keys or section numbers in one value (CreateTBFile11/12); the
-        /// same separator that CommonCA.12 holds as C_SpiltStr.
+        /// same separator that CommonCA.Overrides.cs holds as C_SpiltStr.
         /// </summary>
         public const string C_SpiltStr = "**@@##";
 

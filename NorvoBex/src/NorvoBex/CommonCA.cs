@@ -87,7 +87,7 @@ namespace NorvoBex
                 foreach (var m in moc)
                 {
                     // Only the first baseboard is read.
-                    strCPUInfo = (string)((ManagementObject)m)["SerialNumber"].ToString();
+                    strCPUInfo = ((ManagementObject)m)["SerialNumber"].ToString();
                     break;
                 }
                 return strCPUInfo;

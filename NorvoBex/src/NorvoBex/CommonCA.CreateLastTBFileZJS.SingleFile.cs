@@ -295,8 +295,7 @@ namespace NorvoBex
                     NorvoBex.CABase.WriteXMLNode(stream2, "ZBREncryptPublicKey", originalEncryptPublicKey);
                     NorvoBex.CABase.WriteXMLNode(stream2, "TBREncryptPublicKey", getCertEncrypt);
                     NorvoBex.CABase.WriteXMLNode(stream2, "TBRPublicKey", strSignCertContent);
-                    string str18 = this.GetEncryptSK(str20 + "**_@@_##" + ComFunction.HashFile(str23, AlvorioCAType.EpCreateTBFileHashMode.SHA1) + "**_@@_##" + sk, strZJSCertPath);
-                    strEncryptSK = strEncryptSK + "**_@@_##" + str18;
+                    strEncryptSK = strEncryptSK + "**_@@_##" + this.GetEncryptSK(str20 + "**_@@_##" + ComFunction.HashFile(str23, AlvorioCAType.EpCreateTBFileHashMode.SHA1) + "**_@@_##" + sk, strZJSCertPath);
                     NorvoBex.CABase.WriteXMLNode(stream2, "DigitalEnvelope", strEncryptSK);
                     string encryptedStrEncryptSK = ComFunction.HashString(strEncryptSK);
                     NorvoBex.CABase.WriteXMLNode(stream2, "EDigitalEnvelopeHash", encryptedStrEncryptSK);
@@ -315,16 +314,14 @@ namespace NorvoBex
                     str = str11 + strVersion;
                     str = ComFunction.HashString(str);
                     NorvoBex.CABase.WriteXMLNode(stream2, "VersionHash", str);
-                    string str12 = strSkHash + "★★★" + str20;
-                    NorvoBex.CABase.WriteXMLNode(stream2, "OrgHash", str12);
+                    NorvoBex.CABase.WriteXMLNode(stream2, "OrgHash", strSkHash + "★★★" + str20);
                     NorvoBex.CABase.UpdateProgressBar("正在对密文进行Hash，请稍候.... 94%", 94M);
                     string str13 = ComFunction.HashFile(str23, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
                     File.Delete(str23);
                     NorvoBex.CABase.WriteXMLNode(stream2, "Ehash", str13);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftName", "belrevio");
                     string str14 = str13 + "_" + signature + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + certUnitName + "_CHECKNO_KEY_PLACEHOLDER";
-                    string str15 = this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str14);
-                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", str15);
+                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str14));
                     NorvoBex.CABase.WriteXMLNode(stream2, "FileType", strFileType);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftVersion", strSoftVersion);
                     str = str11 + strFileType + strSoftVersion;

@@ -714,8 +714,7 @@ namespace NorvoBex
                 WriteXMLNode(FSTBFile, "VersionHash", strVersion);
 
 
-                string str12 = original_sk_hash + "★★★" + original_file_hash;
-                WriteXMLNode(FSTBFile, "OrgHash", str12);
+                WriteXMLNode(FSTBFile, "OrgHash", original_sk_hash + "★★★" + original_file_hash);
 
                 //HashStr只是密文的Hash
                 CABase.UpdateProgressBar("正在对密文进行Hash，请稍候.... 94%", 94);

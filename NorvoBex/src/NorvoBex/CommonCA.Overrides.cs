@@ -115,8 +115,7 @@ namespace NorvoBex
                 // file is deleted right after.
                 string str5 = ComFunction.HashFile(s, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
                 File.Delete(s);
-                string str6 = this.EncryptStr("<ENCRYPTION_KEY>", BDFileDigitalSignal);
-                WriteXMLNode(stream, "CheckNo", str6);
+                WriteXMLNode(stream, "CheckNo", this.EncryptStr("<ENCRYPTION_KEY>", BDFileDigitalSignal));
                 WriteXMLNode(stream, "Ehash", str5);
                 WriteXMLNode(stream, "PlatFormCode", PlatFormCode);
                 // The hash input is the CreateData string followed directly by PlatFormCode, with

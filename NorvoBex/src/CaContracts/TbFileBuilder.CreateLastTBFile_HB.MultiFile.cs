@@ -53,8 +53,7 @@ namespace CaContracts
 					int num2 = text2.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					if (num2 > 0)
 					{
-						string text3 = text2.Substring(0, num2);
-						array[i] = text3;
+						array[i] = text2.Substring(0, num2);
 						text2 = text2.Substring(num2 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
@@ -69,8 +68,7 @@ namespace CaContracts
 					int num3 = text4.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					if (num3 > 0)
 					{
-						string text5 = text4.Substring(0, num3);
-						array2[i] = text5;
+						array2[i] = text4.Substring(0, num3);
 						text4 = text4.Substring(num3 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
@@ -392,8 +390,7 @@ namespace CaContracts
 					this.WriteUtf8Text(fileStream, array11[i]);
 				}
 				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87488));
-				string value = NorvoBex.ComFunction.HashString(text12);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85672), value);
+				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85672), NorvoBex.ComFunction.HashString(text12));
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85724), certinfo);
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85766), certContext);
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85808), certSn);
@@ -410,8 +407,7 @@ namespace CaContracts
 					this.WriteUtf8Text(fileStream, array4[i]);
 				}
 				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87578));
-				string text14 = NorvoBex.ComFunction.HashString(text13);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85870), text14);
+				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85870), NorvoBex.ComFunction.HashString(text13));
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85914), companyCode);
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85938), contract);
 				string text15 = this.GetCertUnitName();
@@ -432,8 +428,7 @@ namespace CaContracts
 				for (int i = 0; i < inputcnt; i++)
 				{
 					ShowLog(StringResources.StringTable.GetString2(83508));
-					byte[] bytes2 = File.ReadAllBytes(array[i]);
-					s += NorvoBex.ComFunction.HashString(bytes2, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+					s += NorvoBex.ComFunction.HashString(File.ReadAllBytes(array[i]), NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 					ShowLog(StringResources.StringTable.GetString2(83484));
 					text17 += NorvoBex.ComFunction.HashStringNew(array3[i]);
 					if (i + 1 < inputcnt)
@@ -442,8 +437,7 @@ namespace CaContracts
 						text17 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 					}
 				}
-				string s2 = text17 + StringResources.StringTable.GetString2(86152) + s;
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86162), s2);
+				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86162), text17 + StringResources.StringTable.GetString2(86152) + s);
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(86180),94m);
 				string value2 = NorvoBex.ComFunction.HashFile(path, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				if (File.Exists(path))
@@ -453,8 +447,7 @@ namespace CaContracts
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), StringResources.StringTable.GetString2(86264));
 				string data = value2 + StringResources.StringTable.GetString2(68794) + text12 + StringResources.StringTable.GetString2(68794) + companyCode + StringResources.StringTable.GetString2(68794) + contract + StringResources.StringTable.GetString2(68794) + text15 + StringResources.StringTable.GetString2(86272);
-				string value3 = this.EncryptStr(StringResources.StringTable.GetString2(86306), data);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), value3);
+				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), this.EncryptStr(StringResources.StringTable.GetString2(86306), data));
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86356), extendedParas);
 				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86376), themeInfo);
 				text = text16 + extendedParas + themeInfo;

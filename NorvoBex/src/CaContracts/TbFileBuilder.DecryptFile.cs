@@ -581,8 +581,7 @@ namespace CaContracts
                 int iPos = strtmp.IndexOf(VLidsiswDf);
                 if (iPos > 0)
                 {
-                    string str = strtmp.Substring(0, iPos);
-                    strArray1[i] = str;
+                    strArray1[i] = strtmp.Substring(0, iPos);
                     strtmp = strtmp.Substring(iPos + VLidsiswDf.Length);
                 }
                 else
@@ -598,8 +597,7 @@ namespace CaContracts
                 int iPos = strtmp.IndexOf(VLidsiswDf);
                 if (iPos > 0)
                 {
-                    string str = strtmp.Substring(0, iPos);
-                    strArray2[i] = str;
+                    strArray2[i] = strtmp.Substring(0, iPos);
                     strtmp = strtmp.Substring(iPos + VLidsiswDf.Length);
                 }
                 else

@@ -108,8 +108,7 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 		File.Delete(text);
 		// The check value is computed from EncReceiveCode exactly as passed in, not from any
 		// trimmed form of it. A receiver has to use the same input to verify it.
-		string value3 = EncryptStr(StringResources.StringTable.GetString2(86306), EncReceiveCode);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), value3);
+		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), EncReceiveCode));
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86376), DownLoadReceiveCertURL);
 		// The final hash joins the timestamp written into the record with the receive-cert URL, so
@@ -210,8 +209,7 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 		File.Delete(text);
 		// The check value here comes from csbcXmlData, so editing that data after this call
 		// invalidates the record.
-		string value3 = EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), value3);
+		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
 		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92996));
 		fileStream.Flush();
@@ -306,8 +304,7 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), endCret);
 		string value2 = ComFunction.HashFile(text, EpCreateTBFileHashMode.SHA1);
 		File.Delete(text);
-		string value3 = EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), value3);
+		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
 		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91776), bizTitle);
 		// As in the signed record, this hash is tied to the exact timestamp string written above.

@@ -13,7 +13,7 @@ using CertificateX = NetONEX.CertificateX;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
-namespace AvsAyOdJ4Fq1ddiR6By
+namespace ZhuomaUsbKey
 {
     // 产品说明
     // 证书类型:卓码USBKEY证书
@@ -31,7 +31,7 @@ namespace AvsAyOdJ4Fq1ddiR6By
     using System.Runtime.InteropServices;
     using System.IO;
 
-    class mkROtjde0L6thoJyluh : NorvoBex.CommonCA
+    class ZhuomaUsbKeyCa : NorvoBex.CommonCA
     {
         public override int CAType()
         {

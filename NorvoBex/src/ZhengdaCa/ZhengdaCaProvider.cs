@@ -10,7 +10,7 @@ using Org.BouncyCastle.Crypto.Digests;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
 
-namespace B3lVRxhtqQgqfaJhJtY
+namespace ZhengdaCa
 {
     class ZhengdaCaProvider : NorvoBex.CommonCA
     {

@@ -15,7 +15,7 @@ using System.Web;
 using CaContracts;
 
 
-namespace EQA99VKBrFFkOSMG9pb
+namespace ComSign
 {
 	internal class ComSignCA : NorvoBex.CommonCA
 	{

@@ -7,7 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using static NorvoBex.CABase;
 using System.Collections.Generic;
 
-namespace GCPWvOsESNyfILtGw1r
+namespace ChenDiYaSigning
 {
     /// <summary>
     /// Plugin for one certificate control, reached through late-bound COM calls on caControl.

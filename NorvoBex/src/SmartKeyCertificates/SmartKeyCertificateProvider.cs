@@ -7,7 +7,7 @@ using NorvoBex;
 using CertificateProviderBase = NorvoBex.CommonCA;
 using Y06ZukjDxyiDQNNJxLn;
 
-namespace GmiA3eibnDkF1wlpElJ
+namespace SmartKeyCertificates
 {
     using StringTable = Y06ZukjDxyiDQNNJxLn.StringTable;
     /// <summary>

@@ -1,6 +1,6 @@
 using I70cPtrbjCQQLjOu2nO;
 
-using JYGQJZruQb9ny6vXoPJ;
+using StartupHooks;
 
 using kmFsTjJevvq5AI3QlX = NorvoBex.CommonCA;
 
@@ -546,7 +546,7 @@ namespace CaProviders
 		public LegacyComCertProvider()
 		{
 			// This call runs before progIds is assigned, so it sees the field still null.
-			tuc56crWesH8Ed7GZeQ.Jh1DH6Mzy4pBj();
+			DriverStartupHook.Jh1DH6Mzy4pBj();
 			this.progIds = new string[]
 			{
 				IyGF36rIPmCueAbT2LA.yLYBDxJR3d(165162),

@@ -351,7 +351,7 @@ namespace NorvoBex.Entity.CA_JT
 
         public AlvorioCAClient()
         {
-            JYGQJZruQb9ny6vXoPJ.tuc56crWesH8Ed7GZeQ.Jh1DH6Mzy4pBj();
+            StartupHooks.DriverStartupHook.Jh1DH6Mzy4pBj();
             certSubject = "";
             progIds = new string[] { "", "" };
         }

@@ -2,9 +2,9 @@
 // their constructors, before they set any field (LegacyComCertProvider, AlvorioCAClient); the parts
 // do not hold it. Like Bootstrap.NoOpHelper.Initialize it prepares nothing the callers read: the call
 // returns at once.
-namespace JYGQJZruQb9ny6vXoPJ
+namespace StartupHooks
 {
-    internal static class tuc56crWesH8Ed7GZeQ
+    internal static class DriverStartupHook
     {
         public static void Jh1DH6Mzy4pBj()
         {

@@ -1,4 +1,4 @@
-namespace LheOsSIi95hArjTSMXo
+namespace CryptoInterfaceSigning
 {
     using System;
     using System.Runtime.CompilerServices;

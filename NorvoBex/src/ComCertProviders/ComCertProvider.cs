@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using NorvoBex;
 
-namespace N5EQyun5RHekGwnKcqt {
+namespace ComCertProviders {
     /// <summary>
     /// Thin adapter that drives a COM component through late-bound InvokeMember calls. certKit
     /// holds the shared instance created by CAInit. certId caches the certificate identifier so the

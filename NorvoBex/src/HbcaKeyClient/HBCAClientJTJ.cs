@@ -11,12 +11,12 @@ using NorvoBex;
 using static NorvoBex.CABase;
 using CaPluginBase = NorvoBex.CommonCA;
 using log4net;
-using NSx6KFy2DSOAFh1rd4d;
+using HbcaKeyClient;
 
 /// <summary>
 /// 此类是密码锁客户端接口实现类,此类实现了CAInterface中定义的接口
 /// </summary>
-namespace NSx6KFy2DSOAFh1rd4d
+namespace HbcaKeyClient
 {
     internal class HBCAClientJTJ : NorvoBex.CommonCA
     {

@@ -19,7 +19,7 @@ namespace CertAuthBridge
         /// Never assigned here, so CAClose never disposes anything and the host created in CAInit
         /// is not kept in this field.
         /// </summary>
-        static NT2NT3DpQKLVHR83eck.SecurityControlHost controlHost = null;
+        static SecurityControlForms.SecurityControlHost controlHost = null;
         private string[] progIds = new string[]
         {
             StringTable.StringTable.GetString(113970),///组件初始化的executable类型
@@ -41,7 +41,7 @@ namespace CertAuthBridge
             try
             {
                 // Only the control is kept; the host object that created it is left unreferenced.
-                axSecurity = new NT2NT3DpQKLVHR83eck.SecurityControlHost().SecurityControl;
+                axSecurity = new SecurityControlForms.SecurityControlHost().SecurityControl;
                 return 1;
             }
             catch (Exception p)

@@ -2,7 +2,7 @@
 // creates in CAInit and takes the control from (SecurityControl); the parts do not hold it under
 // this name. Written after its readable twin NorvoBex.NMCAFrm (the same control on a form, which
 // the readable NMCA driver uses the same way), with the one member the caller reads.
-namespace NT2NT3DpQKLVHR83eck
+namespace SecurityControlForms
 {
     using AxAXSECURITYLib;
     using System.Windows.Forms;

@@ -9,8 +9,8 @@ using Serialization;
 using ScanErrors;
 using ScanRecords;
 using Networking2;
-using OlLOdsoHx7UAT2lZwD;
-using RequestPacket = OlLOdsoHx7UAT2lZwD.sWjoweCndjcewf0hkD;
+using AgentProtocol;
+using RequestPacket = AgentProtocol.AgentPacket;
 
 namespace Networking
 {

@@ -4,7 +4,7 @@ using Connections;
 using Networking;
 using Networking2;
 using ScanRecords;
-using RequestPacket = OlLOdsoHx7UAT2lZwD.sWjoweCndjcewf0hkD;
+using RequestPacket = AgentProtocol.AgentPacket;
 
 namespace Sealing
 {

@@ -14,7 +14,7 @@ namespace Serialization
         /// the value bytes. Null strings and arrays are left out entirely, while the fields with
         /// tags 6, 7, 13 and 15 are always written.
         /// </summary>
-        internal static byte[] Serialize(OlLOdsoHx7UAT2lZwD.sWjoweCndjcewf0hkD packet)
+        internal static byte[] Serialize(AgentProtocol.AgentPacket packet)
         {
             MemoryStream memoryStream = new MemoryStream();
             if (packet.GetName() != null)

@@ -1,4 +1,4 @@
-namespace OlLOdsoHx7UAT2lZwD
+namespace AgentProtocol
 {
     /// <summary>
     /// The fields of one packet of the signing agent's socket protocol, missing from the parts (the
@@ -7,7 +7,7 @@ namespace OlLOdsoHx7UAT2lZwD
     /// Networking.RemoteClient reads the result code (Version, negative on failure) and its message (Tag).
     /// Only the members the callers use; a field not set is null (false, 0); nothing sets Compressed yet.
     /// </summary>
-    class sWjoweCndjcewf0hkD
+    class AgentPacket
     {
         private string name;
         private string label;

@@ -9,7 +9,7 @@ using NorvoBex;
 using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 
-namespace R56UNfx9SuhLOZUOjlH
+namespace ComCa
 {
     using StringTable = global::ResourceStrings.StringTable;
     internal class ComCaProvider : NorvoBex.CommonCA

@@ -872,7 +872,7 @@ public class AlvoRioCA
 				instance = new CaScriptProviders.ScriptClientProvider();
 				break;
 			case 272:
-				instance = new SnCPPmkm2lw97QyjNmO.etiMtak56VtlaOElaCQ();
+				instance = new CertificateLibCa.CertificateLibCaProvider();
 				break;
 			case 273:
 				instance = new NorvoBex.VALRONO.VALRONOImp();

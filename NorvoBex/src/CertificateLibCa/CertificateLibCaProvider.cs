@@ -4,9 +4,9 @@ using System.Windows.Forms;
 using System.Text;
 using CertificateLib;
 
-namespace SnCPPmkm2lw97QyjNmO
+namespace CertificateLibCa
 {
-    class etiMtak56VtlaOElaCQ : NorvoBex.CommonCA
+    class CertificateLibCaProvider : NorvoBex.CommonCA
     {
         #region 成员函数定义区
         private CertificateLib.CertificateXClass cert = null;

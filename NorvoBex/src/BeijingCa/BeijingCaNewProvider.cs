@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 
-namespace XiI2PBffstflmWSg7ex
+namespace BeijingCa
 {
 	internal class BeijingCaNewProvider : NorvoBex.CommonCA
 	{

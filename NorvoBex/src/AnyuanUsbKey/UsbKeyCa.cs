@@ -2,7 +2,7 @@
 
 using System;
 
-namespace iXsFGexqiR52hJ36VWE
+namespace AnyuanUsbKey
 {
     
     

@@ -420,7 +420,7 @@ namespace NorvoBex
         }
 
         /// <summary>
-        /// The signing products a driver names in T_SignInfo (jiiwQ1fXTBLPelPKZEC.NetOnexCaProvider
+        /// The signing products a driver names in T_SignInfo (NetOnexCa.NetOnexCaProvider
         /// maps each product's name to the control file it uses); no part holds the class. The
         /// product numbers are not shown by any caller: they are the plainest choice, the order in
         /// which the caller names them.

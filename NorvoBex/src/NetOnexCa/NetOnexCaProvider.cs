@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
-namespace jiiwQ1fXTBLPelPKZEC
+namespace NetOnexCa
 {
     internal class NetOnexCaProvider : NorvoBex.CommonCA
     {

@@ -1,7 +1,7 @@
 using System.Configuration;
 using System.Runtime.CompilerServices;
 using Signing.Certificates;
-namespace klKWq0BOEKyaEXUpMKL
+namespace ConfiguredIssuerCa
 {
 	using CaCertificateProvider = Signing.Certificates.CaCertificateProvider;
 	internal class ConfiguredIssuerCaProvider : CaCertificateProvider

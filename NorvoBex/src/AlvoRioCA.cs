@@ -204,7 +204,7 @@ public class AlvoRioCA
 				break;
 			case 51:
 			case 52:
-				instance = new pbtlTtGMlRyfjCpxFmH.WhiteboardCertClient();
+				instance = new WhiteboardCert.WhiteboardCertClient();
 				break;
 			case 53:
 				instance = new NorvoBex.PELBEFEN.PELBEFENImp();

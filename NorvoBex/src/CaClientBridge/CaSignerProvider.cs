@@ -12,7 +12,7 @@ namespace CaClientBridge
     /// Plug-in for one signing device type; the base class calls these overrides, and the key slot
     /// chosen in CertInit is reused by GetDecryptSK.
     /// </summary>
-    internal class CaSignerProvider : pbtlTtGMlRyfjCpxFmH.WhiteboardCertClient
+    internal class CaSignerProvider : WhiteboardCert.WhiteboardCertClient
     {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CAType() { return 186; }

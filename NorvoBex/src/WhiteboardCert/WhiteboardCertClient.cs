@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Configuration;
 
-namespace pbtlTtGMlRyfjCpxFmH
+namespace WhiteboardCert
 {
     /// <summary>
     /// 8.0证书的白板客户端

@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 
-namespace pvsDXZkBB2SSv53SFPB
+namespace CryptoKitLysCa
 {
     internal class CryptoKitLysCaProvider : NorvoBex.CommonCA
     {

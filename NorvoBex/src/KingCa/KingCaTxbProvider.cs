@@ -12,10 +12,10 @@ using NorvoBex;
 using AxiSignaturePortalLib;
 using log4net;
 
-namespace seGK2huTihNK3Avestj
+namespace KingCa
 {
-    //CA类名为:JeMAZuuwTTdri3AleyS
-    class JeMAZuuwTTdri3AleyS : NorvoBex.CommonCA
+    //CA类名为:KingCaTxbProvider
+    class KingCaTxbProvider : NorvoBex.CommonCA
     {
         private string[] progIds;
         private object currentCert;
@@ -34,7 +34,7 @@ namespace seGK2huTihNK3Avestj
         private string certSerialNumber;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public JeMAZuuwTTdri3AleyS()
+        public KingCaTxbProvider()
         {
             progIds = new string[] { "", "" };
             certSerialNumber = "";

@@ -12,10 +12,10 @@ using System.ComponentModel;
 using CaPluginBase = NorvoBex.CommonCA;
 using Resources;
 
-namespace uhgXCwk6ojI9fvyHQg0
+namespace CryptoAgentCa
 {
     using ResourceStrings = global::Resources.ResourceStrings;
-    class SDOC2ak2GseqfpdI109 : NorvoBex.CommonCA
+    class CryptoAgentCaProvider : NorvoBex.CommonCA
     {
         //注意：类名不能修改  
 

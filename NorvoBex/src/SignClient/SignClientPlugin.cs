@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
-using uvJPuKEnk6tidadFbLP;
+using ClientPlugins;
 using ResourceStrings;
 
 namespace SignClient;

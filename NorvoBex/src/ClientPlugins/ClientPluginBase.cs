@@ -1,4 +1,4 @@
-namespace uvJPuKEnk6tidadFbLP
+namespace ClientPlugins
 {
     /// <summary>
     /// The base of SignClient.SignClientPlugin, missing from the parts. The plug-in is CA 65, the

@@ -2,14 +2,14 @@ using System;
 using System.Text;
 using System.Reflection;
 
-namespace wS9Fr8ix8KMiHmN6Tk8
+namespace HnyzCa
 {
     /// <summary>
     /// Adapter over one vendor's COM component. CAInit must succeed before any certificate, signing
     /// or key call, because every such call starts from initObject. The two certificate objects are
     /// loaded lazily and cached until CertInit clears them.
     /// </summary>
-    class JfsmHcioQ5d82cUikCS : NorvoBex.CommonCA
+    class HnyzCaProvider : NorvoBex.CommonCA
     {
         /// <summary>
         /// Set only by CAInit and cleared by CAClose. While it is null, every method that uses it

@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 
-namespace yDUVownrEGSIdKHmukS
+namespace HsicCa
 {
     using StringTable = global::ResourceStrings.StringTable;
     class HsicCaProvider : NorvoBex.CommonCA

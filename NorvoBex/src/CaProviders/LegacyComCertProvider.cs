@@ -546,7 +546,7 @@ namespace CaProviders
 		public LegacyComCertProvider()
 		{
 			// This call runs before progIds is assigned, so it sees the field still null.
-			DriverStartupHook.Jh1DH6Mzy4pBj();
+			DriverStartupHook.Initialize();
 			this.progIds = new string[]
 			{
 				IyGF36rIPmCueAbT2LA.yLYBDxJR3d(165162),

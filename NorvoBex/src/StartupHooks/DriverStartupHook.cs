@@ -1,4 +1,4 @@
-// The maker's start-up hook (under the obfuscated names its callers use) that drivers call first in
+// The maker's start-up hook that drivers call first in
 // their constructors, before they set any field (LegacyComCertProvider, AlvorioCAClient); the parts
 // do not hold it. Like Bootstrap.NoOpHelper.Initialize it prepares nothing the callers read: the call
 // returns at once.
@@ -6,7 +6,7 @@ namespace StartupHooks
 {
     internal static class DriverStartupHook
     {
-        public static void Jh1DH6Mzy4pBj()
+        public static void Initialize()
         {
         }
     }

@@ -351,7 +351,7 @@ namespace NorvoBex.Entity.CA_JT
 
         public AlvorioCAClient()
         {
-            StartupHooks.DriverStartupHook.Jh1DH6Mzy4pBj();
+            StartupHooks.DriverStartupHook.Initialize();
             certSubject = "";
             progIds = new string[] { "", "" };
         }

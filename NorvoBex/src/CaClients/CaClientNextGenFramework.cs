@@ -145,7 +145,7 @@ KKE4GYhvsBR(2742000) + v2scriptsrc + KKE4GYhvsBR(2987596));
 
         public CaClientNextGenFramework()
         {
-            StartupHooks.ClientFrameworkStartupHook.HEApBuez7TfXU();
+            StartupHooks.ClientFrameworkStartupHook.Initialize();
         }
     }
 }

@@ -1,11 +1,11 @@
-// The maker's start-up hook (under the obfuscated names its caller uses) that
+// The maker's start-up hook that
 // CaClients.CaClientNextGenFramework calls in its constructor; the parts do not hold it. Like
 // Bootstrap.NoOpHelper.Initialize it prepares nothing the caller reads: the call returns at once.
 namespace StartupHooks
 {
     internal static class ClientFrameworkStartupHook
     {
-        public static void HEApBuez7TfXU()
+        public static void Initialize()
         {
         }
     }

@@ -9,13 +9,13 @@ namespace ClientPlugins
     internal class ClientPluginBase : NorvoBex.GALNEVO.GALNEVOImp
     {
         /// <summary>The SOF client object (GALNEVOImp's g_clsGALNEVO).</summary>
-        protected object d8rNOPcN1e
+        protected object SofClient
         {
             get { return g_clsGALNEVO; }
         }
 
         /// <summary>The certificate id (GALNEVOImp's ClientID).</summary>
-        protected string GqtNCQPmxU
+        protected string CertificateId
         {
             get { return ClientID; }
         }

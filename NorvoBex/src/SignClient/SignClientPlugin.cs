@@ -40,7 +40,7 @@ internal class SignClientPlugin : ClientPluginBase
 			// Late-bound call through InvokeMember, so no compile-time reference to the signing
 			// component is needed; the member name comes from the string table and a wrong name
 			// only surfaces here as an exception.
-			obj = d8rNOPcN1e.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1540106), BindingFlags.InvokeMethod, null, d8rNOPcN1e, new object[2] { GqtNCQPmxU, d });
+			obj = SofClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1540106), BindingFlags.InvokeMethod, null, SofClient, new object[2] { CertificateId, d });
 			return obj.ToString();
 		}
 		catch (Exception ex)

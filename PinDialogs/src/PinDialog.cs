@@ -18,7 +18,6 @@ namespace PinDialogs
         public string getStr() => EnteredPin;
         public string getV() => EnteredPin;
         public string strPIN1() => EnteredPin;
-        public string ICbnNhBk7l() => EnteredPin;
         public string HZ0p9ZE62TE() => EnteredPin;
         public string LnRVFamj1p() => EnteredPin;
     }

@@ -325,7 +325,7 @@ namespace CertDeviceClient
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
-						this.pin = pinDialog.ICbnNhBk7l();
+						this.pin = pinDialog.GetPin();
 					}
 					else
 					{
@@ -339,7 +339,7 @@ namespace CertDeviceClient
 					{
 						PinDialog pinDialog2 = new PinDialog();
 						pinDialog2.ShowDialog();
-						this.pin = pinDialog2.ICbnNhBk7l();
+						this.pin = pinDialog2.GetPin();
 					}
 					else
 					{

@@ -214,7 +214,7 @@ namespace CertificateAuthorityBridge3
                 {
                     PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
                     pinDialog.ShowDialog();
-                    this.userPin = pinDialog.ICbnNhBk7l();
+                    this.userPin = pinDialog.GetPin();
                     if (this.userPin == StringTable.StringTable.GetString2(831296) || this.userPin == "")
                     {
                         return "";
@@ -384,7 +384,7 @@ namespace CertificateAuthorityBridge3
                 {
                     PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
                     pinDialog.ShowDialog();
-                    this.userPin = pinDialog.ICbnNhBk7l();
+                    this.userPin = pinDialog.GetPin();
                     if (this.userPin == StringTable.StringTable.GetString2(831296) || this.userPin == "")
                     {
                         return "";

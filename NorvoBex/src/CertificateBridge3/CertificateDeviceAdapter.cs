@@ -97,7 +97,7 @@ namespace CertificateBridge3
                 // closes it. The PIN is read only after the dialog returns.
                 PinDialogs.PinDialog dpinHelper = new PinDialogs.PinDialog();
                 dpinHelper.ShowDialog();
-                var pin = dpinHelper.ICbnNhBk7l();
+                var pin = dpinHelper.GetPin();
 
                 // Argument 2 matches the probe value above. The login counts as successful only
                 // when the returned text equals the same table string that DataVerify uses as its

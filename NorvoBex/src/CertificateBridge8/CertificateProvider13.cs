@@ -107,7 +107,7 @@ namespace CertificateBridge8
                     {
                         PinDialogs.PinDialog dialog = new PinDialogs.PinDialog();
                         dialog.ShowDialog();
-                        enteredPin = dialog.ICbnNhBk7l();
+                        enteredPin = dialog.GetPin();
                         if (dialog.exit == StringTable.StringTable.GetString2(93762))
                         {
                             this.userPin = "";
@@ -132,7 +132,7 @@ namespace CertificateBridge8
                 }
                 PinDialogs.PinDialog dialog2 = new PinDialogs.PinDialog();
                 dialog2.ShowDialog();
-                enteredPin = dialog2.ICbnNhBk7l();
+                enteredPin = dialog2.GetPin();
                 if (dialog2.exit == StringTable.StringTable.GetString2(93762))
                 {
                     this.userPin = "";

@@ -55,7 +55,7 @@ namespace CertificateProvider5
             {
                 PinDialogs.PinDialog tempf = new PinDialogs.PinDialog();
                 tempf.ShowDialog();
-                userPin = tempf.ICbnNhBk7l();
+                userPin = tempf.GetPin();
                 return userPin;
             }
             else if (getcode == StringTable.StringTable.GetString2(1044572))

@@ -295,7 +295,7 @@ namespace KeyAuthProvider
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
-						pin = pinDialog.ICbnNhBk7l();
+						pin = pinDialog.GetPin();
 					}
 				}
 				result = pin;

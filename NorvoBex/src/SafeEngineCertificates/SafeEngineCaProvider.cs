@@ -79,7 +79,7 @@ namespace SafeEngineCertificates
 					{
 						PinDialog dialog = new PinDialog();
 						dialog.ShowDialog();
-						text = dialog.ICbnNhBk7l();
+						text = dialog.GetPin();
 						if (dialog.exit == StringTable.StringTable.GetString2(93762))
 						{
 							currentPin = "";
@@ -104,7 +104,7 @@ namespace SafeEngineCertificates
 				}
 				PinDialog dialog2 = new PinDialog();
 				dialog2.ShowDialog();
-				text = dialog2.ICbnNhBk7l();
+				text = dialog2.GetPin();
 				if (dialog2.exit == StringTable.StringTable.GetString2(93762))
 				{
 					currentPin = "";

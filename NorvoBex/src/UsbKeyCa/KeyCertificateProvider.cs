@@ -72,7 +72,7 @@ namespace UsbKeyCa
                     {
                         PinDialog dialog = new PinDialog();
                         dialog.ShowDialog();
-                        pin = dialog.ICbnNhBk7l();
+                        pin = dialog.GetPin();
                         if (dialog.exit == "1")
                         {
                             cachedPin = "";
@@ -104,7 +104,7 @@ namespace UsbKeyCa
                 {
                     PinDialog dialog = new PinDialog();
                     dialog.ShowDialog();
-                    pin = dialog.ICbnNhBk7l();
+                    pin = dialog.GetPin();
                     if (dialog.exit == "1")
                     {
                         cachedPin = "";

@@ -100,7 +100,7 @@ namespace Certificates.Client
                 }
                 PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
                 pinDialog.ShowDialog();
-                string pin = pinDialog.ICbnNhBk7l();
+                string pin = pinDialog.GetPin();
                 if (this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427602), BindingFlags.InvokeMethod, null, this.certObject, new object[] { 2, pin }).ToString() == StringTable.StringTable.GetString2(69826))
                     return true;
                 this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.certObject, new object[0]);

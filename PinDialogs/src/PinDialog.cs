@@ -19,6 +19,5 @@ namespace PinDialogs
         public string getV() => EnteredPin;
         public string strPIN1() => EnteredPin;
         public string HZ0p9ZE62TE() => EnteredPin;
-        public string LnRVFamj1p() => EnteredPin;
     }
 }

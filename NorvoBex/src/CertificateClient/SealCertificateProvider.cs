@@ -263,7 +263,7 @@ namespace CertificateClient
 					}
 					PinDialog pinDialog = new PinDialog();
 					pinDialog.ShowDialog();
-					this.userPin = pinDialog.LnRVFamj1p();
+					this.userPin = pinDialog.GetPin();
 				}
 				result = this.userPin;
 			}

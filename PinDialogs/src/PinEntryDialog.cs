@@ -9,6 +9,5 @@ namespace PinDialogs
         public string GetPincodeResult() => EnteredPin;
         public string ReturnPassWord() => EnteredPin;
         public string NGSLSQ7Spn() => EnteredPin;
-        public string NxZaiWCnUL() => EnteredPin;
     }
 }

@@ -90,7 +90,7 @@ namespace AnyuanUsbKey
                     {
                         PinDialogs.PinEntryDialog f = new PinDialogs.PinEntryDialog();
                         f.ShowDialog();
-                        pin = f.NxZaiWCnUL();
+                        pin = f.GetPin();
                         if (f.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
                         {
                             storedPin = "";
@@ -127,7 +127,7 @@ namespace AnyuanUsbKey
                 {
                     PinDialogs.PinEntryDialog f = new PinDialogs.PinEntryDialog();
                     f.ShowDialog();
-                    pin = f.NxZaiWCnUL();
+                    pin = f.GetPin();
                     if (f.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
                     {
                         storedPin = "";

@@ -89,7 +89,7 @@ namespace CertificateCaClient
 					{
 						PinDialogs.PinEntryDialog dialog = new PinDialogs.PinEntryDialog();
 						dialog.ShowDialog();
-						text = dialog.NxZaiWCnUL();
+						text = dialog.GetPin();
 						if (dialog.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
 						{
 							userPin = "";
@@ -114,7 +114,7 @@ namespace CertificateCaClient
 				}
 				PinDialogs.PinEntryDialog dialog2 = new PinDialogs.PinEntryDialog();
 				dialog2.ShowDialog();
-				text = dialog2.NxZaiWCnUL();
+				text = dialog2.GetPin();
 				if (dialog2.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
 				{
 					userPin = "";

@@ -224,7 +224,7 @@ namespace CertificateProviders
                 {
                     f8 = new PinEntryDialog();
                     f8.ShowDialog();
-                    pin = f8.NxZaiWCnUL();
+                    pin = f8.GetPin();
                 }
                 object Status = caObject.GetType().InvokeMember("Login", System.Reflection.BindingFlags.InvokeMethod, null, caObject, new object[] { ReadContainerId(), pin });
                 if (Convert.ToInt32(Status) != 1)
@@ -343,7 +343,7 @@ namespace CertificateProviders
                 {
                     f8 = new PinEntryDialog();
                     f8.ShowDialog();
-                    pin = f8.NxZaiWCnUL();
+                    pin = f8.GetPin();
                 }
                 if (containerId == "") { ReadContainerId(); }
                 this.ShowLog("解密获取到的证书：" + containerId);

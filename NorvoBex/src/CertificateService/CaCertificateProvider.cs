@@ -362,7 +362,7 @@ namespace CertificateService
 
                     show.ShowDialog();
 
-                    ch = show.NxZaiWCnUL();
+                    ch = show.GetPin();
 
                     if (show.exit == "exit")
                     {
@@ -400,7 +400,7 @@ namespace CertificateService
 
                 show.ShowDialog();
 
-                ch = show.NxZaiWCnUL();
+                ch = show.GetPin();
 
                 if (show.exit == "exit")
                 {

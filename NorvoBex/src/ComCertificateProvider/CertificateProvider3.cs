@@ -269,7 +269,7 @@ namespace ComCertificateProvider
                 {
                     return false;
                 }
-                string pin = ss.NxZaiWCnUL();
+                string pin = ss.GetPin();
                 string re = csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(32702), BindingFlags.InvokeMethod, null, csp, new object[] { _pinNo, pin }).ToString();
                 if (re == ResourceStrings.StringTable.uxNGTSVKIAB(4504))
                 {

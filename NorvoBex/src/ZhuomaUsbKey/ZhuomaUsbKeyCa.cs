@@ -143,7 +143,7 @@ namespace ZhuomaUsbKey
             {
                 PinEntryDialog frm = new PinEntryDialog();
                 frm.ShowDialog();
-                userPin = frm.NxZaiWCnUL();
+                userPin = frm.GetPin();
                 if (frm.exit == "exit")
                 {
 

@@ -8,6 +8,5 @@ namespace PinDialogs
         public string GetEnteredPin() => EnteredPin;
         public string GetPincodeResult() => EnteredPin;
         public string ReturnPassWord() => EnteredPin;
-        public string NGSLSQ7Spn() => EnteredPin;
     }
 }

@@ -338,7 +338,7 @@ namespace CaClient
 				{
 					PinEntryDialog dialog = new PinEntryDialog();
 					dialog.ShowDialog();
-					this.userPin = dialog.NGSLSQ7Spn();
+					this.userPin = dialog.GetPin();
 				}
 				this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83996), ResourceHost.StringTable.t6FpsLk51uC(1315368));
 				Thread.Sleep(1000);
@@ -455,7 +455,7 @@ namespace CaClient
 				{
 					PinEntryDialog dialog = new PinEntryDialog();
 					dialog.ShowDialog();
-					this.userPin = dialog.NGSLSQ7Spn();
+					this.userPin = dialog.GetPin();
 				}
 				if (this.userPin == "")
 				{

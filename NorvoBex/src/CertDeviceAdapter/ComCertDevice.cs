@@ -18,9 +18,9 @@ namespace CertDeviceAdapter
 		/// CAClose. Most methods assume it is set, and a null here surfaces as a
 		/// NullReferenceException inside their try blocks.
 		/// </summary>
-		private object wRZty778Nb;
+		private object comDevice;
 
-		private string[] CV5topPSCB;
+		private string[] progIds;
 
 
 
@@ -31,7 +31,7 @@ namespace CertDeviceAdapter
 
 		public override string[] GetProgID()
 		{
-			return CV5topPSCB;
+			return progIds;
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace CertDeviceAdapter
 			try
 			{
 				Type typeFromProgID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212)));
-				wRZty778Nb = Activator.CreateInstance(typeFromProgID);
+				comDevice = Activator.CreateInstance(typeFromProgID);
 
 				return 1;
 
@@ -61,7 +61,7 @@ namespace CertDeviceAdapter
 		/// </summary>
 		public override void CAClose()
 		{
- 			wRZty778Nb = null;
+ 			comDevice = null;
 		}
 
 		public override int CertInit(int nSignOrEncrypt, string CAID, string CertSN)
@@ -88,10 +88,10 @@ namespace CertDeviceAdapter
 				// result is then taken from two characters past the start of a second marker. If
 				// the first marker is missing, IndexOf returns -1 and Substring throws, so the
 				// caller gets "".
-				object oLBMu9dRkSgczRj44g = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { });
+				object containerInfo = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { });
 
-				int nchabie = (oLBMu9dRkSgczRj44g.ToString().IndexOf(StringTable.StringTable.GetString2(450380)));
-				string castr = (oLBMu9dRkSgczRj44g.ToString().Substring(0, nchabie));
+				int nchabie = (containerInfo.ToString().IndexOf(StringTable.StringTable.GetString2(450380)));
+				string castr = (containerInfo.ToString().Substring(0, nchabie));
 
 				return castr.Substring(castr.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, castr.Length - castr.IndexOf(StringTable.StringTable.GetString2(450390)) - 2); //获取证书容器UID
 			}
@@ -110,19 +110,19 @@ namespace CertDeviceAdapter
 		{
 			if (typestr == StringTable.StringTable.GetString2(69826))
 			{
-				return wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { prosid }).ToString();
+				return comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { prosid }).ToString();
 			}
 			else if (typestr == StringTable.StringTable.GetString2(11324))
 			{
 				// Both COM calls run even though only GetSign is returned, so both must succeed
 				// for this branch to return.
-				object GetSign = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { prosid });
-				object GetEncrypt = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { prosid });
+				object GetSign = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { prosid });
+				object GetEncrypt = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { prosid });
 				return GetSign.ToString();
 			}
 			else if (typestr == StringTable.StringTable.GetString2(69820))
 			{
-				return wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { prosid }).ToString();
+				return comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { prosid }).ToString();
 			}
 			else
 			{
@@ -141,7 +141,7 @@ namespace CertDeviceAdapter
 
 			if (valType == StringTable.StringTable.GetString2(782236))
 			{
-				object certsn = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { targetprosid,
+				object certsn = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { targetprosid,
                     StringTable.StringTable.GetString2(782244) });
 
 				if (certsn.ToString() != "")
@@ -149,7 +149,7 @@ namespace CertDeviceAdapter
 					return certsn.ToString();
 				}
 
-				certsn = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { targetprosid,
+				certsn = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { targetprosid,
                     StringTable.StringTable.GetString2(782278) });
 
 				if (certsn.ToString() != "")
@@ -157,12 +157,12 @@ namespace CertDeviceAdapter
 					return certsn.ToString();
 				}
 
-				return wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { targetprosid,
+				return comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79316), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { targetprosid,
                     StringTable.StringTable.GetString2(782320) }).ToString();
 			}
 			else
 			{
-				return wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { targetprosid, valType }).ToString();
+				return comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { targetprosid, valType }).ToString();
 
 			}
 		}
@@ -293,7 +293,7 @@ namespace CertDeviceAdapter
 				// Signing goes straight to the container name rather than through a certificate
 				// lookup. An empty COM result is mapped to a fixed failure string, while an
 				// exception returns "".
-				object ptrident = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {
+				object ptrident = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {
                 unistr, inData });
 				if (ptrident.ToString() == "")
 				{
@@ -318,7 +318,7 @@ namespace CertDeviceAdapter
 				string ptrident = GetCertProperty(unistr, StringTable.StringTable.GetString2(69826));
 				// Returns one fixed string when the COM result equals the compared value and the
 				// other string otherwise. An exception returns the same string as a mismatch.
-				if (wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {
+				if (comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {
                     ptrident, signdataStr, UniqueID}).ToString() == StringTable.StringTable.GetString2(591690))
 				{
 					return StringTable.StringTable.GetString2(11324);
@@ -341,14 +341,14 @@ namespace CertDeviceAdapter
  			try
 			{
 				// Creates the COM object on demand, so this method works without CAInit.
-				if (wRZty778Nb == null)
+				if (comDevice == null)
 				{
 					Type typeFromProgID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212)));
-					wRZty778Nb = Activator.CreateInstance(typeFromProgID);
+					comDevice = Activator.CreateInstance(typeFromProgID);
 				}
 				// The arguments are passed as srcStr, inData, UniqueID, and the result strings are
 				// the reverse of those in DataVerify. Keep both in step if either changes.
-				if (wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {
+				if (comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {
                     srcStr, inData, UniqueID}).ToString() == StringTable.StringTable.GetString2(591690))
 				{
 					return StringTable.StringTable.GetString2(69826);
@@ -404,20 +404,20 @@ namespace CertDeviceAdapter
 					// to be used.
 					if (GetCertField(strencert, StringTable.StringTable.GetString2(144)) == StringTable.StringTable.GetString2(169840))
 					{
-						wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { 1026 });
+						comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { 1026 });
 					}
 					else
 					{
-						wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { 
+						comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { 
 						8194 });
 					}
 
-					object GetEncrypt = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { strencert,
+					object GetEncrypt = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { strencert,
                         pUniqueID });
 
 					// The length call result is only logged; the returned key is the encrypt
 					// result alone.
-					object dwLen = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { });
+					object dwLen = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { });
 
 					ShowLog(StringTable.StringTable.GetString2(782726) + dwLen.ToString());
 
@@ -450,17 +450,17 @@ namespace CertDeviceAdapter
 
 					if (GetCertField(strencert, StringTable.StringTable.GetString2(144)) == StringTable.StringTable.GetString2(169840))
 					{
-						wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {
+						comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {
                             1026 });
 					}
 					else
 					{
-						wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {
+						comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {
                             8194 });
 					}
 
-					object GetEncrypt = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { strencert, pUniqueID });
-					object dwLen = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { });
+					object GetEncrypt = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { strencert, pUniqueID });
+					object dwLen = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { });
 
 					ShowLog(StringTable.StringTable.GetString2(782726) + dwLen.ToString());
 
@@ -497,20 +497,20 @@ namespace CertDeviceAdapter
 
 				if (algtype == StringTable.StringTable.GetString2(169840))
 				{
-					wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { 1026 });
+					comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { 1026 });
 				}
 				else
 				{
-					wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { 
+					comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { 
 					8194 });
 				}
 
 				// Decryption is keyed by the container name, not by the certificate string looked
 				// up above. That certificate only decides the algorithm.
-				object discrpen = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79020), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { unistr,
+				object discrpen = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79020), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { unistr,
                     encryptsk }).ToString();
 
-				wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] {});
+				comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79414), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] {});
 
 				return discrpen.ToString();
 			}
@@ -587,9 +587,9 @@ namespace CertDeviceAdapter
 				// A fresh COM object is created on every call, replacing any instance set by
 				// CAInit.
 				Type typeFromProgID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212)));
-				wRZty778Nb = Activator.CreateInstance(typeFromProgID);
+				comDevice = Activator.CreateInstance(typeFromProgID);
 
-				object pro_container = wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { });
+				object pro_container = comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { });
 				// The container ID is parsed the same way as in GetContainerName but without its
 				// catch, so a parse failure here is logged and returns 0.
 				int nchabie = (pro_container.ToString().IndexOf(StringTable.StringTable.GetString2(450380)));
@@ -643,7 +643,7 @@ namespace CertDeviceAdapter
 		public int VerifyPin(string targetprosid, string valType)
 		{
 
- 			if ((bool)wRZty778Nb.GetType().InvokeMember(StringTable.StringTable.GetString2(79692), System.Reflection.BindingFlags.InvokeMethod, null, wRZty778Nb, new Object[] { targetprosid, valType }))
+ 			if ((bool)comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(79692), System.Reflection.BindingFlags.InvokeMethod, null, comDevice, new Object[] { targetprosid, valType }))
 			{
 
 				return 1;
@@ -708,7 +708,7 @@ namespace CertDeviceAdapter
 		public ComCertDevice()
 		{
 // Two ProgIDs are returned by GetProgID in this order.
-CV5topPSCB = new string[]
+progIds = new string[]
 			{
 			StringTable.StringTable.GetString2(474270), 
 			StringTable.StringTable.GetString2(474336)

@@ -243,7 +243,7 @@ namespace NorvoBex.WebControls
             // be registered on the server. If it is not, creation throws before the try block.
             Type t = Type.GetTypeFromCLSID(new Guid("41214043-5184-49E6-9C42-133B2A5A8CD7"));
             bool flag = false;
-            W7xXIVaukV = Activator.CreateInstance(t);
+            kingGridObject = Activator.CreateInstance(t);
             try
             {
                 if (File.Exists(PDFPath))
@@ -253,24 +253,24 @@ namespace NorvoBex.WebControls
                     foreach (String s in SingLst)
                     {
                         RaiseLog(LogLevel.Debug, "盖章数据:" + s);
-                        W7xXIVaukV.GetType().InvokeMember("InitEDS", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, null);
-                        object obj = W7xXIVaukV.GetType().InvokeMember("FromFile", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, new object[] { PDFPath });
+                        kingGridObject.GetType().InvokeMember("InitEDS", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
+                        object obj = kingGridObject.GetType().InvokeMember("FromFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { PDFPath });
                         if (obj.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = W7xXIVaukV.GetType().InvokeMember("LoadDoc", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, null);
+                        obj = kingGridObject.GetType().InvokeMember("LoadDoc", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
                         if (obj.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = W7xXIVaukV.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, new object[] { s });
+                        obj = kingGridObject.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { s });
                         // This check tests the Document_Add result.
                         if (obj.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = W7xXIVaukV.GetType().InvokeMember("SaveToFile", System.Reflection.BindingFlags.InvokeMethod, null, W7xXIVaukV, null);
+                        obj = kingGridObject.GetType().InvokeMember("SaveToFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
                         RaiseLog(LogLevel.Debug, "************************返回************************" + (obj != null ? obj.ToString() : null));
                         if (obj.ToString() != "S_OK")
                         {
@@ -280,9 +280,9 @@ namespace NorvoBex.WebControls
                         // returns false.
                         flag = true;
                     }
-                    if (W7xXIVaukV != null)
+                    if (kingGridObject != null)
                     {
-                        W7xXIVaukV = null;
+                        kingGridObject = null;
                     }
                     RaiseLog(LogLevel.Debug, "************************返回************************" + flag.ToString());
                     return flag;

@@ -4,6 +4,6 @@ namespace NorvoBex.WebControls
     public partial class PDFSignCombiner
     {
         /// <summary>The late-bound KingGrid COM object of SignWithComObject2 (created, used and dropped there).</summary>
-        private object W7xXIVaukV;
+        private object kingGridObject;
     }
 }

@@ -13,7 +13,7 @@ using NorvoBex;
 using CaProviderBase = NorvoBex.CommonCA;
 using ResourceStrings;
 using AxSZCAPKIALib2;
-using O1RGxMfHXwrbkVmUlDh;
+using SzcaPkiaHost;
 namespace CertificateClient2
 {
     using StringTable = global::ResourceStrings.StringTable;

@@ -6,7 +6,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace O1RGxMfHXwrbkVmUlDh
+namespace SzcaPkiaHost
 {
     internal class ControlHost : Form
     {

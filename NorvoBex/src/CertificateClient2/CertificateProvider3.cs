@@ -110,7 +110,7 @@ namespace CertificateClient2
                 // SignControl is taken from a new ControlHost on each call, so calling CAInit
                 // again replaces the previous control reference.
                 this.controlHost = new ControlHost();
-                SignControl = controlHost.La9I5u1xGt;
+                SignControl = controlHost.PkiaControl;
 
                 // Returns 1 on success and 0 on any exception.
                 return 1;

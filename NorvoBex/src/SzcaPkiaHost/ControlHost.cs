@@ -10,17 +10,17 @@ namespace SzcaPkiaHost
 {
     internal class ControlHost : Form
     {
-        public AxSZCAPKIALib2.AxSZCAPKIA La9I5u1xGt;
+        public AxSZCAPKIALib2.AxSZCAPKIA PkiaControl;
 
         public ControlHost()
         {
-            this.La9I5u1xGt = new AxSZCAPKIALib2.AxSZCAPKIA();
-            ((ISupportInitialize)this.La9I5u1xGt).BeginInit();
+            this.PkiaControl = new AxSZCAPKIALib2.AxSZCAPKIA();
+            ((ISupportInitialize)this.PkiaControl).BeginInit();
             this.SuspendLayout();
-            this.La9I5u1xGt.Enabled = true;
-            this.La9I5u1xGt.Name = "axSZCAPKIA1";
-            this.Controls.Add(this.La9I5u1xGt);
-            ((ISupportInitialize)this.La9I5u1xGt).EndInit();
+            this.PkiaControl.Enabled = true;
+            this.PkiaControl.Name = "axSZCAPKIA1";
+            this.Controls.Add(this.PkiaControl);
+            ((ISupportInitialize)this.PkiaControl).EndInit();
             this.ResumeLayout(false);
         }
     }

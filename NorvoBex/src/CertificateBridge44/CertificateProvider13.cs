@@ -225,12 +225,12 @@ namespace CertificateBridge44
 
         #region 实现必须实现的方法
 
-        public override string DataVerify(string LzbHfGLIn, string AtBCF06P, string signval, short signup, string signning, short signtime, short result)
+        public override string DataVerify(string sourceData, string inSealInfo, string signval, short signup, string signning, short signtime, short result)
         {
             try
             {
                 //信息验签
-                return device.DataVerify(LzbHfGLIn, signval);
+                return device.DataVerify(sourceData, signval);
             }
             catch (Exception ex)
             {

@@ -1,11 +1,11 @@
-// The maker's start-up hook (under the obfuscated name its caller uses) that
+// The maker's start-up hook that
 // CertificateCaClient2.CaCertProvider calls first in its constructor; the parts do not hold it. Like
 // Bootstrap.NoOpHelper.Initialize it prepares nothing the caller reads: the call returns at once.
 namespace Bootstrap
 {
     internal static class RuntimeInitializer
     {
-        public static void UnwtTQOz0uaVv()
+        public static void Initialize()
         {
         }
     }

@@ -595,7 +595,7 @@ namespace CertificateCaClient2
 		public CaCertProvider()
 		{
 			// Runs before any field is set, so it must stay the first statement.
-			RuntimeInitializer.UnwtTQOz0uaVv();
+			RuntimeInitializer.Initialize();
 			// Both ProgIDs are empty, because the object is created from a CLSID in CAInit rather
 			// than by ProgID.
 			progIds = new string[2]

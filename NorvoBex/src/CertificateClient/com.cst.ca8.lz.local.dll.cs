@@ -568,7 +568,7 @@ namespace CertificateClient
                     }
                     DeviceKeyDialog frm = new DeviceKeyDialog();
                     frm.ShowDialog();
-                    this.deviceKey = frm.Vk7me5d1dv();
+                    this.deviceKey = frm.GetDeviceKey();
                 }
                 return this.deviceKey;
             }

@@ -2,7 +2,7 @@ using I70cPtrbjCQQLjOu2nO;
 
 using StartupHooks;
 
-using kmFsTjJevvq5AI3QlX = NorvoBex.CommonCA;
+using CaProviderBase = NorvoBex.CommonCA;
 
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using System.Text;
 namespace CaProviders
 {
 	[Obsolete("作废，具体咨询CA组")]
-	internal class LegacyComCertProvider : kmFsTjJevvq5AI3QlX
+	internal class LegacyComCertProvider : CaProviderBase
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()

@@ -1,7 +1,7 @@
 namespace CertificateClient
 {
     using System;
-    using rvEGOC7lRUCMBtUFSJ = NorvoBex.CommonCA;
+    using CaProviderBase = NorvoBex.CommonCA;
 
     internal class CaDeviceProvider : NorvoBex.CommonCA
     {

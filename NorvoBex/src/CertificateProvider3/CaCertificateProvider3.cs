@@ -14,16 +14,16 @@ namespace CertificateProvider3
 
         public CaCertificateProvider3()
         {
-            iSMldnZT2B = "";
-            pthlnE2Erq = "";
-            AlBle9uOOA = new string[] { StringTable.StringTable.GetString2(113970), StringTable.StringTable.GetString2(114026) };
+            userPin = "";
+            certificateId = "";
+            progIds = new string[] { StringTable.StringTable.GetString2(113970), StringTable.StringTable.GetString2(114026) };
         }
 
-        private string iSMldnZT2B;
+        private string userPin;
 
-        private string pthlnE2Erq;
+        private string certificateId;
 
-        private object SCllCr5qZb;
+        private object comObject;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAType()
@@ -31,12 +31,12 @@ namespace CertificateProvider3
             return (int)NorvoBex.CABase.CALibrary.SHUGUANG;
         }
 
-        private string[] AlBle9uOOA;
+        private string[] progIds;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string[] GetProgID()
         {
-            return AlBle9uOOA;
+            return progIds;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -45,7 +45,7 @@ namespace CertificateProvider3
             try
             {
                 Type oType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(105406)));
-                SCllCr5qZb = Activator.CreateInstance(oType);
+                comObject = Activator.CreateInstance(oType);
 
 
                 return 1;
@@ -60,7 +60,7 @@ namespace CertificateProvider3
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void CAClose()
         {
-            SCllCr5qZb = null;
+            comObject = null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -68,8 +68,8 @@ namespace CertificateProvider3
         {
             try
             {
-                iSMldnZT2B = "";
-                pthlnE2Erq = "";
+                userPin = "";
+                certificateId = "";
 
 
 
@@ -91,14 +91,14 @@ namespace CertificateProvider3
             try
             {
                 string s;
-                s = (SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918066), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { })).ToString();
+                s = (comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918066), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { })).ToString();
                 ShowLog(StringTable.StringTable.GetString2(918092) + s);
                 int strPos = s.IndexOf((StringTable.StringTable.GetString2(450380)));
 
                 string tc = s.Substring(0, strPos);
-                pthlnE2Erq = tc.Substring(tc.IndexOf((StringTable.StringTable.GetString2(450390))) + 2, tc.Length - tc.IndexOf((StringTable.StringTable.GetString2(450390))) - 2);
+                certificateId = tc.Substring(tc.IndexOf((StringTable.StringTable.GetString2(450390))) + 2, tc.Length - tc.IndexOf((StringTable.StringTable.GetString2(450390))) - 2);
 
-                return pthlnE2Erq;
+                return certificateId;
             }
             catch (Exception ex)
             {
@@ -112,12 +112,12 @@ namespace CertificateProvider3
         {
             try
             {
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
 
-                object oCert = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq });
+                object oCert = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId });
 
                 if (oCert.ToString() == "")
                 {
@@ -125,7 +125,7 @@ namespace CertificateProvider3
                     return "";
                 }
 
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { oCert, 2 }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { oCert, 2 }).ToString();
 
             }
             catch (Exception ex)
@@ -140,11 +140,11 @@ namespace CertificateProvider3
         {
             try
             {
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918208), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq, 1 }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918208), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId, 1 }).ToString();
 
             }
             catch (Exception ex)
@@ -161,15 +161,15 @@ namespace CertificateProvider3
 
             try
             {
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
 
-                object oCert = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq });
+                object oCert = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId });
 
 
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { oCert, 12 }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { oCert, 12 }).ToString();
             }
             catch (Exception ex)
             {
@@ -199,11 +199,11 @@ namespace CertificateProvider3
         {
             try
             {
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId }).ToString();
 
             }
             catch (Exception ex)
@@ -218,26 +218,26 @@ namespace CertificateProvider3
         {
             try
             {
-                if (iSMldnZT2B == "")
+                if (userPin == "")
                 {
                     PinDialogs.PinDialog oFrmPin = new PinDialogs.PinDialog();
                     oFrmPin.ShowDialog();
-                    iSMldnZT2B = oFrmPin.GetPin();
+                    userPin = oFrmPin.GetPin();
                 }
 
 
-                if (Convert.ToInt32(SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { ReadCertificateId(), iSMldnZT2B })) != 1)
+                if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { ReadCertificateId(), userPin })) != 1)
                 {
                     ShowLog(StringTable.StringTable.GetString2(450660));
-                    iSMldnZT2B = "";
+                    userPin = "";
                     return "";
                 }
 
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(105314), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq, strContext }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105314), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId, strContext }).ToString();
             }
             catch (Exception ex)
             {
@@ -252,7 +252,7 @@ namespace CertificateProvider3
             try
             {
                 object oRet;
-                oRet = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { sign, context, orgContext });
+                oRet = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { sign, context, orgContext });
                 if (oRet.ToString() == (StringTable.StringTable.GetString2(11324)))
                 {
                     return StringTable.StringTable.GetString2(11324);
@@ -276,13 +276,13 @@ namespace CertificateProvider3
             try
             {
                 object oRet;
-                if (SCllCr5qZb == null)
+                if (comObject == null)
                 {
                     Type oType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(105406)));
-                    SCllCr5qZb = Activator.CreateInstance(oType);
+                    comObject = Activator.CreateInstance(oType);
                 }
 
-                oRet = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { sign, context, orgContext });
+                oRet = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { sign, context, orgContext });
                 if (oRet != null)
                 {
 
@@ -315,11 +315,11 @@ namespace CertificateProvider3
         {
             try
             {
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq }).ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId }).ToString();
 
             }
             catch (Exception ex)
@@ -352,7 +352,7 @@ namespace CertificateProvider3
 
                 try
                 {
-                    strResult = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { certResult, plainText }).ToString();
+                    strResult = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certResult, plainText }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -363,17 +363,17 @@ namespace CertificateProvider3
             else
             {
                 ShowLog(StringTable.StringTable.GetString2(918772));
-                ShowLog(StringTable.StringTable.GetString2(918800) + pthlnE2Erq);
+                ShowLog(StringTable.StringTable.GetString2(918800) + certificateId);
 
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
 
                 try
                 {
-                    object oCert = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq });
-                    strResult = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { oCert, plainText }).ToString();
+                    object oCert = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId });
+                    strResult = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { oCert, plainText }).ToString();
 
                 }
                 catch (Exception ex)
@@ -395,37 +395,37 @@ namespace CertificateProvider3
         {
             try
             {
-                if (iSMldnZT2B == "")
+                if (userPin == "")
                 {
                     PinDialogs.PinDialog oFrmPin = new PinDialogs.PinDialog();
                     oFrmPin.ShowDialog();
-                    iSMldnZT2B = oFrmPin.GetPin();
+                    userPin = oFrmPin.GetPin();
                 }
 
-                if (pthlnE2Erq == "")
+                if (certificateId == "")
                 {
                     ReadCertificateId();
                 }
 
 
-                ShowLog(StringTable.StringTable.GetString2(918858) + pthlnE2Erq);
-                if (pthlnE2Erq == "")
+                ShowLog(StringTable.StringTable.GetString2(918858) + certificateId);
+                if (certificateId == "")
                 {
                     ShowLog(StringTable.StringTable.GetString2(450866));
                     return "";
                 }
 
 
-                object oResult = SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq, iSMldnZT2B });
+                object oResult = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId, userPin });
                 if (Convert.ToInt32(oResult) != 1)
                 {
                     ShowLog(StringTable.StringTable.GetString2(427626) + oResult.ToString());
-                    iSMldnZT2B = "";
+                    userPin = "";
                     return "";
                 }
 
-                ShowLog(StringTable.StringTable.GetString2(918858) + pthlnE2Erq);
-                return SCllCr5qZb.GetType().InvokeMember(StringTable.StringTable.GetString2(918884), System.Reflection.BindingFlags.InvokeMethod, null, SCllCr5qZb, new object[] { pthlnE2Erq, cipherText }).ToString();
+                ShowLog(StringTable.StringTable.GetString2(918858) + certificateId);
+                return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918884), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { certificateId, cipherText }).ToString();
 
             }
             catch (Exception ex)

@@ -72,7 +72,7 @@ public override string CreateLastTBFileJSZX(string fileWantToSign, string fileNa
             return "删除旧的证书绑定缓存文件异常！";
         }
         certencpt = GetCertEncrypt();
-        string bindhkfp = A8Tdm8Onja(certencpt);
+        string bindhkfp = GeneralEncryTBRCer(certencpt);
         certinfotemp = GetCertConext();
         ShowLog("取得的证书对象为：" + certinfotemp);
         string currentSN = GetCertContent(certinfotemp, NorvoBex.AlvorioCAType.X509Struct.SERIALNUMBER);

@@ -102,7 +102,7 @@ namespace CaContracts
 				}
 				
 				encryptCert = GetCertEncrypt();
-				string encryptCertPath = A8Tdm8Onja(encryptCert);
+				string encryptCertPath = GeneralEncryTBRCer(encryptCert);
 				signCert = GetCertConext();
 				
 				ShowLog(StringTable.StringTable.GetString2(83752) + signCert);

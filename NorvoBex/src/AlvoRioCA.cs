@@ -204,7 +204,7 @@ public class AlvoRioCA
 				break;
 			case 51:
 			case 52:
-				instance = new pbtlTtGMlRyfjCpxFmH.WhiteboardCertClient();
+				instance = new WhiteboardCert.WhiteboardCertClient();
 				break;
 			case 53:
 				instance = new NorvoBex.PELBEFEN.PELBEFENImp();
@@ -872,7 +872,7 @@ public class AlvoRioCA
 				instance = new CaScriptProviders.ScriptClientProvider();
 				break;
 			case 272:
-				instance = new SnCPPmkm2lw97QyjNmO.etiMtak56VtlaOElaCQ();
+				instance = new CertificateLibCa.CertificateLibCaProvider();
 				break;
 			case 273:
 				instance = new NorvoBex.VALRONO.VALRONOImp();

@@ -1,8 +1,8 @@
 using I70cPtrbjCQQLjOu2nO;
 
-using JYGQJZruQb9ny6vXoPJ;
+using StartupHooks;
 
-using kmFsTjJevvq5AI3QlX = NorvoBex.CommonCA;
+using CaProviderBase = NorvoBex.CommonCA;
 
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using System.Text;
 namespace CaProviders
 {
 	[Obsolete("作废，具体咨询CA组")]
-	internal class LegacyComCertProvider : kmFsTjJevvq5AI3QlX
+	internal class LegacyComCertProvider : CaProviderBase
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()
@@ -546,7 +546,7 @@ namespace CaProviders
 		public LegacyComCertProvider()
 		{
 			// This call runs before progIds is assigned, so it sees the field still null.
-			tuc56crWesH8Ed7GZeQ.Jh1DH6Mzy4pBj();
+			DriverStartupHook.Initialize();
 			this.progIds = new string[]
 			{
 				IyGF36rIPmCueAbT2LA.yLYBDxJR3d(165162),

@@ -1,7 +1,7 @@
 namespace CertificateClient
 {
     using System;
-    using rvEGOC7lRUCMBtUFSJ = NorvoBex.CommonCA;
+    using CaProviderBase = NorvoBex.CommonCA;
 
     internal class CaDeviceProvider : NorvoBex.CommonCA
     {
@@ -568,7 +568,7 @@ namespace CertificateClient
                     }
                     DeviceKeyDialog frm = new DeviceKeyDialog();
                     frm.ShowDialog();
-                    this.deviceKey = frm.Vk7me5d1dv();
+                    this.deviceKey = frm.GetDeviceKey();
                 }
                 return this.deviceKey;
             }

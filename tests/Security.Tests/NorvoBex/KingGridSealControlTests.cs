@@ -8,7 +8,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>
-    /// PDF62, the KingGrid iWebPDF seal control (EpDocShowCtl.27.cs): it counts the seals of a PDF
+    /// PDF62, the KingGrid iWebPDF seal control (EpDocShowCtl.PDF61-PDF63.cs): it counts the seals of a PDF
     /// with KingGrid's engine and says a PDF has a seal when the file holds KingGrid's seal marker.
     /// </summary>
     public class KingGridSealControlTests : IDisposable

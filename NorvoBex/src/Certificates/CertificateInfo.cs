@@ -1,33 +1,48 @@
-using System;
-using System.Security.Cryptography.X509Certificates;
+using System.CodeDom.Compiler;
+using System.Runtime.CompilerServices;
 
 namespace Certificates
 {
     /// <summary>
-    /// Mutable holder with no validation; each setter stores its value as given, null included.
+    /// Plain holder with no validation: any int type and any string, including null, are stored as
+    /// given, and unset fields read back as 0 or null.
     /// </summary>
-    class CertificateInfo
+    internal class CertificateInfo
     {
-        private int certType;
-        private string commonName;
-        private string alias;
-
-        /// <summary>
-        /// Any int is accepted, since no range check happens here.
-        /// </summary>
         public int CertType
         {
-            get { return certType; } set { certType = value; }
+            // NoInlining keeps each accessor a real call at runtime rather than being folded into
+            // callers.
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => certType;
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set => certType = value;
         }
 
-        public String CommonName
+        public string CommonName
         {
-            get { return commonName; } set { commonName = value; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get => commonName;
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set => commonName = value;
         }
 
-        public String Alias
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public string GetDescription()
         {
-            get { return alias; } set { alias = value; }
+            return description;
         }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetDescription(string d)
+        {
+            description = d;
+        }
+
+        private int certType;
+
+        private string commonName;
+
+        private string description;
     }
 }

@@ -374,8 +374,7 @@ namespace Alvorio.ZTB.WebControls
                     // signature in the document afterwards.
                     if (docCtl.OpenFile(pdfPath, ""))
                     {
-                        int result = docCtl.XSFindTxtAddSignature2("标识:", 0, pin, 3, 0);
-                        if (result != 0)
+                        if (docCtl.XSFindTxtAddSignature2("标识:", 0, pin, 3, 0) != 0)
                             return false;
                         if (docCtl.GetCurrentSignatureCount() > 0)
                             return true;

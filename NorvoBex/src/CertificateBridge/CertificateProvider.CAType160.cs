@@ -132,13 +132,12 @@ namespace CertificateBridge
 		{
 			try
 			{
-				string text = this.signServer.GetType().InvokeMember(
+				return this.signServer.GetType().InvokeMember(
 					"GetSubjectOrgName",
 					System.Reflection.BindingFlags.InvokeMethod,
 					null,
 					this.signServer,
 					new object[0]).ToString();
-				return text;
 			}
 			catch (Exception ex)
 			{
@@ -154,13 +153,12 @@ namespace CertificateBridge
 			string result;
 			try
 			{
-				string array = this.signServer.GetType().InvokeMember(
+				result = this.signServer.GetType().InvokeMember(
 					"GetSubjectInfo",
 					System.Reflection.BindingFlags.InvokeMethod,
 					null,
 					this.signServer,
-					new object[] { this.GetCertificateData(), 4 }).ToString();
-				result = array.Split(new char[] { ' ' })[0];
+					new object[] { this.GetCertificateData(), 4 }).ToString().Split(new char[] { ' ' })[0];
 			}
 			catch (Exception ex)
 			{
@@ -431,8 +429,7 @@ namespace CertificateBridge
 			try
 			{
 				axOcxToChen = form.axOcxToChen1;
-				string result = axOcxToChen.ReadSerial(4).ToString();
-				return result;
+				return axOcxToChen.ReadSerial(4).ToString();
 			}
 			catch (Exception ex)
 			{

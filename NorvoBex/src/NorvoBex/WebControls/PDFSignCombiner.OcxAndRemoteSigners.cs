@@ -488,7 +488,7 @@ namespace NorvoBex.WebControls
 
                 p_array = JObject.Parse(PostRequest2(strIKeySignServer, sParams));
 
-                string sCode = ((object)(p_array["code"])).ToString();
+                string sCode = p_array["code"].ToString();
 
                 // Any code other than 200 stops the loop. nReturn then holds that code, so the
                 // method returns false.
@@ -498,7 +498,7 @@ namespace NorvoBex.WebControls
                     break;
                 }
 
-                string retPdf = ((object)(p_array["result"])).ToString();
+                string retPdf = p_array["result"].ToString();
 
                 if (!SaveBase64File(retPdf, TmpPdfPath))
                 {

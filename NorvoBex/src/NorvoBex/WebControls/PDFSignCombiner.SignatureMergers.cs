@@ -325,11 +325,10 @@ namespace NorvoBex.WebControls
 					foreach (string text in list)
 					{
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text);
-						string text2 = Guid.NewGuid().ToString();
 						// Each entry is written to a uniquely named PDF beside the input and then
 						// copied over it on success. The temporary file is then deleted. A later
 						// failure leaves the earlier copies in place.
-						string text3 = Path.GetDirectoryName(d) + "\\" + text2 + ".pdf";
+						string text3 = Path.GetDirectoryName(d) + "\\" + Guid.NewGuid().ToString() + ".pdf";
 						result = PDFSignCombiner.PDFSerSign4FJ.InsertXMLFromFileToFile(d, text3, text);
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "CJCA合并返回值为:" + result.ToString());
 						if (result)

@@ -94,14 +94,12 @@ namespace CertificateBridge
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetSignCertificate()
 		{
-			string text = "";
-			text = this.signServer.GetType().InvokeMember(
+			return this.signServer.GetType().InvokeMember(
 				"ExportPublicKey",
 				System.Reflection.BindingFlags.InvokeMethod,
 				null,
 				this.signServer,
 				new object[0]).ToString();
-			return text;
 		}
 
 		// 获取证书序列号

@@ -94,14 +94,12 @@ namespace CertificateBridge
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetSignCertificate()
 		{
-			string text = "";
-			text = this.signServer.GetType().InvokeMember(
+			return this.signServer.GetType().InvokeMember(
 				"ExportPublicKey",
 				System.Reflection.BindingFlags.InvokeMethod,
 				null,
 				this.signServer,
 				new object[0]).ToString();
-			return text;
 		}
 
 		// 获取证书序列号
@@ -132,13 +130,12 @@ namespace CertificateBridge
 		{
 			try
 			{
-				string text = this.signServer.GetType().InvokeMember(
+				return this.signServer.GetType().InvokeMember(
 					"GetSubjectOrgName",
 					System.Reflection.BindingFlags.InvokeMethod,
 					null,
 					this.signServer,
 					new object[0]).ToString();
-				return text;
 			}
 			catch (Exception ex)
 			{
@@ -154,13 +151,12 @@ namespace CertificateBridge
 			string result;
 			try
 			{
-				string array = this.signServer.GetType().InvokeMember(
+				result = this.signServer.GetType().InvokeMember(
 					"GetSubjectInfo",
 					System.Reflection.BindingFlags.InvokeMethod,
 					null,
 					this.signServer,
-					new object[] { this.GetCertificateData(), 4 }).ToString();
-				result = array.Split(new char[] { ' ' })[0];
+					new object[] { this.GetCertificateData(), 4 }).ToString().Split(new char[] { ' ' })[0];
 			}
 			catch (Exception ex)
 			{
@@ -431,8 +427,7 @@ namespace CertificateBridge
 			try
 			{
 				axOcxToChen = form.axOcxToChen1;
-				string result = axOcxToChen.ReadSerial(4).ToString();
-				return result;
+				return axOcxToChen.ReadSerial(4).ToString();
 			}
 			catch (Exception ex)
 			{

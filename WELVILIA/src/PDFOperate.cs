@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Collections;
-using XS_PDF_DoS.text;
-using XS_PDF_DoS.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using System.IO;
 using System.Xml;
-using XS_PDF_DoS.text.pdf.draw;
+using iTextSharp.text.pdf.draw;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -38,11 +38,11 @@ namespace WELVILIA
             IList<Dictionary<String, Object>> bookmarksall = null;
             Dictionary<String, Object> mainbookmarks = null;
             BaseFont bfChinese;
-            XS_PDF_DoS.text.Font fntChinese;
+            iTextSharp.text.Font fntChinese;
             try
             {
                 bfChinese = BaseFont.CreateFont(Environment.GetEnvironmentVariable("windir") + "\\fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-                fntChinese = new XS_PDF_DoS.text.Font(bfChinese, 12, XS_PDF_DoS.text.Font.NORMAL, BaseColor.BLACK);
+                fntChinese = new iTextSharp.text.Font(bfChinese, 12, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(FileXMLInfo);
                 document = new Document(PageSize.A4, 50f,50f,50f,50f);
@@ -50,7 +50,7 @@ namespace WELVILIA
 
                 using (FileStream fileStream = new FileStream(destFile, FileMode.Create, FileAccess.Write))
                 {
-                    XS_PDF_DoS.text.Image image = null;
+                    iTextSharp.text.Image image = null;
                     PdfWriter writer = PdfWriter.GetInstance(document, fileStream);
 
                     #region 读取水印文件
@@ -78,7 +78,7 @@ namespace WELVILIA
                         MemoryStream msresult = new MemoryStream();
                         sjesignimagebaseimage.Save(msresult, ImageFormat.Jpeg);
                         msresult.Position = 0;
-                        image = XS_PDF_DoS.text.Image.GetInstance(msresult);
+                        image = iTextSharp.text.Image.GetInstance(msresult);
                         image.SetAbsolutePosition(0, 0);
                         image.ScaleAbsolute(1024f, 1362f);
                     }
@@ -237,12 +237,12 @@ namespace WELVILIA
                     System.IO.File.Delete(destFile);
                 }
                 BaseFont bfChinese = BaseFont.CreateFont(Environment.GetEnvironmentVariable("windir") + "\\fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-                XS_PDF_DoS.text.Font fntChinese = new XS_PDF_DoS.text.Font(bfChinese, 12, XS_PDF_DoS.text.Font.NORMAL, BaseColor.BLACK);
+                iTextSharp.text.Font fntChinese = new iTextSharp.text.Font(bfChinese, 12, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
                 document = new Document();
                 ArrayList FileList = new ArrayList();
                 using (FileStream fileStream = new FileStream(destFile, FileMode.Create, FileAccess.Write))
                 {
-                    XS_PDF_DoS.text.Image image = null;
+                    iTextSharp.text.Image image = null;
                     PdfWriter writer = PdfWriter.GetInstance(document, fileStream);
 
                     #region 读取水印文件
@@ -266,7 +266,7 @@ namespace WELVILIA
                         MemoryStream msresult = new MemoryStream();
                         sjesignimagebaseimage.Save(msresult, ImageFormat.Jpeg);
                         msresult.Position = 0;
-                        image = XS_PDF_DoS.text.Image.GetInstance(msresult);
+                        image = iTextSharp.text.Image.GetInstance(msresult);
                         image.SetAbsolutePosition(0, 0);
                         image.ScaleAbsolute(1024f, 1362f);
                     }
@@ -328,7 +328,7 @@ namespace WELVILIA
                 }
                 for (int i = 1; i <= src.NumberOfPages; i++)
                 {
-                    XS_PDF_DoS.text.Rectangle pagesize = src.GetPageSizeWithRotation(i);
+                    iTextSharp.text.Rectangle pagesize = src.GetPageSizeWithRotation(i);
                     // The page box is moved to start at y = 0 so the imported page, drawn at the
                     // origin, lines up with the new page.
                     pagesize.Top -= pagesize.Bottom;
@@ -479,9 +479,9 @@ namespace WELVILIA
             string _onTitle = "";
             string _onFooter = "";
             BaseFont _baseFont = null;
-            XS_PDF_DoS.text.Image _WaterImage = null;
+            iTextSharp.text.Image _WaterImage = null;
             Boolean _IsNeedShowPageNum = false;
-            public PdfPageEvents(BaseFont bfBaseFont, XS_PDF_DoS.text.Image WaterImage, Boolean IsNeedShowPageNum, string onTitle, string onFooter)
+            public PdfPageEvents(BaseFont bfBaseFont, iTextSharp.text.Image WaterImage, Boolean IsNeedShowPageNum, string onTitle, string onFooter)
             {
                 _baseFont = bfBaseFont;
                 _WaterImage = WaterImage;
@@ -496,7 +496,7 @@ namespace WELVILIA
                 // A shared 100x100 template created once. It is stamped on every page but nothing
                 // is ever drawn into it.
                 _tpl = writer.DirectContent.CreateTemplate(100, 100);
-                _tpl.BoundingBox = new XS_PDF_DoS.text.Rectangle(-20, -20, 100, 100);
+                _tpl.BoundingBox = new iTextSharp.text.Rectangle(-20, -20, 100, 100);
             }
             public void OnStartPage(PdfWriter writer, Document document)
             {
@@ -510,7 +510,7 @@ namespace WELVILIA
             public void OnChapterEnd(PdfWriter writer, Document document, float paragraphPosition) { }
             public void OnSection(PdfWriter writer, Document document, float paragraphPosition, int depth, Paragraph title) { }
             public void OnSectionEnd(PdfWriter writer, Document document, float paragraphPosition) { }
-            public void OnGenericTag(PdfWriter writer, Document document, XS_PDF_DoS.text.Rectangle rect, String text) { }
+            public void OnGenericTag(PdfWriter writer, Document document, iTextSharp.text.Rectangle rect, String text) { }
 
             private float GetCenterTextPosition(String text, PdfWriter writer)
             {

@@ -1,48 +1,17 @@
-// Stand-in for the renamed iTextSharp 5 (XS_PDF_DoS.text...) that WELVILIA calls: the types whose
-// iTextSharp 5 members differ from iTextSharp.LGPLv2.Core's (iTextSharp 4.1.6's API). Each hands
-// on to the real type; only the members that WELVILIA calls.
+// Stand-in for the types of iTextSharp 5 whose members WELVILIA calls with other types than
+// iTextSharp.LGPLv2.Core (iTextSharp 4.1.6's API) has: the writer's outline and the bookmark helper
+// take plain dictionaries, and the page event gets this writer. Each hands on to the real type; only
+// the members that WELVILIA calls. GlobalUsings.cs names them for WELVILIA.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.util;
-
-namespace XS_PDF_DoS.text
-{
-    /// <summary>iTextSharp's Font; the name WELVILIA qualifies.</summary>
-    public class Font : iTextSharp.text.Font
-    {
-        public Font(iTextSharp.text.pdf.BaseFont bf, float size, int style, iTextSharp.text.BaseColor color)
-            : base(bf, size, style, color) { }
-    }
-
-    /// <summary>iTextSharp's Rectangle; the name WELVILIA qualifies.</summary>
-    public class Rectangle : iTextSharp.text.Rectangle
-    {
-        public Rectangle(float llx, float lly, float urx, float ury) : base(llx, lly, urx, ury) { }
-        public Rectangle(iTextSharp.text.Rectangle rect) : base(rect) { }
-    }
-
-    /// <summary>iTextSharp's Image; the name WELVILIA qualifies.</summary>
-    public class Image : iTextSharp.text.Image
-    {
-        private Image(iTextSharp.text.Image image) : base(image) { }
-
-        public static new Image GetInstance(Stream stream)
-        {
-            return new Image(iTextSharp.text.Image.GetInstance(stream));
-        }
-    }
-}
-
-namespace XS_PDF_DoS.text.pdf.draw
-{
-}
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace XS_PDF_DoS.text.pdf
 {
-    using XS_PDF_DoS.text;
-
-    /// <summary>iTextSharp 5's page-event interface, over the stand-in writer and rectangle.</summary>
+    /// <summary>iTextSharp 5's page-event interface, over the stand-in writer.</summary>
     public interface IPdfPageEvent
     {
         void OnOpenDocument(PdfWriter writer, Document document);
@@ -55,21 +24,7 @@ namespace XS_PDF_DoS.text.pdf
         void OnChapterEnd(PdfWriter writer, Document document, float paragraphPosition);
         void OnSection(PdfWriter writer, Document document, float paragraphPosition, int depth, Paragraph title);
         void OnSectionEnd(PdfWriter writer, Document document, float paragraphPosition);
-        void OnGenericTag(PdfWriter writer, Document document, Rectangle rect, String text);
-    }
-
-    /// <summary>iTextSharp 5's PdfReader: a real reader, with the 5.x names WELVILIA uses.</summary>
-    public class PdfReader : iTextSharp.text.pdf.PdfReader
-    {
-        /// <summary>iTextSharp 5's debug switch; iTextSharp.LGPLv2.Core has none, so it is only kept.</summary>
-        public static bool debugmode;
-
-        public PdfReader(string filename) : base(filename) { }
-
-        public new Rectangle GetPageSizeWithRotation(int index)
-        {
-            return new Rectangle(base.GetPageSizeWithRotation(index));
-        }
+        void OnGenericTag(PdfWriter writer, Document document, iTextSharp.text.Rectangle rect, String text);
     }
 
     /// <summary>iTextSharp 5's outline helper: bookmarks as plain dictionaries.</summary>
@@ -188,7 +143,7 @@ namespace XS_PDF_DoS.text.pdf
             public void OnSectionEnd(iTextSharp.text.pdf.PdfWriter w, Document d, float p) { _event.OnSectionEnd(_owner, d, p); }
             public void OnGenericTag(iTextSharp.text.pdf.PdfWriter w, Document d, iTextSharp.text.Rectangle r, String text)
             {
-                _event.OnGenericTag(_owner, d, r == null ? null : new Rectangle(r), text);
+                _event.OnGenericTag(_owner, d, r, text);
             }
         }
     }

@@ -1,13 +1,8 @@
-// Stand-in for the renamed iTextSharp 5 that WELVILIA calls as XS_PDF_DoS.text(.pdf, .pdf.draw).
-// The names that iTextSharp.LGPLv2.Core (iTextSharp 4.1.6's API) serves as they are called are
-// handed on to it here; Facade.cs holds the few types whose members differ.
-global using Document = iTextSharp.text.Document;
-global using PageSize = iTextSharp.text.PageSize;
-global using Paragraph = iTextSharp.text.Paragraph;
-global using BaseColor = iTextSharp.text.BaseColor;
-global using BaseFont = iTextSharp.text.pdf.BaseFont;
-global using PdfContentByte = iTextSharp.text.pdf.PdfContentByte;
-global using PdfTemplate = iTextSharp.text.pdf.PdfTemplate;
-global using PdfImportedPage = iTextSharp.text.pdf.PdfImportedPage;
-global using PdfAnnotation = iTextSharp.text.pdf.PdfAnnotation;
-global using PdfCopy = iTextSharp.text.pdf.PdfCopy;
+// WELVILIA calls iTextSharp 5 (iTextSharp.text, .pdf, .pdf.draw). iTextSharp.LGPLv2.Core
+// (iTextSharp 4.1.6's API) serves those namespaces; the names below are the iTextSharp 5 types whose
+// members it calls with other types, which Facade.cs stands in for, and Extensions.cs holds the
+// iTextSharp 5 members the real types lack.
+global using PdfWriter = XS_PDF_DoS.text.pdf.PdfWriter;
+global using IPdfPageEvent = XS_PDF_DoS.text.pdf.IPdfPageEvent;
+global using SimpleBookmark = XS_PDF_DoS.text.pdf.SimpleBookmark;
+global using XS_PDF_DoS.text;

@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using YupfhPGGths2p2c6PPe;
+using Steps;
 using ExtensionBase;
 
 namespace Bootstrap

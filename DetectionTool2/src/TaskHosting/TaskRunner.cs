@@ -1,4 +1,4 @@
-using YupfhPGGths2p2c6PPe;
+using Steps;
 
 namespace TaskHosting
 {

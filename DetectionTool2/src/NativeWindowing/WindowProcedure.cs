@@ -1,6 +1,6 @@
 using System;
 
-namespace THUtC72jj0LHyiiffV
+namespace NativeWindowing
 {
     /// <summary>
     /// Window procedure shape: window handle, message, wParam, lParam, result.

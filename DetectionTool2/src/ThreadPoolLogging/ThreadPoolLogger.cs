@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
-namespace V61AiMnOeibocXXaFt
+namespace ThreadPoolLogging
 {
 	internal class ThreadPoolLogger
 	{

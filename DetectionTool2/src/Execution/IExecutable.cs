@@ -1,4 +1,4 @@
-namespace wsfIbFCa5LoJrKJteo
+namespace Execution
 {
     /// <summary>
     /// A unit of work that is run through one parameterless Execute call.

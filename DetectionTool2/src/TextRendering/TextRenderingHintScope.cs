@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Text;
 using System.Runtime.CompilerServices;
 
-namespace VjlsVLK9jymHc7bRs1
+namespace TextRendering
 {
 	internal class TextRenderingHintScope : IDisposable
 	{

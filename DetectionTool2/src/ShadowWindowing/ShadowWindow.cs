@@ -529,7 +529,7 @@ namespace ShadowWindowing
             {
                 // Focus landing on the shadow is passed to the owner handle, with the shadow
                 // handle as the third argument.
-                User32.WIIrlWa20a(this.ownerHandle, msg, hWnd, IntPtr.Zero);
+                User32.SendMessage(this.ownerHandle, msg, hWnd, IntPtr.Zero);
             }
 
             if (this.IsMessage(msg, WindowsMessages.WM_SETCURSOR))

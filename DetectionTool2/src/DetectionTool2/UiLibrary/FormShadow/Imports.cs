@@ -182,7 +182,7 @@ namespace DetectionTool2.UiLibrary.FormShadow.Imports
 
         /// <summary>SendMessage: passes a message on to another window.</summary>
         [DllImport("user32.dll", EntryPoint = "SendMessageW")]
-        public static extern IntPtr WIIrlWa20a(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
+        public static extern IntPtr SendMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
     }
 
     internal static class Gdi32

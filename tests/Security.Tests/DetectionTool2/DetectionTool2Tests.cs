@@ -122,7 +122,7 @@ namespace Security.Tests.DetectionTool2Tests
                 List<string> seen = new List<string>();
                 using (frmMain form = new frmMain("test"))
                 {
-                    MethodInfo show = typeof(frmMain).GetMethod("yrFjV0ACku", Private);
+                    MethodInfo show = typeof(frmMain).GetMethod("ShowCheckResult", Private);
                     for (int i = 0; i < keys.Length; i++)
                     {
                         show.Invoke(form, new object[] { new KeyValuePair<string, IpcMsg>(keys[i], results[i]) });

@@ -32,7 +32,7 @@ namespace DetectionTool2.Forms
         private bool IsScanning;
         private bool IsCheckDone;
         private bool ShouldRunCheck;
-        private bool V3owksyTys;
+        private bool HasFailedCheck;
         private bool isOnline;
         private bool isLimited;
         private bool _checkPass;
@@ -40,7 +40,7 @@ namespace DetectionTool2.Forms
         private int ProgressBarWidth;
         private int indexprint;
         private Thread WorkerThread;
-        private KeyValuePair<string, IpcMsg> ANJwasLRGI;
+        private KeyValuePair<string, IpcMsg> CurrentIpcMessage;
         private KeyValuePair<string, IpcMsg> _lastIpcMessage;
         private readonly Dictionary<string, IpcMsg> ResultMessages = new Dictionary<string, IpcMsg>();
         private Dictionary<string, string> certResults = new Dictionary<string, string>();

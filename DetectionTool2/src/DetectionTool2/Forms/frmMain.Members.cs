@@ -15,16 +15,16 @@ namespace DetectionTool2.Forms
 {
     public partial class frmMain
     {
-        /// <summary>Runs one check on a worker thread: bh is the window, state the check's argument.</summary>
+        /// <summary>Runs one check on a worker thread: owner is the window, state the check's argument.</summary>
         private class CheckWorker
         {
-            public frmMain bh;
+            public frmMain owner;
 
             public object state;
 
-            public void bi()
+            public void Run()
             {
-                bh.RunIpcCheckWorker(state);
+                owner.RunIpcCheckWorker(state);
             }
         }
 
@@ -56,7 +56,7 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>Shows one check result as it arrives (posted to the UI thread).</summary>
-        private void yrFjV0ACku(object state)
+        private void ShowCheckResult(object state)
         {
             if (!(state is KeyValuePair<string, IpcMsg>))
             {
@@ -149,7 +149,7 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>The check has ended: the results are judged on the UI thread.</summary>
-        private void umptM9c3cr()
+        private void OnCheckFinished()
         {
             UiContext.Post(delegate
             {
@@ -159,7 +159,7 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>Before a check (off the UI thread): forgets the last results and messages.</summary>
-        private void tNj6VHwdnD()
+        private void ClearLastResults()
         {
             ResultMessages.Clear();
             if (ChannelQueue.qMsg != null)
@@ -169,7 +169,7 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>A check has started: empties the rows and the progress bar.</summary>
-        private void YixjckWyMA()
+        private void ResetCheckView()
         {
             OptionsPanel.Controls.Clear();
             ProgressBar.Value = ProgressBar.Minimum;
@@ -177,7 +177,7 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>Everything passed and a renewal page is set: offers the certificate renewal.</summary>
-        private void WFw621iBit()
+        private void OfferCertRenewal()
         {
             using (RenewCertMsgWeb renew = new RenewCertMsgWeb())
             {
@@ -186,14 +186,14 @@ namespace DetectionTool2.Forms
         }
 
         /// <summary>Brings the status line to the front after its text changed.</summary>
-        private void sub6w02neZ()
+        private void ShowStatusLine()
         {
             StatusPanel.BringToFront();
             StatusLabel.Refresh();
         }
 
         /// <summary>The key check is chosen: the check runs once the window is shown.</summary>
-        private void bGA6fATJdk()
+        private void ScheduleCheck()
         {
             ShouldRunCheck = true;
         }

@@ -181,9 +181,9 @@ namespace DetectionTool2.Forms
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void ConfirmAndReset()
 		{
-			V3owksyTys = true;
+			HasFailedCheck = true;
 			IsScanning = true;
-			if (V3owksyTys)
+			if (HasFailedCheck)
 			{
 				ShowFailedState();
 			}
@@ -202,15 +202,15 @@ namespace DetectionTool2.Forms
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void EvaluateCheckResults()
 		{
-			V3owksyTys = false;
+			HasFailedCheck = false;
 			foreach (KeyValuePair<string, IpcMsg> item in ResultMessages)
 			{
 				if (!item.Value.IsTrue() && !item.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17142)) && !item.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17342)) && !item.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17364)) && !item.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17408)) && !item.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17450)))
 				{
-					V3owksyTys = true;
+					HasFailedCheck = true;
 				}
 			}
-			if (V3owksyTys)
+			if (HasFailedCheck)
 			{
 				ShowFailedState();
 			}
@@ -219,7 +219,7 @@ namespace DetectionTool2.Forms
 				ShowPassedState(0);
 				if (!string.IsNullOrEmpty(DetectionContext.Instance.BZTRenewCertUrl))
 				{
-					WFw621iBit();
+					OfferCertRenewal();
 				}
 			}
 			ResultPanel.Location = new Point(0, 0);
@@ -242,12 +242,12 @@ namespace DetectionTool2.Forms
 				Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
 				if (qMsg != null && qMsg.Count > 0)
 				{
-					ANJwasLRGI = qMsg.Dequeue();
-					if (ANJwasLRGI.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && ANJwasLRGI.Value.IsTrue())
+					CurrentIpcMessage = qMsg.Dequeue();
+					if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 					{
 						break;
 					}
-					UiContext.Post(yrFjV0ACku, ANJwasLRGI);
+					UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 				}
 				if (process2.HasExited)
 				{
@@ -255,12 +255,12 @@ namespace DetectionTool2.Forms
 					{
 						if (qMsg.Count > 0)
 						{
-							ANJwasLRGI = qMsg.Dequeue();
-							if (ANJwasLRGI.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && ANJwasLRGI.Value.IsTrue())
+							CurrentIpcMessage = qMsg.Dequeue();
+							if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 							{
 								flag = false;
 							}
-							UiContext.Post(yrFjV0ACku, ANJwasLRGI);
+							UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 						}
 					}
 					num = MAXLISTEN + 1;
@@ -275,10 +275,10 @@ namespace DetectionTool2.Forms
 			{
 				process2.Kill();
 				SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7132)));
-				UiContext.Post(yrFjV0ACku, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
+				UiContext.Post(ShowCheckResult, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
 			}
 			UiContext.Post(EnableManualRepairButtons, null);
-			umptM9c3cr();
+			OnCheckFinished();
 			IsScanning = true;
 		}
 
@@ -336,7 +336,7 @@ namespace DetectionTool2.Forms
 					}
 					if (text == ResourceStrings.StringLookup.UDFpzHcC5w(17272))
 					{
-						bGA6fATJdk();
+						ScheduleCheck();
 					}
 					else
 					{
@@ -351,21 +351,21 @@ namespace DetectionTool2.Forms
 						if (dialogResult2 == DialogResult.No)
 						{
 							StatusLabel.Text = ResourceStrings.StringLookup.UDFpzHcC5w(7954);
-							sub6w02neZ();
+							ShowStatusLine();
 							CurrentMode = ResourceStrings.StringLookup.UDFpzHcC5w(17178);
 							OnUpdateCheckClick(null, null);
 							return;
 						}
 						StatusLabel.Text = ResourceStrings.StringLookup.UDFpzHcC5w(15112);
-						sub6w02neZ();
+						ShowStatusLine();
 						CurrentMode = ResourceStrings.StringLookup.UDFpzHcC5w(17272);
-						bGA6fATJdk();
+						ScheduleCheck();
 					}
 				}
 				else
 				{
 					CurrentMode = ResourceStrings.StringLookup.UDFpzHcC5w(17272);
-					bGA6fATJdk();
+					ScheduleCheck();
 				}
 			}
 			else
@@ -382,7 +382,7 @@ namespace DetectionTool2.Forms
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RunProgressPhase()
 		{
-			Thread thread = new Thread(tNj6VHwdnD);
+			Thread thread = new Thread(ClearLastResults);
 			thread.IsBackground = true;
 			thread.Start();
 			thread.Join();
@@ -395,7 +395,7 @@ namespace DetectionTool2.Forms
 			ProgressBar.Focus();
 			RegHelper.SaveRecTime();
 			StartBackgroundCheck(null);
-			YixjckWyMA();
+			ResetCheckView();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -428,9 +428,9 @@ namespace DetectionTool2.Forms
 		private void StartWorkerThread(object state)
 		{
 			CheckWorker worker = new CheckWorker();
-			worker.bh = this;
+			worker.owner = this;
 			worker.state = state;
-			WorkerThread = new Thread(worker.bi);
+			WorkerThread = new Thread(worker.Run);
 			WorkerThread.IsBackground = true;
 			WorkerThread.Start();
 		}
@@ -463,8 +463,8 @@ namespace DetectionTool2.Forms
 				Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
 				if (qMsg != null && qMsg.Count > 0)
 				{
-					ANJwasLRGI = qMsg.Peek();
-					if (ANJwasLRGI.Value.msgHead.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17772)))
+					CurrentIpcMessage = qMsg.Peek();
+					if (CurrentIpcMessage.Value.msgHead.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17772)))
 					{
 						qMsg.Dequeue();
 					}
@@ -473,12 +473,12 @@ namespace DetectionTool2.Forms
 						Thread.Sleep(100);
 						continue;
 					}
-					UiContext.Post(yrFjV0ACku, ANJwasLRGI);
-					if (ANJwasLRGI.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && ANJwasLRGI.Value.IsTrue())
+					UiContext.Post(ShowCheckResult, CurrentIpcMessage);
+					if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 					{
 						flag = false;
 					}
-					iMsg.Add(ANJwasLRGI.Key, ANJwasLRGI.Value);
+					iMsg.Add(CurrentIpcMessage.Key, CurrentIpcMessage.Value);
 				}
 				if (process2.HasExited)
 				{
@@ -486,8 +486,8 @@ namespace DetectionTool2.Forms
 					{
 						if (qMsg.Count > 0)
 						{
-							ANJwasLRGI = qMsg.Peek();
-							if (ANJwasLRGI.Value.msgHead.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17772)))
+							CurrentIpcMessage = qMsg.Peek();
+							if (CurrentIpcMessage.Value.msgHead.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17772)))
 							{
 								qMsg.Dequeue();
 							}
@@ -496,12 +496,12 @@ namespace DetectionTool2.Forms
 								Thread.Sleep(100);
 								continue;
 							}
-							UiContext.Post(yrFjV0ACku, ANJwasLRGI);
-							if (ANJwasLRGI.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && ANJwasLRGI.Value.IsTrue())
+							UiContext.Post(ShowCheckResult, CurrentIpcMessage);
+							if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 							{
 								flag = false;
 							}
-							iMsg[ANJwasLRGI.Key] = ANJwasLRGI.Value;
+							iMsg[CurrentIpcMessage.Key] = CurrentIpcMessage.Value;
 						}
 						Thread.Sleep(100);
 					}
@@ -519,12 +519,12 @@ namespace DetectionTool2.Forms
 			{
 				process2.Kill();
 				SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7132)));
-				UiContext.Post(yrFjV0ACku, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
+				UiContext.Post(ShowCheckResult, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
 			}
 			UiContext.Post(EnableManualRepairButtons, null);
 			if (state.ToString().Equals(ResourceStrings.StringLookup.UDFpzHcC5w(17786)))
 			{
-				umptM9c3cr();
+				OnCheckFinished();
 			}
 			IsCheckDone = true;
 			IsScanning = true;

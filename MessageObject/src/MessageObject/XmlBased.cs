@@ -7,7 +7,7 @@ namespace MessageObject
     /// </summary>
     public abstract class XmlBased : Profile
     {
-        internal XmlBuffer VYkRASA2y0;
+        internal XmlBuffer openBuffer;
 
         protected XmlBased()
         {
@@ -25,11 +25,11 @@ namespace MessageObject
 
         public XmlBuffer Buffer(bool lockFile)
         {
-            if (VYkRASA2y0 == null)
+            if (openBuffer == null)
             {
-                VYkRASA2y0 = new XmlBuffer(this, lockFile);
+                openBuffer = new XmlBuffer(this, lockFile);
             }
-            return VYkRASA2y0;
+            return openBuffer;
         }
     }
 }

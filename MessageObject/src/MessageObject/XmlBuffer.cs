@@ -178,7 +178,7 @@ namespace MessageObject
 
 				if (this.profile != null)
 				{
-					this.profile.VYkRASA2y0 = null;
+					this.profile.openBuffer = null;
 				}
 
 				this.profile = null;

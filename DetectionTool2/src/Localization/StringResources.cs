@@ -181,7 +181,7 @@ namespace Localization
         }
         
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        internal static string LocalizedText21()
+        internal static string CertInfoTabIndex()
         {
             return ResourceStore.GetString("ECQOuhgASd", resourceCulture);
         }

@@ -719,7 +719,7 @@ namespace DetectionTool2.Forms
         {
             NoAlert(null, null);
             //跳转到证书信息那里去
-            mainTabs.SelectTab(Convert.ToInt32(Localization.StringResources.LocalizedText21()));
+            mainTabs.SelectTab(Convert.ToInt32(Localization.StringResources.CertInfoTabIndex()));
         }
     }
 }

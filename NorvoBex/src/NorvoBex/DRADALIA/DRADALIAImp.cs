@@ -292,8 +292,7 @@ namespace NorvoBex.DRADALIA
                     strCertSK = strCertSK.Replace("\n", "");
                     try
                     {
-                        string result = XTXAPP.GetType().InvokeMember("SOF_PubKeyEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { strCertSK, strData }).ToString();
-                        return result;
+                        return XTXAPP.GetType().InvokeMember("SOF_PubKeyEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { strCertSK, strData }).ToString();
                     }
                     catch (Exception e)
                     {

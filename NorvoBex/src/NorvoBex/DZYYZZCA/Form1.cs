@@ -145,8 +145,7 @@ namespace NorvoBex.DZYYZZCA
                     encoding = "UTF-8"; //默认编码   
                 }
                 StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
-                string text = reader.ReadToEnd();
-                return text;
+                return reader.ReadToEnd();
             }
             catch (Exception)
             {

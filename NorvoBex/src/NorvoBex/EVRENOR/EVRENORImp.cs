@@ -193,8 +193,7 @@ namespace NorvoBex.EVRENOR
         {
             try
             {
-                string result = "CN = BJCA,OU = BJCA,O = BJCA,C = CN";
-                return result;
+                return "CN = BJCA,OU = BJCA,O = BJCA,C = CN";
             }
             catch (Exception ex)
             {

@@ -306,8 +306,7 @@ namespace NorvoBex.GALNEVO
                     // SOF_SetEncryptMethod. The method the driver already holds therefore also
                     // affects the result here.
                     g_clsGALNEVO.GetType().InvokeMember("SOF_SetSignMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x1002 });
-                    object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { strCert, strData });
-                    strEncrypt = obj.ToString();
+                    strEncrypt = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { strCert, strData }).ToString();
                 }
                 catch (Exception e)
                 {
@@ -331,14 +330,12 @@ namespace NorvoBex.GALNEVO
                     if (obj.ToString() == "1.2.156.10197.1.501")
                     {
                         g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x101 });
-                        object obj1 = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), strData });
-                        strEncrypt = obj1.ToString();
+                        strEncrypt = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), strData }).ToString();
                     }
                     else
                     {
                         g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x311 });
-                        object obj1 = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), strData });
-                        strEncrypt = obj1.ToString();
+                        strEncrypt = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), strData }).ToString();
                     }
                 }
                 catch (Exception e)

@@ -480,8 +480,7 @@ namespace NorvoBex.GALVABEX
                     frm = new Form1();
                     lib = frm.axSecNdjz1;
                 }
-                String result = lib.SOF_GetDeviceInfoOnUsbKey();
-                return result;
+                return lib.SOF_GetDeviceInfoOnUsbKey();
             }
             catch (Exception ex)
             {

@@ -493,8 +493,7 @@ namespace NorvoBex.HNHTCA
                 try
                 {
                     string encertval = GetCert(1);
-                    string result2= TCSafeTool.GetType().InvokeMember("KS_MakeEnvelope", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData, encertval }).ToString();
-                    return result2;
+                    return TCSafeTool.GetType().InvokeMember("KS_MakeEnvelope", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData, encertval }).ToString();
                 }
                 catch (Exception ex)
                 {

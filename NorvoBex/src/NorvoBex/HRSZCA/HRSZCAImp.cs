@@ -306,8 +306,7 @@ namespace NorvoBex.HRSZCA
                 Object p7 = Activator.CreateInstance(type_Pkcs7, new object[] { pkcs7 });
                 // The method name is looked up as spelled here. Any non-null result from the
                 // provider counts as a successful verification.
-                Object flag = type_Pkcs7.GetMethod("verifyNessage", new Type[] { typeof(byte[])}, new ParameterModifier[] { }).Invoke(p7, new object[] { plainText });
-                if (flag != null)
+                if (type_Pkcs7.GetMethod("verifyNessage", new Type[] { typeof(byte[])}, new ParameterModifier[] { }).Invoke(p7, new object[] { plainText }) != null)
                     return "1";
                 else
                     return "0";

@@ -58,8 +58,7 @@ namespace NorvoBex.IXTANOR
         {
             try
             {
-                bool flag = Init(out string errMsg);
-                if (!flag)
+                if (!Init(out string errMsg))
                 {
                     MessageBox.Show("初始化失败: " + errMsg);
                     return 0;
@@ -155,8 +154,7 @@ namespace NorvoBex.IXTANOR
             int port = Convert.ToInt32("8082");
             string pszURL = "/hbcaDSS/hbusiness";
             int timeout = Convert.ToInt32("80");
-            int num = serverSdk.SOF_SetServerInfo(pszAddress, port, pszURL, timeout);
-            if (num != 0)
+            if (serverSdk.SOF_SetServerInfo(pszAddress, port, pszURL, timeout) != 0)
             {
                 errMsg = "初始化DSS失败!";
                 return result;
@@ -166,8 +164,7 @@ namespace NorvoBex.IXTANOR
             int port2 = Convert.ToInt32("8084");
             string pszURL2 = "/hbcaTSS/hbusiness";
             int timeout2 = Convert.ToInt32("80");
-            int num2 = tssSdk.SOF_SetServerInfo(pszAddress2, port2, pszURL2, timeout2);
-            if (num2 != 0)
+            if (tssSdk.SOF_SetServerInfo(pszAddress2, port2, pszURL2, timeout2) != 0)
             {
                 errMsg = "初始化TSS失败!";
                 return result;
@@ -183,8 +180,7 @@ namespace NorvoBex.IXTANOR
         {
             try
             {
-                bool flag = Init(out string errMsg);
-                if (!flag)
+                if (!Init(out string errMsg))
                 {
                     MessageBox.Show("初始化失败: " + errMsg);
                 }
@@ -279,8 +275,7 @@ namespace NorvoBex.IXTANOR
         {
             try
             {
-                bool flag = Init(out string errMsg);
-                if (!flag)
+                if (!Init(out string errMsg))
                 {
                     MessageBox.Show("初始化失败: " + errMsg);
                 }
@@ -329,8 +324,7 @@ namespace NorvoBex.IXTANOR
         {
             try
             {
-                bool flag = Init(out string errMsg);
-                if (!flag)
+                if (!Init(out string errMsg))
                 {
                     MessageBox.Show("初始化失败: " + errMsg);
                 }

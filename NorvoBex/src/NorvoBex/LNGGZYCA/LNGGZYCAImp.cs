@@ -1076,8 +1076,7 @@ namespace NorvoBex.LNGGZYCA
             try
             {
                 HSICCERTXLib.CertX ZGCAAX = new HSICCERTXLib.CertXClass();
-                string num = ZGCAAX.Alvorio_GetDevSN(0).ToString();
-                return num;
+                return ZGCAAX.Alvorio_GetDevSN(0).ToString();
             }
             catch (Exception ex)
             {
@@ -1094,8 +1093,7 @@ namespace NorvoBex.LNGGZYCA
             try
             {
                 HSICCERTXLib.CertX ZGCAAX = new HSICCERTXLib.CertXClass();
-                string num = ZGCAAX.Alvorio_GetDevSN(0).ToString();
-                return num;
+                return ZGCAAX.Alvorio_GetDevSN(0).ToString();
             }
             catch (Exception ex)
             {

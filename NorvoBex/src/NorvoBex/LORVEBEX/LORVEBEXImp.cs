@@ -369,8 +369,7 @@ namespace NorvoBex.LORVEBEX
 				Ds = HttpUtility.UrlEncode(Ds, Encoding.UTF8);
 				string postDataStr = "appCode=" + this.caverifyappcode + "&appPwd=" + this.caverifyapppwd + "&cert=" + Cer + "&signAlg=SM3withSM2&data=" + OrgDate + "&signData=" + Ds;
 				JObject jobject = JObject.Parse(this.HttpPost(this.caverifyurl, postDataStr, "application/x-www-form-urlencoded;charset=UTF-8"));
-				string text = jobject["code"].ToString();
-				if (text == "0")
+				if (jobject["code"].ToString() == "0")
 				{
 					result = "0";
 				}

@@ -204,8 +204,7 @@ namespace NorvoBex.MTJTCA
                         var item = enu.Current;
                         if (item.Oid.Value == "1.2.156.10260.4.1.1" && o2.Subject.Contains("OU"))
                         {
-                            string[] array2 = o2.Subject.Split(new[] { ',' });
-                            foreach (string info in array2)
+                            foreach (string info in o2.Subject.Split(new[] { ',' }))
                             {
                                 if (info.Trim().StartsWith("OU"))
                                 {
@@ -223,8 +222,7 @@ namespace NorvoBex.MTJTCA
                         var item = enu.Current;
                         if (o2.Subject.Contains("O"))
                         {
-                            string[] array2 = o2.Subject.Split(new[] { ',' });
-                            foreach (string info in array2)
+                            foreach (string info in o2.Subject.Split(new[] { ',' }))
                             {
                                 if (info.Trim().StartsWith("O"))
                                 {
@@ -248,8 +246,7 @@ namespace NorvoBex.MTJTCA
                     }
                     if (iType.Contains("SF"))
                     {
-                        string[] array2 = o2.Subject.Split(new[] { ',' });
-                        foreach (string info in array2)
+                        foreach (string info in o2.Subject.Split(new[] { ',' }))
                         {
                             if (info.Trim().StartsWith("O"))
                             {

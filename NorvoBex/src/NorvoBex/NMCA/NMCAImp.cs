@@ -134,8 +134,7 @@ namespace NorvoBex.NMCA
         {
             try
             {
-                string result = axAXSecurity1.GetCertEndDate().ToString();
-                return result;
+                return axAXSecurity1.GetCertEndDate().ToString();
             }
             catch (Exception e)
             {
@@ -164,8 +163,7 @@ namespace NorvoBex.NMCA
         {
             try
             {
-                string result = axAXSecurity1.GetCertInfo(5, "");
-                return result;
+                return axAXSecurity1.GetCertInfo(5, "");
             }
             catch (Exception e)
             {

@@ -309,8 +309,7 @@ namespace NorvoBex.NXXBCA
         {
             try
             {
-                Object obj = eCert.GetType().InvokeMember("Signature_2", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { strData, "NXCA", "" });
-                return trimRorN(qmz(obj.ToString()).ToString());
+                return trimRorN(qmz(eCert.GetType().InvokeMember("Signature_2", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { strData, "NXCA", "" }).ToString()).ToString());
             }
             catch (Exception e)
             {

@@ -518,9 +518,8 @@ namespace NorvoBex.SDDYCA
 
                 // Any value other than 1 is reported as 0, a wrong PIN. A value of 2 means the
                 // check itself threw.
-                int flag = axDocEdit.CheckUserPin(33, strPwd, "HSIC SKF CSP For HD Provider");
 
-                if (flag == 1)
+                if (axDocEdit.CheckUserPin(33, strPwd, "HSIC SKF CSP For HD Provider") == 1)
                 {
                     return 1;
                 }

@@ -449,8 +449,7 @@ namespace NorvoBex.SYDEVEL
                 ((ISupportInitialize)docEdit).BeginInit();
                 form.Controls.Add(docEdit);
                 ((ISupportInitialize)docEdit).EndInit();
-                int num = docEdit.CheckUserPin(4, strPwd, "CFCA FOR UKEY CSP v1.1.0");
-                if (num == 1)
+                if (docEdit.CheckUserPin(4, strPwd, "CFCA FOR UKEY CSP v1.1.0") == 1)
                 {
                     return 1;
                 }

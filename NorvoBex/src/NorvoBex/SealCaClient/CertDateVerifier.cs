@@ -22,8 +22,7 @@ namespace NorvoBex.SealCaClient
                     "<userCertSN>" + sn + "</userCertSN></ZJSN>";
             Byte[] PostjsonBuytes= System.Text.UTF8Encoding.UTF8.GetBytes(data);
             Byte[] bytes = my.UploadData(url2, PostjsonBuytes);
-            string result = System.Text.Encoding.UTF8.GetString(bytes);
-            return result;
+            return System.Text.Encoding.UTF8.GetString(bytes);
         }
 
     }

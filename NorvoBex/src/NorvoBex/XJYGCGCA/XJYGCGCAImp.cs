@@ -76,15 +76,13 @@ namespace NorvoBex.XJYGCGCA
                     String result = HttpPost(url, string.Format(req, "1"));
                     if (!string.IsNullOrEmpty(result))
                     {
-                        JObject obj = JObject.Parse(result);
-                        this.sigCert = obj["cert"].ToString();
+                        this.sigCert = JObject.Parse(result)["cert"].ToString();
                     }
                     //获取加密证书
                     result = HttpPost(url, string.Format(req, "0"));
                     if (!string.IsNullOrEmpty(result))
                     {
-                        JObject obj = JObject.Parse(result);
-                        this.encCert = obj["cert"].ToString();
+                        this.encCert = JObject.Parse(result)["cert"].ToString();
                     }
 
                     // Succeeds only when both certificates are non-empty.
@@ -324,8 +322,7 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
-                    return obj["info"].ToString();
+                    return JObject.Parse(result)["info"].ToString();
                 }
             }
             catch (Exception e)
@@ -358,8 +355,7 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
-                    return obj["info"].ToString();
+                    return JObject.Parse(result)["info"].ToString();
                 }
             }
             catch (Exception e)
@@ -403,8 +399,7 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
-                    return obj["info"].ToString();
+                    return JObject.Parse(result)["info"].ToString();
                 }
                 return "";
             }
@@ -480,8 +475,7 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
-                    string intResult = obj["rtn"].ToString();
+                    string intResult = JObject.Parse(result)["rtn"].ToString();
                     if (!string.IsNullOrEmpty(intResult) && intResult == "0")
                     {
                         // Returns "1" for a valid signature and "0" otherwise.
@@ -622,8 +616,7 @@ namespace NorvoBex.XJYGCGCA
                         string result = HttpPost(url, req);
                         if (!string.IsNullOrEmpty(result))
                         {
-                            JObject obj = JObject.Parse(result);
-                            string strData1 = obj["asymPlain"].ToString();
+                            string strData1 = JObject.Parse(result)["asymPlain"].ToString();
                             if (!string.IsNullOrEmpty(strData1))
                             {
                                 // Each part is decoded on its own. This works because the encrypt
@@ -733,8 +726,7 @@ namespace NorvoBex.XJYGCGCA
                     string result = HttpPost(url, req);
                     if (!string.IsNullOrEmpty(result))
                     {
-                        JObject obj = JObject.Parse(result);
-                        string strLoadLibResult = obj["rtn"].ToString();
+                        string strLoadLibResult = JObject.Parse(result)["rtn"].ToString();
                         if (!string.IsNullOrEmpty(strLoadLibResult) && strLoadLibResult == "0")
                         {
                             return 1;

@@ -376,8 +376,7 @@ namespace NorvoBex.ZALBEVAN
                 // the scan completes.
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -428,8 +427,7 @@ namespace NorvoBex.ZALBEVAN
             {
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -492,8 +490,7 @@ namespace NorvoBex.ZALBEVAN
             {
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -934,8 +931,7 @@ namespace NorvoBex.ZALBEVAN
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            return obj;
+            return new StringBuilder();
         }
 
         public override string EpClientAxdName()
@@ -992,8 +988,7 @@ namespace NorvoBex.ZALBEVAN
             // errors reach the caller.
             if (string.IsNullOrEmpty(entity))
             {
-                bool result = Getimage();
-                if (!result)
+                if (!Getimage())
                 {
                     return "";
                 }

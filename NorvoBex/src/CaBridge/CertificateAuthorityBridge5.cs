@@ -156,8 +156,7 @@ namespace CaBridge
                 // The certificate value is fetched fresh for every signature and passed to the
                 // signing call together with the fixed arguments 0 and 1; flag is not used.
                 string szCertDN = signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, signComponent, null).ToString();
-                string result = signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114598), System.Reflection.BindingFlags.InvokeMethod, null, signComponent, new object[] { data, szCertDN, 0, 1 }).ToString();
-                return result;
+                return signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114598), System.Reflection.BindingFlags.InvokeMethod, null, signComponent, new object[] { data, szCertDN, 0, 1 }).ToString();
             }
             catch (System.Exception error)
             {

@@ -720,8 +720,7 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
         try
         {
             var certXClass = new HSICCERTXLib.CertXClass();
-            var text = certXClass.Alvorio_GetDevSN(0);
-            return text.ToString();
+            return certXClass.Alvorio_GetDevSN(0).ToString();
         }
         catch (Exception ex)
         {

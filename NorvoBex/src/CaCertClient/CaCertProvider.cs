@@ -412,8 +412,7 @@ namespace CaCertClient
                     // one is sent to the decrypt call. If the text still ends with a separator,
                     // the last segment will be empty.
                     array = encryptedData.Split(new string[1] { ResourceStrings.StringTable.tBpGVyvFAV(11694) }, StringSplitOptions.None);
-                    string[] array2 = array;
-                    foreach (string text3 in array2)
+                    foreach (string text3 in array)
                     {
                         text = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11854), BindingFlags.InvokeMethod, null, caObject, new object[3] { keyId, text3, 0 }).ToString();
                         // The decrypted pieces are joined in their original order with no

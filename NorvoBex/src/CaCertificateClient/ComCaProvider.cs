@@ -228,8 +228,7 @@ namespace CaCertificateClient
 					}).ToString();
 				}
 				byte[] data = this.HexToBytes(this.certHex);
-				string text = Convert.ToBase64String(data);
-				result = text;
+				result = Convert.ToBase64String(data);
 			}
 			catch (Exception ex)
 			{
@@ -283,8 +282,7 @@ namespace CaCertificateClient
 					0
 				};
 				string text = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
-				uint num2 = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
-				if (num2 == 0U)
+				if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 				{
 					result = text;
 				}
@@ -376,8 +374,7 @@ namespace CaCertificateClient
 					1
 				}).ToString();
 				byte[] data = this.HexToBytes(text);
-				string text2 = Convert.ToBase64String(data);
-				result = text2;
+				result = Convert.ToBase64String(data);
 			}
 			catch (Exception ex)
 			{
@@ -616,8 +613,7 @@ namespace CaCertificateClient
 						0,
 						pin
 					}).ToString();
-					uint num = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
-					if (num == 0U)
+					if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 					{
 						this.isLoggedIn = true;
 						result = 1;

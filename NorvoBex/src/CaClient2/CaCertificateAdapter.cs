@@ -115,8 +115,7 @@ namespace CaClient2
             try
             {
                 certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xEF86), BindingFlags.InvokeMethod, null, certComponent, new object[] { 1 });
-                string result = certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xEF9E), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
-                return result;
+                return certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xEF9E), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
@@ -190,8 +189,7 @@ namespace CaClient2
             try
             {
                 certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xEF86), BindingFlags.InvokeMethod, null, certComponent, new object[] { 1 });
-                string result = certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xF09A), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
-                return result;
+                return certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xF09A), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
@@ -243,8 +241,7 @@ namespace CaClient2
             try
             {
                 certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xEF86), BindingFlags.InvokeMethod, null, certComponent, new object[] { 2 });
-                string result = certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xF09A), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
-                return result;
+                return certComponent.GetType().InvokeMember(StringTable.uxNGTSVKIAB(0xF09A), BindingFlags.InvokeMethod, null, certComponent, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
@@ -299,8 +296,7 @@ namespace CaClient2
             try
             {
 
-                string result = DeCryptControl.GetDeCryptSK(d);
-                return result;
+                return DeCryptControl.GetDeCryptSK(d);
             }
             catch (Exception ex)
             {
@@ -424,8 +420,7 @@ namespace CaClient2
 
 
 
-            StringBuilder result = new StringBuilder();
-            return result;
+            return new StringBuilder();
 
         }
 

@@ -642,8 +642,7 @@ namespace CaClient2
             {
                 EnsureSignCertificate();
                 // VerifyPIN reports success as 0. Any non-zero result counts as a wrong PIN.
-                int num = Convert.ToInt32(signCert.VerifyPIN(userPin));
-                if (num != 0)
+                if (Convert.ToInt32(signCert.VerifyPIN(userPin)) != 0)
                 {
                     pin = "";
                     return 0;

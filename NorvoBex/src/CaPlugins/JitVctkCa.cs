@@ -238,8 +238,7 @@ namespace CaPlugins
                 string storedValue = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, pinRegistryPath, d);
                 if (storedValue != "")
                 {
-                    string result = NorvoBex.ComFunction.Decrypt3DES(storedValue, d.PadRight(8, '0').Substring(0, 8));
-                    return result;
+                    return NorvoBex.ComFunction.Decrypt3DES(storedValue, d.PadRight(8, '0').Substring(0, 8));
                 }
                 else
                 {
@@ -362,8 +361,7 @@ namespace CaPlugins
                     pinCode = GetPinCode();
                 }
                 vctk.SetPinCode(pinCode);
-                object obj = vctk.DecryptEnvelop(d);
-                if (obj.ToString() == Resources.ResourceStrings.GetString(4504))
+                if (vctk.DecryptEnvelop(d).ToString() == Resources.ResourceStrings.GetString(4504))
                 {
                     return vctk.GetData().ToString();
                 }

@@ -13,8 +13,7 @@ namespace CaProviderBaseLib
         }
         public override int CAType()
         {
-            int num = 22;
-            return num;
+            return 22;
         }
         /// <summary>
         /// Returns 1 when the COM object was created and 0 on any failure. Every other COM-backed

@@ -180,8 +180,7 @@ namespace CaProviders
 				obj2
 			});
 			_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146028), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-			int num = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]));
-			if (num != 0)
+			if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) != 0)
 			{
 				_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145936), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
 				return false;
@@ -493,8 +492,7 @@ namespace CaProviders
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder result = new StringBuilder();
-			return result;
+			return new StringBuilder();
 		}
 
 		public override int CheckUserPin(string d)
@@ -566,8 +564,7 @@ namespace CaProviders
 					obj2
 				});
 				_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146028), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-				int num = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]));
-				if (num != 0)
+				if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) != 0)
 				{
 					_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145936), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
 					return false;
@@ -632,8 +629,7 @@ namespace CaProviders
 				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, PinRegistryPath, d);
 				if (text != "")
 				{
-					string text2 = ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
-					return text2;
+					return ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -1038,8 +1034,7 @@ namespace CaProviders
 				if (DecryptFile(destFilePath, text13, text4, (string)null))
 				{
 					ShowLog(Strings.yLYBDxJR3d(4370));
-					string text14 = FileVerify(text13, certConext, certHash, IsAddOriginHashValue, null, 0, 1);
-					if (text14 == Strings.yLYBDxJR3d(4400))
+					if (FileVerify(text13, certConext, certHash, IsAddOriginHashValue, null, 0, 1) == Strings.yLYBDxJR3d(4400))
 					{
 						File.Delete(text13);
 						result = string.Format(Strings.yLYBDxJR3d(4418));

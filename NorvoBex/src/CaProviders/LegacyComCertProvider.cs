@@ -384,8 +384,7 @@ namespace CaProviders
 				catch (Exception ex)
 				{
 					this.ShowLog(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193480) + ex.Message + Environment.NewLine + IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192470) + ex.StackTrace);
-					string result = "";
-					return result;
+					return "";
 				}
 			}
 			else
@@ -422,8 +421,7 @@ namespace CaProviders
 				catch (Exception ex2)
 				{
 					this.ShowLog(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193538) + ex2.Message + Environment.NewLine + IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192470) + ex2.StackTrace);
-					string result = "";
-					return result;
+					return "";
 				}
 			}
 			string text3 = text.ToString();

@@ -382,8 +382,7 @@ namespace CertPlugin
           return 1;
         if (num1 == 0)
         {
-          int num2 = axDocEdit.CheckUserPin((short) 28, d, "");
-          return num2;
+          return axDocEdit.CheckUserPin((short) 28, d, "");
         }
         return num1;
       }

@@ -313,8 +313,7 @@ namespace CertSigning
                 string resStr = ReadRegistryValue(Registry.CurrentUser, RegistryBasePath, strDeviceNum);
                 if (resStr != "")
                 {
-                    string result = ComFunction.Decrypt3DES(resStr, strDeviceNum.PadRight(8, '0').Substring(0, 8));
-                    return result;
+                    return ComFunction.Decrypt3DES(resStr, strDeviceNum.PadRight(8, '0').Substring(0, 8));
                 }
                 return "";
             }

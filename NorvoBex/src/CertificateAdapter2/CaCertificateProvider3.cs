@@ -44,8 +44,7 @@ namespace CertificateAdapter2
         {
             this.signCert = null;
             this.encryptCert = null;
-            int result = 1;
-            return result;
+            return 1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -58,8 +57,7 @@ namespace CertificateAdapter2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CertInit(int iPortID, string Password, string CaHwobj)
         {
-            int result = 1;
-            return result;
+            return 1;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -81,8 +81,7 @@ namespace CertificateAdapters
 				// GetCertificateId.
 				if (string.IsNullOrEmpty(text))
 				{
-					object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, comClient, new object[0]);
-					string value = obj.ToString();
+					string value = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, comClient, new object[0]).ToString();
 					ShowLog(StringTable.StringTable.GetString2(918092) + value);
 					// The raw value is cut at the first occurrence of this marker, so only the
 					// part before it is searched for the id.

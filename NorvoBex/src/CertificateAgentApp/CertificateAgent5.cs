@@ -23,8 +23,7 @@ namespace CertificateAgentApp
 
 		public override int CAType()
 		{
-			int result = 142;
-			return result;
+			return 142;
 		}
 
 		public override string[] GetProgID()
@@ -616,14 +615,12 @@ namespace CertificateAgentApp
 
 		public override string ZhengShuType()
 		{
-			string result = StringTable.StringTable.GetString2(69820);
-			return result;
+			return StringTable.StringTable.GetString2(69820);
 		}
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder result = new StringBuilder();
-			return result;
+			return new StringBuilder();
 		}
 
 		public override int CheckUserPin(string docPin)
@@ -694,8 +691,7 @@ namespace CertificateAgentApp
 
 		public override int GetCerType()
 		{
-			int result = 1;
-			return result;
+			return 1;
 		}
 
 		public static string ReadStoredPin(string deviceNum)

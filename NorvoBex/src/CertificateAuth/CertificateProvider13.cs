@@ -506,8 +506,7 @@ namespace CertificateAuth
 			try
 			{
 				CertXClass certX = new CertXClass();
-				int num = certX.Alvorio_GetDevSN(0);
-				return num.ToString();
+				return certX.Alvorio_GetDevSN(0).ToString();
 			}
 			catch (Exception e)
 			{
@@ -522,8 +521,7 @@ namespace CertificateAuth
 			try
 			{
 				CertXClass certX = new CertXClass();
-				int num = certX.Alvorio_GetDevSN(0);
-				return num.ToString();
+				return certX.Alvorio_GetDevSN(0).ToString();
 			}
 			catch (Exception e)
 			{
@@ -538,8 +536,7 @@ namespace CertificateAuth
 			try
 			{
 				CertXClass certX = new CertXClass();
-				int num = certX.Alvorio_GetDevCompany(0);
-				return num.ToString();
+				return certX.Alvorio_GetDevCompany(0).ToString();
 			}
 			catch (Exception e)
 			{

@@ -108,8 +108,7 @@ namespace CertificateAuthority5
 			}));
 			if (num != 0)
 			{
-				object obj2 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj2.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 				return obj.ToString();
 			}
 			// certType picks which certificate to read; callers pass 2 for the signing certificate
@@ -123,8 +122,7 @@ namespace CertificateAuthority5
 			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
 			if (num != 0)
 			{
-				object obj3 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj3.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
 			return obj.ToString();
 		}
@@ -141,8 +139,7 @@ namespace CertificateAuthority5
 			}));
 			if (num != 0)
 			{
-				object obj2 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj2.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 				return obj.ToString();
 			}
 			obj = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194800), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
@@ -153,8 +150,7 @@ namespace CertificateAuthority5
 			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
 			if (num != 0)
 			{
-				object obj3 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj3.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
 			return obj.ToString();
 		}
@@ -171,8 +167,7 @@ namespace CertificateAuthority5
 			}));
 			if (num != 0)
 			{
-				object obj2 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj2.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 				return obj.ToString();
 			}
 			// This two-argument call runs on the control before every signature; signing depends
@@ -192,8 +187,7 @@ namespace CertificateAuthority5
 			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
 			if (num != 0)
 			{
-				object obj3 = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-				base.ShowLog(obj3.ToString());
+				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
 			return obj.ToString();
 		}

@@ -161,8 +161,7 @@ namespace CertificateBridge
         {
             try
             {
-                int num = this.LoadUserId();
-                return num;
+                return this.LoadUserId();
             }
             catch (System.Exception exception)
             {

@@ -109,8 +109,7 @@ namespace CertificateBridge
             {
                 // OID 2 of the signing certificate info is returned as the serial number.
                 object obj = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
-                string text = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 2 }).ToString();
-                return text;
+                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 2 }).ToString();
             }
             catch (Exception ex)
             {
@@ -165,8 +164,7 @@ namespace CertificateBridge
                 // The result of this OID 12 query is discarded. Only the OID 34 value below is
                 // returned as the DN.
                 caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 12 });
-                string text = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 34 }).ToString();
-                return text;
+                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 34 }).ToString();
             }
             catch (Exception ex)
             {
@@ -182,9 +180,8 @@ namespace CertificateBridge
         {
             try
             {
-                string text = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId()}).ToString();
 
-                return text;
+                return caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId()}).ToString();
             }
             catch (Exception ex)
             {
@@ -202,8 +199,7 @@ namespace CertificateBridge
             try
             {
                 string text = ReadCertificateId();
-                string text2 = caControl.GetType().InvokeMember("p_SignedData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { text, d }).ToString();
-                return text2;
+                return caControl.GetType().InvokeMember("p_SignedData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { text, d }).ToString();
             }
             catch (Exception ex)
             {

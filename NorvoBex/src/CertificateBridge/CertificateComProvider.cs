@@ -102,8 +102,7 @@ namespace CertificateBridge{
                 // The second argument selects which certificate field the COM method returns; 2
                 // here, 17 for the unit name, 12 for the expiry and 34 for the subject.
                 object certInfo=this.comObject .GetType ().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(141940),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{cert , 2});
-                string result=certInfo.ToString ();
-                return result; 
+                return certInfo.ToString (); 
             }catch(Exception ex)
             {
                 this.ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(1764712) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.uxNGTSVKIAB(1764572)+ ex.StackTrace);
@@ -183,8 +182,7 @@ namespace CertificateBridge{
             try
             {
                 object cert=this.comObject.GetType().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(141558),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{ this.ReadDeviceId()});
-                string result= cert.ToString (); 
-                return result; 
+                return cert.ToString (); 
             }catch(Exception ex)
             {
                 this.ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(1764874) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.uxNGTSVKIAB(1764572)+ ex.StackTrace);
@@ -201,8 +199,7 @@ namespace CertificateBridge{
             {
                 string deviceId= this.ReadDeviceId ();
                 object comResult=this.comObject .GetType ().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(142170),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{deviceId ,data});
-                string result=comResult.ToString ();
-                return result; 
+                return comResult.ToString (); 
             }catch(Exception ex)
             {
                 // The log line also includes the full input data.
@@ -286,8 +283,7 @@ namespace CertificateBridge{
                 try
                 {
                     object comResult =this.comObject .GetType ().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(142400),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{certText ,key});
-                    string result=comResult.ToString ();
-                    return result;
+                    return comResult.ToString ();
                 }
                 catch(Exception ex)
                 {
@@ -306,8 +302,7 @@ namespace CertificateBridge{
                     object encryptCert=this.comObject .GetType ().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(141662),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{deviceId});
                     
                     object comResult=this.comObject .GetType ().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(142400),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{encryptCert ,key});
-                    string result=comResult.ToString ();
-                    return result;
+                    return comResult.ToString ();
                 }
                 catch(Exception ex)
                 {
@@ -326,8 +321,7 @@ namespace CertificateBridge{
                 // The session key is unwrapped with the key on the current device, so the device
                 // that wrapped it must be the one plugged in.
                 object comResult=this.comObject .GetType ().InvokeMember (ResourceStrings.StringTable.uxNGTSVKIAB(142534),BindingFlags.InvokeMethod,null,this.comObject ,new object[]{deviceId, encryptedKey});
-                string result=comResult.ToString ();
-                return result;
+                return comResult.ToString ();
             }catch(Exception ex)
             {
                 this.ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(1765158) + ex.Message+Environment.NewLine+ResourceStrings.StringTable.uxNGTSVKIAB(1764572)+ex.StackTrace);

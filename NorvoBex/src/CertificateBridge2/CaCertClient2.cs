@@ -110,8 +110,7 @@ namespace CertificateBridge2
 			{
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(370444), BindingFlags.SetProperty, null, certObject, new object[1] { 1 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 7 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
-				return obj.ToString();
+				return certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -191,8 +190,7 @@ namespace CertificateBridge2
 				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
 				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504) || obj == null)
 				{
-					object obj2 = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
-					text = obj2.ToString();
+					text = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 					if (!string.IsNullOrEmpty(field))
 					{
 						int num = text.IndexOf(field);
@@ -226,8 +224,7 @@ namespace CertificateBridge2
 			{
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(370444), BindingFlags.SetProperty, null, certObject, new object[1] { 1 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 8 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
-				return obj.ToString();
+				return certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -325,8 +322,7 @@ namespace CertificateBridge2
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546122), BindingFlags.SetProperty, null, certObject, new object[1] { 1 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(370444), BindingFlags.SetProperty, null, certObject, new object[1] { 0 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 8 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
-				return obj.ToString();
+				return certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 			}
 			catch (Exception ex)
 			{

@@ -70,8 +70,7 @@ namespace CertificateBridge2
                 // The listCertificates result is discarded. Only the call itself is made before
                 // the certificate list is opened.
                 certControl.GetType().InvokeMember("listCertificates", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "16" }).ToString();
-                string text = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
-                string text2 = text;
+                string text2 = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
                 char[] separator = new char[1] { ';' };
                 string[] array = text2.Split(separator);
                 XmlDocument xmlDocument = new XmlDocument();
@@ -211,8 +210,7 @@ namespace CertificateBridge2
                 bool flag = EndsWithSixDigits(text);
                 if (flag)
                 {
-                    string text4 = text.Substring(0, text.Length - 6);
-                    return text4;
+                    return text.Substring(0, text.Length - 6);
                 }
                 return text;
             }
@@ -233,8 +231,7 @@ namespace CertificateBridge2
                 return false;
             }
             string s = value.Substring(value.Length - 6);
-            string text = s;
-            foreach (char c in text)
+            foreach (char c in s)
             {
                 // The ASCII encoder turns any non-ASCII character into '?' (63). Full-width digits
                 // and Chinese characters therefore fail the 48..57 ('0'..'9') test.
@@ -314,8 +311,7 @@ namespace CertificateBridge2
                 string certContext = signCertContext;
                 // Signs with the cached signing context. Any failure is logged together with the
                 // data and returns "".
-                string text = certControl.GetType().InvokeMember("signdata", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[4] { data, certContext, 0, 1 }).ToString();
-                return text;
+                return certControl.GetType().InvokeMember("signdata", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[4] { data, certContext, 0, 1 }).ToString();
             }
             catch (Exception exception)
             {
@@ -402,8 +398,7 @@ namespace CertificateBridge2
         {
             byte[] bytes = Encoding.UTF8.GetBytes(certificate);
             System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(bytes);
-            string text = x509Certificate.IssuerName.Name.ToUpper();
-            if (text.Contains("CN=NETPLUE-CA OCS SERVER CA,"))
+            if (x509Certificate.IssuerName.Name.ToUpper().Contains("CN=NETPLUE-CA OCS SERVER CA,"))
             {
                 return true;
             }
@@ -445,8 +440,7 @@ namespace CertificateBridge2
                 text = text.Replace("\r\n", "");
                 try
                 {
-                    string text2 = certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, text, 0 }).ToString();
-                    return text2;
+                    return certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, text, 0 }).ToString();
                 }
                 catch (Exception exception)
                 {
@@ -460,8 +454,7 @@ namespace CertificateBridge2
                 // Without the file, the exchange certificate context is read fresh from the
                 // control. The cached encryptCertContext is not used here.
                 string text3 = certControl.GetType().InvokeMember("certkxcontext", System.Reflection.BindingFlags.InvokeMethod, null, certControl, null).ToString();
-                string text4 = certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, text3, 0 }).ToString();
-                text = text4;
+                text = certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, text3, 0 }).ToString();
                 return text;
             }
             catch (Exception exception2)
@@ -477,8 +470,7 @@ namespace CertificateBridge2
             try
             {
                 // Returns "" when the control throws.
-                string text = certControl.GetType().InvokeMember("getrandomsessionkeydec", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { encryptedKey, 0 }).ToString();
-                return text;
+                return certControl.GetType().InvokeMember("getrandomsessionkeydec", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { encryptedKey, 0 }).ToString();
             }
             catch (Exception exception)
             {
@@ -509,8 +501,7 @@ namespace CertificateBridge2
             }
             else
             {
-                string text4 = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
-                string text5 = text4;
+                string text5 = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
                 char[] separator = new char[1] { ';' };
                 array = text5.Split(separator);
             }

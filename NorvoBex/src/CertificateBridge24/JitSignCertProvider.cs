@@ -33,8 +33,7 @@ namespace CertificateBridge24
 				// reflection, so a member name or argument count that doesn't match surfaces only
 				// as an exception at run time.
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(624702)));
-				object obj = Activator.CreateInstance(typeFromCLSID);
-				this.signer = obj;
+				this.signer = Activator.CreateInstance(typeFromCLSID);
 				// Returns 1 when the component is created and 0 on failure; every other member
 				// expects signer to be set, so a failed init makes their calls throw into their
 				// catch blocks.
@@ -266,8 +265,7 @@ namespace CertificateBridge24
 				if (this.signer == null)
 				{
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(624702)));
-					object obj = Activator.CreateInstance(typeFromCLSID);
-					this.signer = obj;
+					this.signer = Activator.CreateInstance(typeFromCLSID);
 				}
 				// A first call returning anything but 1 ends the check without the second call; an
 				// exception gives the same string as this early exit and is written to the log

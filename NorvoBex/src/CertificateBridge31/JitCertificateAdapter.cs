@@ -347,8 +347,7 @@ namespace CertificateBridge31
         {
             // No check is made against the PIN. The fixed result 2 is returned for any input,
             // including null.
-            Int32 result = 2;
-            return result;
+            return 2;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override Int32 GetCerType()

@@ -51,8 +51,7 @@ namespace CertificateBridge37
         /// </summary>
         public string LoadCertificateId()
         {
-            object obj = m_oEpCA.GetType().InvokeMember("getPb10TokenSerial", BindingFlags.InvokeMethod, null, m_oEpCA, new object[] { });
-            CertificateId = obj.ToString();
+            CertificateId = m_oEpCA.GetType().InvokeMember("getPb10TokenSerial", BindingFlags.InvokeMethod, null, m_oEpCA, new object[] { }).ToString();
             return CertificateId;
         }
         public override int CertInit(int nCertSource, string strContainerName, string strCSPName)

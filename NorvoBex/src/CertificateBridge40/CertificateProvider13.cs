@@ -75,8 +75,7 @@ namespace CertificateBridge40
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            string[] array2 = array;
-            foreach (string text in array2)
+            foreach (string text in array)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);
@@ -491,8 +490,7 @@ namespace CertificateBridge40
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            string[] array2 = array;
-            foreach (string text2 in array2)
+            foreach (string text2 in array)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);

@@ -518,16 +518,14 @@ namespace CertificateBridge50
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder result = new StringBuilder();
 
-            return result;
+            return new StringBuilder();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string EpClientAxdName()
         {
-            string result = "";
 
-            return result;
+            return "";
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

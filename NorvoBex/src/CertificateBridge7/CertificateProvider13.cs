@@ -514,8 +514,7 @@ namespace CertificateBridge7
 				((System.ComponentModel.ISupportInitialize)docEdit).BeginInit();
 				form.Controls.Add(docEdit);
 				((System.ComponentModel.ISupportInitialize)docEdit).EndInit();
-                int num = docEdit.CheckUserPin(28, pin1, "");
-				if (num == 1)
+				if (docEdit.CheckUserPin(28, pin1, "") == 1)
 				{
 					return 1;
 				}

@@ -154,8 +154,7 @@ namespace CertificateCaClient
 			NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
 			certificateCollectionXClass.CF_KeyUsage = 32;
 			certificateCollectionXClass.CryptoInterface = 1;
-			int num = certificateCollectionXClass.Load();
-			if (num == 1)
+			if (certificateCollectionXClass.Load() == 1)
 			{
 				signCertificate = certificateCollectionXClass.GetAt(0);
 			}
@@ -172,8 +171,7 @@ namespace CertificateCaClient
 			NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
 			certificateCollectionXClass.CF_KeyUsage = 16;
 			certificateCollectionXClass.CryptoInterface = 1;
-			int num = certificateCollectionXClass.Load();
-			if (num == 1)
+			if (certificateCollectionXClass.Load() == 1)
 			{
 				encryptCertificate = certificateCollectionXClass.GetAt(0);
 			}

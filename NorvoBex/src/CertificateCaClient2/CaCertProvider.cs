@@ -521,8 +521,7 @@ namespace CertificateCaClient2
 				axDocEdit.EndInit();
 				// The control's own return code is passed through. 0 is also returned when
 				// anything throws, so 0 covers both a refused PIN and a failed control.
-				int result = axDocEdit.CheckUserPin(19, pin, StringTable.uxNGTSVKIAB(1488020));
-				return result;
+				return axDocEdit.CheckUserPin(19, pin, StringTable.uxNGTSVKIAB(1488020));
 			}
 			catch (Exception ex)
 			{

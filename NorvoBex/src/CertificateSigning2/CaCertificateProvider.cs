@@ -145,8 +145,7 @@ namespace CertificateSigning2
 				{
 					'|'
 				};
-				string text3 = text2.Split(separator2)[0].ToString();
-				result = text3.Substring(1);
+				result = text2.Split(separator2)[0].ToString().Substring(1);
 			}
 			catch (Exception ex)
 			{

@@ -292,8 +292,7 @@ namespace CertificateSigning9
                         MessageBox.Show(StringTable.StringTable.GetString2(1365702));
                         return;
                     }
-                    object obj2 = this.certificateCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, this.certificateCollection, new object[] { Uname });
-                    if (obj2.ToString() == StringTable.StringTable.GetString2(69826))
+                    if (this.certificateCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, this.certificateCollection, new object[] { Uname }).ToString() == StringTable.StringTable.GetString2(69826))
                     {
                         this.userPin = Uname;
                         return;

@@ -77,8 +77,7 @@ namespace ComCaProviders
             string certUnitName = string.Empty;
             try
             {
-                object obj = SignerComponent;
-                Type type = obj.GetType();
+                Type type = SignerComponent.GetType();
 
                 // This call with argument 1 must run before the subject query, which reads the
                 // state it sets.

@@ -384,8 +384,7 @@ namespace KeyAuthProvider
 					text = "http://verify.example:8080/service/gateoper.jsp";
 				}
 				Cert cert = new CertClass();
-				int num = cert.SetCert(certBody);
-				if (num != 0)
+				if (cert.SetCert(certBody) != 0)
 				{
 					this.ShowLog("本地初始化证书信息失败");
 					result = "-1";

@@ -79,8 +79,7 @@ namespace SignAdapters
                 SvsDataResult oriData2 = SvsVerifier.QuerySignedData(text2, "", false);
                 // A code above zero means the server returned stored data; zero or negative is
                 // treated as a failed verification without reading the data.
-                int num = oriData2.GetResultCode();
-                if (num > 0)
+                if (oriData2.GetResultCode() > 0)
                 {
                     byte[] dataBytes = oriData2.GetData();
                     // Encoding.Default is the machine's ANSI code page, so the comparison only

@@ -47,8 +47,7 @@ namespace SignatureCaAdapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CAType()
 		{
-			int result = 257;
-			return result;
+			return 257;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -141,8 +141,7 @@ namespace SignatureCertificates2
             try
             {
                 sSignDataFunction = EpCryptoCSPApi.GetType().InvokeMember("GetInfo", System.Reflection.BindingFlags.InvokeMethod, null, EpCryptoCSPApi, new object[]{"SignDataFunction"}).ToString();
-                string result = Convert.ToBoolean(EpCryptoCSPApi.GetType().InvokeMember("CheckCert", System.Reflection.BindingFlags.InvokeMethod, null, EpCryptoCSPApi, new object[]{certStr, sSignDataFunction})) == true ? "true" : "false";
-                return result;
+                return Convert.ToBoolean(EpCryptoCSPApi.GetType().InvokeMember("CheckCert", System.Reflection.BindingFlags.InvokeMethod, null, EpCryptoCSPApi, new object[]{certStr, sSignDataFunction})) == true ? "true" : "false";
             }
             catch (Exception ex)
             {
@@ -160,8 +159,7 @@ namespace SignatureCertificates2
                     Type ApiType = Type.GetTypeFromCLSID(gDispidofApi);
                     EpCryptoCSPApi = Activator.CreateInstance(ApiType);
                 }
-                string result = Convert.ToBoolean(EpCryptoCSPApi.GetType().InvokeMember("CheckCert", System.Reflection.BindingFlags.InvokeMethod, null, EpCryptoCSPApi, new object[]{certStr, "Sign"})) == true ? "true" : "false";
-                return result;
+                return Convert.ToBoolean(EpCryptoCSPApi.GetType().InvokeMember("CheckCert", System.Reflection.BindingFlags.InvokeMethod, null, EpCryptoCSPApi, new object[]{certStr, "Sign"})) == true ? "true" : "false";
             }
             catch (Exception ex)
             {

@@ -111,8 +111,7 @@ namespace SignatureClient {
             string text = "?secruityType=" + securityType + "&secretKey=" + securityKey + "&certdn=" + certDn + "&responseType=12&rs=1.0";
             string resultStr = Post(listCertUrl, text, "");
             if (!string.IsNullOrEmpty(resultStr)) {
-                JObject obj2 = JObject.Parse(resultStr);
-                this.certSn = obj2["result"].ToString();
+                this.certSn = JObject.Parse(resultStr)["result"].ToString();
                 if (!string.IsNullOrEmpty(this.certSn)) {
                     return true;
                 }
@@ -450,12 +449,10 @@ namespace SignatureClient {
                     str10 = Post(resultUrl, pResultStr, this.sessionCookie);
                 }
                 while (!str10.Contains("outputMessage"));
-                JObject obj3 = JObject.Parse(str10);
-                JToken token = obj3["outputMessage"];
+                JToken token = JObject.Parse(str10)["outputMessage"];
                 string str11 = "";
                 foreach (JToken token2 in token) {
-                    JObject obj4 = JObject.Parse(token2.ToString());
-                    str11 = obj4["outputMessage"].ToString();
+                    str11 = JObject.Parse(token2.ToString())["outputMessage"].ToString();
                 }
                 byte[] inArray = Convert.FromBase64String(str11);
                 return Encoding.Default.GetString(inArray);

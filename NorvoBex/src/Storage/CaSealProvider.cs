@@ -238,8 +238,7 @@ namespace Storage
 				else
 				{
 					this.isHSM = false;
-					bool flag2 = this.LoadSignCertificate();
-					bool flag3 = flag2;
+					bool flag3 = this.LoadSignCertificate();
 					if (flag3)
 					{
 						bool flag4 = this.m_cert.Issuer == "CN=SealCa@AlvorioSign" || this.m_cert.Issuer == "" || this.m_cert.Issuer == "ekey" || this.m_cert.Issuer == "CN=JGROOTCA@AlvorioSign" || this.m_cert.Issuer == "CN=StateCA TEST CA" || CaSealProvider.MatchesIssuerPattern(this.m_cert.Issuer);
@@ -475,8 +474,7 @@ namespace Storage
 					bool flag2 = !string.IsNullOrEmpty(subject);
 					if (flag2)
 					{
-						bool flag3 = x509Certificate.Issuer.ToUpper().Contains("NIST");
-						if (flag3 || x509Certificate.Issuer.ToUpper().Contains("EPOINTSIGN") || x509Certificate.Issuer.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
+						if (x509Certificate.Issuer.ToUpper().Contains("NIST") || x509Certificate.Issuer.ToUpper().Contains("EPOINTSIGN") || x509Certificate.Issuer.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
 							text = subject.Split(new char[]
 							{

@@ -95,8 +95,7 @@ namespace TokenCertificates
 						StringTable.StringTable.GetString2(427672),
 						7
 					});
-					int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -107,8 +106,7 @@ namespace TokenCertificates
 						StringTable.StringTable.GetString2(773934),
 						0
 					});
-					int num2 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num2 != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -117,8 +115,7 @@ namespace TokenCertificates
 						val3
 					});
 					ShowLog(val4.ToString());
-					int num3 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num3 != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -206,8 +203,7 @@ namespace TokenCertificates
 				val
 			});
 			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-			int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
-			if (num != 0)
+			if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
 			{
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 				return false;
@@ -625,8 +621,7 @@ namespace TokenCertificates
 					val
 				});
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-				int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
-				if (num != 0)
+				if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
 				{
 					this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 					return false;

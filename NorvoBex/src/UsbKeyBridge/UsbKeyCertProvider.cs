@@ -364,8 +364,7 @@ namespace UsbKeyBridge
                 else
                 {
                     this.UsbKey.ReadCertFromKey();
-                    object obj2 = this.UsbKey.SOF_PriKeyDecryptLongData("", d);
-                    str2 = obj2.ToString();
+                    str2 = this.UsbKey.SOF_PriKeyDecryptLongData("", d).ToString();
                 }
             }
             catch (Exception exception)

@@ -201,8 +201,7 @@ namespace UsbKeyCertificates
                 string text = ReadRegistryValue((RegistryKey)Registry.CurrentUser, pinRegistryPath, key);
                 if (text != "")
                 {
-                    string result = ComFunction.Decrypt3DES(text, key.PadRight(8, '0').Substring(0, 8));
-                    return result;
+                    return ComFunction.Decrypt3DES(text, key.PadRight(8, '0').Substring(0, 8));
                 }
 
                 return "";

@@ -379,8 +379,7 @@ namespace App.CertificateBridge2
                 form = new Form();
                 form.Controls.Add(axDocEdit);
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit)).EndInit();
-                int result = axDocEdit.CheckUserPin(100, pin, "");
-                return result;
+                return axDocEdit.CheckUserPin(100, pin, "");
             }
             catch (Exception ex)
             {

@@ -369,8 +369,7 @@ namespace App.ScriptBase
 				XmlDocument xmlDocument = new XmlDocument();
 				XmlElement xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
 				xmlDocument.AppendChild(xmlElement);
-				var array2 = array;
-				foreach (var text5 in array2)
+				foreach (var text5 in array)
 				{
 					XmlElement xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
 					xmlElement.AppendChild(xmlElement2);

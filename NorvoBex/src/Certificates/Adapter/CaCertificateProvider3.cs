@@ -718,13 +718,11 @@ namespace Certificates.Adapter
 		{
 			try
 			{
-				string result = "OK";
-				return result;
+				return "OK";
 			}
 			catch (System.Exception)
 			{
-				string result2 = "1";
-				return result2;
+				return "1";
 			}
 		}
 

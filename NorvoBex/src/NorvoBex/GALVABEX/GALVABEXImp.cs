@@ -115,7 +115,7 @@ namespace NorvoBex.GALVABEX
                 if (flag)
                 {
                     String cert = lib.GetEncryptCertData();
-                    return (String)lib.SOF_GetCertInfo(cert, 37).ToString();
+                    return lib.SOF_GetCertInfo(cert, 37).ToString();
                 }
                 return "";
             }
@@ -135,7 +135,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 23).ToString();
+                return lib.SOF_GetCertInfo(cert, 23).ToString();
             }
             catch (Exception ex)
             {
@@ -153,7 +153,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 18).ToString();
+                return lib.SOF_GetCertInfo(cert, 18).ToString();
             }
             catch (Exception ex)
             {
@@ -174,7 +174,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 32).ToString();
+                return lib.SOF_GetCertInfo(cert, 32).ToString();
             }
             catch (Exception ex)
             {
@@ -191,7 +191,7 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                return (String)lib.GetCertData();
+                return lib.GetCertData();
             }
             catch (Exception ex)
             {
@@ -214,7 +214,7 @@ namespace NorvoBex.GALVABEX
                 lib.ReadCertFromKey();
                 bool bSign = lib.SignDataWithKey(strData);
                 if (bSign)
-                    return (String)lib.GetSignData().ToString();
+                    return lib.GetSignData().ToString();
                 else
                     return "";
             }
@@ -318,7 +318,7 @@ namespace NorvoBex.GALVABEX
                 bool flag = lib.ReadEncryptCertFromUsbKey();
                 if (flag)
                 {
-                    return (String)lib.GetEncryptCertData().ToString();
+                    return lib.GetEncryptCertData().ToString();
                 }
                 else
                     return "";
@@ -351,7 +351,7 @@ namespace NorvoBex.GALVABEX
                 cert = cert.Replace("\n", "");
                 try
                 {
-                    strEncData = (String)lib.SOF_PubKeyEncryptLongData(cert, strData).ToString();
+                    strEncData = lib.SOF_PubKeyEncryptLongData(cert, strData).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -367,7 +367,7 @@ namespace NorvoBex.GALVABEX
                     // If the encryption certificate cannot be read, strKey is empty and it is
                     // still passed on to encryption.
                     String strKey = GetCertEncrypt();
-                    strEncData = (string)lib.SOF_PubKeyEncryptLongData(strKey, strData).ToString();
+                    strEncData = lib.SOF_PubKeyEncryptLongData(strKey, strData).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -387,7 +387,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 // The empty first argument matches the script's Decrypt call.
-                return (String)lib.SOF_PriKeyDecryptLongData("", strData).ToString();
+                return lib.SOF_PriKeyDecryptLongData("", strData).ToString();
             }
             catch (Exception ex)
             {

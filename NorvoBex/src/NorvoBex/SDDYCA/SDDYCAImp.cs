@@ -80,8 +80,8 @@ namespace NorvoBex.SDDYCA
             {
                 // KeyLoginPolicy is set before the user list is read, so the list and every later
                 // call run under this policy.
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_InitialVar", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { "CERTID", "KeyLoginPolicy", "0" });
-                objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserList", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_InitialVar", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { "CERTID", "KeyLoginPolicy", "0" });
+                objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserList", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { });
                 // IndexOf must be greater than 0, so a list that starts with "&&&" is not split.
                 // The whole raw string then becomes ClientID.
                 if (objRet.ToString().IndexOf("&&&") > 0)
@@ -125,11 +125,11 @@ namespace NorvoBex.SDDYCA
             {
                 // The signing certificate is exported each time, not cached, so the result follows
                 // whichever key is inserted now.
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
 
                 // Field selector 2 is the same value the browser script passes as 0x00000002 in
                 // ClientSignCertSN.
-                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), 2 });
+                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), 2 });
                 return sn.ToString();
             }
             catch (Exception e)
@@ -147,7 +147,7 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserInfo", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { ClientID, 1 });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, 1 });
 
                 return objRet.ToString();
             }
@@ -166,10 +166,10 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
 
                 // Selector 18 matches 0x00000012 in the script's CertYouXiaoQi.
-                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), 18 });
+                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), 18 });
                 return sn.ToString();
             }
             catch (Exception e)
@@ -187,11 +187,11 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
 
                 // The WhichDN argument is ignored. Selector 32 is always used, which matches
                 // 0x00000020 in the script's Bfjg.
-                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), 32 });
+                object sn = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), 32 });
                 return sn.ToString();
             }
             catch (Exception e)
@@ -209,7 +209,7 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
 
                 return objRet.ToString();
             }
@@ -231,7 +231,7 @@ namespace NorvoBex.SDDYCA
             {
                 // nDigest is not passed on. The component's current signing settings decide how
                 // the data is signed.
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { ClientID, strData });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
 
                 return objRet.ToString();
             }
@@ -257,7 +257,7 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { strCer, strOrgData, StrDs });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { strCer, strOrgData, StrDs });
 
                 // A boolean result is expected. Any other type makes the cast throw, and the
                 // method then returns "0".
@@ -294,7 +294,7 @@ namespace NorvoBex.SDDYCA
                 Type Sddd = Type.GetTypeFromCLSID(new Guid("F8119DB1-73CB-49F7-8559-2B5EDD869D2A"));
                 g_clsGALNEVO = Activator.CreateInstance(Sddd);
 
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { Cer, OrgDate, Ds });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { Cer, OrgDate, Ds });
 
                 if ((bool)objRet)
                 {
@@ -321,7 +321,7 @@ namespace NorvoBex.SDDYCA
         {
             try
             {
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
 
                 return objRet.ToString();
             }
@@ -353,8 +353,8 @@ namespace NorvoBex.SDDYCA
                 {
                     // The sign method is set before enveloping on the soft-certificate path. The
                     // key path below sets the encrypt method instead.
-                    g_clsGALNEVO.GetType().InvokeMember("SOF_SetSignMethod", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { 0x00001002 });
-                    Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { cer, strData });
+                    g_clsGALNEVO.GetType().InvokeMember("SOF_SetSignMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x00001002 });
+                    Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { cer, strData });
 
                     return objRet.ToString();
                 }
@@ -370,20 +370,20 @@ namespace NorvoBex.SDDYCA
                 ShowLog("\tSDDYCA使用CA锁加密");
                 try
                 {
-                    Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new string[] { ClientID });
-                    object zsjg = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), 3 });
+                    Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new string[] { ClientID });
+                    object zsjg = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), 3 });
                     // The encryption method is chosen from certificate field 3 of the exchange
                     // certificate. This OID selects 0x00000101, and any other value selects
                     // 0x00000311.
                     if (zsjg.ToString() == "1.2.156.10197.1.501")
                     {
-                        g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { 0x00000101 });
-                        objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), strData });
+                        g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x00000101 });
+                        objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), strData });
                     }
                     else
                     {
-                        g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { 0x00000311 });
-                        objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { objRet.ToString(), strData });
+                        g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x00000311 });
+                        objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { objRet.ToString(), strData });
                     }
                     return objRet.ToString();
                 }
@@ -406,7 +406,7 @@ namespace NorvoBex.SDDYCA
             {
                 // ClientID selects the key container that holds the private key. The browser
                 // Decrypt passes an empty string instead.
-                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_DecodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, g_clsGALNEVO, new object[] { ClientID, strData });
+                Object objRet = g_clsGALNEVO.GetType().InvokeMember("SOF_DecodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
 
                 return objRet.ToString();
             }

@@ -233,7 +233,7 @@ namespace NorvoBex.TBFile
               
 
                 ComFunction.ShowLog("招标人证书检查中...");
-                if (AlvorioCAType.IsNeedZBRCert((EpCreateTBFileSKCryptType)CryptType))
+                if (AlvorioCAType.IsNeedZBRCert(CryptType))
                 {
                     if (!File.Exists(zhaoBiaoRencryptCertPath))
                     {
@@ -280,7 +280,7 @@ namespace NorvoBex.TBFile
 
                 ComFunction.ShowLog("投标人证书检查中...");
 
-                if (AlvorioCAType.IsNeedTBRCert((EpCreateTBFileSKCryptType)CryptType)
+                if (AlvorioCAType.IsNeedTBRCert(CryptType)
                     || isNeedTBRCertInfo.Equals("1"))
                 {
                     TBRCertEncode = cABase.GetCertEncrypt();
@@ -730,7 +730,7 @@ namespace NorvoBex.TBFile
 
                     ComFunction.ShowLog("准备写入原始投标文件数字签名TBFileDigitalSignal");
 
-                    if (AlvorioCAType.IsNeedTBRCert((EpCreateTBFileSKCryptType)CryptType)
+                    if (AlvorioCAType.IsNeedTBRCert(CryptType)
                         || isNeedTBRCertInfo.Equals("1"))
                     {
                         NowOutFileBean.TBFileDigitalSignal = cABase.SignData(NowOutFileBean.orgs[0].OrgFileHash, 0);
@@ -755,7 +755,7 @@ namespace NorvoBex.TBFile
                     fhelper.WriteXMLNode("ETBFileDigitalSignalHash", ehashTBFileDigitalSignal, null, false);
 
                     //写入其他信息
-                    if (AlvorioCAType.IsNeedZBRCert((EpCreateTBFileSKCryptType)CryptType))
+                    if (AlvorioCAType.IsNeedZBRCert(CryptType))
                     {
                         fhelper.WriteXMLNode("ZBREncryptPublicKey", zhaoBiaoRencryptSKStr, new Dictionary<String, string> { { "CAType", zbrCABase.CAType().ToString() } }, true);
                     }
@@ -765,7 +765,7 @@ namespace NorvoBex.TBFile
                     }
 
 
-                    if (AlvorioCAType.IsNeedTBRCert((EpCreateTBFileSKCryptType)CryptType) 
+                    if (AlvorioCAType.IsNeedTBRCert(CryptType) 
                         || isNeedTBRCertInfo.Equals("1"))
                     {
                         fhelper.WriteXMLNode("TBREncryptPublicKey", TBRCertEncode, new Dictionary<String, string> { { "CAType", cABase.CAType().ToString() } }, true);

@@ -472,7 +472,7 @@ namespace NorvoBex.WNCA
         private string EncryptDatabyCert(string secretkey, CAPICOM.ICertificate2 selectedCert)
         {
             CAPICOM.EnvelopedData env = new EnvelopedData();
-            env.Content = (string)secretkey;
+            env.Content = secretkey;
             env.Recipients.Add((ICertificate)selectedCert);
             string envelopString = "";
             try

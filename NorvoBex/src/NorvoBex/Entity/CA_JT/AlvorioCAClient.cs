@@ -102,7 +102,7 @@ namespace NorvoBex.Entity.CA_JT
             object cert = certificate;
             object result;
             object[] exportArgs = new object[] { 0 };
-            result = cert.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70866), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, cert, exportArgs);
+            result = cert.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70866), System.Reflection.BindingFlags.InvokeMethod, null, cert, exportArgs);
             return result.ToString();
         }
 
@@ -112,10 +112,10 @@ namespace NorvoBex.Entity.CA_JT
             Type hashedDataType = Type.GetTypeFromCLSID(new System.Guid(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70882)));
             hashedData = Activator.CreateInstance(hashedDataType);
             object[] algorithmArgs = new object[] { 0 };
-            hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70958), System.Reflection.BindingFlags.SetProperty, (System.Reflection.Binder)null, hashedData, algorithmArgs);
+            hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70958), System.Reflection.BindingFlags.SetProperty, null, hashedData, algorithmArgs);
             object[] hashArgs = new object[] { data };
-            hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70980), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, hashedData, hashArgs);
-            object result = hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70992), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, hashedData, (object[])null);
+            hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70980), System.Reflection.BindingFlags.InvokeMethod, null, hashedData, hashArgs);
+            object result = hashedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(70992), System.Reflection.BindingFlags.GetProperty, null, hashedData, null);
             return result.ToString();
         }
 
@@ -131,12 +131,12 @@ namespace NorvoBex.Entity.CA_JT
             try
             {
                 object[] openArgs = new object[] { 2, I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71018), 0 };
-                store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71006), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, store, openArgs);
-                certificates = store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71026), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, store, (object[])null);
+                store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71006), System.Reflection.BindingFlags.InvokeMethod, null, store, openArgs);
+                certificates = store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71026), System.Reflection.BindingFlags.GetProperty, null, store, null);
                 object[] findArgs = new object[] { 0, certSubject };
-                matches = certificates.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, certificates, findArgs);
+                matches = certificates.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, null, certificates, findArgs);
                 object[] itemArgs = new object[] { 1 };
-                this.certificate = matches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71066), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, matches, itemArgs);
+                this.certificate = matches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71066), System.Reflection.BindingFlags.GetProperty, null, matches, itemArgs);
                 result = certificate;
             }
             catch
@@ -156,15 +156,15 @@ namespace NorvoBex.Entity.CA_JT
             try
             {
                 object[] openArgs = new object[] { 2, I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71132), 0 };
-                store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71006), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, store, openArgs);
-                certificates = store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71026), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, store, (object[])null);
+                store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71006), System.Reflection.BindingFlags.InvokeMethod, null, store, openArgs);
+                certificates = store.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71026), System.Reflection.BindingFlags.GetProperty, null, store, null);
                 object[] usageArgs = new object[] { 12, 128 };
-                usageMatches = certificates.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, certificates, usageArgs);
+                usageMatches = certificates.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, null, certificates, usageArgs);
                 object[] validArgs = new object[] { 9 };
-                validMatches = usageMatches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, usageMatches, validArgs);
+                validMatches = usageMatches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71054), System.Reflection.BindingFlags.InvokeMethod, null, usageMatches, validArgs);
                 object[] itemArgs = new object[] { 1 };
-                firstCert = validMatches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71066), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, validMatches, itemArgs);
-                certSubject = firstCert.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71140), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, firstCert, (object[])null).ToString();
+                firstCert = validMatches.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71066), System.Reflection.BindingFlags.GetProperty, null, validMatches, itemArgs);
+                certSubject = firstCert.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71140), System.Reflection.BindingFlags.GetProperty, null, firstCert, null).ToString();
                 result = certSubject;
             }
             catch
@@ -183,15 +183,15 @@ namespace NorvoBex.Entity.CA_JT
             {
                 hash = HashData(d);
                 object[] contentArgs = new object[] { hash };
-                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.SetProperty, (System.Reflection.Binder)null, signedData, contentArgs);
+                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.SetProperty, null, signedData, contentArgs);
                 if (certificate == null)
                 {
                     certificate = LoadCertificate();
                 }
                 object[] certificateArgs = new object[] { certificate };
-                signer.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71182), System.Reflection.BindingFlags.SetProperty, (System.Reflection.Binder)null, signer, certificateArgs);
+                signer.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71182), System.Reflection.BindingFlags.SetProperty, null, signer, certificateArgs);
                 object[] signArgs = new object[] { signer, false, 0 };
-                signature = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71208), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, signedData, signArgs);
+                signature = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71208), System.Reflection.BindingFlags.InvokeMethod, null, signedData, signArgs);
                 result = signature.ToString();
             }
             catch (Exception ex)
@@ -210,8 +210,8 @@ namespace NorvoBex.Entity.CA_JT
             try
             {
                 object[] verifyArgs = new object[] { i, false, 0 };
-                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71220), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, signedData, verifyArgs);
-                signedHash = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, signedData, (object[])null).ToString();
+                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71220), System.Reflection.BindingFlags.InvokeMethod, null, signedData, verifyArgs);
+                signedHash = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.GetProperty, null, signedData, null).ToString();
                 expectedHash = HashData(d);
                 if (signedHash.Equals(expectedHash))
                 {
@@ -243,8 +243,8 @@ namespace NorvoBex.Entity.CA_JT
             try
             {
                 object[] verifyArgs = new object[] { i, false, 0 };
-                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71220), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, signedData, verifyArgs);
-                signedHash = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.GetProperty, (System.Reflection.Binder)null, signedData, (object[])null).ToString();
+                signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71220), System.Reflection.BindingFlags.InvokeMethod, null, signedData, verifyArgs);
+                signedHash = signedData.GetType().InvokeMember(I70cPtrbjCQQLjOu2nO.IyGF36rIPmCueAbT2LA.yLYBDxJR3d(71164), System.Reflection.BindingFlags.GetProperty, null, signedData, null).ToString();
                 expectedHash = HashData(d);
                 if (signedHash.Equals(expectedHash))
                 {

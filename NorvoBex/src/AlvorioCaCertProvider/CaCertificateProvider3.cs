@@ -555,7 +555,7 @@ namespace AlvorioCaCertProvider
         // The COM object and member are the same ones GetDeviceNum falls back to, so mode
         // detection and the device number read one source.
         object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringResources.GetString2(1662120))));
-        return !string.IsNullOrEmpty(obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, (Binder) null, obj, new object[1]
+        return !string.IsNullOrEmpty(obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, null, obj, new object[1]
         {
           (object) 0
         }).ToString()) ? 2 : 1;
@@ -650,7 +650,7 @@ namespace AlvorioCaCertProvider
         if (string.IsNullOrEmpty(str))
         {
           object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringResources.GetString2(1662120))));
-          str = obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, (Binder) null, obj, new object[1]
+          str = obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, null, obj, new object[1]
           {
             (object) 0
           }).ToString();

@@ -291,11 +291,11 @@ namespace CaCertificateProvider2
         Type typeFromClsid = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(292670)));
         this.verifyComObject = Activator.CreateInstance(typeFromClsid);
       }
-      this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(292874), BindingFlags.SetProperty, (Binder) null, this.verifyComObject, new object[1]
+      this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(292874), BindingFlags.SetProperty, null, this.verifyComObject, new object[1]
       {
         (object) 0
       });
-      object obj = this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(293350), BindingFlags.InvokeMethod, (Binder) null, this.verifyComObject, new object[4]
+      object obj = this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(293350), BindingFlags.InvokeMethod, null, this.verifyComObject, new object[4]
       {
         (object) data,
         (object) certificate,
@@ -506,7 +506,7 @@ namespace CaCertificateProvider2
       object instance = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1443052))));
       try
       {
-        if (instance.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, (Binder) null, instance, new object[1]
+        if (instance.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, instance, new object[1]
         {
           (object) pin
         }).ToString() == StringTable.StringTable.GetString2(69826))
@@ -639,7 +639,7 @@ namespace CaCertificateProvider2
       if (this.userPin == "")
         return false;
       object instance = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1443052))));
-      if (instance.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, (Binder) null, instance, new object[1]
+      if (instance.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, instance, new object[1]
       {
         (object) this.userPin
       }).ToString() != StringTable.StringTable.GetString2(69826))

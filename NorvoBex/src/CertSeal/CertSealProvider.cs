@@ -50,16 +50,16 @@ namespace CertSeal
             {
                 Type type = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
                 certObject = Activator.CreateInstance(type);
-                certObject.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "YOUR_AX_LICENSE_KEY" });
+                certObject.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, null, certObject, new object[] { "YOUR_AX_LICENSE_KEY" });
 
                 if (!usbKeySelected)
                 {
-                    usbKeySelected = Convert.ToBoolean(certObject.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "", "", "" }));
+                    usbKeySelected = Convert.ToBoolean(certObject.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }));
                 }
                 if (String.IsNullOrEmpty(pinCode))
                 {                   
                     //如果为空，读取文件中的ＰＩＮ码
-                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "", "", "" }).ToString();
+                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }).ToString();
                 }
 
                 return 1;
@@ -107,7 +107,7 @@ namespace CertSeal
         {
             try
             {
-                object obj = certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "12" });
+                object obj = certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "12" });
                 if (!string.IsNullOrEmpty(obj.ToString()))
                     return obj.ToString();
                 else
@@ -127,7 +127,7 @@ namespace CertSeal
         {
             try
             {
-                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "GetSignCert" }).ToString().Split('@')[1].Split('|')[0].ToString().Substring(1);
+                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "GetSignCert" }).ToString().Split('@')[1].Split('|')[0].ToString().Substring(1);
             }
             catch (Exception ex6)
             {
@@ -143,7 +143,7 @@ namespace CertSeal
         {
             try
             {
-                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "GetSignCert" }).ToString();
+                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "GetSignCert" }).ToString();
             }
             catch (Exception ex7)
             {
@@ -159,7 +159,7 @@ namespace CertSeal
         {
             try
             {
-                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "GetSignCert" }).ToString();
+                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "GetSignCert" }).ToString();
             }
             catch (Exception ex8)
             {
@@ -176,7 +176,7 @@ namespace CertSeal
             try
             {
                 //GetSignCert:签名证书; GetEncryptCert:加密证书;
-                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "GetSignCert" }).ToString();
+                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "GetSignCert" }).ToString();
             }
             catch (Exception ex9)
             {
@@ -197,9 +197,9 @@ namespace CertSeal
             {
                 if (!usbKeySelected)
                 {
-                    usbKeySelected = Convert.ToBoolean(certObject.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "", "", "" }));
+                    usbKeySelected = Convert.ToBoolean(certObject.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }));
                 }
-                return certObject.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { d, "MD5", true }).ToString();
+                return certObject.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, certObject, new object[] { d, "MD5", true }).ToString();
             }
             catch (Exception ex10)
             {              
@@ -224,7 +224,7 @@ namespace CertSeal
         {
             try
             {
-                if (Convert.ToBoolean(certObject.GetType().InvokeMember("VerifyP7", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { i, "YOUR_VERIFY_KEY" })))
+                if (Convert.ToBoolean(certObject.GetType().InvokeMember("VerifyP7", BindingFlags.InvokeMethod, null, certObject, new object[] { i, "YOUR_VERIFY_KEY" })))
                 {
                     return "1";//验证通过
                 }
@@ -259,7 +259,7 @@ namespace CertSeal
             try
             {
 
-                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "GetEncryptCert" }).ToString();
+                return certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "GetEncryptCert" }).ToString();
             }
             catch (Exception ex15)
             {
@@ -285,9 +285,9 @@ namespace CertSeal
                 SessionKeyBase64Value = SessionKeyBase64Value.Replace("	", "");//去掉空格
                 try
                 {
-                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { SessionKeyBase64Value, "YOUR_VERIFY_KEY" })
+                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, certObject, new object[] { SessionKeyBase64Value, "YOUR_VERIFY_KEY" })
                         .ToString();
-                    encryptBase64 = certObject.GetType().InvokeMember("encryptDataByPrikey", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { d, "des3" })
+                    encryptBase64 = certObject.GetType().InvokeMember("encryptDataByPrikey", BindingFlags.InvokeMethod, null, certObject, new object[] { d, "des3" })
                         .ToString();
                 }
                 catch (Exception ex)
@@ -301,8 +301,8 @@ namespace CertSeal
                 ShowLog("pin码文件不存在");
                 try
                 {
-                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "", "", "" }).ToString();
-                    encryptBase64 = certObject.GetType().InvokeMember("encryptDataByPrikey", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { d, "des3" })
+                    pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }).ToString();
+                    encryptBase64 = certObject.GetType().InvokeMember("encryptDataByPrikey", BindingFlags.InvokeMethod, null, certObject, new object[] { d, "des3" })
                          .ToString();
                 }
                 catch (Exception ex)
@@ -323,8 +323,8 @@ namespace CertSeal
         {
             try
             {
-                pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { "", "", "" }).ToString();
-                return certObject.GetType().InvokeMember("DecryptData", BindingFlags.InvokeMethod, (Binder)null, certObject, new object[] { d, "YOUR_VERIFY_KEY" })
+                pinCode = certObject.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, certObject, new object[] { "", "", "" }).ToString();
+                return certObject.GetType().InvokeMember("DecryptData", BindingFlags.InvokeMethod, null, certObject, new object[] { d, "YOUR_VERIFY_KEY" })
                     .ToString();
             }
             catch (Exception ex14)
@@ -715,19 +715,19 @@ namespace CertSeal
             {
                 Type type5 = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
                 obj3 = Activator.CreateInstance(type5);
-                obj3.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, (Binder)null, obj3, new object[] { "YOUR_AX_LICENSE_KEY" });
+                obj3.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, null, obj3, new object[] { "YOUR_AX_LICENSE_KEY" });
 
                 if (!usbKeySelected)
                 {
-                    usbKeySelected = Convert.ToBoolean(obj3.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, (Binder)null, obj3, new object[] { "", "", "" }));
+                    usbKeySelected = Convert.ToBoolean(obj3.GetType().InvokeMember("SelectUsbkey", BindingFlags.InvokeMethod, null, obj3, new object[] { "", "", "" }));
                 }
                 if (String.IsNullOrEmpty(pinCode))
                 {
                     //如果为空，读取文件中的ＰＩＮ码
-                    pinCode = obj3.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, (Binder)null, obj3, new object[] { "", "", "" }).ToString();
+                    pinCode = obj3.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, obj3, new object[] { "", "", "" }).ToString();
                 }
 
-                string obj4 = obj3.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, (Binder)null, obj3, new object[] { "12" }).ToString();
+                string obj4 = obj3.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, obj3, new object[] { "12" }).ToString();
                 if (obj4 != "")
                 {
                     return obj4;

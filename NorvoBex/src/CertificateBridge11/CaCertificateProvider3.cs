@@ -269,7 +269,7 @@ namespace CertificateBridge11
         {
             try {
                 if (Factory == null) LoadSignCertificate();
-                return (string)Factory.PKCS1String((object)data);
+                return Factory.PKCS1String((object)data);
             }
             catch (Exception ex)
             {

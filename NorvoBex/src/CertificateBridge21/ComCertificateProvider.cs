@@ -16,7 +16,7 @@ namespace CertificateBridge21
         /// <summary>
         /// Two ProgIDs are returned together by GetProgID.
         /// </summary>
-        private string[] ProgId = { (string)StringTable.StringTable.GetString2(474270), (string)StringTable.StringTable.GetString2(474336) };
+        private string[] ProgId = { StringTable.StringTable.GetString2(474270), StringTable.StringTable.GetString2(474336) };
         
         
         
@@ -35,7 +35,7 @@ namespace CertificateBridge21
         {
             try
             {
-                Type WP_typeHCSP = Type.GetTypeFromCLSID(new Guid((string)StringTable.StringTable.GetString2(104796)));
+                Type WP_typeHCSP = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
                 // Creates the component late-bound from a CLSID, so there is no compile-time
                 // reference. Every later call goes through InvokeMember by name, and name or
                 // argument mismatches show up only as runtime exceptions.
@@ -46,7 +46,7 @@ namespace CertificateBridge21
             {
                 // On failure certobj keeps its previous value, which is null on first use. Later
                 // methods then throw inside their try blocks and return their failure values.
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(612990) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(612990) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return 0;
             }
         }
@@ -66,14 +66,14 @@ namespace CertificateBridge21
                 // reading. Its result, converted to bool, is the only thing that decides 1 or 0.
                 // If certobj is null because CAInit or CAClose ran, the call throws, the exception
                 // is logged, and 0 is returned.
-                if (Convert.ToBoolean(certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1})))
+                if (Convert.ToBoolean(certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1})))
                     return 1;
                 else
                     return 0;
             }
             catch (System.Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613042) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613042) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
             }
             return 0;
         }
@@ -85,12 +85,12 @@ namespace CertificateBridge21
                 // Must run before the serial read so the read sees the state that the argument-1
                 // call sets. The call's own result is ignored, and any failure surfaces only
                 // through the catch.
-                certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104982), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
+                certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104982), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613070) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613070) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -100,11 +100,11 @@ namespace CertificateBridge21
             {
                 // Unlike GetCertSN, this read has no argument-1 call before it. It returns
                 // whatever state earlier calls on certobj left behind.
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105038), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105038), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613102) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613102) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -115,11 +115,11 @@ namespace CertificateBridge21
             {
                 // Also has no argument-1 call before it, so the result depends on earlier calls on
                 // certobj.
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105108), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105108), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613136) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613136) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -130,12 +130,12 @@ namespace CertificateBridge21
             {
                 // The field parameter is never passed on, so every caller gets the same whole
                 // value whatever field it asks for.
-                certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(613172), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
+                certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(613172), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613198) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613198) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -144,12 +144,12 @@ namespace CertificateBridge21
         {
             try
             {
-                certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(552046), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
+                certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104928),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{1});
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(552046), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613234) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613234) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -161,12 +161,12 @@ namespace CertificateBridge21
                 // digestAlg is ignored and 0 is always sent. Callers can't change the algorithm
                 // through this parameter. On failure the input data is written to the log and an
                 // empty string is returned.
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105314),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{oriData,0}).ToString();
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105314),System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[]{oriData,0}).ToString();
                 
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613272) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace + (string)StringTable.StringTable.GetString2(94638) + oriData);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613272) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace + StringTable.StringTable.GetString2(94638) + oriData);
                 return "";
             }
         }
@@ -182,15 +182,15 @@ namespace CertificateBridge21
                     // and a non-matching result look the same to the caller. The flag, verUrl,
                     // digestAlg and encoding parameters are ignored, because the call always
                     // passes 1, 0, 0, 0.
-                    if (certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { oriData, signData, certBase64String, 1, 0, 0, 0 }).ToString() == (string)StringTable.StringTable.GetString2(69826))
-                        return (string)StringTable.StringTable.GetString2(11324);
+                    if (certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { oriData, signData, certBase64String, 1, 0, 0, 0 }).ToString() == StringTable.StringTable.GetString2(69826))
+                        return StringTable.StringTable.GetString2(11324);
                     else
-                        return (string)StringTable.StringTable.GetString2(69826);
+                        return StringTable.StringTable.GetString2(69826);
                 }
                 catch (Exception ex)
                 {
-                    WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613294) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace + (string)StringTable.StringTable.GetString2(94760) + oriData + (string)StringTable.StringTable.GetString2(94774) + signData + (string)StringTable.StringTable.GetString2(94796) + certBase64String);
-                    return (string)StringTable.StringTable.GetString2(69826);
+                    WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613294) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace + StringTable.StringTable.GetString2(94760) + oriData + StringTable.StringTable.GetString2(94774) + signData + StringTable.StringTable.GetString2(94796) + certBase64String);
+                    return StringTable.StringTable.GetString2(69826);
                 }
             }
         }
@@ -201,14 +201,14 @@ namespace CertificateBridge21
                 // Passes 2 where the other readers pass 1, then reads with the same member
                 // GetCertConext uses. The selector argument alone decides which content comes
                 // back, so keep this call directly before the read.
-                certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(104928),
+                certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(104928),
                 System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { 2 });
-                return certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(552046),
+                return certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(552046),
                     System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { }).ToString();
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613316) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613316) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -223,33 +223,33 @@ namespace CertificateBridge21
             {
                 try
                 {
-                    ShowLog((string)StringTable.StringTable.GetString2(613354));
+                    ShowLog(StringTable.StringTable.GetString2(613354));
                     String enpuklikey;
                     // Three fixed substrings are removed from the file text before use. Only what
                     // remains is passed as the first argument. An empty file therefore yields an
                     // empty key string, not an exception here.
-                    enpuklikey = File.ReadAllText(tempFile).Replace((string)StringTable.StringTable.GetString2(82702), "").Replace((string)StringTable.StringTable.GetString2(82760), "").Replace((string)StringTable.StringTable.GetString2(77326), "");
-                    Back = certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { enpuklikey, 0, data, 0 }).ToString();
+                    enpuklikey = File.ReadAllText(tempFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+                    Back = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { enpuklikey, 0, data, 0 }).ToString();
                     
                 }
                 catch (Exception ex)
                 {
-                    WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613382) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                    WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613382) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                     Back = "";
                 }
             }
             else
             {
-                ShowLog((string)StringTable.StringTable.GetString2(613412));
+                ShowLog(StringTable.StringTable.GetString2(613412));
                 try
                 {
-                    Back = certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(105716),
+                    Back = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(105716),
                         System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { data }).ToString();
                         
                 }
                 catch (Exception ex)
                 {
-                    WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613440) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                    WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613440) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                     Back = "";
                 }
             }
@@ -260,17 +260,17 @@ namespace CertificateBridge21
         {
             try
             {
-                Object tempBack = certobj.GetType().InvokeMember((string)StringTable.StringTable.GetString2(74504), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { Value });
+                Object tempBack = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(74504), System.Reflection.BindingFlags.InvokeMethod, null, certobj, new object[] { Value });
                 // Eight fixed result strings count as failure and produce an empty string, so none
                 // of them can ever be returned as a decrypted value. Any other result is returned
                 // unchanged. A null result throws on ToString and is also turned into an empty
                 // string by the catch.
-                if (tempBack.ToString() == (string)StringTable.StringTable.GetString2(81660) || tempBack.ToString() == (string)StringTable.StringTable.GetString2(11324) ||
-                    tempBack.ToString() == (string)StringTable.StringTable.GetString2(69820) || tempBack.ToString() == (string)StringTable.StringTable.GetString2(144) ||
-                    tempBack.ToString() == (string)StringTable.StringTable.GetString2(68712) || tempBack.ToString() == (string)StringTable.StringTable.GetString2(69794) ||
-                    tempBack.ToString() == (string)StringTable.StringTable.GetString2(613470) || tempBack.ToString() == (string)StringTable.StringTable.GetString2(613480))
+                if (tempBack.ToString() == StringTable.StringTable.GetString2(81660) || tempBack.ToString() == StringTable.StringTable.GetString2(11324) ||
+                    tempBack.ToString() == StringTable.StringTable.GetString2(69820) || tempBack.ToString() == StringTable.StringTable.GetString2(144) ||
+                    tempBack.ToString() == StringTable.StringTable.GetString2(68712) || tempBack.ToString() == StringTable.StringTable.GetString2(69794) ||
+                    tempBack.ToString() == StringTable.StringTable.GetString2(613470) || tempBack.ToString() == StringTable.StringTable.GetString2(613480))
                 {
-                    ShowLog((string)StringTable.StringTable.GetString2(613490));
+                    ShowLog(StringTable.StringTable.GetString2(613490));
                     return "";
                 }
                 else
@@ -280,7 +280,7 @@ namespace CertificateBridge21
             }
             catch (Exception ex)
             {
-                WriteLog(LogLevel.Error, (string)StringTable.StringTable.GetString2(613504) + ex.Message + Environment.NewLine + (string)StringTable.StringTable.GetString2(613018) + ex.StackTrace);
+                WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(613504) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(613018) + ex.StackTrace);
                 return "";
             }
         }
@@ -293,41 +293,41 @@ namespace CertificateBridge21
             // or dropping a line changes the emitted script.
             if (UseCustomLayOut)
             {
-                sp.AppendLine((string)StringTable.StringTable.GetString2(613530));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(613800));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(614126));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(614406));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(614722));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(615036));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(615378));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(615646));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(615916));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(616194));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(616434));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(616712));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(617170));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(617448));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(618002));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(118890));
+                sp.AppendLine(StringTable.StringTable.GetString2(613530));
+                sp.AppendLine(StringTable.StringTable.GetString2(613800));
+                sp.AppendLine(StringTable.StringTable.GetString2(614126));
+                sp.AppendLine(StringTable.StringTable.GetString2(614406));
+                sp.AppendLine(StringTable.StringTable.GetString2(614722));
+                sp.AppendLine(StringTable.StringTable.GetString2(615036));
+                sp.AppendLine(StringTable.StringTable.GetString2(615378));
+                sp.AppendLine(StringTable.StringTable.GetString2(615646));
+                sp.AppendLine(StringTable.StringTable.GetString2(615916));
+                sp.AppendLine(StringTable.StringTable.GetString2(616194));
+                sp.AppendLine(StringTable.StringTable.GetString2(616434));
+                sp.AppendLine(StringTable.StringTable.GetString2(616712));
+                sp.AppendLine(StringTable.StringTable.GetString2(617170));
+                sp.AppendLine(StringTable.StringTable.GetString2(617448));
+                sp.AppendLine(StringTable.StringTable.GetString2(618002));
+                sp.AppendLine(StringTable.StringTable.GetString2(118890));
             }
             else
             {
-                sp.AppendLine((string)StringTable.StringTable.GetString2(613530));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(618256));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(618656));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(619010));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(619414));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(619818));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(620232));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(620586));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(620926));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(616194));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(621278));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(616712));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(617170));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(617448));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(618002));
-                sp.AppendLine((string)StringTable.StringTable.GetString2(118890));
+                sp.AppendLine(StringTable.StringTable.GetString2(613530));
+                sp.AppendLine(StringTable.StringTable.GetString2(618256));
+                sp.AppendLine(StringTable.StringTable.GetString2(618656));
+                sp.AppendLine(StringTable.StringTable.GetString2(619010));
+                sp.AppendLine(StringTable.StringTable.GetString2(619414));
+                sp.AppendLine(StringTable.StringTable.GetString2(619818));
+                sp.AppendLine(StringTable.StringTable.GetString2(620232));
+                sp.AppendLine(StringTable.StringTable.GetString2(620586));
+                sp.AppendLine(StringTable.StringTable.GetString2(620926));
+                sp.AppendLine(StringTable.StringTable.GetString2(616194));
+                sp.AppendLine(StringTable.StringTable.GetString2(621278));
+                sp.AppendLine(StringTable.StringTable.GetString2(616712));
+                sp.AppendLine(StringTable.StringTable.GetString2(617170));
+                sp.AppendLine(StringTable.StringTable.GetString2(617448));
+                sp.AppendLine(StringTable.StringTable.GetString2(618002));
+                sp.AppendLine(StringTable.StringTable.GetString2(118890));
                 // Returns early so the else branch never reaches the shared return below. The
                 // result is the same either way.
                 return sp;
@@ -340,13 +340,13 @@ namespace CertificateBridge21
 
         public string GetDefaultResult() {
             // Returns the same constant that DataVerify returns for one of its outcomes.
-            return (string)StringTable.StringTable.GetString2(11324);
+            return StringTable.StringTable.GetString2(11324);
         }
 
         public StringBuilder BuildClientScriptHeader() {
             StringBuilder sp = new StringBuilder();
-            sp.AppendLine((string)StringTable.StringTable.GetString2(621702));
-            sp.AppendLine((string)StringTable.StringTable.GetString2(265148));
+            sp.AppendLine(StringTable.StringTable.GetString2(621702));
+            sp.AppendLine(StringTable.StringTable.GetString2(265148));
             return sp;
         }
 
@@ -376,7 +376,7 @@ namespace CertificateBridge21
         {
             // Three fixed key/value pairs. The dictionary is new on each call, so callers may
             // change it freely.
-            return new Dictionary<string, string> { { (string)StringTable.StringTable.GetString2(122908), (string)StringTable.StringTable.GetString2(122920) } , { (string)StringTable.StringTable.GetString2(122932), (string)StringTable.StringTable.GetString2(621910)} , { (string)StringTable.StringTable.GetString2(125756), (string)StringTable.StringTable.GetString2(624354)} };
+            return new Dictionary<string, string> { { StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920) } , { StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(621910)} , { StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(624354)} };
         }
     }
 }

@@ -156,17 +156,17 @@ namespace CertificateBridge23
                 this.IAlvorio.GetType().InvokeMember(StringTable.StringTable.GetString2(543636), System.Reflection.BindingFlags.Default | System.Reflection.BindingFlags.InvokeMethod, null, this.IAlvorio, new object[] { StringTable.StringTable.GetString2(550934) }).ToString();
                 string[] str = GetIssuer().Split(new char[] { ';' });
                 XmlDocument pXmlDoc = new XmlDocument();
-                XmlElement pXmlElement = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028294));
+                XmlElement pXmlElement = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028294));
                 pXmlDoc.AppendChild(pXmlElement);
                 for (int i = 0; i < str.Length; i++)
                 {
-                    XmlElement xml = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028322));
+                    XmlElement xml = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028322));
                     pXmlElement.AppendChild(xml);
 
-                    XmlElement common = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028348));
+                    XmlElement common = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028348));
                     common.InnerText = str[i];
                     xml.AppendChild(common);
-                    XmlElement type = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028364));
+                    XmlElement type = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028364));
                     type.InnerText = StringTable.StringTable.GetString2(69820);
                     xml.AppendChild(type);
                 }
@@ -655,18 +655,18 @@ namespace CertificateBridge23
 
             string[] str = GetIssuer().Split(new char[] { ';' });//判断颁发机构
             XmlDocument pXmlDoc = new XmlDocument();
-            XmlElement pXmlElement = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028294));//CertTypeList
+            XmlElement pXmlElement = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028294));//CertTypeList
             pXmlDoc.AppendChild(pXmlElement);
             byte[] arrayOfByte;
             for (int i = 0; i < str.Length; i++)
             {
-                XmlElement xml = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028322));//CertType
+                XmlElement xml = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028322));//CertType
                 pXmlElement.AppendChild(xml);
 
-                XmlElement common = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028348));//Common
+                XmlElement common = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028348));//Common
                 common.InnerText = str[i];
                 xml.AppendChild(common);
-                XmlElement type = (XmlElement)pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028364));//Issuer
+                XmlElement type = pXmlDoc.CreateElement(StringTable.StringTable.GetString2(1028364));//Issuer
                 type.InnerText = StringTable.StringTable.GetString2(69820);
                 xml.AppendChild(type);
             }

@@ -70,19 +70,19 @@ string password)
 try
 {
 certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(178432), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(178432), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(178462)}).ToString();
 if (!isLoggedIn)
 {
 isLoggedIn = 
 System.Convert.ToBoolean(certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94136), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94136), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(1201162), "", ""}));
 }
 if (string.IsNullOrEmpty(certData))
 {
 certData = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(1201162), "", ""}).ToString();
 }
 return 1;
@@ -105,7 +105,7 @@ public override string GetCertSN()
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(81956)}).ToString();
 }
 catch (System.Exception exp)
@@ -126,7 +126,7 @@ public override string GetCertUnitName()
 try
 {
 object certValue = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(94336)});
 if (certValue.ToString().StartsWith(StringTable.StringTable.GetString2(1176440)))
 {
@@ -153,7 +153,7 @@ public override string GetCertValidDate()
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(169374)}).ToString();
 }
 catch (System.Exception exp)
@@ -174,7 +174,7 @@ public override string GetCertDN(string key)
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(94454)}).ToString();
 }
 catch (System.Exception exp)
@@ -195,7 +195,7 @@ public override string GetCertConext()
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94270), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(94510)}).ToString();
 }
 catch (System.Exception exp)
@@ -220,11 +220,11 @@ if (!isLoggedIn)
 {
 isLoggedIn = 
 System.Convert.ToBoolean(certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94136), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94136), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{"", "", ""}));
 }
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94574), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94574), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{text, StringTable.StringTable.GetString2(94602), false}).ToString();
 }
 catch (System.Exception exp)
@@ -247,7 +247,7 @@ short nHashFlag, string pubKey, short nCertType, short nCertLevel)
 try
 {
 if (System.Convert.ToBoolean(certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{encodeCert, StringTable.StringTable.GetString2(169840), text})))
 {
 return StringTable.StringTable.GetString2(11324);
@@ -281,7 +281,7 @@ StringTable.StringTable.GetString2(178300)));
 certObject = System.Activator.CreateInstance(objInterfaceType);
 }
 if (System.Convert.ToBoolean(certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(169562), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{encodeCert, StringTable.StringTable.GetString2(169840), text})))
 {
 return StringTable.StringTable.GetString2(69826);
@@ -306,7 +306,7 @@ public override string GetCertEncrypt()
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94850), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94850), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{StringTable.StringTable.GetString2(94510)}).ToString();
 }
 catch (System.Exception exp)
@@ -339,11 +339,11 @@ try
 if (string.IsNullOrEmpty(certData))
 {
 certData = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{"", "", ""}).ToString();
 }
 strEncSk = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(169776), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(169776), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{base64DerCert, StringTable.StringTable.GetString2(169840), symmetricKey, StringTable.StringTable.GetString2(95072)}).ToString();
 }
 catch (System.Exception exp)
@@ -364,11 +364,11 @@ try
 if (string.IsNullOrEmpty(certData))
 {
 certData = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{"", "", ""}).ToString();
 }
 strEncSk = certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(95022), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(95022), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{symmetricKey, StringTable.StringTable.GetString2(95072)}).ToString();
 }
 catch (System.Exception exp)
@@ -391,7 +391,7 @@ public override string GetDecryptSK(string encryptedSessionKey)
 try
 {
 return certObject.GetType().InvokeMember(
-StringTable.StringTable.GetString2(95170), System.Reflection.BindingFlags.InvokeMethod, (System.Reflection.Binder)null, 
+StringTable.StringTable.GetString2(95170), System.Reflection.BindingFlags.InvokeMethod, null, 
 certObject, new object[]{encryptedSessionKey, StringTable.StringTable.GetString2(169840)}).ToString();
 }
 catch (System.Exception exp)

@@ -440,7 +440,7 @@ namespace CertificateClient14
                     Type type = System.Type.GetTypeFromCLSID(new Guid("69750007-3B13-4B69-9998-B83407BAC56F"));
                     cexX = global::System.Activator.CreateInstance(type);
                 }
-                sRet = cexX.GetType().InvokeMember("Alvorio_VerifyPkcs7AndReturnContent", System.Reflection.BindingFlags.InvokeMethod, (Binder)null, cexX, new object[]
+                sRet = cexX.GetType().InvokeMember("Alvorio_VerifyPkcs7AndReturnContent", System.Reflection.BindingFlags.InvokeMethod, null, cexX, new object[]
                     { ClearText, pinCert, signValueByHex, (short)0, "", (short)0, (short)1 }).ToString();
                 if (sRet != null && System.Convert.ToString(sRet) != "-1" && System.Convert.ToString(sRet) != "")
                 {
@@ -468,7 +468,7 @@ namespace CertificateClient14
                     Type type = System.Type.GetTypeFromCLSID(new Guid("8E986C02-BDA2-4D5F-9DCE-023363EF35B9"));
                     cexXX = global::System.Activator.CreateInstance(type);
                 }
-                sRet = cexXX.GetType().InvokeMember("VerifyData", System.Reflection.BindingFlags.InvokeMethod, (Binder)null, cexXX, new object[]
+                sRet = cexXX.GetType().InvokeMember("VerifyData", System.Reflection.BindingFlags.InvokeMethod, null, cexXX, new object[]
                     { pinCert, ClearText, signValueByHex });
                 if (sRet != null && sRet.ToString() == "True")
                 {
@@ -497,7 +497,7 @@ namespace CertificateClient14
                     Type type = System.Type.GetTypeFromCLSID(new Guid("954552AF-EDD3-440F-A395-595BFD3B92FD"));
                     cexXXX = global::System.Activator.CreateInstance(type);
                 }
-                sRet = cexXXX.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, (Binder)null, cexXXX, new object[]
+                sRet = cexXXX.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, null, cexXXX, new object[]
                     { pinCert, ClearText, signValueByHex });
                 if (sRet != null && System.Convert.ToString(sRet) == "True")
                 {
@@ -524,7 +524,7 @@ namespace CertificateClient14
                     Type type = System.Type.GetTypeFromCLSID(new Guid("91B35ABF-6D02-46F4-B298-BB7E7BB98BD9"));
                     cexSign = global::System.Activator.CreateInstance(type);
                 }
-                if (System.Convert.ToBoolean(cexSign.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, (Binder)null, cexSign, new object[]
+                if (System.Convert.ToBoolean(cexSign.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, null, cexSign, new object[]
                     { pinCert, ClearText, signValueByHex })))
                 {
                     return "0";

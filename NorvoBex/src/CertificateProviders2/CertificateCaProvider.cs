@@ -272,7 +272,7 @@ namespace CertificateProviders2
                 {
                     LoadSigningCertificate();
                 }
-                string sig = (string)SignSelCertX.PKCS1String(strData);
+                string sig = SignSelCertX.PKCS1String(strData);
                 return sig;
             }
             catch (System.Exception ex)

@@ -96,7 +96,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(104982), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(104982), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (Exception ex)
             {
@@ -108,7 +108,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105038), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105038), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (Exception ex)
             {
@@ -120,7 +120,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105108), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105108), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (Exception ex)
             {
@@ -136,7 +136,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105182), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105182), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (System.Exception ex)
             {
@@ -148,7 +148,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105242), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105242), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (Exception ex)
             {
@@ -164,7 +164,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105314), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105314), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     data,
                     0
@@ -184,7 +184,7 @@ namespace CertificateProviders4
         {
             try
             {
-                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     data,
                     "",
@@ -225,7 +225,7 @@ namespace CertificateProviders4
                     Type typeFromCLSID = System.Type.GetTypeFromCLSID(new System.Guid(StringTable.StringTable.GetString2(105406)));
                     this.comObject = System.Activator.CreateInstance(typeFromCLSID);
                 }
-                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     data,
                     "",
@@ -254,7 +254,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105512), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, (object[])null).ToString();
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105512), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
             }
             catch (Exception ex)
             {
@@ -280,7 +280,7 @@ namespace CertificateProviders4
                 string skEncAsBase = System.IO.File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                 try
                 {
-                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                     {
                         skEncAsBase,
                         0,
@@ -299,7 +299,7 @@ namespace CertificateProviders4
                 ShowLog(StringTable.StringTable.GetString2(105686));
                 try
                 {
-                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                     {
                         sessionKey
                     }).ToString();
@@ -316,7 +316,7 @@ namespace CertificateProviders4
         {
             try
             {
-                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(74504), System.Reflection.BindingFlags.InvokeMethod, (Binder)null, this.comObject, new object[]
+                return this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(74504), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     encryptedKey
                 }).ToString();

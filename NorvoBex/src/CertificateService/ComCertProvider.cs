@@ -72,7 +72,7 @@ namespace CertificateService
             {
                 // The control is created late-bound from a CLSID. If it is not registered, an
                 // exception is thrown, logged, and 0 is returned.
-                Type type = Type.GetTypeFromCLSID(new Guid(((string)(StringTable.StringTable.GetString2(1903238)))));
+                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
                 this.certObject = Activator.CreateInstance(type);
                 // The login flag and certId are reset so no selection survives re-initialisation.
                 // certHex is cleared too.
@@ -84,7 +84,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 // 写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903314))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903314) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return 0;
             }
         }
@@ -126,7 +126,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903374)))  + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903374)  + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return 0;
             }
         }
@@ -147,7 +147,7 @@ namespace CertificateService
                 // With a window, this first control call must return 0 before the certificate is
                 // selected. Convert.ToUInt16 throws on a negative or oversized result, and this
                 // method has no catch, so the caller's handler logs it.
-                i = Convert.ToUInt16(this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903406))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { }));
+                i = Convert.ToUInt16(this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903406), BindingFlags.InvokeMethod, null, this.certObject, new object[] { }));
             }
             // With no window the first step is skipped entirely. With a window, only a result of 0
             // lets selection go on.
@@ -155,10 +155,10 @@ namespace CertificateService
             {
                 // The certificate id is taken from the control using the read type given by the
                 // caller. Every later query passes this certId, so it must be set before them.
-                this.certId = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903436))), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { 0, iReadType }).ToString();
+                this.certId = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903436), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { 0, iReadType }).ToString();
                 // The control's last-error call decides success, and only 0 counts. So a selection
                 // that "returns" still fails if the control recorded an error.
-                i = Convert.ToUInt16(this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903464))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { }));
+                i = Convert.ToUInt16(this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903464), BindingFlags.InvokeMethod, null, this.certObject, new object[] { }));
                 if (i == 0)
                 {
                     return true;
@@ -178,12 +178,12 @@ namespace CertificateService
             {
                 // The same control method serves serial number, validity and DN. The third
                 // argument selects the field: 1 here, 5 for validity and 3 for the DN.
-                return this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903502))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 1 }).ToString();
+                return this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903502), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 1 }).ToString();
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903554))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903554) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -204,7 +204,7 @@ namespace CertificateService
                 // CAInit and CheckUserPin clear it, so a new login fetches it again.
                 if (string.IsNullOrEmpty(certHex) == true)
                 {
-                    certHex = certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903590))), BindingFlags.InvokeMethod, null, certObject, new object[] { certId, 0 }).ToString();
+                    certHex = certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903590), BindingFlags.InvokeMethod, null, certObject, new object[] { certId, 0 }).ToString();
                 }
                 int pConnectFlag = 1;
                 // The first call passes a null buffer so the library only reports the needed
@@ -234,7 +234,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903634))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903634) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -248,12 +248,12 @@ namespace CertificateService
         {
             try
             {
-                return this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903502))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 5 }).ToString();
+                return this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903502), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 5 }).ToString();
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903672))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903672) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -269,12 +269,12 @@ namespace CertificateService
             try
             {
                 // Field 3 is always requested, so the result does not depend on szFlag.
-                return this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903502))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 3 }).ToString();
+                return this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903502), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 0, 3 }).ToString();
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903712))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903712) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -291,7 +291,7 @@ namespace CertificateService
                 // 普通证书点GetCertInfo返回的证书HEX码，而加密证书返回的是BASE64码。另写代码解决此问题
                 if (string.IsNullOrEmpty(certHex) == true)
                 {
-                    certHex = certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903590))), BindingFlags.InvokeMethod, null, certObject, new object[] { certId, 0 }).ToString();
+                    certHex = certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903590), BindingFlags.InvokeMethod, null, certObject, new object[] { certId, 0 }).ToString();
                 }
                 // The cached certificate text is decoded as hex and re-emitted as Base64. A value
                 // that is not hex throws and yields "".
@@ -300,7 +300,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903752))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903752) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -316,10 +316,10 @@ namespace CertificateService
             // The stripped string is removed first so that separators do not count toward the
             // length. An odd remaining length is then padded with the same string so the loop
             // reads whole pairs.
-            hexString = hexString.Replace(((string)(StringTable.StringTable.GetString2(80896))), "");
+            hexString = hexString.Replace(StringTable.StringTable.GetString2(80896), "");
             if ((hexString.Length % 2) != 0)
             {
-                hexString += ((string)(StringTable.StringTable.GetString2(80896)));
+                hexString += StringTable.StringTable.GetString2(80896);
             }
             // Two hex characters make one byte, so for example "0A1F" gives {0x0A, 0x1F}. A
             // non-hex pair makes Convert.ToByte throw FormatException, which each caller catches
@@ -361,10 +361,10 @@ namespace CertificateService
                 // The length handed to the control comes from GetRealLength, not from
                 // szText.Length. The control expects this adjusted count.
                 int dataLen = GetRealLength(szText);
-                string signValue = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903794))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, szText, dataLen, 0 }).ToString();
+                string signValue = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903794), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, szText, dataLen, 0 }).ToString();
                 // The signature string is returned only when the control's last-error value is 0.
                 // Otherwise the result is discarded and "" is returned.
-                if (Convert.ToUInt16(this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903464))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { })) == 0)
+                if (Convert.ToUInt16(this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903464), BindingFlags.InvokeMethod, null, this.certObject, new object[] { })) == 0)
                 {
                     return signValue;
                 }
@@ -373,7 +373,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903834))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace + ((string)(StringTable.StringTable.GetString2(94638))) + szText);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903834) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace + StringTable.StringTable.GetString2(94638) + szText);
                 return "";
             }
         }
@@ -386,8 +386,8 @@ namespace CertificateService
         [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetRealLength(string src)
         {
-            Regex reg = new Regex(((string)(StringTable.StringTable.GetString2(1903860))));
-            return reg.Replace(src, ((string)(StringTable.StringTable.GetString2(321136)))).Length;
+            Regex reg = new Regex(StringTable.StringTable.GetString2(1903860));
+            return reg.Replace(src, StringTable.StringTable.GetString2(321136)).Length;
         }
         #region 数据验签
 
@@ -416,20 +416,20 @@ namespace CertificateService
                 byte[] tmp = Encoding.Default.GetBytes(szSrcData);
 
                 ////验签方式3 指定签名类型进行验签
-                cert = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903882))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { cert, 7 }).ToString();
+                cert = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903882), BindingFlags.InvokeMethod, null, this.certObject, new object[] { cert, 7 }).ToString();
                 // The control's verify result is compared with one fixed string, and the method
                 // returns the other string of the pair on a match. Callers depend on this exact
                 // mapping.
-                if (Convert.ToString(this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903934))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { 0, cert, cert.Length, szCertData, szCertData.Length, szSrcData, tmp.Length, 0 }).ToString()) == ((string)(StringTable.StringTable.GetString2(69826))))
-                    return ((string)(StringTable.StringTable.GetString2(11324)));
+                if (Convert.ToString(this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903934), BindingFlags.InvokeMethod, null, this.certObject, new object[] { 0, cert, cert.Length, szCertData, szCertData.Length, szSrcData, tmp.Length, 0 }).ToString()) == StringTable.StringTable.GetString2(69826))
+                    return (StringTable.StringTable.GetString2(11324));
                 else
-                    return ((string)(StringTable.StringTable.GetString2(69826)));
+                    return (StringTable.StringTable.GetString2(69826));
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1903980))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace + ((string)(StringTable.StringTable.GetString2(94760))) + szSrcData + ((string)(StringTable.StringTable.GetString2(94774))) + szSign + ((string)(StringTable.StringTable.GetString2(94796))) + szCertData);
-                return ((string)(StringTable.StringTable.GetString2(69826)));
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1903980) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace + StringTable.StringTable.GetString2(94760) + szSrcData + StringTable.StringTable.GetString2(94774) + szSign + StringTable.StringTable.GetString2(94796) + szCertData);
+                return (StringTable.StringTable.GetString2(69826));
             }
         }
 
@@ -445,12 +445,12 @@ namespace CertificateService
         {
             try
             {
-                return ((string)(StringTable.StringTable.GetString2(69826)));
+                return (StringTable.StringTable.GetString2(69826));
             }
             catch (Exception ex)
             {
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1904006))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1904038))) + ex.StackTrace);
-                return ((string)(StringTable.StringTable.GetString2(11324)));
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1904006) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1904038) + ex.StackTrace);
+                return (StringTable.StringTable.GetString2(11324));
             }
         }
 
@@ -466,13 +466,13 @@ namespace CertificateService
             {
                 // The second argument 1 asks for the other certificate of the key pair instead of
                 // 0 used for the signing certificate. The result is not cached in certHex.
-                string strHex = certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903590))), BindingFlags.InvokeMethod, null, certObject, new Object[] { certId, 1 }).ToString();
+                string strHex = certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903590), BindingFlags.InvokeMethod, null, certObject, new Object[] { certId, 1 }).ToString();
                 return Convert.ToBase64String(HexToBytes(strHex));
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1904068))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1904068) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -494,15 +494,15 @@ namespace CertificateService
             // is read from the control for the current certId.
             if (System.IO.File.Exists(szSK))
             {
-                this.ShowLog(((string)(StringTable.StringTable.GetString2(1904110))));
+                this.ShowLog(StringTable.StringTable.GetString2(1904110));
 
                 strDataPriKeyEnc = System.IO.File.ReadAllText(szSK);
                 // The strip steps clear the listed markers and separators out of the file text.
                 // What is left must be pure Base64, or FromBase64String throws and the result is
                 // "".
-                strDataPriKeyEnc = strDataPriKeyEnc.Replace(((string)(StringTable.StringTable.GetString2(82702))), "").Replace(((string)(StringTable.StringTable.GetString2(82760))), "");
-                strDataPriKeyEnc = strDataPriKeyEnc.Replace(((string)(StringTable.StringTable.GetString2(80340))), "");
-                strDataPriKeyEnc = strDataPriKeyEnc.Replace(((string)(StringTable.StringTable.GetString2(80346))), "");
+                strDataPriKeyEnc = strDataPriKeyEnc.Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                strDataPriKeyEnc = strDataPriKeyEnc.Replace(StringTable.StringTable.GetString2(80340), "");
+                strDataPriKeyEnc = strDataPriKeyEnc.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     strTmpDataPriKeyEnc = BytesToHex(System.Convert.FromBase64String(strDataPriKeyEnc));
@@ -511,21 +511,21 @@ namespace CertificateService
                     DecreptMethod = GetRealLength(pin);
                     // The file content goes through the same conversion call and type 7 as a
                     // signature in DataVerify before its length is measured.
-                    strTmpDataPriKeyEnc = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903882))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { strTmpDataPriKeyEnc, 7 }).ToString();
+                    strTmpDataPriKeyEnc = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903882), BindingFlags.InvokeMethod, null, this.certObject, new object[] { strTmpDataPriKeyEnc, 7 }).ToString();
                     nDataLengthEnc = GetRealLength(strTmpDataPriKeyEnc);
                     // The file branch passes a fixed string where the control branch passes
                     // certId, so the decryption does not use the selected certificate.
-                    strDataPriKeyEnc = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1904142))), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { ((string)(StringTable.StringTable.GetString2(69826))), strTmpDataPriKeyEnc, nDataLengthEnc, pin, DecreptMethod, 0 }).ToString();
+                    strDataPriKeyEnc = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1904142), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { StringTable.StringTable.GetString2(69826), strTmpDataPriKeyEnc, nDataLengthEnc, pin, DecreptMethod, 0 }).ToString();
                 }
                 catch (Exception ex)
                 {
-                    this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1904182))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                    this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1904182) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                     strDataPriKeyEnc = "";
                 }
             }
             else
             {
-                this.ShowLog(((string)(StringTable.StringTable.GetString2(1904216))));
+                this.ShowLog(StringTable.StringTable.GetString2(1904216));
                 //从CA中读取
                 try
                 {
@@ -533,14 +533,14 @@ namespace CertificateService
                     // Here the key is read from the control with field 7 of part 1 for the
                     // selected certificate. That requires certId to have been set by an earlier
                     // login.
-                    strTmpDataPriKeyEnc = certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903502))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 1, 7 }).ToString();
+                    strTmpDataPriKeyEnc = certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903502), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, 1, 7 }).ToString();
 
                     nDataLengthEnc = GetRealLength(strTmpDataPriKeyEnc);
-                    strDataPriKeyEnc = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1904142))), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { certId, strTmpDataPriKeyEnc, nDataLengthEnc, pin, DecreptMethod, 0 }).ToString();
+                    strDataPriKeyEnc = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1904142), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { certId, strTmpDataPriKeyEnc, nDataLengthEnc, pin, DecreptMethod, 0 }).ToString();
                 }
                 catch (Exception ex)
                 {
-                    this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1904248))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                    this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1904248) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                     strDataPriKeyEnc = "";
                 }
             }
@@ -563,7 +563,7 @@ namespace CertificateService
             {
                 for (int i = 0; i < arrBt.Length; i++)
                 {
-                    str += arrBt[i].ToString(((string)(StringTable.StringTable.GetString2(80332))));
+                    str += arrBt[i].ToString(StringTable.StringTable.GetString2(80332));
                 }
             }
             return str;
@@ -596,12 +596,12 @@ namespace CertificateService
                 // The data length is the adjusted length from GetRealLength, matching what the
                 // control expects for szSK.
                 int nDataLength = GetRealLength(szSK);
-                return this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1904282))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, szSK, nDataLength, 0 }).ToString();
+                return this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1904282), BindingFlags.InvokeMethod, null, this.certObject, new object[] { certId, szSK, nDataLength, 0 }).ToString();
             }
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1904322))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1904322) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -613,26 +613,26 @@ namespace CertificateService
         public override StringBuilder EpClientJS()
         {
             StringBuilder strB = new StringBuilder();
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1904352))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1904412))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1905004))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1905412))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1905772))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1906212))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1906656))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(284104))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1907034))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1907406))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1907860))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1908888))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1909788))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1910520))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1911536))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1911870))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1912504))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1913060))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1913638))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1913992))));
+            strB.AppendLine(StringTable.StringTable.GetString2(1904352));
+            strB.AppendLine(StringTable.StringTable.GetString2(1904412));
+            strB.AppendLine(StringTable.StringTable.GetString2(1905004));
+            strB.AppendLine(StringTable.StringTable.GetString2(1905412));
+            strB.AppendLine(StringTable.StringTable.GetString2(1905772));
+            strB.AppendLine(StringTable.StringTable.GetString2(1906212));
+            strB.AppendLine(StringTable.StringTable.GetString2(1906656));
+            strB.AppendLine(StringTable.StringTable.GetString2(284104));
+            strB.AppendLine(StringTable.StringTable.GetString2(1907034));
+            strB.AppendLine(StringTable.StringTable.GetString2(1907406));
+            strB.AppendLine(StringTable.StringTable.GetString2(1907860));
+            strB.AppendLine(StringTable.StringTable.GetString2(1908888));
+            strB.AppendLine(StringTable.StringTable.GetString2(1909788));
+            strB.AppendLine(StringTable.StringTable.GetString2(1910520));
+            strB.AppendLine(StringTable.StringTable.GetString2(1911536));
+            strB.AppendLine(StringTable.StringTable.GetString2(1911870));
+            strB.AppendLine(StringTable.StringTable.GetString2(1912504));
+            strB.AppendLine(StringTable.StringTable.GetString2(1913060));
+            strB.AppendLine(StringTable.StringTable.GetString2(1913638));
+            strB.AppendLine(StringTable.StringTable.GetString2(1913992));
             return strB;
         }
 
@@ -643,8 +643,8 @@ namespace CertificateService
         public override StringBuilder EpClientObj()
         {
             StringBuilder strB = new StringBuilder();
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1914312))));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(1914530))));
+            strB.AppendLine(StringTable.StringTable.GetString2(1914312));
+            strB.AppendLine(StringTable.StringTable.GetString2(1914530));
             return strB;
         }
 
@@ -667,8 +667,8 @@ namespace CertificateService
 
             // HttpContext.Current must be non-null, so this only works inside a request. Outside
             // one it throws, and there is no catch here.
-            string s = System.Web.HttpContext.Current.Request.ApplicationPath + ((string)(StringTable.StringTable.GetString2(188912)));
-            strB.AppendLine(((string)(StringTable.StringTable.GetString2(188918))) + s + ((string)(StringTable.StringTable.GetString2(1914756))));
+            string s = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+            strB.AppendLine(StringTable.StringTable.GetString2(188918) + s + StringTable.StringTable.GetString2(1914756));
 
             return strB;
         }
@@ -679,7 +679,7 @@ namespace CertificateService
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ZhengShuType()
         {
-            return ((string)(StringTable.StringTable.GetString2(69820)));
+            return (StringTable.StringTable.GetString2(69820));
         }
 
         /// <summary>
@@ -694,7 +694,7 @@ namespace CertificateService
             {
                 // A fresh COM instance replaces any existing one, so state from an earlier login
                 // on the old object is dropped. isLogin is only set true again on success.
-                Type type = Type.GetTypeFromCLSID(new Guid(((string)(StringTable.StringTable.GetString2(1903238)))));
+                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
                 this.certObject = Activator.CreateInstance(type);
 
                 this.isLogin = false;
@@ -705,8 +705,8 @@ namespace CertificateService
                     // certId is overwritten with the value returned for this PIN. This happens
                     // before the last-error check, so a wrong PIN still leaves that value in
                     // certId.
-                    this.certId = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1914832))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { 0, pin }).ToString();
-                    if (Convert.ToUInt16(this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1903464))), BindingFlags.InvokeMethod, null, this.certObject, new object[] { })) == 0)
+                    this.certId = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1914832), BindingFlags.InvokeMethod, null, this.certObject, new object[] { 0, pin }).ToString();
+                    if (Convert.ToUInt16(this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1903464), BindingFlags.InvokeMethod, null, this.certObject, new object[] { })) == 0)
                     {
                         isLogin = true;
                         return 1; //成功
@@ -719,7 +719,7 @@ namespace CertificateService
             catch (Exception ex)
             {
                 //写日志
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1914862))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1914862) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return 2; //未知错误
             }
         }
@@ -745,13 +745,13 @@ namespace CertificateService
                 // A new COM instance is created here too. certId is not refreshed because
                 // InitCertControl sets it, so the device number is read for the certificate it
                 // selects.
-                Type type = Type.GetTypeFromCLSID(new Guid(((string)(StringTable.StringTable.GetString2(1903238)))));
+                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
                 this.certObject = Activator.CreateInstance(type);
 
                 this.showWindow = true;
                 if (this.InitCertControl(this.showWindow, 2))
                 {                    
-                    userPsn = this.certObject.GetType().InvokeMember(((string)(StringTable.StringTable.GetString2(1914896))), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { certId }).ToString(); //个人编码
+                    userPsn = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1914896), BindingFlags.InvokeMethod, null, this.certObject, new Object[] { certId }).ToString(); //个人编码
                 }
                 // "" means selection failed or an exception was logged. Callers cannot tell these
                 // cases apart.
@@ -759,7 +759,7 @@ namespace CertificateService
             }
             catch(Exception ex)
             {
-                this.WriteLog(NorvoBex.CABase.LogLevel.Error, ((string)(StringTable.StringTable.GetString2(1914928))) + ex.Message + Environment.NewLine + ((string)(StringTable.StringTable.GetString2(1903346))) + ex.StackTrace);
+                this.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(1914928) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1903346) + ex.StackTrace);
                 return "";
             }
         }
@@ -778,9 +778,9 @@ namespace CertificateService
         {
             return new Dictionary<string, string>() 
             { 
-                { ((string)(StringTable.StringTable.GetString2(122908))), ((string)(StringTable.StringTable.GetString2(122920))) }, 
-                { ((string)(StringTable.StringTable.GetString2(122932))),((string)(StringTable.StringTable.GetString2(1914968))) },
-                { ((string)(StringTable.StringTable.GetString2(125756))),((string)(StringTable.StringTable.GetString2(1917132))) },
+                { StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920) }, 
+                { StringTable.StringTable.GetString2(122932),StringTable.StringTable.GetString2(1914968) },
+                { StringTable.StringTable.GetString2(125756),StringTable.StringTable.GetString2(1917132) },
             };
         }
 

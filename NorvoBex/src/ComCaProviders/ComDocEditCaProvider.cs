@@ -135,7 +135,7 @@ namespace ComCaProviders
                 Type type = commonService.GetType();
 
                 string errvalue = type.InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, VerifierComponent, new object[] {
-                    signedPic, oldPic, certSN, 0, (string)"", 0, 2
+                    signedPic, oldPic, certSN, 0, "", 0, 2
                 }).ToString();
                 // Here the failure string from the table is the one that means success, the
                 // opposite of the other provider; any other result falls through to failure.
@@ -167,7 +167,7 @@ namespace ComCaProviders
                 // Tries mode 27 with an extra argument first, then mode 26 with an empty one; the
                 // first match wins.
                 if (1 == docedit.CheckUserPin(27, strPin, StringTable.StringTable.GetString2(265358))) return 1;
-                if (1 == docedit.CheckUserPin(26, strPin, (string)"")) return 1;
+                if (1 == docedit.CheckUserPin(26, strPin, "")) return 1;
                 return 0;
             }
             catch (Exception Eep) { WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(933676) + Eep.Message + Environment.NewLine + StringTable.StringTable.GetString2(933616) + Eep.StackTrace); return 2; }

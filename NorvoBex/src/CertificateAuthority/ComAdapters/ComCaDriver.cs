@@ -22,7 +22,7 @@ namespace CertificateAuthority.ComAdapters {
         }
 
         private object CallCom(int methodId, params object[] args) {
-            return comObject.GetType().InvokeMember(Text(methodId), BindingFlags.InvokeMethod, (Binder)null, comObject, args);
+            return comObject.GetType().InvokeMember(Text(methodId), BindingFlags.InvokeMethod, null, comObject, args);
         }
 
         private void CreateComObject() {

@@ -190,8 +190,7 @@ namespace NorvoBex.CYRATOR
                 // The server side uses the first "G=" and the first ",". The page script
                 // (ClientSignCertCN) uses the last "G=" and ", ", so the two can differ when the
                 // subject has more than one G field.
-                int num = Signcrtx.Subject.IndexOf("G=");
-                String Name = Signcrtx.Subject.Substring(num);
+                String Name = Signcrtx.Subject.Substring(Signcrtx.Subject.IndexOf("G="));
                 int num1 = Name.IndexOf(",");
                 // The value after "G=" runs up to the first comma, and the first two characters
                 // are the "G=" prefix. Example: Name "G=AB, CN=X" gives num1 = 4, so Substring(2,

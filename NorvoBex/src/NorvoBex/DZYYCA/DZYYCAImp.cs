@@ -269,8 +269,7 @@ namespace NorvoBex.DZYYCA
         public override string GetEncryptSK(string strData, string strCertPath)
         {
             string str = "";
-            bool flag = File.Exists(strCertPath);
-            if (flag)
+            if (File.Exists(strCertPath))
             {
                 ShowLog("\tDZYYCA使用软证书加密");
                 string strSigningCert = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");

@@ -111,8 +111,7 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                bool flag = lib.ReadEncryptCertFromUsbKey();
-                if (flag)
+                if (lib.ReadEncryptCertFromUsbKey())
                 {
                     String cert = lib.GetEncryptCertData();
                     return lib.SOF_GetCertInfo(cert, 37).ToString();
@@ -315,8 +314,7 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                bool flag = lib.ReadEncryptCertFromUsbKey();
-                if (flag)
+                if (lib.ReadEncryptCertFromUsbKey())
                 {
                     return lib.GetEncryptCertData().ToString();
                 }

@@ -35,8 +35,7 @@ namespace NorvoBex.GDTYCA
                 // component cannot be created, the second is never created and 0 is returned.
                 Type pki = Type.GetTypeFromCLSID(new Guid("0DC9CA0C-ED42-4C87-A335-1B0BD043FC70"));
                 PkiCom = Activator.CreateInstance(pki);
-                Type obj = Type.GetTypeFromCLSID(new Guid("A8019E30-7F4A-40D8-910D-02DC7E571A4E"));
-                g4bpki = Activator.CreateInstance(obj);
+                g4bpki = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("A8019E30-7F4A-40D8-910D-02DC7E571A4E")));
                 return 1;
             }
             catch (Exception ex)

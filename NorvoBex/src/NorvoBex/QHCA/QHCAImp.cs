@@ -132,8 +132,7 @@ namespace NorvoBex.QHCA
             string str1;
             try
             {
-                object obj = this.JSReadInfo.GetType().InvokeMember("gtGetCertInfo", BindingFlags.InvokeMethod, null, this.JSReadInfo, new object[] { 1 });
-                if (Convert.ToInt32(obj) == 0)
+                if (Convert.ToInt32(this.JSReadInfo.GetType().InvokeMember("gtGetCertInfo", BindingFlags.InvokeMethod, null, this.JSReadInfo, new object[] { 1 })) == 0)
                 {
                     str = this.JSReadInfo.GetType().InvokeMember("CertInfo", BindingFlags.GetProperty, null, this.JSReadInfo, null).ToString();
                     if (!string.IsNullOrEmpty(WhichDN))
@@ -185,8 +184,7 @@ namespace NorvoBex.QHCA
             try
             {
                 this.JSsign.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JSsign, new object[] { 0 });
-                object obj = this.JSsign.GetType().InvokeMember("gtPKCS1", BindingFlags.InvokeMethod, null, this.JSsign, new object[] { strData, 1 });
-                if (Convert.ToInt32(obj) == 0)
+                if (Convert.ToInt32(this.JSsign.GetType().InvokeMember("gtPKCS1", BindingFlags.InvokeMethod, null, this.JSsign, new object[] { strData, 1 })) == 0)
                 {
                     return this.JSsign.GetType().InvokeMember("B64Signature", BindingFlags.GetProperty, null, this.JSsign, null).ToString();
                 }
@@ -208,8 +206,7 @@ namespace NorvoBex.QHCA
             string str;
             try
             {
-                object obj = this.JSverify.GetType().InvokeMember("gtVerifySignatrue", BindingFlags.InvokeMethod, null, this.JSverify, new object[] { strOrgData, strCer, StrDs, 1 });
-                if (Convert.ToInt32(obj) == 0)
+                if (Convert.ToInt32(this.JSverify.GetType().InvokeMember("gtVerifySignatrue", BindingFlags.InvokeMethod, null, this.JSverify, new object[] { strOrgData, strCer, StrDs, 1 })) == 0)
                 {
                     return "1";
                 }
@@ -285,8 +282,7 @@ namespace NorvoBex.QHCA
                 {
                     this.JsEnDecrypt.GetType().InvokeMember("Base64Certificate", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { str1 });
                     this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { strData });
-                    object obj = this.JsEnDecrypt.GetType().InvokeMember("gtEncryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null);
-                    if (Convert.ToInt32(obj) == 0)
+                    if (Convert.ToInt32(this.JsEnDecrypt.GetType().InvokeMember("gtEncryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null)) == 0)
                     {
                         object obj1 = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString();
                         this.JsEnDecrypt.GetType().InvokeMember("Base64Certificate", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { "" });
@@ -309,8 +305,7 @@ namespace NorvoBex.QHCA
             {
                 this.JsEnDecrypt.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { 0 });
                 this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { strData });
-                object obj2 = this.JsEnDecrypt.GetType().InvokeMember("gtEncryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null);
-                if (Convert.ToInt64(obj2) == 0L)
+                if (Convert.ToInt64(this.JsEnDecrypt.GetType().InvokeMember("gtEncryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null)) == 0L)
                 {
                     str = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString().ToString();
                 }
@@ -334,8 +329,7 @@ namespace NorvoBex.QHCA
             {
                 this.JsEnDecrypt.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { 0 });
                 this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { strData });
-                object obj = this.JsEnDecrypt.GetType().InvokeMember("gtDecryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null);
-                if (Convert.ToInt64(obj) == 0L)
+                if (Convert.ToInt64(this.JsEnDecrypt.GetType().InvokeMember("gtDecryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null)) == 0L)
                 {
                     str = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString();
                 }

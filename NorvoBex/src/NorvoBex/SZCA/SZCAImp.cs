@@ -59,8 +59,7 @@ namespace NorvoBex.SZCA
                 {
                     // Any result AxInit gives that converts to true becomes 1 and anything else
                     // becomes 0. CertType and both certificate strings are not used.
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxInit());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxInit()))
                     {
 
                         return 1;
@@ -162,8 +161,7 @@ namespace NorvoBex.SZCA
                 {
                     object result = "";
                     axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore()))
                     {
                         result = axSZCAPKIA2.AxGetCertInfo("DN");
                     }
@@ -182,8 +180,7 @@ namespace NorvoBex.SZCA
                 {
                     object result = "";
                     axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore()))
                     {
                         // This returns whatever AxGetCertData gives for the signing certificate.
                         // EpClientJS writes the same value into its PublicKey field.
@@ -204,8 +201,7 @@ namespace NorvoBex.SZCA
                 {
                     object result = "";
                     axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore()))
                     {
                         // Detached mode is switched on before each signature, so the output does
                         // not embed strData. DataVerify and the script's VerifyData take the
@@ -298,8 +294,7 @@ namespace NorvoBex.SZCA
                     // The "ec" filter picks the encryption certificate. The "sc" string in Sign
                     // picks the signing one.
                     axSZCAPKIA2.AxSetCertFilterStr(En);
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStore()))
                     {
                         result = axSZCAPKIA2.AxGetCertData();
                     }
@@ -356,8 +351,7 @@ namespace NorvoBex.SZCA
                         // Encryption and decryption use the P1 filter and key store calls. The
                         // plain calls are used only for reading certificates and signing.
                         axSZCAPKIA2.AxSetCertFilterStrP1(En);
-                        bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStoreP1());
-                        if (flag)
+                        if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStoreP1()))
                         {
                             result = axSZCAPKIA2.AxEnvelopP1(strData);
                         }
@@ -380,8 +374,7 @@ namespace NorvoBex.SZCA
                     // Decryption must select the same "ec" certificate that Encrypt used, or the
                     // key cannot open the envelope.
                     axSZCAPKIA2.AxSetCertFilterStrP1(En);
-                    bool flag = Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStoreP1());
-                    if (flag)
+                    if (Convert.ToBoolean(axSZCAPKIA2.AxSetKeyStoreP1()))
                     {
                         result = axSZCAPKIA2.AxDecodeP1(strData);
                     }

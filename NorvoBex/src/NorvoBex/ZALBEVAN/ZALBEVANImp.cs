@@ -104,8 +104,7 @@ namespace NorvoBex.ZALBEVAN
                 // requested on the first call per instance.
                 if (!string.IsNullOrEmpty(entity))
                     return 1;
-                bool result = Getimage();
-                if (result)
+                if (Getimage())
                 {
                     open();
                     return 1;

@@ -398,8 +398,7 @@ namespace CaCertificateClient
 				int num = -1;
 				int num2 = -1;
 				string text = "";
-				bool flag2 = File.Exists(certFilePath);
-				if (flag2)
+				if (File.Exists(certFilePath))
 				{
 					this.ShowLog(StringTable.uxNGTSVKIAB(1567518));
 					string text2 = File.ReadAllText(certFilePath).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
@@ -470,8 +469,7 @@ namespace CaCertificateClient
 		private string BytesToHex(byte[] bytes)
 		{
 			string text = "";
-			bool flag = bytes != null;
-			if (flag)
+			if (bytes != null)
 			{
 				for (int i = 0; i < bytes.Length; i++)
 				{

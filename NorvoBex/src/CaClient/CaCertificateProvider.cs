@@ -592,8 +592,7 @@ namespace CaClient
 				this.deviceId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315692)].ToString();
 				this.applicationId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315712)].ToString();
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + pin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
-				string text2 = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, "");
-				JObject jobject3 = JObject.Parse(text2);
+				JObject jobject3 = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
 				if (jobject3[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					result = 1;

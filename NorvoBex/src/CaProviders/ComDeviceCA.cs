@@ -1063,8 +1063,7 @@ namespace CaProviders
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-				if (Convert.ToInt32(obj2) == 2)
+				if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) == 2)
 				{
 					object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{

@@ -1130,8 +1130,7 @@ namespace CertDevice2
 					if (FileVerify(text11, certConext, text4, p, null, 0, 1) == StringTable.StringTable.GetString2(11324))
 					{
 						File.Delete(text11);
-						string text12 = StringTable.StringTable.GetString2(86952);
-						ShowLog(text12);
+						ShowLog(StringTable.StringTable.GetString2(86952));
 						text2 = string.Format(StringTable.StringTable.GetString2(86964), new object[0]);
 						ShowLog(text2);
 						return StringTable.StringTable.GetString2(11324);

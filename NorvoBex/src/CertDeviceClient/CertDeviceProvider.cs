@@ -238,8 +238,7 @@ namespace CertDeviceClient
 				else
 				{
 					this.pin = this.GetPin();
-					bool flag = !this.VerifyUserPin(this.pin);
-					if (flag)
+					if (!this.VerifyUserPin(this.pin))
 					{
 						this.pin = "";
 						result = "";
@@ -247,8 +246,7 @@ namespace CertDeviceClient
 					else
 					{
 						string text = "";
-						bool flag2 = !Convert.ToBoolean(obj);
-						if (flag2)
+						if (!Convert.ToBoolean(obj))
 						{
 							text = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308626), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 							{
@@ -262,20 +260,17 @@ namespace CertDeviceClient
 							result = "";
 							return result;
 						}
-						bool flag3 = text.ToString().IndexOf(StringTable.StringTable.GetString2(169840)) > 0;
-						if (flag3)
+						if (text.ToString().IndexOf(StringTable.StringTable.GetString2(169840)) > 0)
 						{
 							this.pin = this.GetPin();
-							bool flag4 = !this.VerifyUserPin(this.pin);
-							if (flag4)
+							if (!this.VerifyUserPin(this.pin))
 							{
 								this.pin = "";
 								result = "";
 								return result;
 							}
 						}
-						bool flag5 = this.pin != "";
-						if (flag5)
+						if (this.pin != "")
 						{
 							this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(354562), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 							{
@@ -311,17 +306,14 @@ namespace CertDeviceClient
 
 		public string GetPin()
 		{
-			bool flag = this.pin == "";
-			if (flag)
+			if (this.pin == "")
 			{
 				string puk = this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715256), BindingFlags.InvokeMethod, null, this.deviceObject, null).ToString();
 				string text = "";
-				bool flag2 = File.Exists(Application.StartupPath + StringTable.StringTable.GetString2(210056));
-				if (flag2)
+				if (File.Exists(Application.StartupPath + StringTable.StringTable.GetString2(210056)))
 				{
 					text = CertDeviceProvider.ReadStoredPin(puk);
-					bool flag3 = text == "" || text == null;
-					if (flag3)
+					if (text == "" || text == null)
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
@@ -334,8 +326,7 @@ namespace CertDeviceClient
 				}
 				else
 				{
-					bool flag4 = text == "";
-					if (flag4)
+					if (text == "")
 					{
 						PinDialog pinDialog2 = new PinDialog();
 						pinDialog2.ShowDialog();
@@ -389,8 +380,7 @@ namespace CertDeviceClient
 					d
 				});
 				this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
-				bool flag = obj.ToString() == StringTable.StringTable.GetString2(69826);
-				if (flag)
+				if (obj.ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					result = StringTable.StringTable.GetString2(11324);
 				}
@@ -422,8 +412,7 @@ namespace CertDeviceClient
 
 		public override string GetEncryptSK(string d, string e)
 		{
-			bool flag = File.Exists(e);
-			if (flag)
+			if (File.Exists(e))
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(1715390));
 				string text = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
@@ -514,16 +503,14 @@ namespace CertDeviceClient
 					StringTable.StringTable.GetString2(1714898),
 					""
 				});
-				bool flag = !StringTable.StringTable.GetString2(69826).Equals(obj.ToString());
-				if (flag)
+				if (!StringTable.StringTable.GetString2(69826).Equals(obj.ToString()))
 				{
 					result = "";
 				}
 				else
 				{
 					this.pin = this.GetPin();
-					bool flag2 = !this.VerifyUserPin(this.pin);
-					if (flag2)
+					if (!this.VerifyUserPin(this.pin))
 					{
 						this.pin = "";
 						result = "";
@@ -534,8 +521,7 @@ namespace CertDeviceClient
 						{
 							this.pin
 						});
-						bool flag3 = !Convert.ToBoolean(obj);
-						if (flag3)
+						if (!Convert.ToBoolean(obj))
 						{
 							this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308626), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 							{
@@ -558,8 +544,7 @@ namespace CertDeviceClient
 						{
 							d
 						});
-						bool flag4 = obj.ToString() == StringTable.StringTable.GetString2(69826);
-						if (flag4)
+						if (obj.ToString() == StringTable.StringTable.GetString2(69826))
 						{
 							string result2 = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309168), BindingFlags.InvokeMethod, null, this.signerObject, null).ToString();
 							this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
@@ -591,8 +576,7 @@ namespace CertDeviceClient
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			string clsidSetupPath = "";
-			bool flag = HttpContext.Current != null;
-			if (flag)
+			if (HttpContext.Current != null)
 			{
 				clsidSetupPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
 			}
@@ -709,8 +693,7 @@ namespace CertDeviceClient
 			try
 			{
 				string text = CertDeviceProvider.ReadRegistryValue(Registry.CurrentUser, CertDeviceProvider.RegistryPath, puk);
-				bool flag = text != "";
-				if (flag)
+				if (text != "")
 				{
 					result = NorvoBex.ComFunction.Decrypt3DES(text, puk.PadRight(8, '0').Substring(0, 8));
 				}
@@ -730,8 +713,7 @@ namespace CertDeviceClient
 		{
 			string result = "";
 			RegistryKey registryKey = rootkey.OpenSubKey(subkeys, true);
-			bool flag = registryKey != null;
-			if (flag)
+			if (registryKey != null)
 			{
 				try
 				{

@@ -24,8 +24,7 @@ namespace CertificateAgent
         public override string GetIssuer()
         {
             string text = ConfigurationManager.AppSettings[ResourceHost.StringTable.GetString(2656178)];
-            bool flag = string.IsNullOrEmpty(text);
-            if (flag)
+            if (string.IsNullOrEmpty(text))
             {
                 text = "";
             }
@@ -59,8 +58,7 @@ namespace CertificateAgent
         public static string CreateAuthToken(string host, string key)
         {
             long num = (long)(DateTime.UtcNow.AddMinutes(5.0) - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds;
-            string text = Uri.EscapeDataString(num.ToString(CultureInfo.InvariantCulture));
-            string text2 = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+            string text2 = Convert.ToBase64String(Encoding.UTF8.GetBytes(Uri.EscapeDataString(num.ToString(CultureInfo.InvariantCulture))));
             using (HMACSHA1 hmacsha = new HMACSHA1(Encoding.UTF8.GetBytes(key)))
             {
                 string text3 = Convert.ToBase64String(hmacsha.ComputeHash(Encoding.UTF8.GetBytes(text2))).Replace(ResourceHost.StringTable.GetString(1435672), ResourceHost.StringTable.GetString(69476)).Replace(ResourceHost.StringTable.GetString(265632), ResourceHost.StringTable.GetString(69482)).Replace(ResourceHost.StringTable.GetString(1420504), "");

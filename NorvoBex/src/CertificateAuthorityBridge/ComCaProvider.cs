@@ -45,8 +45,7 @@ namespace CertificateAuthorityBridge
         {
             try
             {
-                Type obj = Type.GetTypeFromCLSID(new Guid("73DFBA5E-5814-4baa-9BEF-7774EE33543B"));
-                this.m_objICBCAP = Activator.CreateInstance(obj);
+                this.m_objICBCAP = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("73DFBA5E-5814-4baa-9BEF-7774EE33543B")));
                 return 1;
             }
             catch (Exception ex)

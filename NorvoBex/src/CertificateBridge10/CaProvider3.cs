@@ -259,14 +259,12 @@ namespace CertificateBridge10
                 string result = "";
                 if (signCertificate.Issuer == StringTable.StringTable.GetString2(3075780))
                 {
-                    int num = signCertificate.Subject.LastIndexOf(StringTable.StringTable.GetString2(501734));
-                    string text = signCertificate.Subject.Substring(num);
+                    string text = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(StringTable.StringTable.GetString2(501734)));
                     result = text.Substring(3, text.Length - 3);
                 }
                 else
                 {
-                    int num2 = signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116));
-                    string text2 = signCertificate.Subject.Substring(num2);
+                    string text2 = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
                     int num3 = text2.IndexOf(StringTable.StringTable.GetString2(81702));
                     result = text2.Substring(2, num3 - 2);
                 }
@@ -448,8 +446,7 @@ namespace CertificateBridge10
                     return "";
                 }
                 encryptCertificate.UserPIN = userPin;
-                string text = encryptCertificate.EnvOpen(d);
-                return base64.DecodeString(text);
+                return base64.DecodeString(encryptCertificate.EnvOpen(d));
             }
             catch (Exception ex)
             {

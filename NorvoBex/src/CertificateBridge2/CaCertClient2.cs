@@ -244,8 +244,7 @@ namespace CertificateBridge2
 			try
 			{
 				signObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727222), BindingFlags.SetProperty, null, signObject, new object[1] { 0 });
-				object obj = signObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546004), BindingFlags.InvokeMethod, null, signObject, new object[2] { data, 1 });
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504))
+				if (Convert.ToString(signObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546004), BindingFlags.InvokeMethod, null, signObject, new object[2] { data, 1 })) == ResourceStrings.StringTable.GetString(4504))
 				{
 					return signObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546022), BindingFlags.GetProperty, null, signObject, new object[0]).ToString();
 				}
@@ -269,8 +268,7 @@ namespace CertificateBridge2
 		{
 			try
 			{
-				object obj = verifyObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727238), BindingFlags.InvokeMethod, null, verifyObject, new object[4] { data, signedData, cert, 1 });
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504))
+				if (Convert.ToString(verifyObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727238), BindingFlags.InvokeMethod, null, verifyObject, new object[4] { data, signedData, cert, 1 })) == ResourceStrings.StringTable.GetString(4504))
 				{
 					return ResourceStrings.StringTable.GetString(4400);
 				}
@@ -352,8 +350,7 @@ namespace CertificateBridge2
 					str = str.Replace(ResourceStrings.StringTable.GetString(870), "");
 					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546218), BindingFlags.SetProperty, null, envelopeObject, new object[1] { str });
 					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { key });
-					object obj = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0]);
-					if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504))
+					if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 					{
 						// The same property carries the key in and the result out, so it is read
 						// back only after the success code.
@@ -376,8 +373,7 @@ namespace CertificateBridge2
 			{
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727222), BindingFlags.SetProperty, null, envelopeObject, new object[1] { 0 });
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { key });
-				object obj3 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0]);
-				if (Convert.ToString(obj3) == ResourceStrings.StringTable.GetString(4504))
+				if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 				{
 					object obj4 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546386), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
 					// The certificate is saved before the key is read back. A failure while saving
@@ -406,8 +402,7 @@ namespace CertificateBridge2
 			{
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727222), BindingFlags.SetProperty, null, envelopeObject, new object[1] { 0 });
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { encryptedKey });
-				object obj = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546448), BindingFlags.InvokeMethod, null, envelopeObject, new object[0]);
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504))
+				if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546448), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 				{
 					object obj2 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
 					return obj2.ToString();

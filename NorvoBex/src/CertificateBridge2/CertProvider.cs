@@ -327,8 +327,7 @@ namespace CertificateBridge2
             {
                 // Only data and signature are passed to the control. The result is converted with
                 // Convert.ToBoolean, and a failed conversion ends in the catch with "false".
-                object obj = certControl.GetType().InvokeMember("verifydata", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { data, signature, 0 });
-                if (Convert.ToBoolean(obj))
+                if (Convert.ToBoolean(certControl.GetType().InvokeMember("verifydata", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { data, signature, 0 })))
                 {
                     return "true";
                 }

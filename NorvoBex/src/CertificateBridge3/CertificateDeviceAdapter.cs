@@ -414,8 +414,7 @@ namespace CertificateBridge3
         {
             StringBuilder stringBuilder = new StringBuilder();
             string text = "";
-            bool flag = HttpContext.Current != null;
-            if (flag)
+            if (HttpContext.Current != null)
             {
                 // Only set when running inside an HTTP request. Outside one, an empty string is
                 // spliced into the script line below. The millisecond value changes the generated

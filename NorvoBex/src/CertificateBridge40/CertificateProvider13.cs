@@ -90,8 +90,7 @@ namespace CertificateBridge40
             string text2 = Convert.ToBase64String(bytes, 0, bytes.Length);
             caControl.GetType().InvokeMember("ADSafeAddCheckItemList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { text2, 0 }).ToString();
             caControl.GetType().InvokeMember("SetWtrust", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { "UNIT_IE" }).ToString();
-            string text3 = caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString();
-            if (!string.IsNullOrEmpty(text3))
+            if (!string.IsNullOrEmpty(caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString()))
             {
                 return true;
             }

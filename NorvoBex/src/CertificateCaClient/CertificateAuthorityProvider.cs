@@ -243,14 +243,12 @@ namespace CertificateCaClient
 				string s = "";
 				if (signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(304220) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348712) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348852))
 				{
-					int num = signCertificate.Subject.LastIndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92352));
-					string text = signCertificate.Subject.Substring(num);
+					string text = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92352)));
 					s = text.Substring(3, text.Length - 3);
 				}
 				else
 				{
-					int num2 = signCertificate.Subject.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(304330));
-					string text2 = signCertificate.Subject.Substring(num2);
+					string text2 = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(304330)));
 					int num3 = text2.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92362));
 					s = text2.Substring(2, num3 - 2);
 				}

@@ -379,8 +379,7 @@ namespace CertificateProvider2
 				try
 				{
 					string text2 = this.ReadInvokeResult();
-					bool flag2 = text2 == "";
-					if (flag2)
+					if (text2 == "")
 					{
 						this.ShowLog(ResourceStrings.StringTable.GetString(1806772));
 						result = "";

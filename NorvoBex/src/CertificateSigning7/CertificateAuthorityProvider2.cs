@@ -262,8 +262,7 @@ namespace CertificateSigning7
 				// first two characters are dropped. For "XYAbc,Z…" the separator is at 5, so
 				// Substring(2, 3) gives "Abc". If either string is missing, Substring throws and
 				// the method returns "".
-				int num = signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116));
-				string text = signCertificate.Subject.Substring(num);
+				string text = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
 				int num2 = text.IndexOf(StringTable.StringTable.GetString2(81702));
 				result = text.Substring(2, num2 - 2);
 			}

@@ -50,8 +50,7 @@ namespace SignatureVerification2
 				PayloadCodec.RecordSession(ConnectionOptions.Create(o, text));
 				// A JSON object or array in i selects the packaged-signature path. Anything else
 				// is treated as a bare base64 signed message.
-				bool flag = IsJson(i);
-                if (flag)
+                if (IsJson(i))
                 {
                     var array2 = Newtonsoft.Json.Linq.JObject.Parse(i);
                     var text3 = ((object)array2[StringTable.StringTable.GetString2(2316060)]).ToString();
@@ -88,8 +87,7 @@ namespace SignatureVerification2
 					// strictly positive value.
 					if (hebcaReturnValue2.GetVersion() > 0)
 					{
-						var array4 = hebcaReturnValue2.GetPayload();
-						var string2 = Encoding.Default.GetString(array4);
+						var string2 = Encoding.Default.GetString(hebcaReturnValue2.GetPayload());
 						// The signed content must match d exactly. This is an ordinal,
 						// case-sensitive comparison, so any whitespace or encoding difference
 						// fails.
@@ -163,8 +161,7 @@ namespace SignatureVerification2
 				// At least two characters are needed so that the first and last characters differ.
 				// Only the brackets are checked, so a malformed body still passes here and fails
 				// later in JObject.Parse.
-				bool flag = d.Length > 1;
-				if (flag)
+				if (d.Length > 1)
 				{
 					var c = d[0];
 					var c2 = d[d.Length - 1];

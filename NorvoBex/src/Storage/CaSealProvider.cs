@@ -88,8 +88,7 @@ namespace Storage
 		public override string GetIssuer()
 		{
 			string text = ConfigurationManager.AppSettings["NatoIssuer"];
-			bool flag = string.IsNullOrEmpty(text);
-			if (flag)
+			if (string.IsNullOrEmpty(text))
 			{
 				text = "CN=SealCa@AlvorioSign;CN=ROOTCA@梆梆签名系统;CN=StateCA TEST CA;ekey;ZHCA;CN=驾照ROOT-CA@Test;CN=JGROOTCA@AlvorioSign;CN=驾照EPOINT;CN=ROOTCA@ESafeNet;CN=中金数据系统有限公司HNCA认证中心;O=安徽省商鼎电子签章服务平台@CA1;O=gcia@中国电信;O=WUXICA@GLOBALSIGN;O=JINGHUSGCA@北京金华飞腾信息技术有限公司;O=GLDCA@通科;O=BJJHCA@quovadis;O=TIANJINCA@GLOBALSIGN;O=WTCA@GTSI;O=NGFCA@长沙南工;O=QHCA@GLOBALSIGN;O=DKCA@北京邮电大学世纪信息技术有限公司;O=SXCA@东岭信安";
 			}
@@ -99,8 +98,7 @@ namespace Storage
 		public string GetServerUrl()
 		{
 			string text = ConfigurationManager.AppSettings["EpIssuerSevName"];
-			bool flag = string.IsNullOrEmpty(text);
-			if (flag)
+			if (string.IsNullOrEmpty(text))
 			{
 				text = "Alvorio";
 			}
@@ -118,15 +116,13 @@ namespace Storage
 				this.m_cert_coll.CF_KeyUsage = 32;
 				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
 				int num = this.m_cert_coll.Load();
-				bool flag = num == 0;
-				if (flag)
+				if (num == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag2 = num == 1;
-					if (flag2)
+					if (num == 1)
 					{
 						this.m_cert = this.m_cert_coll.GetAt(0);
 						this.m_cert.Quiet = 1;
@@ -157,15 +153,13 @@ namespace Storage
 				this.m_cert_coll.CF_KeyUsage = 16;
 				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
 				int num = this.m_cert_coll.Load();
-				bool flag = num == 0;
-				if (flag)
+				if (num == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag2 = num == 1;
-					if (flag2)
+					if (num == 1)
 					{
 						this.m_cert_jm = this.m_cert_coll.GetAt(0);
 						this.m_cert_jm.Quiet = 1;
@@ -199,8 +193,7 @@ namespace Storage
 				}
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
 				this.m_hencent = Activator.CreateInstance(typeFromCLSID);
-				bool flag = this.SignService();
-				if (flag)
+				if (this.SignService())
 				{
 					result = 1;
 				}
@@ -229,8 +222,7 @@ namespace Storage
 			{
 				string b = new CertXClass().Alvorio_GetDevSN(0).ToString().Substring(0, 2);
 				string text = "91";
-				bool flag = b == text;
-				if (flag)
+				if (b == text)
 				{
 					this.isHSM = true;
 					result = 1;
@@ -238,11 +230,9 @@ namespace Storage
 				else
 				{
 					this.isHSM = false;
-					bool flag3 = this.LoadSignCertificate();
-					if (flag3)
+					if (this.LoadSignCertificate())
 					{
-						bool flag4 = this.m_cert.Issuer == "CN=SealCa@AlvorioSign" || this.m_cert.Issuer == "" || this.m_cert.Issuer == "ekey" || this.m_cert.Issuer == "CN=JGROOTCA@AlvorioSign" || this.m_cert.Issuer == "CN=StateCA TEST CA" || CaSealProvider.MatchesIssuerPattern(this.m_cert.Issuer);
-						if (flag4)
+						if (this.m_cert.Issuer == "CN=SealCa@AlvorioSign" || this.m_cert.Issuer == "" || this.m_cert.Issuer == "ekey" || this.m_cert.Issuer == "CN=JGROOTCA@AlvorioSign" || this.m_cert.Issuer == "CN=StateCA TEST CA" || CaSealProvider.MatchesIssuerPattern(this.m_cert.Issuer))
 						{
 							result = 1;
 						}
@@ -329,8 +319,7 @@ namespace Storage
 			int result;
 			try
 			{
-				bool flag = !string.IsNullOrEmpty(certIssuerInfo);
-				if (flag)
+				if (!string.IsNullOrEmpty(certIssuerInfo))
 				{
 					this.certChainArr = certIssuerInfo.Split(new char[]
 					{
@@ -343,15 +332,12 @@ namespace Storage
 					ComFunction.ShowLog("没有配置参数");
 				}
 				this.certtype = this.initType();
-				bool flag2 = this.certtype == 1;
-				if (flag2)
+				if (this.certtype == 1)
 				{
-					bool flag3 = this.LoadSignCertificate() && this.LoadEncryptCertificate();
-					if (flag3)
+					if (this.LoadSignCertificate() && this.LoadEncryptCertificate())
 					{
 						string issuer = this.GetCertDN("");
-						bool flag4 = issuer.Contains("JM test Sub SM2 CA 1") || issuer.Contains("JM test Sub SM2 CA 1");
-						if (flag4)
+						if (issuer.Contains("JM test Sub SM2 CA 1") || issuer.Contains("JM test Sub SM2 CA 1"))
 						{
 							this.IsACAUI = true;
 						}
@@ -359,13 +345,11 @@ namespace Storage
 						{
 							this.IsACAUI = false;
 						}
-						bool flag5 = issuer.Contains("CN=JGROOTCA@EPOINTSIGN");
-						if (flag5)
+						if (issuer.Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
 							this.IsShangDingOk = true;
 						}
-						bool flag6 = CaSealProvider.MatchesIssuerPattern(issuer);
-						if (flag6)
+						if (CaSealProvider.MatchesIssuerPattern(issuer))
 						{
 							this.IsQSTCA = true;
 						}
@@ -378,19 +362,16 @@ namespace Storage
 				}
 				else
 				{
-					bool flag7 = this.certtype == 2;
-					if (flag7)
+					if (this.certtype == 2)
 					{
 						this.LoadProductInfo();
-						bool flag8 = this.SignMsg == "";
-						if (flag8)
+						if (this.SignMsg == "")
 						{
 							result = 0;
 						}
 						else
 						{
-							bool flag9 = this.GetCertDN("").Contains("IDENTITYID");
-							if (flag9)
+							if (this.GetCertDN("").Contains("IDENTITYID"))
 							{
 								this.IsBJCA = true;
 							}
@@ -432,11 +413,9 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
-					bool flag2 = this.m_cert == null;
-					if (flag2)
+					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
@@ -444,8 +423,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag3 = this.certtype == 2;
-					if (flag3)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("CertNO", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -464,15 +442,13 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
 					string text = "";
 					byte[] cert_bytes = Encoding.UTF8.GetBytes(this.GetCertConext());
 					X509Certificate2 x509Certificate = new X509Certificate2(cert_bytes);
 					string subject = x509Certificate.Subject;
-					bool flag2 = !string.IsNullOrEmpty(subject);
-					if (flag2)
+					if (!string.IsNullOrEmpty(subject))
 					{
 						if (x509Certificate.Issuer.ToUpper().Contains("NIST") || x509Certificate.Issuer.ToUpper().Contains("EPOINTSIGN") || x509Certificate.Issuer.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
@@ -495,13 +471,11 @@ namespace Storage
 				}
 				else
 				{
-					bool flag4 = this.certtype == 2;
-					if (flag4)
+					if (this.certtype == 2)
 					{
 						string text2 = this.m_hencent.GetType().InvokeMember("CertIssueValue", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 						string certDesc = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
-						bool flag5 = certDesc.ToUpper().Contains("JM");
-						if (flag5)
+						if (certDesc.ToUpper().Contains("JM"))
 						{
 							result = text2.Split(new char[]
 							{
@@ -510,11 +484,9 @@ namespace Storage
 						}
 						else
 						{
-							bool flag6 = certDesc.ToUpper().Contains("IDENTITYID");
-							if (flag6)
+							if (certDesc.ToUpper().Contains("IDENTITYID"))
 							{
-								bool flag7 = certDesc.ToUpper().Contains("PROVINCIALDEPARTMENT");
-								if (flag7)
+								if (certDesc.ToUpper().Contains("PROVINCIALDEPARTMENT"))
 								{
 									result = text2;
 								}
@@ -560,8 +532,7 @@ namespace Storage
 			string result;
 			try
 			{
-				bool flag = !issuer.ToUpper().Contains("EPOINTSIGN") && !issuer.ToUpper().Contains("IWEBITY");
-				if (flag)
+				if (!issuer.ToUpper().Contains("EPOINTSIGN") && !issuer.ToUpper().Contains("IWEBITY"))
 				{
 					Match match = new Regex("（[^ ]+商鼎.CA）$", RegexOptions.IgnoreCase).Match(DN_O_Value);
 					bool success = match.Success;
@@ -574,8 +545,7 @@ namespace Storage
 					if (success2)
 					{
 						string text = match.Value;
-						bool flag2 = !"(安徽省商鼎电子CA)".Equals(text);
-						if (flag2)
+						if (!"(安徽省商鼎电子CA)".Equals(text))
 						{
 							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - text.Length);
 						}
@@ -599,11 +569,9 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
-					bool flag2 = this.m_cert == null;
-					if (flag2)
+					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
@@ -611,8 +579,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag3 = this.certtype == 2;
-					if (flag3)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("CertValiDate", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -631,11 +598,9 @@ namespace Storage
 			try
 			{
 				string text = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
-					bool flag2 = this.m_cert == null;
-					if (flag2)
+					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
@@ -643,8 +608,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag3 = this.certtype == 2;
-					if (flag3)
+					if (this.certtype == 2)
 					{
 						text = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -663,16 +627,14 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
 					this.LoadEncryptCertificate();
 					result = this.m_cert_jm.CertSubjectKeyID;
 				}
 				else
 				{
-					bool flag2 = this.certtype == 2;
-					if (flag2)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("EnCertSKID", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -691,11 +653,9 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
-					bool flag2 = this.m_cert == null;
-					if (flag2)
+					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
@@ -703,8 +663,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag3 = this.certtype == 2;
-					if (flag3)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -725,11 +684,9 @@ namespace Storage
 			try
 			{
 				string text = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
-					bool flag2 = this.m_cert == null;
-					if (flag2)
+					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
@@ -737,8 +694,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag3 = this.certtype == 2;
-					if (flag3)
+					if (this.certtype == 2)
 					{
 						string certNoValue = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 						text = this.m_hencent.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
@@ -777,17 +733,14 @@ namespace Storage
 				string text = x509Certificate.Issuer;
 				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
 				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-				bool flag2 = text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text));
-				if (flag2)
+				if (text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text)))
 				{
-					bool flag3 = this.m_cert_coll == null;
-					if (flag3)
+					if (this.m_cert_coll == null)
 					{
 						this.m_cert_coll = new CertificateCollectionXClass();
 					}
 					CertificateX verifyCert = this.m_cert_coll.CreateCertificateBase64(encCert);
-					bool flag4 = verifyCert.PKCS1Verify(signValue, plainText).ToString() == "true";
-					if (flag4)
+					if (verifyCert.PKCS1Verify(signValue, plainText).ToString() == "true")
 					{
 						return "0";
 					}
@@ -836,17 +789,14 @@ namespace Storage
 				string text = certificate.Issuer;
 				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
 				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-				bool flag2 = text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text));
-				if (flag2)
+				if (text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text)))
 				{
-					bool flag3 = this.m_cert_coll == null;
-					if (flag3)
+					if (this.m_cert_coll == null)
 					{
 						this.m_cert_coll = new CertificateCollectionXClass();
 					}
 					CertificateX verifyCert = this.m_cert_coll.CreateCertificateBase64(cert);
-					bool flag4 = verifyCert.PKCS1Verify(sign, plain).ToString() == "true";
-					if (flag4)
+					if (verifyCert.PKCS1Verify(sign, plain).ToString() == "true")
 					{
 						result = "true";
 					}
@@ -857,8 +807,7 @@ namespace Storage
 				}
 				else
 				{
-					bool flag5 = this.m_hencent == null;
-					if (flag5)
+					if (this.m_hencent == null)
 					{
 						Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
 						this.m_hencent = Activator.CreateInstance(typeFromCLSID);
@@ -887,8 +836,7 @@ namespace Storage
 							cert,
 							0
 						});
-						bool flag7 = string.IsNullOrEmpty(obj.ToString()) || obj.ToString() != "true";
-						if (flag7)
+						if (string.IsNullOrEmpty(obj.ToString()) || obj.ToString() != "true")
 						{
 							verifier = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("89FD6244-F2D3-4341-A32C-E45DCDFE6059")));
 							bool flag8 = verifier.GetType().InvokeMember("DataVerify", BindingFlags.InvokeMethod, null, verifier, new object[]
@@ -924,16 +872,14 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
 					this.LoadEncryptCertificate();
 					result = this.m_cert_jm.Content;
 				}
 				else
 				{
-					bool flag2 = this.certtype == 2;
-					if (flag2)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("EnCertB64Value", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
@@ -963,8 +909,7 @@ namespace Storage
 					string text2 = x509Certificate.Issuer;
 					X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text2);
 					text2 = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-					bool flag2 = text2.Contains("NIST") || text2.Contains("EPOINTSIGN") || (text2.Contains("NGCCA/INTERNAL") && text2.Contains("/INTERNAL")) || (text2.Contains("JM test Sub SM2 CA 1") || text2.Contains("CN=JGROOTCA@EPOINTSIGN") || text2.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text2));
-					if (flag2)
+					if (text2.Contains("NIST") || text2.Contains("EPOINTSIGN") || (text2.Contains("NGCCA/INTERNAL") && text2.Contains("/INTERNAL")) || (text2.Contains("JM test Sub SM2 CA 1") || text2.Contains("CN=JGROOTCA@EPOINTSIGN") || text2.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text2)))
 					{
 						text = text.Replace("\r", "");
 						text = text.Replace("\n", "");
@@ -993,16 +938,14 @@ namespace Storage
 				try
 				{
 					string text3 = "";
-					bool flag3 = this.certtype == 1;
-					if (flag3)
+					if (this.certtype == 1)
 					{
 						this.LoadEncryptCertificate();
 						text3 = this.m_cert_jm.PublicEncrypt(plainText);
 					}
 					else
 					{
-						bool flag4 = this.certtype == 2;
-						if (flag4)
+						if (this.certtype == 2)
 						{
 							string certNoValue = this.m_hencent.GetType().InvokeMember("EnCertB64Value", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 							text3 = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
@@ -1029,16 +972,14 @@ namespace Storage
 			try
 			{
 				string result = "";
-				bool flag = this.certtype == 1;
-				if (flag)
+				if (this.certtype == 1)
 				{
 					this.LoadEncryptCertificate();
 					result = this.m_cert_jm.PrivateDecrypt(encStr);
 				}
 				else
 				{
-					bool flag2 = this.certtype == 2;
-					if (flag2)
+					if (this.certtype == 2)
 					{
 						result = this.m_hencent.GetType().InvokeMember("UnEnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 						{
@@ -1087,8 +1028,7 @@ namespace Storage
 				"",
 				""
 			};
-			bool flag3 = !string.IsNullOrEmpty(appSettings7);
-			if (flag3)
+			if (!string.IsNullOrEmpty(appSettings7))
 			{
 				array4 = appSettings7.Split(new char[]
 				{
@@ -1096,8 +1036,7 @@ namespace Storage
 				});
 			}
 			string text2 = ConfigurationManager.AppSettings["Objectclsid2"];
-			bool flag4 = string.IsNullOrEmpty(text2);
-			if (flag4)
+			if (string.IsNullOrEmpty(text2))
 			{
 				text2 = "713579CA-C3FF-48E0-9F98-d5AD563C958E";
 			}
@@ -1211,8 +1150,7 @@ namespace Storage
 				axDocEdit.BeginInit();
 				form.Controls.Add(axDocEdit);
 				axDocEdit.EndInit();
-				bool flag = axDocEdit.CheckUserPin(28, pin, "") == 1;
-				if (flag)
+				if (axDocEdit.CheckUserPin(28, pin, "") == 1)
 				{
 					result = 1;
 				}
@@ -1228,13 +1166,11 @@ namespace Storage
 			}
 			finally
 			{
-				bool flag2 = form != null;
-				if (flag2)
+				if (form != null)
 				{
 					form.Dispose();
 				}
-				bool flag3 = axDocEdit != null;
-				if (flag3)
+				if (axDocEdit != null)
 				{
 					axDocEdit.Dispose();
 				}
@@ -1289,8 +1225,7 @@ namespace Storage
 			{
 				if (this.IsBJCA || this.IsACAUI)
 				{
-					bool flag = this.CheckCertBySeCertRc();
-					if (flag)
+					if (this.CheckCertBySeCertRc())
 					{
 						return "true";
 					}
@@ -1300,14 +1235,12 @@ namespace Storage
 				{
 					byte[] cert_bytes = Encoding.UTF8.GetBytes(this.GetCertConext());
 					X509Certificate2 x509Certificate = new X509Certificate2(cert_bytes);
-					bool flag2 = x509Certificate.Subject.Contains("Root Net CA");
-					if (flag2)
+					if (x509Certificate.Subject.Contains("Root Net CA"))
 					{
 						return "true";
 					}
 					string text = this.m_cert.FriendlyName;
-					bool flag3 = this.m_cert.Issuer.ToUpper().Contains("EPOINTSIGN") && text.ToLower().Contains("towallet") && text.ToLower().Contains("towallet");
-					if (flag3)
+					if (this.m_cert.Issuer.ToUpper().Contains("EPOINTSIGN") && text.ToLower().Contains("towallet") && text.ToLower().Contains("towallet"))
 					{
 						string text2 = text.Split(new char[]
 						{
@@ -1315,8 +1248,7 @@ namespace Storage
 						})[2].Substring(2);
 						foreach (string text3 in this.certChainArr)
 						{
-							bool flag4 = text3.Contains(text2);
-							if (flag4)
+							if (text3.Contains(text2))
 							{
 								return "true";
 							}
@@ -1327,8 +1259,7 @@ namespace Storage
 				if (this.IsShangDingOk)
 				{
 					string text4 = this.m_cert.FriendlyName;
-					bool flag5 = text4.ToLower().Contains("岁鼎ca") && text4.ToLower().Contains("towallet");
-					if (flag5)
+					if (text4.ToLower().Contains("岁鼎ca") && text4.ToLower().Contains("towallet"))
 					{
 						string text5 = text4.Split(new char[]
 						{
@@ -1336,8 +1267,7 @@ namespace Storage
 						})[2].Substring(4);
 						foreach (string text6 in this.certChainArr)
 						{
-							bool flag6 = text6.Contains(text5);
-							if (flag6)
+							if (text6.Contains(text5))
 							{
 								return "true";
 							}
@@ -1348,8 +1278,7 @@ namespace Storage
 				bool isQSTCA = this.IsQSTCA;
 				if (isQSTCA)
 				{
-					bool flag7 = this.CheckCertByTokenUrl();
-					if (flag7)
+					if (this.CheckCertByTokenUrl())
 					{
 						return "true";
 					}
@@ -1365,14 +1294,12 @@ namespace Storage
 			}
 			finally
 			{
-				bool flag8 = this.objForm != null;
-				if (flag8)
+				if (this.objForm != null)
 				{
 					this.objForm.Close();
 					this.objForm.Dispose();
 				}
-				bool flag9 = this.pdfPluginCtrl != null;
-				if (flag9)
+				if (this.pdfPluginCtrl != null)
 				{
 					this.pdfPluginCtrl.Dispose();
 				}
@@ -1386,22 +1313,19 @@ namespace Storage
 			try
 			{
 				CaSealProvider.SealServerConfig sealServerConfig = new CaSealProvider.SealServerConfig();
-				bool flag = string.IsNullOrEmpty(sealServerConfig.GetCertificateKey());
-				if (flag)
+				if (string.IsNullOrEmpty(sealServerConfig.GetCertificateKey()))
 				{
 					sealServerConfig.SetCertificateKey("713579CA-C3FF-48E0-9F98-d5AD563C958E" + this.GetCertSN());
 				}
 				ComFunction.ShowLog(string.Format("DTU:QST:联通CA:获取证书状态，服务器运程调用URL:{0}。", sealServerConfig.GetCertificateKey()));
 				JObject jObject = JObject.Parse(this.HttpPostJson(sealServerConfig.GetCertificateKey(), ""));
-				bool flag2 = (int)jObject["status"] == 0;
-				if (flag2)
+				if ((int)jObject["status"] == 0)
 				{
 					JToken jtoken = jObject["certInfo"];
 					string text = jtoken["certStatus"]?.ToString();
 					foreach (string chainItem in this.certChainArr)
 					{
-						bool flag3 = chainItem.Contains(text);
-						if (flag3)
+						if (chainItem.Contains(text))
 						{
 							return true;
 						}
@@ -1465,41 +1389,34 @@ namespace Storage
 		{
 			try
 			{
-				bool flag = string.IsNullOrEmpty(signType);
-				if (flag)
+				if (string.IsNullOrEmpty(signType))
 				{
 					signType = "image";
 				}
-				bool flag2 = this.m_hencent == null;
-				if (flag2)
+				if (this.m_hencent == null)
 				{
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
 					this.m_hencent = Activator.CreateInstance(typeFromCLSID);
 				}
-				bool flag3 = this.m_cert_coll == null;
-				if (flag3)
+				if (this.m_cert_coll == null)
 				{
 					this.m_cert_coll = new CertificateCollectionXClass();
 				}
 				this.certtype = this.initType();
-				bool flag4 = this.certtype == 1;
-				if (flag4)
+				if (this.certtype == 1)
 				{
-					bool flag5 = !this.LoadSignCertificate();
-					if (flag5)
+					if (!this.LoadSignCertificate())
 					{
 						return "";
 					}
 				}
 				else
 				{
-					bool flag6 = this.certtype == 2;
-					if (flag6)
+					if (this.certtype == 2)
 					{
 						this.SignService();
 						this.LoadProductInfo();
-						bool flag7 = string.IsNullOrEmpty(this.SignMsg);
-						if (flag7)
+						if (string.IsNullOrEmpty(this.SignMsg))
 						{
 							return "";
 						}
@@ -1518,33 +1435,28 @@ namespace Storage
 				string text = "";
 				string text2 = "";
 				string text3 = "";
-				bool flag8 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
-				if (flag8)
+				if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 				{
 					text3 = this.GetSealFromPdfPlugin(signType);
 				}
 				else
 				{
-					bool flag9 = certDN.ToUpper().Contains("JM") || certDN.ToUpper().Contains("NIST") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
-					if (flag9)
+					if (certDN.ToUpper().Contains("JM") || certDN.ToUpper().Contains("NIST") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
 						text3 = this.ReadSealImageData("", "69");
 					}
 					else
 					{
-						bool flag10 = certDN.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN");
-						if (flag10)
+						if (certDN.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
 							text3 = this.ReadSealImageData("", "119");
 						}
 						else
 						{
-							bool flag11 = certDN.ToUpper().Contains("EPOINTSIGN");
-							if (flag11)
+							if (certDN.ToUpper().Contains("EPOINTSIGN"))
 							{
 								text3 = this.QuerySealsFromServer("", certConext, certUnitName);
-								bool flag12 = !string.IsNullOrEmpty(text3);
-								if (flag12)
+								if (!string.IsNullOrEmpty(text3))
 								{
 									return text3;
 								}
@@ -1552,19 +1464,16 @@ namespace Storage
 						}
 					}
 				}
-				bool flag13 = string.IsNullOrEmpty(text3);
-				if (flag13)
+				if (string.IsNullOrEmpty(text3))
 				{
 					text3 = this.BuildSealListFromToken(certSN);
 				}
-				bool flag14 = string.IsNullOrEmpty(text3);
-				if (flag14)
+				if (string.IsNullOrEmpty(text3))
 				{
 					text3 = this.GetSealFromCloudStamp(certSN, signType);
 				}
 				string[] array = Regex.Split(text3, "@alvorio-zhengshi-niubi@");
-				bool flag15 = array.Length == 0;
-				if (flag15)
+				if (array.Length == 0)
 				{
 					return "";
 				}
@@ -1577,32 +1486,28 @@ namespace Storage
 					string text6 = array2[0].Substring(num2 + 1);
 					sealInfo.sealimg = array2[1];
 					sealInfo.sealname = text6;
-					bool flag16 = certDN.ToUpper().Contains("JM") && text5.Equals("0");
-					if (flag16)
+					if (certDN.ToUpper().Contains("JM") && text5.Equals("0"))
 					{
 						text = "0";
 						text2 = "0";
 					}
 					else
 					{
-						bool flag17 = certDN.ToUpper().Contains("JM") && text5.Equals("810");
-						if (flag17)
+						if (certDN.ToUpper().Contains("JM") && text5.Equals("810"))
 						{
 							text = "80";
 							text2 = "80";
 						}
 						else
 						{
-							bool flag18 = certDN.ToUpper().Contains("JM") && text5.Equals("1");
-							if (flag18)
+							if (certDN.ToUpper().Contains("JM") && text5.Equals("1"))
 							{
 								text = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1]))).Height.ToString();
 								text2 = "30";
 							}
 							else
 							{
-								bool flag19 = certDN.ToUpper().Contains("JM");
-								if (flag19)
+								if (certDN.ToUpper().Contains("JM"))
 								{
 									Image image = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1])));
 									text = image.Height.ToString();
@@ -1611,21 +1516,17 @@ namespace Storage
 							}
 						}
 					}
-					bool flag20 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
-					if (flag20)
+					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						bool flag21 = text5.Equals("0");
-						if (flag21)
+						if (text5.Equals("0"))
 						{
 							text = "80";
 							text2 = "80";
 						}
 					}
-					bool flag22 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
-					if (flag22)
+					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						bool flag23 = text5.Equals("810");
-						if (flag23)
+						if (text5.Equals("810"))
 						{
 							text2 = "80";
 							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
@@ -1634,11 +1535,9 @@ namespace Storage
 							text = (95f / (float)width * (float)height).ToString("#0.##");
 						}
 					}
-					bool flag24 = certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL");
-					if (flag24)
+					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						bool flag25 = text5.Equals("1");
-						if (flag25)
+						if (text5.Equals("1"))
 						{
 							text2 = "80";
 							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
@@ -1677,8 +1576,7 @@ namespace Storage
 				form.Controls.Add(axEpH5Tool);
 				axEpH5Tool.EndInit();
 				string text = axEpH5Tool.ReadImgData(Convert.ToInt32(md), path);
-				bool flag = string.IsNullOrEmpty(text);
-				if (flag)
+				if (string.IsNullOrEmpty(text))
 				{
 					result = "";
 				}
@@ -1719,8 +1617,7 @@ namespace Storage
 			string result;
 			try
 			{
-				bool flag = string.IsNullOrEmpty(sealParams) || !sealParams.Contains("towallet");
-				if (flag)
+				if (string.IsNullOrEmpty(sealParams) || !sealParams.Contains("towallet"))
 				{
 					ComFunction.ShowLog("不包含岁鼎CA或初始化失败");
 					result = "";
@@ -1743,8 +1640,7 @@ namespace Storage
 						"\"}"
 					}));
 					string certSN = this.GetCertSN();
-					bool flag2 = string.IsNullOrEmpty(certSN);
-					if (flag2)
+					if (string.IsNullOrEmpty(certSN))
 					{
 						ComFunction.ShowLog("岁鼎初始化:序列号为空");
 						result = "";
@@ -1753,8 +1649,7 @@ namespace Storage
 					{
 						Thread.Sleep(500);
 						string text = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(array[0], array[1], array[2], array[3], certSN);
-						bool flag3 = text.Contains("#alvorio-zhengshi-niubi#");
-						if (flag3)
+						if (text.Contains("#alvorio-zhengshi-niubi#"))
 						{
 							result = text;
 						}
@@ -1859,14 +1754,12 @@ namespace Storage
 				ComFunction.ShowLog("获取印章信息之RA印章服务");
 				string text = "";
 				string text2 = ConfigurationManager.AppSettings["appId"];
-				bool flag2 = string.IsNullOrEmpty(text2);
-				if (flag2)
+				if (string.IsNullOrEmpty(text2))
 				{
 					text2 = "";
 				}
 				string text3 = ConfigurationManager.AppSettings["appSecret"];
-				bool flag3 = string.IsNullOrEmpty(text3);
-				if (flag3)
+				if (string.IsNullOrEmpty(text3))
 				{
 					text3 = "";
 				}
@@ -1883,8 +1776,7 @@ namespace Storage
 				jobject3["sn"] = certSN;
 				jobject["data"] = jobject3;
 				string serverUrl = ConfigurationManager.AppSettings["BSSPlatformURL"];
-				bool flag4 = string.IsNullOrEmpty(serverUrl);
-				if (flag4)
+				if (string.IsNullOrEmpty(serverUrl))
 				{
 					serverUrl = "http://localhost:8088/BSSPlatform";
 				}
@@ -1898,8 +1790,7 @@ namespace Storage
 					string text7 = "";
 					string text8 = "";
 					JArray jarray = JArray.Parse(text5);
-					bool flag5 = jarray.Count == 0;
-					if (flag5)
+					if (jarray.Count == 0)
 					{
 						ComFunction.ShowLog("印章集合个数为0");
 						return "";
@@ -1945,8 +1836,7 @@ namespace Storage
 				streamWriter.Flush();
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
 				string text = httpWebResponse.ContentEncoding;
-				bool flag = text == null || text.Length < 1;
-				if (flag)
+				if (text == null || text.Length < 1)
 				{
 					text = "UTF-8";
 				}
@@ -2064,16 +1954,14 @@ namespace Storage
 				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 				httpWebRequest.Method = contentType;
 				httpWebRequest.ContentType = "application/json";
-				bool flag = contentType.ToLower() == "get";
-				if (flag)
+				if (contentType.ToLower() == "get")
 				{
 					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
 				}
 				httpWebRequest.Proxy = null;
 				httpWebRequest.UserAgent = ".NET Framework Test Client";
 				httpWebRequest.Headers.Add("StrictTransportPolicy", "STS");
-				bool flag2 = !string.IsNullOrEmpty(param);
-				if (flag2)
+				if (!string.IsNullOrEmpty(param))
 				{
 					using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
 					{
@@ -2108,8 +1996,7 @@ namespace Storage
 				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
 				httpWebRequest.Method = "GET";
 				httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				bool flag = httpWebResponse.StatusCode == HttpStatusCode.OK;
-				if (flag)
+				if (httpWebResponse.StatusCode == HttpStatusCode.OK)
 				{
 					using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
 					{
@@ -2124,8 +2011,7 @@ namespace Storage
 			}
 			finally
 			{
-				bool flag2 = httpWebResponse != null;
-				if (flag2)
+				if (httpWebResponse != null)
 				{
 					httpWebResponse.Close();
 				}

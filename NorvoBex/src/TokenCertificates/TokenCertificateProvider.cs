@@ -56,8 +56,7 @@ namespace TokenCertificates
 		{
 			try
 			{
-				var obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-				this.comDevice = Activator.CreateInstance(obj);
+				this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 				return 1;
 			}
 			catch (Exception ex)
@@ -551,8 +550,7 @@ namespace TokenCertificates
 			this.userPin = pszPin;
 			if (this.comDevice == null)
 			{
-				Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-				this.comDevice = Activator.CreateInstance(obj);
+				this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 			}
 			try
 			{
@@ -584,8 +582,7 @@ namespace TokenCertificates
 			{
 				if (this.comDevice == null)
 				{
-					Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-					this.comDevice = Activator.CreateInstance(obj);
+					this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 				}
 				if (!this.OpenDevice())
 				{
@@ -1116,8 +1113,7 @@ namespace TokenCertificates
 					if (this.FileVerify(text13, certContext, text5, usSignAlg, null, 0, 1) == StringTable.StringTable.GetString2(11324))
 					{
 						File.Delete(text13);
-						string text14 = StringTable.StringTable.GetString2(86952);
-						ShowLog(text14);
+						ShowLog(StringTable.StringTable.GetString2(86952));
 						text3 = string.Format(StringTable.StringTable.GetString2(86964));
 						ShowLog(text3);
 						return StringTable.StringTable.GetString2(11324);

@@ -95,9 +95,8 @@ namespace UsbKeyBridge
                 // matches whatever key is plugged in now; an unsuccessful read yields an empty
                 // string.
                 UsbKeyControl usbKey = this.UsbKey;
-                bool flag = usbKey.ReadCertFromKey();
                 
-                if (flag)
+                if (usbKey.ReadCertFromKey())
                 {
                     return usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 2).ToString();
                 }
@@ -232,8 +231,7 @@ namespace UsbKeyBridge
             {
                 // Only the first and third arguments are used; d serves as both the data and its
                 // length source, and the remaining parameters are ignored.
-                object obj2 = this.UsbKey.SOF_VerifySignedData(this.UsbKey.GetCertData(), d, d.Length, i);
-                if (Convert.ToBoolean(obj2))
+                if (Convert.ToBoolean(this.UsbKey.SOF_VerifySignedData(this.UsbKey.GetCertData(), d, d.Length, i)))
                 {
                     // The result is one of two resource strings rather than a bool; the exception
                     // path returns the same string as a failed check.

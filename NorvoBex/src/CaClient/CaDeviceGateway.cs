@@ -93,8 +93,7 @@ namespace CaClient
 		public string FetchCertSerial()
 		{
 			caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971130), BindingFlags.InvokeMethod, null, caControl, new object[] { });
-			var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971150), BindingFlags.InvokeMethod, null, caControl, new object[] { });
-			return result.ToString();
+			return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971150), BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
 		}
 
 		public override string GetCertSN()
@@ -105,8 +104,7 @@ namespace CaClient
 				{
 					certSerial = FetchCertSerial();
 				}
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971170), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, 2 });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971170), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, 2 }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -122,8 +120,7 @@ namespace CaClient
 			}
 			try
 			{
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, StringTable.uxNGTSVKIAB(971278) });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, StringTable.uxNGTSVKIAB(971278) }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -139,8 +136,7 @@ namespace CaClient
 				{
 					certSerial = FetchCertSerial();
 				}
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, StringTable.uxNGTSVKIAB(971346) });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, StringTable.uxNGTSVKIAB(971346) }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -156,8 +152,7 @@ namespace CaClient
 				{
 					certSerial = FetchCertSerial();
 				}
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971170), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, 7 });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971170), BindingFlags.InvokeMethod, null, caControl, new object[] { certSerial, 7 }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -169,8 +164,7 @@ namespace CaClient
 		{
 			try
 			{
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971456), BindingFlags.InvokeMethod, null, caControl, new object[] { });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971456), BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -182,8 +176,7 @@ namespace CaClient
 		{
 			try
 			{
-				var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971536), BindingFlags.InvokeMethod, null, caControl, new object[] { strDataToBeSigned, 33772 });
-				return result.ToString();
+				return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971536), BindingFlags.InvokeMethod, null, caControl, new object[] { strDataToBeSigned, 33772 }).ToString();
 			}
 			catch (Exception exception)
 			{
@@ -249,8 +242,7 @@ namespace CaClient
 				try
 				{
 					caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971048), BindingFlags.InvokeMethod, null, caControl, new object[] { 1 }).ToString();
-					var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, caControl, new object[] { pin, encryptstring, "", StringTable.uxNGTSVKIAB(971828), StringTable.uxNGTSVKIAB(971844) });
-					return result.ToString();
+					return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, caControl, new object[] { pin, encryptstring, "", StringTable.uxNGTSVKIAB(971828), StringTable.uxNGTSVKIAB(971844) }).ToString();
 				}
 				catch (Exception exception)
 				{
@@ -275,8 +267,7 @@ namespace CaClient
 					// 具体算法标识参见附录：SGD_SM2_1 0x00020100
 					// 文件绝对路径+文件名 和 BASE64字串两种形式，在base64字串前需要加上"base64://"标识
 					// ENCRYPT-SK=””
-					var result = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, caControl, new object[] { pin, encryptcert, certSerial, StringTable.uxNGTSVKIAB(971828), StringTable.uxNGTSVKIAB(971844) });
-					return result.ToString();
+					return caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, caControl, new object[] { pin, encryptcert, certSerial, StringTable.uxNGTSVKIAB(971828), StringTable.uxNGTSVKIAB(971844) }).ToString();
 				}
 				catch (Exception exception)
 				{

@@ -108,8 +108,7 @@ namespace CaSigning
             {
                 // The second argument picks which certificate field is returned. This class uses
                 // 2, 49, 6 and 5, and each getter differs only in that number and its log text.
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 2 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 2 }).ToString();
             }
             catch (Exception ex)
             {
@@ -124,8 +123,7 @@ namespace CaSigning
         {
             try
             {
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 49 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 49 }).ToString();
             }
             catch (Exception ex)
             {
@@ -140,8 +138,7 @@ namespace CaSigning
         {
             try
             {
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 6 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 6 }).ToString();
             }
             catch (Exception ex)
             {
@@ -158,8 +155,7 @@ namespace CaSigning
             {
                 // The className parameter is not used. The same field is returned for every
                 // caller.
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 5 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(79936), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 5 }).ToString();
             }
             catch (Exception ex)
             {
@@ -200,9 +196,8 @@ namespace CaSigning
                 }
 
                 // The second argument is always an empty string, and Flag is not used.
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(3098436), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { data, "" });
 
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(3098436), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { data, "" }).ToString();
             }
             catch (Exception ex)
             {
@@ -317,9 +312,8 @@ namespace CaSigning
             {
                 // Uses type 65572, the same value GetEncryptSK uses in its login and encryption
                 // calls. CertInit and the signing login use 36.
-                object result = comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(3098098), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { 65572, StringTable.StringResolver.vsB5DaRCKrK(472414) });
 
-                return result.ToString();
+                return comObject.GetType().InvokeMember(StringTable.StringResolver.vsB5DaRCKrK(3098098), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[] { 65572, StringTable.StringResolver.vsB5DaRCKrK(472414) }).ToString();
             }
             catch (Exception ex)
             {

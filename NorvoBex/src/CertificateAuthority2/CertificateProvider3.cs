@@ -253,8 +253,7 @@ namespace CertificateAuthority2
             try
             {
                 object t0 = GetSignCertificate();
-                object result = t0.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1692032), System.Reflection.BindingFlags.GetProperty, null, t0, null);
-                return result.ToString();
+                return t0.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1692032), System.Reflection.BindingFlags.GetProperty, null, t0, null).ToString();
             }
             catch (Exception e)
             {
@@ -494,8 +493,7 @@ namespace CertificateAuthority2
                     {
                     encryptedSk
                     });
-                    object result = envelopedData.GetType().InvokeMember(ResourceStrings.StringTable.GetString(133568), System.Reflection.BindingFlags.GetProperty, null, envelopedData, null);
-                    return result.ToString();
+                    return envelopedData.GetType().InvokeMember(ResourceStrings.StringTable.GetString(133568), System.Reflection.BindingFlags.GetProperty, null, envelopedData, null).ToString();
                 }
                 ShowLog(ResourceStrings.StringTable.GetString(1692620));
                 return "";

@@ -84,8 +84,7 @@ namespace CertificateBridge39{
                 // 0.
                 comObject.GetType().InvokeMember("CertID", BindingFlags.InvokeMethod, null, comObject, new object[] { 0 });
                 comObject.GetType().InvokeMember("CalCert", BindingFlags.InvokeMethod, null, comObject, null);
-                var result = comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 4 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 4 }).ToString();
             }
             catch (Exception e)
             {
@@ -104,8 +103,7 @@ namespace CertificateBridge39{
                 ConnectDevice();
                 comObject.GetType().InvokeMember("CertID", BindingFlags.InvokeMethod, null, comObject, new object[] { 0 });
                 comObject.GetType().InvokeMember("CalCert", BindingFlags.InvokeMethod, null, comObject, null);
-                var result = comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 8 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 8 }).ToString();
             }
             catch (Exception e)
             {
@@ -124,8 +122,7 @@ namespace CertificateBridge39{
                 ConnectDevice();
                 comObject.GetType().InvokeMember("CertID", BindingFlags.InvokeMethod, null, comObject, new object[] { 1 });
                 comObject.GetType().InvokeMember("CalCert", BindingFlags.InvokeMethod, null, comObject, null);
-                var result = comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 6 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 6 }).ToString();
             }
             catch (Exception e)
             {
@@ -157,8 +154,7 @@ namespace CertificateBridge39{
                 ConnectDevice();
                 comObject.GetType().InvokeMember("CertID", BindingFlags.InvokeMethod, null, comObject, new object[] { 0 });
                 comObject.GetType().InvokeMember("CalCert", BindingFlags.InvokeMethod, null, comObject, null);
-                var result = comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 9 });
-                return result.ToString();
+                return comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 9 }).ToString();
             }
             catch (Exception e)
             {
@@ -262,8 +258,7 @@ namespace CertificateBridge39{
                     ConnectDevice();
                     comObject.GetType().InvokeMember("CertID", BindingFlags.InvokeMethod, null, comObject, new object[] { 1 });
                     comObject.GetType().InvokeMember("CalCert", BindingFlags.InvokeMethod, null, comObject, null);
-                    var result = comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 9 });
-                    return result.ToString();
+                    return comObject.GetType().InvokeMember("CertDataString", BindingFlags.InvokeMethod, null, comObject, new object[] { 9 }).ToString();
                 
             }
             catch (Exception e)

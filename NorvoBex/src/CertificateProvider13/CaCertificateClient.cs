@@ -262,8 +262,7 @@ namespace CertificateProvider13
                 LoadCertInfo();
                 // Field selector 2 of the signing certificate, returned to the caller without
                 // further parsing.
-                var result = caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1008330), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[] { signCert, 2 });
-                return result.ToString();
+                return caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1008330), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[] { signCert, 2 }).ToString();
 
             }
             catch (Exception e)
@@ -278,8 +277,7 @@ namespace CertificateProvider13
             try
             {
                 LoadCertInfo();
-                var result = caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1008330), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[] { signCert, 4 });
-                return result.ToString();
+                return caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1008330), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[] { signCert, 4 }).ToString();
             }
             catch (Exception e)
             {

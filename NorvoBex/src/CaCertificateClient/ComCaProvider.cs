@@ -228,8 +228,7 @@ namespace CaCertificateClient
 					}).ToString();
 				}
 				byte[] data = this.HexToBytes(this.certHex);
-				string text = Convert.ToBase64String(data);
-				result = text;
+				result = Convert.ToBase64String(data);
 			}
 			catch (Exception ex)
 			{
@@ -283,8 +282,7 @@ namespace CaCertificateClient
 					0
 				};
 				string text = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
-				uint num2 = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
-				if (num2 == 0U)
+				if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 				{
 					result = text;
 				}
@@ -376,8 +374,7 @@ namespace CaCertificateClient
 					1
 				}).ToString();
 				byte[] data = this.HexToBytes(text);
-				string text2 = Convert.ToBase64String(data);
-				result = text2;
+				result = Convert.ToBase64String(data);
 			}
 			catch (Exception ex)
 			{
@@ -401,8 +398,7 @@ namespace CaCertificateClient
 				int num = -1;
 				int num2 = -1;
 				string text = "";
-				bool flag2 = File.Exists(certFilePath);
-				if (flag2)
+				if (File.Exists(certFilePath))
 				{
 					this.ShowLog(StringTable.uxNGTSVKIAB(1567518));
 					string text2 = File.ReadAllText(certFilePath).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
@@ -473,8 +469,7 @@ namespace CaCertificateClient
 		private string BytesToHex(byte[] bytes)
 		{
 			string text = "";
-			bool flag = bytes != null;
-			if (flag)
+			if (bytes != null)
 			{
 				for (int i = 0; i < bytes.Length; i++)
 				{
@@ -616,8 +611,7 @@ namespace CaCertificateClient
 						0,
 						pin
 					}).ToString();
-					uint num = Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0]));
-					if (num == 0U)
+					if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 					{
 						this.isLoggedIn = true;
 						result = 1;

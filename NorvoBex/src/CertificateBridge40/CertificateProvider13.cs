@@ -75,8 +75,7 @@ namespace CertificateBridge40
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            string[] array2 = array;
-            foreach (string text in array2)
+            foreach (string text in array)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);
@@ -91,8 +90,7 @@ namespace CertificateBridge40
             string text2 = Convert.ToBase64String(bytes, 0, bytes.Length);
             caControl.GetType().InvokeMember("ADSafeAddCheckItemList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { text2, 0 }).ToString();
             caControl.GetType().InvokeMember("SetWtrust", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { "UNIT_IE" }).ToString();
-            string text3 = caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString();
-            if (!string.IsNullOrEmpty(text3))
+            if (!string.IsNullOrEmpty(caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString()))
             {
                 return true;
             }
@@ -491,8 +489,7 @@ namespace CertificateBridge40
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            string[] array2 = array;
-            foreach (string text2 in array2)
+            foreach (string text2 in array)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);

@@ -56,8 +56,7 @@ namespace TokenCertificates
 		{
 			try
 			{
-				var obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-				this.comDevice = Activator.CreateInstance(obj);
+				this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 				return 1;
 			}
 			catch (Exception ex)
@@ -95,8 +94,7 @@ namespace TokenCertificates
 						StringTable.StringTable.GetString2(427672),
 						7
 					});
-					int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -107,8 +105,7 @@ namespace TokenCertificates
 						StringTable.StringTable.GetString2(773934),
 						0
 					});
-					int num2 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num2 != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -117,8 +114,7 @@ namespace TokenCertificates
 						val3
 					});
 					ShowLog(val4.ToString());
-					int num3 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-					if (num3 != 0)
+					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
@@ -206,8 +202,7 @@ namespace TokenCertificates
 				val
 			});
 			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-			int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
-			if (num != 0)
+			if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
 			{
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 				return false;
@@ -555,8 +550,7 @@ namespace TokenCertificates
 			this.userPin = pszPin;
 			if (this.comDevice == null)
 			{
-				Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-				this.comDevice = Activator.CreateInstance(obj);
+				this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 			}
 			try
 			{
@@ -588,8 +582,7 @@ namespace TokenCertificates
 			{
 				if (this.comDevice == null)
 				{
-					Type obj = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880)));
-					this.comDevice = Activator.CreateInstance(obj);
+					this.comDevice = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2373880))));
 				}
 				if (!this.OpenDevice())
 				{
@@ -625,8 +618,7 @@ namespace TokenCertificates
 					val
 				});
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-				int num = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]));
-				if (num != 0)
+				if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
 				{
 					this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 					return false;
@@ -1121,8 +1113,7 @@ namespace TokenCertificates
 					if (this.FileVerify(text13, certContext, text5, usSignAlg, null, 0, 1) == StringTable.StringTable.GetString2(11324))
 					{
 						File.Delete(text13);
-						string text14 = StringTable.StringTable.GetString2(86952);
-						ShowLog(text14);
+						ShowLog(StringTable.StringTable.GetString2(86952));
 						text3 = string.Format(StringTable.StringTable.GetString2(86964));
 						ShowLog(text3);
 						return StringTable.StringTable.GetString2(11324);

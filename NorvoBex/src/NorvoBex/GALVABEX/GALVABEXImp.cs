@@ -111,11 +111,10 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                bool flag = lib.ReadEncryptCertFromUsbKey();
-                if (flag)
+                if (lib.ReadEncryptCertFromUsbKey())
                 {
                     String cert = lib.GetEncryptCertData();
-                    return (String)lib.SOF_GetCertInfo(cert, 37).ToString();
+                    return lib.SOF_GetCertInfo(cert, 37).ToString();
                 }
                 return "";
             }
@@ -135,7 +134,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 23).ToString();
+                return lib.SOF_GetCertInfo(cert, 23).ToString();
             }
             catch (Exception ex)
             {
@@ -153,7 +152,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 18).ToString();
+                return lib.SOF_GetCertInfo(cert, 18).ToString();
             }
             catch (Exception ex)
             {
@@ -174,7 +173,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 String cert = lib.GetCertData();
-                return (String)lib.SOF_GetCertInfo(cert, 32).ToString();
+                return lib.SOF_GetCertInfo(cert, 32).ToString();
             }
             catch (Exception ex)
             {
@@ -191,7 +190,7 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                return (String)lib.GetCertData();
+                return lib.GetCertData();
             }
             catch (Exception ex)
             {
@@ -214,7 +213,7 @@ namespace NorvoBex.GALVABEX
                 lib.ReadCertFromKey();
                 bool bSign = lib.SignDataWithKey(strData);
                 if (bSign)
-                    return (String)lib.GetSignData().ToString();
+                    return lib.GetSignData().ToString();
                 else
                     return "";
             }
@@ -315,10 +314,9 @@ namespace NorvoBex.GALVABEX
                 if (bOpenKey == false)
                     return "";
                 lib.ReadCertFromKey();
-                bool flag = lib.ReadEncryptCertFromUsbKey();
-                if (flag)
+                if (lib.ReadEncryptCertFromUsbKey())
                 {
-                    return (String)lib.GetEncryptCertData().ToString();
+                    return lib.GetEncryptCertData().ToString();
                 }
                 else
                     return "";
@@ -351,7 +349,7 @@ namespace NorvoBex.GALVABEX
                 cert = cert.Replace("\n", "");
                 try
                 {
-                    strEncData = (String)lib.SOF_PubKeyEncryptLongData(cert, strData).ToString();
+                    strEncData = lib.SOF_PubKeyEncryptLongData(cert, strData).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -367,7 +365,7 @@ namespace NorvoBex.GALVABEX
                     // If the encryption certificate cannot be read, strKey is empty and it is
                     // still passed on to encryption.
                     String strKey = GetCertEncrypt();
-                    strEncData = (string)lib.SOF_PubKeyEncryptLongData(strKey, strData).ToString();
+                    strEncData = lib.SOF_PubKeyEncryptLongData(strKey, strData).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -387,7 +385,7 @@ namespace NorvoBex.GALVABEX
                     return "";
                 lib.ReadCertFromKey();
                 // The empty first argument matches the script's Decrypt call.
-                return (String)lib.SOF_PriKeyDecryptLongData("", strData).ToString();
+                return lib.SOF_PriKeyDecryptLongData("", strData).ToString();
             }
             catch (Exception ex)
             {
@@ -480,8 +478,7 @@ namespace NorvoBex.GALVABEX
                     frm = new Form1();
                     lib = frm.axSecNdjz1;
                 }
-                String result = lib.SOF_GetDeviceInfoOnUsbKey();
-                return result;
+                return lib.SOF_GetDeviceInfoOnUsbKey();
             }
             catch (Exception ex)
             {

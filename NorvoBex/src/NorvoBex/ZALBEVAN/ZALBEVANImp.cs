@@ -104,8 +104,7 @@ namespace NorvoBex.ZALBEVAN
                 // requested on the first call per instance.
                 if (!string.IsNullOrEmpty(entity))
                     return 1;
-                bool result = Getimage();
-                if (result)
+                if (Getimage())
                 {
                     open();
                     return 1;
@@ -376,8 +375,7 @@ namespace NorvoBex.ZALBEVAN
                 // the scan completes.
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -428,8 +426,7 @@ namespace NorvoBex.ZALBEVAN
             {
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -492,8 +489,7 @@ namespace NorvoBex.ZALBEVAN
             {
                 if (string.IsNullOrEmpty(entity))
                 {
-                    bool result = Getimage();
-                    if (!result)
+                    if (!Getimage())
                     {
                         return "";
                     }
@@ -934,8 +930,7 @@ namespace NorvoBex.ZALBEVAN
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            return obj;
+            return new StringBuilder();
         }
 
         public override string EpClientAxdName()
@@ -992,8 +987,7 @@ namespace NorvoBex.ZALBEVAN
             // errors reach the caller.
             if (string.IsNullOrEmpty(entity))
             {
-                bool result = Getimage();
-                if (!result)
+                if (!Getimage())
                 {
                     return "";
                 }

@@ -57,12 +57,10 @@ namespace IPCCheckServer
 		/// </summary>
 		public static ChannelQueue ConnectServer()
 		{
-			IpcClientChannel value = new IpcClientChannel();
-			ChannelServices.RegisterChannel(value, false);
+			ChannelServices.RegisterChannel(new IpcClientChannel(), false);
 			// The URL is built from PRODUCT_NAME_EN, so the host process must expose ipcServer on
 			// the port named "<PRODUCT_NAME_EN>Server".
-			ChannelQueue result = (ChannelQueue)Activator.GetObject(typeof(ChannelQueue), "ipc://" + DetectionContext.Instance.PRODUCT_NAME_EN + "Server/ipcServer");
-			return result;
+			return (ChannelQueue)Activator.GetObject(typeof(ChannelQueue), "ipc://" + DetectionContext.Instance.PRODUCT_NAME_EN + "Server/ipcServer");
 		}
 
 		public void CheckUserPin(string pin)

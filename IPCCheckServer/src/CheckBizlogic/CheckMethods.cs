@@ -12,40 +12,34 @@ namespace IPCCheckServer.CheckBizlogic
 		public bool CheckReg(string registryType, string registryPath)
 		{
 			// A null hive name skips the lookup entirely.
-			bool flag = registryType != null;
-			if (flag)
+			if (registryType != null)
 			{
-				bool flag2 = registryType == "HKEY_LOCAL_MACHINE";
 				RegistryKey registryKey;
-				if (flag2)
+				if (registryType == "HKEY_LOCAL_MACHINE")
 				{
 					registryKey = Registry.LocalMachine.OpenSubKey(registryPath);
 				}
 				else
 				{
-					bool flag3 = registryType == "HKEY_CURRENT_USER";
-					if (flag3)
+					if (registryType == "HKEY_CURRENT_USER")
 					{
 						registryKey = Registry.CurrentUser.OpenSubKey(registryPath);
 					}
 					else
 					{
-						bool flag4 = registryType == "HKEY_CLASSES_ROOT";
-						if (flag4)
+						if (registryType == "HKEY_CLASSES_ROOT")
 						{
 							registryKey = Registry.ClassesRoot.OpenSubKey(registryPath);
 						}
 						else
 						{
-							bool flag5 = registryType == "HKEY_USERS";
-							if (flag5)
+							if (registryType == "HKEY_USERS")
 							{
 								registryKey = Registry.Users.OpenSubKey(registryPath);
 							}
 							else
 							{
-								bool flag6 = registryType == "HKEY_CURRENT_CONFIG";
-								if (flag6)
+								if (registryType == "HKEY_CURRENT_CONFIG")
 								{
 									registryKey = Registry.CurrentConfig.OpenSubKey(registryPath);
 								}
@@ -58,8 +52,7 @@ namespace IPCCheckServer.CheckBizlogic
 						}
 					}
 				}
-				bool flag7 = registryKey != null;
-				if (flag7)
+				if (registryKey != null)
 				{
 					return true;
 				}

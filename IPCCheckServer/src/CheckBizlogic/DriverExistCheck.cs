@@ -37,15 +37,13 @@ namespace IPCCheckServer.CheckBizlogic
 			{
 				// Fallback when WMI fails: IntPtr.Size is the pointer width of this process, 4
 				// bytes read as 32-bit and 8 as 64-bit.
-				bool flag = IntPtr.Size == 4;
-				if (flag)
+				if (IntPtr.Size == 4)
 				{
 					text = "32-bit";
 				}
 				else
 				{
-					bool flag2 = IntPtr.Size == 8;
-					if (flag2)
+					if (IntPtr.Size == 8)
 					{
 						text = "64-bit";
 					}
@@ -64,8 +62,7 @@ namespace IPCCheckServer.CheckBizlogic
 			string text2 = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System));
 			// Text starting with "32" (e.g. "32-bit" or a localized form) selects system32; any
 			// other value, including an empty one, selects syswow64.
-			bool flag3 = text.StartsWith("32", StringComparison.Ordinal);
-			if (flag3)
+			if (text.StartsWith("32", StringComparison.Ordinal))
 			{
 				text2 += "\\system32\\";
 			}

@@ -488,7 +488,7 @@ namespace IPCCheckServer.CheckBizlogic
             // The key may exist in either the native or the 32-bit registry view. Finding either
             // one is enough to pass.
             Microsoft.Win32.RegistryKey key_path = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path1);
-            Object ob = (Object)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path2);
+            Object ob = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path2);
             if (key_path == null && ob == null)
             {
                 return new ChkMsg
@@ -526,9 +526,9 @@ namespace IPCCheckServer.CheckBizlogic
             string reg_path5 = MsgWFBank.b_客户端检测.setMsgValue("b.cb.“SOFTWARE\\bnszsoft\\protect3”");
             string reg_path6 = MsgWFBank.b_客户端检测.setMsgValue("b.cc.“SOFTWARE\\bnszsoft\\bnscreenauth”");
             Microsoft.Win32.RegistryKey key_path3 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path3);
-            object o_path3 = (Object)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path4);
-            object o_path4 = (Object)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path5);
-            object o_path5 = (Object)Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path6);
+            object o_path3 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path4);
+            object o_path4 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path5);
+            object o_path5 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(reg_path6);
             // Passes if any one of the four keys exists.
             if (key_path3 == null && o_path3 == null && o_path4 == null && o_path5 == null)
             {

@@ -25,7 +25,7 @@ namespace IPCCheckServer.CheckBizlogic
         public override ChkMsg Repair( object state )
         {
             RegistryKey reg = Registry.LocalMachine.OpenSubKey( "SYSTEM\\CurrentControlSet\\Control\\Lsa\\FipsAlgorithmPolicy", true );
-            (reg as RegistryKey).SetValue( "Enabled", 0 );
+            reg.SetValue( "Enabled", 0 );
 
             return new ChkMsg() { rtnResut = true };
         }

@@ -21,8 +21,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.row_ID;
-                return result;
+                return this.row_ID;
             }
             set
             {
@@ -33,8 +32,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.remark;
-                return result;
+                return this.remark;
             }
             set
             {
@@ -45,8 +43,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.updateDate;
-                return result;
+                return this.updateDate;
             }
             set
             {
@@ -57,8 +54,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.content;
-                return result;
+                return this.content;
             }
             set
             {
@@ -69,8 +65,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.isImportant;
-                return result;
+                return this.isImportant;
             }
             set
             {
@@ -81,8 +76,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.isMust;
-                return result;
+                return this.isMust;
             }
             set
             {
@@ -93,8 +87,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.isQiYong;
-                return result;
+                return this.isQiYong;
             }
             set
             {
@@ -105,8 +98,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.path;
-                return result;
+                return this.path;
             }
             set
             {
@@ -117,8 +109,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.fileSize;
-                return result;
+                return this.fileSize;
             }
             set
             {
@@ -129,8 +120,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.version;
-                return result;
+                return this.version;
             }
             set
             {
@@ -141,8 +131,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.oper;
-                return result;
+                return this.oper;
             }
             set
             {
@@ -153,8 +142,7 @@ namespace RalreMex.Update.Bizlogic
         {
             get
             {
-                string result = this.md5;
-                return result;
+                return this.md5;
             }
             set
             {

@@ -25,8 +25,7 @@ namespace RalreMex.Update.Bizlogic
                 var stream = response.GetResponseStream();
                 using (var sr = new StreamReader(stream, Encoding.UTF8))
                 {
-                    var str = sr.ReadToEnd();
-                    return str;
+                    return sr.ReadToEnd();
                 }
             }
             catch

@@ -89,8 +89,7 @@ namespace RalreMex.Update.Bizlogic
         public T Json2Obj<T>(string obj)
         {
             JavaScriptSerializer js = new JavaScriptSerializer();
-            T result = js.Deserialize<T>(obj);
-            return result;
+            return js.Deserialize<T>(obj);
         }
 
     }

@@ -109,8 +109,7 @@ public class MainForm : DSkinForm
 
         if (btnBG.Text == "立即升级" || btnBG.Text == "重新下载")
         {
-            bool flag = CheckHasUpdate();
-            if (flag)
+            if (CheckHasUpdate())
             {
                 use_LnUpdatePackage = updatelst[0];
                 formControlShow.SetUpdateForm(pboxFinished, pboxDowning, pboxNew, btnNoBG, btnBG, pbarDown, lblPercent,
@@ -145,8 +144,7 @@ public class MainForm : DSkinForm
             UpConfig.Instance.ConfigPath = Application.StartupPath + "\\";
         }
 
-        bool flag = UpConfig.Instance.Init();
-        if (!flag)
+        if (!UpConfig.Instance.Init())
         {
             Close();
         }
@@ -154,8 +152,7 @@ public class MainForm : DSkinForm
         {
             Log2.InsertLog("开始检测是否连网...");
             Http http = new Http();
-            bool flag2 = http.CheckNetWork();
-            if (!flag2)
+            if (!http.CheckNetWork())
             {
                 formControlShow.SetUpdateForm(pboxFinished, pboxDowning, pboxNew, btnNoBG, btnBG, pbarDown, lblPercent,
                     lblShow, lblUpdatePic, 5);
@@ -282,8 +279,7 @@ public class MainForm : DSkinForm
         if (num3 != 100.0 && !string.IsNullOrEmpty(rowGuid))
         {
             string updateListUrl = UpConfig.Instance.UpdateListUrl;
-            string text = updatelst[0].Path.Replace("FileNew", updateListUrl);
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(text);
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(updatelst[0].Path.Replace("FileNew", updateListUrl));
             if (num2 > 0)
             {
                 httpWebRequest.AddRange((int)num2);

@@ -165,8 +165,7 @@ namespace UpdateCertUnits
 				throw ex;
 			}
 			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
-			bool flag = resultCode == CodeTable.ResultCode.Success;
-			if (flag)
+			if (resultCode == CodeTable.ResultCode.Success)
 			{
 				result = true;
 			}

@@ -84,8 +84,7 @@ namespace TorveRex.Bizlogic.Common
                     string content = new StreamReader(stream).ReadToEnd();
                     Console.WriteLine("doAction:收到：{0}", content);
 
-                    string result = api.doAction(content);
-                    return result;
+                    return api.doAction(content);
                 }
                 catch (Exception E)
                 {

@@ -129,8 +129,7 @@ namespace TorveRex.Bizlogic.Common
                 //添加防火墙例外。
                 INetFwManger.NetFwAddPorts("EpH5SignPageTCP" + port, port, "TCP");
                 INetFwManger.NetFwAddPorts("EpH5SignPageUDP" + port, port, "");
-                bool flag = PortInUse(port, usedports);
-                if (flag)
+                if (PortInUse(port, usedports))
                 { continue; }
 
                 return port;

@@ -206,8 +206,7 @@ namespace TorveRex.Bizlogic.Common
                 //使用 ResourceManager类 实例化一个新的ResourceManager,参数1为资源路径；参数2为指向资源集的Assembly对象
                 try
                 {
-                    object obj = resourceManager.GetObject(crt.Name, culture);
-                    info = (Bitmap)obj;//通过ResourceManager的GetObject方法获取数据类型为Bitmap、 Stream或与资源名称相同的其它资源
+                    info = (Bitmap)resourceManager.GetObject(crt.Name, culture);//通过ResourceManager的GetObject方法获取数据类型为Bitmap、 Stream或与资源名称相同的其它资源
                 }
                 catch
                 {
@@ -254,8 +253,7 @@ namespace TorveRex.Bizlogic.Common
             System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             try
             {
-                object obj = resourceManager.GetObject(sourcename, culture);
-                info = (Bitmap)obj;
+                info = (Bitmap)resourceManager.GetObject(sourcename, culture);
             }
             catch
             {

@@ -517,8 +517,7 @@ namespace TorveRex
                 }
             }
 
-            string value = moduleItem.ModuleCode;
-            switch (value)
+            switch (moduleItem.ModuleCode)
             {
                 // Closing a project first asks the current main form. If it refuses, nothing is
                 // saved or closed.

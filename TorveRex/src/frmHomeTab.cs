@@ -1271,8 +1271,7 @@
                                   // taken, the loop ends with num4 == num + 1.
                                   for (num4 = 1; num4 <= num; num4++)
                                   {
-                                      string str6 = this.GetFileNum(num4);
-                                      if (!File.Exists(fileName + str6 + extendFileName))
+                                      if (!File.Exists(fileName + this.GetFileNum(num4) + extendFileName))
                                       {
                                           break;
                                       }

@@ -1469,16 +1469,16 @@
               base.WndProc(ref m);
               // 0x219 is WM_DEVICECHANGE (537, as in the constant above). Any device arrival or
               // removal is forwarded so the context can re-check USB keys and dongles.
-              if (m.Msg == 0x219)
+              if (m.Msg == WM_DEVICECHANGE)
               {
                   this.TBContext.fireUSBKeyChanged();
               }
               // 0x407 is the custom WM_USERDETECTION message (1031). Recording it in ReceiveParm
               // makes FormClosing skip the busy check and the exit confirmation, so the forced
               // exit below is not blocked.
-              if (m.Msg == 0x407)
+              if (m.Msg == WM_USERDETECTION)
               {
-                  this.ReceiveParm = 0x407;
+                  this.ReceiveParm = WM_USERDETECTION;
                   Golobal.Log.Info("投标文件制作工具被强制关闭......");
                   Application.DoEvents();
                   Application.Exit();

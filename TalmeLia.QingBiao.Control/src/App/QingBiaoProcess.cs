@@ -114,8 +114,7 @@ namespace TalmeLia.QingBiao.Control.App
                 // After the loop threadFlag is always false, so the result is always read here.
                 if (!threadFlag)
                 {
-                    bool result = myThread.result;
-                    if (result)
+                    if (myThread.result)
                     {
                         GetQBResult();
                         

@@ -551,8 +551,7 @@ namespace ShadowWindowing
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsMessage(uint msg, WindowsMessages message)
         {
-            uint value = (uint)message;
-            return msg == value;
+            return msg == (uint)message;
         }
 
         /// <summary>

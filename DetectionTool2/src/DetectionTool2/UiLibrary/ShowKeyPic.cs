@@ -49,8 +49,7 @@ namespace DetectionTool2.UiLibrary
             // = 4) lands at (56, 162).
             int num = 56;
             int num2 = 0;
-            string[] array = files;
-            foreach (string text2 in array)
+            foreach (string text2 in files)
             {
                 int num3 = num2 / 4;
                 int num4 = num2 % 4;

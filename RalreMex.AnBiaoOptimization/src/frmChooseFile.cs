@@ -198,8 +198,7 @@ namespace RalreMex.AnBiaoOptimization
 				// frmCheckNew.
 				array = Directory.GetFiles(directoryName, "*.sdf");
 			}
-			string[] array3 = array;
-			foreach (string text4 in array3)
+			foreach (string text4 in array)
 			{
 				bool flag = true;
 				FileStream streamTest = null;

@@ -38,8 +38,7 @@ namespace ZaldaLio.Common {
 			var numArray1=numArray;
 			for(var i=0; i<numArray1.Length; i++)
 			{
-				var num=numArray1[i];
-				stringBuilder.Append(num.ToString("x2"));
+				stringBuilder.Append(numArray1[i].ToString("x2"));
 			}
 			mD5Crypto.Clear();
 			var base64String=stringBuilder.ToString();
@@ -77,9 +76,7 @@ namespace ZaldaLio.Common {
 			var num=0;
 			while(num<bytes.Length)
 			{
-				var str2=str1;
-				var str3=bytes[num];
-				str1=str2+str3.ToString("X").PadLeft(2, '0');
+				str1=str1+bytes[num].ToString("X").PadLeft(2, '0');
 				num++;
 			}
 			return str1;
@@ -118,8 +115,7 @@ namespace ZaldaLio.Common {
 			var bytes=encoding.GetBytes(input);
 			var str=BitConverter.ToString((new System.Security.Cryptography.MD5CryptoServiceProvider()).ComputeHash(bytes));
 			str=str.Replace("-", "");
-			var str1=str.ToLower();
-			return str1;
+			return str.ToLower();
 		}
 	}
 }

@@ -31,8 +31,7 @@ namespace ZaldaLio.Common {
 			var numArray1=numArray;
 			for(var i=0; i<numArray1.Length; i++)
 			{
-				var num=numArray1[i];
-				stringBuilder.Append(num.ToString("x2"));
+				stringBuilder.Append(numArray1[i].ToString("x2"));
 			}
 			return stringBuilder.ToString();
 		}

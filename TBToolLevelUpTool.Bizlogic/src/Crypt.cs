@@ -54,8 +54,7 @@ namespace TBToolLevelUpTool.Bizlogic
 			try
 			{
 				fileStream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-				byte[] array = cryptoServiceProvider.ComputeHash(fileStream);
-				result = BitConverter.ToString(array).Replace("-", "");
+				result = BitConverter.ToString(cryptoServiceProvider.ComputeHash(fileStream)).Replace("-", "");
 			}
 			catch (Exception ex)
 			{

@@ -26,7 +26,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       {
         // Record runs before the field is assigned, so the column is marked even when the value is
         // unchanged; the name must match an entry in GetTableFields.
-        this.Record("BiaoDuanGuid", DbType.String, (object) value);
+        this.Record("BiaoDuanGuid", DbType.String, value);
         this._biaoDuanGuid = value;
       }
     }
@@ -36,7 +36,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._orderNum;
       set
       {
-        this.Record("OrderNum", DbType.Int32, (object) value);
+        this.Record("OrderNum", DbType.Int32, value);
         this._orderNum = value;
       }
     }
@@ -46,7 +46,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._feiBiaoReason;
       set
       {
-        this.Record("FeiBiaoReason", DbType.String, (object) value);
+        this.Record("FeiBiaoReason", DbType.String, value);
         this._feiBiaoReason = value;
       }
     }
@@ -63,7 +63,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
         this._feiBiaoReason = dataReader["FeiBiaoReason"].ToString();
       // Marks the entity as loaded from the database rather than built fresh.
       this._IsInit = true;
-      return (IBaseDBEntity) this;
+      return this;
     }
 
     protected override string GetTableFields()
@@ -80,17 +80,17 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
 
     public override void Insert(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Insert);
+      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Insert);
     }
 
     public override void Update(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Update);
+      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Update);
     }
 
     public override void Delete(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Delete);
+      new DBTableHelper<PingBiao_ZB_FBTK>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Delete);
     }
 
     public static PingBiao_ZB_FBTK QueryOne(

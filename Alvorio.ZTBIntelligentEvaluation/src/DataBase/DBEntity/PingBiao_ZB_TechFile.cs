@@ -26,7 +26,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._biaoDuanGuid;
       set
       {
-        this.Record("BiaoDuanGuid", DbType.String, (object) value);
+        this.Record("BiaoDuanGuid", DbType.String, value);
         this._biaoDuanGuid = value;
       }
     }
@@ -36,7 +36,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._fileCatalog;
       set
       {
-        this.Record("FileCatalog", DbType.String, (object) value);
+        this.Record("FileCatalog", DbType.String, value);
         this._fileCatalog = value;
       }
     }
@@ -46,7 +46,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._fileName;
       set
       {
-        this.Record("FileName", DbType.String, (object) value);
+        this.Record("FileName", DbType.String, value);
         this._fileName = value;
       }
     }
@@ -56,7 +56,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._tenderLx;
       set
       {
-        this.Record("TenderLx", DbType.String, (object) value);
+        this.Record("TenderLx", DbType.String, value);
         this._tenderLx = value;
       }
     }
@@ -68,7 +68,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       {
         // The column name is nType exactly, matching GetTableFields, so the lower-case spelling
         // must be kept.
-        this.Record("nType", DbType.String, (object) value);
+        this.Record("nType", DbType.String, value);
         this._nType = value;
       }
     }
@@ -78,7 +78,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       get => this._filePath;
       set
       {
-        this.Record("FilePath", DbType.String, (object) value);
+        this.Record("FilePath", DbType.String, value);
         this._filePath = value;
       }
     }
@@ -103,7 +103,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
       if (dataReader["FilePath"] != null)
         this._filePath = dataReader["FilePath"].ToString();
       this._IsInit = true;
-      return (IBaseDBEntity) this;
+      return this;
     }
 
     protected override string GetTableFields()
@@ -123,17 +123,17 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase.DBEntity
 
     public override void Insert(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Insert);
+      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Insert);
     }
 
     public override void Update(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Update);
+      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Update);
     }
 
     public override void Delete(DBOperateBase dbOptBase)
     {
-      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand((IBaseDBEntity) this, DBCmdType.Delete);
+      new DBTableHelper<PingBiao_ZB_TechFile>(dbOptBase).ExecuteDBCommand(this, DBCmdType.Delete);
     }
 
     public static PingBiao_ZB_TechFile QueryOne(

@@ -29,8 +29,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Common
           ArrayList itemArray = new ArrayList();
           foreach (PropertyInfo p in properties)
           {
-            object obj = p.GetValue(collection.ElementAt(i), null);
-            itemArray.Add(obj);
+            itemArray.Add(p.GetValue(collection.ElementAt(i), null));
           }
           object[] tempItem = itemArray.ToArray();
           // Passing true accepts changes, so the rows load as Unchanged instead of Added.

@@ -1371,7 +1371,7 @@ namespace DalleRen
                 {
                     if (TBContext.BasicDB.ShowZhiLiaoIP.ToLower().Contains("mirror"))
                     {
-                        DataRowView xm = ((DataRowView)(rootdv[index]));
+                        DataRowView xm = rootdv[index];
                         string Guid = xm["Guid"].ToString();
                         string CADanweiType = TBContext.ProjectFileInfo.CurrentProject.DanWeType;
                         string ma = this.treeView.SelectedNode.Tag.ToString().Split('★')[0];
@@ -1450,7 +1450,7 @@ namespace DalleRen
             else if (val.ToLower() == "@qyyejilist.url")
             {
 
-                DataRowView xm = ((DataRowView)(rootdv[index]));
+                DataRowView xm = rootdv[index];
                 string Guid = xm["Guid"].ToString();
                 string CADanweiType = TBContext.ProjectFileInfo.CurrentProject.DanWeType;
                 string ma = "A5";
@@ -1504,7 +1504,7 @@ namespace DalleRen
 
             else if (val.ToLower() == "@currentrow.url")
             {
-                DataRowView xm = ((DataRowView)(rootdv[index]));
+                DataRowView xm = rootdv[index];
                 string Guid = xm["Guid"].ToString();
                 string CADanweiType = TBContext.ProjectFileInfo.CurrentProject.DanWeType;
                 string ma = this.treeView.SelectedNode.Tag.ToString().Split('★')[0];

@@ -3928,11 +3928,11 @@ namespace LanvaNia
 			builder.Append(array.ToString());
 			builder.Append("</rect>");
 			builder.Append("<date>");
-			builder.Append(((PdfString)pdictionary.GetAsString(PdfName.M)).ToString());
+			builder.Append(pdictionary.GetAsString(PdfName.M).ToString());
 			builder.Append("</date>");
 			builder.Append("<author>");
 
-			builder.Append(((PdfString)pdictionary.GetAsString(PdfName.T)).ToString());
+			builder.Append(pdictionary.GetAsString(PdfName.T).ToString());
 			builder.Append("</author>");
 
 			builder.Append("<content>");

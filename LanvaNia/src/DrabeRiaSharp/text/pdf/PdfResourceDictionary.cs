@@ -49,7 +49,7 @@ namespace DrabeRiaSharp.text.pdf {
             // Walks from newest to oldest, so a key in a later pushed dictionary shadows the same
             // key in earlier ones.
             for (int i = _resourceStack.Count - 1; i >= 0; i--) {
-                PdfDictionary resources = (PdfDictionary) _resourceStack[i];
+                PdfDictionary resources = _resourceStack[i];
                 // Null entries may be pushed; they are skipped rather than failing the lookup.
                 if (resources != null) {
                     PdfObject ob = resources.GetDirectObject(key);

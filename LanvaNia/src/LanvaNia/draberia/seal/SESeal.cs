@@ -1189,7 +1189,7 @@ namespace LanvaNia.draberia.seal
                 using(System.Drawing.Image img = System.Drawing.Image.FromFile(imgPath))
                 {
                     System.Drawing.Bitmap logo = new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage((System.Drawing.Image)logo);
+                    System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(logo);
                     // The logo is scaled to the top-left quarter of a width x height canvas, so
                     // its aspect follows the seal and not the source image.
                     g.DrawImage(img, 

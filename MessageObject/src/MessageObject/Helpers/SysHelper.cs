@@ -223,7 +223,7 @@ namespace MessageObject.Helpers
       if (!File.Exists(FileName))
         return "";
       FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(FileName);
-      object[] objArray = new object[4]{ (object) versionInfo.FileMajorPart, (object) versionInfo.FileMinorPart, (object) versionInfo.FileBuildPart, (object) versionInfo.FilePrivatePart };
+      object[] objArray = new object[4]{ versionInfo.FileMajorPart, versionInfo.FileMinorPart, versionInfo.FileBuildPart, versionInfo.FilePrivatePart };
       return string.Format(StringDecoder.ikhQPQs4TM(14166), objArray);
     }
 
@@ -233,7 +233,7 @@ namespace MessageObject.Helpers
       ServiceController serviceController = new ServiceController(serviceName);
       try
       {
-        return !serviceController.Status.Equals((object) ServiceControllerStatus.Stopped);
+        return !serviceController.Status.Equals(ServiceControllerStatus.Stopped);
       }
       catch (Exception ex)
       {
@@ -278,7 +278,7 @@ namespace MessageObject.Helpers
     public static bool IsRegistered(string clsid)
     {
       bool flag = false;
-      if (Registry.ClassesRoot.OpenSubKey(string.Format(StringDecoder.ikhQPQs4TM(14200), (object) clsid)) != null)
+      if (Registry.ClassesRoot.OpenSubKey(string.Format(StringDecoder.ikhQPQs4TM(14200), clsid)) != null)
         flag = true;
       return flag;
     }

@@ -26,7 +26,7 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public byte[] EncryptionByteData(byte[] SourceData)
     {
-      byte[] array = (byte[]) null;
+      byte[] array = null;
       try
       {
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
@@ -34,7 +34,7 @@ namespace MessageObject.Helpers
         cryptoServiceProvider.IV = TripleDES4CA.iv;
         MemoryStream memoryStream = new MemoryStream();
         ICryptoTransform ct = cryptoServiceProvider.CreateEncryptor();
-        CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, ct, CryptoStreamMode.Write);
+        CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
         array = memoryStream.ToArray();
@@ -49,7 +49,7 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public byte[] DecryptionByteData(byte[] SourceData)
     {
-      byte[] array = (byte[]) null;
+      byte[] array = null;
       try
       {
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
@@ -57,7 +57,7 @@ namespace MessageObject.Helpers
         cryptoServiceProvider.IV = TripleDES4CA.iv;
         MemoryStream memoryStream = new MemoryStream();
         ICryptoTransform ct = cryptoServiceProvider.CreateDecryptor();
-        CryptoStream cryptoStream = new CryptoStream((Stream) memoryStream, ct, CryptoStreamMode.Write);
+        CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
         array = memoryStream.ToArray();

@@ -27,7 +27,7 @@ namespace Alvorio.QB.QingBiaoCommon
                     XmlSerializer xmlser = new XmlSerializer(typeof(T));
                     XmlTextWriter w = new XmlTextWriter(Stream, Encoding.UTF8);
                     xmlser.Serialize(w, ToSerialize);
-                    grid = UTF8ByteArrayToString((Stream as MemoryStream).ToArray());
+                    grid = UTF8ByteArrayToString(Stream.ToArray());
                 }
                 if (grid.Length > 1 && grid.Substring(0, 1) != "<") //有时会出现表中前面出现“?====?”的情况，需要替换掉
                 {

@@ -48,10 +48,10 @@ namespace Alvorio.QB.ZLGLCommon
 		{
 			return !SHFileOperation(new SHFILEOPSTRUCT
 			{
-				wFunc = 2u,
+				wFunc = FO_COPY,
 				pFrom = source + EncryptedStrings.Get(2046),
 				pTo = dis + EncryptedStrings.Get(2054),
-				fFlags = 64,
+				fFlags = FOF_ALLOWUNDO,
 				lpszProgressTitle = EncryptedStrings.Get(2062)
 			});
 		}

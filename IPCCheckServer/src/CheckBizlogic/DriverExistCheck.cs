@@ -71,9 +71,8 @@ namespace IPCCheckServer.CheckBizlogic
 				// On 64-bit Windows, 32-bit components live in syswow64.
 				text2 += "\\syswow64\\";
 			}
-			bool flag4 = !File.Exists(text2 + DetectionContext.Instance.OcxVersionFileName);
 			ChkMsg result;
-			if (flag4)
+			if (!File.Exists(text2 + DetectionContext.Instance.OcxVersionFileName))
 			{
 				result = new ChkMsg
 				{

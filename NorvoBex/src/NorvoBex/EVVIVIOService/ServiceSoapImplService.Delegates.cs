@@ -1,6 +1,6 @@
 // Written for the build: the pieces of the generated proxy ServiceSoapImplService that the parts
 // leave out. As wsdl.exe writes them: one event delegate per operation, and for the operations
-// whose event-argument class part4.cs does not hold, that class, its Result typed as the
+// whose event-argument class ServiceSoapImplService.EventArgs.cs does not hold, that class, its Result typed as the
 // operation's return value.
 namespace NorvoBex.EVVIVIOService {
 

@@ -50,8 +50,7 @@ namespace AnyuanUsbKey
         // 校验密码
         public bool VerifyPin(string data)
         {
-            int result = axCtrl.SOF_CheckPin(data);
-            if (result == 0)
+            if (axCtrl.SOF_CheckPin(data) == 0)
             {   //密码正确
                 return true;
             }
@@ -201,8 +200,7 @@ namespace AnyuanUsbKey
             try
             {
                 // 0代表成功
-                int result = axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504));
-                if (result != 0)
+                if (axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504)) != 0)
                 {
                     return 0;
                 }
@@ -313,9 +311,8 @@ namespace AnyuanUsbKey
             try
             {
                 // 0代表成功
-                int result = axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504));
                 // 不等于0代表证书不存在
-                if (result != 0)
+                if (axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504)) != 0)
                 {
                     return "";
                 }
@@ -535,9 +532,8 @@ namespace AnyuanUsbKey
             try
             {
                 // 0代表成功
-                int result = axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504));
                 // 不等于0代表证书不存在
-                if (result != 0)
+                if (axCtrl.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504)) != 0)
                 {
                     return "";
                 }
@@ -659,9 +655,8 @@ namespace AnyuanUsbKey
             try
             {
                 // 0代表成功
-                int result = axCtrlIns.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504));
                 // 不等于0代表证书不存在
-                if (result != 0)
+                if (axCtrlIns.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504)) != 0)
                 {
                     return 0;
                 }
@@ -729,9 +724,8 @@ namespace AnyuanUsbKey
                 *
                 */
                 // 0代表成功
-                int result = axCtrlInstance.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504));
                 // 不等于0代表证书不存在
-                if (result != 0)
+                if (axCtrlInstance.GetCAProperty(99, ResourceStrings.StringTable.uxNGTSVKIAB(4504)) != 0)
                 {
                     return "";
                 }

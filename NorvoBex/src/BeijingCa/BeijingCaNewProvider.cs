@@ -98,14 +98,13 @@ namespace BeijingCa
 					value,
 					0
 				}).ToString();
-				string text = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(13296), BindingFlags.InvokeMethod, null, this.certControl, new object[]
-				{
-					ResourceStrings.StringTable.uxNGTSVKIAB(1882608)
-				}).ToString();
 				// Success means the component returned a non-empty value from the lookup after the
 				// filter was applied; an empty string means no usable certificate, so 0 is
 				// returned.
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(13296), BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				{
+					ResourceStrings.StringTable.uxNGTSVKIAB(1882608)
+				}).ToString()))
 				{
 					result = 1;
 				}
@@ -251,18 +250,17 @@ namespace BeijingCa
 			string result;
 			try
 			{
-				object obj = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1484912), BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				// The component's return value is compared as text. A match with the first
+				// constant maps to the other constant and anything else maps to the first, so the
+				// value handed back is never the raw component output. Exceptions also yield the
+				// first constant.
+				if (Convert.ToString(this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1484912), BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					data,
 					certContent,
 					signedValue,
 					0
-				});
-				// The component's return value is compared as text. A match with the first
-				// constant maps to the other constant and anything else maps to the first, so the
-				// value handed back is never the raw component output. Exceptions also yield the
-				// first constant.
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.uxNGTSVKIAB(4504))
+				})) == ResourceStrings.StringTable.uxNGTSVKIAB(4504))
 				{
 					result = ResourceStrings.StringTable.uxNGTSVKIAB(4400);
 				}

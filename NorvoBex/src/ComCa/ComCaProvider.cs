@@ -143,8 +143,7 @@ namespace ComCa
             string result;
             try
             {
-                object obj = ReadCert(2);
-                result = GetCertField(obj.ToString(), 17);
+                result = GetCertField(ReadCert(2).ToString(), 17);
             }
             catch (Exception exception)
             {
@@ -160,8 +159,7 @@ namespace ComCa
             string result;
             try
             {
-                object obj = ReadCert(2);
-                string str = GetCertField(obj.ToString(), 12).Substring(0, 6);
+                string str = GetCertField(ReadCert(2).ToString(), 12).Substring(0, 6);
                 string str2 = StringTable.uxNGTSVKIAB(336240) + str;
                 result = str2.Substring(0, 4) + '-' + str2.Substring(4, 2) + '-' + str2.Substring(6, 2);
             }
@@ -179,8 +177,7 @@ namespace ComCa
             string result;
             try
             {
-                object obj = ReadCert(2);
-                result = GetCertField(obj.ToString(), 20);
+                result = GetCertField(ReadCert(2).ToString(), 20);
             }
             catch (Exception exception)
             {
@@ -215,8 +212,7 @@ namespace ComCa
                 string text = ReadRegistryString(Registry.CurrentUser, ComCaProvider.registryPath, d);
                 if (text != "")
                 {
-                    string str = ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
-                    result = str;
+                    result = ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
                 }
                 else
                 {
@@ -235,8 +231,7 @@ namespace ComCa
         {
             string text = "";
             RegistryKey registryKey = d.OpenSubKey(e, true);
-            bool flag = registryKey != null;
-            if (flag)
+            if (registryKey != null)
             {
                 try
                 {
@@ -256,8 +251,7 @@ namespace ComCa
             try
             {
                 string str = "";
-                bool flag = System.IO.File.Exists(Application.StartupPath + StringTable.uxNGTSVKIAB(90422));
-                if (flag)
+                if (System.IO.File.Exists(Application.StartupPath + StringTable.uxNGTSVKIAB(90422)))
                 {
                     comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
@@ -266,11 +260,10 @@ namespace ComCa
                          initOption
 
                     });
-                    string text = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(982338), BindingFlags.InvokeMethod, null, comObject, new object[]
+                    str = DecryptRegistryValue(comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(982338), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                       StringTable.uxNGTSVKIAB(982364)
-                    }).ToString();
-                    str = DecryptRegistryValue(text);
+                    }).ToString());
                     comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(982386), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                        str
@@ -313,16 +306,14 @@ namespace ComCa
                      initOption
 
                 });
-                string text = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336430), BindingFlags.InvokeMethod, null, comObject, new object[]
+                if (comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336430), BindingFlags.InvokeMethod, null, comObject, new object[]
                 {
                     d,
                     i,
                     e,
                     0
 
-                }).ToString();
-                bool flag = text == StringTable.uxNGTSVKIAB(4504);
-                if (flag)
+                }).ToString() == StringTable.uxNGTSVKIAB(4504))
                 {
                     result = StringTable.uxNGTSVKIAB(4400);
                 }
@@ -365,8 +356,7 @@ namespace ComCa
         public override string GetEncryptSK(string d, string e)
         {
             string result;
-            bool flag = System.IO.File.Exists(e);
-            if (flag)
+            if (System.IO.File.Exists(e))
             {
                 ShowLog(StringTable.uxNGTSVKIAB(982514));
                 string text = System.IO.File.ReadAllText(e).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
@@ -502,14 +492,11 @@ namespace ComCa
             int result;
             try
             {
-                bool flag = comObject == null;
-                if (flag)
+                if (comObject == null)
                 {
-                    var obj = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600)));
-                    comObject = Activator.CreateInstance(obj);
+                    comObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600))));
                 }
-                bool flag2 = string.IsNullOrEmpty(d);
-                if (flag2)
+                if (string.IsNullOrEmpty(d))
                 {
                     result = 0;
                 }
@@ -522,13 +509,11 @@ namespace ComCa
                      initOption
 
                     });
-                    string text = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(982386), BindingFlags.InvokeMethod, null, comObject, new object[]
+                    if (comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(982386), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                             d
 
-                    }).ToString();
-                    bool flag3 = text == StringTable.uxNGTSVKIAB(4504);
-                    if (flag3)
+                    }).ToString() == StringTable.uxNGTSVKIAB(4504))
                     {
                         result = 1;
                     }
@@ -586,11 +571,9 @@ namespace ComCa
             string result;
             try
             {
-                bool flag = comObject == null;
-                if (flag)
+                if (comObject == null)
                 {
-                    var obj = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600)));
-                    comObject = Activator.CreateInstance(obj);
+                    comObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600))));
                 }
                 comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
                 {

@@ -237,16 +237,15 @@ namespace ComCertProviders {
         public override string DataVerify(string d, string e, string i, short o, string p, short t, short @as) {
             try {
                 int length = d.Length;
-                var text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(142224), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                // Any component result other than entry 4400 collapses to entry 4504. Callers
+                // therefore only ever see one of these two values.
+                return this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(142224), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					e,
 					d,
 					length,
 					i
-                }).ToString();
-                // Any component result other than entry 4400 collapses to entry 4504. Callers
-                // therefore only ever see one of these two values.
-                return text == ResourceStrings.StringTable.Get(4400) ? ResourceStrings.StringTable.Get(4400) : ResourceStrings.StringTable.Get(4504);
+                }).ToString() == ResourceStrings.StringTable.Get(4400) ? ResourceStrings.StringTable.Get(4400) : ResourceStrings.StringTable.Get(4504);
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1847304) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace + ResourceStrings.StringTable.Get(32818) + d + ResourceStrings.StringTable.Get(32832) + e + ResourceStrings.StringTable.Get(32854) + i);
             }
@@ -473,15 +472,14 @@ namespace ComCertProviders {
                 var type5 = obj.GetType();
                 // The PIN is checked against the identifier this instance just selected, not
                 // against certId.
-                var text2 = type5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, obj, new object[]
-                {
-					text,
-					d
-                }).ToString();
                 // Three-state result: 1 when the component answers with entry 7928, 0 for any
                 // other answer, and 2 when an exception occurred. Callers must not treat the
                 // result as a boolean.
-                result = ((text2 == ResourceStrings.StringTable.Get(7928)) ? 1 : 0);
+                result = ((type5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, obj, new object[]
+                {
+					text,
+					d
+                }).ToString() == ResourceStrings.StringTable.Get(7928)) ? 1 : 0);
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1856282) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
                 result = 2;
@@ -533,12 +531,11 @@ namespace ComCertProviders {
 					text
                 }).ToString();
                 var type6 = obj.GetType();
-                string result2 = type6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, obj, new object[]
+                result = type6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, obj, new object[]
                 {
 					text2,
 					0
                 }).ToString();
-                result = result2;
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1856358) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
                 throw ex;

@@ -73,8 +73,7 @@ namespace ComSign
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InvokeCertProperty(string t)
 		{
-			bool flag = "SD".Equals(t) && this.subjectCertInfo != null;
-			if (flag)
+			if ("SD".Equals(t) && this.subjectCertInfo != null)
 			{
 				this.certFields = this.subjectCertInfo.Split(new string[]
 				{
@@ -83,8 +82,7 @@ namespace ComSign
 			}
 			else
 			{
-				bool flag2 = "KEY".Equals(t) && this.encryptCertInfo != null;
-				if (flag2)
+				if ("KEY".Equals(t) && this.encryptCertInfo != null)
 				{
 					this.certFields = this.encryptCertInfo.Split(new string[]
 					{
@@ -99,26 +97,22 @@ namespace ComSign
 						t
 					});
 					object obj = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
-					bool flag3 = obj == null;
-					if (flag3)
+					if (obj == null)
 					{
 						obj = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
-						bool flag4 = obj == null || "".Equals(obj);
-						if (flag4)
+						if (obj == null || "".Equals(obj))
 						{
 							this.ShowLog("证书信息错误！");
 						}
 					}
 					this.certInfo = obj.ToString();
-					bool flag5 = t.Equals("SD");
-					if (flag5)
+					if (t.Equals("SD"))
 					{
 						this.subjectCertInfo = this.certInfo;
 					}
 					else
 					{
-						bool flag6 = t.Equals("KEY");
-						if (flag6)
+						if (t.Equals("KEY"))
 						{
 							this.encryptCertInfo = this.certInfo;
 						}
@@ -185,8 +179,7 @@ namespace ComSign
 			{
 				this.LoadSubjectFields();
 				string text = this.certFields[1];
-				bool flag = !"".Equals(text);
-				if (flag)
+				if (!"".Equals(text))
 				{
 					foreach (string str in text.ToUpper().Split(new char[]
 					{
@@ -201,8 +194,7 @@ namespace ComSign
 						{
 							'='
 						})[1];
-						bool flag2 = "O".Equals(text2);
-						if (flag2)
+						if ("O".Equals(text2))
 						{
 							return text3;
 						}
@@ -285,8 +277,7 @@ namespace ComSign
 				{
 					0
 				});
-				bool flag = obj == null || "".Equals(obj);
-				if (flag)
+				if (obj == null || "".Equals(obj))
 				{
 					this.ShowLog("证书信息错误！");
 				}
@@ -295,9 +286,8 @@ namespace ComSign
 					"",
 					strData
 				});
-				bool flag2 = obj2 == null;
 				string result;
-				if (flag2)
+				if (obj2 == null)
 				{
 					this.ShowLog("数据签名错误！");
 					result = "";
@@ -321,13 +311,11 @@ namespace ComSign
 			string result;
 			try
 			{
-				object obj = this.device.GetType().InvokeMember("VerifyMessageCMS", BindingFlags.InvokeMethod, null, this.device, new object[]
+				if (this.device.GetType().InvokeMember("VerifyMessageCMS", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
 					strSignature,
 					strData2
-				});
-				bool flag = obj.ToString() == "0";
-				if (flag)
+				}).ToString() == "0")
 				{
 					result = "1";
 				}
@@ -368,8 +356,7 @@ namespace ComSign
 				throw new AlvorioCAException(0, "加载COM组件dll文件出错。", null);
 			}
 			Type type = assembly.GetType("AlvorioInterop.cs2JS");
-			bool flag = type == null;
-			if (flag)
+			if (type == null)
 			{
 				throw new AlvorioCAException(0, "创建实例时出错。", null);
 			}
@@ -384,8 +371,7 @@ namespace ComSign
 				Type type = this.LoadInteropType();
 				object obj = Activator.CreateInstance(type);
 				MethodInfo method = type.GetMethod("InitSignatureOcx");
-				bool flag = method == null;
-				if (flag)
+				if (method == null)
 				{
 					throw new AlvorioCAException(0, "创建实例时出错。", null);
 				}
@@ -400,12 +386,10 @@ namespace ComSign
 					"CN=TEST_CA",
 					30
 				};
-				bool flag2 = Convert.ToInt32(method.Invoke(obj, array2)) == 0;
-				if (flag2)
+				if (Convert.ToInt32(method.Invoke(obj, array2)) == 0)
 				{
 					method = type.GetMethod("SetRevokeFlag");
-					bool flag3 = method == null;
-					if (flag3)
+					if (method == null)
 					{
 						throw new AlvorioCAException(0, "创建实例时出错。", null);
 					}
@@ -420,15 +404,12 @@ namespace ComSign
 				{
 					strSignature
 				};
-				bool flag4 = method == null;
-				if (flag4)
+				if (method == null)
 				{
 					throw new AlvorioCAException(0, "创建实例时出错。", null);
 				}
-				object obj2 = method.Invoke(obj, array2);
-				bool flag5 = obj2 != null;
 				string result;
-				if (flag5)
+				if (method.Invoke(obj, array2) != null)
 				{
 					result = "0";
 				}
@@ -469,8 +450,7 @@ namespace ComSign
 		public override string GetEncryptSK(string strData, string strBinkey)
 		{
 			string result = "";
-			bool flag = File.Exists(strBinkey);
-			if (flag)
+			if (File.Exists(strBinkey))
 			{
 				string strCertificate = File.ReadAllText(strBinkey).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
 				try

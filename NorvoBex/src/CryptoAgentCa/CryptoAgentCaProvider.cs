@@ -221,8 +221,7 @@ namespace CryptoAgentCa
         {
             try
             {
-                object result = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111678), BindingFlags.InvokeMethod, null, Obj, new object[2] { certificate, ResourceStrings.AuthCode(125092) });
-                if (Convert.ToBoolean(result))
+                if (Convert.ToBoolean(Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111678), BindingFlags.InvokeMethod, null, Obj, new object[2] { certificate, ResourceStrings.AuthCode(125092) })))
                 {
                     return ResourceStrings.AuthCode(4400);
                 }
@@ -284,8 +283,7 @@ namespace CryptoAgentCa
                 try
                 {
                     _userCertInfo = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(191226), BindingFlags.InvokeMethod, null, Obj, new object[2] { cacert, ResourceStrings.AuthCode(125092) }).ToString();//设置解密证书类型
-                    object result = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111990), BindingFlags.InvokeMethod, null, Obj, new object[2] { encpubkey, ResourceStrings.AuthCode(191292) });
-                    return result.ToString();
+                    return Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111990), BindingFlags.InvokeMethod, null, Obj, new object[2] { encpubkey, ResourceStrings.AuthCode(191292) }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -299,8 +297,7 @@ namespace CryptoAgentCa
                 try
                 {
                     _userCertInfo = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111204), BindingFlags.InvokeMethod, null, Obj, new object[3] { "", "", "" }).ToString();
-                    object result = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111990), BindingFlags.InvokeMethod, null, Obj, new object[2] { encpubkey, ResourceStrings.AuthCode(191292) });
-                    return result.ToString();
+                    return Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111990), BindingFlags.InvokeMethod, null, Obj, new object[2] { encpubkey, ResourceStrings.AuthCode(191292) }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -318,8 +315,7 @@ namespace CryptoAgentCa
             try
             {
                 _userCertInfo = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(111204), BindingFlags.InvokeMethod, null, Obj, new object[3] { "", "", "" }).ToString();//设置解密证书类型
-                object result = Obj.GetType().InvokeMember(ResourceStrings.AuthCode(112076), BindingFlags.InvokeMethod, null, Obj, new object[2] { aesencryptkey, ResourceStrings.AuthCode(125092) });
-                return result.ToString();
+                return Obj.GetType().InvokeMember(ResourceStrings.AuthCode(112076), BindingFlags.InvokeMethod, null, Obj, new object[2] { aesencryptkey, ResourceStrings.AuthCode(125092) }).ToString();
             }
             catch (Exception ex)
             {

@@ -570,9 +570,8 @@ namespace HbcaKeyClient
                 axDocEdit.BeginInit();
                 oldForm.Controls.Add(axDocEdit);
                 axDocEdit.EndInit();
-                int result = axDocEdit.CheckUserPin(25, strPwd, "");
 
-                if (result == 1)
+                if (axDocEdit.CheckUserPin(25, strPwd, "") == 1)
                 {
                     return 1;
                 }

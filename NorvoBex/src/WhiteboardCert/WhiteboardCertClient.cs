@@ -273,8 +273,7 @@ namespace WhiteboardCert
                 // Returns 1 only when the control reports 1. Any other control result gives 0,
                 // meaning the PIN was rejected, and 2 is kept for exceptions, so callers can tell
                 // a wrong PIN from a failure.
-                int num = axdocedit.CheckUserPin(16, PinCode, "");
-                if (num == 1)
+                if (axdocedit.CheckUserPin(16, PinCode, "") == 1)
                 {
                     return 1;
                 }

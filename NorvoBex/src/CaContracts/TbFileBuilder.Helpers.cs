@@ -333,8 +333,7 @@ internal abstract partial class TbFileBuilder : CABase
 		char[] array2 = new char[20480];
 		string text = StringTable.StringTable.GetString2(90548);
 		cipherEngine.FillBytes(array, 0, 10240, 0);
-		string text2 = S2 + StringTable.StringTable.GetString2(68788) + GetMacAddress() + StringTable.StringTable.GetString2(68788) + S1 + StringTable.StringTable.GetString2(68788) + DateTime.Now.ToString(StringTable.StringTable.GetString2(90590));
-		byte[] bytes = encType.GetBytes(text2);
+		byte[] bytes = encType.GetBytes(S2 + StringTable.StringTable.GetString2(68788) + GetMacAddress() + StringTable.StringTable.GetString2(68788) + S1 + StringTable.StringTable.GetString2(68788) + DateTime.Now.ToString(StringTable.StringTable.GetString2(90590)));
 		int num = bytes.Length;
 		byte[] bytes2 = encType.GetBytes(text);
 		int num2 = bytes2.Length;

@@ -320,8 +320,7 @@ namespace NorvoBex
                     File.Delete(str23);
                     NorvoBex.CABase.WriteXMLNode(stream2, "Ehash", str13);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftName", "belrevio");
-                    string str14 = str13 + "_" + signature + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + certUnitName + "_CHECKNO_KEY_PLACEHOLDER";
-                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str14));
+                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str13 + "_" + signature + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + certUnitName + "_CHECKNO_KEY_PLACEHOLDER"));
                     NorvoBex.CABase.WriteXMLNode(stream2, "FileType", strFileType);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftVersion", strSoftVersion);
                     str = str11 + strFileType + strSoftVersion;

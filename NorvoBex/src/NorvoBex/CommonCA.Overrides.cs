@@ -246,8 +246,7 @@ namespace NorvoBex
                     ["enccert"] = encryptCert,
                     ["dev"] = str7
                 };
-                string str5 = ComFunction.EncrySkByPin(obj2.ToString(), ComFunction.GetSK());
-                return ComFunction.Init(str5);
+                return ComFunction.Init(ComFunction.EncrySkByPin(obj2.ToString(), ComFunction.GetSK()));
             }
             catch (Exception)
             {

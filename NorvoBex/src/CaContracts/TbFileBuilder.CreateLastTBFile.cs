@@ -216,8 +216,8 @@ namespace CaContracts
 
 				string tempFile = outputFile + StringResources.StringTable.GetString2(84834);
 
-				FileStream fs1 = (FileStream)File.Open(outputFile, FileMode.Create, FileAccess.Write);
-				FileStream fs2 = (FileStream)File.Open(tempFile, FileMode.Create, FileAccess.Write);
+				FileStream fs1 = File.Open(outputFile, FileMode.Create, FileAccess.Write);
+				FileStream fs2 = File.Open(tempFile, FileMode.Create, FileAccess.Write);
 				ShowLog(StringResources.StringTable.GetString2(84846));
 				WriteUtf8Text(fs1, StringResources.StringTable.GetString2(84862));
 				WriteUtf8Text(fs1, StringResources.StringTable.GetString2(84946));
@@ -418,7 +418,7 @@ namespace CaContracts
 				ShowLog(StringResources.StringTable.GetString2(86890));
 				
 				string decFile = outputFile + StringResources.StringTable.GetString2(86910);
-				if (DecryptFile(outputFile, decFile, sessionKey, (string)null))
+				if (DecryptFile(outputFile, decFile, sessionKey, null))
 				{
 					ShowLog(StringResources.StringTable.GetString2(86922));
 					if (FileVerify(decFile, sSignCert, signature, iType, null, 0, 1) == StringResources.StringTable.GetString2(11324))

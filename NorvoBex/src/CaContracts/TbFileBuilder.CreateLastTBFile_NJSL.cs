@@ -424,7 +424,7 @@ namespace CaContracts
                 ShowLog(StringTable.StringTable.GetString2(86890));
 
                 string resfilepath = strTbFile + StringTable.StringTable.GetString2(86910);
-                if (DecryptFile(strTbFile, resfilepath, keyclear, (string)null))
+                if (DecryptFile(strTbFile, resfilepath, keyclear, null))
                 {
                     ShowLog(StringTable.StringTable.GetString2(86922));
                     File.Delete(resfilepath);

@@ -442,7 +442,7 @@ namespace CaContracts
                 // The finished package is decrypted to DestFile + ".old" and checked against the
                 // signing certificate and the signature. Success is reported only when both pass,
                 // and the temp file is removed on either path.
-                if (DecryptFile(DestFile, str, strEncryptKey, (string)null))
+                if (DecryptFile(DestFile, str, strEncryptKey, null))
                 {
                     ShowLog("Alvorio_Z1_80解密临时文件成功=");
                     if (FileVerify(str, certBase64, sourceFileSign, encrypt, null, 0, 1) == StringTable.GetString2(11324))

@@ -365,7 +365,7 @@ namespace NorvoBex
                     NorvoBex.CABase.UpdateProgressBar("加密文件生成完毕,准备进行自解密.... 100%", 100M);
                     ShowLog("准备解密投标文件");
                     string str21 = strTBFilePath + ".DEC";
-                    if (this.DecryptFile(strTBFilePath, str21, sk, (string) null))
+                    if (this.DecryptFile(strTBFilePath, str21, sk, null))
                     {
                         ShowLog("准备对解密后的投标文件验签");
                         if (this.FileVerify(str21, strSignCertContent, signature, nDigest, null, 0, 1) == "1")

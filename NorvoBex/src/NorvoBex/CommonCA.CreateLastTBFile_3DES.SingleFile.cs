@@ -531,7 +531,7 @@ namespace NorvoBex
 				ShowLog("准备解密投标文件");
 				string strDecFile = strTBFilePath + ".DEC";
 
-				if (this.DecryptFile(strTBFilePath, strDecFile, strRKey, (string)null))
+				if (this.DecryptFile(strTBFilePath, strDecFile, strRKey, null))
 				{
 					ShowLog("准备对解密后的投标文件验签");
 					if (FileVerify(strDecFile, strSignCert, strSignData, nDigest, null, 0, 1) == "1")

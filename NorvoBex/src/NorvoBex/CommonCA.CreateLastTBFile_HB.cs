@@ -793,7 +793,7 @@ namespace NorvoBex
                 //解密方法测试
                 ShowLog("准备解密投标文件");
                 string dec_file = strTBFilePath + ".DEC";
-                if (DecryptFile(strTBFilePath, dec_file, original_SK, (string)null))
+                if (DecryptFile(strTBFilePath, dec_file, original_SK, null))
                 {
                     ShowLog("准备对解密后的投标文件验签");
                     if (FileVerify(dec_file, strCertSign, original_sign, nDigest, null, 0, 1) == "1")

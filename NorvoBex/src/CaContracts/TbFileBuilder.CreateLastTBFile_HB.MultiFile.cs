@@ -344,9 +344,9 @@ namespace CaContracts
 						{
 							CryptEncrypt(array7[i], IntPtr.Zero, true, 0, array9, ref num5, num4);
 						}
-						num5 = NorvoBex.ComFunction.Base64Enc(array9, array10, (int)num5);
-						fileStream.Write(array10, 0, (int)num5);
-						fileStream2.Write(array10, 0, (int)num5);
+						num5 = NorvoBex.ComFunction.Base64Enc(array9, array10, num5);
+						fileStream.Write(array10, 0, num5);
+						fileStream2.Write(array10, 0, num5);
 						decimal num9 = (decimal)num6 * 70/(decimal)num7 +20m;
 						if (num8 % 50 == 0)
 						{

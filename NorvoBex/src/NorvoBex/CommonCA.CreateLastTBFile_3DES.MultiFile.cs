@@ -296,14 +296,14 @@ namespace NorvoBex
                 //连接缺省的CSP
                 IntPtr hProv = IntPtr.Zero;
                 ShowLog("准备连接缺省的CSP");
-                if (!CryptAcquireContext(ref hProv, null, null, (uint)PROV_RSA_SCHANNEL, 0))
+                if (!CryptAcquireContext(ref hProv, null, null, PROV_RSA_SCHANNEL, 0))
                 {
-                    if (!CryptAcquireContext(ref hProv, null, null, (uint)PROV_RSA_SCHANNEL, (uint)CRYPT_NEWKEYSET))
+                    if (!CryptAcquireContext(ref hProv, null, null, PROV_RSA_SCHANNEL, CRYPT_NEWKEYSET))
                     {
-                        if (!CryptAcquireContext(ref hProv, null, null, (uint)PROV_RSA_SCHANNEL, (uint)CRYPT_MACHINE_KEYSET))
+                        if (!CryptAcquireContext(ref hProv, null, null, PROV_RSA_SCHANNEL, CRYPT_MACHINE_KEYSET))
                         {
-                            if (!CryptAcquireContext(ref hProv, null, null, (uint)PROV_RSA_SCHANNEL, (uint)CRYPT_VERIFYCONTEXT))
-                                CryptAcquireContext(ref hProv, null, null, (uint)PROV_DH_SCHANNEL, (uint)CRYPT_VERIFYCONTEXT);
+                            if (!CryptAcquireContext(ref hProv, null, null, PROV_RSA_SCHANNEL, CRYPT_VERIFYCONTEXT))
+                                CryptAcquireContext(ref hProv, null, null, PROV_DH_SCHANNEL, CRYPT_VERIFYCONTEXT);
                         }
                     }
                 }

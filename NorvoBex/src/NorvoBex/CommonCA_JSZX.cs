@@ -371,9 +371,9 @@ namespace NorvoBex
                     }
                     nPos += nDataLen;
                     if (nPos < FileLength)
-                        CryptEncrypt(hKey, IntPtr.Zero, false, (int)0, bufRead, ref nDataLen, EncodeLength);
+                        CryptEncrypt(hKey, IntPtr.Zero, false, 0, bufRead, ref nDataLen, EncodeLength);
                     else
-                        CryptEncrypt(hKey, IntPtr.Zero, true, (int)0, bufRead, ref nDataLen, EncodeLength);
+                        CryptEncrypt(hKey, IntPtr.Zero, true, 0, bufRead, ref nDataLen, EncodeLength);
 
                     nDataLen = ComFunction.Base64Enc(bufRead, bufSave, nDataLen);
                     fsNewFile.Write(bufSave, 0, nDataLen);

@@ -320,8 +320,7 @@ namespace NorvoBex
                     File.Delete(str23);
                     NorvoBex.CABase.WriteXMLNode(stream2, "Ehash", str13);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftName", "belrevio");
-                    string str14 = str13 + "_" + signature + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + certUnitName + "_CHECKNO_KEY_PLACEHOLDER";
-                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str14));
+                    NorvoBex.CABase.WriteXMLNode(stream2, "CheckNo", this.EncryptStr("CHECKNO_KEY_PLACEHOLDER", str13 + "_" + signature + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + certUnitName + "_CHECKNO_KEY_PLACEHOLDER"));
                     NorvoBex.CABase.WriteXMLNode(stream2, "FileType", strFileType);
                     NorvoBex.CABase.WriteXMLNode(stream2, "SoftVersion", strSoftVersion);
                     str = str11 + strFileType + strSoftVersion;
@@ -366,7 +365,7 @@ namespace NorvoBex
                     NorvoBex.CABase.UpdateProgressBar("加密文件生成完毕,准备进行自解密.... 100%", 100M);
                     ShowLog("准备解密投标文件");
                     string str21 = strTBFilePath + ".DEC";
-                    if (this.DecryptFile(strTBFilePath, str21, sk, (string) null))
+                    if (this.DecryptFile(strTBFilePath, str21, sk, null))
                     {
                         ShowLog("准备对解密后的投标文件验签");
                         if (this.FileVerify(str21, strSignCertContent, signature, nDigest, null, 0, 1) == "1")

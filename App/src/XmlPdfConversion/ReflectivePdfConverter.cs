@@ -1,7 +1,6 @@
 using Alvorio.ZTB.QingBiao.Common;
 using System;
 using System.Reflection;
-using uZaTDnqYihnCxxvalsf;
 namespace XmlPdfConversion {
     [AreaIdent("145", "", "DQSHENFU", "1", "", "")]
     internal class ReflectivePdfConverter : DocumentConverterBase {

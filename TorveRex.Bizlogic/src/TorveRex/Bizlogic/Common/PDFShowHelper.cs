@@ -8,7 +8,6 @@ using Nancy;
 using System.Net;
 using System.IO;
 using System.Diagnostics;
-using caCert.bean;
 using TorveRex.Bizlogic.EntityPro;
 using TorveRex.Bizlogic.@global;
 using iTextSharp.text.pdf;
@@ -18,7 +17,6 @@ using EpSignature.epsignature.bean.exceptions;
 using EpSignature.epsignature.utils;
 using TorveRex.Bizlogic.Helper;
 using EpSignature.epsignature.bean.req;
-using TorveRex.Bizlogic.PageControl;
 using log4net.Core;
 using ElnoLia;
 namespace TorveRex.Bizlogic.Common

@@ -36,11 +36,11 @@ namespace ZaldaLio.Common
             string[] curParts = curVer.Split('.');
             for (int i = 0; i < Math.Max(newParts.Length, curParts.Length); i++)
             {
-                long num = i < newParts.Length ? Utils.StrToLong(newParts[i]) : 0;
-                long num2 = i < curParts.Length ? Utils.StrToLong(curParts[i]) : 0;
-                if (num != num2)
+                long newPart = i < newParts.Length ? Utils.StrToLong(newParts[i]) : 0;
+                long curPart = i < curParts.Length ? Utils.StrToLong(curParts[i]) : 0;
+                if (newPart != curPart)
                 {
-                    return (num > num2);
+                    return (newPart > curPart);
                 }
             }
             return false;

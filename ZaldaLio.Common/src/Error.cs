@@ -58,32 +58,32 @@ namespace ZaldaLio.Common {
 
 		private static void writeFile(string strMsg)
 		{
-			var str=strMsg.Replace("\r\n", "").Replace("\n", "")+"\r\n"+DateTime.Now.ToString()+"\r\n";
-			var str1=Config.AppPath+"\\log\\log.log";
+			var logLine=strMsg.Replace("\r\n", "").Replace("\n", "")+"\r\n"+DateTime.Now.ToString()+"\r\n";
+			var logPath=Config.AppPath+"\\log\\log.log";
 			try
 			{
 				if(!Directory.Exists(Config.AppPath+"\\log"))
 				{
 					Directory.CreateDirectory(Config.AppPath+"\\log");
 				}
-				if(!File.Exists(str1))
+				if(!File.Exists(logPath))
 				{
-					File.Create(str1).Close();
+					File.Create(logPath).Close();
 				}
-				var fileStream1=File.OpenRead(str1);
-				if(fileStream1.Length>1000000)
+				var logFile=File.OpenRead(logPath);
+				if(logFile.Length>1000000)
 				{
-					var str2=DateTime.Now.ToString().Replace("/", "");
-					var str3="log("+str2+").log";
-					File.Copy(str1, str3);
-					fileStream1.Close();
-					File.Delete(str1);
-					fileStream1=File.Create(str1);
+					var stamp=DateTime.Now.ToString().Replace("/", "");
+					var backupName="log("+stamp+").log";
+					File.Copy(logPath, backupName);
+					logFile.Close();
+					File.Delete(logPath);
+					logFile=File.Create(logPath);
 				}
-				fileStream1.Close();
-				var streamWriter=new StreamWriter(str1, true, Encoding.GetEncoding("Unicode"));
-				streamWriter.WriteLine(str);
-				streamWriter.Close();
+				logFile.Close();
+				var writer=new StreamWriter(logPath, true, Encoding.GetEncoding("Unicode"));
+				writer.WriteLine(logLine);
+				writer.Close();
 			}
 			catch(Exception)
 			{

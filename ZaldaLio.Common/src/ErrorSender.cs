@@ -114,8 +114,8 @@ namespace ZaldaLio.Common
                     txtDes.Text, isSendProjectFile, DateTime.Now, SysNameAndVersion);
                 if (isSendProjectFile == "1" && File.Exists(ProjectFilePath))
                 {
-                    FileStream fileStream = new System.IO.FileStream(ProjectFilePath, FileMode.Open, FileAccess.Read);
-                    insertErrorPrjFileByServer(errorGuid,ProjectFilePath.Substring(ProjectFilePath.LastIndexOf('\\') + 1),fileStream,client);
+                    FileStream projectFileStream = new System.IO.FileStream(ProjectFilePath, FileMode.Open, FileAccess.Read);
+                    insertErrorPrjFileByServer(errorGuid,ProjectFilePath.Substring(ProjectFilePath.LastIndexOf('\\') + 1),projectFileStream,client);
                     client.InsertPrjFile2Storage(errorGuid, ProjectFilePath.Substring(ProjectFilePath.LastIndexOf('\\') + 1));
                 }
                 if (File.Exists(LogFile))

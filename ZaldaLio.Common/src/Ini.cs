@@ -43,11 +43,11 @@ namespace ZaldaLio.Common
         public void SetValue(string section, string entry, object value)
         {
             List<string> lines = ReadLines();
-            string text = entry + "=" + (value == null ? "" : value.ToString());
+            string line = entry + "=" + (value == null ? "" : value.ToString());
             int index = FindEntry(lines, section, entry);
             if (index >= 0)
             {
-                lines[index] = text;
+                lines[index] = line;
             }
             else
             {
@@ -55,12 +55,12 @@ namespace ZaldaLio.Common
                 if (sectionIndex < 0)
                 {
                     lines.Add("[" + section + "]");
-                    lines.Add(text);
+                    lines.Add(line);
                 }
                 else
                 {
                     int end = SectionEnd(lines, sectionIndex);
-                    lines.Insert(end, text);
+                    lines.Insert(end, line);
                 }
             }
             WriteLines(lines);

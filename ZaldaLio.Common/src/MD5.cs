@@ -15,16 +15,16 @@ namespace ZaldaLio.Common {
 			var str1="";
 			var chrArray=inStr.ToCharArray();
 			var length=chrArray.Length;
-			var num=0;
-			while(num<length)
+			var pos=0;
+			while(pos<length)
 			{
-				str1=chrArray[num].ToString();
-				num++;
-				str1=chrArray[num].ToString()+str1;
-				var num1=int.Parse(str1, System.Globalization.NumberStyles.HexNumber);
-				var length1=(length-num+1)/2;
-				str=str+((char)(num1-7-length1)).ToString();
-				num++;
+				str1=chrArray[pos].ToString();
+				pos++;
+				str1=chrArray[pos].ToString()+str1;
+				var charCode=int.Parse(str1, System.Globalization.NumberStyles.HexNumber);
+				var length1=(length-pos+1)/2;
+				str=str+((char)(charCode-7-length1)).ToString();
+				pos++;
 			}
 			return str;
 		}
@@ -34,14 +34,14 @@ namespace ZaldaLio.Common {
 			var mD5Crypto=System.Security.Cryptography.MD5.Create();
 			var bytes=Encoding.UTF8.GetBytes(KeyGuid);
 			var numArray=mD5Crypto.ComputeHash(bytes);
-			var stringBuilder=new StringBuilder();
+			var keyHashHex=new StringBuilder();
 			var numArray1=numArray;
 			for(var i=0; i<numArray1.Length; i++)
 			{
-				stringBuilder.Append(numArray1[i].ToString("x2"));
+				keyHashHex.Append(numArray1[i].ToString("x2"));
 			}
 			mD5Crypto.Clear();
-			var base64String=stringBuilder.ToString();
+			var base64String=keyHashHex.ToString();
 			var triple3DESCryptoServiceProvider=new TripleDESCryptoServiceProvider();
 			triple3DESCryptoServiceProvider.Key=Convert.FromBase64String(base64String);
 			triple3DESCryptoServiceProvider.IV=Convert.FromBase64String("Ywj0xnCSJ/E=");
@@ -49,15 +49,15 @@ namespace ZaldaLio.Common {
 			triple3DESCryptoServiceProvider.Padding=PaddingMode.PKCS7;
 			var cryptoTransform=triple3DESCryptoServiceProvider.CreateEncryptor(triple3DESCryptoServiceProvider.Key, triple3DESCryptoServiceProvider.IV);
 			var bytes1=Encoding.UTF8.GetBytes(str);
-			var memoryStream=new MemoryStream();
-			var cryptoStream=new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
+			var output=new MemoryStream();
+			var cryptoStream=new CryptoStream(output, cryptoTransform, CryptoStreamMode.Write);
 			cryptoStream.Write(bytes1, 0, bytes1.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
 			triple3DESCryptoServiceProvider.Clear();
 			cryptoTransform.Dispose();
-			var base64String1=Convert.ToBase64String(memoryStream.ToArray());
-			memoryStream.Close();
+			var base64String1=Convert.ToBase64String(output.ToArray());
+			output.Close();
 			return base64String1;
 		}
 
@@ -73,11 +73,11 @@ namespace ZaldaLio.Common {
 			var bytes=Encoding.Default.GetBytes(str);
 			bytes=(new System.Security.Cryptography.MD5CryptoServiceProvider()).ComputeHash(bytes);
 			var str1="";
-			var num=0;
-			while(num<bytes.Length)
+			var pos=0;
+			while(pos<bytes.Length)
 			{
-				str1=str1+bytes[num].ToString("X").PadLeft(2, '0');
-				num++;
+				str1=str1+bytes[pos].ToString("X").PadLeft(2, '0');
+				pos++;
 			}
 			return str1;
 		}
@@ -91,12 +91,12 @@ namespace ZaldaLio.Common {
 			var str1="";
 			var chrArray=inStr.ToCharArray();
 			var length=chrArray.Length;
-			var num=0;
-			while(num<length)
+			var pos=0;
+			while(pos<length)
 			{
-				str1=(chrArray[num]+7+length-num).ToString("x2");
+				str1=(chrArray[pos]+7+length-pos).ToString("x2");
 				str=str+str1.Substring(1, 1)+str1.Substring(0, 1);
-				num++;
+				pos++;
 			}
 			return str;
 		}

@@ -27,13 +27,13 @@ namespace ZaldaLio.Common {
 			var mD5Crypto=System.Security.Cryptography.MD5.Create();
 			var bytes=Encoding.UTF8.GetBytes(inputStr);
 			var numArray=mD5Crypto.ComputeHash(bytes);
-			var stringBuilder=new StringBuilder();
+			var hashHex=new StringBuilder();
 			var numArray1=numArray;
 			for(var i=0; i<numArray1.Length; i++)
 			{
-				stringBuilder.Append(numArray1[i].ToString("x2"));
+				hashHex.Append(numArray1[i].ToString("x2"));
 			}
-			return stringBuilder.ToString();
+			return hashHex.ToString();
 		}
 
 		/// <summary>
@@ -48,12 +48,12 @@ namespace ZaldaLio.Common {
 			desCrypto.Padding=PaddingMode.PKCS7;
 			var cryptoTransform=desCrypto.CreateDecryptor(desCrypto.Key, desCrypto.IV);
 			var numArray=Convert.FromBase64String(Value);
-			var memoryStream=new MemoryStream();
-			var cryptoStream=new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
+			var output=new MemoryStream();
+			var cryptoStream=new CryptoStream(output, cryptoTransform, CryptoStreamMode.Write);
 			cryptoStream.Write(numArray, 0, numArray.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
-			return Encoding.UTF8.GetString(memoryStream.ToArray());
+			return Encoding.UTF8.GetString(output.ToArray());
 		}
 
 		/// <summary>
@@ -68,12 +68,12 @@ namespace ZaldaLio.Common {
 			desCrypto.Padding=PaddingMode.PKCS7;
 			var cryptoTransform=desCrypto.CreateEncryptor(desCrypto.Key, desCrypto.IV);
 			var bytes=Encoding.UTF8.GetBytes(Value);
-			var memoryStream=new MemoryStream();
-			var cryptoStream=new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
+			var output=new MemoryStream();
+			var cryptoStream=new CryptoStream(output, cryptoTransform, CryptoStreamMode.Write);
 			cryptoStream.Write(bytes, 0, bytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
-			return Convert.ToBase64String(memoryStream.ToArray());
+			return Convert.ToBase64String(output.ToArray());
 		}
 	}
 }

@@ -320,35 +320,35 @@ namespace ZaldaLio.Common.BaseForm
 
         public override void OpenCustomForm(EpModule moduleItem, object[] args)
         {
-            var obj = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
-            if (obj != null)
+            var moduleObject = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
+            if (moduleObject != null)
             {
                 // Any exception from RunModule is swallowed, including when obj does not implement
                 // IModule. The form is still shown.
                 try
                 {
-                    (obj as IModule).RunModule(new object[0]);
+                    (moduleObject as IModule).RunModule(new object[0]);
                 }
                 catch
                 {
                 }
 
-                if (obj is Form)
+                if (moduleObject is Form)
                 {
                     // Target 0 shows a modal dialog; any other value opens the form in a tab.
                     if (moduleItem.Target == 0) //打开独立窗体
                     {
-                        ((Form)obj).Text = moduleItem.ModuleName;
-                        ((Form)obj).ShowDialog();
+                        ((Form)moduleObject).Text = moduleItem.ModuleName;
+                        ((Form)moduleObject).ShowDialog();
                     }
                     else //打开Tab窗体
                     {
                         // Tabs are matched on the form's Name, ignoring case. On a match, the new
                         // instance is not shown and the existing tab is brought to front. Two
                         // modules whose forms share a Name therefore share one tab.
-                        if (FindTabControl(((Form)obj).Name)) //先找到已打开的tab，选它
+                        if (FindTabControl(((Form)moduleObject).Name)) //先找到已打开的tab，选它
                             return;
-                        OpenFormInTab((Form)obj, moduleItem.ModuleName);
+                        OpenFormInTab((Form)moduleObject, moduleItem.ModuleName);
                     }
                 }
             }

@@ -58,8 +58,8 @@ namespace ZaldaLio.Common.Web
                 curHttpResponse = (HttpWebResponse)e.Response;
             }
             Stream responseStream = curHttpResponse.GetResponseStream();
-            StreamReader streamReader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
-            string html = streamReader.ReadToEnd();
+            StreamReader reader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
+            string html = reader.ReadToEnd();
             responseStream.Close();
             return html;
         }
@@ -102,8 +102,8 @@ namespace ZaldaLio.Common.Web
                 using (HttpWebResponse curHttpResponse = (HttpWebResponse)curHttpRequest.GetResponse())
                 {
                     Stream responseStream = curHttpResponse.GetResponseStream();
-                    StreamReader streamReader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
-                    return streamReader.ReadToEnd();
+                    StreamReader reader = new StreamReader(responseStream, System.Text.Encoding.GetEncoding("gb2312"));
+                    return reader.ReadToEnd();
                 }
             }
             catch (Exception ee)

@@ -528,8 +528,8 @@ namespace WELVILIA
             {
                 if (_IsNeedShowPageNum)
                 {
-                    String text = writer.PageNumber.ToString();
-                    float len = _baseFont.GetWidthPoint(text, 12);
+                    String pageNumberText = writer.PageNumber.ToString();
+                    float len = _baseFont.GetWidthPoint(pageNumberText, 12);
                     var _Bottom = document.Bottom - 20;
                     float w4 = _baseFont.GetWidthPoint("0", 12);
                     _content.BeginText();
@@ -537,7 +537,7 @@ namespace WELVILIA
                     // The number is right-aligned one digit-width inside the right margin, at a
                     // fixed 16 pt from the bottom edge.
                     _content.SetTextMatrix(document.Right - len - w4, 16);
-                    _content.ShowText(text);
+                    _content.ShowText(pageNumberText);
                     _content.EndText();
                     _content.AddTemplate(_tpl, document.Right - w4, _Bottom);
                 }
@@ -545,26 +545,26 @@ namespace WELVILIA
                 {
                     if (!string.IsNullOrEmpty(_onFooter))
                     {
-                        String text = _onFooter;
-                        float len = _baseFont.GetWidthPoint(text, 12);
+                        String footerText = _onFooter;
+                        float len = _baseFont.GetWidthPoint(footerText, 12);
                         var _Bottom = document.Bottom - 20;
                         float w4 = _baseFont.GetWidthPoint("0", 12);
                         _content.BeginText();
                         _content.SetFontAndSize(_baseFont, 12);
-                        _content.SetTextMatrix(GetCenterTextPosition(text, writer), 16);
-                        _content.ShowText(text);
+                        _content.SetTextMatrix(GetCenterTextPosition(footerText, writer), 16);
+                        _content.ShowText(footerText);
                         _content.EndText();
                         _content.AddTemplate(_tpl, document.Right - w4, _Bottom);
                     }
                 }
                 if (_onTitle != "")
                 {
-                    String text = _onTitle;
+                    String titleText = _onTitle;
                     _content.BeginText();
                     _content.SetFontAndSize(_baseFont, 12);
                     // The header is drawn 30 pt below the top edge of the current page.
-                    _content.SetTextMatrix(GetCenterTextPosition(text, writer), writer.PageSize.Height - 30);
-                    _content.ShowText(text);
+                    _content.SetTextMatrix(GetCenterTextPosition(titleText, writer), writer.PageSize.Height - 30);
+                    _content.ShowText(titleText);
                     _content.EndText();
                     _content.AddTemplate(_tpl, document.Right - 100, document.Bottom - 100);
                 }

@@ -104,7 +104,7 @@ namespace TorveRex.UI.AlraZo
         /// </summary>
         public bool CompareTBBJQD()
         {
-            XmlDocument xmlDocument = null;
+            XmlDocument qdDocument = null;
             string qdValue = string.Empty;
             string message = string.Empty;
             // Each entry maps a row key to a pair: the XML path inside the quantities file, then
@@ -127,7 +127,7 @@ namespace TorveRex.UI.AlraZo
                     {
                         // The quantities file is loaded only once, and only when the first
                         // comparable row is reached. After that it is reused for every later row.
-                        if (xmlDocument == null)
+                        if (qdDocument == null)
                         {
                             string filename = "";
                             // The file is fetched for the highest ZBDYTimes value in TBFiles, so
@@ -148,7 +148,7 @@ namespace TorveRex.UI.AlraZo
                                 File.Delete(pMReplaceFilePath + "\\" + filename);
                             }
                             File.WriteAllBytes(pMReplaceFilePath + "\\" + filename, fileByFileType);
-                            xmlDocument = new XmlDocument();
+                            qdDocument = new XmlDocument();
                             // The stored file may be zlib-compressed or plain XML. Compressed
                             // files are inflated to a new GUID-named path, so concurrent or
                             // repeated runs never write to the same target.
@@ -164,18 +164,18 @@ namespace TorveRex.UI.AlraZo
                                 }
                                 // If decompression fails, Load is still called on the target path,
                                 // and any resulting exception comes from Load.
-                                xmlDocument.Load(decompressedPath);
+                                qdDocument.Load(decompressedPath);
                             }
                             else
                             {
-                                xmlDocument.Load(pMReplaceFilePath + "\\" + filename);
+                                qdDocument.Load(pMReplaceFilePath + "\\" + filename);
                             }
                         }
                         // Rows are first matched by AttributeBeiZhu and only then by Key. Rows
                         // whose Attribute contains "sys_" are never compared.
                         if (!attribute.Contains("sys_") && qDHashTable.ContainsKey(attributeBeiZhu))
                         {
-                            qdValue = this.GetQDAttributeValue(key, xmlDocument, qDHashTable[attributeBeiZhu]);
+                            qdValue = this.GetQDAttributeValue(key, qdDocument, qDHashTable[attributeBeiZhu]);
                             // This is an exact string comparison. For example, "100" and "100.00"
                             // count as different values.
                             if (qdValue != value)
@@ -201,7 +201,7 @@ namespace TorveRex.UI.AlraZo
                         }
                         else if (!attribute.Contains("sys_") && qDHashTable.ContainsKey(key))
                         {
-                            qdValue = this.GetQDAttributeValue(key, xmlDocument, qDHashTable[key]);
+                            qdValue = this.GetQDAttributeValue(key, qdDocument, qDHashTable[key]);
                             if (qdValue != value)
                             {
                                 string previousMessage = message;

@@ -2137,7 +2137,7 @@ namespace LanvaNia
 		/// <returns></returns>
 		public int ConvertTifToPdf(String sourceFilePath, String destFilePath)
 		{
-			int flag = 0;
+			int result = 0;
 			/// 生成的Document对象用于添加页面  
 
 			string fileExtn = sourceFilePath;
@@ -2185,7 +2185,7 @@ namespace LanvaNia
 			catch (System.Exception e)
 			{
 				draberia.util.belneRel.logWrite(e.Message);
-				flag = 1;
+				result = 1;
 			}
 			if (null != document && document.IsOpen())
 			{
@@ -2195,12 +2195,12 @@ namespace LanvaNia
 			{
 				writer.Close();
 			}
-            return flag;
+            return result;
 		}
 
         public int ConvertPicToPdf(String sourceFilePath, String destFilePath)
         {
-            int flag = 0;
+            int result = 0;
             /// 生成的Document对象用于添加页面  
             String fileExtn = sourceFilePath;
             Document document = null;
@@ -2222,7 +2222,7 @@ namespace LanvaNia
             catch (System.Exception e)
             {
                 draberia.util.belneRel.logWrite(e.Message);
-                flag = 1;
+                result = 1;
             }
             finally
             {
@@ -2237,7 +2237,7 @@ namespace LanvaNia
             }
 
 
-            return flag;
+            return result;
         }
 
 		public int ConvertWPSToPdf(String sourceFilePath, String destFilePath)
@@ -2481,7 +2481,7 @@ namespace LanvaNia
         {
             PdfReader reader = null;
             PdfStamper stamp = null;
-            FileStream fileStream = null;
+            FileStream outStream = null;
             int ret = 0;
             try
             {
@@ -2510,8 +2510,8 @@ namespace LanvaNia
                 img.RotationDegrees = 45f;
                 img.SetAbsolutePosition(x, y);
 
-                fileStream = new FileStream(outPath, FileMode.Create);//注意获取stream的顺序
-                stamp = new PdfStamper(reader, fileStream);
+                outStream = new FileStream(outPath, FileMode.Create);//注意获取stream的顺序
+                stamp = new PdfStamper(reader, outStream);
 
                 for (int i = 1; i <= reader.NumberOfPages; i++)
                 {
@@ -2532,8 +2532,8 @@ namespace LanvaNia
                     stamp.Close();
                 if (null != reader)
                     reader.Close();
-                if (null != fileStream)
-                    fileStream.Close();
+                if (null != outStream)
+                    outStream.Close();
             }
             return ret;
         }
@@ -2554,7 +2554,7 @@ namespace LanvaNia
         {
             PdfReader reader = null;
         	PdfStamper stamp = null;
-            FileStream fileStream=null;
+            FileStream outStream=null;
             int ret=0;
         	try
             {
@@ -2589,8 +2589,8 @@ namespace LanvaNia
                 img.RotationDegrees = rotate;
                 img.SetAbsolutePosition(x, y);
 
-                fileStream = new FileStream(outPath, FileMode.Create);//注意获取stream的顺序
-                stamp = new PdfStamper(reader, fileStream);              
+                outStream = new FileStream(outPath, FileMode.Create);//注意获取stream的顺序
+                stamp = new PdfStamper(reader, outStream);              
             
                 if (0 == page)
                 {
@@ -2624,8 +2624,8 @@ namespace LanvaNia
                     stamp.Close();
                 if(null!=reader)
                     reader.Close();
-                if (null != fileStream)
-                    fileStream.Close();
+                if (null != outStream)
+                    outStream.Close();
             }
             return ret;
         }
@@ -2887,10 +2887,10 @@ namespace LanvaNia
                 Org.BouncyCastle.Asn1.Cms.AttributeTable ust = new Org.BouncyCastle.Asn1.Cms.AttributeTable(v1);
                 data = Org.BouncyCastle.Cms.SignerInformation.ReplaceUnsignedAttributes(data, ust);
                 
-                List<Org.BouncyCastle.Cms.SignerInformation> list =new List<Org.BouncyCastle.Cms.SignerInformation>();
-                list.Add(data);
+                List<Org.BouncyCastle.Cms.SignerInformation> signers =new List<Org.BouncyCastle.Cms.SignerInformation>();
+                signers.Add(data);
                 
-                s = Org.BouncyCastle.Cms.CmsSignedData.ReplaceSigners(s,new Org.BouncyCastle.Cms.SignerInformationStore(list));
+                s = Org.BouncyCastle.Cms.CmsSignedData.ReplaceSigners(s,new Org.BouncyCastle.Cms.SignerInformationStore(signers));
 
                 byte[] stampedP7 = s.GetEncoded();
                 stampedSignRes = Convert.ToBase64String(stampedP7);
@@ -2971,11 +2971,11 @@ namespace LanvaNia
         public int GetPageNum(String filePath)
         {
             PdfReader reader = null;
-            int num = 0;
+            int pageCount = 0;
             try
             {
                 reader = new PdfReader(filePath, m_pdfPassword);
-                num = reader.NumberOfPages;
+                pageCount = reader.NumberOfPages;
             }
             catch (System.Exception e)
             {
@@ -2987,7 +2987,7 @@ namespace LanvaNia
                     reader.Close();
             }
 
-            return num;
+            return pageCount;
             
         }
 
@@ -3167,7 +3167,7 @@ namespace LanvaNia
 		{
 			PdfReader reader = null;
 			PdfStamper stamp = null;
-			FileStream fileStream = null;
+			FileStream outStream = null;
 			int ret = 0;
 			try
 			{
@@ -3176,8 +3176,8 @@ namespace LanvaNia
 				{
 					return 1001;
 				}
-				fileStream = new FileStream(despeFilePath, FileMode.Create);
-				stamp = new PdfStamper(reader, fileStream);
+				outStream = new FileStream(despeFilePath, FileMode.Create);
+				stamp = new PdfStamper(reader, outStream);
 
 				//添加打印内容
 				String[] ary = infos.Split(';');
@@ -3237,8 +3237,8 @@ namespace LanvaNia
 				 stamp.Close();
 				if(null != reader)
 				 reader.Close();
-				if (null != fileStream)
-				 fileStream.Close();
+				if (null != outStream)
+				 outStream.Close();
 			}
 			return ret;
 		}
@@ -3923,9 +3923,9 @@ namespace LanvaNia
 			builder.Append("<xrefId>");
 			builder.Append(aa.Number);
 			builder.Append("</xrefId>");
-			PdfArray array = pdictionary.GetAsArray(PdfName.RECT);
+			PdfArray rect = pdictionary.GetAsArray(PdfName.RECT);
 			builder.Append("<rect>");
-			builder.Append(array.ToString());
+			builder.Append(rect.ToString());
 			builder.Append("</rect>");
 			builder.Append("<date>");
 			builder.Append(pdictionary.GetAsString(PdfName.M).ToString());
@@ -3959,12 +3959,12 @@ namespace LanvaNia
 					for (int i = 1; i <= reader.NumberOfPages; i++)
 					{
 						PdfDictionary pdictionary = reader.GetPageN(i);
-						PdfArray array = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
-						if ((null == array) || (0 == array.Size))
+						PdfArray annots = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
+						if ((null == annots) || (0 == annots.Size))
 						{
 							continue;
 						}
-						foreach (PdfObject objet in array.ArrayList)
+						foreach (PdfObject objet in annots.ArrayList)
 						{
 							PdfDictionary dictionary2 = (PdfDictionary)PdfReader.GetPdfObject(objet);
 							if (dictionary2.Get(PdfName.SUBTYPE).Equals(PdfName.TEXT))
@@ -4017,8 +4017,8 @@ namespace LanvaNia
 					PdfDictionary pdictionary = reader.GetPageN(i);
 
 					//查找所有annotation对象
-					PdfArray array = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
-					if ((null == array) || (0 == array.Size))
+					PdfArray annots = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
+					if ((null == annots) || (0 == annots.Size))
 					{
 						if (flag)
 						{
@@ -4027,7 +4027,7 @@ namespace LanvaNia
 						continue;
 					}
 					int index = 0;
-					foreach (PdfObject objet in array.ArrayList)
+					foreach (PdfObject objet in annots.ArrayList)
 					{
 						PRIndirectReference tPRIndirectReference = (PRIndirectReference)objet;
 						int aa = tPRIndirectReference.Number;
@@ -4035,7 +4035,7 @@ namespace LanvaNia
                         if (id == tPRIndirectReference.Number)
 						{
 							builder.Append(GetCommentInfo(page, objet));
-							array.Remove(index);
+							annots.Remove(index);
 							flag = true;
 							ret = 0;
 							break;

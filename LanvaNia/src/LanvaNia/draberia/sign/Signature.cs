@@ -705,15 +705,15 @@ namespace LanvaNia.draberia.sign
 
         private void GetQFSealNum(int pageCount) {
             int perPageCount = 20;
-            double num = pageCount / perPageCount;
+            double fullGroupCount = pageCount / perPageCount;
             int sealCount = 0;
             int perSealNum = 0;
-            if (num < 1) {
+            if (fullGroupCount < 1) {
                 sealCount = 1;
                 perSealNum = (int) pageCount;
             } else {
                 int mo = pageCount % perPageCount;
-                sealCount = (int) (num);
+                sealCount = (int) (fullGroupCount);
                 if (mo > 0) {
                     sealCount++;
                     int perMO = (perPageCount - mo) / sealCount;

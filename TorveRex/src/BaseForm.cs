@@ -142,11 +142,11 @@ namespace TorveRex
         public void InitWarningPage(System.Windows.Forms.Control parent, System.Drawing.Point location, System.Drawing.Size size, string msgCode)
         {
             HideWarningPage();
-            string text = msgCode;
+            string warningText = msgCode;
             try
             {
                 if (TBContext.MsgCodeList.ContainsKey(msgCode))
-                    text = TBContext.MsgCodeList[msgCode].MsgTitle + "\r\n" + TBContext.MsgCodeList[msgCode].Msgcontent;
+                    warningText = TBContext.MsgCodeList[msgCode].MsgTitle + "\r\n" + TBContext.MsgCodeList[msgCode].Msgcontent;
             }
             catch (System.Exception)
             {
@@ -156,7 +156,7 @@ namespace TorveRex
             warningPage.Size = size;
             warningPage.BackColor = System.Drawing.Color.White;
             warningPage.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            warningPage.Text = text;
+            warningPage.Text = warningText;
             parent.Controls.Add(warningPage);
             warningPage.BringToFront();
         }

@@ -272,17 +272,17 @@ namespace TorveRex
             {
                 return;
             }
-            string text = "";
+            string versionText = "";
             if (this.TBContext != null)
             {
-                text = this.TBContext.GetTitle();
+                versionText = this.TBContext.GetTitle();
             }
             string repositoryFile = ComFunction.GetRepositoryFile();
             if (!string.IsNullOrEmpty(repositoryFile))
             {
-                text = text + "_" + repositoryFile + "库";
+                versionText = versionText + "_" + repositoryFile + "库";
             }
-            this.lblVersion.Text = text;
+            this.lblVersion.Text = versionText;
         }
 
         /// <summary>

@@ -583,26 +583,26 @@ namespace TorveRex
                         TBContext.CloseProject();
                     }
 
-                    object obj = null;
+                    object moduleObject = null;
                     // Form types registered in the context take precedence over loading by
                     // assembly and class name.
                     if (TBContext.FormTypelst.ContainsKey(moduleItem.ModuleCode))
                     {
-                        obj = Activator.CreateInstance(TBContext.FormTypelst[moduleItem.ModuleCode], args);
+                        moduleObject = Activator.CreateInstance(TBContext.FormTypelst[moduleItem.ModuleCode], args);
                     }
                     else
                     {
-                        obj = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
+                        moduleObject = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
                     }
                     // A runner runs itself and is never shown as a form.
-                    if (obj is IRunner)
+                    if (moduleObject is IRunner)
                     {
-                        (obj as IRunner).TBContext = TBContext;
-                        (obj as IRunner).RunModule(this);
+                        (moduleObject as IRunner).TBContext = TBContext;
+                        (moduleObject as IRunner).RunModule(this);
                         break;
                     }
 
-                    Form f = (Form)obj;
+                    Form f = (Form)moduleObject;
                     BaseForm bf = f as BaseForm;
                     if (bf != null)
                     {
@@ -616,14 +616,14 @@ namespace TorveRex
                     }
                     if (moduleItem.Target == FormTarget.DialogForm)
                     {
-                        string text = moduleItem.ModuleName;
+                        string dialogTitle = moduleItem.ModuleName;
                         // The dialog title is cut at ModuleTypeChar. For example, a name "X" +
                         // ModuleTypeChar + "Y" shows as "X".
-                        if (text.Contains(EpModuleCode.ModuleTypeChar))
+                        if (dialogTitle.Contains(EpModuleCode.ModuleTypeChar))
                         {
-                            text = text.Substring(0, text.IndexOf(EpModuleCode.ModuleTypeChar));
+                            dialogTitle = dialogTitle.Substring(0, dialogTitle.IndexOf(EpModuleCode.ModuleTypeChar));
                         }
-                        f.Text = text;
+                        f.Text = dialogTitle;
                         f.StartPosition = FormStartPosition.CenterScreen;
                         f.ShowDialog(this);
                     }
@@ -1291,12 +1291,12 @@ namespace TorveRex
                     // the backup time lookup.
                     if (lblProcessInfo.Tag.ToString() == "保存")
                     {
-                        string[] list = Directory.GetFiles(System.Windows.Forms.Application.StartupPath + "/SaveProject/");
+                        string[] backupFiles = Directory.GetFiles(System.Windows.Forms.Application.StartupPath + "/SaveProject/");
                         string cur = TBContext.ProjectFileInfo.ProjectName;
                         // This is a sentinel date. If it is unchanged after the scan, no backup
                         // matched and the message is left as it is.
                         DateTime lastWtime = Convert.ToDateTime("1990-01-01");
-                        foreach (string file in list)
+                        foreach (string file in backupFiles)
                         {
                             DataGridViewRow nr = new DataGridViewRow();
                             // A file matches when its name contains the escaped project name, then

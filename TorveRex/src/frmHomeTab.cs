@@ -259,15 +259,15 @@
               }
               // The control box is sized to the total width of its visible buttons plus 20 px. For
               // example, three 30 px buttons give 110 px.
-              int num2 = 0;
+              int totalWidth = 0;
               foreach (Control control in this.panControlBox.Controls)
               {
                   if ((control is DSkinButton) && control.Visible)
                   {
-                      num2 += control.Width;
+                      totalWidth += control.Width;
                   }
               }
-              this.panControlBox.Width = num2 + 20;
+              this.panControlBox.Width = totalWidth + 20;
               EpModule moduleItem = new EpModule();
               moduleItem.ModuleCode = l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(370);
               moduleItem.ModuleName = title;
@@ -493,12 +493,12 @@
               }
               if (!string.IsNullOrEmpty(moduleItem.AssemblyName_Form))
               {
-                  object obj2 = null;
+                  object moduleObject = null;
                   // A type registered in the context for this code takes precedence over "BQUrl_"
                   // links and assembly reflection.
                   if (this.TBContext.FormTypelst.ContainsKey(moduleItem.ModuleCode))
                   {
-                      obj2 = Activator.CreateInstance(TBContext.FormTypelst[moduleItem.ModuleCode], args);
+                      moduleObject = Activator.CreateInstance(TBContext.FormTypelst[moduleItem.ModuleCode], args);
                   }
                   else if (moduleItem.AssemblyName_Form.StartsWith("BQUrl_"))
                   {
@@ -514,14 +514,14 @@
                       }
                       if (target == FormTarget.Window)
                       {
-                          obj2 = new WebBrowserForm("", moduleItem.AssemblyName_Form, moduleItem.ModuleName);
+                          moduleObject = new WebBrowserForm("", moduleItem.AssemblyName_Form, moduleItem.ModuleName);
                       }
                       else if (moduleItem.ModuleCode == "Module_Free_Lawyer")
                       {
-                          string str2 = moduleItem.AssemblyName_Form;
-                          str2 = str2 + "&prefectureguid=" + this.TBContext.PrefectureInfo.basic.prefectureguid +
+                          string lawyerUrl = moduleItem.AssemblyName_Form;
+                          lawyerUrl = lawyerUrl + "&prefectureguid=" + this.TBContext.PrefectureInfo.basic.prefectureguid +
                               "&interactrigster=1";
-                          obj2 = new WebBrowserForm("", str2, moduleItem.ModuleName);
+                          moduleObject = new WebBrowserForm("", lawyerUrl, moduleItem.ModuleName);
                       }
                       else
                       {
@@ -536,19 +536,19 @@
                   }
                   else
                   {
-                      obj2 = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
+                      moduleObject = Reflect.GetFormObject(moduleItem.AssemblyName_Form, moduleItem.FullClassName_Form, args);
                   }
                   // Runners open themselves and receive this window and the module. Anything else
                   // must be a Form, or the cast throws.
-                  if (obj2 is IRunner)
+                  if (moduleObject is IRunner)
                   {
-                      (obj2 as IRunner).TBContext = this.TBContext;
-                      (obj2 as IRunner).RunModule(new object[] { this, moduleItem });
+                      (moduleObject as IRunner).TBContext = this.TBContext;
+                      (moduleObject as IRunner).RunModule(new object[] { this, moduleItem });
                   }
                   else
                   {
-                      Form obj3 = (Form)obj2;
-                      BaseForm basef = obj3 as BaseForm;
+                      Form moduleForm = (Form)moduleObject;
+                      BaseForm basef = moduleForm as BaseForm;
                       if (basef != null)
                       {
                           basef.frmHomeBase = this;
@@ -569,9 +569,9 @@
                           {
                               moduleName = moduleName.Substring(0, moduleName.IndexOf(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(494)));
                           }
-                          obj3.Text = moduleName;
-                          obj3.StartPosition = FormStartPosition.CenterScreen;
-                          obj3.ShowDialog(this);
+                          moduleForm.Text = moduleName;
+                          moduleForm.StartPosition = FormStartPosition.CenterScreen;
+                          moduleForm.ShowDialog(this);
                       }
                       else if (moduleItem.Target == FormTarget.Container)
                       {
@@ -594,7 +594,7 @@
                           {
                               moduleItem.ModuleName = this.TBContext.GetOpenProjectTabName();
                           }
-                          this.OpenFormInTab(obj3, moduleItem.ModuleCode);
+                          this.OpenFormInTab(moduleForm, moduleItem.ModuleCode);
                           MenuTabItem tabItem = base.AddMenuTabItem(moduleItem, true, null);
                           base.ResetTabSelected(tabItem, true);
                       }
@@ -638,9 +638,9 @@
                       this.loginTop.ResetVip();
                   }
                   this.mainTabControl.TabPages.RemoveByKey(moduleCode);
-                  foreach (object obj2 in this.tabBar.Items)
+                  foreach (object tabItem in this.tabBar.Items)
                   {
-                      ((MenuTabItem)obj2).IsSelected = false;
+                      ((MenuTabItem)tabItem).IsSelected = false;
                   }
                   this.tabBar.Items[this.tabBar.Items.Count - 1].IsSelected = true;
                   this.tabBar.SetSelect((MenuTabItem)this.tabBar.Items[this.tabBar.Items.Count - 1]);
@@ -775,8 +775,8 @@
                       if (!string.IsNullOrEmpty(certUnitName))
                       {
                           // The unit name is URL-encoded because it may contain non-ASCII text.
-                          string str5 = HttpUtility.UrlEncode(certUnitName);
-                          a = a + "&certunitname=" + str5;
+                          string encodedUnitName = HttpUtility.UrlEncode(certUnitName);
+                          a = a + "&certunitname=" + encodedUnitName;
                       }
                   }
                   else
@@ -857,8 +857,8 @@
                       string certUnitName = this.TBContext.CAContext.CertUnitName;
                       if (!string.IsNullOrEmpty(certUnitName))
                       {
-                          string str4 = HttpUtility.UrlEncode(certUnitName);
-                          bQ_OrderUrl = bQ_OrderUrl + "&certunitname=" + str4;
+                          string encodedUnitName = HttpUtility.UrlEncode(certUnitName);
+                          bQ_OrderUrl = bQ_OrderUrl + "&certunitname=" + encodedUnitName;
                       }
                   }
                   else
@@ -1257,29 +1257,29 @@
                               this.TBContext.FireInitProcessBar(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1230), 0, 100, ProcessEventArgs.SowType.Null, false, "", null);
                               if (File.Exists(projectFilePathName))
                               {
-                                  int num4;
+                                  int slot;
                                   // The default number of backup slots is 10 when AutoSaveNum is
                                   // empty. A non-numeric AutoSaveNum throws here, and the catch
                                   // below reports it for a manual save, so no backup is made.
-                                  int num = 10;
+                                  int slotCount = 10;
                                   if (!string.IsNullOrEmpty(this.TBContext.BasicDB.AutoSaveNum))
                                   {
-                                      num = Convert.ToInt32(this.TBContext.BasicDB.AutoSaveNum);
+                                      slotCount = Convert.ToInt32(this.TBContext.BasicDB.AutoSaveNum);
                                   }
                                   // Finds the first free slot. With 10 slots and _01.._04 present,
-                                  // num4 stops at 5 and the copy goes to _05. If every slot is
-                                  // taken, the loop ends with num4 == num + 1.
-                                  for (num4 = 1; num4 <= num; num4++)
+                                  // slot stops at 5 and the copy goes to _05. If every slot is
+                                  // taken, the loop ends with slot == slotCount + 1.
+                                  for (slot = 1; slot <= slotCount; slot++)
                                   {
-                                      if (!File.Exists(fileName + this.GetFileNum(num4) + extendFileName))
+                                      if (!File.Exists(fileName + this.GetFileNum(slot) + extendFileName))
                                       {
                                           break;
                                       }
                                   }
-                                  string extension = this.GetFileNum(num4);
+                                  string extension = this.GetFileNum(slot);
                                   // A free slot exists, so the project is copied into it without
                                   // touching older backups.
-                                  if (num4 <= num)
+                                  if (slot <= slotCount)
                                   {
                                       if (File.Exists(projectFilePathName))
                                       {
@@ -1298,24 +1298,24 @@
                                       // The shift runs upward from 2, so each target name has just
                                       // been vacated. For example, _02 becomes _01, then _03
                                       // becomes _02, and so on up to _NN becoming _(N-1).
-                                      for (int j = 2; j <= num; j++)
+                                      for (int j = 2; j <= slotCount; j++)
                                       {
-                                          string str4 = this.GetFileNum(j);
-                                          string str5 = this.GetFileNum(j - 1);
-                                          if (File.Exists(fileName + str4 + extendFileName))
+                                          string fromSuffix = this.GetFileNum(j);
+                                          string toSuffix = this.GetFileNum(j - 1);
+                                          if (File.Exists(fileName + fromSuffix + extendFileName))
                                           {
-                                              File.Move(fileName + str4 + extendFileName, fileName + str5 + extendFileName);
+                                              File.Move(fileName + fromSuffix + extendFileName, fileName + toSuffix + extendFileName);
                                           }
                                       }
                                       // The newest copy always takes the highest slot, padded like
                                       // GetFileNum does: 10 gives "_10" and 7 gives "_07".
-                                      if (num >= 10)
+                                      if (slotCount >= 10)
                                       {
-                                          extension = string.Format("_{0}", num);
+                                          extension = string.Format("_{0}", slotCount);
                                       }
                                       else
                                       {
-                                          extension = string.Format("_0{0}", num);
+                                          extension = string.Format("_0{0}", slotCount);
                                       }
                                       if (File.Exists(projectFilePathName))
                                       {

@@ -596,10 +596,10 @@ namespace TorveRex
                                 {
                                     continue;
                                 }
-                                object[] array = objAttrs;
-                                for (int j = 0; j < array.Length; j++)
+                                object[] uiAttributes = objAttrs;
+                                for (int j = 0; j < uiAttributes.Length; j++)
                                 {
-                                    TBUIAttribute item2 = (TBUIAttribute)array[j];
+                                    TBUIAttribute item2 = (TBUIAttribute)uiAttributes[j];
                                     string targetExtType = item2.DisplayType;
                                     if (!TBContext.FormTypelst.ContainsKey(targetExtType))
                                     {

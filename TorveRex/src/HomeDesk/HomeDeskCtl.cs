@@ -517,7 +517,7 @@ namespace TorveRex.HomeDesk
             {
                 return;
             }
-            int num = 0;
+            int placedCount = 0;
             bool tag = false;
 
             //高度足够且总宽度不超过pnlBottom的宽度时，使用大按钮
@@ -533,13 +533,13 @@ namespace TorveRex.HomeDesk
                 {
                     if (control.GetType() == typeof(OneFuctionItem) || control.GetType() == typeof(TwoFuctionItem) || control.GetType() == typeof(TwoFuctionItem_Down))
                     {
-                        num++;
+                        placedCount++;
                         control.Width = btnMaxWidth;
                         control.Height = btnMaxHeight;
                         // The last button gets no right margin so the row stays centred. This
                         // relies on funsCount matching the number of button controls in the panel;
                         // LoadFunctionList keeps them in step.
-                        if (num == funsCount)
+                        if (placedCount == funsCount)
                         {
                             control.Margin = new Padding(0);
                         }
@@ -562,10 +562,10 @@ namespace TorveRex.HomeDesk
                 {
                     if (control.GetType() == typeof(OneFuctionItem) || control.GetType() == typeof(TwoFuctionItem) || control.GetType() == typeof(TwoFuctionItem_Down))
                     {
-                        num++;
+                        placedCount++;
                         control.Width = btnMinWidth;
                         control.Height = btnMinHeight;
-                        if (num == funsCount)
+                        if (placedCount == funsCount)
                         {
                             control.Margin = new Padding(0);
                         }

@@ -279,7 +279,7 @@ namespace TorveRex.HomeDesk
 			{
 				this.newPnlFileList.Controls.Clear();
 			}
-			List<HistroyViewFileInfo> list = new List<HistroyViewFileInfo>();
+			List<HistroyViewFileInfo> historyFiles = new List<HistroyViewFileInfo>();
 			string[] listAll = new ProHistory().ShowHistory();
 			if (listAll != null && listAll.Length != 0)
 			{
@@ -300,13 +300,13 @@ namespace TorveRex.HomeDesk
 						// Sizes round up to whole kilobytes: 1500 bytes gives 1.46, shown as
 						// "2KB"; an empty file shows "0KB".
 						viewFileInfo.FileSize = Math.Ceiling((double)info.Length / 1024.0) + "KB";
-						list.Add(viewFileInfo);
+						historyFiles.Add(viewFileInfo);
 					}
 				}
 				// j counts only files that still exist, so missing entries leave no gaps. With
 				// item height h, the third item sits at y = 10 + 2h.
 				int j = 1;
-				foreach (HistroyViewFileInfo hfi in list)
+				foreach (HistroyViewFileInfo hfi in historyFiles)
 				{
 					OneFileInfoItem oneFileInfoItem = new OneFileInfoItem();
 					oneFileInfoItem.FileName = hfi.FileName;

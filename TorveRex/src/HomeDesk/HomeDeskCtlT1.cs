@@ -417,9 +417,9 @@ namespace TorveRex.HomeDesk
             }
 
             // Tiles are built in the order the menu nodes appear in the resource.
-            XmlNodeList list = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("/root/menu");
+            XmlNodeList menuNodes = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("/root/menu");
             List<EpModule> modules = new List<EpModule>();
-            foreach (XmlNode item in list)
+            foreach (XmlNode item in menuNodes)
             {
                 // parentForm must be set before Load fires, since the menu nodes are parsed
                 // through it.

@@ -215,7 +215,7 @@ namespace TorveRex.HomeDesk
 			// e.g. width 1107 gives 498 and 609.
 			newPnlFunList.Width = Convert.ToInt32((double)Width * 0.45);
 			pnlRightBottom.Width = Convert.ToInt32((double)Width * 0.55);
-			int num = 1;
+			int tileNumber = 1;
 			foreach (System.Windows.Forms.Control control in newPnlFunList.Controls)
 			{
 				// Only exact OneFuctionItemT5 instances are laid out; other children and
@@ -226,8 +226,8 @@ namespace TorveRex.HomeDesk
 					// before any load, the count is still zero and this throws.
 					control.Width = newPnlFunList.Width / curFunCount;
 					control.Height = newPnlFunList.Height;
-					control.Location = new Point((num - 1) * control.Width, 0);
-					num++;
+					control.Location = new Point((tileNumber - 1) * control.Width, 0);
+					tileNumber++;
 				}
 			}
 		}
@@ -249,39 +249,39 @@ namespace TorveRex.HomeDesk
 			newPnlFunList.Width = Convert.ToInt32((double)Width * 0.45);
 			pnlRightBottom.Width = Convert.ToInt32((double)Width * 0.55);
 			XmlNodeList xmlNodeList = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("functions/function");
-			int num = 1;
+			int tileNumber = 1;
 			// The count is kept so ResetControl can re-split the width with the same divisor after
 			// a resize.
 			curFunCount = xmlNodeList.Count;
 			// Each tile gets an equal share of the list width, integer-divided, e.g. 1000 px over
 			// 3 functions gives 333 px and leaves 1 px unused. An empty menu gives no tiles.
-			int num2 = xmlNodeList.Count == 0 ? 0 : newPnlFunList.Width / xmlNodeList.Count;
+			int tileWidth = xmlNodeList.Count == 0 ? 0 : newPnlFunList.Width / xmlNodeList.Count;
 			foreach (XmlNode item in xmlNodeList)
 			{
 				EpModule epModule = parentForm.parseXmlNode2EpModule(item);
-				OneFuctionItemT5 obj = new OneFuctionItemT5();
-				obj.TBContext = tBContext;
-				DSkinPanel pnlContent = obj.pnlContent;
-				DSkinPictureBox picFunIcon = obj.picFunIcon;
-				DSkinLabel lblFunName = obj.lblFunName;
+				OneFuctionItemT5 tile = new OneFuctionItemT5();
+				tile.TBContext = tBContext;
+				DSkinPanel pnlContent = tile.pnlContent;
+				DSkinPictureBox picFunIcon = tile.picFunIcon;
+				DSkinLabel lblFunName = tile.lblFunName;
 				lblFunName.Tag = epModule;
 				picFunIcon.Tag = epModule;
 				pnlContent.Tag = epModule;
-				obj.FunName = epModule.ModuleName;
-				dSkinToolTip1.SetToolTip(obj.lblFunName, epModule.ModuleName);
-				obj.ToolTip = epModule.ToolTip;
-				obj.IconAssemblyName = epModule.AssemblyName_Icon;
-				obj.IconResourceName = epModule.ResourceName_Icon;
+				tile.FunName = epModule.ModuleName;
+				dSkinToolTip1.SetToolTip(tile.lblFunName, epModule.ModuleName);
+				tile.ToolTip = epModule.ToolTip;
+				tile.IconAssemblyName = epModule.AssemblyName_Icon;
+				tile.IconResourceName = epModule.ResourceName_Icon;
 				// All three parts of a tile carry the same EpModule in Tag, so a click anywhere on
 				// the tile resolves to one module.
-				obj.pnlContent.MouseClick += Item_MouseClick;
-				obj.picFunIcon.MouseClick += Item_MouseClick;
-				obj.lblFunName.MouseClick += Item_MouseClick;
-				obj.Width = num2;
-				obj.Height = newPnlFunList.Height;
-				obj.Location = new Point((num - 1) * obj.Width, 0);
-				newPnlFunList.Controls.Add(obj);
-				num++;
+				tile.pnlContent.MouseClick += Item_MouseClick;
+				tile.picFunIcon.MouseClick += Item_MouseClick;
+				tile.lblFunName.MouseClick += Item_MouseClick;
+				tile.Width = tileWidth;
+				tile.Height = newPnlFunList.Height;
+				tile.Location = new Point((tileNumber - 1) * tile.Width, 0);
+				newPnlFunList.Controls.Add(tile);
+				tileNumber++;
 			}
 		}
 	}

@@ -336,8 +336,8 @@ namespace LorroLin.ViewZBFile
                 foreach (XmlNode ChuBuNode in xdoc.SelectNodes("/XiangMuInfo/BiaoShu/PFMethod/CBPS"))
                 {
                     isHasIppslist = true;
-                    string str = GetRadioButton(ChuBuNode.Attributes["PSType"].Value, GetNodeAttribValue(PBBFNode, "Remark"));
-                    this.epRadioButtonList1.Items.Add(new Alvorio.Controls.EpRadioButtonList.RadioItem(str, GetNodeAttribValue(ChuBuNode, "PSType")));
+                    string radioText = GetRadioButton(ChuBuNode.Attributes["PSType"].Value, GetNodeAttribValue(PBBFNode, "Remark"));
+                    this.epRadioButtonList1.Items.Add(new Alvorio.Controls.EpRadioButtonList.RadioItem(radioText, GetNodeAttribValue(ChuBuNode, "PSType")));
                 }
 
                 foreach (XmlNode ChuBuNode in xdoc.SelectNodes("/XiangMuInfo/BiaoShu/PFMethod/CBPS/CBPSMX"))

@@ -67,11 +67,11 @@ namespace TorveRex.Bizlogic
         /// <summary>The addresses of a field that holds several, split at ';' and ',' (empty ones left out).</summary>
         public static Collection<string> SeparateUrl(string urls)
         {
-            Collection<string> list = new Collection<string>();
+            Collection<string> urlList = new Collection<string>();
             foreach (string url in (urls ?? "").Split(new[] { ';', ',', '；', '，' }, StringSplitOptions.RemoveEmptyEntries))
                 if (url.Trim().Length > 0)
-                    list.Add(url.Trim());
-            return list;
+                    urlList.Add(url.Trim());
+            return urlList;
         }
 
         /// <summary>Whether the file is a Word document (.doc: an OLE compound file; .docx: a zip with word/).</summary>

@@ -39,10 +39,10 @@ namespace TorveRex.Bizlogic
         public static void InstallFont(string listFile, string fontFolder)
         {
             string startPath = TBContext.Instance.GetApplicationStartupPath();
-            string list = startPath + "\\" + listFile;
-            if (!File.Exists(list))
+            string listPath = startPath + "\\" + listFile;
+            if (!File.Exists(listPath))
                 return;
-            foreach (string line in File.ReadAllLines(list))
+            foreach (string line in File.ReadAllLines(listPath))
             {
                 if (string.IsNullOrEmpty(line.Trim()))
                     continue;

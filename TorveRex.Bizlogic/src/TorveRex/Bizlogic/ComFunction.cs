@@ -36,8 +36,8 @@ namespace TorveRex.Bizlogic
         {
             try
             {
-                int flag = 0;
-                return InternetGetConnectedState(ref flag, 0);
+                int connectionFlags = 0;
+                return InternetGetConnectedState(ref connectionFlags, 0);
             }
             catch
             {

@@ -61,8 +61,8 @@ namespace TorveRex.Bizlogic.Common
         {
             stream.Seek(0, SeekOrigin.Begin);
             string src = new PDFShowHelper().SwitchPath(pdf.src, false);
-            FileStream fileStream = new FileStream(src, FileMode.Create);
-            using (Stream fileOs = fileStream)
+            FileStream outStream = new FileStream(src, FileMode.Create);
+            using (Stream fileOs = outStream)
             {
                 byte[] buffer = new byte[1024];
                 int len = 0;
@@ -71,7 +71,7 @@ namespace TorveRex.Bizlogic.Common
                     fileOs.Write(buffer, 0, len);
                 }
             }
-            fileStream.Close();
+            outStream.Close();
             stream.Close();
         }
 

@@ -17,7 +17,7 @@ namespace TorveRex.Bizlogic.Common
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = false;
             ClientSize = new Size(420, 180);
-            Label text = new Label
+            Label messageLabel = new Label
             {
                 Text = "本机未检测到可用的 Office/WPS，将使用内置组件转换文档，转换结果可能与原文档存在差异，请在转换后核对 PDF 内容。是否同意继续转换？",
                 Dock = DockStyle.Fill
@@ -27,7 +27,7 @@ namespace TorveRex.Bizlogic.Common
             Button yes = new Button { Text = "同意", DialogResult = DialogResult.OK };
             buttons.Controls.Add(no);
             buttons.Controls.Add(yes);
-            Controls.Add(text);
+            Controls.Add(messageLabel);
             Controls.Add(buttons);
             AcceptButton = yes;
             CancelButton = no;

@@ -80,12 +80,12 @@ namespace TorveRex.Bizlogic.Common
             {
                 foreach (ToolStripItem item in ((ToolStrip)crt).Items)
                 {
-                    string text = item.Text;
-                    if (text.Contains("(&"))
-                        text = GetString(text.Substring(0, text.IndexOf("(&"))) + text.Substring(text.IndexOf("(&"));
+                    string itemText = item.Text;
+                    if (itemText.Contains("(&"))
+                        itemText = GetString(itemText.Substring(0, itemText.IndexOf("(&"))) + itemText.Substring(itemText.IndexOf("(&"));
                     else
-                        text = GetString(text);
-                    item.Text = text;
+                        itemText = GetString(itemText);
+                    item.Text = itemText;
                     if (!(item is ToolStripMenuItem))
                     {
                     }
@@ -93,13 +93,13 @@ namespace TorveRex.Bizlogic.Common
                     {
                         foreach (ToolStripItem subItem in ((ToolStripMenuItem)item).DropDownItems)
                         {
-                            text = subItem.Text;
-                            if (text.Contains("(&"))
-                                text = GetString(text.Substring(0, text.IndexOf("(&"))) + text.Substring(text.IndexOf("(&"));
+                            itemText = subItem.Text;
+                            if (itemText.Contains("(&"))
+                                itemText = GetString(itemText.Substring(0, itemText.IndexOf("(&"))) + itemText.Substring(itemText.IndexOf("(&"));
                             else
-                                text = GetString(text);
-                            subItem.Text = text;
-                            subItem.ToolTipText = text;
+                                itemText = GetString(itemText);
+                            subItem.Text = itemText;
+                            subItem.ToolTipText = itemText;
                         }
                     }
                 }

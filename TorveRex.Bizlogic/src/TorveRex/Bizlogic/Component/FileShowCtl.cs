@@ -1063,11 +1063,11 @@ namespace TorveRex.Bizlogic.Component
                 evalScript("epTools.getSignData()");
 
             filepath = m_PDFShowHelper.GetRealSignedPDFPath(filepath);
-            object obj;
-            // A missing key leaves obj null, and AfterSign then receives a null sender.
-            MapSignedInfo.TryGetValue(filepath, out obj);
+            object signedInfo;
+            // A missing key leaves signedInfo null, and AfterSign then receives a null sender.
+            MapSignedInfo.TryGetValue(filepath, out signedInfo);
             // AfterSign is raised with the context dictionary as the sender, not this control.
-            AfterSign?.Invoke(obj, null);
+            AfterSign?.Invoke(signedInfo, null);
             return "";
         }
 

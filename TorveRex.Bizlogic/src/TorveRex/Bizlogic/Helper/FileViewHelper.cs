@@ -685,8 +685,8 @@ namespace TorveRex.Bizlogic.Helper
                     foreach (string key in htzj.Keys)
                     {
                         TBContext.Instance.FireDoProcess("下载扫描件" + GetCLBM(key), i++ * Process + 40, "", -1, false);
-                        List<string> str = GetScanFileGroup(htzj[key].ToString().Split(','));
-                        foreach (string s in str) DownLoadPackage(s, key, DownLoadPath);
+                        List<string> idGroups = GetScanFileGroup(htzj[key].ToString().Split(','));
+                        foreach (string s in idGroups) DownLoadPackage(s, key, DownLoadPath);
                     }
                 }
                 catch (System.Threading.ThreadAbortException ex)
@@ -960,7 +960,7 @@ namespace TorveRex.Bizlogic.Helper
 
         public virtual List<string> GetScanFileGroup(string[] str, int groupNum = 20)
         {
-            List<string> list = new List<string>();
+            List<string> groups = new List<string>();
             string s = "";
             int count = 1;
             for (int n = 0; n < str.Length - 1; n++)
@@ -968,13 +968,13 @@ namespace TorveRex.Bizlogic.Helper
                 s = s + str[n] + ",";
                 if (count % groupNum == 0)
                 {
-                    list.Add(s.TrimEnd(','));
+                    groups.Add(s.TrimEnd(','));
                     s = "";
                 }
                 count++;
             }
-            if (!string.IsNullOrEmpty(s.TrimEnd(','))) list.Add(s.TrimEnd(','));
-            return list;
+            if (!string.IsNullOrEmpty(s.TrimEnd(','))) groups.Add(s.TrimEnd(','));
+            return groups;
         }
 
         public virtual void DownLoadPackage(string Ids, string Type, string DownLoadPath)

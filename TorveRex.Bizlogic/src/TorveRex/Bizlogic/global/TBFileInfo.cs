@@ -206,10 +206,10 @@ namespace TorveRex.Bizlogic.@global
 
         public virtual void InitTBInfo(string Filepath)
         {
-            FileStream fileStream = File.OpenRead(Filepath);
+            FileStream headerStream = File.OpenRead(Filepath);
             byte[] data= new byte[2];
-            fileStream.Read(data, 0, 2);
-            fileStream.Close();
+            headerStream.Read(data, 0, 2);
+            headerStream.Close();
 
             // The first two bytes 80, 75 are ASCII "PK", the signature of a zip archive; anything
             // else is read as a plain XML bid file. The stream is closed before unzipping or

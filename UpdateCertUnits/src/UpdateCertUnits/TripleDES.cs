@@ -60,9 +60,9 @@ namespace UpdateCertUnits
 			cryptoStream.Close();
 			tripleDESCryptoServiceProvider.Clear();
 			cryptoTransform.Dispose();
-			string @string = Encoding.UTF8.GetString(memoryStream.ToArray());
+			string plainText = Encoding.UTF8.GetString(memoryStream.ToArray());
 			memoryStream.Close();
-			return @string;
+			return plainText;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -72,12 +72,12 @@ namespace UpdateCertUnits
 			byte[] bytes = Encoding.UTF8.GetBytes(sDataIn);
 			byte[] source = md5CryptoServiceProvider.ComputeHash(bytes);
 			md5CryptoServiceProvider.Clear();
-			string text = "";
-			for (ushort num = 0; num < source.Length; num += 1)
+			string hex = "";
+			for (ushort i = 0; i < source.Length; i += 1)
 			{
-				text = text + source[(int)num].ToString(Localization.StringResources.GetString(580)).PadLeft(2, '0');
+				hex = hex + source[(int)i].ToString(Localization.StringResources.GetString(580)).PadLeft(2, '0');
 			}
-			return text.ToLower();
+			return hex.ToLower();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

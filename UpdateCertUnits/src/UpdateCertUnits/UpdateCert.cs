@@ -14,29 +14,29 @@ namespace UpdateCertUnits
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static CertStatusCustomEnity getCertStatus(string deviceNum, string signatureCert, string dogNum, string encryptionCert)
 		{
-			bool flag = false;
-			int num = 0;
+			bool succeeded = false;
+			int statusCode = 0;
 			ResultEnity<CertStatusCustomEnity, StatusEnity> resultEnity = null;
-			string text = "";
+			string responseJson = "";
 			DeviceDataEnity deviceDataEnity = new DeviceDataEnity();
 			deviceDataEnity.deviceNum = deviceNum;
 			deviceDataEnity.signatureCert = signatureCert;
 			deviceDataEnity.dogNum = dogNum;
 			deviceDataEnity.encryptionCert = encryptionCert;
-			string text2 = JsonConvert.SerializeObject(deviceDataEnity);
+			string requestJson = JsonConvert.SerializeObject(deviceDataEnity);
 			try
 			{
-				text = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(586), text2);
-				resultEnity = (ResultEnity<CertStatusCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<CertStatusCustomEnity, StatusEnity>));
-				num = Convert.ToInt32(resultEnity.status.code);
+				responseJson = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(586), requestJson);
+				resultEnity = (ResultEnity<CertStatusCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(responseJson, typeof(ResultEnity<CertStatusCustomEnity, StatusEnity>));
+				statusCode = Convert.ToInt32(resultEnity.status.code);
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
-			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
-			flag = (resultCode == CodeTable.ResultCode.Success);
-			if (flag)
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)statusCode;
+			succeeded = (resultCode == CodeTable.ResultCode.Success);
+			if (succeeded)
 			{
 				return resultEnity.custom;
 			}
@@ -46,10 +46,10 @@ namespace UpdateCertUnits
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static UpdateCertCustomEnity updateAndDownloadCert(string deviceNum, string signatureCert, string encryptionCert, string dogNum, string dn, string p10)
 		{
-			bool flag = false;
-			int num = 0;
+			bool succeeded = false;
+			int statusCode = 0;
 			ResultEnity<UpdateCertCustomEnity, StatusEnity> resultEnity = null;
-			string text = "";
+			string responseJson = "";
 			DeviceDataEnity_P10 deviceDataEnity_P = new DeviceDataEnity_P10();
 			deviceDataEnity_P.deviceNum = deviceNum;
 			deviceDataEnity_P.signatureCert = signatureCert;
@@ -57,20 +57,20 @@ namespace UpdateCertUnits
 			deviceDataEnity_P.dogNum = dogNum;
 			deviceDataEnity_P.distinguishedName = dn;
 			deviceDataEnity_P.P10Request = p10;
-			string text2 = JsonConvert.SerializeObject(deviceDataEnity_P);
+			string requestJson = JsonConvert.SerializeObject(deviceDataEnity_P);
 			try
 			{
-				text = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(648), text2);
-				resultEnity = (ResultEnity<UpdateCertCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<UpdateCertCustomEnity, StatusEnity>));
-				num = Convert.ToInt32(resultEnity.status.code);
+				responseJson = CertificateClient.CertificateApi.PostCertRequest(Localization.StringResources.GetString(648), requestJson);
+				resultEnity = (ResultEnity<UpdateCertCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(responseJson, typeof(ResultEnity<UpdateCertCustomEnity, StatusEnity>));
+				statusCode = Convert.ToInt32(resultEnity.status.code);
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
-			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
-			flag = (resultCode == CodeTable.ResultCode.Success);
-			if (flag)
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)statusCode;
+			succeeded = (resultCode == CodeTable.ResultCode.Success);
+			if (succeeded)
 			{
 				return resultEnity.custom;
 			}
@@ -80,10 +80,10 @@ namespace UpdateCertUnits
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static ZhiFuCustomEnity doZhifu(string deviceNum, string signatureCert, string encryptionCert, string dogNum, string dn, string renewalDuration, string paywaycode, string endtime)
 		{
-			bool flag = false;
-			int num = 0;
+			bool succeeded = false;
+			int statusCode = 0;
 			ResultEnity<ZhiFuCustomEnity, StatusEnity> resultEnity = null;
-			string text = "";
+			string responseJson = "";
 			ZhiFuDataEnity zhiFuDataEnity = new ZhiFuDataEnity
 			{
 				deviceNum = deviceNum,
@@ -95,20 +95,20 @@ namespace UpdateCertUnits
 				paywaycode = paywaycode,
 				endtime = endtime
 			};
-			string text2 = JsonConvert.SerializeObject(zhiFuDataEnity);
+			string requestJson = JsonConvert.SerializeObject(zhiFuDataEnity);
 			try
 			{
-				text = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(718), text2);
-				resultEnity = (ResultEnity<ZhiFuCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<ZhiFuCustomEnity, StatusEnity>));
-				num = Convert.ToInt32(resultEnity.status.code);
+				responseJson = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(718), requestJson);
+				resultEnity = (ResultEnity<ZhiFuCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(responseJson, typeof(ResultEnity<ZhiFuCustomEnity, StatusEnity>));
+				statusCode = Convert.ToInt32(resultEnity.status.code);
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
-			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
-			flag = (resultCode == CodeTable.ResultCode.Success);
-			if (flag)
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)statusCode;
+			succeeded = (resultCode == CodeTable.ResultCode.Success);
+			if (succeeded)
 			{
 				return resultEnity.custom;
 			}
@@ -145,26 +145,26 @@ namespace UpdateCertUnits
 		public static bool getCAStatus(string status, string logs, string deviceNum, string signatureCert)
 		{
 			bool result = false;
-			int num = 0;
+			int statusCode = 0;
 			ResultEnity<StatusEnity> resultEnity = null;
-			string text = "";
+			string responseJson = "";
 			CAStatusEnity caStatusEnity = new CAStatusEnity();
 			caStatusEnity.status = status;
 			caStatusEnity.logs = logs;
 			caStatusEnity.deviceNum = deviceNum;
 			caStatusEnity.signatureCert = signatureCert;
-			string text2 = JsonConvert.SerializeObject(caStatusEnity);
+			string requestJson = JsonConvert.SerializeObject(caStatusEnity);
 			try
 			{
-				text = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(778), text2);
-				resultEnity = (ResultEnity<StatusEnity>)JsonConvert.DeserializeObject(text, typeof(ResultEnity<StatusEnity>));
-				num = Convert.ToInt32(resultEnity.status.code);
+				responseJson = CertificateClient.CertificateApi.PostCertRequestAlt(Localization.StringResources.GetString(778), requestJson);
+				resultEnity = (ResultEnity<StatusEnity>)JsonConvert.DeserializeObject(responseJson, typeof(ResultEnity<StatusEnity>));
+				statusCode = Convert.ToInt32(resultEnity.status.code);
 			}
 			catch (Exception ex)
 			{
 				throw ex;
 			}
-			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)num;
+			CodeTable.ResultCode resultCode = (CodeTable.ResultCode)statusCode;
 			if (resultCode == CodeTable.ResultCode.Success)
 			{
 				result = true;

@@ -21,9 +21,9 @@ namespace UpdateCertUnits.Util
 			else
 			{
 				byte[] bytes = Encoding.UTF8.GetBytes(text);
-				string text2 = Convert.ToBase64String(bytes);
-				text2 = text2.Replace('+', '-').Replace('/', '_');
-				result = text2;
+				string base64 = Convert.ToBase64String(bytes);
+				base64 = base64.Replace('+', '-').Replace('/', '_');
+				result = base64;
 			}
 			return result;
 		}
@@ -44,9 +44,9 @@ namespace UpdateCertUnits.Util
 			}
 			else
 			{
-				string text = Convert.ToBase64String(bs);
-				text = text.Replace('+', '-').Replace('/', '_');
-				result = text;
+				string base64 = Convert.ToBase64String(bs);
+				base64 = base64.Replace('+', '-').Replace('/', '_');
+				result = base64;
 			}
 			return result;
 		}

@@ -110,12 +110,12 @@ namespace Http
 
             if (!string.IsNullOrEmpty(GetBody()) && GetVerb() == HttpMethod.PUT)
             {
-                byte[] array = Encoding.UTF8.GetBytes(GetBody());
-                request.ContentLength = array.Length;
+                byte[] bytes = Encoding.UTF8.GetBytes(GetBody());
+                request.ContentLength = bytes.Length;
 
                 using (var requestStream = request.GetRequestStream())
                 {
-                    requestStream.Write(array, 0, array.Length);
+                    requestStream.Write(bytes, 0, bytes.Length);
                 }
             }
 

@@ -218,15 +218,15 @@ namespace MessageObject
 
         private static List<string> SplitList(string value)
         {
-            List<string> list = new List<string>();
+            List<string> entries = new List<string>();
             foreach (string item in value.Split(new char[] { ',', '，', ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 if (item.Trim() != "")
                 {
-                    list.Add(item.Trim());
+                    entries.Add(item.Trim());
                 }
             }
-            return list;
+            return entries;
         }
 
         private static Dictionary<string, string> Section(Dictionary<string, Dictionary<string, string>> ini, string name)

@@ -34,24 +34,24 @@ namespace MessageObject
         {
             using (StreamReader streamReader = new StreamReader(DefaultName))
             {
-                string text = string.Empty;
-                while ((text = streamReader.ReadLine()) != null)
+                string line = string.Empty;
+                while ((line = streamReader.ReadLine()) != null)
                 {
-                    if (!text.StartsWith(Resources.StringDecoder.Decode(9504)) && !text.Trim().Equals(string.Empty))
+                    if (!line.StartsWith(Resources.StringDecoder.Decode(9504)) && !line.Trim().Equals(string.Empty))
                     {
-                        int num = text.IndexOf(Resources.StringDecoder.Decode(1796));
+                        int separatorIndex = line.IndexOf(Resources.StringDecoder.Decode(1796));
                         // Index 0 (empty key) or -1 (no separator) drops the line. Only the first
                         // separator splits, so values may contain more separators.
-                        if (num > 0)
+                        if (separatorIndex > 0)
                         {
                             PropContent item = new PropContent
                             {
-                                key = text.Substring(0, num)
+                                key = line.Substring(0, separatorIndex)
                             };
                             // A trailing separator gives an empty value, never null.
-                            if (text.Length > num + 1)
+                            if (line.Length > separatorIndex + 1)
                             {
-                                item.value = text.Substring(num + 1);
+                                item.value = line.Substring(separatorIndex + 1);
                             }
                             else
                             {

@@ -279,10 +279,10 @@ namespace MessageObject.Bizlogic
             }
             try
             {
-                string str = GetRegistryData(Registry.LocalMachine, path, name);
-                if (File.Exists(str) && Process.GetProcessesByName(name).Length == 0)
+                string exePath = GetRegistryData(Registry.LocalMachine, path, name);
+                if (File.Exists(exePath) && Process.GetProcessesByName(name).Length == 0)
                 {
-                    Process.Start(str);
+                    Process.Start(exePath);
                 }
             } catch (Exception ex)
             {

@@ -28,7 +28,7 @@ namespace MessageObject.Bizlogic
         public static CertStatusCustomEnity getCertStatus(String deviceNum, String signatureCert, String dogNum, String encryptionCert)
         {
 
-            bool flag = false;
+            bool succeeded = false;
 
             int code = 0;
 
@@ -40,14 +40,14 @@ namespace MessageObject.Bizlogic
             devData.dogNum = dogNum;
             devData.encryptionCert = encryptionCert;
 
-            string json4 = JsonConvert.SerializeObject(devData);
+            string requestJson = JsonConvert.SerializeObject(devData);
 
             try
             {
 
                 // A null or empty response deserializes to null, so result.status throws
                 // NullReferenceException, rethrown to the caller.
-                result = (ResultEnity<CertStatusCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoCertUpdate("certservice/cert/checkCerts", json4), typeof(ResultEnity<CertStatusCustomEnity, StatusEnity>));
+                result = (ResultEnity<CertStatusCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoCertUpdate("certservice/cert/checkCerts", requestJson), typeof(ResultEnity<CertStatusCustomEnity, StatusEnity>));
 
                 code = Convert.ToInt32(result.status.code);
 
@@ -63,15 +63,15 @@ namespace MessageObject.Bizlogic
             // inside the try.
             if (code == 200)
             {
-                flag = true;
+                succeeded = true;
             }
             else
             {
-                flag = false;
+                succeeded = false;
             }
 
 
-            if (flag)
+            if (succeeded)
             {
                 return result.custom;
             }
@@ -98,7 +98,7 @@ namespace MessageObject.Bizlogic
         public static UpdateCertCustomEnity updateAndDownloadCert(String deviceNum, String signatureCert, String encryptionCert, String dogNum, String dn, String p10)
         {
 
-            bool flag = false;
+            bool succeeded = false;
 
             int code = 0;
 
@@ -112,11 +112,11 @@ namespace MessageObject.Bizlogic
             devData.DistinguishedName = dn;
             devData.Pkcs10Request = p10;
 
-            string json4 = JsonConvert.SerializeObject(devData);
+            string requestJson = JsonConvert.SerializeObject(devData);
 
             try
             {
-                result = (ResultEnity<UpdateCertCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoCertUpdate("certservice/cert/updateAndDownloadCerts", json4), typeof(ResultEnity<UpdateCertCustomEnity, StatusEnity>));
+                result = (ResultEnity<UpdateCertCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoCertUpdate("certservice/cert/updateAndDownloadCerts", requestJson), typeof(ResultEnity<UpdateCertCustomEnity, StatusEnity>));
 
                 code = Convert.ToInt32(result.status.code);
 
@@ -129,15 +129,15 @@ namespace MessageObject.Bizlogic
 
             if (code == 200)
             {
-                flag = true;
+                succeeded = true;
             }
             else
             {
-                flag = false;
+                succeeded = false;
             }
 
 
-            if (flag)
+            if (succeeded)
             {
                 return result.custom;
             }
@@ -163,7 +163,7 @@ namespace MessageObject.Bizlogic
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ZhiFuCustomEnity RequestPayment(String deviceNum, String signatureCert, String encryptionCert, String dogNum, String dn, String renewalDuration, String paywaycode, String endtime)
         {
-            bool flag = false;
+            bool succeeded = false;
 
             int code = 0;
 
@@ -179,13 +179,13 @@ namespace MessageObject.Bizlogic
             devData.paywaycode = paywaycode;
             devData.endtime = endtime;
 
-            string json4 = JsonConvert.SerializeObject(devData);
+            string requestJson = JsonConvert.SerializeObject(devData);
 
             try
             {
 
                 // Payment calls go through DoPay rather than DoCertUpdate.
-                result = (ResultEnity<ZhiFuCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoPay("certservice/cert/vendCert", json4), typeof(ResultEnity<ZhiFuCustomEnity, StatusEnity>));
+                result = (ResultEnity<ZhiFuCustomEnity, StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoPay("certservice/cert/vendCert", requestJson), typeof(ResultEnity<ZhiFuCustomEnity, StatusEnity>));
 
                 code = Convert.ToInt32(result.status.code);
 
@@ -198,15 +198,15 @@ namespace MessageObject.Bizlogic
 
             if (code == 200)
             {
-                flag = true;
+                succeeded = true;
             }
             else
             {
-                flag = false;
+                succeeded = false;
             }
 
 
-            if (flag)
+            if (succeeded)
             {
 
                 return result.custom;
@@ -281,7 +281,7 @@ namespace MessageObject.Bizlogic
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool getCAStatus(String status, String logs,String deviceNum,String signatureCert)
         {
-            bool flag = false;
+            bool succeeded = false;
 
             int code = 0;
 
@@ -291,12 +291,12 @@ namespace MessageObject.Bizlogic
             order.deviceNum = deviceNum;
             order.signatureCert = signatureCert;
 
-            string json4 = JsonConvert.SerializeObject(order);
+            string requestJson = JsonConvert.SerializeObject(order);
 
             try
             {
 
-                code = Convert.ToInt32(((ResultEnity<StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoPay("checkcert/checkcert/ca/status/syn", json4), typeof(ResultEnity<StatusEnity>))).status.code);
+                code = Convert.ToInt32(((ResultEnity<StatusEnity>)JsonConvert.DeserializeObject(CertRest.DoPay("checkcert/checkcert/ca/status/syn", requestJson), typeof(ResultEnity<StatusEnity>))).status.code);
 
 
             }
@@ -307,15 +307,15 @@ namespace MessageObject.Bizlogic
 
             if (code == 200)
             {
-                flag = true;
+                succeeded = true;
             }
             else
             {
-                flag = false;
+                succeeded = false;
             }
 
 
-            return flag;
+            return succeeded;
 
 
 

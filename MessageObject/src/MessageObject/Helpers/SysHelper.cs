@@ -19,10 +19,10 @@ namespace MessageObject.Helpers
     {
       try
       {
-        string str = string.Empty;
+        string addressWidth = string.Empty;
         foreach (ManagementObject managementObject in new ManagementObjectSearcher(new ManagementScope(StringDecoder.ikhQPQs4TM(11756), new ConnectionOptions()), new ObjectQuery(StringDecoder.ikhQPQs4TM(11782))).Get())
-          str = managementObject[StringDecoder.ikhQPQs4TM(11866)].ToString();
-        return int.Parse(str);
+          addressWidth = managementObject[StringDecoder.ikhQPQs4TM(11866)].ToString();
+        return int.Parse(addressWidth);
       }
       catch
       {
@@ -103,8 +103,8 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetFilter(string otherFilter)
     {
-      string str1 = SysHelper.GetSupportOfficePrefx() + otherFilter;
-      return StringDecoder.ikhQPQs4TM(12892) + str1.Replace(StringDecoder.ikhQPQs4TM(12910), StringDecoder.ikhQPQs4TM(12916)) + StringDecoder.ikhQPQs4TM(12922) + str1;
+      string filter = SysHelper.GetSupportOfficePrefx() + otherFilter;
+      return StringDecoder.ikhQPQs4TM(12892) + filter.Replace(StringDecoder.ikhQPQs4TM(12910), StringDecoder.ikhQPQs4TM(12916)) + StringDecoder.ikhQPQs4TM(12922) + filter;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -151,10 +151,10 @@ namespace MessageObject.Helpers
       {
         if (registryKey != null)
         {
-          string str = Convert.ToString(registryKey.GetValue(""));
-          if (string.IsNullOrEmpty(str))
+          string filePath = Convert.ToString(registryKey.GetValue(""));
+          if (string.IsNullOrEmpty(filePath))
             return false;
-          string fileVersion = SysHelper.GetFileVersion(str);
+          string fileVersion = SysHelper.GetFileVersion(filePath);
           if (string.IsNullOrEmpty(fileVersion) || new Version(fileVersion) < new Version(StringDecoder.ikhQPQs4TM(13748)))
             return false;
           return true;
@@ -185,36 +185,36 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetMac()
     {
-      string str = string.Empty;
+      string macAddresses = string.Empty;
       try
       {
         foreach (ManagementObject instance in new ManagementClass(StringDecoder.ikhQPQs4TM(13978)).GetInstances())
         {
           if ((bool) instance[StringDecoder.ikhQPQs4TM(14048)])
-            str = str + instance[StringDecoder.ikhQPQs4TM(14070)].ToString() + StringDecoder.ikhQPQs4TM(14094);
+            macAddresses = macAddresses + instance[StringDecoder.ikhQPQs4TM(14070)].ToString() + StringDecoder.ikhQPQs4TM(14094);
         }
       }
       catch (Exception ex)
       {
-        str = "";
+        macAddresses = "";
         throw ex;
       }
-      return str;
+      return macAddresses;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string GetMDAC()
     {
-      string str = "";
+      string mdacVersion = "";
       try
       {
-        str = Registry.LocalMachine.OpenSubKey(StringDecoder.ikhQPQs4TM(14104)).GetValue(StringDecoder.ikhQPQs4TM(376)).ToString();
+        mdacVersion = Registry.LocalMachine.OpenSubKey(StringDecoder.ikhQPQs4TM(14104)).GetValue(StringDecoder.ikhQPQs4TM(376)).ToString();
       }
       catch
       {
-        str = "";
+        mdacVersion = "";
       }
-      return str;
+      return mdacVersion;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -223,8 +223,8 @@ namespace MessageObject.Helpers
       if (!File.Exists(FileName))
         return "";
       FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(FileName);
-      object[] objArray = new object[4]{ versionInfo.FileMajorPart, versionInfo.FileMinorPart, versionInfo.FileBuildPart, versionInfo.FilePrivatePart };
-      return string.Format(StringDecoder.ikhQPQs4TM(14166), objArray);
+      object[] versionParts = new object[4]{ versionInfo.FileMajorPart, versionInfo.FileMinorPart, versionInfo.FileBuildPart, versionInfo.FilePrivatePart };
+      return string.Format(StringDecoder.ikhQPQs4TM(14166), versionParts);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -244,7 +244,7 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool StartService(string serviceName)
     {
-      bool flag = true;
+      bool started = true;
       if (SysHelper.ServiceIsExisted(serviceName))
       {
         ServiceController serviceController = new ServiceController(serviceName);
@@ -257,10 +257,10 @@ namespace MessageObject.Helpers
           if (serviceController.Status == ServiceControllerStatus.Running)
             break;
           if (index == 59)
-            flag = false;
+            started = false;
         }
       }
-      return flag;
+      return started;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -277,10 +277,10 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static bool IsRegistered(string clsid)
     {
-      bool flag = false;
+      bool registered = false;
       if (Registry.ClassesRoot.OpenSubKey(string.Format(StringDecoder.ikhQPQs4TM(14200), clsid)) != null)
-        flag = true;
-      return flag;
+        registered = true;
+      return registered;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -75,9 +75,9 @@ namespace MessageObject.Helpers
 			mCSP.Clear();
 			ct.Dispose();
 
-			string str = Encoding.UTF8.GetString(ms.ToArray());
+			string plainText = Encoding.UTF8.GetString(ms.ToArray());
 			ms.Close();
-			return str;
+			return plainText;
 		}
 		/// <summary>
 		/// 返回与MD5加密值相关的字符串

@@ -26,7 +26,7 @@ namespace MessageObject.Helpers
     [MethodImpl(MethodImplOptions.NoInlining)]
     public byte[] EncryptionByteData(byte[] SourceData)
     {
-      byte[] array = null;
+      byte[] encrypted = null;
       try
       {
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
@@ -37,19 +37,19 @@ namespace MessageObject.Helpers
         CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
-        array = memoryStream.ToArray();
+        encrypted = memoryStream.ToArray();
       }
       catch (Exception ex)
       {
         throw ex;
       }
-      return array;
+      return encrypted;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public byte[] DecryptionByteData(byte[] SourceData)
     {
-      byte[] array = null;
+      byte[] decrypted = null;
       try
       {
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
@@ -60,13 +60,13 @@ namespace MessageObject.Helpers
         CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
-        array = memoryStream.ToArray();
+        decrypted = memoryStream.ToArray();
       }
       catch (Exception ex)
       {
         throw ex;
       }
-      return array;
+      return decrypted;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -119,16 +119,16 @@ namespace MessageObject.Helpers
       cryptoServiceProvider.Mode = CipherMode.ECB;
       cryptoServiceProvider.Padding = PaddingMode.PKCS7;
       ICryptoTransform cryptoTransform = cryptoServiceProvider.CreateDecryptor();
-      string str = "";
+      string plainText = "";
       try
       {
         byte[] inputBuffer = Convert.FromBase64String(SourceData);
-        str = Encoding.UTF8.GetString(cryptoTransform.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length));
+        plainText = Encoding.UTF8.GetString(cryptoTransform.TransformFinalBlock(inputBuffer, 0, inputBuffer.Length));
       }
       catch
       {
       }
-      return str;
+      return plainText;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -71,19 +71,19 @@ namespace MessageObject.Helpers
 
         private static void Split(string address, out string host, out string[] schemes)
         {
-            string text = address.Trim();
-            int sep = text.IndexOf("://", StringComparison.Ordinal);
+            string url = address.Trim();
+            int sep = url.IndexOf("://", StringComparison.Ordinal);
             if (sep > 0)
             {
-                schemes = new string[] { text.Substring(0, sep).ToLower() };
-                text = text.Substring(sep + 3);
+                schemes = new string[] { url.Substring(0, sep).ToLower() };
+                url = url.Substring(sep + 3);
             }
             else
             {
                 schemes = new string[] { "http", "https" };
             }
-            int end = text.IndexOfAny(new char[] { '/', ':', '?' });
-            host = end >= 0 ? text.Substring(0, end) : text;
+            int end = url.IndexOfAny(new char[] { '/', ':', '?' });
+            host = end >= 0 ? url.Substring(0, end) : url;
             if (host == "")
             {
                 throw new ArgumentException("no host in address: " + address);

@@ -38,24 +38,24 @@ namespace MessageObject.Helpers
         private static bool DownLoadStream(WebResponse webResponse, string fileName)
         {
             var start = DateTime.Now;
-            var flag = true;
+            var completed = true;
             var buffer = new byte[1024];
             if (File.Exists(fileName))
                 File.Delete(fileName);
-            var stream = File.Create(fileName);
-            var stream2 = webResponse.GetResponseStream();
+            var fileStream = File.Create(fileName);
+            var responseStream = webResponse.GetResponseStream();
             try
             {
                 int count;
                 do
                 {
-                    count = stream2.Read(buffer, 0, buffer.Length);
+                    count = responseStream.Read(buffer, 0, buffer.Length);
                     if (count > 0)
                     {
-                        stream.Write(buffer, 0, count);
+                        fileStream.Write(buffer, 0, count);
                     }
-                    double MyVariable =Math.Round((DateTime.Now - start).TotalSeconds, 2);//下载时间超过8秒直接返回
-                    if (MyVariable>8)
+                    double elapsedSeconds =Math.Round((DateTime.Now - start).TotalSeconds, 2);//下载时间超过8秒直接返回
+                    if (elapsedSeconds>8)
                     {
                         return false;
                     }
@@ -63,14 +63,14 @@ namespace MessageObject.Helpers
             }
             catch
             {
-                flag = false;
+                completed = false;
             }
             finally
             {
-                stream.Close();
-                stream2.Close();
+                fileStream.Close();
+                responseStream.Close();
             }
-            return flag;
+            return completed;
         }
     }
 }

@@ -180,17 +180,17 @@ namespace iWebNet
         }
         private void IsVaildateRequest(HttpListenerContext request)
         {
-            bool flag = false;
+            bool hostAllowed = false;
             string hostname = request.Request.UserHostAddress.Split(':')[0];
             foreach (string host in ALLOW_HOST)
             {
                 if (hostname.Equals(host))
                 {
-                    flag = true;
+                    hostAllowed = true;
                     break;
                 }
             }
-            if (!flag) {
+            if (!hostAllowed) {
                 throw new Exception("对不起，您没有权限请求该资源！"); 
             }
         }

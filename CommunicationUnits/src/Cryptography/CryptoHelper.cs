@@ -64,12 +64,12 @@ namespace Cryptography {
       byte[] outputBye = m5.ComputeHash(inputBye);
       m5.Clear();
 
-      string str = "";
+      string hex = "";
       for (int i = 0; i < outputBye.Length; i++)
       {
-        str += outputBye[i].ToString("X").PadLeft(2, '0');
+        hex += outputBye[i].ToString("X").PadLeft(2, '0');
       }
-      return str.ToLower();
+      return hex.ToLower();
     }
   }
 }

@@ -261,9 +261,9 @@ namespace IPCCheckServer
 			this.logger.Info("---开始操作系统检测--");
 			this.CheckAndPackMsg("CheckOSInfo", null, null, true);
 			// Extension checks are run last, each receiving the raw extParams string as its state.
-			foreach (string text in CheckEngine.GetGetExtendCheckClassName())
+			foreach (string className in CheckEngine.GetGetExtendCheckClassName())
 			{
-				this.CheckAndPackMsg(text, null, extParams, true);
+				this.CheckAndPackMsg(className, null, extParams, true);
 			}
 			// Closes the CA session only for a PIN run (checktype "1") when HasControl is not "1".
 			if (!DetectionContext.Instance.HasControl.Equals("1") && checktype == "1")
@@ -383,16 +383,16 @@ namespace IPCCheckServer
 		/// </summary>
 		private string CopyPDFFile(string dicPath, string fileName)
 		{
-			string text = Path.Combine(dicPath, fileName);
-			FileInfo fileInfo = new FileInfo(text);
+			string sourcePath = Path.Combine(dicPath, fileName);
+			FileInfo fileInfo = new FileInfo(sourcePath);
 			if (!Directory.Exists(fileInfo.DirectoryName))
 			{
 				Directory.CreateDirectory(fileInfo.DirectoryName);
 			}
 			FileOpi.CreateDir(fileInfo.DirectoryName + "\\", false);
-			string text2 = fileInfo.DirectoryName + "\\" + Guid.NewGuid().ToString() + ".pdf";
-			File.Copy(text, text2);
-			return text2;
+			string copyPath = fileInfo.DirectoryName + "\\" + Guid.NewGuid().ToString() + ".pdf";
+			File.Copy(sourcePath, copyPath);
+			return copyPath;
 		}
 
 		/// <summary>
@@ -535,18 +535,18 @@ namespace IPCCheckServer
 				{
 					string rtnMsg = "";
 					string mobileCertSign = DetectionContext.Instance.MobileCertSign;
-					string str1 = "";
+					string certText = "";
 					if (File.Exists(mobileCertSign))
 					{
 						StreamReader streamReader = new StreamReader(mobileCertSign, Encoding.UTF8);
-						str1 = streamReader.ReadToEnd();
+						certText = streamReader.ReadToEnd();
 						streamReader.Close();
 						// Expects the file to hold certificate text. It is read as UTF-8 but
 						// passed to X509Certificate2 as bytes in the system default encoding. When
 						// the file is missing, success "0" is still sent with an empty serial
 						// number.
-						X509Certificate2 x509Certificate2 = new X509Certificate2(Encoding.Default.GetBytes(str1));
-						rtnMsg = x509Certificate2.SerialNumber;
+						X509Certificate2 certificate = new X509Certificate2(Encoding.Default.GetBytes(certText));
+						rtnMsg = certificate.SerialNumber;
 					}
 					this.obj.SendQueueMsg(new KeyValuePair<string, IpcMsg>("GetMCertSN", new IpcMsg
 					{

@@ -502,7 +502,7 @@ namespace IPCCheckServer.Bizlogic
         public static bool StartService(string serviceName)
         {
             // A service that does not exist returns true without any attempt to start it.
-            bool flag = true;
+            bool started = true;
             //判断服务是否存在   
             if (ServiceIsExisted(serviceName))
             {
@@ -529,13 +529,13 @@ namespace IPCCheckServer.Bizlogic
                     }
                     if (i == 59)
                     {
-                        flag = false;
+                        started = false;
                     }
 
                 }//for   
 
             }
-            return flag;
+            return started;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace IPCCheckServer.CheckBizlogic
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override ChkMsg Check(object param)
 		{
-			string text = string.Empty;
+			string osArchitecture = string.Empty;
 			try
 			{
 				ConnectionOptions options = new ConnectionOptions();
@@ -30,7 +30,7 @@ namespace IPCCheckServer.CheckBizlogic
 				foreach (ManagementBaseObject managementBaseObject in managementObjectCollection)
 				{
 					ManagementObject managementObject = (ManagementObject)managementBaseObject;
-					text = managementObject["OSArchitecture"].ToString();
+					osArchitecture = managementObject["OSArchitecture"].ToString();
 				}
 			}
 			catch (Exception)
@@ -39,13 +39,13 @@ namespace IPCCheckServer.CheckBizlogic
 				// bytes read as 32-bit and 8 as 64-bit.
 				if (IntPtr.Size == 4)
 				{
-					text = "32-bit";
+					osArchitecture = "32-bit";
 				}
 				else
 				{
 					if (IntPtr.Size == 8)
 					{
-						text = "64-bit";
+						osArchitecture = "64-bit";
 					}
 					else
 					{
@@ -59,20 +59,20 @@ namespace IPCCheckServer.CheckBizlogic
 				}
 			}
 			// Takes the parent of the System folder, e.g. C:\Windows\system32 becomes C:\Windows.
-			string text2 = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System));
+			string systemDir = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System));
 			// Text starting with "32" (e.g. "32-bit" or a localized form) selects system32; any
 			// other value, including an empty one, selects syswow64.
-			if (text.StartsWith("32", StringComparison.Ordinal))
+			if (osArchitecture.StartsWith("32", StringComparison.Ordinal))
 			{
-				text2 += "\\system32\\";
+				systemDir += "\\system32\\";
 			}
 			else
 			{
 				// On 64-bit Windows, 32-bit components live in syswow64.
-				text2 += "\\syswow64\\";
+				systemDir += "\\syswow64\\";
 			}
 			ChkMsg result;
-			if (!File.Exists(text2 + DetectionContext.Instance.OcxVersionFileName))
+			if (!File.Exists(systemDir + DetectionContext.Instance.OcxVersionFileName))
 			{
 				result = new ChkMsg
 				{

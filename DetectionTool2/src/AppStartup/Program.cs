@@ -222,17 +222,17 @@ namespace AppStartup
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void ApplyUICulture()
 		{
-			string text = ConfigurationManager.AppSettings[StringLookup.UDFpzHcC5w(2496)];
-			if (string.IsNullOrEmpty(text))
+			string language = ConfigurationManager.AppSettings[StringLookup.UDFpzHcC5w(2496)];
+			if (string.IsNullOrEmpty(language))
 			{
-				text = CultureInfo.InstalledUICulture.Name;
-				if (text == null || text == "" || !StringLookup.UDFpzHcC5w(2516).Contains(text))
+				language = CultureInfo.InstalledUICulture.Name;
+				if (language == null || language == "" || !StringLookup.UDFpzHcC5w(2516).Contains(language))
 				{
-					text = StringLookup.UDFpzHcC5w(2542);
+					language = StringLookup.UDFpzHcC5w(2542);
 				}
-				SysHelper.ModifyAppSettings(StringLookup.UDFpzHcC5w(2496), text);
+				SysHelper.ModifyAppSettings(StringLookup.UDFpzHcC5w(2496), language);
 			}
-			Thread.CurrentThread.CurrentUICulture = new CultureInfo(text);
+			Thread.CurrentThread.CurrentUICulture = new CultureInfo(language);
 		}
 
 		public static EventWaitHandle InstanceHandle;

@@ -143,27 +143,27 @@ namespace Launcher
         {
             try
             {
-                string str = "";
+                string keyPath = "";
 
                 if (DetectionContext.Instance.TouBiaoToolLnkName == StringLookup.GetString(30178))
                 {
-                    str = StringLookup.GetString(30192);
+                    keyPath = StringLookup.GetString(30192);
                 }
                 else
                 {
-                    str = StringLookup.GetString(30244);
+                    keyPath = StringLookup.GetString(30244);
                 }
                 // Opened read-only, so any registry error ends in the catch, which returns an
                 // empty path.
-                RegistryKey startKey = Registry.ClassesRoot.OpenSubKey(str, false);
+                RegistryKey startKey = Registry.ClassesRoot.OpenSubKey(keyPath, false);
 
                 if (startKey != null)
                 {
                     // The looked-up fragment is removed from the default value and the rest is
                     // trimmed. The result is used only if that file exists.
-                    string str2 = startKey.GetValue("").ToString().Replace(StringLookup.GetString(30314), "").Trim();
-                    if (System.IO.File.Exists(str2))
-                        return str2;
+                    string targetPath = startKey.GetValue("").ToString().Replace(StringLookup.GetString(30314), "").Trim();
+                    if (System.IO.File.Exists(targetPath))
+                        return targetPath;
                     else
                         return "";
                 }
@@ -178,9 +178,9 @@ namespace Launcher
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetSpecialFolderPath()
         {
-            StringBuilder stringBuilder = new StringBuilder(100000);
-            SHGetFolderPath(IntPtr.Zero, 25, IntPtr.Zero, 100000, stringBuilder);
-            return stringBuilder.ToString();
+            StringBuilder pathBuffer = new StringBuilder(100000);
+            SHGetFolderPath(IntPtr.Zero, 25, IntPtr.Zero, 100000, pathBuffer);
+            return pathBuffer.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -191,17 +191,17 @@ namespace Launcher
                 // The same file name is removed from the desktop and from the folder given by
                 // GetSpecialFolderPath. Attributes are reset first so read-only files can be
                 // deleted. Any error is ignored.
-                string str = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + StringLookup.GetString(30326);
-                if (File.Exists(str))
+                string shortcutPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + StringLookup.GetString(30326);
+                if (File.Exists(shortcutPath))
                 {
-                    File.SetAttributes(str.Trim(), FileAttributes.Normal);
-                    File.Delete(str);
+                    File.SetAttributes(shortcutPath.Trim(), FileAttributes.Normal);
+                    File.Delete(shortcutPath);
                 }
-                str = GetSpecialFolderPath() + StringLookup.GetString(30326);
-                if (File.Exists(str))
+                shortcutPath = GetSpecialFolderPath() + StringLookup.GetString(30326);
+                if (File.Exists(shortcutPath))
                 {
-                    File.SetAttributes(str.Trim(), FileAttributes.Normal);
-                    File.Delete(str);
+                    File.SetAttributes(shortcutPath.Trim(), FileAttributes.Normal);
+                    File.Delete(shortcutPath);
                 }
             }
             catch (Exception)

@@ -297,41 +297,41 @@ namespace SkinRendering
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static Color AdjustColorBrightness(Color color, int a, int r, int g, int b)
 		{
-			int num = (int)color.A;
-			int num2 = (int)color.R;
-			int num3 = (int)color.G;
-			int num4 = (int)color.B;
-			if (a + num > 255)
+			int alpha = (int)color.A;
+			int red = (int)color.R;
+			int green = (int)color.G;
+			int blue = (int)color.B;
+			if (a + alpha > 255)
 			{
 				a = 255;
 			}
 			else
 			{
-				a = Math.Max(0, a + num);
+				a = Math.Max(0, a + alpha);
 			}
-			if (r + num2 > 255)
+			if (r + red > 255)
 			{
 				r = 255;
 			}
 			else
 			{
-				r = Math.Max(0, r + num2);
+				r = Math.Max(0, r + red);
 			}
-			if (g + num3 > 255)
+			if (g + green > 255)
 			{
 				g = 255;
 			}
 			else
 			{
-				g = Math.Max(0, g + num3);
+				g = Math.Max(0, g + green);
 			}
-			if (b + num4 > 255)
+			if (b + blue > 255)
 			{
 				b = 255;
 			}
 			else
 			{
-				b = Math.Max(0, b + num4);
+				b = Math.Max(0, b + blue);
 			}
 			return Color.FromArgb(a, r, g, b);
 		}

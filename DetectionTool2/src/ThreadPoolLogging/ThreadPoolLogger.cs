@@ -18,15 +18,15 @@ namespace ThreadPoolLogging
 			state.workQueue = new global::DetectionTool2.ThreadPoolUnits.WorkQueue<int>(1000);
 			state.workQueue.UserWork += delegate(object s, global::DetectionTool2.ThreadPoolUnits.WorkQueue<int>.EnqueueEventArgs e)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder record = new StringBuilder();
 				// Each record is the item, a separator, the local time in the looked-up format, a
 				// separator and the managed id of the thread running this handler.
-				stringBuilder.Append(e.Item).Append(global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(DateTime.Now.ToString(global::ResourceStrings.StringLookup.UDFpzHcC5w(6346)) + global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(Thread.CurrentThread.ManagedThreadId);
+				record.Append(e.Item).Append(global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(DateTime.Now.ToString(global::ResourceStrings.StringLookup.UDFpzHcC5w(6346)) + global::ResourceStrings.StringLookup.UDFpzHcC5w(6338)).Append(Thread.CurrentThread.ManagedThreadId);
 				// List<T> is not thread-safe, so every access to it is made under a lock on the
 				// list.
 				lock (ThreadPoolLogger.logLines)
 				{
-					ThreadPoolLogger.logLines.Add(stringBuilder.ToString());
+					ThreadPoolLogger.logLines.Add(record.ToString());
 				}
 				// The 15 ms pause per item slows processing, so the queue can still hold items
 				// when Enter is pressed.

@@ -144,33 +144,33 @@ public class CAExistForm2 : Form
 		// Assumes Request was assigned before the form is shown; a null request or body throws
 		// here.
 		descriptionLabel.Text = StringLookup.UDFpzHcC5w(15708) + request.body.qrinfo.des;
-		int num = 0;
-		int num2 = 2;
+		int attempt = 0;
+		int maxAttempts = 2;
 		request.RefreshToken();
 		// At most two attempts with a one-second pause between them; the message box appears only
 		// after the second failure. Both attempts run on the UI thread, so the dialog freezes
 		// while they wait.
 		do
 		{
-			num++;
+			attempt++;
 			RtnMsg rtnMsg = PostJson(string.Format(StringLookup.UDFpzHcC5w(15730), serverUrl), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(request)));
 			TBFileCAQRResponse tBFileCAQRResponse = rtnMsg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(rtnMsg.RtnContent) : null;
 			if (tBFileCAQRResponse != null && tBFileCAQRResponse.custom != null)
 			{
 				qrCodeId = tBFileCAQRResponse.custom.qrcodeid;
-				string text = StringLookup.UDFpzHcC5w(15806) + qrCodeId + StringLookup.UDFpzHcC5w(15836);
-				qrPictureBox.Image = CreateQrCode(text);
+				string qrContent = StringLookup.UDFpzHcC5w(15806) + qrCodeId + StringLookup.UDFpzHcC5w(15836);
+				qrPictureBox.Image = CreateQrCode(qrContent);
 				// Polling resumes with the new qrCodeId; until the first success it stays off.
 				pollTimer.Enabled = true;
 				break;
 			}
 			Thread.Sleep(1000);
-			if (num == num2)
+			if (attempt == maxAttempts)
 			{
 				MessageBox.Show(string.Format(StringLookup.UDFpzHcC5w(15844), serverUrl));
 			}
 		}
-		while (num < num2);
+		while (attempt < maxAttempts);
 	}
 
 	private void PollTimer_Tick(object sender, EventArgs e)
@@ -210,20 +210,20 @@ public class CAExistForm2 : Form
 	{
 		try
 		{
-			HttpWebRequest obj = (HttpWebRequest)WebRequest.Create(url);
-			obj.Method = StringLookup.UDFpzHcC5w(13596);
-			obj.ContentType = StringLookup.UDFpzHcC5w(15984);
-			obj.ContentLength = data.Length;
-			Stream requestStream = obj.GetRequestStream();
+			HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
+			webRequest.Method = StringLookup.UDFpzHcC5w(13596);
+			webRequest.ContentType = StringLookup.UDFpzHcC5w(15984);
+			webRequest.ContentLength = data.Length;
+			Stream requestStream = webRequest.GetRequestStream();
 			requestStream.Write(data, 0, data.Length);
 			requestStream.Close();
-			string text = new StreamReader(((HttpWebResponse)obj.GetResponse()).GetResponseStream(), Encoding.UTF8).ReadToEnd();
-			if (string.IsNullOrEmpty(text))
+			string responseText = new StreamReader(((HttpWebResponse)webRequest.GetResponse()).GetResponseStream(), Encoding.UTF8).ReadToEnd();
+			if (string.IsNullOrEmpty(responseText))
 			{
 				// An empty body is reported as an error, so callers can check IsGood alone.
 				return RtnMsg.Error("", StringLookup.UDFpzHcC5w(16020));
 			}
-			return new RtnMsg(StringLookup.UDFpzHcC5w(5868), text);
+			return new RtnMsg(StringLookup.UDFpzHcC5w(5868), responseText);
 		}
 		catch (Exception ex)
 		{

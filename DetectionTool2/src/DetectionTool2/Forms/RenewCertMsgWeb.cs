@@ -49,20 +49,20 @@ namespace DetectionTool2.Forms
 		{
 			try
 			{
-				Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine;
-				Microsoft.Win32.RegistryKey registryKey2 = registryKey.OpenSubKey(ResourceStrings.StringLookup.UDFpzHcC5w(25810), Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+				Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
+				Microsoft.Win32.RegistryKey emulationKey = localMachine.OpenSubKey(ResourceStrings.StringLookup.UDFpzHcC5w(25810), Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
 				if (GetSysAddressWidth() == ResourceStrings.StringLookup.UDFpzHcC5w(19418))
 				{
-					registryKey2 = registryKey.OpenSubKey(ResourceStrings.StringLookup.UDFpzHcC5w(26002), Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
+					emulationKey = localMachine.OpenSubKey(ResourceStrings.StringLookup.UDFpzHcC5w(26002), Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
 				}
-				if (registryKey2 != null)
+				if (emulationKey != null)
 				{
 					try
 					{
 						int iEVersionEmulation = GetIEVersionEmulation();
 						if (iEVersionEmulation != 0)
 						{
-							registryKey2.SetValue(appName, iEVersionEmulation);
+							emulationKey.SetValue(appName, iEVersionEmulation);
 						}
 					}
 					catch (Exception ex)
@@ -70,7 +70,7 @@ namespace DetectionTool2.Forms
 						log.Error(ResourceStrings.StringLookup.UDFpzHcC5w(26170) + ex.Message);
 					}
 				}
-				registryKey.Close();
+				localMachine.Close();
 			}
 			catch (Exception ex2)
 			{
@@ -80,7 +80,7 @@ namespace DetectionTool2.Forms
 
 		public static int GetIEVersionEmulation()
 		{
-			int num = 0;
+			int ieMajorVersion = 0;
 			Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine;
 			registryKey = registryKey.CreateSubKey(ResourceStrings.StringLookup.UDFpzHcC5w(26208));
 			object value = registryKey.GetValue(ResourceStrings.StringLookup.UDFpzHcC5w(26284));
@@ -88,30 +88,30 @@ namespace DetectionTool2.Forms
 			if (value != null)
 			{
 				registryKey.Close();
-				num = int.Parse(value.ToString().Split('.')[0]);
+				ieMajorVersion = int.Parse(value.ToString().Split('.')[0]);
 			}
 			else if (value2 != null)
 			{
 				registryKey.Close();
-				num = int.Parse(value2.ToString().Split('.')[0]);
+				ieMajorVersion = int.Parse(value2.ToString().Split('.')[0]);
 			}
-			if (num < 8)
+			if (ieMajorVersion < 8)
 			{
 				return 0;
 			}
-			if (num == 8)
+			if (ieMajorVersion == 8)
 			{
 				return 8000;
 			}
-			if (num == 9)
+			if (ieMajorVersion == 9)
 			{
 				return 9000;
 			}
-			if (num == 10)
+			if (ieMajorVersion == 10)
 			{
 				return 10000;
 			}
-			if (num == 11)
+			if (ieMajorVersion == 11)
 			{
 				return 11000;
 			}

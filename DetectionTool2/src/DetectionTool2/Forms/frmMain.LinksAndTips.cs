@@ -33,8 +33,8 @@ namespace DetectionTool2.Forms
             }
             // A value of "0" shows every navigation entry; any other value is read as a
             // ';'-separated list of icon indexes to show.
-            string text = ConfigurationManager.AppSettings["isHiddenNav"];
-            if (text == "0")
+            string hiddenNav = ConfigurationManager.AppSettings["isHiddenNav"];
+            if (hiddenNav == "0")
             {
                 MifUsbNav.Visible = true;
                 KmTestTool.Visible = true;
@@ -50,89 +50,89 @@ namespace DetectionTool2.Forms
                 btn_Member_ph.Visible = false;
                 btn_Advertise.Visible = false;
                 btn_CAExist.Visible = false;
-                string text2 = text;
-                string[] array = new string[]
+                string navIndexes = hiddenNav;
+                string[] navNames = new string[]
                 {
                     MifUsbNav.Name, GxNav.Name, OaSeal.Name, KmTestTool.Name, BjCaTestTool.Name
                 };
                 // A trailing ';' is trimmed first so that "1;3;" gives two entries rather than a
                 // third empty one that would match no control.
-                string[] array2 = text2.TrimEnd(new char[]
+                string[] shownIcons = navIndexes.TrimEnd(new char[]
                 {
                     ';'
                 }).Split(new char[]
                 {
                     ';'
                 });
-                foreach (string index in array2)
+                foreach (string index in shownIcons)
                 {
                     // Each entry of isHiddenNav must be an index from 1 to 5 with matching pic_{n}
                     // and pic_{n}_Name controls; Find(...)[0] throws IndexOutOfRange when no
                     // control has that name.
                     this.Controls.Find($"pic_{index}", true)[0].Visible = true;
                     this.Controls.Find($"pic_{index}_Name", true)[0].Visible = true;
-                    // The entry is used as a 1-based index into array, so "1" selects
+                    // The entry is used as a 1-based index into navNames, so "1" selects
                     // MifUsbNav.Name and "5" selects BjCaTestTool.Name; a value outside 1..5
                     // throws, and text that is not a number makes Convert.ToInt16 throw.
-                    menuTestTools.Items.Find(array[Convert.ToInt16(index) - 1], true)[0].Visible = true;
+                    menuTestTools.Items.Find(navNames[Convert.ToInt16(index) - 1], true)[0].Visible = true;
                 }
-                // Horizontal (array3) and vertical (array4) offsets from picline for each visible
+                // Horizontal (leftOffsets) and vertical (topOffsets) offsets from picline for each visible
                 // icon, in list order; the five slots fit the most entries that have a layout.
-                int[] array3 = new int[5];
-                int[] array4 = new int[5];
+                int[] leftOffsets = new int[5];
+                int[] topOffsets = new int[5];
                 // When there is one entry, or more than five, no branch matches: a single icon
                 // keeps offset (0,0) and a sixth entry would index past the five-slot arrays.
-                if (array2.Length == 2)
+                if (shownIcons.Length == 2)
                 {
-                    array3[0] = 80;
-                    array3[1] = 15;
-                    array4[0] = 8;
-                    array4[1] = 87;
+                    leftOffsets[0] = 80;
+                    leftOffsets[1] = 15;
+                    topOffsets[0] = 8;
+                    topOffsets[1] = 87;
                 }
-                else if (array2.Length == 3)
+                else if (shownIcons.Length == 3)
                 {
-                    array3[0] = 80;
-                    array3[1] = 15;
-                    array3[2] = 80;
-                    array4[0] = 8;
-                    array4[1] = 87;
-                    array4[2] = 164;
+                    leftOffsets[0] = 80;
+                    leftOffsets[1] = 15;
+                    leftOffsets[2] = 80;
+                    topOffsets[0] = 8;
+                    topOffsets[1] = 87;
+                    topOffsets[2] = 164;
                 }
-                else if (array2.Length == 4)
+                else if (shownIcons.Length == 4)
                 {
                     // With four icons the left offsets 89,49,49,89 pair with tops 15,55,117,156,
                     // so the icons bow inward at the middle two.
-                    array3[0] = 89;
-                    array3[1] = 49;
-                    array3[2] = 49;
-                    array3[3] = 89;
-                    array4[0] = 15;
-                    array4[1] = 55;
-                    array4[2] = 117;
-                    array4[3] = 156;
+                    leftOffsets[0] = 89;
+                    leftOffsets[1] = 49;
+                    leftOffsets[2] = 49;
+                    leftOffsets[3] = 89;
+                    topOffsets[0] = 15;
+                    topOffsets[1] = 55;
+                    topOffsets[2] = 117;
+                    topOffsets[3] = 156;
                 }
-                else if (array2.Length == 5)
+                else if (shownIcons.Length == 5)
                 {
-                    array3[0] = 97;
-                    array3[1] = 57;
-                    array3[2] = 40;
-                    array3[3] = 57;
-                    array3[4] = 97;
-                    array4[0] = 8;
-                    array4[1] = 39;
-                    array4[2] = 87;
-                    array4[3] = 134;
-                    array4[4] = 165;
+                    leftOffsets[0] = 97;
+                    leftOffsets[1] = 57;
+                    leftOffsets[2] = 40;
+                    leftOffsets[3] = 57;
+                    leftOffsets[4] = 97;
+                    topOffsets[0] = 8;
+                    topOffsets[1] = 39;
+                    topOffsets[2] = 87;
+                    topOffsets[3] = 134;
+                    topOffsets[4] = 165;
                 }
-                for (int j = 0; j < array2.Length; j++)
+                for (int j = 0; j < shownIcons.Length; j++)
                 {
-                    this.Controls.Find($"pic_{array2[j]}", true)[0].Left = picline.Left + array3[j];
-                    this.Controls.Find($"pic_{array2[j]}", true)[0].Top = picline.Top + array4[j];
+                    this.Controls.Find($"pic_{shownIcons[j]}", true)[0].Left = picline.Left + leftOffsets[j];
+                    this.Controls.Find($"pic_{shownIcons[j]}", true)[0].Top = picline.Top + topOffsets[j];
                     // The name label ends at the icon's left edge: for offset 80 and a label 60
                     // wide, its Left is picline.Left + 20.
-                    this.Controls.Find($"pic_{array2[j]}_Name", true)[0].Left = picline.Left + array3[j] - base.Controls.Find($"pic_{array2[j]}_Name", true)[0].Width;
+                    this.Controls.Find($"pic_{shownIcons[j]}_Name", true)[0].Left = picline.Left + leftOffsets[j] - base.Controls.Find($"pic_{shownIcons[j]}_Name", true)[0].Width;
                     // The label sits 7 pixels below the icon's top.
-                    this.Controls.Find($"pic_{array2[j]}_Name", true)[0].Top = picline.Top + array4[j] + 7;
+                    this.Controls.Find($"pic_{shownIcons[j]}_Name", true)[0].Top = picline.Top + topOffsets[j] + 7;
                 }
             }
         }
@@ -204,10 +204,10 @@ namespace DetectionTool2.Forms
 
         private void ChangeLanguage(object a, EventArgs b)
         {
-            string text = ConfigurationManager.AppSettings["Language"];
-            // A Language value other than these two keys, or a cancelled dialog, leaves text
+            string language = ConfigurationManager.AppSettings["Language"];
+            // A Language value other than these two keys, or a cancelled dialog, leaves language
             // unchanged, so the same culture is written back and reapplied.
-            switch (text)
+            switch (language)
             {
                 case "zh-CN":
                     if (MessageBoxEx.Show(this, DetectionTool2.Properties.Resources.QH_Restart2Eng, DetectionTool2.Properties.Resources.Tips, MessageBoxButtons.OKCancel, new object[]
@@ -215,7 +215,7 @@ namespace DetectionTool2.Forms
                         EpShield.UIService.MessageUtil.Buttons.确定, EpShield.UIService.MessageUtil.Buttons.取消
                     }) == DialogResult.OK)
                     {
-                        text = "en-us";
+                        language = "en-us";
                     }
                     break;
                 case "en-us":
@@ -224,7 +224,7 @@ namespace DetectionTool2.Forms
                         EpShield.UIService.MessageUtil.Buttons.确定, EpShield.UIService.MessageUtil.Buttons.取消
                     }) == DialogResult.OK)
                     {
-                        text = "zh-CN";
+                        language = "zh-CN";
                     }
                     break;
             }
@@ -235,10 +235,10 @@ namespace DetectionTool2.Forms
             Pnl.Visible = true;
             // The setting is stored before the UI culture changes, so the choice persists even if
             // a later refresh step throws.
-            SysHelper.ModifyAppSettings("Language", text);
+            SysHelper.ModifyAppSettings("Language", language);
             // CultureInfo throws for a name it does not know, so a bad Language value stops the
             // switch here, after the setting has been written.
-            Thread.CurrentThread.CurrentUICulture = new global::System.Globalization.CultureInfo(text);
+            Thread.CurrentThread.CurrentUICulture = new global::System.Globalization.CultureInfo(language);
             AppLanguageSytemStringManager();
             SetLogoImage();
             setSysMenuProperty();
@@ -321,7 +321,7 @@ namespace DetectionTool2.Forms
         private void OnDownloadLinkClick(object a, EventArgs b)
         {
             IsScanning = true;
-            string text = "";
+            string installerName = "";
             string left = "";
             left = Environment.OSVersion.Version.Major.ToString();
             // A major version of 5 means Windows XP or Server 2003, and the message ieVersioninfo1
@@ -336,19 +336,19 @@ namespace DetectionTool2.Forms
             }
             // When WMI fails, or reports a value that does not begin with "32" or "64",
             // nothing is downloaded.
-            string text2 = GetOsArchitecture();
-            if (text2.StartsWith("32"))
+            string osArchitecture = GetOsArchitecture();
+            if (osArchitecture.StartsWith("32"))
             {
                 // Only the file name without ".exe" is passed on; DownloadWorker receives it
                 // through IEname.
-                text = Path.GetFileName(DetectionContext.Instance.Download_UrlIEx86).Replace(".exe", "");
-                StartIEDownload(text);
+                installerName = Path.GetFileName(DetectionContext.Instance.Download_UrlIEx86).Replace(".exe", "");
+                StartIEDownload(installerName);
                 return;
             }
-            if (text2.StartsWith("64"))
+            if (osArchitecture.StartsWith("64"))
             {
-                text = Path.GetFileName(DetectionContext.Instance.Download_UrlIEx64).Replace(".exe", "");
-                StartIEDownload(text);
+                installerName = Path.GetFileName(DetectionContext.Instance.Download_UrlIEx64).Replace(".exe", "");
+                StartIEDownload(installerName);
             }
         }
 
@@ -359,10 +359,10 @@ namespace DetectionTool2.Forms
             worker.IEname = ieInstaller;
             try
             {
-                string text = Path.Combine(Application.StartupPath, "_Download");
+                string downloadDir = Path.Combine(Application.StartupPath, "_Download");
                 // The path is folder + name joined with no separator, so it names a file beside
                 // "_Download" whose name begins with "_Download", not a file inside that folder.
-                if (!File.Exists(text + worker.IEname))
+                if (!File.Exists(downloadDir + worker.IEname))
                 {
                     ResultPanel.Controls.Add(driverWarningLabel);
                     IsCheckDone = true;
@@ -371,7 +371,7 @@ namespace DetectionTool2.Forms
                 }
                 else
                 {
-                    Process.Start(text + worker.IEname);
+                    Process.Start(downloadDir + worker.IEname);
                 }
             }
             catch (Exception value)
@@ -382,13 +382,13 @@ namespace DetectionTool2.Forms
 
         private void WaitForFileAndOpen(long obj, string IEname)
         {
-            string text = Path.Combine(Application.StartupPath, "_Download");
+            string downloadDir = Path.Combine(Application.StartupPath, "_Download");
             // This loop spins with no delay until the file appears and never returns if the file
             // never appears.
-            while (!File.Exists(text + IEname))
+            while (!File.Exists(downloadDir + IEname))
             {
             }
-            Process.Start(text + IEname);
+            Process.Start(downloadDir + IEname);
         }
 
         private void OnHelpLinkClick(object a, EventArgs b)
@@ -426,13 +426,13 @@ namespace DetectionTool2.Forms
             ApplyGroupVisibility(CurrentMode);
             try
             {
-                string text = Path.Combine(Application.StartupPath, "DetectionToolkit.exe");
+                string toolPath = Path.Combine(Application.StartupPath, "DetectionToolkit.exe");
                 Process[] processesByName = Process.GetProcessesByName("DetectionToolkit");
                 // The tool starts only if its file is present and no process named
                 // DetectionToolkit is running, which avoids a second instance.
-                if (File.Exists(text) && processesByName.Length == 0)
+                if (File.Exists(toolPath) && processesByName.Length == 0)
                 {
-                    Process.Start(text);
+                    Process.Start(toolPath);
                 }
             }
             catch (Exception arg)
@@ -472,29 +472,29 @@ namespace DetectionTool2.Forms
                 }
                 for (int i = 0; i < typFAQ.faqhelp.Count; i++)
                 {
-                    string text = typFAQ.faqhelp[i].faqtitle;
+                    string title = typFAQ.faqhelp[i].faqtitle;
                     if (typFAQ.faqhelp[i].faqtitle.Length > FaqPrintTxtLength)
                     {
-                        text = text.Substring(0, FaqPrintTxtLength) + "...";
+                        title = title.Substring(0, FaqPrintTxtLength) + "...";
                     }
                     dicFaqPrint.Add(i, new List<string>(2)
                     {
-                        text,
+                        title,
                         typFAQ.faqhelp[i].faqtype
                     });
                 }
                 // An empty faqhelp list makes dicFaqPrint[0] throw KeyNotFound; the catch then
                 // hides lab_QA.
-                List<string> list = dicFaqPrint[0];
+                List<string> firstTip = dicFaqPrint[0];
                 // faqtype "1" marks a new tip: it gets the 【新】 prefix and OrangeRed text.
-                if (list[1] == "1")
+                if (firstTip[1] == "1")
                 {
-                    lab_print.Text = "【新】" + list[0];
+                    lab_print.Text = "【新】" + firstTip[0];
                     lab_print.ForeColor = Color.OrangeRed;
                 }
                 else
                 {
-                    lab_print.Text = list[0];
+                    lab_print.Text = firstTip[0];
                     lab_print.ForeColor = SystemColors.Highlight;
                 }
                 // The timer fires every 4 seconds, and each tick moves to the next tip and updates
@@ -515,10 +515,10 @@ namespace DetectionTool2.Forms
 
         private void UpdateFaqTooltip(object a, EventArgs b)
         {
-            string text = typFAQ.faqhelp[indexprint].faqtitle;
+            string title = typFAQ.faqhelp[indexprint].faqtitle;
             // The full title appears as a tooltip only when the label shows a shortened one; null
             // removes the tooltip.
-            toolTip.SetToolTip(lab_print, (text.Length > FaqPrintTxtLength) ? text : null);
+            toolTip.SetToolTip(lab_print, (title.Length > FaqPrintTxtLength) ? title : null);
         }
 
         private void RotateFaqTip(object sender, EventArgs e1)
@@ -526,15 +526,15 @@ namespace DetectionTool2.Forms
             // The index wraps to 0 after the last tip, for example with 3 tips the order is
             // 0,1,2,0.
             indexprint = (indexprint + 1) % dicFaqPrint.Count;
-            List<string> list = dicFaqPrint[indexprint];
-            if (list[1] == "1")
+            List<string> tip = dicFaqPrint[indexprint];
+            if (tip[1] == "1")
             {
-                lab_print.Text = "【新】" + list[0];
+                lab_print.Text = "【新】" + tip[0];
                 lab_print.ForeColor = Color.OrangeRed;
             }
             else
             {
-                lab_print.Text = list[0];
+                lab_print.Text = tip[0];
                 lab_print.ForeColor = SystemColors.Highlight;
             }
         }

@@ -233,11 +233,11 @@ namespace DetectionTool2.Forms
 		private void RunIpcListenLoop()
 		{
 			ProcessRetryCount = 0;
-			Process process2 = null;
-			IPCHelper.CallIPCServer(ref process2, ResourceStrings.StringLookup.UDFpzHcC5w(17490) + SessionKey);
-			bool flag = true;
+			Process ipcProcess = null;
+			IPCHelper.CallIPCServer(ref ipcProcess, ResourceStrings.StringLookup.UDFpzHcC5w(17490) + SessionKey);
+			bool listening = true;
 			int num = 0;
-			while (flag)
+			while (listening)
 			{
 				Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
 				if (qMsg != null && qMsg.Count > 0)
@@ -249,16 +249,16 @@ namespace DetectionTool2.Forms
 					}
 					UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 				}
-				if (process2.HasExited)
+				if (ipcProcess.HasExited)
 				{
-					while (qMsg != null && flag && qMsg.Count > 0)
+					while (qMsg != null && listening && qMsg.Count > 0)
 					{
 						if (qMsg.Count > 0)
 						{
 							CurrentIpcMessage = qMsg.Dequeue();
 							if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 							{
-								flag = false;
+								listening = false;
 							}
 							UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 						}
@@ -269,11 +269,11 @@ namespace DetectionTool2.Forms
 			}
 			if (num < MAXLISTEN)
 			{
-				process2.WaitForExit();
+				ipcProcess.WaitForExit();
 			}
-			else if (process2 != null && !process2.HasExited)
+			else if (ipcProcess != null && !ipcProcess.HasExited)
 			{
-				process2.Kill();
+				ipcProcess.Kill();
 				SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7132)));
 				UiContext.Post(ShowCheckResult, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
 			}
@@ -328,13 +328,13 @@ namespace DetectionTool2.Forms
 			{
 				if (DetectionContext.Instance.MP_ServerURL != "")
 				{
-					string text = CurrentMode;
-					if (text == ResourceStrings.StringLookup.UDFpzHcC5w(17178))
+					string currentMode = CurrentMode;
+					if (currentMode == ResourceStrings.StringLookup.UDFpzHcC5w(17178))
 					{
 						OnUpdateCheckClick(null, null);
 						return;
 					}
-					if (text == ResourceStrings.StringLookup.UDFpzHcC5w(17272))
+					if (currentMode == ResourceStrings.StringLookup.UDFpzHcC5w(17272))
 					{
 						ScheduleCheck();
 					}
@@ -438,27 +438,27 @@ namespace DetectionTool2.Forms
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void RunIpcCheckWorker(object state)
 		{
-			Process process2 = null;
+			Process ipcProcess = null;
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo(ConfigurationManager.AppSettings[ResourceStrings.StringLookup.UDFpzHcC5w(2496)]);
 			SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7156)));
-			bool flag = true;
+			bool listening = true;
 			int num = 0;
 			ProcessRetryCount = 0;
 			Dictionary<string, IpcMsg> iMsg = new Dictionary<string, IpcMsg>();
 			SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7190)));
 			if (CurrentMode.Contains(ResourceStrings.StringLookup.UDFpzHcC5w(17178)))
 			{
-				IPCHelper.CallIPCServer(ref process2, ResourceStrings.StringLookup.UDFpzHcC5w(17672));
+				IPCHelper.CallIPCServer(ref ipcProcess, ResourceStrings.StringLookup.UDFpzHcC5w(17672));
 			}
 			else if (CurrentMode.Contains(ResourceStrings.StringLookup.UDFpzHcC5w(17292)))
 			{
-				IPCHelper.CallIPCServer(ref process2, ResourceStrings.StringLookup.UDFpzHcC5w(17712) + SessionKey + ((!(CurrentMode == ResourceStrings.StringLookup.UDFpzHcC5w(17310))) ? ResourceStrings.StringLookup.UDFpzHcC5w(17756) : ResourceStrings.StringLookup.UDFpzHcC5w(17764)));
+				IPCHelper.CallIPCServer(ref ipcProcess, ResourceStrings.StringLookup.UDFpzHcC5w(17712) + SessionKey + ((!(CurrentMode == ResourceStrings.StringLookup.UDFpzHcC5w(17310))) ? ResourceStrings.StringLookup.UDFpzHcC5w(17756) : ResourceStrings.StringLookup.UDFpzHcC5w(17764)));
 			}
 			else
 			{
-				IPCHelper.CallIPCServer(ref process2, ResourceStrings.StringLookup.UDFpzHcC5w(17490) + SessionKey + (IsQuickMode ? ResourceStrings.StringLookup.UDFpzHcC5w(17764) : ResourceStrings.StringLookup.UDFpzHcC5w(17756)));
+				IPCHelper.CallIPCServer(ref ipcProcess, ResourceStrings.StringLookup.UDFpzHcC5w(17490) + SessionKey + (IsQuickMode ? ResourceStrings.StringLookup.UDFpzHcC5w(17764) : ResourceStrings.StringLookup.UDFpzHcC5w(17756)));
 			}
-			while (flag)
+			while (listening)
 			{
 				Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
 				if (qMsg != null && qMsg.Count > 0)
@@ -476,13 +476,13 @@ namespace DetectionTool2.Forms
 					UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 					if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 					{
-						flag = false;
+						listening = false;
 					}
 					iMsg.Add(CurrentIpcMessage.Key, CurrentIpcMessage.Value);
 				}
-				if (process2.HasExited)
+				if (ipcProcess.HasExited)
 				{
-					while (qMsg != null && flag && qMsg.Count > 0)
+					while (qMsg != null && listening && qMsg.Count > 0)
 					{
 						if (qMsg.Count > 0)
 						{
@@ -499,7 +499,7 @@ namespace DetectionTool2.Forms
 							UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 							if (CurrentIpcMessage.Key.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(3308)) && CurrentIpcMessage.Value.IsTrue())
 							{
-								flag = false;
+								listening = false;
 							}
 							iMsg[CurrentIpcMessage.Key] = CurrentIpcMessage.Value;
 						}
@@ -513,11 +513,11 @@ namespace DetectionTool2.Forms
 			EnvironmentReporter.QueueReport(iMsg);
 			if (num < MAXLISTEN)
 			{
-				process2.WaitForExit();
+				ipcProcess.WaitForExit();
 			}
-			else if (process2 != null && !process2.HasExited)
+			else if (ipcProcess != null && !ipcProcess.HasExited)
 			{
-				process2.Kill();
+				ipcProcess.Kill();
 				SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7132)));
 				UiContext.Post(ShowCheckResult, new KeyValuePair<string, bool>(ResourceStrings.StringLookup.UDFpzHcC5w(3330), true));
 			}

@@ -158,23 +158,23 @@ namespace DetectionTool2.MPCAhelper
 		{
 			TBFileCAContext tBFileCAContext = new TBFileCAContext();
 			tBFileCAContext.mp_serverurl = dicParam["mp_serverurl"];
-            long num;
-            string text;
+            long unixTime;
+            string platformCode;
             string token;
             DateTime now = DateTime.Now;
             now = now.ToUniversalTime();
             // Unix time in seconds: ticks since 1 Jan 0001 minus the ticks at 1 Jan 1970, divided
             // by 10,000,000 ticks per second. For example, 100,000,000 ticks past the epoch gives
             // 10.
-            num = (now.Ticks - 621355968000000000L) / 10000000L;
-            text = dicParam["bizplatformcode"];
+            unixTime = (now.Ticks - 621355968000000000L) / 10000000L;
+            platformCode = dicParam["bizplatformcode"];
             tBFileCAContext.AppId = dicParam["name"];
             tBFileCAContext.AppSecret = dicParam["pwd"];
             token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(tBFileCAContext.AppId, Encoding.UTF8.GetBytes(tBFileCAContext.AppSecret)), 120L);
 			tBFileCAContext.head = new HeadBean
 			{
-				platformcode = text,
-				timestamp = num,
+				platformcode = platformCode,
+				timestamp = unixTime,
 				token = token
 			};
 			// The head and the QR info carry the same timestamp and platform code.
@@ -183,8 +183,8 @@ namespace DetectionTool2.MPCAhelper
                 qrinfo = new QrInfo
 				{
 					qrcodetype = dicParam["qrcodetype"],
-                    timestamp = num,
-                    platformcode = text
+                    timestamp = unixTime,
+                    platformcode = platformCode
                 }
 			};
 			return tBFileCAContext;

@@ -21,56 +21,56 @@ namespace DetectionTool2.UiLibrary
 		{
 			try
 			{
-				int num = 0;
-				int num2 = 0;
+				int index = 0;
+				int row = 0;
 				TextShow textShow = null;
 				// More than six entries use a tighter layout with a smaller column step and left
 				// margin, presumably leaving room for the scrollbar.
 				if (DetectionContext.Instance.OBAddressList.Count > 6)
 				{
-					foreach (string obj in DetectionContext.Instance.OBAddressList)
+					foreach (string entry in DetectionContext.Instance.OBAddressList)
 					{
 						textShow = new TextShow();
 						// Each entry must be "area@address"; an entry without '@' throws on
 						// parts[1], and the empty catch then stops adding the remaining rows.
-						string[] parts = obj.Split(new char[]
+						string[] parts = entry.Split(new char[]
 						{
 							'@'
 						});
 						string areaName = parts[0];
-						string text = parts[1];
-						// Alternates columns: num 0 gives x 8, num 1 gives x 108, and the row
+						string address = parts[1];
+						// Alternates columns: index 0 gives x 8, index 1 gives x 108, and the row
 						// advances after each odd index.
-						int num3 = (num + 2) % 2 * 100;
-						textShow.Location = new Point(num3 + 8, num2 * 40 + 8);
-						textShow.ShowArea(areaName, text);
+						int left = (index + 2) % 2 * 100;
+						textShow.Location = new Point(left + 8, row * 40 + 8);
+						textShow.ShowArea(areaName, address);
 						base.Controls.Add(textShow);
-						if (num % 2 != 0)
+						if (index % 2 != 0)
 						{
-							num2++;
+							row++;
 						}
-						num++;
+						index++;
 					}
 					return;
 				}
-				foreach (string obj2 in DetectionContext.Instance.OBAddressList)
+				foreach (string entry in DetectionContext.Instance.OBAddressList)
 				{
 					textShow = new TextShow();
-					string[] parts2 = obj2.Split(new char[]
+					string[] parts = entry.Split(new char[]
 					{
 						'@'
 					});
-					string areaName2 = parts2[0];
-					string text2 = parts2[1];
-					int num4 = (num + 2) % 2 * 102;
-					textShow.Location = new Point(num4 + 16, num2 * 40 + 8);
-					textShow.ShowArea(areaName2, text2);
+					string areaName = parts[0];
+					string address = parts[1];
+					int left = (index + 2) % 2 * 102;
+					textShow.Location = new Point(left + 16, row * 40 + 8);
+					textShow.ShowArea(areaName, address);
 					base.Controls.Add(textShow);
-					if (num % 2 != 0)
+					if (index % 2 != 0)
 					{
-						num2++;
+						row++;
 					}
-					num++;
+					index++;
 				}
 			}
 			catch

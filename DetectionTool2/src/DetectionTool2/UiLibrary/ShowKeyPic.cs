@@ -33,30 +33,30 @@ namespace DetectionTool2.UiLibrary
         {
             // The folder path is derived from the running program's own path by a string
             // replacement, so it moves with the program.
-            string text = Process.GetCurrentProcess().MainModule.FileName.Replace(ResourceStrings.StringLookup.GetString(4428), ResourceStrings.StringLookup.GetString(4468));
-            if (!global::System.IO.Directory.Exists(text))
+            string picDir = Process.GetCurrentProcess().MainModule.FileName.Replace(ResourceStrings.StringLookup.GetString(4428), ResourceStrings.StringLookup.GetString(4468));
+            if (!global::System.IO.Directory.Exists(picDir))
             {
                 return;
             }
             // Every file is loaded as a bitmap; a file that is not an image is skipped and takes
             // no place in the grid.
-            string[] files = global::System.IO.Directory.GetFiles(text);
+            string[] files = global::System.IO.Directory.GetFiles(picDir);
             if (files.Length == 0)
             {
                 return;
             }
             // With a margin of 56, picture n sits at column n % 4 and row n / 4; the fifth picture (n
             // = 4) lands at (56, 162).
-            int num = 56;
-            int num2 = 0;
-            foreach (string text2 in files)
+            int margin = 56;
+            int index = 0;
+            foreach (string picPath in files)
             {
-                int num3 = num2 / 4;
-                int num4 = num2 % 4;
+                int row = index / 4;
+                int column = index % 4;
                 Bitmap bitmap;
                 try
                 {
-                    bitmap = new Bitmap(text2);
+                    bitmap = new Bitmap(picPath);
                 }
                 catch (ArgumentException)
                 {
@@ -64,12 +64,12 @@ namespace DetectionTool2.UiLibrary
                 }
                 global::DetectionTool2.SkinControl.SkinPictureBox skinPictureBox = new global::DetectionTool2.SkinControl.SkinPictureBox();
                 skinPictureBox.Image = bitmap;
-                skinPictureBox.Location = new Point(num + num4 * (160 + num), num + num3 * (50 + num));
+                skinPictureBox.Location = new Point(margin + column * (160 + margin), margin + row * (50 + margin));
                 // Only the width follows the image; the height stays at the box default, while
                 // rows are spaced 50 apart plus the margin.
                 skinPictureBox.Width = bitmap.Width;
                 base.Controls.Add(skinPictureBox);
-                num2++;
+                index++;
             }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

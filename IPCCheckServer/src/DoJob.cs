@@ -104,7 +104,7 @@ namespace IPCCheckServer
 			        AlvoRioCA.EpCAClose();
 			    }
 				
-				IpcMsg value = new IpcMsg
+				IpcMsg caInfoMsg = new IpcMsg
 				{
 					msgHead = "GetCAInfo",
 					msgType = "GetCAInfo",
@@ -121,12 +121,12 @@ namespace IPCCheckServer
 						}
 					}
 				};
-				this.obj.SendQueueMsg(new KeyValuePair<string, IpcMsg>("GetCAInfo", value));
+				this.obj.SendQueueMsg(new KeyValuePair<string, IpcMsg>("GetCAInfo", caInfoMsg));
 			}
 			catch (Exception ex)
 			{
 				this.logger.Error(MethodInfo.GetCurrentMethod().DeclaringType.ToString(), ex);
-				IpcMsg value2 = new IpcMsg
+				IpcMsg errorMsg = new IpcMsg
 				{
 					msgHead = "GetCAInfo",
 					msgType = "GetCAInfo",
@@ -134,7 +134,7 @@ namespace IPCCheckServer
 					rtnExtends = null,
 					rtnMsg = ex.Message
 				};
-				this.obj.SendQueueMsg(new KeyValuePair<string, IpcMsg>("GetCAInfo", value2));
+				this.obj.SendQueueMsg(new KeyValuePair<string, IpcMsg>("GetCAInfo", errorMsg));
 			}
 		}
 

@@ -25,8 +25,8 @@ namespace Alvorio.QB.QingBiaoCommon
                 // is replaced, not appended to.
                 using (System.IO.FileStream fileStream = new System.IO.FileStream(strFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
-                    byte[] array = memoryStream.ToArray();
-                    fileStream.Write(array, 0, array.Length);
+                    byte[] workbookBytes = memoryStream.ToArray();
+                    fileStream.Write(workbookBytes, 0, workbookBytes.Length);
                     fileStream.Flush();
                 }
             }
@@ -134,21 +134,21 @@ namespace Alvorio.QB.QingBiaoCommon
                     foreach (DataColumn column in dataTable.Columns)
                     {
                         NPOI.HSSF.UserModel.HSSFCell cell = (NPOI.HSSF.UserModel.HSSFCell)sheetRow.CreateCell(column.Ordinal);
-                        string text = dataRow[column].ToString();
+                        string cellText = dataRow[column].ToString();
                         string typeName = column.DataType.ToString();
                         // The cell type is chosen by comparing the column's CLR type name as a
                         // string. Any type not listed is written as an empty string, so its value
                         // is lost.
                         if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37602))
                         {
-                            cell.SetCellValue(text);
+                            cell.SetCellValue(cellText);
                         }
                         else if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37632))
                         {
                             DateTime dateValue;
                             // If TryParse fails, dateValue is default(DateTime), and that value is
                             // written without any error.
-                            DateTime.TryParse(text, out dateValue);
+                            DateTime.TryParse(cellText, out dateValue);
                             cell.SetCellValue(dateValue);
                             // Date cells use their own shared dateStyle, so other cells keep
                             // cellStyle without this format.
@@ -159,7 +159,7 @@ namespace Alvorio.QB.QingBiaoCommon
                         else if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37666))
                         {
                             bool boolValue = false;
-                            bool.TryParse(text, out boolValue);
+                            bool.TryParse(cellText, out boolValue);
                             cell.SetCellValue(boolValue);
                         }
                         else if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37698)
@@ -170,14 +170,14 @@ namespace Alvorio.QB.QingBiaoCommon
                             int intValue = 0;
                             // If the text is empty or does not parse, the cell is written as 0. A
                             // DBNull value gives "" and so also writes 0.
-                            int.TryParse(text, out intValue);
+                            int.TryParse(cellText, out intValue);
                             cell.SetCellValue((double)intValue);
                         }
                         else if (typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37808)
                             || typeName == a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37840))
                         {
                             double doubleValue = 0d;
-                            double.TryParse(text, out doubleValue);
+                            double.TryParse(cellText, out doubleValue);
                             cell.SetCellValue(doubleValue);
                         }
                         else

@@ -16,9 +16,9 @@ namespace Alvorio.QB.QingBiaoCommon
             {
                 Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
                 MethodInfo method = t.GetMethod("GetJsonResultS", new Type[] { typeof(String) });
-                object obj = Activator.CreateInstance(t);
+                object instance = Activator.CreateInstance(t);
                 object[] arg = new object[] { jsonObject };
-                return (string)method.Invoke(obj, arg);
+                return (string)method.Invoke(instance, arg);
             }
             catch
             {
@@ -33,9 +33,9 @@ namespace Alvorio.QB.QingBiaoCommon
         {
             Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
             MethodInfo method = t.GetMethod("GetJsonResultS_DV", new Type[] { typeof(String) });
-            object obj = Activator.CreateInstance(t);
+            object instance = Activator.CreateInstance(t);
             object[] arg = new object[] { jsonObject };
-            return (DataView)method.Invoke(obj, arg);
+            return (DataView)method.Invoke(instance, arg);
         }
 
         /// <summary>
@@ -45,9 +45,9 @@ namespace Alvorio.QB.QingBiaoCommon
         {
             Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
             MethodInfo method = t.GetMethod("GetJsonResultS_List", new Type[] { typeof(String) });
-            object obj = Activator.CreateInstance(t);
+            object instance = Activator.CreateInstance(t);
             object[] arg = new object[] { jsonObject };
-            return (Dictionary<string, string>)method.Invoke(obj, arg);
+            return (Dictionary<string, string>)method.Invoke(instance, arg);
         }
     }
 

@@ -84,8 +84,8 @@ namespace Alvorio.QB.QingBiaoCommon
                     //======================================投标总价=============================
                     else if ("ZBZJ".Equals(opreteType))
                     {
-                        byte[] array = File.ReadAllBytes(ZBZF);
-                        if (array[3] == 0 && 120 == (int)array[4] || 120 == (int)array[4] && -100 == (int)array[5])
+                        byte[] fileBytes = File.ReadAllBytes(ZBZF);
+                        if (fileBytes[3] == 0 && 120 == (int)fileBytes[4] || 120 == (int)fileBytes[4] && -100 == (int)fileBytes[5])
                         {//原文件为压缩文件
                             try { DelSole.DotZLibCompressor.DotZLib.Decompress(ZBZF, tempPath + "ZBZJ.dat"); }
                             catch (Exception) { ZBZF = ""; }
@@ -95,8 +95,8 @@ namespace Alvorio.QB.QingBiaoCommon
                     //======================================分部分析=============================
                     else if ("GCLB".Equals(opreteType))
                     {
-                        byte[] array = File.ReadAllBytes(ZBZF);
-                        if (array[3] == 0 && 120 == (int)array[4] || 120 == (int)array[4] && -100 == (int)array[5])
+                        byte[] fileBytes = File.ReadAllBytes(ZBZF);
+                        if (fileBytes[3] == 0 && 120 == (int)fileBytes[4] || 120 == (int)fileBytes[4] && -100 == (int)fileBytes[5])
                         {//原文件为压缩文件
                             try { DelSole.DotZLibCompressor.DotZLib.Decompress(ZBZF, tempPath + "GCLB.dat"); }
                             catch (Exception) { ZBZF = ""; }
@@ -200,8 +200,8 @@ namespace Alvorio.QB.QingBiaoCommon
                     }
                     else if ("102".Equals(FileCode))
                     {
-                        byte[] array = File.ReadAllBytes(ZBZF);
-                        if (array[3] == 0 && 120 == (int)array[4] || 120 == (int)array[4] && -100 == (int)array[5])
+                        byte[] fileBytes = File.ReadAllBytes(ZBZF);
+                        if (fileBytes[3] == 0 && 120 == (int)fileBytes[4] || 120 == (int)fileBytes[4] && -100 == (int)fileBytes[5])
                         {//原文件为压缩文件
                             try { DelSole.DotZLibCompressor.DotZLib.Decompress(ZBZF, LP_NewZip + "ZBZJ.dat"); }
                             catch (Exception) { ZBZF = ""; }
@@ -211,8 +211,8 @@ namespace Alvorio.QB.QingBiaoCommon
                     //======================================分部分析=============================
                     else if ("PRI101".Equals(FileCode))
                     {
-                        byte[] array = File.ReadAllBytes(ZBZF);
-                        if (array[3] == 0 && 120 == (int)array[4] || 120 == (int)array[4] && -100 == (int)array[5])
+                        byte[] fileBytes = File.ReadAllBytes(ZBZF);
+                        if (fileBytes[3] == 0 && 120 == (int)fileBytes[4] || 120 == (int)fileBytes[4] && -100 == (int)fileBytes[5])
                         {//原文件为压缩文件
                             try { DelSole.DotZLibCompressor.DotZLib.Decompress(ZBZF, LP_NewZip + "GCLB.dat"); }
                             catch (Exception) { ZBZF = ""; }

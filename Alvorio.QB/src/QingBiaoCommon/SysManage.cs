@@ -178,9 +178,9 @@ namespace Alvorio.QB.QingBiaoCommon
                 OleDbConnection oleDbConnection = null;
                 try
                 {
-                    string str = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source= " + TestAccess + @";Jet OLEDB:Database Password=" + passWord + ";"; ;
+                    string connectionString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source= " + TestAccess + @";Jet OLEDB:Database Password=" + passWord + ";"; ;
                     oleDbConnection = new OleDbConnection();
-                    oleDbConnection.ConnectionString = str;
+                    oleDbConnection.ConnectionString = connectionString;
                     oleDbConnection.Open();
                 }
                 catch (InvalidOperationException)
@@ -301,7 +301,7 @@ namespace Alvorio.QB.QingBiaoCommon
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
+                string message = ex.Message;
                 return false;
             }
             return true;

@@ -45,14 +45,14 @@ namespace Alvorio.QB.QingBiaoFormHelper
         {
             try
             {
-                StringBuilder text = new StringBuilder();
-                text.AppendLine(jmsnoTitle.Text);
+                StringBuilder clipText = new StringBuilder();
+                clipText.AppendLine(jmsnoTitle.Text);
                 foreach (DSkinLabel label in jmsnoLabels.Where(l => !string.IsNullOrEmpty(l.Text)))
-                    text.AppendLine(label.Text);
-                text.AppendLine(macTitle.Text);
+                    clipText.AppendLine(label.Text);
+                clipText.AppendLine(macTitle.Text);
                 foreach (DSkinLabel label in macLabels.Where(l => !string.IsNullOrEmpty(l.Text)))
-                    text.AppendLine(label.Text);
-                Clipboard.SetText(text.ToString());
+                    clipText.AppendLine(label.Text);
+                Clipboard.SetText(clipText.ToString());
                 return true;
             }
             catch (Exception)

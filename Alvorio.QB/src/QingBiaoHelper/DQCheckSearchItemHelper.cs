@@ -69,7 +69,7 @@ namespace Alvorio.QB.QingBiaoHelper
                 // Only item elements directly under /root/CHECK_Sql_old/BSJC are read. If the path
                 // matches nothing, the result is an empty list, not an error.
                 XmlNodeList xnlBsjc = xDoc.doc.SelectNodes("/root/CHECK_Sql_old/BSJC/item");//读取根目录下节点是BSJC下所有节点
-                List<QingBiao_Sql_BSJC> list = new List<QingBiao_Sql_BSJC>();//创建QingBiao_Sql_BSJC对象集合
+                List<QingBiao_Sql_BSJC> sqlItems = new List<QingBiao_Sql_BSJC>();//创建QingBiao_Sql_BSJC对象集合
                 foreach (XmlNode xnNode in xnlBsjc)//遍历刚开始查询的节点
                 {
                     // The cast cannot fail, because the XPath selects only elements named item.
@@ -86,9 +86,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     // InnerText joins all descendant text, so the SQL may keep its surrounding
                     // whitespace and line breaks from the XML.
                     bsjc.Sql = xe.InnerText;
-                    list.Add(bsjc);
+                    sqlItems.Add(bsjc);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {
@@ -107,7 +107,7 @@ namespace Alvorio.QB.QingBiaoHelper
                 // This reads the old KZJ section. Unlike BSJC, KZJ items carry type and key
                 // instead of table.
                 XmlNodeList xnKZJ = xDoc.doc.SelectNodes("/root/CHECK_Sql_old/KZJ/item");//读取根目录下节点是KZJ下所有节点
-                List<QingBiao_Sql_KZJ> list = new List<QingBiao_Sql_KZJ>();//创建QingBiao_Sql_KZJ对象集合
+                List<QingBiao_Sql_KZJ> sqlItems = new List<QingBiao_Sql_KZJ>();//创建QingBiao_Sql_KZJ对象集合
                 foreach (XmlNode xnNode in xnKZJ)//遍历刚开始查询的节点
                 {
                     XmlElement xe = (XmlElement)xnNode;
@@ -121,9 +121,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     kzj.Key = xe.GetAttribute("key");
 
                     kzj.Sql = xe.InnerText;
-                    list.Add(kzj);
+                    sqlItems.Add(kzj);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {
@@ -140,7 +140,7 @@ namespace Alvorio.QB.QingBiaoHelper
             {
                 // This reads the old TBTZ section, using the same attribute set as KZJ.
                 XmlNodeList xnTBTZ = xDoc.doc.SelectNodes("/root/CHECK_Sql_old/TBTZ/item");//读取根目录下节点是TBTZ下所有节点
-                List<QingBiao_Sql_TBTZ> list = new List<QingBiao_Sql_TBTZ>();//创建QingBiao_Sql_TBTZ对象集合
+                List<QingBiao_Sql_TBTZ> sqlItems = new List<QingBiao_Sql_TBTZ>();//创建QingBiao_Sql_TBTZ对象集合
                 foreach (XmlNode xnNode in xnTBTZ)//遍历刚开始查询的节点
                 {
                     XmlElement xe = (XmlElement)xnNode;
@@ -154,9 +154,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     tbtz.Key = xe.GetAttribute("key");
 
                     tbtz.Sql = xe.InnerText;
-                    list.Add(tbtz);
+                    sqlItems.Add(tbtz);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {
@@ -198,7 +198,7 @@ namespace Alvorio.QB.QingBiaoHelper
                 // This reads the new BSJC section. Items here also carry errorCode, which the old
                 // BSJC reader never sets.
                 XmlNodeList xnlBsjc = xDoc.doc.SelectNodes("/root/CHECK_Sql_new/BSJC/item");//读取根目录下节点是BSJC下所有节点
-                List<QingBiao_Sql_BSJC> list = new List<QingBiao_Sql_BSJC>();//创建QingBiao_Sql_BSJC对象集合
+                List<QingBiao_Sql_BSJC> sqlItems = new List<QingBiao_Sql_BSJC>();//创建QingBiao_Sql_BSJC对象集合
                 foreach (XmlNode xnNode in xnlBsjc)//遍历刚开始查询的节点
                 {
                     XmlElement xe = (XmlElement)xnNode;
@@ -212,9 +212,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     // A missing errorCode yields an empty string, not null.
                     bsjc.ErrorCode = xe.GetAttribute("errorCode");
                     bsjc.Sql = xe.InnerText;
-                    list.Add(bsjc);
+                    sqlItems.Add(bsjc);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {
@@ -231,7 +231,7 @@ namespace Alvorio.QB.QingBiaoHelper
             {
                 // This reads the new KZJ section, with the same fields as the old KZJ reader.
                 XmlNodeList xnKZJ = xDoc.doc.SelectNodes("/root/CHECK_Sql_new/KZJ/item");//读取根目录下节点是KZJ下所有节点
-                List<QingBiao_Sql_KZJ> list = new List<QingBiao_Sql_KZJ>();//创建QingBiao_Sql_KZJ对象集合
+                List<QingBiao_Sql_KZJ> sqlItems = new List<QingBiao_Sql_KZJ>();//创建QingBiao_Sql_KZJ对象集合
                 foreach (XmlNode xnNode in xnKZJ)//遍历刚开始查询的节点
                 {
                     XmlElement xe = (XmlElement)xnNode;
@@ -245,9 +245,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     kzj.Key = xe.GetAttribute("key");
 
                     kzj.Sql = xe.InnerText;
-                    list.Add(kzj);
+                    sqlItems.Add(kzj);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {
@@ -264,7 +264,7 @@ namespace Alvorio.QB.QingBiaoHelper
             {
                 // This reads the new TBTZ section, with the same fields as the old TBTZ reader.
                 XmlNodeList xnTBTZ = xDoc.doc.SelectNodes("/root/CHECK_Sql_new/TBTZ/item");//读取根目录下节点是TBTZ下所有节点
-                List<QingBiao_Sql_TBTZ> list = new List<QingBiao_Sql_TBTZ>();//创建QingBiao_Sql_TBTZ对象集合
+                List<QingBiao_Sql_TBTZ> sqlItems = new List<QingBiao_Sql_TBTZ>();//创建QingBiao_Sql_TBTZ对象集合
                 foreach (XmlNode xnNode in xnTBTZ)//遍历刚开始查询的节点
                 {
                     XmlElement xe = (XmlElement)xnNode;
@@ -278,9 +278,9 @@ namespace Alvorio.QB.QingBiaoHelper
                     tbtz.Key = xe.GetAttribute("key");
 
                     tbtz.Sql = xe.InnerText;
-                    list.Add(tbtz);
+                    sqlItems.Add(tbtz);
                 }
-                return list;//返回集合
+                return sqlItems;//返回集合
             }
             catch (Exception)
             {

@@ -23,16 +23,16 @@ namespace Alvorio.QB.QingBiaoHelper
         public static string GetBsjcSql(string tableName)
         {
             string sql = "";
-            var list = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlBsjc.Where(k => k.Table == tableName && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
+            var areaSqls = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlBsjc.Where(k => k.Table == tableName && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
             // Rows matching the current area code win; only when none match do rows whose XiaQu is
             // the literal text "null" serve as the fallback. The area test is a substring
             // Contains, so one row can list several area codes.
-            list = list != null && list.Count > 0 ? list : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlBsjc.Where(k => k.Table == tableName && k.XiaQu == "null").ToList();
+            areaSqls = areaSqls != null && areaSqls.Count > 0 ? areaSqls : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlBsjc.Where(k => k.Table == tableName && k.XiaQu == "null").ToList();
 
-            if (list != null && list.Count > 0)
+            if (areaSqls != null && areaSqls.Count > 0)
             {
                 // When several configured rows match, the first in list order is used.
-                sql = list.First().Sql;
+                sql = areaSqls.First().Sql;
             }
             return sql;
         }
@@ -42,13 +42,13 @@ namespace Alvorio.QB.QingBiaoHelper
         /// </summary>
         public static QingBiao_Sql_KZJ GetKzjSqlInfo(string type)
         {
-            var list = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlKzj.Where(k => k.Type == type && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
+            var areaSqls = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlKzj.Where(k => k.Type == type && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
             // The fallback here uses Contains("null"), unlike the exact == "null" in GetBsjcSql,
             // so a row listing areas alongside "null" also qualifies.
-            list = list != null && list.Count > 0 ? list : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlKzj.Where(k => k.Type == type && k.XiaQu.Contains("null")).ToList();
-            if (list != null && list.Count > 0)
+            areaSqls = areaSqls != null && areaSqls.Count > 0 ? areaSqls : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlKzj.Where(k => k.Type == type && k.XiaQu.Contains("null")).ToList();
+            if (areaSqls != null && areaSqls.Count > 0)
             {
-                return list.First();
+                return areaSqls.First();
             }
             return null;
         }
@@ -57,11 +57,11 @@ namespace Alvorio.QB.QingBiaoHelper
         /// </summary>
         public static QingBiao_Sql_TBTZ GetTbtzSqlInfo(string type)
         {
-            var list = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlTbtz.Where(k => k.Type == type && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
-            list = list != null && list.Count > 0 ? list : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlTbtz.Where(k => k.Type == type && k.XiaQu.Contains("null")).ToList();
-            if (list != null && list.Count > 0)
+            var areaSqls = GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlTbtz.Where(k => k.Type == type && k.XiaQu.Contains(GlobalQingBiao.gPro.AreaCode)).ToList();
+            areaSqls = areaSqls != null && areaSqls.Count > 0 ? areaSqls : GlobalQingBiao.gSql.oldCheckSql.listOldCheckSqlTbtz.Where(k => k.Type == type && k.XiaQu.Contains("null")).ToList();
+            if (areaSqls != null && areaSqls.Count > 0)
             {
-                return list.First();
+                return areaSqls.First();
             }
             return null;
         }

@@ -147,15 +147,15 @@ namespace Alvorio.QB.QingBiaoHelper
         /// <returns>返回str</returns>
         private string MergeDicQD(Dictionary<string, string> mergeDic)
         {
-            string str = "";
+            string mergedText = "";
             foreach (KeyValuePair<string, string> kv in mergeDic)
             {
                 // Each entry becomes "key*value|", e.g. {INCLUSION:a, Remark:""} gives
                 // "INCLUSION*a|Remark*|"; order follows dictionary enumeration.
-                str = str + kv.Key + "*" + kv.Value + "|";
+                mergedText = mergedText + kv.Key + "*" + kv.Value + "|";
             }
 
-            return str;
+            return mergedText;
         }
 
         /// <summary>

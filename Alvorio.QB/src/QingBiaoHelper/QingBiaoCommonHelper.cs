@@ -865,9 +865,9 @@ namespace Alvorio.QB.QingBiaoHelper
         /// <param name="FilePath">文件路径</param>
         public static bool IsExcelOpen(string FilePath)
         {
-            bool flag = false;
+            bool isOpen = false;
             if (!File.Exists(FilePath))
-                return flag;
+                return isOpen;
 
             // Read-write access with deny-none sharing fails only when another process holds the
             // file exclusively, as Excel does for an open workbook. Any other open failure also
@@ -875,11 +875,11 @@ namespace Alvorio.QB.QingBiaoHelper
             IntPtr vHandle = _lopen(FilePath, OF_READWRITE | OF_SHARE_DENY_NONE);
             if (vHandle == HFILE_ERROR)
             {
-                flag = true;
+                isOpen = true;
             }
             // The handle is closed unconditionally, including when it is HFILE_ERROR.
             CloseHandle(vHandle);
-            return flag;
+            return isOpen;
         }
         #endregion
 
@@ -1291,16 +1291,16 @@ namespace Alvorio.QB.QingBiaoHelper
             }
             else
             {
-                foreach (string str in strs)
+                foreach (string part in strs)
                 {
                     // An empty part rejects inputs such as "12.", ".5" or a lone "+".
-                    if (string.IsNullOrEmpty(str))
+                    if (string.IsNullOrEmpty(part))
                     {
                         return false;
                     }
                     // Each part is trimmed before matching, so spaces around the digits are
                     // tolerated. More than one dot is rejected above.
-                    if (!Regex.IsMatch(str.Trim(), "^[0-9]*$"))
+                    if (!Regex.IsMatch(part.Trim(), "^[0-9]*$"))
                     {
                         return false;
                     }

@@ -308,18 +308,18 @@ namespace Alvorio.QB.ZLGLCommon
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string CalcSpead(int size, double tms)
         {
-            string str = "";
+            string speedText = "";
             // size is in bytes and tms in seconds, so this is bytes per second. E.g. 3,145,728
             // bytes in 2 s is 1,572,864 B/s, shown as "1.50MB/S". A tms of 0 gives infinity.
             double avgkbs = size / tms;
             if (avgkbs / 1024 / 1024 > 1)
-                str = str + (avgkbs / 1024 / 1024).ToString("0.00") + "MB/S";
+                speedText = speedText + (avgkbs / 1024 / 1024).ToString("0.00") + "MB/S";
             else if (avgkbs / 1024 > 1)
-                str = str + (avgkbs / 1024).ToString("0.00") + "KB/S";
+                speedText = speedText + (avgkbs / 1024).ToString("0.00") + "KB/S";
             else
-                str = str + (avgkbs).ToString("0.00") + "B/S";
+                speedText = speedText + (avgkbs).ToString("0.00") + "B/S";
 
-            return str;
+            return speedText;
         }
         /// <summary>
         /// 时间戳（从1970年1月1日到调用该方法的时间经过的毫秒数）

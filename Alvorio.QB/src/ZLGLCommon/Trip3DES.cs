@@ -23,10 +23,10 @@ namespace Alvorio.QB.ZLGLCommon
 			mCSP.Mode = CipherMode.ECB;
 			mCSP.Padding = PaddingMode.PKCS7;
 			ICryptoTransform cryptoTransform = mCSP.CreateDecryptor(mCSP.Key, mCSP.IV);
-			byte[] array = Convert.FromBase64String(Value);
+			byte[] cipherBytes = Convert.FromBase64String(Value);
 			MemoryStream memoryStream = new MemoryStream();
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
-			cryptoStream.Write(array, 0, array.Length);
+			cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
 			return Encoding.UTF8.GetString(memoryStream.ToArray());

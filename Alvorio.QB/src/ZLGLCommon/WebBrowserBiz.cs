@@ -19,9 +19,9 @@ namespace Alvorio.QB.ZLGLCommon
 				return;
 			}
 			string fileName = Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
-			uint num = GeoEmulationModee(ieVersion);
+			uint emulationMode = GeoEmulationModee(ieVersion);
 			string name = EncryptedStrings.Get(2198);
-			Registry.SetValue(name + EncryptedStrings.Get(2352), fileName, num, RegistryValueKind.DWord);
+			Registry.SetValue(name + EncryptedStrings.Get(2352), fileName, emulationMode, RegistryValueKind.DWord);
 			Registry.SetValue(name + EncryptedStrings.Get(2406), fileName, 1, RegistryValueKind.DWord);
 		}
 

@@ -21,16 +21,16 @@ namespace Alvorio.QB.ZLGLCommon
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string ProfileReadValue(string section, string key, string path)
 		{
-			int num = 255;
+			int bufferSize = 255;
 			StringBuilder retVal;
 			while (true)
 			{
-				retVal = new StringBuilder(num);
-				if (GetPrivateProfileString(section, key, "", retVal, num, path) < num - 1)
+				retVal = new StringBuilder(bufferSize);
+				if (GetPrivateProfileString(section, key, "", retVal, bufferSize, path) < bufferSize - 1)
 				{
 					break;
 				}
-				num *= 2;
+				bufferSize *= 2;
 			}
 			return retVal.ToString().Trim();
 		}

@@ -357,18 +357,18 @@ namespace Alvorio.XSDHelper.Bizlogic
             string nodePath = "";
             if (e.Exception is XmlSchemaValidationException)
             {
-                var obj = ((System.Xml.Schema.XmlSchemaValidationException)(e.Exception)).SourceObject;
+                var sourceObject = ((System.Xml.Schema.XmlSchemaValidationException)(e.Exception)).SourceObject;
 
                 XmlNode node = null;
-                if (obj is XmlAttribute)
+                if (sourceObject is XmlAttribute)
                 {
                     // An attribute's ParentNode is null, so the walk starts from its owner element
                     // instead.
-                    node = (obj as XmlAttribute).OwnerElement;
+                    node = (sourceObject as XmlAttribute).OwnerElement;
                 }
-                else if (obj is XmlNode)
+                else if (sourceObject is XmlNode)
                 {
-                    node = obj as XmlNode;
+                    node = sourceObject as XmlNode;
                 }
 
                 while (node != null)

@@ -18,14 +18,14 @@ namespace Alvorio.XSDHelper.Bizlogic
         /// </summary>
         public static DataRow JsonToDataRow(string json)
         {
-            JObject obj = JObject.Parse(json);
+            JObject jsonObject = JObject.Parse(json);
             DataTable table = new DataTable();
-            foreach (JProperty p in obj.Properties())
+            foreach (JProperty p in jsonObject.Properties())
             {
                 table.Columns.Add(p.Name, typeof(string));
             }
             DataRow row = table.NewRow();
-            foreach (JProperty p in obj.Properties())
+            foreach (JProperty p in jsonObject.Properties())
             {
                 if (p.Value.Type == JTokenType.Null)
                     row[p.Name] = DBNull.Value;

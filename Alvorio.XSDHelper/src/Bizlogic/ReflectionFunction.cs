@@ -20,12 +20,12 @@ namespace Alvorio.XSDHelper.Bizlogic
             {
                 Type t = GetInstance(areaCode);
                 MethodInfo mi = t.GetMethod(methodName, new Type[] { typeof(string) });
-                object obj = Activator.CreateInstance(t);
+                object instance = Activator.CreateInstance(t);
 
                 object[] parameters = new object[1];
                 parameters[0] = jsonObject;
 
-                return (string)mi.Invoke(obj, parameters);
+                return (string)mi.Invoke(instance, parameters);
             }
             catch (Exception ex)
             {

@@ -79,51 +79,51 @@ namespace Alvorio.XSDHelper.Bizlogic
             }
             Assembly assembly = Assembly.LoadFile(path);
             Type type = assembly.GetType("XSDHelper.Bizlogic.XSDCheckHelper");
-            // Calls on obj are bound at runtime, so a missing plugin method throws a binder
+            // Calls on checker are bound at runtime, so a missing plugin method throws a binder
             // exception instead of producing a message. A return value that is not a List<string>
             // throws an invalid cast exception.
-            dynamic obj = Activator.CreateInstance(type);
+            dynamic checker = Activator.CreateInstance(type);
             string isShenHe = "";
             StringBuilder myStringBuilder = new StringBuilder();
             // The fifth argument is a file-kind code, passed to the plugin as a string.
             if (!string.IsNullOrEmpty(zbFilePath))
             {
-                ((List<string>)obj.XsdCheck(zbFilePath, xsdCode, projectType, biaoDuanType, 1.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(zbFilePath, xsdCode, projectType, biaoDuanType, 1.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
             }
             if (!string.IsNullOrEmpty(zbQDFilePath))
             {
-                ((List<string>)obj.XsdCheck(zbQDFilePath, xsdCode, projectType, biaoDuanType, 15.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(zbQDFilePath, xsdCode, projectType, biaoDuanType, 15.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
             }
             if (!string.IsNullOrEmpty(tbFilePath))
             {
-                ((List<string>)obj.XsdCheck(tbFilePath, xsdCode, projectType, biaoDuanType, 2.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(tbFilePath, xsdCode, projectType, biaoDuanType, 2.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
             }
             if (!string.IsNullOrEmpty(tbQDFilePath))
             {
-                ((List<string>)obj.XsdCheck(tbQDFilePath, xsdCode, projectType, biaoDuanType, 16.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(tbQDFilePath, xsdCode, projectType, biaoDuanType, 16.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
             }
             if (!string.IsNullOrEmpty(bdFilePath))
             {
-                ((List<string>)obj.XsdCheck(bdFilePath, xsdCode, projectType, biaoDuanType, 3.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(bdFilePath, xsdCode, projectType, biaoDuanType, 3.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
             }
             if (!string.IsNullOrEmpty(bdQDFilePath))
             {
-                ((List<string>)obj.XsdCheck(bdQDFilePath, xsdCode, projectType, biaoDuanType, 17.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
+                ((List<string>)checker.XsdCheck(bdQDFilePath, xsdCode, projectType, biaoDuanType, 17.ToString(), isShenHe, "", "", "")).ForEach(delegate (string f)
                 {
                     myStringBuilder.Append(f + Environment.NewLine);
                 });
@@ -158,13 +158,13 @@ namespace Alvorio.XSDHelper.Bizlogic
             // nothing logged.
             if (type != null)
             {
-                object obj = Activator.CreateInstance(type);
+                object checker = Activator.CreateInstance(type);
                 MethodInfo GetCountNumberMethod = type.GetMethod("GetCountNumberM");
                 if (GetCountNumberMethod != null)
                 {
                     // The plugin's return value is converted to string through dynamic; a
                     // non-string result throws at runtime.
-                    result = ((dynamic)GetCountNumberMethod.Invoke(obj, new object[]
+                    result = ((dynamic)GetCountNumberMethod.Invoke(checker, new object[]
                     {
                         zbFilePath,
                         tbFilePath
@@ -191,11 +191,11 @@ namespace Alvorio.XSDHelper.Bizlogic
                 Type type = assembly.GetType("XSDHelper.Bizlogic.XSDCheckHelper");
                 if (type != null)
                 {
-                    object obj = Activator.CreateInstance(type);
+                    object checker = Activator.CreateInstance(type);
                     MethodInfo GetCountNumberMethod = type.GetMethod("Fanyi");
                     if (GetCountNumberMethod != null)
                     {
-                        result = ((dynamic)GetCountNumberMethod.Invoke(obj, new object[]
+                        result = ((dynamic)GetCountNumberMethod.Invoke(checker, new object[]
                         {
                         fileType,
                         ErrorInfo

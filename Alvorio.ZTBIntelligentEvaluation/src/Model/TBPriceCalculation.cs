@@ -157,15 +157,15 @@ namespace Alvorio.ZTBIntelligentEvaluation.Model
             // Returns null if the resource name is not embedded in this assembly, and ReadXml will
             // then fail.
             System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-            DataTable dataTable = new DataTable();
-            dataTable.ReadXml(stream);
+            DataTable formulaTable = new DataTable();
+            formulaTable.ReadXml(stream);
             List<FormulaInfo> lstInfo = new List<FormulaInfo>();
-            for (int i = 0; i < dataTable.Rows.Count; i++)
+            for (int i = 0; i < formulaTable.Rows.Count; i++)
             {
                 // A row's sID must parse as an int, or int.Parse throws and no list is returned.
-                if (dataTable.Rows[i]["sType"].Equals(sType))
+                if (formulaTable.Rows[i]["sType"].Equals(sType))
                 {
-                    lstInfo.Add(new FormulaInfo(dataTable.Rows[i]["sName"].ToString(), int.Parse(dataTable.Rows[i]["sID"].ToString()), dataTable.Rows[i]["sValue1Title"].ToString(), dataTable.Rows[i]["sDefVal1"].ToString(), dataTable.Rows[i]["sValue2Title"].ToString(), dataTable.Rows[i]["sDefVal2"].ToString(), dataTable.Rows[i]["sRootClass"].ToString()));
+                    lstInfo.Add(new FormulaInfo(formulaTable.Rows[i]["sName"].ToString(), int.Parse(formulaTable.Rows[i]["sID"].ToString()), formulaTable.Rows[i]["sValue1Title"].ToString(), formulaTable.Rows[i]["sDefVal1"].ToString(), formulaTable.Rows[i]["sValue2Title"].ToString(), formulaTable.Rows[i]["sDefVal2"].ToString(), formulaTable.Rows[i]["sRootClass"].ToString()));
                 }
             }
             return lstInfo;

@@ -35,7 +35,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             // The service expects all parameters nested under a single pageparams object.
             string baseParam = "{\"pageparams\":" + JsonConvert.SerializeObject(param) + "}";
             dynamic jsonObject = JsonConvert.DeserializeObject(new Http().Post(url, baseParam, "content-type: application/json; charset=utf-8"));
-            List<BadBehaviorEntity> list = new List<BadBehaviorEntity>();
+            List<BadBehaviorEntity> badBehaviors = new List<BadBehaviorEntity>();
             // Requires custom.rows in the reply. Each row maps title, person and registration time
             // onto a record.
             foreach (var item in jsonObject.custom.rows)
@@ -47,9 +47,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                     PubDate = item.registeredtime,
 
                 };
-                list.Add(newBadBehavior);
+                badBehaviors.Add(newBadBehavior);
             }
-            return list;
+            return badBehaviors;
         }
         /// <summary>
         /// Looks up the bidder of the current section and numbers its misconduct records.

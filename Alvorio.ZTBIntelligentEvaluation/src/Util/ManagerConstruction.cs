@@ -36,10 +36,10 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             param.Add("pagesize", "12");
             string baseParam = "{\"pageparams\":" + JsonConvert.SerializeObject(param) + "}";
             dynamic jsonObject = JsonConvert.DeserializeObject(new Http().Post(url, baseParam, "application/json; charset=utf-8"));
-            List<PMProjectEntity> list = new List<PMProjectEntity>();
+            List<PMProjectEntity> projects = new List<PMProjectEntity>();
             foreach (var item in jsonObject.custom.rows)
             {
-                list.Add(new PMProjectEntity()
+                projects.Add(new PMProjectEntity()
                 {
                     ProjectName = item.projectname,
                     PMName = item.pmname,
@@ -50,7 +50,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                     AreaName = item.areaname
                 });
             }
-            return list;
+            return projects;
         }
 
         /// <summary>
@@ -60,20 +60,20 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
         /// </summary>
         public List<PMProjectEntity> GetPMProjectsInfo()
         {
-            List<PMProjectEntity> list = new List<PMProjectEntity>();
+            List<PMProjectEntity> projects = new List<PMProjectEntity>();
             List<PingBiao_KaiBiaoTouBiao> lstKaiBiaoTouBiao = PingBiao_KaiBiaoTouBiao.QueryList(ztbHelper.DBOptBase, "", new DBCmdParameter[]
             {
                 new DBCmdParameter { FieldName = "BiaoDuanGuid", DbType = DbType.String, Value = ZTBIntelligentEvaluationGlobalCache.Instance.BiaoDuanGuid }
             });
             if (lstKaiBiaoTouBiao.Count > 0 && !string.IsNullOrEmpty(lstKaiBiaoTouBiao[0].XiangMuJL))
             {
-                list = GetPMProjectsInfo(lstKaiBiaoTouBiao[0].XiangMuJL);
-                for (int i = 0; i < list.Count; i++)
+                projects = GetPMProjectsInfo(lstKaiBiaoTouBiao[0].XiangMuJL);
+                for (int i = 0; i < projects.Count; i++)
                 {
-                    list[i].Xu = i + 1;
+                    projects[i].Xu = i + 1;
                 }
             }
-            return list;
+            return projects;
         }
     }
 }

@@ -35,9 +35,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
 
             itPdf::PdfReader reader = new itPdf::PdfReader(PdfPath);
 
-            int num = reader.NumberOfPages;
+            int pageCount = reader.NumberOfPages;
 
-            for (int i = 1; i <= num; i++)
+            for (int i = 1; i <= pageCount; i++)
             {
                 itPath::ITextExtractionStrategy strategy = new itPath::SimpleTextExtractionStrategy();
                 
@@ -62,15 +62,15 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 // splitting work.
                 if (rgx2.IsMatch(PdfText))
                 {
-                    foreach (string str in CutContent(PdfText))
+                    foreach (string fragment in CutContent(PdfText))
                     {
                         // Each fragment is tested again because only the fragments holding the
                         // keyword are reported; one page can yield several entries.
-                        if (rgx2.IsMatch(str))
+                        if (rgx2.IsMatch(fragment))
                         {
                             OriginalWarnEntity entity = new OriginalWarnEntity();
                             entity.PageNo = "第" + i.ToString() + "页";
-                            entity.Details = str;
+                            entity.Details = fragment;
 
                             entityList.Add(entity);
                         }

@@ -122,19 +122,19 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                 {
                     XmlNode node = xmlDoc.GetElementsByTagName("Project_Info")[0];
 
-                    var obj = PingBiao_BiaoDuan.QueryOne(ziEvalHelper.DBOptBase, "", new DBCmdParameter()
+                    var biaoDuan = PingBiao_BiaoDuan.QueryOne(ziEvalHelper.DBOptBase, "", new DBCmdParameter()
                     {
                         FieldName = "BiaoDuanGuid",
                         DbType = System.Data.DbType.String,
                         Value = ZTBIntelligentEvaluationGlobalCache.Instance.BiaoDuanGuid
                     });
-                    obj.JianSheDw = node.Attributes["JianSheDw"].Value;
-                    obj.BiaoDuanName = node.Attributes["BiaoDuanName"].Value;
-                    obj.BiaoDuanNo = node.Attributes["BiaoDuanNo"].Value;
-                    obj.ZhaoBiaoDL = node.Attributes["ZhaoBiaoDL"].Value;
-                    obj.ProjectName = node.Attributes["ProjectName"].Value;
+                    biaoDuan.JianSheDw = node.Attributes["JianSheDw"].Value;
+                    biaoDuan.BiaoDuanName = node.Attributes["BiaoDuanName"].Value;
+                    biaoDuan.BiaoDuanNo = node.Attributes["BiaoDuanNo"].Value;
+                    biaoDuan.ZhaoBiaoDL = node.Attributes["ZhaoBiaoDL"].Value;
+                    biaoDuan.ProjectName = node.Attributes["ProjectName"].Value;
 
-                    obj.Update(ziEvalHelper.DBOptBase);
+                    biaoDuan.Update(ziEvalHelper.DBOptBase);
 
 
                 }
@@ -776,7 +776,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                     string DanWeiName = xDoc.GetElementsByTagName("TechnicalProposeBasicInfo")[0].Attributes["BuilderName"].Value;
 
 
-                    var obj = PingBiao_KaiBiaoTouBiao.QueryOne(ziEvalHelper.DBOptBase, "", new DBCmdParameter()
+                    var touBiao = PingBiao_KaiBiaoTouBiao.QueryOne(ziEvalHelper.DBOptBase, "", new DBCmdParameter()
                     {
                         FieldName = "BiaoDuanGuid",
                         DbType = System.Data.DbType.String,
@@ -787,8 +787,8 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                         DbType = System.Data.DbType.String,
                         Value = ZTBIntelligentEvaluationGlobalCache.Instance.UserGuid
                     });
-                    obj.DanWeiName = DanWeiName;
-                    obj.Update(ziEvalHelper.DBOptBase);
+                    touBiao.DanWeiName = DanWeiName;
+                    touBiao.Update(ziEvalHelper.DBOptBase);
                 }
                 catch
                 {
@@ -946,33 +946,33 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                 if (p_sImportType.Equals("ImportEcho"))
                 {
                     Type type = assembly.GetType("Alvorio.ZTBIntelligentEvaluation.BLL.Qingbiao.ZTBImportHelper");
-                    dynamic obj = Activator.CreateInstance(type);//创建类型的实例
+                    dynamic importHelper = Activator.CreateInstance(type);//创建类型的实例
 
                     if (type.GetProperty("AreaCode") != null)
                     {
-                        obj.AreaCode = ZTBIntelligentEvaluationGlobalCache.Instance.AreaCode;
+                        importHelper.AreaCode = ZTBIntelligentEvaluationGlobalCache.Instance.AreaCode;
                     }
-                    obj.Init(p_sBiaoDuanGuid, dbOptBase, targetDbConn);
+                    importHelper.Init(p_sBiaoDuanGuid, dbOptBase, targetDbConn);
 
-                    obj.Import(p_sBiaoDuanGuid, File.ReadAllBytes(p_sQDFilePath), dbOptBase, targetDbConn, ProjectType, BiaoDuanType);
+                    importHelper.Import(p_sBiaoDuanGuid, File.ReadAllBytes(p_sQDFilePath), dbOptBase, targetDbConn, ProjectType, BiaoDuanType);
                 }
                 else
                 {
                     Type[] types = assembly.GetTypes();
                     Type type = assembly.GetType("Alvorio.ZTBIntelligentEvaluation.BLL.Qingbiao.ZTBImportHelper");
-                    dynamic obj = Activator.CreateInstance(type);//创建类型的实例
+                    dynamic importHelper = Activator.CreateInstance(type);//创建类型的实例
                     if (type.GetProperty("AreaCode") != null)
                     {
-                        obj.AreaCode = ZTBIntelligentEvaluationGlobalCache.Instance.AreaCode;
+                        importHelper.AreaCode = ZTBIntelligentEvaluationGlobalCache.Instance.AreaCode;
                     }
                     if (p_sImportType.Equals("CreateBD"))
                     {
-                        obj.CreateBD(p_sBiaoDuanGuid, p_sDanWeiGuid, dbOptBase, targetDbConn);
-                        obj.Init(p_sBiaoDuanGuid, p_sDanWeiGuid, p_sDanWeiName, File.ReadAllBytes(p_sQDFilePath), dbOptBase, targetDbConn, ProjectType, BiaoDuanType);
+                        importHelper.CreateBD(p_sBiaoDuanGuid, p_sDanWeiGuid, dbOptBase, targetDbConn);
+                        importHelper.Init(p_sBiaoDuanGuid, p_sDanWeiGuid, p_sDanWeiName, File.ReadAllBytes(p_sQDFilePath), dbOptBase, targetDbConn, ProjectType, BiaoDuanType);
                     }
                     else if (p_sImportType.Equals("ImportTB"))
                     {
-                        obj.Init(p_sBiaoDuanGuid, p_sDanWeiGuid, p_sDanWeiName, p_sQDFilePath, dbOptBase, targetDbConn);
+                        importHelper.Init(p_sBiaoDuanGuid, p_sDanWeiGuid, p_sDanWeiName, p_sQDFilePath, dbOptBase, targetDbConn);
                     }
 
                 }
@@ -1074,21 +1074,21 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
                     {
                         if (lnvc.ContainsKey("IfVirualBidAttach"))
                         {
-                            string str = CombineInDirectory(p_sBiaoShuDirPath + @"\", oldName + ".xml");
-                            if (File.Exists(str))
+                            string attachXmlPath = CombineInDirectory(p_sBiaoShuDirPath + @"\", oldName + ".xml");
+                            if (File.Exists(attachXmlPath))
                             {
-                                File.Delete(str);
+                                File.Delete(attachXmlPath);
                             }
                             byte[] byte_file = System.Convert.FromBase64String(lnvc["Attach"]);
-                            File.WriteAllBytes(str, byte_file);
+                            File.WriteAllBytes(attachXmlPath, byte_file);
                             if (File.Exists(lnvc["BidJGZipPath"]) && Path.GetFullPath(lnvc["BidJGZipPath"]).StartsWith(Path.GetFullPath(p_sBiaoShuDirPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                             {
                                 File.Delete(lnvc["BidJGZipPath"]);
                             }
                             ZipFile zc = new ZipFile();
-                            zc.UnZip(ZipFile.UnzipType.ToNewDirctory, new string[] { str });
+                            zc.UnZip(ZipFile.UnzipType.ToNewDirctory, new string[] { attachXmlPath });
                             fileName = Directory.GetFiles(p_sBiaoShuDirPath + "\\" + oldName.TrimEnd())[0];
-                            File.Delete(str);
+                            File.Delete(attachXmlPath);
                         }
                         else
                         {

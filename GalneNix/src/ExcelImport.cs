@@ -261,14 +261,14 @@ namespace GalneNix
                 // The sheet list is filled only while it is empty, so a reload keeps the user's
                 // chosen sheet. The first time, the choice falls back in order to the sheet named
                 // like the report title, then title + "{PDF}", then the first sheet.
-                Object obj = this.comboBox1.SelectedItem;
+                Object selectedSheet = this.comboBox1.SelectedItem;
                 if (this.comboBox1.Items.Count == 0)
                 {
                     foreach (System.Data.DataRow row in this.sheets.Rows)
                     {
                         this.comboBox1.Items.Add(row["Name"].ToString());
                     }
-                    this.comboBox1.SelectedItem = obj;
+                    this.comboBox1.SelectedItem = selectedSheet;
                     if (this.comboBox1.Items.Count > 0 && this.comboBox1.SelectedIndex == -1)
                         this.comboBox1.SelectedItem = this.lblTitle.Text;
                     if (this.comboBox1.Items.Count > 0 && this.comboBox1.SelectedIndex == -1)
@@ -447,7 +447,7 @@ namespace GalneNix
                 }
                 else
                 {
-                    object[] obj = new object[dt.Columns.Count];
+                    object[] rowValues = new object[dt.Columns.Count];
                     if (dt.Columns.Count > Colcount)
                     {
                         for (int j = 0; j < dt.Columns.Count - Colcount; j++)
@@ -458,8 +458,8 @@ namespace GalneNix
                     }
                     for (int k = 3; k < dt.Rows.Count; k++)
                     {
-                        dt.Rows[k].ItemArray.CopyTo(obj, 0);
-                        tb.Rows.Add(obj);
+                        dt.Rows[k].ItemArray.CopyTo(rowValues, 0);
+                        tb.Rows.Add(rowValues);
                     }
                 }
             }

@@ -89,10 +89,10 @@ namespace GalneNix.Bizlogic
                     ConvertContext.Instance = ConvertContext.CreateInstance(diqu);
                 }
 
-                string str = "";
+                string formTypeNames = "";
                 foreach (string item in ConvertContext.Instance.FormTypelst.Keys)
                 {
-                    str += item + "\r\n";
+                    formTypeNames += item + "\r\n";
                 }
 
                 // Throws KeyNotFoundException for an unknown name; the catch below shows the error

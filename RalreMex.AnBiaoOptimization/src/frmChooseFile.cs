@@ -86,16 +86,16 @@ namespace RalreMex.AnBiaoOptimization
 			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				selectFiles = openFileDialog.FileNames;
-				string text = "";
+				string joinedPaths = "";
 				string[] fileNames = openFileDialog.FileNames;
-				foreach (string text2 in fileNames)
+				foreach (string pickedFile in fileNames)
 				{
 					// Every path gets a trailing ';'. The label trims it, but the tooltip keeps
 					// it.
-					text = text + text2 + ";";
+					joinedPaths = joinedPaths + pickedFile + ";";
 				}
-				txtTechFilePath.Text = text.TrimEnd(';');
-				dSkinToolTip.SetToolTip(txtTechFilePath, text);
+				txtTechFilePath.Text = joinedPaths.TrimEnd(';');
+				dSkinToolTip.SetToolTip(txtTechFilePath, joinedPaths);
 			}
 		}
 
@@ -130,30 +130,30 @@ namespace RalreMex.AnBiaoOptimization
 				new MessageForm("请选择 交底书 文件。", MessageType.Error).ShowDialog(this);
 				return;
 			}
-			string[] array = selectFiles;
-			foreach (string text in array)
+			string[] checkFiles = selectFiles;
+			foreach (string pickedFile in checkFiles)
 			{
 				// A "_tb" hand-over file is rejected only when several files were picked. A single
 				// "_tb" file passes here and is unpacked further down.
-				if (array.Length > 1 && text.ToLower().EndsWith("." + Filter.ToLower() + "_tb"))
+				if (checkFiles.Length > 1 && pickedFile.ToLower().EndsWith("." + Filter.ToLower() + "_tb"))
 				{
 					new MessageForm("请选择 交底书。 \r\n\r\n交底书为：\r\n  xxxx_TechExamFile." + Filter + "_tb", MessageType.Error).ShowDialog(this);
 					return;
 				}
-				if (!File.Exists(text))
+				if (!File.Exists(pickedFile))
 				{
-					new MessageForm("该计价文件,在您的电脑上不存在\r\n" + text, MessageType.Error).ShowDialog(this);
+					new MessageForm("该计价文件,在您的电脑上不存在\r\n" + pickedFile, MessageType.Error).ShowDialog(this);
 					return;
 				}
 			}
 			// An empty name means ReadDWName has already logged the error and shown it to the
 			// user.
-			string text2 = ReadDWName();
-			if (string.IsNullOrEmpty(text2))
+			string dwName = ReadDWName();
+			if (string.IsNullOrEmpty(dwName))
 			{
 				return;
 			}
-			Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.DWName = text2;
+			Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.DWName = dwName;
 			// This tests the label text, not selectFiles. The unpack branch runs only when the
 			// label holds one path ending in "._tb". Several paths are joined with ';', so only
 			// the last one's extension counts.
@@ -181,10 +181,10 @@ namespace RalreMex.AnBiaoOptimization
 				string val2 = new Common().GetXMLProjectFileDWName(val.XmlFilePath);
 				// Both names pass through FormatDanWeiName before comparing, so differences that
 				// it removes do not count as a mismatch.
-				if (!QingBiaoCommonHelper.FormatDanWeiName(val2).Equals(QingBiaoCommonHelper.FormatDanWeiName(text2)))
+				if (!QingBiaoCommonHelper.FormatDanWeiName(val2).Equals(QingBiaoCommonHelper.FormatDanWeiName(dwName)))
 				{
 					new MessageForm("交底书中的单位工程名称与正式工程不匹配，请使用安徽省计价软件进行导入操作。", MessageType.Error).ShowDialog(this);
-					Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("交底书中的单位工程名称：" + val2 + " 正式工程名称：" + text2);
+					Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("交底书中的单位工程名称：" + val2 + " 正式工程名称：" + dwName);
 					return;
 				}
 				string directoryName = Path.GetDirectoryName(val.ProjectFilePath) + "\\Project";
@@ -193,25 +193,25 @@ namespace RalreMex.AnBiaoOptimization
 					new MessageForm("交底书中的单位工程名称可以匹配正式工程，请使用安徽省计价软件进行导入操作。", MessageType.Error).ShowDialog(this);
 					return;
 				}
-				// From here on, array holds the .sdf files of the unpacked Project folder instead
+				// From here on, checkFiles holds the .sdf files of the unpacked Project folder instead
 				// of the picked files. That is the list locked-checked below and handed to
 				// frmCheckNew.
-				array = Directory.GetFiles(directoryName, "*.sdf");
+				checkFiles = Directory.GetFiles(directoryName, "*.sdf");
 			}
-			foreach (string text4 in array)
+			foreach (string checkFile in checkFiles)
 			{
-				bool flag = true;
+				bool fileLocked = true;
 				FileStream streamTest = null;
 				try
 				{
-					// FileShare.None fails while any other process has the file open. flag stays
+					// FileShare.None fails while any other process has the file open. fileLocked stays
 					// true, so the first locked file shows a message and ends the check.
-					streamTest = new FileStream(text4, FileMode.Open, FileAccess.Read, FileShare.None);
-					flag = false;
+					streamTest = new FileStream(checkFile, FileMode.Open, FileAccess.Read, FileShare.None);
+					fileLocked = false;
 				}
 				catch
 				{
-					new MessageForm(text4 + "\r\n\r\n文件所在的工程在进行导入操作时未被关闭(虚拟版本号缓存文件没有删除)。提请服务商重新计算虚拟版本号，或者客户关闭该项目后重新进行文件导入。", MessageType.Error).ShowDialog(this);
+					new MessageForm(checkFile + "\r\n\r\n文件所在的工程在进行导入操作时未被关闭(虚拟版本号缓存文件没有删除)。提请服务商重新计算虚拟版本号，或者客户关闭该项目后重新进行文件导入。", MessageType.Error).ShowDialog(this);
 				}
 				finally
 				{
@@ -220,7 +220,7 @@ namespace RalreMex.AnBiaoOptimization
 						streamTest.Close();
 					}
 				}
-				if (flag)
+				if (fileLocked)
 				{
 					return;
 				}
@@ -236,7 +236,7 @@ namespace RalreMex.AnBiaoOptimization
 			}
 			new frmCheckNew(this)
 			{
-				filePath = array
+				filePath = checkFiles
 			}.ShowDialog(this);
 			// The choices are saved after the comparison dialog closes, whatever its outcome. They
 			// are restored on the next load.
@@ -304,7 +304,7 @@ namespace RalreMex.AnBiaoOptimization
 				Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.AreaName = initAreaName;
 				Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.AreaCode = initAreaCode;
 			}
-			int num = 0;
+			int areaIndex = 0;
 			foreach (Area item in Alvorio.QB.QingBiaoModel.GlobalQingBiao.gSet.Instance.AreasInfo)
 			{
 				DuiLabel duiLabel = new DuiLabel();
@@ -331,9 +331,9 @@ namespace RalreMex.AnBiaoOptimization
 				// SelectedIndexChanged, which writes gPro again from the item.
 				if (Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.AreaName.Equals(item.AreaSmallName))
 				{
-					comboArea.SelectedIndex = num;
+					comboArea.SelectedIndex = areaIndex;
 				}
-				num++;
+				areaIndex++;
 			}
 		}
 
@@ -352,7 +352,7 @@ namespace RalreMex.AnBiaoOptimization
 				Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.ABTypeName = initTypeName;
 				Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.ABTypeCode = initTypeCode;
 			}
-			int num = 0;
+			int typeIndex = 0;
 			// The order of this dictionary is the order of the list. The saved type is matched by
 			// its display name.
 			foreach (KeyValuePair<string, string> item in new Dictionary<string, string>
@@ -396,9 +396,9 @@ namespace RalreMex.AnBiaoOptimization
 				// saved code.
 				if (Alvorio.QB.QingBiaoModel.GlobalQingBiao.gPro.ABTypeName.Equals(item.Value))
 				{
-					comboType.SelectedIndex = num;
+					comboType.SelectedIndex = typeIndex;
 				}
-				num++;
+				typeIndex++;
 			}
 		}
 

@@ -145,12 +145,12 @@ namespace RalreMex.AnBiaoOptimization.CheckControl
                         //修改后的当中有一个是相应的就替换掉
                         if(fileName.ContainsValue(item))
                         {
-                            List<string> str = new List<string>(fileName.Keys);
+                            List<string> fileKeys = new List<string>(fileName.Keys);
                             for(int i =0;i<fileName.Count;i++)
                             {
-                                if(fileName[str[i]].Equals(item))
+                                if(fileName[fileKeys[i]].Equals(item))
                                 {
-                                    fileName[str[i]] = tempPath;
+                                    fileName[fileKeys[i]] = tempPath;
                                 }
                             }
                         }

@@ -70,9 +70,9 @@ namespace RalreMex.Update.Bizlogic
             string ex = "";
             try
             {
-                string str = Get(url, out ex);
+                string listXml = Get(url, out ex);
                 //反序列化xml
-                List<CompleteInfo> updates = new Serialize().DeserializeXmlString<List<CompleteInfo>>(str);
+                List<CompleteInfo> updates = new Serialize().DeserializeXmlString<List<CompleteInfo>>(listXml);
                 //只保留版本比本地版本高的行
                 return updates.Where(a => new Version(a.Version) > new Version(UpConfig.Instance.CurrentVersion)).OrderByDescending(a => new Version(a.Version)).ToList();
             }

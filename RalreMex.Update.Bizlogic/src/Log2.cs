@@ -30,8 +30,8 @@ namespace RalreMex.Update.Bizlogic
             }
             //写入日志
             FileStream fs = new FileStream(todayPath, FileMode.Append, FileAccess.Write);
-            byte[] array = Encoding.Default.GetBytes(a);
-            fs.Write(array, 0, array.Length);
+            byte[] logBytes = Encoding.Default.GetBytes(a);
+            fs.Write(logBytes, 0, logBytes.Length);
             fs.Close();
         }
     }

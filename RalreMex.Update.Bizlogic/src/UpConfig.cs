@@ -269,10 +269,10 @@ namespace RalreMex.Update.Bizlogic
 		{
 			long count = 0L;
 			UpConfig.QueryPerformanceCounter(ref count);
-			long num = count - startTick;
+			long elapsedTicks = count - startTick;
 			// Ticks over ticks per second; e.g. 30,000,000 ticks at 10,000,000 per second gives
 			// 3.0 seconds.
-			return (double)num / (double)UpConfig.freq;
+			return (double)elapsedTicks / (double)UpConfig.freq;
 		}
 	}
 }

@@ -161,9 +161,9 @@ public class MainForm : DSkinForm
             {
                 try
                 {
-                    bool flag3 = CheckHasUpdate();
+                    bool hasUpdate = CheckHasUpdate();
                     Thread.Sleep(1000);
-                    if (!flag3)
+                    if (!hasUpdate)
                     {
                         formControlShow.SetUpdateForm(pboxFinished, pboxDowning, pboxNew, btnNoBG, btnBG, pbarDown,
                             lblPercent, lblShow, lblUpdatePic, 6);
@@ -217,18 +217,18 @@ public class MainForm : DSkinForm
         formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 0, "下载中.请稍候...");
         try
         {
-            string text = Application.StartupPath + "\\SetUp" + use_LnUpdatePackage.Version;
-            if (!Directory.Exists(text))
+            string packagePath = Application.StartupPath + "\\SetUp" + use_LnUpdatePackage.Version;
+            if (!Directory.Exists(packagePath))
             {
-                Directory.CreateDirectory(text);
+                Directory.CreateDirectory(packagePath);
             }
 
-            text = text + "\\" + use_LnUpdatePackage.Version + ".exe";
-            bool flag = DownloadFile(Convert.ToInt32(use_LnUpdatePackage.Size), text, use_LnUpdatePackage.Md5);
-            if (!flag)
+            packagePath = packagePath + "\\" + use_LnUpdatePackage.Version + ".exe";
+            bool downloaded = DownloadFile(Convert.ToInt32(use_LnUpdatePackage.Size), packagePath, use_LnUpdatePackage.Md5);
+            if (!downloaded)
             {
-                flag = DownloadFile(Convert.ToInt32(use_LnUpdatePackage.Size), text, use_LnUpdatePackage.Md5);
-                if (!flag)
+                downloaded = DownloadFile(Convert.ToInt32(use_LnUpdatePackage.Size), packagePath, use_LnUpdatePackage.Md5);
+                if (!downloaded)
                 {
                     new MessageForm("下载失败，请检查您的网络或者前往示例公司下载文件", 2);
                     CloseFrm();
@@ -244,7 +244,7 @@ public class MainForm : DSkinForm
 
             formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 100, "即将完成！");
             Invalidate();
-            Process.Start(text);
+            Process.Start(packagePath);
         }
         catch (ThreadAbortException)
         {
@@ -262,12 +262,12 @@ public class MainForm : DSkinForm
     protected bool DownloadFile(long maxSize, string exePath, string md5check)
     {
         formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 5, "准备下载..");
-        int num = UpConfig.Instance.PackageSize * 1024;
-        long num2 = 0L;
+        int bufferSize = UpConfig.Instance.PackageSize * 1024;
+        long downloadedBytes = 0L;
         if (File.Exists(exePath))
         {
             formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 10, "分析文件...");
-            num2 = new FileInfo(exePath).Length;
+            downloadedBytes = new FileInfo(exePath).Length;
         }
         else
         {
@@ -275,36 +275,36 @@ public class MainForm : DSkinForm
         }
 
         string rowGuid = updatelst[0].RowGuid;
-        double num3 = num2 * 100 / maxSize;
-        if (num3 != 100.0 && !string.IsNullOrEmpty(rowGuid))
+        double percent = downloadedBytes * 100 / maxSize;
+        if (percent != 100.0 && !string.IsNullOrEmpty(rowGuid))
         {
             string updateListUrl = UpConfig.Instance.UpdateListUrl;
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(updatelst[0].Path.Replace("FileNew", updateListUrl));
-            if (num2 > 0)
+            if (downloadedBytes > 0)
             {
-                httpWebRequest.AddRange((int)num2);
+                httpWebRequest.AddRange((int)downloadedBytes);
             }
 
             Stream responseStream = httpWebRequest.GetResponse().GetResponseStream();
-            int num4 = 0;
-            byte[] buffer = new byte[num];
-            formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, (int)num3, "开始下载...");
+            int bytesRead = 0;
+            byte[] buffer = new byte[bufferSize];
+            formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, (int)percent, "开始下载...");
             FileStream fileStream = new FileStream(exePath, FileMode.Open, FileAccess.Write);
-            fileStream.Position = num2;
+            fileStream.Position = downloadedBytes;
             try
             {
                 while (true)
                 {
-                    num4 = responseStream.Read(buffer, 0, buffer.Length);
-                    if (num4 == 0)
+                    bytesRead = responseStream.Read(buffer, 0, buffer.Length);
+                    if (bytesRead == 0)
                     {
                         break;
                     }
 
-                    fileStream.Write(buffer, 0, num4);
-                    num2 += num4;
-                    num3 = num2 * 100 / maxSize;
-                    formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, (int)num3, "正在下载...");
+                    fileStream.Write(buffer, 0, bytesRead);
+                    downloadedBytes += bytesRead;
+                    percent = downloadedBytes * 100 / maxSize;
+                    formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, (int)percent, "正在下载...");
                 }
             }
             catch (Exception ex)
@@ -318,9 +318,9 @@ public class MainForm : DSkinForm
             }
         }
 
-        FileStream fileStream2 = File.Open(exePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-        byte[] value = MD5.Create().ComputeHash(fileStream2);
-        fileStream2.Close();
+        FileStream hashStream = File.Open(exePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+        byte[] value = MD5.Create().ComputeHash(hashStream);
+        hashStream.Close();
         formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 100, "升级下载中...");
         if (md5check.Equals(Convert.ToBase64String(value)))
         {

@@ -110,9 +110,9 @@ namespace TBToolLevelUpTool.Bizlogic
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetSign(Dictionary<string, string> paramsMap, string AppSecret)
 		{
-			string str = convertTreeMap2String(paramsMap, "&");
-			str += "&appSecret=" + AppSecret;
-			byte[] srcData = Encoding.UTF8.GetBytes(str);
+			string signText = convertTreeMap2String(paramsMap, "&");
+			signText += "&appSecret=" + AppSecret;
+			byte[] srcData = Encoding.UTF8.GetBytes(signText);
 			byte[] encryptResult = SM3Hash(srcData);
 			StringBuilder sb = new StringBuilder();
 			for (var i = 0; i < encryptResult.Length; i++)

@@ -251,12 +251,12 @@ namespace TalmeLia.QingBiao.Control.App
         /// <returns></returns>
         private string GetFilterName(string suffixStr)
         {
-            List<string> list = new List<string>();
+            List<string> suffixes = new List<string>();
             // Split never returns an empty array, so the list always has at least one entry.
-            list = list.Union(suffixStr.Split(',')).ToList<string>();
+            suffixes = suffixes.Union(suffixStr.Split(',')).ToList<string>();
             // Duplicate suffixes are merged and each one becomes a "*." pattern. For example,
             // "a,b,a" gives "*.a;*.b". A lone empty suffix gives an empty filter instead of "*.".
-            string filterName = list.Count == 1 && list.Single() == "" ? "" : string.Join(";", list.Select(d => "*." + d));
+            string filterName = suffixes.Count == 1 && suffixes.Single() == "" ? "" : string.Join(";", suffixes.Select(d => "*." + d));
             return filterName;
         }
 

@@ -475,26 +475,26 @@ namespace TalmeLia.QingBiao.Control.Component
         /// </summary>
         private void ChangeWJJYResult(object sender, DuiMouseEventArgs e)
         {
-            string text = Convert.ToString(e.OriginalSource.Text);
-            int temp = 0;
-            if (!string.IsNullOrEmpty(text))
+            string nodeText = Convert.ToString(e.OriginalSource.Text);
+            int nameLength = 0;
+            if (!string.IsNullOrEmpty(nodeText))
             {
                 // Error nodes carry their count in "【n】" after the name, and passing nodes carry
                 // the bare name. Cutting at the bracket, or at the full length when there is none,
                 // gives the same key for both.
-                if (text.IndexOf("【") > -1)
+                if (nodeText.IndexOf("【") > -1)
                 {
-                    temp = text.IndexOf("【");
+                    nameLength = nodeText.IndexOf("【");
                 }
                 else
                 {
-                    temp = text.Length;
+                    nameLength = nodeText.Length;
                 }
-                text = text.Substring(0, temp);
+                nodeText = nodeText.Substring(0, nameLength);
                 // The key is the node text up to the first "【", so "修改痕迹检查【3】" becomes "修改痕迹检查".
                 // It must match a check name that getTreeViewChildNode stored in TableDic, or the
                 // indexer throws KeyNotFoundException.
-                ShowWJJYResult(TableDic[text], text);
+                ShowWJJYResult(TableDic[nodeText], nodeText);
             }
         }
 

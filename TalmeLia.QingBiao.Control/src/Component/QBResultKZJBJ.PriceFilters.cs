@@ -102,24 +102,24 @@ namespace TalmeLia.QingBiao.Control.Component
 			{
 				try
 				{
-					List<QingBiao_Data_KzjBj_RcjDj> list = new List<QingBiao_Data_KzjBj_RcjDj>();
+					List<QingBiao_Data_KzjBj_RcjDj> matchedRows = new List<QingBiao_Data_KzjBj_RcjDj>();
 					// An empty limit restores the full resource list rather than showing an empty
 					// result.
 					if (this.XFLRCJXYTBox.Text != "")
 					{
-						foreach (QingBiao_Data_KzjBj_RcjDj current in GlobalQingBiao.gDate.listKzjBj_RcjDj)
+						foreach (QingBiao_Data_KzjBj_RcjDj rcjRow in GlobalQingBiao.gDate.listKzjBj_RcjDj)
 						{
 							// A row is kept when any one of its four prices, with the "元" suffix
 							// stripped, is strictly below the entered limit. With a limit of 50, a
 							// row with labour at 40元 is kept even if its other prices are 80元. A
 							// non-numeric entry or price throws, is only logged, and leaves the
 							// grid as it was.
-							if (Convert.ToDouble(current.ShowMaterialUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(current.ShowLaborUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(current.ShowMachineUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(current.ShowOverheadUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text))
+							if (Convert.ToDouble(rcjRow.ShowMaterialUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(rcjRow.ShowLaborUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(rcjRow.ShowMachineUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text) || Convert.ToDouble(rcjRow.ShowOverheadUnitPrice.Replace("元", "")) < Convert.ToDouble(this.XFLRCJXYTBox.Text))
 							{
-								list.Add(current);
+								matchedRows.Add(rcjRow);
 							}
 						}
-						this.KZJBJRCJGridList.DataSource = list;
+						this.KZJBJRCJGridList.DataSource = matchedRows;
 						this.KZJBJTBJDGridList = this.formHelper.SetToolTip(this.KZJBJTBJDGridList, false);
 					}
 					else
@@ -141,20 +141,20 @@ namespace TalmeLia.QingBiao.Control.Component
 			{
 				try
 				{
-					List<QingBiao_Data_KzjBj_RcjDj> list = new List<QingBiao_Data_KzjBj_RcjDj>();
+					List<QingBiao_Data_KzjBj_RcjDj> matchedRows = new List<QingBiao_Data_KzjBj_RcjDj>();
 					if (this.XFLRCJDYTBox.Text != "")
 					{
-						foreach (QingBiao_Data_KzjBj_RcjDj current in GlobalQingBiao.gDate.listKzjBj_RcjDj)
+						foreach (QingBiao_Data_KzjBj_RcjDj rcjRow in GlobalQingBiao.gDate.listKzjBj_RcjDj)
 						{
 							// A row is kept when any one of its four prices is strictly above the
 							// entered value. With a value of 50, a row is kept if only its machine
 							// price is 60元.
-							if (Convert.ToDouble(current.ShowMaterialUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(current.ShowLaborUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(current.ShowMachineUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(current.ShowOverheadUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text))
+							if (Convert.ToDouble(rcjRow.ShowMaterialUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(rcjRow.ShowLaborUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(rcjRow.ShowMachineUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text) || Convert.ToDouble(rcjRow.ShowOverheadUnitPrice.Replace("元", "")) > Convert.ToDouble(this.XFLRCJDYTBox.Text))
 							{
-								list.Add(current);
+								matchedRows.Add(rcjRow);
 							}
 						}
-						this.KZJBJRCJGridList.DataSource = list;
+						this.KZJBJRCJGridList.DataSource = matchedRows;
 						this.KZJBJTBJDGridList = this.formHelper.SetToolTip(this.KZJBJTBJDGridList, false);
 					}
 					else
@@ -176,20 +176,20 @@ namespace TalmeLia.QingBiao.Control.Component
 			{
 				try
 				{
-					List<QingBiao_Data_KzjBj_RcjDj> list = new List<QingBiao_Data_KzjBj_RcjDj>();
+					List<QingBiao_Data_KzjBj_RcjDj> matchedRows = new List<QingBiao_Data_KzjBj_RcjDj>();
 					if (this.XFLRCJDDYTBox.Text != "")
 					{
-						foreach (QingBiao_Data_KzjBj_RcjDj current in GlobalQingBiao.gDate.listKzjBj_RcjDj)
+						foreach (QingBiao_Data_KzjBj_RcjDj rcjRow in GlobalQingBiao.gDate.listKzjBj_RcjDj)
 						{
 							// This uses exact double equality on each price. "12.50元" matches an
 							// entry of 12.5, but a price that differs only by rounding does not
 							// match.
-							if (Convert.ToDouble(current.ShowMaterialUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(current.ShowLaborUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(current.ShowMachineUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(current.ShowOverheadUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text))
+							if (Convert.ToDouble(rcjRow.ShowMaterialUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(rcjRow.ShowLaborUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(rcjRow.ShowMachineUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text) || Convert.ToDouble(rcjRow.ShowOverheadUnitPrice.Replace("元", "")) == Convert.ToDouble(this.XFLRCJDDYTBox.Text))
 							{
-								list.Add(current);
+								matchedRows.Add(rcjRow);
 							}
 						}
-						this.KZJBJRCJGridList.DataSource = list;
+						this.KZJBJRCJGridList.DataSource = matchedRows;
 						this.KZJBJTBJDGridList = this.formHelper.SetToolTip(this.KZJBJTBJDGridList, false);
 					}
 					else

@@ -135,7 +135,7 @@ namespace TalmeLia.QingBiao.Control.Component
         /// </summary>
         public void InitComBoBox(List<string> DataS, string type)
         {
-            foreach (string str in DataS)
+            foreach (string itemText in DataS)
             {
                 DuiLabel itemNew = new DuiLabel();
                 itemNew.MouseEnter += new EventHandler<System.Windows.Forms.MouseEventArgs>(this.Areaitem_MouseEnter);
@@ -148,7 +148,7 @@ namespace TalmeLia.QingBiao.Control.Component
                 itemNew.ForeColor = Color.FromArgb(102, 102, 102);
                 itemNew.Font = new System.Drawing.Font("微软雅黑", (float)16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
                 itemNew.TextAlign = ContentAlignment.MiddleLeft;
-                itemNew.Text = str;
+                itemNew.Text = itemText;
                 if (type == "类型")
                 {
                     combSelectType.Items.Add(itemNew);

@@ -40,13 +40,13 @@ namespace Alvorio.ZTBIntelligentEvaluation.DataBase
         /// <summary>One entity per row, each made by create and filled by handle.</summary>
         public List<T> QueryTableLstEntity(CreateEntityHandle create, DBReaderListEntityHandle handle, string sql, params DBCmdParameter[] parameters)
         {
-            List<T> list = new List<T>();
+            List<T> entities = new List<T>();
             using (IDataReader reader = dbOptBase.ExecuteReader(sql, parameters))
             {
                 while (reader.Read())
-                    list.Add(handle(create, reader));
+                    entities.Add(handle(create, reader));
             }
-            return list;
+            return entities;
         }
 
         /// <summary>

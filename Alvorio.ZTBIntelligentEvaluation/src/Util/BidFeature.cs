@@ -68,7 +68,7 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
         {
             // Always returns exactly one entity. If neither query returns rows, its fields keep
             // their defaults.
-            List<BidFeatureEntity> list = new List<BidFeatureEntity>();
+            List<BidFeatureEntity> features = new List<BidFeatureEntity>();
             DataView dv1 = GetBidFeatureDataView1();
             BidFeatureEntity result = new BidFeatureEntity();
             if (dv1.Count > 0)
@@ -95,9 +95,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 result.PrjName = dv2[0]["PrjName"].ToString();
             }
         
-            list.Add(result);
+            features.Add(result);
 
-            return list;
+            return features;
 
         }
     }

@@ -133,88 +133,88 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             // full-width one. Empty pieces are kept.
             if (content.Contains('。')) //如果存在句号
             {
-                foreach (string str in content.Split('。')) 
+                foreach (string sentence in content.Split('。')) 
                 {
-                    if (str.Contains('；')) //如果存在分号
+                    if (sentence.Contains('；')) //如果存在分号
                     {
-                        foreach (string str2 in str.Split('；'))
+                        foreach (string clause in sentence.Split('；'))
                         {
-                            if (str2.Contains('：'))
+                            if (clause.Contains('：'))
                             {
-                                foreach (string str3 in str2.Split('：'))
+                                foreach (string part in clause.Split('：'))
                                 {
-                                    rtnList.Add(str3);
+                                    rtnList.Add(part);
                                 }
                             }
-                            else if(str2.Contains(':'))
+                            else if(clause.Contains(':'))
                             {
-                                foreach (string str3 in str2.Split(':'))
+                                foreach (string part in clause.Split(':'))
                                 {
-                                    rtnList.Add(str3);
+                                    rtnList.Add(part);
                                 }
                             }
                             else
                             {
-                                rtnList.Add(str2);
+                                rtnList.Add(clause);
                             }
                         }
                     }
-                    else if (str.Contains('：')) //如果存在冒号
+                    else if (sentence.Contains('：')) //如果存在冒号
                     {
-                        foreach (string str2 in str.Split('：'))
+                        foreach (string part in sentence.Split('：'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
-                    else if (str.Contains(':'))
+                    else if (sentence.Contains(':'))
                     {
-                        foreach (string str2 in str.Split(':'))
+                        foreach (string part in sentence.Split(':'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
                     else
                     {
-                        rtnList.Add(str);
+                        rtnList.Add(sentence);
                     }
                 }
             }
             else if (content.Contains('；')) //如果存在分号
             {
-                foreach (string str in content.Split('；'))
+                foreach (string clause in content.Split('；'))
                 {
-                    if (str.Contains('：'))
+                    if (clause.Contains('：'))
                     {
-                        foreach (string str2 in str.Split('：'))
+                        foreach (string part in clause.Split('：'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
-                    else if (str.Contains(':'))
+                    else if (clause.Contains(':'))
                     {
-                        foreach (string str2 in str.Split(':'))
+                        foreach (string part in clause.Split(':'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
                     else
                     {
-                        rtnList.Add(str);
+                        rtnList.Add(clause);
                     }
                 }
             }
             else if (content.Contains('：'))
             {
-                foreach (string str in content.Split('：'))
+                foreach (string part in content.Split('：'))
                 {
-                    rtnList.Add(str);
+                    rtnList.Add(part);
                 }
             }
             else if(content.Contains(':'))
             {
-                foreach (string str in content.Split(':'))
+                foreach (string part in content.Split(':'))
                 {
-                    rtnList.Add(str);
+                    rtnList.Add(part);
                 }
             }
             else

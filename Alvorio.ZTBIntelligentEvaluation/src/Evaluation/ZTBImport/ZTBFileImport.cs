@@ -155,18 +155,18 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.ZTBImport
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(p_sZBFilePath);
-            XmlNode xmlNode = xmlDoc.DocumentElement.SelectSingleNode("BidEvaluation_SectionFile");
-            if (xmlNode == null)
+            XmlNode sectionNode = xmlDoc.DocumentElement.SelectSingleNode("BidEvaluation_SectionFile");
+            if (sectionNode == null)
             {
-                xmlNode = xmlDoc.DocumentElement.SelectSingleNode("BidEvaluation_SectionZipFile");
+                sectionNode = xmlDoc.DocumentElement.SelectSingleNode("BidEvaluation_SectionZipFile");
             }
-            if (xmlNode == null)
+            if (sectionNode == null)
             {
                 throw new Exception($@"无法解析通过标段导出的zip文件或标段文件");
             }
 
             string sZbAttachZipPath = TempPath + "/.zb";
-            byte[] binary_data = Convert.FromBase64String(xmlNode.InnerXml);
+            byte[] binary_data = Convert.FromBase64String(sectionNode.InnerXml);
             FileStream fs = null;
             BinaryWriter bw = null;
 

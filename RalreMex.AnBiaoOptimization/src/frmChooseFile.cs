@@ -177,17 +177,17 @@ namespace RalreMex.AnBiaoOptimization
 				}
 				// The helper's result is dynamic. XmlFilePath and ProjectFilePath are resolved
 				// only at run time, so a missing member fails at run time, not at build.
-				dynamic val = new QBFileDecompressHelper().SeparateTB(txtTechFilePath.Text, AppDomain.CurrentDomain.BaseDirectory + "AnJian");
-				string val2 = new Common().GetXMLProjectFileDWName(val.XmlFilePath);
+				dynamic unpacked = new QBFileDecompressHelper().SeparateTB(txtTechFilePath.Text, AppDomain.CurrentDomain.BaseDirectory + "AnJian");
+				string techDwName = new Common().GetXMLProjectFileDWName(unpacked.XmlFilePath);
 				// Both names pass through FormatDanWeiName before comparing, so differences that
 				// it removes do not count as a mismatch.
-				if (!QingBiaoCommonHelper.FormatDanWeiName(val2).Equals(QingBiaoCommonHelper.FormatDanWeiName(dwName)))
+				if (!QingBiaoCommonHelper.FormatDanWeiName(techDwName).Equals(QingBiaoCommonHelper.FormatDanWeiName(dwName)))
 				{
 					new MessageForm("交底书中的单位工程名称与正式工程不匹配，请使用安徽省计价软件进行导入操作。", MessageType.Error).ShowDialog(this);
-					Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("交底书中的单位工程名称：" + val2 + " 正式工程名称：" + dwName);
+					Alvorio.ZTBIntelligentEvaluation.Common.Log.Write2LogFiles("交底书中的单位工程名称：" + techDwName + " 正式工程名称：" + dwName);
 					return;
 				}
-				string directoryName = Path.GetDirectoryName(val.ProjectFilePath) + "\\Project";
+				string directoryName = Path.GetDirectoryName(unpacked.ProjectFilePath) + "\\Project";
 				if (!Directory.Exists(directoryName))
 				{
 					new MessageForm("交底书中的单位工程名称可以匹配正式工程，请使用安徽省计价软件进行导入操作。", MessageType.Error).ShowDialog(this);

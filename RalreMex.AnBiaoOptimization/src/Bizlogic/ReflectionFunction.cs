@@ -25,8 +25,8 @@ namespace RalreMex.AnBiaoOptimization.Bizlogic
                 object[] parm = new object[] { jsonObject };//对象数组为这个方法的实参赋值 无参数方法这里要写 null
                 // A plug-in returning something other than string fails the cast and falls into
                 // the catch below.
-                string str = (string)Method.Invoke(o, parm);//动态调用方法     
-                return str;
+                string result = (string)Method.Invoke(o, parm);//动态调用方法     
+                return result;
             }
             catch
             {
@@ -45,8 +45,8 @@ namespace RalreMex.AnBiaoOptimization.Bizlogic
             MethodInfo Method = ty.GetMethod("ExecuteAPI_DataView", new Type[] { typeof(string) });//获得它所包含的方法         
             object o = Activator.CreateInstance(ty);//实例化构造一个类的实例
             object[] parm = new object[] { jsonObject };//对象数组为这个方法的实参赋值 无参数方法这里要写 null
-            DataView str = (DataView)Method.Invoke(o, parm);//动态调用方法     
-            return str;
+            DataView dataView = (DataView)Method.Invoke(o, parm);//动态调用方法     
+            return dataView;
         }
 
         //API函数返回Dictionary

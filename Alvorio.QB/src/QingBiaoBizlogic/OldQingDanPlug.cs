@@ -258,9 +258,9 @@ namespace Alvorio.QB.QingBiaoBizlogic
                     // open their own connections or use the Database object.
                     if (DoQingBiao())
                     {
-                        bool result = GetOldQBQBResult(db, GlobalQingBiao.gPro.IsKzj);
-                        bool result2 = GetOldQBTBTZ(db, _tbQDFile);
-                        if (!result || !result2)
+                        bool qbResultRead = GetOldQBQBResult(db, GlobalQingBiao.gPro.IsKzj);
+                        bool tbtzRead = GetOldQBTBTZ(db, _tbQDFile);
+                        if (!qbResultRead || !tbtzRead)
                         {
                             new MessageForm("生成图形失败,请检查文件是否为最新版本,生成图表前请不要关闭客户端", 2).ShowDialog();
                             return false;
@@ -392,9 +392,9 @@ namespace Alvorio.QB.QingBiaoBizlogic
 
                 if (DoQingBiao())
                 {
-                    bool result = GetOldQBQBResult(db, GlobalQingBiao.gPro.IsKzj);
-                    bool result2 = GetOldQBTBTZ(db, lastTbQDFile);
-                    if (!result || !result2)
+                    bool qbResultRead = GetOldQBQBResult(db, GlobalQingBiao.gPro.IsKzj);
+                    bool tbtzRead = GetOldQBTBTZ(db, lastTbQDFile);
+                    if (!qbResultRead || !tbtzRead)
                     {
                         new MessageForm("生成图形失败,请检查文件是否为最新版本,生成图表前请不要关闭客户端", 2).ShowDialog();
                         return false;

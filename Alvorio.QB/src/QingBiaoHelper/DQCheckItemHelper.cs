@@ -61,13 +61,13 @@ namespace Alvorio.QB.QingBiaoHelper
 
                     System.Xml.XmlElement addeElements = (System.Xml.XmlElement)node;
 
-                    System.Xml.XmlNodeList nodes1 = node.SelectNodes("DQItems/item");
+                    System.Xml.XmlNodeList itemNodes = node.SelectNodes("DQItems/item");
                     QingBiao_Set_DQCheckInfo model = new QingBiao_Set_DQCheckInfo();
                     List<QingBiao_Set_DQCheckInfoMx> mxs = new List<QingBiao_Set_DQCheckInfoMx>();
                    
-                    foreach (System.Xml.XmlNode node1 in nodes1)
+                    foreach (System.Xml.XmlNode itemNode in itemNodes)
                     {
-                        System.Xml.XmlElement item = (System.Xml.XmlElement)node1;
+                        System.Xml.XmlElement item = (System.Xml.XmlElement)itemNode;
                         QingBiao_Set_DQCheckInfoMx info = new QingBiao_Set_DQCheckInfoMx();
 
                         info.Xh = item.GetAttribute("xh");

@@ -619,16 +619,16 @@ namespace Alvorio.QB.QingBiaoHelper
                 {
                     if (item.DanWeiGuid == "BD001" && item.BiaoDuanGuid == "BD001" && item.JjcxId == "4")
                     {
-                        foreach (QingBiao_Data_KzjBj_CsfDj item1 in GlobalQingBiao.gDate.listKzjBj_CsfDj)
+                        foreach (QingBiao_Data_KzjBj_CsfDj csfDj in GlobalQingBiao.gDate.listKzjBj_CsfDj)
                         {
                             // Rows are matched on MeasureItemId only, so rows in different unit
                             // projects that share an item code are all updated.
-                            if (item1.MeasureItemId == item.Bh)
+                            if (csfDj.MeasureItemId == item.Bh)
                             {
-                                item1.ZongHeTotalPrice = (double)item.Dj;
+                                csfDj.ZongHeTotalPrice = (double)item.Dj;
                                 // A zero total shows "--". Example: unit 50 and total 40 give
                                 // (50-40)/40 = "25.00%".
-                                item1.ShowUnitPercent = item1.ZongHeTotalPrice == 0 ? "--" : ((item1.ZongHeUnitPrice - item1.ZongHeTotalPrice) / item1.ZongHeTotalPrice).ToString("0.00%");
+                                csfDj.ShowUnitPercent = csfDj.ZongHeTotalPrice == 0 ? "--" : ((csfDj.ZongHeUnitPrice - csfDj.ZongHeTotalPrice) / csfDj.ZongHeTotalPrice).ToString("0.00%");
 
                             }
                         }

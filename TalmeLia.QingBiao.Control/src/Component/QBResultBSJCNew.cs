@@ -206,20 +206,20 @@ namespace TalmeLia.QingBiao.Control.Component
             scTblNode.Open();
 
             //为叶子节点添加单击事件
-            foreach (DSkinTreeViewNode node1 in BSJCTreeVeiw.Nodes)
+            foreach (DSkinTreeViewNode rootNode in BSJCTreeVeiw.Nodes)
             {
                 // The handler depends on the parent node's text. Children of "投标文件检查" open the
                 // failure grid. Children of "电子评标检查" reopen the bid notice data. Renaming either
                 // root text silently drops the click handler.
-                foreach (DSkinTreeViewNode node2 in node1.Nodes)
+                foreach (DSkinTreeViewNode checkNode in rootNode.Nodes)
                 {
-                    if (node1.Text == "投标文件检查")
+                    if (rootNode.Text == "投标文件检查")
                     {
-                        node2.Item.MouseClick += ChangeWJJYResult;
+                        checkNode.Item.MouseClick += ChangeWJJYResult;
                     }
-                    else if (node1.Text == "电子评标检查")
+                    else if (rootNode.Text == "电子评标检查")
                     {
-                        node2.Item.MouseClick += ChangeTBTZResult;
+                        checkNode.Item.MouseClick += ChangeTBTZResult;
                     }
                 }
              

@@ -157,9 +157,9 @@ namespace TalmeLia.QingBiao.Control.Template
                         // layout would make the cast throw.
                         childitem.Item.Controls[0].BackColor = System.Drawing.Color.White;
                         var sTreeViewNodeTemplate = (DSkinTreeViewNodeTemplate)childitem.Item.Controls[0];
-                        foreach (var item1 in sTreeViewNodeTemplate.Controls)
+                        foreach (var control in sTreeViewNodeTemplate.Controls)
                         {
-                            var mylbl = item1 as DuiLabel;
+                            var mylbl = control as DuiLabel;
                             if (mylbl!=null&& mylbl.Name==ResourceStrings.StringTable.ZZjUuhaX4(16384))
                             {
                                 mylbl.Visible = false;

@@ -147,26 +147,26 @@ namespace TalmeLia.QingBiao.Control.Template
         private void BSJCTViewNodeErrTemplate_MouseClick(object sender, DuiMouseEventArgs e)
         {
             DSkinTreeViewNodeTemplate viewNodeTemplate = sender as DSkinTreeViewNodeTemplate;
-            DSkinTreeViewNode node1 = viewNodeTemplate.Node;
-            DSkinTreeViewNode node2 = (DSkinTreeViewNode)node1.ParentNode;
+            DSkinTreeViewNode clickedNode = viewNodeTemplate.Node;
+            DSkinTreeViewNode groupNode = (DSkinTreeViewNode)clickedNode.ParentNode;
             // Assumes the clicked node sits exactly two levels under the tree view; a different
             // depth makes these casts fail.
-            DSkinTreeView treeView = (DSkinTreeView)node2.ParentNode;
+            DSkinTreeView treeView = (DSkinTreeView)groupNode.ParentNode;
             foreach (DSkinTreeViewNode dSkinTreeViewNode in (IEnumerable)treeView.Nodes)
             {
-                foreach (DSkinTreeViewNode node3 in (IEnumerable)dSkinTreeViewNode.Nodes)
+                foreach (DSkinTreeViewNode leafNode in (IEnumerable)dSkinTreeViewNode.Nodes)
                 {
                     // Matching is by Text, so when nodes share a text JudgeCheckItem runs once for
                     // each of them.
-                    if (node1.Text == node3.Text)
+                    if (clickedNode.Text == leafNode.Text)
                     {
                         JudgeCheckItem();
                     }
                     else
                     {
-                        node3.Item.Controls[0].BackColor = Color.White;
+                        leafNode.Item.Controls[0].BackColor = Color.White;
                         // Assumes each node's first item control is its template.
-                        DSkinTreeViewNodeTemplate item = (DSkinTreeViewNodeTemplate)node3.Item.Controls[0];
+                        DSkinTreeViewNodeTemplate item = (DSkinTreeViewNodeTemplate)leafNode.Item.Controls[0];
                         foreach (object control in item.Controls)
                         {
                             DuiLabel duiLabel = control as DuiLabel;

@@ -35,9 +35,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
 
             itPdf::PdfReader reader = new itPdf::PdfReader(PdfPath);
 
-            int num = reader.NumberOfPages;
+            int pageCount = reader.NumberOfPages;
 
-            for (int i = 1; i <= num; i++)
+            for (int i = 1; i <= pageCount; i++)
             {
                 itPath::ITextExtractionStrategy strategy = new itPath::SimpleTextExtractionStrategy();
                 
@@ -62,15 +62,15 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
                 // splitting work.
                 if (rgx2.IsMatch(PdfText))
                 {
-                    foreach (string str in CutContent(PdfText))
+                    foreach (string fragment in CutContent(PdfText))
                     {
                         // Each fragment is tested again because only the fragments holding the
                         // keyword are reported; one page can yield several entries.
-                        if (rgx2.IsMatch(str))
+                        if (rgx2.IsMatch(fragment))
                         {
                             OriginalWarnEntity entity = new OriginalWarnEntity();
                             entity.PageNo = "第" + i.ToString() + "页";
-                            entity.Details = str;
+                            entity.Details = fragment;
 
                             entityList.Add(entity);
                         }
@@ -133,88 +133,88 @@ namespace Alvorio.ZTBIntelligentEvaluation.Util
             // full-width one. Empty pieces are kept.
             if (content.Contains('。')) //如果存在句号
             {
-                foreach (string str in content.Split('。')) 
+                foreach (string sentence in content.Split('。')) 
                 {
-                    if (str.Contains('；')) //如果存在分号
+                    if (sentence.Contains('；')) //如果存在分号
                     {
-                        foreach (string str2 in str.Split('；'))
+                        foreach (string clause in sentence.Split('；'))
                         {
-                            if (str2.Contains('：'))
+                            if (clause.Contains('：'))
                             {
-                                foreach (string str3 in str2.Split('：'))
+                                foreach (string part in clause.Split('：'))
                                 {
-                                    rtnList.Add(str3);
+                                    rtnList.Add(part);
                                 }
                             }
-                            else if(str2.Contains(':'))
+                            else if(clause.Contains(':'))
                             {
-                                foreach (string str3 in str2.Split(':'))
+                                foreach (string part in clause.Split(':'))
                                 {
-                                    rtnList.Add(str3);
+                                    rtnList.Add(part);
                                 }
                             }
                             else
                             {
-                                rtnList.Add(str2);
+                                rtnList.Add(clause);
                             }
                         }
                     }
-                    else if (str.Contains('：')) //如果存在冒号
+                    else if (sentence.Contains('：')) //如果存在冒号
                     {
-                        foreach (string str2 in str.Split('：'))
+                        foreach (string part in sentence.Split('：'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
-                    else if (str.Contains(':'))
+                    else if (sentence.Contains(':'))
                     {
-                        foreach (string str2 in str.Split(':'))
+                        foreach (string part in sentence.Split(':'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
                     else
                     {
-                        rtnList.Add(str);
+                        rtnList.Add(sentence);
                     }
                 }
             }
             else if (content.Contains('；')) //如果存在分号
             {
-                foreach (string str in content.Split('；'))
+                foreach (string clause in content.Split('；'))
                 {
-                    if (str.Contains('：'))
+                    if (clause.Contains('：'))
                     {
-                        foreach (string str2 in str.Split('：'))
+                        foreach (string part in clause.Split('：'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
-                    else if (str.Contains(':'))
+                    else if (clause.Contains(':'))
                     {
-                        foreach (string str2 in str.Split(':'))
+                        foreach (string part in clause.Split(':'))
                         {
-                            rtnList.Add(str2);
+                            rtnList.Add(part);
                         }
                     }
                     else
                     {
-                        rtnList.Add(str);
+                        rtnList.Add(clause);
                     }
                 }
             }
             else if (content.Contains('：'))
             {
-                foreach (string str in content.Split('：'))
+                foreach (string part in content.Split('：'))
                 {
-                    rtnList.Add(str);
+                    rtnList.Add(part);
                 }
             }
             else if(content.Contains(':'))
             {
-                foreach (string str in content.Split(':'))
+                foreach (string part in content.Split(':'))
                 {
-                    rtnList.Add(str);
+                    rtnList.Add(part);
                 }
             }
             else

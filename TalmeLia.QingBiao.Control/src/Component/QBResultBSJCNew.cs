@@ -206,20 +206,20 @@ namespace TalmeLia.QingBiao.Control.Component
             scTblNode.Open();
 
             //为叶子节点添加单击事件
-            foreach (DSkinTreeViewNode node1 in BSJCTreeVeiw.Nodes)
+            foreach (DSkinTreeViewNode rootNode in BSJCTreeVeiw.Nodes)
             {
                 // The handler depends on the parent node's text. Children of "投标文件检查" open the
                 // failure grid. Children of "电子评标检查" reopen the bid notice data. Renaming either
                 // root text silently drops the click handler.
-                foreach (DSkinTreeViewNode node2 in node1.Nodes)
+                foreach (DSkinTreeViewNode checkNode in rootNode.Nodes)
                 {
-                    if (node1.Text == "投标文件检查")
+                    if (rootNode.Text == "投标文件检查")
                     {
-                        node2.Item.MouseClick += ChangeWJJYResult;
+                        checkNode.Item.MouseClick += ChangeWJJYResult;
                     }
-                    else if (node1.Text == "电子评标检查")
+                    else if (rootNode.Text == "电子评标检查")
                     {
-                        node2.Item.MouseClick += ChangeTBTZResult;
+                        checkNode.Item.MouseClick += ChangeTBTZResult;
                     }
                 }
              
@@ -475,26 +475,26 @@ namespace TalmeLia.QingBiao.Control.Component
         /// </summary>
         private void ChangeWJJYResult(object sender, DuiMouseEventArgs e)
         {
-            string text = Convert.ToString(e.OriginalSource.Text);
-            int temp = 0;
-            if (!string.IsNullOrEmpty(text))
+            string nodeText = Convert.ToString(e.OriginalSource.Text);
+            int nameLength = 0;
+            if (!string.IsNullOrEmpty(nodeText))
             {
                 // Error nodes carry their count in "【n】" after the name, and passing nodes carry
                 // the bare name. Cutting at the bracket, or at the full length when there is none,
                 // gives the same key for both.
-                if (text.IndexOf("【") > -1)
+                if (nodeText.IndexOf("【") > -1)
                 {
-                    temp = text.IndexOf("【");
+                    nameLength = nodeText.IndexOf("【");
                 }
                 else
                 {
-                    temp = text.Length;
+                    nameLength = nodeText.Length;
                 }
-                text = text.Substring(0, temp);
+                nodeText = nodeText.Substring(0, nameLength);
                 // The key is the node text up to the first "【", so "修改痕迹检查【3】" becomes "修改痕迹检查".
                 // It must match a check name that getTreeViewChildNode stored in TableDic, or the
                 // indexer throws KeyNotFoundException.
-                ShowWJJYResult(TableDic[text], text);
+                ShowWJJYResult(TableDic[nodeText], nodeText);
             }
         }
 

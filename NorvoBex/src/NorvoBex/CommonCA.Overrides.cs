@@ -35,8 +35,8 @@ namespace NorvoBex
         public int CreateBDFile(string strOrgFilePath, string strBDFilePath, string BDGuid, string UserIdentifier, string ZBRPublicKey, string BDFileDigitalSignal, string BDFileDigitalSignalHash, string BiaoDuanNo, string BiaoDuanName, string UnitName, string Version, string SoftName, string CAType, string PlatFormCode)
         {
             FileStream stream = null;
-            FileStream stream2 = null;
-            FileStream stream3 = null;
+            FileStream tempStream = null;
+            FileStream sourceStream = null;
             try
             {
                 this.ShowLog("准备判断文件是否有效" + DateTime.Now.ToString());
@@ -47,9 +47,9 @@ namespace NorvoBex
                 this.ShowLog("准备打开要创建的控制价文件信封" + strBDFilePath + DateTime.Now.ToString());
                 // The .tmp file receives exactly the Base64 text written into BDFileContent, so
                 // Ehash can be computed over that text alone.
-                string s = strBDFilePath + ".tmp";
+                string tempFilePath = strBDFilePath + ".tmp";
                 stream = File.Open(strBDFilePath, FileMode.Create, FileAccess.Write);
-                stream2 = File.Open(s, FileMode.Create, FileAccess.Write);
+                tempStream = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
                 this.ShowLog("准备写入头部");
                 WriteFileStr(stream, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n");
                 WriteFileStr(stream, "<BDFile xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">\r\n");
@@ -64,27 +64,27 @@ namespace NorvoBex
                 byte[] buffer = new byte[0x309];
                 byte[] dst = new byte[0x4b0];
                 int srcOff = 0;
-                int num2 = 0;
+                int totalRead = 0;
                 long length = new FileInfo(strOrgFilePath).Length;
-                stream3 = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                sourceStream = File.Open(strOrgFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // Stops on end of stream or once the byte count reaches the length taken before
                 // opening. An empty source gives an empty BDFileContent.
                 do
                 {
-                    srcOff = stream3.Read(buffer, 0, 0x300);
+                    srcOff = sourceStream.Read(buffer, 0, 0x300);
                     if (srcOff == 0)
                     {
                         break;
                     }
-                    num2 += srcOff;
+                    totalRead += srcOff;
                     srcOff = ComFunction.Base64Enc(buffer, dst, srcOff);
                     stream.Write(dst, 0, srcOff);
-                    stream2.Write(dst, 0, srcOff);
+                    tempStream.Write(dst, 0, srcOff);
                 }
-                while (num2 < length);
-                stream3.Close();
+                while (totalRead < length);
+                sourceStream.Close();
                 // The temp stream must be closed here, before HashFile reads it further down.
-                stream2.Close();
+                tempStream.Close();
                 WriteFileStr(stream, "</BDFileContent>\r\n");
                 str2 = string.Format("准备写入招标人签名证书公钥ZBRPublicKey" + DateTime.Now.ToString(), new object[0]);
                 this.ShowLog(str2);
@@ -107,20 +107,20 @@ namespace NorvoBex
                 WriteXMLNode(stream, "UnitName", UnitName);
                 // This one timestamp feeds both CreateData and the PlatFormCodeHash input, so the
                 // two stay consistent.
-                string str4 = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
-                WriteXMLNode(stream, "CreateData", str4);
+                string createDate = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+                WriteXMLNode(stream, "CreateData", createDate);
                 WriteXMLNode(stream, "Version", Version);
                 WriteXMLNode(stream, "SoftName", SoftName);
                 // The SHA1 is taken over the Base64 text, not the original file bytes. The temp
                 // file is deleted right after.
-                string str5 = ComFunction.HashFile(s, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-                File.Delete(s);
+                string ehash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+                File.Delete(tempFilePath);
                 WriteXMLNode(stream, "CheckNo", this.EncryptStr("<ENCRYPTION_KEY>", BDFileDigitalSignal));
-                WriteXMLNode(stream, "Ehash", str5);
+                WriteXMLNode(stream, "Ehash", ehash);
                 WriteXMLNode(stream, "PlatFormCode", PlatFormCode);
                 // The hash input is the CreateData string followed directly by PlatFormCode, with
                 // no separator.
-                str2 = str4 + PlatFormCode;
+                str2 = createDate + PlatFormCode;
                 str2 = ComFunction.HashString(str2);
                 WriteXMLNode(stream, "PlatFormCodeHash", str2);
                 WriteFileStr(stream, "</BDFile>\r\n");
@@ -135,13 +135,13 @@ namespace NorvoBex
             }
             finally
             {
-                if (stream3 != null)
+                if (sourceStream != null)
                 {
-                    stream3.Close();
+                    sourceStream.Close();
                 }
-                if (stream2 != null)
+                if (tempStream != null)
                 {
-                    stream2.Close();
+                    tempStream.Close();
                 }
                 if (stream != null)
                 {
@@ -191,17 +191,17 @@ namespace NorvoBex
                 this.ShowLog("请选择投标人加密证书！");
                 return "";
             }
-            string f = "";
+            string certFilePath = "";
             string path = System.Windows.Forms.Application.StartupPath + @"\NorvoBex";
             CreateDir(path, false);
             X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(str));
             string serialNumber = certificate.SerialNumber;
-            f = path + @"\" + serialNumber + ".cer";
+            certFilePath = path + @"\" + serialNumber + ".cer";
             try
             {
-                if (File.Exists(f))
+                if (File.Exists(certFilePath))
                 {
-                    File.Delete(f);
+                    File.Delete(certFilePath);
                 }
             }
             catch (Exception)
@@ -216,11 +216,11 @@ namespace NorvoBex
                 str = "-----BEGIN CERTIFICATE-----" + Environment.NewLine + str + Environment.NewLine + "-----END CERTIFICATE-----";
             }
             // Append works like create here because any earlier file was deleted above.
-            FileStream stream = File.Open(f, FileMode.Append, FileAccess.Write);
+            FileStream stream = File.Open(certFilePath, FileMode.Append, FileAccess.Write);
             byte[] bytes = Encoding.UTF8.GetBytes(str);
             stream.Write(bytes, 0, bytes.Length);
             stream.Close();
-            return f;
+            return certFilePath;
         }
 
         public override string GetCertType(byte[] bysCert)
@@ -239,14 +239,14 @@ namespace NorvoBex
                 string strDev = GetCertSN();
                 string signcert = GetCertConext();
                 string encryptCert = GetCertEncrypt();
-                string str7 = GetDeviceNum();
-                JObject obj2 = new JObject {
+                string deviceNum = GetDeviceNum();
+                JObject certJson = new JObject {
                     ["sn"] = strDev,
                     ["signcert"] = signcert,
                     ["enccert"] = encryptCert,
-                    ["dev"] = str7
+                    ["dev"] = deviceNum
                 };
-                return ComFunction.Init(ComFunction.EncrySkByPin(obj2.ToString(), ComFunction.GetSK()));
+                return ComFunction.Init(ComFunction.EncrySkByPin(certJson.ToString(), ComFunction.GetSK()));
             }
             catch (Exception)
             {
@@ -273,10 +273,10 @@ namespace NorvoBex
         {
             try
             {
-                JObject obj2 = JObject.Parse(OrgData);
-                string str2 = obj2["tbkey"].ToString();
-                string str3 = obj2["createData"].ToString();
-                return ComFunction.EncryptAES(str3 + "@" + this.GetMACAddr() + "@" + this.GetHardDiskID() + "@" + str2, pwd);
+                JObject orgJson = JObject.Parse(OrgData);
+                string tbKey = orgJson["tbkey"].ToString();
+                string createData = orgJson["createData"].ToString();
+                return ComFunction.EncryptAES(createData + "@" + this.GetMACAddr() + "@" + this.GetHardDiskID() + "@" + tbKey, pwd);
             }
             catch (Exception exception)
             {
@@ -293,19 +293,19 @@ namespace NorvoBex
         public override bool CheckZBRCerType(string strZBRCerBase64)
         {
             X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(strZBRCerBase64));
-            string str = "";
+            string keyUsages = "";
             X509ExtensionEnumerator enumerator = certificate.Extensions.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 X509Extension current = enumerator.Current;
                 if (current.Oid.Value == "2.5.29.15")
                 {
-                    X509KeyUsageExtension extension3 = (X509KeyUsageExtension)current;
-                    this.ShowLog("Key Usage:" + extension3.KeyUsages.ToString());
-                    str = extension3.KeyUsages.ToString();
+                    X509KeyUsageExtension keyUsage = (X509KeyUsageExtension)current;
+                    this.ShowLog("Key Usage:" + keyUsage.KeyUsages.ToString());
+                    keyUsages = keyUsage.KeyUsages.ToString();
                 }
             }
-            if (!str.ToUpper().Contains("ENCIPHERMENT") && !str.ToUpper().Contains("DATAENVIPHERMENT"))
+            if (!keyUsages.ToUpper().Contains("ENCIPHERMENT") && !keyUsages.ToUpper().Contains("DATAENVIPHERMENT"))
             {
                 this.ShowLog("当前传入证书非加密证书，请确认！！\r\n对应招标人证书Base64为：" + strZBRCerBase64);
                 return false;
@@ -331,13 +331,13 @@ namespace NorvoBex
             requestStream.Write(bytes, 0, bytes.Length);
             requestStream.Close();
             WebResponse response = request.GetResponse();
-            Stream stream2 = response.GetResponseStream();
-            StreamReader reader = new StreamReader(stream2);
-            string str = reader.ReadToEnd();
+            Stream responseStream = response.GetResponseStream();
+            StreamReader reader = new StreamReader(responseStream);
+            string responseText = reader.ReadToEnd();
             reader.Close();
-            stream2.Close();
+            responseStream.Close();
             response.Close();
-            return str;
+            return responseText;
         }
 
         public override AlvorioCAType.EpCertType CertType()
@@ -365,13 +365,13 @@ namespace NorvoBex
                 }
                 if (this.IsCheckOverdue())
                 {
-                    string str = this.GetCertContent(strZBBase, AlvorioCAType.X509Struct.NOTAFTER);
-                    if (string.IsNullOrEmpty(str))
+                    string notAfter = this.GetCertContent(strZBBase, AlvorioCAType.X509Struct.NOTAFTER);
+                    if (string.IsNullOrEmpty(notAfter))
                     {
                         this.ShowLog("证书X509获取有效期失败");
                         return false;
                     }
-                    DateTime time = Convert.ToDateTime(str);
+                    DateTime time = Convert.ToDateTime(notAfter);
                     if (DateTime.Compare(DateTime.Now, time) > 0)
                     {
                         this.ShowLog("招标人证书已过期");
@@ -413,17 +413,17 @@ namespace NorvoBex
         /// </summary>
         private string latestGetMacAddr()
         {
-            string str = this.getMacByNetWork();
-            if (string.IsNullOrEmpty(str))
+            string mac = this.getMacByNetWork();
+            if (string.IsNullOrEmpty(mac))
             {
-                str = this.getMacByWMI();
+                mac = this.getMacByWMI();
             }
-            return str;
+            return mac;
         }
 
         private string getMacByNetWork()
         {
-            string str = "";
+            string mac = "";
             try
             {
                 foreach (System.Net.NetworkInformation.NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
@@ -432,7 +432,7 @@ namespace NorvoBex
                     {
                         // Inserts dashes between byte pairs, e.g. "001122334455" becomes
                         // "00-11-22-33-44-55".
-                        str = Regex.Replace(networkInterface.GetPhysicalAddress().ToString(), "(\\w{2})", "$1-").Trim(new char[] { '-' });
+                        mac = Regex.Replace(networkInterface.GetPhysicalAddress().ToString(), "(\\w{2})", "$1-").Trim(new char[] { '-' });
                         break;
                     }
                 }
@@ -441,33 +441,33 @@ namespace NorvoBex
             {
                 this.ShowLog("根据网络适配器流量获取mac地址异常" + exception.ToString());
             }
-            return str;
+            return mac;
         }
 
         private string getMacByWMI()
         {
-            string str = "";
+            string mac = "";
             try
             {
-                ManagementClass class2 = new ManagementClass("Win32_NetworkAdapterConfiguration");
-                ManagementObjectCollection instances = class2.GetInstances();
+                ManagementClass adapterClass = new ManagementClass("Win32_NetworkAdapterConfiguration");
+                ManagementObjectCollection instances = adapterClass.GetInstances();
                 // First looks for an IP-enabled adapter, then accepts any adapter that reports a
                 // MAC.
-                foreach (ManagementObject obj2 in instances)
+                foreach (ManagementObject adapter in instances)
                 {
-                    if ((bool) obj2["IPEnabled"])
+                    if ((bool) adapter["IPEnabled"])
                     {
-                        str = obj2["MacAddress"].ToString().Replace(":", "-");
+                        mac = adapter["MacAddress"].ToString().Replace(":", "-");
                         break;
                     }
                 }
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrEmpty(mac))
                 {
-                    foreach (ManagementObject obj3 in instances)
+                    foreach (ManagementObject adapter in instances)
                     {
-                        if (obj3["MACAddress"] != null)
+                        if (adapter["MACAddress"] != null)
                         {
-                            str = obj3["MacAddress"].ToString().Replace(":", "-");
+                            mac = adapter["MacAddress"].ToString().Replace(":", "-");
                             break;
                         }
                     }
@@ -477,7 +477,7 @@ namespace NorvoBex
             {
                 this.ShowLog("根据WMI服务获取mac地址异常" + exception.ToString());
             }
-            return str;
+            return mac;
         }
 
         /// <summary>
@@ -515,11 +515,11 @@ namespace NorvoBex
                     request.AllowAutoRedirect = false;
                     HttpWebResponse response = (HttpWebResponse) request.GetResponse();
                     ComFunction.ShowLog("Status Code: " + response.StatusCode.ToString());
-                    string s = new StreamReader(response.GetResponseStream()).ReadToEnd();
-                    ComFunction.ShowLog("Response Data: " + s);
-                    JObject obj2 = JObject.Parse(s);
+                    string responseText = new StreamReader(response.GetResponseStream()).ReadToEnd();
+                    ComFunction.ShowLog("Response Data: " + responseText);
+                    JObject responseJson = JObject.Parse(responseText);
                     response.Close();
-                    return obj2["PicBase64String"].ToString();
+                    return responseJson["PicBase64String"].ToString();
                 }
                 return "";
             }
@@ -548,20 +548,20 @@ namespace NorvoBex
             request.body.qrinfo.certobject.dognum = this.GetCertSN();
             request.body.qrinfo.certobject.signcert = this.GetCertConext();
             request.body.qrinfo.certobject.decryptcert = this.GetCertEncrypt();
-            int num = 0;
-            while (num < request.body.qrinfo.signatureobjects.Count)
+            int signIndex = 0;
+            while (signIndex < request.body.qrinfo.signatureobjects.Count)
             {
-                TBFile.SignBean bean = request.body.qrinfo.signatureobjects[num];
+                TBFile.SignBean bean = request.body.qrinfo.signatureobjects[signIndex];
                 // Each entry's signed value replaces the one it held.
                 bean.signed = this.SignData(bean.org, 0);
-                num++;
+                signIndex++;
             }
-            int num2 = 0;
-            while (num2 < request.body.qrinfo.decryptobjects.Count)
+            int decryptIndex = 0;
+            while (decryptIndex < request.body.qrinfo.decryptobjects.Count)
             {
-                TBFile.DecryBean bean2 = request.body.qrinfo.decryptobjects[num2];
+                TBFile.DecryBean bean2 = request.body.qrinfo.decryptobjects[decryptIndex];
                 bean2.org = this.GetDecryptSK(bean2.encryed);
-                num2++;
+                decryptIndex++;
             }
             return TBFile.RtnMsg.Good;
         }

@@ -306,11 +306,11 @@ namespace NorvoBex
 
                 intCryptType = (short)intCryptType;
                 ShowLog("标书生成采用加密次数为" + intCryptType.ToString());
-                string s = System.Windows.Forms.Application.StartupPath + @"\NorvoBex\CertContent.txt";
+                string certContentPath = System.Windows.Forms.Application.StartupPath + @"\NorvoBex\CertContent.txt";
                 try
                 {
-                    if (File.Exists(s))
-                    { File.Delete(s); }
+                    if (File.Exists(certContentPath))
+                    { File.Delete(certContentPath); }
                 }
                 catch (Exception ex)
                 {
@@ -588,7 +588,7 @@ namespace NorvoBex
 
 
                 int intNum = 777;
-                byte[] bytes3 = new byte[intNum];
+                byte[] readBytes = new byte[intNum];
                 byte[] newBytes = new byte[1200];
 
 
@@ -607,7 +607,7 @@ namespace NorvoBex
                 int intCircle = 0;
                 do
                 {
-                    byteLength = fsSource.Read(bytes3, 0, 768);
+                    byteLength = fsSource.Read(readBytes, 0, 768);
                     if (byteLength == 0)
                     {
                         break;
@@ -617,25 +617,25 @@ namespace NorvoBex
                     if (cryptTotalLen < orgFileLen)
                     {
                         CryptEncrypt(
-                       phKey, IntPtr.Zero, false, 0, bytes3, ref byteLength, intNum
+                       phKey, IntPtr.Zero, false, 0, readBytes, ref byteLength, intNum
                        );
                     }
                     else
                     {
 
                         CryptEncrypt(
-                        phKey, IntPtr.Zero, true, 0, bytes3, ref byteLength, intNum
+                        phKey, IntPtr.Zero, true, 0, readBytes, ref byteLength, intNum
                         );
                     }
 
-                    byteLength = ComFunction.Base64Enc(bytes3, newBytes, byteLength);
+                    byteLength = ComFunction.Base64Enc(readBytes, newBytes, byteLength);
                     FSTBFile.Write(newBytes, 0, byteLength);
                     FSTmpFile.Write(newBytes, 0, byteLength);
 
-                    decimal num1 = (Convert.ToDecimal(cryptTotalLen) * 70) / Convert.ToDecimal(orgFileLen) + 20;
+                    decimal percent = (Convert.ToDecimal(cryptTotalLen) * 70) / Convert.ToDecimal(orgFileLen) + 20;
                     if (intCircle % 50 == 0)
                     {
-                        CABase.UpdateProgressBar("正在生成加密信息，请稍候.... " + num1.ToString().Split('.')[0] + "%", num1);
+                        CABase.UpdateProgressBar("正在生成加密信息，请稍候.... " + percent.ToString().Split('.')[0] + "%", percent);
                     }
 
                     intCircle++;
@@ -718,14 +718,14 @@ namespace NorvoBex
 
                 //HashStr只是密文的Hash
                 CABase.UpdateProgressBar("正在对密文进行Hash，请稍候.... 94%", 94);
-                string str13 = ComFunction.HashFile(strTBFilePath_tmp, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+                string ehash = ComFunction.HashFile(strTBFilePath_tmp, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
                 File.Delete(strTBFilePath_tmp);
-                WriteXMLNode(FSTBFile, "Ehash", str13);
+                WriteXMLNode(FSTBFile, "Ehash", ehash);
 
 
                 WriteXMLNode(FSTBFile, "SoftName", "belrevio");
 
-                string strCHECKNO = str13 + "_" + original_sign + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + strUnitName + "_" + "CHECKNO_KEY_PLACEHOLDER";
+                string strCHECKNO = ehash + "_" + original_sign + "_" + strBiaoDuanNo + "_" + strBiaoDuanName + "_" + strUnitName + "_" + "CHECKNO_KEY_PLACEHOLDER";
                 string strCHECKNO2 = EncryptStr("CHECKNO_KEY_PLACEHOLDER", strCHECKNO);
                 WriteXMLNode(FSTBFile, "CheckNo", strCHECKNO2);
 
@@ -757,13 +757,13 @@ namespace NorvoBex
                 {
                     try
                     {
-                        ShowLog("文件路径：" + s);
-                        if (File.Exists(s))
+                        ShowLog("文件路径：" + certContentPath);
+                        if (File.Exists(certContentPath))
                         {
 
                             ShowLog("需要验证，准备开始验证");
 
-                            string CertContent = File.ReadAllText(s);
+                            string CertContent = File.ReadAllText(certContentPath);
                             if (strCertEnc != CertContent)
                             {
                                 ShowLog("证书内容不一致，生成投标文件失败！");

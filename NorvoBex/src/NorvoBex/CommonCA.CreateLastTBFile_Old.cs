@@ -322,7 +322,7 @@ namespace NorvoBex
                 CABase.UpdateProgressBar("正在生成加密信息，请稍候....", 20);
                 // Encrypt and HASH .
                 System.IO.FileStream orgFile = System.IO.File.Open(strOrgFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
-                int num = 0;
+                int chunkCount = 0;
                 bool encryptFailed = false;
                 do
                 {
@@ -356,12 +356,12 @@ namespace NorvoBex
 
 
                     decimal x = sum * (decimal) 70.00 / sumLength + 20;
-                    if (num % 50 == 0)
+                    if (chunkCount % 50 == 0)
                     {
                         CABase.UpdateProgressBar($"正在生成加密信息，请稍候.... {x.ToString().Split('.')[0]}%", x);
                     }
 
-                    num++;
+                    chunkCount++;
                 } while (sum < sumLength);
 
                 orgFile.Close();

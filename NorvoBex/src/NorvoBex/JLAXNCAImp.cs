@@ -627,10 +627,10 @@ namespace NorvoBex
             }
             public override StringBuilder EpClientObj()
             {
-                StringBuilder obj = new StringBuilder();
-                obj.AppendLine("<object classid='clsid:B0EF56AD-D711-412D-BE74-A751595F3633' width='0' height='0' id='JITComVCTKEx' ></object>");
-                obj.AppendLine("<object classid='clsid:EC31B0F3-9A21-4859-ABA9-11A35EFE6379' height='0' width='0' id='DJAx'></object>");
-                return obj;
+                StringBuilder html = new StringBuilder();
+                html.AppendLine("<object classid='clsid:B0EF56AD-D711-412D-BE74-A751595F3633' width='0' height='0' id='JITComVCTKEx' ></object>");
+                html.AppendLine("<object classid='clsid:EC31B0F3-9A21-4859-ABA9-11A35EFE6379' height='0' width='0' id='DJAx'></object>");
+                return html;
             }
             /// <summary>
             /// 返回类型2为HttpClient

@@ -372,54 +372,54 @@ namespace NorvoBex.ALNEDOR
         {
             // The script mirrors the C# flow. certId, signCert and encCert are page globals, and
             // "" means not loaded.
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
 
             //初始化相关：
-            str.AppendLine("var certId = '';var signCert = ''; var encCert = '';");//【获取属性时会用到】
+            js.AppendLine("var certId = '';var signCert = ''; var encCert = '';");//【获取属性时会用到】
 
             // Formats a Date by pattern. Each M, d, h, m or s run is padded to two digits, and y
             // runs keep the last n digits of the year.
-            str.AppendLine("function date2str(x,y) {var z = {M:x.getMonth()+1,d:x.getDate(),h:x.getHours(),m:x.getMinutes(),s:x.getSeconds()}; y = y.replace(/(M+|d+|h+|m+|s+)/g,function(v) {return ((v.length>1?\"0\":\"\")+eval('z.'+v.slice(-1))).slice(-2)});return y.replace(/(y+)/g,function(v) {return x.getFullYear().toString().slice(-v.length)});}");
+            js.AppendLine("function date2str(x,y) {var z = {M:x.getMonth()+1,d:x.getDate(),h:x.getHours(),m:x.getMinutes(),s:x.getSeconds()}; y = y.replace(/(M+|d+|h+|m+|s+)/g,function(v) {return ((v.length>1?\"0\":\"\")+eval('z.'+v.slice(-1))).slice(-2)});return y.replace(/(y+)/g,function(v) {return x.getFullYear().toString().slice(-v.length)});}");
 
             //证书选择模式
-            str.AppendLine("function GetCertID() {try{ var strUserList= $$('xtxsync').SOF_GetUserList(); var strCertID =''; while (true) { var i = strUserList.indexOf(\"&&&\"); if (i <= 0 ) { break; } var strOneUser = strUserList.substring(0, i); var strName = strOneUser.substring(0, strOneUser.indexOf(\"||\")); strCertID = strOneUser.substring(strOneUser.indexOf(\"||\") + 2, strOneUser.length); var len = strUserList.length; strUserList = strUserList.substring(i + 3, len); if(strName == '移动证书'){ break; }} return strCertID;}catch(ex){ThrowEx('读取锁信息出错！');}}");
+            js.AppendLine("function GetCertID() {try{ var strUserList= $$('xtxsync').SOF_GetUserList(); var strCertID =''; while (true) { var i = strUserList.indexOf(\"&&&\"); if (i <= 0 ) { break; } var strOneUser = strUserList.substring(0, i); var strName = strOneUser.substring(0, strOneUser.indexOf(\"||\")); strCertID = strOneUser.substring(strOneUser.indexOf(\"||\") + 2, strOneUser.length); var len = strUserList.length; strUserList = strUserList.substring(i + 3, len); if(strName == '移动证书'){ break; }} return strCertID;}catch(ex){ThrowEx('读取锁信息出错！');}}");
             // Must run before the other script methods, because they read the global certId that
             // it sets.
-            str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ certId = GetCertID(); var rtn = $$('xtxsync').SOF_Login(certId, '<APP_ID_PLACEHOLDER>'); if(rtn) return true; else return false; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ certId = GetCertID(); var rtn = $$('xtxsync').SOF_Login(certId, '<APP_ID_PLACEHOLDER>'); if(rtn) return true; else return false; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
 
             //初始化签名证书信息：
-            str.AppendLine("function InitSignCer(){ try{ signCert = $$('xtxsync').SOF_ExportUserCert(certId); }catch(ex){ThrowEx('初始化签名证书选择模式失败！');}}");
+            js.AppendLine("function InitSignCer(){ try{ signCert = $$('xtxsync').SOF_ExportUserCert(certId); }catch(ex){ThrowEx('初始化签名证书选择模式失败！');}}");
             //初始化加密证书：
-            str.AppendLine("function InitEncCer(){ try{ encCert = $$('xtxsync').SOF_ExportExChangeUserCert(certId); }catch(ex){ThrowEx('初始化加密证书选择模式失败！');}}");
+            js.AppendLine("function InitEncCer(){ try{ encCert = $$('xtxsync').SOF_ExportExChangeUserCert(certId); }catch(ex){ThrowEx('初始化加密证书选择模式失败！');}}");
 
-            str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 2); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 17); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignCert = function () { try{ if(signCert == '')InitSignCer(); $$('[PID]PublicKey').value=signCert; return signCert;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.EncCert = function () { try{ if(encCert == '')InitEncCer(); $$('[PID]EPublicKey').value=encCert; return encCert; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 2); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 17); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function () { try{ if(signCert == '')InitSignCer(); $$('[PID]PublicKey').value=signCert; return signCert;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function () { try{ if(encCert == '')InitEncCer(); $$('[PID]EPublicKey').value=encCert; return encCert; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
 
-            str.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 57); $$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 57); $$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
 
             //读取使用者密钥标识符
-            str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ if(encCert == '')InitEncCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(encCert, 62); $$('[PID]CK').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ if(encCert == '')InitEncCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(encCert, 62); $$('[PID]CK').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
 
             //读取有效期：
-            str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 12); var date = new Date(rtn.substr(0,4), rtn.substr(4,2) - 1, rtn.substr(6,2), rtn.substr(8,2), rtn.substr(10,2), rtn.substr(12,2)); var rtnnew = date2str(date, \"yyyy年MM月dd日 hh时mm分ss秒\"); $$('[PID]YXQ').value=rtnnew; return rtnnew;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = $$('PdfSealObj').GetSealList(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 12); var date = new Date(rtn.substr(0,4), rtn.substr(4,2) - 1, rtn.substr(6,2), rtn.substr(8,2), rtn.substr(10,2), rtn.substr(12,2)); var rtnnew = date2str(date, \"yyyy年MM月dd日 hh时mm分ss秒\"); $$('[PID]YXQ').value=rtnnew; return rtnnew;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = $$('PdfSealObj').GetSealList(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
             // Stores the original text and the signature in the page fields so that both are
             // submitted together.
-            str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('xtxsync').SOF_SignData(certId, OrgData); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ return $$('xtxsync').SOF_VerifySignedData(SingCerInfo, OrgData, SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) { try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('xtxsync').SOF_SignData(certId, OrgData); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ return $$('xtxsync').SOF_VerifySignedData(SingCerInfo, OrgData, SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
 
             //数据加解密：
-            str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ if(encCert == '')InitEncCer(); var rtn = $$('xtxsync').SOF_PubKeyEncrypt(encCert, OrgData); return rtn; }catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ if(encCert == '')InitEncCer(); var rtn = $$('xtxsync').SOF_PubKeyEncrypt(encCert, OrgData); return rtn; }catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
 
-            str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ var rtn = $$('xtxsync').SOF_PriKeyDecrypt(certId, JiaMiData); return rtn;} catch(ex){ThrowEx('解密过程出现异常');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ var rtn = $$('xtxsync').SOF_PriKeyDecrypt(certId, JiaMiData); return rtn;} catch(ex){ThrowEx('解密过程出现异常');}}");
             // Always reports 1; no PIN is checked here.
-            str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 34);  return rtn;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 34);  return rtn;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             //表单中用到的国密专有字段：
-            str.AppendLine("EpCaObj.prototype.ClientOrganizationID = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 57); return rtn;}catch(ex){ThrowEx('读取证书社会统一信用代码出现异常，请检查锁是否插好!');}}");
-            return str;
+            js.AppendLine("EpCaObj.prototype.ClientOrganizationID = function () { try{ if(signCert == '')InitSignCer(); var rtn = $$('xtxsync').SOF_GetCertInfo(signCert, 57); return rtn;}catch(ex){ThrowEx('读取证书社会统一信用代码出现异常，请检查锁是否插好!');}}");
+            return js;
 
         }
         /// <summary>
@@ -430,15 +430,15 @@ namespace NorvoBex.ALNEDOR
         {
             // The ids 'xtxsync' and 'PdfSealObj' must match the $$() lookups in EpClientJS, and
             // xtxsync uses the same CLSID as CAInit.
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("<object classid='clsid:1A5F8EA9-5A10-47EF-81E7-DF7AD23955BC' height='0' width='0' id='PdfSealObj' ></object>");
-            str.AppendLine("<object classid='clsid:3F367B74-92D9-4C5E-AB93-234F8A91D5E6' height='0' width='0' id='xtxsync' ></object>");
-            return str;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object classid='clsid:1A5F8EA9-5A10-47EF-81E7-DF7AD23955BC' height='0' width='0' id='PdfSealObj' ></object>");
+            html.AppendLine("<object classid='clsid:3F367B74-92D9-4C5E-AB93-234F8A91D5E6' height='0' width='0' id='xtxsync' ></object>");
+            return html;
         }
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder js = new StringBuilder();
+            return js;
         }
         public override string EpClientAxdName()
         {

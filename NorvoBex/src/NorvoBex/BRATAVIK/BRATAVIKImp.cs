@@ -414,10 +414,10 @@ namespace NorvoBex.BRATAVIK
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             string CAIssuer = GetIssuer();
-            str.AppendLine(@"var SignCer=null; var EncCer=null;var Encrycrtx='';var OldEncCer=null;");
-            str.AppendLine(@"function decode64(input){ var keyStr = ""ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/="";
+            js.AppendLine(@"var SignCer=null; var EncCer=null;var Encrycrtx='';var OldEncCer=null;");
+            js.AppendLine(@"function decode64(input){ var keyStr = ""ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/="";
                     var output = '';var chr1, chr2, chr3 = '';var enc1, enc2, enc3, enc4 = '';var i = 0;
                     if (input.length % 4 != 0) { return '';}
                     var base64test = /[^A-Za-z0-9\+\/\=]/g;
@@ -428,14 +428,14 @@ namespace NorvoBex.BRATAVIK
                     if (enc3 != 64) { output += String.fromCharCode(chr2); }if (enc4 != 64) { output += String.fromCharCode(chr3); }chr1 = chr2 = chr3 = '';enc1 = enc2 = enc3 = enc4 = ''; } while (i < input.length);return output;}");
 
 
-            str.AppendLine(@"function InitSignCer(){ try{ $$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;
+            js.AppendLine(@"function InitSignCer(){ try{ $$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;
                                              $$('CertificateCollectionX').CF_KeyUsage = '" + 32 + @"';$$('CertificateCollectionX').CF_Issuer_Contains = '" + CAIssuer
                               + @"';$$('CertificateCollectionX').ProviderModuleName = 'SKF_USBKeyAPI_Alvorio.dll';
                                          var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ SignCer = $$('CertificateCollectionX').GetAt(0);
                                       } else{ SignCer = $$('CertificateCollectionX').SelectCertificateDialog();}if(SignCer!=null)SignCer.Quiet = 1;}catch(ex){ThrowEx('初始化签名证书选择模式失败！');}}");
 
 
-            str.AppendLine(@"function InitEncCer(){ try{ $$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;
+            js.AppendLine(@"function InitEncCer(){ try{ $$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;
                                             $$('CertificateCollectionX').CF_KeyUsage = '" + 16 + @"';$$('CertificateCollectionX').CF_Issuer_Contains = '" + CAIssuer
                               + @"';$$('CertificateCollectionX').ProviderModuleName = 'SKF_USBKeyAPI_Alvorio.dll';
                                          var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ EncCer = $$('CertificateCollectionX').GetAt(0);
@@ -443,7 +443,7 @@ namespace NorvoBex.BRATAVIK
 
 
             ////获取证书
-            str.AppendLine(@"EpCaObj.prototype.InitClientCert = function () {
+            js.AppendLine(@"EpCaObj.prototype.InitClientCert = function () {
                         try{
                            InitSignCer();
                            InitEncCer();
@@ -451,70 +451,70 @@ namespace NorvoBex.BRATAVIK
                         }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
 
             ////获取签名证书的序列号
-            str.AppendLine(@"EpCaObj.prototype.ClientSignCertSN = function () {
+            js.AppendLine(@"EpCaObj.prototype.ClientSignCertSN = function () {
                         try{var rtn = SignCer.SerialNumber;  $$('[PID]SN').value=rtn; return rtn;
                         }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
 
             ////获取签名证书使用者信息
-            str.AppendLine(@"EpCaObj.prototype.ClientSignCertCN = function () {
+            js.AppendLine(@"EpCaObj.prototype.ClientSignCertCN = function () {
                         try{
                             var cn = SignCer.FriendlyName;$$('[PID]CN').value=cn;
                             return cn;
                         }catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             ////获取签名证书
-            str.AppendLine(@"EpCaObj.prototype.SignCert = function () {
+            js.AppendLine(@"EpCaObj.prototype.SignCert = function () {
                         try{
                            var rtn = SignCer.Content;  $$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
             ////获取加密证书
-            str.AppendLine(@"EpCaObj.prototype.EncCert = function () {
+            js.AppendLine(@"EpCaObj.prototype.EncCert = function () {
                         try{var rtn = EncCer.Content; $$('[PID]EPublicKey').value=rtn; return rtn;
                         }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
             ////获取设备编号或设备SN
-            str.AppendLine(@"EpCaObj.prototype.DeviceNum = function () {
+            js.AppendLine(@"EpCaObj.prototype.DeviceNum = function () {
                         try{var rtn = $$('DeviceAx').Alvorio_GetDevSN(0); $$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
             ////获取使用者密钥标识符证书所有者密钥的唯一标识符
-            str.AppendLine(@"EpCaObj.prototype.CertSubjectKeyID = function () {
+            js.AppendLine(@"EpCaObj.prototype.CertSubjectKeyID = function () {
                         try{var rtn = EncCer.CertSubjectKeyID; $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
             ////获取有效期信息
-            str.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {
+            js.AppendLine(@"EpCaObj.prototype.CertYouXiaoQi = function () {
                         try{var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             ////获取指定签章信息
-            str.AppendLine(@"EpCaObj.prototype.QianZhangInfo = function (xh) {
+            js.AppendLine(@"EpCaObj.prototype.QianZhangInfo = function (xh) {
                         try{
                             $$('[PID]QZ').value='';
 						    return rtn;
                         }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
             ////数据签名
-            str.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{
+            js.AppendLine(@"EpCaObj.prototype.SignData = function (OrgData) {try{
                         $$('[PID]OrgData').value=OrgData; var rtn = SignCer.PKCS1String(OrgData);$$('[PID]DS').value=rtn;
                         return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             ////数据验签
-            str.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {
+            js.AppendLine(@"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {
                     try{
                         if(SingCerInfo==''||SinInfo=='') return false;
                         var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false;
                         return VerCer.PKCS1Verify(SinInfo, OrgData)== 0;
                     }catch(ex){ThrowEx('数据验签出现异常!');}}");
             //数据加密
-            str.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.PublicEncrypt(OrgData);
+            js.AppendLine(@"EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.PublicEncrypt(OrgData);
                     } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
 
             //数据解密
-            str.AppendLine(@"EpCaObj.prototype.Decrypt = function (JiaMiData){try{if (JiaMiData == '')return '';
+            js.AppendLine(@"EpCaObj.prototype.Decrypt = function (JiaMiData){try{if (JiaMiData == '')return '';
                         InitEncCer();	var rtn = EncCer.PrivateDecrypt(JiaMiData);
                         if(rtn ==''||rtn == null){rtn = Decrypt1(JiaMiData);}
                         return rtn;    }catch(ex) { ThrowEx('解密过程出现异常');}}");
 
             ////设备密码
-            str.AppendLine(@"EpCaObj.prototype.CheckPin = function (pwd) {
+            js.AppendLine(@"EpCaObj.prototype.CheckPin = function (pwd) {
                     try{
                         return $$('iWebOA').CheckUserPin(28, pwd, '');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
 
             ////获取证书颁发者
-            str.AppendLine(@"EpCaObj.prototype.Bfjg = function () {
+            js.AppendLine(@"EpCaObj.prototype.Bfjg = function () {
                         try{
                            return SignCer.Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-            return str;
+            return js;
         }
         /// <summary>
         /// 返回驱动控件初始化脚本，获取所有可能用到的接口
@@ -522,11 +522,11 @@ namespace NorvoBex.BRATAVIK
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine(@"<object classid='CLSID:CC2C2666-0F13-4B0D-A24C-CD1BD96163EB' width='0' height='0' id='CertificateCollectionX'></object>");
-            str.AppendLine(@"<object classid='clsid:68210AC9-5DD1-45E1-AAC8-631FCB55456F' width='0' height='0' id='CertificateCollectionO'></object>");
-            str.AppendLine(@"<object classid='clsid:F73069F8-F828-4837-A925-E1E030E24D7C' height='0' width='0' id='DeviceAx' ></object>");
-            return str;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(@"<object classid='CLSID:CC2C2666-0F13-4B0D-A24C-CD1BD96163EB' width='0' height='0' id='CertificateCollectionX'></object>");
+            html.AppendLine(@"<object classid='clsid:68210AC9-5DD1-45E1-AAC8-631FCB55456F' width='0' height='0' id='CertificateCollectionO'></object>");
+            html.AppendLine(@"<object classid='clsid:F73069F8-F828-4837-A925-E1E030E24D7C' height='0' width='0' id='DeviceAx' ></object>");
+            return html;
         }
         /// <summary>
         /// 是否需要添加其他JS

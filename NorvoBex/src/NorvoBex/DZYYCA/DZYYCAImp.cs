@@ -375,9 +375,9 @@ namespace NorvoBex.DZYYCA
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            obj.AppendLine("<object classid='clsid:0DC9CA0C-ED42-4C87-A335-1B0BD043FC71' height='0' width='0' id='" + "blicAtvNew" + "'></object>");
-            return obj;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object classid='clsid:0DC9CA0C-ED42-4C87-A335-1B0BD043FC71' height='0' width='0' id='" + "blicAtvNew" + "'></object>");
+            return html;
         }
 
 

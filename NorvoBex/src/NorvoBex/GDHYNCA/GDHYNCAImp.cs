@@ -67,43 +67,43 @@ namespace NorvoBex.GDHYNCA
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder builder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             string strPwdUrl = "";
             if (HttpContext.Current != null)
             {
                 strPwdUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
             }
-            builder.AppendLine("var sigcert = '';var enccert='';var tempPin='';var tempCertSN='';var uinfocontainer='';var uinfocn='';");
-            builder.AppendLine("function sz_login(type) {try{var rv = $$('GMCom').SOF_Config(11,1048576);if(rv!=0){throw($$('GMCom').SOF_GetLastError());}var sUserList = $$('GMCom').SOF_GetUserList();if($$('GMCom').SOF_GetLastError()!=0){throw($$('GMCom').SOF_GetLastError());}sofGetUserList(sUserList);if(type==1){if(tempPin==''||tempPin==undefined) tempPin=window.showModalDialog('" + strPwdUrl + "', null, 'dialogHeight:50px;dialogWidth:100px;edge:raised;center:Yes;help:No;unadorned:no;status:no;resizable:no;center:yes');$$('GMCom').SOF_Login(uinfocontainer,tempPin);if($$('GMCom').SOF_GetLastError()!=0)return false;}return true;}catch(e){return false;}}");
-            builder.AppendLine("function sofGetUserList(sUserList){var uinfo_list = []; var list1 = sUserList.split('&&&');var uinfo = {};if(list1[0].length > 0){var list2 = list1[0].split('||');if(uinfocn!=''&&list2[0]!=uinfocn||uinfocontainer!=list2[1]) tempPin='';uinfocn=list2[0];uinfocontainer = list2[1];uinfo_list.push(uinfo);} }");
-            builder.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{  sz_login(0);sigcert= $$('GMCom').SOF_ExportUserCert(uinfocontainer);return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-            builder.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('GMCom').SOF_GetCertInfo(sigcert,2); $$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var rtn = $$('GMCom').SOF_GetCertInfo(sigcert,50);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.SignCert = function () {try{ if(sigcert=='')sigcert = $$('GMCom').SOF_ExportUserCert(uinfocontainer);var rtn = sigcert; $$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if(uinfocontainer=='')sz_login(0);var rtn= $$('GMCom').SOF_ExportExChangeUserCert(uinfocontainer);enccert=rtn;$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = '';if(uinfocontainer=='')sz_login(0);if(uinfocontainer!='') rtn= $$('GMCom').SOF_GetDeviceInfo(uinfocontainer,520);$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ var rtn= $$('GMCom').SOF_GetCertInfo(enccert,18).replace(/:/g,'');rtn = rtn.replace(' ','');$$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = $$('CFAx').ReadSealInfo(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn= $$('GMCom').SOF_GetCertInfo(sigcert,6);var strlen = rtn.length;var rtnindex = rtn.indexOf('notafter');rtn = rtn.substring(rtnindex+9).replace(' ','');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;sz_login(1);var rtn= $$('GMCom').SOF_SignData(uinfocontainer, OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return  $$('GMCom').SOF_VerifySignedData(SingCerInfo,OrgData,SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
-            builder.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if(uinfocontainer=='')sz_login(0);if(!enccert)enccert=$$('GMCom').SOF_ExportExChangeUserCert(uinfocontainer); return $$('GMCom').SOF_EncryptData(enccert,OrgData);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{if(!sz_login(1))return '';return $$('GMCom').SOF_DecryptData(uinfocontainer,JiaMiData);}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-            builder.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('GMCom').SOF_GetCertInfo(sigcert,34);}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-            builder.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd=='') return 2;try{tempPin=pwd;var res=sz_login4checkpin(1);if(!res){tempPin='';return 0;}else return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            builder.AppendLine("function sz_login4checkpin(type) {try{var rv = $$('GMCom').SOF_Config(11,1048576);if(rv!=0){throw($$('GMCom').SOF_GetLastError());}var sUserList = $$('GMCom').SOF_GetUserList();if($$('GMCom').SOF_GetLastError()!=0){throw($$('GMCom').SOF_GetLastError());}sofGetUserList4checkpin(sUserList);$$('GMCom').SOF_Login(uinfocontainer,tempPin);if($$('GMCom').SOF_GetLastError()!=0)return false;return true;}catch(e){return false;}}");
-            builder.AppendLine("function sofGetUserList4checkpin(sUserList){var uinfo_list = []; var list1 = sUserList.split('&&&');var uinfo = {};if(list1[0].length > 0){var list2 = list1[0].split('||');uinfocontainer = list2[1];uinfo_list.push(uinfo);} }");
-            builder.AppendLine("EpCaObj.prototype.GetFingerprintHash = function (sInData) {try{return $$('GMCom').SOF_Ext_HashData(2, sInData, '','');}catch(ex){return '';} }");
-            builder.AppendLine("EpCaObj.prototype.GetCertDerPublickey = function (sInData) {try{if(sInData)certBase64=sInData;else{certBase64=this.SignCert();} return $$('GMCom').SOF_GetCertInfo(certBase64, 8);}catch(ex){return '';} }");
-            return builder;
+            js.AppendLine("var sigcert = '';var enccert='';var tempPin='';var tempCertSN='';var uinfocontainer='';var uinfocn='';");
+            js.AppendLine("function sz_login(type) {try{var rv = $$('GMCom').SOF_Config(11,1048576);if(rv!=0){throw($$('GMCom').SOF_GetLastError());}var sUserList = $$('GMCom').SOF_GetUserList();if($$('GMCom').SOF_GetLastError()!=0){throw($$('GMCom').SOF_GetLastError());}sofGetUserList(sUserList);if(type==1){if(tempPin==''||tempPin==undefined) tempPin=window.showModalDialog('" + strPwdUrl + "', null, 'dialogHeight:50px;dialogWidth:100px;edge:raised;center:Yes;help:No;unadorned:no;status:no;resizable:no;center:yes');$$('GMCom').SOF_Login(uinfocontainer,tempPin);if($$('GMCom').SOF_GetLastError()!=0)return false;}return true;}catch(e){return false;}}");
+            js.AppendLine("function sofGetUserList(sUserList){var uinfo_list = []; var list1 = sUserList.split('&&&');var uinfo = {};if(list1[0].length > 0){var list2 = list1[0].split('||');if(uinfocn!=''&&list2[0]!=uinfocn||uinfocontainer!=list2[1]) tempPin='';uinfocn=list2[0];uinfocontainer = list2[1];uinfo_list.push(uinfo);} }");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{  sz_login(0);sigcert= $$('GMCom').SOF_ExportUserCert(uinfocontainer);return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('GMCom').SOF_GetCertInfo(sigcert,2); $$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var rtn = $$('GMCom').SOF_GetCertInfo(sigcert,50);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function () {try{ if(sigcert=='')sigcert = $$('GMCom').SOF_ExportUserCert(uinfocontainer);var rtn = sigcert; $$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if(uinfocontainer=='')sz_login(0);var rtn= $$('GMCom').SOF_ExportExChangeUserCert(uinfocontainer);enccert=rtn;$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = '';if(uinfocontainer=='')sz_login(0);if(uinfocontainer!='') rtn= $$('GMCom').SOF_GetDeviceInfo(uinfocontainer,520);$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ var rtn= $$('GMCom').SOF_GetCertInfo(enccert,18).replace(/:/g,'');rtn = rtn.replace(' ','');$$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = $$('CFAx').ReadSealInfo(); $$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn= $$('GMCom').SOF_GetCertInfo(sigcert,6);var strlen = rtn.length;var rtnindex = rtn.indexOf('notafter');rtn = rtn.substring(rtnindex+9).replace(' ','');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;sz_login(1);var rtn= $$('GMCom').SOF_SignData(uinfocontainer, OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return  $$('GMCom').SOF_VerifySignedData(SingCerInfo,OrgData,SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if(uinfocontainer=='')sz_login(0);if(!enccert)enccert=$$('GMCom').SOF_ExportExChangeUserCert(uinfocontainer); return $$('GMCom').SOF_EncryptData(enccert,OrgData);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{if(!sz_login(1))return '';return $$('GMCom').SOF_DecryptData(uinfocontainer,JiaMiData);}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('GMCom').SOF_GetCertInfo(sigcert,34);}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd=='') return 2;try{tempPin=pwd;var res=sz_login4checkpin(1);if(!res){tempPin='';return 0;}else return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            js.AppendLine("function sz_login4checkpin(type) {try{var rv = $$('GMCom').SOF_Config(11,1048576);if(rv!=0){throw($$('GMCom').SOF_GetLastError());}var sUserList = $$('GMCom').SOF_GetUserList();if($$('GMCom').SOF_GetLastError()!=0){throw($$('GMCom').SOF_GetLastError());}sofGetUserList4checkpin(sUserList);$$('GMCom').SOF_Login(uinfocontainer,tempPin);if($$('GMCom').SOF_GetLastError()!=0)return false;return true;}catch(e){return false;}}");
+            js.AppendLine("function sofGetUserList4checkpin(sUserList){var uinfo_list = []; var list1 = sUserList.split('&&&');var uinfo = {};if(list1[0].length > 0){var list2 = list1[0].split('||');uinfocontainer = list2[1];uinfo_list.push(uinfo);} }");
+            js.AppendLine("EpCaObj.prototype.GetFingerprintHash = function (sInData) {try{return $$('GMCom').SOF_Ext_HashData(2, sInData, '','');}catch(ex){return '';} }");
+            js.AppendLine("EpCaObj.prototype.GetCertDerPublickey = function (sInData) {try{if(sInData)certBase64=sInData;else{certBase64=this.SignCert();} return $$('GMCom').SOF_GetCertInfo(certBase64, 8);}catch(ex){return '';} }");
+            return js;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder builder = new StringBuilder();
-            builder.AppendLine("<object classid='clsid:BFEAA574-D032-49EE-BAB4-D09D0D511D52' height='0' width='0' id='GMCom' ></object>");
-            builder.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx'  ></object>");
-            return builder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object classid='clsid:BFEAA574-D032-49EE-BAB4-D09D0D511D52' height='0' width='0' id='GMCom' ></object>");
+            html.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx'  ></object>");
+            return html;
         }
 
         public override string EpClientAxdName()
@@ -113,8 +113,8 @@ namespace NorvoBex.GDHYNCA
 
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder builder = new StringBuilder();
-            return builder;
+            StringBuilder js = new StringBuilder();
+            return js;
         }
 
         public override string ZhengShuType()

@@ -470,13 +470,13 @@ namespace NorvoBex.GDTYCA
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             // The id values are the names the generated script passes to $$, so renaming them
             // breaks every script function.
-            obj.AppendLine("<object classid='clsid:0DC9CA0C-ED42-4C87-A335-1B0BD043FC70' width='0' height='0' id='PkiCom' ></object>");
-            obj.AppendLine("<object classid='clsid:A8019E30-7F4A-40D8-910D-02DC7E571A4E' width='0' height='0' id='g4bpki' ></object>");
+            html.AppendLine("<object classid='clsid:0DC9CA0C-ED42-4C87-A335-1B0BD043FC70' width='0' height='0' id='PkiCom' ></object>");
+            html.AppendLine("<object classid='clsid:A8019E30-7F4A-40D8-910D-02DC7E571A4E' width='0' height='0' id='g4bpki' ></object>");
 
-            return obj;
+            return html;
         }
 
         public override StringBuilder EpClientJS4JS()

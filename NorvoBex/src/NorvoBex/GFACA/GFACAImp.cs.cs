@@ -452,49 +452,49 @@ namespace NorvoBex.GFACA
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             // The script mirrors the C# logic on the page, using the controls emitted by
             // EpClientObj (DtsSign, DJAx). The $$ and [PID] tokens are left as written for the
             // page to resolve.
-            str.AppendLine("var clientCerts; var clientSignCerts = new Array(); var clientEncCerts = new Array();var varIssuerDn;var varSubjectDn;var varSn;");
-            str.AppendLine("function formatDate(v) {{v = new Date(v); if (v instanceof Date) {var y = v.getFullYear();var m = v.getMonth() + 1;if(m < 10)m = '0' + m;}var d = v.getDate();if(d < 10){d = '0' + d ;}var h = v.getHours();if(h < 10){h = '0' + h ;}var minute = v.getMinutes();if(minute < 10){minute = '0' + minute ;}var second = v.getSeconds();if(second < 10){second = '0' + second ;}return y + '-' + m + '-' + d+ ' ' + h+ ':' + minute+ ':' + second;}return '';}");
-            str.AppendLine("function CertInit(){DN(); clientCerts = $$('DtsSign').Certificates; var certCount = clientCerts.Count;if(certCount == 0){}else {for (var i = 0; i < certCount; i++){ if(clientCerts(i).KeySpec==2) clientSignCerts.push(clientCerts(i)); else clientEncCerts.push(clientCerts(i));}}}");
-            str.AppendLine("function SetFilters(varIssuerDn, varSubjectDn, varSn) {var certFilter = $$('DtsSign').Filter;certFilter.Clear();if (varIssuerDn != null) {certFilter.Issuer = varIssuerDn;}if(varSubjectDn != null) {certFilter.subject = varSubjectDn;}if (varSn != null) {certFilter.SerialNumber = varSn;}}");
-            str.AppendLine("function Issuer(dnCfg) {var strDn = dnCfg.split(',');var issuerDN = '';for(var i = strDn.length - 1; i >= 0; i--){issuerDN += strDn[i] + ',';}issuerDN = issuerDN.substring(0, issuerDN.length - 1);SetFilters(issuerDN,'', '');}");
+            js.AppendLine("var clientCerts; var clientSignCerts = new Array(); var clientEncCerts = new Array();var varIssuerDn;var varSubjectDn;var varSn;");
+            js.AppendLine("function formatDate(v) {{v = new Date(v); if (v instanceof Date) {var y = v.getFullYear();var m = v.getMonth() + 1;if(m < 10)m = '0' + m;}var d = v.getDate();if(d < 10){d = '0' + d ;}var h = v.getHours();if(h < 10){h = '0' + h ;}var minute = v.getMinutes();if(minute < 10){minute = '0' + minute ;}var second = v.getSeconds();if(second < 10){second = '0' + second ;}return y + '-' + m + '-' + d+ ' ' + h+ ':' + minute+ ':' + second;}return '';}");
+            js.AppendLine("function CertInit(){DN(); clientCerts = $$('DtsSign').Certificates; var certCount = clientCerts.Count;if(certCount == 0){}else {for (var i = 0; i < certCount; i++){ if(clientCerts(i).KeySpec==2) clientSignCerts.push(clientCerts(i)); else clientEncCerts.push(clientCerts(i));}}}");
+            js.AppendLine("function SetFilters(varIssuerDn, varSubjectDn, varSn) {var certFilter = $$('DtsSign').Filter;certFilter.Clear();if (varIssuerDn != null) {certFilter.Issuer = varIssuerDn;}if(varSubjectDn != null) {certFilter.subject = varSubjectDn;}if (varSn != null) {certFilter.SerialNumber = varSn;}}");
+            js.AppendLine("function Issuer(dnCfg) {var strDn = dnCfg.split(',');var issuerDN = '';for(var i = strDn.length - 1; i >= 0; i--){issuerDN += strDn[i] + ',';}issuerDN = issuerDN.substring(0, issuerDN.length - 1);SetFilters(issuerDN,'', '');}");
             // The script applies the issuers in the same order as createList, so the root
             // issuer is the filter left in effect in the browser.
-            str.AppendLine("function DN(){var issuerDN = 'CN=Demo_RSASign, E=demo@ec.com.cn, OU=CIECC, O=GFA, S=BEIJING, C=CN';Issuer(issuerDN);var certs = $$('DtsSign').Certificates;var issuerDN = 'CN=ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU=GFA TRUST NETWORK, O=CIECC, L=BETDA, S=BEIJING, C=CN';Issuer(issuerDN);certs = $$('DtsSign').Certificates;}");
+            js.AppendLine("function DN(){var issuerDN = 'CN=Demo_RSASign, E=demo@ec.com.cn, OU=CIECC, O=GFA, S=BEIJING, C=CN';Issuer(issuerDN);var certs = $$('DtsSign').Certificates;var issuerDN = 'CN=ROOT CERTIFICATE FOR GFA TRUST NETWORK,OU=GFA TRUST NETWORK, O=CIECC, L=BETDA, S=BEIJING, C=CN';Issuer(issuerDN);certs = $$('DtsSign').Certificates;}");
             // This fills the page-level arrays the same way CertInit does: KeySpec 2 means
             // signing, anything else means encryption. It returns false when no certificate is
             // visible.
-            str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{DN(); clientCerts = $$('DtsSign').Certificates; var certCount = clientCerts.Count;if(certCount == 0) return false; else {for (var i = 0; i < certCount; i++){ if(clientCerts(i).KeySpec==2) clientSignCerts.push(clientCerts(i)); else clientEncCerts.push(clientCerts(i));}return true;}}catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ var rtn = clientSignCerts[0].SerialNumber; $$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn = clientSignCerts[0].CommonName;$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignCert = function() { try{ var rtn = clientSignCerts[0].GetEncodedCert();$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.EncCert = function() { try{ var rtn =  clientEncCerts[0].GetEncodedCert();$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn = $$('DJAx').GetValue('GET_KEY_SERIALNUMBER');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ var rtn= ''; $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn=  $$('DJAx').GetValueEx('GET_SEAL_PREDEFBMP',0,'gif',0,'');$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn= formatDate(clientSignCerts[0].ValidTo);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){try{ return ''; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn= clientSignCerts[0].SignMessage(OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{ var signcert = $$('DtsSign').VerifyMsg(SinInfo, 0,OrgData); if(signcert==null) return false; var c = typeof(signcert)=='string' ? signcert : signcert.GetEncodedCert(); return c.replace(/\\s/g,'')==SingCerInfo.replace(/\\s/g,'');}catch(ex){ThrowEx('数据验签出现异常!');}}");
-            str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{CertInit(); var cert = clientEncCerts[0]; return cert.EnvelopedEncryptMsg(OrgData,OrgData.length);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{CertInit(); var cert = clientEncCerts[0]; var rtn = $$('DtsSign').EnvelopedDecryptMsg(JiaMiData,JiaMiData.length); if(rtn=='') alert('解密失败！！'); return rtn;} catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-            str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return clientSignCerts[0].Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{DN(); clientCerts = $$('DtsSign').Certificates; var certCount = clientCerts.Count;if(certCount == 0) return false; else {for (var i = 0; i < certCount; i++){ if(clientCerts(i).KeySpec==2) clientSignCerts.push(clientCerts(i)); else clientEncCerts.push(clientCerts(i));}return true;}}catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ var rtn = clientSignCerts[0].SerialNumber; $$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn = clientSignCerts[0].CommonName;$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function() { try{ var rtn = clientSignCerts[0].GetEncodedCert();$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function() { try{ var rtn =  clientEncCerts[0].GetEncodedCert();$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn = $$('DJAx').GetValue('GET_KEY_SERIALNUMBER');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ var rtn= ''; $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn=  $$('DJAx').GetValueEx('GET_SEAL_PREDEFBMP',0,'gif',0,'');$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn= formatDate(clientSignCerts[0].ValidTo);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){try{ return ''; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn= clientSignCerts[0].SignMessage(OrgData);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{ var signcert = $$('DtsSign').VerifyMsg(SinInfo, 0,OrgData); if(signcert==null) return false; var c = typeof(signcert)=='string' ? signcert : signcert.GetEncodedCert(); return c.replace(/\\s/g,'')==SingCerInfo.replace(/\\s/g,'');}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{CertInit(); var cert = clientEncCerts[0]; return cert.EnvelopedEncryptMsg(OrgData,OrgData.length);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{CertInit(); var cert = clientEncCerts[0]; var rtn = $$('DtsSign').EnvelopedDecryptMsg(JiaMiData,JiaMiData.length); if(rtn=='') alert('解密失败！！'); return rtn;} catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return clientSignCerts[0].Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             // An empty or null PIN returns 0 without touching the key, which matches the 0 "wrong
             // PIN" value of CheckUserPin below.
-            str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ if(pwd==''|| pwd == null){ return 0;} return $$('iWebOA').CheckUserPin(22, pwd, ''); }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            return str;
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ if(pwd==''|| pwd == null){ return 0;} return $$('iWebOA').CheckUserPin(22, pwd, ''); }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            return js;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             // The ids here must match the names the script looks up with $$.
-            str.AppendLine("<object classid='clsid:717F80ED-822C-4490-8F4D-9E8981277B17' width='0' height='0' id='DtsSign' ></object>");
-            str.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
-            return str;
+            html.AppendLine("<object classid='clsid:717F80ED-822C-4490-8F4D-9E8981277B17' width='0' height='0' id='DtsSign' ></object>");
+            html.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
+            return html;
         }
 
         public override string EpClientAxdName()

@@ -47,10 +47,10 @@ namespace NorvoBex.GZSCCA
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            obj.AppendLine("<object classid='clsid:2B1D668B-A0D5-492F-8430-04E663D095FB' height='0' width='0' id='GDCACom'></object>");
-            obj.AppendLine("<object classid='clsid:43082EBE-9478-445E-BF83-2727A10738D3' width='0' height='0' id='Ax' ></object>");
-            return obj;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object classid='clsid:2B1D668B-A0D5-492F-8430-04E663D095FB' height='0' width='0' id='GDCACom'></object>");
+            html.AppendLine("<object classid='clsid:43082EBE-9478-445E-BF83-2727A10738D3' width='0' height='0' id='Ax' ></object>");
+            return html;
         }
 
         public override string EpClientAxdName()

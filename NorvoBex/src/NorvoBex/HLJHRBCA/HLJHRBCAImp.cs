@@ -541,10 +541,10 @@ namespace NorvoBex.HLJHRBCA
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("<object classid='clsid:80E05AD8-46F6-4A45-942E-667010B2E10B' height='0' width='0' id='CerCom' ></object>");
-            str.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' width='0' height='0' id='JSAx'></object>");
-            return str;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object classid='clsid:80E05AD8-46F6-4A45-942E-667010B2E10B' height='0' width='0' id='CerCom' ></object>");
+            html.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' width='0' height='0' id='JSAx'></object>");
+            return html;
         }
         /// <summary>
         /// 获取ActiveX控件名称

@@ -131,13 +131,13 @@ namespace NorvoBex.HNJTCA
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             // These objects are zero-sized. Their ids (netonex, DJAx, IGetBuffer) are the names
             // the script looks up through $$, so the two must change together.
-            obj.AppendLine("<object classid='clsid:EC336339-69E2-411A-8DE3-7FF7798F8307' width='0' height='0' id='netonex'></object>");
-            obj.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
-            obj.AppendLine("<object classid='clsid:EA40E81A-7930-42AE-A2AB-53E335D76557' height='0' width='0' id='IGetBuffer'></object>");
-            return obj;
+            html.AppendLine("<object classid='clsid:EC336339-69E2-411A-8DE3-7FF7798F8307' width='0' height='0' id='netonex'></object>");
+            html.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
+            html.AppendLine("<object classid='clsid:EA40E81A-7930-42AE-A2AB-53E335D76557' height='0' width='0' id='IGetBuffer'></object>");
+            return html;
         }
 
         /// <summary>

@@ -411,80 +411,80 @@ namespace NorvoBex.HNNCA
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             if (UseCustomLayOut)
             {
                 #region 前台js
 
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { return true;}");
-                str.AppendLine("function InitSCert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('SC','','','','','','SM2');}");
-                str.AppendLine("function InitECert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('EC','','','','','','SM2');}");
+                js.AppendLine("EpCaObj.prototype.InitClientCert = function () { return true;}");
+                js.AppendLine("function InitSCert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('SC','','','','','','SM2');}");
+                js.AppendLine("function InitECert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('EC','','','','','','SM2');}");
 
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); return $$('SignOcx').GetCertInfo(2,''); }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); return $$('SignOcx').GetCertInfo(2,''); }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
                 // Same OU-to-",O=" extraction as GetCertUnitName; the JavaScript substring takes
                 // an end index, not a length.
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var unitName=$$('SignOcx').getCertInfo(0,''); return unitName.substring(unitName.indexOf('OU=') + 3,unitName.indexOf(',O='));}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  return $$('SignOcx').getCertInfo(8,'');}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); return $$('SignOcx').getCertInfo(8,'');}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{InitSCert(); return $$('SignOcx').getCertInfo(9,'');}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{  return $$('pObj').ReadSignature(); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var unitName=$$('SignOcx').getCertInfo(0,''); return unitName.substring(unitName.indexOf('OU=') + 3,unitName.indexOf(',O='));}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  return $$('SignOcx').getCertInfo(8,'');}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); return $$('SignOcx').getCertInfo(8,'');}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{InitSCert(); return $$('SignOcx').getCertInfo(9,'');}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{  return $$('pObj').ReadSignature(); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
                 // Turns the Chinese year, month and day markers into dashes. JavaScript replace
                 // with a string changes only the first occurrence of each.
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ return $$('SignOcx').getCertInfo(6,'').replace('年', '-').replace('月', '-').replace('日', '');}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ return $$('SignOcx').getCertInfo(6,'').replace('年', '-').replace('月', '-').replace('日', '');}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
 
                 
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{InitSCert();return $$('SignOcx').SM2Sign('',OrgData) ;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ $$('SignOcx').getCertInfo(8,'');if($$('SignOcx').SM2Verify(SinInfo,OrgData,SingCerInfo) == 0){return true;}else{return false;}}catch(ex) { ThrowEx('验证签名失败！');}}");
+                js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{InitSCert();return $$('SignOcx').SM2Sign('',OrgData) ;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ $$('SignOcx').getCertInfo(8,'');if($$('SignOcx').SM2Verify(SinInfo,OrgData,SingCerInfo) == 0){return true;}else{return false;}}catch(ex) { ThrowEx('验证签名失败！');}}");
 
-                str.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {try{return $$('SignOcx').AttachSign('',$$('iWebOA').HashFile(FilePath));}catch(ex){ThrowEx('文件签名出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {try{return $$('SignOcx').AttachSign('',$$('iWebOA').HashFile(FilePath));}catch(ex){ThrowEx('文件签名出现异常，请检查锁是否插好!');}}");
                 // The loop body either breaks or returns, so it runs at most once. An empty
                 // GetData result ends with no return value.
-                str.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SinInfo) {try{ if ($$('SignOcx').VerifyAttachedSign(SinInfo) == 0){while(true){var bDate=$$('SignOcx').GetData();if(bDate==null || bDate=='')break;else return (bDate==$$('iWebOA').HashFile(FilePath));}}else{return false;}}catch(ex){ThrowEx('文件验签出现异常!');}}");
+                js.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SinInfo) {try{ if ($$('SignOcx').VerifyAttachedSign(SinInfo) == 0){while(true){var bDate=$$('SignOcx').GetData();if(bDate==null || bDate=='')break;else return (bDate==$$('iWebOA').HashFile(FilePath));}}else{return false;}}catch(ex){ThrowEx('文件验签出现异常!');}}");
 
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
+                js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
                 
-                str.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
+                js.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
 
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
+                js.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
                 #endregion
             }
             else
             {
                 #region 前台js
 
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { return true;}");
-                str.AppendLine("function InitSCert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('SC','','','','','','SM2');}");
-                str.AppendLine("function InitECert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('EC','','','','','','SM2');}");
+                js.AppendLine("EpCaObj.prototype.InitClientCert = function () { return true;}");
+                js.AppendLine("function InitSCert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('SC','','','','','','SM2');}");
+                js.AppendLine("function InitECert(){$$('SignOcx').SetCertChooseType(1);$$('SignOcx').SetCertEx('EC','','','','','','SM2');}");
 
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); var rtn = $$('SignOcx').GetCertInfo(2,'');$$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var unitName=$$('SignOcx').getCertInfo(0,''); var rtn = unitName.substring(unitName.indexOf('OU=') + 3,unitName.indexOf(',O='));$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ InitSCert(); var rtn = $$('SignOcx').getCertInfo(9,'');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{var DC=$$('SignOcx').getCertInfo(8,'');  var rtn = $$('iWebOA').HashString(DC); $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{InitSCert(); var rtn = $$('SignOcx').GetCertInfo(2,'');$$('[PID]SN').value=rtn; return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{InitSCert(); var unitName=$$('SignOcx').getCertInfo(0,''); var rtn = unitName.substring(unitName.indexOf('OU=') + 3,unitName.indexOf(',O='));$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.SignCert = function () {try{InitSCert();  var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.EncCert = function () {try{InitECert(); var rtn = $$('SignOcx').getCertInfo(8,'');$$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ InitSCert(); var rtn = $$('SignOcx').getCertInfo(9,'');$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{var DC=$$('SignOcx').getCertInfo(8,'');  var rtn = $$('iWebOA').HashString(DC); $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
 
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = $$('pObj').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('SignOcx').getCertInfo(6,'').replace('年', '-').replace('月', '-').replace('日', '');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = $$('pObj').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('SignOcx').getCertInfo(6,'').replace('年', '-').replace('月', '-').replace('日', '');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
 
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{InitSCert();$$('[PID]OrgData').value=OrgData;var rtn = $$('SignOcx').SM2Sign('',OrgData) ;$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ $$('SignOcx').getCertInfo(8,'');if($$('SignOcx').SM2Verify(SinInfo,OrgData,SingCerInfo) == 0){return true;}else{return false;}}catch(ex) { ThrowEx('验证签名失败！');}}");
+                js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{InitSCert();$$('[PID]OrgData').value=OrgData;var rtn = $$('SignOcx').SM2Sign('',OrgData) ;$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ $$('SignOcx').getCertInfo(8,'');if($$('SignOcx').SM2Verify(SinInfo,OrgData,SingCerInfo) == 0){return true;}else{return false;}}catch(ex) { ThrowEx('验证签名失败！');}}");
 
-                str.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {try{return $$('SignOcx').AttachSign('',$$('iWebOA').HashFile(FilePath));}catch(ex){ThrowEx('文件签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SinInfo) {try{ if ($$('SignOcx').VerifyAttachedSign(SinInfo) == 0){while(true){var bDate=$$('SignOcx').GetData();if(bDate==null || bDate=='')break;else return (bDate==$$('iWebOA').HashFile(FilePath));}}else{return false;}}catch(ex){ThrowEx('文件验签出现异常!');}}");
+                js.AppendLine("EpCaObj.prototype.SignFile = function (FilePath) {try{return $$('SignOcx').AttachSign('',$$('iWebOA').HashFile(FilePath));}catch(ex){ThrowEx('文件签名出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.VerifyFile = function (FilePath, SingCerInfo, SinInfo) {try{ if ($$('SignOcx').VerifyAttachedSign(SinInfo) == 0){while(true){var bDate=$$('SignOcx').GetData();if(bDate==null || bDate=='')break;else return (bDate==$$('iWebOA').HashFile(FilePath));}}else{return false;}}catch(ex){ThrowEx('文件验签出现异常!');}}");
 
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
+                js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ InitECert(); var enc = $$('SignOcx').getCertInfo(8,''); return $$('SignOcx').GMSM2EncryptEnvelop(OrgData,enc);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                js.AppendLine("EpCaObj.prototype.Decrypt=function(JiaMiData){try{var rtn =  $$('SignOcx').GMSM2DecryptEnvelop(JiaMiData);if(rtn==''){alert('解密失败！！！');} else return rtn;}catch(ex){ThrowEx('解密过程出现异常，错误码：'+ex.description)}}");
 
-                str.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
+                js.AppendLine("EpCaObj.prototype.CheckPin=function(pwd){InitECert();var strDN = $$('SignOcx').GetCertInfo(0,'');var rtn = $$('SignOcx').CheckUkey(pwd,strDN);if(rtn == 0){ return 1;}else{return 0;}}");
+                js.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('SignOcx').GetCertInfo(1, '');}");
 
                 #endregion
             }
-            return str;
+            return js;
         }
         /// <summary>
         /// Emits the two zero-size objects, SignOcx and pObj, that the emitted script looks up by
@@ -493,16 +493,16 @@ namespace NorvoBex.HNNCA
         public override StringBuilder EpClientObj()
         {
             //文档红章使用到的签名插件
-            StringBuilder str = new StringBuilder();
+            StringBuilder html = new StringBuilder();
 
-            str.AppendLine("<object classid='clsid:990ac2e1-4439-436a-823a-f96855361cb3' height='0' width='0' id='SignOcx' ></object>");
-            str.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='pObj' ></object>");
-            return str;
+            html.AppendLine("<object classid='clsid:990ac2e1-4439-436a-823a-f96855361cb3' height='0' width='0' id='SignOcx' ></object>");
+            html.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='pObj' ></object>");
+            return html;
         }
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder js = new StringBuilder();
+            return js;
         }
         public override string EpClientAxdName()
         {

@@ -180,11 +180,11 @@ namespace NorvoBex.HNXAYQCA
         }
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(@"<object classid='clsid:17F8D3CF-857C-4D7C-9355-7A2398930B6A' height='0' width='0' id='TCSafeTool'></object>");
-            stringBuilder.AppendLine(@"<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG' ></object>");
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(@"<object classid='clsid:17F8D3CF-857C-4D7C-9355-7A2398930B6A' height='0' width='0' id='TCSafeTool'></object>");
+            html.AppendLine(@"<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG' ></object>");
 
-            return stringBuilder;
+            return html;
         }
         private string[] ProgIDS = new string[]{"iWebPDF.PDFReader",
 

@@ -478,37 +478,37 @@ namespace NorvoBex . HCDLCA
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("var UnitSN ='';var BfDN='';var CertData ='';var cert=null;var P7 = null;var enccerts=null;var certs=null;var enccert=null;var EncCer=null;");
+            StringBuilder js = new StringBuilder();
+            js.AppendLine("var UnitSN ='';var BfDN='';var CertData ='';var cert=null;var P7 = null;var enccerts=null;var certs=null;var enccert=null;var EncCer=null;");
 
-            stringBuilder.AppendLine("EpCaObj.prototype.InitClientCert = function () { cert=null;enccert=null;if(ready())return true;return false;}");//初始化
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{if(cert!=null){UnitSN = cert.serialNumber();}$$('[PID]SN').value=UnitSN;return UnitSN;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{var rtn;if(cert!=null){UnitCN = cert.subject().match(/(CN)=([^=]+)(?=, |$)/g);for (var i = 0; i < UnitCN.length; i++) {if (UnitCN[i].indexOf(\"CN=\") === 0)rtn = UnitCN[i].substr(3, UnitCN[i].length);}$$('[PID]CN').value=rtn;return rtn;}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () { cert=null;enccert=null;if(ready())return true;return false;}");//初始化
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{if(cert!=null){UnitSN = cert.serialNumber();}$$('[PID]SN').value=UnitSN;return UnitSN;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{var rtn;if(cert!=null){UnitCN = cert.subject().match(/(CN)=([^=]+)(?=, |$)/g);for (var i = 0; i < UnitCN.length; i++) {if (UnitCN[i].indexOf(\"CN=\") === 0)rtn = UnitCN[i].substr(3, UnitCN[i].length);}$$('[PID]CN').value=rtn;return rtn;}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
 
 
-            stringBuilder.AppendLine("function InitCer(){ try{certs = CertStore.listAllCerts();if(certs.size()>1) {ThrowEx('发现多本证书，请清理证书后重试！');}else {cert= certs.get(0);}}catch(ex){}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignCert = function () {try{ if(cert==null) InitCer();var rtn = cert.toBase64();$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if(cert==null)InitCer(); var rtn = cert.toBase64();$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var rtn = $$('pExt').WebGetKeySn();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-			stringBuilder.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var rtn = $$('KG_HADR_FACE').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常!');}}");
+            js.AppendLine("function InitCer(){ try{certs = CertStore.listAllCerts();if(certs.size()>1) {ThrowEx('发现多本证书，请清理证书后重试！');}else {cert= certs.get(0);}}catch(ex){}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function () {try{ if(cert==null) InitCer();var rtn = cert.toBase64();$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if(cert==null)InitCer(); var rtn = cert.toBase64();$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var rtn = $$('pExt').WebGetKeySn();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+			js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var rtn = $$('KG_HADR_FACE').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常!');}}");
 
 
             //notAfter()返回格式：Sun Dec 20 2020 15:59:59 GMT+0800 (中国标准时间)
 
-            stringBuilder.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{if(cert!=null){CertData = cert.notAfter();CertData=GMTToStr(CertData);}$$('[PID]YXQ').value=CertData;return CertData;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; var signedData = cert.signMessage(OrgData);$$('[PID]DS').value=signedData;return signedData;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);var signer = p7.verify();if(signer!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ ready();var rtn = cert.encryptMessage(OrgData);return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ready();var P7 = new Pkcs7(JiaMiData);var rtn = P7.decryptMessage(); return rtn;}catch(ex){return DecryptOld(JiaMiData);ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{if(cert!=null){CertData = cert.notAfter();CertData=GMTToStr(CertData);}$$('[PID]YXQ').value=CertData;return CertData;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData; var signedData = cert.signMessage(OrgData);$$('[PID]DS').value=signedData;return signedData;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var p7 = new Pkcs7(SinInfo);var signer = p7.verify();if(signer!=null){return true;}return false;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ ready();var rtn = cert.encryptMessage(OrgData);return rtn;}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ready();var P7 = new Pkcs7(JiaMiData);var rtn = P7.decryptMessage(); return rtn;}catch(ex){return DecryptOld(JiaMiData);ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
 
-            stringBuilder.AppendLine("EpCaObj.prototype.Bfjg = function () {if(cert!=null){BfDN =cert.issuer();}return BfDN;}");
-            stringBuilder.AppendLine("function ready(){try{TopESAConfig();InitCer();return true;}catch(e){return false;}}");
-            stringBuilder.AppendLine("function GMTToStr(DateTime) {var date = new Date(DateTime);Str = date.getFullYear() + '-' +(date.getMonth() + 1) + '-' +date.getDate() + ' ' +date.getHours() + ':' +date.getMinutes() + ':' +date.getSeconds();return Str;}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () {if(cert!=null){BfDN =cert.issuer();}return BfDN;}");
+            js.AppendLine("function ready(){try{TopESAConfig();InitCer();return true;}catch(e){return false;}}");
+            js.AppendLine("function GMTToStr(DateTime) {var date = new Date(DateTime);Str = date.getFullYear() + '-' +(date.getMonth() + 1) + '-' +date.getDate() + ' ' +date.getHours() + ':' +date.getMinutes() + ':' +date.getSeconds();return Str;}");
 
-            stringBuilder.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
    
-            return stringBuilder;
+            return js;
         }
 
         public override StringBuilder EpClientObj()
@@ -522,9 +522,9 @@ namespace NorvoBex . HCDLCA
         
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/JavaScript/topEsa-MELVIRIO.js\"></script>");
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/JavaScript/topEsa-MELVIRIO.js\"></script>");
+            return js;
         }
 
         public override string EpClientAxdName()

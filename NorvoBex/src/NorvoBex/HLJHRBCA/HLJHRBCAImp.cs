@@ -499,40 +499,40 @@ namespace NorvoBex.HLJHRBCA
                 SrcUrl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
 
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("var cercom;var token;var SN='';var certinfo='';var certinfo1='';var strPin='';");
+            StringBuilder js = new StringBuilder();
+            js.AppendLine("var cercom;var token;var SN='';var certinfo='';var certinfo1='';var strPin='';");
             // InitClientCert must run first. It sets cercom, SN, token and both certificates, and
             // every other script function uses these globals.
-            str.AppendLine("EpCaObj.prototype.InitClientCert = function () {cercom = new ActiveXObject(\"LongmaiPlugin.LMPlugin\"); SN=cercom.LM_EnumDev(); token = new mToken();certinfo =cercom.LM_ReadCert(SN, 1);certinfo1 = cercom.LM_ReadCert(SN, 0);return true;}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_SERIAL); $$('[PID]SN').value = rtn ;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_SUBJECT_CN);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () {cercom = new ActiveXObject(\"LongmaiPlugin.LMPlugin\"); SN=cercom.LM_EnumDev(); token = new mToken();certinfo =cercom.LM_ReadCert(SN, 1);certinfo1 = cercom.LM_ReadCert(SN, 0);return true;}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_SERIAL); $$('[PID]SN').value = rtn ;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_SUBJECT_CN);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
             // SignCert and EncCert return values cached by InitClientCert and do not read the key
             // again.
-            str.AppendLine("EpCaObj.prototype.SignCert = function () {try{ var rtn = certinfo; $$('[PID]PublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.EncCert = function(){try{ var rtn = certinfo1; $$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!')}}");
-            str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{  var rtn =cercom.LM_EnumDev(); $$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ var rtn = cercom.LM_GetCertInfo(certinfo1,49153); $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');} }");
-            str.AppendLine("EpCaObj.prototype.QianZhangInfo =  function () {try{ var rtn = '';$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_VALID_TIME); $$('[PID]YXQ').value=rtn; return rtn; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function () {try{ var rtn = certinfo; $$('[PID]PublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function(){try{ var rtn = certinfo1; $$('[PID]EPublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!')}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{  var rtn =cercom.LM_EnumDev(); $$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ var rtn = cercom.LM_GetCertInfo(certinfo1,49153); $$('[PID]CK').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');} }");
+            js.AppendLine("EpCaObj.prototype.QianZhangInfo =  function () {try{ var rtn = '';$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_VALID_TIME); $$('[PID]YXQ').value=rtn; return rtn; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
             // The original text and the signature are written to the page fields [PID]OrgData and
             // [PID]DS. The signature field gets an empty string when the PIN check fails.
-            str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var rtn ='';$$('[PID]OrgData').value=OrgData;if(IsLogin()) rtn =cercom.LM_Sign(SN,OrgData);$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ var rtn ='';$$('[PID]OrgData').value=OrgData;if(IsLogin()) rtn =cercom.LM_Sign(SN,OrgData);$$('[PID]DS').value=rtn; return rtn; }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!')}}");
             // As on the server side, the plugin's 0 means a valid signature.
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySignEx(SingCerInfo,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ var rtn = cercom.LM_VerifySignEx(SingCerInfo,OrgData,SinInfo);return rtn ==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             // The browser Encrypt splits into 200-character chunks joined by '★', so its output
             // can be read by Decrypt and GetDecryptSK.
-            str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{  var SingLstSingLst = new Array(); if(OrgData.length>200){ var Small =''; for(var i = 0;i<OrgData.length/200-1;i++){ Small = OrgData.substring(i * 200, i * 200+200); SingLstSingLst[i] = Small;} Small = OrgData.substring(i * 200, OrgData.length); SingLstSingLst[i] = Small;} else SingLstSingLst[0] = OrgData; var rtn =''; for (var j=0;j<SingLstSingLst.length;j++) {var rtn1 = cercom.LM_EncryptByPubKey(SN,SingLstSingLst[j],0); rtn = rtn+rtn1+'★';} rtn = rtn.substring(0,rtn.length - 1); return rtn;} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{  var SingLstSingLst = new Array(); if(OrgData.length>200){ var Small =''; for(var i = 0;i<OrgData.length/200-1;i++){ Small = OrgData.substring(i * 200, i * 200+200); SingLstSingLst[i] = Small;} Small = OrgData.substring(i * 200, OrgData.length); SingLstSingLst[i] = Small;} else SingLstSingLst[0] = OrgData; var rtn =''; for (var j=0;j<SingLstSingLst.length;j++) {var rtn1 = cercom.LM_EncryptByPubKey(SN,SingLstSingLst[j],0); rtn = rtn+rtn1+'★';} rtn = rtn.substring(0,rtn.length - 1); return rtn;} catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
             // An empty input, a failed PIN check or any chunk that decrypts to an empty string
             // makes the whole result an empty string.
-            str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData){try{if (JiaMiData == ''||!IsLogin())return '';var OrgstrData = new Array(); OrgstrData = JiaMiData.split('★');var rtn = ''; var result = '';for (var i = 0; i< OrgstrData.length; i++){var basertn = cercom.LM_DecryptByPrvKey(SN,OrgstrData[i],0);if (basertn == '')return '';result += basertn;}return result;} catch(ex) { ThrowEx('解密过程出现异常');}}");
-            str.AppendLine("EpCaObj.prototype.Bfjg = function () { var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_ISSUER_CN);return rtn;}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData){try{if (JiaMiData == ''||!IsLogin())return '';var OrgstrData = new Array(); OrgstrData = JiaMiData.split('★');var rtn = ''; var result = '';for (var i = 0; i< OrgstrData.length; i++){var basertn = cercom.LM_DecryptByPrvKey(SN,OrgstrData[i],0);if (basertn == '')return '';result += basertn;}return result;} catch(ex) { ThrowEx('解密过程出现异常');}}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () { var rtn = cercom.LM_GetCertInfo(certinfo,token.SGD_CERT_ISSUER_CN);return rtn;}");
             // CheckPin creates its own plugin object and device id, so it works without
             // InitClientCert. It returns 1 for a correct PIN and 0 otherwise.
-            str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) {cercom = new ActiveXObject(\"LongmaiPlugin.LMPlugin\"); SN=cercom.LM_EnumDev(); var rtn = cercom.LM_VerifyUserPin(SN, pwd);if(rtn==0){return 1;}return 0;}");
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) {cercom = new ActiveXObject(\"LongmaiPlugin.LMPlugin\"); SN=cercom.LM_EnumDev(); var rtn = cercom.LM_VerifyUserPin(SN, pwd);if(rtn==0){return 1;}return 0;}");
             // The script counterpart of IsLogin. It uses the dialog URL built above and treats a
             // return of 0 from LM_VerifyUserPin as success.
-            str.AppendLine("function IsLogin(){ if(cercom.LM_IsVerifyPIN(SN)==1)return true;var url='" + SrcUrl + "';strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');var rtn = cercom.LM_VerifyUserPin(SN, strPin);if(rtn==0){return true;}return false; }");
-            return str;
+            js.AppendLine("function IsLogin(){ if(cercom.LM_IsVerifyPIN(SN)==1)return true;var url='" + SrcUrl + "';strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');var rtn = cercom.LM_VerifyUserPin(SN, strPin);if(rtn==0){return true;}return false; }");
+            return js;
         }
 
         /// <summary>

@@ -355,28 +355,28 @@ namespace NorvoBex.IXTANOR
         /// </summary>
         public override System.Text.StringBuilder EpClientJS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder js = new System.Text.StringBuilder();
             if (System.Web.HttpContext.Current != null)
             {
                 string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
-            stringBuilder.AppendLine("var certs=''; var signCert=''; var certsArr=''; ");
-            stringBuilder.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ } catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignCert = function() { try{  return SignCert;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.EncCert = function() { try{  $$('[PID]EPublicKey').value='';}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{  $$('[PID]CN').value=''; }catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{$$('[PID]DeviceNum').value=''; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{  $$('[PID]CK').value='';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ $$('[PID]QZ').value=''; return '';}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{  $$('[PID]YXQ').value='';}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{  $$('[PID]DS').value='';}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{  }catch(ex){ThrowEx('数据验签出现异常!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ } catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Bfjg = function () { try{  }catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return ''; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            return stringBuilder;
+            js.AppendLine("var certs=''; var signCert=''; var certsArr=''; ");
+            js.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ } catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            js.AppendLine("EpCaObj.prototype.SignCert = function() { try{  return SignCert;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.EncCert = function() { try{  $$('[PID]EPublicKey').value='';}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{  $$('[PID]CN').value=''; }catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{$$('[PID]DeviceNum').value=''; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{  $$('[PID]CK').value='';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ $$('[PID]QZ').value=''; return '';}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{  $$('[PID]YXQ').value='';}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{  $$('[PID]DS').value='';}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){try{  }catch(ex){ThrowEx('数据验签出现异常!');}}");
+            js.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ } catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) { try{ } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            js.AppendLine("EpCaObj.prototype.Bfjg = function () { try{  }catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            js.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return ''; }catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            return js;
         }
 
         /// <summary>
@@ -392,12 +392,12 @@ namespace NorvoBex.IXTANOR
         /// </summary>
         public override System.Text.StringBuilder EpClientJS4JS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder js = new System.Text.StringBuilder();
             string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/jquery-3.4.1.js\"></script>");
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/multibrowser.js\"></script>");
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/usbkeyMonitor2.js\"></script>");
-            return stringBuilder;
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/jquery-3.4.1.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/multibrowser.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/usbkeyMonitor2.js\"></script>");
+            return js;
         }
 
         /// <summary>

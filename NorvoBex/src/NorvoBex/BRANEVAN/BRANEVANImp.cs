@@ -61,12 +61,12 @@ namespace NorvoBex.BRANEVAN
 
 		public override string GetIssuer()
 		{
-			string text = ConfigurationManager.AppSettings["BRANEVANIssuer"];
-			if (string.IsNullOrEmpty(text))
+			string issuer = ConfigurationManager.AppSettings["BRANEVANIssuer"];
+			if (string.IsNullOrEmpty(issuer))
 			{
-				text = "C=CN,O=北京天威诚信电子商务服务有限公司,OU=SM2证书系统,CN=天威诚信数字认证中心CA";
+				issuer = "C=CN,O=北京天威诚信电子商务服务有限公司,OU=SM2证书系统,CN=天威诚信数字认证中心CA";
 			}
-			return text;
+			return issuer;
 		}
 
 		public bool InitSignCer()
@@ -77,14 +77,14 @@ namespace NorvoBex.BRANEVAN
 				this.certX.CF_KeyUsage = 32;
 				this.certX.Quiet = 0;
 				this.certX.DEBUG = 0;
-				int num = (int)this.certX.Load();
-				if (num == 0)
+				int loadResult = (int)this.certX.Load();
+				if (loadResult == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					if (num == 1)
+					if (loadResult == 1)
 					{
 						this.SignCer = (CertificateX)this.certX.GetAt(0);
 					}
@@ -110,14 +110,14 @@ namespace NorvoBex.BRANEVAN
 				this.certX.CF_KeyUsage = 16;
 				this.certX.Quiet = 0;
 				this.certX.DEBUG = 0;
-				int num = (int)this.certX.Load();
-				if (num == 0)
+				int loadResult = (int)this.certX.Load();
+				if (loadResult == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					if (num == 1)
+					if (loadResult == 1)
 					{
 						this.EncCer = (CertificateX)this.certX.GetAt(0);
 					}

@@ -133,8 +133,8 @@ namespace NorvoBex.CYSARO
         {
             try
             {
-                SOFSDK.User obj = new SOFSDK.User();
-                string rtn = obj.SOF_GetUserList();
+                SOFSDK.User user = new SOFSDK.User();
+                string rtn = user.SOF_GetUserList();
                 string[] arrX500 = rtn.Split(new string[] {"||"}, System.StringSplitOptions.RemoveEmptyEntries);
                 if (arrX500.Length == 2)
                 {
@@ -307,9 +307,9 @@ namespace NorvoBex.CYSARO
                 {
                     this.UserList();
                 }
-                SOFSDK.Crypto obj = new SOFSDK.Crypto();
+                SOFSDK.Crypto crypto = new SOFSDK.Crypto();
 
-                this.signStr = obj.SOF_SignData(this.conStr, strData);
+                this.signStr = crypto.SOF_SignData(this.conStr, strData);
 
                 return this.signStr;
             }
@@ -335,8 +335,8 @@ namespace NorvoBex.CYSARO
         {
             try
             {
-                SOFSDK.Crypto obj = new SOFSDK.Crypto();
-                bool rtn = obj.SOF_VerifySignedData(strCer, strOrgData, StrDs);
+                SOFSDK.Crypto crypto = new SOFSDK.Crypto();
+                bool rtn = crypto.SOF_VerifySignedData(strCer, strOrgData, StrDs);
                 if (rtn)
                 {
                     return "1";
@@ -379,10 +379,10 @@ namespace NorvoBex.CYSARO
             {
                 httpWebResponse = (webExc.Response as HttpWebResponse);
             }
-            StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream());//读入信息
+            StreamReader responseReader = new StreamReader(httpWebResponse.GetResponseStream());//读入信息
             //读取反馈
-            string quest_return = streamReader.ReadToEnd(); //读取返回的数据
-            streamReader.Close();
+            string quest_return = responseReader.ReadToEnd(); //读取返回的数据
+            responseReader.Close();
             return quest_return;
         }
 
@@ -468,9 +468,9 @@ namespace NorvoBex.CYSARO
                 cer_str = cer_str.Replace("\n", "");
                 try
                 {
-                    SOFSDK.Crypto obj = new SOFSDK.Crypto();
-                    obj.SOF_SetEncryptMethod(1025);
-                    this.encStr = obj.SOF_EncryptData(cer_str, strData);
+                    SOFSDK.Crypto crypto = new SOFSDK.Crypto();
+                    crypto.SOF_SetEncryptMethod(1025);
+                    this.encStr = crypto.SOF_EncryptData(cer_str, strData);
                     result = this.encStr;
                 }
                 catch (Exception ex)
@@ -487,9 +487,9 @@ namespace NorvoBex.CYSARO
                     {
                         this.InitEncCer();
                     }
-                    SOFSDK.Crypto obj = new SOFSDK.Crypto();
-                    obj.SOF_SetEncryptMethod(1025);
-                    this.encStr = obj.SOF_EncryptData(this.encCer, strData);
+                    SOFSDK.Crypto crypto = new SOFSDK.Crypto();
+                    crypto.SOF_SetEncryptMethod(1025);
+                    this.encStr = crypto.SOF_EncryptData(this.encCer, strData);
                     result = this.encStr;
                 }
                 catch (Exception ex)
@@ -559,9 +559,9 @@ namespace NorvoBex.CYSARO
                                 return this.pin;
                         }
                     }
-                    frmPassWord obj = new frmPassWord();
-                    obj.ShowDialog();
-                    this.pin = obj.passText;
+                    frmPassWord passwordForm = new frmPassWord();
+                    passwordForm.ShowDialog();
+                    this.pin = passwordForm.passText;
                 }
                 return this.pin;
             }
@@ -593,10 +593,10 @@ namespace NorvoBex.CYSARO
                 {
                     this.UserList();
                 }
-                SOFSDK.Crypto obj = new SOFSDK.Crypto();
-                obj.SOF_SetEncryptMethod(1025);
+                SOFSDK.Crypto crypto = new SOFSDK.Crypto();
+                crypto.SOF_SetEncryptMethod(1025);
 
-                return obj.SOF_DecryptData(this.conStr, this.pin, strData);
+                return crypto.SOF_DecryptData(this.conStr, this.pin, strData);
             }
             catch (Exception ex)
             {
@@ -773,8 +773,8 @@ namespace NorvoBex.CYSARO
         {
             try
             {
-                SOFSDK.User obj = new SOFSDK.User();
-                string rtn = obj.SOF_GetUserList();
+                SOFSDK.User user = new SOFSDK.User();
+                string rtn = user.SOF_GetUserList();
                 string[] arrX500 = rtn.Split(new string[] {"||"}, System.StringSplitOptions.RemoveEmptyEntries);
                 if (arrX500.Length == 2)
                 {
@@ -785,7 +785,7 @@ namespace NorvoBex.CYSARO
                     this.pin = "";
                     return 2;
                 }
-                if (obj.SOF_Login(this.conStr, strPwd))
+                if (user.SOF_Login(this.conStr, strPwd))
                     return 1;
                 else
                 {
@@ -815,8 +815,8 @@ namespace NorvoBex.CYSARO
         {
             try
             {
-                SOFSDK.User obj = new SOFSDK.User();
-                string rtn = obj.SOF_GetUserList();
+                SOFSDK.User user = new SOFSDK.User();
+                string rtn = user.SOF_GetUserList();
                 string[] arrX500 = rtn.Split(new string[] {"||"}, System.StringSplitOptions.RemoveEmptyEntries);
                 if (arrX500.Length == 2)
                 {
@@ -827,9 +827,9 @@ namespace NorvoBex.CYSARO
 
                     return "";
                 }
-                SOFSDK.Device obj2 = new SOFSDK.Device();
+                SOFSDK.Device device = new SOFSDK.Device();
                 //获取唯一标识符
-                string uuidNumber = obj2.SOF_GetDeviceInfo(conStr, 520);
+                string uuidNumber = device.SOF_GetDeviceInfo(conStr, 520);
                 return uuidNumber;
             }
             catch (Exception ex)
@@ -847,9 +847,9 @@ namespace NorvoBex.CYSARO
                 {
                     this.UserList();
                 }
-                SOFSDK.Device obj2 = new SOFSDK.Device();
+                SOFSDK.Device device = new SOFSDK.Device();
                 //获取唯一标识符
-                string uuidNumber = obj2.SOF_GetDeviceInfo(conStr, 520);
+                string uuidNumber = device.SOF_GetDeviceInfo(conStr, 520);
                 return uuidNumber;
             }
             catch (Exception ex)
@@ -871,8 +871,8 @@ namespace NorvoBex.CYSARO
                 {
                     this.UserList();
                 }
-                SOFSDK.Device obj = new SOFSDK.Device();
-                return obj.SOF_GetDeviceInfo(this.conStr, 516);
+                SOFSDK.Device device = new SOFSDK.Device();
+                return device.SOF_GetDeviceInfo(this.conStr, 516);
             }
             catch (Exception ex)
             {

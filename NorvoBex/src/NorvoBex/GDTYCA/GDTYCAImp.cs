@@ -112,13 +112,13 @@ namespace NorvoBex.GDTYCA
                     return "";
                 }
                 string cert = getSignCert();
-                object obj = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
+                object certInfo = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
                 // 11 is the length of "<serialnum>". For "<serialnum>AB</serialnum>" at index 0,
                 // the closing tag is at 13, so the length is 13 - 0 - 11 = 2 and the substring
                 // from 11 gives "AB". If either tag is missing, IndexOf gives -1, Substring
                 // throws, and the catch returns "".
-                int num1 = obj.ToString().IndexOf("</serialnum>") - obj.ToString().IndexOf("<serialnum>") - 11;
-                return obj.ToString().Substring(obj.ToString().IndexOf("<serialnum>") + 11, num1).ToString();
+                int valueLength = certInfo.ToString().IndexOf("</serialnum>") - certInfo.ToString().IndexOf("<serialnum>") - 11;
+                return certInfo.ToString().Substring(certInfo.ToString().IndexOf("<serialnum>") + 11, valueLength).ToString();
             }
             catch (Exception ex)
             {
@@ -136,19 +136,19 @@ namespace NorvoBex.GDTYCA
                     return "";
                 }
                 string cert = getSignCert();
-                object obj = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
+                object certInfo = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
                 // The search for each tag starts 7 characters past its first occurrence, so this
                 // reads the second <dn_cn> element, not the first. 7 is the length of "<dn_cn>".
                 // If fewer than two such elements exist, Substring throws and the method returns
                 // "".
-                int num1 = obj.ToString().IndexOf("</dn_cn>", obj.ToString().IndexOf("</dn_cn>") + 7) - (obj.ToString().IndexOf("<dn_cn>", obj.ToString().IndexOf("<dn_cn>") + 7) + 7);
-                object result = obj.ToString().Substring(obj.ToString().IndexOf("<dn_cn>", obj.ToString().IndexOf("<dn_cn>") + 7) + 7, num1);
+                int valueLength = certInfo.ToString().IndexOf("</dn_cn>", certInfo.ToString().IndexOf("</dn_cn>") + 7) - (certInfo.ToString().IndexOf("<dn_cn>", certInfo.ToString().IndexOf("<dn_cn>") + 7) + 7);
+                object result = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_cn>", certInfo.ToString().IndexOf("<dn_cn>") + 7) + 7, valueLength);
                 if (result.ToString() == "" || result.ToString() == null)
                 {
                     // When the second <dn_cn> is empty, the second <dn_o> element is used instead,
                     // found the same way; 6 is the length of "<dn_o>".
-                    num1 = obj.ToString().IndexOf("</dn_o>", obj.ToString().IndexOf("</dn_o>") + 6) - (obj.ToString().IndexOf("<dn_o>", obj.ToString().IndexOf("<dn_o>") + 6) + 6);
-                    result = obj.ToString().Substring(obj.ToString().IndexOf("<dn_o>", obj.ToString().IndexOf("<dn_o>") + 6) + 6, num1);
+                    valueLength = certInfo.ToString().IndexOf("</dn_o>", certInfo.ToString().IndexOf("</dn_o>") + 6) - (certInfo.ToString().IndexOf("<dn_o>", certInfo.ToString().IndexOf("<dn_o>") + 6) + 6);
+                    result = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_o>", certInfo.ToString().IndexOf("<dn_o>") + 6) + 6, valueLength);
                 }
                 return result.ToString();
             }
@@ -168,12 +168,12 @@ namespace NorvoBex.GDTYCA
                     return "";
                 }
                 string cert = getSignCert();
-                object obj = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
+                object certInfo = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
                 // 10 is the length of "<notafter>". The replacements turn a value shaped like
                 // "Y年M月D日" into "Y-M-D"; the browser CertYouXiaoQi function does the same
                 // conversion.
-                int num1 = obj.ToString().IndexOf("</notafter>") - obj.ToString().IndexOf("<notafter>") - 10;
-                return obj.ToString().Substring(obj.ToString().IndexOf("<notafter>") + 10, num1).Replace("年", "-").Replace("月", "-").Replace("日", "");
+                int valueLength = certInfo.ToString().IndexOf("</notafter>") - certInfo.ToString().IndexOf("<notafter>") - 10;
+                return certInfo.ToString().Substring(certInfo.ToString().IndexOf("<notafter>") + 10, valueLength).Replace("年", "-").Replace("月", "-").Replace("日", "");
             }
             catch (Exception ex)
             {
@@ -191,27 +191,27 @@ namespace NorvoBex.GDTYCA
                     return "";
                 }
                 string cert = getSignCert();
-                object obj = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
+                object certInfo = PkiCom.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, PkiCom, new object[] { cert });
                 // Unlike GetCertUnitName, each tag here is found at its first occurrence. The
                 // subtracted constant is the opening tag length: 6 for two-letter tags and 7 for
                 // "<dn_ou>" and "<dn_cn>". Any one missing tag makes the whole call return "".
-                int num_C = obj.ToString().IndexOf("</dn_c>") - obj.ToString().IndexOf("<dn_c>") - 6;
-                string c = obj.ToString().Substring(obj.ToString().IndexOf("<dn_c>") + 6, num_C);
+                int num_C = certInfo.ToString().IndexOf("</dn_c>") - certInfo.ToString().IndexOf("<dn_c>") - 6;
+                string c = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_c>") + 6, num_C);
 
-                int num_S = obj.ToString().IndexOf("</dn_s>") - obj.ToString().IndexOf("<dn_s>") - 6;
-                string s = obj.ToString().Substring(obj.ToString().IndexOf("<dn_s>") + 6, num_S);
+                int num_S = certInfo.ToString().IndexOf("</dn_s>") - certInfo.ToString().IndexOf("<dn_s>") - 6;
+                string s = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_s>") + 6, num_S);
 
-                int num_L = obj.ToString().IndexOf("</dn_l>") - obj.ToString().IndexOf("<dn_l>") - 6;
-                string l = obj.ToString().Substring(obj.ToString().IndexOf("<dn_l>") + 6, num_L);
+                int num_L = certInfo.ToString().IndexOf("</dn_l>") - certInfo.ToString().IndexOf("<dn_l>") - 6;
+                string l = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_l>") + 6, num_L);
 
-                int num_O = obj.ToString().IndexOf("</dn_o>") - obj.ToString().IndexOf("<dn_o>") - 6;
-                string o = obj.ToString().Substring(obj.ToString().IndexOf("<dn_o>") + 6, num_O);
+                int num_O = certInfo.ToString().IndexOf("</dn_o>") - certInfo.ToString().IndexOf("<dn_o>") - 6;
+                string o = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_o>") + 6, num_O);
 
-                int num_OU = obj.ToString().IndexOf("</dn_ou>") - obj.ToString().IndexOf("<dn_ou>") - 7;
-                string ou = obj.ToString().Substring(obj.ToString().IndexOf("<dn_ou>") + 7, num_OU);
+                int num_OU = certInfo.ToString().IndexOf("</dn_ou>") - certInfo.ToString().IndexOf("<dn_ou>") - 7;
+                string ou = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_ou>") + 7, num_OU);
 
-                int num_CN = obj.ToString().IndexOf("</dn_cn>") - obj.ToString().IndexOf("<dn_cn>") - 7;
-                string cn = obj.ToString().Substring(obj.ToString().IndexOf("<dn_cn>") + 7, num_CN);
+                int num_CN = certInfo.ToString().IndexOf("</dn_cn>") - certInfo.ToString().IndexOf("<dn_cn>") - 7;
+                string cn = certInfo.ToString().Substring(certInfo.ToString().IndexOf("<dn_cn>") + 7, num_CN);
                 // Fields are joined with two spaces in the order CN, OU, O, L, S, C, the same
                 // format the browser Bfjg function builds.
                 return "CN=" + cn + "  " + "OU=" + ou + "  " + "O=" + o + "  " + "L=" + l + "  " + "S=" + s + "  " + "C=" + c;

@@ -260,23 +260,23 @@ namespace NorvoBex.HNNCA
 
                 // Field order is signcert, signdata, sourcedata, appcode. The first three are
                 // percent-escaped; appcode is inserted as given.
-                string str1 = string.Format("signcert={0}&signdata={1}&sourcedata={2}&appcode={3}", new object[]{
+                string postData = string.Format("signcert={0}&signdata={1}&sourcedata={2}&appcode={3}", new object[]{
                     Uri.EscapeDataString(signcert),
                     Uri.EscapeDataString(signdata),
                     Uri.EscapeDataString(sourcedata),
                     appcode});
                 // The body is encoded with szEncoding from configuration, while the Content-Type
                 // header always says utf-8.
-                byte[] bytes = Encoding.GetEncoding(szEncoding).GetBytes(str1);
+                byte[] bytes = Encoding.GetEncoding(szEncoding).GetBytes(postData);
                 httpWebRequest.ContentLength = (long)bytes.Length;
                 Stream requestStream = httpWebRequest.GetRequestStream();
                 requestStream.Write(bytes, 0, bytes.Length);
                 requestStream.Close();
                 //----Response
                 using (HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse)
-                using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream()))
+                using (StreamReader responseReader = new StreamReader(httpWebResponse.GetResponseStream()))
                 {
-                    return int.Parse(streamReader.ReadToEnd());
+                    return int.Parse(responseReader.ReadToEnd());
                 }
             }
             catch (Exception ex)

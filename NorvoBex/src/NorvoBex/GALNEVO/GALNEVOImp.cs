@@ -71,12 +71,12 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserList", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { });
+                object userList = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserList", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { });
                 // The user list is split on "&&&" only when the separator appears after the first
                 // character. Any other list is taken whole as the client ID.
-                if (obj.ToString().IndexOf("&&&") > 0)
+                if (userList.ToString().IndexOf("&&&") > 0)
                 {
-                    string[] groupID = System.Text.RegularExpressions.Regex.Split(obj.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    string[] groupID = System.Text.RegularExpressions.Regex.Split(userList.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     // Selects the first entry that equals the entry after it. If no pair matches,
                     // the first entry is used.
                     ClientID = groupID[0];
@@ -91,7 +91,7 @@ namespace NorvoBex.GALNEVO
                 }
                 else
                 {
-                    ClientID = obj.ToString();
+                    ClientID = userList.ToString();
                 }
                 return (1);
             }
@@ -110,9 +110,9 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj1 = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
-                object obj2 = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { obj1.ToString(), 2 });
-                return (obj2.ToString());
+                object userCert = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
+                object certInfo = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { userCert.ToString(), 2 });
+                return (certInfo.ToString());
             }
             catch (Exception e)
             {
@@ -128,8 +128,8 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, 1 });
-                return (obj.ToString());
+                object userInfo = g_clsGALNEVO.GetType().InvokeMember("SOF_GetUserInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, 1 });
+                return (userInfo.ToString());
             }
             catch (Exception e)
             {
@@ -145,9 +145,9 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj1 = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
-                object obj2 = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { obj1.ToString(), 18 });
-                return (obj2.ToString());
+                object userCert = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
+                object certInfo = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { userCert.ToString(), 18 });
+                return (certInfo.ToString());
             }
             catch (Exception e)
             {
@@ -164,9 +164,9 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj1 = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
-                object obj2 = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { obj1.ToString(), 32 });
-                return (obj2.ToString());
+                object userCert = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
+                object certInfo = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { userCert.ToString(), 32 });
+                return (certInfo.ToString());
             }
             catch (Exception e)
             {
@@ -183,8 +183,8 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
-                return (obj.ToString());
+                object userCert = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
+                return (userCert.ToString());
             }
             catch (Exception e)
             {
@@ -201,8 +201,8 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
-                return (obj.ToString());
+                object signature = g_clsGALNEVO.GetType().InvokeMember("SOF_SignData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
+                return (signature.ToString());
             }
             catch (Exception e)
             {
@@ -220,10 +220,10 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { strCer, strOrgData, StrDs });
+                object verified = g_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { strCer, strOrgData, StrDs });
                 // The driver's result is cast straight to bool, so a non-bool result is also
                 // reported as "0".
-                if ((bool)obj == true)
+                if ((bool)verified == true)
                 {
                     return ("1");
                 }
@@ -250,8 +250,8 @@ namespace NorvoBex.GALNEVO
             {
                 Type galnevoType = Type.GetTypeFromCLSID(new Guid("F8119DB1-73CB-49F7-8559-2B5EDD869D2A"));
                 object gg_clsGALNEVO = Activator.CreateInstance(galnevoType);
-                object obj = gg_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, gg_clsGALNEVO, new object[] { Cer, OrgDate, Ds });
-                if ((bool)obj == true)
+                object verified = gg_clsGALNEVO.GetType().InvokeMember("SOF_VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, gg_clsGALNEVO, new object[] { Cer, OrgDate, Ds });
+                if ((bool)verified == true)
                 {
                     return ("0");
                 }
@@ -275,8 +275,8 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
-                return (obj.ToString());
+                object exchangeCert = g_clsGALNEVO.GetType().InvokeMember("SOF_ExportExChangeUserCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID });
+                return (exchangeCert.ToString());
             }
             catch (Exception e)
             {
@@ -324,10 +324,10 @@ namespace NorvoBex.GALNEVO
                     // Info item 3 of the exchange certificate decides which encryption method is
                     // set before enveloping. The method must be set before
                     // SOF_EncodeP7EnvelopedData, because the driver keeps it as state.
-                    object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), 3 });
+                    object certInfo = g_clsGALNEVO.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), 3 });
                     // Only this exact OID string selects 0x101. Every other value, including an
                     // empty one, falls through to 0x311.
-                    if (obj.ToString() == "1.2.156.10197.1.501")
+                    if (certInfo.ToString() == "1.2.156.10197.1.501")
                     {
                         g_clsGALNEVO.GetType().InvokeMember("SOF_SetEncryptMethod", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { 0x101 });
                         strEncrypt = g_clsGALNEVO.GetType().InvokeMember("SOF_EncodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { exportcert.ToString(), strData }).ToString();
@@ -355,8 +355,8 @@ namespace NorvoBex.GALNEVO
         {
             try
             {
-                object obj = g_clsGALNEVO.GetType().InvokeMember("SOF_DecodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
-                return (obj.ToString());
+                object decoded = g_clsGALNEVO.GetType().InvokeMember("SOF_DecodeP7EnvelopedData", System.Reflection.BindingFlags.InvokeMethod, null, g_clsGALNEVO, new object[] { ClientID, strData });
+                return (decoded.ToString());
             }
             catch (Exception e)
             {

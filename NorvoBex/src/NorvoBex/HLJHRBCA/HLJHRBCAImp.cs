@@ -375,17 +375,17 @@ namespace NorvoBex.HLJHRBCA
             List<string> listData = new List<string>();
             if (strData.Length > 200)
             {
-                string str = "";
+                string chunk = "";
                 int i = 0;
                 for (i = 0; i < strData.Length / 200; i++)
                 {
-                    str = strData.Substring(i * 200, 200);
-                    listData.Add(str);
+                    chunk = strData.Substring(i * 200, 200);
+                    listData.Add(chunk);
                 }
                 if (i * 200 < strData.Length)
                 {
-                    str = strData.Substring((i) * 200, strData.Length - i * 200);
-                    listData.Add(str);
+                    chunk = strData.Substring((i) * 200, strData.Length - i * 200);
+                    listData.Add(chunk);
                 }
             }
             else
@@ -399,13 +399,13 @@ namespace NorvoBex.HLJHRBCA
             if (File.Exists(strCertPath))
             {
                 ShowLog("\tHLJHRBCA使用软证书加密");
-                string s = File.ReadAllText(strCertPath);
+                string certBase64 = File.ReadAllText(strCertPath);
                 // The PEM header, footer and line breaks are stripped, so only the base64 body is
                 // passed to the plugin.
-                s = s.Replace("-----BEGIN CERTIFICATE-----", "");
-                s = s.Replace("-----END CERTIFICATE-----", "");
-                s = s.Replace("\r", "");
-                s = s.Replace("\n", "");
+                certBase64 = certBase64.Replace("-----BEGIN CERTIFICATE-----", "");
+                certBase64 = certBase64.Replace("-----END CERTIFICATE-----", "");
+                certBase64 = certBase64.Replace("\r", "");
+                certBase64 = certBase64.Replace("\n", "");
                 try
                 {
                     foreach (string item in listData)
@@ -413,7 +413,7 @@ namespace NorvoBex.HLJHRBCA
                         // Each encrypted chunk is followed by '★'. GetDecryptSK and the browser
                         // Decrypt split on the same character, so the two sides must keep using
                         // it.
-                        strEnc = strEnc + LongmaiPlugin.GetType().InvokeMember("LM_EncryptByPubKeyEx", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { item, s }).ToString() + "★";
+                        strEnc = strEnc + LongmaiPlugin.GetType().InvokeMember("LM_EncryptByPubKeyEx", BindingFlags.InvokeMethod, null, LongmaiPlugin, new object[] { item, certBase64 }).ToString() + "★";
                     }
                     // Removes the separator left after the last chunk, so 3 chunks give
                     // "c1★c2★c3".

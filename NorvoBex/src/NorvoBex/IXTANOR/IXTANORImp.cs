@@ -294,13 +294,13 @@ namespace NorvoBex.IXTANOR
                     return "";
                 }
                 certificateXClass.UserPIN = tempPin;
-                string text = certificateXClass.PKCS7String(strData, 1);
-                if (string.IsNullOrEmpty(text))
+                string p7Signature = certificateXClass.PKCS7String(strData, 1);
+                if (string.IsNullOrEmpty(p7Signature))
                 {
                     MessageBox.Show("签名失败！");
                     return "";
                 }
-                return text;
+                return p7Signature;
             }
             catch (Exception ex)
             {
@@ -358,7 +358,7 @@ namespace NorvoBex.IXTANOR
             System.Text.StringBuilder js = new System.Text.StringBuilder();
             if (System.Web.HttpContext.Current != null)
             {
-                string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
+                string pwdPageUrl = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString() + "&Title=输入口令&Info=请输入设备的用户口令:";
             }
             js.AppendLine("var certs=''; var signCert=''; var certsArr=''; ");
             js.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ } catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
@@ -393,10 +393,10 @@ namespace NorvoBex.IXTANOR
         public override System.Text.StringBuilder EpClientJS4JS()
         {
             System.Text.StringBuilder js = new System.Text.StringBuilder();
-            string text = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/jquery-3.4.1.js\"></script>");
-            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/multibrowser.js\"></script>");
-            js.AppendLine("<script type=\"text/javascript\" src=\"" + text + "JavaScript/hb/usbkeyMonitor2.js\"></script>");
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/hb/jquery-3.4.1.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/hb/multibrowser.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/hb/usbkeyMonitor2.js\"></script>");
             return js;
         }
 

@@ -534,8 +534,8 @@ namespace NorvoBex.BRATAVIK
         /// <returns></returns>
         public override StringBuilder EpClientJS4JS()
         {
-            var str = new StringBuilder();
-            return str;
+            var js = new StringBuilder();
+            return js;
         }
         /// <summary>
         /// 驱动控件命名，同其他驱动控件名尽量不要重复

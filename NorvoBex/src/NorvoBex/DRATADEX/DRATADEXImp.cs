@@ -325,17 +325,17 @@ namespace NorvoBex.DRATADEX
             {
                 int lastonenum;
                 int onenum;
-                string str, str1;
+                string fromG, gValue;
                 string unitName;
                 // Takes the text after the first "G=" up to the next comma, excluding the "G="
                 // prefix. For example, "CN=x, G=ABC, C=CN" gives "ABC". If there is no "G=" or no
                 // comma after it, an exception is thrown and "" is returned. The browser version
                 // searches for the last "G=" and for ", " instead.
                 lastonenum = this.Signcrtx.Subject.IndexOf("G=");
-                str = this.Signcrtx.Subject.Substring(lastonenum);
-                onenum = str.IndexOf(",");
-                str1 = str.Substring(2, onenum - 2);
-                unitName = str1;
+                fromG = this.Signcrtx.Subject.Substring(lastonenum);
+                onenum = fromG.IndexOf(",");
+                gValue = fromG.Substring(2, onenum - 2);
+                unitName = gValue;
                 return unitName;
             }
             catch (Exception e)
@@ -745,19 +745,19 @@ namespace NorvoBex.DRATADEX
         {
             object hcclass = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EC336339-69E2-411A-8DE3-7FF7798F8307")));
             object cls = null;
-            object obj = null;
+            object certCollection = null;
             try
             {
-                obj = hcclass.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod,
+                certCollection = hcclass.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod,
                       null, hcclass, new object[] { });
-                obj.GetType().InvokeMember("CF_KeyUsage", System.Reflection.BindingFlags.SetProperty,
-                null, obj, new object[] { 32 });
-                obj.GetType().InvokeMember("OEM", System.Reflection.BindingFlags.SetProperty,
-                   null, obj, new object[] { 2 });
-                obj.GetType().InvokeMember("CF_Issuer_Contains", System.Reflection.BindingFlags.SetProperty,
-                null, obj, new object[] { "湖南" });
-                int max = Convert.ToInt32(obj.GetType().InvokeMember("Load", System.Reflection.BindingFlags.InvokeMethod,
-                null, obj, new object[] { }).ToString());
+                certCollection.GetType().InvokeMember("CF_KeyUsage", System.Reflection.BindingFlags.SetProperty,
+                null, certCollection, new object[] { 32 });
+                certCollection.GetType().InvokeMember("OEM", System.Reflection.BindingFlags.SetProperty,
+                   null, certCollection, new object[] { 2 });
+                certCollection.GetType().InvokeMember("CF_Issuer_Contains", System.Reflection.BindingFlags.SetProperty,
+                null, certCollection, new object[] { "湖南" });
+                int max = Convert.ToInt32(certCollection.GetType().InvokeMember("Load", System.Reflection.BindingFlags.InvokeMethod,
+                null, certCollection, new object[] { }).ToString());
                 // Unlike SignCertInit, finding no certificate returns 0 here without showing the
                 // selection dialog.
                 if (max < 1)
@@ -766,13 +766,13 @@ namespace NorvoBex.DRATADEX
                 }
                 if (max == 1)
                 {
-                    cls = obj.GetType().InvokeMember("GetAt", System.Reflection.BindingFlags.InvokeMethod,
-                        null, obj, new object[] { 0 });
+                    cls = certCollection.GetType().InvokeMember("GetAt", System.Reflection.BindingFlags.InvokeMethod,
+                        null, certCollection, new object[] { 0 });
                 }
                 else
                 {
-                    cls = obj.GetType().InvokeMember("SelectCertificateDialog", System.Reflection.BindingFlags.InvokeMethod,
-                    null, obj, new object[] { });
+                    cls = certCollection.GetType().InvokeMember("SelectCertificateDialog", System.Reflection.BindingFlags.InvokeMethod,
+                    null, certCollection, new object[] { });
                 }
                 cls.GetType().InvokeMember("Quiet", System.Reflection.BindingFlags.SetProperty,
                 null, cls, new object[] { 1 });
@@ -815,7 +815,7 @@ namespace NorvoBex.DRATADEX
             finally
             {
                 cls = null;
-                obj = null;
+                certCollection = null;
                 hcclass = null;
             }
         }

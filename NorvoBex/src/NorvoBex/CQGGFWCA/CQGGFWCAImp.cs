@@ -233,7 +233,7 @@ namespace NorvoBex.CQGGFWCA
         {
             try
             {
-                string str = signx.GetType().InvokeMember("ESSClientSignCertCN",
+                string signCertCN = signx.GetType().InvokeMember("ESSClientSignCertCN",
                                                             BindingFlags.InvokeMethod,
                                                             null,
                                                             signx,
@@ -245,17 +245,17 @@ namespace NorvoBex.CQGGFWCA
                                                         new object[] { }).ToString();
                 if (dn.ToUpper().Contains("CFCA") || dn.ToUpper().Contains("GMCA"))
                 {
-                    str = str.Split('@')[1];
+                    signCertCN = signCertCN.Split('@')[1];
                 }
                 else
                 {
-                    str = str.Split('@')[2];
+                    signCertCN = signCertCN.Split('@')[2];
                 }
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(signCertCN))
                 {
-                    str = str.Substring(1, str.Length - 1);
+                    signCertCN = signCertCN.Substring(1, signCertCN.Length - 1);
                 }
-                return str;
+                return signCertCN;
             }
             catch (Exception ex)
             {

@@ -72,9 +72,9 @@ namespace NorvoBex.GDZQCA
             try
             {
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);//证书过滤器
-                dynamic flag = axSZCAPKIA2.AxSetKeyStore();
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
                 dynamic _GetCertInfoResult = "";
-                if (Convert.ToBoolean(flag))
+                if (Convert.ToBoolean(keyStoreSet))
                 {
 
                     _GetCertInfoResult = axSZCAPKIA2.AxGetCertInfo("SN");
@@ -94,9 +94,9 @@ namespace NorvoBex.GDZQCA
             try
             {
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);//证书过滤器
-                dynamic flag = axSZCAPKIA2.AxSetKeyStore();
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
                 dynamic _GetCertInfoResult = "";
-                if (Convert.ToBoolean(flag))
+                if (Convert.ToBoolean(keyStoreSet))
                 {
 
                     String[] DN = axSZCAPKIA2.AxGetCertInfo("DN").ToString().Split(',');
@@ -124,9 +124,9 @@ namespace NorvoBex.GDZQCA
             try
             {
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);//证书过滤器
-                dynamic flag = axSZCAPKIA2.AxSetKeyStore();
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
                 dynamic _GetCertInfoResult = "";
-                if (Convert.ToBoolean(flag))
+                if (Convert.ToBoolean(keyStoreSet))
                 {
 
                     _GetCertInfoResult = axSZCAPKIA2.AxGetCertInfo("TIMEE");
@@ -147,8 +147,8 @@ namespace NorvoBex.GDZQCA
             {
                 dynamic _GetCertInfoResult = "";
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                dynamic flag1 = axSZCAPKIA2.AxSetKeyStore();
-                if (Convert.ToBoolean(flag1))
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
+                if (Convert.ToBoolean(keyStoreSet))
                 {  
                      _GetCertInfoResult = axSZCAPKIA2.AxGetCertInfo("DN");
                 }
@@ -167,8 +167,8 @@ namespace NorvoBex.GDZQCA
             {
                 dynamic _GetCertConextResult = "";
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                dynamic flag1 = axSZCAPKIA2.AxSetKeyStore();
-                if (Convert.ToBoolean(flag1))
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
+                if (Convert.ToBoolean(keyStoreSet))
                 {
                     _GetCertConextResult = axSZCAPKIA2.AxGetCertData();
                 }
@@ -187,8 +187,8 @@ namespace NorvoBex.GDZQCA
             {
                 dynamic eptContent = "";
                 axSZCAPKIA2.AxSetCertFilterStr(Sign);
-                dynamic flag1 = axSZCAPKIA2.AxSetKeyStore();
-                if (Convert.ToBoolean(flag1))
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
+                if (Convert.ToBoolean(keyStoreSet))
                 {
                     axSZCAPKIA2.AxSetDetach(true);
                     eptContent = axSZCAPKIA2.AxSign(strData);
@@ -260,8 +260,8 @@ namespace NorvoBex.GDZQCA
             {
                 dynamic _GetCertConextResult = "";
                 axSZCAPKIA2.AxSetCertFilterStr(En);//深a 证书过滤器
-                dynamic flag1 = axSZCAPKIA2.AxSetKeyStore();
-                if (Convert.ToBoolean(flag1))
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStore();
+                if (Convert.ToBoolean(keyStoreSet))
                 {
                     _GetCertConextResult = axSZCAPKIA2.AxGetCertData();
                 }
@@ -276,7 +276,7 @@ namespace NorvoBex.GDZQCA
 
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            String flag3;
+            String envelope;
             dynamic EncodeP = "";
             if (File.Exists(strCertPath))
             {
@@ -288,19 +288,19 @@ namespace NorvoBex.GDZQCA
                 CERT = CERT.Replace("\n", "");
                 try
                 {
-                    var flag = axSZCAPKIA2.AxSetCert(CERT);
+                    var certSet = axSZCAPKIA2.AxSetCert(CERT);
                     EncodeP = "";
-                    if (Convert.ToBoolean(flag))
+                    if (Convert.ToBoolean(certSet))
                     {
                         EncodeP = axSZCAPKIA2.AxEnvelopP1(strData);
                     }
-                    flag3 = EncodeP.ToString();
+                    envelope = EncodeP.ToString();
 
                 }
                 catch (Exception ex)
                 {
                     WriteLog(LogLevel.Error, "GDZQCA证书公钥加密异常：" + ex.Message + Environment.NewLine + "GDZQCA错误堆栈为：" + ex.StackTrace);
-                    flag3 = "";
+                    envelope = "";
                 }
             }
             else
@@ -312,21 +312,21 @@ namespace NorvoBex.GDZQCA
                 try
                 {
                     axSZCAPKIA2.AxSetCertFilterStrP1(En);//深a 证书过滤器
-                    dynamic flag2 = axSZCAPKIA2.AxSetKeyStoreP1();
-                    if (Convert.ToBoolean(flag2))
+                    dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStoreP1();
+                    if (Convert.ToBoolean(keyStoreSet))
                     {
                         EncodeR = axSZCAPKIA2.AxEnvelopP1(strData);
                     }
-                    flag3 = EncodeR.ToString();
+                    envelope = EncodeR.ToString();
                 }
                 catch (Exception ex)
                 {
                     WriteLog(LogLevel.Error, "GDZQCA读Key加密异常：" + ex.Message + Environment.NewLine + "GDZQCA错误堆栈为：" + ex.StackTrace);
-                    flag3 = "";
+                    envelope = "";
                 }
             }
 
-            return flag3;
+            return envelope;
         }
 
         public override string GetDecryptSK(string strData)
@@ -335,8 +335,8 @@ namespace NorvoBex.GDZQCA
             {
                 dynamic DecodeResult = "";
                 axSZCAPKIA2.AxSetCertFilterStrP1(En);//深a 证书过滤器
-                dynamic flag = axSZCAPKIA2.AxSetKeyStoreP1();
-                if (Convert.ToBoolean(flag))
+                dynamic keyStoreSet = axSZCAPKIA2.AxSetKeyStoreP1();
+                if (Convert.ToBoolean(keyStoreSet))
                 {
                     DecodeResult = axSZCAPKIA2.AxDecodeP1(strData);
                 }

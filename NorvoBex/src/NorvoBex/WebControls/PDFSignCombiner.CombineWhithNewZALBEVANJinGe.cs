@@ -242,7 +242,7 @@ namespace NorvoBex.WebControls
             // The COM component is created from its CLSID and called late-bound, so the class must
             // be registered on the server. If it is not, creation throws before the try block.
             Type t = Type.GetTypeFromCLSID(new Guid("41214043-5184-49E6-9C42-133B2A5A8CD7"));
-            bool flag = false;
+            bool signed = false;
             kingGridObject = Activator.CreateInstance(t);
             try
             {
@@ -254,38 +254,38 @@ namespace NorvoBex.WebControls
                     {
                         RaiseLog(LogLevel.Debug, "盖章数据:" + s);
                         kingGridObject.GetType().InvokeMember("InitEDS", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
-                        object obj = kingGridObject.GetType().InvokeMember("FromFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { PDFPath });
-                        if (obj.ToString() != "S_OK")
+                        object callResult = kingGridObject.GetType().InvokeMember("FromFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { PDFPath });
+                        if (callResult.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = kingGridObject.GetType().InvokeMember("LoadDoc", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
-                        if (obj.ToString() != "S_OK")
+                        callResult = kingGridObject.GetType().InvokeMember("LoadDoc", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
+                        if (callResult.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = kingGridObject.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { s });
+                        callResult = kingGridObject.GetType().InvokeMember("Document_Add", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, new object[] { s });
                         // This check tests the Document_Add result.
-                        if (obj.ToString() != "S_OK")
+                        if (callResult.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        obj = kingGridObject.GetType().InvokeMember("SaveToFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
-                        RaiseLog(LogLevel.Debug, "************************返回************************" + (obj != null ? obj.ToString() : null));
-                        if (obj.ToString() != "S_OK")
+                        callResult = kingGridObject.GetType().InvokeMember("SaveToFile", System.Reflection.BindingFlags.InvokeMethod, null, kingGridObject, null);
+                        RaiseLog(LogLevel.Debug, "************************返回************************" + (callResult != null ? callResult.ToString() : null));
+                        if (callResult.ToString() != "S_OK")
                         {
                             return false;
                         }
-                        // flag becomes true only after at least one full save, so an empty list
+                        // signed becomes true only after at least one full save, so an empty list
                         // returns false.
-                        flag = true;
+                        signed = true;
                     }
                     if (kingGridObject != null)
                     {
                         kingGridObject = null;
                     }
-                    RaiseLog(LogLevel.Debug, "************************返回************************" + flag.ToString());
-                    return flag;
+                    RaiseLog(LogLevel.Debug, "************************返回************************" + signed.ToString());
+                    return signed;
                 }
                 else
                 {
@@ -627,7 +627,7 @@ namespace NorvoBex.WebControls
             }
             String Path = System.IO.Path.GetDirectoryName(PDFPath);
             string pdfPathNew = Path + @"\" + Guid.NewGuid() + ".pdf";
-            FileStream fileStream = null;
+            FileStream pdfStream = null;
 
 
             // Every request sends this copy, which is taken once from the original and never
@@ -641,10 +641,10 @@ namespace NorvoBex.WebControls
                     // Signature text is encoded with the system's ANSI code page before Base64.
                     String xs = Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(s));
                     RaiseLog(LogLevel.Debug, "工具组装:" + pdfPathNew);
-                    fileStream = new FileStream(pdfPathNew, FileMode.Open);
-                    byte[] fileConut = new byte[(int)fileStream.Length];
-                    fileStream.Read(fileConut, 0, fileConut.Length);
-                    fileStream.Close();
+                    pdfStream = new FileStream(pdfPathNew, FileMode.Open);
+                    byte[] fileConut = new byte[(int)pdfStream.Length];
+                    pdfStream.Read(fileConut, 0, fileConut.Length);
+                    pdfStream.Close();
                     String fileText = Convert.ToBase64String(fileConut);
                     //合并签章
                     XmlDocument xd = new XmlDocument();
@@ -698,10 +698,10 @@ namespace NorvoBex.WebControls
             }
             finally
             {
-                if (fileStream != null)
+                if (pdfStream != null)
                 {
-                    fileStream.Close();
-                    fileStream.Dispose();
+                    pdfStream.Close();
+                    pdfStream.Dispose();
                 }
                 // The copy is deleted on every path, including after a success return.
                 File.Delete(pdfPathNew);

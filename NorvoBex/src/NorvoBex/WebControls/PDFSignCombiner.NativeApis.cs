@@ -61,9 +61,9 @@ namespace NorvoBex.WebControls {
                 List<string> tmpPList = new List<string>();
                 foreach (string item in pTuples) {
                     string[] iteminfo = item.Split('|');
-                    foreach (string text in iteminfo) {
-                        if (!String.IsNullOrEmpty(text))
-                            tmpPList.Add(text);
+                    foreach (string part in iteminfo) {
+                        if (!String.IsNullOrEmpty(part))
+                            tmpPList.Add(part);
                     }
                 }
                 string postdatetime = Newtonsoft.Json.JsonConvert.SerializeObject(tmpPList);

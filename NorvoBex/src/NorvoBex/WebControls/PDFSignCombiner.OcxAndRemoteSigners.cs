@@ -177,7 +177,7 @@ namespace NorvoBex.WebControls
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
                 Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
                 MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object obj = Activator.CreateInstance(type);
+                Object sealSigner = Activator.CreateInstance(type);
 
                 // nReturn starts at 1, which is not success. An empty list or an exception on
                 // every item therefore returns false.
@@ -192,7 +192,7 @@ namespace NorvoBex.WebControls
                             // The PDF path is passed as both the input and the output, so the
                             // signer overwrites the source in place. Only the result of the last
                             // item decides success, and 0 means success here.
-                            nReturn = (int)method_signSeal.Invoke(obj, new object[] { spdfpath, "", item, spdfpath });
+                            nReturn = (int)method_signSeal.Invoke(sealSigner, new object[] { spdfpath, "", item, spdfpath });
                         }
                         catch (Exception ex)
                         {
@@ -253,7 +253,7 @@ namespace NorvoBex.WebControls
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
                 Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
                 MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object obj = Activator.CreateInstance(type);
+                Object sealSigner = Activator.CreateInstance(type);
 
                 int nReturn = 1;
                 if (File.Exists(spdfpath))
@@ -276,13 +276,13 @@ namespace NorvoBex.WebControls
                             // A zero result means the seal was applied and the next item is
                             // processed. Otherwise the decoded text is retried once with a suffix
                             // appended, and that second result is what counts.
-                            nReturn = (int)method_signSeal.Invoke(obj, new object[] { spdfpath, "", strSealInfo, spdfpath });
+                            nReturn = (int)method_signSeal.Invoke(sealSigner, new object[] { spdfpath, "", strSealInfo, spdfpath });
                             if (nReturn == 0)
                             {
                                 continue;
                             }
                             sSealInfo += StringTable.StringTable.GetString2(81604);
-                            nReturn = (int)method_signSeal.Invoke(obj, new object[] { spdfpath, "", sSealInfo, spdfpath });
+                            nReturn = (int)method_signSeal.Invoke(sealSigner, new object[] { spdfpath, "", sSealInfo, spdfpath });
                         }
                         catch (Exception ex)
                         {
@@ -335,7 +335,7 @@ namespace NorvoBex.WebControls
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
                 Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
                 MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object obj = Activator.CreateInstance(type);
+                Object sealSigner = Activator.CreateInstance(type);
 
                 int nReturn = 1;
                 if (File.Exists(spdfpath))
@@ -349,7 +349,7 @@ namespace NorvoBex.WebControls
                             // FromBase64String throws, and the item is skipped by the catch.
                             byte[] bytes = Convert.FromBase64String(strBase64);
                             string strProvinceName = System.Text.Encoding.Default.GetString(bytes);
-                            nReturn = (int)method_signSeal.Invoke(obj, new object[] { spdfpath, "", strProvinceName, spdfpath });
+                            nReturn = (int)method_signSeal.Invoke(sealSigner, new object[] { spdfpath, "", strProvinceName, spdfpath });
                         }
                         catch (Exception ex)
                         {
@@ -389,22 +389,22 @@ namespace NorvoBex.WebControls
         {
             byte[] data = System.Text.Encoding.UTF8.GetBytes(content);
 
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(RequestUrl);
-            httpWebRequest.Method = "POST";
-            httpWebRequest.ContentType = "application/json; charset=UTF-8";
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(RequestUrl);
+            request.Method = "POST";
+            request.ContentType = "application/json; charset=UTF-8";
 
             // ContentLength is the UTF-8 byte count, not the character count, so multi-byte
             // content is sent in full.
-            httpWebRequest.ContentLength = data.Length;
-            Stream stream = httpWebRequest.GetRequestStream();
-            stream.Write(data, 0, data.Length);
-            stream.Close();
+            request.ContentLength = data.Length;
+            Stream requestStream = request.GetRequestStream();
+            requestStream.Write(data, 0, data.Length);
+            requestStream.Close();
 
             // GetResponse throws WebException on a non-2xx status, so callers see an exception
             // instead of an error body. The response and reader are not disposed here.
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-            StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), System.Text.Encoding.UTF8);
-            String srereturn = streamReader.ReadToEnd();
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
+            String srereturn = reader.ReadToEnd();
 
 
             return srereturn;
@@ -538,18 +538,18 @@ namespace NorvoBex.WebControls
             // The lock covers the whole method, including all file I/O.
             lock (LockObject)
             {
-                bool flag = false;
+                bool stamped = false;
                 String pdffromOfficeServer = "";
                 if (File.Exists(spdfpath))
                 {
                     RaiseLog(LogLevel.Debug, "pdf路径：" + spdfpath);
-                    FileStream fileStream = null;
+                    FileStream pdfStream = null;
                     BinaryReader binaryReader = null;
 
                     try
                     {
-                        fileStream = new FileStream(spdfpath, FileMode.Open, FileAccess.Read);
-                        binaryReader = new BinaryReader(fileStream);
+                        pdfStream = new FileStream(spdfpath, FileMode.Open, FileAccess.Read);
+                        binaryReader = new BinaryReader(pdfStream);
                         // Exactly two bytes are read. Each byte is appended as decimal text with
                         // no separator, so the bytes 37 and 80 give "3780". A file shorter than
                         // two bytes throws here, and that is caught.
@@ -562,10 +562,10 @@ namespace NorvoBex.WebControls
                     catch (Exception)
                     {
                         RaiseLog(LogLevel.Error, StringTable.StringTable.GetString2(1590370));
-                        flag = false;
+                        stamped = false;
                     }
                     binaryReader.Close();
-                    fileStream.Close();
+                    pdfStream.Close();
                     RaiseLog(LogLevel.Debug, "获取pdf文件前两位ASCII码结果：" + pdffromOfficeServer);
                     foreach (string s in hwalllist)
                     {
@@ -615,16 +615,16 @@ namespace NorvoBex.WebControls
                         }
                         RaiseLog(LogLevel.Debug, "盖章调用结果：" + u.ToString());
                         // Only a zero result copies the output over the source. A later non-zero
-                        // result resets the flag to false even if an earlier seal was already
+                        // result resets stamped to false even if an earlier seal was already
                         // applied to the file.
                         if (u == 0)
                         {
                             File.Copy(outputfilepath, spdfpath, true);
-                            flag = true;
+                            stamped = true;
                         }
                         else
                         {
-                            flag = false;
+                            stamped = false;
                         }
                         File.Delete(inputfilepath);
                         File.Delete(pathStr);
@@ -637,9 +637,9 @@ namespace NorvoBex.WebControls
                 else
                 {
                     RaiseLog(LogLevel.Error, "传入的PDF路径无效");
-                    flag = false;
+                    stamped = false;
                 }
-                return flag;
+                return stamped;
             }
         }
 
@@ -749,10 +749,10 @@ namespace NorvoBex.WebControls
 
                                 // FileMode.Create truncates the file first, so the merged bytes
                                 // fully replace the old content even when the result is shorter.
-                                using (FileStream fileStream = new FileStream(spdfpath, FileMode.Create))
+                                using (FileStream pdfStream = new FileStream(spdfpath, FileMode.Create))
                                 {
-                                    fileStream.Write(a, 0, a.Length);
-                                    fileStream.Flush();
+                                    pdfStream.Write(a, 0, a.Length);
+                                    pdfStream.Flush();
                                     RaiseLog(LogLevel.Debug, "输出结果");
                                 }
                             }

@@ -18,14 +18,14 @@ namespace NorvoBex.WebControls
 		private bool SignViaReflectionLoader(string d, List<string> list)
 		{
 			bool result = false;
-			string text;
+			string signUtilDir;
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Server.MapPath("/SignUtil/");
+				signUtilDir = HttpContext.Current.Server.MapPath("/SignUtil/");
 			}
 			else
 			{
-				text = Application.StartupPath;
+				signUtilDir = Application.StartupPath;
 			}
 			Assembly assembly = null;
 			try
@@ -39,40 +39,40 @@ namespace NorvoBex.WebControls
 			}
 			// The plugin class is created before the input file is checked, so a missing file
 			// still loads and instantiates it.
-			object obj = Activator.CreateInstance(assembly.GetType("EP_CSDPServerSignatureLib.EP_CSDPServerSignaturedotNetClass"));
+			object signer = Activator.CreateInstance(assembly.GetType("EP_CSDPServerSignatureLib.EP_CSDPServerSignaturedotNetClass"));
 			if (File.Exists(d))
 			{
-				foreach (string text2 in list)
+				foreach (string signatureInfo in list)
 				{
-					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text2);
+					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + signatureInfo);
 					// Merge data is cleared and the file reloaded on every pass, so each list
 					// entry is applied alone to the file as left by the previous pass.
-					obj.GetType().InvokeMember("iRemoveMergeAllData", BindingFlags.InvokeMethod, null, obj, null);
-					object obj2 = obj.GetType().InvokeMember("LoadFile", BindingFlags.InvokeMethod, null, obj, new object[]
+					signer.GetType().InvokeMember("iRemoveMergeAllData", BindingFlags.InvokeMethod, null, signer, null);
+					object callResult = signer.GetType().InvokeMember("LoadFile", BindingFlags.InvokeMethod, null, signer, new object[]
 					{
 						d
 					});
-					if (obj2.ToString() != "0")
+					if (callResult.ToString() != "0")
 					{
 						return false;
 					}
-					obj2 = obj.GetType().InvokeMember("SignatureInfoVersion", BindingFlags.InvokeMethod, null, obj, null);
-					if (obj2.ToString() != "0")
+					callResult = signer.GetType().InvokeMember("SignatureInfoVersion", BindingFlags.InvokeMethod, null, signer, null);
+					if (callResult.ToString() != "0")
 					{
 						return false;
 					}
-					obj2 = obj.GetType().InvokeMember("iAddMergeSignatureInfo", BindingFlags.InvokeMethod, null, obj, new object[]
+					callResult = signer.GetType().InvokeMember("iAddMergeSignatureInfo", BindingFlags.InvokeMethod, null, signer, new object[]
 					{
-						text2
+						signatureInfo
 					});
 					// This checks the iAddMergeSignatureInfo return value.
-					if (obj2.ToString() != "0")
+					if (callResult.ToString() != "0")
 					{
 						return false;
 					}
-					obj2 = obj.GetType().InvokeMember("iSaveFile", BindingFlags.InvokeMethod, null, obj, null);
-					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "调用iSaveFile返回值为：" + ((obj2 != null) ? obj2.ToString() : null));
-					if (obj2.ToString() != "0")
+					callResult = signer.GetType().InvokeMember("iSaveFile", BindingFlags.InvokeMethod, null, signer, null);
+					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "调用iSaveFile返回值为：" + ((callResult != null) ? callResult.ToString() : null));
+					if (callResult.ToString() != "0")
 					{
 						return false;
 					}
@@ -84,9 +84,9 @@ namespace NorvoBex.WebControls
 				{
 					assembly = null;
 				}
-				if (obj != null)
+				if (signer != null)
 				{
-					obj = null;
+					signer = null;
 				}
 				this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "CSDP使用完成，返回结果为" + result.ToString());
 				return result;
@@ -101,57 +101,57 @@ namespace NorvoBex.WebControls
 			bool result = false;
 			// The result reflects only the last entry that matched a vendor. Earlier outcomes are
 			// overwritten, and entries matching no vendor leave it unchanged.
-			foreach (string text in list)
+			foreach (string entry in list)
 			{
 				// Each entry has the form "data☆vendor". Index 1 must exist, or Split throws
 				// IndexOutOfRangeException. The vendor is matched by substring in upper or lower
 				// case only, so mixed case matches nothing.
-				if (text.Split(new char[]
+				if (entry.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("CFCA") || text.Split(new char[]
+				})[1].Contains("CFCA") || entry.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("cfca"))
 				{
-					result = XSSignatureframework.SignatureOperation.MergeRealSignature(d, text.Split(new char[]
+					result = XSSignatureframework.SignatureOperation.MergeRealSignature(d, entry.Split(new char[]
 					{
 						'☆'
 					})[0]);
 				}
-				if (text.Split(new char[]
+				if (entry.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("ZTSM") || text.Split(new char[]
+				})[1].Contains("ZTSM") || entry.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("ztsm"))
 				{
-					object obj = null;
+					object combiner = null;
 					try
 					{
 						string location = base.GetType().Assembly.Location;
 						location = location.Substring(0, location.LastIndexOf("\\"));
 						Type type = Assembly.Load("NorvoBex").GetType("NorvoBex.WebControls.PDFSignCombiner");
-						obj = type.GetMethod("InitForClassLib").Invoke(null, new object[]
+						combiner = type.GetMethod("InitForClassLib").Invoke(null, new object[]
 						{
 							d
 						});
-						string text2 = "";
+						string mergeData = "";
 						// Every entry's data part is joined with a trailing comma, for example
 						// "a,b,", and merged in one call. The continue skips the remaining vendor
 						// checks for this entry, but later ZTSM entries trigger the whole-list
 						// merge again.
-						foreach (string text3 in list)
+						foreach (string otherEntry in list)
 						{
-							text2 = text2 + text3.Split(new char[]
+							mergeData = mergeData + otherEntry.Split(new char[]
 							{
 								'☆'
 							})[0] + ",";
 						}
-						result = (bool)obj.GetType().GetMethod("MergeSign").Invoke(obj, new object[]
+						result = (bool)combiner.GetType().GetMethod("MergeSign").Invoke(combiner, new object[]
 						{
-							text2
+							mergeData
 						});
 						continue;
 					}
@@ -161,29 +161,29 @@ namespace NorvoBex.WebControls
 					}
 					finally
 					{
-						// If InitForClassLib throws, obj is still null here and Dispose lookup
+						// If InitForClassLib throws, combiner is still null here and Dispose lookup
 						// throws NullReferenceException, replacing the original exception.
-						obj.GetType().GetMethod("Dispose").Invoke(obj, null);
+						combiner.GetType().GetMethod("Dispose").Invoke(combiner, null);
 					}
 				}
 				// This chain starts a new if, so an entry matching CFCA is still tested against
 				// TZCA, AZTCA, CSDP and TZWY.
-				if (text.Split(new char[]
+				if (entry.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("TZCA") || text.Split(new char[]
+				})[1].Contains("TZCA") || entry.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("tzca"))
 				{
 					// An empty data part is skipped and the previous result is kept.
-					if (text.Split(new char[]
+					if (entry.Split(new char[]
 					{
 						'☆'
 					})[0].Length != 0)
 					{
 						// A return of 1 means success. Any other value counts as failure.
-						if (PDFSignCombiner.InternalCmd(930188, 0, text.Split(new char[]
+						if (PDFSignCombiner.InternalCmd(930188, 0, entry.Split(new char[]
 						{
 							'☆'
 						})[0].ToString(), d, null) == 1)
@@ -196,23 +196,23 @@ namespace NorvoBex.WebControls
 						}
 					}
 				}
-				else if (text.Split(new char[]
+				else if (entry.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("AZTCA") || text.Split(new char[]
+				})[1].Contains("AZTCA") || entry.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("aztca"))
 				{
-					result = PDFSignCombiner.PDFSerSign_AZT.MergeRealSignature(d, text.Split(new char[]
+					result = PDFSignCombiner.PDFSerSign_AZT.MergeRealSignature(d, entry.Split(new char[]
 					{
 						'☆'
 					})[0]);
 				}
-				else if (text.Split(new char[]
+				else if (entry.Split(new char[]
 				{
 					'☆'
-				})[1].Contains("CSDP") || text.Split(new char[]
+				})[1].Contains("CSDP") || entry.Split(new char[]
 				{
 					'☆'
 				})[1].Contains("csdp"))
@@ -220,42 +220,42 @@ namespace NorvoBex.WebControls
 					string location2 = base.GetType().Assembly.Location;
 					location2 = location2.Substring(0, location2.LastIndexOf("\\"));
 					Type type2 = Assembly.Load("EP_CSDPServerSignatureLib").GetType("EP_CSDPServerSignatureLib.EP_CSDPServerSignaturedotNetClass");
-					object obj = Activator.CreateInstance(type2);
-					type2.GetMethod("iRemoveMergeAllData").Invoke(obj, null);
+					object signer = Activator.CreateInstance(type2);
+					type2.GetMethod("iRemoveMergeAllData").Invoke(signer, null);
 					MethodInfo method = type2.GetMethod("LoadFile");
-					object obj2 = obj;
-					object[] array = new string[]
+					object obj2 = signer;
+					object[] args = new string[]
 					{
 						d
 					};
 					// A failed load returns false for the whole method without processing
 					// remaining entries.
-					if (method.Invoke(obj2, array).ToString() != "0")
+					if (method.Invoke(obj2, args).ToString() != "0")
 					{
 						return false;
 					}
 					// On later failures iSaveFile is still called before returning false, whereas
 					// a failed LoadFile returns without saving.
-					if (type2.GetMethod("SignatureInfoVersion").Invoke(obj, null).ToString() != "0")
+					if (type2.GetMethod("SignatureInfoVersion").Invoke(signer, null).ToString() != "0")
 					{
-						type2.GetMethod("iSaveFile").Invoke(obj, null);
+						type2.GetMethod("iSaveFile").Invoke(signer, null);
 						return false;
 					}
 					MethodInfo method2 = type2.GetMethod("iAddMergeSignatureInfo");
-					object obj3 = obj;
-					array = new string[]
+					object obj3 = signer;
+					args = new string[]
 					{
-						text.Split(new char[]
+						entry.Split(new char[]
 						{
 							'☆'
 						})[0]
 					};
-					if (method2.Invoke(obj3, array).ToString() != "0")
+					if (method2.Invoke(obj3, args).ToString() != "0")
 					{
-						type2.GetMethod("iSaveFile").Invoke(obj, null);
+						type2.GetMethod("iSaveFile").Invoke(signer, null);
 						return false;
 					}
-					if (type2.GetMethod("iSaveFile").Invoke(obj, null).ToString() != "0")
+					if (type2.GetMethod("iSaveFile").Invoke(signer, null).ToString() != "0")
 					{
 						return false;
 					}
@@ -264,17 +264,17 @@ namespace NorvoBex.WebControls
 				else
 				{
 					// Entries naming no known vendor are skipped.
-					if (!text.Split(new char[]
+					if (!entry.Split(new char[]
 					{
 						'☆'
-					})[1].Contains("TZWY") && !text.Split(new char[]
+					})[1].Contains("TZWY") && !entry.Split(new char[]
 					{
 						'☆'
 					})[1].Contains("tzwy"))
 					{
 						continue;
 					}
-					result = PDFSignCombiner.PDFSerSign_TZWY.MergeRealSignature(d, text.Split(new char[]
+					result = PDFSignCombiner.PDFSerSign_TZWY.MergeRealSignature(d, entry.Split(new char[]
 					{
 						'☆'
 					})[0]);
@@ -291,17 +291,17 @@ namespace NorvoBex.WebControls
 			// files are left on disk.
 			ServerSignature serverSignature = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("2ED69946-70FA-465D-A261-35B220AF5D96"))) as ServerSignature;
 			((IServerSignature)serverSignature).RemoveAll();
-			int num = 0;
+			int fileNumber = 0;
 			foreach (string value in list)
 			{
 				if (value.Length >= 1000)
 				{
-					num++;
-					StreamWriter streamWriter = new StreamWriter(d + num.ToString() + ".ign");
-					streamWriter.Write(value);
-					streamWriter.Flush();
-					streamWriter.Close();
-					((IServerSignature)serverSignature).AddMergeDataFromFile(d + num.ToString() + ".ign");
+					fileNumber++;
+					StreamWriter writer = new StreamWriter(d + fileNumber.ToString() + ".ign");
+					writer.Write(value);
+					writer.Flush();
+					writer.Close();
+					((IServerSignature)serverSignature).AddMergeDataFromFile(d + fileNumber.ToString() + ".ign");
 				}
 			}
 			// "0" from MergeFile means success. With no qualifying entries, MergeFile still runs
@@ -322,20 +322,20 @@ namespace NorvoBex.WebControls
 				}
 				else
 				{
-					foreach (string text in list)
+					foreach (string signatureXml in list)
 					{
-						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text);
+						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + signatureXml);
 						// Each entry is written to a uniquely named PDF beside the input and then
 						// copied over it on success. The temporary file is then deleted. A later
 						// failure leaves the earlier copies in place.
-						string text3 = Path.GetDirectoryName(d) + "\\" + Guid.NewGuid().ToString() + ".pdf";
-						result = PDFSignCombiner.PDFSerSign4FJ.InsertXMLFromFileToFile(d, text3, text);
+						string tempPdfPath = Path.GetDirectoryName(d) + "\\" + Guid.NewGuid().ToString() + ".pdf";
+						result = PDFSignCombiner.PDFSerSign4FJ.InsertXMLFromFileToFile(d, tempPdfPath, signatureXml);
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "CJCA合并返回值为:" + result.ToString());
 						if (result)
 						{
-							File.Copy(text3, d, true);
+							File.Copy(tempPdfPath, d, true);
 						}
-						File.Delete(text3);
+						File.Delete(tempPdfPath);
 					}
 				}
 			}
@@ -355,10 +355,10 @@ namespace NorvoBex.WebControls
 			BCStandardDataLib.CStandardDataObject cstandardDataObject = new BCStandardDataLib.CStandardDataObjectClass();
 			try
 			{
-				foreach (string text in list)
+				foreach (string seal in list)
 				{
-					string text2 = text.ToString();
-					((BCStandardDataLib.IStandardDataObject3)cstandardDataObject).LoadFrom(text2);
+					string sealData = seal.ToString();
+					((BCStandardDataLib.IStandardDataObject3)cstandardDataObject).LoadFrom(sealData);
 					// 96 is used whenever the seal data lacks a readable resolution value; any
 					// exception while reading it is ignored.
 					int displayDPI = 96;
@@ -372,7 +372,7 @@ namespace NorvoBex.WebControls
 					((BicengPdfLib.IDocument)cpdfWnd).DisplayDPI = displayDPI;
 					((BicengPdfLib.IDocument)cpdfWnd).Load(d);
 					((BicengPdfSealLib.IPdfDocument)cpdfDocument).Document = cpdfWnd;
-					((BicengPdfSealLib.IPdfDocument)cpdfDocument).MergeSeal(text2);
+					((BicengPdfSealLib.IPdfDocument)cpdfDocument).MergeSeal(sealData);
 					((BicengPdfLib.IDocument)cpdfWnd).SaveAs(d);
 				}
 			}
@@ -405,11 +405,11 @@ namespace NorvoBex.WebControls
 				}
 				else
 				{
-					foreach (string text in list)
+					foreach (string signatureInfo in list)
 					{
-						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text);
+						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + signatureInfo);
 						// Only the last entry's result is returned.
-						result = PDFSignCombiner.PDFSerSign_TZWY.MergeRealSignature(d, text);
+						result = PDFSignCombiner.PDFSerSign_TZWY.MergeRealSignature(d, signatureInfo);
 					}
 					result2 = result;
 				}
@@ -428,36 +428,36 @@ namespace NorvoBex.WebControls
 			bool result = false;
 			try
 			{
-				foreach (string text in list)
+				foreach (string entry in list)
 				{
 					// Entries are split on "☆" and every part is sent as its own signing request,
 					// including a vendor part if present.
-					string[] array = text.Split(new string[]
+					string[] parts = entry.Split(new string[]
 					{
 						"☆"
 					}, StringSplitOptions.None);
-					for (int i = 0; i < array.Length; i++)
+					for (int i = 0; i < parts.Length; i++)
 					{
-						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "获取到PDF域签名信息：" + array[i]);
+						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "获取到PDF域签名信息：" + parts[i]);
 						NorvoBex.TZWY_WebReference.TZGMBatchSign tzgmbatchSign = new NorvoBex.TZWY_WebReference.TZGMBatchSign();
 						// The timeout is in milliseconds, so 600000 allows ten minutes per
 						// request.
 						tzgmbatchSign.Timeout = 600000;
 						// Parts marked "@#差分#@" are split on "★" into two fields for a difference
 						// merge. A part without "★" throws, and that part counts as a failure.
-						if (array[i].Contains("@#差分#@"))
+						if (parts[i].Contains("@#差分#@"))
 						{
 							try
 							{
 								PDFSignCombiner.TZSigInfo tzsigInfo = null;
-								string[] array2 = array[i].Split(new char[]
+								string[] diffParts = parts[i].Split(new char[]
 								{
 									'★'
 								});
-								string text2 = array2[0];
-								string text3 = array2[1];
+								string hash = diffParts[0];
+								string signValue = diffParts[1];
 								byte[] sourcePDFBytes = PDFSignCombiner.TZRead(d);
-								tzsigInfo = new PDFSignCombiner.TZSigInfo(tzgmbatchSign.DifferenceFileSignMerge(sourcePDFBytes, text2, text3));
+								tzsigInfo = new PDFSignCombiner.TZSigInfo(tzgmbatchSign.DifferenceFileSignMerge(sourcePDFBytes, hash, signValue));
 								if (tzsigInfo.getErrcode().ToLower().CompareTo("0") != 0)
 								{
 									result = false;
@@ -467,11 +467,11 @@ namespace NorvoBex.WebControls
 									byte[] buffer = Convert.FromBase64String(tzsigInfo.getPdfbytes());
 									// FileMode.Create truncates d before writing, so the returned
 									// Base64 PDF replaces the input entirely.
-									FileStream fileStream = new FileStream(d, FileMode.Create);
-									if (fileStream != null)
+									FileStream pdfStream = new FileStream(d, FileMode.Create);
+									if (pdfStream != null)
 									{
-										fileStream.Write(buffer, 0, buffer.Length);
-										fileStream.Close();
+										pdfStream.Write(buffer, 0, buffer.Length);
+										pdfStream.Close();
 									}
 									result = true;
 								}
@@ -485,7 +485,7 @@ namespace NorvoBex.WebControls
 						}
 						byte[] sourcePDFBytes2 = PDFSignCombiner.TZRead(d);
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "完成读入源PDF数据");
-						string xmlStr = tzgmbatchSign.SameFileSignMerge(sourcePDFBytes2, array[i]);
+						string xmlStr = tzgmbatchSign.SameFileSignMerge(sourcePDFBytes2, parts[i]);
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "调用PDF插入签章方法");
 						PDFSignCombiner.TZSigInfo tzsigInfo2 = new PDFSignCombiner.TZSigInfo(xmlStr);
 						this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "解析返回串：" + ((tzsigInfo2 != null) ? tzsigInfo2.ToString() : null));
@@ -496,12 +496,12 @@ namespace NorvoBex.WebControls
 						else
 						{
 							byte[] buffer2 = Convert.FromBase64String(tzsigInfo2.getPdfbytes());
-							FileStream fileStream2 = new FileStream(d, FileMode.Create);
+							FileStream pdfStream2 = new FileStream(d, FileMode.Create);
 							this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "读取文件");
-							if (fileStream2 != null)
+							if (pdfStream2 != null)
 							{
-								fileStream2.Write(buffer2, 0, buffer2.Length);
-								fileStream2.Close();
+								pdfStream2.Write(buffer2, 0, buffer2.Length);
+								pdfStream2.Close();
 								this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "写入文件成功");
 								result = true;
 							}
@@ -520,26 +520,26 @@ namespace NorvoBex.WebControls
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static byte[] TZRead(string filePath)
 		{
-			byte[] array = null;
+			byte[] contents = null;
 			try
 			{
-				FileStream fileStream = new FileStream(filePath, FileMode.Open);
-				if (fileStream != null)
+				FileStream stream = new FileStream(filePath, FileMode.Open);
+				if (stream != null)
 				{
-					long length = fileStream.Length;
-					array = new byte[length];
-					fileStream.Seek(0L, SeekOrigin.Begin);
+					long length = stream.Length;
+					contents = new byte[length];
+					stream.Seek(0L, SeekOrigin.Begin);
 					// A single Read call is not guaranteed to fill the array. Files over
 					// int.MaxValue bytes overflow the cast.
-					fileStream.Read(array, 0, (int)length);
-					fileStream.Close();
-					return array;
+					stream.Read(contents, 0, (int)length);
+					stream.Close();
+					return contents;
 				}
 			}
 			catch (IOException ex)
 			{
 				Console.WriteLine(ex.ToString());
-				array = null;
+				contents = null;
 			}
 			// Null is returned on IOException; other exceptions propagate.
 			return null;
@@ -558,19 +558,19 @@ namespace NorvoBex.WebControls
 				{
 					PDFSignCombiner.FirstCache = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("48C7910A-9D90-4BA7-952E-8E9E5F3ED11C")));
 				}
-				bool flag = false;
-				foreach (string text in list)
+				bool merged = false;
+				foreach (string signatureInfo in list)
 				{
-					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + text);
-					flag = (bool)PDFSignCombiner.FirstCache.GetType().InvokeMember("add_MergeSign_to_PDF", BindingFlags.InvokeMethod, null, PDFSignCombiner.FirstCache, new object[]
+					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "添加数据签名列表：" + signatureInfo);
+					merged = (bool)PDFSignCombiner.FirstCache.GetType().InvokeMember("add_MergeSign_to_PDF", BindingFlags.InvokeMethod, null, PDFSignCombiner.FirstCache, new object[]
 					{
-						text,
+						signatureInfo,
 						d,
 						""
 					});
-					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "杭州数安返回结果:" + flag.ToString());
+					this.RaiseLog(PDFSignCombiner.LogLevel.Debug, "杭州数安返回结果:" + merged.ToString());
 				}
-				result = flag;
+				result = merged;
 			}
 			catch (Exception)
 			{
@@ -584,19 +584,19 @@ namespace NorvoBex.WebControls
 		{
 			ITimeStamp timeStampClass = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("9E96683D-A882-44B2-8631-717533B6FB28"))) as ITimeStamp;
 			((IITimeStamp)timeStampClass).RemoveAll();
-			int num = 0;
+			int fileNumber = 0;
 			foreach (string value in list)
 			{
 				if (value.Length >= 1000)
 				{
 					// Unlike the signature merge, numbering here starts at 0, so the first file is
 					// "<d>0.ign".
-					StreamWriter streamWriter = new StreamWriter(d + num.ToString() + ".ign");
-					streamWriter.Write(value);
-					streamWriter.Flush();
-					streamWriter.Close();
-					((IITimeStamp)timeStampClass).AddMergeData(d + num.ToString() + ".ign");
-					num++;
+					StreamWriter writer = new StreamWriter(d + fileNumber.ToString() + ".ign");
+					writer.Write(value);
+					writer.Flush();
+					writer.Close();
+					((IITimeStamp)timeStampClass).AddMergeData(d + fileNumber.ToString() + ".ign");
+					fileNumber++;
 				}
 			}
 			// Opening is tried up to five times in a row with no delay; 0 means success.

@@ -180,13 +180,13 @@ namespace NorvoBex.LORVEBEX
 			int result;
 			try
 			{
-				string text = this.axSafeEngineCtl1.ESE_ListCertInPlugDevice(3);
-				text = text.Replace('[', ' ').Replace(']', ' ');
-				string text2 = text.Substring(0, text.IndexOf("},{")) + "}";
-				JObject jobject = (JObject)JsonConvert.DeserializeObject(text2);
+				string certList = this.axSafeEngineCtl1.ESE_ListCertInPlugDevice(3);
+				certList = certList.Replace('[', ' ').Replace(']', ' ');
+				string certJson = certList.Substring(0, certList.IndexOf("},{")) + "}";
+				JObject jobject = (JObject)JsonConvert.DeserializeObject(certJson);
 				this.certBase64 = jobject["cert"].ToString();
-				text2 = text.Substring(text.IndexOf("},{") + 2, text.Length - text2.Length - 2);
-				jobject = (JObject)JsonConvert.DeserializeObject(text2);
+				certJson = certList.Substring(certList.IndexOf("},{") + 2, certList.Length - certJson.Length - 2);
+				jobject = (JObject)JsonConvert.DeserializeObject(certJson);
 				this.enccertBase64 = jobject["cert"].ToString();
 				if (this.axSafeEngineCtl1.ErrorCode == 0)
 				{
@@ -240,11 +240,11 @@ namespace NorvoBex.LORVEBEX
 			string result;
 			try
 			{
-				string text = this.axSafeEngineCtl1.ESE_GetCertDetail(this.certBase64, 12).Substring(0, 8);
-				string str = text.Substring(0, 4) + "-";
-				string str2 = text.Substring(4, 2) + "-";
-				string str3 = text.Substring(6, 2);
-				result = str + str2 + str3;
+				string validDate = this.axSafeEngineCtl1.ESE_GetCertDetail(this.certBase64, 12).Substring(0, 8);
+				string year = validDate.Substring(0, 4) + "-";
+				string month = validDate.Substring(4, 2) + "-";
+				string day = validDate.Substring(6, 2);
+				result = year + month + day;
 			}
 			catch (Exception ex)
 			{
@@ -306,10 +306,10 @@ namespace NorvoBex.LORVEBEX
 				}
 				else
 				{
-					string text = this.axSafeEngineCtl1.ESE_SignData(strData, "1.2.156.10197.1.501");
+					string signature = this.axSafeEngineCtl1.ESE_SignData(strData, "1.2.156.10197.1.501");
 					this.axSafeEngineCtl1.ESE_ClearSession();
 					this.axSafeEngineCtl1.ESE_InitialSession(2, "", "", 0, 2, "", "");
-					result = text;
+					result = signature;
 				}
 			}
 			catch (Exception ex)
@@ -409,10 +409,10 @@ namespace NorvoBex.LORVEBEX
 				try
 				{
 					this.ShowLog("\tLORVEBEX使用软证书加密");
-					string text = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-					text = text.Replace("\r", "");
-					text = text.Replace("\n", "");
-					result = this.axSafeEngineCtl1.ESE_Envelope_SM2(strData, "1.2.156.10197.1.104", "1.2.156.10197.1.301.3", text);
+					string certText = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+					certText = certText.Replace("\r", "");
+					certText = certText.Replace("\n", "");
+					result = this.axSafeEngineCtl1.ESE_Envelope_SM2(strData, "1.2.156.10197.1.104", "1.2.156.10197.1.301.3", certText);
 				}
 				catch (Exception ex)
 				{
@@ -460,14 +460,14 @@ namespace NorvoBex.LORVEBEX
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string str = "";
+			StringBuilder script = new StringBuilder();
+			string pwdPageUrl = "";
 			if (HttpContext.Current != null)
 			{
-				str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
+				pwdPageUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond.ToString();
 			}
-			stringBuilder.AppendLine("var certBase64 = '';var enccertBase64 = '';var pin = '';var device = '';");
-			stringBuilder.AppendLine("var devtype = 0x10029;var devparam = 'usb1';");
+			script.AppendLine("var certBase64 = '';var enccertBase64 = '';var pin = '';var device = '';");
+			script.AppendLine("var devtype = 0x10029;var devparam = 'usb1';");
 			string str2 = "new EpCaObj(false);func({qrstatus: \"02\"});";
 			string str3 = "var caobj = new EpCaObj(false); var signeddata = caobj.SignData(org);var signcert = caobj.SignCert();var devicenum =caobj.DeviceNum();var decryptcert = caobj.EncCert();var qrinfo = {certobject:{signcert:signcert ,devicenum:devicenum ,decryptcert:decryptcert },ext:{identytype:\"1\" },signatureobjects:[ {org:org ,signed:signeddata } ]};func({qrstatus: \"02\",qrinfo: qrinfo});";
 			string str4 = "var caobj = new EpCaObj(false); var signeddata = caobj.SignData(org);func(signeddata);";
@@ -490,28 +490,28 @@ namespace NorvoBex.LORVEBEX
 			string str21 = "var rtn = ''; if(device == ''){device = this.DeviceNum();}else{if(device != this.DeviceNum()){device =this.DeviceNum();pin='';}} if(pin!=null && pin!=''){var flag1 = this.CheckPin1(pin);if(flag1!=1){var f = this.CheckPin2();if(f==0){return '';}} }else{ var f = this.CheckPin2();if(f==0){return '';} } rtn = $$('SafeEngineCtl').ESE_DecodeEnvelope_SM2(JiaMiData);$$('SafeEngineCtl').ESE_ClearSession();$$('SafeEngineCtl').ESE_InitialSession(2,'', '', 0, 2, '', '');return rtn;";
 			string str22 = " return  $$('SafeEngineCtl').ESE_GetCertDetail(certBase64, 8);";
 			string str23 = "$$('SafeEngineCtl').ESE_InitialSession(devtype,devparam, pwd, 0, 2, '', ''); var rtn = $$('SafeEngineCtl').ErrorCode; if(rtn==0) {pin = pwd;return 1}else{pin = '';return 0;} ";
-			stringBuilder.AppendLine("EpCaObj.prototype.IE_VariyPassword = function(userPin){ $$('SafeEngineCtl').ESE_InitialSession(devtype,devparam, userPin, 0, 2, '', '');if($$('SafeEngineCtl').ErrorCode==0){return 1}else{return 0;}}");
-			stringBuilder.AppendLine("EpCaObj.prototype.CheckPin1 = function (pwd) { if(pwd==''){pin = ''; return 2;} var rtn = this.IE_VariyPassword(pwd);if(rtn){pin = pwd; return 1;}else{pin = '';return 0;}}");
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine("EpCaObj.prototype.IE_VariyPassword = function(userPin){ $$('SafeEngineCtl').ESE_InitialSession(devtype,devparam, userPin, 0, 2, '', '');if($$('SafeEngineCtl').ErrorCode==0){return 1}else{return 0;}}");
+			script.AppendLine("EpCaObj.prototype.CheckPin1 = function (pwd) { if(pwd==''){pin = ''; return 2;} var rtn = this.IE_VariyPassword(pwd);if(rtn){pin = pwd; return 1;}else{pin = '';return 0;}}");
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.CheckPin2 = function () { var pwd=window.showModalDialog('",
-				str,
+				pwdPageUrl,
 				"', null, 'dialogHeight:210px;dialogWidth:400px;edge:raised;center:Yes;help:No;unadorned:no;status:no;resizable:no;center:yes');if(pwd==undefined){return 0;}  var flag = this.CheckPin1(pwd);if(flag==1){ pin = pwd; return 1;}else{pin ='';if(pwd==''){alert('Ukey密码不能为空！');}else{alert('Ukey密码输入错误！');}return 0;} }"
 			}));
-			stringBuilder.AppendLine("var sign_oidArray = '';var enc_oidArray = '';");
-			stringBuilder.AppendLine("function getCert(res){ var list = res.list;keySN = list[2].keySN;if(device == ''){device = keySN;} certBase64 = list[3].cert;enccertBase64 = list[2].cert; var Util = window.SheCaSDK.Util; sign_oidArray = Util.certificateDecoder(list[3].cert, []);enc_oidArray = Util.certificateDecoder(list[2].cert, []);}");
-			stringBuilder.AppendLine("function getLoginJson(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} $$('[PID]OrgData').value=org; var signeddata = ress.data.str;$$('[PID]DS').value=signeddata; var qrinfo = {certobject:{signcert:certBase64 ,devicenum:keySN ,decryptcert:enccertBase64 },ext:{identytype:\"1\" },signatureobjects:[ {org:org ,signed:signeddata } ]}; return qrinfo; }");
-			stringBuilder.AppendLine("function getSign(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} $$('[PID]OrgData').value=org; var signeddata = ress.data.str;$$('[PID]DS').value=signeddata; return signeddata; }");
-			stringBuilder.AppendLine("function getDecrypt(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} var CryptoJS = window.SheCaSDK.CryptoJS; var decryptdata = CryptoJS.enc.Base64.parse(ress.data.str);decryptdata = CryptoJS.enc.Utf8.stringify(decryptdata);return decryptdata; }");
+			script.AppendLine("var sign_oidArray = '';var enc_oidArray = '';");
+			script.AppendLine("function getCert(res){ var list = res.list;keySN = list[2].keySN;if(device == ''){device = keySN;} certBase64 = list[3].cert;enccertBase64 = list[2].cert; var Util = window.SheCaSDK.Util; sign_oidArray = Util.certificateDecoder(list[3].cert, []);enc_oidArray = Util.certificateDecoder(list[2].cert, []);}");
+			script.AppendLine("function getLoginJson(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} $$('[PID]OrgData').value=org; var signeddata = ress.data.str;$$('[PID]DS').value=signeddata; var qrinfo = {certobject:{signcert:certBase64 ,devicenum:keySN ,decryptcert:enccertBase64 },ext:{identytype:\"1\" },signatureobjects:[ {org:org ,signed:signeddata } ]}; return qrinfo; }");
+			script.AppendLine("function getSign(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} $$('[PID]OrgData').value=org; var signeddata = ress.data.str;$$('[PID]DS').value=signeddata; return signeddata; }");
+			script.AppendLine("function getDecrypt(org,ress){ if(ress.data.str == ''||ress.data.str == undefined){pin = '';} var CryptoJS = window.SheCaSDK.CryptoJS; var decryptdata = CryptoJS.enc.Base64.parse(ress.data.str);decryptdata = CryptoJS.enc.Utf8.stringify(decryptdata);return decryptdata; }");
 			string str24 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res);func({qrstatus: \"02\"}); } );";
 			string str25 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res); if(pin==null || pin=='' || (device != '' && device != keySN)) CheckPin4(function(){  device = keySN;UkJsBridge.sign(org, pin, false, 3, res.list[3].devType, res.list[3].devParam, res.list[3].asymid, res.list[3].usage).then(function (ress) {    var qrinfo =  getLoginJson(org,ress); func({qrstatus: \"02\",qrinfo: qrinfo});}); }); else UkJsBridge.sign(org, pin, false, 3, res.list[3].devType, res.list[3].devParam, res.list[3].asymid, res.list[3].usage).then(function (ress) {    var qrinfo =  getLoginJson(org,ress); func({qrstatus: \"02\",qrinfo: qrinfo});});  });";
 			string str26 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res); if(pin==null || pin=='' || (device != '' && device != keySN)) CheckPin4(function(){  device = keySN;UkJsBridge.sign(org, pin, false, 3, res.list[3].devType, res.list[3].devParam, res.list[3].asymid, res.list[3].usage).then(function (ress) {    var signeddata = getSign(org,ress); func(signeddata);}) }); else UkJsBridge.sign(org, pin, false, 3, res.list[3].devType, res.list[3].devParam, res.list[3].asymid, res.list[3].usage).then(function (ress) {    var signeddata = getSign(org,ress); func(signeddata);})  });";
 			string str27 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.verifySign({ data: OrgData, isHex: false, algid: 3, cert: SingCerInfo, signdata: SinInfo }).then(function (res)  { if (res.data.ret == 0) func(1); else func(0); });";
 			string str28 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res); UkJsBridge.encodeEnveloper(res.list[2].cert, org).then(function (res)  {   var encdata = res.data.str;func(encdata);})  });";
-			stringBuilder.AppendLine("var decryptobjects_ht;function DecryptOneAsync(res,org,func){ var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.decodeEnveloper(res.list[2].asymid, res.list[2].devParam, res.list[2].devType, res.list[2].usage, pin, org.encryed).then(function (ress) {  var decryptdata = getDecrypt(org, ress); var _decryptlist = { result: decryptdata}; decryptobjects_ht.push(_decryptlist); func();})}");
+			script.AppendLine("var decryptobjects_ht;function DecryptOneAsync(res,org,func){ var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.decodeEnveloper(res.list[2].asymid, res.list[2].devParam, res.list[2].devType, res.list[2].usage, pin, org.encryed).then(function (ress) {  var decryptdata = getDecrypt(org, ress); var _decryptlist = { result: decryptdata}; decryptobjects_ht.push(_decryptlist); func();})}");
 			string str29 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res); if(pin==null || pin=='' || (device != '' && device != keySN)) CheckPin4(function(){  device = keySN;if (typeof org == 'string'){UkJsBridge.decodeEnveloper(res.list[2].asymid, res.list[2].devParam, res.list[2].devType, res.list[2].usage, pin, org).then(function (ress) {    var decryptdata = getDecrypt(org,ress);  func(decryptdata);})}else{  decryptobjects_ht = new Array();var len = org.length;function tryNextOrg(i) {if(i >= len) func(decryptobjects_ht);else DecryptOneAsync(res,org[i], function() { tryNextOrg(i + 1);})};tryNextOrg(0);} }); else{ if (typeof org == 'string'){UkJsBridge.decodeEnveloper(res.list[2].asymid, res.list[2].devParam, res.list[2].devType, res.list[2].usage, pin, org).then(function (ress) {    var decryptdata = getDecrypt(org,ress);  func(decryptdata);})}else{  decryptobjects_ht = new Array();var len = org.length;function tryNextOrg(i) {if(i >= len) func(decryptobjects_ht);else DecryptOneAsync(res,org[i], function() { tryNextOrg(i + 1);})};tryNextOrg(0);}}  });";
 			string str30 = "var UkJsBridge = window.SheCaSDK.UkJsBridge;UkJsBridge.getCertList().then(function(res){ getCert(res);var signcertSn = sign_oidArray.sn.value;$.ajax({async:false,type: 'post',url:'https://203.0.113.10:80/seal-api//v3/open/seal/random',contentType:'application/json',data:JSON.stringify({ \"certSn\":signcertSn }),dataType:'json',success:function(result){var randomId = result.result;  UkJsBridge.sign(randomId, pin, false, 3, res.list[3].devType, res.list[3].devParam, res.list[3].asymid, res.list[3].usage).then(function(ress) { var signeddata = getSign(randomId,ress);$.ajax({async:false,type: 'post',url:'https://203.0.113.10:80/seal-api//v3/open/seal/detail',contentType:'application/json',data:JSON.stringify({ \"certSn\":signcertSn,\"sign\":signeddata,\"cert\":certBase64 }),dataType:'json',success:function(result){ var qzxx = '';for(var i=0;i<result.result.length;i++){if(i==0) qzxx = '1-' + result.result[i].sealName + '@@@' + result.result[i].sealData;else qzxx += '|||'+parseInt(i+1)+'-' + result.result[i].sealName + '@@@' + result.result[i].sealData;}func(qzxx);},error:function(err){alert('获取章信息失败！');} });})},error:function(err){alert('获取随机数失败！');} }); } );";
-			stringBuilder.AppendLine("var keySN = '';");
+			script.AppendLine("var keySN = '';");
 			string str31 = "";
 			string str32 = " var rtn = sign_oidArray.sn.value;$$('[PID]SN').value=rtn;return rtn;";
 			string str33 = " var rtn = sign_oidArray.ownerInfo.value.CN;$$('[PID]CN').value=rtn;return rtn;";
@@ -527,13 +527,13 @@ namespace NorvoBex.LORVEBEX
 			string str43 = "";
 			string str44 = " var rtn = sign_oidArray.issueerInfo.value.CN;return rtn;";
 			string str45 = "";
-			stringBuilder.AppendLine("function HT_VariyPassword(userPin){ return 1;}");
-			stringBuilder.AppendLine("function CheckPin3(pwd) { if(pwd==''){pin = ''; return 2;} var rtn = HT_VariyPassword(pwd);if(rtn){pin = pwd; return 1;}else{pin = '';return 0;}}");
-			stringBuilder.AppendLine("function CheckPin4(func) {var iWidth = 300;var iHeight = 120;var iTop = (window.screen.availHeight - 30 - iHeight) / 2;var iLeft = (window.screen.availWidth - 10 - iWidth) / 2; var winOpen =window.open('" + str + "', null, 'width = ' + iWidth + ', height = ' + iHeight + ', top = ' + iTop + ', left = ' + iLeft + ', toolbar = no, menubar = no, scrollbars = no, resizable = no, location = no, status = no, alwaysRaised = yes, depended = yes');var LunXunInterval = window.setInterval(function(){ if (winOpen.closed==true && winOpen.returnValue != null) { var pwd = winOpen.returnValue;clearInterval(LunXunInterval);LunXunInterval = null;if(pwd==undefined){return;} var flag = CheckPin3(pwd);if(flag==1){ pin = pwd; }else{pin ='';if(pwd==''){alert('Ukey密码不能为空！');return;}else{alert('Ukey密码输入错误！');return;}} func()} }, 500); }");
-			stringBuilder.AppendLine("var isIE = 0;");
-			stringBuilder.AppendLine("function IsIE() { if (window.ActiveXObject || 'ActiveXObject' in window){return 1;}else{return 2;} }");
-			stringBuilder.AppendLine("EpCaObj.prototype.IsAsync = 1;");
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine("function HT_VariyPassword(userPin){ return 1;}");
+			script.AppendLine("function CheckPin3(pwd) { if(pwd==''){pin = ''; return 2;} var rtn = HT_VariyPassword(pwd);if(rtn){pin = pwd; return 1;}else{pin = '';return 0;}}");
+			script.AppendLine("function CheckPin4(func) {var iWidth = 300;var iHeight = 120;var iTop = (window.screen.availHeight - 30 - iHeight) / 2;var iLeft = (window.screen.availWidth - 10 - iWidth) / 2; var winOpen =window.open('" + pwdPageUrl + "', null, 'width = ' + iWidth + ', height = ' + iHeight + ', top = ' + iTop + ', left = ' + iLeft + ', toolbar = no, menubar = no, scrollbars = no, resizable = no, location = no, status = no, alwaysRaised = yes, depended = yes');var LunXunInterval = window.setInterval(function(){ if (winOpen.closed==true && winOpen.returnValue != null) { var pwd = winOpen.returnValue;clearInterval(LunXunInterval);LunXunInterval = null;if(pwd==undefined){return;} var flag = CheckPin3(pwd);if(flag==1){ pin = pwd; }else{pin ='';if(pwd==''){alert('Ukey密码不能为空！');return;}else{alert('Ukey密码输入错误！');return;}} func()} }, 500); }");
+			script.AppendLine("var isIE = 0;");
+			script.AppendLine("function IsIE() { if (window.ActiveXObject || 'ActiveXObject' in window){return 1;}else{return 2;} }");
+			script.AppendLine("EpCaObj.prototype.IsAsync = 1;");
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.qrBind = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str2,
@@ -541,7 +541,7 @@ namespace NorvoBex.LORVEBEX
 				str24,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.InitClientCertAsync = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str2,
@@ -549,7 +549,7 @@ namespace NorvoBex.LORVEBEX
 				str24,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.qrQueryCert = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str2,
@@ -557,7 +557,7 @@ namespace NorvoBex.LORVEBEX
 				str24,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.qrLogin = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str3,
@@ -565,7 +565,7 @@ namespace NorvoBex.LORVEBEX
 				str25,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.SignDataAsync = function (org,func,pwd){ if(pwd!='' && pwd!=null)pin = pwd; isIE = IsIE(); if(isIE == 1){",
 				str4,
@@ -573,7 +573,7 @@ namespace NorvoBex.LORVEBEX
 				str26,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.VerifyDataAsync = function (OrgData, SingCerInfo, SinInfo,func){ isIE = IsIE(); if(isIE == 1){",
 				str5,
@@ -581,7 +581,7 @@ namespace NorvoBex.LORVEBEX
 				str27,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.EncryptAsync = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str6,
@@ -589,7 +589,7 @@ namespace NorvoBex.LORVEBEX
 				str28,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.DecryptAsync = function (org,func){ isIE = IsIE(); if(isIE == 1){",
 				str7,
@@ -597,7 +597,7 @@ namespace NorvoBex.LORVEBEX
 				str29,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.QianZhangInfoAsync = function (org,func,pwd) { if(pwd!='' && pwd!=null)pin = pwd; if(isIE == 1){",
 				str8,
@@ -605,7 +605,7 @@ namespace NorvoBex.LORVEBEX
 				str30,
 				"} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.InitClientCert = function () {try{ isIE = IsIE(); if(isIE == 1){",
 				str9,
@@ -613,7 +613,7 @@ namespace NorvoBex.LORVEBEX
 				str31,
 				"} return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.ClientSignCertSN = function () { try{if(isIE == 1){",
 				str10,
@@ -621,7 +621,7 @@ namespace NorvoBex.LORVEBEX
 				str32,
 				"} }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.ClientSignCertCN = function () { try{ if(isIE == 1){",
 				str11,
@@ -629,7 +629,7 @@ namespace NorvoBex.LORVEBEX
 				str33,
 				"}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.SignCert = function () { try{ if(isIE == 1){",
 				str12,
@@ -637,7 +637,7 @@ namespace NorvoBex.LORVEBEX
 				str34,
 				"} }catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.EncCert = function () { try{ if(isIE == 1){",
 				str13,
@@ -645,7 +645,7 @@ namespace NorvoBex.LORVEBEX
 				str35,
 				"} }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}  }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.DeviceNum = function () { try{ if(isIE == 1){",
 				str14,
@@ -653,7 +653,7 @@ namespace NorvoBex.LORVEBEX
 				str36,
 				"}}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.CertSubjectKeyID = function () { try{ if(isIE == 1){",
 				str15,
@@ -661,7 +661,7 @@ namespace NorvoBex.LORVEBEX
 				str37,
 				"}}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.QianZhangInfo = function () { try{ if(isIE == 1){",
 				str17,
@@ -669,7 +669,7 @@ namespace NorvoBex.LORVEBEX
 				str39,
 				"}}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.CertYouXiaoQi = function () { try{ if(isIE == 1){",
 				str16,
@@ -677,7 +677,7 @@ namespace NorvoBex.LORVEBEX
 				str38,
 				"}}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.SignData = function (OrgData) { try{ if(isIE == 1){",
 				str18,
@@ -685,7 +685,7 @@ namespace NorvoBex.LORVEBEX
 				str40,
 				"}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) { try{ if(isIE == 1){",
 				str19,
@@ -693,7 +693,7 @@ namespace NorvoBex.LORVEBEX
 				str41,
 				"}} catch(ex) { ThrowEx('验证签名失败！');} }"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.Encrypt = function(OrgData) { try{ if(isIE == 1){",
 				str20,
@@ -701,7 +701,7 @@ namespace NorvoBex.LORVEBEX
 				str42,
 				"}}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.Decrypt = function(JiaMiData) { try{ isIE = IsIE();if(isIE == 1){",
 				str21,
@@ -709,7 +709,7 @@ namespace NorvoBex.LORVEBEX
 				str43,
 				"}}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.Bfjg = function () { try{ if(isIE == 1){",
 				str22,
@@ -717,7 +717,7 @@ namespace NorvoBex.LORVEBEX
 				str44,
 				"}}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}"
 			}));
-			stringBuilder.AppendLine(string.Concat(new string[]
+			script.AppendLine(string.Concat(new string[]
 			{
 				"EpCaObj.prototype.CheckPin = function (pwd) { try{isIE = IsIE(); if(isIE == 1){",
 				str23,
@@ -725,23 +725,23 @@ namespace NorvoBex.LORVEBEX
 				str45,
 				"}}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}"
 			}));
-			return stringBuilder;
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<object classid='clsid:B48B9648-E9F0-48A3-90A5-8C588CE0898F' height=0 width=0 id='SafeEngineCtl'></object>");
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine("<object classid='clsid:B48B9648-E9F0-48A3-90A5-8C588CE0898F' height=0 width=0 id='SafeEngineCtl'></object>");
+			return script;
 		}
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-			stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + str + "JavaScript/browser.min.js\"></script>");
-			stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + str + "JavaScript/SheCa.min.js\"></script>");
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+			script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/browser.min.js\"></script>");
+			script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/SheCa.min.js\"></script>");
+			return script;
 		}
 
 		public override string EpClientAxdName()
@@ -812,11 +812,11 @@ namespace NorvoBex.LORVEBEX
 
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("数据原文", "MQ==");
-			dictionary.Add("数据公钥", "MIIGCDCCBPCgAwIBAgIQZUJvbAmSP1306cidwVLL6jANBgkqhkiG9w0BAQsFADAzMQswCQYDVQQGEwJDTjERMA8GA1UECgwIVW5pVHJ1c3QxETAPBgNVBAMMCFNIRUNBIEcyMB4XDTIwMDgzMTA4MjkxN1oXDTIwMTEzMDE1NTk1OVowgZgxCzAJBgNVBAYTAkNOMRIwEAYDVQQIDAnkuIrmtbfluIIxEjAQBgNVBAcMCeS4iua1t+W4gjEfMB0GA1UECgwW5rWL6K+V55So5oub5qCH5Luj55CGQjEfMB0GA1UECwwW5rWL6K+V55So5oub5qCH5Luj55CGQjEfMB0GA1UEAwwW5rWL6K+V55So5oub5qCH5Luj55CGQjCCASIwDQYJKoZIhvcNAQEBBQADggEPADCCAQoCggEBAIIzfXIm753q7h4w0LEmpjRQfn2xTOSLOYhH5NJ6SyV1iSat55QhbwkI200I0wo0IXSNEN8sMeO9GsLJqh8H+FynF4EfxSR675V/sjPd509aMLnqLD0CVIoBcprXAg/d0QgWBX9IrQ9SV8EzhsnV8oR99f9FA8mOGRUx9fyY3uGDBCH5F8e5B0Io+vCb1bDf1kBtVlpe1xstxBeJC3iPJ4BrusGr3x1yhF7TuduWbmlZv/zwyNWYYY/SApCsBIqhaxw7DY0efgniYFBRfsYAUx+27DY8NJ6kpPZAETZDC/mOErZjQtroSfNY74ehaYaRB9lUDqDJzsVGL/J0k9Vrb2ECAwEAAaOCArAwggKsMB8GA1UdIwQYMBaAFFaI3uMYQ4K3cqQm60SpYtCHxKwmMB0GA1UdDgQWBBS0wFj2zJai/o/3/bUEuYSjYmPkrjALBgNVHQ8EBAMCBsAwHQYDVR0lBBYwFAYIKwYBBQUHAwIGCCsGAQUFBwMEMEIGA1UdIAQ7MDkwNwYJKoEcAYbvOoEVMCowKAYIKwYBBQUHAgEWHGh0dHA6Ly93d3cuc2hlY2EuY29tL3BvbGljeS8wCQYDVR0TBAIwADB9BggrBgEFBQcBAQRxMG8wOAYIKwYBBQUHMAGGLGh0dHA6Ly9vY3NwMy5zaGVjYS5jb20vb2NzcC9zaGVjYS9zaGVjYS5vY3NwMDMGCCsGAQUFBzAChidodHRwOi8vbGRhcDIuc2hlY2EuY29tL3Jvb3Qvc2hlY2FnMi5kZXIwgeoGA1UdHwSB4jCB3zA8oDqgOIY2aHR0cDovL2xkYXAyLnNoZWNhLmNvbS9DQTIwMDExL1JBMTIwNTAxMDAvQ1JMNjI1MDEuY3JsMIGeoIGboIGYhoGVbGRhcDovL2xkYXAyLnNoZWNhLmNvbTozODkvY249Q1JMNjI1MDEuY3JsLG91PVJBMTIwNTAxMDAsb3U9Q0EyMDAxMSxvdT1jcmwsbz1VbmlUcnVzdD9jZXJ0aWZpY2F0ZVJldm9jYXRpb25MaXN0P2Jhc2U/b2JqZWN0Q2xhc3M9Y1JMRGlzdHJpYnV0aW9uUG9pbnQwgYIGBiqBHAHFOAR4MHYwSQYIKoEcAcU4gRAEPWxkYXA6Ly9sZGFwMi5zaGVjYS5jb20vb3U9c2hlY2EgY2VydGlmaWNhdGUgY2hhaW4sbz1zaGVjYS5jb20wEQYIKoEcAcU4gRMEBTY2MDU1MBYGCCqBHAHFOIEUBApKSjYxMDExMi0yMA0GCSqGSIb3DQEBCwUAA4IBAQAQYAxoKS3H2PH+uJ3FmXGIUtwvsqWc7NwAOUd298+OtLBDOeZQKps4q1ypsXcPvapAel9SIfF32PQduYghdLpuk7Ydp2qmStOpYtRFHS8Qht2WnIotg1LTdC6j9JFXO7m12S2Sj1XEN0OdkIfimuj9ku8UFP2f+GfCpJ+5EQeQAuCampHRNWzvAmITSvWo6fGX89/hCGJXVrBmDYYl+BzZg6eXSCX9yePDsIWWtgSmn4bVUljbzpZYtgH65sosRGY+U63TSvfirCHxBc7w0x203mTx6pTiLWPNyIsKKL4wkzlefPr6xCuJ4nc7wMuVREuV+Yqx5ORDtNRUxb1N70Xs");
-			dictionary.Add("数据签名值", "eHLciqWNTW5ORVbDhsSjhTgPUcmhhpGo4c9mlTJr1Pgj8IRnoVxULK6IQxw/cK1M/JKJYs+fr4G7AMznFl7Y6U3WhTJ7e2FF220K8wjWCDKz7yB/Huypu5cOnzGCHR8OQGr8rXR6OVxRQkBMM1JQHS8u9sZiOH23Ox7BZKwY/WvKVd00auv24MiTz4Q3cQrpeAcAGNSJArJbs5PGvgHhIkpZ3yGlZerEw6pAzpmC6GxdTe+GgRNSsZ+Zuka9UFX7wTSDbMVTN8QSAPVFl9ZicpMTLzOTIP2/GtUidYNPbqiNyBfMDPqUQH/Ri9NiFe93W4PtNCwJXTPwNwHSseu+rg==");
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add("数据原文", "MQ==");
+			signInfo.Add("数据公钥", "MIIGCDCCBPCgAwIBAgIQZUJvbAmSP1306cidwVLL6jANBgkqhkiG9w0BAQsFADAzMQswCQYDVQQGEwJDTjERMA8GA1UECgwIVW5pVHJ1c3QxETAPBgNVBAMMCFNIRUNBIEcyMB4XDTIwMDgzMTA4MjkxN1oXDTIwMTEzMDE1NTk1OVowgZgxCzAJBgNVBAYTAkNOMRIwEAYDVQQIDAnkuIrmtbfluIIxEjAQBgNVBAcMCeS4iua1t+W4gjEfMB0GA1UECgwW5rWL6K+V55So5oub5qCH5Luj55CGQjEfMB0GA1UECwwW5rWL6K+V55So5oub5qCH5Luj55CGQjEfMB0GA1UEAwwW5rWL6K+V55So5oub5qCH5Luj55CGQjCCASIwDQYJKoZIhvcNAQEBBQADggEPADCCAQoCggEBAIIzfXIm753q7h4w0LEmpjRQfn2xTOSLOYhH5NJ6SyV1iSat55QhbwkI200I0wo0IXSNEN8sMeO9GsLJqh8H+FynF4EfxSR675V/sjPd509aMLnqLD0CVIoBcprXAg/d0QgWBX9IrQ9SV8EzhsnV8oR99f9FA8mOGRUx9fyY3uGDBCH5F8e5B0Io+vCb1bDf1kBtVlpe1xstxBeJC3iPJ4BrusGr3x1yhF7TuduWbmlZv/zwyNWYYY/SApCsBIqhaxw7DY0efgniYFBRfsYAUx+27DY8NJ6kpPZAETZDC/mOErZjQtroSfNY74ehaYaRB9lUDqDJzsVGL/J0k9Vrb2ECAwEAAaOCArAwggKsMB8GA1UdIwQYMBaAFFaI3uMYQ4K3cqQm60SpYtCHxKwmMB0GA1UdDgQWBBS0wFj2zJai/o/3/bUEuYSjYmPkrjALBgNVHQ8EBAMCBsAwHQYDVR0lBBYwFAYIKwYBBQUHAwIGCCsGAQUFBwMEMEIGA1UdIAQ7MDkwNwYJKoEcAYbvOoEVMCowKAYIKwYBBQUHAgEWHGh0dHA6Ly93d3cuc2hlY2EuY29tL3BvbGljeS8wCQYDVR0TBAIwADB9BggrBgEFBQcBAQRxMG8wOAYIKwYBBQUHMAGGLGh0dHA6Ly9vY3NwMy5zaGVjYS5jb20vb2NzcC9zaGVjYS9zaGVjYS5vY3NwMDMGCCsGAQUFBzAChidodHRwOi8vbGRhcDIuc2hlY2EuY29tL3Jvb3Qvc2hlY2FnMi5kZXIwgeoGA1UdHwSB4jCB3zA8oDqgOIY2aHR0cDovL2xkYXAyLnNoZWNhLmNvbS9DQTIwMDExL1JBMTIwNTAxMDAvQ1JMNjI1MDEuY3JsMIGeoIGboIGYhoGVbGRhcDovL2xkYXAyLnNoZWNhLmNvbTozODkvY249Q1JMNjI1MDEuY3JsLG91PVJBMTIwNTAxMDAsb3U9Q0EyMDAxMSxvdT1jcmwsbz1VbmlUcnVzdD9jZXJ0aWZpY2F0ZVJldm9jYXRpb25MaXN0P2Jhc2U/b2JqZWN0Q2xhc3M9Y1JMRGlzdHJpYnV0aW9uUG9pbnQwgYIGBiqBHAHFOAR4MHYwSQYIKoEcAcU4gRAEPWxkYXA6Ly9sZGFwMi5zaGVjYS5jb20vb3U9c2hlY2EgY2VydGlmaWNhdGUgY2hhaW4sbz1zaGVjYS5jb20wEQYIKoEcAcU4gRMEBTY2MDU1MBYGCCqBHAHFOIEUBApKSjYxMDExMi0yMA0GCSqGSIb3DQEBCwUAA4IBAQAQYAxoKS3H2PH+uJ3FmXGIUtwvsqWc7NwAOUd298+OtLBDOeZQKps4q1ypsXcPvapAel9SIfF32PQduYghdLpuk7Ydp2qmStOpYtRFHS8Qht2WnIotg1LTdC6j9JFXO7m12S2Sj1XEN0OdkIfimuj9ku8UFP2f+GfCpJ+5EQeQAuCampHRNWzvAmITSvWo6fGX89/hCGJXVrBmDYYl+BzZg6eXSCX9yePDsIWWtgSmn4bVUljbzpZYtgH65sosRGY+U63TSvfirCHxBc7w0x203mTx6pTiLWPNyIsKKL4wkzlefPr6xCuJ4nc7wMuVREuV+Yqx5ORDtNRUxb1N70Xs");
+			signInfo.Add("数据签名值", "eHLciqWNTW5ORVbDhsSjhTgPUcmhhpGo4c9mlTJr1Pgj8IRnoVxULK6IQxw/cK1M/JKJYs+fr4G7AMznFl7Y6U3WhTJ7e2FF220K8wjWCDKz7yB/Huypu5cOnzGCHR8OQGr8rXR6OVxRQkBMM1JQHS8u9sZiOH23Ox7BZKwY/WvKVd00auv24MiTz4Q3cQrpeAcAGNSJArJbs5PGvgHhIkpZ3yGlZerEw6pAzpmC6GxdTe+GgRNSsZ+Zuka9UFX7wTSDbMVTN8QSAPVFl9ZicpMTLzOTIP2/GtUidYNPbqiNyBfMDPqUQH/Ri9NiFe93W4PtNCwJXTPwNwHSseu+rg==");
+			return signInfo;
 		}
 
 		public static string GetUserPin(string deviceNum)
@@ -863,36 +863,36 @@ namespace NorvoBex.LORVEBEX
 			string result;
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(Url);
-				httpWebRequest.Method = "POST";
-				httpWebRequest.Timeout = 10000;
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+				request.Method = "POST";
+				request.Timeout = 10000;
 				if (string.IsNullOrEmpty(postDataStr))
 				{
-					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+					request.ContentType = "application/x-www-form-urlencoded";
 				}
 				else
 				{
-					httpWebRequest.ContentType = "application/json;charset=UTF-8";
+					request.ContentType = "application/json;charset=UTF-8";
 				}
 				if (!string.IsNullOrEmpty(contentType))
 				{
-					httpWebRequest.ContentType = contentType;
+					request.ContentType = contentType;
 				}
-				httpWebRequest.ContentLength = (long)Encoding.UTF8.GetBytes(postDataStr).Length;
-				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
-				streamWriter.Write(postDataStr);
-				streamWriter.Flush();
-				streamWriter.Close();
-				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string text = httpWebResponse.ContentEncoding;
-				if (text == null || text.Length < 1)
+				request.ContentLength = (long)Encoding.UTF8.GetBytes(postDataStr).Length;
+				StreamWriter writer = new StreamWriter(request.GetRequestStream());
+				writer.Write(postDataStr);
+				writer.Flush();
+				writer.Close();
+				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+				string charset = response.ContentEncoding;
+				if (charset == null || charset.Length < 1)
 				{
-					text = "UTF-8";
+					charset = "UTF-8";
 				}
-				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text));
-				result = streamReader.ReadToEnd();
-				streamReader.Close();
-				httpWebResponse.Close();
+				StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(charset));
+				result = reader.ReadToEnd();
+				reader.Close();
+				response.Close();
 			}
 			catch (Exception ex)
 			{

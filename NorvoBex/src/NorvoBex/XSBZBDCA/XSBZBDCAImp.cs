@@ -31,12 +31,12 @@ internal class XSBZBDCAImp : CommonCA
 
 	public override string GetIssuer()
 	{
-		string text = ConfigurationManager.AppSettings["XSBZBDCAIssuer"];
-		if (string.IsNullOrEmpty(text))
+		string issuer = ConfigurationManager.AppSettings["XSBZBDCAIssuer"];
+		if (string.IsNullOrEmpty(issuer))
 		{
-			text = "C=CN, O=Sichuan Digital Certificate Authority Management Center, OU=SM2 Certificate System, CN=SCEGB CA|C=CN, O=CFCA OCA1|C=CN, O=China Financial Certification Authority, CN=CFCA ACS OCA31|C=CN, O=China Financial Certification Authority, CN=CFCA ACS SM2 OCA31|C=CN, O=CFCA SM2 OCA1|C=CN, O=CFCA Operation CA2|C = CN, O = CFCA OCA1|C = CN, O = China Financial Certification Authority, CN = CFCA ACS OCA31|C = CN, O = China Financial Certification Authority, CN = CFCA ACS SM2 OCA31|C = CN, O = CFCA SM2 OCA1|C = CN, O = CFCA Operation CA2";
+			issuer = "C=CN, O=Sichuan Digital Certificate Authority Management Center, OU=SM2 Certificate System, CN=SCEGB CA|C=CN, O=CFCA OCA1|C=CN, O=China Financial Certification Authority, CN=CFCA ACS OCA31|C=CN, O=China Financial Certification Authority, CN=CFCA ACS SM2 OCA31|C=CN, O=CFCA SM2 OCA1|C=CN, O=CFCA Operation CA2|C = CN, O = CFCA OCA1|C = CN, O = China Financial Certification Authority, CN = CFCA ACS OCA31|C = CN, O = China Financial Certification Authority, CN = CFCA ACS SM2 OCA31|C = CN, O = CFCA SM2 OCA1|C = CN, O = CFCA Operation CA2";
 		}
-		return text;
+		return issuer;
 	}
 
 	public override int CheckPinLevel()
@@ -80,16 +80,16 @@ internal class XSBZBDCAImp : CommonCA
 		CertificateCollectionX.Quiet = 1;
 		CertificateCollectionX.CF_KeyUsage = 32;
 		CertificateCollectionX.CF_Issuer_Contains = GetIssuer();
-		int num = CertificateCollectionX.Load();
-		if (num == 0)
+		int certCount = CertificateCollectionX.Load();
+		if (certCount == 0)
 		{
 			CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-			num = CertificateCollectionX.Load();
-			if (num == 0)
+			certCount = CertificateCollectionX.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				SignCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			}
@@ -99,18 +99,18 @@ internal class XSBZBDCAImp : CommonCA
 			}
 			return true;
 		}
-		if (num == 1)
+		if (certCount == 1)
 		{
 			SignCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			if (!SignCer.Issuer.ToUpper().Contains("CFCA"))
 			{
 				CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-				num = CertificateCollectionX.Load();
-				if (num == 0)
+				certCount = CertificateCollectionX.Load();
+				if (certCount == 0)
 				{
 					return false;
 				}
-				if (num == 1)
+				if (certCount == 1)
 				{
 					SignCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 				}
@@ -125,12 +125,12 @@ internal class XSBZBDCAImp : CommonCA
 		if (!SignCer.Issuer.ToUpper().Contains("CFCA"))
 		{
 			CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-			num = CertificateCollectionX.Load();
-			if (num == 0)
+			certCount = CertificateCollectionX.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				SignCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			}
@@ -150,16 +150,16 @@ internal class XSBZBDCAImp : CommonCA
 		CertificateCollectionX.Quiet = 1;
 		CertificateCollectionX.CF_KeyUsage = 16;
 		CertificateCollectionX.CF_Issuer_Contains = GetIssuer();
-		int num = CertificateCollectionX.Load();
-		if (num == 0)
+		int certCount = CertificateCollectionX.Load();
+		if (certCount == 0)
 		{
 			CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-			num = CertificateCollectionX.Load();
-			if (num == 0)
+			certCount = CertificateCollectionX.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				EncCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			}
@@ -169,18 +169,18 @@ internal class XSBZBDCAImp : CommonCA
 			}
 			return true;
 		}
-		if (num == 1)
+		if (certCount == 1)
 		{
 			EncCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			if (!EncCer.Issuer.ToUpper().Contains("CFCA"))
 			{
 				CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-				num = CertificateCollectionX.Load();
-				if (num == 0)
+				certCount = CertificateCollectionX.Load();
+				if (certCount == 0)
 				{
 					return false;
 				}
-				if (num == 1)
+				if (certCount == 1)
 				{
 					EncCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 				}
@@ -195,12 +195,12 @@ internal class XSBZBDCAImp : CommonCA
 		if (!EncCer.Issuer.ToUpper().Contains("CFCA"))
 		{
 			CertificateCollectionX.ProviderModuleName = "SCCA_SCCD_GT.dll";
-			num = CertificateCollectionX.Load();
-			if (num == 0)
+			certCount = CertificateCollectionX.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				EncCer = (CertificateXClass)CertificateCollectionX.GetAt(0);
 			}
@@ -377,7 +377,7 @@ internal class XSBZBDCAImp : CommonCA
 	{
 		try
 		{
-			string text = "1";
+			string verifyResult = "1";
 			if (CertificateCollectionX == null)
 			{
 				CertificateCollectionX = new CertificateCollectionXClass();
@@ -385,13 +385,13 @@ internal class XSBZBDCAImp : CommonCA
 			CertificateXClass verifyCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(Cer);
 			if (verifyCer.PKCS1Verify(Ds, OrgDate).ToString() == "0")
 			{
-				text = "0";
+				verifyResult = "0";
 			}
 			else
 			{
-				text = DataVerifyOnServer_CFCA(OrgDate, Cer, Ds);
+				verifyResult = DataVerifyOnServer_CFCA(OrgDate, Cer, Ds);
 			}
-			return text;
+			return verifyResult;
 		}
 		catch (Exception ex)
 		{
@@ -404,8 +404,8 @@ internal class XSBZBDCAImp : CommonCA
 	{
 		Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
 		g_clsCFVerify = Activator.CreateInstance(typeFromCLSID);
-		string text = g_clsCFVerify.GetType().InvokeMember("DataVerify", System.Reflection.BindingFlags.InvokeMethod, null, g_clsCFVerify, new object[7] { OrgDate, Cer, Ds, (short)0, "", (short)0, (short)1 }).ToString();
-		if (text != null && Convert.ToString(text) == "1")
+		string verifyResult = g_clsCFVerify.GetType().InvokeMember("DataVerify", System.Reflection.BindingFlags.InvokeMethod, null, g_clsCFVerify, new object[7] { OrgDate, Cer, Ds, (short)0, "", (short)0, (short)1 }).ToString();
+		if (verifyResult != null && Convert.ToString(verifyResult) == "1")
 		{
 			return "0";
 		}
@@ -431,25 +431,25 @@ internal class XSBZBDCAImp : CommonCA
 
 	public override string GetEncryptSK(string strData, string strCertPath)
 	{
-		string text = "";
+		string envelope = "";
 		if (File.Exists(strCertPath))
 		{
 			try
 			{
 				ShowLog("\t标准版多CA使用软证书加密");
-				string text2 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
+				string certText = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
 					.Replace("\r\n", "");
-				text2 = text2.Replace("\r", "");
-				text2 = text2.Replace("\n", "");
-				CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(text2);
-				text = fileCer.EnvSeal(strData);
+				certText = certText.Replace("\r", "");
+				certText = certText.Replace("\n", "");
+				CertificateXClass fileCer = (CertificateXClass)CertificateCollectionX.CreateCertificateBase64(certText);
+				envelope = fileCer.EnvSeal(strData);
 			}
 			catch (Exception ex)
 			{
 				ShowLog("标准版多CA证书公钥加密异常：" + ex.Message + Environment.NewLine + "标准版多CA错误堆栈为：" + ex.StackTrace);
 				return "";
 			}
-			return text;
+			return envelope;
 		}
 		try
 		{
@@ -458,14 +458,14 @@ internal class XSBZBDCAImp : CommonCA
 			{
 				InitEncCer();
 			}
-			text = EncCer.EnvSeal(strData);
+			envelope = EncCer.EnvSeal(strData);
 		}
 		catch (Exception ex2)
 		{
 			ShowLog("标准版多CA读Key加密异常：" + ex2.Message + Environment.NewLine + "标准版多CA错误堆栈为：" + ex2.StackTrace);
 			return "";
 		}
-		return text;
+		return envelope;
 	}
 
 	public override string GetDecryptSK(string strData)
@@ -477,12 +477,12 @@ internal class XSBZBDCAImp : CommonCA
 			{
 				InitEncCer();
 			}
-			string text = EncCer.EnvOpen(strData);
-			if (string.IsNullOrEmpty(text))
+			string plainBase64 = EncCer.EnvOpen(strData);
+			if (string.IsNullOrEmpty(plainBase64))
 			{
 				return "";
 			}
-			byte[] bytes = Convert.FromBase64String(text);
+			byte[] bytes = Convert.FromBase64String(plainBase64);
 			result = Encoding.UTF8.GetString(bytes);
 			return result;
 		}
@@ -495,49 +495,49 @@ internal class XSBZBDCAImp : CommonCA
 
 	public override StringBuilder EpClientJS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		string text = "";
+		StringBuilder script = new StringBuilder();
+		string pwdPageUrl = "";
 		string issuer = GetIssuer();
 		if (HttpContext.Current != null)
 		{
-			text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
+			pwdPageUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/pages/pwd.htm?id=" + DateTime.Now.Millisecond;
 		}
 		string text2 = ConfigurationManager.AppSettings["XSBZBDCALicenseKey"];
 		if (string.IsNullOrEmpty(text2))
 		{
 			text2 = "YOUR_LICENSE_KEY";
 		}
-		stringBuilder.AppendLine("var SignCer=null; var EncCer=null;var strPin='';var tempCertSN='';");
-		stringBuilder.AppendLine("function decode64(input){ var keyStr = \"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=\"; var output = ''; var chr1, chr2, chr3 = ''; var enc1, enc2, enc3, enc4 = ''; var i = 0; if (input.length % 4 != 0) { return ''; } var base64test = /[^A-Za-z0-9\\+\\/\\=]/g; if (base64test.exec(input)) { return '';} do { enc1 = keyStr.indexOf(input.charAt(i++)); enc2 = keyStr.indexOf(input.charAt(i++)); enc3 = keyStr.indexOf(input.charAt(i++)); enc4 = keyStr.indexOf(input.charAt(i++)); chr1 = (enc1 << 2) | (enc2 >> 4); chr2 = ((enc2 & 15) << 4) | (enc3 >> 2); chr3 = ((enc3 & 3) << 6) | enc4;  output = output + String.fromCharCode(chr1);  if (enc3 != 64) { output += String.fromCharCode(chr2); } if (enc4 != 64) { output += String.fromCharCode(chr3); } chr1 = chr2 = chr3 = '';enc1 = enc2 = enc3 = enc4 = ''; } while (i < input.length); return output;}");
-		stringBuilder.AppendLine("function InitSignCer(){ try{$$('CertificateCollectionX').CryptoInterface = '3';$$('CertificateCollectionX').ProviderModuleName = 'SKF_APP_XS.dll'; $$('CertificateCollectionX').Quiet = 1; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "';$$('CertificateCollectionX').CF_KeyUsage = 0x20; var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ SignCer = $$('CertificateCollectionX').GetAt(0);} else{ SignCer = $$('CertificateCollectionX').SelectCertificateDialog();}if(rtn==0||SignCer.Issuer.indexOf('CFCA')<0)ReInitSignCer();}catch(ex){ThrowEx('初始化签名证书选择模式失败！');}}");
-		stringBuilder.AppendLine("function InitEncCer(){ try{ $$('CertificateCollectionX').CryptoInterface = '3';$$('CertificateCollectionX').ProviderModuleName = 'SKF_APP_XS.dll'; $$('CertificateCollectionX').Quiet = 1; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "';$$('CertificateCollectionX').CF_KeyUsage = 0x10; var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ EncCer = $$('CertificateCollectionX').GetAt(0);} else{EncCer = $$('CertificateCollectionX').SelectCertificateDialog();}if(rtn==0||EncCer.Issuer.indexOf('CFCA')<0)ReInitEncCer();}catch(ex){ThrowEx('初始化加密证书选择模式失败！');}}");
-		stringBuilder.AppendLine("function ReInitSignCer(){ $$('CertificateCollectionX').ProviderModuleName = 'SCCA_SCCD_GT.dll';$$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;$$('CertificateCollectionX').CF_KeyUsage = 0x20; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "'; var rtn = $$('CertificateCollectionX').Load();if(rtn == 1){ SignCer = $$('CertificateCollectionX').GetAt(0);}else{ SignCer = $$('CertificateCollectionX').SelectCertificateDialog();}}");
-		stringBuilder.AppendLine("function ReInitEncCer(){  $$('CertificateCollectionX').ProviderModuleName = 'SCCA_SCCD_GT.dll';$$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;$$('CertificateCollectionX').CF_KeyUsage = 0x10; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "'; var rtn = $$('CertificateCollectionX').Load();if(rtn == 1){ EncCer  = $$('CertificateCollectionX').GetAt(0);}else{  EncCer = $$('CertificateCollectionX').SelectCertificateDialog();}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{  InitSignCer();var rtnSN=SignCer.SerialNumber;if(tempCertSN==''||tempCertSN!=rtnSN) strPin = '';tempCertSN=rtnSN; InitEncCer(); return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{  var rtn = SignCer.SerialNumber;$$('[PID]SN').value=rtn;return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{var rtn = SignCer.FriendlyName; rtn = rtn.replace(/(.+)(\\(\\d+\\))(_\\d+)?/g,'$1');$$('[PID]CN').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.SignCert = function () {try{  var rtn = SignCer.Content;  $$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.EncCert = function () {try{  var rtn = EncCer.Content; $$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var licensekey = '" + text2 + "';try{$$('OcxToChen').XSAddAboutLicense(licensekey);}catch(e){} var QZInfo =$$('OcxToChen').ReadSerial(4); $$('[PID]DeviceNum').value=QZInfo; return QZInfo;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{  var rtn = EncCer.CertSubjectKeyID; $$('[PID]CK').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.QianZhangInfo = function (xh) {try{ try{$$('OcxToChen').XSAddAboutLicense('" + text2 + "');}catch(e){}var rtn = $$('OcxToChen').ReadSealInfo(); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;var url='" + text + "'; if(strPin==''||strPin == undefined){ strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(strPin!=undefined){var setres = $$('CertificateCollectionX').VerifyUserPin(strPin);if(setres == 1&&strPin!=undefined) {strPin='';alert('密码错误');return '';}}var rtn = SignCer.PKCS1String(OrgData);if(rtn==''){var msg = SignCer.LastError;if(msg==167772184){alert('密码错误!');}if(msg==167772185){alert('密码已锁死!');}} $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名异常，请安装最新版驱动程序后再次进行相关操作!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.EnvSeal(OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
-		stringBuilder.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData){try{ if(JiaMiData =='') return '';var rtn = '';InitEncCer();var url='" + text + "'; if(strPin==''||strPin == undefined){ strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(strPin!=undefined){var setres = $$('CertificateCollectionX').VerifyUserPin(strPin);if(setres == 1&&strPin!=undefined) {strPin='';alert('密码错误');return '';}}rtn = EncCer.EnvOpen(JiaMiData); if(rtn){rtn = decode64(rtn); return rtn;}else{var msg = EncCer.LastError;if(msg==167772184){alert('密码错误!');}if(msg==167772185){alert('密码已锁死!');}return $$('DeCryptOCX').GetDeCryptSK(JiaMiData);}} catch(ex){ThrowEx('解密异常，请安装最新版驱动程序后再次进行相关操作！');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return SignCer.Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-		stringBuilder.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd==''){return 2;}try{ rtn = $$('CertificateCollectionX').VerifyUserPin(pwd);if(rtn==0){strPin = pwd;return 1;}else{ strPin = '';return 0;}}catch(ex){ThrowEx('密码缓存异常，请安装最新版驱动程序后再次进行相关操作!');}}");
-		return stringBuilder;
+		script.AppendLine("var SignCer=null; var EncCer=null;var strPin='';var tempCertSN='';");
+		script.AppendLine("function decode64(input){ var keyStr = \"ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=\"; var output = ''; var chr1, chr2, chr3 = ''; var enc1, enc2, enc3, enc4 = ''; var i = 0; if (input.length % 4 != 0) { return ''; } var base64test = /[^A-Za-z0-9\\+\\/\\=]/g; if (base64test.exec(input)) { return '';} do { enc1 = keyStr.indexOf(input.charAt(i++)); enc2 = keyStr.indexOf(input.charAt(i++)); enc3 = keyStr.indexOf(input.charAt(i++)); enc4 = keyStr.indexOf(input.charAt(i++)); chr1 = (enc1 << 2) | (enc2 >> 4); chr2 = ((enc2 & 15) << 4) | (enc3 >> 2); chr3 = ((enc3 & 3) << 6) | enc4;  output = output + String.fromCharCode(chr1);  if (enc3 != 64) { output += String.fromCharCode(chr2); } if (enc4 != 64) { output += String.fromCharCode(chr3); } chr1 = chr2 = chr3 = '';enc1 = enc2 = enc3 = enc4 = ''; } while (i < input.length); return output;}");
+		script.AppendLine("function InitSignCer(){ try{$$('CertificateCollectionX').CryptoInterface = '3';$$('CertificateCollectionX').ProviderModuleName = 'SKF_APP_XS.dll'; $$('CertificateCollectionX').Quiet = 1; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "';$$('CertificateCollectionX').CF_KeyUsage = 0x20; var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ SignCer = $$('CertificateCollectionX').GetAt(0);} else{ SignCer = $$('CertificateCollectionX').SelectCertificateDialog();}if(rtn==0||SignCer.Issuer.indexOf('CFCA')<0)ReInitSignCer();}catch(ex){ThrowEx('初始化签名证书选择模式失败！');}}");
+		script.AppendLine("function InitEncCer(){ try{ $$('CertificateCollectionX').CryptoInterface = '3';$$('CertificateCollectionX').ProviderModuleName = 'SKF_APP_XS.dll'; $$('CertificateCollectionX').Quiet = 1; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "';$$('CertificateCollectionX').CF_KeyUsage = 0x10; var rtn = $$('CertificateCollectionX').Load(); if(rtn == 1){ EncCer = $$('CertificateCollectionX').GetAt(0);} else{EncCer = $$('CertificateCollectionX').SelectCertificateDialog();}if(rtn==0||EncCer.Issuer.indexOf('CFCA')<0)ReInitEncCer();}catch(ex){ThrowEx('初始化加密证书选择模式失败！');}}");
+		script.AppendLine("function ReInitSignCer(){ $$('CertificateCollectionX').ProviderModuleName = 'SCCA_SCCD_GT.dll';$$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;$$('CertificateCollectionX').CF_KeyUsage = 0x20; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "'; var rtn = $$('CertificateCollectionX').Load();if(rtn == 1){ SignCer = $$('CertificateCollectionX').GetAt(0);}else{ SignCer = $$('CertificateCollectionX').SelectCertificateDialog();}}");
+		script.AppendLine("function ReInitEncCer(){  $$('CertificateCollectionX').ProviderModuleName = 'SCCA_SCCD_GT.dll';$$('CertificateCollectionX').Quiet = 1;$$('CertificateCollectionX').CryptoInterface = 3;$$('CertificateCollectionX').CF_KeyUsage = 0x10; $$('CertificateCollectionX').CF_Issuer_Contains = '" + issuer + "'; var rtn = $$('CertificateCollectionX').Load();if(rtn == 1){ EncCer  = $$('CertificateCollectionX').GetAt(0);}else{  EncCer = $$('CertificateCollectionX').SelectCertificateDialog();}}");
+		script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{  InitSignCer();var rtnSN=SignCer.SerialNumber;if(tempCertSN==''||tempCertSN!=rtnSN) strPin = '';tempCertSN=rtnSN; InitEncCer(); return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+		script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{  var rtn = SignCer.SerialNumber;$$('[PID]SN').value=rtn;return rtn; }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{var rtn = SignCer.FriendlyName; rtn = rtn.replace(/(.+)(\\(\\d+\\))(_\\d+)?/g,'$1');$$('[PID]CN').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.SignCert = function () {try{  var rtn = SignCer.Content;  $$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.EncCert = function () {try{  var rtn = EncCer.Content; $$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var licensekey = '" + text2 + "';try{$$('OcxToChen').XSAddAboutLicense(licensekey);}catch(e){} var QZInfo =$$('OcxToChen').ReadSerial(4); $$('[PID]DeviceNum').value=QZInfo; return QZInfo;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{  var rtn = EncCer.CertSubjectKeyID; $$('[PID]CK').value=rtn; return rtn; }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = SignCer.NotAfterSystemTime; $$('[PID]YXQ').value=rtn; return rtn; }catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.QianZhangInfo = function (xh) {try{ try{$$('OcxToChen').XSAddAboutLicense('" + text2 + "');}catch(e){}var rtn = $$('OcxToChen').ReadSealInfo(); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData;var url='" + pwdPageUrl + "'; if(strPin==''||strPin == undefined){ strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(strPin!=undefined){var setres = $$('CertificateCollectionX').VerifyUserPin(strPin);if(setres == 1&&strPin!=undefined) {strPin='';alert('密码错误');return '';}}var rtn = SignCer.PKCS1String(OrgData);if(rtn==''){var msg = SignCer.LastError;if(msg==167772184){alert('密码错误!');}if(msg==167772185){alert('密码已锁死!');}} $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名异常，请安装最新版驱动程序后再次进行相关操作!');}}");
+		script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ if(SingCerInfo==''||SinInfo=='') return false; var VerCer = $$('CertificateCollectionX').CreateCertificateBase64(SingCerInfo);if(VerCer == null) return false; return VerCer.PKCS1Verify(SinInfo, OrgData)== 0; }catch(ex){ThrowEx('数据验签出现异常!');}}");
+		script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{InitEncCer();return EncCer.EnvSeal(OrgData); } catch(ex) { ThrowEx('加密出现异常，请检查锁是否插好!'); }}");
+		script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData){try{ if(JiaMiData =='') return '';var rtn = '';InitEncCer();var url='" + pwdPageUrl + "'; if(strPin==''||strPin == undefined){ strPin=window.showModalDialog(url,null,'dialogHeight=60px;dialogWidth=80px;resizable:yes');} if(strPin!=undefined){var setres = $$('CertificateCollectionX').VerifyUserPin(strPin);if(setres == 1&&strPin!=undefined) {strPin='';alert('密码错误');return '';}}rtn = EncCer.EnvOpen(JiaMiData); if(rtn){rtn = decode64(rtn); return rtn;}else{var msg = EncCer.LastError;if(msg==167772184){alert('密码错误!');}if(msg==167772185){alert('密码已锁死!');}return $$('DeCryptOCX').GetDeCryptSK(JiaMiData);}} catch(ex){ThrowEx('解密异常，请安装最新版驱动程序后再次进行相关操作！');}}");
+		script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return SignCer.Issuer;}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+		script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { if(pwd==''){return 2;}try{ rtn = $$('CertificateCollectionX').VerifyUserPin(pwd);if(rtn==0){strPin = pwd;return 1;}else{ strPin = '';return 0;}}catch(ex){ThrowEx('密码缓存异常，请安装最新版驱动程序后再次进行相关操作!');}}");
+		return script;
 	}
 
 	public override StringBuilder EpClientObj()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		stringBuilder.AppendLine("<object classid='clsid:68210AC9-5DD1-45E1-AAC8-631FCB554570' width='0' height='0' id='CertificateCollectionX'></object>");
-		stringBuilder.AppendLine("<object classid='clsid:701E42AC-2274-4703-8CE4-68D74C61315C' height='0' width='0' id='DeCryptOCX'></object>");
-		stringBuilder.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='OcxToChen'></object>");
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		script.AppendLine("<object classid='clsid:68210AC9-5DD1-45E1-AAC8-631FCB554570' width='0' height='0' id='CertificateCollectionX'></object>");
+		script.AppendLine("<object classid='clsid:701E42AC-2274-4703-8CE4-68D74C61315C' height='0' width='0' id='DeCryptOCX'></object>");
+		script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='OcxToChen'></object>");
+		return script;
 	}
 
 	public override StringBuilder EpClientJS4JS()
@@ -566,13 +566,13 @@ internal class XSBZBDCAImp : CommonCA
 			form = new System.Windows.Forms.Form();
 			form.Controls.Add(axOcxToChen);
 			axOcxToChen.EndInit();
-			string text = axOcxToChen.ReadSerial(4);
+			string serialNumber = axOcxToChen.ReadSerial(4);
 			axOcxToChen.Dispose();
-			if (text == null)
+			if (serialNumber == null)
 			{
-				text = "";
+				serialNumber = "";
 			}
-			return text;
+			return serialNumber;
 		}
 		catch (Exception ex)
 		{
@@ -588,10 +588,10 @@ internal class XSBZBDCAImp : CommonCA
 
 	public override int CheckUserPin(string strPwd)
 	{
-		object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("68210AC9-5DD1-45E1-AAC8-631FCB554570")));
+		object certCollection = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("68210AC9-5DD1-45E1-AAC8-631FCB554570")));
 		try
 		{
-			if (obj.GetType().InvokeMember("VerifyUserPin", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[1] { strPwd }).ToString() == "0")
+			if (certCollection.GetType().InvokeMember("VerifyUserPin", System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[1] { strPwd }).ToString() == "0")
 			{
 				pwdstr = strPwd;
 				return 1;
@@ -605,7 +605,7 @@ internal class XSBZBDCAImp : CommonCA
 		}
 		finally
 		{
-			obj = null;
+			certCollection = null;
 		}
 	}
 

@@ -336,12 +336,12 @@ namespace NorvoBex.SYDEVEL
         /// <returns></returns>
         private string ParsingJson(string OrgData, string KeyWord, string nodeKey = "message_content")
         {
-            JObject obj = JObject.Parse(OrgData);
+            JObject json = JObject.Parse(OrgData);
             if (KeyWord == "errorCode")
             {
-                return obj["message_header"][@"errorCode"].ToString();
+                return json["message_header"][@"errorCode"].ToString();
             }
-            return obj[nodeKey][@KeyWord].ToString();
+            return json[nodeKey][@KeyWord].ToString();
 
         }
 
@@ -447,10 +447,10 @@ namespace NorvoBex.SYDEVEL
                 string str;
                 int index = UnitName.IndexOf("CN=");
                 str = UnitName.Substring(index + 3);
-                int num = str.IndexOf(",");
-                if (num != -1)
+                int commaIndex = str.IndexOf(",");
+                if (commaIndex != -1)
                 {
-                    str = str.Substring(0, num);
+                    str = str.Substring(0, commaIndex);
                 }
                 return str;
             }

@@ -96,13 +96,13 @@ namespace NorvoBex.SYDEVEL
                     "",
                     ""
                 }));
-                object obj = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[1]
+                object serialNumber = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[1]
                 {
                     "SerialNumber"
                 });
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    return obj.ToString();
+                    return serialNumber.ToString();
                 }
 
                 return "";
@@ -118,11 +118,11 @@ namespace NorvoBex.SYDEVEL
         {
             try
             {
-                string text = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[1]
+                string subjectCN = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[1]
                 {
                     "SubjectCN"
                 }).ToString();
-                return text.Split(new char[] { '@' })[1].ToString().Substring(0);
+                return subjectCN.Split(new char[] { '@' })[1].ToString().Substring(0);
             }
             catch (Exception ex)
             {
@@ -276,22 +276,22 @@ namespace NorvoBex.SYDEVEL
 
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            string text;
-            string text2;
+            string certText;
+            string envelope;
             if (File.Exists(strCertPath))
             {
                 ShowLog("\tSYDEVEL使用软证书加密");
-                text = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                text = text.Replace("\r", "");
-                text = text.Replace("\n", "");
+                certText = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certText = certText.Replace("\r", "");
+                certText = certText.Replace("\n", "");
                 try
                 {
                     Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate_ByCert", BindingFlags.InvokeMethod, null, CryptoAgent, new object[2]
                     {
-                        text,
+                        certText,
                         "SM2"
                     }).ToString();
-                    text2 = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", BindingFlags.InvokeMethod, null, CryptoAgent, new object[2]
+                    envelope = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", BindingFlags.InvokeMethod, null, CryptoAgent, new object[2]
                     {
                         strData,
                         "SM4"
@@ -300,7 +300,7 @@ namespace NorvoBex.SYDEVEL
                 catch (Exception ex)
                 {
                     ShowLog("SYDEVEL证书公钥加密异常：" + ex.Message + Environment.NewLine + "SYDEVEL错误堆栈为：" + ex.StackTrace);
-                    text2 = "";
+                    envelope = "";
                 }
             }
             else
@@ -314,7 +314,7 @@ namespace NorvoBex.SYDEVEL
                         "",
                         ""
                     }).ToString();
-                    text2 = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", BindingFlags.InvokeMethod, null, CryptoAgent, new object[2]
+                    envelope = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", BindingFlags.InvokeMethod, null, CryptoAgent, new object[2]
                     {
                         strData,
                         "RC4"
@@ -324,11 +324,11 @@ namespace NorvoBex.SYDEVEL
                 {
 
                     ShowLog("SYDEVEL读Key加密异常：" + ex.Message + Environment.NewLine + "SYDEVEL错误堆栈为：" + ex.StackTrace);
-                    text2 = "";
+                    envelope = "";
                 }
             }
 
-            return text2;
+            return envelope;
         }
 
         public override string GetDecryptSK(string strData)
@@ -356,7 +356,7 @@ namespace NorvoBex.SYDEVEL
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string text = ConfigurationManager.AppSettings["strSYDEVELLicenseKey"];
             string appId = "";
             string appKey = "";
@@ -382,41 +382,41 @@ namespace NorvoBex.SYDEVEL
                 title = appSetValue.Split(new char[] { '@' })[6];
                 paytype = appSetValue.Split(new char[] { '@' })[7];
             }
-            stringBuilder.AppendLine("var istrue = false;var istrue1= ''; var SignCertType=''; var EncryCertType='';");
-            stringBuilder.AppendLine("function SignInit(){if(!istrue){istrue=$$('CryptoAgent').SelectCertificate('','','');if(!istrue){ThrowEx('初始化签名证书失败！！');}}}");
-            stringBuilder.AppendLine("function EncryInit(){if(istrue1==''){istrue1=$$('CryptoAgent').SelectEncryptCertificate('','','');if(istrue1==''){ThrowEx('初始化加密证书失败！！');}}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ SignInit(); return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('SerialNumber'); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cn = $$('CryptoAgent').GetSignCertInfo('SubjectCN'); var cn1 = cn.split('@')[1].split('|')[0]; var rtn = cn1.substring(0);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignCert = function () {try{var rtn = $$('CryptoAgent').GetSignCertInfo('CertContent');$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("var istrue = false;var istrue1= ''; var SignCertType=''; var EncryCertType='';");
+            script.AppendLine("function SignInit(){if(!istrue){istrue=$$('CryptoAgent').SelectCertificate('','','');if(!istrue){ThrowEx('初始化签名证书失败！！');}}}");
+            script.AppendLine("function EncryInit(){if(istrue1==''){istrue1=$$('CryptoAgent').SelectEncryptCertificate('','','');if(istrue1==''){ThrowEx('初始化加密证书失败！！');}}}");
+            script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ SignInit(); return true; }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('SerialNumber'); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cn = $$('CryptoAgent').GetSignCertInfo('SubjectCN'); var cn1 = cn.split('@')[1].split('|')[0]; var rtn = cn1.substring(0);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignCert = function () {try{var rtn = $$('CryptoAgent').GetSignCertInfo('CertContent');$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
 
-            stringBuilder.AppendLine("EpCaObj.prototype.EncCert = function () {try{EncryInit();var rtn = $$('CryptoAgent').GetEncryptCertInfo('CertContent');$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var licensekey = '" + text + "';if(licensekey!='null' && licensekey!='') $$('CFAx').XSAddAboutLicense('" + text + "'); var rtn= $$('CFAx').ReadSerial(4);$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var licensekey = '" + text + "';if(licensekey!='null' && licensekey!='') $$('CFAx').XSAddAboutLicense('" + text + "'); var rtn= $$('CFAx').ReadSealInfo();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertTimeOut');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData; SignInit(); var rtn = $$('CryptoAgent').SignMsgPKCS7(OrgData, 'SHA-1', true);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{return $$('CryptoAgent').VerifyMsgSignaturePKCS7Attached(SinInfo, 'SM2');}catch(ex){ThrowEx('数据验签出现异常!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,'SM4');}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ EncryInit(); return $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData, 'SM2');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('CryptoAgent').GetSignCertInfo('IssuerDN');}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return $$('iWebOA').CheckUserPin(4, pwd, 'CFCA FOR UKEY CSP v1.1.0');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("EpCaObj.prototype.SignatureYQ = function (customername,validtime,contactor,contactorNum) { try{SignatureAuth(); var businessid = Applycode(customername,validtime,contactor,contactorNum);SignatureAuth(); return  Writeinfo(businessid);}catch(ex){ThrowEx('写章异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("function SignatureAuth () { try{  $$('ShareSunSDK').XS_API_SetServiceParams('" + appId + "', '" + appKey + "', '" + user + "');}catch(ex){ThrowEx('签章延期授权异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("function Applycode (customername,validtime,contactor,contactorNum) { try{ var searchstr = \"<requestinfo><projectname>" + apptype + "</projectname><customername>\" + customername+ \"</customername><receivables>" + moneytype + "</receivables>\" + \"<validtime>\"+ validtime + \"</validtime>\" + \"<customerType>" + companytype + "</customerType>\" + \"<contactor>\"+ contactor + \"</contactor>\" + \"<contactorNum>\"+ contactorNum + \"</contactorNum>\" + \"<remark>" + title + "</remark>\" + \"<paytype>" + paytype + "</paytype>\" + \"</requestinfo>\"; var param = encode64(searchstr); var retvalue = $$('ShareSunSDK').XS_API_ApplyRenewalCode(param);var basestr = decode64(retvalue); var parser = new DOMParser();var xmlDoc = parser.parseFromString(basestr, \"text/xml\");var businessidElement = xmlDoc.getElementsByTagName('businessid')[0]; var businessid = businessidElement.textContent; return businessid; }catch(ex){ThrowEx('申请年检异常，请检查锁是否插好!');}}");
-            stringBuilder.AppendLine("function Writeinfo (params) { try{ return $$('ShareSunSDK').XS_API_WriteRenewalInfos(params);}catch(ex){ThrowEx('写章异常，请检查锁是否插好!');}}");
-            return stringBuilder;
+            script.AppendLine("EpCaObj.prototype.EncCert = function () {try{EncryInit();var rtn = $$('CryptoAgent').GetEncryptCertInfo('CertContent');$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{var licensekey = '" + text + "';if(licensekey!='null' && licensekey!='') $$('CFAx').XSAddAboutLicense('" + text + "'); var rtn= $$('CFAx').ReadSerial(4);$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var licensekey = '" + text + "';if(licensekey!='null' && licensekey!='') $$('CFAx').XSAddAboutLicense('" + text + "'); var rtn= $$('CFAx').ReadSealInfo();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertTimeOut');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh) {try{ return $$('pObj').ReadSealInfo(xh);}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{$$('[PID]OrgData').value=OrgData; SignInit(); var rtn = $$('CryptoAgent').SignMsgPKCS7(OrgData, 'SHA-1', true);$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{return $$('CryptoAgent').VerifyMsgSignaturePKCS7Attached(SinInfo, 'SM2');}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,'SM4');}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ EncryInit(); return $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData, 'SM2');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('CryptoAgent').GetSignCertInfo('IssuerDN');}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return $$('iWebOA').CheckUserPin(4, pwd, 'CFCA FOR UKEY CSP v1.1.0');}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignatureYQ = function (customername,validtime,contactor,contactorNum) { try{SignatureAuth(); var businessid = Applycode(customername,validtime,contactor,contactorNum);SignatureAuth(); return  Writeinfo(businessid);}catch(ex){ThrowEx('写章异常，请检查锁是否插好!');}}");
+            script.AppendLine("function SignatureAuth () { try{  $$('ShareSunSDK').XS_API_SetServiceParams('" + appId + "', '" + appKey + "', '" + user + "');}catch(ex){ThrowEx('签章延期授权异常，请检查锁是否插好!');}}");
+            script.AppendLine("function Applycode (customername,validtime,contactor,contactorNum) { try{ var searchstr = \"<requestinfo><projectname>" + apptype + "</projectname><customername>\" + customername+ \"</customername><receivables>" + moneytype + "</receivables>\" + \"<validtime>\"+ validtime + \"</validtime>\" + \"<customerType>" + companytype + "</customerType>\" + \"<contactor>\"+ contactor + \"</contactor>\" + \"<contactorNum>\"+ contactorNum + \"</contactorNum>\" + \"<remark>" + title + "</remark>\" + \"<paytype>" + paytype + "</paytype>\" + \"</requestinfo>\"; var param = encode64(searchstr); var retvalue = $$('ShareSunSDK').XS_API_ApplyRenewalCode(param);var basestr = decode64(retvalue); var parser = new DOMParser();var xmlDoc = parser.parseFromString(basestr, \"text/xml\");var businessidElement = xmlDoc.getElementsByTagName('businessid')[0]; var businessid = businessidElement.textContent; return businessid; }catch(ex){ThrowEx('申请年检异常，请检查锁是否插好!');}}");
+            script.AppendLine("function Writeinfo (params) { try{ return $$('ShareSunSDK').XS_API_WriteRenewalInfos(params);}catch(ex){ThrowEx('写章异常，请检查锁是否插好!');}}");
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx' ></object>");
-            stringBuilder.AppendLine("<object classid='clsid:88BE7301-91C1-4DD7-9705-44C782273E07' height='0' width='0' id='CryptoAgent'></object>");
-            stringBuilder.AppendLine("<object classid='clsid:48C07BBE-A064-49EB-8A0F-99A531BBD9FD' height='0' width='0' id='ShareSunSDK'></object>");
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx' ></object>");
+            script.AppendLine("<object classid='clsid:88BE7301-91C1-4DD7-9705-44C782273E07' height='0' width='0' id='CryptoAgent'></object>");
+            script.AppendLine("<object classid='clsid:48C07BBE-A064-49EB-8A0F-99A531BBD9FD' height='0' width='0' id='ShareSunSDK'></object>");
 
-            return stringBuilder;
+            return script;
 
         }
 
@@ -427,10 +427,10 @@ namespace NorvoBex.SYDEVEL
 
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/sdcqbase64.js\"></script>");
-            return stringBuilder;
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/sdcqbase64.js\"></script>");
+            return script;
         }
 
         public override string ZhengShuType()
@@ -483,14 +483,14 @@ namespace NorvoBex.SYDEVEL
                 form.Controls.Add((Control)ocxToChen);
                 ((ISupportInitialize)ocxToChen).EndInit();
                 ocxToChen.XSAddAboutLicense(lic);
-                string text = ocxToChen.ReadSerial(4);
+                string serialNumber = ocxToChen.ReadSerial(4);
                 ((Component)ocxToChen).Dispose();
-                if (text == null)
+                if (serialNumber == null)
                 {
-                    text = "";
+                    serialNumber = "";
                 }
 
-                return text;
+                return serialNumber;
             }
             catch (Exception ex)
             {
@@ -513,14 +513,14 @@ namespace NorvoBex.SYDEVEL
                 form.Controls.Add((Control)ocxToChen);
                 ((ISupportInitialize)ocxToChen).EndInit();
                 ocxToChen.XSAddAboutLicense(text);
-                string text2 = ocxToChen.ReadSerial(4);
+                string serialNumber = ocxToChen.ReadSerial(4);
                 ((Component)ocxToChen).Dispose();
-                if (text2 == null)
+                if (serialNumber == null)
                 {
-                    text2 = "";
+                    serialNumber = "";
                 }
 
-                return text2;
+                return serialNumber;
             }
             catch (Exception ex)
             {

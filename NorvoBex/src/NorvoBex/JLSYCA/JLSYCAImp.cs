@@ -149,10 +149,10 @@ namespace NorvoBex.JLSYCA
         {
             try
             {
-                String str1 = signx.GetType().InvokeMember("ESSGetCertItemInfo",
+                String issuer = signx.GetType().InvokeMember("ESSGetCertItemInfo",
                     System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { signCert, 1 }
                      ).ToString();
-                return str1;
+                return issuer;
             }
             catch (Exception e)
             {
@@ -433,16 +433,16 @@ namespace NorvoBex.JLSYCA
         /// </summary>
         public override int CheckUserPin(String strPwd)
         {
-            AxDocEdit obj = null;
+            AxDocEdit docEdit = null;
             Form form = null;
             try
             {
-                obj = new AxDocEdit();
+                docEdit = new AxDocEdit();
                 form = new Form();
-                (obj as System.ComponentModel.ISupportInitialize).BeginInit();
-                form.Controls.Add(obj);
-                (obj as System.ComponentModel.ISupportInitialize).EndInit();
-                if (1 == obj.CheckUserPin(19, strPwd, "USBKey SKF CSP For XS Provider"))
+                (docEdit as System.ComponentModel.ISupportInitialize).BeginInit();
+                form.Controls.Add(docEdit);
+                (docEdit as System.ComponentModel.ISupportInitialize).EndInit();
+                if (1 == docEdit.CheckUserPin(19, strPwd, "USBKey SKF CSP For XS Provider"))
                 {
                     return 1;
                 }
@@ -458,10 +458,10 @@ namespace NorvoBex.JLSYCA
                 {
                     form.Close();
                 }
-                // If the AxDocEdit constructor throws, obj is still null at this point.
-                if (obj != null)
+                // If the AxDocEdit constructor throws, docEdit is still null at this point.
+                if (docEdit != null)
                 {
-                    obj.Dispose();
+                    docEdit.Dispose();
                 }
             }
         }
@@ -477,20 +477,20 @@ namespace NorvoBex.JLSYCA
         /// </summary>
         public override String GetDeviceNum()
         {
-            AxOcxToChen obj = null;
+            AxOcxToChen ocxToChen = null;
             Form form = null;
             try
             {
-                obj = new AxOcxToChen();
-                (obj as System.ComponentModel.ISupportInitialize).BeginInit();
+                ocxToChen = new AxOcxToChen();
+                (ocxToChen as System.ComponentModel.ISupportInitialize).BeginInit();
                 form = new Form();
-                form.Controls.Add(obj);
-                (obj as System.ComponentModel.ISupportInitialize).EndInit();
+                form.Controls.Add(ocxToChen);
+                (ocxToChen as System.ComponentModel.ISupportInitialize).EndInit();
                 // Argument 4 is the same value the browser-side DeviceNum passes to ReadSerial.
-                var deviceNum = obj.ReadSerial(4);
+                var deviceNum = ocxToChen.ReadSerial(4);
                 // The control is disposed here and again in finally, so Dispose runs twice on the
                 // success path.
-                obj.Dispose();
+                ocxToChen.Dispose();
                 // A null serial is normalised to an empty string, so callers never receive null.
                 if (deviceNum == null)
                 {
@@ -509,29 +509,29 @@ namespace NorvoBex.JLSYCA
                 {
                     form.Close();
                 }
-                if (obj != null)
+                if (ocxToChen != null)
                 {
-                    obj.Dispose();
+                    ocxToChen.Dispose();
                 }
             }
         }
 
         public override String GetDeviceNumWithLic(String lic)
         {
-            AxOcxToChen obj = null;
+            AxOcxToChen ocxToChen = null;
             Form form = null;
             try
             {
-                obj = new AxOcxToChen();
-                (obj as System.ComponentModel.ISupportInitialize).BeginInit();
+                ocxToChen = new AxOcxToChen();
+                (ocxToChen as System.ComponentModel.ISupportInitialize).BeginInit();
                 form = new Form();
-                form.Controls.Add(obj);
-                (obj as System.ComponentModel.ISupportInitialize).EndInit();
+                form.Controls.Add(ocxToChen);
+                (ocxToChen as System.ComponentModel.ISupportInitialize).EndInit();
                 // The license must be added before ReadSerial, matching the order used by the
                 // browser-side DeviceNum.
-                obj.XSAddAboutLicense(lic);
-                var deviceNum = obj.ReadSerial(4);
-                obj.Dispose();
+                ocxToChen.XSAddAboutLicense(lic);
+                var deviceNum = ocxToChen.ReadSerial(4);
+                ocxToChen.Dispose();
                 if (deviceNum == null)
                 {
                     deviceNum = "";
@@ -549,9 +549,9 @@ namespace NorvoBex.JLSYCA
                 {
                     form.Close();
                 }
-                if (obj != null)
+                if (ocxToChen != null)
                 {
-                    obj.Dispose();
+                    ocxToChen.Dispose();
                 }
             }
         }

@@ -434,20 +434,20 @@ namespace NorvoBex.JSGXCA
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
-            obj.AppendLine("<object classid='clsid:124162E5-D0AC-4257-ACBF-B4CE10EE3AAB' height='0' width='0' id='gxcaCert' ></object>");
+            script.AppendLine("<object classid='clsid:124162E5-D0AC-4257-ACBF-B4CE10EE3AAB' height='0' width='0' id='gxcaCert' ></object>");
 
-            obj.AppendLine("<object classid='clsid:438165E9-3044-4F18-887C-A39135933215' height='0' width='0' id='gxcaSign' ></object>");
+            script.AppendLine("<object classid='clsid:438165E9-3044-4F18-887C-A39135933215' height='0' width='0' id='gxcaSign' ></object>");
 
-            obj.AppendLine("<object classid='clsid:89649286-8C66-49FF-8BFC-2EC61E0476AB' height='0' width='0' id='gxcaVerify' ></object>");
+            script.AppendLine("<object classid='clsid:89649286-8C66-49FF-8BFC-2EC61E0476AB' height='0' width='0' id='gxcaVerify' ></object>");
 
-            obj.AppendLine("<object classid='clsid:4211CB88-6C1F-4F7F-A9EA-375DB18D34C4' height='0' width='0' id='gxcaCrypt' ></object>");
+            script.AppendLine("<object classid='clsid:4211CB88-6C1F-4F7F-A9EA-375DB18D34C4' height='0' width='0' id='gxcaCrypt' ></object>");
 
-            obj.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='JSAx' ></object>");
+            script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='JSAx' ></object>");
 
-            obj.AppendLine("<object classid='clsid:4CF35A11-AA4C-4E61-996F-C0AC4A3AEBD6' height='0' width='0' id='GXCAgKey' ></object>");
-            return obj;
+            script.AppendLine("<object classid='clsid:4CF35A11-AA4C-4E61-996F-C0AC4A3AEBD6' height='0' width='0' id='GXCAgKey' ></object>");
+            return script;
         }
 
         //获取ActiveX控件的程序集名

@@ -478,25 +478,25 @@ namespace NorvoBex.MELRITEC
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             //INCA皖CA客服端控件
-            obj.AppendLine("<object classid='CLSID:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='CAx'></object>");
+            script.AppendLine("<object classid='CLSID:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='CAx'></object>");
             //皖CA客户端签章控件
-            obj.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='JSAx' ></object>");
+            script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='JSAx' ></object>");
             //皖CA 读取设备唯一标识符 的控件
-            obj.AppendLine("<object classid='clsid:F73069F8-F828-4837-A925-E1E030E24D7C' height='0' width='0' id='DeviceAx' ></object>");
+            script.AppendLine("<object classid='clsid:F73069F8-F828-4837-A925-E1E030E24D7C' height='0' width='0' id='DeviceAx' ></object>");
             //皖CA 印章U-Key的读取控件
-            obj.AppendLine("<object classid='clsid:AE05DB01-D2BC-482A-81D4-E10DC6548DB6' height='0' width='0' id='XS' ></object>");
+            script.AppendLine("<object classid='clsid:AE05DB01-D2BC-482A-81D4-E10DC6548DB6' height='0' width='0' id='XS' ></object>");
             //皖CA 解密的控件
-            obj.AppendLine("<object classid='clsid:701E42AC-2274-4703-8CE4-68D74C61315C' height='0' width='0' id='DeCryptOCX'  ></object>");
+            script.AppendLine("<object classid='clsid:701E42AC-2274-4703-8CE4-68D74C61315C' height='0' width='0' id='DeCryptOCX'  ></object>");
             //皖CA 长风的服务器验签控件
-            obj.AppendLine("<object classid='clsid:1251A5BD-8972-47E8-8BBC-78C70EAF12A6' height='0' width='0' id='DSVerifyOCX'  ></object>");
+            script.AppendLine("<object classid='clsid:1251A5BD-8972-47E8-8BBC-78C70EAF12A6' height='0' width='0' id='DSVerifyOCX'  ></object>");
 
             //CFCA对象
-            obj.AppendLine("<object classid='CLSID:CC2C2666-0F13-4B0D-A24C-CD1BD96163EB' width='0' height='0' id='CertificateCollectionX'></object>");
+            script.AppendLine("<object classid='CLSID:CC2C2666-0F13-4B0D-A24C-CD1BD96163EB' width='0' height='0' id='CertificateCollectionX'></object>");
 
-            obj.AppendLine("<object classid='clsid:F32F809F-EFD4-4AE2-962F-758F775D9FA3' height='0' width='0' id='EpAx' ></object>");
-            return obj;
+            script.AppendLine("<object classid='clsid:F32F809F-EFD4-4AE2-962F-758F775D9FA3' height='0' width='0' id='EpAx' ></object>");
+            return script;
         }
         /// <summary>
         ///为了兼容，额外增加一个方法，否则会删除JS文件，因为保存到数据库，产生中文乱码
@@ -504,13 +504,13 @@ namespace NorvoBex.MELRITEC
         /// <returns></returns>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder obj = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
             // ApplicationPath is "/" for a site-root application, so its trailing slash is trimmed
             // before one is appended.
             string strRoot = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            obj.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "UI/jquery.cookie.js\"></script>");
-            return obj;
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + strRoot + "UI/jquery.cookie.js\"></script>");
+            return script;
         }
         /// <summary>
         /// 皖CA驱动暂时无需配置

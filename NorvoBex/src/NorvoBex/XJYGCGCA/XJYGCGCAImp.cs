@@ -113,8 +113,8 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
-                    string strLoadLibResult = obj["rtn"].ToString();
+                    JObject reply = JObject.Parse(result);
+                    string strLoadLibResult = reply["rtn"].ToString();
                     if (!string.IsNullOrEmpty(strLoadLibResult) && strLoadLibResult == "0")
                     {
                         //enum device
@@ -122,17 +122,17 @@ namespace NorvoBex.XJYGCGCA
                         result = HttpPost(url, req);
                         if (!string.IsNullOrEmpty(result))
                         {
-                            obj = JObject.Parse(result);
+                            reply = JObject.Parse(result);
                             // The whole "array" value is stored as text and reused verbatim in
                             // every later request.
-                            deviceName = obj["array"].ToString();
+                            deviceName = reply["array"].ToString();
                             //get device instance
                             req = "{\"function\":\"SOF_GetDeviceInstance\", \"deviceName\":\"" + deviceName + "\", \"applicationName\":\"\"}";
                             result = HttpPost(url, req);
                             if (!string.IsNullOrEmpty(result))
                             {
-                                obj = JObject.Parse(result);
-                                strLoadLibResult = obj["rtn"].ToString();
+                                reply = JObject.Parse(result);
+                                strLoadLibResult = reply["rtn"].ToString();
                                 if (!string.IsNullOrEmpty(strLoadLibResult) && strLoadLibResult == "0")
                                 {
                                     //获取证书容器名称
@@ -140,8 +140,8 @@ namespace NorvoBex.XJYGCGCA
                                     result = HttpPost(url, req);
                                     if (!string.IsNullOrEmpty(result))
                                     {
-                                        obj = JObject.Parse(result);
-                                        strLoadLibResult = obj["containerName"].ToString();
+                                        reply = JObject.Parse(result);
+                                        strLoadLibResult = reply["containerName"].ToString();
                                         if (!string.IsNullOrEmpty(strLoadLibResult))
                                         {
                                             // Splits on every single '|', so "c1||c2" gives "c1",
@@ -171,8 +171,8 @@ namespace NorvoBex.XJYGCGCA
                                                 result = HttpPost(url, req);
                                                 if (!string.IsNullOrEmpty(result))
                                                 {
-                                                    obj = JObject.Parse(result);
-                                                    strLoadLibResult = obj["rtn"].ToString();
+                                                    reply = JObject.Parse(result);
+                                                    strLoadLibResult = reply["rtn"].ToString();
                                                     // On a failed login, the remaining retry count is
                                                     // shown, and false is returned even if that query
                                                     // fails.
@@ -184,8 +184,8 @@ namespace NorvoBex.XJYGCGCA
                                                         result = HttpPost(url, req);
                                                         if (!string.IsNullOrEmpty(result))
                                                         {
-                                                            obj = JObject.Parse(result);
-                                                            strLoadLibResult = obj["retryCount"].ToString();
+                                                            reply = JObject.Parse(result);
+                                                            strLoadLibResult = reply["retryCount"].ToString();
                                                             MessageBox.Show("剩余密码重试次数 " + Convert.ToInt32(strLoadLibResult).ToString());
                                                         }
                                                         return false;
@@ -374,11 +374,11 @@ namespace NorvoBex.XJYGCGCA
                 string result = HttpPost(url, req);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    JObject obj = JObject.Parse(result);
+                    JObject reply = JObject.Parse(result);
                     // Convert.ToDateTime parses with the current culture. The 8-hour shift matches
                     // CertYouXiaoQi in the generated script, so "2023-02-26 04:22:58" becomes
                     // "2023-02-26 12:22:58" on both sides.
-                    DateTime endDate_var = Convert.ToDateTime(obj["info"].ToString());
+                    DateTime endDate_var = Convert.ToDateTime(reply["info"].ToString());
                     endDate_var = endDate_var.AddHours(8);
                     return endDate_var.ToString("yyyy-MM-dd HH:mm:ss");
                 }
@@ -438,8 +438,8 @@ namespace NorvoBex.XJYGCGCA
                     string result = HttpPost(url, req);
                     if (!string.IsNullOrEmpty(result))
                     {
-                        JObject obj = JObject.Parse(result);
-                        string intResult = obj["rtn"].ToString();
+                        JObject reply = JObject.Parse(result);
+                        string intResult = reply["rtn"].ToString();
                         if (!string.IsNullOrEmpty(intResult) && intResult == "0")
                         {
                             string Src = EncodeBase64(strData);
@@ -449,8 +449,8 @@ namespace NorvoBex.XJYGCGCA
                             result = HttpPost(url, req);
                             if (!string.IsNullOrEmpty(result))
                             {
-                                obj = JObject.Parse(result);
-                                string strSource = obj["signed"].ToString();
+                                reply = JObject.Parse(result);
+                                string strSource = reply["signed"].ToString();
                                 return strSource;
                             }
                         }
@@ -561,8 +561,8 @@ namespace NorvoBex.XJYGCGCA
                     string result = HttpPost(url, req);
                     if (!string.IsNullOrEmpty(result))
                     {
-                        JObject obj = JObject.Parse(result);
-                        string strPubKeyInfo = obj["pubKey"].ToString();
+                        JObject reply = JObject.Parse(result);
+                        string strPubKeyInfo = reply["pubKey"].ToString();
                         if (!string.IsNullOrEmpty(strPubKeyInfo))
                         {
                             string finalResult = "";
@@ -573,8 +573,8 @@ namespace NorvoBex.XJYGCGCA
                                 result = HttpPost(url, req);
                                 if (!string.IsNullOrEmpty(result))
                                 {
-                                    obj = JObject.Parse(result);
-                                    string strEncryptData = obj["asymCipher"].ToString();
+                                    reply = JObject.Parse(result);
+                                    string strEncryptData = reply["asymCipher"].ToString();
                                     if (!string.IsNullOrEmpty(strEncryptData))
                                     {
                                         // Ciphertexts are joined with '_', which is not in the
@@ -697,11 +697,11 @@ namespace NorvoBex.XJYGCGCA
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            obj.AppendLine("<embed id='id_mPluginV2Router' type='application/mPluginV2Router'  width='0' height='0' /> ");
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("<embed id='id_mPluginV2Router' type='application/mPluginV2Router'  width='0' height='0' /> ");
             // The element id DJAx is what QianZhangInfo reads the seal list from.
-            obj.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
-            return obj;
+            script.AppendLine("<object classid='clsid:FF1FE7A0-0578-4FEE-A34E-FB21B277D561' height='0' width='0' id='DJAx'></object>");
+            return script;
         }
 
         public override StringBuilder EpClientJS4JS()

@@ -346,9 +346,9 @@ namespace NorvoBex.JLAXCA
                 {
                     throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
                 }
-                Object obj = Activator.CreateInstance(caType);
+                Object caObject = Activator.CreateInstance(caType);
                 object[] args = new object[2] { Convert.ToString(urls[0]), 8000 };
-                object result = serverConnect.Invoke(obj, args);
+                object result = serverConnect.Invoke(caObject, args);
 
                 if (Convert.ToInt32(result) != 0)
                 {
@@ -363,14 +363,14 @@ namespace NorvoBex.JLAXCA
                 args = new object[1] {
                     "http://" + url + "/signserver/service/xml"
                 };
-                result = serverConnect.Invoke(obj, args);
+                result = serverConnect.Invoke(caObject, args);
 
                 if (Convert.ToInt32(result) != 0)
                 {
                     MethodInfo serverDisconnect = caType.GetMethod("FinalizeServerConnectEx");
                     if (null != serverDisconnect)
                     {
-                        serverDisconnect.Invoke(obj, null);
+                        serverDisconnect.Invoke(caObject, null);
                     }
                     return "1";
                 }
@@ -386,7 +386,7 @@ namespace NorvoBex.JLAXCA
                     }
 
                     args = new object[2] { Ds, OrgDate };
-                    result = serverConnect.Invoke(obj, args);
+                    result = serverConnect.Invoke(caObject, args);
 
                     if (Convert.ToInt32(result) != 0)
                     {
@@ -726,11 +726,11 @@ namespace NorvoBex.JLAXCA
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("数据原文", "MQ==");
-            dictionary.Add("数据公钥", "MIIDAjCCAqegAwIBAgIQLW46hQZunOyTVkKgkKJGrzAMBggqgRzPVQGDdQUAMDcxCzAJBgNVBAYTAkNOMREwDwYDVQQKDAhBblhpbiBDQTEVMBMGA1UEAwwMQW5YaW4gU00yIENBMB4XDTE3MDgwNDA1NTMwNVoXDTE5MDEzMTA1NTMwNVowZTELMAkGA1UEBhMCQ04xHjAcBgNVBAoMFeWQieael+aUv+WKoeacjeWKoee9kTEeMBwGA1UECwwV5ZCJ5p6X55yB5YWs5YWx6LWE5rqQMRYwFAYDVQQDDA3mtYvor5XkvIHkuJozMFkwEwYHKoZIzj0CAQYIKoEcz1UBgi0DQgAEz7tvAPycXxcHvCYs33B9UK7VctAZYE0SNgLla0VrcdnBOB+XAZ2P4j0ArzpO+rtNPJAju7TfzU8f0JGicY9IE6OCAWMwggFfMB0GA1UdDgQWBBR/dlle//MgRsfhmVH2EJj2SSLntzCB7QYDVR0fBIHlMIHiMDKgMKAupCwwKjELMAkGA1UEBhMCQ04xDDAKBgNVBAsMA0NSTDENMAsGA1UEAwwEY3JsNDAyoDCgLoYsaHR0cDovL2Nvbm5lY3Rvci5hbnhpbmNhLmNvbS9zbTJjcmwvY3JsNC5jcmwweKB2oHSGcmxkYXA6Ly9zbTJsZGFwLmFueGluY2EuY29tOjM5MC9DTj1jcmw0LE9VPUNSTCxDPUNOP2NlcnRpZmljYXRlUmV2b2NhdGlvbkxpc3Q/YmFzZT9vYmplY3RjbGFzcz1jUkxEaXN0cmlidXRpb25Qb2ludDAOBgNVHQ8BAf8EBAMCBsAwHQYFKlYLBwQEFBMSMUpFSTk4MDM5NDg1NzIzMDA5MB8GA1UdIwQYMBaAFLt/+V44afhZZwmqd+HGgwQY6QEVMAwGCCqBHM9VAYN1BQADRwAwRAIgJH+ipIs5UvVoQPp7kOKnfkaRQTEzWZONHbscR1HIhXICIHSCx3pZGd1XiT02gh8JiH3jnnbOue79BbgNpN5g3pbe");
-            dictionary.Add("数据签名值", "MIID+QYKKoEcz1UGAQQCAqCCA+kwggPlAgEBMQwwCgYIKoEcz1UBgxEwDAYKKoEcz1UGAQQCAaCCAwYwggMCMIICp6ADAgECAhAtbjqFBm6c7JNWQqCQokavMAwGCCqBHM9VAYN1BQAwNzELMAkGA1UEBhMCQ04xETAPBgNVBAoMCEFuWGluIENBMRUwEwYDVQQDDAxBblhpbiBTTTIgQ0EwHhcNMTcwODA0MDU1MzA1WhcNMTkwMTMxMDU1MzA1WjBlMQswCQYDVQQGEwJDTjEeMBwGA1UECgwV5ZCJ5p6X5pS/5Yqh5pyN5Yqh572RMR4wHAYDVQQLDBXlkInmnpfnnIHlhazlhbHotYTmupAxFjAUBgNVBAMMDea1i+ivleS8geS4mjMwWTATBgcqhkjOPQIBBggqgRzPVQGCLQNCAATPu28A/JxfFwe8JizfcH1QrtVy0BlgTRI2AuVrRWtx2cE4H5cBnY/iPQCvOk76u008kCO7tN/NTx/QkaJxj0gTo4IBYzCCAV8wHQYDVR0OBBYEFH92WV7/8yBGx+GZUfYQmPZJIue3MIHtBgNVHR8EgeUwgeIwMqAwoC6kLDAqMQswCQYDVQQGEwJDTjEMMAoGA1UECwwDQ1JMMQ0wCwYDVQQDDARjcmw0MDKgMKAuhixodHRwOi8vY29ubmVjdG9yLmFueGluY2EuY29tL3NtMmNybC9jcmw0LmNybDB4oHagdIZybGRhcDovL3NtMmxkYXAuYW54aW5jYS5jb206MzkwL0NOPWNybDQsT1U9Q1JMLEM9Q04/Y2VydGlmaWNhdGVSZXZvY2F0aW9uTGlzdD9iYXNlP29iamVjdGNsYXNzPWNSTERpc3RyaWJ1dGlvblBvaW50MA4GA1UdDwEB/wQEAwIGwDAdBgUqVgsHBAQUExIxSkVJOTgwMzk0ODU3MjMwMDkwHwYDVR0jBBgwFoAUu3/5Xjhp+FlnCap34caDBBjpARUwDAYIKoEcz1UBg3UFAANHADBEAiAkf6KkizlS9WhA+nuQ4qd+RpFBMTNZk40duxxHUciFcgIgdILHelkZ3VeJPTaCHwmIfeOeds657v0FuA2k3mDelt4xgbkwgbYCAQEwSzA3MQswCQYDVQQGEwJDTjERMA8GA1UECgwIQW5YaW4gQ0ExFTATBgNVBAMMDEFuWGluIFNNMiBDQQIQLW46hQZunOyTVkKgkKJGrzAMBggqgRzPVQGDEQUAMA0GCSqBHM9VAYItAQUABEcwRQIgRtr7c+ju7YfZF5FP9dzK8h+5+ookj0uXOPRvsxm+bPsCIQCqyJKPggsU4taz/Hog62z558X0hMwXENWajBuyawT3+Q==");
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add("数据原文", "MQ==");
+            signInfo.Add("数据公钥", "MIIDAjCCAqegAwIBAgIQLW46hQZunOyTVkKgkKJGrzAMBggqgRzPVQGDdQUAMDcxCzAJBgNVBAYTAkNOMREwDwYDVQQKDAhBblhpbiBDQTEVMBMGA1UEAwwMQW5YaW4gU00yIENBMB4XDTE3MDgwNDA1NTMwNVoXDTE5MDEzMTA1NTMwNVowZTELMAkGA1UEBhMCQ04xHjAcBgNVBAoMFeWQieael+aUv+WKoeacjeWKoee9kTEeMBwGA1UECwwV5ZCJ5p6X55yB5YWs5YWx6LWE5rqQMRYwFAYDVQQDDA3mtYvor5XkvIHkuJozMFkwEwYHKoZIzj0CAQYIKoEcz1UBgi0DQgAEz7tvAPycXxcHvCYs33B9UK7VctAZYE0SNgLla0VrcdnBOB+XAZ2P4j0ArzpO+rtNPJAju7TfzU8f0JGicY9IE6OCAWMwggFfMB0GA1UdDgQWBBR/dlle//MgRsfhmVH2EJj2SSLntzCB7QYDVR0fBIHlMIHiMDKgMKAupCwwKjELMAkGA1UEBhMCQ04xDDAKBgNVBAsMA0NSTDENMAsGA1UEAwwEY3JsNDAyoDCgLoYsaHR0cDovL2Nvbm5lY3Rvci5hbnhpbmNhLmNvbS9zbTJjcmwvY3JsNC5jcmwweKB2oHSGcmxkYXA6Ly9zbTJsZGFwLmFueGluY2EuY29tOjM5MC9DTj1jcmw0LE9VPUNSTCxDPUNOP2NlcnRpZmljYXRlUmV2b2NhdGlvbkxpc3Q/YmFzZT9vYmplY3RjbGFzcz1jUkxEaXN0cmlidXRpb25Qb2ludDAOBgNVHQ8BAf8EBAMCBsAwHQYFKlYLBwQEFBMSMUpFSTk4MDM5NDg1NzIzMDA5MB8GA1UdIwQYMBaAFLt/+V44afhZZwmqd+HGgwQY6QEVMAwGCCqBHM9VAYN1BQADRwAwRAIgJH+ipIs5UvVoQPp7kOKnfkaRQTEzWZONHbscR1HIhXICIHSCx3pZGd1XiT02gh8JiH3jnnbOue79BbgNpN5g3pbe");
+            signInfo.Add("数据签名值", "MIID+QYKKoEcz1UGAQQCAqCCA+kwggPlAgEBMQwwCgYIKoEcz1UBgxEwDAYKKoEcz1UGAQQCAaCCAwYwggMCMIICp6ADAgECAhAtbjqFBm6c7JNWQqCQokavMAwGCCqBHM9VAYN1BQAwNzELMAkGA1UEBhMCQ04xETAPBgNVBAoMCEFuWGluIENBMRUwEwYDVQQDDAxBblhpbiBTTTIgQ0EwHhcNMTcwODA0MDU1MzA1WhcNMTkwMTMxMDU1MzA1WjBlMQswCQYDVQQGEwJDTjEeMBwGA1UECgwV5ZCJ5p6X5pS/5Yqh5pyN5Yqh572RMR4wHAYDVQQLDBXlkInmnpfnnIHlhazlhbHotYTmupAxFjAUBgNVBAMMDea1i+ivleS8geS4mjMwWTATBgcqhkjOPQIBBggqgRzPVQGCLQNCAATPu28A/JxfFwe8JizfcH1QrtVy0BlgTRI2AuVrRWtx2cE4H5cBnY/iPQCvOk76u008kCO7tN/NTx/QkaJxj0gTo4IBYzCCAV8wHQYDVR0OBBYEFH92WV7/8yBGx+GZUfYQmPZJIue3MIHtBgNVHR8EgeUwgeIwMqAwoC6kLDAqMQswCQYDVQQGEwJDTjEMMAoGA1UECwwDQ1JMMQ0wCwYDVQQDDARjcmw0MDKgMKAuhixodHRwOi8vY29ubmVjdG9yLmFueGluY2EuY29tL3NtMmNybC9jcmw0LmNybDB4oHagdIZybGRhcDovL3NtMmxkYXAuYW54aW5jYS5jb206MzkwL0NOPWNybDQsT1U9Q1JMLEM9Q04/Y2VydGlmaWNhdGVSZXZvY2F0aW9uTGlzdD9iYXNlP29iamVjdGNsYXNzPWNSTERpc3RyaWJ1dGlvblBvaW50MA4GA1UdDwEB/wQEAwIGwDAdBgUqVgsHBAQUExIxSkVJOTgwMzk0ODU3MjMwMDkwHwYDVR0jBBgwFoAUu3/5Xjhp+FlnCap34caDBBjpARUwDAYIKoEcz1UBg3UFAANHADBEAiAkf6KkizlS9WhA+nuQ4qd+RpFBMTNZk40duxxHUciFcgIgdILHelkZ3VeJPTaCHwmIfeOeds657v0FuA2k3mDelt4xgbkwgbYCAQEwSzA3MQswCQYDVQQGEwJDTjERMA8GA1UECgwIQW5YaW4gQ0ExFTATBgNVBAMMDEFuWGluIFNNMiBDQQIQLW46hQZunOyTVkKgkKJGrzAMBggqgRzPVQGDEQUAMA0GCSqBHM9VAYItAQUABEcwRQIgRtr7c+ju7YfZF5FP9dzK8h+5+ookj0uXOPRvsxm+bPsCIQCqyJKPggsU4taz/Hog62z558X0hMwXENWajBuyawT3+Q==");
+            return signInfo;
         }
 
         public static string GetUserPin(string deviceNum)

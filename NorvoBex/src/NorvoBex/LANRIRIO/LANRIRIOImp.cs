@@ -83,27 +83,27 @@ namespace NorvoBex.LANRIRIO
 
         private bool IsCheckDev(bool IsCheckKey, int mode)
         {
-            int num = -1;
+            int keyStatus = -1;
             if (IsCheckKey)
             {   // 获取KEY状态
                 // Convert.ToUInt16 throws on negative or oversized results, and the callers' catch
                 // blocks turn that into a failure.
-                num = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_CheckKey",
+                keyStatus = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_CheckKey",
                     BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[0]));
             }
 
             // The key is connected either when the presence check is skipped or when GGZY_CheckKey
             // returned 0; a non-zero status falls through to false without connecting.
-            if ((!IsCheckKey) || (IsCheckKey && (num == 0)))
+            if ((!IsCheckKey) || (IsCheckKey && (keyStatus == 0)))
             {   // 不查KEY，或查了且KEY正常时，连接KEY
                 this.phKey = this.GGZYKeyOcx.GetType().InvokeMember("GGZY_Connect",
                     BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[] { 0, mode }).ToString();
 
                 // GGZY_Connect's outcome is read from the separate GGZY_GetErrorCode call, so
                 // nothing may call the control between the two.
-                num = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_GetErrorCode",
+                keyStatus = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_GetErrorCode",
                     BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[0]));
-                if (num == 0)
+                if (keyStatus == 0)
                 {
                     return true;
                 }
@@ -423,16 +423,16 @@ namespace NorvoBex.LANRIRIO
             {
                 this.ShowLog("\tSDTZCA使用软证书加密");
 
-                string str2 = File.ReadAllText(strCertPath);
+                string certText = File.ReadAllText(strCertPath);
                 // The PEM armour and line breaks are stripped so that only the Base64 body is left
                 // to decode.
-                str2 = str2.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                str2 = str2.Replace("\r", "");
-                str2 = str2.Replace("\n", "");
+                certText = certText.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certText = certText.Replace("\r", "");
+                certText = certText.Replace("\n", "");
 
                 try
                 {
-                    cert = this.byteToHexStr(System.Convert.FromBase64String(str2));   //base64转换为hex
+                    cert = this.byteToHexStr(System.Convert.FromBase64String(certText));   //base64转换为hex
                     InDataLen = callength(strData);  //明文可能包含汉字，求明文的长度
                     cert = this.GGZYKeyOcx.GetType().InvokeMember("GGZY_ReadCertInfoFromStr",
                         BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[] { cert, 7 }).ToString();
@@ -645,9 +645,9 @@ namespace NorvoBex.LANRIRIO
                         BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[] { 0, strPwd }).ToString();
 
                     // 取错误码，0表示无错误
-                    int num = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_GetErrorCode",
+                    int errorCode = Convert.ToUInt16(this.GGZYKeyOcx.GetType().InvokeMember("GGZY_GetErrorCode",
                         BindingFlags.InvokeMethod, null, this.GGZYKeyOcx, new object[0]));
-                    if (num == 0)
+                    if (errorCode == 0)
                     {
                         // Setting flag lets SignData and GetDecryptSK skip their own connect and
                         // reuse this PIN-opened handle.

@@ -64,13 +64,13 @@ namespace NorvoBex.MELRITEC
                 certX.ProviderModuleName = "SKF_USBKeyAPI_Alvorio.dll";
                 certX.CF_KeyUsage = 32;
                 certX.CF_Issuer_Contains = GetIssuer_Ep();
-                int num = certX.Load();
-                if (num == 0)
+                int certCount = certX.Load();
+                if (certCount == 0)
                 {
                     SignCer = null;
                     return false;
                 }
-                else if (num == 1)
+                else if (certCount == 1)
                 {
                     SignCer = certX.GetAt(0);
                     SignCer.Quiet = 1;
@@ -97,13 +97,13 @@ namespace NorvoBex.MELRITEC
                 certX.ProviderModuleName = "SKF_USBKeyAPI_Alvorio.dll";
                 certX.CF_KeyUsage = 16;
                 certX.CF_Issuer_Contains = GetIssuer_Ep();
-                int num = certX.Load();
-                if (num == 0)
+                int certCount = certX.Load();
+                if (certCount == 0)
                 {
                     EncCer = null;
                     return false;
                 }
-                else if (num == 1)
+                else if (certCount == 1)
                 {
                     EncCer = certX.GetAt(0);
                     EncCer.Quiet = 1;

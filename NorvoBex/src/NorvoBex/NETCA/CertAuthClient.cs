@@ -62,12 +62,12 @@ namespace NorvoBex.NETCA
 			// the gateway.
 			string sCertBeChkSN=global::NETCA.NetcaPKI.getX509CertificateInfo(certBeChk,1);
 
-			string text = System.Convert.ToString(ri) + StringTable.StringTable.GetString(587628) 
+			string requestText = System.Convert.ToString(ri) + StringTable.StringTable.GetString(587628) 
 				+ global::NETCA.NetcaPKI.base64Encode( (byte[])certBeChk.Encode(1) );
 
             // Encoding.Default uses the machine's ANSI code page, and the response is read with
             // the same encoding.
-            byte[] buff = System.Text.Encoding.Default.GetBytes(text);
+            byte[] buff = System.Text.Encoding.Default.GetBytes(requestText);
 
 			// 生成Http连接送出交鉴权服务器进行状态判断
             HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(sUrl);

@@ -190,9 +190,9 @@ namespace NorvoBex.NETNGDCA
                 object sigdata = NETUtilObj.GetType().InvokeMember("Base64Decode", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { StrDs, 0 });
                 object signedData = NETUtilObj.GetType().InvokeMember("CreateSignedDataObject", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { });
                 signedData.GetType().InvokeMember("SetVerifyValidity", BindingFlags.InvokeMethod, null, signedData, new object[] { false });
-                string flag = signedData.GetType().InvokeMember("IsDetachedSign", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata }).ToString();
+                string isDetached = signedData.GetType().InvokeMember("IsDetachedSign", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata }).ToString();
                 object ret = false;
-                if (flag == "True")
+                if (isDetached == "True")
                 {
                     //脱离验证  
                     ret = signedData.GetType().InvokeMember("DetachedVerify", BindingFlags.InvokeMethod, null, signedData, new object[] { orgiindata, sigdata, false });
@@ -233,9 +233,9 @@ namespace NorvoBex.NETNGDCA
                 object sigdata = NETUtilObj.GetType().InvokeMember("Base64Decode", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { Ds, 0 });
                 object signedData = NETUtilObj.GetType().InvokeMember("CreateSignedDataObject", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { });
                 signedData.GetType().InvokeMember("SetVerifyValidity", BindingFlags.InvokeMethod, null, signedData, new object[] { false });
-                string flag = signedData.GetType().InvokeMember("IsDetachedSign", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata }).ToString();
+                string isDetached = signedData.GetType().InvokeMember("IsDetachedSign", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata }).ToString();
                 object ret = false;
-                if (flag == "True")
+                if (isDetached == "True")
                 {
                     //脱离验证  
                     ret = signedData.GetType().InvokeMember("DetachedVerify", BindingFlags.InvokeMethod, null, signedData, new object[] { orgiindata, sigdata, false });

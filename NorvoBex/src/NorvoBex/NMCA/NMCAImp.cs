@@ -197,7 +197,7 @@ namespace NorvoBex.NMCA
         {
             // Three outcomes reach callers: "1" when the signature checks out, "" when
             // VerifyString returns false, "0" when it throws.
-            string flag = "";
+            string verifyResult = "";
             try
             {
                 bool serverVerify = false;
@@ -210,9 +210,9 @@ namespace NorvoBex.NMCA
                 bool ok = axAXSecurity1.VerifyString(StrDs, false, serverVerify, strOrgData);
                 if (ok)
                 {
-                    flag = "1";
+                    verifyResult = "1";
                 }
-                return flag;
+                return verifyResult;
             }
             catch (Exception e)
             {

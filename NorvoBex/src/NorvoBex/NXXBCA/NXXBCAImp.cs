@@ -127,21 +127,21 @@ namespace NorvoBex.NXXBCA
 
         public string fenc(string str, string cer)
         {
-            string str2 = "";
+            string encrypted = "";
             string jia;
-            double flag = 117;
-            for (double i = 0, len = str.Length / flag; i < len; i++)
+            double blockSize = 117;
+            for (double i = 0, len = str.Length / blockSize; i < len; i++)
             {
-                string str1 = str;
-                if (str.Length > Convert.ToInt32(flag))
+                string block = str;
+                if (str.Length > Convert.ToInt32(blockSize))
                 {
-                    str1 = str.Substring(0, Convert.ToInt32(flag));
-                    str = str.Substring(str1.Length);
+                    block = str.Substring(0, Convert.ToInt32(blockSize));
+                    str = str.Substring(block.Length);
                 }
-                jia = PublicKeyEncrypt(str1, cer);
-                str2 += jia;
+                jia = PublicKeyEncrypt(block, cer);
+                encrypted += jia;
             }
-            return str2;
+            return encrypted;
         }
 
         public string PublicKeyEncrypt(string str1, string cer)
@@ -152,24 +152,24 @@ namespace NorvoBex.NXXBCA
         public string fdec(string str, string issuerCN, string ownerOU)
         {
             str = str.Replace("\r", "").Replace("\n", "");
-            string str2 = "";
+            string decrypted = "";
             string jie = "";
-            int flag = 172;
-            for (int i = 0, len = str.Length / flag; i < len; i++)
+            int blockSize = 172;
+            for (int i = 0, len = str.Length / blockSize; i < len; i++)
             {
-                string str1 = str.Substring(0, flag);
-                str = str.Replace(str1, "");
-                jie = PrivateKeyDecrypt_2(str1, issuerCN, ownerOU);
+                string block = str.Substring(0, blockSize);
+                str = str.Replace(block, "");
+                jie = PrivateKeyDecrypt_2(block, issuerCN, ownerOU);
                 if (jie != "")
                 {
-                    str2 += jie;
+                    decrypted += jie;
                 }
                 else
                 {
                     return "";
                 }
             }
-            return str2;
+            return decrypted;
         }
 
         public string PrivateKeyDecrypt_2(string cipMessage, string issuerCN, string ownerOU)
@@ -204,10 +204,10 @@ namespace NorvoBex.NXXBCA
             try
             {
                 SignInit();
-                Object obj = eCert.GetType().InvokeMember("CertSerialNumber_2", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { 0, "NXCA", "" });
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                Object serialNumber = eCert.GetType().InvokeMember("CertSerialNumber_2", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { 0, "NXCA", "" });
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    return trimRorN(obj.ToString());
+                    return trimRorN(serialNumber.ToString());
                 }
                 else
                 {

@@ -251,8 +251,8 @@ namespace NorvoBex.PELBEFEN
             }
             //写证书文件
             FileStream fs = File.Open(certFile, FileMode.Append, FileAccess.Write);
-            byte[] array = Encoding.UTF8.GetBytes(CertContent);
-            fs.Write(array, 0, array.Length);
+            byte[] contentBytes = Encoding.UTF8.GetBytes(CertContent);
+            fs.Write(contentBytes, 0, contentBytes.Length);
             fs.Close();
         }
 

@@ -143,15 +143,15 @@ namespace NorvoBex.PELTAVIA
                 throw new Exception(global::StringTable.StringTable.GetString2(1397596));
             }
 
-            int num;
+            int mountResult;
             IntPtr pwzErrInfo;
             int num2;
             // The byte count is passed explicitly, so the UTF-8 buffer carries no terminating
             // zero.
-            num = NetcaYSTInterop.NetcaYSTMountAllCloudKeyWithNoLogin(bytes, bytes.Length, out pwzErrInfo, out num2);
+            mountResult = NetcaYSTInterop.NetcaYSTMountAllCloudKeyWithNoLogin(bytes, bytes.Length, out pwzErrInfo, out num2);
             // Any result other than 1 is a failure; the service's own message becomes the
             // exception text.
-            if (1 != num)
+            if (1 != mountResult)
             {
                 throw new Exception(GetLastErrorMessage());
             }

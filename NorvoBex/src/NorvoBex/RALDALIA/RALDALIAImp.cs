@@ -59,12 +59,12 @@ namespace NorvoBex.RALDALIA
                 this.certX.CF_KeyUsage = 0x20;
                 this.certX.Quiet = 0;
                 this.certX.DEBUG = 0;
-                int num = this.certX.Load();
-                if (num == 0)
+                int certCount = this.certX.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.SignCer = this.certX.GetAt(0);
                     return true;
@@ -84,12 +84,12 @@ namespace NorvoBex.RALDALIA
                 this.certX.CF_KeyUsage = 0x10;
                 this.certX.Quiet = 0;
                 this.certX.DEBUG = 0;
-                int num = this.certX.Load();
-                if (num == 0)
+                int certCount = this.certX.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.EncCer = this.certX.GetAt(0);
                     return true;

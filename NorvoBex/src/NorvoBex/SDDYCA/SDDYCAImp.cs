@@ -86,17 +86,17 @@ namespace NorvoBex.SDDYCA
                 // The whole raw string then becomes ClientID.
                 if (objRet.ToString().IndexOf("&&&") > 0)
                 {
-                    String[] list = System.Text.RegularExpressions.Regex.Split(objRet.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    String[] clientIds = System.Text.RegularExpressions.Regex.Split(objRet.ToString(), "&&&", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-                    ClientID = list[0];
-                    for (int x = 0; x < list.Length - 1; x++)
+                    ClientID = clientIds[0];
+                    for (int x = 0; x < clientIds.Length - 1; x++)
                     {
                         // ClientID is taken from the first entry that equals the entry right after
                         // it. The key list comes back joined by "&&&". For example, "A&&&A&&&B"
                         // gives ClientID "A". If no pair matches, the first entry is used.
-                        if (list[x] == list[x + 1])
+                        if (clientIds[x] == clientIds[x + 1])
                         {
-                            ClientID = list[x];
+                            ClientID = clientIds[x];
                             break;
                         }
                     }

@@ -90,10 +90,10 @@ namespace NorvoBex.SDJNCA
         {
             try
             {
-                object obj = this.CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "SerialNumber" });
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                object serialNumber = this.CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "SerialNumber" });
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    return obj.ToString();
+                    return serialNumber.ToString();
                 }
                 else
                 {

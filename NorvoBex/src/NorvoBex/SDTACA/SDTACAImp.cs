@@ -61,16 +61,16 @@ namespace NorvoBex.SDTACA
                 // split and the whole raw string becomes ClientID.
                 if (L_objTemp.ToString().IndexOf("&&&") > 0)
                 { 
-                    String[] list = Regex.Split(L_objTemp.ToString(), "&&&", RegexOptions.IgnoreCase);
+                    String[] clientIds = Regex.Split(L_objTemp.ToString(), "&&&", RegexOptions.IgnoreCase);
                     // Only the first entry that appears twice in a row is used. For example
                     // "A&&&A&&&B" splits into "A", "A", "B", so ClientID becomes "A". If no two
                     // neighbouring entries match, the first entry is used.
-                    ClientID = list[0];
-                    for (int i = 0; i + 1 < list.Length; i++)
+                    ClientID = clientIds[0];
+                    for (int i = 0; i + 1 < clientIds.Length; i++)
                     {
-                        if (list[i] == list[i + 1])
+                        if (clientIds[i] == clientIds[i + 1])
                         {
-                            ClientID = list[i];
+                            ClientID = clientIds[i];
                             break;
                         }
                     }

@@ -373,8 +373,8 @@ namespace NorvoBex.SDYJCA
                 Form1.Controls.Add(CryptoAgent);
                 (CryptoAgent as ISupportInitialize).EndInit();
                 //校验PIN
-                int flag = CryptoAgent.verifyPIN(strPwd);
-                if (0 == flag) return 0;
+                int pinResult = CryptoAgent.verifyPIN(strPwd);
+                if (0 == pinResult) return 0;
                 return 1;
 
             }

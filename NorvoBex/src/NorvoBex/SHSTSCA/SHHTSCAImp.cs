@@ -117,8 +117,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
-                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
+                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
                 String DecodeX509Cert = string.Format("{{\"cert\":\"{0}\",\"oidArr\":\"{1}\"}}", GetX509CertificateInfo, "1.2.156.112570.11.205,1.2.156.112570.11.210");
                 return (String)JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/cert/decorder", DecodeX509Cert, "application/json"))["data"]["sn"]["value"];
             }
@@ -145,8 +145,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
-                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
+                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
                 String DecodeX509Cert = string.Format("{{\"cert\":\"{0}\",\"oidArr\":\"{1}\"}}", GetX509CertificateInfo, "1.2.156.112570.11.205,1.2.156.112570.11.210");
                 return (String)JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/cert/decorder", DecodeX509Cert, "application/json"))["data"]["ownerInfo"]["value"]["CN"];
             }
@@ -172,8 +172,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
-                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
+                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
                 String DecodeX509Cert = string.Format("{{\"cert\":\"{0}\",\"oidArr\":\"{1}\"}}", GetX509CertificateInfo, "1.2.156.112570.11.205,1.2.156.112570.11.210");
                 return (String)JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/cert/decorder", DecodeX509Cert, "application/json"))["data"]["date"]["value"]["validEndDate"];
             }
@@ -200,8 +200,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
-                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
+                String GetX509CertificateInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
                 String DecodeX509Cert = string.Format("{{\"cert\":\"{0}\",\"oidArr\":\"{1}\"}}", GetX509CertificateInfo, "1.2.156.112570.11.205,1.2.156.112570.11.210");
                 JObject DecodeX509CertInfo = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/cert/decorder", DecodeX509Cert, "application/json"));
                 String issueriC = (String)DecodeX509CertInfo["data"]["issueerInfo"]["value"]["C"];
@@ -232,8 +232,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
-                return JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":2}}", keySN);
+                return JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
             }
             catch (Exception ex)
             {
@@ -432,8 +432,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":1}}", keySN);
-                return JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", type1, "application/json"))["data"].ToString();
+                String certRequest = string.Format("{{\"type\":200,\"keySN\":\"{0}\",\"asymid\":1,\"usage\":1}}", keySN);
+                return JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action", certRequest, "application/json"))["data"].ToString();
                 
             }
             catch (Exception ex)
@@ -671,8 +671,8 @@ namespace NorvoBex.SHSTSCA
                 {
                     keySN = ((JObject)GetUKeySsNInfoInfoArrayChild)["keySN"].ToString();
                 }
-                String type1 = string.Format("{{\"type\":101,\"keySN\":\"{0}\",\"asymid\":1,\"pin\":\"{1}\"}}", keySN, strPwd);
-                String code = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action/101", type1, "application/json"))["code"].ToString();
+                String pinRequest = string.Format("{{\"type\":101,\"keySN\":\"{0}\",\"asymid\":1,\"pin\":\"{1}\"}}", keySN, strPwd);
+                String code = JObject.Parse(HttpPost(@"https://xk.sheca.com:18456/uk/action/101", pinRequest, "application/json"))["code"].ToString();
                 if (code == "0")
                 {
                     return 1;
@@ -772,9 +772,9 @@ namespace NorvoBex.SHSTSCA
                 {
                     using (Stream responseStream = response.GetResponseStream())
                     {
-                        using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
+                        using (StreamReader reader = new StreamReader(responseStream, Encoding.UTF8))
                         {
-                            String respsoneInfoStr = streamReader.ReadToEnd();
+                            String respsoneInfoStr = reader.ReadToEnd();
                             if (request != null)
                             {
                                 request.Abort();

@@ -326,9 +326,9 @@ namespace NorvoBex.SZCA
                     strCert = strCert.Replace("\n", "");
                     try
                     {
-                        bool flag = axSZCAPKIA2.AxSetCert(strCert);
+                        bool certAccepted = axSZCAPKIA2.AxSetCert(strCert);
                         object result = "";
-                        if (Convert.ToBoolean(flag))
+                        if (Convert.ToBoolean(certAccepted))
                         {
                             // The envelope is built only after AxSetCert has accepted the
                             // certificate. If it is rejected, the result stays "".

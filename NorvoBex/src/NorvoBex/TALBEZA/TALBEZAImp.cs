@@ -234,8 +234,8 @@ namespace NorvoBex.TALBEZA
                 {
                     throw new AlvorioCAException(ErrorType.ParameterError, "CA模块丢失，请检查。");
                 }
-                object obj=pMethodInfo.Invoke(pObj, p2);
-                if (null != obj && Convert.ToInt32(obj) == 0)
+                object verifyResult=pMethodInfo.Invoke(pObj, p2);
+                if (null != verifyResult && Convert.ToInt32(verifyResult) == 0)
                     return "0";
                 else
                     return "1";

@@ -428,15 +428,15 @@ namespace NorvoBex.TELRENIA
                 {
                     throw new AlvorioCAException(0, "CA模块函数丢失，请检查。", null);
                 }
-                object obj = Activator.CreateInstance(svsClientType);
-                propertyInfo.SetValue(obj, commentarr[0], null);
+                object svsClient = Activator.CreateInstance(svsClientType);
+                propertyInfo.SetValue(svsClient, commentarr[0], null);
 
                 PropertyInfo propertyInfo3 = svsClientType.GetProperty("ServerPort");
                 if (propertyInfo3 == null)
                 {
                     throw new AlvorioCAException(0, "CA模块函数丢失，请检查。", null);
                 }
-                propertyInfo3.SetValue(obj, Convert.ToInt32(commentarr[1]), null);
+                propertyInfo3.SetValue(svsClient, Convert.ToInt32(commentarr[1]), null);
 
 
                 Type certocltype = ass.GetType("NetONEX.CertificateCollectionXClass");
@@ -467,7 +467,7 @@ namespace NorvoBex.TELRENIA
                 {
                     throw new AlvorioCAException(0, "CA模块函数丢失，请检查。", null);
                 }
-                int iRet = Convert.ToInt32(methInfo2.Invoke(obj, new object[] {cert, sign, originStr}));
+                int iRet = Convert.ToInt32(methInfo2.Invoke(svsClient, new object[] {cert, sign, originStr}));
                 // The server returns 200 on success, which is mapped to "0"; every other status is
                 // passed back as its number. Exceptions return "1", so a caller cannot tell a
                 // local failure from a server status of 1.

@@ -397,13 +397,13 @@ namespace NorvoBex.TELROVIK
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> list = new Dictionary<string, string>() 
+            Dictionary<string, string> signInfo = new Dictionary<string, string>() 
             {
                     {"数据原文","MQ=="},
                     {"数据公钥","MIIDRTCCAumgAwIBAgIIdB8A+AAh2CgwDAYIKoEcz1UBg3UFADBmMQswCQYDVQQGEwJDTjEOMAwGA1UECAwFaGViZWkxFTATBgNVBAcMDHNoaWppYXpodWFuZzEOMAwGA1UECgwFaGViY2ExDjAMBgNVBAsMBWhlYmNhMRAwDgYDVQQDDAdIQlNNMkNBMB4XDTE3MDgyMTAxMzg1NloXDTIwMDgyMTAxMzg1NlowgcgxCzAJBgNVBAYTAkNOMRIwEAYDVQQIDAnmsrPljJfnnIExDjAMBgNVBAoMBWhlYmNhMQ4wDAYDVQQLDAVoZWJjYTEKMAgGA1UECwwBMDE2MDQGA1UEKgwt6KGh5rC05biC55S15a2Q5oub5oqV5qCH5rWL6K+V5Y2V5L2N5LiANDMyOTU0MQ8wDQYIKoEchu9KAQMMATAxMDAuBgNVBAMMJ+ihoeawtOW4gueUteWtkOaLm+aKleagh+a1i+ivleWNleS9jeS4gDBZMBMGByqGSM49AgEGCCqBHM9VAYItA0IABOTzrHEknZZ5wD3UEIR50hEMZsskil1k/UM5y8psZ/65SEkPIo41TNIQ2TqIPDXPBkfwsldcU736xevVseT8re6jggEaMIIBFjAMBgNVHRMEBTADAQEAMB0GA1UdJQQWMBQGCCsGAQUFBwMCBggrBgEFBQcDBDALBgNVHQ8EBAMCAMAwEQYJYIZIAYb4QgEBBAQDAgCAMB8GA1UdIwQYMBaAFHowvaXh9jXCrV0PZtV1Wbo+hZUdMD0GA1UdHwQ2MDQwMqAwoC6GLGh0dHA6Ly9jcmwuaGViY2EuY29tL2NybGRvd25sb2FkL0hCU00yQ0EuY3JsMEgGCCsGAQUFBwEBBDwwOjA4BggrBgEFBQcwAoYsaHR0cDovL2NybC5oZWJjYS5jb20vY3JsZG93bmxvYWQvSEJTTTJDQS5jZXIwHQYDVR0OBBYEFFvzYC47qudrce3LHFZBK3EQ7YloMAwGCCqBHM9VAYN1BQADSAAwRQIhALG/cNoOtt0duNblQ9S0XzRC3/wp5bWb/Yupo44/2bQRAiA/xR+kvmsUaP89bHOYNFb61rWuVsbAPNsKumTaeXCO0A=="},
                     {"数据签名值","MEQCIGFrscHq3RlikrvSywhokVUsc9khmUsCUgyrzwnQNc05AiBsBySaI1v8q6+wrKRSs9BXQVrhsDtMoaO5orK4qB/BXw=="}
             };
-            return list;
+            return signInfo;
         }
         public override string GetDeviceNum()
         {

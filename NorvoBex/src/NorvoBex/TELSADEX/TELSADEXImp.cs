@@ -273,7 +273,7 @@ namespace NorvoBex.TELSADEX
         {
             try
             {
-                bool flag = Convert.ToBoolean(
+                bool verified = Convert.ToBoolean(
                     c_clsTELSADEX.GetType().InvokeMember(
                     "VerifySignedStr",
               BindingFlags.InvokeMethod,
@@ -281,7 +281,7 @@ namespace NorvoBex.TELSADEX
               c_clsTELSADEX,
               new object[] { strCer, strOrgData, StrDs }));
 
-                if (flag)
+                if (verified)
                     return "1";
                 else
                     return "0";
@@ -307,12 +307,12 @@ namespace NorvoBex.TELSADEX
                 {
                     throw new Exception("CA模块函数丢失，请检查。");
                 }
-                Object obj = Activator.CreateInstance(dynamiccafType);
+                Object verifier = Activator.CreateInstance(dynamiccafType);
                 object[] objParam = new object[3];
                 objParam[0] = Cer;
                 objParam[1] = OrgDate;
                 objParam[2] = Ds;
-                Object rtn = VerifySignedIni.Invoke(obj, objParam);
+                Object rtn = VerifySignedIni.Invoke(verifier, objParam);
 
                 if (rtn != null && Convert.ToBoolean(rtn))
                 {

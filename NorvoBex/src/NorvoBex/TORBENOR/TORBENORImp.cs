@@ -262,18 +262,18 @@ namespace NorvoBex.TORBENOR
                 strSrvPath = Application.StartupPath;
             }
 
-            System.Reflection.Assembly obj;
+            System.Reflection.Assembly svsAssembly;
 
             try
             {
-                obj = System.Reflection.Assembly.LoadFile(strSrvPath + @"\Interop.SVS_S_SDK_COMLib.dll");
+                svsAssembly = System.Reflection.Assembly.LoadFile(strSrvPath + @"\Interop.SVS_S_SDK_COMLib.dll");
             }
             catch
             {
                 throw new AlvorioCAException(0, "CA模块文件[Interop.SVS_S_SDK_COMLib.dll]丢失，请参照《招投标驱动部署文档》部署。", null);
             }
 
-            System.Type CAType = obj.GetType(" SVS_S_SDK_COMLib.CSVS_S_SDKClass");
+            System.Type CAType = svsAssembly.GetType(" SVS_S_SDK_COMLib.CSVS_S_SDKClass");
 
             if (CAType == null)
             {

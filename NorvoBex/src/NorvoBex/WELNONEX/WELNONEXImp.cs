@@ -32,10 +32,10 @@ namespace NorvoBex.WELNONEX
         }
         private string XAVerifySignData(string indata, string signdata, string cert, int hashAlg)
         {
-            Object obj;
-            obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A")));
-            obj.GetType().InvokeMember("KS_SetProv", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { ks_provider, ks_alg, ks_path });
-            return obj.GetType().InvokeMember("KS_VerifySignData", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { indata, signdata, cert, hashAlg }).ToString();
+            Object verifier;
+            verifier = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A")));
+            verifier.GetType().InvokeMember("KS_SetProv", System.Reflection.BindingFlags.InvokeMethod, null, verifier, new object[] { ks_provider, ks_alg, ks_path });
+            return verifier.GetType().InvokeMember("KS_VerifySignData", System.Reflection.BindingFlags.InvokeMethod, null, verifier, new object[] { indata, signdata, cert, hashAlg }).ToString();
         }
         private string DataVerifyOld(string strOrgData, string strCer, string StrDs)
         {

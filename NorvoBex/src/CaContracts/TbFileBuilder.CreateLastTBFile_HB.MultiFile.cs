@@ -46,69 +46,69 @@ namespace CaContracts
 				{
 					return StringResources.StringTable.GetString2(69826);
 				}
-				string[] array = new string[inputcnt];
-				string text2 = inputfile;
+				string[] srcFiles = new string[inputcnt];
+				string remaining = inputfile;
 				for (int i = 0; i < inputcnt; i++)
 				{
-					int num2 = text2.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
-					if (num2 > 0)
+					int pos = remaining.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+					if (pos > 0)
 					{
-						array[i] = text2.Substring(0, num2);
-						text2 = text2.Substring(num2 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
+						srcFiles[i] = remaining.Substring(0, pos);
+						remaining = remaining.Substring(pos + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
 					{
-						array[i] = text2;
+						srcFiles[i] = remaining;
 					}
 				}
-				string[] array2 = new string[inputcnt];
-				string text4 = sn;
+				string[] snParts = new string[inputcnt];
+				string remainingSn = sn;
 				for (int i = 0; i < inputcnt; i++)
 				{
-					int num3 = text4.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
-					if (num3 > 0)
+					int pos = remainingSn.IndexOf(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+					if (pos > 0)
 					{
-						array2[i] = text4.Substring(0, num3);
-						text4 = text4.Substring(num3 + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
+						snParts[i] = remainingSn.Substring(0, pos);
+						remainingSn = remainingSn.Substring(pos + NorvoBex.ComFunction.SPLITSTR_FILE_MULTI.Length);
 					}
 					else
 					{
-						array2[i] = text4;
+						snParts[i] = remainingSn;
 					}
 				}
-				ShowLog(StringResources.StringTable.GetString2(87326) + array[0] + StringResources.StringTable.GetString2(87354) + (inputcnt > 1 ? array[1] : ""));
-				string[] array3 = new string[inputcnt];
-				string[] array4 = new string[inputcnt];
-				string text6 = "";
-				string text7 = "";
+				ShowLog(StringResources.StringTable.GetString2(87326) + srcFiles[0] + StringResources.StringTable.GetString2(87354) + (inputcnt > 1 ? srcFiles[1] : ""));
+				string[] sessionKeys = new string[inputcnt];
+				string[] encryptedKeys = new string[inputcnt];
+				string sessionKey = "";
+				string fileKey = "";
 				ShowLog(StringResources.StringTable.GetString2(83464));
-				string text8 = Application.StartupPath + StringResources.StringTable.GetString2(83610);
+				string certCachePath = Application.StartupPath + StringResources.StringTable.GetString2(83610);
 				for (int i = 0; i < inputcnt; i++)
 				{
-					text6 = Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "");
+					sessionKey = Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringResources.StringTable.GetString2(68788), "");
 					try
 					{
-						if (!string.IsNullOrEmpty(array2[i]))
+						if (!string.IsNullOrEmpty(snParts[i]))
 						{
-							text7 = NorvoBex.ComFunction.GetMD5(array2[i]);
-							char[] array5 = text7.ToCharArray();
-							char[] array6 = new char[array5.Length];
-							for (int j = 0; j < array5.Length; j++)
+							fileKey = NorvoBex.ComFunction.GetMD5(snParts[i]);
+							char[] digestChars = fileKey.ToCharArray();
+							char[] swappedChars = new char[digestChars.Length];
+							for (int j = 0; j < digestChars.Length; j++)
 							{
 								if (j == 0)
 								{
-									array6[j] = array5[array5.Length - 1];
+									swappedChars[j] = digestChars[digestChars.Length - 1];
 								}
-								else if (j == Convert.ToInt32(array5.Length) - 1)
+								else if (j == Convert.ToInt32(digestChars.Length) - 1)
 								{
-									array6[j] = array5[0];
+									swappedChars[j] = digestChars[0];
 								}
 								else
 								{
-									array6[j] = array5[j];
+									swappedChars[j] = digestChars[j];
 								}
 							}
-							text7 = new string(array6);
+							fileKey = new string(swappedChars);
 						}
 						else
 						{
@@ -123,13 +123,13 @@ namespace CaContracts
 					}
 					NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(83542), 5m);
 					ShowLog(StringResources.StringTable.GetString2(83562));
-					string text9 = "";
+					string encryptedKey = "";
 					isPseudoDetach = (short)isPseudoDetach;
 					try
 					{
-						if (File.Exists(text8))
+						if (File.Exists(certCachePath))
 						{
-							File.Delete(text8);
+							File.Delete(certCachePath);
 						}
 					}
 					catch (Exception)
@@ -171,8 +171,8 @@ namespace CaContracts
 					if (isPseudoDetach == -1)
 					{
 						ShowLog(StringResources.StringTable.GetString2(84152));
-						text9 = this.GetEncryptSK(text6, cert);
-						if (text9 == "")
+						encryptedKey = this.GetEncryptSK(sessionKey, cert);
+						if (encryptedKey == "")
 						{
 							ShowLog(StringResources.StringTable.GetString2(84178));
 							return StringResources.StringTable.GetString2(69826);
@@ -191,9 +191,9 @@ namespace CaContracts
 							ShowLog(StringResources.StringTable.GetString2(84280));
 							return StringResources.StringTable.GetString2(87846);
 						}
-						text9 = this.GetEncryptSK(text6, certContent);
+						encryptedKey = this.GetEncryptSK(sessionKey, certContent);
 						ShowLog(StringResources.StringTable.GetString2(84324));
-						if (this.GetDecryptSK(text9) != text6)
+						if (this.GetDecryptSK(encryptedKey) != sessionKey)
 						{
 							ShowLog(StringResources.StringTable.GetString2(84366));
 							return StringResources.StringTable.GetString2(89124);
@@ -202,30 +202,30 @@ namespace CaContracts
 					else if (isPseudoDetach == 2)
 					{
 						ShowLog(StringResources.StringTable.GetString2(84428));
-						string text10 = text9 = this.GetEncryptSK(text6, cert);
+						string firstEncrypted = encryptedKey = this.GetEncryptSK(sessionKey, cert);
 						ShowLog(StringResources.StringTable.GetString2(84246) + certContext);
 						if (string.IsNullOrEmpty(certContent))
 						{
 							ShowLog(StringResources.StringTable.GetString2(84280));
 							return StringResources.StringTable.GetString2(87846);
 						}
-						text9 = this.GetEncryptSK(text9, certContent);
-						if (text9 == "")
+						encryptedKey = this.GetEncryptSK(encryptedKey, certContent);
+						if (encryptedKey == "")
 						{
 							ShowLog(StringResources.StringTable.GetString2(84178));
 							return StringResources.StringTable.GetString2(69826);
 						}
-						string str = NorvoBex.ComFunction.Encrypt3DES(text9, text7);
-						if (this.GetDecryptSK(text9) != text10)
+						string desEncryptedKey = NorvoBex.ComFunction.Encrypt3DES(encryptedKey, fileKey);
+						if (this.GetDecryptSK(encryptedKey) != firstEncrypted)
 						{
 							ShowLog(StringResources.StringTable.GetString2(84366));
 							return StringResources.StringTable.GetString2(89140);
 						}
-						text9 = text9 + StringResources.StringTable.GetString2(89030) + str;
+						encryptedKey = encryptedKey + StringResources.StringTable.GetString2(89030) + desEncryptedKey;
 					}
 					else if (isPseudoDetach == 3)
 					{
-						string text11 = "";
+						string innerEncrypted = "";
 						ShowLog(StringResources.StringTable.GetString2(84520));
 						ShowLog(StringResources.StringTable.GetString2(84246) + certContext);
 						if (string.IsNullOrEmpty(certContent))
@@ -233,21 +233,21 @@ namespace CaContracts
 							ShowLog(StringResources.StringTable.GetString2(84280));
 							return StringResources.StringTable.GetString2(87846);
 						}
-						text11 = (text9 = this.GetEncryptSK(text6, certContent));
-						if (this.GetDecryptSK(text11) != text6)
+						innerEncrypted = (encryptedKey = this.GetEncryptSK(sessionKey, certContent));
+						if (this.GetDecryptSK(innerEncrypted) != sessionKey)
 						{
 							ShowLog(StringResources.StringTable.GetString2(87390));
 							return StringResources.StringTable.GetString2(89156);
 						}
-						text9 = this.GetEncryptSK(text9, cert);
-						if (text9 == "")
+						encryptedKey = this.GetEncryptSK(encryptedKey, cert);
+						if (encryptedKey == "")
 						{
 							ShowLog(StringResources.StringTable.GetString2(84178));
 							return StringResources.StringTable.GetString2(69826);
 						}
 					}
-					array4[i] = text9;
-					array3[i] = text6;
+					encryptedKeys[i] = encryptedKey;
+					sessionKeys[i] = sessionKey;
 				}
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(84698), 10m);
 				text = string.Format(StringResources.StringTable.GetString2(84732));
@@ -266,17 +266,17 @@ namespace CaContracts
 						return StringResources.StringTable.GetString2(89172);
 					}
 				}
-				FileStream fileStream = File.Open(outputfile, FileMode.Create, FileAccess.Write);
+				FileStream tagStream = File.Open(outputfile, FileMode.Create, FileAccess.Write);
 				ShowLog(StringResources.StringTable.GetString2(84846));
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84946));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85078), platemd5);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85108), platesn);
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(84862));
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(84946));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85078), platemd5);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85108), platesn);
 				ShowLog(StringResources.StringTable.GetString2(85132));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85168), certSerial);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85168), certSerial);
 				text = string.Format(StringResources.StringTable.GetString2(85200));
 				ShowLog(text);
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(85254));
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(85254));
 				IntPtr hProv = IntPtr.Zero;
 				ShowLog(StringResources.StringTable.GetString2(85284));
 				if (!CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, 0u) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !CryptAcquireContextW(ref hProv, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
@@ -285,82 +285,82 @@ namespace CaContracts
 				}
 				ShowLog(StringResources.StringTable.GetString2(85308));
 				IntPtr hKey = IntPtr.Zero;
-				IntPtr ptr2 = IntPtr.Zero;
-				IntPtr[] array7 = new IntPtr[inputcnt];
+				IntPtr hHash = IntPtr.Zero;
+				IntPtr[] fileKeys = new IntPtr[inputcnt];
 				for (int i = 0; i < inputcnt; i++)
 				{
-					CryptCreateHash(hProv, HashAlgorithmId, 0u, 0u, ref ptr2);
-					byte[] array8 = new byte[text6.Length];
-					for (int k = 0; k < array3[i].Length; k++)
+					CryptCreateHash(hProv, HashAlgorithmId, 0u, 0u, ref hHash);
+					byte[] keyBytes = new byte[sessionKey.Length];
+					for (int k = 0; k < sessionKeys[i].Length; k++)
 					{
-						array8[k] = (byte)array3[i][k];
+						keyBytes[k] = (byte)sessionKeys[i][k];
 					}
-					CryptHashData(ptr2, array8, (uint)array8.Length, 0u);
-					bool keyDerived = CryptDeriveKey(hProv, KeyAlgorithmId, ptr2, 0u, ref hKey);
-					CryptDestroyHash(ptr2);
+					CryptHashData(hHash, keyBytes, (uint)keyBytes.Length, 0u);
+					bool keyDerived = CryptDeriveKey(hProv, KeyAlgorithmId, hHash, 0u, ref hKey);
+					CryptDestroyHash(hHash);
 					if (!keyDerived)
 					{
 						if (hProv != IntPtr.Zero)
 						{
 							CryptReleaseContext(hProv, 0u);
 						}
-						fileStream.Close();
+						tagStream.Close();
 						return StringResources.StringTable.GetString2(69826);
 					}
-					array7[i] = hKey;
+					fileKeys[i] = hKey;
 				}
-				string path = outputfile + StringResources.StringTable.GetString2(84834);
-				FileStream fileStream2 = File.Open(path, FileMode.Create, FileAccess.Write);
+				string cipherPath = outputfile + StringResources.StringTable.GetString2(84834);
+				FileStream cipherStream = File.Open(cipherPath, FileMode.Create, FileAccess.Write);
 				for (int i = 0; i < inputcnt; i++)
 				{
 					if (i > 0)
 					{
-						byte[] bytes = Encoding.UTF8.GetBytes(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
-						fileStream2.Write(bytes, 0, bytes.Length);
-						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+						byte[] separatorBytes = Encoding.UTF8.GetBytes(NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+						cipherStream.Write(separatorBytes, 0, separatorBytes.Length);
+						this.WriteUtf8Text(tagStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
-					int num4 = 777;
-					byte[] array9 = new byte[num4];
-					byte[] array10 = new byte[1200];
-					int num5 = 0;
-					int num6 = 0;
-					long num7 = new FileInfo(array[i]).Length;
+					int blockSize = 777;
+					byte[] plainBuffer = new byte[blockSize];
+					byte[] base64Buffer = new byte[1200];
+					int readCount = 0;
+					int totalRead = 0;
+					long fileLength = new FileInfo(srcFiles[i]).Length;
 					NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85332), 20m);
-					FileStream fileStream3 = File.Open(array[i], FileMode.Open, FileAccess.Read, FileShare.Read);
-					int num8 = 0;
+					FileStream srcStream = File.Open(srcFiles[i], FileMode.Open, FileAccess.Read, FileShare.Read);
+					int chunkIndex = 0;
 					do
 					{
-						num5 = fileStream3.Read(array9, 0, 768);
-						if (num5 == 0)
+						readCount = srcStream.Read(plainBuffer, 0, 768);
+						if (readCount == 0)
 						{
 							break;
 						}
-						num6 += num5;
-						if (num6 < num7)
+						totalRead += readCount;
+						if (totalRead < fileLength)
 						{
-							CryptEncrypt(array7[i], IntPtr.Zero, false, 0, array9, ref num5, num4);
+							CryptEncrypt(fileKeys[i], IntPtr.Zero, false, 0, plainBuffer, ref readCount, blockSize);
 						}
 						else
 						{
-							CryptEncrypt(array7[i], IntPtr.Zero, true, 0, array9, ref num5, num4);
+							CryptEncrypt(fileKeys[i], IntPtr.Zero, true, 0, plainBuffer, ref readCount, blockSize);
 						}
-						num5 = NorvoBex.ComFunction.Base64Enc(array9, array10, num5);
-						fileStream.Write(array10, 0, num5);
-						fileStream2.Write(array10, 0, num5);
-						decimal num9 = (decimal)num6 * 70/(decimal)num7 +20m;
-						if (num8 % 50 == 0)
+						readCount = NorvoBex.ComFunction.Base64Enc(plainBuffer, base64Buffer, readCount);
+						tagStream.Write(base64Buffer, 0, readCount);
+						cipherStream.Write(base64Buffer, 0, readCount);
+						decimal percent = (decimal)totalRead * 70/(decimal)fileLength +20m;
+						if (chunkIndex % 50 == 0)
 						{
-							NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85368) + num9.ToString().Split(new char[]
+							NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85368) + percent.ToString().Split(new char[]
 							{
 								'.'
-							})[0] + StringResources.StringTable.GetString2(85406), num9);
+							})[0] + StringResources.StringTable.GetString2(85406), percent);
 						}
-						num8++;
+						chunkIndex++;
 					}
-					while (num6 < num7);
-					fileStream3.Close();
+					while (totalRead < fileLength);
+					srcStream.Close();
 				}
-				fileStream2.Close();
+				cipherStream.Close();
 				if (hKey != IntPtr.Zero)
 				{
 					CryptDestroyKey(hKey);
@@ -369,93 +369,93 @@ namespace CaContracts
 				{
 					CryptReleaseContext(hProv, 0u);
 				}
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(85412));
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(85412));
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85448), 90m);
 				text = string.Format(StringResources.StringTable.GetString2(85492));
 				ShowLog(text);
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(85562), 92m);
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87442));
-				string[] array11 = new string[inputcnt];
-				string text12 = "";
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(87442));
+				string[] fileSignatures = new string[inputcnt];
+				string signatureList = "";
 				for (int i = 0; i < inputcnt; i++)
 				{
 					if (i > 0)
 					{
-						text12 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
-						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+						signatureList += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						this.WriteUtf8Text(tagStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
-					array11[i] = this.SignFileWithSha1(array[i].ToString(), bAttach);
-					ShowLog(array[i].ToString());
-					text12 += array11[i];
-					this.WriteUtf8Text(fileStream, array11[i]);
+					fileSignatures[i] = this.SignFileWithSha1(srcFiles[i].ToString(), bAttach);
+					ShowLog(srcFiles[i].ToString());
+					signatureList += fileSignatures[i];
+					this.WriteUtf8Text(tagStream, fileSignatures[i]);
 				}
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87488));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85672), NorvoBex.ComFunction.HashString(text12));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85724), certinfo);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85766), certContext);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85808), certSn);
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87540));
-				string text13 = "";
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(87488));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85672), NorvoBex.ComFunction.HashString(signatureList));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85724), certinfo);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85766), certContext);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85808), certSn);
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(87540));
+				string encryptedKeyList = "";
 				for (int i = 0; i < inputcnt; i++)
 				{
 					if (i > 0)
 					{
-						text13 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
-						this.WriteUtf8Text(fileStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
+						encryptedKeyList += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						this.WriteUtf8Text(tagStream, NorvoBex.ComFunction.SPLITSTR_FILE_MULTI);
 					}
-					text13 += array4[i];
-					this.WriteUtf8Text(fileStream, array4[i]);
+					encryptedKeyList += encryptedKeys[i];
+					this.WriteUtf8Text(tagStream, encryptedKeys[i]);
 				}
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(87578));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85870), NorvoBex.ComFunction.HashString(text13));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85914), companyCode);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85938), contract);
-				string text15 = this.GetCertUnitName();
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85966), text15);
-				string text16 = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86028), text16);
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(87578));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85870), NorvoBex.ComFunction.HashString(encryptedKeyList));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85914), companyCode);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85938), contract);
+				string unitName = this.GetCertUnitName();
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(85966), unitName);
+				string createTime = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86028), createTime);
 				text = this.GetCurrentMachineKey();
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86052), text);
-				text = text16 + text;
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86052), text);
+				text = createTime + text;
 				text = NorvoBex.ComFunction.HashString(text);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86076), text);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86108), appSn2);
-				text = text16 + appSn2;
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86076), text);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86108), appSn2);
+				text = createTime + appSn2;
 				text = NorvoBex.ComFunction.HashString(text);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86126), text);
-				string text17 = "";
-				string s = "";
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86126), text);
+				string keyHashes = "";
+				string fileHashes = "";
 				for (int i = 0; i < inputcnt; i++)
 				{
 					ShowLog(StringResources.StringTable.GetString2(83508));
-					s += NorvoBex.ComFunction.HashString(File.ReadAllBytes(array[i]), NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+					fileHashes += NorvoBex.ComFunction.HashString(File.ReadAllBytes(srcFiles[i]), NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 					ShowLog(StringResources.StringTable.GetString2(83484));
-					text17 += NorvoBex.ComFunction.HashStringNew(array3[i]);
+					keyHashes += NorvoBex.ComFunction.HashStringNew(sessionKeys[i]);
 					if (i + 1 < inputcnt)
 					{
-						s += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
-						text17 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						fileHashes += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						keyHashes += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 					}
 				}
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86162), text17 + StringResources.StringTable.GetString2(86152) + s);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86162), keyHashes + StringResources.StringTable.GetString2(86152) + fileHashes);
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(86180),94m);
-				string value2 = NorvoBex.ComFunction.HashFile(path, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				if (File.Exists(path))
+				string cipherHash = NorvoBex.ComFunction.HashFile(cipherPath, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				if (File.Exists(cipherPath))
 				{
-					File.Delete(path);
+					File.Delete(cipherPath);
 				}
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), StringResources.StringTable.GetString2(86264));
-				string data = value2 + StringResources.StringTable.GetString2(68794) + text12 + StringResources.StringTable.GetString2(68794) + companyCode + StringResources.StringTable.GetString2(68794) + contract + StringResources.StringTable.GetString2(68794) + text15 + StringResources.StringTable.GetString2(86272);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), this.EncryptStr(StringResources.StringTable.GetString2(86306), data));
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86356), extendedParas);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86376), themeInfo);
-				text = text16 + extendedParas + themeInfo;
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86230), cipherHash);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86244), StringResources.StringTable.GetString2(86264));
+				string summary = cipherHash + StringResources.StringTable.GetString2(68794) + signatureList + StringResources.StringTable.GetString2(68794) + companyCode + StringResources.StringTable.GetString2(68794) + contract + StringResources.StringTable.GetString2(68794) + unitName + StringResources.StringTable.GetString2(86272);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86338), this.EncryptStr(StringResources.StringTable.GetString2(86306), summary));
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86356), extendedParas);
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86376), themeInfo);
+				text = createTime + extendedParas + themeInfo;
 				text = NorvoBex.ComFunction.HashString(text);
-				this.WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86402), text);
-				this.WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(86436));
-				fileStream.Flush();
-				fileStream.Close();
+				this.WriteXmlSection(tagStream, StringResources.StringTable.GetString2(86402), text);
+				this.WriteUtf8Text(tagStream, StringResources.StringTable.GetString2(86436));
+				tagStream.Flush();
+				tagStream.Close();
 				ShowLog(StringResources.StringTable.GetString2(86458));
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(86494), 95m);
 				text = string.Format(StringResources.StringTable.GetString2(86538));
@@ -464,11 +464,11 @@ namespace CaContracts
 				{
 					try
 					{
-						ShowLog(StringResources.StringTable.GetString2(86568) + text8);
-						if (File.Exists(text8))
+						ShowLog(StringResources.StringTable.GetString2(86568) + certCachePath);
+						if (File.Exists(certCachePath))
 						{
 							ShowLog(StringResources.StringTable.GetString2(86582));
-							string savedCert = File.ReadAllText(text8);
+							string savedCert = File.ReadAllText(certCachePath);
 							if (certContext != savedCert)
 							{
 								ShowLog(StringResources.StringTable.GetString2(86608));
@@ -492,40 +492,40 @@ namespace CaContracts
 
 				NorvoBex.CABase.UpdateProgressBar(StringResources.StringTable.GetString2(86836), 100m);
 				ShowLog(StringResources.StringTable.GetString2(86890));
-				string[] array12 = new string[inputcnt];
-				string text18 = "";
-				string text19 = "";
+				string[] decryptedFiles = new string[inputcnt];
+				string decryptedList = "";
+				string sessionKeyList = "";
 				for (int i = 0; i < inputcnt; i++)
 				{
-					string text20 = outputfile + i.ToString() + StringResources.StringTable.GetString2(86910);
-					array12[i] = text20;
-					text18 += text20;
-					text19 += array3[i];
+					string decryptedPath = outputfile + i.ToString() + StringResources.StringTable.GetString2(86910);
+					decryptedFiles[i] = decryptedPath;
+					decryptedList += decryptedPath;
+					sessionKeyList += sessionKeys[i];
 					if (i != inputcnt - 1)
 					{
-						text18 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
-						text19 += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						decryptedList += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
+						sessionKeyList += NorvoBex.ComFunction.SPLITSTR_FILE_MULTI;
 					}
 				}
-				ShowLog(StringResources.StringTable.GetString2(87622) + outputfile + StringResources.StringTable.GetString2(87656) + text18 + StringResources.StringTable.GetString2(87690) + inputcnt.ToString());
-				if (this.DecryptFileEx(outputfile, text18, text19, inputcnt, null))
+				ShowLog(StringResources.StringTable.GetString2(87622) + outputfile + StringResources.StringTable.GetString2(87656) + decryptedList + StringResources.StringTable.GetString2(87690) + inputcnt.ToString());
+				if (this.DecryptFileEx(outputfile, decryptedList, sessionKeyList, inputcnt, null))
 				{
 					ShowLog(StringResources.StringTable.GetString2(86922));
-					string text21 = "";
+					string verifyResult = "";
 					bool allVerified = true;
 					for (int i = 0; i < inputcnt; i++)
 					{
-						text21 = this.FileVerify(array12[i], certSn, array11[i].ToString(), bAttach, null, 0, 1);
-						if (text21 == StringResources.StringTable.GetString2(11324))
+						verifyResult = this.FileVerify(decryptedFiles[i], certSn, fileSignatures[i].ToString(), bAttach, null, 0, 1);
+						if (verifyResult == StringResources.StringTable.GetString2(11324))
 						{
-							File.Delete(array12[i]);
+							File.Delete(decryptedFiles[i]);
 						}
 						else
 						{
 							allVerified = false;
 						}
 					}
-					if (allVerified && text21 == StringResources.StringTable.GetString2(11324))
+					if (allVerified && verifyResult == StringResources.StringTable.GetString2(11324))
 					{
 						text = string.Format(StringResources.StringTable.GetString2(87742));
 						ShowLog(text);

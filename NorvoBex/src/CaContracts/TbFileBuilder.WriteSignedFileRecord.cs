@@ -16,10 +16,10 @@ internal abstract partial class TbFileBuilder : CABase {
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteSignedFileRecord(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string certpem, string EncRegisterCode, string EncReceiveCode, string sealImg, int TimeStampLocation, string TsaId, string Txid, string ApplySite, string DownLoadURL, string DownLoadURLCert, string DownLoadReceiveCertURL, string RecordTime)
 {
-	FileStream fileStream = null;
-	FileStream fileStream2 = null;
-	FileStream fileStream3 = null;
-	string text = null;
+	FileStream recordStream = null;
+	FileStream sideStream = null;
+	FileStream sourceStream = null;
+	string sidePath = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288));
@@ -30,96 +30,96 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(91900) + TempPath);
-		text = TempPath + StringResources.StringTable.GetString2(84834);
-		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		sidePath = TempPath + StringResources.StringTable.GetString2(84834);
+		recordStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
 		// The side file gets exactly the same Base64 bytes as the record body, so that its hash
 		// further down matches the encoded payload and not the raw source file.
-		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		sideStream = File.Open(sidePath, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(91932));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92064), RegisterCode);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(84862));
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(91932));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92064), RegisterCode);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
 		string text2 = string.Format(StringResources.StringTable.GetString2(92080));
 		ShowLog(text2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92146));
-		byte[] array = new byte[777];
-		byte[] array2 = new byte[1200];
-		int num = 0;
-		int num2 = 0;
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92146));
+		byte[] readBuffer = new byte[777];
+		byte[] base64Buffer = new byte[1200];
+		int readCount = 0;
+		int totalRead = 0;
 		long length = new FileInfo(FilePath).Length;
-		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+		sourceStream = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
 			// Read at most 768 bytes per pass, a multiple of 3, so every chunk except the last
 			// encodes to Base64 with no padding and the chunks can be joined into one valid Base64
 			// stream. For example, 768 bytes give exactly 1024 output characters, which fits in
 			// the 1200-byte buffer.
-			num = fileStream3.Read(array, 0, 768);
-			if (num == 0)
+			readCount = sourceStream.Read(readBuffer, 0, 768);
+			if (readCount == 0)
 			{
 				break;
 			}
-			num2 += num;
-			num = ComFunction.Base64Enc(array, array2, num);
-			fileStream.Write(array2, 0, num);
-			fileStream2.Write(array2, 0, num);
+			totalRead += readCount;
+			readCount = ComFunction.Base64Enc(readBuffer, base64Buffer, readCount);
+			recordStream.Write(base64Buffer, 0, readCount);
+			sideStream.Write(base64Buffer, 0, readCount);
 			// Stops once the byte count taken from FileInfo has been read, so bytes added to the
 			// file after the length was taken are not encoded. A short read only loops again until
 			// this count or end of file is reached.
-			if (num2 >= length)
+			if (totalRead >= length)
 			{
 				break;
 			}
 		}
-		fileStream3.Close();
-		fileStream2.Close();
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92180));
+		sourceStream.Close();
+		sideStream.Close();
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92180));
 		text2 = string.Format(StringResources.StringTable.GetString2(91234));
 		ShowLog(text2);
 		// The four Replace calls strip the PEM armor strings and line breaks, so only the bare
 		// Base64 body goes into the section. The same stripping is used for EncRegisterCode below.
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91288), certpem.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(91288), certpem.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
 			.Replace(StringResources.StringTable.GetString2(80346), ""));
 		text2 = string.Format(StringResources.StringTable.GetString2(91316));
 		ShowLog(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85724), EncRegisterCode.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85724), EncRegisterCode.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
 			.Replace(StringResources.StringTable.GetString2(80346), ""));
 		text2 = string.Format(StringResources.StringTable.GetString2(91384));
 		ShowLog(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92220), EncReceiveCode);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92220), EncReceiveCode);
 		// When sealImg is null the seal section is left out entirely, but an empty string still
 		// writes an empty section.
 		if (sealImg != null)
 		{
-			WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92262), sealImg);
+			WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92262), sealImg);
 		}
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91542), TimeStampLocation.ToString());
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85914), TsaId);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85938), Txid);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85966), ApplySite);
-		string value = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86028), value);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86108), DownLoadURL);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), DownLoadURLCert);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(91542), TimeStampLocation.ToString());
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85914), TsaId);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85938), Txid);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85966), ApplySite);
+		string createTime = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86028), createTime);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86108), DownLoadURL);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86244), DownLoadURLCert);
 		// The side file has to be closed before it is hashed and then deleted. On an exception
 		// the streams are closed and the side file is removed when the method exits.
-		string value2 = ComFunction.HashFile(text, EpCreateTBFileHashMode.SHA1);
-		File.Delete(text);
+		string sideFileHash = ComFunction.HashFile(sidePath, EpCreateTBFileHashMode.SHA1);
+		File.Delete(sidePath);
 		// The check value is computed from EncReceiveCode exactly as passed in, not from any
 		// trimmed form of it. A receiver has to use the same input to verify it.
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), EncReceiveCode));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86376), DownLoadReceiveCertURL);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), EncReceiveCode));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86230), sideFileHash);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86376), DownLoadReceiveCertURL);
 		// The final hash joins the timestamp written into the record with the receive-cert URL, so
 		// both must be written unchanged for the hash to verify. Changing the timestamp format
 		// changes this hash.
-		text2 = value + DownLoadReceiveCertURL;
+		text2 = createTime + DownLoadReceiveCertURL;
 		text2 = ComFunction.HashString(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86402), text2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92312));
-		fileStream.Flush();
-		fileStream.Close();
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86402), text2);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92312));
+		recordStream.Flush();
+		recordStream.Close();
 		ShowLog(StringResources.StringTable.GetString2(92338));
 		return 1;
 	}
@@ -129,7 +129,7 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 	}
 	finally
 	{
-		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+		ReleaseRecordFiles(sideStream != null ? sidePath : null, sourceStream, sideStream, recordStream);
 	}
 	return 0;
 }
@@ -137,10 +137,10 @@ public int WriteSignedFileRecord(string FilePath, string TempPath, string Regist
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteTimestampedFileRecord(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string pemSelfSignCert, string csbcXmlData, string sealImg, string cszy, string bcsd, string appSystemName, string beginCret, string endCret)
 {
-	FileStream fileStream = null;
-	FileStream fileStream2 = null;
-	FileStream fileStream3 = null;
-	string text = null;
+	FileStream recordStream = null;
+	FileStream sideStream = null;
+	FileStream sourceStream = null;
+	string sidePath = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288) + DateTime.Now.ToString());
@@ -149,71 +149,71 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(92442) + TempPath + DateTime.Now.ToString());
-		text = TempPath + StringResources.StringTable.GetString2(84834);
-		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
-		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		sidePath = TempPath + StringResources.StringTable.GetString2(84834);
+		recordStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		sideStream = File.Open(sidePath, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92476));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92608), RegisterCode);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(84862));
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92476));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92608), RegisterCode);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
 		string text2 = string.Format(StringResources.StringTable.GetString2(92624) + DateTime.Now.ToString());
 		ShowLog(text2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92690));
-		byte[] array = new byte[777];
-		byte[] array2 = new byte[1200];
-		int num = 0;
-		int num2 = 0;
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92690));
+		byte[] readBuffer = new byte[777];
+		byte[] base64Buffer = new byte[1200];
+		int readCount = 0;
+		int totalRead = 0;
 		long length = new FileInfo(FilePath).Length;
-		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+		sourceStream = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
-			num = fileStream3.Read(array, 0, 768);
-			if (num == 0)
+			readCount = sourceStream.Read(readBuffer, 0, 768);
+			if (readCount == 0)
 			{
 				break;
 			}
-			num2 += num;
-			num = ComFunction.Base64Enc(array, array2, num);
-			fileStream.Write(array2, 0, num);
-			fileStream2.Write(array2, 0, num);
-			if (num2 >= length)
+			totalRead += readCount;
+			readCount = ComFunction.Base64Enc(readBuffer, base64Buffer, readCount);
+			recordStream.Write(base64Buffer, 0, readCount);
+			sideStream.Write(base64Buffer, 0, readCount);
+			if (totalRead >= length)
 			{
 				break;
 			}
 		}
-		fileStream3.Close();
-		fileStream2.Close();
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92724));
+		sourceStream.Close();
+		sideStream.Close();
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92724));
 		text2 = string.Format(StringResources.StringTable.GetString2(91234) + DateTime.Now.ToString());
 		ShowLog(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91288), pemSelfSignCert.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(91288), pemSelfSignCert.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
 			.Replace(StringResources.StringTable.GetString2(80346), ""));
 		text2 = string.Format(StringResources.StringTable.GetString2(92764) + DateTime.Now.ToString());
 		ShowLog(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92830), csbcXmlData);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92830), csbcXmlData);
 		if (sealImg != null)
 		{
 			text2 = string.Format(StringResources.StringTable.GetString2(92872) + DateTime.Now.ToString());
 			ShowLog(text2);
-			WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92946), sealImg);
+			WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92946), sealImg);
 		}
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85914), cszy);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85938), bcsd);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85966), appSystemName);
-		string value = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86028), value);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86108), beginCret);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), endCret);
-		string value2 = ComFunction.HashFile(text, EpCreateTBFileHashMode.SHA1);
-		File.Delete(text);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85914), cszy);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85938), bcsd);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85966), appSystemName);
+		string createTime = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86028), createTime);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86108), beginCret);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86244), endCret);
+		string sideFileHash = ComFunction.HashFile(sidePath, EpCreateTBFileHashMode.SHA1);
+		File.Delete(sidePath);
 		// The check value here comes from csbcXmlData, so editing that data after this call
 		// invalidates the record.
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92996));
-		fileStream.Flush();
-		fileStream.Close();
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86230), sideFileHash);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92996));
+		recordStream.Flush();
+		recordStream.Close();
 		ShowLog(StringResources.StringTable.GetString2(93022));
 		return 1;
 	}
@@ -223,7 +223,7 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 	}
 	finally
 	{
-		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+		ReleaseRecordFiles(sideStream != null ? sidePath : null, sourceStream, sideStream, recordStream);
 	}
 	return 0;
 }
@@ -231,10 +231,10 @@ public int WriteTimestampedFileRecord(string FilePath, string TempPath, string R
 [MethodImpl(MethodImplOptions.NoInlining)]
 public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, string RegisterCode, string ReceiveCode, string pemSelfSignCert, string csbcXmlData, string sealImg, string cszy, string bcsd, string appSystemName, string beginCret, string endCret, string pdfText, string bizTitle)
 {
-	FileStream fileStream = null;
-	FileStream fileStream2 = null;
-	FileStream fileStream3 = null;
-	string text = null;
+	FileStream recordStream = null;
+	FileStream sideStream = null;
+	FileStream sourceStream = null;
+	string sidePath = null;
 	try
 	{
 		ShowLog(StringResources.StringTable.GetString2(83288) + DateTime.Now.ToString());
@@ -243,77 +243,77 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 			return 0;
 		}
 		ShowLog(StringResources.StringTable.GetString2(92442) + TempPath + DateTime.Now.ToString());
-		text = TempPath + StringResources.StringTable.GetString2(84834);
-		fileStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
-		fileStream2 = File.Open(text, FileMode.Create, FileAccess.Write);
+		sidePath = TempPath + StringResources.StringTable.GetString2(84834);
+		recordStream = File.Open(TempPath, FileMode.Create, FileAccess.Write);
+		sideStream = File.Open(sidePath, FileMode.Create, FileAccess.Write);
 		ShowLog(StringResources.StringTable.GetString2(84846));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(84862));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92476));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92608), RegisterCode);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(84862));
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92476));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92608), RegisterCode);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85168), ReceiveCode);
 		string text2 = string.Format(StringResources.StringTable.GetString2(92624) + DateTime.Now.ToString());
 		ShowLog(text2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92690));
-		byte[] array = new byte[777];
-		byte[] array2 = new byte[1200];
-		int num = 0;
-		int num2 = 0;
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92690));
+		byte[] readBuffer = new byte[777];
+		byte[] base64Buffer = new byte[1200];
+		int readCount = 0;
+		int totalRead = 0;
 		long length = new FileInfo(FilePath).Length;
-		fileStream3 = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+		sourceStream = File.Open(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		while (true)
 		{
-			num = fileStream3.Read(array, 0, 768);
-			if (num == 0)
+			readCount = sourceStream.Read(readBuffer, 0, 768);
+			if (readCount == 0)
 			{
 				break;
 			}
-			num2 += num;
-			num = ComFunction.Base64Enc(array, array2, num);
-			fileStream.Write(array2, 0, num);
-			fileStream2.Write(array2, 0, num);
-			if (num2 >= length)
+			totalRead += readCount;
+			readCount = ComFunction.Base64Enc(readBuffer, base64Buffer, readCount);
+			recordStream.Write(base64Buffer, 0, readCount);
+			sideStream.Write(base64Buffer, 0, readCount);
+			if (totalRead >= length)
 			{
 				break;
 			}
 		}
-		fileStream3.Close();
-		fileStream2.Close();
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92724));
+		sourceStream.Close();
+		sideStream.Close();
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92724));
 		text2 = string.Format(StringResources.StringTable.GetString2(91234) + DateTime.Now.ToString());
 		ShowLog(text2);
 		// pdfText is written raw, with no escaping, between the fixed opening and closing strings.
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(91682) + pdfText + StringResources.StringTable.GetString2(91730));
-		WriteUtf8Text(fileStream, pemSelfSignCert.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(91682) + pdfText + StringResources.StringTable.GetString2(91730));
+		WriteUtf8Text(recordStream, pemSelfSignCert.Replace(StringResources.StringTable.GetString2(82702), "").Replace(StringResources.StringTable.GetString2(82760), "").Replace(StringResources.StringTable.GetString2(80340), "")
 			.Replace(StringResources.StringTable.GetString2(80346), ""));
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(91738));
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(91738));
 		text2 = string.Format(StringResources.StringTable.GetString2(92764) + DateTime.Now.ToString());
 		ShowLog(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92830), csbcXmlData);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92830), csbcXmlData);
 		if (sealImg != null)
 		{
 			text2 = string.Format(StringResources.StringTable.GetString2(92872) + DateTime.Now.ToString());
 			ShowLog(text2);
-			WriteXmlSection(fileStream, StringResources.StringTable.GetString2(92946), sealImg);
+			WriteXmlSection(recordStream, StringResources.StringTable.GetString2(92946), sealImg);
 		}
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85914), cszy);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85938), bcsd);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(85966), appSystemName);
-		string value = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86028), value);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86108), beginCret);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86244), endCret);
-		string value2 = ComFunction.HashFile(text, EpCreateTBFileHashMode.SHA1);
-		File.Delete(text);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(86230), value2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91776), bizTitle);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85914), cszy);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85938), bcsd);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(85966), appSystemName);
+		string createTime = DateTime.Now.ToString(StringResources.StringTable.GetString2(85986));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86028), createTime);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86108), beginCret);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86244), endCret);
+		string sideFileHash = ComFunction.HashFile(sidePath, EpCreateTBFileHashMode.SHA1);
+		File.Delete(sidePath);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86338), EncryptStr(StringResources.StringTable.GetString2(86306), csbcXmlData));
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(86230), sideFileHash);
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(91776), bizTitle);
 		// As in the signed record, this hash is tied to the exact timestamp string written above.
-		text2 = value + bizTitle;
+		text2 = createTime + bizTitle;
 		text2 = ComFunction.HashString(text2);
-		WriteXmlSection(fileStream, StringResources.StringTable.GetString2(91804), text2);
-		WriteUtf8Text(fileStream, StringResources.StringTable.GetString2(92996));
-		fileStream.Flush();
-		fileStream.Close();
+		WriteXmlSection(recordStream, StringResources.StringTable.GetString2(91804), text2);
+		WriteUtf8Text(recordStream, StringResources.StringTable.GetString2(92996));
+		recordStream.Flush();
+		recordStream.Close();
 		ShowLog(StringResources.StringTable.GetString2(93022));
 		return 1;
 	}
@@ -323,7 +323,7 @@ public int WriteTimestampedFileRecordWithSeal(string FilePath, string TempPath, 
 	}
 	finally
 	{
-		ReleaseRecordFiles(fileStream2 != null ? text : null, fileStream3, fileStream2, fileStream);
+		ReleaseRecordFiles(sideStream != null ? sidePath : null, sourceStream, sideStream, recordStream);
 	}
 	return 0;
 }
@@ -392,17 +392,17 @@ private string WriteCertToTempFile(string pemCert)
 		ShowLog(StringResources.StringTable.GetString2(80412));
 		return "";
 	}
-	string text = "";
-	string text2 = Application.StartupPath + StringResources.StringTable.GetString2(80438);
-	RecreateDirectory(text2, replace: false);
+	string certFilePath = "";
+	string certDir = Application.StartupPath + StringResources.StringTable.GetString2(80438);
+	RecreateDirectory(certDir, replace: false);
 	X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(pemCert));
 	string serialNumber = x509Certificate.SerialNumber;
-	text = text2 + StringResources.StringTable.GetString2(80472) + serialNumber + StringResources.StringTable.GetString2(80478);
+	certFilePath = certDir + StringResources.StringTable.GetString2(80472) + serialNumber + StringResources.StringTable.GetString2(80478);
 	try
 	{
-		if (File.Exists(text))
+		if (File.Exists(certFilePath))
 		{
-			File.Delete(text);
+			File.Delete(certFilePath);
 		}
 	}
 	catch (Exception)
@@ -418,11 +418,11 @@ private string WriteCertToTempFile(string pemCert)
 	}
 	// Opens in append mode, but any existing file was deleted above, so the file holds only this
 	// certificate.
-	FileStream fileStream = File.Open(text, FileMode.Append, FileAccess.Write);
+	FileStream certStream = File.Open(certFilePath, FileMode.Append, FileAccess.Write);
 	byte[] bytes = Encoding.UTF8.GetBytes(pemCert);
-	fileStream.Write(bytes, 0, bytes.Length);
-	fileStream.Close();
-	return text;
+	certStream.Write(bytes, 0, bytes.Length);
+	certStream.Close();
+	return certFilePath;
 }
 
 [MethodImpl(MethodImplOptions.NoInlining)]
@@ -430,7 +430,7 @@ private string WriteCertToTempFile(string pemCert)
 public override bool CheckZBRCerType(string pemCert)
 {
 	X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(pemCert));
-	string text = "";
+	string keyUsages = "";
 	foreach (X509Extension extension in certificate.Extensions)
 	{
 		if (extension.Oid.Value == StringResources.StringTable.GetString2(80824))
@@ -438,10 +438,10 @@ public override bool CheckZBRCerType(string pemCert)
 			X509KeyUsageExtension x509KeyUsageExtension = (X509KeyUsageExtension)extension;
 			ShowLog(StringResources.StringTable.GetString2(93166) + x509KeyUsageExtension.KeyUsages.ToString());
 			// If the extension appears more than once, the last one decides.
-			text = x509KeyUsageExtension.KeyUsages.ToString();
+			keyUsages = x509KeyUsageExtension.KeyUsages.ToString();
 		}
 	}
-	if (!text.ToUpper().Contains(StringResources.StringTable.GetString2(80868)) && !text.ToUpper().Contains(StringResources.StringTable.GetString2(93190)))
+	if (!keyUsages.ToUpper().Contains(StringResources.StringTable.GetString2(80868)) && !keyUsages.ToUpper().Contains(StringResources.StringTable.GetString2(93190)))
 	{
 		ShowLog(StringResources.StringTable.GetString2(93226) + pemCert);
 		return false;

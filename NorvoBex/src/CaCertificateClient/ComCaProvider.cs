@@ -130,12 +130,12 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetCertUnitName()
 		{
-			string text;
+			string unitName;
 			try
 			{
-				byte[] array = null;
-				uint num = 0U;
-				short num2 = 20;
+				byte[] infoBuffer = null;
+				uint infoLength = 0U;
+				short infoType = 20;
 				if (string.IsNullOrEmpty(this.certHex))
 				{
 					this.certHex = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
@@ -145,30 +145,30 @@ namespace CaCertificateClient
 					}).ToString();
 				}
 				int nDevice = 1;
-				short num3 = ComCaProvider.GetStrCertInfo(this.certHex, num2, array, ref num, nDevice);
-				if (num3 != 0)
+				short returnCode = ComCaProvider.GetStrCertInfo(this.certHex, infoType, infoBuffer, ref infoLength, nDevice);
+				if (returnCode != 0)
 				{
-					text = "";
+					unitName = "";
 				}
 				else
 				{
-					array = new byte[(int)num];
-					num3 = ComCaProvider.GetStrCertInfo(this.certHex, num2, array, ref num, nDevice);
-					byte[] array2 = new byte[(int)num];
-					for (int i = 0; i < (int)num; i++)
+					infoBuffer = new byte[(int)infoLength];
+					returnCode = ComCaProvider.GetStrCertInfo(this.certHex, infoType, infoBuffer, ref infoLength, nDevice);
+					byte[] infoBytes = new byte[(int)infoLength];
+					for (int i = 0; i < (int)infoLength; i++)
 					{
-						array2[i] = array[i];
+						infoBytes[i] = infoBuffer[i];
 					}
-					string s = Encoding.Default.GetString(array2).Trim();
-					text = s;
+					string infoText = Encoding.Default.GetString(infoBytes).Trim();
+					unitName = infoText;
 				}
 			}
 			catch (Exception ex)
 			{
 				this.WriteLog(CABase.LogLevel.Error, StringTable.uxNGTSVKIAB(1567038) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(1566750) + ex.StackTrace);
-				text = "";
+				unitName = "";
 			}
-			return text;
+			return unitName;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -246,12 +246,12 @@ namespace CaCertificateClient
 			{
 				hex += StringTable.uxNGTSVKIAB(1204);
 			}
-			byte[] array = new byte[hex.Length / 2];
-			for (int i = 0; i < array.Length; i++)
+			byte[] bytes = new byte[hex.Length / 2];
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				array[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
+				bytes[i] = Convert.ToByte(hex.Substring(i * 2, 2), 16);
 			}
-			return array;
+			return bytes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -269,7 +269,7 @@ namespace CaCertificateClient
 					}
 					this.isLoggedIn = true;
 				}
-				int num = this.GetDataLength(data);
+				int dataLength = this.GetDataLength(data);
 				Type type = comClient.GetType();
 				string name = StringTable.uxNGTSVKIAB(1567198);
 				BindingFlags invokeAttr = BindingFlags.InvokeMethod | BindingFlags.IgnoreCase;
@@ -278,13 +278,13 @@ namespace CaCertificateClient
 				{
 					this.certHandle,
 					data,
-					num,
+					dataLength,
 					0
 				};
-				string text = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
+				string signature = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
 				if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 				{
-					result = text;
+					result = signature;
 				}
 				else
 				{
@@ -368,12 +368,12 @@ namespace CaCertificateClient
 			string result;
 			try
 			{
-				string text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				string encryptCertHex = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566994), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 				{
 					this.certHandle,
 					1
 				}).ToString();
-				byte[] data = this.HexToBytes(text);
+				byte[] data = this.HexToBytes(encryptCertHex);
 				result = Convert.ToBase64String(data);
 			}
 			catch (Exception ex)
@@ -387,43 +387,43 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string data, string certFilePath)
 		{
-			bool flag = !this.OpenCertificate(false, 2);
+			bool openFailed = !this.OpenCertificate(false, 2);
 			string result;
-			if (flag)
+			if (openFailed)
 			{
 				result = "";
 			}
 			else
 			{
-				int num = -1;
-				int num2 = -1;
-				string text = "";
+				int dataLength = -1;
+				int certLength = -1;
+				string recipientCert = "";
 				if (File.Exists(certFilePath))
 				{
 					this.ShowLog(StringTable.uxNGTSVKIAB(1567518));
-					string text2 = File.ReadAllText(certFilePath).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
-					text2 = text2.Replace(StringTable.uxNGTSVKIAB(864), "");
-					text2 = text2.Replace(StringTable.uxNGTSVKIAB(870), "");
+					string certText = File.ReadAllText(certFilePath).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
+					certText = certText.Replace(StringTable.uxNGTSVKIAB(864), "");
+					certText = certText.Replace(StringTable.uxNGTSVKIAB(870), "");
 					try
 					{
-						text = this.BytesToHex(Convert.FromBase64String(text2));
-						num = this.GetDataLength(data);
-						text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567550), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						recipientCert = this.BytesToHex(Convert.FromBase64String(certText));
+						dataLength = this.GetDataLength(data);
+						recipientCert = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567550), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 						{
-							text,
+							recipientCert,
 							7
 						}).ToString();
-						num2 = this.GetDataLength(text);
-						string text3 = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						certLength = this.GetDataLength(recipientCert);
+						string envelope = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 						{
 							this.certHandle,
-							text,
-							num2,
+							recipientCert,
+							certLength,
 							data,
-							num,
+							dataLength,
 							0
 						}).ToString();
-						result = text3;
+						result = envelope;
 					}
 					catch (Exception ex)
 					{
@@ -436,24 +436,24 @@ namespace CaCertificateClient
 					this.ShowLog(StringTable.uxNGTSVKIAB(1567676));
 					try
 					{
-						num = this.GetDataLength(data);
-						text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						dataLength = this.GetDataLength(data);
+						recipientCert = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566906), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 						{
 							this.certHandle,
 							1,
 							7
 						}).ToString();
-						num2 = this.GetDataLength(text);
-						string text4 = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+						certLength = this.GetDataLength(recipientCert);
+						string envelope = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567602), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 						{
 							this.certHandle,
-							text,
-							num2,
+							recipientCert,
+							certLength,
 							data,
-							num,
+							dataLength,
 							0
 						}).ToString();
-						result = text4;
+						result = envelope;
 					}
 					catch (Exception ex2)
 					{
@@ -468,15 +468,15 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string BytesToHex(byte[] bytes)
 		{
-			string text = "";
+			string hex = "";
 			if (bytes != null)
 			{
 				for (int i = 0; i < bytes.Length; i++)
 				{
-					text += bytes[i].ToString(StringTable.uxNGTSVKIAB(7154));
+					hex += bytes[i].ToString(StringTable.uxNGTSVKIAB(7154));
 				}
 			}
-			return text;
+			return hex;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -494,15 +494,15 @@ namespace CaCertificateClient
 					}
 					this.isLoggedIn = true;
 				}
-				int num = this.GetDataLength(data);
-				string text = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567742), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
+				int dataLength = this.GetDataLength(data);
+				string plainKey = comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1567742), BindingFlags.InvokeMethod | BindingFlags.IgnoreCase, null, comClient, new object[]
 				{
 					this.certHandle,
 					data,
-					num,
+					dataLength,
 					0
 				}).ToString();
-				result = text;
+				result = plainKey;
 			}
 			catch (Exception ex)
 			{
@@ -581,10 +581,10 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath + StringTable.uxNGTSVKIAB(42144);
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(42150) + text + StringTable.uxNGTSVKIAB(1578488));
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			string basePath = HttpContext.Current.Request.ApplicationPath + StringTable.uxNGTSVKIAB(42144);
+			js.AppendLine(StringTable.uxNGTSVKIAB(42150) + basePath + StringTable.uxNGTSVKIAB(1578488));
+			return js;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

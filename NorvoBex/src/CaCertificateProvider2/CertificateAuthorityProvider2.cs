@@ -81,10 +81,10 @@ namespace CaCertificateProvider2
       this.certificateCollection.Quiet = 1;
       this.certificateCollection.CF_KeyUsage = 32;
       this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-      int num = this.certificateCollection.Load();
-      if (num == 0)
+      int certCount = this.certificateCollection.Load();
+      if (certCount == 0)
         return false;
-      if (num == 1)
+      if (certCount == 1)
       {
         this.signCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.GetAt(0);
         return true;
@@ -101,10 +101,10 @@ namespace CaCertificateProvider2
       this.certificateCollection.Quiet = 1;
       this.certificateCollection.CF_KeyUsage = 16;
       this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-      int num = this.certificateCollection.Load();
-      if (num == 0)
+      int certCount = this.certificateCollection.Load();
+      if (certCount == 0)
         return false;
-      if (num == 1)
+      if (certCount == 1)
       {
         this.encryptCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.GetAt(0);
         return true;
@@ -264,17 +264,17 @@ namespace CaCertificateProvider2
     {
       try
       {
-        string str = StringTable.StringTable.GetString2(11324);
+        string verifyResult = StringTable.StringTable.GetString2(11324);
         if (this.certificateCollection == null)
         {
           this.certificateCollection = new CertificateLib.CertificateCollectionXClass();
         }
         CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certificate);
         if (((object) verifyCertificate.PKCS1Verify((object) signature, (object) data)).ToString() == StringTable.StringTable.GetString2(69826))
-          str = StringTable.StringTable.GetString2(69826);
+          verifyResult = StringTable.StringTable.GetString2(69826);
         else
-          str = this.VerifyWithComponent(data, certificate, signature);
-        return str;
+          verifyResult = this.VerifyWithComponent(data, certificate, signature);
+        return verifyResult;
       }
       catch (Exception ex)
       {
@@ -295,14 +295,14 @@ namespace CaCertificateProvider2
       {
         (object) 0
       });
-      object obj = this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(293350), BindingFlags.InvokeMethod, null, this.verifyComObject, new object[4]
+      object verifyReturn = this.verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(293350), BindingFlags.InvokeMethod, null, this.verifyComObject, new object[4]
       {
         (object) data,
         (object) certificate,
         (object) signature,
         (object) 1
       });
-      return obj == null || !(obj.ToString() == StringTable.StringTable.GetString2(69826)) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
+      return verifyReturn == null || !(verifyReturn.ToString() == StringTable.StringTable.GetString2(69826)) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -324,17 +324,17 @@ namespace CaCertificateProvider2
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override string GetEncryptSK(string key, string certificatePath)
     {
-      string str1 = "";
+      string envelope = "";
       if (System.IO.File.Exists(certificatePath))
       {
         try
         {
           this.ShowLog(StringTable.StringTable.GetString2(1475838));
-          string str2 = System.IO.File.ReadAllText(certificatePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-          string str3 = str2.Replace(StringTable.StringTable.GetString2(80340), "");
-          string str4 = str3.Replace(StringTable.StringTable.GetString2(80346), "");
-          CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(str4);
-          str1 = fileCertificate.EnvSeal((object) key);
+          string certText = System.IO.File.ReadAllText(certificatePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+          string str3 = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+          string certBase64 = str3.Replace(StringTable.StringTable.GetString2(80346), "");
+          CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass) this.certificateCollection.CreateCertificateBase64(certBase64);
+          envelope = fileCertificate.EnvSeal((object) key);
         }
         catch (Exception ex)
         {
@@ -349,7 +349,7 @@ namespace CaCertificateProvider2
           this.ShowLog(StringTable.StringTable.GetString2(1475904));
           if (this.encryptCertificate == null)
             this.LoadEncryptionCertificate();
-          str1 = this.encryptCertificate.EnvSeal((object) key);
+          envelope = this.encryptCertificate.EnvSeal((object) key);
         }
         catch (Exception ex)
         {
@@ -357,7 +357,7 @@ namespace CaCertificateProvider2
           return "";
         }
       }
-      return str1;
+      return envelope;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -365,18 +365,18 @@ namespace CaCertificateProvider2
     {
       try
       {
-        string s1 = "";
+        string plainKey = "";
         if (this.encryptCertificate == null)
           this.LoadEncryptionCertificate();
         if (!this.EnsurePinVerified())
           return "";
-        string s2 = this.encryptCertificate.EnvOpen((object) sealedKey);
-        if (string.IsNullOrEmpty(s2))
+        string openedKey = this.encryptCertificate.EnvOpen((object) sealedKey);
+        if (string.IsNullOrEmpty(openedKey))
           return "";
-        byte[] bytes = Convert.FromBase64String(s2);
-        string s3 = Encoding.UTF8.GetString(bytes);
-        s1 = s3;
-        return s1;
+        byte[] keyBytes = Convert.FromBase64String(openedKey);
+        string decodedKey = Encoding.UTF8.GetString(keyBytes);
+        plainKey = decodedKey;
+        return plainKey;
       }
       catch (Exception ex)
       {
@@ -388,7 +388,7 @@ namespace CaCertificateProvider2
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override StringBuilder EpClientJS()
     {
-      StringBuilder stringBuilder1 = new StringBuilder();
+      StringBuilder js = new StringBuilder();
       string src = "";
       if (HttpContext.Current != null)
         src = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString();
@@ -396,39 +396,39 @@ namespace CaCertificateProvider2
       string appSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3430530)];
       if (string.IsNullOrEmpty(appSetting))
         appSetting = StringTable.StringTable.GetString2(1486480);
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1487044));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(846156));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3430566) + issuer + StringTable.StringTable.GetString2(3431046));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3431608) + issuer + StringTable.StringTable.GetString2(3432088));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3432644));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3433128));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3433496));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3433956));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3434310));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3434666) + appSetting + StringTable.StringTable.GetString2(3435058));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3435496));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3435880));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1479364) + appSetting + StringTable.StringTable.GetString2(3436254));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1490882) + src + StringTable.StringTable.GetString2(1491076));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3436534));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1454592));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1492142) + src + StringTable.StringTable.GetString2(3436978));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3438086));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1233652));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1493522));
-      return stringBuilder1;
+      js.AppendLine(StringTable.StringTable.GetString2(1487044));
+      js.AppendLine(StringTable.StringTable.GetString2(846156));
+      js.AppendLine(StringTable.StringTable.GetString2(3430566) + issuer + StringTable.StringTable.GetString2(3431046));
+      js.AppendLine(StringTable.StringTable.GetString2(3431608) + issuer + StringTable.StringTable.GetString2(3432088));
+      js.AppendLine(StringTable.StringTable.GetString2(3432644));
+      js.AppendLine(StringTable.StringTable.GetString2(3433128));
+      js.AppendLine(StringTable.StringTable.GetString2(3433496));
+      js.AppendLine(StringTable.StringTable.GetString2(3433956));
+      js.AppendLine(StringTable.StringTable.GetString2(3434310));
+      js.AppendLine(StringTable.StringTable.GetString2(3434666) + appSetting + StringTable.StringTable.GetString2(3435058));
+      js.AppendLine(StringTable.StringTable.GetString2(3435496));
+      js.AppendLine(StringTable.StringTable.GetString2(3435880));
+      js.AppendLine(StringTable.StringTable.GetString2(1479364) + appSetting + StringTable.StringTable.GetString2(3436254));
+      js.AppendLine(StringTable.StringTable.GetString2(1490882) + src + StringTable.StringTable.GetString2(1491076));
+      js.AppendLine(StringTable.StringTable.GetString2(3436534));
+      js.AppendLine(StringTable.StringTable.GetString2(1454592));
+      js.AppendLine(StringTable.StringTable.GetString2(1492142) + src + StringTable.StringTable.GetString2(3436978));
+      js.AppendLine(StringTable.StringTable.GetString2(3438086));
+      js.AppendLine(StringTable.StringTable.GetString2(1233652));
+      js.AppendLine(StringTable.StringTable.GetString2(1493522));
+      return js;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override StringBuilder EpClientObj()
     {
-      StringBuilder stringBuilder1 = new StringBuilder();
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1481514));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(1442804));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(142622));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3438672));
-      stringBuilder1.AppendLine(StringTable.StringTable.GetString2(3438894));
-      return stringBuilder1;
+      StringBuilder html = new StringBuilder();
+      html.AppendLine(StringTable.StringTable.GetString2(1481514));
+      html.AppendLine(StringTable.StringTable.GetString2(1442804));
+      html.AppendLine(StringTable.StringTable.GetString2(142622));
+      html.AppendLine(StringTable.StringTable.GetString2(3438672));
+      html.AppendLine(StringTable.StringTable.GetString2(3438894));
+      return html;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -567,19 +567,19 @@ namespace CaCertificateProvider2
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static string ReadRegistryValue(RegistryKey rootKey, string subKeyPath, string valueName)
     {
-      string str = "";
+      string registryValue = "";
       RegistryKey registryKey = rootKey.OpenSubKey(subKeyPath, true);
       if (registryKey != null)
       {
         try
         {
-          str = registryKey.GetValue(valueName).ToString();
+          registryValue = registryKey.GetValue(valueName).ToString();
         }
         catch (Exception)
         {
         }
       }
-      return str;
+      return registryValue;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -181,9 +181,9 @@ namespace CaClient
         /// </summary>
         public static string ToUtf8(string text)
         {
-            byte[] bytes = System.Text.Encoding.Unicode.GetBytes(text);
-            byte[] bytes2 = System.Text.Encoding.Convert(System.Text.Encoding.Unicode, System.Text.Encoding.UTF8, bytes);
-            return System.Text.Encoding.Default.GetString(bytes2);
+            byte[] unicodeBytes = System.Text.Encoding.Unicode.GetBytes(text);
+            byte[] utf8Bytes = System.Text.Encoding.Convert(System.Text.Encoding.Unicode, System.Text.Encoding.UTF8, unicodeBytes);
+            return System.Text.Encoding.Default.GetString(utf8Bytes);
         }
 
         public string ToBase64(string text)
@@ -230,7 +230,7 @@ namespace CaClient
                 // the other.
                 string inData = "<InData>" + data + "</InData>";
                 string result = "";
-                string text = caControl.GetType().InvokeMember("SignData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[]
+                string signCode = caControl.GetType().InvokeMember("SignData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[]
 				{
 					inData,
 					0
@@ -238,7 +238,7 @@ namespace CaClient
                 // The control reports success as the string "0". Only then is the signature read
                 // from XMLSignText. Any other code, including a failure to produce a signature,
                 // makes this method return an empty string rather than throw.
-                if ("0" == text)
+                if ("0" == signCode)
                 {
                     result = caControl.GetType().InvokeMember("XMLSignText", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[0]).ToString();
                     return result;
@@ -350,14 +350,14 @@ namespace CaClient
             {
                 // Decrypt takes only the ciphertext, so the control uses its own currently
                 // selected certificate.
-                string text = caControl.GetType().InvokeMember("Decrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[]
+                string decryptedBase64 = caControl.GetType().InvokeMember("Decrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[]
 				{
 					data
 				}).ToString();
                 // The decrypted value is Base64 text. It is decoded with the Default code page,
                 // and only the exact header "-----BEGIN RANDOM-----" followed by CRLF is removed.
                 // A header ending in a bare LF, or any trailing footer, is left in the result.
-                return FromBase64(text).Replace("-----BEGIN RANDOM-----\r\n", "");
+                return FromBase64(decryptedBase64).Replace("-----BEGIN RANDOM-----\r\n", "");
             }
             catch (System.Exception ex)
             {

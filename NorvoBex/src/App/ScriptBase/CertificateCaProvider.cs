@@ -28,12 +28,12 @@ namespace App.ScriptBase
 
 		public override string GetIssuer()
 		{
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1648308)];
-			if (string.IsNullOrEmpty(text))
+			string issuer = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1648308)];
+			if (string.IsNullOrEmpty(issuer))
 			{
-				text = StringTable.StringTable.GetString2(1648332);
+				issuer = StringTable.StringTable.GetString2(1648332);
 			}
-			return text;
+			return issuer;
 		}
 
 		public override int CAInit(int ip)
@@ -68,12 +68,12 @@ namespace App.ScriptBase
 			certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1649512);
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 32;
-			int num = certificateCollection.Load();
-			if (num == 0)
+			int certCount = certificateCollection.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				signCertificate = (CertificateXClass)certificateCollection.GetAt(0);
 				return true;
@@ -88,12 +88,12 @@ namespace App.ScriptBase
 			certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1649512);
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 16;
-			int num = certificateCollection.Load();
-			if (num == 0)
+			int certCount = certificateCollection.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (num == 1)
+			if (certCount == 1)
 			{
 				encryptCertificate = (CertificateXClass)certificateCollection.GetAt(0);
 				return true;
@@ -144,14 +144,14 @@ namespace App.ScriptBase
 				{
 					LoadSignCertificate();
 				}
-				string text = signCertificate.FriendlyName;
+				string unitName = signCertificate.FriendlyName;
 				Regex regex = new Regex(StringTable.StringTable.GetString2(1223154), RegexOptions.IgnoreCase | RegexOptions.Compiled);
-				MatchCollection matchCollection = regex.Matches(text);
+				MatchCollection matchCollection = regex.Matches(unitName);
 				if (matchCollection.Count > 0)
 				{
-					text = matchCollection[0].Groups[1].Value;
+					unitName = matchCollection[0].Groups[1].Value;
 				}
-				return text;
+				return unitName;
 			}
 			catch (Exception ex)
 			{
@@ -301,7 +301,7 @@ namespace App.ScriptBase
 
 		public override string GetEncryptSK(string sessionKey, string certFilePath)
 		{
-			string text = "";
+			string envelope = "";
 			if (File.Exists(certFilePath))
 			{
 				try
@@ -311,8 +311,8 @@ namespace App.ScriptBase
 					certContext = certContext.Replace(StringTable.StringTable.GetString2(80340), "");
 					certContext = certContext.Replace(StringTable.StringTable.GetString2(80346), "");
 					CertificateXClass peerCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certContext);
-					text = peerCertificate.EnvSeal(sessionKey);
-					return text;
+					envelope = peerCertificate.EnvSeal(sessionKey);
+					return envelope;
 				}
 				catch (Exception ex)
 				{
@@ -324,8 +324,8 @@ namespace App.ScriptBase
 			{
 				ShowLog(StringTable.StringTable.GetString2(1649938));
 				LoadEncryptCertificate();
-				text = encryptCertificate.EnvSeal(sessionKey);
-				return text;
+				envelope = encryptCertificate.EnvSeal(sessionKey);
+				return envelope;
 			}
 			catch (Exception ex2)
 			{
@@ -339,15 +339,15 @@ namespace App.ScriptBase
 			try
 			{
 				LoadEncryptCertificate();
-				string text = encryptCertificate.EnvOpen(encryptedKey);
-				byte[] bytes = Convert.FromBase64String(text);
+				string openedKey = encryptCertificate.EnvOpen(encryptedKey);
+				byte[] keyBytes = Convert.FromBase64String(openedKey);
 				try
 				{
-					return Encoding.UTF8.GetString(bytes);
+					return Encoding.UTF8.GetString(keyBytes);
 				}
 				catch (Exception)
 				{
-					return text;
+					return openedKey;
 				}
 			}
 			catch (Exception ex)
@@ -362,7 +362,7 @@ namespace App.ScriptBase
 			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(544312)];
 			string text2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109760)];
 			string text3 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109792)];
-			string text4 = "";
+			string encodedXml = "";
 			if (!string.IsNullOrEmpty(text3))
 			{
 				string[] array = text3.Split('@');
@@ -381,63 +381,63 @@ namespace App.ScriptBase
 					xmlElement2.AppendChild(xmlElement4);
 				}
 				byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
-				text4 = Convert.ToBase64String(bytes, 0, bytes.Length);
+				encodedXml = Convert.ToBase64String(bytes, 0, bytes.Length);
 			}
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			string text6 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1605786)];
 			if (string.IsNullOrEmpty(text6))
 			{
 				text6 = StringTable.StringTable.GetString2(1605814);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224254));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1650022));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1650964));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1478660));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227002));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1451850));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227882));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228548));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228924));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1229286));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452956) + text6 + StringTable.StringTable.GetString2(1452450) + text6 + StringTable.StringTable.GetString2(1651902));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1652228));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1454592));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1652640));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1653116));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1653446) + text2 + StringTable.StringTable.GetString2(1109970) + text4 + StringTable.StringTable.GetString2(1653610));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1653916) + text + StringTable.StringTable.GetString2(1654080));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1654514));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1655126));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1655406));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1655586));
-			return stringBuilder;
+			js.AppendLine(StringTable.StringTable.GetString2(1224254));
+			js.AppendLine(StringTable.StringTable.GetString2(846156));
+			js.AppendLine(StringTable.StringTable.GetString2(1650022));
+			js.AppendLine(StringTable.StringTable.GetString2(1650964));
+			js.AppendLine(StringTable.StringTable.GetString2(1478660));
+			js.AppendLine(StringTable.StringTable.GetString2(1227002));
+			js.AppendLine(StringTable.StringTable.GetString2(1451850));
+			js.AppendLine(StringTable.StringTable.GetString2(1227882));
+			js.AppendLine(StringTable.StringTable.GetString2(1228214));
+			js.AppendLine(StringTable.StringTable.GetString2(1228548));
+			js.AppendLine(StringTable.StringTable.GetString2(1228924));
+			js.AppendLine(StringTable.StringTable.GetString2(1229286));
+			js.AppendLine(StringTable.StringTable.GetString2(1452956) + text6 + StringTable.StringTable.GetString2(1452450) + text6 + StringTable.StringTable.GetString2(1651902));
+			js.AppendLine(StringTable.StringTable.GetString2(1652228));
+			js.AppendLine(StringTable.StringTable.GetString2(1230612));
+			js.AppendLine(StringTable.StringTable.GetString2(1454592));
+			js.AppendLine(StringTable.StringTable.GetString2(1652640));
+			js.AppendLine(StringTable.StringTable.GetString2(1653116));
+			js.AppendLine(StringTable.StringTable.GetString2(1653446) + text2 + StringTable.StringTable.GetString2(1109970) + encodedXml + StringTable.StringTable.GetString2(1653610));
+			js.AppendLine(StringTable.StringTable.GetString2(1653916) + text + StringTable.StringTable.GetString2(1654080));
+			js.AppendLine(StringTable.StringTable.GetString2(1654514));
+			js.AppendLine(StringTable.StringTable.GetString2(1655126));
+			js.AppendLine(StringTable.StringTable.GetString2(1233652));
+			js.AppendLine(StringTable.StringTable.GetString2(1655406));
+			js.AppendLine(StringTable.StringTable.GetString2(1655586));
+			return js;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235036));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(113762));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(122704));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(1235036));
+			html.AppendLine(StringTable.StringTable.GetString2(1038612));
+			html.AppendLine(StringTable.StringTable.GetString2(113762));
+			html.AppendLine(StringTable.StringTable.GetString2(275910));
+			html.AppendLine(StringTable.StringTable.GetString2(122704));
+			return html;
 		}
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1661834));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1661908));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1661968));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1662042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(684412));
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			string basePath = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+			js.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1661834));
+			js.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1661908));
+			js.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1661968));
+			js.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1662042));
+			js.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(684412));
+			return js;
 		}
 
 		public override string EpClientAxdName()
@@ -452,11 +452,11 @@ namespace App.ScriptBase
 
 		public override string GetDeviceNum()
 		{
-			object obj = null;
+			object deviceControl = null;
 			try
 			{
-				obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1662120))));
-				return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1662196), BindingFlags.InvokeMethod, null, obj, new object[1] { 0 }).ToString();
+				deviceControl = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1662120))));
+				return deviceControl.GetType().InvokeMember(StringTable.StringTable.GetString2(1662196), BindingFlags.InvokeMethod, null, deviceControl, new object[1] { 0 }).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -465,7 +465,7 @@ namespace App.ScriptBase
 			}
 			finally
 			{
-				obj = null;
+				deviceControl = null;
 			}
 		}
 

@@ -67,17 +67,17 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
         {
             // An empty issuer field still produces an entry with empty text, for example from a
             // trailing ';'.
-            var array = GetIssuer()
+            var issuers = GetIssuer()
                 .Split(new char[1] { ';' });
             var xmlDocument = new System.Xml.XmlDocument();
             var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
             xmlDocument.AppendChild(xmlElement);
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < issuers.Length; i++)
             {
                 var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
                 xmlElement.AppendChild(xmlElement2);
                 var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
-                xmlElement3.InnerText = array[i];
+                xmlElement3.InnerText = issuers[i];
                 xmlElement2.AppendChild(xmlElement3);
                 var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
                 xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
@@ -86,9 +86,9 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
 
             // The XML is encoded with a configured code page before base64, so the component must
             // decode it with the same code page.
-            var bytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
+            var xmlBytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
                 .GetBytes(xmlDocument.InnerXml.ToString());
-            var issuerFilter = Convert.ToBase64String(bytes, 0, bytes.Length);
+            var issuerFilter = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
             var filterResult =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(1028392),
@@ -191,22 +191,22 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114308),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
-            var text3 = text;
+            var unitName = text;
             if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
             {
                 // Keeps the third '@'-separated field of the first value. With fewer than three
                 // '@' separators the index throws, the catch below logs the error and the method
                 // returns "".
-                text3 = text.Split(new char[1] { '@' })[2];
-                return text3;
+                unitName = text.Split(new char[1] { '@' })[2];
+                return unitName;
             }
 
             if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028532)))
             {
                 if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028544)))
                 {
-                    text3 = text;
-                    return text3;
+                    unitName = text;
+                    return unitName;
                 }
 
                 // This branch uses the context string and the long-form subject call, with 2 as
@@ -224,21 +224,21 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 // marker string and running to the end, so with repeated markers the final one
                 // wins. If the marker is absent, LastIndexOf returns -1 and Substring throws into
                 // the catch.
-                text3 = text.Substring(text.LastIndexOf(StringTable.StringTable.GetString2(293116)),
+                unitName = text.Substring(text.LastIndexOf(StringTable.StringTable.GetString2(293116)),
                     text.Length - text.LastIndexOf(StringTable.StringTable.GetString2(293116)));
                 // Keeps only the first comma-separated field of that tail.
-                text3 = text3.Split(new char[1] { ',' })[0];
+                unitName = unitName.Split(new char[1] { ',' })[0];
                 // Drops the first two characters. A field shorter than two characters throws here
                 // and the method returns "".
-                text3 = text3.Substring(2, text3.Length - 2);
-                text3 = TrimUnitName(text2.ToUpper(), text3);
-                return text3;
+                unitName = unitName.Substring(2, unitName.Length - 2);
+                unitName = TrimUnitName(text2.ToUpper(), unitName);
+                return unitName;
             }
 
             // Default case: the first comma-separated field of the first value, or the whole value
             // when it has no comma.
-            text3 = text.Split(new char[1] { ',' })[0];
-            return text3;
+            unitName = text.Split(new char[1] { ',' })[0];
+            return unitName;
         }
         catch (Exception ex)
         {
@@ -271,14 +271,14 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                     .Match(unitName);
                 if (match.Success)
                 {
-                    var text = match.Value;
-                    if (!StringTable.StringTable.GetString2(1028706).Equals(text))
+                    var matchedText = match.Value;
+                    if (!StringTable.StringTable.GetString2(1028706).Equals(matchedText))
                     {
                         // Cuts the matched text plus two more characters from the end. For
                         // example, a 4-character match on a 20-character name keeps 14 characters.
                         // A name shorter than match length + 2 throws, and the catch returns the
                         // partly trimmed name.
-                        unitName = unitName.Substring(0, unitName.Length - text.Length - 2);
+                        unitName = unitName.Substring(0, unitName.Length - matchedText.Length - 2);
                     }
                 }
 
@@ -417,7 +417,7 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     /// </summary>
     public override string DataVerifyOnServer(string data, string certData, string signedData)
     {
-        object obj = null;
+        object secondVerifier = null;
         try
         {
             if (certComObject == null)
@@ -446,12 +446,12 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
             if (string.IsNullOrEmpty(result.ToString()) ||
                 result.ToString() != StringTable.StringTable.GetString2(69826))
             {
-                obj = Activator.CreateInstance(
+                secondVerifier = Activator.CreateInstance(
                     Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
                 // Passes data.Length, so a null data value throws and ends in the failure result.
-                if (obj.GetType().InvokeMember(StringTable.StringTable.GetString2(80142),
+                if (secondVerifier.GetType().InvokeMember(StringTable.StringTable.GetString2(80142),
                         System.Reflection.BindingFlags.InvokeMethod,
-                        null, obj, new object[4]
+                        null, secondVerifier, new object[4]
                         {
                             certData,
                             data,
@@ -478,7 +478,7 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
         }
         finally
         {
-            obj = null;
+            secondVerifier = null;
         }
     }
 
@@ -592,77 +592,77 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     public override System.Text.StringBuilder EpClientJS()
     {
         var appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1028892)];
-        var stringBuilder = new System.Text.StringBuilder();
-        // Four empty defaults keep array[0..3] valid when the setting is missing.
-        var array = new[] { "", "", "", "" };
+        var js = new System.Text.StringBuilder();
+        // Four empty defaults keep settingParts[0..3] valid when the setting is missing.
+        var settingParts = new[] { "", "", "", "" };
         var appSetting2 =
             System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1029236)];
         if (!string.IsNullOrEmpty(appSetting2))
         {
-            // A configured value with fewer than four '@' parts makes array[3] throw below, and
+            // A configured value with fewer than four '@' parts makes settingParts[3] throw below, and
             // this method has no catch.
-            array = appSetting2.Split(new char[1] { '@' });
+            settingParts = appSetting2.Split(new char[1] { '@' });
         }
 
-        var array2 = GetIssuer()
+        var issuers = GetIssuer()
             .Split(new char[1] { ';' });
         var xmlDocument = new System.Xml.XmlDocument();
         var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
         xmlDocument.AppendChild(xmlElement);
-        for (int i = 0; i < array2.Length; i++)
+        for (int i = 0; i < issuers.Length; i++)
         {
             var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
             xmlElement.AppendChild(xmlElement2);
             var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
-            xmlElement3.InnerText = array2[i];
+            xmlElement3.InnerText = issuers[i];
             xmlElement2.AppendChild(xmlElement3);
             var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
             xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
             xmlElement2.AppendChild(xmlElement4);
         }
 
-        var bytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
+        var xmlBytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
             .GetBytes(xmlDocument.InnerXml.ToString());
-        var issuerFilter = Convert.ToBase64String(bytes, 0, bytes.Length);
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(371340));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029268));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029820) + appSetting + StringTable.StringTable.GetString2(1029912));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1029924) + issuerFilter + StringTable.StringTable.GetString2(1030122));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(119356));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1030254));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1031732));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032076));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032424));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(121136));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(121512));
+        var issuerFilter = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
+        js.AppendLine(StringTable.StringTable.GetString2(371340));
+        js.AppendLine(StringTable.StringTable.GetString2(1029268));
+        js.AppendLine(StringTable.StringTable.GetString2(1029820) + appSetting + StringTable.StringTable.GetString2(1029912));
+        js.AppendLine(StringTable.StringTable.GetString2(1029924) + issuerFilter + StringTable.StringTable.GetString2(1030122));
+        js.AppendLine(StringTable.StringTable.GetString2(119356));
+        js.AppendLine(StringTable.StringTable.GetString2(1030254));
+        js.AppendLine(StringTable.StringTable.GetString2(1031732));
+        js.AppendLine(StringTable.StringTable.GetString2(1032076));
+        js.AppendLine(StringTable.StringTable.GetString2(1032424));
+        js.AppendLine(StringTable.StringTable.GetString2(121136));
+        js.AppendLine(StringTable.StringTable.GetString2(121512));
         // The four '@'-separated setting parts go into the script in order, joined by the same
         // separator string.
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032800) + array[0] + StringTable.StringTable.GetString2(1033536) + array[1] +
-                                 StringTable.StringTable.GetString2(1033536) + array[2] + StringTable.StringTable.GetString2(1033536) + array[3] +
+        js.AppendLine(StringTable.StringTable.GetString2(1032800) + settingParts[0] + StringTable.StringTable.GetString2(1033536) + settingParts[1] +
+                                 StringTable.StringTable.GetString2(1033536) + settingParts[2] + StringTable.StringTable.GetString2(1033536) + settingParts[3] +
                                  StringTable.StringTable.GetString2(1033546));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1033824));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034312));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(118226));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + appSetting + StringTable.StringTable.GetString2(1034992));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(119096));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035706));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1036736));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1037198));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1037710));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038118));
-        return stringBuilder;
+        js.AppendLine(StringTable.StringTable.GetString2(1033824));
+        js.AppendLine(StringTable.StringTable.GetString2(1034312));
+        js.AppendLine(StringTable.StringTable.GetString2(118226));
+        js.AppendLine(StringTable.StringTable.GetString2(1034834) + appSetting + StringTable.StringTable.GetString2(1034992));
+        js.AppendLine(StringTable.StringTable.GetString2(1035426));
+        js.AppendLine(StringTable.StringTable.GetString2(119096));
+        js.AppendLine(StringTable.StringTable.GetString2(1035706));
+        js.AppendLine(StringTable.StringTable.GetString2(1036736));
+        js.AppendLine(StringTable.StringTable.GetString2(1037198));
+        js.AppendLine(StringTable.StringTable.GetString2(1037710));
+        js.AppendLine(StringTable.StringTable.GetString2(1038118));
+        return js;
     }
 
     public override System.Text.StringBuilder EpClientObj()
     {
-        var stringBuilder = new System.Text.StringBuilder();
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(122704));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038404));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(380386));
-        stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
-        return stringBuilder;
+        var html = new System.Text.StringBuilder();
+        html.AppendLine(StringTable.StringTable.GetString2(122704));
+        html.AppendLine(StringTable.StringTable.GetString2(1038404));
+        html.AppendLine(StringTable.StringTable.GetString2(1038612));
+        html.AppendLine(StringTable.StringTable.GetString2(380386));
+        html.AppendLine(StringTable.StringTable.GetString2(275910));
+        return html;
     }
 
     public override System.Text.StringBuilder EpClientJS4JS()

@@ -19,15 +19,15 @@ internal abstract partial class TbFileBuilder : CABase
 		byte result;
 		if (o == "" || i == 0)
 		{
-			byte[] array = new byte[1024];
-			d.Read(array, 0, array.Length);
-			string @string = Encoding.UTF8.GetString(array);
-			if (@string.Contains(StringTable.StringTable.GetString2(90254)))
+			byte[] headerBytes = new byte[1024];
+			d.Read(headerBytes, 0, headerBytes.Length);
+			string header = Encoding.UTF8.GetString(headerBytes);
+			if (header.Contains(StringTable.StringTable.GetString2(90254)))
 			{
 				o = StringTable.StringTable.GetString2(68712);
 			}
 			System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(90268), System.Text.RegularExpressions.RegexOptions.Singleline);
-			System.Text.RegularExpressions.Match match = regex.Match(@string);
+			System.Text.RegularExpressions.Match match = regex.Match(header);
 			if (match.Success)
 			{
 				try
@@ -45,7 +45,7 @@ internal abstract partial class TbFileBuilder : CABase
 			}
 			d.Seek(0L, SeekOrigin.Begin);
 		}
-		List<string> list = new List<string>();
+		List<string> markers = new List<string>();
 		byte b = 60;
 		if (string.Compare(o, StringTable.StringTable.GetString2(68712)) < 0)
 		{
@@ -53,7 +53,7 @@ internal abstract partial class TbFileBuilder : CABase
 			{
 				throw new Exception(StringTable.StringTable.GetString2(90398));
 			}
-			list.Add(StringTable.StringTable.GetString2(85254));
+			markers.Add(StringTable.StringTable.GetString2(85254));
 			b = 60;
 			if (e == -1)
 			{
@@ -64,23 +64,23 @@ internal abstract partial class TbFileBuilder : CABase
 				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
 				for (int j = 0; j < e; j++)
 				{
-					list.Add(ComFunction.SectionMarker);
+					markers.Add(ComFunction.SectionMarker);
 				}
 			}
 		}
 		else if ((int)p == 0)
 		{
-			list.Add(StringTable.StringTable.GetString2(85254));
+			markers.Add(StringTable.StringTable.GetString2(85254));
 			b = (byte)ComFunction.CompactSectionMarker[0];
 			for (int k = 0; k < e; k++)
 			{
-				list.Add(ComFunction.SectionMarker);
+				markers.Add(ComFunction.SectionMarker);
 			}
 		}
 		else
 		{
-			list.Add(StringTable.StringTable.GetString2(85254));
-			list.Add(ComFunction.CompactSectionMarker);
+			markers.Add(StringTable.StringTable.GetString2(85254));
+			markers.Add(ComFunction.CompactSectionMarker);
 			b = 60;
 			if (e == -1)
 			{
@@ -91,29 +91,29 @@ internal abstract partial class TbFileBuilder : CABase
 				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
 				for (int l = 0; l < e; l++)
 				{
-					list.Add(ComFunction.CompactSectionMarker);
+					markers.Add(ComFunction.CompactSectionMarker);
 				}
 			}
 		}
-		int num = 0;
-		int num2 = 1048576;
-		byte[] array2 = new byte[num2];
-		int num3 = 0;
+		int readCount = 0;
+		int bufferSize = 1048576;
+		byte[] buffer = new byte[bufferSize];
+		int matchIndex = 0;
 		do
 		{
-			num = d.Read(array2, 0, num2);
-			for (int m = 0; m < num; m++)
+			readCount = d.Read(buffer, 0, bufferSize);
+			for (int m = 0; m < readCount; m++)
 			{
-				if (list[0][num3] == array2[m])
+				if (markers[0][matchIndex] == buffer[m])
 				{
-					num3++;
-					if (num3 == list[0].Length)
+					matchIndex++;
+					if (matchIndex == markers[0].Length)
 					{
-						list.RemoveAt(0);
-						num3 = 0;
-						if (list.Count == 0)
+						markers.RemoveAt(0);
+						matchIndex = 0;
+						if (markers.Count == 0)
 						{
-							d.Position -= num - m - 1;
+							d.Position -= readCount - m - 1;
 							result = b;
 							return result;
 						}
@@ -121,11 +121,11 @@ internal abstract partial class TbFileBuilder : CABase
 				}
 				else
 				{
-					num3 = 0;
+					matchIndex = 0;
 				}
 			}
 		}
-		while (num > 0);
+		while (readCount > 0);
 		throw new Exception(StringTable.StringTable.GetString2(90432));
 	}
 
@@ -175,11 +175,11 @@ internal abstract partial class TbFileBuilder : CABase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected string GetValueByPrefix(string d, string e)
 	{
-		foreach (string text in d.Split(new char[1] { ',' }))
+		foreach (string part in d.Split(new char[1] { ',' }))
 		{
-			if (text.StartsWith(e))
+			if (part.StartsWith(e))
 			{
-				return text.Substring(e.Length);
+				return part.Substring(e.Length);
 			}
 		}
 		return "";
@@ -402,17 +402,17 @@ internal abstract partial class TbFileBuilder : CABase
 	{
 		try
 		{
-			string text = "";
+			string macAddress = "";
 			ManagementClass managementClass = new ManagementClass(StringTable.StringTable.GetString2(82870));
 			foreach (ManagementObject instance in managementClass.GetInstances())
 			{
 				if ((bool)instance[StringTable.StringTable.GetString2(82940)])
 				{
-					text = instance[StringTable.StringTable.GetString2(82962)].ToString().Replace(StringTable.StringTable.GetString2(80512), StringTable.StringTable.GetString2(68788));
+					macAddress = instance[StringTable.StringTable.GetString2(82962)].ToString().Replace(StringTable.StringTable.GetString2(80512), StringTable.StringTable.GetString2(68788));
 					break;
 				}
 			}
-			return text.Replace(StringTable.StringTable.GetString2(68788), "");
+			return macAddress.Replace(StringTable.StringTable.GetString2(68788), "");
 		}
 		catch
 		{

@@ -170,11 +170,11 @@ namespace CaComBridge
 				// The certificate is read first with the same member GetCertConext uses, then
 				// passed to the signing call along with data. The trailing 0 and 1 are fixed, and
 				// flag is not passed on.
-				string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
+				string signCert = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
 				result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114598), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					data,
-					text,
+					signCert,
 					0,
 					1
 				}).ToString();
@@ -288,9 +288,9 @@ namespace CaComBridge
 				// Marker strings and line breaks are stripped from the file text so that only the
 				// bare certificate body reaches the component. The removals run in this fixed
 				// order.
-				string text2 = System.IO.File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-				text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-				text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certText = System.IO.File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
 					// Each branch returns from inside its own try/catch, so a failure in the file
@@ -298,7 +298,7 @@ namespace CaComBridge
 					result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						sessionKey,
-						text2,
+						certText,
 						0
 					}).ToString();
 					return result;
@@ -315,11 +315,11 @@ namespace CaComBridge
 			{
 				// Same member as GetCertEncrypt: the session key is wrapped with the encryption
 				// certificate held by the component.
-				string text3 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114750), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
+				string encryptCert = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114750), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
 				result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					sessionKey,
-					text3,
+					encryptCert,
 					0
 				}).ToString();
 			}
@@ -356,59 +356,59 @@ namespace CaComBridge
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			System.Text.StringBuilder js = new System.Text.StringBuilder();
 			// Both layouts start with the same script line, which embeds the app setting, and end
 			// with the same five lines. Only the middle block differs. A missing setting is null,
 			// and concatenation then inserts nothing.
 			if (base.UseCustomLayOut)
 			{
 				string appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting + StringTable.StringTable.GetString2(115236));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(115364));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(115654));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(115940));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(116192));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(116444));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(116710));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(117006));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(117282));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(117556));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(117892));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118226));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118568));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(119096));
+				js.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting + StringTable.StringTable.GetString2(115236));
+				js.AppendLine(StringTable.StringTable.GetString2(115364));
+				js.AppendLine(StringTable.StringTable.GetString2(115654));
+				js.AppendLine(StringTable.StringTable.GetString2(115940));
+				js.AppendLine(StringTable.StringTable.GetString2(116192));
+				js.AppendLine(StringTable.StringTable.GetString2(116444));
+				js.AppendLine(StringTable.StringTable.GetString2(116710));
+				js.AppendLine(StringTable.StringTable.GetString2(117006));
+				js.AppendLine(StringTable.StringTable.GetString2(117282));
+				js.AppendLine(StringTable.StringTable.GetString2(117556));
+				js.AppendLine(StringTable.StringTable.GetString2(117892));
+				js.AppendLine(StringTable.StringTable.GetString2(118226));
+				js.AppendLine(StringTable.StringTable.GetString2(118568));
+				js.AppendLine(StringTable.StringTable.GetString2(118890));
+				js.AppendLine(StringTable.StringTable.GetString2(119096));
 			}
 			else
 			{
 				string appSetting2 = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting2 + StringTable.StringTable.GetString2(115236));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(119356));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(119724));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(120088));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(120430));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(120776));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(121136));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(121512));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(121868));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(122220));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(117892));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118226));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118568));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(119096));
+				js.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting2 + StringTable.StringTable.GetString2(115236));
+				js.AppendLine(StringTable.StringTable.GetString2(119356));
+				js.AppendLine(StringTable.StringTable.GetString2(119724));
+				js.AppendLine(StringTable.StringTable.GetString2(120088));
+				js.AppendLine(StringTable.StringTable.GetString2(120430));
+				js.AppendLine(StringTable.StringTable.GetString2(120776));
+				js.AppendLine(StringTable.StringTable.GetString2(121136));
+				js.AppendLine(StringTable.StringTable.GetString2(121512));
+				js.AppendLine(StringTable.StringTable.GetString2(121868));
+				js.AppendLine(StringTable.StringTable.GetString2(122220));
+				js.AppendLine(StringTable.StringTable.GetString2(117892));
+				js.AppendLine(StringTable.StringTable.GetString2(118226));
+				js.AppendLine(StringTable.StringTable.GetString2(118568));
+				js.AppendLine(StringTable.StringTable.GetString2(118890));
+				js.AppendLine(StringTable.StringTable.GetString2(119096));
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientObj()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			System.Text.StringBuilder html = new System.Text.StringBuilder();
 			// Object tag markup for the page, written as two fixed lines.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(122704));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(113762));
-			return stringBuilder;
+			html.AppendLine(StringTable.StringTable.GetString2(122704));
+			html.AppendLine(StringTable.StringTable.GetString2(113762));
+			return html;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -87,22 +87,22 @@ namespace Storage
 
 		public override string GetIssuer()
 		{
-			string text = ConfigurationManager.AppSettings["NatoIssuer"];
-			if (string.IsNullOrEmpty(text))
+			string issuerList = ConfigurationManager.AppSettings["NatoIssuer"];
+			if (string.IsNullOrEmpty(issuerList))
 			{
-				text = "CN=SealCa@AlvorioSign;CN=ROOTCA@梆梆签名系统;CN=StateCA TEST CA;ekey;ZHCA;CN=驾照ROOT-CA@Test;CN=JGROOTCA@AlvorioSign;CN=驾照EPOINT;CN=ROOTCA@ESafeNet;CN=中金数据系统有限公司HNCA认证中心;O=安徽省商鼎电子签章服务平台@CA1;O=gcia@中国电信;O=WUXICA@GLOBALSIGN;O=JINGHUSGCA@北京金华飞腾信息技术有限公司;O=GLDCA@通科;O=BJJHCA@quovadis;O=TIANJINCA@GLOBALSIGN;O=WTCA@GTSI;O=NGFCA@长沙南工;O=QHCA@GLOBALSIGN;O=DKCA@北京邮电大学世纪信息技术有限公司;O=SXCA@东岭信安";
+				issuerList = "CN=SealCa@AlvorioSign;CN=ROOTCA@梆梆签名系统;CN=StateCA TEST CA;ekey;ZHCA;CN=驾照ROOT-CA@Test;CN=JGROOTCA@AlvorioSign;CN=驾照EPOINT;CN=ROOTCA@ESafeNet;CN=中金数据系统有限公司HNCA认证中心;O=安徽省商鼎电子签章服务平台@CA1;O=gcia@中国电信;O=WUXICA@GLOBALSIGN;O=JINGHUSGCA@北京金华飞腾信息技术有限公司;O=GLDCA@通科;O=BJJHCA@quovadis;O=TIANJINCA@GLOBALSIGN;O=WTCA@GTSI;O=NGFCA@长沙南工;O=QHCA@GLOBALSIGN;O=DKCA@北京邮电大学世纪信息技术有限公司;O=SXCA@东岭信安";
 			}
-			return text;
+			return issuerList;
 		}
 
 		public string GetServerUrl()
 		{
-			string text = ConfigurationManager.AppSettings["EpIssuerSevName"];
-			if (string.IsNullOrEmpty(text))
+			string serverName = ConfigurationManager.AppSettings["EpIssuerSevName"];
+			if (string.IsNullOrEmpty(serverName))
 			{
-				text = "Alvorio";
+				serverName = "Alvorio";
 			}
-			return text;
+			return serverName;
 		}
 
 		public bool LoadSignCertificate()
@@ -115,14 +115,14 @@ namespace Storage
 				this.m_cert_coll.ProviderModuleName = "EpCertSecCtrlV9.L.dll";
 				this.m_cert_coll.CF_KeyUsage = 32;
 				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
-				int num = this.m_cert_coll.Load();
-				if (num == 0)
+				int certCount = this.m_cert_coll.Load();
+				if (certCount == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					if (num == 1)
+					if (certCount == 1)
 					{
 						this.m_cert = this.m_cert_coll.GetAt(0);
 						this.m_cert.Quiet = 1;
@@ -152,14 +152,14 @@ namespace Storage
 				this.m_cert_coll.ProviderModuleName = "EpCertSecCtrlV9.L.dll";
 				this.m_cert_coll.CF_KeyUsage = 16;
 				this.m_cert_coll.CF_Issuer_Contains = this.GetServerUrl();
-				int num = this.m_cert_coll.Load();
-				if (num == 0)
+				int certCount = this.m_cert_coll.Load();
+				if (certCount == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					if (num == 1)
+					if (certCount == 1)
 					{
 						this.m_cert_jm = this.m_cert_coll.GetAt(0);
 						this.m_cert_jm.Quiet = 1;
@@ -220,9 +220,9 @@ namespace Storage
 			int result;
 			try
 			{
-				string b = new CertXClass().Alvorio_GetDevSN(0).ToString().Substring(0, 2);
-				string text = "91";
-				if (b == text)
+				string devSnPrefix = new CertXClass().Alvorio_GetDevSN(0).ToString().Substring(0, 2);
+				string hsmPrefix = "91";
+				if (devSnPrefix == hsmPrefix)
 				{
 					this.isHSM = true;
 					result = 1;
@@ -268,29 +268,29 @@ namespace Storage
 			bool result;
 			try
 			{
-				string[] array = this.GetIssuer().Split(new char[]
+				string[] issuers = this.GetIssuer().Split(new char[]
 				{
 					';'
 				});
 				XmlDocument xmlDocument = new XmlDocument();
-				XmlElement xmlElement = xmlDocument.CreateElement("ChainList");
-				xmlDocument.AppendChild(xmlElement);
-				for (int i = 0; i < array.Length; i++)
+				XmlElement chainListElement = xmlDocument.CreateElement("ChainList");
+				xmlDocument.AppendChild(chainListElement);
+				for (int i = 0; i < issuers.Length; i++)
 				{
-					XmlElement xmlElement2 = xmlDocument.CreateElement("cert");
-					xmlElement.AppendChild(xmlElement2);
-					XmlElement xmlElement3 = xmlDocument.CreateElement("Content");
-					xmlElement3.InnerText = array[i];
-					xmlElement2.AppendChild(xmlElement3);
-					XmlElement xmlElement4 = xmlDocument.CreateElement("CertType");
-					xmlElement4.InnerText = "810";
-					xmlElement2.AppendChild(xmlElement4);
+					XmlElement certElement = xmlDocument.CreateElement("cert");
+					chainListElement.AppendChild(certElement);
+					XmlElement contentElement = xmlDocument.CreateElement("Content");
+					contentElement.InnerText = issuers[i];
+					certElement.AppendChild(contentElement);
+					XmlElement certTypeElement = xmlDocument.CreateElement("CertType");
+					certTypeElement.InnerText = "810";
+					certElement.AppendChild(certTypeElement);
 				}
 				byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
-				string text = Convert.ToBase64String(bytes, 0, bytes.Length);
+				string chainXmlBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
 				this.m_hencent.GetType().InvokeMember("SetChainCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 				{
-					text,
+					chainXmlBase64,
 					0
 				}).ToString();
 				this.m_hencent.GetType().InvokeMember("SignDataReset", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
@@ -444,7 +444,7 @@ namespace Storage
 				string result = "";
 				if (this.certtype == 1)
 				{
-					string text = "";
+					string unitName = "";
 					byte[] cert_bytes = Encoding.UTF8.GetBytes(this.GetCertConext());
 					X509Certificate2 x509Certificate = new X509Certificate2(cert_bytes);
 					string subject = x509Certificate.Subject;
@@ -452,7 +452,7 @@ namespace Storage
 					{
 						if (x509Certificate.Issuer.ToUpper().Contains("NIST") || x509Certificate.Issuer.ToUpper().Contains("EPOINTSIGN") || x509Certificate.Issuer.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
-							text = subject.Split(new char[]
+							unitName = subject.Split(new char[]
 							{
 								'@'
 							})[1];
@@ -463,21 +463,21 @@ namespace Storage
 							{
 								this.LoadSignCertificate();
 							}
-							text = this.m_cert.FriendlyName;
-							result = text;
+							unitName = this.m_cert.FriendlyName;
+							result = unitName;
 						}
-						result = text;
+						result = unitName;
 					}
 				}
 				else
 				{
 					if (this.certtype == 2)
 					{
-						string text2 = this.m_hencent.GetType().InvokeMember("CertIssueValue", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+						string issueValue = this.m_hencent.GetType().InvokeMember("CertIssueValue", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 						string certDesc = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 						if (certDesc.ToUpper().Contains("JM"))
 						{
-							result = text2.Split(new char[]
+							result = issueValue.Split(new char[]
 							{
 								'@'
 							})[2];
@@ -488,29 +488,29 @@ namespace Storage
 							{
 								if (certDesc.ToUpper().Contains("PROVINCIALDEPARTMENT"))
 								{
-									result = text2;
+									result = issueValue;
 								}
 								else
 								{
-									string text3 = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
-									text2 = this.m_hencent.GetType().InvokeMember("GetDNValue", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+									string productInfo = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+									issueValue = this.m_hencent.GetType().InvokeMember("GetDNValue", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 									{
-										text3,
+										productInfo,
 										2
 									}).ToString();
-									string text4 = text2.Substring(text2.LastIndexOf("CN="), text2.Length - text2.LastIndexOf("CN="));
-									text4 = text4.Split(new char[]
+									string commonName = issueValue.Substring(issueValue.LastIndexOf("CN="), issueValue.Length - issueValue.LastIndexOf("CN="));
+									commonName = commonName.Split(new char[]
 									{
 										','
 									})[0];
-									text4 = text4.Substring(3, text4.Length - 3);
-									text4 = this.ShangDingCA(certDesc.ToUpper(), text4);
-									result = text4;
+									commonName = commonName.Substring(3, commonName.Length - 3);
+									commonName = this.ShangDingCA(certDesc.ToUpper(), commonName);
+									result = commonName;
 								}
 							}
 							else
 							{
-								result = text2.Split(new char[]
+								result = issueValue.Split(new char[]
 								{
 									','
 								})[0];
@@ -544,10 +544,10 @@ namespace Storage
 					bool success2 = match.Success;
 					if (success2)
 					{
-						string text = match.Value;
-						if (!"(安徽省商鼎电子CA)".Equals(text))
+						string matchedSuffix = match.Value;
+						if (!"(安徽省商鼎电子CA)".Equals(matchedSuffix))
 						{
-							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - text.Length);
+							DN_O_Value = DN_O_Value.Substring(0, DN_O_Value.Length - matchedSuffix.Length);
 						}
 					}
 					result = DN_O_Value;
@@ -597,23 +597,23 @@ namespace Storage
 		{
 			try
 			{
-				string text = "";
+				string certIssuer = "";
 				if (this.certtype == 1)
 				{
 					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
-					text = this.m_cert.Issuer;
+					certIssuer = this.m_cert.Issuer;
 				}
 				else
 				{
 					if (this.certtype == 2)
 					{
-						text = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
+						certIssuer = this.m_hencent.GetType().InvokeMember("CertDesText", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
 					}
 				}
-				return text;
+				return certIssuer;
 			}
 			catch (Exception ex)
 			{
@@ -683,21 +683,21 @@ namespace Storage
 			string result;
 			try
 			{
-				string text = "";
+				string signedData = "";
 				if (this.certtype == 1)
 				{
 					if (this.m_cert == null)
 					{
 						this.LoadSignCertificate();
 					}
-					text = this.m_cert.PKCS1String(plainText);
+					signedData = this.m_cert.PKCS1String(plainText);
 				}
 				else
 				{
 					if (this.certtype == 2)
 					{
 						string certNoValue = this.m_hencent.GetType().InvokeMember("GetProductInfo", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
-						text = this.m_hencent.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						signedData = this.m_hencent.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 						{
 							plainText,
 							certNoValue,
@@ -706,7 +706,7 @@ namespace Storage
 						}).ToString();
 					}
 				}
-				result = text;
+				result = signedData;
 			}
 			catch (Exception ex)
 			{
@@ -730,10 +730,10 @@ namespace Storage
 			try
 			{
 				X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(encCert));
-				string text = x509Certificate.Issuer;
-				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
-				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-				if (text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text)))
+				string issuerName = x509Certificate.Issuer;
+				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
+				issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 				{
 					if (this.m_cert_coll == null)
 					{
@@ -746,14 +746,14 @@ namespace Storage
 					}
 					return "true";
 				}
-				bool flag5 = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+				bool signatureValid = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 				{
 					plainText,
 					signValue,
 					encCert,
 					0
 				}).ToString() == "true";
-				if (flag5)
+				if (signatureValid)
 				{
 					return "0";
 				}
@@ -786,10 +786,10 @@ namespace Storage
 			try
 			{
 				X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(cert));
-				string text = certificate.Issuer;
-				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text);
-				text = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-				if (text.Contains("NIST") || text.Contains("EPOINTSIGN") || (text.Contains("NGCCA/INTERNAL") && text.Contains("/INTERNAL")) || (text.Contains("JM test Sub SM2 CA 1") || text.Contains("CN=JGROOTCA@EPOINTSIGN") || text.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text)))
+				string issuerName = certificate.Issuer;
+				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
+				issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 				{
 					if (this.m_cert_coll == null)
 					{
@@ -812,41 +812,41 @@ namespace Storage
 						Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("566F6B37-314F-4221-AE90-251C5EE84B76"));
 						this.m_hencent = Activator.CreateInstance(typeFromCLSID);
 					}
-					string text2 = ConfigurationManager.AppSettings["IssuerSign"];
+					string issuerSign = ConfigurationManager.AppSettings["IssuerSign"];
 					this.m_hencent.GetType().InvokeMember("SignDataReset", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 					{
-						text2
+						issuerSign
 					});
-					bool flag6 = string.IsNullOrEmpty(ConfigurationManager.AppSettings["SMSimpleCS"]) && Convert.ToBoolean(this.m_hencent.GetType().InvokeMember("SignDataVerify", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+					bool signatureValid = string.IsNullOrEmpty(ConfigurationManager.AppSettings["SMSimpleCS"]) && Convert.ToBoolean(this.m_hencent.GetType().InvokeMember("SignDataVerify", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 					{
 						plain,
 						sign,
 						0
 					}));
-					if (flag6)
+					if (signatureValid)
 					{
 						result = "true";
 					}
 					else
 					{
-						object obj = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+						object detachedResult = this.m_hencent.GetType().InvokeMember("SignDataVerifyES_DetachedByCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 						{
 							plain,
 							sign,
 							cert,
 							0
 						});
-						if (string.IsNullOrEmpty(obj.ToString()) || obj.ToString() != "true")
+						if (string.IsNullOrEmpty(detachedResult.ToString()) || detachedResult.ToString() != "true")
 						{
 							verifier = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("89FD6244-F2D3-4341-A32C-E45DCDFE6059")));
-							bool flag8 = verifier.GetType().InvokeMember("DataVerify", BindingFlags.InvokeMethod, null, verifier, new object[]
+							bool verifyFailed = verifier.GetType().InvokeMember("DataVerify", BindingFlags.InvokeMethod, null, verifier, new object[]
 							{
 								cert,
 								plain,
 								plain.Length,
 								sign
 							}).ToString() != "0";
-							if (flag8)
+							if (verifyFailed)
 							{
 								return "0";
 							}
@@ -895,25 +895,25 @@ namespace Storage
 
 		public override string GetEncryptSK(string plainText, string Certlocation)
 		{
-			bool flag = File.Exists(Certlocation);
+			bool certFileExists = File.Exists(Certlocation);
 			string result;
-			if (flag)
+			if (certFileExists)
 			{
 				this.ShowLog("加密文件检测:证书存在");
-				string text = File.ReadAllText(Certlocation).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
-				text = text.Replace("\r", "");
-				text = text.Replace("\n", "");
+				string certBase64 = File.ReadAllText(Certlocation).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
+				certBase64 = certBase64.Replace("\r", "");
+				certBase64 = certBase64.Replace("\n", "");
 				try
 				{
-					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(text));
-					string text2 = x509Certificate.Issuer;
-					X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(text2);
-					text2 = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
-					if (text2.Contains("NIST") || text2.Contains("EPOINTSIGN") || (text2.Contains("NGCCA/INTERNAL") && text2.Contains("/INTERNAL")) || (text2.Contains("JM test Sub SM2 CA 1") || text2.Contains("CN=JGROOTCA@EPOINTSIGN") || text2.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(text2)))
+					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certBase64));
+					string issuerName = x509Certificate.Issuer;
+					X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
+					issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+					if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 					{
-						text = text.Replace("\r", "");
-						text = text.Replace("\n", "");
-						CertificateX fileCert = this.m_cert_coll.CreateCertificateBase64(text);
+						certBase64 = certBase64.Replace("\r", "");
+						certBase64 = certBase64.Replace("\n", "");
+						CertificateX fileCert = this.m_cert_coll.CreateCertificateBase64(certBase64);
 						result = fileCert.PublicEncrypt(plainText);
 					}
 					else
@@ -921,7 +921,7 @@ namespace Storage
 						result = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 						{
 							plainText,
-							text,
+							certBase64,
 							0
 						}).ToString();
 					}
@@ -937,18 +937,18 @@ namespace Storage
 				this.ShowLog("加密文件检测:证书不存在，以默认证书加密");
 				try
 				{
-					string text3 = "";
+					string envelopedData = "";
 					if (this.certtype == 1)
 					{
 						this.LoadEncryptCertificate();
-						text3 = this.m_cert_jm.PublicEncrypt(plainText);
+						envelopedData = this.m_cert_jm.PublicEncrypt(plainText);
 					}
 					else
 					{
 						if (this.certtype == 2)
 						{
 							string certNoValue = this.m_hencent.GetType().InvokeMember("EnCertB64Value", BindingFlags.InvokeMethod, null, this.m_hencent, null).ToString();
-							text3 = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
+							envelopedData = this.m_hencent.GetType().InvokeMember("EnvelopData", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 							{
 								plainText,
 								certNoValue,
@@ -956,7 +956,7 @@ namespace Storage
 							}).ToString();
 						}
 					}
-					result = text3;
+					result = envelopedData;
 				}
 				catch (Exception ex2)
 				{
@@ -999,60 +999,60 @@ namespace Storage
 
 		public override StringBuilder EpClientJS()
 		{
-			string appSettings = this.GetServerUrl();
-			string appSettings2 = ConfigurationManager.AppSettings["IssuerSign"];
+			string serverUrl = this.GetServerUrl();
+			string issuerSign = ConfigurationManager.AppSettings["IssuerSign"];
 			StringBuilder stringBuilder = new StringBuilder();
-			string[] array3 = this.GetIssuer().Split(new char[]
+			string[] issuers = this.GetIssuer().Split(new char[]
 			{
 				';'
 			});
 			XmlDocument xmlDocument = new XmlDocument();
-			XmlElement xmlElement = xmlDocument.CreateElement("ChainList");
-			xmlDocument.AppendChild(xmlElement);
-			for (int i = 0; i < array3.Length; i++)
+			XmlElement chainListElement = xmlDocument.CreateElement("ChainList");
+			xmlDocument.AppendChild(chainListElement);
+			for (int i = 0; i < issuers.Length; i++)
 			{
-				XmlElement xmlElement2 = xmlDocument.CreateElement("cert");
-				xmlElement.AppendChild(xmlElement2);
-				XmlElement xmlElement3 = xmlDocument.CreateElement("Content");
-				xmlElement3.InnerText = array3[i];
-				xmlElement2.AppendChild(xmlElement3);
-				XmlElement xmlElement4 = xmlDocument.CreateElement("CertType");
-				xmlElement4.InnerText = "810";
-				xmlElement2.AppendChild(xmlElement4);
+				XmlElement certElement = xmlDocument.CreateElement("cert");
+				chainListElement.AppendChild(certElement);
+				XmlElement contentElement = xmlDocument.CreateElement("Content");
+				contentElement.InnerText = issuers[i];
+				certElement.AppendChild(contentElement);
+				XmlElement certTypeElement = xmlDocument.CreateElement("CertType");
+				certTypeElement.InnerText = "810";
+				certElement.AppendChild(certTypeElement);
 			}
 			byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
-			string text = Convert.ToBase64String(bytes, 0, bytes.Length);
-			string appSettings7 = ConfigurationManager.AppSettings["W4ODE"];
-			string[] array4 = new string[]
+			string chainXmlBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+			string ocxSetting = ConfigurationManager.AppSettings["W4ODE"];
+			string[] ocxArgs = new string[]
 			{
 				"",
 				""
 			};
-			if (!string.IsNullOrEmpty(appSettings7))
+			if (!string.IsNullOrEmpty(ocxSetting))
 			{
-				array4 = appSettings7.Split(new char[]
+				ocxArgs = ocxSetting.Split(new char[]
 				{
 					'@'
 				});
 			}
-			string text2 = ConfigurationManager.AppSettings["Objectclsid2"];
-			if (string.IsNullOrEmpty(text2))
+			string ocxClsid = ConfigurationManager.AppSettings["Objectclsid2"];
+			if (string.IsNullOrEmpty(ocxClsid))
 			{
-				text2 = "713579CA-C3FF-48E0-9F98-d5AD563C958E";
+				ocxClsid = "713579CA-C3FF-48E0-9F98-d5AD563C958E";
 			}
 			StringBuilder stringBuilder2 = stringBuilder;
 			stringBuilder2.AppendLine("if(confirm('如果ActiveX控件未安装成功，请下载<a href=\"../Services/ClientHebca/hebca.CAB\">HEBCA.CAB</a>以及驱动<a href=\"../Services/ClientHebca/HidClient.exe\">HidClient.exe</a>进行安装。安装完成可点确定后再点判断提示......')==1){");
 			stringBuilder2.AppendLine("var HEBCASetup = document.createElement(\"div\");");
 			stringBuilder2.AppendLine("HEBCASetup.innerHTML='<OBJECT ID=\"HebcaSetup\" name=\"HebcaSetup\" classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" codebase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\"></OBJECT>';");
-			stringBuilder2.AppendLine("document.body.appendChild(HEBCASetup);EpSignPrepareSetup = document.getElementById(\"HebcaSetup\");EpSignPrepareSetup.setXSAddr(\"" + appSettings2 + "\");");
+			stringBuilder2.AppendLine("document.body.appendChild(HEBCASetup);EpSignPrepareSetup = document.getElementById(\"HebcaSetup\");EpSignPrepareSetup.setXSAddr(\"" + issuerSign + "\");");
 			stringBuilder2.AppendLine("EpSignPrepareSetup.SignDataReset(1);");
 			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");");
 			stringBuilder2.AppendLine("DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
-			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');EpDocEditSetup.SetServerInf('" + appSettings + "');");
-			stringBuilder2.AppendLine("var hebca = document.createElement(\"div\");hebca.innerHTML='<OBJECT id=\"hebcaX\"  classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" ></OBJECT>';document.body.appendChild(hebca);hebcaX=document.getElementById('hebcaX');hebcaX.setXSAddr('" + appSettings + "');");
+			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');EpDocEditSetup.SetServerInf('" + serverUrl + "');");
+			stringBuilder2.AppendLine("var hebca = document.createElement(\"div\");hebca.innerHTML='<OBJECT id=\"hebcaX\"  classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" ></OBJECT>';document.body.appendChild(hebca);hebcaX=document.getElementById('hebcaX');hebcaX.setXSAddr('" + serverUrl + "');");
 			stringBuilder2.AppendLine("hebcaX.SignDataReset(1);");
-			stringBuilder2.AppendLine("hebcaX.setChainCert('" + text + "',0);");
-			string attrValue1 = "setChainCert('" + text + "',0)";
+			stringBuilder2.AppendLine("hebcaX.setChainCert('" + chainXmlBase64 + "',0);");
+			string attrValue1 = "setChainCert('" + chainXmlBase64 + "',0)";
 			string attrValue2 = "SignDataReset(1)";
 			string attrValue3 = "SealDataIsDisabled";
 			string attrValue4 = "signpubiskeyalg";
@@ -1064,7 +1064,7 @@ namespace Storage
 			string attrValue9 = "EpOCX";
 			string attrValue10 = "DocEditSetup";
 			string attrValue11 = "WebOALa";
-			string attrValue12 = "SetServerInf('" + appSettings2 + "')";
+			string attrValue12 = "SetServerInf('" + issuerSign + "')";
 			string attrValue13 = "HEBCA";
 			string attrValue14 = "WX";
 			string attrName1 = "chaincert";
@@ -1102,7 +1102,7 @@ namespace Storage
 			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
 			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');");
 			stringBuilder2.AppendLine("document.body.setAttribute(\"signtype\",\"WX\");");
-			stringBuilder2.AppendLine("var alvorio = document.createElement(\"div\");alvorio.innerHTML='<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:" + text2 + "\"></OBJECT>';document.body.appendChild(alvorio);EpOCXX=document.getElementById('EpOCX');hebcaX.setXSAddr('" + array4[0] + "');EpOCXX.SendTwoBlockData('" + array4[1] + "','getWebOALa','" + array4[1] + "');}");
+			stringBuilder2.AppendLine("var alvorio = document.createElement(\"div\");alvorio.innerHTML='<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:" + ocxClsid + "\"></OBJECT>';document.body.appendChild(alvorio);EpOCXX=document.getElementById('EpOCX');hebcaX.setXSAddr('" + ocxArgs[0] + "');EpOCXX.SendTwoBlockData('" + ocxArgs[1] + "','getWebOALa','" + ocxArgs[1] + "');}");
 			return stringBuilder;
 		}
 
@@ -1123,8 +1123,8 @@ namespace Storage
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-			stringBuilder.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + text + "Res/Epjs/Css/font-awesome.min.css\">");
+			string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+			stringBuilder.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + appPath + "Res/Epjs/Css/font-awesome.min.css\">");
 			return stringBuilder;
 		}
 
@@ -1183,8 +1183,8 @@ namespace Storage
 			string result;
 			try
 			{
-				string text = new CertXClass().Alvorio_GetDevSN(0).ToString();
-				result = text;
+				string deviceSN = new CertXClass().Alvorio_GetDevSN(0).ToString();
+				result = deviceSN;
 			}
 			catch (Exception ex)
 			{
@@ -1239,16 +1239,16 @@ namespace Storage
 					{
 						return "true";
 					}
-					string text = this.m_cert.FriendlyName;
-					if (this.m_cert.Issuer.ToUpper().Contains("EPOINTSIGN") && text.ToLower().Contains("towallet") && text.ToLower().Contains("towallet"))
+					string friendlyName = this.m_cert.FriendlyName;
+					if (this.m_cert.Issuer.ToUpper().Contains("EPOINTSIGN") && friendlyName.ToLower().Contains("towallet") && friendlyName.ToLower().Contains("towallet"))
 					{
-						string text2 = text.Split(new char[]
+						string walletId = friendlyName.Split(new char[]
 						{
 							'@'
 						})[2].Substring(2);
-						foreach (string text3 in this.certChainArr)
+						foreach (string chainEntry in this.certChainArr)
 						{
-							if (text3.Contains(text2))
+							if (chainEntry.Contains(walletId))
 							{
 								return "true";
 							}
@@ -1258,16 +1258,16 @@ namespace Storage
 				}
 				if (this.IsShangDingOk)
 				{
-					string text4 = this.m_cert.FriendlyName;
-					if (text4.ToLower().Contains("岁鼎ca") && text4.ToLower().Contains("towallet"))
+					string shangDingName = this.m_cert.FriendlyName;
+					if (shangDingName.ToLower().Contains("岁鼎ca") && shangDingName.ToLower().Contains("towallet"))
 					{
-						string text5 = text4.Split(new char[]
+						string walletId2 = shangDingName.Split(new char[]
 						{
 							'@'
 						})[2].Substring(4);
-						foreach (string text6 in this.certChainArr)
+						foreach (string chainEntry2 in this.certChainArr)
 						{
-							if (text6.Contains(text5))
+							if (chainEntry2.Contains(walletId2))
 							{
 								return "true";
 							}
@@ -1322,10 +1322,10 @@ namespace Storage
 				if ((int)jObject["status"] == 0)
 				{
 					JToken jtoken = jObject["certInfo"];
-					string text = jtoken["certStatus"]?.ToString();
+					string certStatus = jtoken["certStatus"]?.ToString();
 					foreach (string chainItem in this.certChainArr)
 					{
-						if (chainItem.Contains(text))
+						if (chainItem.Contains(certStatus))
 						{
 							return true;
 						}
@@ -1432,125 +1432,125 @@ namespace Storage
 				sealInfo.certname = certUnitName;
 				sealInfo.signcert = certConext;
 				sealInfo.sealtime = certValidDate;
-				string text = "";
-				string text2 = "";
-				string text3 = "";
+				string sealHeight = "";
+				string sealWidth = "";
+				string sealList = "";
 				if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 				{
-					text3 = this.GetSealFromPdfPlugin(signType);
+					sealList = this.GetSealFromPdfPlugin(signType);
 				}
 				else
 				{
 					if (certDN.ToUpper().Contains("JM") || certDN.ToUpper().Contains("NIST") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						text3 = this.ReadSealImageData("", "69");
+						sealList = this.ReadSealImageData("", "69");
 					}
 					else
 					{
 						if (certDN.ToUpper().Contains("CN=JGROOTCA@EPOINTSIGN"))
 						{
-							text3 = this.ReadSealImageData("", "119");
+							sealList = this.ReadSealImageData("", "119");
 						}
 						else
 						{
 							if (certDN.ToUpper().Contains("EPOINTSIGN"))
 							{
-								text3 = this.QuerySealsFromServer("", certConext, certUnitName);
-								if (!string.IsNullOrEmpty(text3))
+								sealList = this.QuerySealsFromServer("", certConext, certUnitName);
+								if (!string.IsNullOrEmpty(sealList))
 								{
-									return text3;
+									return sealList;
 								}
 							}
 						}
 					}
 				}
-				if (string.IsNullOrEmpty(text3))
+				if (string.IsNullOrEmpty(sealList))
 				{
-					text3 = this.BuildSealListFromToken(certSN);
+					sealList = this.BuildSealListFromToken(certSN);
 				}
-				if (string.IsNullOrEmpty(text3))
+				if (string.IsNullOrEmpty(sealList))
 				{
-					text3 = this.GetSealFromCloudStamp(certSN, signType);
+					sealList = this.GetSealFromCloudStamp(certSN, signType);
 				}
-				string[] array = Regex.Split(text3, "@alvorio-zhengshi-niubi@");
-				if (array.Length == 0)
+				string[] sealEntries = Regex.Split(sealList, "@alvorio-zhengshi-niubi@");
+				if (sealEntries.Length == 0)
 				{
 					return "";
 				}
-				int num = 1;
-				foreach (string text4 in array)
+				int sealIndex = 1;
+				foreach (string sealEntry in sealEntries)
 				{
-					string[] array2 = Regex.Split(text4, "#alvorio-zhengshi-niubi#");
-					int num2 = array2[0].IndexOf('-');
-					string text5 = array2[0].Substring(0, num2);
-					string text6 = array2[0].Substring(num2 + 1);
-					sealInfo.sealimg = array2[1];
-					sealInfo.sealname = text6;
-					if (certDN.ToUpper().Contains("JM") && text5.Equals("0"))
+					string[] sealParts = Regex.Split(sealEntry, "#alvorio-zhengshi-niubi#");
+					int dashIndex = sealParts[0].IndexOf('-');
+					string sealType = sealParts[0].Substring(0, dashIndex);
+					string sealName = sealParts[0].Substring(dashIndex + 1);
+					sealInfo.sealimg = sealParts[1];
+					sealInfo.sealname = sealName;
+					if (certDN.ToUpper().Contains("JM") && sealType.Equals("0"))
 					{
-						text = "0";
-						text2 = "0";
+						sealHeight = "0";
+						sealWidth = "0";
 					}
 					else
 					{
-						if (certDN.ToUpper().Contains("JM") && text5.Equals("810"))
+						if (certDN.ToUpper().Contains("JM") && sealType.Equals("810"))
 						{
-							text = "80";
-							text2 = "80";
+							sealHeight = "80";
+							sealWidth = "80";
 						}
 						else
 						{
-							if (certDN.ToUpper().Contains("JM") && text5.Equals("1"))
+							if (certDN.ToUpper().Contains("JM") && sealType.Equals("1"))
 							{
-								text = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1]))).Height.ToString();
-								text2 = "30";
+								sealHeight = Image.FromStream(new MemoryStream(Base64Util.decode(sealParts[1]))).Height.ToString();
+								sealWidth = "30";
 							}
 							else
 							{
 								if (certDN.ToUpper().Contains("JM"))
 								{
-									Image image = Image.FromStream(new MemoryStream(Base64Util.decode(array2[1])));
-									text = image.Height.ToString();
-									text2 = image.Width.ToString();
+									Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealParts[1])));
+									sealHeight = image.Height.ToString();
+									sealWidth = image.Width.ToString();
 								}
 							}
 						}
 					}
 					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						if (text5.Equals("0"))
+						if (sealType.Equals("0"))
 						{
-							text = "80";
-							text2 = "80";
+							sealHeight = "80";
+							sealWidth = "80";
 						}
 					}
 					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						if (text5.Equals("810"))
+						if (sealType.Equals("810"))
 						{
-							text2 = "80";
+							sealWidth = "80";
 							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
 							int width = image.Width;
 							int height = image.Height;
-							text = (95f / (float)width * (float)height).ToString("#0.##");
+							sealHeight = (95f / (float)width * (float)height).ToString("#0.##");
 						}
 					}
 					if (certDN.ToUpper().Contains("IDENTITYID") || certDN.ToUpper().Contains("NGCCA/INTERNAL"))
 					{
-						if (text5.Equals("1"))
+						if (sealType.Equals("1"))
 						{
-							text2 = "80";
+							sealWidth = "80";
 							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
 							int width = image.Width;
 							int height = image.Height;
-							text = (95f / (float)width * (float)height).ToString("#0.##");
+							sealHeight = (95f / (float)width * (float)height).ToString("#0.##");
 						}
 					}
-					sealInfo.index = num.ToString();
-					num++;
-					sealInfo.sealtype = text5;
-					sealInfo.sealPicH = text;
-					sealInfo.sealPicW = text2;
+					sealInfo.index = sealIndex.ToString();
+					sealIndex++;
+					sealInfo.sealtype = sealType;
+					sealInfo.sealPicH = sealHeight;
+					sealInfo.sealPicW = sealWidth;
 					jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
 				}
 				return jarray.ToString();
@@ -1575,14 +1575,14 @@ namespace Storage
 				axEpH5Tool.BeginInit();
 				form.Controls.Add(axEpH5Tool);
 				axEpH5Tool.EndInit();
-				string text = axEpH5Tool.ReadImgData(Convert.ToInt32(md), path);
-				if (string.IsNullOrEmpty(text))
+				string imageData = axEpH5Tool.ReadImgData(Convert.ToInt32(md), path);
+				if (string.IsNullOrEmpty(imageData))
 				{
 					result = "";
 				}
 				else
 				{
-					result = text;
+					result = imageData;
 				}
 			}
 			catch (Exception ex)
@@ -1624,19 +1624,19 @@ namespace Storage
 				}
 				else
 				{
-					string[] array = sealParams.Split(new char[]
+					string[] paramParts = sealParams.Split(new char[]
 					{
 						'@'
 					});
-					string arg = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[2];
+					string arg = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[2];
 					axZJGGZYPDFPlugInCtrl.Ep_InitOpenApiServer(string.Concat(new string[]
 					{
 						"{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"",
 						arg,
 						"\",\"APPID\":\"",
-						array[0],
+						paramParts[0],
 						"\",\"SECRET\":\"",
-						array[1],
+						paramParts[1],
 						"\"}"
 					}));
 					string certSN = this.GetCertSN();
@@ -1648,10 +1648,10 @@ namespace Storage
 					else
 					{
 						Thread.Sleep(500);
-						string text = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(array[0], array[1], array[2], array[3], certSN);
-						if (text.Contains("#alvorio-zhengshi-niubi#"))
+						string stampResult = axZJGGZYPDFPlugInCtrl.Ep_InitCloudStamp(paramParts[0], paramParts[1], paramParts[2], paramParts[3], certSN);
+						if (stampResult.Contains("#alvorio-zhengshi-niubi#"))
 						{
-							result = text;
+							result = stampResult;
 						}
 						else
 						{
@@ -1752,44 +1752,44 @@ namespace Storage
 			try
 			{
 				ComFunction.ShowLog("获取印章信息之RA印章服务");
-				string text = "";
-				string text2 = ConfigurationManager.AppSettings["appId"];
-				if (string.IsNullOrEmpty(text2))
+				string sealList = "";
+				string appId = ConfigurationManager.AppSettings["appId"];
+				if (string.IsNullOrEmpty(appId))
 				{
-					text2 = "";
+					appId = "";
 				}
-				string text3 = ConfigurationManager.AppSettings["appSecret"];
-				if (string.IsNullOrEmpty(text3))
+				string appSecret = ConfigurationManager.AppSettings["appSecret"];
+				if (string.IsNullOrEmpty(appSecret))
 				{
-					text3 = "";
+					appSecret = "";
 				}
-				ComFunction.ShowLog(string.Format("印章服务配置appId={0}", text2));
+				ComFunction.ShowLog(string.Format("印章服务配置appId={0}", appId));
 				long utctime = ComFunction.GetUTCTime();
-				string jwt = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(text2, Encoding.UTF8.GetBytes(text3)), 120L);
-				JObject jobject = new JObject();
-				JObject jobject2 = new JObject();
-				jobject2["user"] = text2;
-				jobject2["time"] = utctime;
-				jobject2["jwt"] = jwt;
-				jobject["auth"] = jobject2;
-				JObject jobject3 = new JObject();
-				jobject3["sn"] = certSN;
-				jobject["data"] = jobject3;
+				string jwt = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(appId, Encoding.UTF8.GetBytes(appSecret)), 120L);
+				JObject requestBody = new JObject();
+				JObject authObject = new JObject();
+				authObject["user"] = appId;
+				authObject["time"] = utctime;
+				authObject["jwt"] = jwt;
+				requestBody["auth"] = authObject;
+				JObject dataObject = new JObject();
+				dataObject["sn"] = certSN;
+				requestBody["data"] = dataObject;
 				string serverUrl = ConfigurationManager.AppSettings["BSSPlatformURL"];
 				if (string.IsNullOrEmpty(serverUrl))
 				{
 					serverUrl = "http://localhost:8088/BSSPlatform";
 				}
 				ComFunction.ShowLog(string.Format("获取RA印章serverUrl={0}", serverUrl));
-				JObject jobject4 = JObject.Parse(this.HttpPostJson(serverUrl + "/api/getdzyzs", jobject.ToString()));
-				string text4 = jobject4["status"]["code"].ToString();
-				if (text4 == "0")
+				JObject responseObject = JObject.Parse(this.HttpPostJson(serverUrl + "/api/getdzyzs", requestBody.ToString()));
+				string statusCode = responseObject["status"]["code"].ToString();
+				if (statusCode == "0")
 				{
-					string text5 = jobject4["data"]["list"].ToString();
-					string text6 = "";
-					string text7 = "";
-					string text8 = "";
-					JArray jarray = JArray.Parse(text5);
+					string listJson = responseObject["data"]["list"].ToString();
+					string picType = "";
+					string picData = "";
+					string sealName = "";
+					JArray jarray = JArray.Parse(listJson);
 					if (jarray.Count == 0)
 					{
 						ComFunction.ShowLog("印章集合个数为0");
@@ -1797,19 +1797,19 @@ namespace Storage
 					}
 					for (int i = 0; i < jarray.Count; i++)
 					{
-						text6 = jarray[i]["pictype"].ToString();
-						text8 = jarray[i]["name"].ToString();
-						text7 = jarray[i]["picdata"].ToString();
-						text = text + text6 + "-" + text8 + "#alvorio-zhengshi-niubi#" + text7 + "@alvorio-zhengshi-niubi@";
+						picType = jarray[i]["pictype"].ToString();
+						sealName = jarray[i]["name"].ToString();
+						picData = jarray[i]["picdata"].ToString();
+						sealList = sealList + picType + "-" + sealName + "#alvorio-zhengshi-niubi#" + picData + "@alvorio-zhengshi-niubi@";
 					}
-					text = text.Substring(0, text.Length - "@alvorio-zhengshi-niubi@".Length);
+					sealList = sealList.Substring(0, sealList.Length - "@alvorio-zhengshi-niubi@".Length);
 				}
 				else
 				{
-					ComFunction.ShowLog(string.Format("未成功获取印章集合代码：{0}", text4));
+					ComFunction.ShowLog(string.Format("未成功获取印章集合代码：{0}", statusCode));
 					return "";
 				}
-				result = text;
+				result = sealList;
 			}
 			catch (Exception ex)
 			{
@@ -1835,12 +1835,12 @@ namespace Storage
 				streamWriter.Write(request);
 				streamWriter.Flush();
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string text = httpWebResponse.ContentEncoding;
-				if (text == null || text.Length < 1)
+				string encodingName = httpWebResponse.ContentEncoding;
+				if (encodingName == null || encodingName.Length < 1)
 				{
-					text = "UTF-8";
+					encodingName = "UTF-8";
 				}
-				result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+				result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encodingName)).ReadToEnd();
 			}
 			catch (Exception ex)
 			{
@@ -1876,29 +1876,29 @@ namespace Storage
 					}
 					if (!this.IsStampResponseValid(stampData))
 					{
-						string[] array = sealParams.Split(new char[]
+						string[] paramParts = sealParams.Split(new char[]
 						{
 							'@'
 						});
 						string certUrl = "";
-						if (array.Length == 8)
+						if (paramParts.Length == 8)
 						{
-							certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+							certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[6];
 						}
-						else if (array.Length == 9)
+						else if (paramParts.Length == 9)
 						{
-							if (array[8] == "https")
+							if (paramParts[8] == "https")
 							{
-								certUrl = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+								certUrl = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[6];
 							}
 							else
 							{
-								certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + array[6];
+								certUrl = "http://10.70.106.4:8081/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[6];
 							}
 						}
-						plugInCtrl.Ep_InitOpenApiServer("{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"" + certUrl + "\",\"APPID\":\"" + array[4] + "\",\"SECRET\":\"" + array[5] + "\"}");
+						plugInCtrl.Ep_InitOpenApiServer("{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"" + certUrl + "\",\"APPID\":\"" + paramParts[4] + "\",\"SECRET\":\"" + paramParts[5] + "\"}");
 						Thread.Sleep(500);
-						stampData = plugInCtrl.Ep_InitCloudStamp(array[4], array[5], array[6], array[7], certSN);
+						stampData = plugInCtrl.Ep_InitCloudStamp(paramParts[4], paramParts[5], paramParts[6], paramParts[7], certSN);
 						if (!stampData.Contains("#alvorio-zhengshi-niubi#"))
 						{
 							stampData = "";
@@ -1936,9 +1936,9 @@ namespace Storage
 			byte[] bytes = Encoding.Default.GetBytes(s);
 			SM3Digest sm3Digest = new SM3Digest();
 			sm3Digest.BlockUpdate(bytes, 0, bytes.Length);
-			byte[] array = new byte[sm3Digest.GetDigestSize()];
-			sm3Digest.DoFinal(array, 0);
-			return Convert.ToBase64String(array);
+			byte[] hashBytes = new byte[sm3Digest.GetDigestSize()];
+			sm3Digest.DoFinal(hashBytes, 0);
+			return Convert.ToBase64String(hashBytes);
 		}
 
 		private static string SendRequest(string url, string param, string contentType = "POST")

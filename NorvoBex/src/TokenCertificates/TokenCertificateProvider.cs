@@ -257,7 +257,7 @@ namespace TokenCertificates
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				string text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+				string unitName = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 				{
 					val,
 					1,
@@ -265,14 +265,14 @@ namespace TokenCertificates
 					0
 				})
 					.ToString();
-				if (text.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+				if (unitName.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
 				{
-					text = text.Split(new char[1]
+					unitName = unitName.Split(new char[1]
 					{
 						'@'
 					})[2];
 				}
-				return text;
+				return unitName;
 			}
 			catch (Exception ex)
 			{
@@ -291,14 +291,14 @@ namespace TokenCertificates
 					StringTable.StringTable.GetString2(427862),
 					8
 				});
-				string text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				string validDate = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					val,
 					6
 				})
 					.ToString()
 					.Substring(14, 9);
-				return text.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + text.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + text.Substring(7, 2);
+				return validDate.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + validDate.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + validDate.Substring(7, 2);
 			}
 			catch (Exception ex)
 			{
@@ -417,20 +417,20 @@ namespace TokenCertificates
 		{
 			try
 			{
-				string text;
+				string encryptedSK;
 				if (File.Exists(pszMakeCertSN))
 				{
 					ShowLog(StringTable.StringTable.GetString2(2374266));
-					string text2 = File.ReadAllText(pszMakeCertSN).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+					string encryptCertContent = File.ReadAllText(pszMakeCertSN).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80340), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80346), "");
 					object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 					{
 						pucSK
 					});
-					text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
+					encryptedSK = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
 					{
-						text2,
+						encryptCertContent,
 						101,
 						obj
 					})
@@ -448,7 +448,7 @@ namespace TokenCertificates
 					{
 						pucSK
 					});
-					text = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
+					encryptedSK = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
 					{
 						val,
 						101,
@@ -456,7 +456,7 @@ namespace TokenCertificates
 					})
 						.ToString();
 				}
-				return text;
+				return encryptedSK;
 			}
 			catch (Exception ex)
 			{
@@ -630,19 +630,19 @@ namespace TokenCertificates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string ReadRegistryValue(RegistryKey rootKey, string subKeyPath, string valueName)
 		{
-			string text = "";
+			string registryValue = "";
 			RegistryKey registryKey = rootKey.OpenSubKey(subKeyPath, true);
 			if (registryKey != null)
 			{
 				try
 				{
-					text = registryKey.GetValue(valueName).ToString();
+					registryValue = registryKey.GetValue(valueName).ToString();
 				}
 				catch (Exception)
 				{
 				}
 			}
-			return text;
+			return registryValue;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -657,11 +657,11 @@ namespace TokenCertificates
 					{
 						return "";
 					}
-					string text = "";
+					string savedPin = "";
 					if (File.Exists(new StringBuilder().Append(Application.StartupPath).Append(StringTable.StringTable.GetString2(210056)).ToString()))
 					{
-						text = LoadPinFromRegistry(projectPassword);
-						this.userPin = text;
+						savedPin = LoadPinFromRegistry(projectPassword);
+						this.userPin = savedPin;
 					}
 					else
 					{
@@ -683,10 +683,10 @@ namespace TokenCertificates
 		{
 			try
 			{
-				string text = ReadRegistryValue(Registry.CurrentUser, TokenCertificateProvider.RegistryKeyPath, projectPassword);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Registry.CurrentUser, TokenCertificateProvider.RegistryKeyPath, projectPassword);
+				if (encryptedPin != "")
 				{
-					return ComFunction.Decrypt3DES(text, projectPassword.PadRight(8, '0').Substring(0, 8));
+					return ComFunction.Decrypt3DES(encryptedPin, projectPassword.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -735,9 +735,9 @@ namespace TokenCertificates
 			{
 				string text = string.Format(StringTable.StringTable.GetString2(84732));
 				ShowLog(text);
-				string text2 = new StringBuilder().Append(strOutFilePath).Append(StringTable.StringTable.GetString2(84834)).ToString();
+				string tempFilePath = new StringBuilder().Append(strOutFilePath).Append(StringTable.StringTable.GetString2(84834)).ToString();
 				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
-				FileStream fileStream2 = File.Open(text2, FileMode.Create, FileAccess.Write);
+				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
@@ -749,7 +749,7 @@ namespace TokenCertificates
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
 					fileStream.Close();
-					fileStream2.Close();
+					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text);
@@ -757,32 +757,32 @@ namespace TokenCertificates
 				text = string.Format(StringTable.StringTable.GetString2(85200));
 				ShowLog(text);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
-				byte[] array = new byte[777];
-				byte[] array2 = new byte[1200];
-				int num = 0;
-				int num2 = 0;
+				byte[] readBuffer = new byte[777];
+				byte[] base64Buffer = new byte[1200];
+				int readLen = 0;
+				int readTotalLen = 0;
 				long length = new FileInfo(strInFilePath).Length;
-				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+				FileStream sourceStream = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					num = fileStream3.Read(array, 0, 768);
-					if (num == 0)
+					readLen = sourceStream.Read(readBuffer, 0, 768);
+					if (readLen == 0)
 					{
 						break;
 					}
-					num2 += num;
-					num = ComFunction.Base64Enc(array, array2, num);
-					fileStream.Write(array2, 0, num);
-					fileStream2.Write(array2, 0, num);
+					readTotalLen += readLen;
+					readLen = ComFunction.Base64Enc(readBuffer, base64Buffer, readLen);
+					fileStream.Write(base64Buffer, 0, readLen);
+					tempFile.Write(base64Buffer, 0, readLen);
 				}
-				while ((long)num2 < length);
-				fileStream3.Close();
-				fileStream2.Close();
+				while ((long)readTotalLen < length);
+				sourceStream.Close();
+				tempFile.Close();
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
 				text = string.Format(StringTable.StringTable.GetString2(85492));
 				ShowLog(text);
-				string text3 = SignFileWithSha1(strInFilePath, usSignDevType);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text3);
+				string fileSignature = SignFileWithSha1(strInFilePath, usSignDevType);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
 				string certCt = ComFunction.GetCertContent(pucSK);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
 				string certEnc = this.GetCertEncrypt();
@@ -794,23 +794,23 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strfgbbbuildidName);
 				string certUnitName = this.GetCertUnitName();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
-				string text4 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text4);
+				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
 				text = this.GetCurrentMachineKey();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text);
-				text = text4 + text;
+				text = createTime + text;
 				text = ComFunction.HashString(text);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bbName);
-				text = text4 + bbName;
+				text = createTime + bbName;
 				text = ComFunction.HashString(text);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text);
-				string text5 = ComFunction.HashFile(text2, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text5);
+				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFilePath);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
-				string text6 = new StringBuilder().Append(text5).Append(StringTable.StringTable.GetString2(68794))
-					.Append(text3)
+				string checkSource = new StringBuilder().Append(tempFileHash).Append(StringTable.StringTable.GetString2(68794))
+					.Append(fileSignature)
 					.Append(StringTable.StringTable.GetString2(68794))
 					.Append(strFgbbName)
 					.Append(StringTable.StringTable.GetString2(68794))
@@ -819,11 +819,11 @@ namespace TokenCertificates
 					.Append(certUnitName)
 					.Append(StringTable.StringTable.GetString2(86272))
 					.ToString();
-				string text7 = EncryptStr(StringTable.StringTable.GetString2(86306), text6);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text7);
+				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkSource);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), strsgbbbuildidName);
-				text = text4 + tbbName + strsgbbbuildidName;
+				text = createTime + tbbName + strsgbbbuildidName;
 				text = ComFunction.HashString(text);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
@@ -858,14 +858,14 @@ namespace TokenCertificates
 					return StringTable.StringTable.GetString2(69826);
 				}
 				ShowLog(StringTable.StringTable.GetString2(83464));
-				string text = Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
+				string sessionKey = Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
 				ShowLog(StringTable.StringTable.GetString2(83562));
-				string text2 = "";
+				string encryptedSK = "";
 				usSignDevType = (short)usSignDevType;
 				if (usSignDevType == -1)
 				{
 					ShowLog(StringTable.StringTable.GetString2(84152));
-					text2 = this.GetEncryptSK(text, pszPin);
+					encryptedSK = this.GetEncryptSK(sessionKey, pszPin);
 				}
 				else
 				{
@@ -876,9 +876,9 @@ namespace TokenCertificates
 					if (usSignDevType == 1)
 					{
 						ShowLog(StringTable.StringTable.GetString2(87262));
-						text2 = this.GetEncryptSK(text, StringTable.StringTable.GetString2(88896));
+						encryptedSK = this.GetEncryptSK(sessionKey, StringTable.StringTable.GetString2(88896));
 						ShowLog(StringTable.StringTable.GetString2(84324));
-						if (this.GetDecryptSK(text2) != text)
+						if (this.GetDecryptSK(encryptedSK) != sessionKey)
 						{
 							ShowLog(StringTable.StringTable.GetString2(84366));
 							return StringTable.StringTable.GetString2(69826);
@@ -887,16 +887,16 @@ namespace TokenCertificates
 					else if (usSignDevType == 2)
 					{
 						ShowLog(StringTable.StringTable.GetString2(84428));
-						string decryptSK = text2 = this.GetEncryptSK(text, pszPin);
-						text2 = this.GetEncryptSK(text2, null);
-						if (this.GetDecryptSK(text2) != decryptSK)
+						string decryptSK = encryptedSK = this.GetEncryptSK(sessionKey, pszPin);
+						encryptedSK = this.GetEncryptSK(encryptedSK, null);
+						if (this.GetDecryptSK(encryptedSK) != decryptSK)
 						{
 							ShowLog(StringTable.StringTable.GetString2(84366));
 							return StringTable.StringTable.GetString2(69826);
 						}
 					}
 				}
-				if (string.IsNullOrEmpty(text2))
+				if (string.IsNullOrEmpty(encryptedSK))
 				{
 					ShowLog(StringTable.StringTable.GetString2(89994));
 					return StringTable.StringTable.GetString2(69826);
@@ -920,9 +920,9 @@ namespace TokenCertificates
 						return StringTable.StringTable.GetString2(69826);
 					}
 				}
-				string text4 = strOutFilePath + StringTable.StringTable.GetString2(84834);
+				string tempFilePath = strOutFilePath + StringTable.StringTable.GetString2(84834);
 				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
-				FileStream fileStream2 = File.Open(text4, FileMode.Create, FileAccess.Write);
+				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
@@ -934,7 +934,7 @@ namespace TokenCertificates
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
 					fileStream.Close();
-					fileStream2.Close();
+					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text3);
@@ -952,48 +952,48 @@ namespace TokenCertificates
 				IntPtr ph = IntPtr.Zero;
 				IntPtr psgHashHandle = IntPtr.Zero;
 				TbFileBuilder.CryptCreateHash(hCertCtx, TbFileBuilder.HashAlgorithmId, 0U, 0U, ref ph);
-				byte[] array = new byte[128];
-				for (int i = 0; i < text.Length; i++)
+				byte[] keyBytes = new byte[128];
+				for (int i = 0; i < sessionKey.Length; i++)
 				{
-					array[i] = (byte)text[i];
+					keyBytes[i] = (byte)sessionKey[i];
 				}
-				TbFileBuilder.CryptHashData(ph, array, (uint)array.Length, 0U);
+				TbFileBuilder.CryptHashData(ph, keyBytes, (uint)keyBytes.Length, 0U);
 				TbFileBuilder.CryptDeriveKey(hCertCtx, TbFileBuilder.KeyAlgorithmId, ph, 0U, ref psgHashHandle);
 				TbFileBuilder.CryptDestroyHash(ph);
 				if (psgHashHandle == IntPtr.Zero)
 				{
-					return AbandonTBFile(hCertCtx, fileStream, fileStream2, text4, strOutFilePath, StringTable.StringTable.GetString2(69826));
+					return AbandonTBFile(hCertCtx, fileStream, tempFile, tempFilePath, strOutFilePath, StringTable.StringTable.GetString2(69826));
 				}
-				int num = 777;
-				byte[] array2 = new byte[num];
-				byte[] array3 = new byte[1200];
-				int num2 = 0;
-				int num3 = 0;
+				int bufSize = 777;
+				byte[] readBuffer = new byte[bufSize];
+				byte[] base64Buffer = new byte[1200];
+				int readLen = 0;
+				int readTotalLen = 0;
 				long length = new FileInfo(strInFilePath).Length;
-				FileStream fileStream3 = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+				FileStream sourceStream = File.Open(strInFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					num2 = fileStream3.Read(array2, 0, 768);
-					if (num2 == 0)
+					readLen = sourceStream.Read(readBuffer, 0, 768);
+					if (readLen == 0)
 					{
 						break;
 					}
-					num3 += num2;
-					if ((long)num3 < length)
+					readTotalLen += readLen;
+					if ((long)readTotalLen < length)
 					{
-						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, false, 0, array2, ref num2, num);
+						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, false, 0, readBuffer, ref readLen, bufSize);
 					}
 					else
 					{
-						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, true, 0, array2, ref num2, num);
+						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, true, 0, readBuffer, ref readLen, bufSize);
 					}
-					num2 = ComFunction.Base64Enc(array2, array3, num2);
-					fileStream.Write(array3, 0, num2);
-					fileStream2.Write(array3, 0, num2);
+					readLen = ComFunction.Base64Enc(readBuffer, base64Buffer, readLen);
+					fileStream.Write(base64Buffer, 0, readLen);
+					tempFile.Write(base64Buffer, 0, readLen);
 				}
-				while ((long)num3 < length);
-				fileStream3.Close();
-				fileStream2.Close();
+				while ((long)readTotalLen < length);
+				sourceStream.Close();
+				tempFile.Close();
 				if (psgHashHandle != IntPtr.Zero)
 				{
 					TbFileBuilder.CryptDestroyKey(psgHashHandle);
@@ -1005,38 +1005,38 @@ namespace TokenCertificates
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
 				text3 = string.Format(StringTable.StringTable.GetString2(85492));
 				ShowLog(text3);
-				string text5 = SignFileWithSha1(strInFilePath, usSignAlg);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text5);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(text5));
+				string fileSignature = SignFileWithSha1(strInFilePath, usSignAlg);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(fileSignature));
 				string certCt = ComFunction.GetCertContent(pszPin);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
 				string certEnc = this.GetCertEncrypt();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEnc);
 				string certContext = this.GetCertConext();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certContext);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85870), ComFunction.HashString(text2));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), encryptedSK);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85870), ComFunction.HashString(encryptedSK));
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), strFileName);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strFileNameSuff);
 				string certUnitName = this.GetCertUnitName();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
-				string text6 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text6);
+				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
 				text3 = this.GetCurrentMachineKey();
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text3);
-				text3 = text6 + text3;
+				text3 = createTime + text3;
 				text3 = ComFunction.HashString(text3);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text3);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), fgbbName);
-				text3 = text6 + fgbbName;
+				text3 = createTime + fgbbName;
 				text3 = ComFunction.HashString(text3);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text3);
-				string text7 = ComFunction.HashFile(text4, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text4);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text7);
+				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFilePath);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
-				string text8 = new StringBuilder().Append(text7).Append(StringTable.StringTable.GetString2(68794))
-					.Append(text5)
+				string checkSource = new StringBuilder().Append(tempFileHash).Append(StringTable.StringTable.GetString2(68794))
+					.Append(fileSignature)
 					.Append(StringTable.StringTable.GetString2(68794))
 					.Append(strFileName)
 					.Append(StringTable.StringTable.GetString2(68794))
@@ -1045,11 +1045,11 @@ namespace TokenCertificates
 					.Append(certUnitName)
 					.Append(StringTable.StringTable.GetString2(86272))
 					.ToString();
-				string text9 = EncryptStr(StringTable.StringTable.GetString2(86306), text8);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text9);
+				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkSource);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bbName);
-				text3 = text6 + tbbName + bbName;
+				text3 = createTime + tbbName + bbName;
 				text3 = ComFunction.HashString(text3);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text3);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
@@ -1060,13 +1060,13 @@ namespace TokenCertificates
 				ShowLog(text3);
 				try
 				{
-					string text10 = Application.StartupPath + StringTable.StringTable.GetString2(83610);
-					ShowLog(StringTable.StringTable.GetString2(86568) + text10);
-					if (File.Exists(text10))
+					string certContentFilePath = Application.StartupPath + StringTable.StringTable.GetString2(83610);
+					ShowLog(StringTable.StringTable.GetString2(86568) + certContentFilePath);
+					if (File.Exists(certContentFilePath))
 					{
 						ShowLog(StringTable.StringTable.GetString2(86582));
-						string text11 = File.ReadAllText(text10);
-						if (certEnc != text11)
+						string savedCertContent = File.ReadAllText(certContentFilePath);
+						if (certEnc != savedCertContent)
 						{
 							ShowLog(StringTable.StringTable.GetString2(86608));
 							return StringTable.StringTable.GetString2(69826);
@@ -1086,15 +1086,15 @@ namespace TokenCertificates
 				ShowLog(StringTable.StringTable.GetString2(90198));
 				string certCt2 = certContext;
 				string certCt3 = certEnc;
-				string text12 = "";
+				string encryptSubject = "";
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(90638) + certCt2);
 					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.Default.GetBytes(certCt2));
 					string subject = x509Certificate.Subject;
 					X509Certificate2 x509Certificate2 = new X509Certificate2(Encoding.Default.GetBytes(certCt3));
-					text12 = x509Certificate2.Subject;
-					if (subject != text12)
+					encryptSubject = x509Certificate2.Subject;
+					if (subject != encryptSubject)
 					{
 						ShowLog(StringTable.StringTable.GetString2(90678));
 						return StringTable.StringTable.GetString2(69826);
@@ -1106,20 +1106,20 @@ namespace TokenCertificates
 					return StringTable.StringTable.GetString2(69826);
 				}
 				ShowLog(StringTable.StringTable.GetString2(86890));
-				string text13 = strOutFilePath + StringTable.StringTable.GetString2(86910);
-				if (this.DecryptFile(strOutFilePath, text13, text, null))
+				string decryptedFilePath = strOutFilePath + StringTable.StringTable.GetString2(86910);
+				if (this.DecryptFile(strOutFilePath, decryptedFilePath, sessionKey, null))
 				{
 					ShowLog(StringTable.StringTable.GetString2(86922));
-					if (this.FileVerify(text13, certContext, text5, usSignAlg, null, 0, 1) == StringTable.StringTable.GetString2(11324))
+					if (this.FileVerify(decryptedFilePath, certContext, fileSignature, usSignAlg, null, 0, 1) == StringTable.StringTable.GetString2(11324))
 					{
-						File.Delete(text13);
+						File.Delete(decryptedFilePath);
 						ShowLog(StringTable.StringTable.GetString2(86952));
 						text3 = string.Format(StringTable.StringTable.GetString2(86964));
 						ShowLog(text3);
 						return StringTable.StringTable.GetString2(11324);
 					}
 				}
-				File.Delete(text13);
+				File.Delete(decryptedFilePath);
 				ShowLog(StringTable.StringTable.GetString2(84798));
 			}
 			catch (Exception ex3)
@@ -1136,7 +1136,7 @@ namespace TokenCertificates
 			try
 			{
 				ShowLog(StringTable.StringTable.GetString2(774786));
-				string text = "";
+				string deviceId = "";
 				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
@@ -1180,7 +1180,7 @@ namespace TokenCertificates
 						StringTable.StringTable.GetString2(69938),
 						0
 					});
-					text = obj.ToString() + obj2.ToString();
+					deviceId = obj.ToString() + obj2.ToString();
 				}
 				if (val3.ToString().Equals(StringTable.StringTable.GetString2(774144)))
 				{
@@ -1198,15 +1198,15 @@ namespace TokenCertificates
 					});
 					if (obj4 != null && obj4.ToString() != "")
 					{
-						string text2 = obj4.ToString();
-						text = text2.Substring(2, text2.Length - 2);
+						string rawDeviceId = obj4.ToString();
+						deviceId = rawDeviceId.Substring(2, rawDeviceId.Length - 2);
 					}
 					else
 					{
-						text = obj3.ToString();
+						deviceId = obj3.ToString();
 					}
 				}
-				return text;
+				return deviceId;
 			}
 			catch (Exception ex)
 			{

@@ -74,12 +74,12 @@ namespace Certificates.Adapter
 			certificateCollection.ProviderModuleName = "XSTH XSJIT Security Engine V4.0";
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 32;
-			int num = certificateCollection.Load();
-			if (num == 0)
+			int certCount = certificateCollection.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (1 == num)
+			if (1 == certCount)
 			{
 				signCertificate = (CertificateXClass)certificateCollection.GetAt(0);
 			}
@@ -97,12 +97,12 @@ namespace Certificates.Adapter
 			certificateCollection.ProviderModuleName = "XSTH XSJIT Security Engine V4.0";
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 16;
-			int num = certificateCollection.Load();
-			if (num == 0)
+			int certCount = certificateCollection.Load();
+			if (certCount == 0)
 			{
 				return false;
 			}
-			if (1 == num)
+			if (1 == certCount)
 			{
 				encryptCertificate = (CertificateXClass)certificateCollection.GetAt(0);
 			}
@@ -255,10 +255,10 @@ namespace Certificates.Adapter
 				{
 					LoadSignCertificate();
 				}
-				string text = signCertificate.PKCS1String(csInData);
-				if (string.IsNullOrEmpty(text))
+				string signedData = signCertificate.PKCS1String(csInData);
+				if (string.IsNullOrEmpty(signedData))
 				{
-					text = "";
+					signedData = "";
 					int lastError = signCertificate.LastError;
 					if (lastError == 167772184)
 					{
@@ -269,7 +269,7 @@ namespace Certificates.Adapter
 						MessageBox.Show("未输入PIN码");
 					}
 				}
-				return text;
+				return signedData;
 			}
 			catch (System.Exception ex)
 			{
@@ -386,7 +386,7 @@ namespace Certificates.Adapter
 		{
 			try
 			{
-				string text = "";
+				string decryptedSK = "";
 				if (null == encryptCertificate)
 				{
 					LoadEncryptCertificate();
@@ -407,9 +407,9 @@ namespace Certificates.Adapter
 				else
 				{
 					byte[] bytes = Convert.FromBase64String(strInput);
-					text = Encoding.UTF8.GetString(bytes);
+					decryptedSK = Encoding.UTF8.GetString(bytes);
 				}
-				return text;
+				return decryptedSK;
 			}
 			catch (System.Exception ex)
 			{
@@ -677,10 +677,10 @@ namespace Certificates.Adapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CheckUserPin(string authMode)
 		{
-			object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("77196E36-E54A-48B5-84A1-D32A5CA15140")));
+			object pinValidator = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("77196E36-E54A-48B5-84A1-D32A5CA15140")));
 			try
 			{
-				string pinResult = obj.GetType().InvokeMember("XjitValidatePINS11Pwd", BindingFlags.InvokeMethod, null, obj, new object[]
+				string pinResult = pinValidator.GetType().InvokeMember("XjitValidatePINS11Pwd", BindingFlags.InvokeMethod, null, pinValidator, new object[]
 				{
 					authMode
 				}).ToString();
@@ -697,7 +697,7 @@ namespace Certificates.Adapter
 			}
 			finally
 			{
-				obj = null;
+				pinValidator = null;
 			}
 		}
 
@@ -729,11 +729,11 @@ namespace Certificates.Adapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("T_DigestAlg", "SHA256");
-			dictionary.Add("T_SignatureAlg", "SHA256WithRSA");
-			dictionary.Add("T_SignatureValue", "OCXTOCHEN");
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add("T_DigestAlg", "SHA256");
+			signInfo.Add("T_SignatureAlg", "SHA256WithRSA");
+			signInfo.Add("T_SignatureValue", "OCXTOCHEN");
+			return signInfo;
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Serialization
             MemoryStream memoryStream = new MemoryStream();
             if (packet.GetName() != null)
             {
-                string text = packet.GetName();
+                string fieldValue = packet.GetName();
                 memoryStream.WriteByte(1);
                 // Type byte 83 marks a string field; 98 marks a byte-array or small-integer field
                 // and 66 a boolean one.
@@ -27,17 +27,17 @@ namespace Serialization
                 // The length counts encoded bytes rather than characters, so a multi-byte
                 // character in the platform's default code page makes the length larger than the
                 // string's Length.
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);
             }
             if (packet.GetLabel() != null)
             {
-                string text = packet.GetLabel();
+                string fieldValue = packet.GetLabel();
                 memoryStream.WriteByte(2);
                 memoryStream.WriteByte(83);
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);
@@ -100,40 +100,40 @@ namespace Serialization
             }
             if (packet.GetPassphrase() != null)
             {
-                string text = packet.GetPassphrase();
+                string fieldValue = packet.GetPassphrase();
                 memoryStream.WriteByte(16);
                 memoryStream.WriteByte(83);
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);
             }
             if (packet.GetNonce() != null)
             {
-                string text = packet.GetNonce();
+                string fieldValue = packet.GetNonce();
                 memoryStream.WriteByte(17);
                 memoryStream.WriteByte(83);
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);
             }
             if (packet.GetSignature() != null)
             {
-                string text = packet.GetSignature();
+                string fieldValue = packet.GetSignature();
                 memoryStream.WriteByte(18);
                 memoryStream.WriteByte(83);
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);
             }
             if (packet.GetDescription() != null)
             {
-                string text = packet.GetDescription();
+                string fieldValue = packet.GetDescription();
                 memoryStream.WriteByte(19);
                 memoryStream.WriteByte(83);
-                byte[] bytes = Encoding.Default.GetBytes(text);
+                byte[] bytes = Encoding.Default.GetBytes(fieldValue);
                 int length = bytes.Length;
                 memoryStream.Write(EncodeLength(length), 0, 12);
                 memoryStream.Write(bytes, 0, length);

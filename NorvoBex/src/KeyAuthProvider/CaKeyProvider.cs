@@ -285,13 +285,13 @@ namespace KeyAuthProvider
 						result = "";
 						return result;
 					}
-					string text = "";
+					string savedPin = "";
 					if (File.Exists(Application.StartupPath + "\\BJKey.ini"))
 					{
-						text = DecryptStoredPin(deviceNum);
-						pin = text;
+						savedPin = DecryptStoredPin(deviceNum);
+						pin = savedPin;
 					}
-					if (text == "")
+					if (savedPin == "")
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
@@ -313,10 +313,10 @@ namespace KeyAuthProvider
 			string result;
 			try
 			{
-				string text = ReadRegistryValue(Registry.CurrentUser, RegistryPath, deviceNum);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Registry.CurrentUser, RegistryPath, deviceNum);
+				if (encryptedPin != "")
 				{
-					result = ComFunction.Decrypt3DES(text, deviceNum.PadRight(8, '0').Substring(0, 8));
+					result = ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
 				}
 				else
 				{
@@ -374,14 +374,14 @@ namespace KeyAuthProvider
 			try
 			{
 				new KeyManagerClass().EnumKeyStore();
-				string text = "";
+				string serviceAddr = "";
 				if (ConfigurationManager.AppSettings["AlvorioServiceAddr"] != null)
 				{
-					text = ConfigurationManager.AppSettings["AlvorioServiceAddr"];
+					serviceAddr = ConfigurationManager.AppSettings["AlvorioServiceAddr"];
 				}
 				else
 				{
-					text = "http://verify.example:8080/service/gateoper.jsp";
+					serviceAddr = "http://verify.example:8080/service/gateoper.jsp";
 				}
 				Cert cert = new CertClass();
 				if (cert.SetCert(certBody) != 0)
@@ -396,12 +396,12 @@ namespace KeyAuthProvider
 				}
 				else
 				{
-					int num2 = 1;
+					int verifyResult = 1;
 					GateOper gateOper = new GateOperClass();
 					gateOper.SetTimeout(5);
-					gateOper.SetURL(text);
-					num2 = gateOper.ReqVerifySign(data, signData, certBody);
-					if (num2 != 0)
+					gateOper.SetURL(serviceAddr);
+					verifyResult = gateOper.ReqVerifySign(data, signData, certBody);
+					if (verifyResult != 0)
 					{
 						string str = "验证失败：" + gateOper.GetLastErrText() + "，您上传的证书和本地证书可能不一致，请插入正确的U盾";
 						this.ShowLog(str);
@@ -456,31 +456,31 @@ namespace KeyAuthProvider
 		{
 			string result = "";
 			result = Convert.ToBase64String(Encoding.Default.GetBytes(data), Base64FormattingOptions.None);
-			string text;
+			string encryptedSK;
 			if (File.Exists(filePath))
 			{
 				try
 				{
 					this.ShowLog("重新生成密钥");
-					string text2 = File.ReadAllText(filePath);
-					text2 = text2.Replace("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n", "");
-					text2 = text2.Replace("<?xml version=\"1.0\" encoding=\"utf-8\" standalone=\"yes\"?>\r\n", "");
-					text2 = text2.Replace("<?xml version=\"1.0\" standalone=\"yes\"?>\r\n", "");
-					text2 = text2.Replace("xmlns:option=\"http://www.pki.example/schemas/1.0/\"", "");
-					text2 = text2.Replace("xmlns:option=\"http://www.bjca.org.cn/schemas/1.0/\"", "");
+					string certXml = File.ReadAllText(filePath);
+					certXml = certXml.Replace("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n", "");
+					certXml = certXml.Replace("<?xml version=\"1.0\" encoding=\"utf-8\" standalone=\"yes\"?>\r\n", "");
+					certXml = certXml.Replace("<?xml version=\"1.0\" standalone=\"yes\"?>\r\n", "");
+					certXml = certXml.Replace("xmlns:option=\"http://www.pki.example/schemas/1.0/\"", "");
+					certXml = certXml.Replace("xmlns:option=\"http://www.bjca.org.cn/schemas/1.0/\"", "");
 					EFileClass eFileClass = new EFileClass();
 					KeyManagerClass keyManagerClass = new KeyManagerClass();
 					keyManagerClass.EnumKeyStore();
 					keyManagerClass.InitKeyStore(this.keyStore);
 					eFileClass.OpenStream(result, 1);
 					eFileClass.SetKeyStore(this.keyStore);
-					eFileClass.Enc(text2, "");
-					text = eFileClass.ComposeEFile();
+					eFileClass.Enc(certXml, "");
+					encryptedSK = eFileClass.ComposeEFile();
 				}
 				catch (Exception ex)
 				{
 					WriteLog(CABase.LogLevel.Error, "Exception:" + ex.Message + Environment.NewLine + "StackTrace:" + ex.StackTrace);
-					text = "";
+					encryptedSK = "";
 				}
 			}
 			else
@@ -497,15 +497,15 @@ namespace KeyAuthProvider
 					eFileClass.OpenStream(result, 1);
 					eFileClass.SetKeyStore(this.keyStore);
 					eFileClass.Enc(certBase, "");
-					text = eFileClass.ComposeEFile();
+					encryptedSK = eFileClass.ComposeEFile();
 				}
 				catch (Exception ex)
 				{
 					WriteLog(CABase.LogLevel.Error, "Exception:" + ex.Message + Environment.NewLine + "StackTrace:" + ex.StackTrace);
-					text = "";
+					encryptedSK = "";
 				}
 			}
-			return text;
+			return encryptedSK;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -517,7 +517,7 @@ namespace KeyAuthProvider
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetDecryptSK(string encryptedData)
 		{
-			string @string;
+			string decryptedSK;
 			try
 			{
 				EFileClass eFileClass = new EFileClass();
@@ -528,14 +528,14 @@ namespace KeyAuthProvider
 				eFileClass.OpenStream(encryptedData, 0);
 				eFileClass.Dec(this.keyStore);
 				byte[] bytes = Convert.FromBase64String(eFileClass.GetSourceEFile());
-				@string = Encoding.Default.GetString(bytes);
+				decryptedSK = Encoding.Default.GetString(bytes);
 			}
 			catch (Exception ex)
 			{
 				WriteLog(CABase.LogLevel.Error, "Exception:" + ex.Message + Environment.NewLine + "StackTrace:" + ex.StackTrace);
-				@string = "";
+				decryptedSK = "";
 			}
-			return @string;
+			return decryptedSK;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -50,7 +50,7 @@ namespace CertificateSigning7
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool ValidatePin(string d)
 		{
-			int num = 0;
+			int pinCheckResult = 0;
 			string algorithm = signCertificate.Algorithm;
 			if (d == "")
 			{
@@ -66,7 +66,7 @@ namespace CertificateSigning7
 			}
 			try
 			{
-				num = System.Convert.ToInt32(signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), System.Reflection.BindingFlags.InvokeMethod, null, signCertificate, new object[1] { d }));
+				pinCheckResult = System.Convert.ToInt32(signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), System.Reflection.BindingFlags.InvokeMethod, null, signCertificate, new object[1] { d }));
 			}
 			catch (System.Exception ex)
 			{
@@ -76,24 +76,24 @@ namespace CertificateSigning7
 			// Only a device result of 0 counts as success. -1 and any positive value are rejected
 			// under either algorithm, and only the message differs. A positive value is shown
 			// inside the message, so a result of 3 appears as "…3…".
-			if (algorithm == StringTable.StringTable.GetString2(94812) && num == -1)
+			if (algorithm == StringTable.StringTable.GetString2(94812) && pinCheckResult == -1)
 			{
 				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303388));
 				return false;
 			}
-			if (algorithm == StringTable.StringTable.GetString2(94812) && num > 0)
+			if (algorithm == StringTable.StringTable.GetString2(94812) && pinCheckResult > 0)
 			{
-				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303494) + num.ToString() + StringTable.StringTable.GetString2(2303558));
+				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303494) + pinCheckResult.ToString() + StringTable.StringTable.GetString2(2303558));
 				return false;
 			}
-			if (algorithm != StringTable.StringTable.GetString2(94812) && num == -1)
+			if (algorithm != StringTable.StringTable.GetString2(94812) && pinCheckResult == -1)
 			{
 				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303574));
 				return false;
 			}
-			if (algorithm != StringTable.StringTable.GetString2(94812) && num > 0)
+			if (algorithm != StringTable.StringTable.GetString2(94812) && pinCheckResult > 0)
 			{
-				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303494) + num.ToString() + StringTable.StringTable.GetString2(2303558));
+				System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(2303494) + pinCheckResult.ToString() + StringTable.StringTable.GetString2(2303558));
 				return false;
 			}
 			return true;
@@ -262,9 +262,9 @@ namespace CertificateSigning7
 				// first two characters are dropped. For "XYAbc,Z…" the separator is at 5, so
 				// Substring(2, 3) gives "Abc". If either string is missing, Substring throws and
 				// the method returns "".
-				string text = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
-				int num2 = text.IndexOf(StringTable.StringTable.GetString2(81702));
-				result = text.Substring(2, num2 - 2);
+				string subjectTail = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
+				int separatorIndex = subjectTail.IndexOf(StringTable.StringTable.GetString2(81702));
+				result = subjectTail.Substring(2, separatorIndex - 2);
 			}
 			catch (System.Exception ex)
 			{
@@ -398,11 +398,11 @@ namespace CertificateSigning7
 			{
 				WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2303984));
 				Hunca hunca = new Hunca();
-				int num = hunca.HuncaVerify(certificate, data, signature);
-				WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2304016) + num.ToString());
+				int verifyCode = hunca.HuncaVerify(certificate, data, signature);
+				WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2304016) + verifyCode.ToString());
 				// A result of exactly 200 from the server check maps to the success string. Every
 				// other code and any exception give the other string.
-				if (num == 200)
+				if (verifyCode == 200)
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}
@@ -434,7 +434,7 @@ namespace CertificateSigning7
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string key, string certPath)
 		{
-			string text = "";
+			string sealedKey = "";
 			ShowLog(certPath);
 			// An existing file is read as a certificate in place of the key's own. The listed
 			// markers and separators are stripped first, so that only Base64 text reaches
@@ -444,17 +444,17 @@ namespace CertificateSigning7
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(2304138));
-					string text2 = System.IO.File.ReadAllText(certPath);
-					text2 = text2.Replace(StringTable.StringTable.GetString2(82702), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(82760), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+					string encryptCertContent = System.IO.File.ReadAllText(certPath);
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(82702), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(82760), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80340), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80346), "");
 					base64 = new NetONEX.Base64XClass();
 					NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
+					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(encryptCertContent);
 					// The key is sealed as its Base64 form. GetDecryptSK decodes after opening, so
 					// the two must stay paired.
-					text = fileCertificate.EnvSeal(base64.EncodeString(key));
+					sealedKey = fileCertificate.EnvSeal(base64.EncodeString(key));
 				}
 				catch (System.Exception ex)
 				{
@@ -481,7 +481,7 @@ namespace CertificateSigning7
 						encryptCertificate = certificateCollectionXClass2.SelectCertificateDialog();
 						encryptCertificate.Quiet = 1;
 					}
-					text = encryptCertificate.EnvSeal(base64.EncodeString(key));
+					sealedKey = encryptCertificate.EnvSeal(base64.EncodeString(key));
 				}
 				catch (System.Exception ex2)
 				{
@@ -489,7 +489,7 @@ namespace CertificateSigning7
 					return "";
 				}
 			}
-			return text;
+			return sealedKey;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -534,10 +534,10 @@ namespace CertificateSigning7
 				}
 				pin = ReadPin();
 				encryptCertificate.UserPIN = pin;
-				string text = encryptCertificate.EnvOpen(envelope);
+				string keyBase64 = encryptCertificate.EnvOpen(envelope);
 				// EnvOpen yields the Base64 text that GetEncryptSK sealed, and decoding it
 				// restores the original key string.
-				return base64.DecodeString(text);
+				return base64.DecodeString(keyBase64);
 			}
 			catch (System.Exception ex)
 			{
@@ -604,55 +604,55 @@ namespace CertificateSigning7
 			// instance holds. The results are 0 for no certificate or a rejected PIN, 1 for
 			// success, and 2 for an unexpected error.
 			object obj = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid(StringTable.StringTable.GetString2(691944))));
-			object obj2 = null;
-			object obj3 = null;
+			object selectedCert = null;
+			object certCollection = null;
 			try
 			{
-				obj3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]);
-				obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, obj3, new object[1] { 32 });
-				obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(1054968), System.Reflection.BindingFlags.SetProperty, null, obj3, new object[1] { 2 });
-				obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, obj3, new object[1] { StringTable.StringTable.GetString2(1044624) });
-				int num = System.Convert.ToInt32(obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[0]).ToString());
+				certCollection = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]);
+				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { 32 });
+				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1054968), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { 2 });
+				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { StringTable.StringTable.GetString2(1044624) });
+				int certCount = System.Convert.ToInt32(certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[0]).ToString());
 				// With no matching certificate the result is 0 before any PIN is tried. With
 				// several, the selection dialog is shown.
-				if (num < 1)
+				if (certCount < 1)
 				{
 					return 0;
 				}
-				if (num == 1)
+				if (certCount == 1)
 				{
-					obj2 = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[1] { 0 });
+					selectedCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[1] { 0 });
 				}
 				else
 				{
-					obj2 = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(1054978), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[0]);
+					selectedCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1054978), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[0]);
 				}
-				obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, obj2, new object[1] { 1 });
-				int num2;
+				selectedCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, selectedCert, new object[1] { 1 });
+				int pinCheckResult;
 				try
 				{
-					num2 = System.Convert.ToInt32(obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[1] { userPin }).ToString());
+					pinCheckResult = System.Convert.ToInt32(selectedCert.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), System.Reflection.BindingFlags.InvokeMethod, null, selectedCert, new object[1] { userPin }).ToString());
 				}
 				catch (System.Exception)
 				{
 					return 0;
 				}
-				string text = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), System.Reflection.BindingFlags.GetProperty, null, obj2, new object[0]).ToString();
+				string algorithm = selectedCert.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), System.Reflection.BindingFlags.GetProperty, null, selectedCert, new object[0]).ToString();
 				// The same acceptance rule as ValidatePin applies: only a device result of 0
 				// passes. Any rejection returns 0 without setting pinVerified.
-				if (text == StringTable.StringTable.GetString2(94812) && num2 == -1)
+				if (algorithm == StringTable.StringTable.GetString2(94812) && pinCheckResult == -1)
 				{
 					return 0;
 				}
-				if (text == StringTable.StringTable.GetString2(94812) && num2 > 0)
+				if (algorithm == StringTable.StringTable.GetString2(94812) && pinCheckResult > 0)
 				{
 					return 0;
 				}
-				if (text != StringTable.StringTable.GetString2(94812) && num2 == -1)
+				if (algorithm != StringTable.StringTable.GetString2(94812) && pinCheckResult == -1)
 				{
 					return 0;
 				}
-				if (text != StringTable.StringTable.GetString2(94812) && num2 > 0)
+				if (algorithm != StringTable.StringTable.GetString2(94812) && pinCheckResult > 0)
 				{
 					return 0;
 				}
@@ -667,8 +667,8 @@ namespace CertificateSigning7
 			}
 			finally
 			{
-				obj2 = null;
-				obj3 = null;
+				selectedCert = null;
+				certCollection = null;
 				obj = null;
 			}
 		}
@@ -685,20 +685,20 @@ namespace CertificateSigning7
 				System.Windows.Forms.Form form = new System.Windows.Forms.Form();
 				form.Controls.Add(axHWNJPostil);
 				axHWNJPostil.EndInit();
-				string text = axHWNJPostil.GetValue(StringTable.StringTable.GetString2(332896));
+				string deviceNum = axHWNJPostil.GetValue(StringTable.StringTable.GetString2(332896));
 				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(332940));
 				// On a pattern match the first two characters are dropped, so "ab1234" becomes
 				// "1234".
-				if (regex.IsMatch(text))
+				if (regex.IsMatch(deviceNum))
 				{
-					text = text.Substring(2, text.Length - 2);
+					deviceNum = deviceNum.Substring(2, deviceNum.Length - 2);
 				}
 				axHWNJPostil.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				return text;
+				return deviceNum;
 			}
 			catch (System.Exception ex)
 			{

@@ -59,87 +59,87 @@ namespace CaProviders
 					{
 						return 1;
 					}
-					object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-					if (Convert.ToInt32(obj) == 29 || Convert.ToInt32(obj) == 10 || Convert.ToInt32(obj) == 2)
+					object deviceType = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
+					if (Convert.ToInt32(deviceType) == 29 || Convert.ToInt32(deviceType) == 10 || Convert.ToInt32(deviceType) == 2)
 					{
 						return 5;
 					}
-					object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+					object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 					{
 						Strings.yLYBDxJR3d(145388),
 						7
 					});
-					int num = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
-					if (num != 0)
+					int errorCode = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
+					if (errorCode != 0)
 					{
 						return 1;
 					}
-					object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+					object authorityKeyId = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{
-						obj2,
+						signCert,
 						2,
 						Strings.yLYBDxJR3d(145482),
 						0
 					});
-					num = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
-					if (num != 0)
+					errorCode = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
+					if (errorCode != 0)
 					{
 						return 1;
 					}
-					object obj4 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+					object authorityKeyIdBase64 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 					{
-						obj3
+						authorityKeyId
 					});
-					ShowLog(obj4.ToString());
-					num = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
-					if (num != 0)
+					ShowLog(authorityKeyIdBase64.ToString());
+					errorCode = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
+					if (errorCode != 0)
 					{
 						return 1;
 					}
-					if (obj4.ToString().Equals(Strings.yLYBDxJR3d(145542)) || obj4.ToString().Equals(Strings.yLYBDxJR3d(145602)))
+					if (authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145542)) || authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145602)))
 					{
 						_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 						{
-							obj2,
+							signCert,
 							2,
 							Strings.yLYBDxJR3d(145670),
 							0
 						});
-						int num2 = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
+						int ouError = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
 						_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 						{
-							obj2,
+							signCert,
 							2,
 							Strings.yLYBDxJR3d(145700),
 							0
 						});
-						int num3 = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
-						if (num2 != 0)
+						int ouPersonError = Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, null));
+						if (ouError != 0)
 						{
 							return 4;
 						}
-						if (num2 == 0 && num3 != 0)
+						if (ouError == 0 && ouPersonError != 0)
 						{
 							return 2;
 						}
-						if (num2 == 0 && num3 == 0)
+						if (ouError == 0 && ouPersonError == 0)
 						{
 							return 3;
 						}
 					}
-					if (obj4.ToString().Equals(Strings.yLYBDxJR3d(145730)))
+					if (authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145730)))
 					{
-						string text = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+						string certInfo = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 						{
-							obj2,
+							signCert,
 							7
 						}).ToString();
-						string[] array = text.Split(',');
-						if (array.Length <= 5)
+						string[] certInfoParts = certInfo.Split(',');
+						if (certInfoParts.Length <= 5)
 						{
 							return 2;
 						}
-						if (array[3] == Strings.yLYBDxJR3d(145848))
+						if (certInfoParts[3] == Strings.yLYBDxJR3d(145848))
 						{
 							return 4;
 						}
@@ -159,25 +159,25 @@ namespace CaProviders
 		{
 			if (_loginState == 1)
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145908), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+				object loginCheck = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145908), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
 					2
 				});
-				if (Convert.ToInt32(obj) == 0)
+				if (Convert.ToInt32(loginCheck) == 0)
 				{
 					return true;
 				}
 			}
 			_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145936), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-			object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-			if (Convert.ToInt32(obj2) < 0)
+			object deviceType = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
+			if (Convert.ToInt32(deviceType) < 0)
 			{
 				ShowLog(Strings.yLYBDxJR3d(145966));
 				return false;
 			}
 			_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145988), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 			{
-				obj2
+				deviceType
 			});
 			_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146028), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
 			if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) != 0)
@@ -189,12 +189,12 @@ namespace CaProviders
 			{
 				_userPin = GetUserPin();
 			}
-			object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146062), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+			object loginResult = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146062), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 			{
 				2,
 				_userPin
 			});
-			if (obj3.ToString() == Strings.yLYBDxJR3d(4504))
+			if (loginResult.ToString() == Strings.yLYBDxJR3d(4504))
 			{
 				return true;
 			}
@@ -208,17 +208,17 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object certSN = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
-					obj,
+					signCert,
 					3
 				});
-				return obj2.ToString();
+				return certSN.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -231,24 +231,24 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+				object unitNameInfo = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 				{
-					obj,
+					signCert,
 					1,
 					Strings.yLYBDxJR3d(146124),
 					0
 				});
-				string text = obj2.ToString();
-				if (text.ToUpper().Contains(Strings.yLYBDxJR3d(44170)))
+				string unitName = unitNameInfo.ToString();
+				if (unitName.ToUpper().Contains(Strings.yLYBDxJR3d(44170)))
 				{
-					text = text.Split('@')[2];
+					unitName = unitName.Split('@')[2];
 				}
-				return text;
+				return unitName;
 			}
 			catch (Exception ex)
 			{
@@ -261,18 +261,18 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object encCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(146176),
 					8
 				});
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object certInfo = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
-					obj,
+					encCert,
 					6
 				});
-				string text = obj2.ToString().Substring(14, 9);
-				return text.Substring(0, 5) + '-' + text.Substring(5, 2) + '-' + text.Substring(7, 2);
+				string endTime = certInfo.ToString().Substring(14, 9);
+				return endTime.Substring(0, 5) + '-' + endTime.Substring(5, 2) + '-' + endTime.Substring(7, 2);
 			}
 			catch (Exception ex)
 			{
@@ -290,12 +290,12 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
-				return obj.ToString();
+				return signCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -308,23 +308,23 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+				object dataBase64 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
 					d
 				});
-				object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146546), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+				object signedData = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146546), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 				{
 					Strings.yLYBDxJR3d(145388),
 					4,
-					obj,
-					obj2
+					signCert,
+					dataBase64
 				});
-				return obj3.ToString();
+				return signedData.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -337,16 +337,16 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146606), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signedContent = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146606), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					e,
 					i
 				});
-				string text = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146642), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+				string originalData = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146642), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
-					obj
+					signedContent
 				}).ToString();
-				if (text.Equals(d))
+				if (originalData.Equals(d))
 				{
 					return Strings.yLYBDxJR3d(4400);
 				}
@@ -363,12 +363,12 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object encCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(146176),
 					8
 				});
-				return obj.ToString();
+				return encCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -384,38 +384,38 @@ namespace CaProviders
 				if (File.Exists(e))
 				{
 					ShowLog(Strings.yLYBDxJR3d(146740));
-					string text = File.ReadAllText(e).Replace(Strings.yLYBDxJR3d(752), "").Replace(Strings.yLYBDxJR3d(810), "");
-					text = text.Replace(Strings.yLYBDxJR3d(864), "");
-					text = text.Replace(Strings.yLYBDxJR3d(870), "");
-					object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+					string certText = File.ReadAllText(e).Replace(Strings.yLYBDxJR3d(752), "").Replace(Strings.yLYBDxJR3d(810), "");
+					certText = certText.Replace(Strings.yLYBDxJR3d(864), "");
+					certText = certText.Replace(Strings.yLYBDxJR3d(870), "");
+					object fileDataBase64 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 					{
 						d
 					});
-					object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146770), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
+					object fileEnvelope = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146770), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
 					{
-						text,
+						certText,
 						101,
-						obj
+						fileDataBase64
 					});
-					return obj2.ToString();
+					return fileEnvelope.ToString();
 				}
 				ShowLog(Strings.yLYBDxJR3d(146818));
-				object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object encCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(146176),
 					8
 				});
-				object obj4 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+				object dataBase64 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
 					d
 				});
-				object obj5 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146770), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
+				object envelope = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146770), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
 				{
-					obj3,
+					encCert,
 					101,
-					obj4
+					dataBase64
 				});
-				return obj5.ToString();
+				return envelope.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -428,13 +428,13 @@ namespace CaProviders
 		{
 			try
 			{
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146876), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
+				object decryptedKey = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146876), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[3]
 				{
 					Strings.yLYBDxJR3d(146176),
 					5,
 					d
 				});
-				return obj.ToString();
+				return decryptedKey.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -445,39 +445,39 @@ namespace CaProviders
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = "";
+			StringBuilder script = new StringBuilder();
+			string pwdUrl = "";
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Request.ApplicationPath + Strings.yLYBDxJR3d(13190) + DateTime.Now.Millisecond + Strings.yLYBDxJR3d(13230);
+				pwdUrl = HttpContext.Current.Request.ApplicationPath + Strings.yLYBDxJR3d(13190) + DateTime.Now.Millisecond + Strings.yLYBDxJR3d(13230);
 			}
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(146952));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(147198) + text + Strings.yLYBDxJR3d(148022));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(148538));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(149802));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(150322));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(150956));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(151390));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(151824));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(152140));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(152668));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(152968));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(153718));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(153952));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(154640));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(155112));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(155602));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(156238));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(156624));
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(156936));
-			return stringBuilder;
+			script.AppendLine(Strings.yLYBDxJR3d(146952));
+			script.AppendLine(Strings.yLYBDxJR3d(147198) + pwdUrl + Strings.yLYBDxJR3d(148022));
+			script.AppendLine(Strings.yLYBDxJR3d(148538));
+			script.AppendLine(Strings.yLYBDxJR3d(149802));
+			script.AppendLine(Strings.yLYBDxJR3d(150322));
+			script.AppendLine(Strings.yLYBDxJR3d(150956));
+			script.AppendLine(Strings.yLYBDxJR3d(151390));
+			script.AppendLine(Strings.yLYBDxJR3d(151824));
+			script.AppendLine(Strings.yLYBDxJR3d(152140));
+			script.AppendLine(Strings.yLYBDxJR3d(152668));
+			script.AppendLine(Strings.yLYBDxJR3d(152968));
+			script.AppendLine(Strings.yLYBDxJR3d(153718));
+			script.AppendLine(Strings.yLYBDxJR3d(153952));
+			script.AppendLine(Strings.yLYBDxJR3d(154640));
+			script.AppendLine(Strings.yLYBDxJR3d(155112));
+			script.AppendLine(Strings.yLYBDxJR3d(155602));
+			script.AppendLine(Strings.yLYBDxJR3d(156238));
+			script.AppendLine(Strings.yLYBDxJR3d(156624));
+			script.AppendLine(Strings.yLYBDxJR3d(156936));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(Strings.yLYBDxJR3d(157408));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(Strings.yLYBDxJR3d(157408));
+			return script;
 		}
 
 		public override string EpClientAxdName()
@@ -546,22 +546,22 @@ namespace CaProviders
 
 		public bool OpenDeviceIfNeeded()
 		{
-			object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145908), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+			object loginCheck = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145908), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 			{
 				2
 			});
-			if (Convert.ToInt32(obj) != 0)
+			if (Convert.ToInt32(loginCheck) != 0)
 			{
 				_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145936), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-				object obj2 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
-				if (Convert.ToInt32(obj2) < 0)
+				object deviceType = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
+				if (Convert.ToInt32(deviceType) < 0)
 				{
 					ShowLog(Strings.yLYBDxJR3d(145966));
 					return false;
 				}
 				_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145988), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
-					obj2
+					deviceType
 				});
 				_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(146028), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0]);
 				if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145424), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) != 0)
@@ -601,11 +601,11 @@ namespace CaProviders
 					{
 						return "";
 					}
-					string text = "";
+					string savedPin = "";
 					if (File.Exists(Application.StartupPath + Strings.yLYBDxJR3d(125604)))
 					{
-						text = ReadSavedPin(deviceNum);
-						_userPin = text;
+						savedPin = ReadSavedPin(deviceNum);
+						_userPin = savedPin;
 					}
 					if (string.IsNullOrEmpty(_userPin))
 					{
@@ -626,10 +626,10 @@ namespace CaProviders
 		{
 			try
 			{
-				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, PinRegistryPath, d);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, PinRegistryPath, d);
+				if (encryptedPin != "")
 				{
-					return ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
+					return ComFunction.Decrypt3DES(encryptedPin, d.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -641,11 +641,11 @@ namespace CaProviders
 
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(Strings.yLYBDxJR3d(24150), Strings.yLYBDxJR3d(24162));
-			dictionary.Add(Strings.yLYBDxJR3d(24174), Strings.yLYBDxJR3d(157650));
-			dictionary.Add(Strings.yLYBDxJR3d(26166), Strings.yLYBDxJR3d(160782));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(Strings.yLYBDxJR3d(24150), Strings.yLYBDxJR3d(24162));
+			signInfo.Add(Strings.yLYBDxJR3d(24174), Strings.yLYBDxJR3d(157650));
+			signInfo.Add(Strings.yLYBDxJR3d(26166), Strings.yLYBDxJR3d(160782));
+			return signInfo;
 		}
 
 		public override bool NeedRootCheck()
@@ -665,9 +665,9 @@ namespace CaProviders
 			{
 				string result = string.Format(Strings.yLYBDxJR3d(2166));
 				ShowLog(result);
-				string text = destFilePath + Strings.yLYBDxJR3d(2276);
+				string tempFilePath = destFilePath + Strings.yLYBDxJR3d(2276);
 				FileStream stream = File.Open(destFilePath, FileMode.Create, FileAccess.Write);
-				FileStream fileStream = File.Open(text, FileMode.Create, FileAccess.Write);
+				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(Strings.yLYBDxJR3d(2288));
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2304));
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2388));
@@ -679,7 +679,7 @@ namespace CaProviders
 				{
 					ShowLog(Strings.yLYBDxJR3d(6364));
 					stream.Close();
-					fileStream.Close();
+					tempFile.Close();
 					return Strings.yLYBDxJR3d(4504);
 				}
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(164976), result);
@@ -687,33 +687,33 @@ namespace CaProviders
 				result = string.Format(Strings.yLYBDxJR3d(2642));
 				ShowLog(result);
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2696));
-				int num = 777;
-				byte[] array = new byte[num];
-				byte[] array2 = new byte[1200];
-				int num2 = 0;
-				int num3 = 0;
+				int bufferSize = 777;
+				byte[] readBuffer = new byte[bufferSize];
+				byte[] base64Buffer = new byte[1200];
+				int readLength = 0;
+				int totalRead = 0;
 				long length = new FileInfo(oldFilePathName).Length;
-				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
+				FileStream origFile = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					num2 = fileStream2.Read(array, 0, 768);
-					if (num2 == 0)
+					readLength = origFile.Read(readBuffer, 0, 768);
+					if (readLength == 0)
 					{
 						break;
 					}
-					num3 += num2;
-					num2 = ComFunction.Base64Enc(array, array2, num2);
-					stream.Write(array2, 0, num2);
-					fileStream.Write(array2, 0, num2);
+					totalRead += readLength;
+					readLength = ComFunction.Base64Enc(readBuffer, base64Buffer, readLength);
+					stream.Write(base64Buffer, 0, readLength);
+					tempFile.Write(base64Buffer, 0, readLength);
 				}
-				while (num3 < length);
-				fileStream2.Close();
-				fileStream.Close();
+				while (totalRead < length);
+				origFile.Close();
+				tempFile.Close();
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2854));
 				result = string.Format(Strings.yLYBDxJR3d(2934));
 				ShowLog(result);
-				string text2 = SignFile(oldFilePathName, IsAddOriginHashValue);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3072), text2);
+				string fileSignature = SignFile(oldFilePathName, IsAddOriginHashValue);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3072), fileSignature);
 				string certContent = ComFunction.GetCertContent(certBase64string);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3166), certContent);
 				string certEncrypt = GetCertEncrypt();
@@ -725,27 +725,27 @@ namespace CaProviders
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3380), projName);
 				string certUnitName = GetCertUnitName();
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3408), certUnitName);
-				string text3 = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), text3);
+				string timeStamp = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), timeStamp);
 				result = GetCurrentMachineKey();
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3494), result);
-				result = text3 + result;
+				result = timeStamp + result;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3518), result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
-				result = text3 + unitAccountType;
+				result = timeStamp + unitAccountType;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3568), result);
-				string text4 = ComFunction.HashFile(text, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), text4);
+				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFilePath);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), tempFileHash);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
-				string text5 = text4 + Strings.yLYBDxJR3d(3714) + text2 + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
-				string text6 = EncryptStr(Strings.yLYBDxJR3d(3754), text5);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), text6);
+				string checkSource = tempFileHash + Strings.yLYBDxJR3d(3714) + fileSignature + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
+				string checkCode = EncryptStr(Strings.yLYBDxJR3d(3754), checkSource);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), checkCode);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3804), identifyMode);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
-				result = text3 + identifyMode + isEncryptContent;
+				result = timeStamp + identifyMode + isEncryptContent;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3850), result);
 				WriteFileStr(stream, Strings.yLYBDxJR3d(3884));
@@ -780,20 +780,20 @@ namespace CaProviders
 				}
 				ShowLog(Strings.yLYBDxJR3d(892));
 				Guid guid = Guid.NewGuid();
-				string text = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
+				string guidPart1 = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
 				guid = Guid.NewGuid();
-				string text2 = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
+				string guidPart2 = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
 				guid = Guid.NewGuid();
-				string text3 = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
+				string guidPart3 = guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
 				guid = Guid.NewGuid();
-				string text4 = text + text2 + text3 + guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
+				string sessionKey = guidPart1 + guidPart2 + guidPart3 + guid.ToString().Replace(Strings.yLYBDxJR3d(122), "");
 				ShowLog(Strings.yLYBDxJR3d(990));
-				string text5 = "";
+				string encryptedKey = "";
 				short mode = (short)encryptMode;
 				if (mode == -1)
 				{
 					ShowLog(Strings.yLYBDxJR3d(1586));
-					text5 = GetEncryptSK(text4, certBase64string);
+					encryptedKey = GetEncryptSK(sessionKey, certBase64string);
 				}
 				else
 				{
@@ -805,10 +805,10 @@ namespace CaProviders
 					if (mode == 1)
 					{
 						ShowLog(Strings.yLYBDxJR3d(4722));
-						text5 = GetEncryptSK(text4, "");
+						encryptedKey = GetEncryptSK(sessionKey, "");
 						ShowLog(Strings.yLYBDxJR3d(1758));
-						string decryptSK = GetDecryptSK(text5);
-						if (!(decryptSK == text4))
+						string decryptSK = GetDecryptSK(encryptedKey);
+						if (!(decryptSK == sessionKey))
 						{
 							ShowLog(Strings.yLYBDxJR3d(1800));
 							return Strings.yLYBDxJR3d(4504);
@@ -817,17 +817,17 @@ namespace CaProviders
 					else if (mode == 2)
 					{
 						ShowLog(Strings.yLYBDxJR3d(1862));
-						string text6 = text5 = GetEncryptSK(text4, certBase64string);
-						text5 = GetEncryptSK(text5, null);
-						string decryptSK2 = GetDecryptSK(text5);
-						if (decryptSK2 != text6)
+						string innerEnvelope = encryptedKey = GetEncryptSK(sessionKey, certBase64string);
+						encryptedKey = GetEncryptSK(encryptedKey, null);
+						string decryptSK2 = GetDecryptSK(encryptedKey);
+						if (decryptSK2 != innerEnvelope)
 						{
 							ShowLog(Strings.yLYBDxJR3d(1800));
 							return Strings.yLYBDxJR3d(4504);
 						}
 					}
 				}
-				if (string.IsNullOrEmpty(text5))
+				if (string.IsNullOrEmpty(encryptedKey))
 				{
 					ShowLog(Strings.yLYBDxJR3d(7506));
 					return Strings.yLYBDxJR3d(4504);
@@ -850,9 +850,9 @@ namespace CaProviders
 						return Strings.yLYBDxJR3d(4504);
 					}
 				}
-				string text7 = destFilePath + Strings.yLYBDxJR3d(2276);
+				string tempFilePath = destFilePath + Strings.yLYBDxJR3d(2276);
 				FileStream stream = File.Open(destFilePath, FileMode.Create, FileAccess.Write);
-				FileStream fileStream = File.Open(text7, FileMode.Create, FileAccess.Write);
+				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(Strings.yLYBDxJR3d(2288));
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2304));
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2388));
@@ -864,7 +864,7 @@ namespace CaProviders
 				{
 					ShowLog(Strings.yLYBDxJR3d(6364));
 					stream.Close();
-					fileStream.Close();
+					tempFile.Close();
 					return Strings.yLYBDxJR3d(4504);
 				}
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(164976), result);
@@ -872,65 +872,65 @@ namespace CaProviders
 				result = string.Format(Strings.yLYBDxJR3d(2642));
 				ShowLog(result);
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2696));
-				IntPtr zero = IntPtr.Zero;
+				IntPtr cryptProvider = IntPtr.Zero;
 				ShowLog(Strings.yLYBDxJR3d(2726));
-				if (!CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, 0u) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_NEWKEYSET) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_MACHINE_KEYSET) && !CryptAcquireContext(ref zero, null, null, PROV_RSA_SCHANNEL, CRYPT_VERIFYCONTEXT))
+				if (!CryptAcquireContext(ref cryptProvider, null, null, PROV_RSA_SCHANNEL, 0u) && !CryptAcquireContext(ref cryptProvider, null, null, PROV_RSA_SCHANNEL, CRYPT_NEWKEYSET) && !CryptAcquireContext(ref cryptProvider, null, null, PROV_RSA_SCHANNEL, CRYPT_MACHINE_KEYSET) && !CryptAcquireContext(ref cryptProvider, null, null, PROV_RSA_SCHANNEL, CRYPT_VERIFYCONTEXT))
 				{
-					CryptAcquireContext(ref zero, null, null, PROV_DH_SCHANNEL, CRYPT_VERIFYCONTEXT);
+					CryptAcquireContext(ref cryptProvider, null, null, PROV_DH_SCHANNEL, CRYPT_VERIFYCONTEXT);
 				}
 				ShowLog(Strings.yLYBDxJR3d(2750));
-				IntPtr zero2 = IntPtr.Zero;
-				IntPtr zero3 = IntPtr.Zero;
-				CryptCreateHash(zero, CALG_SHA1, 0u, 0u, ref zero2);
-				byte[] array = new byte[128];
-				for (int i = 0; i < text4.Length; i++)
+				IntPtr sha1Hash = IntPtr.Zero;
+				IntPtr desKey = IntPtr.Zero;
+				CryptCreateHash(cryptProvider, CALG_SHA1, 0u, 0u, ref sha1Hash);
+				byte[] keyBytes = new byte[128];
+				for (int i = 0; i < sessionKey.Length; i++)
 				{
-					array[i] = (byte)text4[i];
+					keyBytes[i] = (byte)sessionKey[i];
 				}
-				CryptHashData(zero2, array, (uint)array.Length, 0u);
-				CryptDeriveKey(zero, CALG_3DES, zero2, 0u, ref zero3);
-				CryptDestroyHash(zero2);
-				if (zero3 == IntPtr.Zero)
+				CryptHashData(sha1Hash, keyBytes, (uint)keyBytes.Length, 0u);
+				CryptDeriveKey(cryptProvider, CALG_3DES, sha1Hash, 0u, ref desKey);
+				CryptDestroyHash(sha1Hash);
+				if (desKey == IntPtr.Zero)
 				{
-					return AbandonTBFile(zero, stream, fileStream, text7, destFilePath, Strings.yLYBDxJR3d(4504));
+					return AbandonTBFile(cryptProvider, stream, tempFile, tempFilePath, destFilePath, Strings.yLYBDxJR3d(4504));
 				}
-				int num = 777;
-				byte[] array2 = new byte[num];
-				byte[] array3 = new byte[1200];
-				int num2 = 0;
-				int num3 = 0;
+				int bufferSize = 777;
+				byte[] readBuffer = new byte[bufferSize];
+				byte[] base64Buffer = new byte[1200];
+				int readLength = 0;
+				int totalRead = 0;
 				long length = new FileInfo(oldFilePathName).Length;
-				FileStream fileStream2 = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
+				FileStream origFile = File.Open(oldFilePathName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					num2 = fileStream2.Read(array2, 0, 768);
-					if (num2 == 0)
+					readLength = origFile.Read(readBuffer, 0, 768);
+					if (readLength == 0)
 					{
 						break;
 					}
-					num3 += num2;
-					if (num3 < length)
+					totalRead += readLength;
+					if (totalRead < length)
 					{
-						CryptEncrypt(zero3, IntPtr.Zero, false, 0, array2, ref num2, num);
+						CryptEncrypt(desKey, IntPtr.Zero, false, 0, readBuffer, ref readLength, bufferSize);
 					}
 					else
 					{
-						CryptEncrypt(zero3, IntPtr.Zero, true, 0, array2, ref num2, num);
+						CryptEncrypt(desKey, IntPtr.Zero, true, 0, readBuffer, ref readLength, bufferSize);
 					}
-					num2 = ComFunction.Base64Enc(array2, array3, num2);
-					stream.Write(array3, 0, num2);
-					fileStream.Write(array3, 0, num2);
+					readLength = ComFunction.Base64Enc(readBuffer, base64Buffer, readLength);
+					stream.Write(base64Buffer, 0, readLength);
+					tempFile.Write(base64Buffer, 0, readLength);
 				}
-				while (num3 < length);
-				fileStream2.Close();
-				fileStream.Close();
-				if (zero3 != IntPtr.Zero)
+				while (totalRead < length);
+				origFile.Close();
+				tempFile.Close();
+				if (desKey != IntPtr.Zero)
 				{
-					CryptDestroyKey(zero3);
+					CryptDestroyKey(desKey);
 				}
-				if (zero != IntPtr.Zero)
+				if (cryptProvider != IntPtr.Zero)
 				{
-					CryptReleaseContext(zero, 0u);
+					CryptReleaseContext(cryptProvider, 0u);
 				}
 				WriteFileStr(stream, Strings.yLYBDxJR3d(2854));
 				result = string.Format(Strings.yLYBDxJR3d(2934));
@@ -944,33 +944,33 @@ namespace CaProviders
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3208), certEncrypt);
 				string certConext = GetCertConext();
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3250), certConext);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3278), text5);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3312), ComFunction.HashString(text5));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3278), encryptedKey);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3312), ComFunction.HashString(encryptedKey));
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3356), linkmanMobile);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3380), projName);
 				string certUnitName = GetCertUnitName();
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3408), certUnitName);
-				string text8 = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), text8);
+				string timeStamp = DateTime.Now.ToString(Strings.yLYBDxJR3d(3428));
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3470), timeStamp);
 				result = GetCurrentMachineKey();
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3494), result);
-				result = text8 + result;
+				result = timeStamp + result;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3518), result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3550), unitAccountType);
-				result = text8 + unitAccountType;
+				result = timeStamp + unitAccountType;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3568), result);
-				string text9 = ComFunction.HashFile(text7, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text7);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), text9);
+				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFilePath);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3672), tempFileHash);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3686), Strings.yLYBDxJR3d(3706));
-				string text10 = text9 + Strings.yLYBDxJR3d(3714) + certHash + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
-				string text11 = EncryptStr(Strings.yLYBDxJR3d(3754), text10);
-				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), text11);
+				string checkSource = tempFileHash + Strings.yLYBDxJR3d(3714) + certHash + Strings.yLYBDxJR3d(3714) + linkmanMobile + Strings.yLYBDxJR3d(3714) + projName + Strings.yLYBDxJR3d(3714) + certUnitName + Strings.yLYBDxJR3d(3720);
+				string checkCode = EncryptStr(Strings.yLYBDxJR3d(3754), checkSource);
+				WriteXMLNode(stream, Strings.yLYBDxJR3d(3786), checkCode);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3804), identifyMode);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3824), isEncryptContent);
-				result = text8 + identifyMode + isEncryptContent;
+				result = timeStamp + identifyMode + isEncryptContent;
 				result = ComFunction.HashString(result);
 				WriteXMLNode(stream, Strings.yLYBDxJR3d(3850), result);
 				WriteFileStr(stream, Strings.yLYBDxJR3d(3884));
@@ -986,8 +986,8 @@ namespace CaProviders
 					if (File.Exists(path))
 					{
 						ShowLog(Strings.yLYBDxJR3d(4030));
-						string text12 = File.ReadAllText(path);
-						if (certEncrypt != text12)
+						string savedCertEncrypt = File.ReadAllText(path);
+						if (certEncrypt != savedCertEncrypt)
 						{
 							ShowLog(Strings.yLYBDxJR3d(4056));
 							return Strings.yLYBDxJR3d(4504);
@@ -1030,19 +1030,19 @@ namespace CaProviders
 					return Strings.yLYBDxJR3d(4504);
 				}
 				ShowLog(Strings.yLYBDxJR3d(4338));
-				string text13 = destFilePath + Strings.yLYBDxJR3d(4358);
-				if (DecryptFile(destFilePath, text13, text4, (string)null))
+				string decryptedFilePath = destFilePath + Strings.yLYBDxJR3d(4358);
+				if (DecryptFile(destFilePath, decryptedFilePath, sessionKey, (string)null))
 				{
 					ShowLog(Strings.yLYBDxJR3d(4370));
-					if (FileVerify(text13, certConext, certHash, IsAddOriginHashValue, null, 0, 1) == Strings.yLYBDxJR3d(4400))
+					if (FileVerify(decryptedFilePath, certConext, certHash, IsAddOriginHashValue, null, 0, 1) == Strings.yLYBDxJR3d(4400))
 					{
-						File.Delete(text13);
+						File.Delete(decryptedFilePath);
 						result = string.Format(Strings.yLYBDxJR3d(4418));
 						ShowLog(result);
 						return Strings.yLYBDxJR3d(4400);
 					}
 				}
-				File.Delete(text13);
+				File.Delete(decryptedFilePath);
 				ShowLog(Strings.yLYBDxJR3d(2232));
 			}
 			catch (Exception ex3)
@@ -1058,73 +1058,73 @@ namespace CaProviders
 			{
 				ShowLog(Strings.yLYBDxJR3d(165004));
 				string result = "";
-				object obj = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+				object signCert = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145356), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 				{
 					Strings.yLYBDxJR3d(145388),
 					7
 				});
 				if (Convert.ToInt32(_certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145318), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[0])) == 2)
 				{
-					object obj3 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+					object serviceId = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{
-						obj,
+						signCert,
 						2,
 						Strings.yLYBDxJR3d(165048),
 						0
 					});
-					return obj3.ToString();
+					return serviceId.ToString();
 				}
-				object obj4 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+				object authorityKeyId = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 				{
-					obj,
+					signCert,
 					2,
 					Strings.yLYBDxJR3d(145482),
 					0
 				});
-				object obj5 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
+				object authorityKeyIdBase64 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145504), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[1]
 				{
-					obj4
+					authorityKeyId
 				});
-				if (obj5.ToString().Equals(Strings.yLYBDxJR3d(145542)) || obj5.ToString().Equals(Strings.yLYBDxJR3d(145602)))
+				if (authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145542)) || authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145602)))
 				{
 					object value = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{
-						obj,
+						signCert,
 						2,
 						Strings.yLYBDxJR3d(165078),
 						0
 					});
-					object obj6 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+					object personValue = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{
-						obj,
+						signCert,
 						2,
 						Strings.yLYBDxJR3d(165048),
 						0
 					});
-					result = value.ToString() + obj6.ToString();
+					result = value.ToString() + personValue.ToString();
 				}
-				if (obj5.ToString().Equals(Strings.yLYBDxJR3d(145730)))
+				if (authorityKeyIdBase64.ToString().Equals(Strings.yLYBDxJR3d(145730)))
 				{
-					object obj7 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
+					object certSN = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145798), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[2]
 					{
-						obj,
+						signCert,
 						3
 					});
-					object obj8 = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
+					object extensionValue = _certObject.GetType().InvokeMember(Strings.yLYBDxJR3d(145444), System.Reflection.BindingFlags.InvokeMethod, null, _certObject, new object[4]
 					{
-						obj,
+						signCert,
 						2,
 						Strings.yLYBDxJR3d(165108),
 						0
 					});
-					if (obj8 != null && obj8.ToString() != "")
+					if (extensionValue != null && extensionValue.ToString() != "")
 					{
-						string text = obj8.ToString();
-						result = text.Substring(2, text.Length - 2);
+						string hexValue = extensionValue.ToString();
+						result = hexValue.Substring(2, hexValue.Length - 2);
 					}
 					else
 					{
-						result = obj7.ToString();
+						result = certSN.ToString();
 					}
 				}
 				return result;

@@ -138,8 +138,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894068), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]).ToString();
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return userCert.GetType().InvokeMember(StringResources.StringTable.GetString(894068), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new object[0]).ToString();
             }
             catch (Exception ex)
             {
@@ -152,8 +152,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894142), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { 0 }).ToString();
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return userCert.GetType().InvokeMember(StringResources.StringTable.GetString(894142), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new object[] { 0 }).ToString();
             }
             catch (Exception ex)
             {
@@ -170,8 +170,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932110), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894218), System.Reflection.BindingFlags.GetProperty, null, obj, new object[0]).ToString();
+                object encCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932110), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return encCert.GetType().InvokeMember(StringResources.StringTable.GetString(894218), System.Reflection.BindingFlags.GetProperty, null, encCert, new object[0]).ToString();
             }
             catch (Exception ex)
             {
@@ -184,8 +184,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(1107658), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]).ToString();
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return userCert.GetType().InvokeMember(StringResources.StringTable.GetString(1107658), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new object[0]).ToString();
             }
             catch (Exception ex)
             {
@@ -198,8 +198,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]).ToString();
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return userCert.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new object[0]).ToString();
             }
             catch (Exception ex)
             {
@@ -235,8 +235,8 @@ namespace CertSealBridge
             string result;
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(2125428), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { PropStr });
-                obj.GetType().InvokeMember(StringResources.StringTable.GetString(894610), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { pBase64, pSign, 1 });
+                object verifyCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(2125428), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { PropStr });
+                verifyCert.GetType().InvokeMember(StringResources.StringTable.GetString(894610), System.Reflection.BindingFlags.InvokeMethod, null, verifyCert, new object[] { pBase64, pSign, 1 });
                 result = StringResources.StringTable.GetString(11934);
             }
             catch (Exception ex)
@@ -268,8 +268,8 @@ namespace CertSealBridge
         {
             try
             {
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932110), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]).ToString();
+                object encCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932110), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[] { 0 });
+                return encCert.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, encCert, new object[0]).ToString();
             }
             catch (Exception ex)
             {
@@ -294,15 +294,15 @@ namespace CertSealBridge
                 {
                     // Strips marker lines and line breaks so that only the encoded certificate
                     // body reaches the import call.
-                    string text = System.IO.File.ReadAllText(strPath).Replace(StringResources.StringTable.GetString(85544), "").Replace(StringResources.StringTable.GetString(85602), "");
-                    text = text.Replace(StringResources.StringTable.GetString(82296), "");
-                    text = text.Replace(StringResources.StringTable.GetString(82302), "");
+                    string certText = System.IO.File.ReadAllText(strPath).Replace(StringResources.StringTable.GetString(85544), "").Replace(StringResources.StringTable.GetString(85602), "");
+                    certText = certText.Replace(StringResources.StringTable.GetString(82296), "");
+                    certText = certText.Replace(StringResources.StringTable.GetString(82302), "");
                     // Both branches follow the same order: create an object, load a certificate
                     // into it, then encrypt pBase64 with argument 0. The load must happen before
                     // the encrypt call.
-                    object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-                    obj.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { text });
-                    result = obj.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { pBase64, 0 }).ToString();
+                    object fileEnvelope = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
+                    fileEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, fileEnvelope, new object[] { certText });
+                    result = fileEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, fileEnvelope, new object[] { pBase64, 0 }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -315,11 +315,11 @@ namespace CertSealBridge
                 ShowLog(StringResources.StringTable.GetString(3932456));
                 try
                 {
-                    object obj2 = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(502378), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-                    obj2 = obj2.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, obj2, null);
-                    object obj3 = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-                    obj3.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[] { obj2.ToString() });
-                    result = obj3.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[] { pBase64, 0 }).ToString();
+                    object encCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(502378), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
+                    encCert = encCert.GetType().InvokeMember(StringResources.StringTable.GetString(894502), System.Reflection.BindingFlags.InvokeMethod, null, encCert, null);
+                    object localEnvelope = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
+                    localEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, localEnvelope, new object[] { encCert.ToString() });
+                    result = localEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, localEnvelope, new object[] { pBase64, 0 }).ToString();
                 }
                 catch (Exception ex2)
                 {
@@ -332,25 +332,25 @@ namespace CertSealBridge
             {
                 // The request body wraps this client's own certificate, and the key service path
                 // is appended to the configured base address.
-                string b = StringResources.StringTable.GetString(3932522) + this.GetCertConext() + StringResources.StringTable.GetString(1216458);
-                string str = "";
+                string requestBody = StringResources.StringTable.GetString(3932522) + this.GetCertConext() + StringResources.StringTable.GetString(1216458);
+                string serviceUrl = "";
                 try
                 {
                     // A missing setting makes ToString throw on null. The empty catch then leaves
-                    // str as "" so that the built-in default below applies.
-                    str = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3932558)].ToString();
+                    // serviceUrl as "" so that the built-in default below applies.
+                    serviceUrl = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3932558)].ToString();
                 }
                 catch (Exception)
                 {
                 }
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrEmpty(serviceUrl))
                 {
-                    str = StringResources.StringTable.GetString(3932576);
+                    serviceUrl = StringResources.StringTable.GetString(3932576);
                 }
-                NorvoBex.TBFile.RtnMsg rtnMsg = NorvoBex.ComFunction.PostMsg(str + keyServicePath, Encoding.UTF8.GetBytes(b));
-                string text2 = "";
+                NorvoBex.TBFile.RtnMsg rtnMsg = NorvoBex.ComFunction.PostMsg(serviceUrl + keyServicePath, Encoding.UTF8.GetBytes(requestBody));
+                string serviceCert = "";
                 // Only a successful transport code with the expected status field yields a
-                // certificate. Any other outcome only logs, which leaves text2 and therefore str2
+                // certificate. Any other outcome only logs, which leaves serviceCert and therefore serviceEncrypted
                 // empty while the response is still built.
                 if (rtnMsg.RtnCode == StringResources.StringTable.GetString(11934))
                 {
@@ -359,8 +359,8 @@ namespace CertSealBridge
                     Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnMsg.RtnContent.ToString());
                     if (jObject[StringResources.StringTable.GetString(1216350)].ToString() == StringResources.StringTable.GetString(70480))
                     {
-                        text2 = jObject[StringResources.StringTable.GetString(1216392)][StringResources.StringTable.GetString(3932636)].ToString();
-                        ShowLog(StringResources.StringTable.GetString(3932660) + text2);
+                        serviceCert = jObject[StringResources.StringTable.GetString(1216392)][StringResources.StringTable.GetString(3932636)].ToString();
+                        ShowLog(StringResources.StringTable.GetString(3932660) + serviceCert);
                     }
                     else
                     {
@@ -371,38 +371,38 @@ namespace CertSealBridge
                 {
                     ShowLog(StringResources.StringTable.GetString(3932764));
                 }
-                string str2 = "";
+                string serviceEncrypted = "";
                 // The second encryption runs only when the service returned a certificate;
                 // otherwise the response carries an empty field for it.
-                if (!string.IsNullOrEmpty(text2))
+                if (!string.IsNullOrEmpty(serviceCert))
                 {
-                    object obj4 = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-                    obj4.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, obj4, new object[] { text2 });
-                    str2 = obj4.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, obj4, new object[] { pBase64, 0 }).ToString();
+                    object serviceEnvelope = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
+                    serviceEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(72360), System.Reflection.BindingFlags.InvokeMethod, null, serviceEnvelope, new object[] { serviceCert });
+                    serviceEncrypted = serviceEnvelope.GetType().InvokeMember(StringResources.StringTable.GetString(894772), System.Reflection.BindingFlags.InvokeMethod, null, serviceEnvelope, new object[] { pBase64, 0 }).ToString();
                 }
-                string text3 = "";
-                string text4 = "";
+                string certDN = "";
+                string dnName = "";
                 // Errors in extracting the name field are logged here and do not fail the method;
-                // text4 simply stays "".
+                // dnName simply stays "".
                 try
                 {
-                    text3 = this.GetCertDN("");
-                    string[] array = text3.Split(new char[1] { ',' });
-                    int num = 0;
+                    certDN = this.GetCertDN("");
+                    string[] dnParts = certDN.Split(new char[1] { ',' });
+                    int partIndex = 0;
                     // When several DN components contain the marker, the last one wins. A matching
-                    // component without '=' throws on index 1, which leaves text4 as it was before
+                    // component without '=' throws on index 1, which leaves dnName as it was before
                     // that component.
-                    while (num < array.Length)
+                    while (partIndex < dnParts.Length)
                     {
-                        if (array[num].ToString().Contains(StringResources.StringTable.GetString(658800)))
+                        if (dnParts[partIndex].ToString().Contains(StringResources.StringTable.GetString(658800)))
                         {
-                            text4 = array[num].ToString().Split(new char[1] { '=' })[1].ToString();
+                            dnName = dnParts[partIndex].ToString().Split(new char[1] { '=' })[1].ToString();
                         }
-                        num++;
+                        partIndex++;
                     }
-                    if (string.IsNullOrEmpty(text4))
+                    if (string.IsNullOrEmpty(dnName))
                     {
-                        ShowLog(StringResources.StringTable.GetString(3932816) + text3);
+                        ShowLog(StringResources.StringTable.GetString(3932816) + certDN);
                     }
                 }
                 catch (Exception)
@@ -412,7 +412,7 @@ namespace CertSealBridge
                 // The response always carries three fields in this order: the first encryption,
                 // the key-service encryption, and the extracted name. Either of the last two may
                 // be empty.
-                response = StringResources.StringTable.GetString(2031792) + result + StringResources.StringTable.GetString(3932912) + str2 + StringResources.StringTable.GetString(3932984) + text4 + StringResources.StringTable.GetString(2279948);
+                response = StringResources.StringTable.GetString(2031792) + result + StringResources.StringTable.GetString(3932912) + serviceEncrypted + StringResources.StringTable.GetString(3932984) + dnName + StringResources.StringTable.GetString(2279948);
             }
             catch (Exception ex5)
             {
@@ -430,26 +430,26 @@ namespace CertSealBridge
         {
             try
             {
-                string text = "";
+                string sessionKey = "";
                 try
                 {
-                    text = Newtonsoft.Json.Linq.JObject.Parse(pSessionKey)[StringResources.StringTable.GetString(3933040)].ToString();
-                    if (text != null)
+                    sessionKey = Newtonsoft.Json.Linq.JObject.Parse(pSessionKey)[StringResources.StringTable.GetString(3933040)].ToString();
+                    if (sessionKey != null)
                     {
                         // When the array has several entries, only the last entry's value is kept.
-                        // When it is empty, text is left holding the array text itself.
-                        foreach (Newtonsoft.Json.Linq.JToken jtoken in Newtonsoft.Json.Linq.JArray.Parse(text))
+                        // When it is empty, sessionKey is left holding the array text itself.
+                        foreach (Newtonsoft.Json.Linq.JToken jtoken in Newtonsoft.Json.Linq.JArray.Parse(sessionKey))
                         {
-                            text = ((Newtonsoft.Json.Linq.JObject)jtoken).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
+                            sessionKey = ((Newtonsoft.Json.Linq.JObject)jtoken).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
                         }
                     }
                 }
                 catch (Exception)
                 {
-                    text = pSessionKey;
+                    sessionKey = pSessionKey;
                 }
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
-                return obj.GetType().InvokeMember(StringResources.StringTable.GetString(894938), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { text }).ToString();
+                object envelope = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(894746), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null);
+                return envelope.GetType().InvokeMember(StringResources.StringTable.GetString(894938), System.Reflection.BindingFlags.InvokeMethod, null, envelope, new object[] { sessionKey }).ToString();
             }
             catch (Exception ex2)
             {

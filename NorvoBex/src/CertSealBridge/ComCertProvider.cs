@@ -465,52 +465,52 @@ namespace CertSealBridge
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string text = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3933106)];
             if (string.IsNullOrEmpty(text))
             {
                 text = StringResources.StringTable.GetString(3931676);
             }
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3933136));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3933178));
+            script.AppendLine(StringResources.StringTable.GetString(3933136));
+            script.AppendLine(StringResources.StringTable.GetString(3933178));
             string appSetting = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3931956)];
             if (!string.IsNullOrEmpty(appSetting))
             {
-                string[] array = appSetting.Split(new char[1] { ';' });
+                string[] settingParts = appSetting.Split(new char[1] { ';' });
                 // The certificate-check setting is split on ';' exactly as in CertInit, so script
                 // and native checks use the same argument and expected value. A value without ';'
                 // throws here, and this method does not catch it.
-                stringBuilder.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934422) + array[0] + StringResources.StringTable.GetString(3934454) + array[1] + StringResources.StringTable.GetString(3934666));
+                script.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934422) + settingParts[0] + StringResources.StringTable.GetString(3934454) + settingParts[1] + StringResources.StringTable.GetString(3934666));
             }
             else
             {
-                stringBuilder.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934958));
+                script.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934958));
             }
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3935224));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3935584));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3935992));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3936390));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3936774));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3937168));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3937662));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3938116));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3938586));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3939882) + text + StringResources.StringTable.GetString(3940118));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3940618) + text + StringResources.StringTable.GetString(3940834));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3941146) + text + StringResources.StringTable.GetString(3941312));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3941806) + text + StringResources.StringTable.GetString(3942408));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3942678));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3943166));
-            return stringBuilder;
+            script.AppendLine(StringResources.StringTable.GetString(3935224));
+            script.AppendLine(StringResources.StringTable.GetString(3935584));
+            script.AppendLine(StringResources.StringTable.GetString(3935992));
+            script.AppendLine(StringResources.StringTable.GetString(3936390));
+            script.AppendLine(StringResources.StringTable.GetString(3936774));
+            script.AppendLine(StringResources.StringTable.GetString(3937168));
+            script.AppendLine(StringResources.StringTable.GetString(3937662));
+            script.AppendLine(StringResources.StringTable.GetString(3938116));
+            script.AppendLine(StringResources.StringTable.GetString(3938586));
+            script.AppendLine(StringResources.StringTable.GetString(3939882) + text + StringResources.StringTable.GetString(3940118));
+            script.AppendLine(StringResources.StringTable.GetString(3940618) + text + StringResources.StringTable.GetString(3940834));
+            script.AppendLine(StringResources.StringTable.GetString(3941146) + text + StringResources.StringTable.GetString(3941312));
+            script.AppendLine(StringResources.StringTable.GetString(3941806) + text + StringResources.StringTable.GetString(3942408));
+            script.AppendLine(StringResources.StringTable.GetString(3942678));
+            script.AppendLine(StringResources.StringTable.GetString(3943166));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3943500));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3943708));
-            stringBuilder.AppendLine(StringResources.StringTable.GetString(3943922));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringResources.StringTable.GetString(3943500));
+            script.AppendLine(StringResources.StringTable.GetString(3943708));
+            script.AppendLine(StringResources.StringTable.GetString(3943922));
+            return script;
         }
 
         public override StringBuilder EpClientJS4JS()
@@ -540,8 +540,8 @@ namespace CertSealBridge
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringResources.StringTable.GetString(893724)));
                 this.certControl = Activator.CreateInstance(typeFromCLSID);
                 typeFromCLSID.InvokeMember(StringResources.StringTable.GetString(893800), System.Reflection.BindingFlags.SetProperty, null, this.certControl, new Object[] { StringResources.StringTable.GetString(3931676) });
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new Object[] { 0 });
-                obj.GetType().InvokeMember(StringResources.StringTable.GetString(3944140), System.Reflection.BindingFlags.InvokeMethod, null, obj, new Object[] { userpin });
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new Object[] { 0 });
+                userCert.GetType().InvokeMember(StringResources.StringTable.GetString(3944140), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new Object[] { userpin });
                 return 1;
             }
             catch (Exception ex)
@@ -586,13 +586,13 @@ namespace CertSealBridge
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringResources.StringTable.GetString(893724)));
                 this.certControl = Activator.CreateInstance(typeFromCLSID);
                 typeFromCLSID.InvokeMember(StringResources.StringTable.GetString(893800), System.Reflection.BindingFlags.SetProperty, null, this.certControl, new Object[] { StringResources.StringTable.GetString(3931676) });
-                object obj = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new Object[] { 0 });
-                object obj2 = obj.GetType().InvokeMember(StringResources.StringTable.GetString(894068), System.Reflection.BindingFlags.InvokeMethod, null, obj, new Object[0]);
-                if (obj2 == null)
+                object userCert = this.certControl.GetType().InvokeMember(StringResources.StringTable.GetString(3932010), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new Object[] { 0 });
+                object certSN = userCert.GetType().InvokeMember(StringResources.StringTable.GetString(894068), System.Reflection.BindingFlags.InvokeMethod, null, userCert, new Object[0]);
+                if (certSN == null)
                 {
                     return "";
                 }
-                return obj2.ToString();
+                return certSN.ToString();
             }
             catch (Exception ex)
             {

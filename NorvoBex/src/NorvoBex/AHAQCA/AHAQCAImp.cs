@@ -113,7 +113,7 @@ internal class AHAQCAImp : AHCAImp
             // as the last argument of VerifySign, so InitialVerify must run first.
             object createobj = Activator.CreateInstance(type);
             object[] p ={ Convert.ToString(paras[0]), Convert.ToInt32(paras[1]) };
-            object obj = method.Invoke(createobj, p);
+            object initResult = method.Invoke(createobj, p);
 
             MethodInfo method1 = type.GetMethod("VerifySign");
             if (method1 == null)
@@ -121,7 +121,7 @@ internal class AHAQCAImp : AHCAImp
                 throw new AlvorioCAException(0, "CA模块函数丢失，请检查。", null);
             }
             // The length passed is the .NET character count of OrgDate, not a byte count.
-            object[] p1 = { -1, 0, OrgDate, OrgDate.Length, Cer, Ds, obj };
+            object[] p1 = { -1, 0, OrgDate, OrgDate.Length, Cer, Ds, initResult };
             object result = method1.Invoke(createobj, p1);
             // Only a result whose string form is "0" counts as success. A null result or any other
             // code maps to "1".

@@ -121,8 +121,8 @@ namespace NorvoBex.ALVELIO
         {
             this.lbl_CurrentOper.Text = this.request.body.qrinfo.des;
             this.lbl_CurrentOper.Location = new System.Drawing.Point((base.Width - this.lbl_CurrentOper.Width) / 2, this.lbl_CurrentOper.Location.Y);
-            int num = 0;
-            int num2 = 2;
+            int attempt = 0;
+            int maxAttempts = 2;
             // The token is renewed before every createQR call, so a refresh after expiry posts a
             // fresh token rather than the one used for the first code.
             this.request.RefreshToken();
@@ -131,7 +131,7 @@ namespace NorvoBex.ALVELIO
             // already had.
             do
             {
-                num++;
+                attempt++;
                 RtnMsg msg = ComFunction.PostMsg(string.Format("{0}/rest/mcert/frame/qrinfo/createQR", this.STR_MP_SERVERURL), Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(this.request)));
                 TBFileCAQRResponse response = msg.IsGood ? JsonConvert.DeserializeObject<TBFileCAQRResponse>(msg.RtnContent) : null;
                 if ((response != null) && (response.custom != null))
@@ -143,8 +143,8 @@ namespace NorvoBex.ALVELIO
                     // qrcodeid.
                     if (!string.IsNullOrEmpty(response.custom.qrimagebase64))
                     {
-                        Bitmap bitmap = new Bitmap(new MemoryStream(Convert.FromBase64String(response.custom.qrimagebase64)));
-                        this.PicImage.Image = bitmap;
+                        Bitmap qrBitmap = new Bitmap(new MemoryStream(Convert.FromBase64String(response.custom.qrimagebase64)));
+                        this.PicImage.Image = qrBitmap;
                     }
                     else
                     {
@@ -164,12 +164,12 @@ namespace NorvoBex.ALVELIO
                     break;
                 }
                 System.Threading.Thread.Sleep(0x3e8);
-                if (num == num2)
+                if (attempt == maxAttempts)
                 {
                     MessageBox.Show(string.Format("同步服务器失败，请检查网络是否正常。\r\n[{0}]", this.STR_MP_SERVERURL));
                 }
             }
-            while (num < num2);
+            while (attempt < maxAttempts);
         }
 
         private void timer_GetRst_Tick(object sender, EventArgs e)

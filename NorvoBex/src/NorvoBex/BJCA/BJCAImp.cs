@@ -260,12 +260,12 @@ namespace NorvoBex.BJCA
 
             try
             {
-                object obj = oSeccom.GetType().InvokeMember("VerifySignedData",
+                object verifyResult = oSeccom.GetType().InvokeMember("VerifySignedData",
                                                             BindingFlags.InvokeMethod, null, oSeccom,
                                                             new object[] { strCer, strOrgData, StrDs });
                 // The driver result is compared as text and only "1" counts as valid. Any other
                 // value, or an exception, gives "0".
-                if (obj.ToString() == "1")
+                if (verifyResult.ToString() == "1")
                 {
                     return "1";
                 }
@@ -291,7 +291,7 @@ namespace NorvoBex.BJCA
         {
             try
             {
-                object obj;
+                object verifyResult;
                 // The COM object is created here when it does not exist yet, so server-side
                 // verification works without a prior CAInit call. The CLSID must stay the same as
                 // in CAInit.
@@ -300,13 +300,13 @@ namespace NorvoBex.BJCA
                     Type type = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
                     oSeccom = Activator.CreateInstance(type);
                 }
-                obj = oSeccom.GetType().InvokeMember("VerifySignedData",
+                verifyResult = oSeccom.GetType().InvokeMember("VerifySignedData",
                                                      BindingFlags.InvokeMethod, null, oSeccom,
                                                      new object[] { Cer, OrgDate, Ds });
                 // The result is the reverse of DataVerify: "0" means the signature verified and
                 // "1" means it did not, or an exception occurred. Callers of the two methods must
                 // test different values.
-                if (obj != null && Convert.ToString(obj) == "1")
+                if (verifyResult != null && Convert.ToString(verifyResult) == "1")
                 {
                     return "0";
                 }

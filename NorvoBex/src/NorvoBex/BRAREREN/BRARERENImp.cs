@@ -287,14 +287,14 @@ namespace NorvoBex.BRAREREN
                 {                 
                     throw new Exception("CA模块函数丢失，请检查。");             
                 }              
-                object obj = Activator.CreateInstance(t1);              
-                pLhost.SetValue(obj, cAddressTmp[0], null);              
+                object verifier = Activator.CreateInstance(t1);              
+                pLhost.SetValue(verifier, cAddressTmp[0], null);              
                 PropertyInfo pLport = t1.GetProperty("ServerPort");               
                 if (pLport == null)              
                 {                  
                     throw new Exception("CA模块函数丢失，请检查。");                
                 }              
-                pLport.SetValue(obj, Convert.ToInt32(cAddressTmp[1]), null);  
+                pLport.SetValue(verifier, Convert.ToInt32(cAddressTmp[1]), null);  
                 //从原数据获取base64编码值得原文              
                 Type t3 = ass.GetType("NetONEX.Base64XClass");              
                 MethodInfo methodBase64 = t3.GetMethod("EncodeBytes");              
@@ -302,10 +302,10 @@ namespace NorvoBex.BRAREREN
                 {                  
                     throw new Exception("CA模块函数丢失，请检查。");                
                 }              
-                object obj2 = Activator.CreateInstance(t3);              
+                object base64Encoder = Activator.CreateInstance(t3);              
                 // The server call receives the original text after Base64XClass.EncodeBytes, while
                 // the certificate and signature are passed on as given.
-                string bOrgBase64 = methodBase64.Invoke(obj2, new object[] { OrgDate }).ToString();              
+                string bOrgBase64 = methodBase64.Invoke(base64Encoder, new object[] { OrgDate }).ToString();              
                 MethodInfo method = t1.GetMethod("SVSVerifyPKCS1");              
                 if (method == null)              
                 {
@@ -315,7 +315,7 @@ namespace NorvoBex.BRAREREN
                 // member or any exception yields "1". A missing ZKCAVerifyURL setting returns "1"
                 // before any call. These values are the opposite way round from DataVerify, so
                 // callers must read each method by its own mapping.
-                if (Convert.ToInt32(method.Invoke(obj, new object[] { beCert, bSign, bOrgBase64 })) == 200)              
+                if (Convert.ToInt32(method.Invoke(verifier, new object[] { beCert, bSign, bOrgBase64 })) == 200)              
                 {
                     return "0";             
                 }

@@ -191,12 +191,12 @@ namespace NorvoBex.CYRATOR
                 // (ClientSignCertCN) uses the last "G=" and ", ", so the two can differ when the
                 // subject has more than one G field.
                 String Name = Signcrtx.Subject.Substring(Signcrtx.Subject.IndexOf("G="));
-                int num1 = Name.IndexOf(",");
+                int commaIndex = Name.IndexOf(",");
                 // The value after "G=" runs up to the first comma, and the first two characters
-                // are the "G=" prefix. Example: Name "G=AB, CN=X" gives num1 = 4, so Substring(2,
+                // are the "G=" prefix. Example: Name "G=AB, CN=X" gives commaIndex = 4, so Substring(2,
                 // 2) = "AB". If there is no comma, or no "G=", Substring throws and the catch
                 // returns "".
-                return Name.Substring(2, num1 - 2);
+                return Name.Substring(2, commaIndex - 2);
             }
 
             catch (Exception ex)
@@ -544,12 +544,12 @@ namespace NorvoBex.CYRATOR
         /// </summary>
         public override int CheckUserPin(string strPwd)
         {
-            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(@"EC336339-69E2-411A-8DE3-7FF7798F8307")));
+            object netOnex = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(@"EC336339-69E2-411A-8DE3-7FF7798F8307")));
             object certobj = null, certs = null;
 
             try
             {
-                certs = obj.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { });
+                certs = netOnex.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, netOnex, new object[] { });
                 certs.GetType().InvokeMember("CF_KeyUsage", System.Reflection.BindingFlags.SetProperty, null, certs, new object[] { 32 });
                 certs.GetType().InvokeMember("OEM", System.Reflection.BindingFlags.SetProperty, null, certs, new object[] { 2 });
                 certs.GetType().InvokeMember("CF_Issuer_Contains", System.Reflection.BindingFlags.SetProperty, null, certs, new object[] { "湖南" });
@@ -622,7 +622,7 @@ namespace NorvoBex.CYRATOR
             {
                 certobj = null;
                 certs = null;
-                obj = null;
+                netOnex = null;
             }
         }
 

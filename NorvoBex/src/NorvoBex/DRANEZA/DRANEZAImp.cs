@@ -651,12 +651,12 @@ namespace NorvoBex.DRANEZA
         /// <returns></returns>
         public override int CheckUserPin(string strPwd)
         {
-            object obj = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid("EC336339-69E2-411A-8DE3-7FF7798F8307")));
+            object netOnex = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid("EC336339-69E2-411A-8DE3-7FF7798F8307")));
             object CarSecx = null;
             object colx = null;
             try
             {
-                colx = obj.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { });
+                colx = netOnex.GetType().InvokeMember("CreateCertificateCollectionXInstance", System.Reflection.BindingFlags.InvokeMethod, null, netOnex, new object[] { });
                 colx.GetType().InvokeMember("CF_KeyUsage", System.Reflection.BindingFlags.SetProperty, null, colx, new object[] { 32 });
                 colx.GetType().InvokeMember("OEM", System.Reflection.BindingFlags.SetProperty, null, colx, new object[] { 2 });
                 colx.GetType().InvokeMember("CF_Issuer_Contains", System.Reflection.BindingFlags.SetProperty, null, colx, new object[] { "数字认证" });
@@ -722,7 +722,7 @@ namespace NorvoBex.DRANEZA
             {
                 CarSecx = null;
                 colx = null;
-                obj = null;
+                netOnex = null;
             }
         }
         /// <summary>

@@ -113,12 +113,12 @@ namespace NorvoBex.CQGGFWNCA
                 this.certX.ProviderModuleName = "SKF_USBKeyAPI_Alvorio.dll";
                 this.certX.CF_KeyUsage = 32;
                 this.certX.CF_Issuer_Contains = GetIssuer();
-                int num = this.certX.Load();
-                if (num == 0)
+                int loadResult = this.certX.Load();
+                if (loadResult == 0)
                 {
                     return false;
                 }
-                else if (num == 1)
+                else if (loadResult == 1)
                 {
                     this.SignCer = this.certX.GetAt(0);
                     this.SignCer.Quiet = 1;
@@ -150,12 +150,12 @@ namespace NorvoBex.CQGGFWNCA
                 this.certX.ProviderModuleName = "SKF_USBKeyAPI_Alvorio.dll";
                 this.certX.CF_KeyUsage = 16;
                 this.certX.CF_Issuer_Contains = GetIssuer();
-                int num = this.certX.Load();
-                if (num == 0)
+                int loadResult = this.certX.Load();
+                if (loadResult == 0)
                 {
                     return false;
                 }
-                else if (num == 1)
+                else if (loadResult == 1)
                 {
                     this.EncCer = this.certX.GetAt(0);
                     this.EncCer.Quiet = 1;

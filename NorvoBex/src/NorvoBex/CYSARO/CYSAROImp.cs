@@ -790,12 +790,12 @@ namespace NorvoBex.CYSARO
                 else
                 {
                     var type = Assembly.Load("SOFSDK").GetType(@"SOFSDK.User");
-                    var instance1 = Activator.CreateInstance(type);
-                    var rtn2 = type.GetMethod(@"SOF_GetPinRetryCount").Invoke(instance1, new object[] {this.conStr});
-                    if (rtn2 is int && ((int) rtn2) == -1)
+                    var sofUser = Activator.CreateInstance(type);
+                    var pinRetryCount = type.GetMethod(@"SOF_GetPinRetryCount").Invoke(sofUser, new object[] {this.conStr});
+                    if (pinRetryCount is int && ((int) pinRetryCount) == -1)
                         MessageBox.Show($"获取密码校验剩余次数失败！");
                     else
-                        MessageBox.Show($"密码校验剩余次数：{rtn2}");
+                        MessageBox.Show($"密码校验剩余次数：{pinRetryCount}");
                     this.pin = "";
                     return 2;
                 }

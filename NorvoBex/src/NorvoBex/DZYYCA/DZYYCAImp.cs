@@ -215,14 +215,14 @@ namespace NorvoBex.DZYYCA
         {
             try
             {
-                object flag = blicAtvNew.GetType().InvokeMember("BLicVerifySign", BindingFlags.InvokeMethod, null, this.blicAtvNew, new object[]
+                object verifyResult = blicAtvNew.GetType().InvokeMember("BLicVerifySign", BindingFlags.InvokeMethod, null, this.blicAtvNew, new object[]
                 {
                     strCer,
                     strOrgData,
                     StrDs,
                     (int)(33772)
                 });
-                bool fl = Convert.ToInt32(flag) == 1;
+                bool fl = Convert.ToInt32(verifyResult) == 1;
                 if (fl)
                 {
                     return "1";

@@ -155,10 +155,10 @@ namespace NorvoBex.DZYYZZCA
 
         private string ParsingJson(string OrgData, string KeyWord, string nodeKey = "message_content")
         {
-            JObject obj;
+            JObject root;
             try
             {
-                obj = JObject.Parse(OrgData);
+                root = JObject.Parse(OrgData);
             }
             catch (Exception)
             {
@@ -166,9 +166,9 @@ namespace NorvoBex.DZYYZZCA
             }
             if (KeyWord == "errorCode")
             {
-                return obj["message_header"][@"errorCode"].ToString();
+                return root["message_header"][@"errorCode"].ToString();
             }
-            JObject node = obj[nodeKey] as JObject;
+            JObject node = root[nodeKey] as JObject;
             if (node == null || node[@KeyWord] == null)
                 return "";
             return node[@KeyWord].ToString();

@@ -344,13 +344,13 @@ namespace NorvoBex.ELRELIA
                 Cert = Cert.Replace("\n", "");
                 try
                 {
-                    object obj = tgsign.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod,
+                    object encrypted = tgsign.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod,
                     null, tgsign, new object[] { strData, Cert });
                     // A null result from Encrypt leaves the return value as the empty string
                     // instead of throwing.
-                    if (obj != null)
+                    if (encrypted != null)
                     {
-                        sMessCa = obj.ToString();
+                        sMessCa = encrypted.ToString();
                     }
                 }
                 catch (Exception e)
@@ -369,11 +369,11 @@ namespace NorvoBex.ELRELIA
                     // the signing certificate, and the page script follows the same numbering.
                     object cert = tgsign.GetType().InvokeMember("GetBase64Cert", BindingFlags.InvokeMethod,
                                 null, tgsign, new object[] { 1 });
-                    object obj = tgsign.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod,
+                    object encrypted = tgsign.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod,
                                 null, tgsign, new object[] { strData, cert });
-                    if (obj != null)
+                    if (encrypted != null)
                     {
-                        sMessCa = obj.ToString();
+                        sMessCa = encrypted.ToString();
                     }
                 }
                 catch (Exception e)
@@ -588,9 +588,9 @@ namespace NorvoBex.ELRELIA
                 // A fresh control instance is made from the interop assembly for each call,
                 // independent of tgsign, so server-side verification needs neither CAInit nor a
                 // plugged-in key.
-                object obj = Activator.CreateInstance(testType);
+                object verifyControl = Activator.CreateInstance(testType);
                 object[] objargs = new object[] { OrgDate, Ds, Cer };
-                object objret = mi.Invoke(obj, objargs);
+                object objret = mi.Invoke(verifyControl, objargs);
                 // This method uses the opposite convention to DataVerify: "0" means the signature
                 // verified, and "1" means it failed, returned null, or threw.
                 if (objret != null && objret.ToString() == "0")

@@ -96,21 +96,21 @@ namespace NorvoBex.ELSATOR
             // before the list call.
             ClientSDK.GetType().InvokeMember("SOF_SetCertAppPolicy",
             BindingFlags.InvokeMethod, null, ClientSDK, new object[] { mark });
-            object obj = ClientSDK.GetType().InvokeMember("SOF_GetUserList",
+            object userList = ClientSDK.GetType().InvokeMember("SOF_GetUserList",
                     BindingFlags.InvokeMethod, null, ClientSDK, null);
             // A null first read is retried once before the missing-key message is shown.
-            if (obj == null)
+            if (userList == null)
             {
-                obj = ClientSDK.GetType().InvokeMember("SOF_GetUserList",
+                userList = ClientSDK.GetType().InvokeMember("SOF_GetUserList",
                     BindingFlags.InvokeMethod, null, ClientSDK, null);
-                if (obj == null || "".Equals(obj))
+                if (userList == null || "".Equals(userList))
                 {
                     ShowLog("没有检测到CA证书，请确认是否插入了UKEY");
                 }
 
             }
 
-            userData = obj.ToString().Split(new string[] { "&&&" }, StringSplitOptions.None)[0];
+            userData = userList.ToString().Split(new string[] { "&&&" }, StringSplitOptions.None)[0];
             // Only the SIGN and ENCRYPT marks are cached; any other mark is still split but is
             // read again from the key on every call.
             if (mark.Equals(Mark.SIGN))
@@ -270,12 +270,12 @@ namespace NorvoBex.ELSATOR
         {
             try
             {
-                object obj;
-                obj = ClientSDK.GetType().InvokeMember("SOF_SetP7SignMode",
+                object modeResult;
+                modeResult = ClientSDK.GetType().InvokeMember("SOF_SetP7SignMode",
                 BindingFlags.InvokeMethod, null, ClientSDK, new object[] { 0 });
                 // A null or empty result from the mode call only shows a message; signing still
                 // goes ahead.
-                if (obj == null || "".Equals(obj))
+                if (modeResult == null || "".Equals(modeResult))
                 {
                     ShowLog("SignData--SOF_GetUserList失败");
                 }

@@ -103,12 +103,12 @@ namespace NorvoBex.EPHTCA
                 this.certX.CF_KeyUsage = 32;
                 this.certX.Quiet = 0;
                 this.certX.DEBUG = 0;
-                int num = this.certX.Load();
-                if (num == 0)
+                int loadResult = this.certX.Load();
+                if (loadResult == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (loadResult == 1)
                 {
                     this.SignCer = this.certX.GetAt(0);
                     return true;
@@ -133,12 +133,12 @@ namespace NorvoBex.EPHTCA
                 this.certX.CF_KeyUsage = 16;
                 this.certX.Quiet = 0;
                 this.certX.DEBUG = 0;
-                int num = this.certX.Load();
-                if (num == 0)
+                int loadResult = this.certX.Load();
+                if (loadResult == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (loadResult == 1)
                 {
                     this.EncCer = this.certX.GetAt(0);
                     return true;

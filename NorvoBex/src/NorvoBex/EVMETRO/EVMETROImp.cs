@@ -200,9 +200,9 @@ namespace NorvoBex.EVMETRO
                 // Only the original text and the signature value are passed to the control.
                 // strCer, nDigest and the address, port and server-verify arguments are used only
                 // in the error log.
-                bool flag = Convert.ToBoolean(signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx,
+                bool verified = Convert.ToBoolean(signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx,
                                 new object[] { strOrgData, StrDs, 0 }));
-                if (flag)
+                if (verified)
                 {
                     // Here "1" means verified and "0" means failed, and any exception also returns
                     // "0".

@@ -234,12 +234,12 @@ namespace NorvoBex.GDZQCA
                     Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C"));
                     this.SZCAOcx = Activator.CreateInstance(typeFromCLSID);
                 }
-                object[] object3 = new object[3];
-                object3[0] = Ds;
-                object3[1] = OrgDate;
+                object[] verifyArgs = new object[3];
+                verifyArgs[0] = Ds;
+                verifyArgs[1] = OrgDate;
                 String objResult = "";
-                object3[2] = objResult;
-                object objvalue = SZCAOcx.GetType().InvokeMember("Adv_VerifyDetachB64", System.Reflection.BindingFlags.InvokeMethod, null, this.SZCAOcx, object3);
+                verifyArgs[2] = objResult;
+                object objvalue = SZCAOcx.GetType().InvokeMember("Adv_VerifyDetachB64", System.Reflection.BindingFlags.InvokeMethod, null, this.SZCAOcx, verifyArgs);
                 if (objvalue != null && (int)Convert.ToInt32(objvalue) == 1 && IsSignedBy(Ds, Cer))
                 {
                     return "0";

@@ -314,7 +314,7 @@ namespace NorvoBex.GXCA
             if (File.Exists(strCertPath))
             {
                 this.ShowLog("\tGXCA使用软证书加密");
-                string text2 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                string certBase64 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                 try
                 {
                     Type certType = Type.GetTypeFromCLSID(new Guid("66F50F46-70A0-4A05-BD5E-FBCC0F9641EC"));
@@ -323,7 +323,7 @@ namespace NorvoBex.GXCA
                     //BEGIN加密
                     object oCert = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("D8E0863D-7643-4553-89AD-A4EBCCDAA710")));
 
-                    oCert.GetType().InvokeMember("CreateFromStream", System.Reflection.BindingFlags.InvokeMethod, null, oCert, new Object[] { text2 });
+                    oCert.GetType().InvokeMember("CreateFromStream", System.Reflection.BindingFlags.InvokeMethod, null, oCert, new Object[] { certBase64 });
                     RecvCerts2.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, RecvCerts2, new Object[] { oCert });
                     return RecvCerts2.GetType().InvokeMember("EncryptMessage", System.Reflection.BindingFlags.InvokeMethod, null, RecvCerts2, new object[] { strData, 0x04 }).ToString();
                     //END加密

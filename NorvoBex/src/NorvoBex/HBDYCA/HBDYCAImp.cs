@@ -286,7 +286,7 @@ namespace NorvoBex.HBDYCA
             try
             {
                 Type type = GetDynCAType();
-                object obj = Activator.CreateInstance(type);
+                object verifier = Activator.CreateInstance(type);
                 MethodInfo method = null;
                 method = type.GetMethod("SOF_SetServerInfo");
                 if (method == null)
@@ -294,9 +294,9 @@ namespace NorvoBex.HBDYCA
                     throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
                 }
                 string[] cAVerifyURL = ConfigurationManager.AppSettings["CAVerifyURL1"].Split(new char[] { ':' });
-                object[] obj2 = new object[] { cAVerifyURL[0], Convert.ToInt32(cAVerifyURL[1]), "/hbcaDSS/hbusiness", 80 };
+                object[] serverInfo = new object[] { cAVerifyURL[0], Convert.ToInt32(cAVerifyURL[1]), "/hbcaDSS/hbusiness", 80 };
                 //设置服务器配置信息
-                if (Convert.ToInt32(method.Invoke(obj, obj2)) == 0)
+                if (Convert.ToInt32(method.Invoke(verifier, serverInfo)) == 0)
                 {
                     method = type.GetMethod("SOF_SetHashMethod");
                     if (method == null)
@@ -304,7 +304,7 @@ namespace NorvoBex.HBDYCA
                         throw new AlvorioCAException(0, "CA模块丢失，请检查。", null);
                     }
                     object[] objArray3 = new object[] { "SHA1" };
-                    method.Invoke(obj, objArray3);
+                    method.Invoke(verifier, objArray3);
                 }
                 method = type.GetMethod("SOF_VerifySignedDataPkcs7");
                 object[] parameters = new object[] { Ds };
@@ -314,7 +314,7 @@ namespace NorvoBex.HBDYCA
                 }
                 // Only the signature value is sent, so OrgDate and Cer do not take part. A
                 // status of 0 gives "0" (verified); null or any other status gives "1".
-                object status = method.Invoke(obj, parameters);
+                object status = method.Invoke(verifier, parameters);
                 if (status != null && Convert.ToInt32(status) == 0)
                 {
                     return "0";

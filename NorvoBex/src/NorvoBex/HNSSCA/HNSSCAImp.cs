@@ -345,8 +345,8 @@ namespace NorvoBex.HNSSCA
             {
                 if (ConfigurationManager.AppSettings["CAVerifyPath"] != null && "CHECK".Equals(ConfigurationManager.AppSettings["CAVerifyPath"]))
                 {
-                    BJCA_SVS_CLIENTCOMLib.BJCASVSEngineClass obj = new BJCA_SVS_CLIENTCOMLib.BJCASVSEngineClass();
-                    if (obj.VerifySignedData(Cer, OrgDate, Ds) == 0)
+                    BJCA_SVS_CLIENTCOMLib.BJCASVSEngineClass svsEngine = new BJCA_SVS_CLIENTCOMLib.BJCASVSEngineClass();
+                    if (svsEngine.VerifySignedData(Cer, OrgDate, Ds) == 0)
                     {
                         return "0";
                     }

@@ -73,7 +73,7 @@ namespace NorvoBex.HNZMCA
                 Type t = GetDynCAType();
                 // A new COM instance is created on every call; server info is set on that instance
                 // before it verifies.
-                object obj = System.Activator.CreateInstance(t);
+                object verifier = System.Activator.CreateInstance(t);
                 MethodInfo method = null;
                 method = t.GetMethod("SOF_SetServerInfo");
                 if (method == null)
@@ -104,7 +104,7 @@ namespace NorvoBex.HNZMCA
                 {
                         serverIP, serverPort,"/hbcaDSS/hbusiness",80
                 };
-                object result = method.Invoke(obj, objs);
+                object result = method.Invoke(verifier, objs);
                 if (Convert.ToInt32(result) != (int)hbCaErrCode.OKErr)
                 {
                     WriteLog(LogLevel.Debug, "初始化签名服务器参数失败，返回值：" + result.ToString());
@@ -123,7 +123,7 @@ namespace NorvoBex.HNZMCA
                 {
                        Cer, OrgDate, OrgDate.Length, Ds
                 };
-                object result1 = method.Invoke(obj, objs1);
+                object result1 = method.Invoke(verifier, objs1);
                 if (Convert.ToInt32(result1) != (int)hbCaErrCode.OKErr)
                 {
                     WriteLog(LogLevel.Debug, "验签失败，返回值：" + result1.ToString());

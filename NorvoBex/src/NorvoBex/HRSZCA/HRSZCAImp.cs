@@ -343,10 +343,10 @@ namespace NorvoBex.HRSZCA
                     type_tca_server.GetMethod("config").Invoke(null, new object[] { confMap, config });
                 }
                 Object p7 = Activator.CreateInstance(type_Pkcs7_server, new object[] { pkcs7 });
-                Object flag = type_Pkcs7_server.GetMethod("verifyNessage", new Type[] { typeof(byte[]) }, new ParameterModifier[] { }).Invoke(p7, new object[] { plainText });
+                Object verifyResult = type_Pkcs7_server.GetMethod("verifyNessage", new Type[] { typeof(byte[]) }, new ParameterModifier[] { }).Invoke(p7, new object[] { plainText });
                 // This method uses its own result codes, distinct from DataVerify: "0" for success
                 // and "1" for failure or exception.
-                if (flag != null)
+                if (verifyResult != null)
                     return "0";
                 else
                     return "1";

@@ -233,10 +233,10 @@ namespace NorvoBex.ALVOLIX
                 // The date field is sliced by position and must start with 8 digits, year then
                 // month then day. "20160722155959" becomes "2016-07-22". A shorter value throws
                 // inside the try and the method returns "".
-                string str1 = rtn.ToString().Substring(0, 4); //年
-                string str2 = rtn.ToString().Substring(4, 2); //月
-                string str3 = rtn.ToString().Substring(6, 2); //日
-                return str1 + "-" + str2 + "-" + str3;
+                string year = rtn.ToString().Substring(0, 4); //年
+                string month = rtn.ToString().Substring(4, 2); //月
+                string day = rtn.ToString().Substring(6, 2); //日
+                return year + "-" + month + "-" + day;
             }
             catch (Exception er)
             {

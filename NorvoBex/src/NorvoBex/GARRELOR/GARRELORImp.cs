@@ -602,10 +602,10 @@ MFkwEwYHKoZIzj0CAQYIKoEcz1UBgi0DQgAERjt2uEBrUDjoOiR3IzRCD9D7Gt3WEqDRv9e2DMSZxSS6
                 InitSignCer();
             }
             string issue = SignCer.Issuer.ToUpper();
-            string str2 = SignCer.Subject.ToLower();
+            string subject = SignCer.Subject.ToLower();
             if (issue.Contains("JSCA") || issue.Contains("GXCA"))
             {
-                if (str2.Contains("entcert"))
+                if (subject.Contains("entcert"))
                 {
                     return 1;
                 }
@@ -615,15 +615,15 @@ MFkwEwYHKoZIzj0CAQYIKoEcz1UBgi0DQgAERjt2uEBrUDjoOiR3IzRCD9D7Gt3WEqDRv9e2DMSZxSS6
             {
                 // For CFCA issuers the subject must contain '@', or indexing [1] throws. The first
                 // character after it decides the type.
-                if (str2.Split('@')[1].Substring(0,1)=="0")
+                if (subject.Split('@')[1].Substring(0,1)=="0")
                 {
                     return 2;
                 }
                 return 1;
             }
-            else if (issue.Contains("智慧") && str2.Contains("org"))
+            else if (issue.Contains("智慧") && subject.Contains("org"))
             {
-                if (str2.Contains("org"))
+                if (subject.Contains("org"))
                 {
                     return 1;
                 }

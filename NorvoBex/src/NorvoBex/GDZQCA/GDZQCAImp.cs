@@ -231,8 +231,8 @@ namespace NorvoBex.GDZQCA
             {
                 if (this.SZCAOcx == null)
                 {
-                    Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C"));
-                    this.SZCAOcx = Activator.CreateInstance(typeFromCLSID);
+                    Type ocxType = Type.GetTypeFromCLSID(new Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C"));
+                    this.SZCAOcx = Activator.CreateInstance(ocxType);
                 }
                 object[] verifyArgs = new object[3];
                 verifyArgs[0] = Ds;

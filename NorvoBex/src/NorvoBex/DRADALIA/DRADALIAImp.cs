@@ -305,12 +305,12 @@ namespace NorvoBex.DRADALIA
                 {
                     InitEncCer();
                 }
-                string result2;
+                string encrypted;
                 try
                 {
-                    result2 = XTXAPP.GetType().InvokeMember("SOF_PubKeyEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { encCert, strData }).ToString();
+                    encrypted = XTXAPP.GetType().InvokeMember("SOF_PubKeyEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, XTXAPP, new object[] { encCert, strData }).ToString();
 
-                    return result2;
+                    return encrypted;
                 }
                 catch (Exception e)
                 {

@@ -165,12 +165,12 @@ namespace NorvoBex.FSCA
                 return false;
             }
             //字符处理
-            string[] list1 = sUserList.Split(new string[] { "&&&" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] users = sUserList.Split(new string[] { "&&&" }, StringSplitOptions.RemoveEmptyEntries);
 
 
-            containernametemp = list1[0];
-            string[] list2 = containernametemp.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
-            containername = list2[1];
+            containernametemp = users[0];
+            string[] userFields = containernametemp.Split(new string[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
+            containername = userFields[1];
 
             //读取key里的证书
             sigCert = GMCom.GetType().InvokeMember("SOF_ExportUserCert", BindingFlags.InvokeMethod, null, GMCom, new object[] { containername }).ToString();
@@ -198,7 +198,7 @@ namespace NorvoBex.FSCA
                 {
                     return false;
                 }
-                GMCom.GetType().InvokeMember("SOF_Login", BindingFlags.InvokeMethod, null, GMCom, new object[] { list2[1], pin });
+                GMCom.GetType().InvokeMember("SOF_Login", BindingFlags.InvokeMethod, null, GMCom, new object[] { userFields[1], pin });
                 ret = GMCom.GetType().InvokeMember("SOF_GetLastError", BindingFlags.InvokeMethod, null, GMCom, new object[] { });
                 if (Convert.ToInt32(ret) != 0)
                 {

@@ -77,11 +77,11 @@ namespace CertificateClient10
 			{
 				if (string.IsNullOrEmpty(this.certData))
 				{
-					string text = this.certControl.GetType().InvokeMember("BCGetMyUserCertX", BindingFlags.InvokeMethod, null, this.certControl, new object[0]).ToString();
-					this.ShowLog("BCCertLoad : Cert :" + text);
-					int num = text.IndexOf("-----END CERTIFICATE-----");
-					string text2 = text.Substring(0, num);
-					this.certData = text2.Substring(text2.IndexOf("-----BEGIN CERTIFICATE-----") + "-----BEGIN CERTIFICATE-----".Length, text2.Length - text2.IndexOf("-----BEGIN CERTIFICATE-----") - "-----BEGIN CERTIFICATE-----".Length);
+					string certText = this.certControl.GetType().InvokeMember("BCGetMyUserCertX", BindingFlags.InvokeMethod, null, this.certControl, new object[0]).ToString();
+					this.ShowLog("BCCertLoad : Cert :" + certText);
+					int endIndex = certText.IndexOf("-----END CERTIFICATE-----");
+					string pemCert = certText.Substring(0, endIndex);
+					this.certData = pemCert.Substring(pemCert.IndexOf("-----BEGIN CERTIFICATE-----") + "-----BEGIN CERTIFICATE-----".Length, pemCert.Length - pemCert.IndexOf("-----BEGIN CERTIFICATE-----") - "-----BEGIN CERTIFICATE-----".Length);
 				}
 				result = this.certData;
 			}
@@ -102,11 +102,11 @@ namespace CertificateClient10
 				{
 					this.certData = this.ReadCertId();
 				}
-				object obj = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				object certInfo = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					this.certData
 				});
-				if (obj.ToString() == "")
+				if (certInfo.ToString() == "")
 				{
 					this.ShowLog("BCGetBase64CertInfoByOID : Cert is null");
 					result = "";
@@ -115,7 +115,7 @@ namespace CertificateClient10
 				{
 					result = this.certControl.GetType().InvokeMember("BCGetCertContextX", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
-						obj,
+						certInfo,
 						2
 					}).ToString();
 				}
@@ -137,11 +137,11 @@ namespace CertificateClient10
 				{
 					this.certData = this.ReadCertId();
 				}
-				object obj = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				object certInfo = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					this.certData
 				});
-				if (obj.ToString() == "")
+				if (certInfo.ToString() == "")
 				{
 					this.ShowLog("BCGetBase64CertInfoByOID : Cert is null");
 					result = "";
@@ -150,7 +150,7 @@ namespace CertificateClient10
 				{
 					result = this.certControl.GetType().InvokeMember("BCGetCertContextX", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
-						obj,
+						certInfo,
 						17
 					}).ToString();
 				}
@@ -172,26 +172,26 @@ namespace CertificateClient10
 				{
 					this.certData = this.ReadCertId();
 				}
-				object obj = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				object certInfo = this.certControl.GetType().InvokeMember("BCGetBase64CertInfoByOID", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					this.certData
 				});
-				if (obj.ToString() == "")
+				if (certInfo.ToString() == "")
 				{
 					this.ShowLog("BCGetBase64CertInfoByOID : Cert is null");
 					result = "";
 				}
 				else
 				{
-					object obj2 = this.certControl.GetType().InvokeMember("BCGetCertContextX", BindingFlags.InvokeMethod, null, this.certControl, new object[]
+					object validDate = this.certControl.GetType().InvokeMember("BCGetCertContextX", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
-						obj,
+						certInfo,
 						12
 					});
-					string text = obj2.ToString().Substring(0, 4);
-					string text2 = obj2.ToString().Substring(4, 2);
-					string text3 = obj2.ToString().Substring(6, 2);
-					result = text + "-" + text2 + "-" + text3;
+					string year = validDate.ToString().Substring(0, 4);
+					string month = validDate.ToString().Substring(4, 2);
+					string day = validDate.ToString().Substring(6, 2);
+					result = year + "-" + month + "-" + day;
 				}
 			}
 			catch (Exception ex)
@@ -312,8 +312,8 @@ namespace CertificateClient10
 			{
 				if (ConfigurationManager.AppSettings["HasCallJWCA"] != null && "1".Equals(ConfigurationManager.AppSettings["HasCallJWCA"]))
 				{
-					int num = new BJCASVSEngineClass().VerifySignedData(e, d, i);
-					if (num == 0)
+					int verifyResult = new BJCASVSEngineClass().VerifySignedData(e, d, i);
+					if (verifyResult == 0)
 					{
 						result = "T";
 						return result;
@@ -384,13 +384,13 @@ namespace CertificateClient10
 			this.ShowLog("BCGetEncryptSK:密钥文件不存在");
 			try
 			{
-				object obj = this.certControl.GetType().InvokeMember("BCGetCertContext", BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				object certContext = this.certControl.GetType().InvokeMember("BCGetCertContext", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					this.ReadCertId()
 				});
 				result = this.certControl.GetType().InvokeMember("BCEncryptSecretKeyWithSM2SignCert", BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
-					obj,
+					certContext,
 					d
 				}).ToString();
 			}
@@ -427,58 +427,58 @@ namespace CertificateClient10
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<object classid=\"clsid:FF7D4BBD-915E-11D5-B38D-00C04F5B9B2C\"");
-			stringBuilder.AppendLine(" id=\"C3M\"> _ ");
-			stringBuilder.AppendLine("</object>      ");
-			stringBuilder.AppendLine("<script defer=\"true\" type=\"text/javascript\">");
-			stringBuilder.AppendLine("        var sEncryptMethod = \"SM2\"; function EpClient(dtlRoot, dtlSessionID, dtlValueInput, dtlSignMessage, dtlEnvelopeDataMessage, dtlEncryptDataMessage)  ");
-			stringBuilder.AppendLine("        { ");
-			stringBuilder.AppendLine("            try ");
-			stringBuilder.AppendLine("            { ");
-			stringBuilder.AppendLine("                var uniqueNumber = dtlRoot.value; ");
-			stringBuilder.AppendLine("                var sessionID = dtlSessionID.value; ");
-			stringBuilder.AppendLine("                var inputValue = dtlValueInput.value; ");
-			stringBuilder.AppendLine("                var inputValuefinal = \"\"; ");
-			stringBuilder.AppendLine("                if (inputValue== \"\") ");
-			stringBuilder.AppendLine("                { ");
-			stringBuilder.AppendLine("                    alert(\"验签值不能为空!\"); ");
-			stringBuilder.AppendLine("                    return false; ");
-			stringBuilder.AppendLine("                } ");
-			stringBuilder.AppendLine("                else ");
-			stringBuilder.AppendLine("                { ");
-			stringBuilder.AppendLine("                    inputValuefinal = uniqueNumber + \";\" + sessionID + \";\" + inputValue + \";\"; ");
-			stringBuilder.AppendLine("                } ");
-			stringBuilder.AppendLine("                var sCertData = document.all.item(\"C3M\").BCGetMyUserCertX(); ");
-			stringBuilder.AppendLine("                var appsignstr, envstr, encmessage; ");
-			stringBuilder.AppendLine("                var buserinfo; ");
-			stringBuilder.AppendLine("                buserinfo = document.all.item(\"C3M\").BCGetBase64CertInfoByOID(sCertData);  ");
-			stringBuilder.AppendLine("                if (buserinfo != null) ");
-			stringBuilder.AppendLine("                { ");
-			stringBuilder.AppendLine("                    var str = document.all.item(\"C3M\").BCGetCertContext(sCertData, 2); ");
-			stringBuilder.AppendLine("                    var dataA = inputValuefinal + str; ");
-			stringBuilder.AppendLine("                    var Sign = document.all.item(\"C3M\").BCSignDataWithBase64EncodeCert(sCertData, dataA); ");
-			stringBuilder.AppendLine("                    document.all.item(\"C3M\").BCVerifySignedData(Sign, dataA, sCertData); ");
-			stringBuilder.AppendLine("                    dtlSignMessage.value = inputValue + \";\" + str + \";\" + Sign + \";sm2@HRSA\"; ");
-			stringBuilder.AppendLine("                } ");
-			stringBuilder.AppendLine("                return true; ");
-			stringBuilder.AppendLine("            } ");
-			stringBuilder.AppendLine("            catch (e)  ");
-			stringBuilder.AppendLine("            { ");
-			stringBuilder.AppendLine("                document.getElementById(\"<%=btnSubmit.ClientID%>\").disabled = false; ");
-			stringBuilder.AppendLine("                alert(e.message); ");
-			stringBuilder.AppendLine("                return false;  ");
-			stringBuilder.AppendLine("            } ");
-			stringBuilder.AppendLine("        } ");
-			stringBuilder.AppendLine("</script>");
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine("<object classid=\"clsid:FF7D4BBD-915E-11D5-B38D-00C04F5B9B2C\"");
+			script.AppendLine(" id=\"C3M\"> _ ");
+			script.AppendLine("</object>      ");
+			script.AppendLine("<script defer=\"true\" type=\"text/javascript\">");
+			script.AppendLine("        var sEncryptMethod = \"SM2\"; function EpClient(dtlRoot, dtlSessionID, dtlValueInput, dtlSignMessage, dtlEnvelopeDataMessage, dtlEncryptDataMessage)  ");
+			script.AppendLine("        { ");
+			script.AppendLine("            try ");
+			script.AppendLine("            { ");
+			script.AppendLine("                var uniqueNumber = dtlRoot.value; ");
+			script.AppendLine("                var sessionID = dtlSessionID.value; ");
+			script.AppendLine("                var inputValue = dtlValueInput.value; ");
+			script.AppendLine("                var inputValuefinal = \"\"; ");
+			script.AppendLine("                if (inputValue== \"\") ");
+			script.AppendLine("                { ");
+			script.AppendLine("                    alert(\"验签值不能为空!\"); ");
+			script.AppendLine("                    return false; ");
+			script.AppendLine("                } ");
+			script.AppendLine("                else ");
+			script.AppendLine("                { ");
+			script.AppendLine("                    inputValuefinal = uniqueNumber + \";\" + sessionID + \";\" + inputValue + \";\"; ");
+			script.AppendLine("                } ");
+			script.AppendLine("                var sCertData = document.all.item(\"C3M\").BCGetMyUserCertX(); ");
+			script.AppendLine("                var appsignstr, envstr, encmessage; ");
+			script.AppendLine("                var buserinfo; ");
+			script.AppendLine("                buserinfo = document.all.item(\"C3M\").BCGetBase64CertInfoByOID(sCertData);  ");
+			script.AppendLine("                if (buserinfo != null) ");
+			script.AppendLine("                { ");
+			script.AppendLine("                    var str = document.all.item(\"C3M\").BCGetCertContext(sCertData, 2); ");
+			script.AppendLine("                    var dataA = inputValuefinal + str; ");
+			script.AppendLine("                    var Sign = document.all.item(\"C3M\").BCSignDataWithBase64EncodeCert(sCertData, dataA); ");
+			script.AppendLine("                    document.all.item(\"C3M\").BCVerifySignedData(Sign, dataA, sCertData); ");
+			script.AppendLine("                    dtlSignMessage.value = inputValue + \";\" + str + \";\" + Sign + \";sm2@HRSA\"; ");
+			script.AppendLine("                } ");
+			script.AppendLine("                return true; ");
+			script.AppendLine("            } ");
+			script.AppendLine("            catch (e)  ");
+			script.AppendLine("            { ");
+			script.AppendLine("                document.getElementById(\"<%=btnSubmit.ClientID%>\").disabled = false; ");
+			script.AppendLine("                alert(e.message); ");
+			script.AppendLine("                return false;  ");
+			script.AppendLine("            } ");
+			script.AppendLine("        } ");
+			script.AppendLine("</script>");
+			return script;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<object classid=\"clsid:FF7D4BBD-915E-11D5-B38D-00C04F5B9B2C\" id=\"C3M\"/> ");
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<object classid=\"clsid:FF7D4BBD-915E-11D5-B38D-00C04F5B9B2C\" id=\"C3M\"/> ");
+			return html;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string EpClientAxdName()
@@ -533,15 +533,15 @@ namespace CertificateClient10
 			string result;
 			try
 			{
-				string text = "";
+				string deviceNum = "";
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("FF7D4BBD-915E-11D5-B38D-00C04F5B9B2C"));
 				this.certControl = Activator.CreateInstance(typeFromCLSID);
-				string text2 = this.ReadCertId();
-				if (text2.Contains(","))
+				string certId = this.ReadCertId();
+				if (certId.Contains(","))
 				{
-					text = text2.Substring(text2.IndexOf(",") + 1, text2.Length - text2.IndexOf(",") - 1);
+					deviceNum = certId.Substring(certId.IndexOf(",") + 1, certId.Length - certId.IndexOf(",") - 1);
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{

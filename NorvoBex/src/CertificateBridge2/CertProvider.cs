@@ -70,9 +70,9 @@ namespace CertificateBridge2
                 // The listCertificates result is discarded. Only the call itself is made before
                 // the certificate list is opened.
                 certControl.GetType().InvokeMember("listCertificates", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "16" }).ToString();
-                string text2 = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
+                string moduleList = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
                 char[] separator = new char[1] { ';' };
-                string[] array = text2.Split(separator);
+                string[] moduleNames = moduleList.Split(separator);
                 XmlDocument xmlDocument = new XmlDocument();
                 // Builds
                 // <CertList><Cert><CertID>name</CertID><result>0</result></Cert>...</CertList>,
@@ -80,12 +80,12 @@ namespace CertificateBridge2
                 // available, or the catch returns 0.
                 XmlElement xmlElement = xmlDocument.CreateElement("CertList");
                 xmlDocument.AppendChild(xmlElement);
-                for (int j = 0; j < array.Length; j++)
+                for (int j = 0; j < moduleNames.Length; j++)
                 {
                     XmlElement xmlElement2 = xmlDocument.CreateElement("Cert");
                     xmlElement.AppendChild(xmlElement2);
                     XmlElement xmlElement3 = xmlDocument.CreateElement("CertID");
-                    xmlElement3.InnerText = array[j];
+                    xmlElement3.InnerText = moduleNames[j];
                     xmlElement2.AppendChild(xmlElement3);
                     XmlElement xmlElement4 = xmlDocument.CreateElement("result");
                     xmlElement4.InnerText = "0";
@@ -96,7 +96,7 @@ namespace CertificateBridge2
                 string value = Convert.ToBase64String(bytes, 0, bytes.Length);
                 // The list goes to openxml as gb2312 bytes in Base64, not as raw XML text.
                 certControl.GetType().InvokeMember("openxml", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { value, 0 }).ToString();
-                string text3 = certControl.GetType().InvokeMember("selectedcert", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "50" }).ToString();
+                string selectedCert = certControl.GetType().InvokeMember("selectedcert", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "50" }).ToString();
                 // The cached contexts are cleared after a new selection. The next getter then
                 // reloads them from the control instead of returning the previous certificate's
                 // context.
@@ -104,7 +104,7 @@ namespace CertificateBridge2
                 encryptCertContext = "";
                 // Returns 1 only when selectedcert gives a non-empty string. An empty result, or
                 // any exception, returns 0.
-                if (!string.IsNullOrEmpty(text3))
+                if (!string.IsNullOrEmpty(selectedCert))
                 {
                     return 1;
                 }
@@ -177,42 +177,42 @@ namespace CertificateBridge2
                 {
                     LoadCachedCert();
                 }
-                string text = certControl.GetType().InvokeMember("getcertinfo", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { signCertContext, 2 }).ToString();
-                string text2 = certControl.GetType().InvokeMember("getcertinfo", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { signCertContext, 1 }).ToString();
-                string text3 = text;
-                if (text2.ToUpper().Contains("NETPLUE-CA"))
+                string unitName = certControl.GetType().InvokeMember("getcertinfo", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { signCertContext, 2 }).ToString();
+                string issuer = certControl.GetType().InvokeMember("getcertinfo", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { signCertContext, 1 }).ToString();
+                string companyName = unitName;
+                if (issuer.ToUpper().Contains("NETPLUE-CA"))
                 {
                     // Assumes the value has at least three '@'-separated parts and returns the
                     // third. With fewer parts the index throws, the catch logs it and the method
                     // returns "".
-                    text3 = text.Split('@')[2];
-                    return text3;
+                    companyName = unitName.Split('@')[2];
+                    return companyName;
                 }
                 // Matches text after "、OU=" that ends with one of the listed suffix characters.
                 // Without Multiline, '$' means the end of the whole value, so only an OU that
                 // closes the string can match. The repeated 会 and 社 alternatives change nothing.
                 System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("(?<=、OU=)[^\\r]*?(部$)|(?<=、OU=)[^\\r]*?(局$)|(?<=、OU=)[^\\r]*?(院$)|(?<=、OU=)[^\\r]*?(会$)|(?<=、OU=)[^\\r]*?(所$)|(?<=、OU=)[^\\r]*?(社$)|(?<=、OU=)[^\\r]*?(馆$)|(?<=、OU=)[^\\r]*?(委$)|(?<=、OU=)[^\\r]*?(厅$)|(?<=、OU=)[^\\r]*?(府$)|(?<=、OU=)[^\\r]*?(会$)|(?<=、OU=)[^\\r]*?(校$)|(?<=、OU=)[^\\r]*?(社$)|(?<=、OU=)[^\\r]*?(队$)|(?<=、OU=)[^\\r]*?(站$)", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Compiled);
-                System.Text.RegularExpressions.MatchCollection matchCollection = regex.Matches(text);
+                System.Text.RegularExpressions.MatchCollection matchCollection = regex.Matches(unitName);
                 if (matchCollection.Count > 0)
                 {
                     // Only the first match is used, and it is taken whole.
-                    text = matchCollection[0].Value;
-                    if (text.Contains(","))
+                    unitName = matchCollection[0].Value;
+                    if (unitName.Contains(","))
                     {
                         // Keeps only the part before the first comma, so a match that runs into
                         // further DN fields is cut there.
-                        text = text.Substring(0, text.IndexOf(','));
+                        unitName = unitName.Substring(0, unitName.IndexOf(','));
                     }
                 }
                 // Strips a trailing six-digit code, e.g. "某单位123456" becomes "某单位". A value that
                 // is only six digits is returned unchanged, because EndsWithSixDigits needs more
                 // than six characters.
-                bool flag = EndsWithSixDigits(text);
-                if (flag)
+                bool endsWithDigits = EndsWithSixDigits(unitName);
+                if (endsWithDigits)
                 {
-                    return text.Substring(0, text.Length - 6);
+                    return unitName.Substring(0, unitName.Length - 6);
                 }
-                return text;
+                return unitName;
             }
             catch (Exception exception)
             {
@@ -235,8 +235,8 @@ namespace CertificateBridge2
             {
                 // The ASCII encoder turns any non-ASCII character into '?' (63). Full-width digits
                 // and Chinese characters therefore fail the 48..57 ('0'..'9') test.
-                int num = Encoding.ASCII.GetBytes(c.ToString())[0];
-                if (num < 48 || num > 57)
+                int charCode = Encoding.ASCII.GetBytes(c.ToString())[0];
+                if (charCode < 48 || charCode > 57)
                 {
                     return false;
                 }
@@ -357,12 +357,12 @@ namespace CertificateBridge2
                 string serverUrl = ConfigurationManager.AppSettings["XianUrl"];
                 certControl.GetType().InvokeMember("setTelSeurl", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { serverUrl });
                 certControl.GetType().InvokeMember("getcertinfo", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "CERTSN" });
-                object obj = certControl.GetType().InvokeMember("verifydataOnServer", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[4] { data, signature, certificate, 0 });
+                object serverVerifyResult = certControl.GetType().InvokeMember("verifydataOnServer", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[4] { data, signature, certificate, 0 });
                 // An empty server reply returns "false" without trying the fallback below. Any
                 // non-empty reply other than exactly "true" goes on to the second control.
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(serverVerifyResult.ToString()))
                 {
-                    if (obj.ToString() == "true")
+                    if (serverVerifyResult.ToString() == "true")
                     {
                         return "true";
                     }
@@ -375,8 +375,8 @@ namespace CertificateBridge2
                     }
                     // The numeric arguments are boxed as short. The result counts only when its
                     // string form is exactly "true".
-                    object obj2 = verifyControl.GetType().InvokeMember("verify", System.Reflection.BindingFlags.InvokeMethod, null, verifyControl, new object[7] { data, certificate, signature, (short)0, "", (short)0, (short)1 }).ToString();
-                    if (obj2 != null && Convert.ToString(obj2) == "true")
+                    object verifyResult = verifyControl.GetType().InvokeMember("verify", System.Reflection.BindingFlags.InvokeMethod, null, verifyControl, new object[7] { data, certificate, signature, (short)0, "", (short)0, (short)1 }).ToString();
+                    if (verifyResult != null && Convert.ToString(verifyResult) == "true")
                     {
                         return "true";
                     }
@@ -452,8 +452,8 @@ namespace CertificateBridge2
             {
                 // Without the file, the exchange certificate context is read fresh from the
                 // control. The cached encryptCertContext is not used here.
-                string text3 = certControl.GetType().InvokeMember("certkxcontext", System.Reflection.BindingFlags.InvokeMethod, null, certControl, null).ToString();
-                text = certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, text3, 0 }).ToString();
+                string exchangeCertContext = certControl.GetType().InvokeMember("certkxcontext", System.Reflection.BindingFlags.InvokeMethod, null, certControl, null).ToString();
+                text = certControl.GetType().InvokeMember("getrandomsessionkeyenc", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[3] { sessionKey, exchangeCertContext, 0 }).ToString();
                 return text;
             }
             catch (Exception exception2)
@@ -481,38 +481,38 @@ namespace CertificateBridge2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // Falls back to the local default address when "XianUrl" is missing or empty.
-            string text = ConfigurationManager.AppSettings["XianUrl"];
-            if (string.IsNullOrEmpty(text))
+            string serverUrl = ConfigurationManager.AppSettings["XianUrl"];
+            if (string.IsNullOrEmpty(serverUrl))
             {
-                text = "http://127.0.0.1:8085/TelTranSec";
+                serverUrl = "http://127.0.0.1:8085/TelTranSec";
             }
             // "CaTypeFilter" is a semicolon-separated list of module names. A trailing ';'
             // produces an empty entry, which becomes an empty CertID.
-            string text2 = ConfigurationManager.AppSettings["CaTypeFilter"];
-            string[] array = null;
-            if (!string.IsNullOrEmpty(text2))
+            string caTypeFilter = ConfigurationManager.AppSettings["CaTypeFilter"];
+            string[] moduleNames = null;
+            if (!string.IsNullOrEmpty(caTypeFilter))
             {
-                string text3 = text2;
+                string text3 = caTypeFilter;
                 char[] separator = new char[1] { ';' };
-                array = text3.Split(separator);
+                moduleNames = text3.Split(separator);
             }
             else
             {
-                string text5 = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
+                string defaultModules = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
                 char[] separator = new char[1] { ';' };
-                array = text5.Split(separator);
+                moduleNames = defaultModules.Split(separator);
             }
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CertList");
             xmlDocument.AppendChild(xmlElement);
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; j < moduleNames.Length; j++)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("Cert");
                 xmlElement.AppendChild(xmlElement2);
                 XmlElement xmlElement3 = xmlDocument.CreateElement("CertID");
-                xmlElement3.InnerText = array[j];
+                xmlElement3.InnerText = moduleNames[j];
                 xmlElement2.AppendChild(xmlElement3);
                 XmlElement xmlElement4 = xmlDocument.CreateElement("result");
                 xmlElement4.InnerText = "0";
@@ -521,56 +521,56 @@ namespace CertificateBridge2
             Encoding encoding = Encoding.GetEncoding("gb2312");
             byte[] bytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
             // The same gb2312/Base64 encoding as in CertInit.
-            string text7 = Convert.ToBase64String(bytes, 0, bytes.Length);
-            stringBuilder.AppendLine("<SCRIPT language='JScript' for='Cert' event='CertChoosed(value)' >\r\n");
-            stringBuilder.AppendLine("   var retxml=strxml=Cert.GetCertInfo(\"certkxcontext\"); \r\n\t");
+            string certListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            script.AppendLine("<SCRIPT language='JScript' for='Cert' event='CertChoosed(value)' >\r\n");
+            script.AppendLine("   var retxml=strxml=Cert.GetCertInfo(\"certkxcontext\"); \r\n\t");
             // The URL is inserted between double quotes without escaping, so it must not contain a
             // '"'. The "Cert" and "ini" names refer to the object ids written by EpClientObj.
-            stringBuilder.AppendLine("strxml=DataVerifyOnServer(\"" + text + "\",value,strxml);  \r\n\tif(strxml==\"true\"){Cert.openxml(\"" + text7 + "\",0); Cert.CertLogon(certSel,\"000000\",1);}else{strxml=retxml;CertChoosed(value);}");
-            stringBuilder.AppendLine("</SCRIPT>");
-            stringBuilder.AppendLine("<SCRIPT language='VBScript' for='thisform' event='OnLoad' >");
-            stringBuilder.AppendLine("   fun_Init();\r\n");
-            stringBuilder.AppendLine("</SCRIPT>");
-            stringBuilder.AppendLine("<Script language='JavaScript'>\r\n");
-            stringBuilder.AppendLine(" function fun_Init()\r\n");
-            stringBuilder.AppendLine(" { \r\n");
-            stringBuilder.AppendLine("try{\r\n");
-            stringBuilder.AppendLine(" DocEdit.ShowPopMenu=false;\r\n");
-            stringBuilder.AppendLine("  ini.LoadJS(\"" + text + "\");\r\n");
-            stringBuilder.AppendLine("    fun_RecordEvent(0, '0','0','0','1') ;\r\n");
-            stringBuilder.AppendLine("  fun_CertLoad();\r\n");
-            stringBuilder.AppendLine("}catch(e){}\r\n");
-            stringBuilder.AppendLine("  Cert.setTelSeurl(\"" + text + "\");\r\n");
-            stringBuilder.AppendLine("   }\r\n");
-            stringBuilder.AppendLine("   </Script>");
-            stringBuilder.AppendLine("<script event=OnWebOfficeCtrlReady for=\"DocEdit\"> \r\n ");
-            stringBuilder.AppendLine("      OnWebOfficeCtrlReady_Doc();\r\n ");
-            stringBuilder.AppendLine("</script> \r\n ");
-            return stringBuilder;
+            script.AppendLine("strxml=DataVerifyOnServer(\"" + serverUrl + "\",value,strxml);  \r\n\tif(strxml==\"true\"){Cert.openxml(\"" + certListBase64 + "\",0); Cert.CertLogon(certSel,\"000000\",1);}else{strxml=retxml;CertChoosed(value);}");
+            script.AppendLine("</SCRIPT>");
+            script.AppendLine("<SCRIPT language='VBScript' for='thisform' event='OnLoad' >");
+            script.AppendLine("   fun_Init();\r\n");
+            script.AppendLine("</SCRIPT>");
+            script.AppendLine("<Script language='JavaScript'>\r\n");
+            script.AppendLine(" function fun_Init()\r\n");
+            script.AppendLine(" { \r\n");
+            script.AppendLine("try{\r\n");
+            script.AppendLine(" DocEdit.ShowPopMenu=false;\r\n");
+            script.AppendLine("  ini.LoadJS(\"" + serverUrl + "\");\r\n");
+            script.AppendLine("    fun_RecordEvent(0, '0','0','0','1') ;\r\n");
+            script.AppendLine("  fun_CertLoad();\r\n");
+            script.AppendLine("}catch(e){}\r\n");
+            script.AppendLine("  Cert.setTelSeurl(\"" + serverUrl + "\");\r\n");
+            script.AppendLine("   }\r\n");
+            script.AppendLine("   </Script>");
+            script.AppendLine("<script event=OnWebOfficeCtrlReady for=\"DocEdit\"> \r\n ");
+            script.AppendLine("      OnWebOfficeCtrlReady_Doc();\r\n ");
+            script.AppendLine("</script> \r\n ");
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder html = new StringBuilder();
             // This classid is the same one CAInit and DataVerifyOnServer create, and its id "Cert"
             // is what the script from EpClientJS calls.
-            stringBuilder.AppendLine("<OBJECT id=Cert style=\"LEFT: 0px; WIDTH: 0px; TOP: 0px; HEIGHT: 0px\" tabIndex=2\r\ncodeBase=TrustAXSign.dll#version=5,0,0,2 classid=clsid:8DC20F4D-0155-4e77-8193-5FCEB077E5D7  >");
-            stringBuilder.AppendLine("      <param name=\"_ExtentX\" value=\"20055\">\r\n      <param name=\"_ExtentY\" value=\"5292\">");
-            stringBuilder.AppendLine("\r\n      <param name=\"InvokeURL\" value=\"\">\r\n      <param name=\"Enabled\" value=\"1\">");
-            stringBuilder.AppendLine("    </object>\r\n");
+            html.AppendLine("<OBJECT id=Cert style=\"LEFT: 0px; WIDTH: 0px; TOP: 0px; HEIGHT: 0px\" tabIndex=2\r\ncodeBase=TrustAXSign.dll#version=5,0,0,2 classid=clsid:8DC20F4D-0155-4e77-8193-5FCEB077E5D7  >");
+            html.AppendLine("      <param name=\"_ExtentX\" value=\"20055\">\r\n      <param name=\"_ExtentY\" value=\"5292\">");
+            html.AppendLine("\r\n      <param name=\"InvokeURL\" value=\"\">\r\n      <param name=\"Enabled\" value=\"1\">");
+            html.AppendLine("    </object>\r\n");
             // This classid is the same one DataVerifyOnServer uses for its fallback verifier. Its
             // id "ini" is what fun_Init calls.
-            stringBuilder.AppendLine("    <OBJECT id=ini style=\"LEFT: 0px; WIDTH: 0px; TOP: 0px; HEIGHT: 0px\" tabIndex=2\r\n      codeBase=TrustAX_iWebBR.dll#version=5,0,0,2 classid=clsid:C0F9EBDD-8D4E-4E52-9EA4-19771B143FAB  >");
-            stringBuilder.AppendLine("\r\n    </object>\r\n");
-            return stringBuilder;
+            html.AppendLine("    <OBJECT id=ini style=\"LEFT: 0px; WIDTH: 0px; TOP: 0px; HEIGHT: 0px\" tabIndex=2\r\n      codeBase=TrustAX_iWebBR.dll#version=5,0,0,2 classid=clsid:C0F9EBDD-8D4E-4E52-9EA4-19771B143FAB  >");
+            html.AppendLine("\r\n    </object>\r\n");
+            return html;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -648,11 +648,11 @@ namespace CertificateBridge2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("SignType", "cc_tww");
-            dictionary.Add("SignVersion", "8.0.0.8040");
-            dictionary.Add("CompanyCode", "AlvoRio");
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add("SignType", "cc_tww");
+            signInfo.Add("SignVersion", "8.0.0.8040");
+            signInfo.Add("CompanyCode", "AlvoRio");
+            return signInfo;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

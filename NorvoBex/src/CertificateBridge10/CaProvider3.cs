@@ -33,7 +33,7 @@ namespace CertificateBridge10
 
         public bool ValidatePin(string d)
         {
-            int num = 0;
+            int pinResult = 0;
             string algorithm = signCertificate.Algorithm;
             if (d == "")
             {
@@ -47,7 +47,7 @@ namespace CertificateBridge10
             }
             try
             {
-                num = Convert.ToInt32(signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), BindingFlags.InvokeMethod, null, signCertificate, new object[]
+                pinResult = Convert.ToInt32(signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), BindingFlags.InvokeMethod, null, signCertificate, new object[]
 				{
 					d
 				}));
@@ -57,24 +57,24 @@ namespace CertificateBridge10
                 MessageBox.Show(StringTable.StringTable.GetString2(2303336) + ex.ToString());
                 return false;
             }
-            if (algorithm == StringTable.StringTable.GetString2(94812) && num == -1)
+            if (algorithm == StringTable.StringTable.GetString2(94812) && pinResult == -1)
             {
                 MessageBox.Show(StringTable.StringTable.GetString2(2303388));
                 return false;
             }
-            if (algorithm == StringTable.StringTable.GetString2(94812) && num > 0)
+            if (algorithm == StringTable.StringTable.GetString2(94812) && pinResult > 0)
             {
-                MessageBox.Show(StringTable.StringTable.GetString2(2303494) + num.ToString() + StringTable.StringTable.GetString2(2303558));
+                MessageBox.Show(StringTable.StringTable.GetString2(2303494) + pinResult.ToString() + StringTable.StringTable.GetString2(2303558));
                 return false;
             }
-            if (algorithm != StringTable.StringTable.GetString2(94812) && num == -1)
+            if (algorithm != StringTable.StringTable.GetString2(94812) && pinResult == -1)
             {
                 MessageBox.Show(StringTable.StringTable.GetString2(2303574));
                 return false;
             }
-            if (algorithm != StringTable.StringTable.GetString2(94812) && num > 0)
+            if (algorithm != StringTable.StringTable.GetString2(94812) && pinResult > 0)
             {
-                MessageBox.Show(StringTable.StringTable.GetString2(2303494) + num.ToString() + StringTable.StringTable.GetString2(2303558));
+                MessageBox.Show(StringTable.StringTable.GetString2(2303494) + pinResult.ToString() + StringTable.StringTable.GetString2(2303558));
                 return false;
             }
             return true;
@@ -92,31 +92,31 @@ namespace CertificateBridge10
                 {
                     LoadEncryptCertificate();
                 }
-                string text = "";
+                string pin = "";
                 if (File.Exists(Application.StartupPath + StringTable.StringTable.GetString2(210056)))
                 {
-                    text = ReadSavedPin(GetDeviceNum());
-                    userPin = text;
+                    pin = ReadSavedPin(GetDeviceNum());
+                    userPin = pin;
                 }
                 if (userPin == "" || userPin == null)
                 {
                     PinDialog pinDialog = new PinDialog();
                     pinDialog.ShowDialog();
-                    text = pinDialog.GetPin();
+                    pin = pinDialog.GetPin();
                     if (pinDialog.exit == StringTable.StringTable.GetString2(93762))
                     {
                         userPin = "";
                         return false;
                     }
-                    if (text == "")
+                    if (pin == "")
                     {
                         userPin = "";
                         MessageBox.Show(StringTable.StringTable.GetString2(1365702));
                         return false;
                     }
-                    if (ValidatePin(text))
+                    if (ValidatePin(pin))
                     {
-                        userPin = text;
+                        userPin = pin;
                         return true;
                     }
                     userPin = "";
@@ -127,21 +127,21 @@ namespace CertificateBridge10
                 {
                     PinDialog pinDialog2 = new PinDialog();
                     pinDialog2.ShowDialog();
-                    text = pinDialog2.GetPin();
+                    pin = pinDialog2.GetPin();
                     if (pinDialog2.exit == StringTable.StringTable.GetString2(93762))
                     {
                         userPin = "";
                         return false;
                     }
-                    if (text == "")
+                    if (pin == "")
                     {
                         userPin = "";
                         MessageBox.Show(StringTable.StringTable.GetString2(1365702));
                         return false;
                     }
-                    if (ValidatePin(text))
+                    if (ValidatePin(pin))
                     {
-                        userPin = text;
+                        userPin = pin;
                         return true;
                     }
                     userPin = "";
@@ -381,12 +381,12 @@ namespace CertificateBridge10
                 try
                 {
                     ShowLog(StringTable.StringTable.GetString2(3076172));
-                    string text = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                    text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                    text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                    string certText = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                     base64 = new Base64XClass();
                     CertificateCollectionXClass certificateCollectionXClass = new CertificateCollectionXClass();
-                    CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text);
+                    CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(certText);
                     result = fileCertificate.EnvSeal(base64.EncodeString(d));
                     return result;
                 }
@@ -457,44 +457,44 @@ namespace CertificateBridge10
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = "";
+            StringBuilder script = new StringBuilder();
+            string requestUrl = "";
             if (HttpContext.Current != null)
             {
-                text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
+                requestUrl = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
             }
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3076354));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(958872));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3076544));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3077316));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(960152));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1047078));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1047630));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3078090));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1048660));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1048994));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(327186));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1049336));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1049804));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(982308));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3079092));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1050772));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3080032));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3080832));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(965444));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3082470));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1053224));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3082924));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(2495508));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(3076354));
+            script.AppendLine(StringTable.StringTable.GetString2(958872));
+            script.AppendLine(StringTable.StringTable.GetString2(3076544));
+            script.AppendLine(StringTable.StringTable.GetString2(3077316));
+            script.AppendLine(StringTable.StringTable.GetString2(960152));
+            script.AppendLine(StringTable.StringTable.GetString2(1047078));
+            script.AppendLine(StringTable.StringTable.GetString2(1047630));
+            script.AppendLine(StringTable.StringTable.GetString2(3078090));
+            script.AppendLine(StringTable.StringTable.GetString2(1048660));
+            script.AppendLine(StringTable.StringTable.GetString2(1048994));
+            script.AppendLine(StringTable.StringTable.GetString2(327186));
+            script.AppendLine(StringTable.StringTable.GetString2(1049336));
+            script.AppendLine(StringTable.StringTable.GetString2(1049804));
+            script.AppendLine(StringTable.StringTable.GetString2(982308));
+            script.AppendLine(StringTable.StringTable.GetString2(3079092));
+            script.AppendLine(StringTable.StringTable.GetString2(1050772));
+            script.AppendLine(StringTable.StringTable.GetString2(3080032));
+            script.AppendLine(StringTable.StringTable.GetString2(3080832));
+            script.AppendLine(StringTable.StringTable.GetString2(965444));
+            script.AppendLine(StringTable.StringTable.GetString2(3082470));
+            script.AppendLine(StringTable.StringTable.GetString2(1053224));
+            script.AppendLine(StringTable.StringTable.GetString2(3082924));
+            script.AppendLine(StringTable.StringTable.GetString2(1786222) + requestUrl + StringTable.StringTable.GetString2(2495508));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(973066));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(332520));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(973066));
+            html.AppendLine(StringTable.StringTable.GetString2(332520));
+            return html;
         }
 
         public override string EpClientAxdName()
@@ -511,10 +511,10 @@ namespace CertificateBridge10
         {
             try
             {
-                string text = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, d);
-                if (text != "")
+                string encryptedPin = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, d);
+                if (encryptedPin != "")
                 {
-                    return ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
+                    return ComFunction.Decrypt3DES(encryptedPin, d.PadRight(8, '0').Substring(0, 8));
                 }
                 return "";
             }
@@ -543,51 +543,51 @@ namespace CertificateBridge10
 
         public override int CheckUserPin(string d)
         {
-            object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(691944))));
-            object obj2 = null;
-            object obj3 = null;
+            object pinControl = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(691944))));
+            object cert = null;
+            object certCollection = null;
             int result;
             try
             {
-                obj3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), BindingFlags.InvokeMethod, null, obj, new object[0]);
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), BindingFlags.SetProperty, null, obj3, new object[]
+                certCollection = pinControl.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), BindingFlags.InvokeMethod, null, pinControl, new object[0]);
+                certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), BindingFlags.SetProperty, null, certCollection, new object[]
 				{
 					32
 				});
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(1054968), BindingFlags.SetProperty, null, obj3, new object[]
+                certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1054968), BindingFlags.SetProperty, null, certCollection, new object[]
 				{
 					2
 				});
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), BindingFlags.SetProperty, null, obj3, new object[]
+                certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), BindingFlags.SetProperty, null, certCollection, new object[]
 				{
 					StringTable.StringTable.GetString2(3075624)
 				});
-                int num = Convert.ToInt32(obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), BindingFlags.InvokeMethod, null, obj3, new object[0]).ToString());
-                if (num < 1)
+                int certCount = Convert.ToInt32(certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), BindingFlags.InvokeMethod, null, certCollection, new object[0]).ToString());
+                if (certCount < 1)
                 {
                     result = 0;
                 }
                 else
                 {
-                    if (num == 1)
+                    if (certCount == 1)
                     {
-                        obj2 = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), BindingFlags.InvokeMethod, null, obj3, new object[]
+                        cert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), BindingFlags.InvokeMethod, null, certCollection, new object[]
 						{
 							0
 						});
                     }
                     else
                     {
-                        obj2 = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(1054978), BindingFlags.InvokeMethod, null, obj3, new object[0]);
+                        cert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1054978), BindingFlags.InvokeMethod, null, certCollection, new object[0]);
                     }
-                    obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), BindingFlags.SetProperty, null, obj2, new object[]
+                    cert.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), BindingFlags.SetProperty, null, cert, new object[]
 					{
 						1
 					});
-                    int num2;
+                    int pinResult;
                     try
                     {
-                        num2 = Convert.ToInt32(obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), BindingFlags.InvokeMethod, null, obj2, new object[]
+                        pinResult = Convert.ToInt32(cert.GetType().InvokeMember(StringTable.StringTable.GetString2(9940), BindingFlags.InvokeMethod, null, cert, new object[]
 						{
 							d
 						}).ToString());
@@ -597,23 +597,23 @@ namespace CertificateBridge10
                         userPin = "";
                         return 0;
                     }
-                    string text = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), BindingFlags.GetProperty, null, obj2, new object[0]).ToString();
-                    if (text == StringTable.StringTable.GetString2(94812) && num2 == -1)
+                    string algorithm = cert.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), BindingFlags.GetProperty, null, cert, new object[0]).ToString();
+                    if (algorithm == StringTable.StringTable.GetString2(94812) && pinResult == -1)
                     {
                         userPin = "";
                         result = 0;
                     }
-                    else if (text == StringTable.StringTable.GetString2(94812) && num2 > 0)
+                    else if (algorithm == StringTable.StringTable.GetString2(94812) && pinResult > 0)
                     {
                         userPin = "";
                         result = 0;
                     }
-                    else if (text != StringTable.StringTable.GetString2(94812) && num2 == -1)
+                    else if (algorithm != StringTable.StringTable.GetString2(94812) && pinResult == -1)
                     {
                         userPin = "";
                         result = 0;
                     }
-                    else if (text != StringTable.StringTable.GetString2(94812) && num2 > 0)
+                    else if (algorithm != StringTable.StringTable.GetString2(94812) && pinResult > 0)
                     {
                         userPin = "";
                         result = 0;
@@ -632,9 +632,9 @@ namespace CertificateBridge10
             }
             finally
             {
-                obj2 = null;
-                obj3 = null;
-                obj = null;
+                cert = null;
+                certCollection = null;
+                pinControl = null;
             }
             return result;
         }
@@ -649,18 +649,18 @@ namespace CertificateBridge10
                 Form form = new Form();
                 form.Controls.Add(axHWNJPostil);
                 axHWNJPostil.EndInit();
-                string text = axHWNJPostil.GetValue(StringTable.StringTable.GetString2(332896));
+                string deviceNum = axHWNJPostil.GetValue(StringTable.StringTable.GetString2(332896));
                 Regex regex = new Regex(StringTable.StringTable.GetString2(332940));
-                if (regex.IsMatch(text))
+                if (regex.IsMatch(deviceNum))
                 {
-                    text = text.Substring(2, text.Length - 2);
+                    deviceNum = deviceNum.Substring(2, deviceNum.Length - 2);
                 }
                 axHWNJPostil.Dispose();
-                if (text == null)
+                if (deviceNum == null)
                 {
-                    text = "";
+                    deviceNum = "";
                 }
-                return text;
+                return deviceNum;
             }
             catch (Exception ex)
             {
@@ -680,11 +680,11 @@ namespace CertificateBridge10
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-            dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1089112));
-            dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2304840));
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+            signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1089112));
+            signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2304840));
+            return signInfo;
         }
 
         public CaProvider3()

@@ -35,12 +35,12 @@ namespace CertificateBridge40
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetIssuer()
         {
-            string text = ConfigurationManager.AppSettings["CanAnIssuer"];
-            if (string.IsNullOrEmpty(text))
+            string issuers = ConfigurationManager.AppSettings["CanAnIssuer"];
+            if (string.IsNullOrEmpty(issuers))
             {
-                text = "湖北省电子政务云证书授权;江西省数字证书认证中心";
+                issuers = "湖北省电子政务云证书授权;江西省数字证书认证中心";
             }
-            return text;
+            return issuers;
         }
 
         /// <summary>
@@ -71,24 +71,24 @@ namespace CertificateBridge40
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool CheckCertIssuer()
         {
-            string[] array = GetIssuer().Split(';');
+            string[] issuers = GetIssuer().Split(';');
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            foreach (string text in array)
+            foreach (string issuer in issuers)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);
                 XmlElement xmlElement3 = xmlDocument.CreateElement("ID");
-                xmlElement3.InnerText = text;
+                xmlElement3.InnerText = issuer;
                 xmlElement2.AppendChild(xmlElement3);
                 XmlElement xmlElement4 = xmlDocument.CreateElement("STATUS");
                 xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
                 xmlElement2.AppendChild(xmlElement4);
             }
             byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
-            string text2 = Convert.ToBase64String(bytes, 0, bytes.Length);
-            caControl.GetType().InvokeMember("ADSafeAddCheckItemList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { text2, 0 }).ToString();
+            string issuerListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            caControl.GetType().InvokeMember("ADSafeAddCheckItemList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { issuerListBase64, 0 }).ToString();
             caControl.GetType().InvokeMember("SetWtrust", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { "UNIT_IE" }).ToString();
             if (!string.IsNullOrEmpty(caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString()))
             {
@@ -194,22 +194,22 @@ namespace CertificateBridge40
         {
             try
             {
-                string text = caControl.GetType().InvokeMember("GetCertInformation", System.Reflection.BindingFlags.InvokeMethod, null, caControl, null).ToString();
+                string certInfo = caControl.GetType().InvokeMember("GetCertInformation", System.Reflection.BindingFlags.InvokeMethod, null, caControl, null).ToString();
                 if (caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(114308), System.Reflection.BindingFlags.InvokeMethod, null, caControl, null).ToString()
                     .ToUpper()
                     .Contains("CN="))
                 {
-                    text = text.Split('@')[1];
+                    certInfo = certInfo.Split('@')[1];
                 }
                 else
                 {
-                    text = text.Split('@')[2];
+                    certInfo = certInfo.Split('@')[2];
                 }
-                if (!string.IsNullOrEmpty(text))
+                if (!string.IsNullOrEmpty(certInfo))
                 {
-                    text = text.Substring(1, text.Length - 1);
+                    certInfo = certInfo.Substring(1, certInfo.Length - 1);
                 }
-                return text;
+                return certInfo;
             }
             catch (Exception ex)
             {
@@ -335,10 +335,10 @@ namespace CertificateBridge40
                 string signCert = ConfigurationManager.AppSettings["CanAnOCX"];
                 caControl.GetType().InvokeMember("SetWtrust", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { signCert });
                 caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) });
-                object obj = caControl.GetType().InvokeMember("CheckSignedMsgEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[4] { toBeSignedData, signCertEncode, signedValue, 0 });
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                object verifyResult = caControl.GetType().InvokeMember("CheckSignedMsgEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[4] { toBeSignedData, signCertEncode, signedValue, 0 });
+                if (!string.IsNullOrEmpty(verifyResult.ToString()))
                 {
-                    if (obj.ToString() == StringTable.StringTable.GetString2(69826))
+                    if (verifyResult.ToString() == StringTable.StringTable.GetString2(69826))
                     {
                         return StringTable.StringTable.GetString2(69826);
                     }
@@ -378,42 +378,42 @@ namespace CertificateBridge40
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string symmStr, string encrytCert)
         {
-            List<string> list = new List<string>();
+            List<string> chunks = new List<string>();
             if (symmStr.Length > 100)
             {
-                string text = "";
-                int num;
-                for (num = 0; num < symmStr.Length / 100; num++)
+                string chunk = "";
+                int chunkIndex;
+                for (chunkIndex = 0; chunkIndex < symmStr.Length / 100; chunkIndex++)
                 {
-                    text = symmStr.Substring(num * 100, 100);
-                    list.Add(text);
+                    chunk = symmStr.Substring(chunkIndex * 100, 100);
+                    chunks.Add(chunk);
                 }
-                text = symmStr.Substring(num * 100, symmStr.Length - num * 100);
-                if (!string.IsNullOrEmpty(text))
+                chunk = symmStr.Substring(chunkIndex * 100, symmStr.Length - chunkIndex * 100);
+                if (!string.IsNullOrEmpty(chunk))
                 {
-                    list.Add(text);
+                    chunks.Add(chunk);
                 }
             }
             else
             {
-                list.Add(symmStr);
+                chunks.Add(symmStr);
             }
             if (File.Exists(encrytCert))
             {
                 try
                 {
                     ShowLog(StringTable.StringTable.GetString2(1210520));
-                    string text2 = File.ReadAllText(encrytCert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
+                    string certText = File.ReadAllText(encrytCert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
                         .Replace("\r\n", "");
-                    text2 = text2.Replace("-----BEGIN PUBLIC KEY-----", "");
-                    text2 = text2.Replace("-----END PUBLIC KEY-----", "");
-                    string text3 = "";
-                    foreach (string item in list)
+                    certText = certText.Replace("-----BEGIN PUBLIC KEY-----", "");
+                    certText = certText.Replace("-----END PUBLIC KEY-----", "");
+                    string encrypted = "";
+                    foreach (string chunk in chunks)
                     {
-                        text3 += caControl.GetType().InvokeMember("ADSafeSymmEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[3] { item, text2, 0 }).ToString() + "★";
+                        encrypted += caControl.GetType().InvokeMember("ADSafeSymmEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[3] { chunk, certText, 0 }).ToString() + "★";
                     }
-                    text3 = text3.TrimEnd('★');
-                    return text3;
+                    encrypted = encrypted.TrimEnd('★');
+                    return encrypted;
                 }
                 catch (Exception ex)
                 {
@@ -424,14 +424,14 @@ namespace CertificateBridge40
             try
             {
                 ShowLog("开始进行加密密钥...");
-                string text4 = caControl.GetType().InvokeMember("ADSafeGetEncCertificate", System.Reflection.BindingFlags.InvokeMethod, null, caControl, null).ToString();
-                string text5 = "";
-                foreach (string item2 in list)
+                string encCert = caControl.GetType().InvokeMember("ADSafeGetEncCertificate", System.Reflection.BindingFlags.InvokeMethod, null, caControl, null).ToString();
+                string encrypted = "";
+                foreach (string chunk in chunks)
                 {
-                    text5 += caControl.GetType().InvokeMember("ADSafeSymmEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[3] { item2, text4, 0 }).ToString() + "★";
+                    encrypted += caControl.GetType().InvokeMember("ADSafeSymmEncrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[3] { chunk, encCert, 0 }).ToString() + "★";
                 }
-                text5 = text5.TrimEnd('★');
-                return text5;
+                encrypted = encrypted.TrimEnd('★');
+                return encrypted;
             }
             catch (Exception ex2)
             {
@@ -449,26 +449,26 @@ namespace CertificateBridge40
         {
             try
             {
-                string[] array = null;
+                string[] parts = null;
                 if (base64Str.Contains("★"))
                 {
-                    array = base64Str.Split(new string[1] { "★" }, StringSplitOptions.None);
+                    parts = base64Str.Split(new string[1] { "★" }, StringSplitOptions.None);
                 }
                 else
                 {
-                    array = base64Str.Split(new string[1] { ";" }, StringSplitOptions.None);
+                    parts = base64Str.Split(new string[1] { ";" }, StringSplitOptions.None);
                 }
-                string text = "";
-                for (int i = 0; i < array.Length; i++)
+                string decrypted = "";
+                for (int i = 0; i < parts.Length; i++)
                 {
-                    string text2 = caControl.GetType().InvokeMember("ADSafeSymmDecrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { array[i], 0 }).ToString();
-                    if (string.IsNullOrEmpty(text2))
+                    string decryptedPart = caControl.GetType().InvokeMember("ADSafeSymmDecrypt", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { parts[i], 0 }).ToString();
+                    if (string.IsNullOrEmpty(decryptedPart))
                     {
                         return "";
                     }
-                    text += text2;
+                    decrypted += decryptedPart;
                 }
-                return text;
+                return decrypted;
             }
             catch (Exception ex)
             {
@@ -483,54 +483,54 @@ namespace CertificateBridge40
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = ConfigurationManager.AppSettings["CanAnOCX"];
-            string[] array = GetIssuer().Split(';');
+            StringBuilder script = new StringBuilder();
+            string ocxSetting = ConfigurationManager.AppSettings["CanAnOCX"];
+            string[] issuers = GetIssuer().Split(';');
             XmlDocument xmlDocument = new XmlDocument();
             XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
             xmlDocument.AppendChild(xmlElement);
-            foreach (string text2 in array)
+            foreach (string issuer in issuers)
             {
                 XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
                 xmlElement.AppendChild(xmlElement2);
                 XmlElement xmlElement3 = xmlDocument.CreateElement("ID");
-                xmlElement3.InnerText = text2;
+                xmlElement3.InnerText = issuer;
                 xmlElement2.AppendChild(xmlElement3);
                 XmlElement xmlElement4 = xmlDocument.CreateElement("STATUS");
                 xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
                 xmlElement2.AppendChild(xmlElement4);
             }
             byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
-            string text3 = Convert.ToBase64String(bytes, 0, bytes.Length);
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1210708));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1109814) + text + StringTable.StringTable.GetString2(1210750) + text3 + StringTable.StringTable.GetString2(1210952));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1211152));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1211538));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1212254));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032076));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032424));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1212548));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1213010));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1213386) + text + StringTable.StringTable.GetString2(1213556));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1213808));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1214266));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1214732));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + text + StringTable.StringTable.GetString2(1215974));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1216740));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1217024));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1217218));
-            return stringBuilder;
+            string issuerListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            script.AppendLine(StringTable.StringTable.GetString2(1210708));
+            script.AppendLine(StringTable.StringTable.GetString2(1109814) + ocxSetting + StringTable.StringTable.GetString2(1210750) + issuerListBase64 + StringTable.StringTable.GetString2(1210952));
+            script.AppendLine(StringTable.StringTable.GetString2(1211152));
+            script.AppendLine(StringTable.StringTable.GetString2(1211538));
+            script.AppendLine(StringTable.StringTable.GetString2(1212254));
+            script.AppendLine(StringTable.StringTable.GetString2(1032076));
+            script.AppendLine(StringTable.StringTable.GetString2(1032424));
+            script.AppendLine(StringTable.StringTable.GetString2(1212548));
+            script.AppendLine(StringTable.StringTable.GetString2(1213010));
+            script.AppendLine(StringTable.StringTable.GetString2(1213386) + ocxSetting + StringTable.StringTable.GetString2(1213556));
+            script.AppendLine(StringTable.StringTable.GetString2(1213808));
+            script.AppendLine(StringTable.StringTable.GetString2(1214266));
+            script.AppendLine(StringTable.StringTable.GetString2(1214732));
+            script.AppendLine(StringTable.StringTable.GetString2(1034834) + ocxSetting + StringTable.StringTable.GetString2(1215974));
+            script.AppendLine(StringTable.StringTable.GetString2(1035426));
+            script.AppendLine(StringTable.StringTable.GetString2(1216740));
+            script.AppendLine(StringTable.StringTable.GetString2(1217024));
+            script.AppendLine(StringTable.StringTable.GetString2(1217218));
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<SCRIPT LANGUAGE=\"JavaScript\" EVENT=\"OnEvent(eventname,flag,errMsg)\" FOR=LSFSinfoAddin1>");
-            stringBuilder.AppendLine("        alert('请网网大厅代码改为EpClientOcx.js');");
-            stringBuilder.AppendLine("  </SCRIPT>");
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<SCRIPT LANGUAGE=\"JavaScript\" EVENT=\"OnEvent(eventname,flag,errMsg)\" FOR=LSFSinfoAddin1>");
+            html.AppendLine("        alert('请网网大厅代码改为EpClientOcx.js');");
+            html.AppendLine("  </SCRIPT>");
+            return html;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -82,8 +82,8 @@ namespace CertificateBridge
         {
             try
             {
-                int num = SetSdkDevicesStatus(1);
-                this.ShowLog(ResourceStrings.StringLookup.Get(3252716) + num.ToString());
+                int statusResult = SetSdkDevicesStatus(1);
+                this.ShowLog(ResourceStrings.StringLookup.Get(3252716) + statusResult.ToString());
                 NetcaPkiLib.IUtilities utilities = new NetcaPkiLib.UtilitiesClass();
                 utilities.CreateDeviceSetObject();
                 // A MonitorDevice failure is ignored on purpose, so certificate lookup still runs
@@ -155,9 +155,9 @@ namespace CertificateBridge
                 SetSdkDevicesStatus(1);
                 this.ShowLog(ResourceStrings.StringLookup.Get(3253068));
                 // Called with 0x1f. The result is used only as a string.
-                object obj2 = this.signCertificate.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534634), BindingFlags.InvokeMethod, null, this.signCertificate, new object[] { 0x1f });
-                this.ShowLog(ResourceStrings.StringLookup.Get(3253100) + ((obj2 != null) ? obj2.ToString() : null));
-                return (obj2.ToString().Substring(0, 4) + ResourceStrings.StringLookup.Get(69476) + obj2.ToString().Substring(4, 2) + ResourceStrings.StringLookup.Get(69476) + obj2.ToString().Substring(6, 2));
+                object validDate = this.signCertificate.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534634), BindingFlags.InvokeMethod, null, this.signCertificate, new object[] { 0x1f });
+                this.ShowLog(ResourceStrings.StringLookup.Get(3253100) + ((validDate != null) ? validDate.ToString() : null));
+                return (validDate.ToString().Substring(0, 4) + ResourceStrings.StringLookup.Get(69476) + validDate.ToString().Substring(4, 2) + ResourceStrings.StringLookup.Get(69476) + validDate.ToString().Substring(6, 2));
             }
             catch (Exception exception)
             {
@@ -208,32 +208,32 @@ namespace CertificateBridge
             try
             {
                 SetSdkDevicesStatus(1);
-                object obj2 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
+                object signer = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
                 string name = this.signCertificate.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534910), BindingFlags.GetProperty, null, this.signCertificate, null).ToString();
-                int num = 0;
+                int algorithm = 0;
                 // The algorithm argument depends on a certificate property: 4 when the property
                 // matches the compared string, 0x19 otherwise. Both go as the second argument at
                 // line 189.
                 if (name == ResourceStrings.StringLookup.Get(11968))
                 {
-                    num = 4;
+                    algorithm = 4;
                 }
                 else
                 {
-                    num = 0x19;
+                    algorithm = 0x19;
                 }
                 // 0xfde9 is 65001, the UTF-8 code page, so data is converted to bytes as UTF-8.
                 // DataVerify uses the same code page, and the signature verifies only if both
                 // sides agree.
-                object obj3 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
+                object dataBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
                 // The certificate must be attached before the property and algorithm are set and
                 // before signing at line 190, since the signing call uses the configured object.
-                obj2.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534950), BindingFlags.InvokeMethod, null, obj2, new object[] { this.signCertificate, "", true });
-                obj2.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534990), BindingFlags.SetProperty, null, obj2, new object[] { 0 });
-                obj2.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535010), BindingFlags.InvokeMethod, null, obj2, new object[] { 1, num });
-                object obj4 = obj2.GetType().InvokeMember(ResourceStrings.StringLookup.Get(74780), BindingFlags.InvokeMethod, null, obj2, new object[] { obj3, 1 });
+                signer.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534950), BindingFlags.InvokeMethod, null, signer, new object[] { this.signCertificate, "", true });
+                signer.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534990), BindingFlags.SetProperty, null, signer, new object[] { 0 });
+                signer.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535010), BindingFlags.InvokeMethod, null, signer, new object[] { 1, algorithm });
+                object signedData = signer.GetType().InvokeMember(ResourceStrings.StringLookup.Get(74780), BindingFlags.InvokeMethod, null, signer, new object[] { dataBytes, 1 });
                 // Encoding mode 0 is used here. GetEncryptSK uses mode 1 for its output.
-                return this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535046), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { obj4, 0 }).ToString();
+                return this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535046), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signedData, 0 }).ToString();
             }
             catch (Exception exception)
             {
@@ -254,26 +254,26 @@ namespace CertificateBridge
             try
             {
                 SetSdkDevicesStatus(1);
-                object obj2 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
-                object obj3 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
-                object obj4 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
-                obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, obj4, new object[] { false });
-                string str2 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, obj4, new object[] { obj3 }).ToString();
-                object obj5 = false;
+                object dataBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
+                object signatureBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
+                object verifier = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
+                verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, verifier, new object[] { false });
+                string str2 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
+                object verifyResult = false;
                 // Two verification paths, chosen by the value read from the decoded signature. On
                 // a match, the detached data is verified against the signature directly. Otherwise
                 // content is taken from the signature and compared with the data through the
                 // utilities object.
                 if (str2 == ResourceStrings.StringLookup.Get(535246))
                 {
-                    obj5 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, obj4, new object[] { obj2, obj3, false });
+                    verifyResult = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, verifier, new object[] { dataBytes, signatureBytes, false });
                 }
                 else
                 {
-                    object obj6 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, obj4, new object[] { obj3, false });
-                    obj5 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { obj2, obj6 });
+                    object obj6 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
+                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, obj6 });
                 }
-                if (obj5.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
+                if (verifyResult.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
                 {
                     return ResourceStrings.StringLookup.Get(11968);
                 }
@@ -302,30 +302,30 @@ namespace CertificateBridge
                     Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.Get(533756)));
                     this.pkiUtilities = Activator.CreateInstance(typeFromCLSID);
                 }
-                object obj2 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
-                object obj3 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
-                object obj4 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
-                obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, obj4, new object[] { false });
-                string str2 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, obj4, new object[] { obj3 }).ToString();
-                object obj5 = false;
+                object dataBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { data, 0xfde9 });
+                object signatureBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
+                object verifier = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
+                verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, verifier, new object[] { false });
+                string str2 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
+                object verifyResult = false;
                 if (str2 == ResourceStrings.StringLookup.Get(535246))
                 {
-                    obj5 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, obj4, new object[] { obj2, obj3, false });
+                    verifyResult = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, verifier, new object[] { dataBytes, signatureBytes, false });
                 }
                 else
                 {
-                    object obj6 = obj4.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, obj4, new object[] { obj3, false });
-                    obj5 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { obj2, obj6 });
+                    object obj6 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
+                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, obj6 });
                 }
-                if (obj5.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
+                if (verifyResult.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
                 {
-                    obj5 = ResourceStrings.StringLookup.Get(70514);
+                    verifyResult = ResourceStrings.StringLookup.Get(70514);
                 }
                 else
                 {
-                    obj5 = ResourceStrings.StringLookup.Get(11968);
+                    verifyResult = ResourceStrings.StringLookup.Get(11968);
                 }
-                return obj5.ToString();
+                return verifyResult.ToString();
             }
             catch (Exception exception)
             {
@@ -362,19 +362,19 @@ namespace CertificateBridge
             if (File.Exists(certPath))
             {
                 this.ShowLog(ResourceStrings.StringLookup.Get(3253428));
-                string str = File.ReadAllText(certPath).Replace(ResourceStrings.StringLookup.Get(89364), "").Replace(ResourceStrings.StringLookup.Get(89422), "");
-                str = str.Replace(ResourceStrings.StringLookup.Get(85696), "");
-                str = str.Replace(ResourceStrings.StringLookup.Get(85702), "");
+                string certText = File.ReadAllText(certPath).Replace(ResourceStrings.StringLookup.Get(89364), "").Replace(ResourceStrings.StringLookup.Get(89422), "");
+                certText = certText.Replace(ResourceStrings.StringLookup.Get(85696), "");
+                certText = certText.Replace(ResourceStrings.StringLookup.Get(85702), "");
                 try
                 {
-                    object obj2 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535452), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
-                    obj2.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535502), BindingFlags.InvokeMethod, null, obj2, new object[] { str });
+                    object recipientCert = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535452), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
+                    recipientCert.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535502), BindingFlags.InvokeMethod, null, recipientCert, new object[] { certText });
                     // The key is converted as UTF-8 (65001) in this branch. The fallback branch
                     // converts it through convertByte instead, so the two paths may produce
                     // different bytes for the same key.
-                    object obj3 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { key, 0xfde9 });
-                    object obj4 = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535518), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { obj2, obj3 });
-                    return this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535046), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { obj4, 1 }).ToString();
+                    object keyBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534774), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { key, 0xfde9 });
+                    object encryptedKey = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535518), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { recipientCert, keyBytes });
+                    return this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535046), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { encryptedKey, 1 }).ToString();
                 }
                 catch (Exception exception)
                 {
@@ -465,11 +465,11 @@ namespace CertificateBridge
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringLookup.Get(395864);
-            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + str + ResourceStrings.StringLookup.Get(3270990));
-            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + str + ResourceStrings.StringLookup.Get(3271076));
-            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + str + ResourceStrings.StringLookup.Get(3271168));
-            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + str + ResourceStrings.StringLookup.Get(3271254));
+            string appPath = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringLookup.Get(395864);
+            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + appPath + ResourceStrings.StringLookup.Get(3270990));
+            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + appPath + ResourceStrings.StringLookup.Get(3271076));
+            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + appPath + ResourceStrings.StringLookup.Get(3271168));
+            builder.AppendLine(ResourceStrings.StringLookup.Get(395870) + appPath + ResourceStrings.StringLookup.Get(3271254));
             return builder;
         }
 
@@ -545,7 +545,7 @@ namespace CertificateBridge
         /// </summary>
         public override string GetDeviceNum()
         {
-            string str = "";
+            string deviceNum = "";
             try
             {
                 this.ShowLog(ResourceStrings.StringLookup.Get(3271372));
@@ -556,16 +556,16 @@ namespace CertificateBridge
                 {
                     return "";
                 }
-                foreach (object obj2 in keySerial)
+                foreach (object serialPart in keySerial)
                 {
-                    str = str + ((obj2 != null) ? obj2.ToString() : null);
+                    deviceNum = deviceNum + ((serialPart != null) ? serialPart.ToString() : null);
                 }
-                if (str.EndsWith(ResourceStrings.StringLookup.Get(561654)))
+                if (deviceNum.EndsWith(ResourceStrings.StringLookup.Get(561654)))
                 {
-                    str = str.Substring(0, str.Length - 7);
+                    deviceNum = deviceNum.Substring(0, deviceNum.Length - 7);
                 }
-                this.ShowLog(ResourceStrings.StringLookup.Get(3271464) + str);
-                return str;
+                this.ShowLog(ResourceStrings.StringLookup.Get(3271464) + deviceNum);
+                return deviceNum;
             }
             catch (Exception exception)
             {

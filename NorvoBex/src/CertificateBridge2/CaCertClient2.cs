@@ -296,10 +296,10 @@ namespace CertificateBridge2
 					verifyObject = Activator.CreateInstance(typeFromCLSID);
 				}
 				verifyObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727222), BindingFlags.SetProperty, null, verifyObject, new object[1] { 0 });
-				object obj = verifyObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727238), BindingFlags.InvokeMethod, null, verifyObject, new object[4] { data, signedData, cert, 1 });
+				object verifyResult = verifyObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727238), BindingFlags.InvokeMethod, null, verifyObject, new object[4] { data, signedData, cert, 1 });
 				// Null is tested before ToString, so a component returning nothing counts as a
 				// non-match and does not throw.
-				if (obj != null && obj.ToString() == ResourceStrings.StringTable.GetString(4504))
+				if (verifyResult != null && verifyResult.ToString() == ResourceStrings.StringTable.GetString(4504))
 				{
 					return ResourceStrings.StringTable.GetString(4504);
 				}
@@ -345,20 +345,20 @@ namespace CertificateBridge2
 					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(727222), BindingFlags.SetProperty, null, envelopeObject, new object[1] { 0 });
 					// Four substrings are stripped from the file text before it is handed to the
 					// component.
-					string str = File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
-					str = str.Replace(ResourceStrings.StringTable.GetString(864), "");
-					str = str.Replace(ResourceStrings.StringTable.GetString(870), "");
-					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546218), BindingFlags.SetProperty, null, envelopeObject, new object[1] { str });
+					string certText = File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
+					certText = certText.Replace(ResourceStrings.StringTable.GetString(864), "");
+					certText = certText.Replace(ResourceStrings.StringTable.GetString(870), "");
+					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546218), BindingFlags.SetProperty, null, envelopeObject, new object[1] { certText });
 					envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { key });
 					if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 					{
 						// The same property carries the key in and the result out, so it is read
 						// back only after the success code.
-						object obj2 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
+						object encryptedKey = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
 						// Clears the certificate text on the component after use, so a later call
 						// on the file-less path does not reuse it.
 						envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546218), BindingFlags.SetProperty, null, envelopeObject, new object[1] { "" });
-						return obj2.ToString();
+						return encryptedKey.ToString();
 					}
 					return "";
 				}
@@ -375,12 +375,12 @@ namespace CertificateBridge2
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { key });
 				if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546286), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 				{
-					object obj4 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546386), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
+					object encCert = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546386), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
 					// The certificate is saved before the key is read back. A failure while saving
 					// ends in the catch block and returns "", even when encryption succeeded.
-					SaveCertFile(obj4.ToString());
-					object obj5 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
-					return obj5.ToString();
+					SaveCertFile(encCert.ToString());
+					object encryptedKey = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
+					return encryptedKey.ToString();
 				}
 				return "";
 			}
@@ -404,8 +404,8 @@ namespace CertificateBridge2
 				envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.SetProperty, null, envelopeObject, new object[1] { encryptedKey });
 				if (Convert.ToString(envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546448), BindingFlags.InvokeMethod, null, envelopeObject, new object[0])) == ResourceStrings.StringTable.GetString(4504))
 				{
-					object obj2 = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
-					return obj2.ToString();
+					object decryptedKey = envelopeObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1546256), BindingFlags.GetProperty, null, envelopeObject, new object[0]).ToString();
+					return decryptedKey.ToString();
 				}
 				return "";
 			}
@@ -423,37 +423,37 @@ namespace CertificateBridge2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1546516));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1546796));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1547268));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1548378));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1548846));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1070958));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1549380));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1071734));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1549882));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1550370));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1550658));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1551284));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1551726));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1552290));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1552900));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1553214));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1554486));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(ResourceStrings.StringTable.GetString(1546516));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1546796));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1547268));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1548378));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1548846));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1070958));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1549380));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1071734));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1549882));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1550370));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1550658));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1551284));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1551726));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1552290));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1552900));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1553214));
+			script.AppendLine(ResourceStrings.StringTable.GetString(1554486));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1555034));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1555246));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(732416));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1018376));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(469636));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(ResourceStrings.StringTable.GetString(1555034));
+			html.AppendLine(ResourceStrings.StringTable.GetString(1555246));
+			html.AppendLine(ResourceStrings.StringTable.GetString(732416));
+			html.AppendLine(ResourceStrings.StringTable.GetString(1018376));
+			html.AppendLine(ResourceStrings.StringTable.GetString(469636));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -477,38 +477,38 @@ namespace CertificateBridge2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SaveCertFile(string content)
 		{
-			string text = "";
+			string certDir = "";
 			try
 			{
-				text = Application.StartupPath + ResourceStrings.StringTable.GetString(10530);
-				if (!Directory.Exists(text))
+				certDir = Application.StartupPath + ResourceStrings.StringTable.GetString(10530);
+				if (!Directory.Exists(certDir))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(certDir);
 				}
 			}
 			catch (Exception)
 			{
-				text = HttpContext.Current.Server.MapPath(ResourceStrings.StringTable.GetString(128286));
-				if (!Directory.Exists(text))
+				certDir = HttpContext.Current.Server.MapPath(ResourceStrings.StringTable.GetString(128286));
+				if (!Directory.Exists(certDir))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(certDir);
 				}
 			}
-			string text2 = text + ResourceStrings.StringTable.GetString(128292);
+			string certFilePath = certDir + ResourceStrings.StringTable.GetString(128292);
 			try
 			{
 				// Deleting first makes the Append mode below start a new file. If the delete
 				// fails, only a log entry is made and the new content is appended after the old.
-				if (File.Exists(text2))
+				if (File.Exists(certFilePath))
 				{
-					File.Delete(text2);
+					File.Delete(certFilePath);
 				}
 			}
 			catch (Exception)
 			{
 				ShowLog(ResourceStrings.StringTable.GetString(1104));
 			}
-			FileStream fileStream = File.Open(text2, FileMode.Append, FileAccess.Write);
+			FileStream fileStream = File.Open(certFilePath, FileMode.Append, FileAccess.Write);
 			byte[] bytes = Encoding.UTF8.GetBytes(content);
 			fileStream.Write(bytes, 0, bytes.Length);
 			fileStream.Close();
@@ -517,8 +517,8 @@ namespace CertificateBridge2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		/// <summary>
@@ -627,11 +627,11 @@ namespace CertificateBridge2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(ResourceStrings.StringTable.GetString(21008), ResourceStrings.StringTable.GetString(21020));
-			dictionary.Add(ResourceStrings.StringTable.GetString(21032), ResourceStrings.StringTable.GetString(1555510));
-			dictionary.Add(ResourceStrings.StringTable.GetString(23024), ResourceStrings.StringTable.GetString(1555882));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(ResourceStrings.StringTable.GetString(21008), ResourceStrings.StringTable.GetString(21020));
+			signInfo.Add(ResourceStrings.StringTable.GetString(21032), ResourceStrings.StringTable.GetString(1555510));
+			signInfo.Add(ResourceStrings.StringTable.GetString(23024), ResourceStrings.StringTable.GetString(1555882));
+			return signInfo;
 		}
 
 		/// <summary>

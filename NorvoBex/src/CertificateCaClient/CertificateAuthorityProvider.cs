@@ -27,7 +27,7 @@ namespace CertificateCaClient
 		{
 			SelectSignCertificate();
 			SelectEncryptCertificate();
-			int num = 0;
+			int pinResult = 0;
 			string algorithm = signCertificate.Algorithm;
 			if (d == "")
 			{
@@ -41,31 +41,31 @@ namespace CertificateCaClient
 			}
 			try
 			{
-				num = System.Convert.ToInt32(signCertificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(303520), System.Reflection.BindingFlags.InvokeMethod, null, signCertificate, new object[1] { d }));
+				pinResult = System.Convert.ToInt32(signCertificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(303520), System.Reflection.BindingFlags.InvokeMethod, null, signCertificate, new object[1] { d }));
 			}
 			catch (System.Exception ex)
 			{
 				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303542) + ex.ToString());
 				return false;
 			}
-			if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num == -1)
+			if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult == -1)
 			{
 				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303604));
 				return false;
 			}
-			if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num > 0)
+			if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult > 0)
 			{
-				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303710) + num + ResourceStrings.StringTable.uxNGTSVKIAB(303774));
+				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303710) + pinResult + ResourceStrings.StringTable.uxNGTSVKIAB(303774));
 				return false;
 			}
-			if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num == -1)
+			if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult == -1)
 			{
 				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303790));
 				return false;
 			}
-			if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num > 0)
+			if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult > 0)
 			{
-				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303710) + num + ResourceStrings.StringTable.uxNGTSVKIAB(303774));
+				System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303710) + pinResult + ResourceStrings.StringTable.uxNGTSVKIAB(303774));
 				return false;
 			}
 			return true;
@@ -76,12 +76,12 @@ namespace CertificateCaClient
 		{
 			try
 			{
-				string text = "";
+				string pin = "";
 				if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + ResourceStrings.StringTable.uxNGTSVKIAB(90422)))
 				{
 					string deviceNum = GetDeviceNum();
-					text = ReadPinFromRegistry(deviceNum);
-					userPin = text;
+					pin = ReadPinFromRegistry(deviceNum);
+					userPin = pin;
 				}
 				if (userPin != "" && userPin != null)
 				{
@@ -89,21 +89,21 @@ namespace CertificateCaClient
 					{
 						PinDialogs.PinEntryDialog dialog = new PinDialogs.PinEntryDialog();
 						dialog.ShowDialog();
-						text = dialog.GetPin();
+						pin = dialog.GetPin();
 						if (dialog.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
 						{
 							userPin = "";
 							return false;
 						}
-						if (text == "")
+						if (pin == "")
 						{
 							userPin = "";
 							System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303952));
 							return false;
 						}
-						if (ValidatePin(text))
+						if (ValidatePin(pin))
 						{
-							userPin = text;
+							userPin = pin;
 							return true;
 						}
 						userPin = "";
@@ -114,21 +114,21 @@ namespace CertificateCaClient
 				}
 				PinDialogs.PinEntryDialog dialog2 = new PinDialogs.PinEntryDialog();
 				dialog2.ShowDialog();
-				text = dialog2.GetPin();
+				pin = dialog2.GetPin();
 				if (dialog2.exit == ResourceStrings.StringTable.uxNGTSVKIAB(303940))
 				{
 					userPin = "";
 					return false;
 				}
-				if (text == "")
+				if (pin == "")
 				{
 					userPin = "";
 					System.Windows.Forms.MessageBox.Show(ResourceStrings.StringTable.uxNGTSVKIAB(303952));
 					return false;
 				}
-				if (ValidatePin(text))
+				if (ValidatePin(pin))
 				{
-					userPin = text;
+					userPin = pin;
 					return true;
 				}
 				userPin = "";
@@ -367,19 +367,19 @@ namespace CertificateCaClient
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string _strPlainText, string _CertContent)
 		{
-			string text = "";
+			string encryptedKey = "";
 			if (System.IO.File.Exists(_CertContent))
 			{
 				try
 				{
 					ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(349260));
-					string text2 = System.IO.File.ReadAllText(_CertContent).Replace(ResourceStrings.StringTable.uxNGTSVKIAB(752), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(810), "");
-					text2 = text2.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(864), "");
-					text2 = text2.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(870), "");
+					string certText = System.IO.File.ReadAllText(_CertContent).Replace(ResourceStrings.StringTable.uxNGTSVKIAB(752), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(810), "");
+					certText = certText.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(864), "");
+					certText = certText.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(870), "");
 					NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(text2);
+					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(certText);
 					base64 = new NetONEX.Base64XClass();
-					text = fileCertificate.EnvSeal(base64.EncodeString(_strPlainText));
+					encryptedKey = fileCertificate.EnvSeal(base64.EncodeString(_strPlainText));
 				}
 				catch (System.Exception ex)
 				{
@@ -394,7 +394,7 @@ namespace CertificateCaClient
 					ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(349326));
 					SelectEncryptCertificate();
 					base64 = new NetONEX.Base64XClass();
-					text = encryptCertificate.EnvSeal(base64.EncodeString(_strPlainText));
+					encryptedKey = encryptCertificate.EnvSeal(base64.EncodeString(_strPlainText));
 				}
 				catch (System.Exception ex2)
 				{
@@ -402,7 +402,7 @@ namespace CertificateCaClient
 					return "";
 				}
 			}
-			return text;
+			return encryptedKey;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -415,9 +415,9 @@ namespace CertificateCaClient
 					return "";
 				}
 				encryptCertificate.UserPIN = userPin;
-				string text = encryptCertificate.EnvOpen(_strCipherText);
+				string decryptedKey = encryptCertificate.EnvOpen(_strCipherText);
 				base64 = new NetONEX.Base64XClass();
-				return base64.DecodeString(text);
+				return base64.DecodeString(decryptedKey);
 			}
 			catch (System.Exception ex)
 			{
@@ -429,42 +429,42 @@ namespace CertificateCaClient
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			string text = "";
+			System.Text.StringBuilder script = new System.Text.StringBuilder();
+			string requestUrl = "";
 			if (System.Web.HttpContext.Current != null)
 			{
-				text = System.Web.HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.uxNGTSVKIAB(33814) + System.DateTime.Now.Millisecond;
+				requestUrl = System.Web.HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.uxNGTSVKIAB(33814) + System.DateTime.Now.Millisecond;
 			}
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(349422));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(365326));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(394942));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(395142));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(395690));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396124));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396446));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396764));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(309964));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(397088));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(311038));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(397582));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(398014));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(398830));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(399292));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(399610));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(400698));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401020));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401546));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401970));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(318306) + text + ResourceStrings.StringTable.uxNGTSVKIAB(318462));
-			return stringBuilder;
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(349422));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(365326));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(394942));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(395142));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(395690));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396124));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396446));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(396764));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(309964));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(397088));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(311038));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(397582));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(398014));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(398830));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(399292));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(399610));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(400698));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401020));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401546));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(401970));
+			script.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(318306) + requestUrl + ResourceStrings.StringTable.uxNGTSVKIAB(318462));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientObj()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(402320));
-			return stringBuilder;
+			System.Text.StringBuilder html = new System.Text.StringBuilder();
+			html.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(402320));
+			return html;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -505,33 +505,33 @@ namespace CertificateCaClient
 					certificate = collection.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(319754), System.Reflection.BindingFlags.InvokeMethod, null, collection, new object[0]);
 				}
 				certificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(319804), System.Reflection.BindingFlags.SetProperty, null, certificate, new object[1] { 1 });
-				int num;
+				int pinResult;
 				try
 				{
-					num = System.Convert.ToInt32(certificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(303520), System.Reflection.BindingFlags.InvokeMethod, null, certificate, new object[1] { pin }).ToString());
+					pinResult = System.Convert.ToInt32(certificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(303520), System.Reflection.BindingFlags.InvokeMethod, null, certificate, new object[1] { pin }).ToString());
 				}
 				catch (System.Exception)
 				{
 					userPin = "";
 					return 0;
 				}
-				string text5 = certificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(319818), System.Reflection.BindingFlags.GetProperty, null, certificate, new object[0]).ToString();
-				if (text5 == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num == -1)
+				string algorithm = certificate.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(319818), System.Reflection.BindingFlags.GetProperty, null, certificate, new object[0]).ToString();
+				if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult == -1)
 				{
 					userPin = "";
 					return 0;
 				}
-				if (text5 == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num > 0)
+				if (algorithm == ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult > 0)
 				{
 					userPin = "";
 					return 0;
 				}
-				if (text5 != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num == -1)
+				if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult == -1)
 				{
 					userPin = "";
 					return 0;
 				}
-				if (text5 != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && num > 0)
+				if (algorithm != ResourceStrings.StringTable.uxNGTSVKIAB(303594) && pinResult > 0)
 				{
 					userPin = "";
 					return 0;
@@ -564,18 +564,18 @@ namespace CertificateCaClient
 				form = new System.Windows.Forms.Form();
 				form.Controls.Add(axHWPostil);
 				((System.ComponentModel.ISupportInitialize)axHWPostil).EndInit();
-				string text = axHWPostil.GetValue(ResourceStrings.StringTable.uxNGTSVKIAB(319874));
+				string deviceNum = axHWPostil.GetValue(ResourceStrings.StringTable.uxNGTSVKIAB(319874));
 				System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(ResourceStrings.StringTable.uxNGTSVKIAB(319918));
-				if (regex.IsMatch(text))
+				if (regex.IsMatch(deviceNum))
 				{
-					text = text.Substring(2, text.Length - 2);
+					deviceNum = deviceNum.Substring(2, deviceNum.Length - 2);
 				}
 				axHWPostil.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				return text;
+				return deviceNum;
 			}
 			catch (System.Exception ex)
 			{
@@ -597,11 +597,11 @@ namespace CertificateCaClient
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Collections.Generic.Dictionary<string, string> T_SignInfo()
 		{
-			System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-			dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(29190), ResourceStrings.StringTable.uxNGTSVKIAB(29202));
-			dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(29214), ResourceStrings.StringTable.uxNGTSVKIAB(319996));
-			dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(31974), ResourceStrings.StringTable.uxNGTSVKIAB(323152));
-			return dictionary;
+			System.Collections.Generic.Dictionary<string, string> signInfo = new System.Collections.Generic.Dictionary<string, string>();
+			signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(29190), ResourceStrings.StringTable.uxNGTSVKIAB(29202));
+			signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(29214), ResourceStrings.StringTable.uxNGTSVKIAB(319996));
+			signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(31974), ResourceStrings.StringTable.uxNGTSVKIAB(323152));
+			return signInfo;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -609,10 +609,10 @@ namespace CertificateCaClient
 		{
 			try
 			{
-				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, PinRegistryPath, s);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, PinRegistryPath, s);
+				if (encryptedPin != "")
 				{
-					string input = NorvoBex.ComFunction.Decrypt3DES(text, s.PadRight(8, '0').Substring(0, 8));
+					string input = NorvoBex.ComFunction.Decrypt3DES(encryptedPin, s.PadRight(8, '0').Substring(0, 8));
 					return input;
 				}
 				return "";

@@ -148,13 +148,13 @@ namespace CertificateAuthority3
 			{
 				CertInfo = LoadCertInfo();
 			}
-			string text = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, ComObject, new object[]
+			string certContext = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, ComObject, new object[]
 			{
 					CertInfo
 			}).ToString();
 			return ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, ComObject, new object[]
 			{
-				text,
+				certContext,
 				d
 			}).ToString();
 		}
@@ -231,13 +231,13 @@ namespace CertificateAuthority3
 				{
 					CertInfo = LoadCertInfo();
 				}
-				string text = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, ComObject, new object[]
+				string certContext = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					CertInfo
 				}).ToString();
-				if (text != null)
+				if (certContext != null)
 				{
-					return text;
+					return certContext;
 				}
 				return "";
 			}
@@ -260,7 +260,7 @@ namespace CertificateAuthority3
 				// The length passed is the UTF-16 character count of inData, not a byte count. A
 				// null inData throws here and is caught, which yields an empty string.
 				int result = inData.Length;
-				string text = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), BindingFlags.InvokeMethod, null, ComObject, new object[]
+				string signedData = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					CertInfo,
 					inData,
@@ -268,9 +268,9 @@ namespace CertificateAuthority3
 				}).ToString();
 				// A result equal to the table string at 69826 is how the component reports
 				// failure, and it is mapped to an empty string.
-				if (text != StringTable.StringTable.GetString2(69826))
+				if (signedData != StringTable.StringTable.GetString2(69826))
 				{
-					return text;
+					return signedData;
 				}
 				return "";
 			}
@@ -323,13 +323,13 @@ namespace CertificateAuthority3
 				{
 					CertInfo = LoadCertInfo();
 				}
-				string text = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, ComObject, new object[]
+				string encryptCert = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					CertInfo
 				}).ToString();
-				if (text != null)
+				if (encryptCert != null)
 				{
-					return text;
+					return encryptCert;
 				}
 				return "";
 			}
@@ -351,12 +351,12 @@ namespace CertificateAuthority3
 					ShowLog(StringTable.StringTable.GetString2(1257348));
 					// Four table strings are stripped from the file text before it goes to the
 					// component, so the component receives only the certificate body.
-					string text = File.ReadAllText(keyPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-					text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+					string certText = File.ReadAllText(keyPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+					certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 					result = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79806), BindingFlags.InvokeMethod, null, ComObject, new object[]
 					{
-						text,
+						certText,
 						SKText
 					}).ToString();
 				}
@@ -377,17 +377,17 @@ namespace CertificateAuthority3
 					{
 						CertInfo = LoadCertInfo();
 					}
-					string text2 = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, ComObject, new object[]
+					string encryptCert = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, ComObject, new object[]
 					{
 						CertInfo
 					}).ToString();
 					// ToString never yields null, so this branch always runs once the certificate
 					// read succeeds.
-					if (text2 != null)
+					if (encryptCert != null)
 					{
 						result = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79806), BindingFlags.InvokeMethod, null, ComObject, new object[]
 						{
-							text2,
+							encryptCert,
 							SKText
 						}).ToString();
 					}
@@ -410,14 +410,14 @@ namespace CertificateAuthority3
 				{
 					CertInfo = LoadCertInfo();
 				}
-				string text = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79714), BindingFlags.InvokeMethod, null, ComObject, new object[]
+				string decryptedKey = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79714), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					CertInfo,
 					EncData
 				}).ToString();
-				if (text != "" && text != null)
+				if (decryptedKey != "" && decryptedKey != null)
 				{
-					return text;
+					return decryptedKey;
 				}
 				return "";
 			}
@@ -431,7 +431,7 @@ namespace CertificateAuthority3
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
 		{
-			var stringBuilder = new StringBuilder();
+			var script = new StringBuilder();
 			// The five empty defaults keep array[0] and array[1] valid when the setting is missing
 			// or empty.
 			string[] array = new string[]
@@ -455,39 +455,39 @@ namespace CertificateAuthority3
 			}
 			// The lines are emitted in a fixed order to form one script. Moving or dropping a line
 			// changes the emitted script.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1257510));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(371372));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1257586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(379494));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1257946));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1258212));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1258554));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1258880));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1259328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1259788));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1260324));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1260632) + array[0] + StringTable.StringTable.GetString2(375312) + array[1] + StringTable.StringTable.GetString2(1261064));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1261606));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1261954));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1262178));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1262412));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1263044));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1263580));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1264080));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1264628));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1264860));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1265344));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1265464));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(379742));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1257510));
+			script.AppendLine(StringTable.StringTable.GetString2(371372));
+			script.AppendLine(StringTable.StringTable.GetString2(1257586));
+			script.AppendLine(StringTable.StringTable.GetString2(379494));
+			script.AppendLine(StringTable.StringTable.GetString2(1257946));
+			script.AppendLine(StringTable.StringTable.GetString2(1258212));
+			script.AppendLine(StringTable.StringTable.GetString2(1258554));
+			script.AppendLine(StringTable.StringTable.GetString2(1258880));
+			script.AppendLine(StringTable.StringTable.GetString2(1259328));
+			script.AppendLine(StringTable.StringTable.GetString2(1259788));
+			script.AppendLine(StringTable.StringTable.GetString2(1260324));
+			script.AppendLine(StringTable.StringTable.GetString2(1260632) + array[0] + StringTable.StringTable.GetString2(375312) + array[1] + StringTable.StringTable.GetString2(1261064));
+			script.AppendLine(StringTable.StringTable.GetString2(1261606));
+			script.AppendLine(StringTable.StringTable.GetString2(1261954));
+			script.AppendLine(StringTable.StringTable.GetString2(1262178));
+			script.AppendLine(StringTable.StringTable.GetString2(1262412));
+			script.AppendLine(StringTable.StringTable.GetString2(1263044));
+			script.AppendLine(StringTable.StringTable.GetString2(1263580));
+			script.AppendLine(StringTable.StringTable.GetString2(1264080));
+			script.AppendLine(StringTable.StringTable.GetString2(1264628));
+			script.AppendLine(StringTable.StringTable.GetString2(1264860));
+			script.AppendLine(StringTable.StringTable.GetString2(1265344));
+			script.AppendLine(StringTable.StringTable.GetString2(1265464));
+			script.AppendLine(StringTable.StringTable.GetString2(379742));
+			return script;
 		}
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
 		{
-			var stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(380386));
-			return stringBuilder;
+			var html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(380386));
+			return html;
 		}
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -64,23 +64,23 @@ namespace CertificateBridge13
 					StringTable.StringTable.GetString2(1103500),
 					StringTable.StringTable.GetString2(69826)
 				});
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
-				if (obj.ToString().IndexOf(StringTable.StringTable.GetString2(450380)) > 0)
+				object certList = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
+				if (certList.ToString().IndexOf(StringTable.StringTable.GetString2(450380)) > 0)
 				{
-					string[] array = System.Text.RegularExpressions.Regex.Split(obj.ToString(), StringTable.StringTable.GetString2(450380), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-					this.CertId = array[0];
-					for (int t = 0; t < array.Length - 1; t++)
+					string[] certIds = System.Text.RegularExpressions.Regex.Split(certList.ToString(), StringTable.StringTable.GetString2(450380), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					this.CertId = certIds[0];
+					for (int t = 0; t < certIds.Length - 1; t++)
 					{
-						if (array[t] == array[t + 1])
+						if (certIds[t] == certIds[t + 1])
 						{
-							this.CertId = array[t];
+							this.CertId = certIds[t];
 							break;
 						}
 					}
 				}
 				else
 				{
-					this.CertId = obj.ToString();
+					this.CertId = certList.ToString();
 				}
 				result = 1;
 			}
@@ -97,16 +97,16 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object certContext = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
-				object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object serialNumber = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
-					obj.ToString(),
+					certContext.ToString(),
 					2
 				});
-				return obj2.ToString();
+				return serialNumber.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -120,12 +120,12 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79542), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object unitName = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79542), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId,
 					1
 				});
-				return obj.ToString();
+				return unitName.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -139,16 +139,16 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object certContext = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
-				object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object validDate = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
-					obj.ToString(),
+					certContext.ToString(),
 					18
 				});
-				return obj2.ToString();
+				return validDate.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -162,16 +162,16 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object certContext = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
-				object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object fieldValue = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
-					obj.ToString(),
+					certContext.ToString(),
 					32
 				});
-				return obj2.ToString();
+				return fieldValue.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -185,11 +185,11 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object certContext = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
-				return obj.ToString();
+				return certContext.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -203,12 +203,12 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object signedData = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId,
 					data
 				});
-				return obj.ToString();
+				return signedData.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -222,13 +222,13 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				bool flag = (bool)this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				bool verified = (bool)this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					signature,
 					data,
 					cert
 				});
-				if (flag)
+				if (verified)
 				{
 					return StringTable.StringTable.GetString2(11324);
 				}
@@ -247,14 +247,14 @@ namespace CertificateBridge13
 			try
 			{
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(528608)));
-				object obj = Activator.CreateInstance(typeFromCLSID);
-				bool flag = (bool)obj.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, obj, new object[]
+				object verifier = Activator.CreateInstance(typeFromCLSID);
+				bool verified = (bool)verifier.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, verifier, new object[]
 				{
 					signature,
 					data,
 					cert
 				});
-				if (flag)
+				if (verified)
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}
@@ -272,11 +272,11 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object encryptCert = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
-				return obj.ToString();
+				return encryptCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -292,19 +292,19 @@ namespace CertificateBridge13
 			if (File.Exists(certPath))
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(1926674));
-				string text = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				string certText = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
 				try
 				{
 					this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79942), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						4098
 					});
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object encryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						text,
+						certText,
 						sessionKey
 					});
-					result = obj.ToString();
+					result = encryptedKey.ToString();
 					return result;
 				}
 				catch (Exception ex)
@@ -317,13 +317,13 @@ namespace CertificateBridge13
 			this.ShowLog(StringTable.StringTable.GetString2(1926740));
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object encryptCert = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId
 				});
 				object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
-					obj.ToString(),
+					encryptCert.ToString(),
 					3
 				});
 				if (obj2.ToString() == StringTable.StringTable.GetString2(81524))
@@ -334,7 +334,7 @@ namespace CertificateBridge13
 					});
 					object obj3 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						obj.ToString(),
+						encryptCert.ToString(),
 						sessionKey
 					});
 					result = obj3.ToString();
@@ -344,12 +344,12 @@ namespace CertificateBridge13
 				{
 					785
 				});
-				object obj4 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object encryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
-					obj.ToString(),
+					encryptCert.ToString(),
 					sessionKey
 				});
-				result = obj4.ToString();
+				result = encryptedKey.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -364,12 +364,12 @@ namespace CertificateBridge13
 		{
 			try
 			{
-				object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(223216), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object decryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(223216), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					this.CertId,
 					encryptedKey
 				});
-				return obj.ToString();
+				return decryptedKey.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -381,41 +381,41 @@ namespace CertificateBridge13
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			System.Text.StringBuilder script = new System.Text.StringBuilder();
 			string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1926836)];
 			if (string.IsNullOrEmpty(text))
 			{
 				text = StringTable.StringTable.GetString2(1926874);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(223328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(529314));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(230896));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(231552));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(231990));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(232438));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(1927440));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1105246));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(317490));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(234210));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(530068));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(532022));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(227874));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(228290));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(228758));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(229226));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(530768));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(531150));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1927856));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(223328));
+			script.AppendLine(StringTable.StringTable.GetString2(529314));
+			script.AppendLine(StringTable.StringTable.GetString2(230896));
+			script.AppendLine(StringTable.StringTable.GetString2(231552));
+			script.AppendLine(StringTable.StringTable.GetString2(231990));
+			script.AppendLine(StringTable.StringTable.GetString2(232438));
+			script.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(1927440));
+			script.AppendLine(StringTable.StringTable.GetString2(1105246));
+			script.AppendLine(StringTable.StringTable.GetString2(317490));
+			script.AppendLine(StringTable.StringTable.GetString2(234210));
+			script.AppendLine(StringTable.StringTable.GetString2(530068));
+			script.AppendLine(StringTable.StringTable.GetString2(532022));
+			script.AppendLine(StringTable.StringTable.GetString2(227874));
+			script.AppendLine(StringTable.StringTable.GetString2(228290));
+			script.AppendLine(StringTable.StringTable.GetString2(228758));
+			script.AppendLine(StringTable.StringTable.GetString2(229226));
+			script.AppendLine(StringTable.StringTable.GetString2(530768));
+			script.AppendLine(StringTable.StringTable.GetString2(531150));
+			script.AppendLine(StringTable.StringTable.GetString2(1927856));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientObj()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(235314));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(235544));
-			return stringBuilder;
+			System.Text.StringBuilder html = new System.Text.StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(235314));
+			html.AppendLine(StringTable.StringTable.GetString2(235544));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -484,13 +484,13 @@ namespace CertificateBridge13
 				Form form = new Form();
 				form.Controls.Add(axOcxToChen);
 				((System.ComponentModel.ISupportInitialize)axOcxToChen).EndInit();
-				string text = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				((System.ComponentModel.Component)(object)axOcxToChen).Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				result = text;
+				result = deviceNum;
 				return result;
 			}
 			catch (Exception ex)

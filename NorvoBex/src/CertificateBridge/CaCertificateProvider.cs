@@ -132,23 +132,23 @@ namespace CertificateBridge
         {
             try
             {
-                int num = 1;
+                int loadResult = 1;
                 SOFSDK.User user = new SOFSDK.User();
-                string text = user.SOF_GetUserList();
+                string userList = user.SOF_GetUserList();
                 string[] separator = new string[]
                 {
                     "&"
                 };
-                string[] array = text.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
-                if (array.Length == 2)
+                string[] userFields = userList.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+                if (userFields.Length == 2)
                 {
-                    this.UserId = array[1];
+                    this.UserId = userFields[1];
                 }
                 if (this.UserId == null)
                 {
-                    num = 0;
+                    loadResult = 0;
                 }
-                return num;
+                return loadResult;
             }
             catch (System.Exception exception)
             {
@@ -470,10 +470,10 @@ namespace CertificateBridge
 			string result;
 			try
 			{
-				string text = ReadRegistryValue(Registry.CurrentUser, CaCertificateProvider.pinRegistryPath, deviceNum);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Registry.CurrentUser, CaCertificateProvider.pinRegistryPath, deviceNum);
+				if (encryptedPin != "")
 				{
-					result = ComFunction.Decrypt3DES(text, deviceNum.PadRight(8, '0').Substring(0, 8));
+					result = ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
 				}
 				else
 				{
@@ -511,11 +511,11 @@ namespace CertificateBridge
 				{
 					if (System.IO.File.Exists(this.pinFilePath))
 					{
-						string text = this.GetDeviceNum();
-						if (!System.String.IsNullOrEmpty(text))
+						string deviceNum = this.GetDeviceNum();
+						if (!System.String.IsNullOrEmpty(deviceNum))
 						{
 							string input = "";
-							input = CaCertificateProvider.ReadSavedPin(text);
+							input = CaCertificateProvider.ReadSavedPin(deviceNum);
 							if (!System.String.IsNullOrEmpty(input))
 							{
 								this.cachedPin = input;
@@ -571,85 +571,85 @@ namespace CertificateBridge
 
         public override System.Text.StringBuilder EpClientJS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            stringBuilder.AppendLine("<script>");
-            stringBuilder.AppendLine("function GetPin_CallBack(strPin,status){");
-            stringBuilder.AppendLine("return strPin;");
-            stringBuilder.AppendLine("};");
-            stringBuilder.AppendLine("function SetWaterMark_CallBack(rtnValue,status){");
-            stringBuilder.AppendLine("if(rtnValue == false){alert('ˮʧ');return;}");
-            stringBuilder.AppendLine("if(rtnValue){ var ele = document.getElementById('s_sealUUID'); ele.value = rtnValue; isSign = true;}");
-            stringBuilder.AppendLine("else{isSign = false;}");
-            stringBuilder.AppendLine("};");
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            script.AppendLine("<script>");
+            script.AppendLine("function GetPin_CallBack(strPin,status){");
+            script.AppendLine("return strPin;");
+            script.AppendLine("};");
+            script.AppendLine("function SetWaterMark_CallBack(rtnValue,status){");
+            script.AppendLine("if(rtnValue == false){alert('ˮʧ');return;}");
+            script.AppendLine("if(rtnValue){ var ele = document.getElementById('s_sealUUID'); ele.value = rtnValue; isSign = true;}");
+            script.AppendLine("else{isSign = false;}");
+            script.AppendLine("};");
 
-            stringBuilder.AppendLine("function EnableOrDisableWaterMark_CallBack(rtnValue,status){");
-            stringBuilder.AppendLine("return rtnValue;");
-            stringBuilder.AppendLine("};");
+            script.AppendLine("function EnableOrDisableWaterMark_CallBack(rtnValue,status){");
+            script.AppendLine("return rtnValue;");
+            script.AppendLine("};");
 
-            stringBuilder.AppendLine("function DataVerifyOnServer_CallBack(strData, funData, funPin, strCallBack, strSignature, objXMLCert) {");
-            stringBuilder.AppendLine("return 'True';");
-            stringBuilder.AppendLine("};");
+            script.AppendLine("function DataVerifyOnServer_CallBack(strData, funData, funPin, strCallBack, strSignature, objXMLCert) {");
+            script.AppendLine("return 'True';");
+            script.AppendLine("};");
 
-            stringBuilder.AppendLine("function DataVerify_CallBack(strCert, strInData, strSignature, Isbase64, strC14Nalgorithm, lEncodingMethod, IsPKCS1) {");
-            stringBuilder.AppendLine("return 'True';");
-            stringBuilder.AppendLine("};");
+            script.AppendLine("function DataVerify_CallBack(strCert, strInData, strSignature, Isbase64, strC14Nalgorithm, lEncodingMethod, IsPKCS1) {");
+            script.AppendLine("return 'True';");
+            script.AppendLine("};");
             
 
-            stringBuilder.AppendLine("function Crypt_CallBack(ep) {");
-            stringBuilder.AppendLine("var rtnValue = ep.ep_value;");
-            stringBuilder.AppendLine("if (rtnValue == '' || rtnValue ==false ){alert('ǩʧܣ');return 'False';}");
-            stringBuilder.AppendLine("else {var ele = document.getElementById('s_signature'); ele.value = rtnValue; isSignatrue = true; return 'True';}");
-            stringBuilder.AppendLine("};");
+            script.AppendLine("function Crypt_CallBack(ep) {");
+            script.AppendLine("var rtnValue = ep.ep_value;");
+            script.AppendLine("if (rtnValue == '' || rtnValue ==false ){alert('ǩʧܣ');return 'False';}");
+            script.AppendLine("else {var ele = document.getElementById('s_signature'); ele.value = rtnValue; isSignatrue = true; return 'True';}");
+            script.AppendLine("};");
 
-            stringBuilder.AppendLine("function GetEncryptSK_CallBack(ep) {");
-            stringBuilder.AppendLine("var rtnValue = ep.ep_value;");
-            stringBuilder.AppendLine("if (rtnValue == '' ||rtnValue == false){alert('ܴ룺'+document.getElementById('pin').value);return 'False';}");
-            stringBuilder.AppendLine("var ele = document.getElementById('s_auth'); ele.value = rtnValue; isCert = true; return 'True';");
-            stringBuilder.AppendLine("};");
-
-
+            script.AppendLine("function GetEncryptSK_CallBack(ep) {");
+            script.AppendLine("var rtnValue = ep.ep_value;");
+            script.AppendLine("if (rtnValue == '' ||rtnValue == false){alert('ܴ룺'+document.getElementById('pin').value);return 'False';}");
+            script.AppendLine("var ele = document.getElementById('s_auth'); ele.value = rtnValue; isCert = true; return 'True';");
+            script.AppendLine("};");
 
 
-            stringBuilder.AppendLine("function GetDecryptSK_CallBack(ep) {");
-            stringBuilder.AppendLine("var rtnValue = ep.ep_value;");
-            stringBuilder.AppendLine("return rtnValue;");
-            stringBuilder.AppendLine("};");
 
 
-            stringBuilder.AppendLine("function GetCertConext_CallBack(ep) {");
-            stringBuilder.AppendLine("var rtnValue = ep.ep_value;");
+            script.AppendLine("function GetDecryptSK_CallBack(ep) {");
+            script.AppendLine("var rtnValue = ep.ep_value;");
+            script.AppendLine("return rtnValue;");
+            script.AppendLine("};");
 
-            stringBuilder.AppendLine("return rtnValue;");
-            stringBuilder.AppendLine("};");
 
-            stringBuilder.AppendLine("function GetCertEncrypt_CallBack(ep) {");
-            stringBuilder.AppendLine("var rtnValue = ep.ep_value;");
-            stringBuilder.AppendLine("return rtnValue;");
-            stringBuilder.AppendLine("};");
+            script.AppendLine("function GetCertConext_CallBack(ep) {");
+            script.AppendLine("var rtnValue = ep.ep_value;");
 
-            stringBuilder.AppendLine("function TimeStamp_CallBack(ep){");
-            stringBuilder.AppendLine("return ep.ep_value;");
-            stringBuilder.AppendLine("};");
-            stringBuilder.AppendLine("</script>");
-            return stringBuilder;
+            script.AppendLine("return rtnValue;");
+            script.AppendLine("};");
+
+            script.AppendLine("function GetCertEncrypt_CallBack(ep) {");
+            script.AppendLine("var rtnValue = ep.ep_value;");
+            script.AppendLine("return rtnValue;");
+            script.AppendLine("};");
+
+            script.AppendLine("function TimeStamp_CallBack(ep){");
+            script.AppendLine("return ep.ep_value;");
+            script.AppendLine("};");
+            script.AppendLine("</script>");
+            return script;
         }
 
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder html = new System.Text.StringBuilder();
 
            
 
-            return stringBuilder;
+            return html;
         }
 
         public override System.Text.StringBuilder EpClientJS4JS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
             String cAssist = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/');
             cAssist = cAssist + "/jsp/assist.jsp";
-            stringBuilder.AppendLine("<script src='" + cAssist + "'></script>");
-            return stringBuilder;
+            script.AppendLine("<script src='" + cAssist + "'></script>");
+            return script;
         }
 
         public override string EpClientAxdName()
@@ -668,15 +668,15 @@ namespace CertificateBridge
             {
                 SOFSDK.User user = new SOFSDK.User();
 
-                string text = user.SOF_GetUserList();
+                string userList = user.SOF_GetUserList();
                 string[] separator = new string[]
                 {
                     "&"
                 };
-                string[] array = text.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
-                if (array.Length == 2)
+                string[] userFields = userList.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+                if (userFields.Length == 2)
                 {
-                    this.UserId = array[1];
+                    this.UserId = userFields[1];
                 }
                 int result;
                 if (this.UserId == null)
@@ -726,16 +726,16 @@ namespace CertificateBridge
             try
             {
                 SOFSDK.User user = new SOFSDK.User();
-                string text = user.SOF_GetUserList();
+                string userList = user.SOF_GetUserList();
 
                 string[] separator = new string[]
                 {
                     "&"
                 };
-                string[] array = text.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
-                if (array.Length == 2)
+                string[] userFields = userList.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+                if (userFields.Length == 2)
                 {
-                    this.UserId = array[1];
+                    this.UserId = userFields[1];
                 }
                 if (this.UserId == null)
                 {

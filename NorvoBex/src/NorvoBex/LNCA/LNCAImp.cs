@@ -290,7 +290,7 @@ namespace NorvoBex.LNCA
 
                 // The verification result is a string, and only its emptiness counts. A non-empty
                 // string means the signature is valid; null or "" means it is not.
-                object result2 = g_clsLNCA.GetType().InvokeMember("VerifySignEx",
+                object signVerifyResult = g_clsLNCA.GetType().InvokeMember("VerifySignEx",
                      BindingFlags.InvokeMethod,
                      null,
                      g_clsLNCA,
@@ -299,7 +299,7 @@ namespace NorvoBex.LNCA
                          StrDs,
                          4
                      });
-                if (string.IsNullOrEmpty(Convert.ToString(result2)))
+                if (string.IsNullOrEmpty(Convert.ToString(signVerifyResult)))
                 {
                     return "0";
                 }
@@ -346,7 +346,7 @@ namespace NorvoBex.LNCA
                     return "1";
                 }
 
-                object result2 = g_clsLNCA.GetType().InvokeMember("VerifySignEx",
+                object signVerifyResult = g_clsLNCA.GetType().InvokeMember("VerifySignEx",
                      BindingFlags.InvokeMethod,
                      null,
                      g_clsLNCA,
@@ -355,7 +355,7 @@ namespace NorvoBex.LNCA
                          Ds,
                          4
                      });
-                if (string.IsNullOrEmpty(Convert.ToString(result2)))
+                if (string.IsNullOrEmpty(Convert.ToString(signVerifyResult)))
                 {
                     return "1";
                 }
@@ -443,7 +443,7 @@ namespace NorvoBex.LNCA
                             });
 
                         // Mode 3 encrypts to the certificate loaded by InitThirdCert.
-                        object result4 = g_clsLNCA.GetType().InvokeMember("EncryptDataEx",
+                        object encryptedData = g_clsLNCA.GetType().InvokeMember("EncryptDataEx",
                             BindingFlags.InvokeMethod,
                             null,
                             g_clsLNCA,
@@ -452,7 +452,7 @@ namespace NorvoBex.LNCA
                                  3,
                                  "1.2.840.113549.3.7"
                             });
-                        strReturn = result4.ToString();
+                        strReturn = encryptedData.ToString();
                     }
 
                 }
@@ -478,7 +478,7 @@ namespace NorvoBex.LNCA
 
                     // Mode 1 encrypts with the key's own encryption certificate. It is the same
                     // call the browser-side Encrypt makes.
-                    object result4 = g_clsLNCA.GetType().InvokeMember("EncryptDataEx",
+                    object encryptedData = g_clsLNCA.GetType().InvokeMember("EncryptDataEx",
                         BindingFlags.InvokeMethod,
                         null,
                         g_clsLNCA,
@@ -487,7 +487,7 @@ namespace NorvoBex.LNCA
                                  1,
                                  "1.2.840.113549.3.7"
                         });
-                    strReturn = result4.ToString();
+                    strReturn = encryptedData.ToString();
                 }
                 catch (Exception ex)
                 {

@@ -89,80 +89,80 @@ namespace NorvoBex.TELVITRA
 
 		private void GetGreateOidFromInit()
 		{
-			JObject jobject = (JObject)JsonConvert.DeserializeObject(this.axCertSafe.RS_GetTransid("sessionKey"));
+			JObject transidJson = (JObject)JsonConvert.DeserializeObject(this.axCertSafe.RS_GetTransid("sessionKey"));
 			// On any result other than "1" transidStr keeps its previous value, which is null
 			// before the first success.
-			if (jobject["result"].ToString() == "1")
+			if (transidJson["result"].ToString() == "1")
 			{
-				this.transidStr = jobject["content"]["transid"].ToString();
+				this.transidStr = transidJson["content"]["transid"].ToString();
 			}
 		}
 
 		private bool DisplayErweimaImg()
 		{
-			string text = string.Empty;
+			string authResult = string.Empty;
 			this.GetGreateOidFromInit();
 			if (this.modeStr == "印章加密")
 			{
-				text = this.axCertSafe.RS_CloudEncryptAuth(this.transidStr);
+				authResult = this.axCertSafe.RS_CloudEncryptAuth(this.transidStr);
 			}
 			else if (this.modeStr == "文档解密")
 			{
-				text = this.axCertSafe.RS_CloudDevryptAuth(this.transidStr);
+				authResult = this.axCertSafe.RS_CloudDevryptAuth(this.transidStr);
 			}
 			else if (this.modeStr == "印章签章")
 			{
-				text = this.axCertSafe.RS_CloudSealAuth(this.transidStr);
+				authResult = this.axCertSafe.RS_CloudSealAuth(this.transidStr);
 			}
 			else if (this.modeStr == "扫码二维码")
 			{
 				// This mode uses the same decrypt authorization call as the document-decryption
 				// mode.
-				text = this.axCertSafe.RS_CloudDevryptAuth(this.transidStr);
+				authResult = this.axCertSafe.RS_CloudDevryptAuth(this.transidStr);
 			}
 			else if (this.modeStr == "登录二维码")
 			{
-				text = this.axCertSafe.RS_CloudLoginAuth(this.transidStr);
+				authResult = this.axCertSafe.RS_CloudLoginAuth(this.transidStr);
 			}
-			JObject jobject = (JObject)JsonConvert.DeserializeObject(text);
-			if (jobject["result"].ToString() == "1")
+			JObject authResultJson = (JObject)JsonConvert.DeserializeObject(authResult);
+			if (authResultJson["result"].ToString() == "1")
 			{
-				string text2 = jobject["content"]["oid"].ToString();
-				string text3 = jobject["content"]["opuserid"].ToString();
-				string text4 = new JObject
+				string oid = authResultJson["content"]["oid"].ToString();
+				string opUserId = authResultJson["content"]["opuserid"].ToString();
+				string qrContent = new JObject
 				{
 					{
 						"oid",
-						text2
+						oid
 					},
 					{
 						"opuserid",
-						text3
+						opUserId
 					}
 				}.ToString();
-				string text5 = Path.Combine(Application.StartupPath, "FDTTsdf.ewm");
-				string text6 = "";
-				text6 = this.axCertSafe.RS_GreateQRCode(text4, text5);
-				JObject jobject2 = (JObject)JsonConvert.DeserializeObject(text6);
-				if (jobject2["result"].ToString() == "1")
+				string qrFilePath = Path.Combine(Application.StartupPath, "FDTTsdf.ewm");
+				string qrResult = "";
+				qrResult = this.axCertSafe.RS_GreateQRCode(qrContent, qrFilePath);
+				JObject qrResultJson = (JObject)JsonConvert.DeserializeObject(qrResult);
+				if (qrResultJson["result"].ToString() == "1")
 				{
-					MemoryStream memoryStream = new MemoryStream();
-					Bitmap bitmap = new Bitmap(text5);
-					bitmap.Save(memoryStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+					MemoryStream jpegStream = new MemoryStream();
+					Bitmap qrBitmap = new Bitmap(qrFilePath);
+					qrBitmap.Save(jpegStream, System.Drawing.Imaging.ImageFormat.Jpeg);
 					// GetBuffer returns the whole backing array, which can be longer than the JPEG
 					// written; the copy is decoded so qrImage no longer depends on the file at
-					// text5, which the next refresh overwrites.
-					MemoryStream memoryStream2 = new MemoryStream(memoryStream.GetBuffer());
-					Image streamImage = Image.FromStream(memoryStream2);
+					// qrFilePath, which the next refresh overwrites.
+					MemoryStream jpegCopyStream = new MemoryStream(jpegStream.GetBuffer());
+					Image streamImage = Image.FromStream(jpegCopyStream);
 					this.qrImage = new Bitmap(streamImage);
 					streamImage.Dispose();
-					bitmap.Dispose();
-					memoryStream2.Dispose();
-					memoryStream.Dispose();
+					qrBitmap.Dispose();
+					jpegCopyStream.Dispose();
+					jpegStream.Dispose();
 					this.pictureBoxQRCode.Image = this.qrImage;
 					return true;
 				}
-				MessageBox.Show(text6, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				MessageBox.Show(qrResult, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				return false;
 			}
 			// Returns false with no message when the authorization call fails.
@@ -171,10 +171,10 @@ namespace NorvoBex.TELVITRA
 
 		private void timerCheck_Tick(object sender, EventArgs e)
 		{
-			JObject jobject = (JObject)JsonConvert.DeserializeObject(this.axCertSafe.RS_CloudGetAuth(this.transidStr));
-			if (jobject["result"].ToString() == "1")
+			JObject cloudAuthJson = (JObject)JsonConvert.DeserializeObject(this.axCertSafe.RS_CloudGetAuth(this.transidStr));
+			if (cloudAuthJson["result"].ToString() == "1")
 			{
-				this.ucidStr = jobject["content"]["ucid"].ToString();
+				this.ucidStr = cloudAuthJson["content"]["ucid"].ToString();
 			}
 			// ucidStr keeps its last value, so once any poll returns a ucid, every later tick
 			// would close the dialog with it.

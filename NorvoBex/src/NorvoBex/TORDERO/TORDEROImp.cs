@@ -36,9 +36,9 @@ namespace NorvoBex.TORDERO
             {
                 //此部分为 中金数安 id=TORDERO
                 //驱动类库名称
-                Type type1 = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
                 //dll中的类名
-                signx = Activator.CreateInstance(type1);
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)
@@ -208,9 +208,9 @@ namespace NorvoBex.TORDERO
                 if (signx == null)
                 {
                     //驱动类库名称
-                    Type type1 = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
                     //dll中的类名
-                    signx = Activator.CreateInstance(type1);
+                    signx = Activator.CreateInstance(signxType);
                 }
                 string key = ConfigurationManager.AppSettings["JLBSLicenseKey"];
                 if (string.IsNullOrEmpty(key))
@@ -227,10 +227,10 @@ namespace NorvoBex.TORDERO
                 // The result codes are the reverse of DataVerify: "0" means the signature
                 // verified, "1" means it did not or the component returned an empty result, and ""
                 // means an exception was logged.
-                object obj = signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx, new Object[] { OrgDate , Ds, 0 });
-                if (!String.IsNullOrEmpty(obj.ToString()))
+                object verifyResult = signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx, new Object[] { OrgDate , Ds, 0 });
+                if (!String.IsNullOrEmpty(verifyResult.ToString()))
                 {
-                    if (Convert.ToBoolean(obj))
+                    if (Convert.ToBoolean(verifyResult))
                     {
                         return "0";
                     }

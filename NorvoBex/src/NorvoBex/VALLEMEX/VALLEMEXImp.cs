@@ -67,8 +67,8 @@ namespace NorvoBex.VALLEMEX
         {
            // When the setting EpDataVerifyOnServerNoClose is "1", the driver object is kept, so
            // later calls can reuse it without re-creating it.
-           String flag= System.Configuration.ConfigurationManager.AppSettings["EpDataVerifyOnServerNoClose"];
-           if (!string.IsNullOrEmpty(flag) && flag == "1")
+           String noCloseSetting= System.Configuration.ConfigurationManager.AppSettings["EpDataVerifyOnServerNoClose"];
+           if (!string.IsNullOrEmpty(noCloseSetting) && noCloseSetting == "1")
            {
                return;
            }
@@ -605,12 +605,12 @@ namespace NorvoBex.VALLEMEX
             JArray sealInfos = JArray.Parse(PluginResponseValue["sealInfos"].ToString());
             JArray jar = new JArray();
             // Indexes start at 1 and follow the order in which the local service lists the seals.
-            int num=0;
+            int sealIndex=0;
             foreach (JObject item in sealInfos)
             {
                 JObject temp = new JObject();
-                num++;
-                temp.Add("index", num.ToString());
+                sealIndex++;
+                temp.Add("index", sealIndex.ToString());
                 temp.Add("sealname", item["sealName"].ToString());
                 temp.Add("sealimg", item["sealPic"].ToString());
                 temp.Add("sealtype", "");

@@ -125,12 +125,12 @@ namespace NorvoBex.ZALBEVAN
         {
             string jsonData = "";
             //二维码生成
-            string flag = "1"; //1；表示直接ca签名 0：表示先原文摘要，在ca签名
+            string isHashFlag = "1"; //1；表示直接ca签名 0：表示先原文摘要，在ca签名
             string haserMethod = "SM3";//摘要方式 
 
             // dataList is sent as a JSON string holding an escaped JSON array, hence the
             // backslash-escaped quotes in reqData2 and the closing "]\"" appended afterwards.
-            string reqData1 = "{\"name\":\"SOF_GetSignQrCodeEx\",\"id\":2,\"isHashFlag\":" + (string.Format("{0}", flag))
+            string reqData1 = "{\"name\":\"SOF_GetSignQrCodeEx\",\"id\":2,\"isHashFlag\":" + (string.Format("{0}", isHashFlag))
                        + ",\"hashMethod\":\"" + haserMethod + "\",\"dataList\":\"[";
             // This request only needs a scan to obtain the user's certificate, so it signs a fixed
             // placeholder input instead of caller data.
@@ -555,7 +555,7 @@ namespace NorvoBex.ZALBEVAN
             {
                 string jsonData = "";
                 //二维码生成
-                string flag = "1"; //1；表示直接ca签名 0：表示先原文摘要，在ca签名
+                string isHashFlag = "1"; //1；表示直接ca签名 0：表示先原文摘要，在ca签名
                 string haserMethod = "SM3";//摘要方式 
                 // Cleared before the new scan so that DataVerify never pairs a new signature with
                 // the certificate from an earlier one.
@@ -564,10 +564,10 @@ namespace NorvoBex.ZALBEVAN
                 // "MQ==", which is the same original text listed in T_SignInfo.
                 string strData1 = Convert.ToBase64String(Encoding.UTF8.GetBytes(strData));
 
-                string reqData1 = "{\"name\":\"SOF_GetSignQrCodeEx\",\"id\":2,\"isHashFlag\":" + (string.Format("{0}", flag))
+                string reqData1 = "{\"name\":\"SOF_GetSignQrCodeEx\",\"id\":2,\"isHashFlag\":" + (string.Format("{0}", isHashFlag))
                            + ",\"hashMethod\":\"" + haserMethod + "\",\"dataList\":\"[";
                 // nDigest is not used. The hash method is always SM3 with isHashFlag 0 inside each
-                // list entry, while the outer flag is "1".
+                // list entry, while the outer isHashFlag is "1".
                 string reqData2 = "{\\\"index\\\":\\\"1\\\",\\\"inData\\\":\\\"" + strData1 + "\\\",\\\"isHashFlag\\\":0,\\\"hashMethod\\\":\\\"SM3\\\"}";
                 string reqData = reqData1 + reqData2;
                 reqData = reqData + "]\"}";

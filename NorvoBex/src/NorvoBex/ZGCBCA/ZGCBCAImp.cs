@@ -301,10 +301,10 @@ namespace NorvoBex.ZGCBCA
                     // When '&&&' is missing, IndexOf returns -1 and Substring throws. The catch
                     // then returns "" and CertID stays empty.
                     int index = source.IndexOf("&&&");
-                    string str2 = source.Substring(0, index);
+                    string firstEntry = source.Substring(0, index);
                     // When '||' is missing, IndexOf gives -1, so the start becomes 1 and the
                     // length becomes Length-1. The result is the entry minus its first character.
-                    this.CertID = str2.Substring(str2.IndexOf("||") + 2, (str2.Length - str2.IndexOf("||")) - 2);
+                    this.CertID = firstEntry.Substring(firstEntry.IndexOf("||") + 2, (firstEntry.Length - firstEntry.IndexOf("||")) - 2);
                 }
                 return this.CertID;
             }
@@ -400,11 +400,11 @@ namespace NorvoBex.ZGCBCA
                 }
                 // Item 12 is expected to start with eight digits, yyyyMMdd. If it is shorter,
                 // Substring throws and the catch returns "".
-                object obj3 = this.oSeccom.GetType().InvokeMember("SOF_GetCertInfo", BindingFlags.InvokeMethod, null, this.oSeccom, new object[] { p, 12 });
-                string str = obj3.ToString().Substring(0, 4);
-                string str2 = obj3.ToString().Substring(4, 2);
-                string str3 = obj3.ToString().Substring(6, 2);
-                return (((str + "-") + str2) + "-") + str3;
+                object validDate = this.oSeccom.GetType().InvokeMember("SOF_GetCertInfo", BindingFlags.InvokeMethod, null, this.oSeccom, new object[] { p, 12 });
+                string year = validDate.ToString().Substring(0, 4);
+                string month = validDate.ToString().Substring(4, 2);
+                string day = validDate.ToString().Substring(6, 2);
+                return (((year + "-") + month) + "-") + day;
             }
             catch (Exception exception)
             {
@@ -440,22 +440,22 @@ namespace NorvoBex.ZGCBCA
         /// </summary>
         public override string GetDeviceNum()
         {
-            string str = "";
+            string deviceNum = "";
             try
             {
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
                 this.oSeccom = Activator.CreateInstance(typeFromCLSID);
-                string str2 = this.GetCertID();
-                if (str2.Contains("/"))
+                string userCertId = this.GetCertID();
+                if (userCertId.Contains("/"))
                 {
-                    str = str2.Substring(str2.IndexOf("/") + 1, (str2.Length - str2.IndexOf("/")) - 1);
+                    deviceNum = userCertId.Substring(userCertId.IndexOf("/") + 1, (userCertId.Length - userCertId.IndexOf("/")) - 1);
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog("ZGCBCA驱动获取硬件介质号异常：" + exception.Message + Environment.NewLine + "ZGCBCA错误堆栈为：" + exception.StackTrace);
             }
-            return str;
+            return deviceNum;
         }
 
         public override string[] GetProgID() => 
@@ -496,8 +496,8 @@ namespace NorvoBex.ZGCBCA
             if (System.IO.File.Exists(strCertPath))
             {
                 this.ShowLog("\tZGCBCA使用软证书加密");
-                string str2 = System.IO.File.ReadAllText(strCertPath);
-                str = str2.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                string certFileText = System.IO.File.ReadAllText(strCertPath);
+                str = certFileText.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                 str = str.Replace("\r", "");
                 str = str.Replace("\n", "");
                 try

@@ -49,20 +49,20 @@ namespace NorvoBex.ZJCA
                   // All five COM objects must be created for success. If any CLSID is not
                   // registered, the later objects stay null, the method returns 0, and the objects
                   // created before the failure are kept.
-                  Type type1 = Type.GetTypeFromCLSID(new Guid("C47F0EB9-0571-4E59-A744-1839D452CB74"));
-                  cAobj = Activator.CreateInstance(type1);
+                  Type caObjType = Type.GetTypeFromCLSID(new Guid("C47F0EB9-0571-4E59-A744-1839D452CB74"));
+                  cAobj = Activator.CreateInstance(caObjType);
 
-                  Type type2 = Type.GetTypeFromCLSID(new Guid("43C57AE6-C0C0-4ECE-A90F-23449AA5DCC9"));
-                  Signx = Activator.CreateInstance(type2);
+                  Type signxType = Type.GetTypeFromCLSID(new Guid("43C57AE6-C0C0-4ECE-A90F-23449AA5DCC9"));
+                  Signx = Activator.CreateInstance(signxType);
 
-                  Type type3 = Type.GetTypeFromCLSID(new Guid("6D7737BD-F384-4E27-9111-C3EEE730EC6A"));
-                  EnvelopedData = Activator.CreateInstance(type3);
+                  Type envelopedDataType = Type.GetTypeFromCLSID(new Guid("6D7737BD-F384-4E27-9111-C3EEE730EC6A"));
+                  EnvelopedData = Activator.CreateInstance(envelopedDataType);
 
-                  Type type4 = Type.GetTypeFromCLSID(new Guid("13CFBADE-5408-4D80-B8F0-5F1D85E2C20E"));
-                  Certificate = Activator.CreateInstance(type4);
+                  Type certificateType = Type.GetTypeFromCLSID(new Guid("13CFBADE-5408-4D80-B8F0-5F1D85E2C20E"));
+                  Certificate = Activator.CreateInstance(certificateType);
 
-                  Type type5 = Type.GetTypeFromCLSID(new Guid("773426DD-10F4-4404-A9BF-454AE383A85C"));
-                  ocxTGSeal = Activator.CreateInstance(type5);
+                  Type sealType = Type.GetTypeFromCLSID(new Guid("773426DD-10F4-4404-A9BF-454AE383A85C"));
+                  ocxTGSeal = Activator.CreateInstance(sealType);
 
                 return 1;
             }

@@ -579,12 +579,12 @@ namespace NorvoBex.ZTJCA
 		{
             try
             {
-                string flag = NETDataVerifyOnServer(OrgDate, Cer, Ds);
-                if (flag != "0")
+                string verifyResult = NETDataVerifyOnServer(OrgDate, Cer, Ds);
+                if (verifyResult != "0")
                 {
-                    flag = TELNOTORDataVerifyOnServer(OrgDate, Cer, Ds);
+                    verifyResult = TELNOTORDataVerifyOnServer(OrgDate, Cer, Ds);
                 }
-                return flag;
+                return verifyResult;
             }
             catch (Exception ex)
             {

@@ -47,11 +47,11 @@ namespace NorvoBex.JSSGXNCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
+                Type gxCAObjType = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
 
 
                 //得到对象实例
-                gxCAObj = Activator.CreateInstance(type);
+                gxCAObj = Activator.CreateInstance(gxCAObjType);
                 return 1;
             }
             catch (Exception e)
@@ -310,8 +310,8 @@ namespace NorvoBex.JSSGXNCA
             string sessionKey = "";
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
-                gxCAObj = Activator.CreateInstance(type);
+                Type gxCAObjType = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
+                gxCAObj = Activator.CreateInstance(gxCAObjType);
                 string strCert = "";
                 if (File.Exists(strCertPath))
                 {
@@ -320,14 +320,14 @@ namespace NorvoBex.JSSGXNCA
                     strCert = strCert.Replace("\n", "");
 
                     X509Certificate2 x509Cer = new X509Certificate2(Encoding.UTF8.GetBytes(strCert));
-                    string str2 = x509Cer.Issuer;
-                    string str3 = x509Cer.Subject;
-                    if ((!str2.ToUpper().Contains("GXCA") && !str2.ToUpper().Contains("CFCA")) || (str2.ToUpper().Contains("CFCA") && !str3.ToUpper().Contains("JSHR")))
+                    string issuer = x509Cer.Issuer;
+                    string subject = x509Cer.Subject;
+                    if ((!issuer.ToUpper().Contains("GXCA") && !issuer.ToUpper().Contains("CFCA")) || (issuer.ToUpper().Contains("CFCA") && !subject.ToUpper().Contains("JSHR")))
                     {
                         return "";
                     }
 
-                    if (str2.ToUpper().Contains("CFCA") && ((RSACryptoServiceProvider)x509Cer.PublicKey.Key).KeySize / 8 == 128)
+                    if (issuer.ToUpper().Contains("CFCA") && ((RSACryptoServiceProvider)x509Cer.PublicKey.Key).KeySize / 8 == 128)
                     {
                         return "";
                     }
@@ -379,12 +379,12 @@ namespace NorvoBex.JSSGXNCA
                                    BindingFlags.InvokeMethod,
                                    null,
                                    gxCAObj, new object[] { strData }).ToString();
-                string type = gxCAObj.GetType().InvokeMember("GGZY_GetCAType",
+                string caType = gxCAObj.GetType().InvokeMember("GGZY_GetCAType",
                                    BindingFlags.InvokeMethod,
                                    null,
                                    gxCAObj, null).ToString();
 
-                if (type.Equals("3"))
+                if (caType.Equals("3"))
                 {
                     byte[] RetBuff = Convert.FromBase64String(RetData);
                     return Encoding.UTF8.GetString(RetBuff);
@@ -605,8 +605,8 @@ namespace NorvoBex.JSSGXNCA
             object previous = gxCAObj;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
-                gxCAObj = Activator.CreateInstance(type);
+                Type gxCAObjType = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
+                gxCAObj = Activator.CreateInstance(gxCAObjType);
                 return gxCAObj.GetType().InvokeMember("GGZY_GetKeySN",
                                    BindingFlags.InvokeMethod,
                                    null,
@@ -637,8 +637,8 @@ namespace NorvoBex.JSSGXNCA
         {
             if (gxCAObj == null)
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
-                gxCAObj = Activator.CreateInstance(type);
+                Type gxCAObjType = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
+                gxCAObj = Activator.CreateInstance(gxCAObjType);
             }
             return Convert.ToUInt16(gxCAObj.GetType().InvokeMember("GGZY_GetCAType",
                                    BindingFlags.InvokeMethod,
@@ -2342,8 +2342,8 @@ namespace NorvoBex.JSSGXNCA
                 strEncFile = tempfilepath;
 
                 //进行数据解密
-                Type type = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
-                gxCAObj = Activator.CreateInstance(type);
+                Type gxCAObjType = Type.GetTypeFromCLSID(new Guid("D307DD68-2D7E-4EDE-943D-7A59C839740C"));
+                gxCAObj = Activator.CreateInstance(gxCAObjType);
                 //判断是国信锁
                 string strType = gxCAObj.GetType().InvokeMember("GGZY_ParseCert", BindingFlags.InvokeMethod, null, gxCAObj, new object[] { certbase64, 2 }).ToString();
                 if (string.IsNullOrEmpty(certbase64))

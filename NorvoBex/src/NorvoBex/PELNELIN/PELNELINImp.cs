@@ -38,8 +38,8 @@ namespace NorvoBex.PELNELIN
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new System.Guid("111F41A3-6D87-406C-941E-0275B5BFEBB9"));
-                CryptoAgent = Activator.CreateInstance(type);
+                Type cryptoAgentType = Type.GetTypeFromCLSID(new System.Guid("111F41A3-6D87-406C-941E-0275B5BFEBB9"));
+                CryptoAgent = Activator.CreateInstance(cryptoAgentType);
 
 
                 return 1;
@@ -247,8 +247,8 @@ namespace NorvoBex.PELNELIN
             {
                 if (CryptoAgent == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new System.Guid("111F41A3-6D87-406C-941E-0275B5BFEBB9"));
-                    CryptoAgent = Activator.CreateInstance(type);
+                    Type cryptoAgentType = Type.GetTypeFromCLSID(new System.Guid("111F41A3-6D87-406C-941E-0275B5BFEBB9"));
+                    CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 }
 
                 Boolean IsV = Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", BindingFlags.InvokeMethod, null, CryptoAgent, new object[]

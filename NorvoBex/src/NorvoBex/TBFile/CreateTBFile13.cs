@@ -881,7 +881,7 @@ namespace NorvoBex.TBFile
         public static bool UnZip(string fileToUnZip)
         {
             bool result = true;
-            FileStream fileStream = null;
+            FileStream entryFileStream = null;
             ZipInputStream zipInputStream = null;
             ZipEntry zipEntry = null;
             if (!File.Exists(fileToUnZip))
@@ -915,22 +915,22 @@ namespace NorvoBex.TBFile
                             if (!zipEntry.IsDirectory)
                             {
                                 //解压文件到指定的目录中，以及写入文件
-                                using (fileStream = File.Create(fileNamePath))
+                                using (entryFileStream = File.Create(fileNamePath))
                                 {
-                                    int num = 2048;
-                                    byte[] array = new byte[num];
-                                    int num2;
+                                    int bufferSize = 2048;
+                                    byte[] buffer = new byte[bufferSize];
+                                    int bytesRead;
                                     do
                                     {
-                                        num2 = zipInputStream.Read(array, 0, array.Length);
-                                        if (num2 > 0)
+                                        bytesRead = zipInputStream.Read(buffer, 0, buffer.Length);
+                                        if (bytesRead > 0)
                                         {
                                             //循环读取并写入
                                             // 写入文件
-                                            fileStream.Write(array, 0, num2);
+                                            entryFileStream.Write(buffer, 0, bytesRead);
                                         }
                                     }
-                                    while (num2 > 0);
+                                    while (bytesRead > 0);
                                 }
                             }
                         }
@@ -945,10 +945,10 @@ namespace NorvoBex.TBFile
             {
                 
                 //close
-                if (fileStream != null)
+                if (entryFileStream != null)
                 {
-                    fileStream.Close();
-                    fileStream.Dispose();
+                    entryFileStream.Close();
+                    entryFileStream.Dispose();
                 }
                 if (zipInputStream != null)
                 {

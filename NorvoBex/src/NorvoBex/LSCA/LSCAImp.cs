@@ -330,59 +330,59 @@ namespace NorvoBex.LSCA
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // Both branches define the same set of EpCaObj methods, so the page API stays the same
             // in either layout.
             if (this.UseCustomLayOut)
             {
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return $$('LSDCA').SelectCert(1); }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ $$('LSDCA').SelectCert(1); return $$('LSDCA').GetCertSN();}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ return $$('LSDCA').GetCertUnitName();}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function() { try{ $$('LSDCA').SelectCert(1); return $$('LSDCA').GetCertConext();}catch(ex){ThrowEx('读取签名证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.EncCert = function() { try{ $$('LSDCA').SelectCert(2); return $$('LSDCA').GetCertConext();}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ $$('LSDCA').SelectCert(2); return $$('LSDCA').GetCertKeyID(); }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return $$('LSDCA').SelectCert(1); }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ $$('LSDCA').SelectCert(1); return $$('LSDCA').GetCertSN();}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ return $$('LSDCA').GetCertUnitName();}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignCert = function() { try{ $$('LSDCA').SelectCert(1); return $$('LSDCA').GetCertConext();}catch(ex){ThrowEx('读取签名证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.EncCert = function() { try{ $$('LSDCA').SelectCert(2); return $$('LSDCA').GetCertConext();}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ $$('LSDCA').SelectCert(2); return $$('LSDCA').GetCertKeyID(); }catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
                 // The browser script's branches are the same except that this one also copies each
                 // result into a page field whose id starts with the [PID] placeholder. The
                 // placeholder is left in the text, so it has to be replaced before the script
                 // reaches the page.
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ return $$('CFAx').ReadSerial(4); }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{  return $$('CFAx').ReadSealInfo(); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ return $$('LSDCA').GetCertValidDate();}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return null; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ return $$('LSDCA').SignData(OrgData,0); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ return $$('CFAx').ReadSerial(4); }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{  return $$('CFAx').ReadSealInfo(); }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ return $$('LSDCA').GetCertValidDate();}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return null; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ return $$('LSDCA').SignData(OrgData,0); }catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
                 // The certificate argument is ignored, and verification only checks the original
                 // data against the signature value.
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ var rtn= $$('LSDCA').DataVerify(OrgData, '', SinInfo, 1, 0, 0, 0);if(rtn==0){return '验签成功！';}else{ return '验签失败！';}}catch(ex){ThrowEx('数据验签出现异常!');}}");
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ return $$('LSDCA').GetEnCryptSK(OrgData);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ var rtn= $$('LSDCA').DataVerify(OrgData, '', SinInfo, 1, 0, 0, 0);if(rtn==0){return '验签成功！';}else{ return '验签失败！';}}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ return $$('LSDCA').GetEnCryptSK(OrgData);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
                 // On failure this shows an alert but still returns the driver's code. Callers have
                 // to check for these codes themselves, unlike in GetDecryptSK.
-                str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn= $$('LSDCA').GetDeCryptSK(JiaMiData);if(rtn==-1||rtn==1||rtn==2||rtn==3||rtn==4||rtn==5||rtn==401||rtn==402){alert('解密失败！');return rtn;} else {return rtn;} } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('LSDCA').GetIssuerDN();}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn= $$('LSDCA').GetDeCryptSK(JiaMiData);if(rtn==-1||rtn==1||rtn==2||rtn==3||rtn==4||rtn==5||rtn==401||rtn==402){alert('解密失败！');return rtn;} else {return rtn;} } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+                script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('LSDCA').GetIssuerDN();}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
                 // This always reports success, which matches CheckUserPin never asking the driver.
-                str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
             }
             else
             {
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return $$('LSDCA').SelectCert(1); }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ $$('LSDCA').SelectCert(1); var rtn= $$('LSDCA').GetCertSN();$$('[PID]SN').value=rtn;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn= $$('LSDCA').GetCertUnitName();$$('[PID]CN').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function() { try{ $$('LSDCA').SelectCert(1); var rtn= $$('LSDCA').GetCertConext();$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取签名证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.EncCert = function() { try{ $$('LSDCA').SelectCert(2); var rtn= $$('LSDCA').GetCertConext();$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{$$('LSDCA').SelectCert(2); var rtn= $$('LSDCA').GetCertKeyID(); $$('[PID]CK').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn= $$('CFAx').ReadSerial(4);$$('[PID]DeviceNum').value=rtn;return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn= $$('CFAx').ReadSealInfo();$$('[PID]QZ').value=rtn;return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn=$$('LSDCA').GetCertValidDate();$$('[PID]YXQ').value=rtn;return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return null; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('LSDCA').SignData(OrgData,0); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ var rtn= $$('LSDCA').DataVerify(OrgData, '', SinInfo, 1, 0, 0, 0);if(rtn==0){return '验签成功！';}else{ return '验签失败！';}}catch(ex){ThrowEx('数据验签出现异常!');}}");
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ return $$('LSDCA').GetEnCryptSK(OrgData);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn= $$('LSDCA').GetDeCryptSK(JiaMiData);if(rtn==-1||rtn==1||rtn==2||rtn==3||rtn==4||rtn==5||rtn==401||rtn==402){alert('解密失败！');return rtn;} else {return rtn;} } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('LSDCA').GetIssuerDN();}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-                return str;
+                script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ return $$('LSDCA').SelectCert(1); }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ $$('LSDCA').SelectCert(1); var rtn= $$('LSDCA').GetCertSN();$$('[PID]SN').value=rtn;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn= $$('LSDCA').GetCertUnitName();$$('[PID]CN').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignCert = function() { try{ $$('LSDCA').SelectCert(1); var rtn= $$('LSDCA').GetCertConext();$$('[PID]PublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取签名证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.EncCert = function() { try{ $$('LSDCA').SelectCert(2); var rtn= $$('LSDCA').GetCertConext();$$('[PID]EPublicKey').value=rtn;return rtn;}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{$$('LSDCA').SelectCert(2); var rtn= $$('LSDCA').GetCertKeyID(); $$('[PID]CK').value=rtn;return rtn;}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn= $$('CFAx').ReadSerial(4);$$('[PID]DeviceNum').value=rtn;return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn= $$('CFAx').ReadSealInfo();$$('[PID]QZ').value=rtn;return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn=$$('LSDCA').GetCertValidDate();$$('[PID]YXQ').value=rtn;return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return null; }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('LSDCA').SignData(OrgData,0); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ var rtn= $$('LSDCA').DataVerify(OrgData, '', SinInfo, 1, 0, 0, 0);if(rtn==0){return '验签成功！';}else{ return '验签失败！';}}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ return $$('LSDCA').GetEnCryptSK(OrgData);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn= $$('LSDCA').GetDeCryptSK(JiaMiData);if(rtn==-1||rtn==1||rtn==2||rtn==3||rtn==4||rtn==5||rtn==401||rtn==402){alert('解密失败！');return rtn;} else {return rtn;} } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+                script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('LSDCA').GetIssuerDN();}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+                return script;
 
             }
-            return str;
+            return script;
         }
         public string EpClientAxdName()
         {
@@ -394,12 +394,12 @@ namespace NorvoBex.LSCA
         }
         public StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The ids 'LSDCA' and 'CFAx' are the names the generated script looks up with $$(...),
             // so they must stay in step with EpClientJS.
-            str.AppendLine("<object classid='clsid:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='LSDCA'></object>");
-            str.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx'  ></object>");
-            return str;
+            script.AppendLine("<object classid='clsid:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='LSDCA'></object>");
+            script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx'  ></object>");
+            return script;
         }
         public override StringBuilder EpClientJS4JS()
         {

@@ -614,46 +614,46 @@ namespace NorvoBex.NETCA_JG
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The page-level signbase64 and encrybase64 mirror the fields of this class.
             // InitClientCert must run before any script method that reads them, or they stay
             // empty.
-            str.AppendLine("var signbase64 =''; var encrybase64 ='';");
+            script.AppendLine("var signbase64 =''; var encrybase64 ='';");
             // The script repeats the server call order exactly: initialise first, then read the
             // signing and encryption certificates, both with slot 0.
-            str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ $$('KG').ESSInitClientCert(); signbase64= $$('KG').ESSSignCert(0); encrybase64 = $$('KG').ESSEncCert(0); return true;  }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64, 5); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,2);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignCert = function() { try{ var rtn = signbase64;$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.EncCert = function() { try{ var rtn = encrybase64;$$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn = $$('KG').ESSDeviceNum();$$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ $$('KG').ESSInitClientCert(); signbase64= $$('KG').ESSSignCert(0); encrybase64 = $$('KG').ESSEncCert(0); return true;  }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function() { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64, 5); $$('[PID]SN').value=rtn; return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function() { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,2);$$('[PID]CN').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignCert = function() { try{ var rtn = signbase64;$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.EncCert = function() { try{ var rtn = encrybase64;$$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.DeviceNum = function () { try{ var rtn = $$('KG').ESSDeviceNum();$$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
             // The subject key identifier is not read from this key. The page field is cleared and
             // an empty string is returned.
-            str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,4);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () { try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () { try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () { try{ var rtn = $$('KG').ESSGetCertItemInfo(signbase64,4);$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.ReadQianZhangInfo = function (xh){ try{ return ReadSealInfo(xh); }catch(ex){ThrowEx('读取指定签章信息出现异常，请检查锁是否插好!');}}");
            
             // The original text and the signature are also written into page fields so that the
             // form can post both for server-side verification.
-            str.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('KG').ESSSignData( OrgData, signbase64, 0,1); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignData = function (OrgData){ try{ $$('[PID]OrgData').value=OrgData; var rtn = $$('KG').ESSSignData( OrgData, signbase64, 0,1); $$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
             // A true result means ESSVerifyData returned 0. The certificate argument is accepted
             // only so the shared script interface stays the same, and it is not used.
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ return $$('KG').ESSVerifyData(OrgData, SinInfo, 0)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo){ try{ return $$('KG').ESSVerifyData(OrgData, SinInfo, 0)==0;}catch(ex){ThrowEx('数据验签出现异常!');}}");
             // Encrypt and Decrypt call InitClientCert first, so they work even if the page never
             // initialised the certificate.
-            str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ this.InitClientCert();return $$('KG').ESSEnvelopEncData(OrgData,encrybase64,0);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ this.InitClientCert();return $$('KG').ESSEnvelopDecData(JiaMiData,0); } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
+            script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) { try{ this.InitClientCert();return $$('KG').ESSEnvelopEncData(OrgData,encrybase64,0);} catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ this.InitClientCert();return $$('KG').ESSEnvelopDecData(JiaMiData,0); } catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description);}}");
             // The seal reader concatenates entries in the form "index-name@@@data|||", with the
             // index counting from 1. If xh is -1, every seal is read; otherwise only the one at
             // that zero-based position. The check on length over 10 drops results that are too
             // short to hold an entry, and the trailing separator of three characters is cut off.
             // When no seal is found, or LoadSignature returns true, the result is an empty string.
-            str.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
-            str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('KG').ESSGetCertItemInfo(signbase64, 1);}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
+            script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return $$('KG').ESSGetCertItemInfo(signbase64, 1);}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
             // The PIN is not checked in the browser, and 1 is always returned.
-            str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-            return str;
+            script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            return script;
         }
         /// <summary>
         /// 获取CA客户端obj
@@ -661,13 +661,13 @@ namespace NorvoBex.NETCA_JG
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The ids 'KG', 'pObj' and 'pExt' are the names that the generated script looks up
             // with $$. If one is renamed here, the script must change to match.
-            str.AppendLine("<object classid='clsid:4F5C67DF-A70C-452C-B898-2EC74AB22B89' width='0' height='0' id='KG'></object>");
-            str.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
-            str.AppendLine("<object classid='clsid:C044E18E-417C-441C-8156-91D9F5544E02' width='0' height='0' id='pExt'></object>");
-            return str;
+            script.AppendLine("<object classid='clsid:4F5C67DF-A70C-452C-B898-2EC74AB22B89' width='0' height='0' id='KG'></object>");
+            script.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
+            script.AppendLine("<object classid='clsid:C044E18E-417C-441C-8156-91D9F5544E02' width='0' height='0' id='pExt'></object>");
+            return script;
         }
         /// <summary>
         /// 获取CAjs序列化

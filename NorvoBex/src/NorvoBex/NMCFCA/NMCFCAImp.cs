@@ -196,7 +196,7 @@ namespace NorvoBex.NMCFCA
         /// <returns>CA客户端js</returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The two branches emit the same control calls. The custom layout only leaves out
             // writing results into the '[PID]' page fields, which that layout does not contain.
             if (UseCustomLayOut)
@@ -204,55 +204,55 @@ namespace NorvoBex.NMCFCA
                 // The first certificate found with usage 1 is opened, and its serial number is
                 // kept in SignSn. Later calls reopen by serial number, with mode 2, so they always
                 // act on this same certificate even when other certificates are present.
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ if($$('AXSecurity').OpenCert(0, '', 1)){ SignSn=$$('AXSecurity').GetCertInfo(2,''); return true;}else{return false;} }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){return $$('AXSecurity').GetCertInfo(2,'');} }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ if($$('AXSecurity').OpenCert(0, '', 1)){ SignSn=$$('AXSecurity').GetCertInfo(2,''); return true;}else{return false;} }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){return $$('AXSecurity').GetCertInfo(2,'');} }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
                 // Asking for the CN item returns a string that includes its attribute prefix.
                 // substring(3) removes that prefix so that only the name is left.
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){return $$('AXSecurity').GetCertInfo(1,'CN').substring(3);}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function () {try{if($$('AXSecurity').OpenCert(2,SignSn,1)){ return $$('AXSecurity').GetCertInfo(5,'');}}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){return $$('AXSecurity').GetCertInfo(1,'CN').substring(3);}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignCert = function () {try{if($$('AXSecurity').OpenCert(2,SignSn,1)){ return $$('AXSecurity').GetCertInfo(5,'');}}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
                 // EncCert records EncSn. CertSubjectKeyID tries EncSn first and falls back to the
                 // first certificate with usage 2 when EncSn is empty or cannot be opened, so the
                 // order of calls decides which certificate is used.
-                str.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if($$('AXSecurity').OpenCert(0,'',2)){EncSn=$$('AXSecurity').GetCertInfo(2,'');return $$('AXSecurity').GetCertInfo(5,'');}}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{return $$('pExt').WebGetKeySn();}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ if(EncSn != '' && $$('AXSecurity').OpenCert(2,EncSn,2)){ return $$('AXSecurity').GetCertInfo(4,'');}else { if($$('AXSecurity').OpenCert(0,'',2)) {return $$('AXSecurity').GetCertInfo(4,'');  } }}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ return ReadSealInfo(-1);}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ return $$('AXSecurity').GetCertEndDate();}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if($$('AXSecurity').OpenCert(0,'',2)){EncSn=$$('AXSecurity').GetCertInfo(2,'');return $$('AXSecurity').GetCertInfo(5,'');}}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{return $$('pExt').WebGetKeySn();}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ if(EncSn != '' && $$('AXSecurity').OpenCert(2,EncSn,2)){ return $$('AXSecurity').GetCertInfo(4,'');}else { if($$('AXSecurity').OpenCert(0,'',2)) {return $$('AXSecurity').GetCertInfo(4,'');  } }}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ return ReadSealInfo(-1);}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ return $$('AXSecurity').GetCertEndDate();}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
                 // Signing needs InitClientCert to have set SignSn. Otherwise SetSignerCert fails
                 // and the function returns undefined instead of a signature.
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ if($$('AXSecurity').SetSignerCert(2,SignSn)){ return $$('AXSecurity').SignString(OrgData, false);}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('AXSecurity').VerifyString(SinInfo, false,true, OrgData);}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                script.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ if($$('AXSecurity').SetSignerCert(2,SignSn)){ return $$('AXSecurity').SignString(OrgData, false);}}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('AXSecurity').VerifyString(SinInfo, false,true, OrgData);}catch(ex){ThrowEx('数据验签出现异常!');}}");
                 // AddRecipientCert(0,'') selects the certificate by the first-found rule that
                 // OpenCert uses with mode 0.
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if($$('AXSecurity').AddRecipientCert(0,'')){ return $$('AXSecurity').EncryptString(OrgData);}}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if($$('AXSecurity').AddRecipientCert(0,'')){ return $$('AXSecurity').EncryptString(OrgData);}}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
                 // An empty decryption result is reported to the user by an alert, and the function
                 // then returns undefined instead of throwing.
-                str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var rtn = $$('AXSecurity').DecryptString(JiaMiData); if(rtn!='') return rtn; else alert('解密失败！！');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{var rtn = $$('AXSecurity').DecryptString(JiaMiData); if(rtn!='') return rtn; else alert('解密失败！！');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
                 // The issuer is a fixed string and is not read from the certificate.
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return 'CN = NMG Certificate Authority Center,O = NMG CA,C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-                str.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
+                script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return 'CN = NMG Certificate Authority Center,O = NMG CA,C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+                script.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
             }
             else
             {
-                str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ if($$('AXSecurity').OpenCert(0, '', 1)){ SignSn=$$('AXSecurity').GetCertInfo(2,''); return true;}else{return false;} }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){var rtn = $$('AXSecurity').GetCertInfo(2,''); $$('[PID]SN').value=rtn; return rtn;} }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){var rtn = $$('AXSecurity').GetCertInfo(1,'CN').substring(3); $$('[PID]CN').value=rtn; return rtn;}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignCert = function () {try{if($$('AXSecurity').OpenCert(2,SignSn,1)){ var rtn = $$('AXSecurity').GetCertInfo(5,''); $$('[PID]PublicKey').value=rtn; return rtn;}}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if($$('AXSecurity').OpenCert(0,'',2)){ EncSn=$$('AXSecurity').GetCertInfo(2,'');var rtn = $$('AXSecurity').GetCertInfo(5,''); $$('[PID]EPublicKey').value=rtn; return rtn;}}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = $$('pExt').WebGetKeySn(); $$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ if(EncSn != '' && $$('AXSecurity').OpenCert(2,EncSn,2)){ return $$('AXSecurity').GetCertInfo(4,'');}else { if($$('AXSecurity').OpenCert(0,'',2)) { var rtn = $$('AXSecurity').GetCertInfo(4,''); $$('[PID]CK').value=rtn; return rtn; } }}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('AXSecurity').GetCertEndDate(); $$('[PID]YXQ').value=rtn; return rtn ;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{  $$('[PID]OrgData').value=OrgData; if($$('AXSecurity').SetSignerCert(2,SignSn)){ var rtn = $$('AXSecurity').SignString(OrgData, false); $$('[PID]DS').value=rtn; return rtn; }}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('AXSecurity').VerifyString(SinInfo, false,true, OrgData);}catch(ex){ThrowEx('数据验签出现异常!');}}");
-                str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if($$('AXSecurity').AddRecipientCert(0,'')){ return $$('AXSecurity').EncryptString(OrgData);}}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn = $$('AXSecurity').DecryptString(JiaMiData); if(rtn!='') return rtn; else alert('解密失败！！');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
-                str.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return 'CN = NMG Certificate Authority Center,O = NMG CA,C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
-                str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
-                str.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
+                script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ if($$('AXSecurity').OpenCert(0, '', 1)){ SignSn=$$('AXSecurity').GetCertInfo(2,''); return true;}else{return false;} }catch(ex){ThrowEx('请使用IE浏览器，并确保驱动已正确安装!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){var rtn = $$('AXSecurity').GetCertInfo(2,''); $$('[PID]SN').value=rtn; return rtn;} }catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ if($$('AXSecurity').OpenCert(2,SignSn,1)){var rtn = $$('AXSecurity').GetCertInfo(1,'CN').substring(3); $$('[PID]CN').value=rtn; return rtn;}}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignCert = function () {try{if($$('AXSecurity').OpenCert(2,SignSn,1)){ var rtn = $$('AXSecurity').GetCertInfo(5,''); $$('[PID]PublicKey').value=rtn; return rtn;}}catch(ex){ThrowEx('读取签名证书出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.EncCert = function () {try{ if($$('AXSecurity').OpenCert(0,'',2)){ EncSn=$$('AXSecurity').GetCertInfo(2,'');var rtn = $$('AXSecurity').GetCertInfo(5,''); $$('[PID]EPublicKey').value=rtn; return rtn;}}catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = $$('pExt').WebGetKeySn(); $$('[PID]DeviceNum').value=rtn; return rtn; }catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ if(EncSn != '' && $$('AXSecurity').OpenCert(2,EncSn,2)){ return $$('AXSecurity').GetCertInfo(4,'');}else { if($$('AXSecurity').OpenCert(0,'',2)) { var rtn = $$('AXSecurity').GetCertInfo(4,''); $$('[PID]CK').value=rtn; return rtn; } }}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{ var rtn = ReadSealInfo(-1); $$('[PID]QZ').value=rtn; return rtn; }catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('AXSecurity').GetCertEndDate(); $$('[PID]YXQ').value=rtn; return rtn ;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{  $$('[PID]OrgData').value=OrgData; if($$('AXSecurity').SetSignerCert(2,SignSn)){ var rtn = $$('AXSecurity').SignString(OrgData, false); $$('[PID]DS').value=rtn; return rtn; }}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{ return $$('AXSecurity').VerifyString(SinInfo, false,true, OrgData);}catch(ex){ThrowEx('数据验签出现异常!');}}");
+                script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{if($$('AXSecurity').AddRecipientCert(0,'')){ return $$('AXSecurity').EncryptString(OrgData);}}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{ var rtn = $$('AXSecurity').DecryptString(JiaMiData); if(rtn!='') return rtn; else alert('解密失败！！');}catch(ex){ThrowEx('解密过程出现异常，可能的原因：'+ex.description)}}");
+                script.AppendLine("EpCaObj.prototype.Bfjg = function () { try{ return 'CN = NMG Certificate Authority Center,O = NMG CA,C = CN';}catch(ex){ThrowEx('读取证书颁发者信息出现异常，请检查锁是否插好!');}}");
+                script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) { try{ return 1;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+                script.AppendLine("function ReadSealInfo(xh) { var iframe = $$('pObj'); if (!iframe.LoadSignature(true)) { var sn, si; var sign = ''; for (var i = 0; i < iframe.SignCount; i++) { if (xh != -1 && xh != i) { continue } var h = iframe.HeadInformations(i); sn = h.SignName; sign += (i + 1) + '-' + sn + '@@@'; si = h.ImgValue; si = si.substring(65, si.length); si = iframe.WebBase64Decode(h.SerialNumber, si); si = iframe.WebBase64Encode('ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789+/=', si); sign += si + '|||' } if (sign.length > 10) { return sign.substring(0, sign.length - 3) } } return '' }");
             }
-            return str;
+            return script;
         }
         /// <summary>
         /// 获取CA客户端obj
@@ -260,13 +260,13 @@ namespace NorvoBex.NMCFCA
         /// <returns>CA客户端obj</returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The ids 'AXSecurity', 'pObj' and 'pExt' must match the names used in the script from
             // EpClientJS.
-            str.AppendLine("<object classid='clsid:F5A1E785-0D4A-4E07-A3E7-15B1D3AF52E6' height='0' width='0' id='AXSecurity'></object>");//证书控件
-            str.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");//签章控件
-            str.AppendLine("<object classid='clsid:C044E18E-417C-441C-8156-91D9F5544E02' width='0' height='0' id='pExt'></object>");//证书器设备控件
-            return str;
+            script.AppendLine("<object classid='clsid:F5A1E785-0D4A-4E07-A3E7-15B1D3AF52E6' height='0' width='0' id='AXSecurity'></object>");//证书控件
+            script.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");//签章控件
+            script.AppendLine("<object classid='clsid:C044E18E-417C-441C-8156-91D9F5544E02' width='0' height='0' id='pExt'></object>");//证书器设备控件
+            return script;
         }
         /// <summary>
         /// 获取CAjs序列化

@@ -336,16 +336,16 @@ namespace NorvoBex.PELVENEXNewCA
         }
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string applicationPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/axios.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey-utils.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/base64.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/iSealSignPlugin.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/promise.min.js\"></script>");
-            str.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/crypto-js.js\"></script>");
-            return str;
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/axios.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/ukey-utils.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/base64.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/iSealSignPlugin.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/promise.min.js\"></script>");
+            script.AppendLine("<script type=\"text/javascript\" src=\"" + applicationPath + "JavaScript/zq/crypto-js.js\"></script>");
+            return script;
         }
         public override string ZhengShuType()
         {

@@ -487,12 +487,12 @@ namespace NorvoBex.JXNCA
                 ShowLog("\tJXNCA使用软证书加密");
                 // This strips the PEM header, footer and line breaks so that SetCertByBase64
                 // receives bare base64 text.
-                string s1 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                s1 = s1.Replace("\r", "");
-                s1 = s1.Replace("\n", "");
+                string certBase64 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certBase64 = certBase64.Replace("\r", "");
+                certBase64 = certBase64.Replace("\n", "");
                 try
                 {
-                    JITDSignOcx.GetType().InvokeMember("SetCertByBase64", BindingFlags.InvokeMethod, null, JITDSignOcx, new object[] { s1 });
+                    JITDSignOcx.GetType().InvokeMember("SetCertByBase64", BindingFlags.InvokeMethod, null, JITDSignOcx, new object[] { certBase64 });
                     // This uses the certificate file when the path exists. Otherwise the else
                     // branch uses the encryption certificate on the key.
                     ret = JITDSignOcx.GetType().InvokeMember("EncryptEnvelopStr", BindingFlags.InvokeMethod, null, JITDSignOcx, new object[] { "", strData }).ToString();

@@ -804,18 +804,18 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                 {
                     return "{\"code\": 0 ,\"errormsg\": \"" + errorMessage + "\"}";
                 }
-                string s1 = "";
+                string commonName = "";
                 int l = s.IndexOf("CN=");
                 int m = s.IndexOf(',', l);
                 if (m == -1)
                 {
-                    s1 = s.Substring(l + 3, s.Length - l - 3);
+                    commonName = s.Substring(l + 3, s.Length - l - 3);
                 }
                 else
                 {
-                    s1 = s.Substring(l + 3, m - l - 3);
+                    commonName = s.Substring(l + 3, m - l - 3);
                 }
-                string s2 = s1.Split('@')[3];
+                string s2 = commonName.Split('@')[3];
 
                 foreach (string str in strarray)
                 {

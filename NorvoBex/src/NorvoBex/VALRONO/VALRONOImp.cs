@@ -112,9 +112,9 @@ namespace NorvoBex.VALRONO
         {
             try
             {
-                object str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" });
+                object issuerDN = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" });
 
-                return str.ToString();
+                return issuerDN.ToString();
             }
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA证书获取证书颁发者异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); return ""; }
         }
@@ -123,9 +123,9 @@ namespace NorvoBex.VALRONO
             try
             {
 
-                object str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" });
+                object certContent = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" });
 
-                return str.ToString();
+                return certContent.ToString();
             }
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA证书获取签名证书公钥异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); return ""; }
         }
@@ -139,9 +139,9 @@ namespace NorvoBex.VALRONO
                     Istrue = Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("SelectCertificate", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "山东云采", "", "" }));
                 }
 
-                object str = CryptoAgent.GetType().InvokeMember("SignMsgPKCS7", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData });
+                object signature = CryptoAgent.GetType().InvokeMember("SignMsgPKCS7", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData });
 
-                return str.ToString();
+                return signature.ToString();
             }
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA签名异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace + "签名原文：" + strData); return ""; }
         }
@@ -176,16 +176,16 @@ namespace NorvoBex.VALRONO
         {
             try
             {
-                object str = CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" });
+                object encCertContent = CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" });
 
-                return str.ToString();
+                return encCertContent.ToString();
             }
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA证书获取加密证书公钥异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); return ""; }
         }
         //数据加密
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            string str;
+            string envelope;
 
             if (System.IO.File.Exists(strCertPath))
             {
@@ -201,9 +201,9 @@ namespace NorvoBex.VALRONO
                 {
                     object getstr = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData, EncKeyCert });
 
-                    str = getstr.ToString();
+                    envelope = getstr.ToString();
                 }
-                catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA证书公钥加密异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); str = ""; }
+                catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA证书公钥加密异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); envelope = ""; }
             }
             else
             {
@@ -214,12 +214,12 @@ namespace NorvoBex.VALRONO
 
                     object getstr = CryptoAgent.GetType().InvokeMember("EncryptMsgCMSEnvelopeEx", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData, GetCertEncrypt() });
 
-                    str = getstr.ToString();
+                    envelope = getstr.ToString();
                 }
-                catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA读Key加密异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); str = ""; }
+                catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA读Key加密异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); envelope = ""; }
             }
 
-            return str;
+            return envelope;
         }
 
         //数据解密
@@ -229,9 +229,9 @@ namespace NorvoBex.VALRONO
             {
                 Istrue1 = CryptoAgent.GetType().InvokeMember("SelectEncryptCertificate", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "山东云采", "", "" }).ToString();
 
-                object str = CryptoAgent.GetType().InvokeMember("DecryptMsgCMSEnvelopeEx", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData });
+                object decrypted = CryptoAgent.GetType().InvokeMember("DecryptMsgCMSEnvelopeEx", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { strData });
 
-                return str.ToString();
+                return decrypted.ToString();
             }
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA数据解密异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); return ""; }
         }
@@ -285,13 +285,13 @@ namespace NorvoBex.VALRONO
 
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder str = new System.Text.StringBuilder();
-            str.AppendLine("<object classid='clsid:E26F6F19-7CA8-4992-9BAA-040899E1C474' width='0' height='0' id='CryptoAgent' ></object>");
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            script.AppendLine("<object classid='clsid:E26F6F19-7CA8-4992-9BAA-040899E1C474' width='0' height='0' id='CryptoAgent' ></object>");
             //添加PDFPro签章对象，使用此API接口根PDF进行签章、验章、盖骑缝章操作
-            str.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
+            script.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
             //添加获取签章图片对象
-            str.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG_HADR_FACE'></object>");
-            return str;
+            script.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG_HADR_FACE'></object>");
+            return script;
         }
         public override string EpClientAxdName()
         {

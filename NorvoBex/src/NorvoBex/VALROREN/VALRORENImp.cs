@@ -163,8 +163,8 @@ namespace NorvoBex.VALROREN
                 // The CN is treated as '@'-separated fields, and the third field (index 2) is the
                 // unit name. A CN with fewer than three fields throws here, and the caller gets
                 // "".
-                string[] s1 = ggg.Split('@');
-                return s1[2];
+                string[] cnFields = ggg.Split('@');
+                return cnFields[2];
             }
             catch (Exception ex)
             {
@@ -185,13 +185,13 @@ namespace NorvoBex.VALROREN
                 {
                     signbase = Getsignbase();
                 }
-                string s1 = signx.GetType().InvokeMember("Kii_GetCertNotAfter", BindingFlags.InvokeMethod, null, signx, new object[] { signbase }).ToString();
+                string validDate = signx.GetType().InvokeMember("Kii_GetCertNotAfter", BindingFlags.InvokeMethod, null, signx, new object[] { signbase }).ToString();
                 // This turns yyyyMMdd... into a date with no leading zeros in month and day. For
                 // example, "20181221" gives "2018-12-21" and "20180105" gives "2018-1-5". The
                 // page-side TranDateForm keeps the zeros ("2018-01-05"). A value shorter than 8
                 // characters throws, and the caller gets "".
-                s1 = s1.Substring(0, 4) + "-" + s1.Substring(4, 2).TrimStart('0') + "-" + s1.Substring(6, 2).TrimStart('0');
-                return s1;
+                validDate = validDate.Substring(0, 4) + "-" + validDate.Substring(4, 2).TrimStart('0') + "-" + validDate.Substring(6, 2).TrimStart('0');
+                return validDate;
             }
             catch (Exception ex)
             {

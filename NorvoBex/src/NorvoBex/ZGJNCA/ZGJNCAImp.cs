@@ -759,8 +759,8 @@ namespace NorvoBex.ZGJNCA
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder strJS4JS = new StringBuilder();
-            string s1 = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            strJS4JS.AppendLine("<script type=\"text/javascript\" src=\"" + s1 + "UI/jquery.cookie.js\"></script>");
+            string appPath = System.Web.HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            strJS4JS.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "UI/jquery.cookie.js\"></script>");
             return strJS4JS;
         }
 

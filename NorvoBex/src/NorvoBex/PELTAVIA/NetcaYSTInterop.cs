@@ -57,13 +57,13 @@ namespace NorvoBex.PELTAVIA
                 return "";
             }
 
-            byte[] numArray = new byte[r];
+            byte[] bytes = new byte[r];
             for (int i = 0; i < r; i++)
             {
-                numArray[i] = System.Runtime.InteropServices.Marshal.ReadByte(d, i);
+                bytes[i] = System.Runtime.InteropServices.Marshal.ReadByte(d, i);
             }
 
-            return (new UTF8Encoding()).GetString(numArray);
+            return (new UTF8Encoding()).GetString(bytes);
 
         }
 
@@ -72,13 +72,13 @@ namespace NorvoBex.PELTAVIA
         private static byte[] ReadBytes(IntPtr d, int r)
         {
 
-            byte[] numArray = new byte[r];
+            byte[] bytes = new byte[r];
             for (int i = 0; i < r; i++)
             {
-                numArray[i] = System.Runtime.InteropServices.Marshal.ReadByte(d, i);
+                bytes[i] = System.Runtime.InteropServices.Marshal.ReadByte(d, i);
             }
 
-            return numArray;
+            return bytes;
 
         }
 
@@ -92,30 +92,30 @@ namespace NorvoBex.PELTAVIA
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void MountAllYSTCerts(string PrjCode)
         {
-            string str = global::StringTable.StringTable.GetString2(1397486);
+            string prefix = global::StringTable.StringTable.GetString2(1397486);
             // The project code is wrapped between two fixed pieces before being sent to the
             // service.
-            MountAllCloudKeys(str + PrjCode + global::StringTable.StringTable.GetString2(1272004));
+            MountAllCloudKeys(prefix + PrjCode + global::StringTable.StringTable.GetString2(1272004));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string GetLastErrorMessage()
         {
-            string str = global::StringTable.StringTable.GetString2(1397578);
+            string message = global::StringTable.StringTable.GetString2(1397578);
             IntPtr Value = IntPtr.Zero;
-            int num = 0;
+            int messageLength = 0;
             // The service returns 1 on success; only then is the returned pointer read, and it is
             // released whatever the read does.
-            if (NetcaYSTCloudKeyLastErrorMessage(out Value, out num) == 1 &&
+            if (NetcaYSTCloudKeyLastErrorMessage(out Value, out messageLength) == 1 &&
                 IntPtr.Zero != Value)
             {
                 // A failed read keeps the fallback message instead of replacing the original mount
                 // failure with a read error.
                 try
                 {
-                    // Reads exactly num bytes rather than scanning for a terminator, so the
+                    // Reads exactly messageLength bytes rather than scanning for a terminator, so the
                     // message need not end in a zero byte.
-                    str = ReadUtf8String(Value, num);
+                    message = ReadUtf8String(Value, messageLength);
                 }
                 catch
                 {
@@ -125,7 +125,7 @@ namespace NorvoBex.PELTAVIA
                 // managed allocator.
                 NetcaYSTCloudKeyFreeMemory(Value);
             }
-            return str;
+            return message;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -145,10 +145,10 @@ namespace NorvoBex.PELTAVIA
 
             int mountResult;
             IntPtr pwzErrInfo;
-            int num2;
+            int errInfoLength;
             // The byte count is passed explicitly, so the UTF-8 buffer carries no terminating
             // zero.
-            mountResult = NetcaYSTInterop.NetcaYSTMountAllCloudKeyWithNoLogin(bytes, bytes.Length, out pwzErrInfo, out num2);
+            mountResult = NetcaYSTInterop.NetcaYSTMountAllCloudKeyWithNoLogin(bytes, bytes.Length, out pwzErrInfo, out errInfoLength);
             // Any result other than 1 is a failure; the service's own message becomes the
             // exception text.
             if (1 != mountResult)

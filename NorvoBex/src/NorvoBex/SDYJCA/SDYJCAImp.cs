@@ -291,30 +291,30 @@ namespace NorvoBex.SDYJCA
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
-            str.AppendLine("var istrue = false;var istrue1= '';");
-            str.AppendLine("function SignInit(){if(!istrue){istrue=$$('CryptoAgent').SelectCertificate('','','');if(!istrue){ThrowEx('初始化签名证书失败！！');}}}");
-            str.AppendLine("function EncryInit(){if(istrue1==''){istrue1=$$('CryptoAgent').SelectEncryptCertificate('','','');if(istrue1==''){ThrowEx('初始化加密证书失败！！');}}}");
-            str.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ SignInit();EncryInit();return true; }catch(ex){ThrowEx('请使用IE浏览器，插入激活CA锁并确保驱动已正确安装！');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('SerialNumber');$$('[PID]SN').value=rtn;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cn = getComName();$$('[PID]CN').value=cn; return cn;}catch(ex){ThrowEx('读取使用者名称出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignCert = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertContent');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.EncCert = function () {try{ var rtn = $$('CryptoAgent').GetEncryptCertInfo('CertContent'); $$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = $$('CryptoAgent').GetDevKeyNumInfo();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var rtn = $$('KG_HADR_FACE').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertTimeOut');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData;SignInit();var rtn = $$('CryptoAgent').SignMsgPKCS7(OrgData);if(rtn == undefined) rtn = '';$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{return $$('CryptoAgent').VerifyMsgSignaturePKCS7Attached(SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
-            str.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();var cert = $$('CryptoAgent').GetEncryptCertInfo('CertContent');return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,cert);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
-            str.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{EncryInit(); var rtn = $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData);if(rtn == undefined) rtn = '';return rtn;}catch(ex){ThrowEx('解密过程出现异常，可能的原因：');}}");
-            str.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('CryptoAgent').GetSignCertInfo('IssuerDN');}");
-            str.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) {try{if(pwd==''|| pwd == null){ return 0;}var rtn = $$('CryptoAgent').verifyPIN(pwd);if(rtn){return 1;}return 0;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
+            script.AppendLine("var istrue = false;var istrue1= '';");
+            script.AppendLine("function SignInit(){if(!istrue){istrue=$$('CryptoAgent').SelectCertificate('','','');if(!istrue){ThrowEx('初始化签名证书失败！！');}}}");
+            script.AppendLine("function EncryInit(){if(istrue1==''){istrue1=$$('CryptoAgent').SelectEncryptCertificate('','','');if(istrue1==''){ThrowEx('初始化加密证书失败！！');}}}");
+            script.AppendLine("EpCaObj.prototype.InitClientCert = function () { try{ SignInit();EncryInit();return true; }catch(ex){ThrowEx('请使用IE浏览器，插入激活CA锁并确保驱动已正确安装！');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertSN = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('SerialNumber');$$('[PID]SN').value=rtn;return rtn;}catch(ex){ThrowEx('读取证书序列号信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.ClientSignCertCN = function () {try{ var cn = getComName();$$('[PID]CN').value=cn; return cn;}catch(ex){ThrowEx('读取使用者名称出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignCert = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertContent');$$('[PID]PublicKey').value=rtn; return rtn;}catch(ex){ThrowEx('读取使用者信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.EncCert = function () {try{ var rtn = $$('CryptoAgent').GetEncryptCertInfo('CertContent'); $$('[PID]EPublicKey').value=rtn; return rtn; }catch(ex){ThrowEx('读取加密证书信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.DeviceNum = function () {try{ var rtn = $$('CryptoAgent').GetDevKeyNumInfo();$$('[PID]DeviceNum').value=rtn; return rtn;}catch(ex){ThrowEx('读取设备唯一标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertSubjectKeyID = function () {try{ $$('[PID]CK').value='';return '';}catch(ex){ThrowEx('读取使用者密钥标识符信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.QianZhangInfo = function () {try{var rtn = $$('KG_HADR_FACE').ReadSignature();$$('[PID]QZ').value=rtn; return rtn;}catch(ex){ThrowEx('读取签章信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.CertYouXiaoQi = function () {try{ var rtn = $$('CryptoAgent').GetSignCertInfo('CertTimeOut');$$('[PID]YXQ').value=rtn; return rtn;}catch(ex){ThrowEx('读取有效期信息出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.SignData = function (OrgData) {try{ $$('[PID]OrgData').value=OrgData;SignInit();var rtn = $$('CryptoAgent').SignMsgPKCS7(OrgData);if(rtn == undefined) rtn = '';$$('[PID]DS').value=rtn; return rtn;}catch(ex){ThrowEx('数据签名出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.VerifyData = function (OrgData, SingCerInfo, SinInfo) {try{return $$('CryptoAgent').VerifyMsgSignaturePKCS7Attached(SinInfo);}catch(ex){ThrowEx('数据验签出现异常!');}}");
+            script.AppendLine("EpCaObj.prototype.Encrypt = function (OrgData) {try{ EncryInit();var cert = $$('CryptoAgent').GetEncryptCertInfo('CertContent');return $$('CryptoAgent').EncryptMsgCMSEnvelopeEx(OrgData,cert);}catch(ex){ThrowEx('加密出现异常，请检查锁是否插好!');}}");
+            script.AppendLine("EpCaObj.prototype.Decrypt = function (JiaMiData) {try{EncryInit(); var rtn = $$('CryptoAgent').DecryptMsgCMSEnvelopeEx(JiaMiData);if(rtn == undefined) rtn = '';return rtn;}catch(ex){ThrowEx('解密过程出现异常，可能的原因：');}}");
+            script.AppendLine("EpCaObj.prototype.Bfjg = function () {return $$('CryptoAgent').GetSignCertInfo('IssuerDN');}");
+            script.AppendLine("EpCaObj.prototype.CheckPin = function (pwd) {try{if(pwd==''|| pwd == null){ return 0;}var rtn = $$('CryptoAgent').verifyPIN(pwd);if(rtn){return 1;}return 0;}catch(ex){ThrowEx('密码缓存异常，请检查锁是否插好!');}}");
 
-            str.AppendLine("function getComName() { try { var CompanyName=''; var CompanyName1=''; var SubjectDN=''; var InfoContent = $$('CryptoAgent').GetSignCertInfo('IssuerDN'); var InfoContentDN = $$('CryptoAgent').GetSignCertInfo('SubjectDN'); if(!InfoContent&&!InfoContentDN) { return; } if( InfoContent.indexOf('CFCA')!=-1) { if(InfoContentDN.indexOf('|') != -1) { SubjectDN = InfoContentDN.split('@') ; CompanyName1 = SubjectDN[1]; CompanyName1 = CompanyName1.split('|')[0]; CompanyName = CompanyName1.substr(1); } else { SubjectDN = InfoContentDN.split('@') ; CompanyName = SubjectDN[1]; }}return CompanyName;}catch(e){ var errorDesc = $$('CryptoAgent').GetLastErrorDesc();alert(errorDesc);}}");
+            script.AppendLine("function getComName() { try { var CompanyName=''; var CompanyName1=''; var SubjectDN=''; var InfoContent = $$('CryptoAgent').GetSignCertInfo('IssuerDN'); var InfoContentDN = $$('CryptoAgent').GetSignCertInfo('SubjectDN'); if(!InfoContent&&!InfoContentDN) { return; } if( InfoContent.indexOf('CFCA')!=-1) { if(InfoContentDN.indexOf('|') != -1) { SubjectDN = InfoContentDN.split('@') ; CompanyName1 = SubjectDN[1]; CompanyName1 = CompanyName1.split('|')[0]; CompanyName = CompanyName1.substr(1); } else { SubjectDN = InfoContentDN.split('@') ; CompanyName = SubjectDN[1]; }}return CompanyName;}catch(e){ var errorDesc = $$('CryptoAgent').GetLastErrorDesc();alert(errorDesc);}}");
 
-            return str;
+            return script;
         }
 
         /// <summary>
@@ -323,11 +323,11 @@ namespace NorvoBex.SDYJCA
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("<object classid='clsid:E26F6F19-7CA8-4992-9BAA-040899E1C474' width='0' height='0' id='CryptoAgent' ></object>");
-            str.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
-            str.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG_HADR_FACE'></object>");
-            return str;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("<object classid='clsid:E26F6F19-7CA8-4992-9BAA-040899E1C474' width='0' height='0' id='CryptoAgent' ></object>");
+            script.AppendLine("<object classid='clsid:E5C44C76-610A-4C1F-9083-6CE933E3DC1D' width='0' height='0' id='pObj' ></object>");
+            script.AppendLine("<object classid='clsid:101718EA-1CBC-41F4-9198-3E365FF77EA8' width='0' height='0' id='KG_HADR_FACE'></object>");
+            return script;
         }
 
         #endregion
@@ -346,8 +346,8 @@ namespace NorvoBex.SDYJCA
         /// <returns></returns>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
 
         public override string ZhengShuType()

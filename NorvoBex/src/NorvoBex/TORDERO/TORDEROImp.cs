@@ -347,12 +347,12 @@ namespace NorvoBex.TORDERO
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The ids 'CFAx' and 'CAx' must match the $$('...') lookups in EpClientJS. The 'CAx'
             // CLSID is the same component that CAInit creates on the server side.
-            str.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx' ></object>");
-            str.AppendLine("<object classid='clsid:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='CAx' ></object>");
-            return str;
+            script.AppendLine("<object classid='clsid:172D96D5-E22E-4029-81FB-B9294A899AFA' height='0' width='0' id='CFAx' ></object>");
+            script.AppendLine("<object classid='clsid:42C168BC-7070-4734-8877-DA5C3447E7E2' width='0' height='0' id='CAx' ></object>");
+            return script;
         }
         
         /// <summary>
@@ -360,9 +360,9 @@ namespace NorvoBex.TORDERO
         /// </summary>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
-            return str;
+            return script;
         }
 
         public override string EpClientAxdName()

@@ -439,11 +439,11 @@ namespace NorvoBex.JLAXCA
                 try
                 {
                     ShowLog("\tJLAXCA使用软证书加密");
-                    string str = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                    str = str.Replace("\r", "").Replace("\n", "");
+                    string certBase64 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                    certBase64 = certBase64.Replace("\r", "").Replace("\n", "");
                     if (doValidateCer())
                     {
-                        JITComVCTKEx.GetType().InvokeMember("SetCertByBase64", BindingFlags.InvokeMethod, null, JITComVCTKEx, new object[] { str }).ToString();
+                        JITComVCTKEx.GetType().InvokeMember("SetCertByBase64", BindingFlags.InvokeMethod, null, JITComVCTKEx, new object[] { certBase64 }).ToString();
 
                         errorcode = JITComVCTKEx.GetType().InvokeMember("GetErrorCode", BindingFlags.InvokeMethod, null, JITComVCTKEx, null).ToString();
                         if (errorcode != "0")

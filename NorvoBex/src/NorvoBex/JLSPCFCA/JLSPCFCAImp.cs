@@ -94,7 +94,7 @@ namespace NorvoBex.JLSPCFCA
         {
             try
             {
-                string str = signx.GetType().InvokeMember("ESSGetCertItemInfo", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { signCert, 2 }).ToString();
+                string certItemInfo = signx.GetType().InvokeMember("ESSGetCertItemInfo", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { signCert, 2 }).ToString();
                 // When the issuer text contains "CFCA", the unit name is taken from the third
                 // '@'-separated field; otherwise from the second. A value with fewer fields throws
                 // IndexOutOfRangeException, which the catch below turns into an empty string.
@@ -102,9 +102,9 @@ namespace NorvoBex.JLSPCFCA
                 {
                     // The browser-side ClientSignCertCN also takes index 2, so the two sides agree
                     // only for CFCA-issued certificates.
-                    return str.Split('@')[2];
+                    return certItemInfo.Split('@')[2];
                 }
-                return str.Split('@')[1];
+                return certItemInfo.Split('@')[1];
             }
             catch (Exception ex)
             {
@@ -286,7 +286,7 @@ namespace NorvoBex.JLSPCFCA
         /// <returns></returns>
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            string str;
+            string envelope;
             try
             {
                 // A path that does not exist, including null or empty, falls through to encrypting
@@ -304,21 +304,21 @@ namespace NorvoBex.JLSPCFCA
                     // replace above, so each is removed separately.
                     cer = cer.Replace("\r", "");
                     cer = cer.Replace("\n", "");
-                    str = signx.GetType().InvokeMember("ESSEnvelopEncData", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { strData, cer, 0 }).ToString();
+                    envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { strData, cer, 0 }).ToString();
                 }
                 else
                 {
                     ShowLog(@"	JLSPCFCA使用CA锁加密");
                     string enCert = signx.GetType().InvokeMember("ESSEncCert", System.Reflection.BindingFlags.InvokeMethod, null, signx, null).ToString();
-                    str = signx.GetType().InvokeMember("ESSEnvelopEncData", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { strData, enCert, 0 }).ToString();
+                    envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", System.Reflection.BindingFlags.InvokeMethod, null, signx, new object[] { strData, enCert, 0 }).ToString();
                 }
             }
             catch (Exception ex)
             {
                 WriteLog(CABase.LogLevel.Error, "JLSPCFCA加密异常：" + ex.Message + Environment.NewLine + "JLSPCFCA错误堆栈为：" + ex.StackTrace);
-                str = "";
+                envelope = "";
             }
-            return str;
+            return envelope;
         }
 
         /// <summary>

@@ -247,8 +247,8 @@ namespace NorvoBex.JSSEPCA
                 {
                     InitSignCer();
                 }
-                string str = SignCer.OrganizationCode;
-                return str;
+                string orgCode = SignCer.OrganizationCode;
+                return orgCode;
             }
             catch (Exception e)
             {
@@ -265,8 +265,8 @@ namespace NorvoBex.JSSEPCA
                 {
                     InitSignCer();
                 }
-                string str = SignCer.Content;
-                return str;
+                string certContent = SignCer.Content;
+                return certContent;
             }
             catch (Exception e)
             {

@@ -616,8 +616,8 @@ namespace NorvoBex.LANRIRIO
             StringBuilder sb2 = new StringBuilder();
             // The script path is built from the application root, so the page only works inside a
             // live HTTP request.
-            string str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            sb2.AppendLine("<script type=\"text/javascript\" src=\"" + str + "JavaScript/getcertinfo.js\"></script>");
+            string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            sb2.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "JavaScript/getcertinfo.js\"></script>");
             return sb2;
 
         }

@@ -595,10 +595,10 @@ namespace NorvoBex.MELRITEC
             {
                 certx = new CertXClass();
 
-                string str = certx.Alvorio_GetDevSN(0).ToString();
+                string deviceSN = certx.Alvorio_GetDevSN(0).ToString();
                 // An empty serial number is returned as "" rather than treated as an error.
-                if (!string.IsNullOrEmpty(str))
-                    return str;
+                if (!string.IsNullOrEmpty(deviceSN))
+                    return deviceSN;
                 else
                     return "";
             }

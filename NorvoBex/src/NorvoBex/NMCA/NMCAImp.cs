@@ -382,9 +382,9 @@ namespace NorvoBex.NMCA
                 axsecurity1.EndInit();
                 // Argument 4 is the same one the script's DeviceNum function passes to ReadSerial,
                 // so both return the same serial.
-                string str = axsecurity1.ReadSerial(4);
+                string serial = axsecurity1.ReadSerial(4);
                 axsecurity1.Dispose();
-                return str;
+                return serial;
             }
             catch (Exception E)
             {

@@ -333,8 +333,8 @@ namespace NorvoBex.NXXBCA
             try
             {
                 string signature = "<AisinoSignature><Signature>" + StrDs + "</Signature><Certificate>" + strCer + "</Certificate></AisinoSignature>";
-                var str = eCert.GetType().InvokeMember("Verify", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { signature, strOrgData }).ToString();
-                if(str=="0")
+                var verifyResult = eCert.GetType().InvokeMember("Verify", System.Reflection.BindingFlags.InvokeMethod, null, eCert, new object[] { signature, strOrgData }).ToString();
+                if(verifyResult=="0")
                     return "1";
                 return "0";
             }

@@ -128,27 +128,27 @@ namespace NorvoBex.QHCA
 
         public override string GetCertDN(string WhichDN)
         {
-            string str = "";
+            string certInfo = "";
             string str1;
             try
             {
                 if (Convert.ToInt32(this.JSReadInfo.GetType().InvokeMember("gtGetCertInfo", BindingFlags.InvokeMethod, null, this.JSReadInfo, new object[] { 1 })) == 0)
                 {
-                    str = this.JSReadInfo.GetType().InvokeMember("CertInfo", BindingFlags.GetProperty, null, this.JSReadInfo, null).ToString();
+                    certInfo = this.JSReadInfo.GetType().InvokeMember("CertInfo", BindingFlags.GetProperty, null, this.JSReadInfo, null).ToString();
                     if (!string.IsNullOrEmpty(WhichDN))
                     {
-                        int position = str.IndexOf(WhichDN);
+                        int position = certInfo.IndexOf(WhichDN);
                         if (position >= 0)
                         {
-                            str = str.Substring(position + WhichDN.Length);
-                            position = str.IndexOf(",");
+                            certInfo = certInfo.Substring(position + WhichDN.Length);
+                            position = certInfo.IndexOf(",");
                             if (position > 1)
                             {
-                                str = str.Substring(0, position);
+                                certInfo = certInfo.Substring(0, position);
                             }
                         }
                     }
-                    return str;
+                    return certInfo;
                 }
                 else
                 {
@@ -180,7 +180,7 @@ namespace NorvoBex.QHCA
 
         public override string SignData(string strData, short nDigest)
         {
-            string str;
+            string signature;
             try
             {
                 this.JSsign.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JSsign, new object[] { 0 });
@@ -196,14 +196,14 @@ namespace NorvoBex.QHCA
             catch (Exception exception)
             {
                 this.ShowLog(string.Concat(new string[] { "QHCA签名异常：", exception.Message, Environment.NewLine, "QHCA错误堆栈为：", exception.StackTrace, "签名原文：", strData }));
-                str = "";
+                signature = "";
             }
-            return str;
+            return signature;
         }
 
         public override string DataVerify(string strOrgData, string strCer, string StrDs, short nDigest, string strAddress, short intPort, short intSerVerify)
         {
-            string str;
+            string verifyResult;
             try
             {
                 if (Convert.ToInt32(this.JSverify.GetType().InvokeMember("gtVerifySignatrue", BindingFlags.InvokeMethod, null, this.JSverify, new object[] { strOrgData, strCer, StrDs, 1 })) == 0)
@@ -218,9 +218,9 @@ namespace NorvoBex.QHCA
             catch (Exception exception)
             {
                 this.ShowLog(string.Concat(new string[] { "QHCA验签异常：", exception.Message, Environment.NewLine, "QHCA错误堆栈为：", exception.StackTrace, "验签原文：", strOrgData, "验签签名证书公钥：", strCer, "验签签名值：", StrDs }));
-                str = "0";
+                verifyResult = "0";
             }
-            return str;
+            return verifyResult;
         }
 
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
@@ -270,7 +270,7 @@ namespace NorvoBex.QHCA
 
         public override string GetEncryptSK(string strData, string strCertPath)
         {
-            string str;
+            string encryptedKey;
             if (File.Exists(strCertPath))
             {
                 this.ShowLog("\tQHCA使用软证书加密");
@@ -296,9 +296,9 @@ namespace NorvoBex.QHCA
                 catch (Exception exception)
                 {
                     this.ShowLog(string.Concat(new string[] { "QHCA证书公钥加密异常：", exception.Message, Environment.NewLine, "QHCA错误堆栈为：", exception.StackTrace }));
-                    str = "";
+                    encryptedKey = "";
                 }
-                return str;
+                return encryptedKey;
             }
             this.ShowLog("\tQHCA使用CA锁加密");
             try
@@ -307,43 +307,43 @@ namespace NorvoBex.QHCA
                 this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { strData });
                 if (Convert.ToInt64(this.JsEnDecrypt.GetType().InvokeMember("gtEncryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null)) == 0L)
                 {
-                    str = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString().ToString();
+                    encryptedKey = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString().ToString();
                 }
                 else
                 {
-                    str = "";
+                    encryptedKey = "";
                 }
             }
             catch (Exception exception1)
             {
                 this.ShowLog(string.Concat(new string[] { "QHCA读Key加密异常：", exception1.Message, Environment.NewLine, "QHCA错误堆栈为：", exception1.StackTrace }));
-                str = "";
+                encryptedKey = "";
             }
-            return str;
+            return encryptedKey;
         }
 
         public override string GetDecryptSK(string strData)
         {
-            string str;
+            string decryptedKey;
             try
             {
                 this.JsEnDecrypt.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { 0 });
                 this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.SetProperty, null, this.JsEnDecrypt, new object[] { strData });
                 if (Convert.ToInt64(this.JsEnDecrypt.GetType().InvokeMember("gtDecryptSessionKey", BindingFlags.InvokeMethod, null, this.JsEnDecrypt, null)) == 0L)
                 {
-                    str = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString();
+                    decryptedKey = this.JsEnDecrypt.GetType().InvokeMember("B64SessionKey", BindingFlags.GetProperty, null, this.JsEnDecrypt, null).ToString();
                 }
                 else
                 {
-                    str = "";
+                    decryptedKey = "";
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog(string.Concat(new string[] { "QHCA数据解密异常：", exception.Message, Environment.NewLine, "QHCA错误堆栈为：", exception.StackTrace }));
-                str = "";
+                decryptedKey = "";
             }
-            return str;
+            return decryptedKey;
         }
 
         public override StringBuilder EpClientJS()

@@ -690,8 +690,8 @@ namespace NorvoBex.QHEPHTCA
         {
             try
             {
-                string str = new HSICCERTXLib.CertXClass().Alvorio_GetDevSN(0).ToString();
-                return str;
+                string deviceSN = new HSICCERTXLib.CertXClass().Alvorio_GetDevSN(0).ToString();
+                return deviceSN;
             }
             catch (Exception ex)
             {
@@ -730,8 +730,8 @@ namespace NorvoBex.QHEPHTCA
         {
             try
             {
-                string str = new HSICCERTXLib.CertXClass().Alvorio_GetDevCompany(0).ToString();
-                return str;
+                string devCompany = new HSICCERTXLib.CertXClass().Alvorio_GetDevCompany(0).ToString();
+                return devCompany;
             }
             catch (Exception ex)
             {

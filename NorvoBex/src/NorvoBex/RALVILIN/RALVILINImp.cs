@@ -74,13 +74,13 @@ namespace NorvoBex.RALVILIN
         {
             try
             {
-                object str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
+                object certSN = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
                     System.Reflection.BindingFlags.InvokeMethod,
                     null, CryptoAgent, new object[] { "SerialNumber" });
 
-                if (!string.IsNullOrEmpty(str.ToString()))
+                if (!string.IsNullOrEmpty(certSN.ToString()))
                 {
-                    return str.ToString();
+                    return certSN.ToString();
                 }
                 else
                 {

@@ -726,11 +726,11 @@ namespace NorvoBex.SCGANCA
 
 
                 // No license is registered before reading here, unlike GetDeviceNumWithLic.
-                string str = axOcxToChen1.ReadSerial(4);
+                string serial = axOcxToChen1.ReadSerial(4);
                 axOcxToChen1.Dispose();
-                if (str != null)
+                if (serial != null)
                 {
-                    return str;
+                    return serial;
                 }
                 else
                 {

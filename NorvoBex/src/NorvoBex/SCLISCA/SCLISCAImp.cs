@@ -318,9 +318,9 @@ namespace NorvoBex.SCLISCA
                 Form frm = new Form();
                 frm.Controls.Add(odKey);
                 initializer.EndInit();
-                string str = odKey.ReadSerial(4);
+                string serial = odKey.ReadSerial(4);
                 odKey.Dispose();
-                return str;
+                return serial;
             }catch(Exception ex)
             {
                 WriteLog(LogLevel.Error, "SCLISCA驱动获取硬件介质号异常：" + ex.Message + Environment.NewLine + "SCLISCA错误堆栈为：" + ex.StackTrace);

@@ -554,13 +554,13 @@ namespace NorvoBex.SDDYCA
                 ((System.ComponentModel.ISupportInitialize)(AxOcxToChen1)).EndInit();
                 // No license is added before reading here, unlike GetDeviceNumWithLic. A null
                 // serial becomes "".
-                String str = AxOcxToChen1.ReadSerial(4);
+                String serial = AxOcxToChen1.ReadSerial(4);
                 AxOcxToChen1.Dispose();
-                if (str == null)
+                if (serial == null)
                 {
-                    str = "";
+                    serial = "";
                 }
-                return str;
+                return serial;
             }
             catch (Exception e)
             {

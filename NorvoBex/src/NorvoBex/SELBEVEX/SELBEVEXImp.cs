@@ -156,8 +156,8 @@ namespace NorvoBex.SELBEVEX
                 // nDigest is not used, and the arguments after the certificate are always 0 and 1.
                 // The signing certificate is read from the key on every call. Any failure,
                 // including a missing key, returns "".
-                string str = signx.GetType().InvokeMember("ESSSignData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, strCer, 0, 1 }).ToString();
-                return str;
+                string signature = signx.GetType().InvokeMember("ESSSignData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, strCer, 0, 1 }).ToString();
+                return signature;
             }
             catch (Exception e)
             {
@@ -241,8 +241,8 @@ namespace NorvoBex.SELBEVEX
                 cert = cert.Replace("\n", "");
                 try
                 {
-                    string str = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
-                    ret = str;
+                    string envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
+                    ret = envelope;
                 }
                 catch (Exception e)
                 {
@@ -256,8 +256,8 @@ namespace NorvoBex.SELBEVEX
                 try
                 {
                     var cert = signx.GetType().InvokeMember("ESSEncCert", BindingFlags.InvokeMethod, null, signx, null).ToString();
-                    string str = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
-                    ret = str;
+                    string envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
+                    ret = envelope;
                 }
                 catch (Exception e)
                 {
@@ -274,8 +274,8 @@ namespace NorvoBex.SELBEVEX
             {
                 // Any failure returns "", which looks the same as a successful decryption to empty
                 // text.
-                string str = signx.GetType().InvokeMember("ESSEnvelopDecData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, 0 }).ToString();
-                return str;
+                string decrypted = signx.GetType().InvokeMember("ESSEnvelopDecData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, 0 }).ToString();
+                return decrypted;
             }
             catch (Exception e)
             {

@@ -489,14 +489,14 @@ namespace NorvoBex.SXNCA
 
                 ocx.EndInit();
 
-                string str = ocx.ReadSerial(4);
+                string serial = ocx.ReadSerial(4);
                 ocx.Dispose();
                 // A null serial is normalised to "" so callers always receive a string.
-                if (str == null)
+                if (serial == null)
                 {
-                    str = "";
+                    serial = "";
                 }
-                return str;
+                return serial;
             }
             catch (Exception E)
             {

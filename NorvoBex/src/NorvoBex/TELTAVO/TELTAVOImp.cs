@@ -681,8 +681,8 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
             try
             {
                 CertXClass certx = new CertXClass();
-                string str = certx.Alvorio_GetDevSN(0).ToString();
-                return str;
+                string deviceSN = certx.Alvorio_GetDevSN(0).ToString();
+                return deviceSN;
             }
             catch (Exception e)
             {

@@ -222,14 +222,14 @@ namespace NorvoBex.WELRIRIA
                 // example, "Acme Ltd(12)" becomes "Acme Ltd". Because (.+) is greedy, only the
                 // last "(digits)" group is removed: "A(1)B(2)" becomes "A(1)B". A name without
                 // such a group is returned unchanged.
-                string str = SignCer.FriendlyName;
+                string friendlyName = SignCer.FriendlyName;
                 Regex myReg = new Regex(@"(.+)(\(\d+\))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                MatchCollection myMC = myReg.Matches(str);
+                MatchCollection myMC = myReg.Matches(friendlyName);
                 if (myMC.Count > 0)
                 {
-                    str = myMC[0].Groups[1].Value;
+                    friendlyName = myMC[0].Groups[1].Value;
                 }
-                return str;
+                return friendlyName;
             }
             catch (Exception ex)
             {
@@ -523,12 +523,12 @@ namespace NorvoBex.WELRIRIA
                 }
                 // EnvOpen returns base64 text. An empty result is passed through as an empty
                 // string before decoding, so Convert.FromBase64String never sees it.
-                var str = EncCer.EnvOpen(strData);
-                if (string.IsNullOrEmpty(str))
+                var decrypted = EncCer.EnvOpen(strData);
+                if (string.IsNullOrEmpty(decrypted))
                 {
                     return "";
                 }
-                byte[] outstr = Convert.FromBase64String(str);
+                byte[] outstr = Convert.FromBase64String(decrypted);
                 // The plaintext is assumed to be UTF-8. Malformed base64 throws and is reported as
                 // an empty string.
                 result = Encoding.UTF8.GetString(outstr);

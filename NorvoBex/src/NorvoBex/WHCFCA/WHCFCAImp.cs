@@ -112,8 +112,8 @@ namespace NorvoBex.WHCFCA
         {
             try
             {
-                String str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertTimeOut" }).ToString();
-                return str;
+                String certTimeOut = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertTimeOut" }).ToString();
+                return certTimeOut;
             }
             catch (System.Exception ex)
             {
@@ -126,8 +126,8 @@ namespace NorvoBex.WHCFCA
         {
             try
             {
-                String str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" }).ToString();
-                return str;
+                String issuerDN = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" }).ToString();
+                return issuerDN;
             }
             catch (System.Exception ex)
             {
@@ -140,8 +140,8 @@ namespace NorvoBex.WHCFCA
         {
             try
             {
-                String str = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" }).ToString();
-                return str;
+                String certContent = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" }).ToString();
+                return certContent;
             }
             catch (System.Exception ex)
             {
@@ -198,8 +198,8 @@ namespace NorvoBex.WHCFCA
         {
             try
             {
-                String str = CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" }).ToString();
-                return str;
+                String encCertContent = CryptoAgent.GetType().InvokeMember("GetEncryptCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CertContent" }).ToString();
+                return encCertContent;
             }
             catch (System.Exception ex)
             {

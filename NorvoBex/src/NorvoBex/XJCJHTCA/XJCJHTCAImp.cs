@@ -473,8 +473,8 @@ namespace NorvoBex.XJCJHTCA
             try
             {
                 InitEncCer();
-                string str = EncCer.PrivateDecrypt(strData);
-                return str;
+                string decrypted = EncCer.PrivateDecrypt(strData);
+                return decrypted;
             }
             catch (Exception exp)
             {

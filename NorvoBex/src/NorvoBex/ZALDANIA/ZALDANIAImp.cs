@@ -132,12 +132,12 @@ namespace NorvoBex.ZALDANIA
             {
                 if (null == SignCer)
                     InitSignCer();
-                string str = SignCer.FriendlyName;
+                string friendlyName = SignCer.FriendlyName;
                 Regex reg = new Regex(@"(.+)(\(\d+\))", RegexOptions.Compiled | RegexOptions.IgnoreCase);
-                MatchCollection mc = reg.Matches(str);
+                MatchCollection mc = reg.Matches(friendlyName);
                 if (mc.Count > 0)
-                    str = mc[0].Groups[1].Value;
-                return str;
+                    friendlyName = mc[0].Groups[1].Value;
+                return friendlyName;
             }
             catch (Exception ex)
             {

@@ -40,8 +40,8 @@ namespace NorvoBex.MIRIDEX
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                TCSafeTool = Activator.CreateInstance(type);
+                Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 return 1;
             }
             catch (Exception e1)
@@ -367,8 +367,8 @@ namespace NorvoBex.MIRIDEX
             {
                 if (TCSafeTool == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                    TCSafeTool = Activator.CreateInstance(type);
+                    Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                    TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 }
                 init("GGZY", 0, "");
 
@@ -660,8 +660,8 @@ namespace NorvoBex.MIRIDEX
             object previous = TCSafeTool;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                TCSafeTool = Activator.CreateInstance(type);
+                Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 TCSafeTool.GetType().InvokeMember("KS_SetProv",
                     System.Reflection.BindingFlags.InvokeMethod, null, TCSafeTool,
                         new object[] { "GGZY", 0, "" });
@@ -690,8 +690,8 @@ namespace NorvoBex.MIRIDEX
             object previous = TCSafeTool;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                TCSafeTool = Activator.CreateInstance(type);
+                Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 if (string.IsNullOrEmpty(strPwd))
                 {
                     return 0;

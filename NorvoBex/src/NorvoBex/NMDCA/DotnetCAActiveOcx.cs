@@ -92,8 +92,8 @@ namespace NorvoBex.NMDCA
             {
                 // The class ID matches the 'CAx' object tag emitted by EpClientObj, so the server
                 // side and the browser script drive the same control.
-                Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                CAx = Activator.CreateInstance(type);
+                Type caxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                CAx = Activator.CreateInstance(caxType);
                 // Returns 1 on success and 0 on failure; every other member reaches CAx without a
                 // null check, so after a 0 or after CAClose their calls throw and land in their
                 // own catch blocks.

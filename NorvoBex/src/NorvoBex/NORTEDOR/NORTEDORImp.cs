@@ -57,8 +57,8 @@ namespace NorvoBex.NORTEDOR
             {
                 // The CLSID must match the classid of the GDCACom object tag emitted by
                 // EpClientObj, so that server code and page script drive the same control.
-                Type type = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
-                this.GDCACom = Activator.CreateInstance(type);
+                Type gdcaComType = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
+                this.GDCACom = Activator.CreateInstance(gdcaComType);
                 return 1;
             }
             catch (Exception ex)

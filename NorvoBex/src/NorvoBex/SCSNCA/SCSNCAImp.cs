@@ -345,8 +345,8 @@ namespace NorvoBex.SCSNCA
             // class is not registered, CreateInstance throws to the caller.
             if (g_clsCFVerify == null)
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
-                g_clsCFVerify = Activator.CreateInstance(type);
+                Type cfVerifyType = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
+                g_clsCFVerify = Activator.CreateInstance(cfVerifyType);
             }
             retVal = g_clsCFVerify.GetType().InvokeMember("DataVerify",
                                                   BindingFlags.InvokeMethod,

@@ -38,8 +38,8 @@ namespace NorvoBex.SDDZCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("F8119DB1-73CB-49F7-8559-2B5EDD869D2A"));
-                g_clsGALNEVO = Activator.CreateInstance(type);
+                Type galnevoType = Type.GetTypeFromCLSID(new Guid("F8119DB1-73CB-49F7-8559-2B5EDD869D2A"));
+                g_clsGALNEVO = Activator.CreateInstance(galnevoType);
                 return 1;
             }
             catch (Exception e)
@@ -231,8 +231,8 @@ namespace NorvoBex.SDDZCA
             {
                 // A new instance is created for every call, so this path does not depend on CAInit
                 // or ClientID.
-                Type type = Type.GetTypeFromCLSID(new Guid("3F941378-BF91-48AE-A86F-AD05009D8D58"));
-                object clsCAObject = Activator.CreateInstance(type);
+                Type caObjectType = Type.GetTypeFromCLSID(new Guid("3F941378-BF91-48AE-A86F-AD05009D8D58"));
+                object clsCAObject = Activator.CreateInstance(caObjectType);
                 object bRtn3 = clsCAObject.GetType().InvokeMember("SOF_VerifySignedData",
                             BindingFlags.InvokeMethod,
                             null,

@@ -34,8 +34,8 @@ namespace NorvoBex.SELBEVEX
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                signx = Activator.CreateInstance(type);
+                Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)
@@ -193,8 +193,8 @@ namespace NorvoBex.SELBEVEX
                 // not run or CAClose has cleared it, so it can be called without a prior CAInit.
                 if (signx == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                    signx = Activator.CreateInstance(type);
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                    signx = Activator.CreateInstance(signxType);
                 }
                 bool success = Convert.ToBoolean(signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx, new object[] { OrgDate, Ds, 0 }));
                 // Success is reported as "0" and failure as "1" here, the reverse of DataVerify.

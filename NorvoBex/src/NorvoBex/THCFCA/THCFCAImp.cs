@@ -43,9 +43,9 @@ namespace NorvoBex.THCFCA
             try
             {
                 //动态加载Type类型
-                Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
 
-                signx = Activator.CreateInstance(type);
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)

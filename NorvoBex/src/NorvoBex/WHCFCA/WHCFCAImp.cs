@@ -30,8 +30,8 @@ namespace NorvoBex.WHCFCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
-                CryptoAgent = Activator.CreateInstance(type);
+                Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
+                CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 CryptoAgent.GetType().InvokeMember("SetSM2CSPList", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CFCA FOR UKEY CSP v1.1.0" });
                 if (!Istrue)
                 {
@@ -355,8 +355,8 @@ namespace NorvoBex.WHCFCA
             Object CryptoAgent = null;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
-                CryptoAgent = Activator.CreateInstance(type);
+                Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
+                CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 CryptoAgent.GetType().InvokeMember("SetSM2CSPList", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "CFCA FOR UKEY CSP v1.1.0" });
                 if (!Istrue)
                 {

@@ -63,8 +63,8 @@ namespace NorvoBex.ZALLENEX
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
-                certs_obj = Activator.CreateInstance(type);
+                Type certsObjType = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
+                certs_obj = Activator.CreateInstance(certsObjType);
                 return 1;
             }
             catch (Exception ex)
@@ -937,8 +937,8 @@ namespace NorvoBex.ZALLENEX
         /// <returns>0=正确，1=UKey连接失败，2=PIN密码不正确</returns> 
         public override int CheckUserPin(string strPwd)
         {
-            Type type = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
-            certs_obj = Activator.CreateInstance(type);
+            Type certsObjType = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
+            certs_obj = Activator.CreateInstance(certsObjType);
             try
             {
                 strPin = strPwd;
@@ -999,8 +999,8 @@ namespace NorvoBex.ZALLENEX
             try
             {
 
-                Type type = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
-                certs_obj = Activator.CreateInstance(type);
+                Type certsObjType = Type.GetTypeFromCLSID(new Guid("18201FEF-1AC1-4900-8862-5EC6154BB307"));
+                certs_obj = Activator.CreateInstance(certsObjType);
                 certs_obj.GetType().InvokeMember("Quiet",
                              BindingFlags.SetProperty, null, certs_obj, new Object[] { 1 });
                 if (Signcert == null)

@@ -56,8 +56,8 @@ namespace NorvoBex.ZGDJCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
-                this.oSeccom = Activator.CreateInstance(type);
+                Type seccomType = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
+                this.oSeccom = Activator.CreateInstance(seccomType);
                 return 1;
             }
             catch (Exception objErr)
@@ -389,8 +389,8 @@ namespace NorvoBex.ZGDJCA
                 if (oSeccom == null)
                 {
 
-                    Type type = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
-                    oSeccom = Activator.CreateInstance(type);
+                    Type seccomType = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
+                    oSeccom = Activator.CreateInstance(seccomType);
                 }
 
                 //验证签章
@@ -698,8 +698,8 @@ namespace NorvoBex.ZGDJCA
         /// <returns></returns>
         public override string GetDeviceNum()
         {
-            Type type = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-            object xtxapp = Activator.CreateInstance(type);
+            Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+            object xtxapp = Activator.CreateInstance(xtxAppType);
 
             try
             {

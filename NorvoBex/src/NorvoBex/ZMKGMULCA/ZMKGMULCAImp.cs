@@ -34,8 +34,8 @@ namespace NorvoBex.ZMKGMULCA
             try
             {
                 //创建驱动服务类实例
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                SecCtrl = Activator.CreateInstance(type);
+                Type secCtrlType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                SecCtrl = Activator.CreateInstance(secCtrlType);
 
                 return 1;
             }
@@ -79,10 +79,10 @@ namespace NorvoBex.ZMKGMULCA
             try
             {
                 //创建驱动服务类实例
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                Type secCtrlType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
                 // This creates a new COM instance each time, replacing any earlier SecCtrl. State
                 // set up by CAInit does not survive a later InitFunc call.
-                SecCtrl = Activator.CreateInstance(type);
+                SecCtrl = Activator.CreateInstance(secCtrlType);
 
                 // KS_SetProv must succeed, returning "0", before any certificate, PIN or envelope
                 // call. Every caller that depends on the driver runs this first.
@@ -230,8 +230,8 @@ namespace NorvoBex.ZMKGMULCA
 		{
 			try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("B48B9648-E9F0-48A3-90A5-8C588CE0898F"));
-                object verifyCOM = Activator.CreateInstance(type);
+                Type verifyComType = Type.GetTypeFromCLSID(new Guid("B48B9648-E9F0-48A3-90A5-8C588CE0898F"));
+                object verifyCOM = Activator.CreateInstance(verifyComType);
                 verifyCOM.GetType().InvokeMember("ESE_InitialSession", BindingFlags.InvokeMethod, null, verifyCOM, new object[] { 2, "", "", 0, 2, "", "" });
                 verifyCOM.GetType().InvokeMember("ESE_VerifySignData", BindingFlags.InvokeMethod, null, verifyCOM, new object[] { strOrgData, "", StrDs, strCer });
                 int rvalue = Convert.ToInt32(verifyCOM.GetType().InvokeMember("ErrorCode",BindingFlags.GetProperty, null, verifyCOM, null));
@@ -254,8 +254,8 @@ namespace NorvoBex.ZMKGMULCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("B48B9648-E9F0-48A3-90A5-8C588CE0898F"));
-                object verifyCOM = Activator.CreateInstance(type);
+                Type verifyComType = Type.GetTypeFromCLSID(new Guid("B48B9648-E9F0-48A3-90A5-8C588CE0898F"));
+                object verifyCOM = Activator.CreateInstance(verifyComType);
 
                 verifyCOM.GetType().InvokeMember("ESE_InitialSession", BindingFlags.InvokeMethod, null, verifyCOM,new object[] { 2, "", "", 0, 2, "", "" });
                 verifyCOM.GetType().InvokeMember("ESE_VerifySignData", BindingFlags.InvokeMethod, null, verifyCOM, new object[] { OrgDate, "", Ds, Cer });

@@ -42,8 +42,8 @@ namespace NorvoBex.LANRIRIO
             {
                 // This CLSID must match the classid in the object tag that EpClientObj writes, so
                 // server and browser use the same control.
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
-                this.GGZYKeyOcx = Activator.CreateInstance(typeFromCLSID);
+                Type keyOcxType = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
+                this.GGZYKeyOcx = Activator.CreateInstance(keyOcxType);
                 this.flag = false;
                 this.phKey = "";    // KEY手柄类型为string类型，这里就没用CAKeyOcx定义，是以string定义
                 return 1;
@@ -634,8 +634,8 @@ namespace NorvoBex.LANRIRIO
                 #region GlobalSign改版[校验PIN码的时候只需要ca+pin,所有签名的方法需要根据pin码重新实始化ca]
                 // A new control instance is created so that the PIN check starts from a fresh
                 // session and not from a previous key handle.
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
-                this.GGZYKeyOcx = Activator.CreateInstance(typeFromCLSID);
+                Type keyOcxType = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
+                this.GGZYKeyOcx = Activator.CreateInstance(keyOcxType);
 
                 this.Ischeck = true;
                 if (this.IsCheckDev(this.Ischeck, 2))
@@ -679,8 +679,8 @@ namespace NorvoBex.LANRIRIO
 
                 // Like CheckUserPin, this recreates the control and reconnects, which drops any
                 // earlier handle and resets nothing in flag.
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
-                this.GGZYKeyOcx = Activator.CreateInstance(typeFromCLSID);
+                Type keyOcxType = Type.GetTypeFromCLSID(new Guid("D28F551F-2616-4FB0-BCC3-ED208B6FC58F"));
+                this.GGZYKeyOcx = Activator.CreateInstance(keyOcxType);
 
                 this.Ischeck = true;
                 if (this.IsCheckDev(this.Ischeck, 2))

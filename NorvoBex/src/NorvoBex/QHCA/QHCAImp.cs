@@ -30,14 +30,14 @@ namespace NorvoBex.QHCA
         {
             try
             {
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("5CFC9864-E612-41D0-B564-F7872562F5D7"));
-                this.JSReadInfo = Activator.CreateInstance(typeFromCLSID);
-                Type typeFromCLSID1 = Type.GetTypeFromCLSID(new Guid("13BAEB81-CE23-40EE-911A-04550079D820"));
-                this.JSsign = Activator.CreateInstance(typeFromCLSID1);
-                Type typeFromCLSID2 = Type.GetTypeFromCLSID(new Guid("DB61A0CF-C62F-454F-AA74-9235C8A08EDB"));
-                this.JSverify = Activator.CreateInstance(typeFromCLSID2);
-                Type typeFromCLSID3 = Type.GetTypeFromCLSID(new Guid("F11BC838-0D56-47F4-8984-99325F03B6BB"));
-                this.JsEnDecrypt = Activator.CreateInstance(typeFromCLSID3);
+                Type readInfoType = Type.GetTypeFromCLSID(new Guid("5CFC9864-E612-41D0-B564-F7872562F5D7"));
+                this.JSReadInfo = Activator.CreateInstance(readInfoType);
+                Type signType = Type.GetTypeFromCLSID(new Guid("13BAEB81-CE23-40EE-911A-04550079D820"));
+                this.JSsign = Activator.CreateInstance(signType);
+                Type verifyType = Type.GetTypeFromCLSID(new Guid("DB61A0CF-C62F-454F-AA74-9235C8A08EDB"));
+                this.JSverify = Activator.CreateInstance(verifyType);
+                Type enDecryptType = Type.GetTypeFromCLSID(new Guid("F11BC838-0D56-47F4-8984-99325F03B6BB"));
+                this.JsEnDecrypt = Activator.CreateInstance(enDecryptType);
                 return 1;
             }
             catch (Exception exception)
@@ -230,8 +230,8 @@ namespace NorvoBex.QHCA
             {
                 if (this.JSverify == null)
                 {
-                    Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("DB61A0CF-C62F-454F-AA74-9235C8A08EDB"));
-                    this.JSverify = Activator.CreateInstance(typeFromCLSID);
+                    Type verifyType = Type.GetTypeFromCLSID(new Guid("DB61A0CF-C62F-454F-AA74-9235C8A08EDB"));
+                    this.JSverify = Activator.CreateInstance(verifyType);
                 }
                 this.JSverify.GetType().InvokeMember("Debug_", BindingFlags.SetProperty, null, this.JSverify, new object[] { 0 });
                 object callResult = this.JSverify.GetType().InvokeMember("gtVerifySignatrue", BindingFlags.InvokeMethod, null, this.JSverify, new object[] { OrgDate, Cer, Ds, 1 });

@@ -46,9 +46,9 @@ namespace NorvoBex.TALVIREX
             try
             {
                 {
-                    Type typeFromProgID = Type.GetTypeFromCLSID(new Guid("80E05AD8-46F6-4A45-942E-667010B2E10B"));
+                    Type cerComType = Type.GetTypeFromCLSID(new Guid("80E05AD8-46F6-4A45-942E-667010B2E10B"));
 
-                    CerCom = Activator.CreateInstance(typeFromProgID);
+                    CerCom = Activator.CreateInstance(cerComType);
                     return 1;
                 }
 

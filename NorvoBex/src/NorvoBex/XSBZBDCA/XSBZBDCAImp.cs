@@ -402,8 +402,8 @@ internal class XSBZBDCAImp : CommonCA
 
 	public string DataVerifyOnServer_CFCA(string OrgDate, string Cer, string Ds)
 	{
-		Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
-		g_clsCFVerify = Activator.CreateInstance(typeFromCLSID);
+		Type cfVerifyType = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
+		g_clsCFVerify = Activator.CreateInstance(cfVerifyType);
 		string verifyResult = g_clsCFVerify.GetType().InvokeMember("DataVerify", System.Reflection.BindingFlags.InvokeMethod, null, g_clsCFVerify, new object[7] { OrgDate, Cer, Ds, (short)0, "", (short)0, (short)1 }).ToString();
 		if (verifyResult != null && Convert.ToString(verifyResult) == "1")
 		{

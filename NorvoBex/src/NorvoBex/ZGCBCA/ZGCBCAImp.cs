@@ -37,8 +37,8 @@ namespace NorvoBex.ZGCBCA
             {
                 // This class id must match the one in the object tag emitted by EpClientObj and
                 // the one used in GetDeviceNum.
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-                this.oSeccom = Activator.CreateInstance(typeFromCLSID);
+                Type seccomType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                this.oSeccom = Activator.CreateInstance(seccomType);
                 this.CertID = "";
                 return 1;
             }
@@ -443,8 +443,8 @@ namespace NorvoBex.ZGCBCA
             string deviceNum = "";
             try
             {
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-                this.oSeccom = Activator.CreateInstance(typeFromCLSID);
+                Type seccomType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                this.oSeccom = Activator.CreateInstance(seccomType);
                 string userCertId = this.GetCertID();
                 if (userCertId.Contains("/"))
                 {

@@ -219,30 +219,30 @@ namespace NorvoBex.WebControls
 				{
 					string location2 = base.GetType().Assembly.Location;
 					location2 = location2.Substring(0, location2.LastIndexOf("\\"));
-					Type type2 = Assembly.Load("EP_CSDPServerSignatureLib").GetType("EP_CSDPServerSignatureLib.EP_CSDPServerSignaturedotNetClass");
-					object signer = Activator.CreateInstance(type2);
-					type2.GetMethod("iRemoveMergeAllData").Invoke(signer, null);
-					MethodInfo method = type2.GetMethod("LoadFile");
-					object obj2 = signer;
+					Type csdpSignerType = Assembly.Load("EP_CSDPServerSignatureLib").GetType("EP_CSDPServerSignatureLib.EP_CSDPServerSignaturedotNetClass");
+					object signer = Activator.CreateInstance(csdpSignerType);
+					csdpSignerType.GetMethod("iRemoveMergeAllData").Invoke(signer, null);
+					MethodInfo loadFileMethod = csdpSignerType.GetMethod("LoadFile");
+					object loadFileTarget = signer;
 					object[] args = new string[]
 					{
 						d
 					};
 					// A failed load returns false for the whole method without processing
 					// remaining entries.
-					if (method.Invoke(obj2, args).ToString() != "0")
+					if (loadFileMethod.Invoke(loadFileTarget, args).ToString() != "0")
 					{
 						return false;
 					}
 					// On later failures iSaveFile is still called before returning false, whereas
 					// a failed LoadFile returns without saving.
-					if (type2.GetMethod("SignatureInfoVersion").Invoke(signer, null).ToString() != "0")
+					if (csdpSignerType.GetMethod("SignatureInfoVersion").Invoke(signer, null).ToString() != "0")
 					{
-						type2.GetMethod("iSaveFile").Invoke(signer, null);
+						csdpSignerType.GetMethod("iSaveFile").Invoke(signer, null);
 						return false;
 					}
-					MethodInfo method2 = type2.GetMethod("iAddMergeSignatureInfo");
-					object obj3 = signer;
+					MethodInfo addMergeMethod = csdpSignerType.GetMethod("iAddMergeSignatureInfo");
+					object mergeTarget = signer;
 					args = new string[]
 					{
 						entry.Split(new char[]
@@ -250,12 +250,12 @@ namespace NorvoBex.WebControls
 							'☆'
 						})[0]
 					};
-					if (method2.Invoke(obj3, args).ToString() != "0")
+					if (addMergeMethod.Invoke(mergeTarget, args).ToString() != "0")
 					{
-						type2.GetMethod("iSaveFile").Invoke(signer, null);
+						csdpSignerType.GetMethod("iSaveFile").Invoke(signer, null);
 						return false;
 					}
-					if (type2.GetMethod("iSaveFile").Invoke(signer, null).ToString() != "0")
+					if (csdpSignerType.GetMethod("iSaveFile").Invoke(signer, null).ToString() != "0")
 					{
 						return false;
 					}

@@ -76,15 +76,15 @@ namespace NorvoBex.JLLYCA
         public override int CheckUserPin(string strPwd)
         {
             AxIWEBOALib.AxDocEdit AxDocEdit1 = null;
-            Form form1 = null;
+            Form hostForm = null;
             try
             {
                 // The ActiveX wrapper is hosted in a form and initialised between BeginInit and
                 // EndInit before any method on it is called.
                 AxDocEdit1 = new AxIWEBOALib.AxDocEdit();
-                form1 = new Form();
+                hostForm = new Form();
                 ((ISupportInitialize)(AxDocEdit1)).BeginInit();
-                form1.Controls.Add(AxDocEdit1);
+                hostForm.Controls.Add(AxDocEdit1);
                 ((ISupportInitialize)(AxDocEdit1)).EndInit();
                 if (AxDocEdit1.CheckUserPin(19, strPwd, "USBKey SKF CSP For XS Provider") == 1)
                 {
@@ -104,8 +104,8 @@ namespace NorvoBex.JLLYCA
             {
                 // This runs on every path, including both early returns and the exception path, so
                 // the form and the control are released each time.
-                if (form1 != null)
-                    form1.Close();
+                if (hostForm != null)
+                    hostForm.Close();
                 if (AxDocEdit1 != null)
                     AxDocEdit1.Dispose();
             }
@@ -118,8 +118,8 @@ namespace NorvoBex.JLLYCA
             {
                 ocx = new AxOCXTOCHENLib.AxOcxToChen();
                 ((ISupportInitialize)(ocx)).BeginInit();
-                Form form1 = new Form();
-                form1.Controls.Add(ocx);
+                Form hostForm = new Form();
+                hostForm.Controls.Add(ocx);
                 ((ISupportInitialize)(ocx)).EndInit();
                 // The licence has to be added before ReadSerial(4) is called.
                 ocx.XSAddAboutLicense(lic);

@@ -550,9 +550,9 @@ namespace NorvoBex.JSCA
             try
             {
                 var EOInfo = new AxIWEBOALib.AxDocEdit();
-                var form1 = new System.Windows.Forms.Form();
+                var hostForm = new System.Windows.Forms.Form();
                 EOInfo.BeginInit();
-                form1.Controls.Add(EOInfo);
+                hostForm.Controls.Add(EOInfo);
                 // The ActiveX control is hosted in a Form that is never shown, between BeginInit
                 // and EndInit, so the control can be created outside a visible window.
                 EOInfo.EndInit();

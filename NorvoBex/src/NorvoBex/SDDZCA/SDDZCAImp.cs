@@ -489,10 +489,10 @@ namespace NorvoBex.SDDZCA
         public override int CheckUserPin(string strPwd)
         {
             AxIWEBOALib.AxDocEdit axDocEdit1 = new AxIWEBOALib.AxDocEdit();
-            System.Windows.Forms.Form form1 = new System.Windows.Forms.Form();
+            System.Windows.Forms.Form hostForm = new System.Windows.Forms.Form();
 
             ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).BeginInit();
-            form1.Controls.Add(axDocEdit1);
+            hostForm.Controls.Add(axDocEdit1);
             ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).EndInit();
             try
             {

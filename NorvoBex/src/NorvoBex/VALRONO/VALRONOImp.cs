@@ -315,13 +315,13 @@ namespace NorvoBex.VALRONO
         public override int CheckUserPin(string strPwd)
         {
             AxCryptoKitSDYCCtrl CryptoAgent = null;
-            Form form1 = null;
+            Form hostForm = null;
             try
             {
                 CryptoAgent = new AxCryptoKitSDYCCtrl();
                 CryptoAgent.BeginInit();
-                form1 = new Form();
-                form1.Controls.Add(CryptoAgent);
+                hostForm = new Form();
+                hostForm.Controls.Add(CryptoAgent);
                 CryptoAgent.EndInit();
                 if (CryptoAgent.verifyPIN(strPwd) == 0)
                 {
@@ -335,9 +335,9 @@ namespace NorvoBex.VALRONO
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA驱动密码校验失败：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); return 2; }
             finally
             {
-                if (form1 != null)
+                if (hostForm != null)
                 {
-                    form1.Close(); form1 = null;
+                    hostForm.Close(); hostForm = null;
                 }
                 CryptoAgent = null;
             }
@@ -345,14 +345,14 @@ namespace NorvoBex.VALRONO
         public override string GetDeviceNum()
         {
             AxCryptoKitSDYCCtrl CryptoAgent = null;
-            Form form1 = null;
+            Form hostForm = null;
             
             try
             {
                 CryptoAgent = new AxCryptoKitSDYCCtrl();
                 CryptoAgent.BeginInit();
-                form1 = new Form();
-                form1.Controls.Add(CryptoAgent);
+                hostForm = new Form();
+                hostForm.Controls.Add(CryptoAgent);
                 CryptoAgent.EndInit();
                 string DevKeyNum = CryptoAgent.GetDevKeyNumInfo();
                 CryptoAgent.Dispose();
@@ -366,9 +366,9 @@ namespace NorvoBex.VALRONO
             catch (Exception e) { WriteLog(LogLevel.Error, "SDYCCA读取硬件介质号异常：" + e.Message + Environment.NewLine + "SDYCCA错误堆栈为：" + e.StackTrace); throw e; }
             finally
             {
-                if (form1 != null)
+                if (hostForm != null)
                 {
-                    form1.Close(); form1 = null;
+                    hostForm.Close(); hostForm = null;
                 }
                 CryptoAgent = null;
             }

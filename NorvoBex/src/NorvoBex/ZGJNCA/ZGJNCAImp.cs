@@ -799,15 +799,15 @@ namespace NorvoBex.ZGJNCA
 
 
                 AxIWEBOALib.AxDocEdit m_openOffice = null;
-                Form form1 = null;
+                Form hostForm = null;
                 IsEpHTCA = true;
                 try
                 {
 
                     m_openOffice = new AxIWEBOALib.AxDocEdit();
-                    form1 = new System.Windows.Forms.Form();
+                    hostForm = new System.Windows.Forms.Form();
                     ((System.ComponentModel.ISupportInitialize)(m_openOffice)).BeginInit();
-                    form1.Controls.Add(m_openOffice);
+                    hostForm.Controls.Add(m_openOffice);
                     ((System.ComponentModel.ISupportInitialize)(m_openOffice)).EndInit();
 
                     int rtn = m_openOffice.CheckUserPin(28, strPwd, "");
@@ -830,8 +830,8 @@ namespace NorvoBex.ZGJNCA
                 }
                 finally
                 {
-                    if (form1 != null)
-                        form1.Close();
+                    if (hostForm != null)
+                        hostForm.Close();
                     m_openOffice.Dispose();
                 }
             }

@@ -544,7 +544,7 @@ namespace NorvoBex.TELROVIK
                 string ValidityperiodTime = GetCertValidDate();
                 string unitName = GetCertUnitName();
 
-                Newtonsoft.Json.Linq.JArray jarray = new Newtonsoft.Json.Linq.JArray();
+                Newtonsoft.Json.Linq.JArray sealInfos = new Newtonsoft.Json.Linq.JArray();
                 HBQZInfo qzInfo = new HBQZInfo();
                 qzInfo.certname = unitName;
                 qzInfo.signcert = SignCert;
@@ -634,11 +634,11 @@ namespace NorvoBex.TELROVIK
 
                     qzInfo.sealPicH = sh;
                     qzInfo.sealPicW = sw;   
-                    jarray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(qzInfo)));
+                    sealInfos.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(qzInfo)));
                 }
 
-                ComFunction.ShowLog("最终数据" + jarray.ToString());
-                return jarray.ToString();
+                ComFunction.ShowLog("最终数据" + sealInfos.ToString());
+                return sealInfos.ToString();
             }
             catch (Exception ex)
             {

@@ -984,7 +984,7 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                 string strCert = this.GetCertConext();
                 string strCertVD = this.GetCertValidDate();
                 string strCertName = this.GetCertUnitName();
-                JArray jarray = new JArray();
+                JArray sealInfos = new JArray();
                 JSQZInfo jsQZInfo = new JSQZInfo();
                 jsQZInfo.certname = strCertName;
                 jsQZInfo.signcert = strCert;
@@ -1029,10 +1029,10 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                     jsQZInfo.sealtype = sealType;
                     jsQZInfo.sealPicH = picheight;
                     jsQZInfo.sealPicW = picwidth;
-                    jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(jsQZInfo)));
+                    sealInfos.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(jsQZInfo)));
                 }
-                ComFunction.ShowLog("组装后的签章信息为：" + jarray.ToString());
-                return jarray.ToString();
+                ComFunction.ShowLog("组装后的签章信息为：" + sealInfos.ToString());
+                return sealInfos.ToString();
             }
             catch (Exception e)
             {

@@ -34,8 +34,8 @@ namespace NorvoBex.SELBEVEX
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                signx = Activator.CreateInstance(type);
+                Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)
@@ -156,8 +156,8 @@ namespace NorvoBex.SELBEVEX
                 // nDigest is not used, and the arguments after the certificate are always 0 and 1.
                 // The signing certificate is read from the key on every call. Any failure,
                 // including a missing key, returns "".
-                string str = signx.GetType().InvokeMember("ESSSignData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, strCer, 0, 1 }).ToString();
-                return str;
+                string signature = signx.GetType().InvokeMember("ESSSignData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, strCer, 0, 1 }).ToString();
+                return signature;
             }
             catch (Exception e)
             {
@@ -193,8 +193,8 @@ namespace NorvoBex.SELBEVEX
                 // not run or CAClose has cleared it, so it can be called without a prior CAInit.
                 if (signx == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                    signx = Activator.CreateInstance(type);
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                    signx = Activator.CreateInstance(signxType);
                 }
                 bool success = Convert.ToBoolean(signx.GetType().InvokeMember("ESSVerifyData", BindingFlags.InvokeMethod, null, signx, new object[] { OrgDate, Ds, 0 }));
                 // Success is reported as "0" and failure as "1" here, the reverse of DataVerify.
@@ -241,8 +241,8 @@ namespace NorvoBex.SELBEVEX
                 cert = cert.Replace("\n", "");
                 try
                 {
-                    string str = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
-                    ret = str;
+                    string envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
+                    ret = envelope;
                 }
                 catch (Exception e)
                 {
@@ -256,8 +256,8 @@ namespace NorvoBex.SELBEVEX
                 try
                 {
                     var cert = signx.GetType().InvokeMember("ESSEncCert", BindingFlags.InvokeMethod, null, signx, null).ToString();
-                    string str = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
-                    ret = str;
+                    string envelope = signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, cert, 0 }).ToString();
+                    ret = envelope;
                 }
                 catch (Exception e)
                 {
@@ -274,8 +274,8 @@ namespace NorvoBex.SELBEVEX
             {
                 // Any failure returns "", which looks the same as a successful decryption to empty
                 // text.
-                string str = signx.GetType().InvokeMember("ESSEnvelopDecData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, 0 }).ToString();
-                return str;
+                string decrypted = signx.GetType().InvokeMember("ESSEnvelopDecData", BindingFlags.InvokeMethod, null, signx, new object[] { strData, 0 }).ToString();
+                return decrypted;
             }
             catch (Exception e)
             {

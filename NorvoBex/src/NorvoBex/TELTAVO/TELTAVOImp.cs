@@ -681,8 +681,8 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
             try
             {
                 CertXClass certx = new CertXClass();
-                string str = certx.Alvorio_GetDevSN(0).ToString();
-                return str;
+                string deviceSN = certx.Alvorio_GetDevSN(0).ToString();
+                return deviceSN;
             }
             catch (Exception e)
             {
@@ -804,18 +804,18 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                 {
                     return "{\"code\": 0 ,\"errormsg\": \"" + errorMessage + "\"}";
                 }
-                string s1 = "";
+                string commonName = "";
                 int l = s.IndexOf("CN=");
                 int m = s.IndexOf(',', l);
                 if (m == -1)
                 {
-                    s1 = s.Substring(l + 3, s.Length - l - 3);
+                    commonName = s.Substring(l + 3, s.Length - l - 3);
                 }
                 else
                 {
-                    s1 = s.Substring(l + 3, m - l - 3);
+                    commonName = s.Substring(l + 3, m - l - 3);
                 }
-                string s2 = s1.Split('@')[3];
+                string s2 = commonName.Split('@')[3];
 
                 foreach (string str in strarray)
                 {
@@ -984,7 +984,7 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                 string strCert = this.GetCertConext();
                 string strCertVD = this.GetCertValidDate();
                 string strCertName = this.GetCertUnitName();
-                JArray jarray = new JArray();
+                JArray sealInfos = new JArray();
                 JSQZInfo jsQZInfo = new JSQZInfo();
                 jsQZInfo.certname = strCertName;
                 jsQZInfo.signcert = strCert;
@@ -1029,10 +1029,10 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
                     jsQZInfo.sealtype = sealType;
                     jsQZInfo.sealPicH = picheight;
                     jsQZInfo.sealPicW = picwidth;
-                    jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(jsQZInfo)));
+                    sealInfos.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(jsQZInfo)));
                 }
-                ComFunction.ShowLog("组装后的签章信息为：" + jarray.ToString());
-                return jarray.ToString();
+                ComFunction.ShowLog("组装后的签章信息为：" + sealInfos.ToString());
+                return sealInfos.ToString();
             }
             catch (Exception e)
             {

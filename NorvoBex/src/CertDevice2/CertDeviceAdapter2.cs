@@ -88,7 +88,7 @@ namespace CertDevice2
 							return 3;
 						}
 					}
-					object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+					object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
@@ -97,9 +97,9 @@ namespace CertDevice2
 					{
 						return 1;
 					}
-					object obj2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
+					object typeValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
 					{
-						obj,
+						certHandle,
 						2,
 						StringTable.StringTable.GetString2(773934),
 						0
@@ -108,58 +108,58 @@ namespace CertDevice2
 					{
 						return 1;
 					}
-					object obj3 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
+					object typeText = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
 					{
-						obj2
+						typeValue
 					});
-					ShowLog(obj3.ToString());
+					ShowLog(typeText.ToString());
 					if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, null)) != 0)
 					{
 						return 1;
 					}
-					if (obj3.ToString().Equals(StringTable.StringTable.GetString2(773956)) || obj3.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+					if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 					{
 						comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
 						{
-							obj,
+							certHandle,
 							2,
 							StringTable.StringTable.GetString2(774084),
 							0
 						});
-						int num = Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, null));
+						int firstStatus = Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, null));
 						comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
 						{
-							obj,
+							certHandle,
 							2,
 							StringTable.StringTable.GetString2(774114),
 							0
 						});
-						int num2 = Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, null));
-						if (num != 0)
+						int secondStatus = Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, null));
+						if (firstStatus != 0)
 						{
 							return 4;
 						}
-						if (num == 0 && num2 != 0)
+						if (firstStatus == 0 && secondStatus != 0)
 						{
 							return 2;
 						}
-						if (num == 0 && num2 == 0)
+						if (firstStatus == 0 && secondStatus == 0)
 						{
 							return 3;
 						}
 					}
-					if (obj3.ToString().Equals(StringTable.StringTable.GetString2(774144)) || obj3.ToString().Equals(StringTable.StringTable.GetString2(774212)))
+					if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774212)))
 					{
-						string[] array = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, new object[2]
+						string[] parts = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, new object[2]
 						{
-							obj,
+							certHandle,
 							7
 						}).ToString().Split('\n');
-						if (array[5].ToString() == "")
+						if (parts[5].ToString() == "")
 						{
 							return 2;
 						}
-						if (array[3].ToString() == StringTable.StringTable.GetString2(774272))
+						if (parts[3].ToString() == StringTable.StringTable.GetString2(774272))
 						{
 							return 4;
 						}
@@ -186,15 +186,15 @@ namespace CertDevice2
 			}
 			comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, comObject, new object[0]);
 			object[] o = new object[0];
-			object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, o);
-			if (Convert.ToInt32(obj) < 0)
+			object deviceCount = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, o);
+			if (Convert.ToInt32(deviceCount) < 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(427486));
 				return false;
 			}
 			comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, comObject, new object[1]
 			{
-				obj
+				deviceCount
 			});
 			comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, comObject, new object[0]);
 			if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, new object[0])) != 0)
@@ -230,14 +230,14 @@ namespace CertDevice2
 		{
 			try
 			{
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
 				return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
-					obj,
+					certHandle,
 					3
 				}).ToString();
 			}
@@ -252,33 +252,33 @@ namespace CertDevice2
 		{
 			try
 			{
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				string text = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
+				string unitName = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
 				{
-					obj,
+					certHandle,
 					1,
 					StringTable.StringTable.GetString2(427808),
 					0
 				}).ToString();
-				if (text.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+				if (unitName.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
 				{
-					text = text.Split('@')[2];
+					unitName = unitName.Split('@')[2];
 				}
-				if (text.ToUpper().Contains(StringTable.StringTable.GetString2(395480)))
+				if (unitName.ToUpper().Contains(StringTable.StringTable.GetString2(395480)))
 				{
-					text = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
+					unitName = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, new object[4]
 					{
-						obj,
+						certHandle,
 						1,
 						StringTable.StringTable.GetString2(575534),
 						0
 					}).ToString();
 				}
-				return text;
+				return unitName;
 			}
 			catch (Exception exception)
 			{
@@ -291,17 +291,17 @@ namespace CertDevice2
 		{
 			try
 			{
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					StringTable.StringTable.GetString2(427862),
 					8
 				});
-				string text = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				string validDate = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
-					obj,
+					certHandle,
 					6
 				}).ToString().Substring(14, 9);
-				return text.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + text.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + text.Substring(7, 2);
+				return validDate.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + validDate.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + validDate.Substring(7, 2);
 			}
 			catch (Exception exception)
 			{
@@ -336,12 +336,12 @@ namespace CertDevice2
 		{
 			try
 			{
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				object obj2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
+				object encodedData = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
 				{
 					d
 				});
@@ -349,8 +349,8 @@ namespace CertDevice2
 				{
 					StringTable.StringTable.GetString2(427672),
 					4,
-					obj,
-					obj2
+					certHandle,
+					encodedData
 				}).ToString();
 			}
 			catch (Exception exception)
@@ -364,14 +364,14 @@ namespace CertDevice2
 		{
 			try
 			{
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				object verifyResult = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					e,
 					i
 				});
 				if (comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428454), BindingFlags.InvokeMethod, null, comObject, new object[1]
 				{
-					obj
+					verifyResult
 				}).ToString().Equals(d))
 				{
 					return StringTable.StringTable.GetString2(11324);
@@ -410,37 +410,37 @@ namespace CertDevice2
 				if (File.Exists(e))
 				{
 					ShowLog(StringTable.StringTable.GetString2(2360528));
-					string value = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					value = value.Replace(StringTable.StringTable.GetString2(80340), "");
-					value = value.Replace(StringTable.StringTable.GetString2(80346), "");
-					object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
+					string certContent = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					certContent = certContent.Replace(StringTable.StringTable.GetString2(80340), "");
+					certContent = certContent.Replace(StringTable.StringTable.GetString2(80346), "");
+					object encodedKey = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
 					{
 						d
 					});
 					result = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, comObject, new object[3]
 					{
-						value,
+						certContent,
 						101,
-						obj
+						encodedKey
 					}).ToString();
 				}
 				else
 				{
 					ShowLog(StringTable.StringTable.GetString2(2360562));
-					object obj2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+					object encryptCert = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 					{
 						StringTable.StringTable.GetString2(427862),
 						8
 					});
-					object obj3 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
+					object encodedKey = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, new object[1]
 					{
 						d
 					});
 					result = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, comObject, new object[3]
 					{
-						obj2,
+						encryptCert,
 						101,
-						obj3
+						encodedKey
 					}).ToString();
 				}
 				return result;
@@ -472,41 +472,41 @@ namespace CertDevice2
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string text = "";
 			if (HttpContext.Current != null)
 			{
 				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2360660));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2360730));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2360962) + text + StringTable.StringTable.GetString2(2362252));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2362850) + text + StringTable.StringTable.GetString2(2362252));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(430218));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(437838));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2364050));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(438892));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(439326));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(826400));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(440490));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(827214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441018));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441768));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(828918));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2364924));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(829800));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2365404));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(2360660));
+			script.AppendLine(StringTable.StringTable.GetString2(2360730));
+			script.AppendLine(StringTable.StringTable.GetString2(2360962) + text + StringTable.StringTable.GetString2(2362252));
+			script.AppendLine(StringTable.StringTable.GetString2(2362850) + text + StringTable.StringTable.GetString2(2362252));
+			script.AppendLine(StringTable.StringTable.GetString2(430218));
+			script.AppendLine(StringTable.StringTable.GetString2(437838));
+			script.AppendLine(StringTable.StringTable.GetString2(2364050));
+			script.AppendLine(StringTable.StringTable.GetString2(438892));
+			script.AppendLine(StringTable.StringTable.GetString2(439326));
+			script.AppendLine(StringTable.StringTable.GetString2(826400));
+			script.AppendLine(StringTable.StringTable.GetString2(440490));
+			script.AppendLine(StringTable.StringTable.GetString2(827214));
+			script.AppendLine(StringTable.StringTable.GetString2(441018));
+			script.AppendLine(StringTable.StringTable.GetString2(434806));
+			script.AppendLine(StringTable.StringTable.GetString2(441768));
+			script.AppendLine(StringTable.StringTable.GetString2(435580));
+			script.AppendLine(StringTable.StringTable.GetString2(828918));
+			script.AppendLine(StringTable.StringTable.GetString2(2364924));
+			script.AppendLine(StringTable.StringTable.GetString2(829800));
+			script.AppendLine(StringTable.StringTable.GetString2(2365404));
+			script.AppendLine(StringTable.StringTable.GetString2(151326));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2365768));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(2365768));
+			return script;
 		}
 
 		public override string EpClientAxdName()
@@ -605,15 +605,15 @@ namespace CertDevice2
 				object[] o = new object[0];
 				comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, comObject, o);
 				object[] o2 = new object[0];
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, o2);
-				if (Convert.ToInt32(obj) < 0)
+				object deviceCount = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, o2);
+				if (Convert.ToInt32(deviceCount) < 0)
 				{
 					ShowLog(StringTable.StringTable.GetString2(427486));
 					return false;
 				}
 				comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, comObject, new object[1]
 				{
-					obj
+					deviceCount
 				});
 				comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, comObject, new object[0]);
 				if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, comObject, new object[0])) != 0)
@@ -681,10 +681,10 @@ namespace CertDevice2
 		{
 			try
 			{
-				string text = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, deviceNum);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, deviceNum);
+				if (encryptedPin != "")
 				{
-					return NorvoBex.ComFunction.Decrypt3DES(text, deviceNum.PadRight(8, '0').Substring(0, 8));
+					return NorvoBex.ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -696,11 +696,11 @@ namespace CertDevice2
 
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-			dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2366068));
-			dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2369200));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+			signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2366068));
+			signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2369200));
+			return signInfo;
 		}
 
 		public override bool NeedRootCheck()
@@ -721,7 +721,7 @@ namespace CertDevice2
 			form.Location = new Point(-22000, -22000);
 			form.ShowInTaskbar = false;
 			form.Visible = true;
-			string text = StringTable.StringTable.GetString2(2373372);
+			string licenseKey = StringTable.StringTable.GetString2(2373372);
 			bool result = false;
 			try
 			{
@@ -730,19 +730,19 @@ namespace CertDevice2
 				axOcxToChen.Location = new Point(0, 0);
 				axOcxToChen.Name = StringTable.StringTable.GetString2(1235668);
 				form.Controls.Add(axOcxToChen);
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(licenseKey))
 				{
 					try
 					{
-						axOcxToChen.XSAddAboutLicense(text);
+						axOcxToChen.XSAddAboutLicense(licenseKey);
 					}
 					catch (Exception)
 					{
 					}
 				}
-				string text2 = axOcxToChen.ReadSealInfo();
+				string sealInfo = axOcxToChen.ReadSealInfo();
 				form.Visible = false;
-				if (!string.IsNullOrEmpty(text2))
+				if (!string.IsNullOrEmpty(sealInfo))
 				{
 					result = true;
 				}
@@ -765,100 +765,100 @@ namespace CertDevice2
 		{
 			try
 			{
-				string text = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
-				ShowLog(text);
-				string text2 = e + StringTable.StringTable.GetString2(84834);
-				FileStream fileStream = File.Open(e, FileMode.Create, FileAccess.Write);
-				FileStream fileStream2 = File.Open(text2, FileMode.Create, FileAccess.Write);
+				string message = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
+				ShowLog(message);
+				string tempFile = e + StringTable.StringTable.GetString2(84834);
+				FileStream targetStream = File.Open(e, FileMode.Create, FileAccess.Write);
+				FileStream tempStream = File.Open(tempFile, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), p);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), t);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85078), p);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85108), t);
 				ShowLog(StringTable.StringTable.GetString2(774724));
-				text = ReadDeviceNumber();
-				if (text == "")
+				message = ReadDeviceNumber();
+				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
-					fileStream.Close();
-					fileStream2.Close();
+					targetStream.Close();
+					tempStream.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), GetCertSN());
-				text = string.Format(StringTable.StringTable.GetString2(85200), new object[0]);
-				ShowLog(text);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
-				byte[] array = new byte[777];
-				byte[] array2 = new byte[1200];
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(774746), message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85168), GetCertSN());
+				message = string.Format(StringTable.StringTable.GetString2(85200), new object[0]);
+				ShowLog(message);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(85254));
+				byte[] readBuffer = new byte[777];
+				byte[] encodedBuffer = new byte[1200];
 				int count = 0;
-				int num = 0;
-				long length = new FileInfo(d).Length;
-				FileStream fileStream3 = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
+				int totalRead = 0;
+				long fileLength = new FileInfo(d).Length;
+				FileStream sourceStream = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					count = fileStream3.Read(array, 0, 768);
+					count = sourceStream.Read(readBuffer, 0, 768);
 					if (count == 0)
 					{
 						break;
 					}
-					num += count;
-					count = NorvoBex.ComFunction.Base64Enc(array, array2, count);
-					fileStream.Write(array2, 0, count);
-					fileStream2.Write(array2, 0, count);
+					totalRead += count;
+					count = NorvoBex.ComFunction.Base64Enc(readBuffer, encodedBuffer, count);
+					targetStream.Write(encodedBuffer, 0, count);
+					tempStream.Write(encodedBuffer, 0, count);
 				}
-				while (num < length);
-				fileStream3.Close();
-				fileStream2.Close();
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
-				text = string.Format(StringTable.StringTable.GetString2(85492), new object[0]);
-				ShowLog(text);
-				string text3 = SignFileWithSha1(d, o);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text3);
+				while (totalRead < fileLength);
+				sourceStream.Close();
+				tempStream.Close();
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(85412));
+				message = string.Format(StringTable.StringTable.GetString2(85492), new object[0]);
+				ShowLog(message);
+				string fileSignature = SignFileWithSha1(d, o);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85630), fileSignature);
 				string content = NorvoBex.ComFunction.GetCertContent(i);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), content);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85724), content);
 				string certEncrypt = GetCertEncrypt();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEncrypt);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85766), certEncrypt);
 				string certConext = GetCertConext();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certConext);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), "");
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), @as);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), bs);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85808), certConext);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85836), "");
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85914), @as);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85938), bs);
 				string certUnitName = GetCertUnitName();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
-				string text4 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text4);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				string timeStamp = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86028), timeStamp);
 				if (!o.Equals((short)97))
 				{
-					text = GetCurrentMachineKey();
+					message = GetCurrentMachineKey();
 				}
 				else
 				{
-					text = StringTable.StringTable.GetString2(774774);
+					message = StringTable.StringTable.GetString2(774774);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text);
-				text = text4 + text;
-				text = NorvoBex.ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bt);
-				text = text4 + bt;
-				text = NorvoBex.ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text);
-				string text5 = NorvoBex.ComFunction.HashFile(text2, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text5);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
-				string d2 = text5 + StringTable.StringTable.GetString2(68794) + text3 + StringTable.StringTable.GetString2(68794) + @as + StringTable.StringTable.GetString2(68794) + bs + StringTable.StringTable.GetString2(68794) + certUnitName + StringTable.StringTable.GetString2(86272);
-				string text6 = EncryptStr(StringTable.StringTable.GetString2(86306), d2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text6);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), bu);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bv);
-				text = text4 + bu + bv;
-				text = NorvoBex.ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
-				fileStream.Flush();
-				fileStream.Close();
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86052), message);
+				message = timeStamp + message;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86076), message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86108), bt);
+				message = timeStamp + bt;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86126), message);
+				string fileHash = NorvoBex.ComFunction.HashFile(tempFile, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFile);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86230), fileHash);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				string checkText = fileHash + StringTable.StringTable.GetString2(68794) + fileSignature + StringTable.StringTable.GetString2(68794) + @as + StringTable.StringTable.GetString2(68794) + bs + StringTable.StringTable.GetString2(68794) + certUnitName + StringTable.StringTable.GetString2(86272);
+				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkText);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86338), checkValue);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86356), bu);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86376), bv);
+				message = timeStamp + bu + bv;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86402), message);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(86436));
+				targetStream.Flush();
+				targetStream.Close();
 				ShowLog(StringTable.StringTable.GetString2(87864));
 				return StringTable.StringTable.GetString2(11324);
 			}
@@ -881,14 +881,14 @@ namespace CertDevice2
 				}
 				ShowLog(StringTable.StringTable.GetString2(83346));
 				ShowLog(StringTable.StringTable.GetString2(83464));
-				string text = Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
+				string sessionKey = Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "") + Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), "");
 				ShowLog(StringTable.StringTable.GetString2(83562));
-				string empty = string.Empty;
+				string encryptedKey = string.Empty;
 				o = (short)o;
 				if (o == -1)
 				{
 					ShowLog(StringTable.StringTable.GetString2(84152));
-					empty = GetEncryptSK(text, i);
+					encryptedKey = GetEncryptSK(sessionKey, i);
 				}
 				else if (o == 0)
 				{
@@ -897,9 +897,9 @@ namespace CertDevice2
 				if (o == 1)
 				{
 					ShowLog(StringTable.StringTable.GetString2(87262));
-					empty = GetEncryptSK(text, "");
+					encryptedKey = GetEncryptSK(sessionKey, "");
 					ShowLog(StringTable.StringTable.GetString2(84324));
-					if (GetDecryptSK(empty) != text)
+					if (GetDecryptSK(encryptedKey) != sessionKey)
 					{
 						ShowLog(StringTable.StringTable.GetString2(84366));
 						return StringTable.StringTable.GetString2(69826);
@@ -908,23 +908,23 @@ namespace CertDevice2
 				else if (o == 2)
 				{
 					ShowLog(StringTable.StringTable.GetString2(84428));
-					string result = empty = GetEncryptSK(text, i);
-					empty = GetEncryptSK(empty, null);
-					if (GetDecryptSK(empty) != result)
+					string firstEncryptedKey = encryptedKey = GetEncryptSK(sessionKey, i);
+					encryptedKey = GetEncryptSK(encryptedKey, null);
+					if (GetDecryptSK(encryptedKey) != firstEncryptedKey)
 					{
 						ShowLog(StringTable.StringTable.GetString2(84366));
 						return StringTable.StringTable.GetString2(69826);
 					}
 				}
-				if (string.IsNullOrEmpty(empty))
+				if (string.IsNullOrEmpty(encryptedKey))
 				{
 					ShowLog(StringTable.StringTable.GetString2(89994));
 					return StringTable.StringTable.GetString2(69826);
 				}
-				string text2 = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
-				ShowLog(text2);
-				text2 = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
-				ShowLog(text2);
+				string message = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
+				ShowLog(message);
+				message = string.Format(StringTable.StringTable.GetString2(84732), new object[0]);
+				ShowLog(message);
 				if (File.Exists(e))
 				{
 					ShowLog(StringTable.StringTable.GetString2(84760));
@@ -939,151 +939,151 @@ namespace CertDevice2
 						return StringTable.StringTable.GetString2(69826);
 					}
 				}
-				string text3 = e + StringTable.StringTable.GetString2(84834);
-				FileStream fileStream = File.Open(e, FileMode.Create, FileAccess.Write);
-				FileStream fileStream2 = File.Open(text3, FileMode.Create, FileAccess.Write);
+				string tempFile = e + StringTable.StringTable.GetString2(84834);
+				FileStream targetStream = File.Open(e, FileMode.Create, FileAccess.Write);
+				FileStream tempStream = File.Open(tempFile, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), t);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), @as);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85078), t);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85108), @as);
 				ShowLog(StringTable.StringTable.GetString2(774724));
-				text2 = ReadDeviceNumber();
-				if (text2 == "")
+				message = ReadDeviceNumber();
+				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
-					fileStream.Close();
-					fileStream2.Close();
+					targetStream.Close();
+					tempStream.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), GetCertSN());
-				text2 = string.Format(StringTable.StringTable.GetString2(85200), new object[0]);
-				ShowLog(text2);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
-				IntPtr phKeyExchKey = IntPtr.Zero;
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(774746), message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85168), GetCertSN());
+				message = string.Format(StringTable.StringTable.GetString2(85200), new object[0]);
+				ShowLog(message);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(85254));
+				IntPtr cspHandle = IntPtr.Zero;
 				ShowLog(StringTable.StringTable.GetString2(85284));
-				if (!CryptAcquireContextW(ref phKeyExchKey, null, null, AcquireFlagsPrimary, 0u) && !CryptAcquireContextW(ref phKeyExchKey, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !CryptAcquireContextW(ref phKeyExchKey, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !CryptAcquireContextW(ref phKeyExchKey, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
+				if (!CryptAcquireContextW(ref cspHandle, null, null, AcquireFlagsPrimary, 0u) && !CryptAcquireContextW(ref cspHandle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackOne) && !CryptAcquireContextW(ref cspHandle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackTwo) && !CryptAcquireContextW(ref cspHandle, null, null, AcquireFlagsPrimary, AcquireFlagsFallbackThree))
 				{
-					CryptAcquireContextW(ref phKeyExchKey, null, null, FallbackProviderType, AcquireFlagsFallbackThree);
+					CryptAcquireContextW(ref cspHandle, null, null, FallbackProviderType, AcquireFlagsFallbackThree);
 				}
 				ShowLog(StringTable.StringTable.GetString2(85308));
-				IntPtr phKey = IntPtr.Zero;
-				IntPtr phHash = IntPtr.Zero;
-				CryptCreateHash(phKeyExchKey, HashAlgorithmId, 0u, 0u, ref phKey);
-				byte[] array = new byte[128];
-				for (int i2 = 0; i2 < text.Length; i2++)
+				IntPtr hashHandle = IntPtr.Zero;
+				IntPtr keyHandle = IntPtr.Zero;
+				CryptCreateHash(cspHandle, HashAlgorithmId, 0u, 0u, ref hashHandle);
+				byte[] keyBytes = new byte[128];
+				for (int index = 0; index < sessionKey.Length; index++)
 				{
-					array[i2] = (byte)text[i2];
+					keyBytes[index] = (byte)sessionKey[index];
 				}
-				CryptHashData(phKey, array, (uint)array.Length, 0u);
-				CryptDeriveKey(phKeyExchKey, KeyAlgorithmId, phKey, 0u, ref phHash);
-				CryptDestroyHash(phKey);
-				if (phHash == IntPtr.Zero)
+				CryptHashData(hashHandle, keyBytes, (uint)keyBytes.Length, 0u);
+				CryptDeriveKey(cspHandle, KeyAlgorithmId, hashHandle, 0u, ref keyHandle);
+				CryptDestroyHash(hashHandle);
+				if (keyHandle == IntPtr.Zero)
 				{
-					return AbandonTBFile(phKeyExchKey, fileStream, fileStream2, text3, e, StringTable.StringTable.GetString2(69826));
+					return AbandonTBFile(cspHandle, targetStream, tempStream, tempFile, e, StringTable.StringTable.GetString2(69826));
 				}
-				int num = 777;
-				byte[] array2 = new byte[num];
-				byte[] array3 = new byte[1200];
-				int num2 = 0;
-				int num3 = 0;
-				long length = new FileInfo(d).Length;
-				FileStream fileStream3 = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
+				int bufferSize = 777;
+				byte[] readBuffer = new byte[bufferSize];
+				byte[] encodedBuffer = new byte[1200];
+				int count = 0;
+				int totalRead = 0;
+				long fileLength = new FileInfo(d).Length;
+				FileStream sourceStream = File.Open(d, FileMode.Open, FileAccess.Read, FileShare.Read);
 				do
 				{
-					num2 = fileStream3.Read(array2, 0, 768);
-					if (num2 == 0)
+					count = sourceStream.Read(readBuffer, 0, 768);
+					if (count == 0)
 					{
 						break;
 					}
-					num3 += num2;
-					if (num3 < length)
+					totalRead += count;
+					if (totalRead < fileLength)
 					{
-						CryptEncrypt(phHash, IntPtr.Zero, false, 0, array2, ref num2, num);
+						CryptEncrypt(keyHandle, IntPtr.Zero, false, 0, readBuffer, ref count, bufferSize);
 					}
 					else
 					{
-						CryptEncrypt(phHash, IntPtr.Zero, true, 0, array2, ref num2, num);
+						CryptEncrypt(keyHandle, IntPtr.Zero, true, 0, readBuffer, ref count, bufferSize);
 					}
-					num2 = NorvoBex.ComFunction.Base64Enc(array2, array3, num2);
-					fileStream.Write(array3, 0, num2);
-					fileStream2.Write(array3, 0, num2);
+					count = NorvoBex.ComFunction.Base64Enc(readBuffer, encodedBuffer, count);
+					targetStream.Write(encodedBuffer, 0, count);
+					tempStream.Write(encodedBuffer, 0, count);
 				}
-				while (num3 < length);
-				fileStream3.Close();
-				fileStream2.Close();
-				if (phHash != IntPtr.Zero)
+				while (totalRead < fileLength);
+				sourceStream.Close();
+				tempStream.Close();
+				if (keyHandle != IntPtr.Zero)
 				{
-					CryptDestroyKey(phHash);
+					CryptDestroyKey(keyHandle);
 				}
-				if (phKeyExchKey != IntPtr.Zero)
+				if (cspHandle != IntPtr.Zero)
 				{
-					CryptReleaseContext(phKeyExchKey, 0u);
+					CryptReleaseContext(cspHandle, 0u);
 				}
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
-				text2 = string.Format(StringTable.StringTable.GetString2(85492), new object[0]);
-				ShowLog(text2);
-				string text4 = SignFileWithSha1(d, p);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), text4);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), NorvoBex.ComFunction.HashString(text4));
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(85412));
+				message = string.Format(StringTable.StringTable.GetString2(85492), new object[0]);
+				ShowLog(message);
+				string fileSignature = SignFileWithSha1(d, p);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85630), fileSignature);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85672), NorvoBex.ComFunction.HashString(fileSignature));
 				string content = NorvoBex.ComFunction.GetCertContent(i);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), content);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85724), content);
 				string certEncrypt = GetCertEncrypt();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEncrypt);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85766), certEncrypt);
 				string certConext = GetCertConext();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certConext);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), empty);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85870), NorvoBex.ComFunction.HashString(empty));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), bs);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), bt);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85808), certConext);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85836), encryptedKey);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85870), NorvoBex.ComFunction.HashString(encryptedKey));
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85914), bs);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85938), bt);
 				string certUnitName = GetCertUnitName();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
-				string text5 = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), text5);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				string timeStamp = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86028), timeStamp);
 				if (!p.Equals((short)97))
 				{
-					text2 = GetCurrentMachineKey();
+					message = GetCurrentMachineKey();
 				}
 				else
 				{
-					text2 = StringTable.StringTable.GetString2(774774);
+					message = StringTable.StringTable.GetString2(774774);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text2);
-				text2 = text5 + text2;
-				text2 = NorvoBex.ComFunction.HashString(text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bu);
-				text2 = text5 + bu;
-				text2 = NorvoBex.ComFunction.HashString(text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text2);
-				string text6 = NorvoBex.ComFunction.HashFile(text3, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-				File.Delete(text3);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), text6);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
-				string d2 = text6 + StringTable.StringTable.GetString2(68794) + text4 + StringTable.StringTable.GetString2(68794) + bs + StringTable.StringTable.GetString2(68794) + bt + StringTable.StringTable.GetString2(68794) + certUnitName + StringTable.StringTable.GetString2(86272);
-				string text7 = EncryptStr(StringTable.StringTable.GetString2(86306), d2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), text7);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), bw);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bv);
-				text2 = text5 + bw + bv;
-				text2 = NorvoBex.ComFunction.HashString(text2);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text2);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
-				fileStream.Flush();
-				fileStream.Close();
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86052), message);
+				message = timeStamp + message;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86076), message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86108), bu);
+				message = timeStamp + bu;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86126), message);
+				string fileHash = NorvoBex.ComFunction.HashFile(tempFile, NorvoBex.AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+				File.Delete(tempFile);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86230), fileHash);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				string checkText = fileHash + StringTable.StringTable.GetString2(68794) + fileSignature + StringTable.StringTable.GetString2(68794) + bs + StringTable.StringTable.GetString2(68794) + bt + StringTable.StringTable.GetString2(68794) + certUnitName + StringTable.StringTable.GetString2(86272);
+				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkText);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86338), checkValue);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86356), bw);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86376), bv);
+				message = timeStamp + bw + bv;
+				message = NorvoBex.ComFunction.HashString(message);
+				WriteXmlSection(targetStream, StringTable.StringTable.GetString2(86402), message);
+				WriteUtf8Text(targetStream, StringTable.StringTable.GetString2(86436));
+				targetStream.Flush();
+				targetStream.Close();
 				ShowLog(StringTable.StringTable.GetString2(86458));
-				text2 = string.Format(StringTable.StringTable.GetString2(86538), new object[0]);
-				ShowLog(text2);
+				message = string.Format(StringTable.StringTable.GetString2(86538), new object[0]);
+				ShowLog(message);
 				try
 				{
-					string text8 = Application.StartupPath + StringTable.StringTable.GetString2(83610);
-					ShowLog(StringTable.StringTable.GetString2(86568) + text8);
-					if (File.Exists(text8))
+					string checkCertFile = Application.StartupPath + StringTable.StringTable.GetString2(83610);
+					ShowLog(StringTable.StringTable.GetString2(86568) + checkCertFile);
+					if (File.Exists(checkCertFile))
 					{
 						ShowLog(StringTable.StringTable.GetString2(86582));
-						string text9 = File.ReadAllText(text8);
-						if (certEncrypt != text9)
+						string checkCertContent = File.ReadAllText(checkCertFile);
+						if (certEncrypt != checkCertContent)
 						{
 							ShowLog(StringTable.StringTable.GetString2(86608));
 							return StringTable.StringTable.GetString2(69826);
@@ -1101,17 +1101,17 @@ namespace CertDevice2
 					return StringTable.StringTable.GetString2(69826);
 				}
 				ShowLog(StringTable.StringTable.GetString2(90198));
-				string text10 = certConext;
+				string signCertText = certConext;
 				string parentCACert = certEncrypt;
-				string value = "";
+				string encryptSubject = "";
 				try
 				{
-					ShowLog(StringTable.StringTable.GetString2(90638) + text10);
-					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.Default.GetBytes(text10));
-					string subject = x509Certificate.Subject;
-					X509Certificate2 x509Certificate2 = new X509Certificate2(Encoding.Default.GetBytes(parentCACert));
-					value = x509Certificate2.Subject;
-					if (subject != value)
+					ShowLog(StringTable.StringTable.GetString2(90638) + signCertText);
+					X509Certificate2 signX509 = new X509Certificate2(Encoding.Default.GetBytes(signCertText));
+					string signSubject = signX509.Subject;
+					X509Certificate2 encryptX509 = new X509Certificate2(Encoding.Default.GetBytes(parentCACert));
+					encryptSubject = encryptX509.Subject;
+					if (signSubject != encryptSubject)
 					{
 						ShowLog(StringTable.StringTable.GetString2(90678));
 						return StringTable.StringTable.GetString2(69826);
@@ -1123,20 +1123,20 @@ namespace CertDevice2
 					return StringTable.StringTable.GetString2(69826);
 				}
 				ShowLog(StringTable.StringTable.GetString2(86890));
-				string text11 = e + StringTable.StringTable.GetString2(86910);
-				if (DecryptFile(e, text11, text, (string)null))
+				string decryptedFile = e + StringTable.StringTable.GetString2(86910);
+				if (DecryptFile(e, decryptedFile, sessionKey, (string)null))
 				{
 					ShowLog(StringTable.StringTable.GetString2(86922));
-					if (FileVerify(text11, certConext, text4, p, null, 0, 1) == StringTable.StringTable.GetString2(11324))
+					if (FileVerify(decryptedFile, certConext, fileSignature, p, null, 0, 1) == StringTable.StringTable.GetString2(11324))
 					{
-						File.Delete(text11);
+						File.Delete(decryptedFile);
 						ShowLog(StringTable.StringTable.GetString2(86952));
-						text2 = string.Format(StringTable.StringTable.GetString2(86964), new object[0]);
-						ShowLog(text2);
+						message = string.Format(StringTable.StringTable.GetString2(86964), new object[0]);
+						ShowLog(message);
 						return StringTable.StringTable.GetString2(11324);
 					}
 				}
-				File.Delete(text11);
+				File.Delete(decryptedFile);
 				ShowLog(StringTable.StringTable.GetString2(84798));
 			}
 			catch (Exception ex3)
@@ -1151,26 +1151,26 @@ namespace CertDevice2
 			try
 			{
 				ShowLog(StringTable.StringTable.GetString2(774786));
-				string text = "";
-				object obj = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
+				string deviceNumber = "";
+				object certHandle = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
 				object[] array = new object[0];
-				object obj2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, array);
-				if (Convert.ToInt32(obj2) == 2)
+				object deviceCount = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, array);
+				if (Convert.ToInt32(deviceCount) == 2)
 				{
 					object[] array2 = new object[4]
 					{
-						obj,
+						certHandle,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					};
 					return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array2).ToString();
 				}
-				if (Convert.ToInt32(obj2) == 100100)
+				if (Convert.ToInt32(deviceCount) == 100100)
 				{
 					object[] array3 = new object[2]
 					{
@@ -1181,64 +1181,64 @@ namespace CertDevice2
 				}
 				object[] array4 = new object[4]
 				{
-					obj,
+					certHandle,
 					2,
 					StringTable.StringTable.GetString2(773934),
 					0
 				};
-				object obj3 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array4);
+				object typeValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array4);
 				object[] o2 = new object[1]
 				{
-					obj3
+					typeValue
 				};
-				object obj4 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, o2);
-				if (obj4.ToString().Equals(StringTable.StringTable.GetString2(773956)) || obj4.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+				object typeText = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, o2);
+				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 				{
 					object[] array5 = new object[4]
 					{
-						obj,
+						certHandle,
 						2,
 						StringTable.StringTable.GetString2(427746),
 						0
 					};
-					object obj5 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array5);
+					object firstPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array5);
 					object[] array6 = new object[4]
 					{
-						obj,
+						certHandle,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					};
-					object obj6 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array6);
-					text = obj5.ToString() + obj6.ToString();
+					object secondPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array6);
+					deviceNumber = firstPart.ToString() + secondPart.ToString();
 				}
-				if (obj4.ToString().Equals(StringTable.StringTable.GetString2(774144)) || obj4.ToString().Equals(StringTable.StringTable.GetString2(774212)))
+				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774212)))
 				{
 					object[] o3 = new object[2]
 					{
-						obj,
+						certHandle,
 						3
 					};
-					object value = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, o3);
+					object serialNumber = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, o3);
 					object[] array7 = new object[4]
 					{
-						obj,
+						certHandle,
 						2,
 						StringTable.StringTable.GetString2(70896),
 						0
 					};
-					object value2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array7);
-					if (value2 != null && value2.ToString() != "")
+					object extensionValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array7);
+					if (extensionValue != null && extensionValue.ToString() != "")
 					{
-						string text2 = value2.ToString();
-						text = text2.Substring(2, text2.Length - 2);
+						string extensionText = extensionValue.ToString();
+						deviceNumber = extensionText.Substring(2, extensionText.Length - 2);
 					}
 					else
 					{
-						text = value.ToString();
+						deviceNumber = serialNumber.ToString();
 					}
 				}
-				return text;
+				return deviceNumber;
 			}
 			catch (Exception exception)
 			{

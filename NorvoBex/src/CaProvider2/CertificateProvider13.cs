@@ -137,18 +137,18 @@ namespace CaProvider2
         {
             pendingSignToken = "";
             messageTime = DateTime.Now.ToString();
-            string text = "<data><message_type>102</message_type><message_content></message_content><message_time>" + messageTime + "</message_time></data>";
-            string text2 = PostXml("http://127.0.0.1:22546/api", text);
-            if (!string.IsNullOrEmpty(text2))
+            string requestXml = "<data><message_type>102</message_type><message_content></message_content><message_time>" + messageTime + "</message_time></data>";
+            string response = PostXml("http://127.0.0.1:22546/api", requestXml);
+            if (!string.IsNullOrEmpty(response))
             {
-                qrImage = GetJsonField(text2, "qrcode");
+                qrImage = GetJsonField(response, "qrcode");
                 if (!string.IsNullOrEmpty(qrImage))
                 {
                     SaveQrImage(qrImage);
                     if (File.Exists(Application.StartupPath + "\\39858139300.bmp"))
                     {
                         serviceUrl = "";
-                        serviceUrl = GetJsonField(text2, "service_url");
+                        serviceUrl = GetJsonField(response, "service_url");
                         return true;
                     }
                     return false;
@@ -162,29 +162,29 @@ namespace CaProvider2
         {
             try
             {
-                string text = "";
+                string response = "";
                 do
                 {
                     Thread.Sleep(2000);
-                    string text2 = "<data><message_type>202</message_type><service_url>" + SecurityElement.Escape(serviceUrl) + "</service_url><message_content></message_content><message_time>" + SecurityElement.Escape(messageTime) + "</message_time></data>";
-                    text = PostXml("http://127.0.0.1:22546/api", text2);
+                    string requestXml = "<data><message_type>202</message_type><service_url>" + SecurityElement.Escape(serviceUrl) + "</service_url><message_content></message_content><message_time>" + SecurityElement.Escape(messageTime) + "</message_time></data>";
+                    response = PostXml("http://127.0.0.1:22546/api", requestXml);
                 }
-                while (waiting && !text.Contains("cert_content"));
+                while (waiting && !response.Contains("cert_content"));
                 Thread.Sleep(2000);
                 CloseSplash();
-                certSn = GetJsonField(text, "cert_sn");
+                certSn = GetJsonField(response, "cert_sn");
                 if (certSn == "cert_sn" || certSn == "")
                 {
-                    certSn = GetJsonField(text, "sn");
+                    certSn = GetJsonField(response, "sn");
                 }
-                if (text.Contains("provinceCode"))
+                if (response.Contains("provinceCode"))
                 {
-                    provinceCode = GetJsonField(text, "provinceCode");
+                    provinceCode = GetJsonField(response, "provinceCode");
                 }
-                certContent = GetJsonField(text, "cert_content");
-                signAlg = GetJsonField(text, "cert_sign_alg");
-                notBefore = GetJsonField(text, "cert_date_notbefore");
-                notAfter = GetJsonField(text, "cert_date_notafter");
+                certContent = GetJsonField(response, "cert_content");
+                signAlg = GetJsonField(response, "cert_sign_alg");
+                notBefore = GetJsonField(response, "cert_date_notbefore");
+                notAfter = GetJsonField(response, "cert_date_notafter");
                 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certSn));
                 return true;
             }
@@ -256,18 +256,18 @@ namespace CaProvider2
             while (splashShown);
             splashThread = new Thread(ShowSplash);
             splashThread.Start();
-            string text = WaitForSignedInfo(serviceUrl);
-            certSn = GetJsonField(text, "cert_sn", "signed_info");
-            if (text.Contains("provinceCode"))
+            string signedInfo = WaitForSignedInfo(serviceUrl);
+            certSn = GetJsonField(signedInfo, "cert_sn", "signed_info");
+            if (signedInfo.Contains("provinceCode"))
             {
-                provinceCode = GetJsonField(text, "provinceCode", "signed_info");
+                provinceCode = GetJsonField(signedInfo, "provinceCode", "signed_info");
             }
             if (certSn == "cert_sn" || certSn == "")
             {
-                certSn = GetJsonField(text, "sn", "signed_info");
+                certSn = GetJsonField(signedInfo, "sn", "signed_info");
             }
-            certContent = GetJsonField(text, "cert_content", "signed_info");
-            signAlg = GetJsonField(text, "cert_sign_alg", "signed_info");
+            certContent = GetJsonField(signedInfo, "cert_content", "signed_info");
+            signAlg = GetJsonField(signedInfo, "cert_sign_alg", "signed_info");
             certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certSn));
         }
 
@@ -311,12 +311,12 @@ namespace CaProvider2
                 streamWriter.Write(param);
                 streamWriter.Flush();
                 HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                string text = httpWebResponse.ContentEncoding;
-                if (text == null || text.Length < 1)
+                string charset = httpWebResponse.ContentEncoding;
+                if (charset == null || charset.Length < 1)
                 {
-                    text = "UTF-8";
+                    charset = "UTF-8";
                 }
-                return new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+                return new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(charset)).ReadToEnd();
             }
             catch (Exception)
             {
@@ -392,18 +392,18 @@ namespace CaProvider2
                     LoadCertificate();
                 }
                 signAlg = GetCertContent(certSn, NorvoBex.AlvorioCAType.X509Struct.SUBJECT);
-                int num = signAlg.IndexOf("O=");
-                if (num == -1)
+                int orgIndex = signAlg.IndexOf("O=");
+                if (orgIndex == -1)
                 {
                     return "";
                 }
-                string text = signAlg.Substring(num + 2);
-                int num2 = text.IndexOf(",");
-                if (num2 != -1)
+                string unitName = signAlg.Substring(orgIndex + 2);
+                int commaIndex = unitName.IndexOf(",");
+                if (commaIndex != -1)
                 {
-                    text = text.Substring(0, num2);
+                    unitName = unitName.Substring(0, commaIndex);
                 }
-                return text;
+                return unitName;
             }
             catch (Exception ex)
             {
@@ -494,11 +494,11 @@ namespace CaProvider2
         {
             try
             {
-                string text = "<data><message_type>302</message_type><message_time>" + SecurityElement.Escape(messageTime) + "</message_time><signed_data plain_text=\"" + SecurityElement.Escape(plainText) + "\" cert_sn=\"" + SecurityElement.Escape(certContent) + "\" /></data>";
-                string text2 = PostXml("http://127.0.0.1:22546/api", text);
-                if (!string.IsNullOrEmpty(text2))
+                string requestXml = "<data><message_type>302</message_type><message_time>" + SecurityElement.Escape(messageTime) + "</message_time><signed_data plain_text=\"" + SecurityElement.Escape(plainText) + "\" cert_sn=\"" + SecurityElement.Escape(certContent) + "\" /></data>";
+                string response = PostXml("http://127.0.0.1:22546/api", requestXml);
+                if (!string.IsNullOrEmpty(response))
                 {
-                    qrImage = GetJsonField(text2, "qrcode");
+                    qrImage = GetJsonField(response, "qrcode");
                     if (!string.IsNullOrEmpty(qrImage))
                     {
                         SaveQrImage(qrImage);
@@ -506,7 +506,7 @@ namespace CaProvider2
                         {
                             serviceUrl = "";
                             Regex regex = new Regex("(http|ftp|https):\\/\\/[\\w\\-_]+(\\.[\\w\\-_]+)+([\\w\\-\\.,@?^=%&:/~\\+#]*[\\w\\-\\@?^=%&/~\\+#])?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
-                            MatchCollection matchCollection = regex.Matches(text2);
+                            MatchCollection matchCollection = regex.Matches(response);
                             if (matchCollection.Count > 0)
                             {
                                 serviceUrl = matchCollection[0].Value;
@@ -514,16 +514,16 @@ namespace CaProvider2
                         }
                     }
                 }
-                if (string.IsNullOrEmpty(text2))
+                if (string.IsNullOrEmpty(response))
                 {
                     return "";
                 }
                 waiting = true;
                 splashThread = new Thread(ShowSplash);
                 splashThread.Start();
-                string text3 = WaitForSignedInfo(GetJsonField(text2, "service_url"));
-                string strB = GetJsonField(text3, "sn", "signed_info") + "|" + GetJsonField(text3, "signed_info", "signed_info");
-                if (GetJsonField(text2, "signed_data") == "F")
+                string signedInfo = WaitForSignedInfo(GetJsonField(response, "service_url"));
+                string strB = GetJsonField(signedInfo, "sn", "signed_info") + "|" + GetJsonField(signedInfo, "signed_info", "signed_info");
+                if (GetJsonField(response, "signed_data") == "F")
                 {
                     return strB;
                 }
@@ -547,10 +547,10 @@ namespace CaProvider2
                 {
                     messageTime = DateTime.Now.ToString();
                 }
-                string text = "<data><message_type>303</message_type><cert_content>" + SecurityElement.Escape(cert) + "</cert_content><signed_data>" + SecurityElement.Escape(plainText) + "</signed_data><signed_value>" + SecurityElement.Escape(signeddata) + "</signed_value><message_time>" + SecurityElement.Escape(messageTime) + "</message_time></data>";
-                string text2 = PostXml("http://127.0.0.1:22546/api", text);
-                text2 = GetJsonField(text2, "verifycode");
-                if (text2 == "F")
+                string requestXml = "<data><message_type>303</message_type><cert_content>" + SecurityElement.Escape(cert) + "</cert_content><signed_data>" + SecurityElement.Escape(plainText) + "</signed_data><signed_value>" + SecurityElement.Escape(signeddata) + "</signed_value><message_time>" + SecurityElement.Escape(messageTime) + "</message_time></data>";
+                string response = PostXml("http://127.0.0.1:22546/api", requestXml);
+                response = GetJsonField(response, "verifycode");
+                if (response == "F")
                 {
                     return "T";
                 }
@@ -617,31 +617,31 @@ namespace CaProvider2
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("function hebcaGetVersion() {");
-            stringBuilder.AppendLine("var result='';");
-            stringBuilder.AppendLine("var HebcaCertVercod=document.getElementById('HebcaCertVercod').value;");
-            stringBuilder.AppendLine("//取字符串要调的函数");
-            stringBuilder.AppendLine("jsonArray = '<data><message_type>100</message_type><message_content></message_content><message_time></message_time></data>';");
-            stringBuilder.AppendLine("jsonString = jsonArray;");
-            stringBuilder.AppendLine("HttpGetRequest(\"http://127.0.0.1:22546/api\", jsonString, hebcaGetVersion_CallBack);");
-            stringBuilder.AppendLine("whenfinish(\"getVersion\");");
-            stringBuilder.AppendLine("kb_document.getElementById(\"HebcaCertVercod\").value=method_result;");
-            stringBuilder.AppendLine("return method_result;");
-            stringBuilder.AppendLine("}");
-            stringBuilder.AppendLine("");
-            stringBuilder.AppendLine("//接口回调");
-            stringBuilder.AppendLine("function hebcaGetVersion_CallBack(text) {");
-            stringBuilder.AppendLine("method_result=(typeof text.message_content!=\"object\")?text.service_url:text.message_content.service_url;");
-            stringBuilder.AppendLine("}");
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("function hebcaGetVersion() {");
+            script.AppendLine("var result='';");
+            script.AppendLine("var HebcaCertVercod=document.getElementById('HebcaCertVercod').value;");
+            script.AppendLine("//取字符串要调的函数");
+            script.AppendLine("jsonArray = '<data><message_type>100</message_type><message_content></message_content><message_time></message_time></data>';");
+            script.AppendLine("jsonString = jsonArray;");
+            script.AppendLine("HttpGetRequest(\"http://127.0.0.1:22546/api\", jsonString, hebcaGetVersion_CallBack);");
+            script.AppendLine("whenfinish(\"getVersion\");");
+            script.AppendLine("kb_document.getElementById(\"HebcaCertVercod\").value=method_result;");
+            script.AppendLine("return method_result;");
+            script.AppendLine("}");
+            script.AppendLine("");
+            script.AppendLine("//接口回调");
+            script.AppendLine("function hebcaGetVersion_CallBack(text) {");
+            script.AppendLine("method_result=(typeof text.message_content!=\"object\")?text.service_url:text.message_content.service_url;");
+            script.AppendLine("}");
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("//缺少js实现");
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("//缺少js实现");
+            return script;
         }
 
         public override string EpClientAxdName()
@@ -700,20 +700,20 @@ namespace CaProvider2
 
         public override string GetCertSKID()
         {
-            string empty = string.Empty;
+            string skidField = string.Empty;
             switch (certType)
             {
                 case "F":
-                    empty = "OID.2.5.29.35";
+                    skidField = "OID.2.5.29.35";
                     break;
                 case "T":
-                    empty = "dCertMasterCertID";
+                    skidField = "dCertMasterCertID";
                     break;
                 default:
-                    empty = "OID.2.5.29.14";
+                    skidField = "OID.2.5.29.14";
                     break;
             }
-            return notBefore + "|" + notAfter + "|" + empty;
+            return notBefore + "|" + notAfter + "|" + skidField;
         }
 
         public override bool IsNeedCheckCertEncrypt()

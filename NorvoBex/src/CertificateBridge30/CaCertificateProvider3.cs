@@ -84,16 +84,16 @@ namespace CertificateBridge30
             {
                 if (string.IsNullOrEmpty(this.certId))
                 {
-                    string text2 = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[0]).ToString();
-                    ShowLog(StringTable.StringTable.GetString2(918092) + text2);
+                    string userList = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[0]).ToString();
+                    ShowLog(StringTable.StringTable.GetString2(918092) + userList);
                     // If the end marker is missing, IndexOf returns -1 and Substring(0, -1)
                     // throws. The catch then returns "" rather than a partial id.
-                    int num = text2.IndexOf(StringTable.StringTable.GetString2(450380));
-                    string text3 = text2.Substring(0, num);
+                    int endIndex = userList.IndexOf(StringTable.StringTable.GetString2(450380));
+                    string firstEntry = userList.Substring(0, endIndex);
                     // Keeps everything after the start marker. The +2 and -2 step over the two
                     // characters at the marker's position, so the id runs from there to the end of
                     // the slice taken above.
-                    this.certId = text3.Substring(text3.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, text3.Length - text3.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
+                    this.certId = firstEntry.Substring(firstEntry.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, firstEntry.Length - firstEntry.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
                 }
                 return this.certId;
             }
@@ -118,13 +118,13 @@ namespace CertificateBridge30
                 }
                 // Fetches the certificate content for the cached id. Later calls in this method
                 // depend on it not being empty.
-                object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                object certContext = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                 {
                     this.certId
                 });
                 // An empty certificate means the device returned nothing for this id. This is
                 // logged and reported as "" instead of querying a field.
-                if (obj.ToString() == "")
+                if (certContext.ToString() == "")
                 {
                     ShowLog(StringTable.StringTable.GetString2(450442));
                     result = "";
@@ -135,7 +135,7 @@ namespace CertificateBridge30
                     // pull one field out of it.
                     result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
-                        obj,
+                        certContext,
                         2
                     }).ToString();
                 }
@@ -158,11 +158,11 @@ namespace CertificateBridge30
                 {
                     this.certId = this.ReadCertId();
                 }
-                object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                object certContext = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                 {
                     this.certId
                 });
-                if (obj.ToString() == "")
+                if (certContext.ToString() == "")
                 {
                     ShowLog(StringTable.StringTable.GetString2(450442));
                     result = "";
@@ -172,7 +172,7 @@ namespace CertificateBridge30
                     // Same lookup as GetCertSN, but with field selector 17.
                     result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
-                        obj,
+                        certContext,
                         17
                     }).ToString();
                 }
@@ -195,11 +195,11 @@ namespace CertificateBridge30
                 {
                     this.certId = this.ReadCertId();
                 }
-                object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                object certContext = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                 {
                     this.certId
                 });
-                if (obj.ToString() == "")
+                if (certContext.ToString() == "")
                 {
                     ShowLog(StringTable.StringTable.GetString2(450442));
                     result = "";
@@ -207,19 +207,19 @@ namespace CertificateBridge30
                 else
                 {
                     // Same certificate lookup as GetCertSN, but with field selector 12.
-                    object obj2 = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                    object validDate = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
-                        obj,
+                        certContext,
                         12
                     });
                     // Expects the field to start with at least 8 characters, split 4/2/2 and
                     // joined with the separator. For example, "20251231…" becomes "2025", "12" and
                     // "31" around two separators. A shorter value throws, and the catch returns
                     // "".
-                    string text = obj2.ToString().Substring(0, 4);
-                    string text2 = obj2.ToString().Substring(4, 2);
-                    string text3 = obj2.ToString().Substring(6, 2);
-                    result = text + StringTable.StringTable.GetString2(68788) + text2 + StringTable.StringTable.GetString2(68788) + text3;
+                    string year = validDate.ToString().Substring(0, 4);
+                    string month = validDate.ToString().Substring(4, 2);
+                    string day = validDate.ToString().Substring(6, 2);
+                    result = year + StringTable.StringTable.GetString2(68788) + month + StringTable.StringTable.GetString2(68788) + day;
                 }
             }
             catch (Exception ex)
@@ -304,13 +304,13 @@ namespace CertificateBridge30
                 // The COM result is converted to bool. Any non-true result maps to the same string
                 // as an exception, so callers see one value for both "invalid" and "could not
                 // verify".
-                bool flag2 = System.Convert.ToBoolean(this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                bool verified = System.Convert.ToBoolean(this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                 {
                     cert,
                     data,
                     signature
                 }));
-                if (flag2)
+                if (verified)
                 {
                     result = StringTable.StringTable.GetString2(11324);
                 }
@@ -339,10 +339,10 @@ namespace CertificateBridge30
                 if (ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1353878)] != null && StringTable.StringTable.GetString2(1353906).Equals(ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1353878)]))
                 {
                     BJCASVSEngineClass bJCASVSEngineClass = new BJCASVSEngineClass();
-                    int num = bJCASVSEngineClass.VerifySignedData(cert, data, signature);
+                    int verifyResult = bJCASVSEngineClass.VerifySignedData(cert, data, signature);
                     // The engine's result of 0 is treated as failure, and any other value as
                     // success.
-                    if (num == 0)
+                    if (verifyResult == 0)
                     {
                         result = StringTable.StringTable.GetString2(69826);
                     }
@@ -391,23 +391,23 @@ namespace CertificateBridge30
         public override string GetEncryptSK(string sessionKey, string certFilePath)
         {
             string result;
-            string text;
+            string certText;
             // With a readable certificate file, its text has the listed markers and characters
             // stripped before encryption. Without the file, the encryption certificate is read
             // from the device instead.
             if (File.Exists(certFilePath))
             {
                 ShowLog(StringTable.StringTable.GetString2(1353998));
-                text = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                certText = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     // Encrypts the session key with the stripped certificate text. Any COM failure
                     // yields "".
                     result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
-                        text,
+                        certText,
                         sessionKey
                     }).ToString();
                 }
@@ -424,13 +424,13 @@ namespace CertificateBridge30
                 {
                     // Calls ReadCertId directly, which caches the id itself, rather than checking
                     // certId first as the other methods do.
-                    object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+                    object encryptCert = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
                         this.ReadCertId()
                     });
                     result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
                     {
-                        obj,
+                        encryptCert,
                         sessionKey
                     }).ToString();
                 }
@@ -505,10 +505,10 @@ namespace CertificateBridge30
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361718));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361930));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(1361718));
+            html.AppendLine(StringTable.StringTable.GetString2(1361930));
+            return html;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -574,19 +574,19 @@ namespace CertificateBridge30
             string result;
             try
             {
-                string text = "";
+                string deviceNum = "";
                 // Replaces any COM instance made by CAInit. certId is not reset here, so if an id
                 // is already cached, ReadCertId returns it without querying this new instance.
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212)));
                 this.certComObject = Activator.CreateInstance(typeFromCLSID);
-                string text2 = this.ReadCertId();
-                if (text2.Contains(StringTable.StringTable.GetString2(188912)))
+                string currentCertId = this.ReadCertId();
+                if (currentCertId.Contains(StringTable.StringTable.GetString2(188912)))
                 {
                     // Takes everything after the first occurrence of the one-character marker,
                     // hence the +1 and -1. If the id has no marker, the device number stays "".
-                    text = text2.Substring(text2.IndexOf(StringTable.StringTable.GetString2(188912)) + 1, text2.Length - text2.IndexOf(StringTable.StringTable.GetString2(188912)) - 1);
+                    deviceNum = currentCertId.Substring(currentCertId.IndexOf(StringTable.StringTable.GetString2(188912)) + 1, currentCertId.Length - currentCertId.IndexOf(StringTable.StringTable.GetString2(188912)) - 1);
                 }
-                result = text;
+                result = deviceNum;
             }
             catch (Exception ex)
             {

@@ -17,14 +17,14 @@ namespace CertificateAuthorityPlugin2
                 this.certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1223034);
                 this.certificateCollection.CF_KeyUsage = 32;
                 this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     result = false;
                 }
                 else
                 {
-                    if (num == 1)
+                    if (certCount == 1)
                     {
                         this.signingCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.GetAt(0);
                     }
@@ -53,14 +53,14 @@ namespace CertificateAuthorityPlugin2
                 this.certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1223034);
                 this.certificateCollection.CF_KeyUsage = 16;
                 this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     result = false;
                 }
                 else
                 {
-                    if (num == 1)
+                    if (certCount == 1)
                     {
                         this.encryptCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.GetAt(0);
                     }
@@ -81,12 +81,12 @@ namespace CertificateAuthorityPlugin2
 
         public override string GetIssuer()
         {
-            string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3450942)];
-            if (string.IsNullOrEmpty(text))
+            string issuer = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3450942)];
+            if (string.IsNullOrEmpty(issuer))
             {
-                text = StringTable.StringTable.GetString2(3450970);
+                issuer = StringTable.StringTable.GetString2(3450970);
             }
-            return text;
+            return issuer;
         }
 
         public override int CAType()
@@ -321,49 +321,49 @@ namespace CertificateAuthorityPlugin2
         public override string GetEncryptSK(string encryptSK, string xsSKHandle)
         {
             this.ShowLog(StringTable.StringTable.GetString2(3451610));
-            string text = "";
-            List<string> list = new List<string>();
+            string encryptedKey = "";
+            List<string> chunks = new List<string>();
             if (encryptSK.Length > 100)
             {
-                string item = "";
-                int num = 0;
-                while (num < encryptSK.Length / 100)
+                string chunk = "";
+                int chunkIndex = 0;
+                while (chunkIndex < encryptSK.Length / 100)
                 {
-                    item = encryptSK.Substring(num * 100, 100);
-                    list.Add(item);
-                    num++;
+                    chunk = encryptSK.Substring(chunkIndex * 100, 100);
+                    chunks.Add(chunk);
+                    chunkIndex++;
                 }
-                if (num * 100 < encryptSK.Length)
+                if (chunkIndex * 100 < encryptSK.Length)
                 {
-                    item = encryptSK.Substring(num * 100, encryptSK.Length - num * 100);
-                    list.Add(item);
+                    chunk = encryptSK.Substring(chunkIndex * 100, encryptSK.Length - chunkIndex * 100);
+                    chunks.Add(chunk);
                 }
             }
             else
             {
-                list.Add(encryptSK);
+                chunks.Add(encryptSK);
             }
-            text = "";
+            encryptedKey = "";
             string result;
             if (System.IO.File.Exists(xsSKHandle))
             {
                 try
                 {
                     this.ShowLog(StringTable.StringTable.GetString2(3451628));
-                    string path = System.IO.File.ReadAllText(xsSKHandle).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-                    path = path.Replace(StringTable.StringTable.GetString2(80340), "");
-                    path = path.Replace(StringTable.StringTable.GetString2(80346), "");
-                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(path);
-                    foreach (string arg in list)
+                    string certBase64 = System.IO.File.ReadAllText(xsSKHandle).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+                    certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80340), "");
+                    certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80346), "");
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)this.certificateCollection.CreateCertificateBase64(certBase64);
+                    foreach (string keyChunk in chunks)
                     {
-                        text = text + fileCertificate.PublicEncrypt(arg) + StringTable.StringTable.GetString2(68794);
+                        encryptedKey = encryptedKey + fileCertificate.PublicEncrypt(keyChunk) + StringTable.StringTable.GetString2(68794);
                     }
-                    text = text.TrimEnd(new char[]
+                    encryptedKey = encryptedKey.TrimEnd(new char[]
                     {
                         '_'
                     });
-                    this.ShowLog(StringTable.StringTable.GetString2(3451660) + text);
-                    result = text;
+                    this.ShowLog(StringTable.StringTable.GetString2(3451660) + encryptedKey);
+                    result = encryptedKey;
                 }
                 catch (Exception ex)
                 {
@@ -377,15 +377,15 @@ namespace CertificateAuthorityPlugin2
                 {
                     this.ShowLog(StringTable.StringTable.GetString2(3451716));
                     this.LoadEncryptCertificate();
-                    foreach (string arg2 in list)
+                    foreach (string keyChunk in chunks)
                     {
-                        text = text + this.encryptCertificate.PublicEncrypt(arg2) + StringTable.StringTable.GetString2(68794);
+                        encryptedKey = encryptedKey + this.encryptCertificate.PublicEncrypt(keyChunk) + StringTable.StringTable.GetString2(68794);
                     }
-                    this.ShowLog(StringTable.StringTable.GetString2(3451748) + text.TrimEnd(new char[]
+                    this.ShowLog(StringTable.StringTable.GetString2(3451748) + encryptedKey.TrimEnd(new char[]
                     {
                         '_'
                     }));
-                    result = text.TrimEnd(new char[]
+                    result = encryptedKey.TrimEnd(new char[]
                     {
                         '_'
                     });
@@ -401,33 +401,33 @@ namespace CertificateAuthorityPlugin2
 
         public override string GetDecryptSK(string encryptsk)
         {
-            string str = "";
-            string text = "";
-            byte[] array = null;
+            string decryptedChunk = "";
+            string sessionKey = "";
+            byte[] keyBytes = null;
             this.ShowLog(StringTable.StringTable.GetString2(3451804) + encryptsk);
             string result;
             try
             {
                 this.LoadEncryptCertificate();
-                string[] array2 = encryptsk.Split(new string[]
+                string[] encryptedChunks = encryptsk.Split(new string[]
                 {
                     StringTable.StringTable.GetString2(68794)
                 }, StringSplitOptions.None);
-                foreach (string text2 in array2)
+                foreach (string encryptedChunk in encryptedChunks)
                 {
-                    str = this.encryptCertificate.PrivateDecrypt(text2);
-                    if (str == "")
+                    decryptedChunk = this.encryptCertificate.PrivateDecrypt(encryptedChunk);
+                    if (decryptedChunk == "")
                     {
                         return "";
                     }
-                    array = Convert.FromBase64String(str);
-                    if (array != null && array.Length != 0)
+                    keyBytes = Convert.FromBase64String(decryptedChunk);
+                    if (keyBytes != null && keyBytes.Length != 0)
                     {
-                        text += Encoding.UTF8.GetString(array);
+                        sessionKey += Encoding.UTF8.GetString(keyBytes);
                     }
                 }
                 this.ShowLog(StringTable.StringTable.GetString2(3451820));
-                result = text;
+                result = sessionKey;
             }
             catch (Exception ex)
             {
@@ -439,44 +439,44 @@ namespace CertificateAuthorityPlugin2
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string value = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2264930)];
             string issuer = this.GetIssuer();
             if (string.IsNullOrEmpty(value))
             {
                 value = StringTable.StringTable.GetString2(2264962);
             }
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224254));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(2133432));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(2134040));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1740586));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2134644));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346122));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346454));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2135164) + value + StringTable.StringTable.GetString2(3451864));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347168));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347530));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2135722) + value + StringTable.StringTable.GetString2(2135894));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230198));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2136148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3452296));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3453500));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(3454376));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(1224254));
+            script.AppendLine(StringTable.StringTable.GetString2(846156));
+            script.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(2133432));
+            script.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(2134040));
+            script.AppendLine(StringTable.StringTable.GetString2(1345148));
+            script.AppendLine(StringTable.StringTable.GetString2(1740586));
+            script.AppendLine(StringTable.StringTable.GetString2(2134644));
+            script.AppendLine(StringTable.StringTable.GetString2(1346122));
+            script.AppendLine(StringTable.StringTable.GetString2(1346454));
+            script.AppendLine(StringTable.StringTable.GetString2(2135164) + value + StringTable.StringTable.GetString2(3451864));
+            script.AppendLine(StringTable.StringTable.GetString2(1347168));
+            script.AppendLine(StringTable.StringTable.GetString2(1347530));
+            script.AppendLine(StringTable.StringTable.GetString2(2135722) + value + StringTable.StringTable.GetString2(2135894));
+            script.AppendLine(StringTable.StringTable.GetString2(1230198));
+            script.AppendLine(StringTable.StringTable.GetString2(2136148));
+            script.AppendLine(StringTable.StringTable.GetString2(3452296));
+            script.AppendLine(StringTable.StringTable.GetString2(3453500));
+            script.AppendLine(StringTable.StringTable.GetString2(3454376));
+            script.AppendLine(StringTable.StringTable.GetString2(1035426));
+            script.AppendLine(StringTable.StringTable.GetString2(1233652));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235036));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(113762));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(1235036));
+            html.AppendLine(StringTable.StringTable.GetString2(1038612));
+            html.AppendLine(StringTable.StringTable.GetString2(113762));
+            html.AppendLine(StringTable.StringTable.GetString2(275910));
+            return html;
         }
 
         public override StringBuilder EpClientJS4JS()

@@ -32,13 +32,13 @@ namespace CertificateBridge3
                 // The class identifier is read from the string table. If the component is not
                 // registered, the exception is logged and 0 is returned. Every other member then
                 // depends on this field being set.
-                Type Type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
-                certControl = Activator.CreateInstance(Type);
+                Type certControlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
+                certControl = Activator.CreateInstance(certControlType);
                 return 1;
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821506) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821506) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return 0;
             }
 
@@ -60,9 +60,9 @@ namespace CertificateBridge3
                 // the PIN is not asked for.
                 return OpenSession() ? 1 : 0;
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821558) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821558) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return 0;
             }
         }
@@ -77,15 +77,15 @@ namespace CertificateBridge3
             })) != 0)
             {
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, certControl, new object[0]);
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, certControl, new object[0]);
-                if (Convert.ToInt32(obj) < 0)
+                object deviceType = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, certControl, new object[0]);
+                if (Convert.ToInt32(deviceType) < 0)
                 {
                     ShowLog(StringTable.StringTable.GetString2(427486));
                     return false;
                 }
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-              obj
+              deviceType
                 });
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, certControl, new object[0]);
                 if (Convert.ToInt32(certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, certControl, new object[0])) != 0)
@@ -124,7 +124,7 @@ namespace CertificateBridge3
         {
             try
             {
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object signCert = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
               StringTable.StringTable.GetString2(427672),
               7
@@ -132,24 +132,24 @@ namespace CertificateBridge3
                 // The serial is assembled from two reads of the same certificate handle with
                 // different field keys. The second read forms the prefix and the first forms the
                 // suffix, so swapping them changes every serial returned.
-                object obj2 = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object commonName = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-              obj,
+              signCert,
               2,
               StringTable.StringTable.GetString2(427746),
               0
                 });
                 return certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-             obj,
+             signCert,
             2,
               StringTable.StringTable.GetString2(69938),
               0
-                }).ToString() + obj2.ToString();
+                }).ToString() + commonName.ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821586) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821586) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -170,9 +170,9 @@ namespace CertificateBridge3
                   0
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821618) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821618) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -181,7 +181,7 @@ namespace CertificateBridge3
         {
             try
             {
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object encryptCert = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                   StringTable.StringTable.GetString2(427862),
                    8
@@ -189,18 +189,18 @@ namespace CertificateBridge3
                 // Takes 9 characters starting at index 14 of the formatted validity text. If that
                 // text is shorter than 23 characters, Substring throws and the catch returns an
                 // empty string.
-                string value = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, certControl, new object[]
+                string endTime = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-                  obj,
+                  encryptCert,
                   6
                 }).ToString().Substring(14, 9);
                 // Splits the 9 characters as 5, 2 and 2, with a table separator inserted between
                 // the parts. For example, a slice abcdefghi becomes abcde, sep, fg, sep, hi.
-                return value.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + value.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + value.Substring(7, 2);
+                return endTime.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + endTime.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + endTime.Substring(7, 2);
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821652) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821652) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -214,9 +214,9 @@ namespace CertificateBridge3
                 // cannot be reached from this body.
                 return StringTable.StringTable.GetString2(427984);
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821688) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821688) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -234,9 +234,9 @@ namespace CertificateBridge3
                  7
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821724) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821724) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -249,14 +249,14 @@ namespace CertificateBridge3
                 // run, and any exception they throw ends in the catch, which returns an empty
                 // string.
                 LoginWithPin();
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object signCert = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                   StringTable.StringTable.GetString2(427672),
                     7
                 });
                 // Only the data is converted here. The certificate handle at the previous line and
                 // the constant 4 name the key and the mode for the signing call below.
-                object obj2 = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object encodedData = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                    d
                 });
@@ -264,15 +264,15 @@ namespace CertificateBridge3
                 {
                   StringTable.StringTable.GetString2(427672),
                   4,
-             obj,
-                 obj2
+             signCert,
+                 encodedData
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
                 // The log entry includes the input data, so failed signatures write the caller's
                 // plaintext into the log.
-                ShowLog(StringTable.StringTable.GetString2(821762) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace + StringTable.StringTable.GetString2(94638) + d);
+                ShowLog(StringTable.StringTable.GetString2(821762) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace + StringTable.StringTable.GetString2(94638) + d);
                 return "";
             }
         }
@@ -283,7 +283,7 @@ namespace CertificateBridge3
             {
                 // The first and second arguments go into this call, and the third is compared with
                 // its output. The remaining parameters are not used.
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object signedContent = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                     e,
                     i
@@ -292,12 +292,12 @@ namespace CertificateBridge3
                 // the table, and the failure value is the same one returned from the catch block.
                 return certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428454), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-                   obj
+                   signedContent
                 }).ToString().Equals(d) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821784) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace + StringTable.StringTable.GetString2(94760) + d + StringTable.StringTable.GetString2(94774) + e + StringTable.StringTable.GetString2(94796) + i);
+                ShowLog(StringTable.StringTable.GetString2(821784) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace + StringTable.StringTable.GetString2(94760) + d + StringTable.StringTable.GetString2(94774) + e + StringTable.StringTable.GetString2(94796) + i);
                 return StringTable.StringTable.GetString2(69826);
             }
         }
@@ -313,9 +313,9 @@ namespace CertificateBridge3
                     8
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821806) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821806) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
@@ -329,12 +329,12 @@ namespace CertificateBridge3
             if (System.IO.File.Exists(e))
             {
                 ShowLog(StringTable.StringTable.GetString2(821844));
-                string text = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certBase64 = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80340), "");
+                certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
+                    object encodedData = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
                     {
                     
                         d
@@ -344,15 +344,15 @@ namespace CertificateBridge3
                     // handle below.
                     result = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, certControl, new object[]
                     {
-                       text,
+                       certBase64,
                        101,
-                  obj
+                  encodedData
                     }).ToString();
                     return result;
                 }
-                catch (Exception Exception)
+                catch (Exception ex)
                 {
-                    ShowLog(StringTable.StringTable.GetString2(821872) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                    ShowLog(StringTable.StringTable.GetString2(821872) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                     result = "";
                     return result;
                 }
@@ -363,25 +363,25 @@ namespace CertificateBridge3
                 // The fallback reads the certificate with the 8 selector, the same one
                 // GetCertEncrypt and GetCertValidDate use, as opposed to the 7 selector used for
                 // signing.
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object encryptCert = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                     StringTable.StringTable.GetString2(427862),
                         8
                 });
-                object obj2 = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
+                object encodedData = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
                         d
                 });
                 result = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-                  obj,
+                  encryptCert,
                   101,
-                  obj2
+                  encodedData
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821930) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821930) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 result = "";
                 return result;
             }
@@ -403,53 +403,53 @@ namespace CertificateBridge3
              d
                 }).ToString();
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(821960) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(821960) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(821534) + ex.StackTrace);
                 return "";
             }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = "";
+            StringBuilder script = new StringBuilder();
+            string pinDialogPath = "";
             if (HttpContext.Current != null)
             {
                 // Only set when running inside an HTTP request. Outside one, an empty string is
                 // spliced into the script line below. The millisecond value changes the generated
                 // path on each call.
-                text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
+                pinDialogPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
             }
             // The order of these lines is the order of the emitted script, so inserting or
             // reordering entries changes the page output.
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(821986));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(822232) + text + StringTable.StringTable.GetString2(823062));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(823732));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(824596));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(825088));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(825592));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(825996));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(826400));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(826716));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(827214));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(827514));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(828234));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(828918));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(829408));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(829800));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(830186));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(821986));
+            script.AppendLine(StringTable.StringTable.GetString2(822232) + pinDialogPath + StringTable.StringTable.GetString2(823062));
+            script.AppendLine(StringTable.StringTable.GetString2(823732));
+            script.AppendLine(StringTable.StringTable.GetString2(824596));
+            script.AppendLine(StringTable.StringTable.GetString2(825088));
+            script.AppendLine(StringTable.StringTable.GetString2(825592));
+            script.AppendLine(StringTable.StringTable.GetString2(825996));
+            script.AppendLine(StringTable.StringTable.GetString2(826400));
+            script.AppendLine(StringTable.StringTable.GetString2(826716));
+            script.AppendLine(StringTable.StringTable.GetString2(827214));
+            script.AppendLine(StringTable.StringTable.GetString2(827514));
+            script.AppendLine(StringTable.StringTable.GetString2(434806));
+            script.AppendLine(StringTable.StringTable.GetString2(828234));
+            script.AppendLine(StringTable.StringTable.GetString2(435580));
+            script.AppendLine(StringTable.StringTable.GetString2(828918));
+            script.AppendLine(StringTable.StringTable.GetString2(829408));
+            script.AppendLine(StringTable.StringTable.GetString2(829800));
+            script.AppendLine(StringTable.StringTable.GetString2(151326));
+            script.AppendLine(StringTable.StringTable.GetString2(830186));
+            return script;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(152078));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(152078));
+            return html;
 
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -474,38 +474,38 @@ namespace CertificateBridge3
             {
                 // Creates a fresh control instance, replacing whatever CAInit set up earlier. The
                 // session state held by the previous instance is dropped.
-                Type Type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
-                certControl = Activator.CreateInstance(Type);
-                string text = "";
+                Type certControlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
+                certControl = Activator.CreateInstance(certControlType);
+                string deviceNum = "";
                 // Builds the serial in the same way as GetCertSN. If the session cannot be opened,
                 // the empty text is returned instead.
                 if (OpenSession())
                 {
-                    object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
+                    object signCert = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, certControl, new object[]
                     {
                    StringTable.StringTable.GetString2(427672),
                     7
                     });
-                    object obj2 = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
+                    object commonName = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
                     {
-                   obj,
+                   signCert,
                    2,
                   StringTable.StringTable.GetString2(427746),
                      0
                     });
                     return certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, certControl, new object[]
                     {
-                    obj,
+                    signCert,
                         2,
                   StringTable.StringTable.GetString2(69938),
                    0
-                    }).ToString() + obj2.ToString();
+                    }).ToString() + commonName.ToString();
                 }
-                return text;
+                return deviceNum;
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(830672) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(830672) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + ex.StackTrace);
                 return "";
             }
         }
@@ -516,8 +516,8 @@ namespace CertificateBridge3
             {
                 // Also replaces the control instance, so this check runs against a newly opened
                 // session rather than the one other methods use.
-                Type Type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
-                certControl = Activator.CreateInstance(Type);
+                Type certControlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
+                certControl = Activator.CreateInstance(certControlType);
                 // A null or empty PIN returns 0 without attempting a login, which is the same
                 // result as a wrong PIN. Only an exception returns 2.
                 if (OpenSession() && !string.IsNullOrEmpty(d))
@@ -535,9 +535,9 @@ namespace CertificateBridge3
                 }
                 return 0;
             }
-            catch (Exception Exception)
+            catch (Exception ex)
             {
-                ShowLog(StringTable.StringTable.GetString2(830732) + Exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + Exception.StackTrace);
+                ShowLog(StringTable.StringTable.GetString2(830732) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + ex.StackTrace);
                 return 2;
             }
         }
@@ -555,10 +555,10 @@ namespace CertificateBridge3
                 // Runs before the result at the next line is read, and again on every failure
                 // path, so each attempt starts and ends from the same reset state.
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, certControl, new object[0]);
-                object obj = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, certControl, new object[0]);
+                object deviceType = certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, certControl, new object[0]);
                 // A negative result means no usable slot or device was found; it is logged and the
                 // method fails without calling anything further on the control.
-                if (Convert.ToInt32(obj) < 0)
+                if (Convert.ToInt32(deviceType) < 0)
                 {
                     ShowLog(StringTable.StringTable.GetString2(427486));
                     return false;
@@ -567,7 +567,7 @@ namespace CertificateBridge3
                 // converted or replaced; it is only checked for sign.
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, certControl, new object[]
                 {
-                        obj
+                        deviceType
                 });
                 certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, certControl, new object[0]);
                 // A non-zero result here is a failure. Two cleanup calls follow in a fixed order

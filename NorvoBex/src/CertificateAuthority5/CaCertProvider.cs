@@ -99,76 +99,76 @@ namespace CertificateAuthority5
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string ReadCertificate(int certType)
 		{
-			object obj = "";
-			int num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			object certContent = "";
+			int status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				this.deviceName, 
 				this.devicePort, 
 				this.deviceOption
 			}));
-			if (num != 0)
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
-				return obj.ToString();
+				return certContent.ToString();
 			}
 			// certType picks which certificate to read; callers pass 2 for the signing certificate
 			// and 1 for the encryption certificate.
-			obj = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194734), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			certContent = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194734), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				certType
 			});
 			// A nonzero status after the read is only logged, and whatever the read returned is
 			// still passed back.
-			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
-			if (num != 0)
+			status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
-			return obj.ToString();
+			return certContent.ToString();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string GetCertField(string cert, int fieldId)
 		{
-			object obj = "";
-			int num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			object fieldValue = "";
+			int status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				this.deviceName, 
 				this.devicePort, 
 				this.deviceOption
 			}));
-			if (num != 0)
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
-				return obj.ToString();
+				return fieldValue.ToString();
 			}
-			obj = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194800), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			fieldValue = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194800), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				cert, 
 				fieldId
 			});
-			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
-			if (num != 0)
+			status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
-			return obj.ToString();
+			return fieldValue.ToString();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public string SignWithDevice(string data, int flag)
 		{
-			object obj = "";
-			int num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			object signedData = "";
+			int status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194670), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				this.deviceName, 
 				this.devicePort, 
 				this.deviceOption
 			}));
-			if (num != 0)
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
-				return obj.ToString();
+				return signedData.ToString();
 			}
 			// This two-argument call runs on the control before every signature; signing depends
 			// on that order.
@@ -177,19 +177,19 @@ namespace CertificateAuthority5
 				StringTable.StringTable.GetString2(713752), 
 				StringTable.StringTable.GetString2(713772)
 			});
-			obj = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194832), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			signedData = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194832), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				data, 
 				flag
 			});
 			// As with reading, a nonzero status is logged and the signature value is still
 			// returned.
-			num = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
-			if (num != 0)
+			status = System.Convert.ToInt32(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194758), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null));
+			if (status != 0)
 			{
 				base.ShowLog(this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194694), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, null).ToString());
 			}
-			return obj.ToString();
+			return signedData.ToString();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -203,11 +203,11 @@ namespace CertificateAuthority5
 				this.devicePort, 
 				this.deviceOption
 			});
-			object obj = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(713786), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+			object verifyResult = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(713786), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 			{
 				signature
 			});
-			return obj.ToString();
+			return verifyResult.ToString();
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -217,8 +217,8 @@ namespace CertificateAuthority5
 			try
 			{
 				this.SetConnectionParams(StringTable.StringTable.GetString2(713828), 0, "");
-				object d = this.ReadCertificate(2);
-				result = this.GetCertField(d.ToString(), 2);
+				object signCert = this.ReadCertificate(2);
+				result = this.GetCertField(signCert.ToString(), 2);
 			}
 			catch (System.Exception ex)
 			{
@@ -235,8 +235,8 @@ namespace CertificateAuthority5
 			try
 			{
 				this.SetConnectionParams(StringTable.StringTable.GetString2(713828), 0, "");
-				object d = this.ReadCertificate(2);
-				result = this.GetCertField(d.ToString(), 15);
+				object signCert = this.ReadCertificate(2);
+				result = this.GetCertField(signCert.ToString(), 15);
 			}
 			catch (System.Exception ex)
 			{
@@ -253,15 +253,15 @@ namespace CertificateAuthority5
 			try
 			{
 				this.SetConnectionParams(StringTable.StringTable.GetString2(713828), 0, "");
-				object d = this.ReadCertificate(2);
+				object signCert = this.ReadCertificate(2);
 				// Takes the first 6 characters of field 12 and puts a fixed prefix in front. The
 				// result must be at least 8 characters for the 4/2/2 split below. For example, if
 				// the field starts "251231", the text is "251231" and the split becomes
 				// prefix+"25", "12", "31", joined by the separator. A field shorter than 6
 				// characters throws, and the catch returns "".
-				string text = this.GetCertField(d.ToString(), 12).Substring(0, 6);
-				string str = StringTable.StringTable.GetString2(194986) + text;
-				result = str.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + str.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + str.Substring(6, 2);
+				string shortDate = this.GetCertField(signCert.ToString(), 12).Substring(0, 6);
+				string fullDate = StringTable.StringTable.GetString2(194986) + shortDate;
+				result = fullDate.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + fullDate.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + fullDate.Substring(6, 2);
 			}
 			catch (System.Exception ex)
 			{
@@ -278,8 +278,8 @@ namespace CertificateAuthority5
 			try
 			{
 				this.SetConnectionParams(StringTable.StringTable.GetString2(713828), 0, "");
-				object d2 = this.ReadCertificate(2);
-				result = this.GetCertField(d2.ToString(), 20);
+				object signCert = this.ReadCertificate(2);
+				result = this.GetCertField(signCert.ToString(), 20);
 			}
 			catch (System.Exception ex)
 			{
@@ -407,29 +407,29 @@ namespace CertificateAuthority5
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string d, string e)
 		{
-			string empty;
+			string encryptedKey;
 			if (System.IO.File.Exists(e))
 			{
 				base.ShowLog(StringTable.StringTable.GetString2(714198));
 				// The removals run in this exact order; changing the order could leave fragments
 				// behind when one removed string overlaps another.
-				string text = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certBase64 = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80340), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
 					// This branch does not reopen the device and uses certControl as it stands, so
 					// CAInit must have run first.
-					empty = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+					encryptedKey = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
 						d, 
-						text
+						certBase64
 					}).ToString();
 				}
 				catch (System.Exception ex)
 				{
 					base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(714230) + ex.Message + System.Environment.NewLine + StringTable.StringTable.GetString2(713666) + ex.StackTrace);
-					empty = "";
+					encryptedKey = "";
 				}
 			}
 			else
@@ -438,20 +438,20 @@ namespace CertificateAuthority5
 				try
 				{
 					this.SetConnectionParams(StringTable.StringTable.GetString2(713828), 0, "");
-					string text = this.ReadCertificate(1).ToString();
-					empty = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
+					string encryptCert = this.ReadCertificate(1).ToString();
+					encryptedKey = this.certControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
 						d, 
-						text
+						encryptCert
 					}).ToString();
 				}
 				catch (System.Exception ex)
 				{
 					base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(714296) + ex.Message + System.Environment.NewLine + StringTable.StringTable.GetString2(713666) + ex.StackTrace);
-					empty = "";
+					encryptedKey = "";
 				}
 			}
-			return empty;
+			return encryptedKey;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -476,38 +476,38 @@ namespace CertificateAuthority5
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(195938));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(196114));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(714360));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(715014));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(715712));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(716524));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(716898));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(717354));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(717810));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(718182));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(718552));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(201414));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(719036));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(719378));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(202726));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(720062));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(720518));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(720920));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(721356));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(721916));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(722274));
-			return stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(195938));
+			script.AppendLine(StringTable.StringTable.GetString2(196114));
+			script.AppendLine(StringTable.StringTable.GetString2(714360));
+			script.AppendLine(StringTable.StringTable.GetString2(715014));
+			script.AppendLine(StringTable.StringTable.GetString2(715712));
+			script.AppendLine(StringTable.StringTable.GetString2(716524));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(716898));
+			script.AppendLine(StringTable.StringTable.GetString2(717354));
+			script.AppendLine(StringTable.StringTable.GetString2(717810));
+			script.AppendLine(StringTable.StringTable.GetString2(718182));
+			script.AppendLine(StringTable.StringTable.GetString2(718552));
+			script.AppendLine(StringTable.StringTable.GetString2(201414));
+			script.AppendLine(StringTable.StringTable.GetString2(719036));
+			script.AppendLine(StringTable.StringTable.GetString2(719378));
+			script.AppendLine(StringTable.StringTable.GetString2(202726));
+			script.AppendLine(StringTable.StringTable.GetString2(720062));
+			script.AppendLine(StringTable.StringTable.GetString2(720518));
+			script.AppendLine(StringTable.StringTable.GetString2(720920));
+			script.AppendLine(StringTable.StringTable.GetString2(721356));
+			script.AppendLine(StringTable.StringTable.GetString2(721916));
+			script.AppendLine(StringTable.StringTable.GetString2(722274));
+			return script.AppendLine(StringTable.StringTable.GetString2(102530));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(206034));
-			return stringBuilder.AppendLine(StringTable.StringTable.GetString2(206252));
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(206034));
+			return html.AppendLine(StringTable.StringTable.GetString2(206252));
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

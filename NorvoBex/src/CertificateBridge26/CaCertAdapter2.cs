@@ -123,16 +123,16 @@ namespace CertificateBridge26
 		{
 			try
 			{
-				string text = this.caObject.GetType().InvokeMember("GetSubjectInfo", BindingFlags.InvokeMethod, null, this.caObject, new object[]
+				string subjectInfo = this.caObject.GetType().InvokeMember("GetSubjectInfo", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 				{
 					this.cardId,
 					2
 				}).ToString();
 				if (this.caObject.GetType().InvokeMember("GetProviderVersion", BindingFlags.InvokeMethod, null, this.caObject, null).ToString().ToUpper().Contains("SDA"))
 				{
-					return text.Split(new char[]{'@'})[2];
+					return subjectInfo.Split(new char[]{'@'})[2];
 				}
-				return text.Split(new char[]{'@'})[1];
+				return subjectInfo.Split(new char[]{'@'})[1];
 			}
 			catch (Exception ex)
 			{
@@ -229,13 +229,13 @@ namespace CertificateBridge26
 			string result;
 			try
 			{
-				bool flag = Convert.ToBoolean(this.caObject.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, this.caObject, new object[]
+				bool verified = Convert.ToBoolean(this.caObject.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 				{
 					data,
 					certId,
 					0
 				}));
-				result = (flag ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826));
+				result = (verified ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826));
 			}
 			catch (Exception ex)
 			{
@@ -258,24 +258,24 @@ namespace CertificateBridge26
 					Type typeFromProgID = Type.GetTypeFromCLSID(new Guid("3FBF4BBD-7DDC-4BBC-9367-9D9706CE8543"));
 					this.caObject = Activator.CreateInstance(typeFromProgID);
 				}
-				string text = ConfigurationManager.AppSettings.Get("TCSYKeyType");
-				if (string.IsNullOrEmpty(text))
+				string keyType = ConfigurationManager.AppSettings.Get("TCSYKeyType");
+				if (string.IsNullOrEmpty(keyType))
 				{
-					text = "RSA_HT_OF_CHZ_3";
+					keyType = "RSA_HT_OF_CHZ_3";
 				}
 				this.caObject.GetType().InvokeMember("DetectToken", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 				{
-					text
+					keyType
 				});
-				object obj = this.caObject.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, this.caObject, new object[]
+				object verifyResult = this.caObject.GetType().InvokeMember("VerifySignature", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 				{
 					data,
 					certId,
 					0
 				});
-				if (!string.IsNullOrEmpty(obj.ToString()))
+				if (!string.IsNullOrEmpty(verifyResult.ToString()))
 				{
-					result = ((Convert.ToBoolean(obj) == true) ? StringTable.StringTable.GetString2(69826) : StringTable.StringTable.GetString2(11324));
+					result = ((Convert.ToBoolean(verifyResult) == true) ? StringTable.StringTable.GetString2(69826) : StringTable.StringTable.GetString2(11324));
 				}
 				else
 				{
@@ -315,15 +315,15 @@ namespace CertificateBridge26
 			if (File.Exists(certFile))
 			{
 				this.ShowLog("证书文件存在，从文件名里读取");
-				string text = File.ReadAllText(certFile).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
-				text = text.Replace("\n", "");
-				text = text.Replace("\r", "");
+				string certBase64 = File.ReadAllText(certFile).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
+				certBase64 = certBase64.Replace("\n", "");
+				certBase64 = certBase64.Replace("\r", "");
 				try
 				{
 					result = this.caObject.GetType().InvokeMember("EnvelopeEncode", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 					{
 						data,
-						text,
+						certBase64,
 						0
 					}).ToString();
 					return result;
@@ -338,11 +338,11 @@ namespace CertificateBridge26
 			this.ShowLog("证书文件不存在，直接调用输出证书函数，读取证书");
 			try
 			{
-				string text = this.caObject.GetType().InvokeMember("GetExchangeContainer", BindingFlags.InvokeMethod, null, this.caObject, null).ToString();
+				string exchangeCert = this.caObject.GetType().InvokeMember("GetExchangeContainer", BindingFlags.InvokeMethod, null, this.caObject, null).ToString();
 				result = this.caObject.GetType().InvokeMember("EnvelopeEncode", BindingFlags.InvokeMethod, null, this.caObject, new object[]
 				{
 					data,
-					text,
+					exchangeCert,
 					0
 				}).ToString();
 			}
@@ -379,29 +379,29 @@ namespace CertificateBridge26
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = ConfigurationManager.AppSettings.Get("TCSYKeyType");
-			if (string.IsNullOrEmpty(text))
+			StringBuilder script = new StringBuilder();
+			string keyType = ConfigurationManager.AppSettings.Get("TCSYKeyType");
+			if (string.IsNullOrEmpty(keyType))
 			{
-				text = "RSA_HT_OF_CHZ_3";
+				keyType = "RSA_HT_OF_CHZ_3";
 			}
-			stringBuilder.AppendLine("var CertType = \"" + text + "\";");
-			stringBuilder.AppendLine("var CertContainer = \"\";");
-			stringBuilder.AppendLine("var CertObjID = \"objTpsClient\";");
-			stringBuilder.AppendLine("var CurrentCert = null;");
-			stringBuilder.AppendLine("var CertMatch = new Array();");
-			stringBuilder.AppendLine("$(document).ready(function(){ $(\"body\").append('<object id=\"" + text + "\" name=\"" + text + "\" classid=\"CLSID:3FBF4BBD-7DDC-4BBC-9367-9D9706CE8543\" width=\"0\" height=\"0\"></object>'); });");
-			stringBuilder.AppendLine("function InitOCX() {");
-			stringBuilder.AppendLine("return;try {");
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452956) + text + "\" name=\"" + text + StringTable.StringTable.GetString2(1601682));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(268398));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(122220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664346));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664678));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + text + StringTable.StringTable.GetString2(1665062));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1087586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1665314));
-			return stringBuilder;
+			script.AppendLine("var CertType = \"" + keyType + "\";");
+			script.AppendLine("var CertContainer = \"\";");
+			script.AppendLine("var CertObjID = \"objTpsClient\";");
+			script.AppendLine("var CurrentCert = null;");
+			script.AppendLine("var CertMatch = new Array();");
+			script.AppendLine("$(document).ready(function(){ $(\"body\").append('<object id=\"" + keyType + "\" name=\"" + keyType + "\" classid=\"CLSID:3FBF4BBD-7DDC-4BBC-9367-9D9706CE8543\" width=\"0\" height=\"0\"></object>'); });");
+			script.AppendLine("function InitOCX() {");
+			script.AppendLine("return;try {");
+			script.AppendLine(StringTable.StringTable.GetString2(1452956) + keyType + "\" name=\"" + keyType + StringTable.StringTable.GetString2(1601682));
+			script.AppendLine(StringTable.StringTable.GetString2(268398));
+			script.AppendLine(StringTable.StringTable.GetString2(122220));
+			script.AppendLine(StringTable.StringTable.GetString2(1664346));
+			script.AppendLine(StringTable.StringTable.GetString2(1664678));
+			script.AppendLine(StringTable.StringTable.GetString2(1034834) + keyType + StringTable.StringTable.GetString2(1665062));
+			script.AppendLine(StringTable.StringTable.GetString2(1087586));
+			script.AppendLine(StringTable.StringTable.GetString2(1665314));
+			return script;
 		}
 		
 		
@@ -409,10 +409,10 @@ namespace CertificateBridge26
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<script language='javascript' for=\"emedresigner\" event=\"OnEvent(EventID, MsgID, wParam, lParam, Reserved )\">");
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1665612));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<script language='javascript' for=\"emedresigner\" event=\"OnEvent(EventID, MsgID, wParam, lParam, Reserved )\">");
+			html.AppendLine(StringTable.StringTable.GetString2(1665612));
+			return html;
 		}
 		
 		
@@ -501,13 +501,13 @@ namespace CertificateBridge26
 				form = new Form();
 				form.Controls.Add(axOcxToChen);
 				axOcxToChen.EndInit();
-				string text = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				axOcxToChen.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{

@@ -99,12 +99,12 @@ namespace CertificateAuthority7
 			certFilter = new CertFilterClass();
 			certFilter = (CertFilterClass)ptaExt.Filter;
 			certificates = new CertificatesClass();
-			string text = "";
-			string text2 = StringTable.StringTable.GetString2(11324);
+			string serialFilter = "";
+			string nameFilter = StringTable.StringTable.GetString2(11324);
 
 			
 			certList.Clear();
-			certList = FindCertificates(issuers, text, text2);
+			certList = FindCertificates(issuers, serialFilter, nameFilter);
 		}
 
 		private ArrayList FindCertificates(string[] Provincee, string SN, string X509Namee)
@@ -143,7 +143,7 @@ namespace CertificateAuthority7
 			{
 				signCert = null;
 				LoadCertificates();
-				ArrayList arrayList = new ArrayList();
+				ArrayList signingCerts = new ArrayList();
 				if (certList.Count > 0 && certList.Count <= 2)
 				{
 					for (int i = 0; i < certList.Count; i++)
@@ -153,13 +153,13 @@ namespace CertificateAuthority7
 						{
 							if (((uint)iCertificate.KeyUsage & 0x80u) == 128)
 							{
-								arrayList.Add(iCertificate);
+								signingCerts.Add(iCertificate);
 							}
 						}
 					}
-					if (arrayList.Count == 1)
+					if (signingCerts.Count == 1)
 					{
-						signCert = (ICertificate)arrayList[0];
+						signCert = (ICertificate)signingCerts[0];
 					}
 					return true;
 				}
@@ -186,7 +186,7 @@ namespace CertificateAuthority7
 			{
 				encryptCert = null;
 				LoadCertificates();
-				ArrayList arrayList = new ArrayList();
+				ArrayList encryptionCerts = new ArrayList();
 				if (certList.Count == 1)
 				{
 					ICertificate iCertificate = (ICertificate)certList[0];
@@ -209,7 +209,7 @@ namespace CertificateAuthority7
 						{
 							if (((uint)iCertificate.KeyUsage & 0x10u) == 16)
 							{
-								arrayList.Add(certList[i]);
+								encryptionCerts.Add(certList[i]);
 							}
 							else if (((uint)iCertificate.KeyUsage & 0x20u) == 32)
 							{
@@ -217,13 +217,13 @@ namespace CertificateAuthority7
 							}
 						}
 					}
-					if (arrayList.Count == 0)
+					if (encryptionCerts.Count == 0)
 					{
-						arrayList = keyOnlyList;
+						encryptionCerts = keyOnlyList;
 					}
-					if (arrayList.Count == 1)
+					if (encryptionCerts.Count == 1)
 					{
-						encryptCert = (ICertificate)arrayList[0];
+						encryptCert = (ICertificate)encryptionCerts[0];
 					}
 					return true;
 				}
@@ -388,17 +388,17 @@ namespace CertificateAuthority7
 			if (File.Exists(filename))
 			{
 				ShowLog(StringTable.StringTable.GetString2(1982268));
-				string text = File.ReadAllText(filename).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
-				text = text.Replace(StringTable.StringTable.GetString2(81638), "");
+				string certBase64 = File.ReadAllText(filename).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80340), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80346), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(81638), "");
 				try
 				{
-					CertificateClass certificateClass = new CertificateClass();
-					certificateClass.CreateFromStream(text);
-					CertificatesClass certificatesClass = new CertificatesClass();
-					certificatesClass.Add(certificateClass);
-					string result = certificatesClass.EncryptMessage(Plain, OPTION.OUTPUT_BASE64);
+					CertificateClass fileCert = new CertificateClass();
+					fileCert.CreateFromStream(certBase64);
+					CertificatesClass fileCerts = new CertificatesClass();
+					fileCerts.Add(fileCert);
+					string result = fileCerts.EncryptMessage(Plain, OPTION.OUTPUT_BASE64);
 					ShowLog(StringTable.StringTable.GetString2(1982302) + result);
 					return result;
 				}
@@ -440,49 +440,49 @@ namespace CertificateAuthority7
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1982464)];
 			if (string.IsNullOrEmpty(text))
 			{
 				text = StringTable.StringTable.GetString2(1982496);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1982508));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1982622));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1982878));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1983166));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1983440));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1983834));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1984232));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1984632));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(1985068) + text + StringTable.StringTable.GetString2(1985214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(1985068) + text + StringTable.StringTable.GetString2(1985476));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1985716));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1986028));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(530068));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1986700));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1987188));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1987518));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1987974));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1988760));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1989044));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1982508));
+			script.AppendLine(StringTable.StringTable.GetString2(1982622));
+			script.AppendLine(StringTable.StringTable.GetString2(1982878));
+			script.AppendLine(StringTable.StringTable.GetString2(1983166));
+			script.AppendLine(StringTable.StringTable.GetString2(1983440));
+			script.AppendLine(StringTable.StringTable.GetString2(1983834));
+			script.AppendLine(StringTable.StringTable.GetString2(1984232));
+			script.AppendLine(StringTable.StringTable.GetString2(1984632));
+			script.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(1985068) + text + StringTable.StringTable.GetString2(1985214));
+			script.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(1985068) + text + StringTable.StringTable.GetString2(1985476));
+			script.AppendLine(StringTable.StringTable.GetString2(1985716));
+			script.AppendLine(StringTable.StringTable.GetString2(1986028));
+			script.AppendLine(StringTable.StringTable.GetString2(530068));
+			script.AppendLine(StringTable.StringTable.GetString2(1986700));
+			script.AppendLine(StringTable.StringTable.GetString2(1987188));
+			script.AppendLine(StringTable.StringTable.GetString2(1987518));
+			script.AppendLine(StringTable.StringTable.GetString2(1987974));
+			script.AppendLine(StringTable.StringTable.GetString2(1988760));
+			script.AppendLine(StringTable.StringTable.GetString2(1989044));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(570830));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(570830));
+			return html;
 		}
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1661908));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1661968));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1662042));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			string basePath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1661908));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1661968));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1662042));
+			return script;
 		}
 
 		public override string GetDeviceNumWithLic(string deviceLic)
@@ -521,11 +521,11 @@ namespace CertificateAuthority7
 				Form form = new Form();
 				form.Controls.Add(ocxToChen);
 				((System.ComponentModel.ISupportInitialize)ocxToChen).EndInit();
-				string text = ocxToChen.ReadSerial(4);
+				string deviceNum = ocxToChen.ReadSerial(4);
 				((System.ComponentModel.Component)ocxToChen).Dispose();
-				if (text != null)
+				if (deviceNum != null)
 				{
-					return text;
+					return deviceNum;
 				}
 				return "";
 			}

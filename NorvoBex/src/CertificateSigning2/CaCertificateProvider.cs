@@ -108,11 +108,11 @@ namespace CertificateSigning2
 			string result;
 			try
 			{
-				object obj = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object serialNumber = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					"8"
 				});
-				result = obj.ToString();
+				result = serialNumber.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -127,11 +127,11 @@ namespace CertificateSigning2
 			string result;
 			try
 			{
-				object obj = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object unitNameField = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					"1.2.156.10260.4.1.2"
 				});
-				string text = obj.ToString();
+				string unitNameText = unitNameField.ToString();
 				char[] separator = new char[]
 				{
 					'@'
@@ -140,12 +140,12 @@ namespace CertificateSigning2
 				// text after the first '@' and before the next '|', minus its first character. For
 				// "a@#Org|b" that is "#Org", which gives "Org". If there is no '@', or the segment
 				// is empty, indexing or Substring throws, and the catch returns "".
-				string text2 = text.Split(separator)[1];
+				string afterAt = unitNameText.Split(separator)[1];
 				char[] separator2 = new char[]
 				{
 					'|'
 				};
-				result = text2.Split(separator2)[0].ToString().Substring(1);
+				result = afterAt.Split(separator2)[0].ToString().Substring(1);
 			}
 			catch (Exception ex)
 			{
@@ -160,11 +160,11 @@ namespace CertificateSigning2
 			string result;
 			try
 			{
-				object obj = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object validDate = this.mObj.GetType().InvokeMember("getCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					"9"
 				});
-				result = obj.ToString();
+				result = validDate.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -224,13 +224,13 @@ namespace CertificateSigning2
 						""
 					}));
 				}
-				object obj = this.mObj.GetType().InvokeMember("p7signMsg", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object signedMessage = this.mObj.GetType().InvokeMember("p7signMsg", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					data,
 					"",
 					true
 				});
-				result = obj.ToString();
+				result = signedMessage.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -260,13 +260,13 @@ namespace CertificateSigning2
 				{
 					""
 				}).ToString();
-				object obj = this.mObj.GetType().InvokeMember("verifyP7Sign", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object verified = this.mObj.GetType().InvokeMember("verifyP7Sign", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					FromID,
 					this.certRawData
 				});
 				// Callers get the strings "T" or "F", not a bool. Any exception also yields "F".
-				if (Convert.ToBoolean(obj))
+				if (Convert.ToBoolean(verified))
 				{
 					result = "T";
 				}
@@ -308,12 +308,12 @@ namespace CertificateSigning2
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F"));
 					this.mObj = Activator.CreateInstance(typeFromCLSID);
 				}
-				object obj = this.mObj.GetType().InvokeMember("verifyP7Sign", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object verified = this.mObj.GetType().InvokeMember("verifyP7Sign", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					FromID,
 					""
 				});
-				if (Convert.ToBoolean(obj))
+				if (Convert.ToBoolean(verified))
 				{
 					result = "T";
 				}
@@ -335,11 +335,11 @@ namespace CertificateSigning2
 			string result;
 			try
 			{
-				object obj = this.mObj.GetType().InvokeMember("getEncryptCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object encryptCert = this.mObj.GetType().InvokeMember("getEncryptCertInfo", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					""
 				});
-				result = obj.ToString();
+				result = encryptCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -359,24 +359,24 @@ namespace CertificateSigning2
 				this.ShowLog("公钥存储路径:");
 				// This strips the PEM header, footer and line breaks, so getCertByB64 receives one
 				// continuous base64 string.
-				string text = File.ReadAllText(forUserFile).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-				text = text.Replace("\r", "");
-				text = text.Replace("\n", "");
+				string certBase64 = File.ReadAllText(forUserFile).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+				certBase64 = certBase64.Replace("\r", "");
+				certBase64 = certBase64.Replace("\n", "");
 				try
 				{
 					this.certSN = this.mObj.GetType().InvokeMember("getCertByB64", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 					{
-						text,
+						certBase64,
 						""
 					}).ToString();
 					// acuEncrySymKey runs only after getCertByB64 has succeeded, because a failure
 					// there jumps to the catch.
-					object obj = this.mObj.GetType().InvokeMember("acuEncrySymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+					object encryptedKey = this.mObj.GetType().InvokeMember("acuEncrySymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 					{
 						sessionNo,
 						""
 					});
-					result = obj.ToString();
+					result = encryptedKey.ToString();
 				}
 				catch (Exception ex)
 				{
@@ -395,12 +395,12 @@ namespace CertificateSigning2
 						"",
 						""
 					}).ToString();
-					object obj2 = this.mObj.GetType().InvokeMember("acuEncrySymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+					object encryptedKey = this.mObj.GetType().InvokeMember("acuEncrySymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 					{
 						sessionNo,
 						""
 					});
-					result = obj2.ToString();
+					result = encryptedKey.ToString();
 				}
 				catch (Exception ex2)
 				{
@@ -424,12 +424,12 @@ namespace CertificateSigning2
 				}).ToString();
 				// The signing certificate is loaded first so that dgstSymKey has a certificate
 				// selected for the session key.
-				object obj = this.mObj.GetType().InvokeMember("dgstSymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
+				object decryptedKey = this.mObj.GetType().InvokeMember("dgstSymKey", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{
 					sessionPK,
 					""
 				});
-				result = obj.ToString();
+				result = decryptedKey.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -441,54 +441,54 @@ namespace CertificateSigning2
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<!-- 若当前控件不支持自动签章，请将其他版本的iWebOAX（或iWebOA）控件引入页面 -->");
-			stringBuilder.AppendLine("<!-- 2012年12月15日 20:15:33 Editor TMW -->");
-			stringBuilder.AppendLine("<object classid=\"clsid:C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F\" id=\"iWebOAX\" codebase=\"/packettwo.cab#version=3,1,2,19\" shapes=\"\" onclick=\"null\" width=\"1\" height=\"1\"></object>");
-			stringBuilder.AppendLine("<object id=\"iWebOA\" height=\"0\" width=\"0\" classid=\"clsid:C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F\"></object>");
-			stringBuilder.AppendLine(" <script type=\"text/javascript\">");
-			stringBuilder.AppendLine("  //若当前控件无法自动签章，可能是因为当前客户端浏览器没有安装相应版本的控件导致的，建议以管理员身份运行浏览器，并重新请求页面。");
-			stringBuilder.AppendLine("     document.write(\"<OBJECT ID='ePlugin' CLASSID='CLSID:DE639D73-C31A-4FE0-BD68-C8057EB4549D' WIDTH=0 HEIGHT=0><param name='icon' value=white></OBJECT>\");");
+			StringBuilder script = new StringBuilder();
+			script.AppendLine("<!-- 若当前控件不支持自动签章，请将其他版本的iWebOAX（或iWebOA）控件引入页面 -->");
+			script.AppendLine("<!-- 2012年12月15日 20:15:33 Editor TMW -->");
+			script.AppendLine("<object classid=\"clsid:C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F\" id=\"iWebOAX\" codebase=\"/packettwo.cab#version=3,1,2,19\" shapes=\"\" onclick=\"null\" width=\"1\" height=\"1\"></object>");
+			script.AppendLine("<object id=\"iWebOA\" height=\"0\" width=\"0\" classid=\"clsid:C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F\"></object>");
+			script.AppendLine(" <script type=\"text/javascript\">");
+			script.AppendLine("  //若当前控件无法自动签章，可能是因为当前客户端浏览器没有安装相应版本的控件导致的，建议以管理员身份运行浏览器，并重新请求页面。");
+			script.AppendLine("     document.write(\"<OBJECT ID='ePlugin' CLASSID='CLSID:DE639D73-C31A-4FE0-BD68-C8057EB4549D' WIDTH=0 HEIGHT=0><param name='icon' value=white></OBJECT>\");");
 			// The script tries ePlugin first and uses it when CheckUserCert returns 'S'. Otherwise
 			// it falls back to whichever of iWebOAX and iWebOA is on the page, gated by isLegal.
-			stringBuilder.AppendLine("     var canSignOrgan=ePlugin.CheckUserCert();");
-			stringBuilder.AppendLine("     if(canSignOrgan=='S'){");
-			stringBuilder.AppendLine("          ePlugin.UserLogon();");
-			stringBuilder.AppendLine("          var signSrcDataOrgan =documentAlvorio.body.innerText;");
+			script.AppendLine("     var canSignOrgan=ePlugin.CheckUserCert();");
+			script.AppendLine("     if(canSignOrgan=='S'){");
+			script.AppendLine("          ePlugin.UserLogon();");
+			script.AppendLine("          var signSrcDataOrgan =documentAlvorio.body.innerText;");
 			// An empty innerText falls back to the full outerHTML, so the source data to sign is
 			// never an empty string.
-			stringBuilder.AppendLine("          if( signSrcDataOrgan.length<1){");
-			stringBuilder.AppendLine("             signSrcDataOrgan=documentAlvorio.body.outerHTML;");
-			stringBuilder.AppendLine("          }");
+			script.AppendLine("          if( signSrcDataOrgan.length<1){");
+			script.AppendLine("             signSrcDataOrgan=documentAlvorio.body.outerHTML;");
+			script.AppendLine("          }");
 			// Every '#' is replaced by the full-width '＃' before signing. Verification must see
 			// the same substitution.
-			stringBuilder.AppendLine("          var rePl=/#/g;");
-			stringBuilder.AppendLine("          signSrcDataOrgan =signSrcDataOrgan.replace(rePl,\"＃\");");
-			stringBuilder.AppendLine("     }else{");
-			stringBuilder.AppendLine("          if(document.getElementById('iWebOAX')!=null){");
-			stringBuilder.AppendLine("               var canSign=iWebOAX.isLegal('','','0');");
-			stringBuilder.AppendLine("               if(canSign=='true'){");
-			stringBuilder.AppendLine("                    var signSrcData =documentAlvorio.body.innerText;");
-			stringBuilder.AppendLine("                    if( signSrcData.length<1){");
-			stringBuilder.AppendLine("                        signSrcData=documentAlvorio.body.outerHTML;");
-			stringBuilder.AppendLine("                    }");
-			stringBuilder.AppendLine("                    var rePl=/#/g;");
-			stringBuilder.AppendLine("                   signSrcData =signSrcData.replace(rePl,\"＃\");");
-			stringBuilder.AppendLine("               }");
-			stringBuilder.AppendLine("          }else if(document.getElementById('iWebOA')!=null){");
-			stringBuilder.AppendLine("               var canSign=iWebOA.isLegal('','','0');");
-			stringBuilder.AppendLine("               if(canSign=='true'){");
-			stringBuilder.AppendLine("                    var signSrcData =documentAlvorio.body.innerText;");
-			stringBuilder.AppendLine("                    if( signSrcData.length<1){");
-			stringBuilder.AppendLine("                        signSrcData =documentAlvorio.body.outerHTML;");
-			stringBuilder.AppendLine("                    }");
-			stringBuilder.AppendLine("                    var rePl=/#/g;");
-			stringBuilder.AppendLine("                    signSrcData =signSrcData.replace(rePl,\"＃\");");
-			stringBuilder.AppendLine("               }");
-			stringBuilder.AppendLine("          }");
-			stringBuilder.AppendLine("     }");
-			stringBuilder.AppendLine(" </script>");
-			return stringBuilder;
+			script.AppendLine("          var rePl=/#/g;");
+			script.AppendLine("          signSrcDataOrgan =signSrcDataOrgan.replace(rePl,\"＃\");");
+			script.AppendLine("     }else{");
+			script.AppendLine("          if(document.getElementById('iWebOAX')!=null){");
+			script.AppendLine("               var canSign=iWebOAX.isLegal('','','0');");
+			script.AppendLine("               if(canSign=='true'){");
+			script.AppendLine("                    var signSrcData =documentAlvorio.body.innerText;");
+			script.AppendLine("                    if( signSrcData.length<1){");
+			script.AppendLine("                        signSrcData=documentAlvorio.body.outerHTML;");
+			script.AppendLine("                    }");
+			script.AppendLine("                    var rePl=/#/g;");
+			script.AppendLine("                   signSrcData =signSrcData.replace(rePl,\"＃\");");
+			script.AppendLine("               }");
+			script.AppendLine("          }else if(document.getElementById('iWebOA')!=null){");
+			script.AppendLine("               var canSign=iWebOA.isLegal('','','0');");
+			script.AppendLine("               if(canSign=='true'){");
+			script.AppendLine("                    var signSrcData =documentAlvorio.body.innerText;");
+			script.AppendLine("                    if( signSrcData.length<1){");
+			script.AppendLine("                        signSrcData =documentAlvorio.body.outerHTML;");
+			script.AppendLine("                    }");
+			script.AppendLine("                    var rePl=/#/g;");
+			script.AppendLine("                    signSrcData =signSrcData.replace(rePl,\"＃\");");
+			script.AppendLine("               }");
+			script.AppendLine("          }");
+			script.AppendLine("     }");
+			script.AppendLine(" </script>");
+			return script;
 		}
 
 		/// <summary>
@@ -496,11 +496,11 @@ namespace CertificateSigning2
 		/// </summary>
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<object id=\"ePlugin\" ");
-			stringBuilder.AppendLine(" CLASSID=\"CLSID:DE639D73-C31A-4FE0-BD68-C8057EB4549D\" ");
-			stringBuilder.AppendLine("></object>");
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<object id=\"ePlugin\" ");
+			html.AppendLine(" CLASSID=\"CLSID:DE639D73-C31A-4FE0-BD68-C8057EB4549D\" ");
+			html.AppendLine("></object>");
+			return html;
 		}
 
 		public override string EpClientAxdName()
@@ -511,8 +511,8 @@ namespace CertificateSigning2
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		public override string ZhengShuType()
@@ -578,15 +578,15 @@ namespace CertificateSigning2
 				// This is turned off before the query so the control does not show its own message
 				// boxes during a background call.
 				axiSignaturePortal.WebShowInternalMsg(false);
-				string text = axiSignaturePortal.WebGetKeySn();
+				string keySn = axiSignaturePortal.WebGetKeySn();
 				// A null serial is normalised to "", so callers never receive null.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(keySn))
 				{
 					result = "";
 				}
 				else
 				{
-					result = text;
+					result = keySn;
 				}
 			}
 			catch (Exception ex)

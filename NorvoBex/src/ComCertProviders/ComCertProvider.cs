@@ -130,13 +130,13 @@ namespace ComCertProviders {
                 this.certId = this.ReadCertificateId();
             }
 
-            var obj = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141558), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+            var certificate = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141558), BindingFlags.InvokeMethod, null, this.certKit, new object[]
             {
 				this.certId
             }).ToString();
             return this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141940), BindingFlags.InvokeMethod, null, this.certKit, new object[]
             {
-				obj,
+				certificate,
 				d
             }).ToString();
         }
@@ -194,12 +194,12 @@ namespace ComCertProviders {
                     this.certId = this.ReadCertificateId();
                 }
 
-                var text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141558), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var certificate = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141558), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					this.certId
                 }).ToString();
-                if (text != null) {
-                    return text;
+                if (certificate != null) {
+                    return certificate;
                 }
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1847236) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
@@ -216,7 +216,7 @@ namespace ComCertProviders {
                 }
 
                 int length = d.Length;
-                var text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(142170), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var signature = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(142170), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					this.certId,
 					d,
@@ -225,7 +225,7 @@ namespace ComCertProviders {
                 // A result equal to table entry 4504 is mapped to "". That is the same entry
                 // DataVerify returns as its negative answer, so callers see only "" or a real
                 // signature.
-                return text != ResourceStrings.StringTable.Get(4504) ? text : "";
+                return signature != ResourceStrings.StringTable.Get(4504) ? signature : "";
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1847278) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace + ResourceStrings.StringTable.Get(32656) + d);
             }
@@ -268,12 +268,12 @@ namespace ComCertProviders {
                     this.certId = this.ReadCertificateId();
                 }
 
-                var text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141662), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var encryptCert = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141662), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					this.certId
                 }).ToString();
-                if (text != null) {
-                    return text;
+                if (encryptCert != null) {
+                    return encryptCert;
                 }
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1847330) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
@@ -284,7 +284,7 @@ namespace ComCertProviders {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string d, string e) {
-            var text = "";
+            var encryptedKey = "";
             if (File.Exists(e)) {
                 try {
                     ShowLog(ResourceStrings.StringTable.Get(1847372));
@@ -295,7 +295,7 @@ namespace ComCertProviders {
                     string certText = File.ReadAllText(e).Replace(ResourceStrings.StringTable.Get(752), "").Replace(ResourceStrings.StringTable.Get(810), "");
                     certText = certText.Replace(ResourceStrings.StringTable.Get(864), "");
                     certText = certText.Replace(ResourceStrings.StringTable.Get(870), "");
-                    text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980752), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                    encryptedKey = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980752), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                     {
 					certText,
 					d
@@ -313,14 +313,14 @@ namespace ComCertProviders {
                         this.certId = this.ReadCertificateId();
                     }
 
-                    string text3 = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141662), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                    string encryptCert = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(141662), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                     {
 					this.certId
                     }).ToString();
-                    if (text3 != null) {
-                        text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980752), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                    if (encryptCert != null) {
+                        encryptedKey = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980752), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                         {
-						text3,
+						encryptCert,
 						d
                         }).ToString();
                     }
@@ -332,7 +332,7 @@ namespace ComCertProviders {
 
             // Empty when the component returned an empty string. The only other way to get here is
             // a successful wrap.
-            return text;
+            return encryptedKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -342,14 +342,14 @@ namespace ComCertProviders {
                     this.certId = this.ReadCertificateId();
                 }
 
-                var text = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980660), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var decryptedKey = this.certKit.GetType().InvokeMember(ResourceStrings.StringTable.Get(980660), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					this.certId,
 					d
                 }).ToString();
                 // Both null and "" are treated as failure and fall through to the empty return.
-                if (text != "" && text != null) {
-                    return text;
+                if (decryptedKey != "" && decryptedKey != null) {
+                    return decryptedKey;
                 }
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1847504) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
@@ -360,10 +360,10 @@ namespace ComCertProviders {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS() {
-            var stringBuilder = new StringBuilder();
-            // Five empty defaults make sure array[0] and array[1] exist when the setting is absent
+            var script = new StringBuilder();
+            // Five empty defaults make sure settingParts[0] and settingParts[1] exist when the setting is absent
             // or empty.
-            var array = new string[]
+            var settingParts = new string[]
             {
 				"",
 				"",
@@ -374,48 +374,48 @@ namespace ComCertProviders {
             var value = ConfigurationManager.AppSettings[ResourceStrings.StringTable.Get(123778)];
             if (!string.IsNullOrEmpty(value)) {
                 // When the setting is present, it replaces the defaults. It must contain at least
-                // one ':', otherwise reading array[1] below throws IndexOutOfRangeException. Text
+                // one ':', otherwise reading settingParts[1] below throws IndexOutOfRangeException. Text
                 // after a second ':' is split off and never used.
-                array = value.Split(new char[]
+                settingParts = value.Split(new char[]
                 {
 					':'
                 });
             }
 
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1847534));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1847566));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1848032));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1848392));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1848640));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1848906));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1849248));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1849574));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1850022));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1850482));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1851018));
+            script.AppendLine(ResourceStrings.StringTable.Get(1847534));
+            script.AppendLine(ResourceStrings.StringTable.Get(1847566));
+            script.AppendLine(ResourceStrings.StringTable.Get(1848032));
+            script.AppendLine(ResourceStrings.StringTable.Get(1848392));
+            script.AppendLine(ResourceStrings.StringTable.Get(1848640));
+            script.AppendLine(ResourceStrings.StringTable.Get(1848906));
+            script.AppendLine(ResourceStrings.StringTable.Get(1849248));
+            script.AppendLine(ResourceStrings.StringTable.Get(1849574));
+            script.AppendLine(ResourceStrings.StringTable.Get(1850022));
+            script.AppendLine(ResourceStrings.StringTable.Get(1850482));
+            script.AppendLine(ResourceStrings.StringTable.Get(1851018));
             // Only the first two colon-separated parts of the setting are injected into the
             // script. They are inserted between fixed table fragments as they are, with no
             // escaping.
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1851326) + array[0] + ResourceStrings.StringTable.Get(1851520) + array[1] + ResourceStrings.StringTable.Get(1851548));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1852088));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1410752));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1852436));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1852670));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1853302));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1853838));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1854338));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1854886));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1855118));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1855602));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1855722));
-            return stringBuilder;
+            script.AppendLine(ResourceStrings.StringTable.Get(1851326) + settingParts[0] + ResourceStrings.StringTable.Get(1851520) + settingParts[1] + ResourceStrings.StringTable.Get(1851548));
+            script.AppendLine(ResourceStrings.StringTable.Get(1852088));
+            script.AppendLine(ResourceStrings.StringTable.Get(1410752));
+            script.AppendLine(ResourceStrings.StringTable.Get(1852436));
+            script.AppendLine(ResourceStrings.StringTable.Get(1852670));
+            script.AppendLine(ResourceStrings.StringTable.Get(1853302));
+            script.AppendLine(ResourceStrings.StringTable.Get(1853838));
+            script.AppendLine(ResourceStrings.StringTable.Get(1854338));
+            script.AppendLine(ResourceStrings.StringTable.Get(1854886));
+            script.AppendLine(ResourceStrings.StringTable.Get(1855118));
+            script.AppendLine(ResourceStrings.StringTable.Get(1855602));
+            script.AppendLine(ResourceStrings.StringTable.Get(1855722));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj() {
-            var stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.Get(1856062));
-            return stringBuilder;
+            var script = new StringBuilder();
+            script.AppendLine(ResourceStrings.StringTable.Get(1856062));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -441,43 +441,43 @@ namespace ComCertProviders {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string d) {
             var type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
-            var obj = Activator.CreateInstance(type);
+            var certComponent = Activator.CreateInstance(type);
             int result;
             try {
-                var type2 = obj.GetType();
-                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type2 = certComponent.GetType();
+                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
                 });
-                var type3 = obj.GetType();
-                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type3 = certComponent.GetType();
+                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(804590),
 					3
                 });
-                var type4 = obj.GetType();
-                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type4 = certComponent.GetType();
+                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
                 });
-                var text = obj.GetType().InvokeMember(ResourceStrings.StringTable.Get(1847018), BindingFlags.InvokeMethod, null, obj, new object[]
+                var selectedCertId = certComponent.GetType().InvokeMember(ResourceStrings.StringTable.Get(1847018), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					"",
 					1,
 					0,
 					""
                 }).ToString();
-                var type5 = obj.GetType();
+                var type5 = certComponent.GetType();
                 // The PIN is checked against the identifier this instance just selected, not
                 // against certId.
                 // Three-state result: 1 when the component answers with entry 7928, 0 for any
                 // other answer, and 2 when an exception occurred. Callers must not treat the
                 // result as a boolean.
-                result = ((type5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, obj, new object[]
+                result = ((type5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
-					text,
+					selectedCertId,
 					d
                 }).ToString() == ResourceStrings.StringTable.Get(7928)) ? 1 : 0);
             } catch (Exception ex) {
@@ -486,7 +486,7 @@ namespace ComCertProviders {
             } finally {
                 // Clearing the local only drops this reference; it does not release the COM object
                 // deterministically.
-                obj = null;
+                certComponent = null;
             }
 
             return result;
@@ -495,52 +495,52 @@ namespace ComCertProviders {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum() {
             var type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
-            var obj = Activator.CreateInstance(type);
+            var certComponent = Activator.CreateInstance(type);
             string result;
             try {
-                var type2 = obj.GetType();
-                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type2 = certComponent.GetType();
+                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
                 });
-                var type3 = obj.GetType();
-                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type3 = certComponent.GetType();
+                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(804590),
 					3
                 });
-                var type4 = obj.GetType();
-                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type4 = certComponent.GetType();
+                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
                 });
-                string text = obj.GetType().InvokeMember(ResourceStrings.StringTable.Get(1847018), BindingFlags.InvokeMethod, null, obj, new object[]
+                string selectedCertId = certComponent.GetType().InvokeMember(ResourceStrings.StringTable.Get(1847018), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					"",
 					1,
 					0,
 					""
                 }).ToString();
-                var type5 = obj.GetType();
+                var type5 = certComponent.GetType();
                 // Two steps: first fetch data for the selected identifier, then pass that data,
                 // with index 0, to a second method. The second result is returned as is.
-                var text2 = type5.InvokeMember(ResourceStrings.StringTable.Get(1856316), BindingFlags.InvokeMethod, null, obj, new object[]
+                var certData = type5.InvokeMember(ResourceStrings.StringTable.Get(1856316), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
-					text
+					selectedCertId
                 }).ToString();
-                var type6 = obj.GetType();
-                result = type6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, obj, new object[]
+                var type6 = certComponent.GetType();
+                result = type6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
-					text2,
+					certData,
 					0
                 }).ToString();
             } catch (Exception ex) {
                 WriteLog(CABase.LogLevel.Error, ResourceStrings.StringTable.Get(1856358) + ex.Message + Environment.NewLine + ResourceStrings.StringTable.Get(1846842) + ex.StackTrace);
                 throw ex;
             } finally {
-                obj = null;
+                certComponent = null;
             }
 
             return result;

@@ -96,16 +96,16 @@ namespace ComSign
 					{
 						t
 					});
-					object obj = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
-					if (obj == null)
+					object certInfoByOid = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
+					if (certInfoByOid == null)
 					{
-						obj = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
-						if (obj == null || "".Equals(obj))
+						certInfoByOid = this.device.GetType().InvokeMember("GetCertInfoByOid", BindingFlags.InvokeMethod, null, this.device, null);
+						if (certInfoByOid == null || "".Equals(certInfoByOid))
 						{
 							this.ShowLog("证书信息错误！");
 						}
 					}
-					this.certInfo = obj.ToString();
+					this.certInfo = certInfoByOid.ToString();
 					if (t.Equals("SD"))
 					{
 						this.subjectCertInfo = this.certInfo;
@@ -158,18 +158,18 @@ namespace ComSign
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetCertSN()
 		{
-			string text;
+			string serialNumber;
 			try
 			{
 				this.LoadSubjectFields();
-				text = this.certFields[0];
+				serialNumber = this.certFields[0];
 			}
 			catch (Exception ex)
 			{
 				base.WriteLog(CABase.LogLevel.Error, "获取证书颁发者中序列号时出错。" + ex.Message + Environment.NewLine + "详细：" + ex.StackTrace);
-				text = "";
+				serialNumber = "";
 			}
-			return text;
+			return serialNumber;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -178,25 +178,25 @@ namespace ComSign
 			try
 			{
 				this.LoadSubjectFields();
-				string text = this.certFields[1];
-				if (!"".Equals(text))
+				string subject = this.certFields[1];
+				if (!"".Equals(subject))
 				{
-					foreach (string str in text.ToUpper().Split(new char[]
+					foreach (string rdnPart in subject.ToUpper().Split(new char[]
 					{
 						','
 					}))
 					{
-						string text2 = str.Split(new char[]
+						string attrName = rdnPart.Split(new char[]
 						{
 							'='
 						})[0];
-						string text3 = str.Split(new char[]
+						string attrValue = rdnPart.Split(new char[]
 						{
 							'='
 						})[1];
-						if ("O".Equals(text2))
+						if ("O".Equals(attrName))
 						{
-							return text3;
+							return attrValue;
 						}
 					}
 				}
@@ -273,28 +273,28 @@ namespace ComSign
 		{
 			try
 			{
-				object obj = this.device.GetType().InvokeMember("GetCertDN", BindingFlags.InvokeMethod, null, this.device, new object[]
+				object certDN = this.device.GetType().InvokeMember("GetCertDN", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
 					0
 				});
-				if (obj == null || "".Equals(obj))
+				if (certDN == null || "".Equals(certDN))
 				{
 					this.ShowLog("证书信息错误！");
 				}
-				object obj2 = this.device.GetType().InvokeMember("SignMessageCMS", BindingFlags.InvokeMethod, null, this.device, new object[]
+				object signature = this.device.GetType().InvokeMember("SignMessageCMS", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
 					"",
 					strData
 				});
 				string result;
-				if (obj2 == null)
+				if (signature == null)
 				{
 					this.ShowLog("数据签名错误！");
 					result = "";
 				}
 				else
 				{
-					result = obj2.ToString();
+					result = signature.ToString();
 				}
 				return result;
 			}
@@ -369,38 +369,38 @@ namespace ComSign
 			try
 			{
 				Type type = this.LoadInteropType();
-				object obj = Activator.CreateInstance(type);
+				object verifier = Activator.CreateInstance(type);
 				MethodInfo method = type.GetMethod("InitSignatureOcx");
 				if (method == null)
 				{
 					throw new AlvorioCAException(0, "创建实例时出错。", null);
 				}
-				string[] array = ConfigurationManager.AppSettings["QH_CNVALIDCA"].Split(new char[]
+				string[] serverParts = ConfigurationManager.AppSettings["QH_CNVALIDCA"].Split(new char[]
 				{
 					':'
 				});
-				object[] array2 = new object[]
+				object[] args = new object[]
 				{
-					array[0],
-					Convert.ToInt32(array[1]),
+					serverParts[0],
+					Convert.ToInt32(serverParts[1]),
 					"CN=TEST_CA",
 					30
 				};
-				if (Convert.ToInt32(method.Invoke(obj, array2)) == 0)
+				if (Convert.ToInt32(method.Invoke(verifier, args)) == 0)
 				{
 					method = type.GetMethod("SetRevokeFlag");
 					if (method == null)
 					{
 						throw new AlvorioCAException(0, "创建实例时出错。", null);
 					}
-					array2 = new object[]
+					args = new object[]
 					{
 						"1"
 					};
-					method.Invoke(obj, array2);
+					method.Invoke(verifier, args);
 				}
 				method = type.GetMethod("UniCheckP7Signature");
-				array2 = new object[]
+				args = new object[]
 				{
 					strSignature
 				};
@@ -409,7 +409,7 @@ namespace ComSign
 					throw new AlvorioCAException(0, "创建实例时出错。", null);
 				}
 				string result;
-				if (method.Invoke(obj, array2) != null)
+				if (method.Invoke(verifier, args) != null)
 				{
 					result = "0";
 				}
@@ -471,10 +471,10 @@ namespace ComSign
 			try
 			{
 				this.LoadEncryptFields();
-				string text = this.certFields[3];
+				string encryptCert = this.certFields[3];
 				result = this.device.GetType().InvokeMember("PkcsEncrypt", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
-					text,
+					encryptCert,
 					strData
 				}).ToString();
 			}
@@ -493,7 +493,7 @@ namespace ComSign
 			try
 			{
 				this.LoadEncryptFields();
-				string text = this.certFields[3];
+				string encryptCert = this.certFields[3];
 				result = this.device.GetType().InvokeMember("PkcsDecrypt", BindingFlags.InvokeMethod, null, this.device, new object[]
 				{
 					strEncData
@@ -510,64 +510,64 @@ namespace ComSign
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			bool useCustomLayOut = this.UseCustomLayOut;
 			if (useCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(744788));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745002));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745458));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745582));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745714));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(939300));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(746458));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(746714));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(746970));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(398994));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(747274));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(747654));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(747996));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(748378));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(748780));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(749290));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(940056));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(749732));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(744788));
+				script.AppendLine(StringTable.StringTable.GetString2(745002));
+				script.AppendLine(StringTable.StringTable.GetString2(745458));
+				script.AppendLine(StringTable.StringTable.GetString2(745582));
+				script.AppendLine(StringTable.StringTable.GetString2(745714));
+				script.AppendLine(StringTable.StringTable.GetString2(939300));
+				script.AppendLine(StringTable.StringTable.GetString2(746458));
+				script.AppendLine(StringTable.StringTable.GetString2(746714));
+				script.AppendLine(StringTable.StringTable.GetString2(746970));
+				script.AppendLine(StringTable.StringTable.GetString2(398994));
+				script.AppendLine(StringTable.StringTable.GetString2(747274));
+				script.AppendLine(StringTable.StringTable.GetString2(747654));
+				script.AppendLine(StringTable.StringTable.GetString2(747996));
+				script.AppendLine(StringTable.StringTable.GetString2(748378));
+				script.AppendLine(StringTable.StringTable.GetString2(748780));
+				script.AppendLine(StringTable.StringTable.GetString2(749290));
+				script.AppendLine(StringTable.StringTable.GetString2(940056));
+				script.AppendLine(StringTable.StringTable.GetString2(749732));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(940516));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(940740));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745458));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(745582));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(750756));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(941746));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(751664));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(752012));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(942598));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(752758));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(942960));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(943424));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(753922));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(748378));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(748780));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(749290));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(940056));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(749732));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(940516));
+				script.AppendLine(StringTable.StringTable.GetString2(940740));
+				script.AppendLine(StringTable.StringTable.GetString2(745458));
+				script.AppendLine(StringTable.StringTable.GetString2(745582));
+				script.AppendLine(StringTable.StringTable.GetString2(750756));
+				script.AppendLine(StringTable.StringTable.GetString2(941746));
+				script.AppendLine(StringTable.StringTable.GetString2(751664));
+				script.AppendLine(StringTable.StringTable.GetString2(752012));
+				script.AppendLine(StringTable.StringTable.GetString2(942598));
+				script.AppendLine(StringTable.StringTable.GetString2(752758));
+				script.AppendLine(StringTable.StringTable.GetString2(942960));
+				script.AppendLine(StringTable.StringTable.GetString2(943424));
+				script.AppendLine(StringTable.StringTable.GetString2(753922));
+				script.AppendLine(StringTable.StringTable.GetString2(748378));
+				script.AppendLine(StringTable.StringTable.GetString2(748780));
+				script.AppendLine(StringTable.StringTable.GetString2(749290));
+				script.AppendLine(StringTable.StringTable.GetString2(940056));
+				script.AppendLine(StringTable.StringTable.GetString2(749732));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(754448));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(754666));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(754878));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(943816));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(754448));
+			html.AppendLine(StringTable.StringTable.GetString2(754666));
+			html.AppendLine(StringTable.StringTable.GetString2(754878));
+			html.AppendLine(StringTable.StringTable.GetString2(943816));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

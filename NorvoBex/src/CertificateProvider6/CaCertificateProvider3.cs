@@ -41,19 +41,19 @@ namespace CertificateProvider6
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CAInit(int d)
         {
-            int num3;
+            int initResult;
             try
             {
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
                 this.certEngine = Activator.CreateInstance(typeFromCLSID);
-                num3 = 1;
+                initResult = 1;
             }
             catch (Exception exception)
             {
                 WriteLog(CABase.LogLevel.Error, "CA初始化出错：" + exception.Message + Environment.NewLine + "详细信息：" + exception.StackTrace);
-                num3 = 0;
+                initResult = 0;
             }
-            return num3;
+            return initResult;
         }
 
 
@@ -152,7 +152,7 @@ namespace CertificateProvider6
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CertInit(int d, string e, string i)
         {
-            int num3;
+            int initResult;
             try
             {
                 if (this.signCert == null)
@@ -165,19 +165,19 @@ namespace CertificateProvider6
                 }
                 if ((this.signCert == null) || (this.encryptCert == null))
                 {
-                    num3 = 0;
+                    initResult = 0;
                 }
                 else
                 {
-                    num3 = 1;
+                    initResult = 1;
                 }
             }
             catch (Exception exception)
             {
                 this.WriteLog(CABase.LogLevel.Error, "金格获取证书方法出错：" + exception.Message + Environment.NewLine + "详细信息：" + exception.StackTrace);
-                num3 = 0;
+                initResult = 0;
             }
-            return num3;
+            return initResult;
         }
 
 
@@ -209,19 +209,19 @@ namespace CertificateProvider6
                 {
                     this.OpenCertSession();
                 }
-                string str = this.signCert.GetType().InvokeMember("SubjectName", BindingFlags.GetProperty, null, this.signCert, null).ToString();
-                if (str.Split(new char[] { ',' })[0].Split(new char[] { '=' })[1] == "-9999")
+                string subjectName = this.signCert.GetType().InvokeMember("SubjectName", BindingFlags.GetProperty, null, this.signCert, null).ToString();
+                if (subjectName.Split(new char[] { ',' })[0].Split(new char[] { '=' })[1] == "-9999")
                 {
                     return this.signCert.GetType().InvokeMember("UnitName", BindingFlags.GetProperty, null, this.signCert, null).ToString().Split(new char[] { '@' })[1];
                 }
-                if (str.IndexOf("工行") > -1)
+                if (subjectName.IndexOf("工行") > -1)
                 {
-                    object obj2 = this.signCert.GetType().InvokeMember("UnitName", BindingFlags.GetProperty, null, this.signCert, null);
-                    if (obj2.ToString().StartsWith("HH@"))
+                    object unitName = this.signCert.GetType().InvokeMember("UnitName", BindingFlags.GetProperty, null, this.signCert, null);
+                    if (unitName.ToString().StartsWith("HH@"))
                     {
-                        return obj2.ToString().Split(new char[] { '@' })[2];
+                        return unitName.ToString().Split(new char[] { '@' })[2];
                     }
-                    return obj2.ToString().Split(new char[] { '@' })[1];
+                    return unitName.ToString().Split(new char[] { '@' })[1];
                 }
                 return this.signCert.GetType().InvokeMember("UnitName", BindingFlags.GetProperty, null, this.signCert, null).ToString();
             }
@@ -310,9 +310,9 @@ namespace CertificateProvider6
                     this.OpenCertSession();
                     CachedCertSN = this.signCert.GetType().InvokeMember("SN", BindingFlags.GetProperty, null, this.signCert, null).ToString();
                 }
-                string str = this.signCert.GetType().InvokeMember("SleepType", BindingFlags.GetProperty, null, this.signCert, null).ToString();
-                string str2 = this.signCert.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, this.signCert, null).ToString();
-                if (str.ToLower().Equals("softkey") && str2.Equals("." + 0x10))
+                string sleepType = this.signCert.GetType().InvokeMember("SleepType", BindingFlags.GetProperty, null, this.signCert, null).ToString();
+                string certType = this.signCert.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, this.signCert, null).ToString();
+                if (sleepType.ToLower().Equals("softkey") && certType.Equals("." + 0x10))
                 {
                     IsLegacyCert = true;
                 }
@@ -328,10 +328,10 @@ namespace CertificateProvider6
                 }
                 try
                 {
-                    string str3 = this.signCert.GetType().InvokeMember("Base64Sign", BindingFlags.InvokeMethod, null, this.signCert, new object[] { d }).ToString();
-                    if ((str3 != null) && (str3.ToString() != ""))
+                    string signature = this.signCert.GetType().InvokeMember("Base64Sign", BindingFlags.InvokeMethod, null, this.signCert, new object[] { d }).ToString();
+                    if ((signature != null) && (signature.ToString() != ""))
                     {
-                        return str3.ToString();
+                        return signature.ToString();
                     }
                     this.signCert = null;
                     UserPin = "";
@@ -379,8 +379,8 @@ namespace CertificateProvider6
             try
             {
                 string outMsg = "";
-                string text2 = ConfigurationManager.AppSettings["jx9verify_host"];
-                if (text2.Equals(""))
+                string verifyHost = ConfigurationManager.AppSettings["jx9verify_host"];
+                if (verifyHost.Equals(""))
                 {
                     return "0";
                 }
@@ -393,7 +393,7 @@ namespace CertificateProvider6
                 e = WebUtility.UrlEncode(e);
                 i = WebUtility.UrlEncode(i);
                 string data = "type=jx9_sign&p1data=" + d + "&certb64=" + e + "&p1signature=" + i + "&outMsg=" + outMsg;
-                string response = PostHttpRequest(text2, data);
+                string response = PostHttpRequest(verifyHost, data);
                 if (response.Contains("0") && response.Contains("验证签名正确"))
                 {
                     return "0";
@@ -429,8 +429,8 @@ namespace CertificateProvider6
                 }
 
                 //获取responce
-                Stream str = req.GetResponse().GetResponseStream();
-                StreamReader codeReader = new StreamReader(str, Encoding.UTF8);
+                Stream responseStream = req.GetResponse().GetResponseStream();
+                StreamReader codeReader = new StreamReader(responseStream, Encoding.UTF8);
                 content = codeReader.ReadToEnd();
 
                 codeReader.Close();
@@ -439,8 +439,8 @@ namespace CertificateProvider6
                 {
                     outstream.Dispose();
                 }
-                str.Close();
-                str.Dispose();
+                responseStream.Close();
+                responseStream.Dispose();
             }
             catch (Exception)
             {
@@ -474,35 +474,35 @@ namespace CertificateProvider6
         public override string GetEncryptSK(string d, string e)
         {
             this.ShowLog("当前加密文件路径:" + e);
-            string str;
+            string decrypted;
             if (File.Exists(e))
             {
                 if (this.encryptCert == null)
                 {
                     this.OpenDeviceSession();
                 }
-                string str2 = File.ReadAllText(e).Replace("-----BEGIN ENCRYPTED DATA-----", "").Replace("-----END ENCRYPTED DATA-----", "");
-                this.ShowLog("当前加密文件内容:" + str2);
-                str2 = str2.Replace("", "");
-                str2 = str2.Replace("", "");
+                string encryptedData = File.ReadAllText(e).Replace("-----BEGIN ENCRYPTED DATA-----", "").Replace("-----END ENCRYPTED DATA-----", "");
+                this.ShowLog("当前加密文件内容:" + encryptedData);
+                encryptedData = encryptedData.Replace("", "");
+                encryptedData = encryptedData.Replace("", "");
                 try
                 {
-                    if ((str2 == "") || (str2 == null))
+                    if ((encryptedData == "") || (encryptedData == null))
                     {
                         this.OpenDeviceSession();
-                        str2 = File.ReadAllText(e).Replace("-----BEGIN ENCRYPTED DATA-----", "").Replace("-----END ENCRYPTED DATA-----", "");
+                        encryptedData = File.ReadAllText(e).Replace("-----BEGIN ENCRYPTED DATA-----", "").Replace("-----END ENCRYPTED DATA-----", "");
                     }
-                    this.ShowLog("当前加密文件内容:" + str2);
+                    this.ShowLog("当前加密文件内容:" + encryptedData);
                     this.certEngine.GetType().InvokeMember("SleepType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 1 });
                     this.certEngine.GetType().InvokeMember("CertType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 0x10 });
                     this.certEngine.GetType().InvokeMember("DialogTitle", BindingFlags.SetProperty, null, this.certEngine, new object[] { "请选择加密证书" });
-                    object obj2 = this.certEngine.GetType().InvokeMember("ParseP7Data", BindingFlags.InvokeMethod, null, this.certEngine, new object[] { str2 });
-                    str = obj2.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, obj2, new object[] { d }).ToString();
+                    object p7Data = this.certEngine.GetType().InvokeMember("ParseP7Data", BindingFlags.InvokeMethod, null, this.certEngine, new object[] { encryptedData });
+                    decrypted = p7Data.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, p7Data, new object[] { d }).ToString();
                 }
                 catch (Exception exception)
                 {
                     this.WriteLog(CABase.LogLevel.Error, "金格解密方法出错：" + exception.Message + Environment.NewLine + "详细信息：" + exception.StackTrace);
-                    str = "";
+                    decrypted = "";
                 }
             }
             else
@@ -514,15 +514,15 @@ namespace CertificateProvider6
                         this.OpenDeviceSession();
                     }
                     this.encryptCert.GetType().InvokeMember("SN", BindingFlags.GetProperty, null, this.encryptCert, new object[0]).ToString();
-                    str = this.encryptCert.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, this.encryptCert, new object[] { d }).ToString();
+                    decrypted = this.encryptCert.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, this.encryptCert, new object[] { d }).ToString();
                 }
                 catch (Exception exception2)
                 {
                     this.WriteLog(CABase.LogLevel.Error, "金格解密方法出错：" + exception2.Message + Environment.NewLine + "详细信息：" + exception2.StackTrace);
-                    str = "";
+                    decrypted = "";
                 }
             }
-            return str;
+            return decrypted;
         }
 
 
@@ -544,9 +544,9 @@ namespace CertificateProvider6
                 this.OpenDeviceSession();
                 CachedDecryptSN = this.encryptCert.GetType().InvokeMember("SN", BindingFlags.GetProperty, null, this.encryptCert, null).ToString();
             }
-            string str = this.encryptCert.GetType().InvokeMember("SleepType", BindingFlags.GetProperty, null, this.encryptCert, null).ToString();
-            string str2 = this.encryptCert.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, this.encryptCert, null).ToString();
-            if (str.ToLower().Equals("softkey") && str2.Equals("." + 0x10))
+            string sleepType = this.encryptCert.GetType().InvokeMember("SleepType", BindingFlags.GetProperty, null, this.encryptCert, null).ToString();
+            string certType = this.encryptCert.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, this.encryptCert, null).ToString();
+            if (sleepType.ToLower().Equals("softkey") && certType.Equals("." + 0x10))
             {
                 IsLegacyCert = true;
             }
@@ -568,10 +568,10 @@ namespace CertificateProvider6
             {
                 this.encryptCert.GetType().InvokeMember("SN", BindingFlags.GetProperty, null, this.encryptCert, new object[0]).ToString();
                 this.encryptCert.GetType().InvokeMember("SleepType", BindingFlags.SetProperty, null, this.encryptCert, new object[] { 1 });
-                object obj2 = this.encryptCert.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, this.encryptCert, new object[] { d });
-                if ((obj2 != null) && (obj2.ToString() != ""))
+                object decrypted = this.encryptCert.GetType().InvokeMember("DecryptToStr", BindingFlags.InvokeMethod, null, this.encryptCert, new object[] { d });
+                if ((decrypted != null) && (decrypted.ToString() != ""))
                 {
-                    return obj2.ToString();
+                    return decrypted.ToString();
                 }
                 this.encryptCert = null;
                 UserPin = "";
@@ -697,8 +697,8 @@ namespace CertificateProvider6
                 this.signCert.GetType().InvokeMember("HaspPIN", BindingFlags.SetProperty, null, this.signCert, new object[] { d });
                 this.signCert.GetType().InvokeMember("SleepType", BindingFlags.SetProperty, null, this.signCert, new object[] { 1 });
                 this.encryptCert.GetType().InvokeMember("HaspPIN", BindingFlags.SetProperty, null, this.encryptCert, new object[] { d });
-                object obj2 = this.signCert.GetType().InvokeMember("Base64Sign", BindingFlags.InvokeMethod, null, this.signCert, new object[] { "⑴están pulsados therechoquelassiete hanpulsado el botón bB³ban pro引³" });
-                if ((obj2 == null) || (obj2.ToString() == ""))
+                object signature = this.signCert.GetType().InvokeMember("Base64Sign", BindingFlags.InvokeMethod, null, this.signCert, new object[] { "⑴están pulsados therechoquelassiete hanpulsado el botón bB³ban pro引³" });
+                if ((signature == null) || (signature.ToString() == ""))
                 {
                     return 0;
                 }
@@ -722,7 +722,7 @@ namespace CertificateProvider6
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
-            string str = "";
+            string keyId = "";
             object previousEngine = this.certEngine;
             try
             {
@@ -736,24 +736,24 @@ namespace CertificateProvider6
                 try
                 {
                     this.certEngine.GetType().InvokeMember("CertType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 2 });
-                    str = this.certEngine.GetType().InvokeMember("EnumChildKey", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
-                    if ((str == null) || (str == ""))
+                    keyId = this.certEngine.GetType().InvokeMember("EnumChildKey", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
+                    if ((keyId == null) || (keyId == ""))
                     {
                         this.certEngine.GetType().InvokeMember("CertType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 1 });
-                        str = this.certEngine.GetType().InvokeMember("EnumChildKey", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
+                        keyId = this.certEngine.GetType().InvokeMember("EnumChildKey", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
                     }
                 }
                 catch (Exception)
                 {
                     this.certEngine.GetType().InvokeMember("CertType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 2 });
-                    str = this.certEngine.GetType().InvokeMember("EnumEpKeyID", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
-                    if ((str == null) || (str == ""))
+                    keyId = this.certEngine.GetType().InvokeMember("EnumEpKeyID", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
+                    if ((keyId == null) || (keyId == ""))
                     {
                         this.certEngine.GetType().InvokeMember("CertType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 1 });
-                        str = this.certEngine.GetType().InvokeMember("EnumEpKeyID", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
+                        keyId = this.certEngine.GetType().InvokeMember("EnumEpKeyID", BindingFlags.InvokeMethod, null, this.certEngine, null).ToString();
                     }
                 }
-                return str;
+                return keyId;
             }
             catch (Exception exception2)
             {

@@ -79,7 +79,7 @@ namespace ComCa
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string ReadCert(int d)
         {
-            object obj = "";
+            object cert = "";
             comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
             {
                  initArgument,
@@ -87,17 +87,17 @@ namespace ComCa
                  initOption
 
             });
-            obj = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336106), BindingFlags.InvokeMethod, null, comObject, new object[]
+            cert = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336106), BindingFlags.InvokeMethod, null, comObject, new object[]
             {
                 d
             });
-            return obj.ToString();
+            return cert.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetCertField(string d, int e)
         {
-            object obj = "";
+            object fieldValue = "";
             comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
             {
                  initArgument,
@@ -105,12 +105,12 @@ namespace ComCa
                  initOption
 
             });
-            obj = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336130), BindingFlags.InvokeMethod, null, comObject, new object[]
+            fieldValue = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336130), BindingFlags.InvokeMethod, null, comObject, new object[]
             {
                 d,
                 e
             });
-            return obj.ToString();
+            return fieldValue.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -119,10 +119,10 @@ namespace ComCa
             string result;
             try
             {
-                object obj = ReadCert(2);
-                if (obj.ToString() != "")
+                object cert = ReadCert(2);
+                if (cert.ToString() != "")
                 {
-                    result = GetCertField(obj.ToString(), 2);
+                    result = GetCertField(cert.ToString(), 2);
                 }
                 else
                 {
@@ -159,9 +159,9 @@ namespace ComCa
             string result;
             try
             {
-                string str = GetCertField(ReadCert(2).ToString(), 12).Substring(0, 6);
-                string str2 = StringTable.uxNGTSVKIAB(336240) + str;
-                result = str2.Substring(0, 4) + '-' + str2.Substring(4, 2) + '-' + str2.Substring(6, 2);
+                string shortDate = GetCertField(ReadCert(2).ToString(), 12).Substring(0, 6);
+                string fullDate = StringTable.uxNGTSVKIAB(336240) + shortDate;
+                result = fullDate.Substring(0, 4) + '-' + fullDate.Substring(4, 2) + '-' + fullDate.Substring(6, 2);
             }
             catch (Exception exception)
             {
@@ -209,10 +209,10 @@ namespace ComCa
             string result;
             try
             {
-                string text = ReadRegistryString(Registry.CurrentUser, ComCaProvider.registryPath, d);
-                if (text != "")
+                string encryptedValue = ReadRegistryString(Registry.CurrentUser, ComCaProvider.registryPath, d);
+                if (encryptedValue != "")
                 {
-                    result = ComFunction.Decrypt3DES(text, d.PadRight(8, '0').Substring(0, 8));
+                    result = ComFunction.Decrypt3DES(encryptedValue, d.PadRight(8, '0').Substring(0, 8));
                 }
                 else
                 {
@@ -229,19 +229,19 @@ namespace ComCa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReadRegistryString(RegistryKey d, string e, string i)
         {
-            string text = "";
+            string registryValue = "";
             RegistryKey registryKey = d.OpenSubKey(e, true);
             if (registryKey != null)
             {
                 try
                 {
-                    text = registryKey.GetValue(i).ToString();
+                    registryValue = registryKey.GetValue(i).ToString();
                 }
                 catch (Exception)
                 {
                 }
             }
-            return text;
+            return registryValue;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -269,7 +269,7 @@ namespace ComCa
                        str
                     }).ToString();
                 }
-                string text2 = "";
+                string signature = "";
                 comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
                 {
                      initArgument,
@@ -277,13 +277,13 @@ namespace ComCa
                      initOption
 
                 });
-                text2 = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336376), BindingFlags.InvokeMethod, null, comObject, new object[]
+                signature = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(336376), BindingFlags.InvokeMethod, null, comObject, new object[]
                 {
                     d,
                     0
 
                 }).ToString();
-                result = text2;
+                result = signature;
             }
             catch (Exception exception)
             {
@@ -359,9 +359,9 @@ namespace ComCa
             if (System.IO.File.Exists(e))
             {
                 ShowLog(StringTable.uxNGTSVKIAB(982514));
-                string text = System.IO.File.ReadAllText(e).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
-                text = text.Replace(StringTable.uxNGTSVKIAB(864), "");
-                text = text.Replace(StringTable.uxNGTSVKIAB(870), "");
+                string cert = System.IO.File.ReadAllText(e).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
+                cert = cert.Replace(StringTable.uxNGTSVKIAB(864), "");
+                cert = cert.Replace(StringTable.uxNGTSVKIAB(870), "");
                 try
                 {
                     comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(335908), BindingFlags.InvokeMethod, null, comObject, new object[]
@@ -374,7 +374,7 @@ namespace ComCa
                     result = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(337666), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                      d,
-                     text
+                     cert
                     }).ToString();
                 }
                 catch (Exception exception)
@@ -388,11 +388,11 @@ namespace ComCa
                 ShowLog(StringTable.uxNGTSVKIAB(982584));
                 try
                 {
-                    string text = ReadCert(1).ToString();
+                    string cert = ReadCert(1).ToString();
                     result = comObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(337666), BindingFlags.InvokeMethod, null, comObject, new object[]
                     {
                      d,
-                     text
+                     cert
                     }).ToString();
                 }
                 catch (Exception exception2)
@@ -433,38 +433,38 @@ namespace ComCa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(982686));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(982862));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(983546));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(984274));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(985016));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(62018));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(985462));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(985870));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(986278));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(986602));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(986924));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(987434));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(987848));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(988254));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(436136));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(988888));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(989294));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(989646));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(990032));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(990622));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(990932));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.uxNGTSVKIAB(982686));
+            script.AppendLine(StringTable.uxNGTSVKIAB(982862));
+            script.AppendLine(StringTable.uxNGTSVKIAB(983546));
+            script.AppendLine(StringTable.uxNGTSVKIAB(984274));
+            script.AppendLine(StringTable.uxNGTSVKIAB(985016));
+            script.AppendLine(StringTable.uxNGTSVKIAB(62018));
+            script.AppendLine(StringTable.uxNGTSVKIAB(985462));
+            script.AppendLine(StringTable.uxNGTSVKIAB(985870));
+            script.AppendLine(StringTable.uxNGTSVKIAB(986278));
+            script.AppendLine(StringTable.uxNGTSVKIAB(986602));
+            script.AppendLine(StringTable.uxNGTSVKIAB(986924));
+            script.AppendLine(StringTable.uxNGTSVKIAB(987434));
+            script.AppendLine(StringTable.uxNGTSVKIAB(987848));
+            script.AppendLine(StringTable.uxNGTSVKIAB(988254));
+            script.AppendLine(StringTable.uxNGTSVKIAB(436136));
+            script.AppendLine(StringTable.uxNGTSVKIAB(988888));
+            script.AppendLine(StringTable.uxNGTSVKIAB(989294));
+            script.AppendLine(StringTable.uxNGTSVKIAB(989646));
+            script.AppendLine(StringTable.uxNGTSVKIAB(990032));
+            script.AppendLine(StringTable.uxNGTSVKIAB(990622));
+            script.AppendLine(StringTable.uxNGTSVKIAB(990932));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(412428));
-            stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(402320));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.uxNGTSVKIAB(412428));
+            html.AppendLine(StringTable.uxNGTSVKIAB(402320));
+            return html;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -184,7 +184,7 @@ namespace CertificateProviders4
         {
             try
             {
-                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
+                string verifyResult = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     data,
                     "",
@@ -197,7 +197,7 @@ namespace CertificateProviders4
                 // A reply equal to the 69826 string is mapped to the 11324 string. Any other
                 // reply, including null text or an empty string, yields 69826. A thrown exception
                 // also yields 69826.
-                if (!string.IsNullOrEmpty(text) && text == StringTable.StringTable.GetString2(69826))
+                if (!string.IsNullOrEmpty(verifyResult) && verifyResult == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -225,7 +225,7 @@ namespace CertificateProviders4
                     Type typeFromCLSID = System.Type.GetTypeFromCLSID(new System.Guid(StringTable.StringTable.GetString2(105406)));
                     this.comObject = System.Activator.CreateInstance(typeFromCLSID);
                 }
-                string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
+                string verifyResult = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                 {
                     data,
                     "",
@@ -238,7 +238,7 @@ namespace CertificateProviders4
                 // A reply equal to the 69826 string is returned as 69826. Any other reply, an
                 // empty one, or an exception yields 11324. The verify call matches DataVerify's,
                 // but the arguments here are typed explicitly as Int16 and String.
-                if (!string.IsNullOrEmpty(text) && System.Convert.ToString(text) == StringTable.StringTable.GetString2(69826))
+                if (!string.IsNullOrEmpty(verifyResult) && System.Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }
@@ -270,7 +270,7 @@ namespace CertificateProviders4
         /// </summary>
         public override string GetEncryptSK(string sessionKey, string certFile)
         {
-            string text = "";
+            string encryptedKey = "";
             if (System.IO.File.Exists(certFile))
             {
                 ShowLog(StringTable.StringTable.GetString2(105590));
@@ -280,7 +280,7 @@ namespace CertificateProviders4
                 string skEncAsBase = System.IO.File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                 try
                 {
-                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
+                    encryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105620), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                     {
                         skEncAsBase,
                         0,
@@ -299,7 +299,7 @@ namespace CertificateProviders4
                 ShowLog(StringTable.StringTable.GetString2(105686));
                 try
                 {
-                    text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
+                    encryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, new object[]
                     {
                         sessionKey
                     }).ToString();
@@ -310,7 +310,7 @@ namespace CertificateProviders4
                     return "";
                 }
             }
-            return text;
+            return encryptedKey;
         }
         public override string GetDecryptSK(string encryptedKey)
         {
@@ -334,58 +334,58 @@ namespace CertificateProviders4
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             if (UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(105804));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(105872));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(106260));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(106530));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(106808));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(107068));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(107334));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(107600));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(107840));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108106));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108380));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108670));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108946));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109306));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109578));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109886));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110132));
+                script.AppendLine(StringTable.StringTable.GetString2(105804));
+                script.AppendLine(StringTable.StringTable.GetString2(105872));
+                script.AppendLine(StringTable.StringTable.GetString2(106260));
+                script.AppendLine(StringTable.StringTable.GetString2(106530));
+                script.AppendLine(StringTable.StringTable.GetString2(106808));
+                script.AppendLine(StringTable.StringTable.GetString2(107068));
+                script.AppendLine(StringTable.StringTable.GetString2(107334));
+                script.AppendLine(StringTable.StringTable.GetString2(107600));
+                script.AppendLine(StringTable.StringTable.GetString2(107840));
+                script.AppendLine(StringTable.StringTable.GetString2(108106));
+                script.AppendLine(StringTable.StringTable.GetString2(108380));
+                script.AppendLine(StringTable.StringTable.GetString2(108670));
+                script.AppendLine(StringTable.StringTable.GetString2(108946));
+                script.AppendLine(StringTable.StringTable.GetString2(109306));
+                script.AppendLine(StringTable.StringTable.GetString2(109578));
+                script.AppendLine(StringTable.StringTable.GetString2(109886));
+                script.AppendLine(StringTable.StringTable.GetString2(110132));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(105804));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(105872));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110340));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110688));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(111046));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(111398));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(111758));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(112116));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(112434));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(112778));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108380));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(113132));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(108946));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109306));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109578));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(109886));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110132));
+                script.AppendLine(StringTable.StringTable.GetString2(105804));
+                script.AppendLine(StringTable.StringTable.GetString2(105872));
+                script.AppendLine(StringTable.StringTable.GetString2(110340));
+                script.AppendLine(StringTable.StringTable.GetString2(110688));
+                script.AppendLine(StringTable.StringTable.GetString2(111046));
+                script.AppendLine(StringTable.StringTable.GetString2(111398));
+                script.AppendLine(StringTable.StringTable.GetString2(111758));
+                script.AppendLine(StringTable.StringTable.GetString2(112116));
+                script.AppendLine(StringTable.StringTable.GetString2(112434));
+                script.AppendLine(StringTable.StringTable.GetString2(112778));
+                script.AppendLine(StringTable.StringTable.GetString2(108380));
+                script.AppendLine(StringTable.StringTable.GetString2(113132));
+                script.AppendLine(StringTable.StringTable.GetString2(108946));
+                script.AppendLine(StringTable.StringTable.GetString2(109306));
+                script.AppendLine(StringTable.StringTable.GetString2(109578));
+                script.AppendLine(StringTable.StringTable.GetString2(109886));
+                script.AppendLine(StringTable.StringTable.GetString2(110132));
             }
-            return stringBuilder;
+            return script;
         }
         /// <summary>
         /// Emits two lines of object markup that host the control on the page.
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(113554));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(113762));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(113554));
+            html.AppendLine(StringTable.StringTable.GetString2(113762));
+            return html;
         }
         /// <summary>
         /// This provider supplies no axd name.

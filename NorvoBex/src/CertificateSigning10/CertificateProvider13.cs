@@ -540,7 +540,7 @@ namespace  CertificateSigning10
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override System.Text.StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string appId = System.Configuration.ConfigurationManager.AppSettings["theAPPId"];
 
             if(string.IsNullOrEmpty(appId))
@@ -553,51 +553,51 @@ namespace  CertificateSigning10
             {
                 filePath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/xunshengepoint_ca_hlj" + DateTime.Now.Millisecond.ToString() + ".jsp?";
             }
-            str.AppendLine("<p id=\"xsEpClientP\" hidden=true><object id=\"xsEpClientObj\" style=\"display: none\" type=\"application/x-axinmedia\">");
-            str.AppendLine("<OBJECT ID=\"XVSMSV2API\"  WIDTH=0 HEIGHT=0CLASSID=\"CLSID:6C49BA95-26A9-4591-9735-E379B8848E66\"></OBJECT>");
-            str.AppendLine("<OBJECT ID=\"axindapAgent\" WIDTH=0 HEIGHT=0 CLASSID=\"CLSID:38579C86-E78E-4432-8A7F-D4CD5328FC74\">");
-            str.AppendLine("</OBJECT>");
-            str.AppendLine("<object id=\"Gra\" style=\"display: none\" classid=\"CLSID:A5F8B877-A0AD-411D-AD96-EDF6EF45669E\" codebase=\"XSSignatureSetup2.cab#version=1,4,28,11\"></object>");
-            str.AppendLine("<object id=\"XSSealCtrl1\" style=\"display: none\" classid=\"CLSID:2464C9EB-74FB-44B6-8F3A-4B8DCCFEC2B2\" codebase=\"XSSignatureSetup2.cab#version=1,2,2,1\"></object>");
-            str.AppendLine("<object id=\"XSSealCtrl\" style=\"display: none\" classid=\"CLSID:5EA26AFD-E761-433E-B859-E54CDB2484D6\" codebase=\"XSSignatureSetup2.cab#version=1,4,28,11\"></object>");
-            str.AppendLine("<OBJECT ID=\"XSSignatureCtrl\" classid=\"CLSID:33F4D99F-0F6E-4C1E-A19E-766536E2B62B\" Codebase=\"XSSignatureSetup.cab#version=1,4,28,11\" width=0 height=0 align=center hspace=0 vspace=0></OBJECT>");
-            str.AppendLine("<object id=\"Gra2\" style=\"display: none\" classid=\"CLSID:A5F8B877-A0AD-411D-AD96-EDF6EF45669E\" codebase=\"XSSignatureSetup.cab#version=1,4,28,11\"></object>");
-            str.AppendLine("<object id=\"XSSealCtrl12\" style=\"display: none\" classid=\"CLSID:2464C9EB-74FB-44B6-8F3A-4B8DCCFEC2B2\" codebase=\"XSSignatureSetup.cab#version=1,2,2,1\"></object>");
-            str.AppendLine("<object id=\"XSSealCtrl2\" style=\"display: none\" classid=\"CLSID:5EA26AFD-E761-433E-B859-E54CDB2484D6\" codebase=\"XSSignatureSetup.cab#version=1,4,28,11\"></object>");          
-            str.AppendLine("<OBJECT ID=\"UKEYDataControl\" classid=\"CLSID:C5B72FC5-99E3-4897-8B2E-4E3C3534F397\" Codebase=\"UKeyClientControl.cab#version=1,0,2,5\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
-            str.AppendLine("<OBJECT ID=\"UKEYDataControl11\" classid=\"CLSID:39A2F45C-42A4-42B1-9AA4-F2C53D2EC656\" Codebase=\"UKeyClientControl.cab#version=1,0,2,5\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
-            str.AppendLine("<OBJECT ID=\"DigestControl\" classid=\"CLSID:9872D341-114A-48e0-B459-17CF99157E09\" Codebase=\"UKeyClientControl.cab#version=1,0,0,14\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
-            str.AppendLine("<OBJECT ID=\"ToChen\" classid=\"CLSID:0843E61C-0C39-40e3-AA42-B36482DB60AF\" Codebase=\"ocxtoChen.cab#version=1,0,0,18\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
+            script.AppendLine("<p id=\"xsEpClientP\" hidden=true><object id=\"xsEpClientObj\" style=\"display: none\" type=\"application/x-axinmedia\">");
+            script.AppendLine("<OBJECT ID=\"XVSMSV2API\"  WIDTH=0 HEIGHT=0CLASSID=\"CLSID:6C49BA95-26A9-4591-9735-E379B8848E66\"></OBJECT>");
+            script.AppendLine("<OBJECT ID=\"axindapAgent\" WIDTH=0 HEIGHT=0 CLASSID=\"CLSID:38579C86-E78E-4432-8A7F-D4CD5328FC74\">");
+            script.AppendLine("</OBJECT>");
+            script.AppendLine("<object id=\"Gra\" style=\"display: none\" classid=\"CLSID:A5F8B877-A0AD-411D-AD96-EDF6EF45669E\" codebase=\"XSSignatureSetup2.cab#version=1,4,28,11\"></object>");
+            script.AppendLine("<object id=\"XSSealCtrl1\" style=\"display: none\" classid=\"CLSID:2464C9EB-74FB-44B6-8F3A-4B8DCCFEC2B2\" codebase=\"XSSignatureSetup2.cab#version=1,2,2,1\"></object>");
+            script.AppendLine("<object id=\"XSSealCtrl\" style=\"display: none\" classid=\"CLSID:5EA26AFD-E761-433E-B859-E54CDB2484D6\" codebase=\"XSSignatureSetup2.cab#version=1,4,28,11\"></object>");
+            script.AppendLine("<OBJECT ID=\"XSSignatureCtrl\" classid=\"CLSID:33F4D99F-0F6E-4C1E-A19E-766536E2B62B\" Codebase=\"XSSignatureSetup.cab#version=1,4,28,11\" width=0 height=0 align=center hspace=0 vspace=0></OBJECT>");
+            script.AppendLine("<object id=\"Gra2\" style=\"display: none\" classid=\"CLSID:A5F8B877-A0AD-411D-AD96-EDF6EF45669E\" codebase=\"XSSignatureSetup.cab#version=1,4,28,11\"></object>");
+            script.AppendLine("<object id=\"XSSealCtrl12\" style=\"display: none\" classid=\"CLSID:2464C9EB-74FB-44B6-8F3A-4B8DCCFEC2B2\" codebase=\"XSSignatureSetup.cab#version=1,2,2,1\"></object>");
+            script.AppendLine("<object id=\"XSSealCtrl2\" style=\"display: none\" classid=\"CLSID:5EA26AFD-E761-433E-B859-E54CDB2484D6\" codebase=\"XSSignatureSetup.cab#version=1,4,28,11\"></object>");          
+            script.AppendLine("<OBJECT ID=\"UKEYDataControl\" classid=\"CLSID:C5B72FC5-99E3-4897-8B2E-4E3C3534F397\" Codebase=\"UKeyClientControl.cab#version=1,0,2,5\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
+            script.AppendLine("<OBJECT ID=\"UKEYDataControl11\" classid=\"CLSID:39A2F45C-42A4-42B1-9AA4-F2C53D2EC656\" Codebase=\"UKeyClientControl.cab#version=1,0,2,5\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
+            script.AppendLine("<OBJECT ID=\"DigestControl\" classid=\"CLSID:9872D341-114A-48e0-B459-17CF99157E09\" Codebase=\"UKeyClientControl.cab#version=1,0,0,14\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
+            script.AppendLine("<OBJECT ID=\"ToChen\" classid=\"CLSID:0843E61C-0C39-40e3-AA42-B36482DB60AF\" Codebase=\"ocxtoChen.cab#version=1,0,0,18\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
 
-            str.AppendLine("<OBJECT ID=\"UniqueVerificatecontrol\" classid=\"CLSID:C17F757F-A3EA-4D2A-9A0D-C20BBF6D0DEF\" Codebase=\"CryptoExAx.cab#version=1,2,2,20\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
-            str.AppendLine("<input id=\"XS_alg\" value=\"SHA1\" type=\"hidden\" />");
-            str.AppendLine("<input id=\"XS_appName\" value=\""+appId+"\" type=\"hidden\" />");
-            str.AppendLine("<input id=\"XS_appName1\" value=\"" + appId + "\" type=\"hidden\" />");
-            str.AppendLine("<input id=\"XS_appName2\" value=\"" + appId + "\" type=\"hidden\" />");          
-            str.AppendLine("<input id=\"XS_baseLogo\" value=\"bGRhcA==\" type=\"hidden\" />");
-            str.AppendLine("<input id=\"BCDataCtrl\" value=\"ZSCA3007\" type=\"hidden\" />"); 
+            script.AppendLine("<OBJECT ID=\"UniqueVerificatecontrol\" classid=\"CLSID:C17F757F-A3EA-4D2A-9A0D-C20BBF6D0DEF\" Codebase=\"CryptoExAx.cab#version=1,2,2,20\" WIDTH=\"0\" HEIGHT=\"0\" onerror=\"alert('请检查插件是否加载！请检查否允许下载项！');\"></OBJECT>");
+            script.AppendLine("<input id=\"XS_alg\" value=\"SHA1\" type=\"hidden\" />");
+            script.AppendLine("<input id=\"XS_appName\" value=\""+appId+"\" type=\"hidden\" />");
+            script.AppendLine("<input id=\"XS_appName1\" value=\"" + appId + "\" type=\"hidden\" />");
+            script.AppendLine("<input id=\"XS_appName2\" value=\"" + appId + "\" type=\"hidden\" />");          
+            script.AppendLine("<input id=\"XS_baseLogo\" value=\"bGRhcA==\" type=\"hidden\" />");
+            script.AppendLine("<input id=\"BCDataCtrl\" value=\"ZSCA3007\" type=\"hidden\" />"); 
             //javascript url
-            str.AppendLine("<input id=\"XS_jspServletURI\"  value='" + filePath + "'>");
-            str.AppendLine("</object></p>");
+            script.AppendLine("<input id=\"XS_jspServletURI\"  value='" + filePath + "'>");
+            script.AppendLine("</object></p>");
 
-            return str;
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("<OBJECT ID=\"XSCA2008JDK\" classid=\"clsid:DA0D775D-D328-4974-8BEC-FAFA641E28E6\" Codebase=\"XSCA2008JDK2.cab#version=1,1,0,55\" ALIGN=\"center\" WIDTH=\"0\" HEIGHT=\"0\"></OBJECT>");
-            str.AppendLine("<OBJECT ID=\"XSCA2008JDK_1\" classid=\"clsid:AFBB76D5-911F-4ecd-87A7-5910CE53FE8A\" Codebase=\"XSCA2010_JDK_-_DLL.cab#version=1,1,0,55\"align=\"center\"WIDTH=\"0\" HEIGHT=\"0\" hspace=\"0\" VSPACE=\"0\"></OBJECT>");
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<OBJECT ID=\"XSCA2008JDK\" classid=\"clsid:DA0D775D-D328-4974-8BEC-FAFA641E28E6\" Codebase=\"XSCA2008JDK2.cab#version=1,1,0,55\" ALIGN=\"center\" WIDTH=\"0\" HEIGHT=\"0\"></OBJECT>");
+            html.AppendLine("<OBJECT ID=\"XSCA2008JDK_1\" classid=\"clsid:AFBB76D5-911F-4ecd-87A7-5910CE53FE8A\" Codebase=\"XSCA2010_JDK_-_DLL.cab#version=1,1,0,55\"align=\"center\"WIDTH=\"0\" HEIGHT=\"0\" hspace=\"0\" VSPACE=\"0\"></OBJECT>");
 
-            return str;
+            return html;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -767,19 +767,19 @@ namespace  CertificateSigning10
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string ReadRegistryValue(RegistryKey root, string subKey, string strKey)
         {
-            string str = "";
+            string registryValue = "";
             RegistryKey Key = root.OpenSubKey(subKey, true);
             if (Key != null)
             {
                 try
                 {
-                    str = Key.GetValue(strKey).ToString();
+                    registryValue = Key.GetValue(strKey).ToString();
                 }
                 catch (Exception)
                 {
                 }
             }
-            return str;
+            return registryValue;
         }
     }
 }

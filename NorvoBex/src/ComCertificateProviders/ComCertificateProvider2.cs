@@ -366,56 +366,56 @@ namespace ComCertificateProviders
         /// <returns></returns>
         public override System.Text.StringBuilder EpClientJS()
         {
-            System.Text.StringBuilder str = new System.Text.StringBuilder();
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
 
             if (UseCustomLayOut)
             {
-                str.AppendLine(" var objCert; ") ;
-                str.AppendLine(" try{ ") ;
-                str.AppendLine(" 	objCert = new ActiveXObject(\"EPClient.EpClientCtrl\"); ") ;
-                str.AppendLine(" 	//检查证书 ") ;
-                str.AppendLine(" 	if(objCert.CertInit != 0) ") ;
-                str.AppendLine(" 	{ ") ;
-                str.AppendLine(" 		document.frames(\"objFrame\").document.getElementById(\"tipMsg\").innerHTML = \"证书初始化失败\"; ") ;
-                str.AppendLine(" 		return; ") ;
-                str.AppendLine(" 	} ") ;
-                str.AppendLine(" 	//登陆系统 ") ;
-                str.AppendLine(" 	var rpt = document.frames(\"objFrame\").document.getElementById(\"posttxt\").value; ") ;
-                str.AppendLine(" 	var keystore = document.frames(\"objFrame\").document.getElementById(\"_zy_keystore\").value; ") ;
-                str.AppendLine(" 	var pkcs7 = objCert.SignData(rpt); ") ;
-                str.AppendLine(" 	var signstr = objCert.GetCertSN() + \"$\" + objCert.GetCertUnitName() + \"$\" + rpt  + \"$\" + keystore ") ;
-                str.AppendLine(" 	document.form1.__zy_posttxt.value = pkcs7; ") ;
-                str.AppendLine(" 	return; ") ;
-                str.AppendLine(" } catch (e) { ") ;
-                str.AppendLine(" 		alert('未安装证书管理软件,请安装证书管理软件后重新登陆系统！'); ") ;
-                str.AppendLine(" 	 return; ") ;
-                str.AppendLine(" } ") ;
+                script.AppendLine(" var objCert; ") ;
+                script.AppendLine(" try{ ") ;
+                script.AppendLine(" 	objCert = new ActiveXObject(\"EPClient.EpClientCtrl\"); ") ;
+                script.AppendLine(" 	//检查证书 ") ;
+                script.AppendLine(" 	if(objCert.CertInit != 0) ") ;
+                script.AppendLine(" 	{ ") ;
+                script.AppendLine(" 		document.frames(\"objFrame\").document.getElementById(\"tipMsg\").innerHTML = \"证书初始化失败\"; ") ;
+                script.AppendLine(" 		return; ") ;
+                script.AppendLine(" 	} ") ;
+                script.AppendLine(" 	//登陆系统 ") ;
+                script.AppendLine(" 	var rpt = document.frames(\"objFrame\").document.getElementById(\"posttxt\").value; ") ;
+                script.AppendLine(" 	var keystore = document.frames(\"objFrame\").document.getElementById(\"_zy_keystore\").value; ") ;
+                script.AppendLine(" 	var pkcs7 = objCert.SignData(rpt); ") ;
+                script.AppendLine(" 	var signstr = objCert.GetCertSN() + \"$\" + objCert.GetCertUnitName() + \"$\" + rpt  + \"$\" + keystore ") ;
+                script.AppendLine(" 	document.form1.__zy_posttxt.value = pkcs7; ") ;
+                script.AppendLine(" 	return; ") ;
+                script.AppendLine(" } catch (e) { ") ;
+                script.AppendLine(" 		alert('未安装证书管理软件,请安装证书管理软件后重新登陆系统！'); ") ;
+                script.AppendLine(" 	 return; ") ;
+                script.AppendLine(" } ") ;
             }
             else
             {
-                str.AppendLine(" var objCert; ");
-                str.AppendLine(" try{ ");
-                str.AppendLine(" 	objCert = document.getElementById(\"objWebCertCtl\"); ");
-                str.AppendLine(" 	//检查证书 ");
-                str.AppendLine(" 	if(objCert.CertInit != 0) ");
-                str.AppendLine(" 	{ ");
-                str.AppendLine(" 		alert(\"证书初始化失败\"); ");
-                str.AppendLine(" 		return; ");
-                str.AppendLine(" 	} ");
-                str.AppendLine(" 	//登陆系统= ");
-                str.AppendLine(" 	var rpt = document.getElementById(\"_zy_posttxt\").value; ");
-                str.AppendLine(" 	var keystore = document.getElementById(\"_zy_keystore\").value; ");
-                str.AppendLine(" 	var pkcs7 = objCert.SignData(rpt); ");
-                str.AppendLine(" 	var signstr = objCert.GetCertSN() + \"$\" + objCert.GetCertUnitName() + \"$\" + rpt  + \"$\" + keystore ");
-                str.AppendLine(" 	document.getElementById(\"postText\").value=pkcs7; ");
-                str.AppendLine(" 	return; ");
-                str.AppendLine(" } catch (e) { ");
-                str.AppendLine(" 		alert('未安装证书管理软件,请安装证书管理软件后重新登陆系统！'); ");
-                str.AppendLine(" 	 return; ");
-                str.AppendLine(" } ");
+                script.AppendLine(" var objCert; ");
+                script.AppendLine(" try{ ");
+                script.AppendLine(" 	objCert = document.getElementById(\"objWebCertCtl\"); ");
+                script.AppendLine(" 	//检查证书 ");
+                script.AppendLine(" 	if(objCert.CertInit != 0) ");
+                script.AppendLine(" 	{ ");
+                script.AppendLine(" 		alert(\"证书初始化失败\"); ");
+                script.AppendLine(" 		return; ");
+                script.AppendLine(" 	} ");
+                script.AppendLine(" 	//登陆系统= ");
+                script.AppendLine(" 	var rpt = document.getElementById(\"_zy_posttxt\").value; ");
+                script.AppendLine(" 	var keystore = document.getElementById(\"_zy_keystore\").value; ");
+                script.AppendLine(" 	var pkcs7 = objCert.SignData(rpt); ");
+                script.AppendLine(" 	var signstr = objCert.GetCertSN() + \"$\" + objCert.GetCertUnitName() + \"$\" + rpt  + \"$\" + keystore ");
+                script.AppendLine(" 	document.getElementById(\"postText\").value=pkcs7; ");
+                script.AppendLine(" 	return; ");
+                script.AppendLine(" } catch (e) { ");
+                script.AppendLine(" 		alert('未安装证书管理软件,请安装证书管理软件后重新登陆系统！'); ");
+                script.AppendLine(" 	 return; ");
+                script.AppendLine(" } ");
             }
 
-            return str;
+            return script;
         }
 
         /// <summary>
@@ -424,12 +424,12 @@ namespace ComCertificateProviders
         /// <returns></returns>
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder str = new System.Text.StringBuilder();
+            System.Text.StringBuilder html = new System.Text.StringBuilder();
 
-            str.AppendLine("<object classid=\"clsid:CE4783CD-E6A5-4EBD-80D5-B2166781A8B2\" width=0 height=0 id=\"objWebCertCtl\"></object>");
-            str.AppendLine(" <SCRIPT language=\"javascript\" for=\"window\" event=\"onload\">VerifyCertificate();</SCRIPT>");
+            html.AppendLine("<object classid=\"clsid:CE4783CD-E6A5-4EBD-80D5-B2166781A8B2\" width=0 height=0 id=\"objWebCertCtl\"></object>");
+            html.AppendLine(" <SCRIPT language=\"javascript\" for=\"window\" event=\"onload\">VerifyCertificate();</SCRIPT>");
 
-            return str;
+            return html;
         }
 
         /// <summary>
@@ -438,9 +438,9 @@ namespace ComCertificateProviders
         /// <returns></returns>
         public override System.Text.StringBuilder EpClientJS4JS()
         {
-            System.Text.StringBuilder str = new System.Text.StringBuilder();
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
 
-            return str;
+            return script;
         }
 
 

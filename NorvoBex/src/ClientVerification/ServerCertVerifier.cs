@@ -59,7 +59,7 @@ namespace ClientVerification
 				Type type = LoadVerifierType();
 				// A new library instance is created and connected on every call. Nothing is kept
 				// between verifications.
-				object obj = Activator.CreateInstance(type);
+				object verifier = Activator.CreateInstance(type);
 				MethodInfo methodInfo = null;
 				methodInfo = type.GetMethod(StringTable.StringTable.GetString2(238688));
 				if (methodInfo == null)
@@ -67,12 +67,12 @@ namespace ClientVerification
 					throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
 				}
 				string ip = "";
-				int num = 0;
-				string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+				int port = 0;
+				string serverSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
 				// If the setting equals this value, the method returns the same result as a
 				// verified signature at line 100. It does so without loading the library or
 				// contacting any server.
-				if (StringTable.StringTable.GetString2(591794).Equals(text))
+				if (StringTable.StringTable.GetString2(591794).Equals(serverSetting))
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}
@@ -80,22 +80,22 @@ namespace ClientVerification
 				// port 0.
 				if (ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
 				{
-					text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-					// The setting must be "host:port". A value with no colon makes array[1] throw,
+					serverSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+					// The setting must be "host:port". A value with no colon makes hostParts[1] throw,
 					// and a non-numeric port makes Convert.ToInt32 throw. Both are caught below
 					// and reported as failure.
-					string[] array = text.Split(':');
-					ip = array[0];
-					num = Convert.ToInt32(array[1]);
+					string[] hostParts = serverSetting.Split(':');
+					ip = hostParts[0];
+					port = Convert.ToInt32(hostParts[1]);
 				}
-				object[] parameters = new object[4] { ip, num, StringTable.StringTable.GetString2(238726), 80 };
-				object obj2 = methodInfo.Invoke(obj, parameters);
+				object[] parameters = new object[4] { ip, port, StringTable.StringTable.GetString2(238726), 80 };
+				object connectResult = methodInfo.Invoke(verifier, parameters);
 				// A nonzero code from the connect call counts as failure. The code is logged at
 				// Debug level only and the caller gets the same failure string as for a bad
 				// signature.
-				if (Convert.ToInt32(obj2) != 0)
+				if (Convert.ToInt32(connectResult) != 0)
 				{
-					WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2305036) + obj2.ToString());
+					WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2305036) + connectResult.ToString());
 					return StringTable.StringTable.GetString2(11324);
 				}
 				methodInfo = type.GetMethod(StringTable.StringTable.GetString2(80142));
@@ -106,10 +106,10 @@ namespace ClientVerification
 				// The length passed is inData.Length, a count of UTF-16 characters, not of encoded
 				// bytes.
 				object[] parameters2 = new object[4] { signValue, inData, inData.Length, userCertificate };
-				object obj3 = methodInfo.Invoke(obj, parameters2);
-				if (Convert.ToInt32(obj3) != 0)
+				object verifyResult = methodInfo.Invoke(verifier, parameters2);
+				if (Convert.ToInt32(verifyResult) != 0)
 				{
-					WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2305074) + obj3.ToString());
+					WriteLog(NorvoBex.CABase.LogLevel.Debug, StringTable.StringTable.GetString2(2305074) + verifyResult.ToString());
 					return StringTable.StringTable.GetString2(11324);
 				}
 				return StringTable.StringTable.GetString2(69826);
@@ -125,37 +125,37 @@ namespace ClientVerification
 		public override StringBuilder EpClientJS()
 		{
 			// Each fragment goes on its own line, in this fixed order, to form one script block.
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1177216));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1188590));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1189786));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1179660));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1190972));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2305160));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1192432));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1192832));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2305836));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1194408));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1194848));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2306264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1195612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1184594));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1184922));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2306636));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1186328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1197654));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1187604));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1177216));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(1188590));
+			script.AppendLine(StringTable.StringTable.GetString2(1189786));
+			script.AppendLine(StringTable.StringTable.GetString2(1179660));
+			script.AppendLine(StringTable.StringTable.GetString2(1190972));
+			script.AppendLine(StringTable.StringTable.GetString2(2305160));
+			script.AppendLine(StringTable.StringTable.GetString2(1192432));
+			script.AppendLine(StringTable.StringTable.GetString2(1192832));
+			script.AppendLine(StringTable.StringTable.GetString2(2305836));
+			script.AppendLine(StringTable.StringTable.GetString2(1194408));
+			script.AppendLine(StringTable.StringTable.GetString2(1194848));
+			script.AppendLine(StringTable.StringTable.GetString2(2306264));
+			script.AppendLine(StringTable.StringTable.GetString2(1195612));
+			script.AppendLine(StringTable.StringTable.GetString2(1184594));
+			script.AppendLine(StringTable.StringTable.GetString2(1184922));
+			script.AppendLine(StringTable.StringTable.GetString2(2306636));
+			script.AppendLine(StringTable.StringTable.GetString2(1186328));
+			script.AppendLine(StringTable.StringTable.GetString2(1197654));
+			script.AppendLine(StringTable.StringTable.GetString2(1187604));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(943816));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2307708));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(943816));
+			html.AppendLine(StringTable.StringTable.GetString2(2307708));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

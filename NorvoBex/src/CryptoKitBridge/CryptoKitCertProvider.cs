@@ -83,9 +83,9 @@ namespace CryptoKitBridge
             {
                 // The same array is passed to both calls, so any change the control makes to it
                 // through by-ref marshalling is seen by the second call.
-                string[] array = new string[] { "", "", "" };
-                this.certInitialized = Convert.ToBoolean(this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94136), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, array));
-                this.certInfo = this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94190), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, array).ToString();
+                string[] initArgs = new string[] { "", "", "" };
+                this.certInitialized = Convert.ToBoolean(this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94136), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, initArgs));
+                this.certInfo = this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94190), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, initArgs).ToString();
                 if (this.certInitialized)
                 {
                     return 1;
@@ -107,15 +107,15 @@ namespace CryptoKitBridge
         {
             try
             {
-                object obj = this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, new string[]
+                object serialNumber = this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, new string[]
                 {
                     StringTable.StringTable.GetString2(81956)
                 });
                 // A null or empty result from the control is returned as "", the same value as
                 // after an exception.
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    return obj.ToString();
+                    return serialNumber.ToString();
                 }
                 return "";
             }
@@ -303,15 +303,15 @@ namespace CryptoKitBridge
                 base.ShowLog(StringTable.StringTable.GetString2(2561946));
                 // The file text is cleaned by removing four fixed substrings before it is passed
                 // to the control as the certificate.
-                string text = File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string cert = File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                cert = cert.Replace(StringTable.StringTable.GetString2(80340), "");
+                cert = cert.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     stringA = this.cryptoKitCtrl.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKitCtrl, new string[]
                     {
                         data,
-                        text
+                        cert
                     }).ToString();
                 }
                 catch (Exception ex)
@@ -374,36 +374,36 @@ namespace CryptoKitBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2562108));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2562208));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2562478));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2562688));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2562920));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499104));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2563286));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2563646));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2564040));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2564380));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2564702));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2565058));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2565516));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2565838));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2566270));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2566660));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2566812));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(2562108));
+            script.AppendLine(StringTable.StringTable.GetString2(2562208));
+            script.AppendLine(StringTable.StringTable.GetString2(2562478));
+            script.AppendLine(StringTable.StringTable.GetString2(2562688));
+            script.AppendLine(StringTable.StringTable.GetString2(2562920));
+            script.AppendLine(StringTable.StringTable.GetString2(2499104));
+            script.AppendLine(StringTable.StringTable.GetString2(2563286));
+            script.AppendLine(StringTable.StringTable.GetString2(2563646));
+            script.AppendLine(StringTable.StringTable.GetString2(2564040));
+            script.AppendLine(StringTable.StringTable.GetString2(98328));
+            script.AppendLine(StringTable.StringTable.GetString2(2564380));
+            script.AppendLine(StringTable.StringTable.GetString2(2564702));
+            script.AppendLine(StringTable.StringTable.GetString2(2565058));
+            script.AppendLine(StringTable.StringTable.GetString2(2565516));
+            script.AppendLine(StringTable.StringTable.GetString2(2565838));
+            script.AppendLine(StringTable.StringTable.GetString2(2566270));
+            script.AppendLine(StringTable.StringTable.GetString2(2566660));
+            script.AppendLine(StringTable.StringTable.GetString2(2566812));
+            script.AppendLine(StringTable.StringTable.GetString2(102530));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2567192));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(2567192));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            return html;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -415,12 +415,12 @@ namespace CryptoKitBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The result of this concatenation is not stored, so it has no effect on the returned
             // script.
             string.Concat(HttpContext.Current.Request.ApplicationPath, StringTable.StringTable.GetString2(188912));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2567414));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(2567414));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -434,7 +434,7 @@ namespace CryptoKitBridge
         {
             AxCryptoKitJNSCtrl axCryptoKitJNSCtrl = null;
             Form form = null;
-            int num;
+            int result;
             try
             {
                 axCryptoKitJNSCtrl = new AxCryptoKitJNSCtrl();
@@ -446,12 +446,12 @@ namespace CryptoKitBridge
                 {
                     return 0;
                 }
-                num = 1;
+                result = 1;
             }
             catch (Exception ex)
             {
                 base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(2567636) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2561492) + ex.StackTrace);
-                num = 2;
+                result = 2;
             }
             finally
             {
@@ -464,7 +464,7 @@ namespace CryptoKitBridge
                 }
                 axCryptoKitJNSCtrl = null;
             }
-            return num;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

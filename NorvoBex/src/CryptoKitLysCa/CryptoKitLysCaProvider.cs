@@ -100,13 +100,13 @@ namespace CryptoKitLysCa
             try
             {
                 string signCertInfo = cryptoKitCtrl.GetSignCertInfo(StringTable.StringTable.GetString2(94336));
-                string text = signCertInfo.Substring(3, signCertInfo.Length - 3);
+                string unitName = signCertInfo.Substring(3, signCertInfo.Length - 3);
                 string signCertInfo2 = cryptoKitCtrl.GetSignCertInfo(StringTable.StringTable.GetString2(94454));
                 if (signCertInfo2 == StringTable.StringTable.GetString2(1427664) || signCertInfo2 == StringTable.StringTable.GetString2(1427954))
                 {
-                    text = text.Split('@')[1];
+                    unitName = unitName.Split('@')[1];
                 }
-                return text;
+                return unitName;
             }
             catch (Exception ex)
             {
@@ -261,12 +261,12 @@ namespace CryptoKitLysCa
             if (File.Exists(e))
             {
                 ShowLog(StringTable.StringTable.GetString2(2550794));
-                string text = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string cert = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                cert = cert.Replace(StringTable.StringTable.GetString2(80340), "");
+                cert = cert.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    result = cryptoKitCtrl.EncryptMsgCMSEnvelopeEx(d, text);
+                    result = cryptoKitCtrl.EncryptMsgCMSEnvelopeEx(d, cert);
                 }
                 catch (Exception ex)
                 {
@@ -308,38 +308,38 @@ namespace CryptoKitLysCa
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2544686));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1948540));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1948764));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428632));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428920));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2544806));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(97148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430446));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430852));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1431232));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(664358));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1431546));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(99328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1432004));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2550966));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1432850));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2551564));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1433582));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1433970));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2552168));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(2544686));
+            script.AppendLine(StringTable.StringTable.GetString2(1948540));
+            script.AppendLine(StringTable.StringTable.GetString2(1948764));
+            script.AppendLine(StringTable.StringTable.GetString2(1428632));
+            script.AppendLine(StringTable.StringTable.GetString2(1428920));
+            script.AppendLine(StringTable.StringTable.GetString2(2544806));
+            script.AppendLine(StringTable.StringTable.GetString2(97148));
+            script.AppendLine(StringTable.StringTable.GetString2(1430446));
+            script.AppendLine(StringTable.StringTable.GetString2(1430852));
+            script.AppendLine(StringTable.StringTable.GetString2(1431232));
+            script.AppendLine(StringTable.StringTable.GetString2(664358));
+            script.AppendLine(StringTable.StringTable.GetString2(1431546));
+            script.AppendLine(StringTable.StringTable.GetString2(99328));
+            script.AppendLine(StringTable.StringTable.GetString2(1432004));
+            script.AppendLine(StringTable.StringTable.GetString2(2550966));
+            script.AppendLine(StringTable.StringTable.GetString2(1432850));
+            script.AppendLine(StringTable.StringTable.GetString2(2551564));
+            script.AppendLine(StringTable.StringTable.GetString2(1433582));
+            script.AppendLine(StringTable.StringTable.GetString2(1433970));
+            script.AppendLine(StringTable.StringTable.GetString2(2552168));
+            script.AppendLine(StringTable.StringTable.GetString2(102530));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2552394));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2125904));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(2552394));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(2125904));
+            return html;
         }
 
         public override string EpClientAxdName()
@@ -425,11 +425,11 @@ namespace CryptoKitLysCa
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-            dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2547702));
-            dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2549746));
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+            signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2547702));
+            signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2549746));
+            return signInfo;
         }
 
         public CryptoKitLysCaProvider()

@@ -98,14 +98,14 @@ namespace CertificateSigning8
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string sessionKey, string certificatePath)
 		{
-			string str = "";
+			string libFolder = "";
 			if (System.Web.HttpContext.Current != null)
 			{
-				str = System.Web.HttpContext.Current.Server.MapPath("\\");
+				libFolder = System.Web.HttpContext.Current.Server.MapPath("\\");
 			}
 			else
 			{
-				str = System.Windows.Forms.Application.StartupPath;
+				libFolder = System.Windows.Forms.Application.StartupPath;
 			}
 			System.Reflection.Assembly assembly;
 			try
@@ -113,26 +113,26 @@ namespace CertificateSigning8
 				// The library is loaded from the site root under ASP.NET (HttpContext present),
 				// otherwise from the executable's folder; any load failure is reported as a
 				// missing file, whatever its real cause.
-				assembly = System.Reflection.Assembly.LoadFile(str + "\\aspitria.dll");
+				assembly = System.Reflection.Assembly.LoadFile(libFolder + "\\aspitria.dll");
 			}
 			catch
 			{
 				throw new NorvoBex.AlvorioCAException(0, "Can't find aspitria.dll", null);
 			}
 			// The certificate file is read as text and handed to SetCertificate2 unchanged.
-			string text = System.IO.File.ReadAllText(certificatePath);
-			object obj = null;
+			string certText = System.IO.File.ReadAllText(certificatePath);
+			object cerOp = null;
 			foreach (System.Type type in assembly.GetTypes())
 			{
 				// Every type implementing this interface is created and loaded with the
-				// certificate, and obj keeps only the last one; if none matches, obj stays null
+				// certificate, and cerOp keeps only the last one; if none matches, cerOp stays null
 				// and is still passed on to GetCertificate2.
 				if (type.GetInterface("AspitriaComLib.IAspitriaCerOp") != null)
 				{
-					obj = Activator.CreateInstance(type);
-					obj.GetType().InvokeMember("SetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[]
+					cerOp = Activator.CreateInstance(type);
+					cerOp.GetType().InvokeMember("SetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, cerOp, new object[]
 					{
-						text
+						certText
 					});
 				}
 			}
@@ -143,17 +143,17 @@ namespace CertificateSigning8
 			{
 				if (type2.GetInterface("AspitriaComLib.IAspitriaCerProp") != null)
 				{
-					object obj2 = Activator.CreateInstance(type2);
-					object value = obj2.GetType().InvokeMember("AspitriaCerOp", System.Reflection.BindingFlags.GetProperty, null, obj2, null);
+					object cerProp = Activator.CreateInstance(type2);
+					object value = cerProp.GetType().InvokeMember("AspitriaCerOp", System.Reflection.BindingFlags.GetProperty, null, cerProp, null);
 					value.GetType().InvokeMember("GetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, value, new object[]
 					{
-						obj
+						cerOp
 					});
 					// The session key goes in through CertificateID, and ReqKey(0) returns the
 					// wrapped form; GetDecryptSK reverses this by setting the wrapped key and
 					// reading CertificateID back.
-					obj2.GetType().GetProperty("CertificateID").SetValue(obj2, sessionKey, null);
-					result = obj2.GetType().InvokeMember("ReqKey", System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[]
+					cerProp.GetType().GetProperty("CertificateID").SetValue(cerProp, sessionKey, null);
+					result = cerProp.GetType().InvokeMember("ReqKey", System.Reflection.BindingFlags.InvokeMethod, null, cerProp, new object[]
 					{
 						0
 					}).ToString();
@@ -167,19 +167,19 @@ namespace CertificateSigning8
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetDecryptSK(string encryptedKey)
 		{
-			string str = "";
+			string libFolder = "";
 			if (System.Web.HttpContext.Current != null)
 			{
-				str = System.Web.HttpContext.Current.Server.MapPath("\\");
+				libFolder = System.Web.HttpContext.Current.Server.MapPath("\\");
 			}
 			else
 			{
-				str = System.Windows.Forms.Application.StartupPath;
+				libFolder = System.Windows.Forms.Application.StartupPath;
 			}
 			System.Reflection.Assembly assembly;
 			try
 			{
-				assembly = System.Reflection.Assembly.LoadFile(str + "\\aspitria.dll");
+				assembly = System.Reflection.Assembly.LoadFile(libFolder + "\\aspitria.dll");
 			}
 			catch
 			{
@@ -187,11 +187,11 @@ namespace CertificateSigning8
 			}
 			// The key-agreement certificate is read from a fixed file beside the library, so
 			// decryption needs no certificate path from the caller.
-			string text = System.IO.File.ReadAllText(str + "\\aspitria.enc");
-			object obj = Activator.CreateInstance(assembly.GetType("AspitriaComLib.CKeyAgreementClass"));
-			obj.GetType().InvokeMember("SetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[]
+			string certText = System.IO.File.ReadAllText(libFolder + "\\aspitria.enc");
+			object cerOp = Activator.CreateInstance(assembly.GetType("AspitriaComLib.CKeyAgreementClass"));
+			cerOp.GetType().InvokeMember("SetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, cerOp, new object[]
 			{
-				text
+				certText
 			});
 			assembly.GetTypes();
 			string result = "";
@@ -199,19 +199,19 @@ namespace CertificateSigning8
 			{
 				if (type.GetInterface("AspitriaComLib.IAspitriaCerProp") != null)
 				{
-					object obj2 = Activator.CreateInstance(type);
-					object obj3 = obj2.GetType().InvokeMember("AspitriaCerOp", System.Reflection.BindingFlags.GetProperty, null, obj2, null);
-					obj3.GetType().InvokeMember("GetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[]
+					object cerProp = Activator.CreateInstance(type);
+					object propCerOp = cerProp.GetType().InvokeMember("AspitriaCerOp", System.Reflection.BindingFlags.GetProperty, null, cerProp, null);
+					propCerOp.GetType().InvokeMember("GetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, propCerOp, new object[]
 					{
-						obj
+						cerOp
 					});
-					obj2.GetType().InvokeMember("SetReqKey2", System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[]
+					cerProp.GetType().InvokeMember("SetReqKey2", System.Reflection.BindingFlags.InvokeMethod, null, cerProp, new object[]
 					{
 						encryptedKey
 					});
 					// Only the last matching type's result survives; with no matching type an
 					// empty string is returned.
-					result = obj2.GetType().InvokeMember("CertificateID", System.Reflection.BindingFlags.GetProperty, null, obj2, null).ToString();
+					result = cerProp.GetType().InvokeMember("CertificateID", System.Reflection.BindingFlags.GetProperty, null, cerProp, null).ToString();
 				}
 			}
 			return result;

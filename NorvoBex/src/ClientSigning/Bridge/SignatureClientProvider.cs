@@ -24,43 +24,43 @@ namespace ClientSigning.Bridge
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2224662)];
 			if (string.IsNullOrEmpty(text))
 			{
 				text = StringTable.StringTable.GetString2(2224694);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(271666));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(278404));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(272748));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(273186));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(271666));
+			script.AppendLine(StringTable.StringTable.GetString2(278404));
+			script.AppendLine(StringTable.StringTable.GetString2(272748));
+			script.AppendLine(StringTable.StringTable.GetString2(273186));
 			// The configured value, or the fallback when the setting is missing or empty, is
 			// inserted twice into this line and again into the next such line.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1382980));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(273630));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1383246));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(274422));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(268398));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(274794));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(268986));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(269392));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(269676));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(269996));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1087586));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1382980));
+			script.AppendLine(StringTable.StringTable.GetString2(273630));
+			script.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1383246));
+			script.AppendLine(StringTable.StringTable.GetString2(274422));
+			script.AppendLine(StringTable.StringTable.GetString2(268398));
+			script.AppendLine(StringTable.StringTable.GetString2(274794));
+			script.AppendLine(StringTable.StringTable.GetString2(268986));
+			script.AppendLine(StringTable.StringTable.GetString2(269392));
+			script.AppendLine(StringTable.StringTable.GetString2(269676));
+			script.AppendLine(StringTable.StringTable.GetString2(269996));
+			script.AppendLine(StringTable.StringTable.GetString2(1087586));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275236));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275464));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275688));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(265148));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(275236));
+			html.AppendLine(StringTable.StringTable.GetString2(275464));
+			html.AppendLine(StringTable.StringTable.GetString2(275688));
+			html.AppendLine(StringTable.StringTable.GetString2(275910));
+			html.AppendLine(StringTable.StringTable.GetString2(265148));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -118,14 +118,14 @@ namespace ClientSigning.Bridge
 				axOcxToChen.EndInit();
 				// The licence must be registered on the control before ReadSerial is called.
 				axOcxToChen.XSAddAboutLicense(licCode);
-				string text = axOcxToChen.ReadSerial(4);
+				string serial = axOcxToChen.ReadSerial(4);
 				axOcxToChen.Dispose();
 				// A null serial becomes an empty string, so this method never returns null.
-				if (text == null)
+				if (serial == null)
 				{
-					text = "";
+					serial = "";
 				}
-				return text;
+				return serial;
 			}
 			catch (Exception ex)
 			{

@@ -70,22 +70,22 @@ namespace CertificateSigning9
                 this.certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1447322);
                 this.certificateCollection.Quiet = 1;
                 this.certificateCollection.CF_KeyUsage = 32;
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     this.certificateCollection.CryptoInterface = 1;
                     this.certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1447322);
 
                     this.certificateCollection.Quiet = 1;
                     this.certificateCollection.CF_KeyUsage = 32;
-                    num = this.certificateCollection.Load();
+                    certCount = this.certificateCollection.Load();
 
                 }
-                if (num == 0)
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.signCertificate = (CertificateXClass)this.certificateCollection.GetAt(0);
                     return true;
@@ -108,22 +108,22 @@ namespace CertificateSigning9
 
                 this.certificateCollection.Quiet = 1;
                 this.certificateCollection.CF_KeyUsage = 16;
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     this.certificateCollection.CryptoInterface = 1;
                     this.certificateCollection.ProviderModuleName = StringTable.StringTable.GetString2(1447322);
 
                     this.certificateCollection.Quiet = 1;
                     this.certificateCollection.CF_KeyUsage = 16;
-                    num = this.certificateCollection.Load();
+                    certCount = this.certificateCollection.Load();
                 }
 
-                if (num == 0)
+                if (certCount == 0)
                 {//未找到 
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.encryptCertificate = (CertificateXClass)this.certificateCollection.GetAt(0);
                     return true;
@@ -425,10 +425,10 @@ namespace CertificateSigning9
                 try
                 {
                     ShowLog(StringTable.StringTable.GetString2(1448412));
-                    string text = File.ReadAllText(Certificate).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-                    text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                    text = text.Replace(StringTable.StringTable.GetString2(80346), "");
-                    CertificateXClass fileCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(text);
+                    string certText = File.ReadAllText(Certificate).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
+                    CertificateXClass fileCertificate = (CertificateXClass)this.certificateCollection.CreateCertificateBase64(certText);
                     result = fileCertificate.EnvSeal(ToEncryptKey);
                 }
                 catch (Exception ex)

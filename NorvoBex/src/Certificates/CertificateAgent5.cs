@@ -333,38 +333,38 @@ namespace Certificates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string value = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1663200)];
 			if (string.IsNullOrEmpty(value))
 			{
 				value = StringTable.StringTable.GetString2(1662356);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1109814) + value + StringTable.StringTable.GetString2(1663464));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1663590));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(546806));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1031732));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032076));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452288) + value + StringTable.StringTable.GetString2(1601176) + value + StringTable.StringTable.GetString2(1601334));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(121136));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1663992));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452956) + value + StringTable.StringTable.GetString2(1601176) + value + StringTable.StringTable.GetString2(1601682));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(268398));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(122220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664346));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664678));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + value + StringTable.StringTable.GetString2(1665062));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1087586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1665314));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1109814) + value + StringTable.StringTable.GetString2(1663464));
+			script.AppendLine(StringTable.StringTable.GetString2(1663590));
+			script.AppendLine(StringTable.StringTable.GetString2(546806));
+			script.AppendLine(StringTable.StringTable.GetString2(1031732));
+			script.AppendLine(StringTable.StringTable.GetString2(1032076));
+			script.AppendLine(StringTable.StringTable.GetString2(1452288) + value + StringTable.StringTable.GetString2(1601176) + value + StringTable.StringTable.GetString2(1601334));
+			script.AppendLine(StringTable.StringTable.GetString2(121136));
+			script.AppendLine(StringTable.StringTable.GetString2(1663992));
+			script.AppendLine(StringTable.StringTable.GetString2(1452956) + value + StringTable.StringTable.GetString2(1601176) + value + StringTable.StringTable.GetString2(1601682));
+			script.AppendLine(StringTable.StringTable.GetString2(268398));
+			script.AppendLine(StringTable.StringTable.GetString2(122220));
+			script.AppendLine(StringTable.StringTable.GetString2(1664346));
+			script.AppendLine(StringTable.StringTable.GetString2(1664678));
+			script.AppendLine(StringTable.StringTable.GetString2(1034834) + value + StringTable.StringTable.GetString2(1665062));
+			script.AppendLine(StringTable.StringTable.GetString2(1087586));
+			script.AppendLine(StringTable.StringTable.GetString2(1665314));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(554006));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1665612));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(554006));
+			html.AppendLine(StringTable.StringTable.GetString2(1665612));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -19,32 +19,32 @@ namespace ClientScripts
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			System.Text.StringBuilder script = new System.Text.StringBuilder();
 			// Each appended fragment becomes its own line, so the script comes out in exactly this
 			// call order; reordering or dropping a fragment changes the script the portal runs.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3366116));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3366334));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3367868));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3368474));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3368714));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3369864));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3370884));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3372056));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3373242));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3374380));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3375872));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3376984));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3378162));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3378540));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3379424));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3380288));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3381414));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3382480));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3383516));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2386720));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(862946));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(3366116));
+			script.AppendLine(StringTable.StringTable.GetString2(3366334));
+			script.AppendLine(StringTable.StringTable.GetString2(3367868));
+			script.AppendLine(StringTable.StringTable.GetString2(3368474));
+			script.AppendLine(StringTable.StringTable.GetString2(3368714));
+			script.AppendLine(StringTable.StringTable.GetString2(3369864));
+			script.AppendLine(StringTable.StringTable.GetString2(3370884));
+			script.AppendLine(StringTable.StringTable.GetString2(3372056));
+			script.AppendLine(StringTable.StringTable.GetString2(3373242));
+			script.AppendLine(StringTable.StringTable.GetString2(3374380));
+			script.AppendLine(StringTable.StringTable.GetString2(3375872));
+			script.AppendLine(StringTable.StringTable.GetString2(3376984));
+			script.AppendLine(StringTable.StringTable.GetString2(3378162));
+			script.AppendLine(StringTable.StringTable.GetString2(3378540));
+			script.AppendLine(StringTable.StringTable.GetString2(3379424));
+			script.AppendLine(StringTable.StringTable.GetString2(3380288));
+			script.AppendLine(StringTable.StringTable.GetString2(3381414));
+			script.AppendLine(StringTable.StringTable.GetString2(3382480));
+			script.AppendLine(StringTable.StringTable.GetString2(3383516));
+			script.AppendLine(StringTable.StringTable.GetString2(2386720));
+			script.AppendLine(StringTable.StringTable.GetString2(862946));
+			script.AppendLine(StringTable.StringTable.GetString2(118890));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

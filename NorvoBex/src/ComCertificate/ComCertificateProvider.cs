@@ -491,17 +491,17 @@ namespace ComCertificate
         [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.NoInlining)]
         public override String DecryptDataOnServer(String ReceiveUrlParam)
         {
-            object obj1 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F8633F60-9035-11d5-B6A0-005004418AF4")));
-            string getCertSN = obj1.GetType().InvokeMember("GetCertList", BindingFlags.InvokeMethod, null, obj1, new object[] { }).ToString();
-            string getSignCert = obj1.GetType().InvokeMember("GetCertTimeInfo", BindingFlags.InvokeMethod, null, obj1, new object[] { getCertSN, "1" }).ToString();
-            string getUniqueSign = obj1.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, obj1, new object[] { getSignCert, 0x83ec }).ToString();
+            object certObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F8633F60-9035-11d5-B6A0-005004418AF4")));
+            string getCertSN = certObject.GetType().InvokeMember("GetCertList", BindingFlags.InvokeMethod, null, certObject, new object[] { }).ToString();
+            string getSignCert = certObject.GetType().InvokeMember("GetCertTimeInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { getCertSN, "1" }).ToString();
+            string getUniqueSign = certObject.GetType().InvokeMember("SignData", BindingFlags.InvokeMethod, null, certObject, new object[] { getSignCert, 0x83ec }).ToString();
             BusinesslicEnvelopeService blEnvelope = new BusinesslicEnvelopeService();
             string getClientCert = blEnvelope.BusinessLicenceUnenvelop(getCertSN, getSignCert, getUniqueSign);
             getClientCert = blEnvelope.BusinessLicenceRegisterandGetPubkey(getCertSN, getUniqueSign);
 
-            obj1.GetType().InvokeMember("CertInit", BindingFlags.InvokeMethod, null, obj1, new object[] { getClientCert });
-            string getEncrypt = obj1.GetType().InvokeMember("GetEnCertContent", BindingFlags.InvokeMethod, null, obj1, new object[] { }).ToString();
-            string HashKeyValue = obj1.GetType().InvokeMember("DecryptSealSymmetricKey", BindingFlags.InvokeMethod, null, obj1, new object[] { 12345, getEncrypt, getCertSN, 0x20100, 0x401 }).ToString();
+            certObject.GetType().InvokeMember("CertInit", BindingFlags.InvokeMethod, null, certObject, new object[] { getClientCert });
+            string getEncrypt = certObject.GetType().InvokeMember("GetEnCertContent", BindingFlags.InvokeMethod, null, certObject, new object[] { }).ToString();
+            string HashKeyValue = certObject.GetType().InvokeMember("DecryptSealSymmetricKey", BindingFlags.InvokeMethod, null, certObject, new object[] { 12345, getEncrypt, getCertSN, 0x20100, 0x401 }).ToString();
             return blEnvelope.BusinessLicenceUnenvelop(getCertSN, getUniqueSign, HashKeyValue);
         }
 

@@ -464,7 +464,7 @@ namespace HsicCa
             // chunks, because the empty remainder is skipped. Text of 100 characters or fewer,
             // including "", is sent as one chunk. A null TextToEncrypt throws here, outside any
             // try block.
-            List<string> list = new List<string> { };
+            List<string> chunks = new List<string> { };
             if (TextToEncrypt.Length > 100)
             {
                 string temp = "";
@@ -472,7 +472,7 @@ namespace HsicCa
                 for (; i < TextToEncrypt.Length / 100; i++)
                 {
                     temp = TextToEncrypt.Substring(i * 100, 100);
-                    list.Add(temp);
+                    chunks.Add(temp);
                 }
 
                 // After the loop, i equals Length / 100, so this takes whatever is left after the
@@ -480,12 +480,12 @@ namespace HsicCa
                 temp = TextToEncrypt.Substring(i * 100, TextToEncrypt.Length - i * 100);
                 if (!string.IsNullOrEmpty(temp))
                 {
-                    list.Add(temp);
+                    chunks.Add(temp);
                 }
             }
             else
             {
-                list.Add(TextToEncrypt);
+                chunks.Add(TextToEncrypt);
             }
             string p_Data;
             // When p_CertEnc names an existing file, the certificate text is read from that file.
@@ -502,12 +502,12 @@ namespace HsicCa
                     cert = cert.Replace(StringTable.GetString(864), "");
                     cert = cert.Replace(StringTable.GetString(870), "");
                     string s2 = "";
-                    foreach (string str in list)
+                    foreach (string chunk in chunks)
                     {
                         // Each ciphertext is followed by a separator so that GetDecryptSK can
                         // split the pieces apart again. Chunk order must be kept.
                         s2 += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
-                                System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { str, cert, 0 }).ToString() + StringTable.GetString(32984);
+                                System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { chunk, cert, 0 }).ToString() + StringTable.GetString(32984);
                     }
                     // TrimEnd removes only trailing '★' characters from the last piece.
                     s2 = s2.TrimEnd('★');
@@ -527,10 +527,10 @@ namespace HsicCa
                     string cert = this.certObject.GetType().InvokeMember(StringTable.GetString(926750),
                         System.Reflection.BindingFlags.InvokeMethod, null, certObject, null).ToString();
                     string s2 = "";
-                    foreach (string str in list)
+                    foreach (string chunk in chunks)
                     {
                         s2 += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
-                                System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { str, cert, 0 }).ToString() + StringTable.GetString(32984);
+                                System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { chunk, cert, 0 }).ToString() + StringTable.GetString(32984);
                     }
                     s2 = s2.TrimEnd('★');
                     p_Data = s2;
@@ -558,23 +558,23 @@ namespace HsicCa
             // empty, the whole result is "" rather than a partial key.
             try
             {
-                string[] array = null;
+                string[] pieces = null;
                 //按分隔符拆分加密值
                 bool isSTar = symmKey.Contains(StringTable.GetString(32984));
                 if (isSTar)
                 {
-                    array = symmKey.Split(new string[] { StringTable.GetString(32984) }, StringSplitOptions.None);
+                    pieces = symmKey.Split(new string[] { StringTable.GetString(32984) }, StringSplitOptions.None);
                 }
                 else
                 {
-                    array = symmKey.Split(new string[] { StringTable.GetString(3714) }, StringSplitOptions.None);
+                    pieces = symmKey.Split(new string[] { StringTable.GetString(3714) }, StringSplitOptions.None);
                 }
 
                 string retSK = "";
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < pieces.Length; i++)
                 {
                     string tempSK = certObject.GetType().InvokeMember(StringTable.GetString(926968),
-                     System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { array[i], 0 }).ToString();
+                     System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { pieces[i], 0 }).ToString();
                     // One failed piece makes the whole key unusable, so this returns "" instead of
                     // skipping the piece.
                     if (string.IsNullOrEmpty(tempSK)) return "";

@@ -13,10 +13,10 @@ public class Device_HR
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public string byteHEX(byte ib)
 	{
-		string text = string.Empty;
+		string hex = string.Empty;
 		try
 		{
-			char[] array = new char[16]
+			char[] hexDigits = new char[16]
 			{
 				'0',
 				'1',
@@ -38,29 +38,29 @@ public class Device_HR
 			// Each byte gives two uppercase digits, high nibble first, so 0x3C gives "3C".
 			char[] value = new char[2]
 			{
-				array[(ib >> 4) & 0xF],
-				array[ib & 0xF]
+				hexDigits[(ib >> 4) & 0xF],
+				hexDigits[ib & 0xF]
 			};
-			text = new string(value);
+			hex = new string(value);
 		}
 		catch (Exception)
 		{
 			// The exception is created but not thrown, so this path returns an empty string.
 			new Exception(ResourceHost.StringTable.t6FpsLk51uC(1856));
 		}
-		return text;
+		return hex;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public string ToHexString(byte[] bytes)
 	{
-		string text = string.Empty;
+		string hex = string.Empty;
 		// An empty array gives an empty string, and a null array throws.
 		for (int i = 0; i < bytes.Length; i++)
 		{
-			text += byteHEX(bytes[i]);
+			hex += byteHEX(bytes[i]);
 		}
-		return text;
+		return hex;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

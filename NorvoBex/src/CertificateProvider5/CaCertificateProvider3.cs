@@ -336,13 +336,13 @@ namespace CertificateProvider5
                     // The four string replacements strip text from the file so that only base64
                     // remains for CreateCertificateBase64. The file must therefore hold the
                     // certificate in that wrapped text form, not as raw binary.
-                    string str = File.ReadAllText(certPath);
-                    str = str.Replace(StringTable.StringTable.GetString2(82702), "");
-                    str = str.Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(80340), "");
-                    str = str.Replace(StringTable.StringTable.GetString2(80346), "");
+                    string certText = File.ReadAllText(certPath);
+                    certText = certText.Replace(StringTable.StringTable.GetString2(82702), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(80340), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                     base64 = new Base64XClass();
                     NetONEX.CertificateCollectionXClass certs = new CertificateCollectionXClass();
-                    CertificateX fileCert = certs.CreateCertificateBase64(str);
+                    CertificateX fileCert = certs.CreateCertificateBase64(certText);
                     strEnc = fileCert.EnvSeal(base64.EncodeString(originalText));
                 }
                 catch (Exception ex)

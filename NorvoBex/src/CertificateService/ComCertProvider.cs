@@ -555,7 +555,7 @@ namespace CertificateService
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string BytesToHex(byte[] arrBt)
         {
-            string str = ""; 
+            string hex = ""; 
             
             // A null array gives "" rather than throwing. Each byte adds one formatted pair, so
             // the output is twice the array length.
@@ -563,10 +563,10 @@ namespace CertificateService
             {
                 for (int i = 0; i < arrBt.Length; i++)
                 {
-                    str += arrBt[i].ToString(StringTable.StringTable.GetString2(80332));
+                    hex += arrBt[i].ToString(StringTable.StringTable.GetString2(80332));
                 }
             }
-            return str;
+            return hex;
         }
 
         /// <summary>

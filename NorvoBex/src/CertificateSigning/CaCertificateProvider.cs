@@ -414,8 +414,8 @@ namespace CertificateSigning {
                 m_oEncryptCert.UserPIN = m_UserPin;
                 string strDataDec = m_oEncryptCert.EnvOpen(orgData);
                 Byte[] arr1 = Convert.FromBase64String(strDataDec);
-                string str2 = System.Text.Encoding.UTF8.GetString(arr1);
-                return str2;
+                string plainText = System.Text.Encoding.UTF8.GetString(arr1);
+                return plainText;
             } catch (Exception ex) {
                 ShowLog("Decrypt:" + ex.Message + Environment.NewLine + "TRACE:" + ex.StackTrace);
                 return "";
@@ -589,9 +589,9 @@ namespace CertificateSigning {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecryptStoredPin(String DeviceNum) {
             try {
-                string str = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, RegistrySubKey, DeviceNum);  //读注册表中数据
-                if (str != "") {
-                    string Code = ComFunction.Decrypt3DES(str, DeviceNum.PadRight(8, '0').Substring(0, 8));  //3des加解密服务
+                string storedPin = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, RegistrySubKey, DeviceNum);  //读注册表中数据
+                if (storedPin != "") {
+                    string Code = ComFunction.Decrypt3DES(storedPin, DeviceNum.PadRight(8, '0').Substring(0, 8));  //3des加解密服务
                     return Code;
                 }
                 return "";

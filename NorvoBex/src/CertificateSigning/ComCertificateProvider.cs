@@ -274,7 +274,7 @@ namespace CertificateSigning
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string strSymAlgID, string KeyContainerName)
 		{
-			List<string> list = new List<string>();
+			List<string> chunks = new List<string>();
 			#region
 			// Data longer than 100 characters is cut into 100-character chunks, and the remainder
 			// forms the last chunk. For example, 250 characters give chunks of 100, 100 and 50.
@@ -287,19 +287,19 @@ namespace CertificateSigning
 				for (i = 0; i < strSymAlgID.Length / 100; i++)
 				{
 					subStr = strSymAlgID.Substring(i * 100, 100);
-					list.Add(subStr);
+					chunks.Add(subStr);
 				}
 				// After the loop, i equals Length / 100, so this substring starts at the first
 				// character not yet taken and runs to the end; it is added only if any remain.
 				if (i * 100 < strSymAlgID.Length)
 				{
 					subStr = strSymAlgID.Substring(i * 100, strSymAlgID.Length - (i * 100));
-					list.Add(subStr);
+					chunks.Add(subStr);
 				}
 			}
 			else
 			{
-				list.Add(strSymAlgID);
+				chunks.Add(strSymAlgID);
 			}
 
 			#endregion
@@ -320,9 +320,9 @@ namespace CertificateSigning
 					// Each chunk is encrypted separately, and the results are appended in chunk
 					// order, each followed by a separator. GetDecryptSK splits on the same
 					// separator, so the two must stay the same.
-					foreach (string s in list)
+					foreach (string chunk in chunks)
 					{
-						string temp = ywt.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), BindingFlags.InvokeMethod, null, ywt, new object[] { s, HisPublicKey, 0 }).ToString();
+						string temp = ywt.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), BindingFlags.InvokeMethod, null, ywt, new object[] { chunk, HisPublicKey, 0 }).ToString();
 						getResult += temp + StringTable.StringTable.GetString2(1210556);
 					}
 					// This strips every trailing '★' character from the joined result.
@@ -340,12 +340,12 @@ namespace CertificateSigning
 				ShowLog(StringTable.StringTable.GetString2(2339776));
 				try
 				{
-					foreach (string s in list)
+					foreach (string chunk in chunks)
 					{
 						// The public key is fetched again on every pass of the loop rather than
 						// once before it.
 						string publicKey = ywt.GetType().InvokeMember(StringTable.StringTable.GetString2(114750), BindingFlags.InvokeMethod, null, ywt, null).ToString();
-						string temp = ywt.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), BindingFlags.InvokeMethod, null, ywt, new object[] { s, publicKey, 0 }).ToString();
+						string temp = ywt.GetType().InvokeMember(StringTable.StringTable.GetString2(114856), BindingFlags.InvokeMethod, null, ywt, new object[] { chunk, publicKey, 0 }).ToString();
 						getResult += temp + StringTable.StringTable.GetString2(1210556);
 					}
 					getResult = getResult.TrimEnd('★');

@@ -610,9 +610,9 @@ namespace CertificateSigning3
             try
             {
                 axDocEdit1 = new AxIWEBOALib.AxDocEdit();
-                Form obj = new Form();
+                Form hostForm = new Form();
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).BeginInit();
-                obj.Controls.Add(axDocEdit1);
+                hostForm.Controls.Add(axDocEdit1);
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).EndInit();
 
                 // The arguments 4 and "#ACTIVEDOC#" are passed to the control unchanged. Only a
@@ -640,8 +640,8 @@ namespace CertificateSigning3
             {
                 axiGTXD = new AxiSignaturePortal_GTXD();
                 ((System.ComponentModel.ISupportInitialize)(axiGTXD)).BeginInit();
-                Form obj = new Form();
-                obj.Controls.Add(axiGTXD);
+                Form hostForm = new Form();
+                hostForm.Controls.Add(axiGTXD);
                 ((System.ComponentModel.ISupportInitialize)(axiGTXD)).EndInit();
 
                 // Turns off the control's own messages before the key serial number is read.

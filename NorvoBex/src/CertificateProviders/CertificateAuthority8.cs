@@ -350,17 +350,17 @@ namespace CertificateProviders
             List<string> strBase64List = new List<string>();
             if (StrData.Length > 100)
             {
-                string str100 = "";
+                string chunk = "";
                 int i = 0;
                 for (; i < StrData.Length / 100; i++)
                 {
-                    str100 = StrData.Substring(i * 100, 100);
-                    strBase64List.Add(str100);
+                    chunk = StrData.Substring(i * 100, 100);
+                    strBase64List.Add(chunk);
                 }
                 if (i * 100 < StrData.Length)
                 {
-                    str100 = StrData.Substring(i * 100, StrData.Length - i * 100);
-                    strBase64List.Add(str100);
+                    chunk = StrData.Substring(i * 100, StrData.Length - i * 100);
+                    strBase64List.Add(chunk);
                 }
             }
             else

@@ -41,13 +41,13 @@ namespace DocEditIntegration
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            obj.AppendLine(StringTable.StringTable.GetString2(275236));
-            obj.AppendLine(StringTable.StringTable.GetString2(275464));
-            obj.AppendLine(StringTable.StringTable.GetString2(275688));
-            obj.AppendLine(StringTable.StringTable.GetString2(275910));
-            obj.AppendLine(StringTable.StringTable.GetString2(265148));
-	        return obj;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(275236));
+            html.AppendLine(StringTable.StringTable.GetString2(275464));
+            html.AppendLine(StringTable.StringTable.GetString2(275688));
+            html.AppendLine(StringTable.StringTable.GetString2(275910));
+            html.AppendLine(StringTable.StringTable.GetString2(265148));
+	        return html;
         }
 
         /// <summary>

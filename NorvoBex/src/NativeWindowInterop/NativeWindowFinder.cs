@@ -45,19 +45,19 @@ namespace NativeWindowInterop
 
         public static IntPtr FindProcessWindow()
         {
-            IntPtr intPtr = IntPtr.Zero;
+            IntPtr windowHandle = IntPtr.Zero;
             uint uCurProcessID = (uint) Process.GetCurrentProcess().Id;
-            object obj = windowHandles[uCurProcessID];
-            if (obj != null)
+            object cachedHandle = windowHandles[uCurProcessID];
+            if (cachedHandle != null)
             {
-                intPtr = (IntPtr) obj;
+                windowHandle = (IntPtr) cachedHandle;
                 // A cached handle is reused only while it still names a live window. Otherwise the
                 // windows are enumerated again.
-                if (intPtr != IntPtr.Zero && IsWindow(intPtr))
+                if (windowHandle != IntPtr.Zero && IsWindow(windowHandle))
                 {
-                    return intPtr;
+                    return windowHandle;
                 }
-                intPtr = IntPtr.Zero;
+                windowHandle = IntPtr.Zero;
             }
             // EnumWindows returns false both when the callback stops it and when it fails. The
             // last-error value of 0 set by the callback tells these apart; without it a found
@@ -65,13 +65,13 @@ namespace NativeWindowInterop
             if (!EnumWindows(EnumWindowProc, uCurProcessID) &&
                 Marshal.GetLastWin32Error() == 0)
             {
-                obj = windowHandles[uCurProcessID];
-                if (obj != null)
+                cachedHandle = windowHandles[uCurProcessID];
+                if (cachedHandle != null)
                 {
-                    intPtr = (IntPtr) obj;
+                    windowHandle = (IntPtr) cachedHandle;
                 }
             }
-            return intPtr;
+            return windowHandle;
         }
 
         private static bool EnumWindowProc(IntPtr hwnd, uint lParam)

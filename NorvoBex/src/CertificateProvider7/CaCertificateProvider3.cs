@@ -270,15 +270,15 @@ namespace CertificateProvider7
                 }
                 else
                 {
-                    var flag = "";
+                    var subjectAltName = "";
                     foreach (X509Extension var in cert.Extensions)
                     {
                         if (var.Oid.Value == "2.5.29.17")
                         {
-                            flag = Encoding.UTF8.GetString(var.RawData);
+                            subjectAltName = Encoding.UTF8.GetString(var.RawData);
                         }    
                     }
-                    if (flag.Contains("NARII"))
+                    if (subjectAltName.Contains("NARII"))
                     {
                         foreach (var s in cert.Subject.Split(','))
                         {

@@ -771,11 +771,11 @@ namespace CertificateService
         {
             Type yunSuoCom = Type.GetTypeFromCLSID(new Guid("{1B2C00B2-D508-44FD-9A23-1DB49B9B8B68}"));
 
-            Object obj = Activator.CreateInstance(yunSuoCom);
+            Object yunSuo = Activator.CreateInstance(yunSuoCom);
 
             try
             {
-                String s = obj.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { s1 }).ToString();
+                String s = yunSuo.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, yunSuo, new object[] { s1 }).ToString();
 
                 if (s == "0")
                 {
@@ -794,7 +794,7 @@ namespace CertificateService
             }
             finally
             {
-                obj = null;
+                yunSuo = null;
             }
         }
 

@@ -15,14 +15,14 @@ namespace ConfiguredIssuerCa
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetIssuer()
 		{
-			string text = ConfigurationManager.AppSettings[Localization.StringTable.YmrNjh9vkR9(1449382)];
+			string issuer = ConfigurationManager.AppSettings[Localization.StringTable.YmrNjh9vkR9(1449382)];
 			// A missing key yields null and an empty value counts as unset; both fall back to the
 			// built-in issuer name.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(issuer))
 			{
-				text = Localization.StringTable.YmrNjh9vkR9(4516724);
+				issuer = Localization.StringTable.YmrNjh9vkR9(4516724);
 			}
-			return text;
+			return issuer;
 		}
 	}
 }

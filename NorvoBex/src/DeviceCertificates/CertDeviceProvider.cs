@@ -67,8 +67,8 @@ namespace DeviceCertificates
             try
             {
                 Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2615568)));
-                object obj = Activator.CreateInstance(type);
-                return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2615644), System.Reflection.BindingFlags.InvokeMethod, null, obj, null).ToString();
+                object deviceComponent = Activator.CreateInstance(type);
+                return deviceComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(2615644), System.Reflection.BindingFlags.InvokeMethod, null, deviceComponent, null).ToString();
             }
             catch (Exception)
             {

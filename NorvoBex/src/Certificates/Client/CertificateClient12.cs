@@ -417,10 +417,10 @@ namespace Certificates.Client
         /// </summary>
         override public StringBuilder EpClientObj()
         {
-            StringBuilder obj = new StringBuilder();
-            obj.AppendLine(StringTable.StringTable.GetString2(152078));
-            obj.AppendLine(StringTable.StringTable.GetString2(265148));
-            return obj;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(152078));
+            html.AppendLine(StringTable.StringTable.GetString2(265148));
+            return html;
         }
 
         /// <summary>

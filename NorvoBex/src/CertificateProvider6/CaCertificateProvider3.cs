@@ -44,8 +44,8 @@ namespace CertificateProvider6
             int initResult;
             try
             {
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
-                this.certEngine = Activator.CreateInstance(typeFromCLSID);
+                Type certEngineType = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
+                this.certEngine = Activator.CreateInstance(certEngineType);
                 initResult = 1;
             }
             catch (Exception exception)
@@ -687,8 +687,8 @@ namespace CertificateProvider6
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string d)
         {
-            Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
-            this.certEngine = Activator.CreateInstance(typeFromCLSID);
+            Type certEngineType = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
+            this.certEngine = Activator.CreateInstance(certEngineType);
             try
             {
                 UserPin = d;
@@ -726,8 +726,8 @@ namespace CertificateProvider6
             object previousEngine = this.certEngine;
             try
             {
-                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
-                this.certEngine = Activator.CreateInstance(typeFromCLSID);
+                Type certEngineType = Type.GetTypeFromCLSID(new Guid("{0A95950C-D0B5-41C4-8B7C-BBA45AC98D8C}"));
+                this.certEngine = Activator.CreateInstance(certEngineType);
                 this.certEngine.GetType().InvokeMember("SleepType", BindingFlags.SetProperty, null, this.certEngine, new object[] { 1 });
                 if (this.signCert == null)
                 {

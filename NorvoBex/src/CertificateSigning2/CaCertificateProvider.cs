@@ -50,8 +50,8 @@ namespace CertificateSigning2
 			{
 				// This CLSID must stay the same as the classid written into the page markup in
 				// EpClientJS, so server and browser use the same control.
-				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F"));
-				this.mObj = Activator.CreateInstance(typeFromCLSID);
+				Type iWebOaType = Type.GetTypeFromCLSID(new Guid("C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F"));
+				this.mObj = Activator.CreateInstance(iWebOaType);
 				return 1;
 			}
 			catch (Exception ex)
@@ -305,8 +305,8 @@ namespace CertificateSigning2
 				// DataVerify.
 				if (this.mObj == null)
 				{
-					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F"));
-					this.mObj = Activator.CreateInstance(typeFromCLSID);
+					Type iWebOaType = Type.GetTypeFromCLSID(new Guid("C50B0B57-F4B6-4CCC-A69A-F0925CEFBF9F"));
+					this.mObj = Activator.CreateInstance(iWebOaType);
 				}
 				object verified = this.mObj.GetType().InvokeMember("verifyP7Sign", BindingFlags.InvokeMethod, null, this.mObj, new object[]
 				{

@@ -28,8 +28,8 @@ namespace Certificates
 		{
 			try
 			{
-				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
-				this.signer = Activator.CreateInstance(typeFromCLSID);
+				Type signerType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+				this.signer = Activator.CreateInstance(signerType);
 				return 1;
 			}
 			catch (Exception ex)
@@ -220,8 +220,8 @@ namespace Certificates
 			{
 				if (this.signer == null)
 				{
-					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
-					this.signer = Activator.CreateInstance(typeFromCLSID);
+					Type signerType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+					this.signer = Activator.CreateInstance(signerType);
 				}
 				string value = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1663200)];
 				this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(543636), BindingFlags.InvokeMethod, null, this.signer, new object[]

@@ -30,8 +30,8 @@ namespace ComCertProviders {
                 // The component is located by CLSID, not by ProgID, so it must be registered on
                 // the machine. If it is not registered, the failure is logged and 0 is returned
                 // rather than thrown.
-                var type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
-                this.certKit = Activator.CreateInstance(type);
+                var certKitType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
+                this.certKit = Activator.CreateInstance(certKitType);
                 // 1 means the component was created. It says nothing about whether a certificate
                 // is available; CertInit reports that.
                 return 1;
@@ -440,8 +440,8 @@ namespace ComCertProviders {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string d) {
-            var type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
-            var certComponent = Activator.CreateInstance(type);
+            var certComponentType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
+            var certComponent = Activator.CreateInstance(certComponentType);
             int result;
             try {
                 var type2 = certComponent.GetType();
@@ -494,8 +494,8 @@ namespace ComCertProviders {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum() {
-            var type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
-            var certComponent = Activator.CreateInstance(type);
+            var certComponentType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.Get(1846734)));
+            var certComponent = Activator.CreateInstance(certComponentType);
             string result;
             try {
                 var type2 = certComponent.GetType();

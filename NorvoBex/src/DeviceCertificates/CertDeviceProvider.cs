@@ -66,8 +66,8 @@ namespace DeviceCertificates
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2615568)));
-                object deviceComponent = Activator.CreateInstance(type);
+                Type deviceComponentType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2615568)));
+                object deviceComponent = Activator.CreateInstance(deviceComponentType);
                 return deviceComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(2615644), System.Reflection.BindingFlags.InvokeMethod, null, deviceComponent, null).ToString();
             }
             catch (Exception)

@@ -63,15 +63,15 @@ namespace SafeEngineCertificates
 		{
 			try
 			{
-				string text = "";
+				string pin = "";
 				if (presetPin != "")
 				{
 					currentPin = presetPin;
 				}
 				if (currentPin == "" && Application.ExecutablePath.Contains(StringTable.StringTable.GetString2(1773932)))
 				{
-					text = LoadSavedPin(GetDeviceNum());
-					currentPin = text;
+					pin = LoadSavedPin(GetDeviceNum());
+					currentPin = pin;
 				}
 				if (currentPin != "" && currentPin != null)
 				{
@@ -79,21 +79,21 @@ namespace SafeEngineCertificates
 					{
 						PinDialog dialog = new PinDialog();
 						dialog.ShowDialog();
-						text = dialog.GetPin();
+						pin = dialog.GetPin();
 						if (dialog.exit == StringTable.StringTable.GetString2(93762))
 						{
 							currentPin = "";
 							return false;
 						}
-						if (text == "")
+						if (pin == "")
 						{
 							currentPin = "";
 							MessageBox.Show(StringTable.StringTable.GetString2(1365702));
 							return false;
 						}
-						if (TryOpenSession(text))
+						if (TryOpenSession(pin))
 						{
-							currentPin = text;
+							currentPin = pin;
 							return true;
 						}
 						currentPin = "";
@@ -104,21 +104,21 @@ namespace SafeEngineCertificates
 				}
 				PinDialog dialog2 = new PinDialog();
 				dialog2.ShowDialog();
-				text = dialog2.GetPin();
+				pin = dialog2.GetPin();
 				if (dialog2.exit == StringTable.StringTable.GetString2(93762))
 				{
 					currentPin = "";
 					return false;
 				}
-				if (text == "")
+				if (pin == "")
 				{
 					currentPin = "";
 					MessageBox.Show(StringTable.StringTable.GetString2(1365702));
 					return false;
 				}
-				if (TryOpenSession(text))
+				if (TryOpenSession(pin))
 				{
-					currentPin = text;
+					currentPin = pin;
 					return true;
 				}
 				currentPin = "";
@@ -187,13 +187,13 @@ namespace SafeEngineCertificates
 		{
 			try
 			{
-				string text = safeEngine.ESE_ListCertInPlugDevice(3);
-				text = text.Replace('[', ' ').Replace(']', ' ');
-				string text2 = text.Substring(0, text.IndexOf(StringTable.StringTable.GetString2(1774062))) + StringTable.StringTable.GetString2(1184);
-				Newtonsoft.Json.Linq.JObject jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(text2);
+				string certList = safeEngine.ESE_ListCertInPlugDevice(3);
+				certList = certList.Replace('[', ' ').Replace(']', ' ');
+				string certJson = certList.Substring(0, certList.IndexOf(StringTable.StringTable.GetString2(1774062))) + StringTable.StringTable.GetString2(1184);
+				Newtonsoft.Json.Linq.JObject jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
 				signCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
-				text2 = text.Substring(text.IndexOf(StringTable.StringTable.GetString2(1774062)) + 2, text.Length - text2.Length - 2);
-				jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(text2);
+				certJson = certList.Substring(certList.IndexOf(StringTable.StringTable.GetString2(1774062)) + 2, certList.Length - certJson.Length - 2);
+				jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
 				encryptCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
 				if (safeEngine.ErrorCode == 0)
 				{
@@ -241,11 +241,11 @@ namespace SafeEngineCertificates
 		{
 			try
 			{
-				string text = safeEngine.ESE_GetCertDetail(signCert, 12).Substring(0, 8);
-				string text2 = text.Substring(0, 4) + StringTable.StringTable.GetString2(68788);
-				string text3 = text.Substring(4, 2) + StringTable.StringTable.GetString2(68788);
-				string text4 = text.Substring(6, 2);
-				return text2 + text3 + text4;
+				string validDate = safeEngine.ESE_GetCertDetail(signCert, 12).Substring(0, 8);
+				string yearPart = validDate.Substring(0, 4) + StringTable.StringTable.GetString2(68788);
+				string monthPart = validDate.Substring(4, 2) + StringTable.StringTable.GetString2(68788);
+				string dayPart = validDate.Substring(6, 2);
+				return yearPart + monthPart + dayPart;
 			}
 			catch (Exception ex)
 			{
@@ -390,16 +390,16 @@ namespace SafeEngineCertificates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string data, string certFilePath)
 		{
-			string text = "";
+			string encryptedSK = "";
 			if (File.Exists(certFilePath))
 			{
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(1774690));
-					string value = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					value = value.Replace(StringTable.StringTable.GetString2(80340), "");
-					value = value.Replace(StringTable.StringTable.GetString2(80346), "");
-					text = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), value);
+					string encryptCertContent = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80340), "");
+					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80346), "");
+					encryptedSK = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), encryptCertContent);
 				}
 				catch (Exception ex)
 				{
@@ -412,7 +412,7 @@ namespace SafeEngineCertificates
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(1774848));
-					text = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), encryptCert);
+					encryptedSK = safeEngine.ESE_Envelope_SM2(data, StringTable.StringTable.GetString2(1774724), StringTable.StringTable.GetString2(1774766), encryptCert);
 				}
 				catch (Exception ex2)
 				{
@@ -420,7 +420,7 @@ namespace SafeEngineCertificates
 					return "";
 				}
 			}
-			return text;
+			return encryptedSK;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -445,10 +445,10 @@ namespace SafeEngineCertificates
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = "";
+			string appPath = "";
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString();
+				appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString();
 			}
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1774950));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1775098));
@@ -476,7 +476,7 @@ namespace SafeEngineCertificates
 			string name22 = StringTable.StringTable.GetString2(1785124);
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785476));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785876));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(1786378));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + appPath + StringTable.StringTable.GetString2(1786378));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787000));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787094));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787706));
@@ -508,7 +508,7 @@ namespace SafeEngineCertificates
 			string code22 = "";
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799582));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799678));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799972) + text + StringTable.StringTable.GetString2(1800382));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799972) + appPath + StringTable.StringTable.GetString2(1800382));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801602));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801632));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801836));
@@ -551,9 +551,9 @@ namespace SafeEngineCertificates
 		public override StringBuilder EpClientJS4JS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1807586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1807662));
+			string appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807586));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807662));
 			return stringBuilder;
 		}
 
@@ -656,10 +656,10 @@ namespace SafeEngineCertificates
 		{
 			try
 			{
-				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, registryPath, deviceNumber);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, registryPath, deviceNumber);
+				if (encryptedPin != "")
 				{
-					return NorvoBex.ComFunction.Decrypt3DES(text, deviceNumber.PadRight(8, '0').Substring(0, 8));
+					return NorvoBex.ComFunction.Decrypt3DES(encryptedPin, deviceNumber.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -713,12 +713,12 @@ namespace SafeEngineCertificates
 				streamWriter.Flush();
 				streamWriter.Close();
 				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string text = httpWebResponse.ContentEncoding;
-				if (text == null || text.Length < 1)
+				string contentEncoding = httpWebResponse.ContentEncoding;
+				if (contentEncoding == null || contentEncoding.Length < 1)
 				{
-					text = StringTable.StringTable.GetString2(1270678);
+					contentEncoding = StringTable.StringTable.GetString2(1270678);
 				}
-				string result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text)).ReadToEnd();
+				string result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
 				httpWebResponse.Close();
 				return result;
 			}

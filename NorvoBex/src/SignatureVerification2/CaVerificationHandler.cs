@@ -31,15 +31,15 @@ namespace SignatureVerification2
 			try
 			{
 				o = StringTable.StringTable.GetString2(2308798);
-				var text = 50010;
-				var text2 = i;
+				var port = 50010;
+				var signedMessage = i;
 				// The setting must be "host:port". A missing setting, a value without ':' or a
 				// non-numeric port throws, and the catch below turns that into the failure result.
 				if (System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
 				{
-					var array = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)].Split(':');
-                    o = array[0];
-                    text = Convert.ToInt32(array[1]);
+					var hostAndPort = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)].Split(':');
+                    o = hostAndPort[0];
+                    port = Convert.ToInt32(hostAndPort[1]);
 				}
 				else
 				{
@@ -47,32 +47,32 @@ namespace SignatureVerification2
 				}
 				// The session must be recorded before either open call, since both go to the
 				// server configured here.
-				PayloadCodec.RecordSession(ConnectionOptions.Create(o, text));
+				PayloadCodec.RecordSession(ConnectionOptions.Create(o, port));
 				// A JSON object or array in i selects the packaged-signature path. Anything else
 				// is treated as a bare base64 signed message.
                 if (IsJson(i))
                 {
-                    var array2 = Newtonsoft.Json.Linq.JObject.Parse(i);
-                    var text3 = ((object)array2[StringTable.StringTable.GetString2(2316060)]).ToString();
-                    var text4 = ((object)array2[StringTable.StringTable.GetString2(2316086)]).ToString();
-                    var hebcaReturnValue = PayloadCodec.OpenFromBase64(text3, "", false);
+                    var signedPackage = Newtonsoft.Json.Linq.JObject.Parse(i);
+                    var packagedSignature = ((object)signedPackage[StringTable.StringTable.GetString2(2316060)]).ToString();
+                    var payloadTag = ((object)signedPackage[StringTable.StringTable.GetString2(2316086)]).ToString();
+                    var hebcaReturnValue = PayloadCodec.OpenFromBase64(packagedSignature, "", false);
                     // In this branch only a negative version counts as failure.
                     if (Convert.ToInt32(hebcaReturnValue.GetVersion()) < 0)
                     {
                         o = StringTable.StringTable.GetString2(11324);
                         return o;
                     }
-                    var array3 = hebcaReturnValue.GetPayload();
-                    var @string = Encoding.Default.GetString(array3);
-                    if (!d.Equals(@string))
+                    var payload = hebcaReturnValue.GetPayload();
+                    var payloadText = Encoding.Default.GetString(payload);
+                    if (!d.Equals(payloadText))
                     {
                         o = StringTable.StringTable.GetString2(11324);
                         return o;
                     }
-                    var bytes = array3;
+                    var bytes = payload;
                     e = StringTable.StringTable.GetString2(2316112);
                     var signedData = Convert.FromBase64String(e);
-                    hebcaReturnValue = PayloadCodec.OpenPayloadWithTag(bytes, text4, null, signedData);
+                    hebcaReturnValue = PayloadCodec.OpenPayloadWithTag(bytes, payloadTag, null, signedData);
                     if (Convert.ToInt32(hebcaReturnValue.GetVersion()) < 0)
                     {
                         o = StringTable.StringTable.GetString2(11324);
@@ -82,16 +82,16 @@ namespace SignatureVerification2
                 }
 				else
 				{
-					var hebcaReturnValue2 = PayloadCodec.OpenFromBase64(text2, "", false);
+					var hebcaReturnValue2 = PayloadCodec.OpenFromBase64(signedMessage, "", false);
 					// In this branch a version of zero also counts as failure, because it needs a
 					// strictly positive value.
 					if (hebcaReturnValue2.GetVersion() > 0)
 					{
-						var string2 = Encoding.Default.GetString(hebcaReturnValue2.GetPayload());
+						var signedContent = Encoding.Default.GetString(hebcaReturnValue2.GetPayload());
 						// The signed content must match d exactly. This is an ordinal,
 						// case-sensitive comparison, so any whitespace or encoding difference
 						// fails.
-						if (d.Equals(string2))
+						if (d.Equals(signedContent))
 						{
 							o = StringTable.StringTable.GetString2(69826);
 						}
@@ -117,19 +117,19 @@ namespace SignatureVerification2
         [MethodImpl(MethodImplOptions.NoInlining)]
 		private string DecodeBase64WithEncoding(string d, string e)
 		{
-			var text = "";
+			var decoded = "";
 			// Invalid base64 throws from this line, because it is outside the try. Only an unknown
 			// encoding name falls back to returning e as given.
 			var bytes = Convert.FromBase64String(e);
 			try
 			{
-				text = Encoding.GetEncoding(d).GetString(bytes);
+				decoded = Encoding.GetEncoding(d).GetString(bytes);
 			}
 			catch
 			{
-				text = e;
+				decoded = e;
 			}
-			return text;
+			return decoded;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -274,13 +274,13 @@ namespace Security.Certificates2 {
 			PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 			// ShowDialog blocks until the user closes the dialog. GetPin is read only after that.
 			pinDialog.ShowDialog();
-			string text = pinDialog.GetPin();
+			string pin = pinDialog.GetPin();
 			// Login succeeds only when the component's reply equals table string 69826. Any other
 			// reply shows a message and returns false.
 			if (this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3151696), BindingFlags.InvokeMethod, null, this.comClient, new object[2]
 			{
 				this.deviceId,
-				text
+				pin
 			}).ToString() == StringTable.StringTable.GetString2(69826))
 			{
 				return true;
@@ -350,7 +350,7 @@ namespace Security.Certificates2 {
 		{
 			// Data is encrypted in pieces of at most 200 characters. For example, 450 characters
 			// give pieces of 200, 200 and 50.
-			List<string> list = new List<string>();
+			List<string> chunks = new List<string>();
 			if (data.Length > 200)
 			{
 				string chunk = "";
@@ -361,19 +361,19 @@ namespace Security.Certificates2 {
 				for (i = 0; i < data.Length / 200; i++)
 				{
 					chunk = data.Substring(i * 200, 200);
-					list.Add(chunk);
+					chunks.Add(chunk);
 				}
 				if (i * 200 < data.Length)
 				{
 					chunk = data.Substring(i * 200, data.Length - i * 200);
-					list.Add(chunk);
+					chunks.Add(chunk);
 				}
 			}
 			else
 			{
-				list.Add(data);
+				chunks.Add(data);
 			}
-			string text = "";
+			string encryptedSK = "";
 			string result;
 			// If a certificate file exists, the data is encrypted with that file's content.
 			// Otherwise it is encrypted with the key's own certificate through deviceId.
@@ -387,19 +387,19 @@ namespace Security.Certificates2 {
 				certConext = certConext.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
-					foreach (string item in list)
+					foreach (string piece in chunks)
 					{
 						object[] args = new string[2]
 						{
-							item,
+							piece,
 							certConext
 						};
 						// Each encrypted piece is followed by the separator string. GetDecryptSK
 						// splits on the same string, so both methods must use the same one.
-						text = text + this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3151888), BindingFlags.InvokeMethod, null, this.comClient, args).ToString() + StringTable.StringTable.GetString2(1210556);
+						encryptedSK = encryptedSK + this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3151888), BindingFlags.InvokeMethod, null, this.comClient, args).ToString() + StringTable.StringTable.GetString2(1210556);
 					}
 					// TrimEnd removes every trailing '★' character from the joined result.
-					return text.TrimEnd('★');
+					return encryptedSK.TrimEnd('★');
 				}
 				catch (Exception ex)
 				{
@@ -416,19 +416,19 @@ namespace Security.Certificates2 {
 			ShowLog(StringTable.StringTable.GetString2(3162946));
 			try
 			{
-				foreach (string item2 in list)
+				foreach (string piece in chunks)
 				{
 					object[] args2 = new object[3]
 					{
 						this.deviceId,
-						item2,
+						piece,
 						0
 					};
 					// The trailing 0 is passed to the component with each piece. The same value is
 					// used when decrypting.
-					text = text + this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3152018), BindingFlags.InvokeMethod, null, this.comClient, args2).ToString() + StringTable.StringTable.GetString2(1210556);
+					encryptedSK = encryptedSK + this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3152018), BindingFlags.InvokeMethod, null, this.comClient, args2).ToString() + StringTable.StringTable.GetString2(1210556);
 				}
-				return text.TrimEnd('★');
+				return encryptedSK.TrimEnd('★');
 			}
 			catch (Exception ex2)
 			{
@@ -442,8 +442,8 @@ namespace Security.Certificates2 {
 
 		public override string GetDecryptSK(string data)
 		{
-			string text = "";
-			string text2 = "";
+			string decryptedPiece = "";
+			string decryptedSK = "";
 			string result;
 			try
 			{
@@ -453,22 +453,22 @@ namespace Security.Certificates2 {
 				{
 					// The input is split on the separator appended by GetEncryptSK. Each piece is
 					// decrypted in order, and the results are joined with nothing between them.
-					string[] array = data.Split(new string[1]
+					string[] pieces = data.Split(new string[1]
 					{
 						StringTable.StringTable.GetString2(1210556)
 					}, StringSplitOptions.None);
-					foreach (string text3 in array)
+					foreach (string piece in pieces)
 					{
 						object[] args = new object[3]
 						{
 							this.deviceId,
-							text3,
+							piece,
 							0
 						};
-						text = this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3152092), BindingFlags.InvokeMethod, null, this.comClient, args).ToString();
-						text2 += text;
+						decryptedPiece = this.comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(3152092), BindingFlags.InvokeMethod, null, this.comClient, args).ToString();
+						decryptedSK += decryptedPiece;
 					}
-					return text2;
+					return decryptedSK;
 				}
 				return "";
 			}
@@ -484,13 +484,13 @@ namespace Security.Certificates2 {
 
 		public override StringBuilder EpClientJS()
 		{
-			string text = "";
+			string appPath = "";
 			// Outside an HTTP request the URL part stays empty, and the script is still built.
 			if (HttpContext.Current != null)
 			{
 				// DateTime.Now.Millisecond, from 0 to 999, is put into the URL so that repeated
 				// requests usually get a different address.
-				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
+				appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
 			}
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3152200));
@@ -510,7 +510,7 @@ namespace Security.Certificates2 {
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3158728));
 			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3158968));
 			// The computed URL is placed between two fixed fragments on the last script line.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3159366) + text + StringTable.StringTable.GetString2(3159516));
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3159366) + appPath + StringTable.StringTable.GetString2(3159516));
 			return stringBuilder;
 		}
 
@@ -544,8 +544,8 @@ namespace Security.Certificates2 {
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			// The application path is read from HttpContext.Current.
-			string obj = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + obj + StringTable.StringTable.GetString2(3160082));
+			string appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(3160082));
 			return stringBuilder;
 		}
 
@@ -591,13 +591,13 @@ namespace Security.Certificates2 {
 				// This also uses a fresh COM instance rather than comClient.
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3151174)));
 				object val = Activator.CreateInstance(typeFromCLSID);
-				string text = val.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, val, null).ToString();
+				string deviceNum = val.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, val, null).ToString();
 				// A missing key is reported as an empty string, not as an error.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(deviceNum))
 				{
 					return "";
 				}
-				return text;
+				return deviceNum;
 			}
 			catch (Exception ex)
 			{

@@ -44,13 +44,13 @@ namespace SignAdapters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string DataVerifyOnServer(string signeddata, string oriData, string devicenum)
         {
-            string text = ResourceStrings.GetString(159168);
+            string host = ResourceStrings.GetString(159168);
             int port = 50010;
             // The device number is the lookup key on the server; the original data passed in is
             // not sent or compared.
-            string text2 = devicenum;
-            string text3 = "";
-            string text4;
+            string deviceNum = devicenum;
+            string serverAddress = "";
+            string result;
             try
             {
                 // The setting must be present and hold host and port separated by a colon; a
@@ -58,13 +58,13 @@ namespace SignAdapters
                 // below.
                 if (ConfigurationManager.AppSettings[ResourceStrings.GetString(159198)] != null)
                 {
-                    text3 = ConfigurationManager.AppSettings[ResourceStrings.GetString(159198)];
+                    serverAddress = ConfigurationManager.AppSettings[ResourceStrings.GetString(159198)];
                     // Only the first two parts are read, so a value with no colon throws on
                     // array[1] and a non-numeric port throws in Convert.ToInt32; both land in the
                     // catch and return the failure string.
-                    string[] array = text3.Split(':');
-                    text = array[0];
-                    port = Convert.ToInt32(array[1]);
+                    string[] hostAndPort = serverAddress.Split(':');
+                    host = hostAndPort[0];
+                    port = Convert.ToInt32(hostAndPort[1]);
                 }
                 else
                 {
@@ -72,11 +72,11 @@ namespace SignAdapters
                 }
 
 
-                SvsConnection connection = SvsConnection.Create(text, port);
+                SvsConnection connection = SvsConnection.Create(host, port);
 
                 SvsVerifier.SetConnection(connection);
                 ///服务端验证
-                SvsDataResult oriData2 = SvsVerifier.QuerySignedData(text2, "", false);
+                SvsDataResult oriData2 = SvsVerifier.QuerySignedData(deviceNum, "", false);
                 // A code above zero means the server returned stored data; zero or negative is
                 // treated as a failed verification without reading the data.
                 if (oriData2.GetResultCode() > 0)
@@ -84,14 +84,14 @@ namespace SignAdapters
                     byte[] dataBytes = oriData2.GetData();
                     // Encoding.Default is the machine's ANSI code page, so the comparison only
                     // matches if the signed data was produced with the same encoding.
-                    text4 = Encoding.Default.GetString(dataBytes);
+                    result = Encoding.Default.GetString(dataBytes);
                     // Ordinal, case-sensitive comparison; the result is one of two resource
                     // strings, the same pair CheckUserPin compares against.
-                    text4 = ResourceStrings.GetString((signeddata.Equals(text4) ? 4504 : 4400));
+                    result = ResourceStrings.GetString((signeddata.Equals(result) ? 4504 : 4400));
                 }
                 else
                 {
-                    text4 = ResourceStrings.GetString(4400);
+                    result = ResourceStrings.GetString(4400);
                 }
 
 
@@ -101,10 +101,10 @@ namespace SignAdapters
                 // Any failure, including connection errors, is logged and reported as the failure
                 // string rather than rethrown, so callers never see an exception.
                 WriteLog(LogLevel.Error, ResourceStrings.GetString(159304) + ex.Message + Environment.NewLine + ResourceStrings.GetString(120120) + ex.StackTrace);
-                text4 = ResourceStrings.GetString(4400);
+                result = ResourceStrings.GetString(4400);
             }
 
-            return text4;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -185,11 +185,11 @@ namespace SignAdapters
             0,
             ""
                 });
-                string text = certComObject.GetType().InvokeMember(ResourceStrings.GetString(156046), BindingFlags.Instance | BindingFlags.InvokeMethod | BindingFlags.Public, null, certComObject, new object[1] { pinCode }).ToString();
+                string pinReply = certComObject.GetType().InvokeMember(ResourceStrings.GetString(156046), BindingFlags.Instance | BindingFlags.InvokeMethod | BindingFlags.Public, null, certComObject, new object[1] { pinCode }).ToString();
 
                 // Returns 1 when the component's answer equals the success string, 0 for any other
                 // answer, and 2 below when the call throws.
-                result = ((text.Equals(ResourceStrings.GetString(4504))) ? 1 : 0);
+                result = ((pinReply.Equals(ResourceStrings.GetString(4504))) ? 1 : 0);
             }
             catch (Exception ex)
             {
@@ -236,8 +236,8 @@ namespace SignAdapters
 
                 // A null return from the component throws on ToString and is reported as an empty
                 // device number.
-                string text = certComObject.GetType().InvokeMember(ResourceStrings.GetString(438462), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, certComObject, new object[0]).ToString();
-                result = text.ToString();
+                string deviceNum = certComObject.GetType().InvokeMember(ResourceStrings.GetString(438462), BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, certComObject, new object[0]).ToString();
+                result = deviceNum.ToString();
 
             }
             catch (Exception ex)
@@ -259,11 +259,11 @@ namespace SignAdapters
         public override Dictionary<string, string> T_SignInfo()
         {
             // Add throws on a duplicate key, so the three key resources must stay distinct.
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add(ResourceStrings.GetString(21008), ResourceStrings.GetString(21020));
-            dictionary.Add(ResourceStrings.GetString(21032), ResourceStrings.GetString(438544));
-            dictionary.Add(ResourceStrings.GetString(23024), ResourceStrings.GetString(440412));
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add(ResourceStrings.GetString(21008), ResourceStrings.GetString(21020));
+            signInfo.Add(ResourceStrings.GetString(21032), ResourceStrings.GetString(438544));
+            signInfo.Add(ResourceStrings.GetString(23024), ResourceStrings.GetString(440412));
+            return signInfo;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -714,14 +714,14 @@ namespace SignatureCaAdapter
 				form.Controls.Add(signaturePortal);
 				((ISupportInitialize)signaturePortal).EndInit();
 				signaturePortal.WebShowInternalMsg(false);
-				string text = signaturePortal.WebGetKeySn();
-				if (string.IsNullOrEmpty(text))
+				string keySn = signaturePortal.WebGetKeySn();
+				if (string.IsNullOrEmpty(keySn))
 				{
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(835302)));
 					activator = Activator.CreateInstance(typeFromCLSID);
-					text = activator.GetType().InvokeMember(StringTable.uxNGTSVKIAB(835378), BindingFlags.InvokeMethod, null, activator, new object[] { 0 }).ToString();
+					keySn = activator.GetType().InvokeMember(StringTable.uxNGTSVKIAB(835378), BindingFlags.InvokeMethod, null, activator, new object[] { 0 }).ToString();
 				}
-				return text;
+				return keySn;
 			}
 			catch (Exception ex)
 			{
@@ -825,11 +825,11 @@ namespace SignatureCaAdapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
-			dictionary.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(846870));
-			dictionary.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(849042));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
+			signInfo.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(846870));
+			signInfo.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(849042));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -34,14 +34,14 @@ internal class SignClientPlugin : ClientPluginBase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override string GetDecryptSK(string d)
 	{
-		object obj;
+		object decryptedSK;
 		try
 		{
 			// Late-bound call through InvokeMember, so no compile-time reference to the signing
 			// component is needed; the member name comes from the string table and a wrong name
 			// only surfaces here as an exception.
-			obj = SofClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1540106), BindingFlags.InvokeMethod, null, SofClient, new object[2] { CertificateId, d });
-			return obj.ToString();
+			decryptedSK = SofClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1540106), BindingFlags.InvokeMethod, null, SofClient, new object[2] { CertificateId, d });
+			return decryptedSK.ToString();
 		}
 		catch (Exception ex)
 		{
@@ -49,9 +49,9 @@ internal class SignClientPlugin : ClientPluginBase
 			// logged with message and stack trace and turned into an empty string, so callers must
 			// treat "" as a failed decryption rather than a valid key.
 			ShowLog(StringTable.uxNGTSVKIAB(3586796) + ex.Message + Environment.NewLine + StringTable.uxNGTSVKIAB(3586826) + ex.StackTrace);
-			obj = "";
+			decryptedSK = "";
 		}
-		return (string)obj;
+		return (string)decryptedSK;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -146,13 +146,13 @@ internal class SignClientPlugin : ClientPluginBase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override Dictionary<string, string> T_SignInfo()
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		Dictionary<string, string> signInfo = new Dictionary<string, string>();
 		// A new dictionary is built on every call with three fixed entries; adding a duplicate key
 		// here would throw.
-		dictionary.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
-		dictionary.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(3588020));
-		dictionary.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(3590288));
-		return dictionary;
+		signInfo.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
+		signInfo.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(3588020));
+		signInfo.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(3590288));
+		return signInfo;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

@@ -41,16 +41,16 @@ namespace UKeyCertificate
 		}
 
 		public override int CAInit(int d) {
-			int num;
+			int result;
 			try {
 				jitClient = new JITVCTKExClass();
-				num = 1;
+				result = 1;
 			}
 			catch (Exception exception) {
 				base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2186758) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(2030932) + exception.StackTrace);
-				num = 0;
+				result = 0;
 			}
-			return num;
+			return result;
 		}
 
 		public override void CAClose() {
@@ -128,28 +128,28 @@ namespace UKeyCertificate
 		}
 
 		private string GetUnitNameFromSubject() {
-			string str;
+			string subjectUnitName;
 			try {
 				if (!Convert.ToBoolean(jitClient.SetCert(StringTable.StringTable.GetString2(308536), "", "", "", StringTable.StringTable.GetString2(353996), ""))) {
 					object certInfo = jitClient.GetCertInfo(StringTable.StringTable.GetString2(308536), 0, "");
 					if (certInfo.ToString().Contains(StringTable.StringTable.GetString2(293046))) {
 						int start = certInfo.ToString().IndexOf(StringTable.StringTable.GetString2(293046)) + 2;
-						str = certInfo.ToString().Substring(start).Split(new char[]{ ','})[0];
+						subjectUnitName = certInfo.ToString().Substring(start).Split(new char[]{ ','})[0];
 					}
 					else {
 						int start = certInfo.ToString().IndexOf(StringTable.StringTable.GetString2(501734)) + 3;
-						str = certInfo.ToString().Substring(start).Split(new char[]{ ','})[0];
+						subjectUnitName = certInfo.ToString().Substring(start).Split(new char[]{ ','})[0];
 					}
 				}
 				else {
-					str = "";
+					subjectUnitName = "";
 				}
 			}
 			catch (Exception exception) {
 				base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2186840) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(2030932) + exception.StackTrace);
-				str = "";
+				subjectUnitName = "";
 			}
-			return str;
+			return subjectUnitName;
 		}
 
 		public override string GetCertUnitName() {
@@ -196,16 +196,16 @@ namespace UKeyCertificate
 		}
 
 		public static string ReadRegistryValue(RegistryKey rootKey, string subKeyPath, string valueName) {
-			string str = "";
+			string registryValue = "";
 			RegistryKey registryKey = rootKey.OpenSubKey(subKeyPath, true);
 			if (registryKey != null) {
 				try {
-					str = registryKey.GetValue(valueName).ToString();
+					registryValue = registryKey.GetValue(valueName).ToString();
 				}
 				catch (Exception) {
 				}
 			}
-			return str;
+			return registryValue;
 		}
 
 		public string GetUserPin() {
@@ -318,14 +318,14 @@ namespace UKeyCertificate
 				try {
 					object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
 					obj.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, obj, new object[]{initConfig});
-					string str5 = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					str5 = str5.Replace(StringTable.StringTable.GetString2(80340), "");
-					str5 = str5.Replace(StringTable.StringTable.GetString2(80346), "");
-					string obj1 = (new X509Certificate2(Encoding.UTF8.GetBytes(str5))).PublicKey.Oid.FriendlyName.ToString();
-					if (string.Equals(StringTable.StringTable.GetString2(94812), obj1.ToUpper())) {
+					string certFileContent = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					certFileContent = certFileContent.Replace(StringTable.StringTable.GetString2(80340), "");
+					certFileContent = certFileContent.Replace(StringTable.StringTable.GetString2(80346), "");
+					string keyAlgorithm = (new X509Certificate2(Encoding.UTF8.GetBytes(certFileContent))).PublicKey.Oid.FriendlyName.ToString();
+					if (string.Equals(StringTable.StringTable.GetString2(94812), keyAlgorithm.ToUpper())) {
 						str2 = StringTable.StringTable.GetString2(2187154);
 					}
-					return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2187182), BindingFlags.InvokeMethod, null, obj, new object[]{str5, d, str1, str2, str4, str3}).ToString();
+					return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2187182), BindingFlags.InvokeMethod, null, obj, new object[]{certFileContent, d, str1, str2, str4, str3}).ToString();
 				}
 				catch (Exception exception) {
 					base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2187220) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(2030932) + exception.StackTrace);
@@ -435,9 +435,9 @@ namespace UKeyCertificate
 			try {
 				object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
 				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, obj, new object[]{initConfig});
-				string str1 = JObject.Parse(JArray.Parse(obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2204320), BindingFlags.InvokeMethod, null, obj, null).ToString())[0].ToString())[StringTable.StringTable.GetString2(81956)].ToString();
+				string deviceNum = JObject.Parse(JArray.Parse(obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2204320), BindingFlags.InvokeMethod, null, obj, null).ToString())[0].ToString())[StringTable.StringTable.GetString2(81956)].ToString();
 				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, obj, null);
-				return str1;
+				return deviceNum;
 			}
 			catch (Exception exception) {
 				base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2030892) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(2030932) + exception.StackTrace);
@@ -453,8 +453,8 @@ namespace UKeyCertificate
 				jitClient.Initialize(initConfig);
 				jitClient.SetCertChooseType(1);
 				if (!Convert.ToBoolean(jitClient.SetCert(StringTable.StringTable.GetString2(308536), "", "", "", StringTable.StringTable.GetString2(353996), ""))) {
-					string str1 = jitClient.GetCertInfo(StringTable.StringTable.GetString2(308536), 0, "");
-					if (str1.Contains(StringTable.StringTable.GetString2(369300)) || str1.Contains(StringTable.StringTable.GetString2(369318))) {
+					string certInfo = jitClient.GetCertInfo(StringTable.StringTable.GetString2(308536), 0, "");
+					if (certInfo.Contains(StringTable.StringTable.GetString2(369300)) || certInfo.Contains(StringTable.StringTable.GetString2(369318))) {
 						return StringTable.StringTable.GetString2(11324);
 					}
 					return StringTable.StringTable.GetString2(69826);

@@ -40,19 +40,19 @@ namespace UsbKeyBridge
             // CAInit answers 1 when the form and control are created and 0 otherwise; every later
             // call dereferences UsbKey, so a 0 here leaves them all failing into their catch
             // blocks.
-            int num;
+            int result;
             try
             {
                 this.keyForm = new UsbKeyForm();
                 this.UsbKey = this.keyForm.KeyControl;
-                num = 1;
+                result = 1;
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293648) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                num = 0;
+                result = 0;
             }
-            return num;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -67,28 +67,28 @@ namespace UsbKeyBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CertInit(int d, string e, string i)
         {
-            int num;
+            int result;
             try
             {
                 // The key is opened with an empty password, so success depends on the device
                 // accepting that; the return value reflects only the open, not the certificate
                 // read that follows.
-                bool flag = this.UsbKey.OpenUSBKeyWithPassword("");
+                bool keyOpened = this.UsbKey.OpenUSBKeyWithPassword("");
                 this.UsbKey.ReadCertFromKey();
-                num = flag ? 1 : 0;
+                result = keyOpened ? 1 : 0;
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293708) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                num = 0;
+                result = 0;
             }
-            return num;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertSN()
         {
-            string str2;
+            string certSN;
             try
             {
                 // The certificate is re-read from the key on each call, so the serial number
@@ -100,40 +100,40 @@ namespace UsbKeyBridge
                 {
                     return usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 2).ToString();
                 }
-                str2 = "";
+                certSN = "";
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293740) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                certSN = "";
             }
-           return str2;
+           return certSN;
         }
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertUnitName()
         {
-            string str2;
+            string unitName;
             try
             {
                 // Unlike GetCertSN, this reads no certificate first, so it relies on an earlier
                 // call such as CertInit having loaded one.
                 UsbKeyControl usbKey = this.UsbKey;
-                str2 = usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 0x17).ToString();
+                unitName = usbKey.SOF_GetCertInfo(usbKey.GetCertData(), 0x17).ToString();
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293776) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                unitName = "";
             }
-            return str2;
+            return unitName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertValidDate()
         {
-            string str;
+            string result;
             try
             {
                 // Also uses the certificate already loaded by an earlier read.
@@ -142,15 +142,15 @@ namespace UsbKeyBridge
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293814) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str = "";
+                result = "";
             }
-            return str;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertDN(string d)
         {
-            string str;
+            string result;
             try
             {
                 // The parameter is not used; the DN always comes from the loaded signing
@@ -160,15 +160,15 @@ namespace UsbKeyBridge
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293854) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str = "";
+                result = "";
             }
-            return str;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertConext()
         {
-            string str;
+            string result;
             try
             {
                 // Re-reads before returning so the raw certificate data is current.
@@ -178,15 +178,15 @@ namespace UsbKeyBridge
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293894) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str = "";
+                result = "";
             }
-            return str;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string SignData(string d, short e)
         {
-            string str2;
+            string signedData;
             try
             {
                 // Signing needs the key opened first; the second parameter is not used, and any
@@ -196,24 +196,24 @@ namespace UsbKeyBridge
                     this.UsbKey.ReadCertFromKey();
                     if (this.UsbKey.SignDataWithKey(d))
                     {
-                        str2 = this.UsbKey.GetSignData().ToString();
+                        signedData = this.UsbKey.GetSignData().ToString();
                     }
                     else
                     {
-                        str2 = "";
+                        signedData = "";
                     }
                 }
                 else
                 {
-                    str2 = "";
+                    signedData = "";
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293936) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                signedData = "";
             }
-            return str2;
+            return signedData;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -226,7 +226,7 @@ namespace UsbKeyBridge
             short t,
             short @as)
         {
-            string str2;
+            string verifyResult;
             try
             {
                 // Only the first and third arguments are used; d serves as both the data and its
@@ -235,25 +235,25 @@ namespace UsbKeyBridge
                 {
                     // The result is one of two resource strings rather than a bool; the exception
                     // path returns the same string as a failed check.
-                    str2 = Resources.ResourceStrings.Get(4400);
+                    verifyResult = Resources.ResourceStrings.Get(4400);
                 }
                 else
                 {
-                    str2 = Resources.ResourceStrings.Get(4504);
+                    verifyResult = Resources.ResourceStrings.Get(4504);
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(293962) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = Resources.ResourceStrings.Get(4504);
+                verifyResult = Resources.ResourceStrings.Get(4504);
             }
-            return str2;
+            return verifyResult;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string DataVerifyOnServer(string d, string e, string i)
         {
-            string str;
+            string result;
             try
             {
                 // Returns the same string as the failed-check branch in DataVerify without
@@ -264,31 +264,31 @@ namespace UsbKeyBridge
             catch (Exception exception)
             {
                 this.WriteLog(NorvoBex.CABase.LogLevel.Error, Resources.ResourceStrings.Get(293988) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str = Resources.ResourceStrings.Get(4400);
+                result = Resources.ResourceStrings.Get(4400);
             }
-            return str;
+            return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertEncrypt()
         {
-            string str2;
+            string encryptCert;
             try
             {
                 UsbKeyControl usbKey = this.UsbKey;
                 // The encryption certificate is read separately from the signing certificate; if
                 // it cannot be read the result is an empty string.
                 if (usbKey.ReadEncryptCertFromUsbKey())
-                    str2 = usbKey.GetEncryptCertData().ToString();
+                    encryptCert = usbKey.GetEncryptCertData().ToString();
                 else
-                    str2 = "";
+                    encryptCert = "";
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(294020) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                encryptCert = "";
             }
-            return str2;
+            return encryptCert;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -298,7 +298,7 @@ namespace UsbKeyBridge
 
             string path;
             object obj2;
-            string str3;
+            string encryptedSK;
             object obj3;
             
             // The read result is ignored and this call sits outside any try, so an exception here
@@ -319,12 +319,12 @@ namespace UsbKeyBridge
                 try
                 {
                     obj2 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
-                    str3 = obj2.ToString();
+                    encryptedSK = obj2.ToString();
                 }
                 catch (Exception exception)
                 {
                     this.ShowLog(Resources.ResourceStrings.Get(294094) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                    str3 = "";
+                    encryptedSK = "";
                 }
             }
             else
@@ -336,41 +336,41 @@ namespace UsbKeyBridge
                     // the encrypt call unchanged.
                     path = this.GetCertEncrypt();
                     obj3 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
-                    str3 = obj3.ToString();
+                    encryptedSK = obj3.ToString();
                 }
                 catch (Exception exception2)
                 {
                     this.ShowLog(Resources.ResourceStrings.Get(294160) + exception2.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception2.StackTrace);
-                    str3 = "";
+                    encryptedSK = "";
                 }
             }
-            return str3;
+            return encryptedSK;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDecryptSK(string d)
         {
-            string str2;
+            string decryptedSK;
             try
             {
                 // Decryption needs the key opened first; the empty first argument leaves the
                 // choice of private key to the control.
                 if (!this.UsbKey.OpenUSBKeyWithPassword(""))
                 {
-                    str2 = "";
+                    decryptedSK = "";
                 }
                 else
                 {
                     this.UsbKey.ReadCertFromKey();
-                    str2 = this.UsbKey.SOF_PriKeyDecryptLongData("", d).ToString();
+                    decryptedSK = this.UsbKey.SOF_PriKeyDecryptLongData("", d).ToString();
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(294194) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                decryptedSK = "";
             }
-            return str2;
+            return decryptedSK;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -379,7 +379,7 @@ namespace UsbKeyBridge
             StringBuilder builder = new StringBuilder();
             // A missing setting makes this null, and string concatenation then inserts nothing
             // into the script line below.
-            string str = ConfigurationManager.AppSettings[Resources.ResourceStrings.Get(159198)];
+            string serverAddress = ConfigurationManager.AppSettings[Resources.ResourceStrings.Get(159198)];
             // The order of these lines is the order of the emitted script; only the line at 349
             // embeds the configured value.
             builder.AppendLine(Resources.ResourceStrings.Get(294224));
@@ -390,7 +390,7 @@ namespace UsbKeyBridge
             builder.AppendLine(Resources.ResourceStrings.Get(296108));
             builder.AppendLine(Resources.ResourceStrings.Get(296626));
             builder.AppendLine(Resources.ResourceStrings.Get(297028));
-            builder.AppendLine(Resources.ResourceStrings.Get(297512) + str + Resources.ResourceStrings.Get(297682));
+            builder.AppendLine(Resources.ResourceStrings.Get(297512) + serverAddress + Resources.ResourceStrings.Get(297682));
             builder.AppendLine(Resources.ResourceStrings.Get(297998));
             builder.AppendLine(Resources.ResourceStrings.Get(298458));
             builder.AppendLine(Resources.ResourceStrings.Get(298722));
@@ -434,7 +434,7 @@ namespace UsbKeyBridge
         public override int CheckUserPin(string d)
         {
             UsbKeyControl previous = this.UsbKey;
-            int num;
+            int result;
             try
             {
                 // Creates the control if there is none yet, so a PIN check can run before CAInit.
@@ -456,19 +456,19 @@ namespace UsbKeyBridge
             catch (Exception exception)
             {
                 this.ShowLog(Resources.ResourceStrings.Get(301930) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                num = 2;
+                result = 2;
             }
             finally
             {
                 this.UsbKey = previous;
             }
-           return num;
+           return result;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
-            string str2;
+            string deviceNum;
             UsbKeyControl usbKey = null;
             UsbKeyForm form = null;
             
@@ -478,20 +478,20 @@ namespace UsbKeyBridge
                 // CAInit and without touching UsbKey; the form is not disposed.
                 form = new UsbKeyForm();
                 usbKey = form.KeyControl;
-                string str3 = "";
-                str3 = usbKey.SOF_GetDeviceInfoOnUsbKey();
-                str2 = str3;
+                string deviceInfo = "";
+                deviceInfo = usbKey.SOF_GetDeviceInfoOnUsbKey();
+                deviceNum = deviceInfo;
             }
             catch (Exception exception)
             {   
                 this.ShowLog(Resources.ResourceStrings.Get(301964) + exception.Message + Environment.NewLine + Resources.ResourceStrings.Get(293680) + exception.StackTrace);
-                str2 = "";
+                deviceNum = "";
             }
             finally
             {
                 usbKey = null;
             }
-            return str2;
+            return deviceNum;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -198,10 +198,10 @@ namespace UsbKeyCertificates
         {
             try
             {
-                string text = ReadRegistryValue((RegistryKey)Registry.CurrentUser, pinRegistryPath, key);
-                if (text != "")
+                string encryptedPin = ReadRegistryValue((RegistryKey)Registry.CurrentUser, pinRegistryPath, key);
+                if (encryptedPin != "")
                 {
-                    return ComFunction.Decrypt3DES(text, key.PadRight(8, '0').Substring(0, 8));
+                    return ComFunction.Decrypt3DES(encryptedPin, key.PadRight(8, '0').Substring(0, 8));
                 }
 
                 return "";
@@ -396,10 +396,10 @@ namespace UsbKeyCertificates
                 ShowLog(ResourceStrings.StringTable.GetString(2220666));
                 try
                 {
-                    string str1 = File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
-                    string str2 = str1.Replace(ResourceStrings.StringTable.GetString(864), "");
-                    str1 = str2.Replace(ResourceStrings.StringTable.GetString(870), "");
-                    result = cspObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, cspObject, new object[] { str1, GetEncryptSK }).ToString();
+                    string certFileContent = File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
+                    string strippedContent = certFileContent.Replace(ResourceStrings.StringTable.GetString(864), "");
+                    certFileContent = strippedContent.Replace(ResourceStrings.StringTable.GetString(870), "");
+                    result = cspObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, cspObject, new object[] { certFileContent, GetEncryptSK }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -528,12 +528,12 @@ namespace UsbKeyCertificates
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
             //显示证书信息
-            dictionary.Add(ResourceStrings.StringTable.GetString(29190), ResourceStrings.StringTable.GetString(29202));
-            dictionary.Add(ResourceStrings.StringTable.GetString(29214), ResourceStrings.StringTable.GetString(2227938));
-            dictionary.Add(ResourceStrings.StringTable.GetString(31974), ResourceStrings.StringTable.GetString(2229822));
-            return dictionary;
+            signInfo.Add(ResourceStrings.StringTable.GetString(29190), ResourceStrings.StringTable.GetString(29202));
+            signInfo.Add(ResourceStrings.StringTable.GetString(29214), ResourceStrings.StringTable.GetString(2227938));
+            signInfo.Add(ResourceStrings.StringTable.GetString(31974), ResourceStrings.StringTable.GetString(2229822));
+            return signInfo;
         }
 
         public override bool IsNeedCheckGetCertSN()

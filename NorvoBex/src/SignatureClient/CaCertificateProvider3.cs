@@ -108,8 +108,8 @@ namespace SignatureClient {
 
         private bool QueryCertSn(string certDn) {
             lastResult = "";
-            string text = "?secruityType=" + securityType + "&secretKey=" + securityKey + "&certdn=" + certDn + "&responseType=12&rs=1.0";
-            string resultStr = Post(listCertUrl, text, "");
+            string query = "?secruityType=" + securityType + "&secretKey=" + securityKey + "&certdn=" + certDn + "&responseType=12&rs=1.0";
+            string resultStr = Post(listCertUrl, query, "");
             if (!string.IsNullOrEmpty(resultStr)) {
                 this.certSn = JObject.Parse(resultStr)["result"].ToString();
                 if (!string.IsNullOrEmpty(this.certSn)) {
@@ -154,22 +154,22 @@ namespace SignatureClient {
                 while (this.dialogShown);
                 this.dialogThread = new Thread(new ThreadStart(this.ShowQrCode));
                 this.dialogThread.Start();
-                string str3 = this.WaitForConfirmation();
-                if (string.IsNullOrEmpty(str3)) {
+                string confirmation = this.WaitForConfirmation();
+                if (string.IsNullOrEmpty(confirmation)) {
                     throw new Exception("网络繁忙，请稍后再试");
                 }
-                string resultStr = Post(certInfoUrl, "", str3);
+                string resultStr = Post(certInfoUrl, "", confirmation);
                 this.ShowLog("debug 证书信息：" + resultStr);
-                JObject obj2 = JObject.Parse(resultStr);
-                this.certInfo = obj2["params"]["certInfo"].ToString();
-                foreach (JToken token in obj2["params"]["casignCerts"]) {
-                    JObject obj3 = JObject.Parse(token.ToString());
-                    if (obj3["errorCode"].ToString() == "0") {
-                        if (string.IsNullOrEmpty(this.signCert) && (obj3["certType"].ToString() == "1")) {
-                            this.signCert = obj3["certBase64"].ToString();
+                JObject certReply = JObject.Parse(resultStr);
+                this.certInfo = certReply["params"]["certInfo"].ToString();
+                foreach (JToken token in certReply["params"]["casignCerts"]) {
+                    JObject certEntry = JObject.Parse(token.ToString());
+                    if (certEntry["errorCode"].ToString() == "0") {
+                        if (string.IsNullOrEmpty(this.signCert) && (certEntry["certType"].ToString() == "1")) {
+                            this.signCert = certEntry["certBase64"].ToString();
                         }
-                        if (string.IsNullOrEmpty(this.encryptCert) && (obj3["certType"].ToString() == "0")) {
-                            this.encryptCert = obj3["certBase64"].ToString();
+                        if (string.IsNullOrEmpty(this.encryptCert) && (certEntry["certType"].ToString() == "0")) {
+                            this.encryptCert = certEntry["certBase64"].ToString();
                         }
                     }
                 }
@@ -263,9 +263,9 @@ namespace SignatureClient {
 
         public override string SignData(string data, short flag) {
             this.operationName = "签名";
-            string str = "";
+            string actionBody = "";
             string resultStr = "";
-            string str4 = "";
+            string signKey = "";
             try {
                 data = EpSignature.epsignature.utils.Base64Util.encode(Encoding.UTF8.GetBytes(data));
                 if (string.IsNullOrEmpty(this.cachedSignKey)) {
@@ -282,32 +282,32 @@ namespace SignatureClient {
                     if (string.IsNullOrEmpty(this.WaitForConfirmation())) {
                         return "";
                     }
-                    string str5 = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
-                    resultStr = Post(signKeyUrl, str5, this.sessionCookie);
-                    str4 = this.GetJsonValue(resultStr, "notsigneddata");
+                    string signKeyRequest = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
+                    resultStr = Post(signKeyUrl, signKeyRequest, this.sessionCookie);
+                    signKey = this.GetJsonValue(resultStr, "notsigneddata");
                 }
                 else {
-                    str4 = this.cachedSignKey;
+                    signKey = this.cachedSignKey;
                 }
-                string s = StringTable.StringTable.GetString2(3084814) + str4 + "\",\"alg\":\"RSA\",\"toSigndata\":\"" + data + "\",\"signtype\":\"" + this.signCert + "\",\"responseType\":\"16\",\"rs\":\"1.0\"}";
-                resultStr = Post(signUrl, s, this.sessionCookie);
-                string str7 = this.GetJsonValue(resultStr, "errortype");
-                string str8 = this.GetJsonValue(resultStr, "code");
+                string signRequest = StringTable.StringTable.GetString2(3084814) + signKey + "\",\"alg\":\"RSA\",\"toSigndata\":\"" + data + "\",\"signtype\":\"" + this.signCert + "\",\"responseType\":\"16\",\"rs\":\"1.0\"}";
+                resultStr = Post(signUrl, signRequest, this.sessionCookie);
+                string errorType = this.GetJsonValue(resultStr, "errortype");
+                string returnCode = this.GetJsonValue(resultStr, "code");
                 do {
-                    resultStr = Post(signUrl, s, this.sessionCookie);
-                    str7 = this.GetJsonValue(resultStr, "errortype");
-                    str8 = this.GetJsonValue(resultStr, "code");
+                    resultStr = Post(signUrl, signRequest, this.sessionCookie);
+                    errorType = this.GetJsonValue(resultStr, "errortype");
+                    returnCode = this.GetJsonValue(resultStr, "code");
                     Thread.Sleep(200);
                 }
-                while ((str7 == "0") && (str8 != "1"));
-                if ((str8 == "1") && (str7 == "0")) {
+                while ((errorType == "0") && (returnCode != "1"));
+                if ((returnCode == "1") && (errorType == "0")) {
                     return "";
                 }
-                string str9 = this.GetJsonValue(resultStr, "sigature");
-                string str10 = this.GetJsonValue(resultStr, "signeddata");
-                str = StringTable.StringTable.GetString2(3084814) + str4 + StringTable.StringTable.GetString2(3084950);
-                Post(actionUrl, str, this.sessionCookie);
-                return str9 + "_" + str10;
+                string signature = this.GetJsonValue(resultStr, "sigature");
+                string signedData = this.GetJsonValue(resultStr, "signeddata");
+                actionBody = StringTable.StringTable.GetString2(3084814) + signKey + StringTable.StringTable.GetString2(3084950);
+                Post(actionUrl, actionBody, this.sessionCookie);
+                return signature + "_" + signedData;
             } catch (Exception exception) {
                 this.ShowLog("签名失败" + exception.Message + Environment.NewLine + "===>" + exception.StackTrace + "|原文" + data);
                 return "";
@@ -321,19 +321,19 @@ namespace SignatureClient {
             cert = cert.Split(new char[] { '_' })[0];
             try {
                 Type objType = Assembly.Load("EpSignature").GetType("EpSignature.epsignature.Application.CertApp");
-                object obj2 = Activator.CreateInstance(objType);
+                object certApp = Activator.CreateInstance(objType);
                 MethodInfo method = objType.GetMethod("getSignCert");
                 object[] parameters = new object[] { iD, null, 0 };
-                method.Invoke(obj2, parameters);
+                method.Invoke(certApp, parameters);
                 string s = parameters[1].ToString();
                 MethodInfo info2 = objType.GetMethod("signatureAlg");
-                object[] objArray2 = new object[] { signeddata, str, s, null, 0 };
-                object obj3 = info2.Invoke(obj2, objArray2);
+                object[] algArgs = new object[] { signeddata, str, s, null, 0 };
+                object algResult = info2.Invoke(certApp, algArgs);
                 string data = "";
-                if (obj3.ToString() == "0") {
-                    data = objArray2[3].ToString();
+                if (algResult.ToString() == "0") {
+                    data = algArgs[3].ToString();
                 }
-                if (objType.GetMethod("verifySign").Invoke(obj2, new object[] { 0, data, cert, s, 0 }).ToString() == "0") {
+                if (objType.GetMethod("verifySign").Invoke(certApp, new object[] { 0, data, cert, s, 0 }).ToString() == "0") {
                     return "1";
                 }
                 return "0";

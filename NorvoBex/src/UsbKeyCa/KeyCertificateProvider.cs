@@ -732,17 +732,17 @@ namespace UsbKeyCa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReadRegistryValue(Microsoft.Win32.RegistryKey root, string subKeyPath, string valueName)
         {
-            string value = "";
+            string registryValue = "";
             Microsoft.Win32.RegistryKey subKey = root.OpenSubKey(subKeyPath, true);
             if (subKey != null)
             {
                 try
                 {
-                    value = subKey.GetValue(valueName).ToString();
+                    registryValue = subKey.GetValue(valueName).ToString();
                 }
                 catch (Exception) { }
             }
-            return value;
+            return registryValue;
         }
     }
 }

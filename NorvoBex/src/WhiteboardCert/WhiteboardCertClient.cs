@@ -298,12 +298,12 @@ namespace WhiteboardCert
         public override string GetDeviceNum()
         {
             AxiWebPDFEditorLib.AxiWebPDFEditor axPdf = null;
-            PdfEditorUi.PdfEditorForm obj = new PdfEditorUi.PdfEditorForm();
+            PdfEditorUi.PdfEditorForm pdfForm = new PdfEditorUi.PdfEditorForm();
             try
             {
                 // The form creates its editor control in its constructor, so it can be read at
                 // once. Only the control is disposed afterwards; the form itself is not.
-                axPdf = obj.PdfEditorControl;
+                axPdf = pdfForm.PdfEditorControl;
                 // Any failure to read the key ID, for example when no key is present, gives ""
                 // rather than an exception.
                 return axPdf.GetKeyID().ToString();

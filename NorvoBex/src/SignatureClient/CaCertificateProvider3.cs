@@ -370,35 +370,35 @@ namespace SignatureClient {
                 if (string.IsNullOrEmpty(this.WaitForConfirmation())) {
                     return "";
                 }
-                string s = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
-                string resultStr = Post(signKeyUrl, s, this.sessionCookie);
-                string str3 = this.GetJsonValue(resultStr, "notsigneddata");
-                this.cachedSignKey = str3;
-                string str4 = StringTable.StringTable.GetString2(3084814) + str3 + StringTable.StringTable.GetString2(1272004);
-                string str5 = Post(encryptUrl, str4, this.sessionCookie);
-                string str6 = this.GetJsonValue(str5, "errortype");
+                string signKeyRequest = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
+                string resultStr = Post(signKeyUrl, signKeyRequest, this.sessionCookie);
+                string signKey = this.GetJsonValue(resultStr, "notsigneddata");
+                this.cachedSignKey = signKey;
+                string encryptRequest = StringTable.StringTable.GetString2(3084814) + signKey + StringTable.StringTable.GetString2(1272004);
+                string encryptReply = Post(encryptUrl, encryptRequest, this.sessionCookie);
+                string errorType = this.GetJsonValue(encryptReply, "errortype");
                 do {
-                    str5 = Post(encryptUrl, str4, this.sessionCookie);
-                    str6 = this.GetJsonValue(str5, "errortype");
+                    encryptReply = Post(encryptUrl, encryptRequest, this.sessionCookie);
+                    errorType = this.GetJsonValue(encryptReply, "errortype");
                     Thread.Sleep(200);
                 }
-                while (str6 == "0");
-                string str7 = this.GetJsonValue(str5, "encrydata");
-                this.WriteLog(NorvoBex.CABase.LogLevel.Info, "密钥加密:encrySignedData加密后值==>" + str7);
+                while (errorType == "0");
+                string encryptedData = this.GetJsonValue(encryptReply, "encrydata");
+                this.WriteLog(NorvoBex.CABase.LogLevel.Info, "密钥加密:encrySignedData加密后值==>" + encryptedData);
                 Type type = Assembly.Load("EpSignature").GetType("EpSignature.epsignature.Application.CertApp");
-                object obj2 = Activator.CreateInstance(type);
+                object certApp = Activator.CreateInstance(type);
                 MethodInfo method = type.GetMethod("getEncodeCert");
-                object[] parameters = new object[] { str7, null, 0 };
-                method.Invoke(obj2, parameters);
-                string s3 = parameters[1].ToString();
+                object[] parameters = new object[] { encryptedData, null, 0 };
+                method.Invoke(certApp, parameters);
+                string encodeCert = parameters[1].ToString();
                 MethodInfo info2 = type.GetMethod("SM2Encrypt");
-                object[] objArray2 = new object[] { data, s3, null, 0 };
-                object obj3 = info2.Invoke(obj2, objArray2);
+                object[] encryptArgs = new object[] { data, encodeCert, null, 0 };
+                object encryptResult = info2.Invoke(certApp, encryptArgs);
                 string pEncryptSK = "";
-                if (obj3.ToString() == "0") {
-                    pEncryptSK = objArray2[2].ToString();
+                if (encryptResult.ToString() == "0") {
+                    pEncryptSK = encryptArgs[2].ToString();
                 }
-                return pEncryptSK + "_" + str7;
+                return pEncryptSK + "_" + encryptedData;
             } catch (Exception exception) {
                 this.WriteLog(NorvoBex.CABase.LogLevel.Error, "密钥加密失败，请检查网络" + exception.Message + Environment.NewLine + "===>" + exception.StackTrace);
                 return "";
@@ -409,15 +409,15 @@ namespace SignatureClient {
             this.operationName = "解密";
             string requestStr = "";
             string resultStr = "";
-            string str4 = "";
+            string signKey = "";
             try {
-                string str5 = data.Split(new char[] { '_' })[1];
+                string encryptedData = data.Split(new char[] { '_' })[1];
                 data = data.Split(new char[] { '_' })[0];
                 Type type = Assembly.Load("EpSignature").GetType("EpSignature.epsignature.Application.CertApp");
-                object obj2 = Activator.CreateInstance(type);
+                object certApp = Activator.CreateInstance(type);
                 MethodInfo method = type.GetMethod("getEncodeCert");
-                object[] parameters = new object[] { str5, null, 0 };
-                method.Invoke(obj2, parameters);
+                object[] parameters = new object[] { encryptedData, null, 0 };
+                method.Invoke(certApp, parameters);
                 string pPrivCert = parameters[1].ToString();
                 if (string.IsNullOrEmpty(this.cachedSignKey)) {
                     if (!this.QueryCertSn(StringTable.StringTable.GetString2(3085684))) {
@@ -429,32 +429,32 @@ namespace SignatureClient {
                     if (string.IsNullOrEmpty(this.WaitForConfirmation())) {
                         return "";
                     }
-                    string str7 = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
-                    string str8 = Post(signKeyUrl, str7, this.sessionCookie);
-                    str4 = this.GetJsonValue(str8, "notsigneddata");
+                    string signKeyRequest = StringTable.StringTable.GetString2(3084748) + this.certSn + "\"}";
+                    string signKeyReply = Post(signKeyUrl, signKeyRequest, this.sessionCookie);
+                    signKey = this.GetJsonValue(signKeyReply, "notsigneddata");
                 }
                 else {
-                    str4 = this.cachedSignKey;
+                    signKey = this.cachedSignKey;
                 }
-                requestStr = StringTable.StringTable.GetString2(3084814) + str4 + StringTable.StringTable.GetString2(3085690) + data + StringTable.StringTable.GetString2(3085798) + pPrivCert + StringTable.StringTable.GetString2(3085840);
+                requestStr = StringTable.StringTable.GetString2(3084814) + signKey + StringTable.StringTable.GetString2(3085690) + data + StringTable.StringTable.GetString2(3085798) + pPrivCert + StringTable.StringTable.GetString2(3085840);
                 resultStr = Post(decryptUrl, requestStr, this.sessionCookie);
                 do {
                     resultStr = Post(decryptUrl, requestStr, this.sessionCookie);
                     Thread.Sleep(200);
                 }
                 while (string.IsNullOrEmpty(resultStr));
-                string pResultStr = StringTable.StringTable.GetString2(3084814) + str4 + StringTable.StringTable.GetString2(1272004);
-                string str10 = Post(resultUrl, pResultStr, this.sessionCookie);
+                string pResultStr = StringTable.StringTable.GetString2(3084814) + signKey + StringTable.StringTable.GetString2(1272004);
+                string resultReply = Post(resultUrl, pResultStr, this.sessionCookie);
                 do {
-                    str10 = Post(resultUrl, pResultStr, this.sessionCookie);
+                    resultReply = Post(resultUrl, pResultStr, this.sessionCookie);
                 }
-                while (!str10.Contains("outputMessage"));
-                JToken token = JObject.Parse(str10)["outputMessage"];
-                string str11 = "";
-                foreach (JToken token2 in token) {
-                    str11 = JObject.Parse(token2.ToString())["outputMessage"].ToString();
+                while (!resultReply.Contains("outputMessage"));
+                JToken token = JObject.Parse(resultReply)["outputMessage"];
+                string decryptedBase64 = "";
+                foreach (JToken outputItem in token) {
+                    decryptedBase64 = JObject.Parse(outputItem.ToString())["outputMessage"].ToString();
                 }
-                byte[] inArray = Convert.FromBase64String(str11);
+                byte[] inArray = Convert.FromBase64String(decryptedBase64);
                 return Encoding.Default.GetString(inArray);
             } catch (Exception exception) {
                 this.ShowLog("密钥解密失败" + exception.Message + Environment.NewLine + "===>" + exception.StackTrace);
@@ -464,30 +464,30 @@ namespace SignatureClient {
 
         public override StringBuilder EpClientJS() {
             StringBuilder builder = new StringBuilder();
-            string str = ConfigurationManager.AppSettings["ep_TimeOut"];
-            if (string.IsNullOrEmpty(str)) {
-                str = "600000";
+            string timeOut = ConfigurationManager.AppSettings["ep_TimeOut"];
+            if (string.IsNullOrEmpty(timeOut)) {
+                timeOut = "600000";
             }
-            string str2 = "";
+            string caName = "";
             if (this.ExtInfo != null) {
-                foreach (string str3 in this.ExtInfo.Keys) {
-                    if (str3 == "caname") {
-                        str2 = this.ExtInfo[str3].ToString();
+                foreach (string extKey in this.ExtInfo.Keys) {
+                    if (extKey == "caname") {
+                        caName = this.ExtInfo[extKey].ToString();
                     }
-                    else if (str3 == "chname") {
-                        this.ExtInfo[str3].ToString();
+                    else if (extKey == "chname") {
+                        this.ExtInfo[extKey].ToString();
                     }
-                    else if (str3 == "showTimeOut") {
-                        str = this.ExtInfo[str3].ToString();
+                    else if (extKey == "showTimeOut") {
+                        timeOut = this.ExtInfo[extKey].ToString();
                     }
                 }
             }
-            if (string.IsNullOrEmpty(str2)) {
-                str2 = ConfigurationManager.AppSettings["C_CAList"];
+            if (string.IsNullOrEmpty(caName)) {
+                caName = ConfigurationManager.AppSettings["C_CAList"];
             }
             if (!this.UseCustomLayOut) {
                 builder.AppendLine(StringTable.StringTable.GetString2(3086068));
-                builder.AppendLine(StringTable.StringTable.GetString2(2073398) + str2 + StringTable.StringTable.GetString2(2073696) + str + StringTable.StringTable.GetString2(2073730) + str + StringTable.StringTable.GetString2(3125922));
+                builder.AppendLine(StringTable.StringTable.GetString2(2073398) + caName + StringTable.StringTable.GetString2(2073696) + timeOut + StringTable.StringTable.GetString2(2073730) + timeOut + StringTable.StringTable.GetString2(3125922));
                 builder.AppendLine(StringTable.StringTable.GetString2(1307478));
                 builder.AppendLine(StringTable.StringTable.GetString2(1340378));
             }

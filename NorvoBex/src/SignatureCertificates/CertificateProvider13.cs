@@ -48,13 +48,13 @@ namespace SignatureCertificates
 
         public static String ReadRegistryValue(RegistryKey root, String path, String key)
         {
-            String value = "";
+            String registryValue = "";
             RegistryKey regkey = root.OpenSubKey(path, true);
             if (regkey != null)
             {
                 try
                 {
-                    value = regkey.GetValue(key).ToString();
+                    registryValue = regkey.GetValue(key).ToString();
 
                 }
                 catch (Exception)
@@ -62,7 +62,7 @@ namespace SignatureCertificates
 
                 }
             }
-            return value;
+            return registryValue;
         }
 
         public override int CAType()

@@ -341,12 +341,12 @@ namespace SignatureCertificates2
                 frm.Controls.Add(m_dcOfficeEdit);
                 ((System.ComponentModel.ISupportInitialize)(m_dcOfficeEdit)).EndInit();
                 m_dcOfficeEdit.WebShowInternalMsg(false);
-                string result2 = m_dcOfficeEdit.WebGetKeySn();
-                if (string.IsNullOrEmpty(result2))
+                string keySn = m_dcOfficeEdit.WebGetKeySn();
+                if (string.IsNullOrEmpty(keySn))
                 {
                     return "";
                 }
-                return result2;
+                return keySn;
             }
             catch (Exception ex)
             {

@@ -518,41 +518,41 @@ namespace Signing.Certificates
         //获取客户端js脚本集合
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             string issuer = GetIssuer();
             string webCert = ConfigurationManager.AppSettings["webCert"];
             #region 初始化js对象
-            str.AppendLine("var epClient = new tEpClient();");
-            str.AppendLine("epClient.CF_Issuer_Contains = '" + issuer + "';");
-            str.AppendLine("epClient.CF_Issuer_Contains_SignCert = '" + issuer + "';");
-            str.AppendLine("epClient.Verify = true;");
-            str.AppendLine("epClient.VerifyCtl = true;");
-            str.AppendLine("epClient.Timestamp = false;");
-            str.AppendLine("epClient.Hash = false;");
-            str.AppendLine("epClient.ClientMod = false;");
-            str.AppendLine("epClient.CtlInterface = 0;");
-            str.AppendLine("epClient.CompatiblePolicy=0;");
-            str.AppendLine("epClient.UIType=0;");
-            str.AppendLine("epClient.ProviderModuleName = 'SGPKICSP.dll';");
-            str.AppendLine("epClient.PKCS10_SubjectAttribs = 'CN="+ webCert + "';");
-            str.AppendLine("epClient.QuietSigning = 1;");
-            str.AppendLine("epClient.QuietSignData = 1;");
-            str.AppendLine("epClient.QuietVerify=1;");
-            str.AppendLine("epClient.QuietSeal=1;");
-            str.AppendLine("epClient.QuietEnvelope=1;");
-            str.AppendLine("epClient.QuietEncrypt = 0;");
+            js.AppendLine("var epClient = new tEpClient();");
+            js.AppendLine("epClient.CF_Issuer_Contains = '" + issuer + "';");
+            js.AppendLine("epClient.CF_Issuer_Contains_SignCert = '" + issuer + "';");
+            js.AppendLine("epClient.Verify = true;");
+            js.AppendLine("epClient.VerifyCtl = true;");
+            js.AppendLine("epClient.Timestamp = false;");
+            js.AppendLine("epClient.Hash = false;");
+            js.AppendLine("epClient.ClientMod = false;");
+            js.AppendLine("epClient.CtlInterface = 0;");
+            js.AppendLine("epClient.CompatiblePolicy=0;");
+            js.AppendLine("epClient.UIType=0;");
+            js.AppendLine("epClient.ProviderModuleName = 'SGPKICSP.dll';");
+            js.AppendLine("epClient.PKCS10_SubjectAttribs = 'CN="+ webCert + "';");
+            js.AppendLine("epClient.QuietSigning = 1;");
+            js.AppendLine("epClient.QuietSignData = 1;");
+            js.AppendLine("epClient.QuietVerify=1;");
+            js.AppendLine("epClient.QuietSeal=1;");
+            js.AppendLine("epClient.QuietEnvelope=1;");
+            js.AppendLine("epClient.QuietEncrypt = 0;");
             #endregion
 
-            return str;
+            return js;
         }
 
         //客户端证书对象
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine("<object id=\"EpClient\" classid=\"CLSID:42F12232-FA61-43DA-8D3E-4D90CE70168C\" codebase=\"http://127.0.0.1:8181/Authorities.cab#4.0.0.2\">");
-            str.AppendLine("</object>");
-            return str;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<object id=\"EpClient\" classid=\"CLSID:42F12232-FA61-43DA-8D3E-4D90CE70168C\" codebase=\"http://127.0.0.1:8181/Authorities.cab#4.0.0.2\">");
+            html.AppendLine("</object>");
+            return html;
         }
 
         //获取客户端js脚本集合（脚本调用方式）

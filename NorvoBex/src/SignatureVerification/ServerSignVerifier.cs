@@ -65,14 +65,14 @@ namespace SignatureVerification
 				if (response.result != 0)
 				{
 					WriteLog(LogLevel.Info, StringTable.GetString2(3307184) + response.result.ToString());
-					VerifySMReq request1 = new VerifySMReq();
-					request1.appID = appID;
-					request1.operID = operID;
-					request1.signedData = signdata;
-					VerifySMResp response1 = gMService.VerifySignedMessage(request1);
-					if(response1.result != 0)
+					VerifySMReq messageRequest = new VerifySMReq();
+					messageRequest.appID = appID;
+					messageRequest.operID = operID;
+					messageRequest.signedData = signdata;
+					VerifySMResp messageResponse = gMService.VerifySignedMessage(messageRequest);
+					if(messageResponse.result != 0)
 					{
-						WriteLog(LogLevel.Info, StringTable.GetString2(3307224) + response1.result.ToString());
+						WriteLog(LogLevel.Info, StringTable.GetString2(3307224) + messageResponse.result.ToString());
 						return StringTable.GetString2(11324);
 					}
 				}

@@ -108,7 +108,7 @@ namespace CertificateBridge45
 			Type type2 = device.GetType();
 			string methodName2 = StringTable.StringTable.GetString2(79576);
 			args = new object[0];
-			string text = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+			string certList = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 			BindingFlags invokeMethod3 = BindingFlags.InvokeMethod;
 			Binder binder3 = null;
 			Type type3 = device.GetType();
@@ -120,21 +120,21 @@ namespace CertificateBridge45
 				ShowLog(StringTable.StringTable.GetString2(831002) + lastResult);
 				return false;
 			}
-			if (text == "")
+			if (certList == "")
 			{
 				ShowLog(StringTable.StringTable.GetString2(831050));
 				return false;
 			}
-			string[] array = text.Split(new string[1]
+			string[] certEntries = certList.Split(new string[1]
 			{
 				StringTable.StringTable.GetString2(450380)
 			}, StringSplitOptions.RemoveEmptyEntries);
-			firstCertEntry = array[0];
-			string[] array2 = firstCertEntry.Split(new string[1]
+			firstCertEntry = certEntries[0];
+			string[] entryParts = firstCertEntry.Split(new string[1]
 			{
 				StringTable.StringTable.GetString2(450390)
 			}, StringSplitOptions.RemoveEmptyEntries);
-			containerName = array2[1];
+			containerName = entryParts[1];
 			BindingFlags invokeMethod4 = BindingFlags.InvokeMethod;
 			Binder binder4 = null;
 			Type type4 = device.GetType();
@@ -187,7 +187,7 @@ namespace CertificateBridge45
 				}
 				device.GetType().InvokeMember(StringTable.StringTable.GetString2(79692), BindingFlags.InvokeMethod, null, device, new object[2]
 				{
-					array2[1],
+					entryParts[1],
 					userPin
 				});
 				BindingFlags invokeMethod8 = BindingFlags.InvokeMethod;
@@ -203,11 +203,11 @@ namespace CertificateBridge45
 					Binder binder9 = null;
 					Type type9 = device.GetType();
 					string methodName9 = StringTable.StringTable.GetString2(831318);
-					object[] obj = new object[1]
+					object[] containerArgs = new object[1]
 					{
 						containerName
 					};
-					int code = Convert.ToInt16(type9.InvokeMember(methodName9, invokeMethod9, binder9, device, obj));
+					int code = Convert.ToInt16(type9.InvokeMember(methodName9, invokeMethod9, binder9, device, containerArgs));
 					MessageBox.Show(StringTable.StringTable.GetString2(831362) + code);
 					return false;
 				}
@@ -271,10 +271,10 @@ namespace CertificateBridge45
 		{
 			try
 			{
-				string text = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, pinRegistryPath, deviceNum);
-				if (text != "")
+				string encryptedPin = ReadRegistryValue(Microsoft.Win32.Registry.CurrentUser, pinRegistryPath, deviceNum);
+				if (encryptedPin != "")
 				{
-					return NorvoBex.ComFunction.Decrypt3DES(text, deviceNum.PadRight(8, '0').Substring(0, 8));
+					return NorvoBex.ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
 				}
 				return "";
 			}
@@ -287,12 +287,12 @@ namespace CertificateBridge45
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string GetClientSetting()
 		{
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(831384)];
-			if (string.IsNullOrEmpty(text))
+			string clientSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(831384)];
+			if (string.IsNullOrEmpty(clientSetting))
 			{
-				text = StringTable.StringTable.GetString2(831402);
+				clientSetting = StringTable.StringTable.GetString2(831402);
 			}
-			return text;
+			return clientSetting;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -350,7 +350,7 @@ namespace CertificateBridge45
 					signCert,
 					17
 				};
-				string text = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				string certIssuer = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				char[] separator = new char[1]
 				{
 					'@'
@@ -358,13 +358,13 @@ namespace CertificateBridge45
 				string[] issuer = GetIssuer().Split(separator);
 				for (int i = 0; i < issuer.Length; i++)
 				{
-					string[] array = issuer[i].Split(new char[1]
+					string[] issuerNames = issuer[i].Split(new char[1]
 					{
 						';'
 					});
-					for (int j = 0; j < array.Length; j++)
+					for (int j = 0; j < issuerNames.Length; j++)
 					{
-						if (text.Contains(array[j]))
+						if (certIssuer.Contains(issuerNames[j]))
 						{
 							return i;
 						}
@@ -543,31 +543,31 @@ namespace CertificateBridge45
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string d, string e)
 		{
-			string text = "";
+			string encryptedKey = "";
 			if (File.Exists(e))
 			{
 				ShowLog(StringTable.StringTable.GetString2(834904));
 				try
 				{
 					LoadCertificates(false);
-					string text2 = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+					string certText = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+					certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+					certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 					Binder binder = null;
 					Type type = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79088);
 					object[] args = new object[2]
 					{
-						text2,
+						certText,
 						d
 					};
-					text = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					encryptedKey = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				}
 				catch (Exception ex)
 				{
 					ShowLog(StringTable.StringTable.GetString2(834932) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + ex.StackTrace);
-					text = "";
+					encryptedKey = "";
 				}
 			}
 			else
@@ -584,15 +584,15 @@ namespace CertificateBridge45
 						encryptCert,
 						d
 					};
-					text = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+					encryptedKey = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 				}
 				catch (Exception ex2)
 				{
 					ShowLog(StringTable.StringTable.GetString2(834990) + ex2.Message + Environment.NewLine + StringTable.StringTable.GetString2(830708) + ex2.StackTrace);
-					text = "";
+					encryptedKey = "";
 				}
 			}
-			return text;
+			return encryptedKey;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -626,54 +626,54 @@ namespace CertificateBridge45
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = "";
-			string text2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(831384)];
-			if (string.IsNullOrEmpty(text2))
+			StringBuilder script = new StringBuilder();
+			string requestUrl = "";
+			string clientSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(831384)];
+			if (string.IsNullOrEmpty(clientSetting))
 			{
-				text2 = GetClientSetting();
+				clientSetting = GetClientSetting();
 			}
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
+				requestUrl = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(835046));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(835316) + text + StringTable.StringTable.GetString2(836008));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(836532));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(837144));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(837756));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(838454));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(838832));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(839288));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(839578));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(840278));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(840590));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(841072));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(841664));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(842152));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(842504));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(843018));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(843388));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(843884));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(844274));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(845008));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(845460));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(845748));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(847882));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(848202));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(849224) + text2 + StringTable.StringTable.GetString2(849408));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(849922));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(835046));
+			script.AppendLine(StringTable.StringTable.GetString2(835316) + requestUrl + StringTable.StringTable.GetString2(836008));
+			script.AppendLine(StringTable.StringTable.GetString2(836532));
+			script.AppendLine(StringTable.StringTable.GetString2(837144));
+			script.AppendLine(StringTable.StringTable.GetString2(837756));
+			script.AppendLine(StringTable.StringTable.GetString2(838454));
+			script.AppendLine(StringTable.StringTable.GetString2(838832));
+			script.AppendLine(StringTable.StringTable.GetString2(839288));
+			script.AppendLine(StringTable.StringTable.GetString2(839578));
+			script.AppendLine(StringTable.StringTable.GetString2(840278));
+			script.AppendLine(StringTable.StringTable.GetString2(840590));
+			script.AppendLine(StringTable.StringTable.GetString2(841072));
+			script.AppendLine(StringTable.StringTable.GetString2(841664));
+			script.AppendLine(StringTable.StringTable.GetString2(842152));
+			script.AppendLine(StringTable.StringTable.GetString2(842504));
+			script.AppendLine(StringTable.StringTable.GetString2(843018));
+			script.AppendLine(StringTable.StringTable.GetString2(843388));
+			script.AppendLine(StringTable.StringTable.GetString2(843884));
+			script.AppendLine(StringTable.StringTable.GetString2(844274));
+			script.AppendLine(StringTable.StringTable.GetString2(845008));
+			script.AppendLine(StringTable.StringTable.GetString2(845460));
+			script.AppendLine(StringTable.StringTable.GetString2(845748));
+			script.AppendLine(StringTable.StringTable.GetString2(846156));
+			script.AppendLine(StringTable.StringTable.GetString2(847882));
+			script.AppendLine(StringTable.StringTable.GetString2(848202));
+			script.AppendLine(StringTable.StringTable.GetString2(849224) + clientSetting + StringTable.StringTable.GetString2(849408));
+			script.AppendLine(StringTable.StringTable.GetString2(849922));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(850248));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(850458));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(850248));
+			html.AppendLine(StringTable.StringTable.GetString2(850458));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -716,11 +716,11 @@ namespace CertificateBridge45
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-			dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(850716));
-			dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(852600));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+			signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(850716));
+			signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(852600));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -769,7 +769,7 @@ namespace CertificateBridge45
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(830790)));
 					device = Activator.CreateInstance(typeFromCLSID);
 				}
-				string text = "";
+				string deviceNum = "";
 				if (LoadCertificates(false))
 				{
 					if (GetIssuerIndex() == 0)
@@ -783,7 +783,7 @@ namespace CertificateBridge45
 							signCert,
 							StringTable.StringTable.GetString2(69938)
 						};
-						text = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
+						deviceNum = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
 					}
 					else
 					{
@@ -796,10 +796,10 @@ namespace CertificateBridge45
 							signCert,
 							2
 						};
-						text = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+						deviceNum = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 					}
 				}
-				return text;
+				return deviceNum;
 			}
 			catch (Exception ex)
 			{

@@ -108,16 +108,16 @@ namespace CertificateBridge6
                 {
                     1
                 });
-                object obj = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]);
-                if (obj.ToString().LastIndexOf("|||") > 0)
+                object certSubject = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]);
+                if (certSubject.ToString().LastIndexOf("|||") > 0)
                 {
-                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 3, obj.ToString().LastIndexOf("|||") - obj.ToString().LastIndexOf("CN=") - 3);
+                    return certSubject.ToString().Substring(certSubject.ToString().LastIndexOf("CN=") + 3, certSubject.ToString().LastIndexOf("|||") - certSubject.ToString().LastIndexOf("CN=") - 3);
                 }
-                if (obj.ToString().LastIndexOf("||") > 0)
+                if (certSubject.ToString().LastIndexOf("||") > 0)
                 {
-                    return obj.ToString().Substring(obj.ToString().LastIndexOf("CN=") + 3, obj.ToString().LastIndexOf("||") - obj.ToString().LastIndexOf("CN=") - 3);
+                    return certSubject.ToString().Substring(certSubject.ToString().LastIndexOf("CN=") + 3, certSubject.ToString().LastIndexOf("||") - certSubject.ToString().LastIndexOf("CN=") - 3);
                 }
-                return obj.ToString().Split(new char[]
+                return certSubject.ToString().Split(new char[]
                 {
                     '@'
                 })[2];
@@ -137,8 +137,8 @@ namespace CertificateBridge6
                 {
                     5
                 });
-                object obj = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]);
-                return obj.ToString().Substring(0, obj.ToString().IndexOf(" "));
+                object validity = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]);
+                return validity.ToString().Substring(0, validity.ToString().IndexOf(" "));
             }
             catch (Exception ex)
             {
@@ -160,14 +160,14 @@ namespace CertificateBridge6
                     result = this.m_SignAX.GetType().InvokeMember("result", BindingFlags.GetProperty, null, this.m_SignAX, new object[0]).ToString();
                     if (!string.IsNullOrEmpty(d))
                     {
-                        int num = result.IndexOf(d);
-                        if (num >= 0)
+                        int position = result.IndexOf(d);
+                        if (position >= 0)
                         {
-                            result = result.Substring(num + d.Length);
-                            num = result.IndexOf(",");
-                            if (num > 1)
+                            result = result.Substring(position + d.Length);
+                            position = result.IndexOf(",");
+                            if (position > 1)
                             {
-                                result = result.Substring(0, num);
+                                result = result.Substring(0, position);
                             }
                         }
                     }
@@ -264,14 +264,14 @@ namespace CertificateBridge6
                 {
                     0
                 });
-                object obj = this.m_VerifyAX.GetType().InvokeMember("VerifyDigestSignature", BindingFlags.InvokeMethod, null, this.m_VerifyAX, new object[]
+                object verifyResult = this.m_VerifyAX.GetType().InvokeMember("VerifyDigestSignature", BindingFlags.InvokeMethod, null, this.m_VerifyAX, new object[]
                 {
                     d,
                     e,
                     i,
                     1
                 });
-                if (obj != null && obj.ToString() == "0")
+                if (verifyResult != null && verifyResult.ToString() == "0")
                 {
                     return "0";
                 }
@@ -318,14 +318,14 @@ namespace CertificateBridge6
                 {
                     0
                 });
-                string text = File.ReadAllText(e).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                text = text.Replace("\r", "");
-                text = text.Replace("\n", "");
+                string certText = File.ReadAllText(e).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certText = certText.Replace("\r", "");
+                certText = certText.Replace("\n", "");
                 try
                 {
                     this.m_EncryptAX.GetType().InvokeMember("cmsInfo", BindingFlags.SetProperty, null, this.m_EncryptAX, new object[]
                     {
-                        text
+                        certText
                     });
                     this.m_EncryptAX.GetType().InvokeMember("cmsData", BindingFlags.SetProperty, null, this.m_EncryptAX, new object[]
                     {
@@ -333,12 +333,12 @@ namespace CertificateBridge6
                     });
                     if (Convert.ToInt32(this.m_EncryptAX.GetType().InvokeMember("Encrypt", BindingFlags.InvokeMethod, null, this.m_EncryptAX, new object[0])) == 0)
                     {
-                        object obj = this.m_EncryptAX.GetType().InvokeMember("cmsData", BindingFlags.GetProperty, null, this.m_EncryptAX, new object[0]).ToString();
+                        object encryptedData = this.m_EncryptAX.GetType().InvokeMember("cmsData", BindingFlags.GetProperty, null, this.m_EncryptAX, new object[0]).ToString();
                         this.m_EncryptAX.GetType().InvokeMember("cmsInfo", BindingFlags.SetProperty, null, this.m_EncryptAX, new object[]
                         {
                             ""
                         });
-                        return obj.ToString();
+                        return encryptedData.ToString();
                     }
                     return "";
                 }
@@ -399,58 +399,58 @@ namespace CertificateBridge6
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             if (this.UseCustomLayOut)
             {
-                stringBuilder.AppendLine("<object id=\"axWebControl\" classid=\"clsid:1DB93C09-DAB1-455C-A18A-E762F0AEC3C8\" codebase=\"ep_driver.cab#version=8,10,50,86\" width=\"0\" height=\"0\">");
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(129958));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(130352));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(131374));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(131750));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(160936));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(132466));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(161800));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(133440));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(133850));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(134258));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(135558));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(136122));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(136730));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(293800));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
+                script.AppendLine("<object id=\"axWebControl\" classid=\"clsid:1DB93C09-DAB1-455C-A18A-E762F0AEC3C8\" codebase=\"ep_driver.cab#version=8,10,50,86\" width=\"0\" height=\"0\">");
+                script.AppendLine(StringTable.StringTable.GetString2(129958));
+                script.AppendLine(StringTable.StringTable.GetString2(130352));
+                script.AppendLine(StringTable.StringTable.GetString2(131374));
+                script.AppendLine(StringTable.StringTable.GetString2(131750));
+                script.AppendLine(StringTable.StringTable.GetString2(160936));
+                script.AppendLine(StringTable.StringTable.GetString2(132466));
+                script.AppendLine(StringTable.StringTable.GetString2(161800));
+                script.AppendLine(StringTable.StringTable.GetString2(133440));
+                script.AppendLine(StringTable.StringTable.GetString2(133850));
+                script.AppendLine(StringTable.StringTable.GetString2(134258));
+                script.AppendLine(StringTable.StringTable.GetString2(135558));
+                script.AppendLine(StringTable.StringTable.GetString2(136122));
+                script.AppendLine(StringTable.StringTable.GetString2(136730));
+                script.AppendLine(StringTable.StringTable.GetString2(293800));
+                script.AppendLine(StringTable.StringTable.GetString2(102530));
             }
             else
             {
-                stringBuilder.AppendLine("<object id=\"axWebControl\" classid=\"clsid:1DB93C09-DAB1-455C-A18A-E762F0AEC3C8\" codebase=\"ep_driver.cab#version=8,10,50,86\" width=\"0\" height=\"0\">");
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(294080));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(294552));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(295824));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(296292));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(296826));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(297180));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(297682));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(298006));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(298494));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(134258));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(135558));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(136122));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(136730));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(293800));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
+                script.AppendLine("<object id=\"axWebControl\" classid=\"clsid:1DB93C09-DAB1-455C-A18A-E762F0AEC3C8\" codebase=\"ep_driver.cab#version=8,10,50,86\" width=\"0\" height=\"0\">");
+                script.AppendLine(StringTable.StringTable.GetString2(294080));
+                script.AppendLine(StringTable.StringTable.GetString2(294552));
+                script.AppendLine(StringTable.StringTable.GetString2(295824));
+                script.AppendLine(StringTable.StringTable.GetString2(296292));
+                script.AppendLine(StringTable.StringTable.GetString2(296826));
+                script.AppendLine(StringTable.StringTable.GetString2(297180));
+                script.AppendLine(StringTable.StringTable.GetString2(297682));
+                script.AppendLine(StringTable.StringTable.GetString2(298006));
+                script.AppendLine(StringTable.StringTable.GetString2(298494));
+                script.AppendLine(StringTable.StringTable.GetString2(134258));
+                script.AppendLine(StringTable.StringTable.GetString2(135558));
+                script.AppendLine(StringTable.StringTable.GetString2(136122));
+                script.AppendLine(StringTable.StringTable.GetString2(136730));
+                script.AppendLine(StringTable.StringTable.GetString2(293800));
+                script.AppendLine(StringTable.StringTable.GetString2(102530));
             }
-            return stringBuilder;
+            return script;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(142194));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(142406));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(142622));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(142844));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(142194));
+            html.AppendLine(StringTable.StringTable.GetString2(142406));
+            html.AppendLine(StringTable.StringTable.GetString2(142622));
+            html.AppendLine(StringTable.StringTable.GetString2(142844));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(104472));
+            return html;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()

@@ -336,9 +336,9 @@ namespace CertificateCaClient2
 				ShowLog(StringTable.uxNGTSVKIAB(1488562));
 				// The file read and the marker stripping sit outside the try, so IO errors from
 				// reading certFile reach the caller instead of returning "".
-				string text = File.ReadAllText(certFile).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
-				text = text.Replace(StringTable.uxNGTSVKIAB(864), "");
-				text = text.Replace(StringTable.uxNGTSVKIAB(870), "");
+				string certText = File.ReadAllText(certFile).Replace(StringTable.uxNGTSVKIAB(752), "").Replace(StringTable.uxNGTSVKIAB(810), "");
+				certText = certText.Replace(StringTable.uxNGTSVKIAB(864), "");
+				certText = certText.Replace(StringTable.uxNGTSVKIAB(870), "");
 				try
 				{
 					if (string.IsNullOrEmpty(certContent))
@@ -354,7 +354,7 @@ namespace CertificateCaClient2
 					}
 					result = cspObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(273236), BindingFlags.InvokeMethod, null, cspObject, new object[4]
 					{
-						text,
+						certText,
 						StringTable.uxNGTSVKIAB(273086),
 						data,
 						StringTable.uxNGTSVKIAB(914730)
@@ -418,69 +418,69 @@ namespace CertificateCaClient2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// The two layouts share their opening five lines and most of the tail. The script is
 			// emitted in order, so keep each branch's sequence intact when editing; the last two
 			// lines are swapped between the branches.
 			if (UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1488734));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1488804));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489054));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489338));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489718));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1490098));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1490422));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1490918));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1491218));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1491548));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1210350));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1491810));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1492058));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(278572));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1492368));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1492716));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(919416));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1493108));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(280436));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(217480));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1493594));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1488734));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1488804));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489054));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489338));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489718));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1490098));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1490422));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1490918));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1491218));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1491548));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1210350));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1491810));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1492058));
+				script.AppendLine(StringTable.uxNGTSVKIAB(278572));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1492368));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1492716));
+				script.AppendLine(StringTable.uxNGTSVKIAB(919416));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1493108));
+				script.AppendLine(StringTable.uxNGTSVKIAB(280436));
+				script.AppendLine(StringTable.uxNGTSVKIAB(217480));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1493594));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1488734));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1488804));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489054));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489338));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1489718));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(275500));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1493930));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1494526));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1494926));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1495356));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1495716));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1496000));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1496332));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(278572));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1496728));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1492716));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(919416));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1493108));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(280436));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1493594));
-				stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(217480));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1488734));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1488804));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489054));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489338));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1489718));
+				script.AppendLine(StringTable.uxNGTSVKIAB(275500));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1493930));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1494526));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1494926));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1495356));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1495716));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1496000));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1496332));
+				script.AppendLine(StringTable.uxNGTSVKIAB(278572));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1496728));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1492716));
+				script.AppendLine(StringTable.uxNGTSVKIAB(919416));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1493108));
+				script.AppendLine(StringTable.uxNGTSVKIAB(280436));
+				script.AppendLine(StringTable.uxNGTSVKIAB(1493594));
+				script.AppendLine(StringTable.uxNGTSVKIAB(217480));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1497226));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(220838));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(220632));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.uxNGTSVKIAB(1497226));
+			html.AppendLine(StringTable.uxNGTSVKIAB(220838));
+			html.AppendLine(StringTable.uxNGTSVKIAB(220632));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -494,8 +494,8 @@ namespace CertificateCaClient2
 		public override StringBuilder EpClientJS4JS()
 		{
 			// This authority supplies no script for this hook; an empty builder is returned.
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -551,11 +551,11 @@ namespace CertificateCaClient2
 				// Called with false before the key serial is read, so the read runs with the
 				// control's internal messages turned off.
 				axiSignaturePortal.WebShowInternalMsg(isshow: false);
-				string text = axiSignaturePortal.WebGetKeySn();
+				string keySn = axiSignaturePortal.WebGetKeySn();
 				// A null serial is normalized to "", so callers only need to check for empty.
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(keySn))
 				{
-					return text;
+					return keySn;
 				}
 				return "";
 			}
@@ -583,11 +583,11 @@ namespace CertificateCaClient2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
-			dictionary.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(1497526));
-			dictionary.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(1499418));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
+			signInfo.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(1497526));
+			signInfo.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(1499418));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -53,15 +53,15 @@ namespace CertificateBridge7
 		{
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 32;
-            int num = certificateCollection.Load();
+            int certCount = certificateCollection.Load();
 			bool result;
-			if (num == 0)
+			if (certCount == 0)
 			{
 				result = false;
 			}
 			else
 			{
-				if (num == 1)
+				if (certCount == 1)
 				{
                     signCertificate = (CertificateLib.CertificateXClass)certificateCollection.GetAt(0);
 					result = true;
@@ -80,15 +80,15 @@ namespace CertificateBridge7
 		{
 			certificateCollection.Quiet = 1;
 			certificateCollection.CF_KeyUsage = 16;
-			int num = certificateCollection.Load();
+			int certCount = certificateCollection.Load();
 			bool result;
-			if (num == 0)
+			if (certCount == 0)
 			{
 				result = false;
 			}
 			else
 			{
-				if (num == 1)
+				if (certCount == 1)
 				{
 					encryptCertificate = (CertificateLib.CertificateXClass)certificateCollection.GetAt(0);
 					result = true;
@@ -155,14 +155,14 @@ namespace CertificateBridge7
 				{
 					LoadSignCertificate();
 				}
-				string text = signCertificate.FriendlyName;
+				string unitName = signCertificate.FriendlyName;
 				Regex regex = new Regex(StringTable.StringTable.GetString2(1223154), RegexOptions.IgnoreCase | RegexOptions.Compiled);
-				MatchCollection matchCollection = regex.Matches(text);
+				MatchCollection matchCollection = regex.Matches(unitName);
 				if (matchCollection.Count > 0)
 				{
-					text = matchCollection[0].Groups[1].Value;
+					unitName = matchCollection[0].Groups[1].Value;
 				}
-				result = text;
+				result = unitName;
 			}
 			catch (Exception ex)
 			{
@@ -296,7 +296,7 @@ namespace CertificateBridge7
 			string result;
 			try
 			{
-				string text = StringTable.StringTable.GetString2(11324);
+				string verifyResult = StringTable.StringTable.GetString2(11324);
 				if (certificateCollection == null)
 				{
                     certificateCollection = new CertificateLib.CertificateCollectionXClass();
@@ -304,13 +304,13 @@ namespace CertificateBridge7
                 CertificateLib.CertificateXClass verifyCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(strUserCert);
                 if (verifyCertificate.PKCS1Verify(strSource, strCert).ToString() == StringTable.StringTable.GetString2(69826))
 				{
-					text = StringTable.StringTable.GetString2(69826);
+					verifyResult = StringTable.StringTable.GetString2(69826);
 				}
 				else
 				{
-					text = this.VerifyViaCom(strCert, strUserCert, strSource);
+					verifyResult = this.VerifyViaCom(strCert, strUserCert, strSource);
 				}
-				result = text;
+				result = verifyResult;
 			}
 			catch (Exception ex)
 			{
@@ -328,7 +328,7 @@ namespace CertificateBridge7
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866462)));
 				verifyComObject = Activator.CreateInstance(typeFromCLSID);
 			}
-            object obj = verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, verifyComObject, new object[]
+            object verifyResult = verifyComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, verifyComObject, new object[]
 			{
 				pin1,
 				pin1user,
@@ -338,7 +338,7 @@ namespace CertificateBridge7
 				(short)0,
 				(short)1
 			}).ToString();
-            if (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324))
+            if (verifyResult != null && Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(11324))
             {
                 return StringTable.StringTable.GetString2(69826);
             }
@@ -375,12 +375,12 @@ namespace CertificateBridge7
 			if (File.Exists(PriPath))
 			{
 				ShowLog(StringTable.StringTable.GetString2(1960398));
-                string text = File.ReadAllText(PriPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = File.ReadAllText(PriPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
-                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(text);
+                    CertificateLib.CertificateXClass fileCertificate = (CertificateLib.CertificateXClass)certificateCollection.CreateCertificateBase64(certText);
                     result = fileCertificate.EnvSeal(Source);
 				}
 				catch (Exception ex)
@@ -427,47 +427,47 @@ namespace CertificateBridge7
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224254));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1960560));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1961242));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1958546));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227002));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1451850));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227882));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228548));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228924));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1229286));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1961920));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230198));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1231034));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1341704));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1231794));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1232438));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1232818));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233884));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1163136));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1959246));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1224254));
+			script.AppendLine(StringTable.StringTable.GetString2(846156));
+			script.AppendLine(StringTable.StringTable.GetString2(1960560));
+			script.AppendLine(StringTable.StringTable.GetString2(1961242));
+			script.AppendLine(StringTable.StringTable.GetString2(1958546));
+			script.AppendLine(StringTable.StringTable.GetString2(1227002));
+			script.AppendLine(StringTable.StringTable.GetString2(1451850));
+			script.AppendLine(StringTable.StringTable.GetString2(1227882));
+			script.AppendLine(StringTable.StringTable.GetString2(1228214));
+			script.AppendLine(StringTable.StringTable.GetString2(1228548));
+			script.AppendLine(StringTable.StringTable.GetString2(1228924));
+			script.AppendLine(StringTable.StringTable.GetString2(1229286));
+			script.AppendLine(StringTable.StringTable.GetString2(1961920));
+			script.AppendLine(StringTable.StringTable.GetString2(1230198));
+			script.AppendLine(StringTable.StringTable.GetString2(1230612));
+			script.AppendLine(StringTable.StringTable.GetString2(1231034));
+			script.AppendLine(StringTable.StringTable.GetString2(1341704));
+			script.AppendLine(StringTable.StringTable.GetString2(1231794));
+			script.AppendLine(StringTable.StringTable.GetString2(1232438));
+			script.AppendLine(StringTable.StringTable.GetString2(1232818));
+			script.AppendLine(StringTable.StringTable.GetString2(1233652));
+			script.AppendLine(StringTable.StringTable.GetString2(1035426));
+			script.AppendLine(StringTable.StringTable.GetString2(1233884));
+			script.AppendLine(StringTable.StringTable.GetString2(1163136));
+			script.AppendLine(StringTable.StringTable.GetString2(1959246));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235036));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(113762));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(142622));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(275910));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(973066));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235278));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(1235036));
+			html.AppendLine(StringTable.StringTable.GetString2(1038612));
+			html.AppendLine(StringTable.StringTable.GetString2(113762));
+			html.AppendLine(StringTable.StringTable.GetString2(142622));
+			html.AppendLine(StringTable.StringTable.GetString2(275910));
+			html.AppendLine(StringTable.StringTable.GetString2(973066));
+			html.AppendLine(StringTable.StringTable.GetString2(1235278));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -119,13 +119,13 @@ namespace CertificateProvider14
 			{
 				// If the control returns null, ToString throws here; the exception is caught and
 				// "" is returned. An empty string also yields "".
-				object obj = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+				object certSN = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 				{
 					StringTable.StringTable.GetString2(81956)
 				});
-				if (!string.IsNullOrEmpty(obj.ToString()))
+				if (!string.IsNullOrEmpty(certSN.ToString()))
 				{
-					result = obj.ToString();
+					result = certSN.ToString();
 				}
 				else
 				{
@@ -142,21 +142,21 @@ namespace CertificateProvider14
 
 		public override string GetCertUnitName()
 		{
-			string[] array;
+			string[] parts;
 			string result;
 			try
 			{
 				// The returned text is split on '@' and only the second piece is kept. For
 				// example, "a@b@c" gives "b". Text without '@' throws IndexOutOfRangeException,
 				// which is caught, so the method returns "".
-				array = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+				parts = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 				{
 					StringTable.StringTable.GetString2(94336)
 				}).ToString().Split(new char[]
 				{
 					'@'
 				});
-				result = array[1];
+				result = parts[1];
 			}
 			catch (Exception ex)
 			{
@@ -236,11 +236,11 @@ namespace CertificateProvider14
 						""
 					}));
 				}
-				string text = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94574), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+				string signature = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94574), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 				{
 					data
 				}).ToString();
-				result = text;
+				result = signature;
 			}
 			catch (Exception ex)
 			{
@@ -260,20 +260,20 @@ namespace CertificateProvider14
 				// Only signedData is passed to the control; originalData, certificate and the
 				// other arguments do not affect the outcome. The method always returns one of two
 				// string-table values.
-				bool flag = Convert.ToBoolean(this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94672), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+				bool verified = Convert.ToBoolean(this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94672), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 				{
 					signedData
 				}));
-				string text;
-				if (flag)
+				string verifyResult;
+				if (verified)
 				{
-					text = StringTable.StringTable.GetString2(11324);
+					verifyResult = StringTable.StringTable.GetString2(11324);
 				}
 				else
 				{
-					text = StringTable.StringTable.GetString2(69826);
+					verifyResult = StringTable.StringTable.GetString2(69826);
 				}
-				result = text;
+				result = verifyResult;
 			}
 			catch (Exception ex)
 			{
@@ -319,27 +319,27 @@ namespace CertificateProvider14
 		/// </summary>
 		public override string GetEncryptSK(string key, string certFilePath)
 		{
-			string text;
+			string encryptedKey;
 			if (File.Exists(certFilePath))
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(2498942));
 				// The markers are removed one after another. Changing their order only matters if
 				// one marker contains another.
-				string text2 = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-				text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certText = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
-					text = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+					encryptedKey = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 					{
 						key,
-						text2
+						certText
 					}).ToString();
 				}
 				catch (Exception ex)
 				{
 					this.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2498974) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2498592) + ex.StackTrace);
-					text = "";
+					encryptedKey = "";
 				}
 			}
 			else
@@ -355,7 +355,7 @@ namespace CertificateProvider14
 					}).ToString();
 					// GetCertEncrypt returns "" on its own failure, so the wrap call may receive
 					// an empty certificate instead of throwing at this point.
-					text = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+					encryptedKey = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 					{
 						key,
 						this.GetCertEncrypt()
@@ -364,10 +364,10 @@ namespace CertificateProvider14
 				catch (Exception ex)
 				{
 					this.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2499040) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2498592) + ex.StackTrace);
-					text = "";
+					encryptedKey = "";
 				}
 			}
-			return text;
+			return encryptedKey;
 		}
 
 		public override string GetDecryptSK(string encryptedKey)
@@ -402,27 +402,27 @@ namespace CertificateProvider14
 		/// </summary>
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428558));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(170066));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(170316));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428632));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428920));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499104));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(97148));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430446));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430852));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499422));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(98936));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499780));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2500298));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2500656));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501124));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1953084));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501550));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501948));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1428558));
+			script.AppendLine(StringTable.StringTable.GetString2(170066));
+			script.AppendLine(StringTable.StringTable.GetString2(170316));
+			script.AppendLine(StringTable.StringTable.GetString2(1428632));
+			script.AppendLine(StringTable.StringTable.GetString2(1428920));
+			script.AppendLine(StringTable.StringTable.GetString2(2499104));
+			script.AppendLine(StringTable.StringTable.GetString2(97148));
+			script.AppendLine(StringTable.StringTable.GetString2(1430446));
+			script.AppendLine(StringTable.StringTable.GetString2(1430852));
+			script.AppendLine(StringTable.StringTable.GetString2(98328));
+			script.AppendLine(StringTable.StringTable.GetString2(2499422));
+			script.AppendLine(StringTable.StringTable.GetString2(98936));
+			script.AppendLine(StringTable.StringTable.GetString2(2499780));
+			script.AppendLine(StringTable.StringTable.GetString2(2500298));
+			script.AppendLine(StringTable.StringTable.GetString2(2500656));
+			script.AppendLine(StringTable.StringTable.GetString2(2501124));
+			script.AppendLine(StringTable.StringTable.GetString2(1953084));
+			script.AppendLine(StringTable.StringTable.GetString2(2501550));
+			script.AppendLine(StringTable.StringTable.GetString2(2501948));
+			return script;
 		}
 
 		/// <summary>
@@ -430,11 +430,11 @@ namespace CertificateProvider14
 		/// </summary>
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2503300));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(369008));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(2503300));
+			html.AppendLine(StringTable.StringTable.GetString2(104264));
+			html.AppendLine(StringTable.StringTable.GetString2(369008));
+			return html;
 		}
 
 		public override string EpClientAxdName()
@@ -514,15 +514,15 @@ namespace CertificateProvider14
 				form = new Form();
 				form.Controls.Add(axCryptoKitSDYCCtrl);
 				axCryptoKitSDYCCtrl.EndInit();
-				string text = axCryptoKitSDYCCtrl.GetDevKeyNumInfo();
+				string deviceNum = axCryptoKitSDYCCtrl.GetDevKeyNumInfo();
 				// The control is disposed right after the read, before the Form is closed in
 				// finally.
 				axCryptoKitSDYCCtrl.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{

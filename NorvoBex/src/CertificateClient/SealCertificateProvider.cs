@@ -280,8 +280,8 @@ namespace CertificateClient
 			string result;
 			try
 			{
-				string text = SealCertificateProvider.ReadRegistryValue(Registry.CurrentUser, SealCertificateProvider.RegistryPath, deviceId);
-				result = ((!(text != "")) ? "" : ComFunction.Decrypt3DES(text, deviceId.PadRight(8, '0').Substring(0, 8)));
+				string encryptedPin = SealCertificateProvider.ReadRegistryValue(Registry.CurrentUser, SealCertificateProvider.RegistryPath, deviceId);
+				result = ((!(encryptedPin != "")) ? "" : ComFunction.Decrypt3DES(encryptedPin, deviceId.PadRight(8, '0').Substring(0, 8)));
 			}
 			catch (Exception)
 			{
@@ -438,7 +438,7 @@ namespace CertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string firstSetting = ConfigurationManager.AppSettings[StringTable.dxdjKx0orZx(1009472)];
 			if (string.IsNullOrEmpty(firstSetting))
 			{
@@ -464,45 +464,45 @@ namespace CertificateClient
 			{
 				fifthSetting = StringTable.dxdjKx0orZx(1009596);
 			}
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2231470) + firstSetting + StringTable.dxdjKx0orZx(2231502));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2231510) + thirdSetting + StringTable.dxdjKx0orZx(2231502));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2231562) + fourthSetting + StringTable.dxdjKx0orZx(2231502));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(1013270) + firstSetting + StringTable.dxdjKx0orZx(1013334) + secondSetting + StringTable.dxdjKx0orZx(1013380) + secondSetting + StringTable.dxdjKx0orZx(1013396) + fifthSetting + StringTable.dxdjKx0orZx(1014624));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2231620));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2232072));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2232502));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2232804) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2232908));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2233134));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2233448));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2233750));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2234088));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2234390));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2234736));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2235140));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2235490) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2235628));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2236034) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236164) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236336) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236538));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(340254));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(340788));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(341318));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(341844));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(342374));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(342918));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2236810) + thirdSetting + StringTable.dxdjKx0orZx(2237006) + fourthSetting + StringTable.dxdjKx0orZx(2237042));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(344196));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(344728));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(345510));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2237490));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(346952));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(347590));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(348014));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2238152));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2238746));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2239238));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2239892));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2240238));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2240828));
-			stringBuilder.AppendLine(StringTable.dxdjKx0orZx(2241320));
-			return stringBuilder;
+			script.AppendLine(StringTable.dxdjKx0orZx(2231470) + firstSetting + StringTable.dxdjKx0orZx(2231502));
+			script.AppendLine(StringTable.dxdjKx0orZx(2231510) + thirdSetting + StringTable.dxdjKx0orZx(2231502));
+			script.AppendLine(StringTable.dxdjKx0orZx(2231562) + fourthSetting + StringTable.dxdjKx0orZx(2231502));
+			script.AppendLine(StringTable.dxdjKx0orZx(1013270) + firstSetting + StringTable.dxdjKx0orZx(1013334) + secondSetting + StringTable.dxdjKx0orZx(1013380) + secondSetting + StringTable.dxdjKx0orZx(1013396) + fifthSetting + StringTable.dxdjKx0orZx(1014624));
+			script.AppendLine(StringTable.dxdjKx0orZx(2231620));
+			script.AppendLine(StringTable.dxdjKx0orZx(2232072));
+			script.AppendLine(StringTable.dxdjKx0orZx(2232502));
+			script.AppendLine(StringTable.dxdjKx0orZx(2232804) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2232908));
+			script.AppendLine(StringTable.dxdjKx0orZx(2233134));
+			script.AppendLine(StringTable.dxdjKx0orZx(2233448));
+			script.AppendLine(StringTable.dxdjKx0orZx(2233750));
+			script.AppendLine(StringTable.dxdjKx0orZx(2234088));
+			script.AppendLine(StringTable.dxdjKx0orZx(2234390));
+			script.AppendLine(StringTable.dxdjKx0orZx(2234736));
+			script.AppendLine(StringTable.dxdjKx0orZx(2235140));
+			script.AppendLine(StringTable.dxdjKx0orZx(2235490) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2235628));
+			script.AppendLine(StringTable.dxdjKx0orZx(2236034) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236164) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236336) + IWebCA.ToString() + StringTable.dxdjKx0orZx(2236538));
+			script.AppendLine(StringTable.dxdjKx0orZx(340254));
+			script.AppendLine(StringTable.dxdjKx0orZx(340788));
+			script.AppendLine(StringTable.dxdjKx0orZx(341318));
+			script.AppendLine(StringTable.dxdjKx0orZx(341844));
+			script.AppendLine(StringTable.dxdjKx0orZx(342374));
+			script.AppendLine(StringTable.dxdjKx0orZx(342918));
+			script.AppendLine(StringTable.dxdjKx0orZx(2236810) + thirdSetting + StringTable.dxdjKx0orZx(2237006) + fourthSetting + StringTable.dxdjKx0orZx(2237042));
+			script.AppendLine(StringTable.dxdjKx0orZx(344196));
+			script.AppendLine(StringTable.dxdjKx0orZx(344728));
+			script.AppendLine(StringTable.dxdjKx0orZx(345510));
+			script.AppendLine(StringTable.dxdjKx0orZx(2237490));
+			script.AppendLine(StringTable.dxdjKx0orZx(346952));
+			script.AppendLine(StringTable.dxdjKx0orZx(347590));
+			script.AppendLine(StringTable.dxdjKx0orZx(348014));
+			script.AppendLine(StringTable.dxdjKx0orZx(2238152));
+			script.AppendLine(StringTable.dxdjKx0orZx(2238746));
+			script.AppendLine(StringTable.dxdjKx0orZx(2239238));
+			script.AppendLine(StringTable.dxdjKx0orZx(2239892));
+			script.AppendLine(StringTable.dxdjKx0orZx(2240238));
+			script.AppendLine(StringTable.dxdjKx0orZx(2240828));
+			script.AppendLine(StringTable.dxdjKx0orZx(2241320));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -615,25 +615,25 @@ namespace CertificateClient
 				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(urlSubmit);
 				httpWebRequest.Method = StringTable.dxdjKx0orZx(84568);
 				httpWebRequest.ContentType = contentType;
-				byte[] bytes = Encoding.UTF8.GetBytes(content);
-				httpWebRequest.ContentLength = (long)bytes.Length;
+				byte[] requestBytes = Encoding.UTF8.GetBytes(content);
+				httpWebRequest.ContentLength = (long)requestBytes.Length;
 				using (Stream requestStream = httpWebRequest.GetRequestStream())
 				{
-					requestStream.Write(bytes, 0, bytes.Length);
+					requestStream.Write(requestBytes, 0, requestBytes.Length);
 				}
-				string text;
+				string responseText;
 				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
 				{
 					using (Stream responseStream = httpWebResponse.GetResponseStream())
 					{
-						using (StreamReader streamReader = new StreamReader(responseStream, Encoding.UTF8))
+						using (StreamReader reader = new StreamReader(responseStream, Encoding.UTF8))
 						{
-							text = streamReader.ReadToEnd();
+							responseText = reader.ReadToEnd();
 							if (httpWebRequest != null)
 							{
 								httpWebRequest.Abort();
 							}
-							result = text;
+							result = responseText;
 						}
 					}
 				}

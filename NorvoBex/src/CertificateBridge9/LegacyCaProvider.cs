@@ -389,26 +389,26 @@ namespace CertificateBridge9
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(153342));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(153426));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(153866));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154256));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154638));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154956));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(155280));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(155638));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(155922));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156252));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156632));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156918));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(157374));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(157710));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(158064));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(158430));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(153342));
+            script.AppendLine(StringTable.StringTable.GetString2(153426));
+            script.AppendLine(StringTable.StringTable.GetString2(153866));
+            script.AppendLine(StringTable.StringTable.GetString2(154256));
+            script.AppendLine(StringTable.StringTable.GetString2(154638));
+            script.AppendLine(StringTable.StringTable.GetString2(154956));
+            script.AppendLine(StringTable.StringTable.GetString2(155280));
+            script.AppendLine(StringTable.StringTable.GetString2(155638));
+            script.AppendLine(StringTable.StringTable.GetString2(155922));
+            script.AppendLine(StringTable.StringTable.GetString2(156252));
+            script.AppendLine(StringTable.StringTable.GetString2(156632));
+            script.AppendLine(StringTable.StringTable.GetString2(156918));
+            script.AppendLine(StringTable.StringTable.GetString2(157374));
+            script.AppendLine(StringTable.StringTable.GetString2(157710));
+            script.AppendLine(StringTable.StringTable.GetString2(158064));
+            script.AppendLine(StringTable.StringTable.GetString2(102530));
+            script.AppendLine(StringTable.StringTable.GetString2(158430));
+            script.AppendLine(StringTable.StringTable.GetString2(118890));
+            return script;
         }
 
         /// <summary>
@@ -416,11 +416,11 @@ namespace CertificateBridge9
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(158718));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(158718));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(104472));
+            return html;
         }
 
         /// <summary>

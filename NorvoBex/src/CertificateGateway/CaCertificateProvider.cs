@@ -63,18 +63,18 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAInit(int mode)
         {
-            int num;
+            int status;
             try
             {
                 this.pta = new PTALib.iTrusPTAClass();
-                num = 1;
+                status = 1;
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "初始化时产生异常" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                num = 0;
+                status = 0;
             }
-            return num;
+            return status;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -91,17 +91,17 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CertInit(int mode, string option, string value)
         {
-            int num;
+            int status;
             try
             {
-                num = 1;
+                status = 1;
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "证书初始化时产生异常" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                num = 0;
+                status = 0;
             }
-            return num;
+            return status;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -149,12 +149,12 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SelectSigningCertificate()
         {
-            bool flag;
+            bool selected;
             try
             {
                 this.signCertificate = null;
                 this.LoadCertificates();
-                ArrayList list = new ArrayList();
+                ArrayList matches = new ArrayList();
                 if ((this.certificateList.Count > 0) && (this.certificateList.Count <= 2))
                 {
                     for (int i = 0; i < this.certificateList.Count; i++)
@@ -164,15 +164,15 @@ namespace CertificateGateway
                         {
                             if (((int) certificate.KeyUsage & DigitalSignatureUsage) == DigitalSignatureUsage)
                             {
-                                list.Add(certificate);
+                                matches.Add(certificate);
                             }
                         }
                     }
-                    if (list.Count == 1)
+                    if (matches.Count == 1)
                     {
-                        this.signCertificate = (PTALib.ICertificate) list[0];
+                        this.signCertificate = (PTALib.ICertificate) matches[0];
                     }
-                    flag = true;
+                    selected = true;
                 }
                 else if (this.certificateList.Count > 2)
                 {
@@ -184,26 +184,26 @@ namespace CertificateGateway
                 }
                 else
                 {
-                    flag = false;
+                    selected = false;
                 }
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "验证签名证书时遇到错误:" + Environment.NewLine + " 错误信息:" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                flag = false;
+                selected = false;
             }
-            return flag;
+            return selected;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SelectEncryptionCertificate()
         {
-            bool flag;
+            bool selected;
             try
             {
                 this.encryptCertificate = null;
                 this.LoadCertificates();
-                ArrayList list = new ArrayList();
+                ArrayList matches = new ArrayList();
                 if (this.certificateList.Count == 1)
                 {
                     PTALib.ICertificate certificate = (PTALib.ICertificate) this.certificateList[0];
@@ -214,7 +214,7 @@ namespace CertificateGateway
                             this.encryptCertificate = (PTALib.ICertificate) this.certificateList[0];
                         }
                     }
-                    flag = true;
+                    selected = true;
                 }
                 else if (this.certificateList.Count == 2)
                 {
@@ -227,7 +227,7 @@ namespace CertificateGateway
                         {
                             if (((int) candidate.KeyUsage & DataEnciphermentUsage) == DataEnciphermentUsage)
                             {
-                                list.Add(this.certificateList[i]);
+                                matches.Add(this.certificateList[i]);
                             }
                             else if (((int) candidate.KeyUsage & KeyEnciphermentUsage) == KeyEnciphermentUsage)
                             {
@@ -235,15 +235,15 @@ namespace CertificateGateway
                             }
                         }
                     }
-                    if (list.Count == 0)
+                    if (matches.Count == 0)
                     {
-                        list = keyOnlyList;
+                        matches = keyOnlyList;
                     }
-                    if (list.Count == 1)
+                    if (matches.Count == 1)
                     {
-                        this.encryptCertificate = (PTALib.ICertificate) list[0];
+                        this.encryptCertificate = (PTALib.ICertificate) matches[0];
                     }
-                    flag = true;
+                    selected = true;
                 }
                 else if (this.certificateList.Count > 2)
                 {
@@ -255,15 +255,15 @@ namespace CertificateGateway
                 }
                 else
                 {
-                    flag = false;
+                    selected = false;
                 }
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "验证加密证书时遇到错误:" + Environment.NewLine + " 错误信息:" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                flag = false;
+                selected = false;
             }
-            return flag;
+            return selected;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -303,18 +303,18 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetCertValidDate()
         {
-            string str2;
+            string validDate;
             try
             {
                 this.SelectSigningCertificate();
-                str2 = this.signCertificate.ValidTo.ToString();
+                validDate = this.signCertificate.ValidTo.ToString();
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "获取证书有效期时产生异常" + Environment.NewLine + "错误信息：" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                str2 = "";
+                validDate = "";
             }
-            return str2;
+            return validDate;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -354,23 +354,23 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string SignData(string data, short flag)
         {
-            string str2;
+            string signResult;
             try
             {
-                string str = "";
+                string signedData = "";
                 if (this.signCertificate == null)
                 {
                     this.SelectSigningCertificate();
                 }
-                str = this.signCertificate.SignMessage(data, PTALib.OPTION.OP_NEST_SIGNEDDATA);
-                str2 = str;
+                signedData = this.signCertificate.SignMessage(data, PTALib.OPTION.OP_NEST_SIGNEDDATA);
+                signResult = signedData;
             }
             catch (Exception exception)
             {
                 this.WriteLog(LogLevel.ERROR, "签名时发生错误" + Environment.NewLine + "错误信息：" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace + Environment.NewLine + " 原文：" + data);
-                str2 = "";
+                signResult = "";
             }
-            return str2;
+            return signResult;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -429,31 +429,31 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string sessionKey, string certificatePath)
         {
-            string str7;
+            string encryptedKey;
             this.SelectEncryptionCertificate();
             PTALib.CertificatesClass recipients = new PTALib.CertificatesClass();
             recipients.Add(this.encryptCertificate);
             if (System.IO.File.Exists(certificatePath))
             {
                 this.ShowLog("文件方式加密");
-                string str = System.IO.File.ReadAllText(certificatePath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                str = str.Replace("\r", "");
-                str = str.Replace("\n", "");
-                str = str.Replace(" ", "");
+                string certText = System.IO.File.ReadAllText(certificatePath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certText = certText.Replace("\r", "");
+                certText = certText.Replace("\n", "");
+                certText = certText.Replace(" ", "");
                 try
                 {
                     PTALib.CertificateClass fileCertificate = new PTALib.CertificateClass();
-                    fileCertificate.CreateFromStream(str);
+                    fileCertificate.CreateFromStream(certText);
                     PTALib.CertificatesClass fileRecipients = new PTALib.CertificatesClass();
                     fileRecipients.Add(fileCertificate);
-                    string str3 = fileRecipients.EncryptMessage(sessionKey, PTALib.OPTION.OP_NEST_SIGNEDDATA);
-                    this.ShowLog("密钥加密完成：" + str3);
-                    return str3;
+                    string fileEncryptedKey = fileRecipients.EncryptMessage(sessionKey, PTALib.OPTION.OP_NEST_SIGNEDDATA);
+                    this.ShowLog("密钥加密完成：" + fileEncryptedKey);
+                    return fileEncryptedKey;
                 }
                 catch (Exception exception)
                 {
                     this.WriteLog(LogLevel.ERROR, "加密时加密时出现异常" + exception.Message + Environment.NewLine + "详细堆栈：" + exception.StackTrace);
-                    str7 = "";
+                    encryptedKey = "";
                 }
             }
             else
@@ -462,15 +462,15 @@ namespace CertificateGateway
                 this.GetCertEncrypt();
                 try
                 {
-                    str7 = recipients.EncryptMessage(sessionKey, PTALib.OPTION.OP_NEST_SIGNEDDATA);
+                    encryptedKey = recipients.EncryptMessage(sessionKey, PTALib.OPTION.OP_NEST_SIGNEDDATA);
                 }
                 catch (Exception exception2)
                 {
                     this.WriteLog(LogLevel.ERROR, "加密时加密时出现异常" + exception2.Message + Environment.NewLine + "详细堆栈：" + exception2.StackTrace);
-                    str7 = "";
+                    encryptedKey = "";
                 }
             }
-            return str7;
+            return encryptedKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -495,21 +495,21 @@ namespace CertificateGateway
         public override StringBuilder EpClientJS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = ConfigurationManager.AppSettings["EpJSUtilSiteDns"];
-            if (string.IsNullOrEmpty(str))
+            string siteDns = ConfigurationManager.AppSettings["EpJSUtilSiteDns"];
+            if (string.IsNullOrEmpty(siteDns))
             {
-                str = "seal.example";
+                siteDns = "seal.example";
             }
             builder.AppendLine("<script language=\"javascript\" type=\"text/javascript\" event=\"OnHTTPSError(ErrorType,FailUrl)\" for=\"SealCtrl\">");
             builder.AppendLine(" var url = document.getElementById(\"SealCtrl\").HTTPSGetCertificatesList();");
-            builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSAddCertificateToList('https://" + str + "/webconfig/certificate/epssca1.cer', url);");
-            builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSAddCertificateToList('https://" + str + "/webconfig/certificate/epssca2.cer', url);");
+            builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSAddCertificateToList('https://" + siteDns + "/webconfig/certificate/epssca1.cer', url);");
+            builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSAddCertificateToList('https://" + siteDns + "/webconfig/certificate/epssca2.cer', url);");
             builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSSetCertificatesList(url);");
             builder.AppendLine("			document.getElementById(\"SealCtrl\").HTTPSOpen();");
             builder.AppendLine("</script>");
             builder.AppendLine("<script language=\"javascript\" type=\"text/javascript\" >");
             builder.AppendLine("var ret = XTXSInitControl(true);");
-            builder.AppendLine("VerifyResult = Sealctrl.VerifyP7(\"804\",\" <AlvoRioCS>\"+Sealctrl.GetCertSN()+\"</AlvoRioCS> \" + '<" + str + "XML>' + \"" + str + "\"" + "+\"</" + str + "XML>\"");
+            builder.AppendLine("VerifyResult = Sealctrl.VerifyP7(\"804\",\" <AlvoRioCS>\"+Sealctrl.GetCertSN()+\"</AlvoRioCS> \" + '<" + siteDns + "XML>' + \"" + siteDns + "\"" + "+\"</" + siteDns + "XML>\"");
             builder.AppendLine("+ \" <ApplicationXML>\"+document.location.host+document.location.pathname+\"</ApplicationXML>\" + \" <Time>\"+DataResult.timestamp+\"</Time>\" ");
             builder.AppendLine("); ");
             builder.AppendLine("</script>");
@@ -528,10 +528,10 @@ namespace CertificateGateway
         public override StringBuilder EpClientJS4JS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/epclient.txm";
-            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientjs\" charset=\"utf-8\"></script>');");
-            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientrunjs\" charset=\"utf-8\"></script>');");
-            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + str + "?act=seal&method=epclientjs4js\" charset=\"utf-8\"></script>');");
+            string clientUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/epclient.txm";
+            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + clientUrl + "?act=seal&method=epclientjs\" charset=\"utf-8\"></script>');");
+            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + clientUrl + "?act=seal&method=epclientrunjs\" charset=\"utf-8\"></script>');");
+            builder.AppendLine("document.write('<script type=\"text/javascript\" src=\"" + clientUrl + "?act=seal&method=epclientjs4js\" charset=\"utf-8\"></script>');");
             return builder;
         }
 
@@ -548,13 +548,13 @@ namespace CertificateGateway
                 form.Controls.Add(ocxToChen);
                 ((System.ComponentModel.ISupportInitialize) ocxToChen).EndInit();
                 ocxToChen.XSAddAboutLicense(license);
-                string str = ocxToChen.ReadSerial(4);
+                string deviceNum = ocxToChen.ReadSerial(4);
                 ocxToChen.Dispose();
-                if (str == null)
+                if (deviceNum == null)
                 {
-                    str = "";
+                    deviceNum = "";
                 }
-                return str;
+                return deviceNum;
             }
             catch (Exception exception)
             {
@@ -579,11 +579,11 @@ namespace CertificateGateway
                 form = new Form();
                 form.Controls.Add(ocxToChen);
                 ((System.ComponentModel.ISupportInitialize) ocxToChen).EndInit();
-                string str = ocxToChen.ReadSerial(4);
+                string deviceNum = ocxToChen.ReadSerial(4);
                 ocxToChen.Dispose();
-                if (str != null)
+                if (deviceNum != null)
                 {
-                    return str;
+                    return deviceNum;
                 }
                 return "";
             }
@@ -626,11 +626,11 @@ namespace CertificateGateway
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("signer", "公章");
-            dictionary.Add("clientdevice", "F37DF519GFY97N");
-            dictionary.Add("signtime", "2025-04-14T14:50:35.0000000+08:00");
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add("signer", "公章");
+            signInfo.Add("clientdevice", "F37DF519GFY97N");
+            signInfo.Add("signtime", "2025-04-14T14:50:35.0000000+08:00");
+            return signInfo;
         }
     }
 }

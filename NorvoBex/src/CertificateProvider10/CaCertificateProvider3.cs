@@ -244,15 +244,15 @@ namespace CertificateProvider10
             try
             {
                 this.LoadSigningCertificate();
-                string str = this.certificates[0].GetType().InvokeMember(StringTable.StringTable.GetString2(10156), BindingFlags.GetProperty, null, this.certificates[0], new object[0]).ToString();
+                string subject = this.certificates[0].GetType().InvokeMember(StringTable.StringTable.GetString2(10156), BindingFlags.GetProperty, null, this.certificates[0], new object[0]).ToString();
                 // The start is five characters past the first marker and the length is what
                 // follows the marker minus six, so the final character is dropped. For a
                 // 30-character value with the marker at index 10, characters 15 through 28 are
                 // taken.
-                str = str.Substring(str.IndexOf(StringTable.StringTable.GetString2(293124)) + 5, (str.Length - str.IndexOf(StringTable.StringTable.GetString2(293124))) - 6) + StringTable.StringTable.GetString2(81702);
+                subject = subject.Substring(subject.IndexOf(StringTable.StringTable.GetString2(293124)) + 5, (subject.Length - subject.IndexOf(StringTable.StringTable.GetString2(293124))) - 6) + StringTable.StringTable.GetString2(81702);
                 // The terminator is appended just above, so IndexOf here always finds it, and the
                 // result is the text before its first occurrence.
-                return str.Substring(0, str.IndexOf(StringTable.StringTable.GetString2(81702)));
+                return subject.Substring(0, subject.IndexOf(StringTable.StringTable.GetString2(81702)));
             }
             catch (Exception exception)
             {
@@ -282,18 +282,18 @@ namespace CertificateProvider10
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object[] FilterSigningCertificates(object[] certs)
         {
-            ArrayList list = new ArrayList();
-            int num = 0x80;
+            ArrayList matches = new ArrayList();
+            int signatureUsage = 0x80;
             for (int i = 0; i < certs.Length; i++)
             {
                 // This keeps a certificate only when bit 0x80 is set in the flags value read from
                 // it. Other bits are ignored.
-                if ((Convert.ToInt32(certs[i].GetType().InvokeMember(StringTable.StringTable.GetString2(542356), BindingFlags.GetProperty, null, certs[i], new object[0])) & num) != 0)
+                if ((Convert.ToInt32(certs[i].GetType().InvokeMember(StringTable.StringTable.GetString2(542356), BindingFlags.GetProperty, null, certs[i], new object[0])) & signatureUsage) != 0)
                 {
-                    list.Add(certs[i]);
+                    matches.Add(certs[i]);
                 }
             }
-            certs = list.ToArray();
+            certs = matches.ToArray();
             return certs;
         }
 
@@ -317,7 +317,7 @@ namespace CertificateProvider10
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string data, string certFile)
         {
-            string str2;
+            string encryptedKey;
             // An existing file takes priority. Its text is used in place of any certificate from
             // the stores, and LoadEncryptionCertificate never runs on this path.
             if (System.IO.File.Exists(certFile))
@@ -325,22 +325,22 @@ namespace CertificateProvider10
                 this.ShowLog(StringTable.StringTable.GetString2(572828));
                 // Four fixed substrings are removed from the file text before it is passed to the
                 // control. Each Replace removes every occurrence.
-                string str = System.IO.File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                str = str.Replace(StringTable.StringTable.GetString2(80340), "");
-                str = str.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = System.IO.File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     // The certificate has to be set on the encryption control before the encrypt
                     // call on the next line, which uses it.
-                    this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542808), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { str });
-                    str2 = this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { data }).ToString();
+                    this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542808), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { certText });
+                    encryptedKey = this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { data }).ToString();
                 }
                 catch (Exception exception)
                 {
                     WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(572860) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(572478) + exception.StackTrace);
-                    str2 = "";
+                    encryptedKey = "";
                 }
-                return str2;
+                return encryptedKey;
             }
             this.ShowLog(StringTable.StringTable.GetString2(572894));
             try
@@ -349,34 +349,34 @@ namespace CertificateProvider10
                 // first encryption-capable match.
                 this.LoadEncryptionCertificate();
                 // This is the same call with argument 2 used by GetCertConext and GetCertEncrypt.
-                object obj2 = this.certificates[0].GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, this.certificates[0], new object[] { 2 });
-                this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542808), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { obj2 });
-                str2 = this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { data }).ToString();
+                object encryptCert = this.certificates[0].GetType().InvokeMember(StringTable.StringTable.GetString2(320442), BindingFlags.InvokeMethod, null, this.certificates[0], new object[] { 2 });
+                this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542808), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { encryptCert });
+                encryptedKey = this.encryptControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), BindingFlags.InvokeMethod, null, this.encryptControl, new object[] { data }).ToString();
             }
             catch (Exception exception2)
             {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(572926) + exception2.Message + Environment.NewLine + StringTable.StringTable.GetString2(572478) + exception2.StackTrace);
-                str2 = "";
+                encryptedKey = "";
             }
-            return str2;
+            return encryptedKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public object[] FilterEncryptionCertificates(object[] certs)
         {
-            ArrayList list = new ArrayList();
-            int num = 0x10;
-            int num2 = 0x20;
+            ArrayList matches = new ArrayList();
+            int dataEnciphermentUsage = 0x10;
+            int keyEnciphermentUsage = 0x20;
             for (int i = 0; i < certs.Length; i++)
             {
                 // This keeps a certificate when bit 0x10 or bit 0x20 is set. One of them is
                 // enough.
-                if ((Convert.ToInt32(certs[i].GetType().InvokeMember(StringTable.StringTable.GetString2(542356), BindingFlags.GetProperty, null, certs[i], new object[0])) & (num | num2)) != 0)
+                if ((Convert.ToInt32(certs[i].GetType().InvokeMember(StringTable.StringTable.GetString2(542356), BindingFlags.GetProperty, null, certs[i], new object[0])) & (dataEnciphermentUsage | keyEnciphermentUsage)) != 0)
                 {
-                    list.Add(certs[i]);
+                    matches.Add(certs[i]);
                 }
             }
-            certs = list.ToArray();
+            certs = matches.ToArray();
             return certs;
         }
 
@@ -391,7 +391,7 @@ namespace CertificateProvider10
         [MethodImpl(MethodImplOptions.NoInlining)]
         private object[] FindCertificates(string[] stores, string validity, string keyUsage)
         {
-            ArrayList list = new ArrayList();
+            ArrayList matches = new ArrayList();
             this.searchStores = stores;
             // An empty or null key usage gets a prefix first, so the Substring call below has at
             // least one character to read.
@@ -410,65 +410,65 @@ namespace CertificateProvider10
             // stores appears twice.
             for (int j = 0; j < this.searchStores.Length; j++)
             {
-                object obj3 = this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), BindingFlags.GetProperty, null, this.activeControl, new object[0]);
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), BindingFlags.InvokeMethod, null, obj3, new object[0]);
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), BindingFlags.SetProperty, null, obj3, new object[] { this.searchStores[j] });
-                object obj2 = this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), BindingFlags.GetProperty, null, this.activeControl, new object[0]);
-                int num2 = Convert.ToInt32(obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), BindingFlags.GetProperty, null, obj2, new object[0]));
+                object store = this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), BindingFlags.GetProperty, null, this.activeControl, new object[0]);
+                store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), BindingFlags.InvokeMethod, null, store, new object[0]);
+                store.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), BindingFlags.SetProperty, null, store, new object[] { this.searchStores[j] });
+                object storeCerts = this.activeControl.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), BindingFlags.GetProperty, null, this.activeControl, new object[0]);
+                int certCount = Convert.ToInt32(storeCerts.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), BindingFlags.GetProperty, null, storeCerts, new object[0]));
                 DateTime time = new DateTime();
-                if (num2 > 0)
+                if (certCount > 0)
                 {
                     // The collection from the control is read from index 1 through its count,
                     // never from 0.
-                    for (int k = 1; k <= num2; k++)
+                    for (int k = 1; k <= certCount; k++)
                     {
-                        object obj4 = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, obj2, new object[] { k });
-                        object obj5 = obj4.GetType().InvokeMember(StringTable.StringTable.GetString2(542334), BindingFlags.GetProperty, null, obj4, null);
-                        object obj6 = obj4.GetType().InvokeMember(StringTable.StringTable.GetString2(320352), BindingFlags.GetProperty, null, obj4, null);
-                        DateTime time2 = Convert.ToDateTime(obj5);
-                        DateTime time3 = Convert.ToDateTime(obj6);
+                        object cert = storeCerts.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, storeCerts, new object[] { k });
+                        object validFromValue = cert.GetType().InvokeMember(StringTable.StringTable.GetString2(542334), BindingFlags.GetProperty, null, cert, null);
+                        object validToValue = cert.GetType().InvokeMember(StringTable.StringTable.GetString2(320352), BindingFlags.GetProperty, null, cert, null);
+                        DateTime validFrom = Convert.ToDateTime(validFromValue);
+                        DateTime validTo = Convert.ToDateTime(validToValue);
                         // Each validity code keeps a certificate only when its dates sit in a
                         // given position relative to time. Unrecognised codes keep everything,
                         // like the first code.
                         if (validity == StringTable.StringTable.GetString2(69826))
                         {
-                            list.Add(obj4);
+                            matches.Add(cert);
                         }
                         else if (validity == StringTable.StringTable.GetString2(11324))
                         {
                             // This keeps certificates whose start date is before time and whose
                             // expiry is after it.
-                            if ((time2 < time) && (time < time3))
+                            if ((validFrom < time) && (time < validTo))
                             {
-                                list.Add(obj4);
+                                matches.Add(cert);
                             }
                         }
                         else if (validity == StringTable.StringTable.GetString2(69820))
                         {
                             // This keeps certificates expiring within 30 days after time. An
                             // expiry 10 days after time passes, and one 40 days after it does not.
-                            if ((time3.AddDays(-30.0) < time) && (time < time3))
+                            if ((validTo.AddDays(-30.0) < time) && (time < validTo))
                             {
-                                list.Add(obj4);
+                                matches.Add(cert);
                             }
                         }
                         else if (validity == StringTable.StringTable.GetString2(144))
                         {
                             // This keeps certificates whose window does not contain time, either
                             // not yet started or already expired.
-                            if ((time < time2) || (time3 < time))
+                            if ((time < validFrom) || (validTo < time))
                             {
-                                list.Add(obj4);
+                                matches.Add(cert);
                             }
                         }
                         else
                         {
-                            list.Add(obj4);
+                            matches.Add(cert);
                         }
                     }
                 }
             }
-            return list.ToArray();
+            return matches.ToArray();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

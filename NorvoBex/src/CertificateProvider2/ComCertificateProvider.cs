@@ -82,12 +82,12 @@ namespace CertificateProvider2
 
         public override string GetCertSN()
         {
-            object obj3;
+            object serialNumber;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("getSerialNumber", BindingFlags.InvokeMethod, null, obj2, null);
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                serialNumber = selectedCert.GetType().InvokeMember("getSerialNumber", BindingFlags.InvokeMethod, null, selectedCert, null);
+                return serialNumber.ToString();
             }
             catch (Exception e)
             {
@@ -98,12 +98,12 @@ namespace CertificateProvider2
 
         public override string GetCertUnitName()
         {
-            object obj3;
+            object subject;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("GetSubjectByFileds", BindingFlags.InvokeMethod, null, obj2, new object[] { 0 });
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                subject = selectedCert.GetType().InvokeMember("GetSubjectByFileds", BindingFlags.InvokeMethod, null, selectedCert, new object[] { 0 });
+                return subject.ToString();
             }
             catch (Exception e)
             {
@@ -114,12 +114,12 @@ namespace CertificateProvider2
 
         public override string GetCertValidDate()
         {
-            object obj3;
+            object validDate;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("ValidDT", BindingFlags.GetProperty, null, obj2, null);
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                validDate = selectedCert.GetType().InvokeMember("ValidDT", BindingFlags.GetProperty, null, selectedCert, null);
+                return validDate.ToString();
             }
             catch (Exception e)
             {
@@ -130,12 +130,12 @@ namespace CertificateProvider2
 
         public override string GetCertDN(string item)
         {
-            object obj3;
+            object subjectDescription;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("GetSubjectByFiledDes", BindingFlags.InvokeMethod, null, obj2, null);
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                subjectDescription = selectedCert.GetType().InvokeMember("GetSubjectByFiledDes", BindingFlags.InvokeMethod, null, selectedCert, null);
+                return subjectDescription.ToString();
             }
             catch (Exception e)
             {
@@ -146,12 +146,12 @@ namespace CertificateProvider2
 
         public override string GetCertConext()
         {
-            object obj3;
+            object certBase64;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, obj2, null);
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                certBase64 = selectedCert.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, selectedCert, null);
+                return certBase64.ToString();
             }
             catch (Exception e)
             {
@@ -162,11 +162,11 @@ namespace CertificateProvider2
 
         public override string SignData(string szSrc, short mode)
         {
-            object obj2;
+            object signResult;
             try
             {
-                obj2 = secEngine.GetType().InvokeMember("getSignResultStr", BindingFlags.InvokeMethod, null, secEngine, new object[] { szSrc, 1 });
-                return obj2.ToString();
+                signResult = secEngine.GetType().InvokeMember("getSignResultStr", BindingFlags.InvokeMethod, null, secEngine, new object[] { szSrc, 1 });
+                return signResult.ToString();
             }
             catch (Exception e)
             {
@@ -177,12 +177,12 @@ namespace CertificateProvider2
 
         public override string DataVerify(string szSrc, string szCert, string SignData, short InputMode, string pszSignature, short nCert, short nSign)
         {
-            object obj2;
+            object verifyEngine;
             try
             {
-                obj2 = signObject.GetType().InvokeMember("GetSecEngObj1", BindingFlags.InvokeMethod, null, signObject, null);
+                verifyEngine = signObject.GetType().InvokeMember("GetSecEngObj1", BindingFlags.InvokeMethod, null, signObject, null);
 
-                object verified = obj2.GetType().InvokeMember("VerifyPkcs7Sign", BindingFlags.InvokeMethod, null, obj2, new object[] { szSrc, SignData, 1 });
+                object verified = verifyEngine.GetType().InvokeMember("VerifyPkcs7Sign", BindingFlags.InvokeMethod, null, verifyEngine, new object[] { szSrc, SignData, 1 });
                 if (verified != null && !Convert.ToBoolean(verified))
                     return "verifyresult_false";
                 return "verifyresult_true";
@@ -213,12 +213,12 @@ namespace CertificateProvider2
 
         public override string GetCertEncrypt()
         {
-            object obj3;
+            object certBase64;
             try
             {
-                object obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
-                obj3 = obj2.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, obj2, null);
-                return obj3.ToString();
+                object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 });
+                certBase64 = selectedCert.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, selectedCert, null);
+                return certBase64.ToString();
             }
             catch (Exception e)
             {
@@ -238,9 +238,9 @@ namespace CertificateProvider2
                         string publicKey = File.ReadAllText(szRecipientCert).Replace("\r", "").Replace("\n", "");
                         publicKey = publicKey.Replace("-----BEGIN PUBLIC KEY-----", "");
                         publicKey = publicKey.Replace("-----END PUBLIC KEY-----", "");
-                        object obj3 = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
-                        obj3.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, obj3, new object[] { publicKey });
-                        return obj3.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, obj3, new object[] { szSessionKey, 0 }).ToString();
+                        object encryptObj = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
+                        encryptObj.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, encryptObj, new object[] { publicKey });
+                        return encryptObj.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, encryptObj, new object[] { szSessionKey, 0 }).ToString();
                     }
                     catch (Exception e)
                     {
@@ -256,9 +256,9 @@ namespace CertificateProvider2
                         object obj2 = signObject.GetType().InvokeMember("getDecryptObj", BindingFlags.InvokeMethod, null, signObject, null);
                         obj2 = obj2.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, obj2, null);
 
-                        object obj1 = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
-                        obj1.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, obj1, new object[] { obj2.ToString() });
-                        return obj1.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, obj1, new object[] { szSessionKey, 0 }).ToString();
+                        object encryptObj = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
+                        encryptObj.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, encryptObj, new object[] { obj2.ToString() });
+                        return encryptObj.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, encryptObj, new object[] { szSessionKey, 0 }).ToString();
                     }
                     catch (Exception e)
                     {
@@ -271,12 +271,12 @@ namespace CertificateProvider2
 
         public override string GetDecryptSK(string szEncryptedData)
         {
-            object obj2;
+            object encryptObj;
             try
             {
-                obj2 = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
+                encryptObj = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
 
-                return obj2.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, obj2, new object[] { szEncryptedData }).ToString();
+                return encryptObj.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, encryptObj, new object[] { szEncryptedData }).ToString();
 
             }
             catch (Exception e)
@@ -432,7 +432,7 @@ namespace CertificateProvider2
             try
             {
                 {
-                    Type objectType = Type.GetTypeFromCLSID(new Guid("C13F06BC-837E-4933-BABF-225116C58070")); signObject = Activator.CreateInstance(objectType); objectType.InvokeMember("setInvokeKind", BindingFlags.InvokeMethod, null, signObject, new object[] { "React" }); object obj3 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 }); obj3.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, obj3, new object[] { pszUserPin }); return 1;
+                    Type objectType = Type.GetTypeFromCLSID(new Guid("C13F06BC-837E-4933-BABF-225116C58070")); signObject = Activator.CreateInstance(objectType); objectType.InvokeMember("setInvokeKind", BindingFlags.InvokeMethod, null, signObject, new object[] { "React" }); object selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 }); selectedCert.GetType().InvokeMember("VerifyUserPin", BindingFlags.InvokeMethod, null, selectedCert, new object[] { pszUserPin }); return 1;
                 }
             }
             catch (Exception e)
@@ -464,11 +464,11 @@ namespace CertificateProvider2
 
         public override string GetDeviceNum()
         {
-            object obj2;
+            object selectedCert;
             try
             {
                 {
-                    Type objectType = Type.GetTypeFromCLSID(new Guid("C13F06BC-837E-4933-BABF-225116C58070")); signObject = Activator.CreateInstance(objectType); objectType.InvokeMember("setInvokeKind", BindingFlags.InvokeMethod, null, signObject, new object[] { "React" }); obj2 = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 }); object obj3 = obj2.GetType().InvokeMember("getSerialNumber", BindingFlags.InvokeMethod, null, obj2, null); if (obj3 == null) { return ""; } else { return obj3.ToString(); }
+                    Type objectType = Type.GetTypeFromCLSID(new Guid("C13F06BC-837E-4933-BABF-225116C58070")); signObject = Activator.CreateInstance(objectType); objectType.InvokeMember("setInvokeKind", BindingFlags.InvokeMethod, null, signObject, new object[] { "React" }); selectedCert = signObject.GetType().InvokeMember("GetSelectedCert", BindingFlags.InvokeMethod, null, signObject, new object[] { 0 }); object serialNumber = selectedCert.GetType().InvokeMember("getSerialNumber", BindingFlags.InvokeMethod, null, selectedCert, null); if (serialNumber == null) { return ""; } else { return serialNumber.ToString(); }
                 }
             }
             catch (Exception e)

@@ -123,16 +123,16 @@ namespace CertificateClient2
         private bool GetLinkKey()
         {
             linkKey = "";
-            string str = HttpPost(getUserCertListApi, "pid-base");
-            if (!string.IsNullOrEmpty(str))
+            string response = HttpPost(getUserCertListApi, "pid-base");
+            if (!string.IsNullOrEmpty(response))
             {
-                if (!JSonValueByName(str, "ReturnCode").ToString().ToLower().Equals("0"))
+                if (!JSonValueByName(response, "ReturnCode").ToString().ToLower().Equals("0"))
                 {
-                    ShowLog("getUserInfo错误:" + str);
+                    ShowLog("getUserInfo错误:" + response);
                     return false;
                 }
-                pidr = JSonValueByName(str, "Data", "UserId").Split(new char[] { ',' })[1];
-                encryptLinkKey = JSonValueByName(str, "Data", "UserName");
+                pidr = JSonValueByName(response, "Data", "UserId").Split(new char[] { ',' })[1];
+                encryptLinkKey = JSonValueByName(response, "Data", "UserName");
 
                 return true;
             }
@@ -144,7 +144,7 @@ namespace CertificateClient2
         private bool ClientCertInfo()
         {
             string ReturnCode = "";
-            string str = "";
+            string response = "";
             string ErrorCode = "";
             string data = "&linkKey=" + encryptLinkKey + "";
             try
@@ -152,15 +152,15 @@ namespace CertificateClient2
                 do
                 {
                     Thread.Sleep(1000);
-                    str = HttpPost(getCertItemInfoApi, data);
-                    if (string.IsNullOrEmpty(str))
+                    response = HttpPost(getCertItemInfoApi, data);
+                    if (string.IsNullOrEmpty(response))
                     {
                         carryOn = false;
                     }
-                    ReturnCode = JSonValueByName(str, "ReturnCode").ToString();
+                    ReturnCode = JSonValueByName(response, "ReturnCode").ToString();
                     if (ReturnCode.Equals("0"))
                     {
-                        ErrorCode = JSonValueByName(str, "Data", "ErrorCode");
+                        ErrorCode = JSonValueByName(response, "Data", "ErrorCode");
                     }
                 } while (carryOn && (ReturnCode.ToLower().Equals("0") && ErrorCode.Equals("1")));
 
@@ -168,14 +168,14 @@ namespace CertificateClient2
                 closeDlg();
                 if (!ReturnCode.Equals("0"))
                 {
-                    ShowLog("clientCertInfo请求失败:" + str);
+                    ShowLog("clientCertInfo请求失败:" + response);
                     return false;
                 }
-                certEncrypt = JSonValueByName(str, "Data", "CertItemValue");
-                encryptCertValue = JSonValueByName(str, "Data", "CertSN");
+                certEncrypt = JSonValueByName(response, "Data", "CertItemValue");
+                encryptCertValue = JSonValueByName(response, "Data", "CertSN");
 
-                certName = JSonValueByName(str, "Data", "CertName");
-                certSubject = JSonValueByName(str, "Data", "CertSubject");
+                certName = JSonValueByName(response, "Data", "CertName");
+                certSubject = JSonValueByName(response, "Data", "CertSubject");
 
                 cert = new X509Certificate2(Encoding.UTF8.GetBytes(certEncrypt));
                 certIssuer = cert.Issuer;
@@ -209,18 +209,18 @@ namespace CertificateClient2
         {
             string ReturnCode = "";
             string Data = "";
-            string str = "";
+            string response = "";
             string Data1 = "";
             string data = "&linkKey=" + encryptLinkKey + "";
             try
             {
                 do
                 {
-                    str = HttpPost(pinAuthenticationApi, data);
-                    ReturnCode = JSonValueByName(str, "ReturnCode").ToString();
+                    response = HttpPost(pinAuthenticationApi, data);
+                    ReturnCode = JSonValueByName(response, "ReturnCode").ToString();
                     if (ReturnCode.Equals("0"))
                     {
-                        Data = JSonValueByName(str, "Data");
+                        Data = JSonValueByName(response, "Data");
                         Data1 = JSonValueByName(Data, "SignValue");
                     }
                 } while (carryOn && (string.IsNullOrEmpty(Data1) && ReturnCode.Equals("0")));
@@ -228,7 +228,7 @@ namespace CertificateClient2
                 closeDlg();
                 if (!ReturnCode.Equals("0"))
                 {
-                    ShowLog("SignMessageInfoNotify请求失败:" + str);
+                    ShowLog("SignMessageInfoNotify请求失败:" + response);
                     return "";
                 }
                 return Data1;
@@ -249,18 +249,18 @@ namespace CertificateClient2
         {
             string ReturnCode = "";
             string Data = "";
-            string str = "";
+            string response = "";
             string ContCert = "";
             string data = "&linkKey=" + encryptLinkKey + "";
             try
             {
                 do
                 {
-                    str = HttpPost(pkcs12ImportApi, data);
-                    ReturnCode = JSonValueByName(str, "ReturnCode").ToString();
+                    response = HttpPost(pkcs12ImportApi, data);
+                    ReturnCode = JSonValueByName(response, "ReturnCode").ToString();
                     if (ReturnCode.Equals("0"))
                     {
-                        Data = JSonValueByName(str, "Data");
+                        Data = JSonValueByName(response, "Data");
                         ContCert = JSonValueByName(Data, "ContCert1");
                     }
                 } while (carryOn && (string.IsNullOrEmpty(ContCert) && ReturnCode.Equals("0")));
@@ -268,7 +268,7 @@ namespace CertificateClient2
                 closeDlg();
                 if (!ReturnCode.Equals("0"))
                 {
-                    ShowLog("SignMessageInfoNotify请求失败:" + str);
+                    ShowLog("SignMessageInfoNotify请求失败:" + response);
                     return "";
                 }
                 return ContCert;
@@ -289,18 +289,18 @@ namespace CertificateClient2
         {
             string ReturnCode = "";
             string Data = "";
-            string str = "";
+            string response = "";
             string ContCert = "";
             string data = "&linkKey=" + encryptLinkKey + "";
             try
             {
                 do
                 {
-                    str = HttpPost(pkcs12ExportApi, data);
-                    ReturnCode = JSonValueByName(str, "ReturnCode").ToString();
+                    response = HttpPost(pkcs12ExportApi, data);
+                    ReturnCode = JSonValueByName(response, "ReturnCode").ToString();
                     if (ReturnCode.Equals("0"))
                     {
-                        Data = JSonValueByName(str, "Data");
+                        Data = JSonValueByName(response, "Data");
                         ContCert = JSonValueByName(Data, "ContCert2");
                     }
                 } while (carryOn && (string.IsNullOrEmpty(ContCert) && ReturnCode.Equals("0")));
@@ -308,7 +308,7 @@ namespace CertificateClient2
                 closeDlg();
                 if (!ReturnCode.Equals("0"))
                 {
-                    ShowLog("SignMessageInfoNotify请求失败:" + str);
+                    ShowLog("SignMessageInfoNotify请求失败:" + response);
                     return "";
                 }
                 return Data;
@@ -600,8 +600,8 @@ namespace CertificateClient2
             try
             {
                 data = EpSignature.epsignature.utils.Base64Util.encode(Encoding.UTF8.GetBytes(data));
-                var str = "pid-base_linkKey-" + linkKey + "_data-" + data + "";
-                string Data1 = HttpPost(signApi, str);
+                var requestData = "pid-base_linkKey-" + linkKey + "_data-" + data + "";
+                string Data1 = HttpPost(signApi, requestData);
                 if (!string.IsNullOrEmpty(Data1))
                 {
                     if (!JSonValueByName(Data1, "ReturnCode").ToString().Equals("0"))
@@ -642,8 +642,8 @@ namespace CertificateClient2
             try
             {
                 dig = EpSignature.epsignature.utils.Base64Util.encode(Encoding.UTF8.GetBytes(dig));
-                string str = "pid-sign_index1-" + index2 + "_data-" + dig + "";
-                string Data1 = HttpPost(hashSignApi, str);
+                string requestData = "pid-sign_index1-" + index2 + "_data-" + dig + "";
+                string Data1 = HttpPost(hashSignApi, requestData);
                 if (JSonValueByName(Data1, "ReturnCode").ToString().Equals("0") && JSonValueByName(Data1, "Data", "ResultType").ToString().Equals("1"))
                 {
                     return "0";
@@ -707,8 +707,8 @@ namespace CertificateClient2
                 {
                     X509Certificate2 cert1 = new X509Certificate2(Encoding.UTF8.GetBytes(enCertEncrypt));
                     string certSN1 = cert1.SerialNumber;
-                    string str = "pid-cai3kldmfsslfemdfl2lfalf_data-" + dig + "_index-" + certSN1 + "";
-                    string Data1 = HttpPost(pkcs12ImportApi, str);
+                    string requestData = "pid-cai3kldmfsslfemdfl2lfalf_data-" + dig + "_index-" + certSN1 + "";
+                    string Data1 = HttpPost(pkcs12ImportApi, requestData);
                     if (!string.IsNullOrEmpty(Data1))
                     {
                         if (!JSonValueByName(Data1, "ReturnCode").ToString().Equals("0"))
@@ -735,8 +735,8 @@ namespace CertificateClient2
                 ShowLog("B:");
                 try
                 {
-                    string str = "pid-cai3kldmfsslfemdfl2lfalf_data-" + dig + "";
-                    string Data1 = HttpPost(pkcs12ExportApi, str);
+                    string requestData = "pid-cai3kldmfsslfemdfl2lfalf_data-" + dig + "";
+                    string Data1 = HttpPost(pkcs12ExportApi, requestData);
                     if (!string.IsNullOrEmpty(Data1))
                     {
                         if (!JSonValueByName(Data1, "ReturnCode").ToString().Equals("0"))
@@ -777,8 +777,8 @@ namespace CertificateClient2
         {
             try
             {
-                string str = "pid-cai3kldmfsslfemdfl2lfa_data-" + dig + "";
-                string Data1 = HttpPost(decryptApi, str);
+                string requestData = "pid-cai3kldmfsslfemdfl2lfa_data-" + dig + "";
+                string Data1 = HttpPost(decryptApi, requestData);
                 if (!string.IsNullOrEmpty(Data1))
                 {
                     if (!JSonValueByName(Data1, "ReturnCode").ToString().Equals("0"))

@@ -72,12 +72,12 @@ namespace CertificateProvider
                 this.certificates.ProviderModuleName = "HB_JITCA_Obtalio_alvorio_RSA.dll";
                 this.certificates.CF_KeyUsage = 0x10;
                 this.certificates.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificates.Load();
-                if (num == 0)
+                int certCount = this.certificates.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.encryptCertificate = this.certificates.GetAt(0);
                     this.encryptCertificate.Quiet = 1;
@@ -95,7 +95,7 @@ namespace CertificateProvider
 
         public override int CheckUserPin(string userPin)
         {
-            int num;
+            int pinResult;
             try
             {
                 this.certificates = new CertificateCollectionXClass();
@@ -105,11 +105,11 @@ namespace CertificateProvider
                     CertificateHelper helper = new CertificateHelper();
                     if (helper.ValidPIN(userPin) == 1)
                     {
-                        num = 1;
+                        pinResult = 1;
                     }
                     else
                     {
-                        num = 0;
+                        pinResult = 0;
                     }
                 }
                 else
@@ -127,17 +127,17 @@ namespace CertificateProvider
                         int result = docEdit.CheckUserPin(28, userPin, "");
                         if (result == 1)
                         {
-                            num = 1;
+                            pinResult = 1;
                         }
                         else
                         {
-                            num = result;
+                            pinResult = result;
                         }
                     }
                     catch (Exception exception)
                     {
                         this.WriteLog(NorvoBex.CABase.LogLevel.Error, "调用GetDeviceNum接口异常：" + exception.Message + System.Environment.NewLine + exception.StackTrace);
-                        num = 2;
+                        pinResult = 2;
                     }
                     finally
                     {
@@ -152,9 +152,9 @@ namespace CertificateProvider
             catch (Exception exception)
             {
                 this.ShowLog("" + exception.Message + System.Environment.NewLine + exception.StackTrace);
-                num = 2;
+                pinResult = 2;
             }
-            return num;
+            return pinResult;
         }
 
         public bool LoadSigningCertificate()
@@ -166,12 +166,12 @@ namespace CertificateProvider
                 this.certificates.ProviderModuleName = "HB_JITCA_Obtalio_alvorio_RSA.dll";
                 this.certificates.CF_KeyUsage = 0x20;
                 this.certificates.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificates.Load();
-                if (num == 0)
+                int certCount = this.certificates.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.signCertificate = this.certificates.GetAt(0);
                     this.signCertificate.Quiet = 1;
@@ -189,7 +189,7 @@ namespace CertificateProvider
 
         public override int CertInit(int CA_Enable, string Ver, string ProductID)
         {
-            int num;
+            int initResult;
             try
             {
                 this.LoadSigningCertificate();
@@ -197,7 +197,7 @@ namespace CertificateProvider
                 {
                     this.LoadEncryptCertificate();
                     this.useCertificateTool = true;
-                    num = 1;
+                    initResult = 1;
                 }
                 else
                 {
@@ -210,21 +210,21 @@ namespace CertificateProvider
                     if (conText.Contains("BEGIN CERTIFICATE"))
                     {
                         this.useCertificateTool = false;
-                        num = 2;
+                        initResult = 2;
                     }
                     else
                     {
                         this.useCertificateTool = false;
-                        num = 1;
+                        initResult = 1;
                     }
                 }
             }
             catch (Exception exception)
             {
                 this.ShowLog("调用CertInit接口异常：" + exception.Message + System.Environment.NewLine + exception.StackTrace);
-                num = 0;
+                initResult = 0;
             }
-            return num;
+            return initResult;
         }
 
         public override string DataVerify(string strOrginData, string strCertB64, string strSignedData, short nCertFmt, string strInCertDN, short nSignType, short nSignFmt)
@@ -310,12 +310,12 @@ namespace CertificateProvider
         public override StringBuilder EpClientJS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = "";
+            string requestUrl = "";
             if (HttpContext.Current != null)
             {
-                str = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/?ca_jsdo=" + DateTime.Now.Millisecond.ToString();
+                requestUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/?ca_jsdo=" + DateTime.Now.Millisecond.ToString();
             }
-            string str2 = @"<div id='DivocCommVersion' style=""width:0;height:0;display:none;""></div><object id='EpStrongSignV2' classid='clsid:EC7EA8E0-EB55-4CEB-8D69-B60C2ECFAF80' codebase='" + str + "#version=3,1,0,2' width='0' height='0'></object><script language='JavaScript' type='text/javascript'>";
+            string objectHtml = @"<div id='DivocCommVersion' style=""width:0;height:0;display:none;""></div><object id='EpStrongSignV2' classid='clsid:EC7EA8E0-EB55-4CEB-8D69-B60C2ECFAF80' codebase='" + requestUrl + "#version=3,1,0,2' width='0' height='0'></object><script language='JavaScript' type='text/javascript'>";
             string serviceUrl = ConfigurationManager.AppSettings["OSS"];
             if (string.IsNullOrEmpty(serviceUrl))
             {
@@ -361,14 +361,14 @@ namespace CertificateProvider
             builder.AppendLine("var sDevType = sEpDevType.split('|');");
             builder.AppendLine("if (sDevType[0] == 'INK2' || sDevType[0] == 'INK3' || sDevType[0] == 'INKE') {");
             builder.AppendLine("document.getElementById('object4js').innerHTML = document.getElementById('Axd_BasINK').innerHTML;");
-            builder.AppendLine("document.getElementById('object4js').innerHTML = \"<object id='Axd_Bas' name='Axd_Bas' classid='" + str2 + "'></object>\";");
+            builder.AppendLine("document.getElementById('object4js').innerHTML = \"<object id='Axd_Bas' name='Axd_Bas' classid='" + objectHtml + "'></object>\";");
             builder.AppendLine("} else if (sDevType[0] == 'INKM') {");
             builder.AppendLine("document.getElementById('object4js').innerHTML = document.getElementById('Axd_MobileINK').innerHTML;");
             builder.AppendLine("} else if (sDevType[0] == 'false') {");
             builder.AppendLine("document.getElementById('object4js').innerHTML = \"<p><font color='red'>没有安装驱动或CA办公!</font>\";");
             builder.AppendLine("return false;");
             builder.AppendLine("} else if (sDevType[0] == 'ANDROID' || sDevType[0] == 'IOS') {");
-            builder.AppendLine("document.getElementById('object4js').innerHTML = \"<object id='Axd_Bas' name='Axd_Bas' classid='" + str2 + "'></object>\";");
+            builder.AppendLine("document.getElementById('object4js').innerHTML = \"<object id='Axd_Bas' name='Axd_Bas' classid='" + objectHtml + "'></object>\";");
             builder.AppendLine("} else {");
             builder.AppendLine("document.getElementById('object4js').innerHTML = \"<p><font color='red'>没有安装驱动或CA办公!</font>\";");
             builder.AppendLine("return false;");
@@ -543,7 +543,7 @@ namespace CertificateProvider
 
         public override string GetDecryptSK(string strSKinRSA)
         {
-            string str = string.Empty;
+            string status = string.Empty;
             int errorCode = 0;
             try
             {
@@ -568,7 +568,7 @@ namespace CertificateProvider
                         return "";
                     }
                 }
-                return helper.decrypt(strSKinRSA, ref str);
+                return helper.decrypt(strSKinRSA, ref status);
             }
             catch (Exception exception)
             {
@@ -586,12 +586,12 @@ namespace CertificateProvider
                 if (this.signCertificate == null)
                 {
                     CertificateHelper helper = new CertificateHelper();
-                    string str = helper.GetSerialNumber();
-                    if (str == null)
+                    string deviceNum = helper.GetSerialNumber();
+                    if (deviceNum == null)
                     {
                         return "";
                     }
-                    return str;
+                    return deviceNum;
                 }
                 this.useCertificateTool = true;
                 try
@@ -647,10 +647,10 @@ namespace CertificateProvider
                 if (strSK != "")
                 {
                     CertificateHelper helper2 = new CertificateHelper();
-                    string str3 = "";
-                    string conEncText = helper2.ReadEncryptCertificate(ref str3);
-                    str3 = "";
-                    return helper2.encrypt(conEncText, strSK, ref str3);
+                    string status = "";
+                    string conEncText = helper2.ReadEncryptCertificate(ref status);
+                    status = "";
+                    return helper2.encrypt(conEncText, strSK, ref status);
                 }
                 this.ShowLog("无证书文件，无sk");
                 return "";
@@ -689,7 +689,7 @@ namespace CertificateProvider
                     return this.signCertificate.PKCS1String(strDataB64);
                 }
                 CertificateHelper helper = new CertificateHelper();
-                string str = "";
+                string status = "";
                 if (!helper.DevIsLogged())
                 {
                     LicenseDialog dialog = new LicenseDialog();
@@ -705,10 +705,10 @@ namespace CertificateProvider
                         return "";
                     }
                 }
-                string str3 = helper.VBSign64(strDataB64, ref str);
-                if (str == "1")
+                string signature = helper.VBSign64(strDataB64, ref status);
+                if (status == "1")
                 {
-                    return str3;
+                    return signature;
                 }
                 return "";
             }

@@ -291,10 +291,10 @@ namespace CertificateClient5
         {
             try
             {
-                string str = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, KeySN);
-                if (str != "")
+                string encryptedKey = ReadRegistryValue(Registry.CurrentUser, RegistryKeyPath, KeySN);
+                if (encryptedKey != "")
                 {
-                    return ComFunction.Decrypt3DES(str, KeySN.PadRight(8, '0').Substring(0, 8));
+                    return ComFunction.Decrypt3DES(encryptedKey, KeySN.PadRight(8, '0').Substring(0, 8));
                 }
                 else
                 {
@@ -497,44 +497,44 @@ namespace CertificateClient5
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string newUrl = "";
             if (System.Web.HttpContext.Current != null)
             {
                 newUrl = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
             }
 
-            str.AppendLine(StringTable.StringTable.GetString2(354856));
-            str.AppendLine(StringTable.StringTable.GetString2(354888));
-            str.AppendLine(StringTable.StringTable.GetString2(355322));
-            str.AppendLine(StringTable.StringTable.GetString2(356022));
-            str.AppendLine(StringTable.StringTable.GetString2(357042));
-            str.AppendLine(StringTable.StringTable.GetString2(357984));
-            str.AppendLine(StringTable.StringTable.GetString2(358980));
-            str.AppendLine(StringTable.StringTable.GetString2(359908));
-            str.AppendLine(StringTable.StringTable.GetString2(97972));
-            str.AppendLine(StringTable.StringTable.GetString2(360848));
-            str.AppendLine(StringTable.StringTable.GetString2(361160));
-            str.AppendLine(StringTable.StringTable.GetString2(361654));
-            str.AppendLine(StringTable.StringTable.GetString2(362062) + newUrl + StringTable.StringTable.GetString2(362812));
-            str.AppendLine(StringTable.StringTable.GetString2(312972));
-            str.AppendLine(StringTable.StringTable.GetString2(363334));
-            str.AppendLine(StringTable.StringTable.GetString2(364318) + newUrl + StringTable.StringTable.GetString2(365056));
-            str.AppendLine(StringTable.StringTable.GetString2(365730));
-            str.AppendLine(StringTable.StringTable.GetString2(366898));
-            str.AppendLine(StringTable.StringTable.GetString2(367674));
-            return str;
+            script.AppendLine(StringTable.StringTable.GetString2(354856));
+            script.AppendLine(StringTable.StringTable.GetString2(354888));
+            script.AppendLine(StringTable.StringTable.GetString2(355322));
+            script.AppendLine(StringTable.StringTable.GetString2(356022));
+            script.AppendLine(StringTable.StringTable.GetString2(357042));
+            script.AppendLine(StringTable.StringTable.GetString2(357984));
+            script.AppendLine(StringTable.StringTable.GetString2(358980));
+            script.AppendLine(StringTable.StringTable.GetString2(359908));
+            script.AppendLine(StringTable.StringTable.GetString2(97972));
+            script.AppendLine(StringTable.StringTable.GetString2(360848));
+            script.AppendLine(StringTable.StringTable.GetString2(361160));
+            script.AppendLine(StringTable.StringTable.GetString2(361654));
+            script.AppendLine(StringTable.StringTable.GetString2(362062) + newUrl + StringTable.StringTable.GetString2(362812));
+            script.AppendLine(StringTable.StringTable.GetString2(312972));
+            script.AppendLine(StringTable.StringTable.GetString2(363334));
+            script.AppendLine(StringTable.StringTable.GetString2(364318) + newUrl + StringTable.StringTable.GetString2(365056));
+            script.AppendLine(StringTable.StringTable.GetString2(365730));
+            script.AppendLine(StringTable.StringTable.GetString2(366898));
+            script.AppendLine(StringTable.StringTable.GetString2(367674));
+            return script;
         }
         /// <summary>
         /// 返回插入网页的object代码【iwebsign使用】
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine(StringTable.StringTable.GetString2(368786));
-            str.AppendLine(StringTable.StringTable.GetString2(369008));
-            str.AppendLine(StringTable.StringTable.GetString2(104472));
-            return str;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(368786));
+            html.AppendLine(StringTable.StringTable.GetString2(369008));
+            html.AppendLine(StringTable.StringTable.GetString2(104472));
+            return html;
         }
         /// <summary>
         /// 返回Active控件的ID名称
@@ -555,8 +555,8 @@ namespace CertificateClient5
         /// </summary>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
         /// <summary>
         /// 验证个人口令是否正确
@@ -596,17 +596,17 @@ namespace CertificateClient5
         /// </summary>
         public override string GetDeviceNum()
         {
-            AxiSignaturePortalLib.AxiSignaturePortal obj = null;
+            AxiSignaturePortalLib.AxiSignaturePortal signaturePortal = null;
             try
             {
-                obj = new AxiSignaturePortalLib.AxiSignaturePortal();
+                signaturePortal = new AxiSignaturePortalLib.AxiSignaturePortal();
 
-                obj.BeginInit();
+                signaturePortal.BeginInit();
                 System.Windows.Forms.Form frm = new System.Windows.Forms.Form();
-                frm.Controls.Add(obj);
-                obj.EndInit();
-                obj.WebShowInternalMsg(false);
-                return obj.WebGetKeySn();
+                frm.Controls.Add(signaturePortal);
+                signaturePortal.EndInit();
+                signaturePortal.WebShowInternalMsg(false);
+                return signaturePortal.WebGetKeySn();
             }
             catch (Exception ex)
             {
@@ -615,8 +615,8 @@ namespace CertificateClient5
             }
             finally
             {
-                if (obj != null)
-                    obj.Dispose();
+                if (signaturePortal != null)
+                    signaturePortal.Dispose();
             }
 
         }

@@ -115,11 +115,11 @@ namespace CertificateClient13
         public bool InitializeSession()
         {
             this.sessionId = System.DateTime.Now.ToString();
-            string str = StringTable.StringTable.GetString2(2404806) + this.sessionId + StringTable.StringTable.GetString2(1270404);
-            string s = PostRequest(StringTable.StringTable.GetString2(2405216), str);
-            if (!string.IsNullOrEmpty(s))
+            string requestData = StringTable.StringTable.GetString2(2404806) + this.sessionId + StringTable.StringTable.GetString2(1270404);
+            string response = PostRequest(StringTable.StringTable.GetString2(2405216), requestData);
+            if (!string.IsNullOrEmpty(response))
             {
-                this.imageData = ExtractValue(s, StringTable.StringTable.GetString2(1270544));
+                this.imageData = ExtractValue(response, StringTable.StringTable.GetString2(1270544));
                 if (!string.IsNullOrEmpty(this.imageData))
                 {
                     this.SaveImageFile(this.imageData);
@@ -127,7 +127,7 @@ namespace CertificateClient13
                     {
                         this.requestId = "";
                         Regex regex2 = new Regex(StringTable.StringTable.GetString2(2405370), RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                        MatchCollection matchs = regex2.Matches(s);
+                        MatchCollection matchs = regex2.Matches(response);
                         if (matchs.Count > 0)
                         {
                             this.requestId = matchs[0].Value;
@@ -145,20 +145,20 @@ namespace CertificateClient13
         public void WaitForCertificateData()
         {
             int count = 0;
-            string str = "";
+            string response = "";
             do
             {
                 System.Threading.Thread.Sleep(0x7d0);
                 string requestData = StringTable.StringTable.GetString2(2405414) + this.requestId + StringTable.StringTable.GetString2(2405756) + this.sessionId + StringTable.StringTable.GetString2(1270404);
-                str = PostRequest(StringTable.StringTable.GetString2(2405216), requestData);
+                response = PostRequest(StringTable.StringTable.GetString2(2405216), requestData);
                 Regex regex = new Regex(StringTable.StringTable.GetString2(2405848), RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                count = regex.Matches(str).Count;
+                count = regex.Matches(response).Count;
             }
             while (this.waiting && (count >= 1));
             this.CloseWaitForm();
-            this.certificateContent = ExtractValue(str, StringTable.StringTable.GetString2(1680182));
-            this.signToken = ExtractValue(str, StringTable.StringTable.GetString2(2405890));
-            this.licenceId = ExtractValue(str, StringTable.StringTable.GetString2(1813288));
+            this.certificateContent = ExtractValue(response, StringTable.StringTable.GetString2(1680182));
+            this.signToken = ExtractValue(response, StringTable.StringTable.GetString2(2405890));
+            this.licenceId = ExtractValue(response, StringTable.StringTable.GetString2(1813288));
             this.certificate = new X509Certificate2(Encoding.UTF8.GetBytes(this.certificateContent));
         }
 
@@ -404,9 +404,9 @@ namespace CertificateClient13
             try
             {
                 string requestData = StringTable.StringTable.GetString2(2406736) + signValue + StringTable.StringTable.GetString2(2406990) + this.certificateContent + StringTable.StringTable.GetString2(2407090) + inData + StringTable.StringTable.GetString2(2407116) + signValue + StringTable.StringTable.GetString2(2407148) + this.sessionId + StringTable.StringTable.GetString2(2407212);
-                string str3 = PostRequest(StringTable.StringTable.GetString2(2405216), requestData);
-                str3 = ExtractValue(str3, StringTable.StringTable.GetString2(2407222));
-                if (str3 == StringTable.StringTable.GetString2(69826))
+                string verifyResult = PostRequest(StringTable.StringTable.GetString2(2405216), requestData);
+                verifyResult = ExtractValue(verifyResult, StringTable.StringTable.GetString2(2407222));
+                if (verifyResult == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

@@ -580,7 +580,7 @@ namespace CertificateClient12
             {
                 if (CheckDevice(false))
                 {
-                    List<string> list = new List<string>();
+                    List<string> chunks = new List<string>();
                     if (strSK.Length > 200)
                     {
                         string substr = "";
@@ -588,17 +588,17 @@ namespace CertificateClient12
                         for (index = 0; index < (strSK.Length / 200); index++)
                         {
                             substr = strSK.Substring(index * 200, 200);
-                            list.Add(substr);
+                            chunks.Add(substr);
                         }
                         if (index * 200 < strSK.Length)
                         {
                             substr = strSK.Substring(index * 200, strSK.Length - 200 * index);
-                            list.Add(substr);
+                            chunks.Add(substr);
                         }
                     }
                     else
                     {
-                        list.Add(strSK);
+                        chunks.Add(strSK);
                     }
                     string strPostData = "function=getDHEncryptInfo&uuid=" + deviceId + "&certType=" + vendorCertType + StringTable.StringTable.GetString2(1505064);
                     string result = PostToService(serviceUrl, strPostData);
@@ -609,9 +609,9 @@ namespace CertificateClient12
                         if (!string.IsNullOrEmpty(signResult1))
                         {
                             string fenggeResult = "";
-                            foreach (string str in list)
+                            foreach (string chunk in chunks)
                             {
-                                string signSource = ToBase64(str);
+                                string signSource = ToBase64(chunk);
                                 strPostData = "function=DHEncrypt&uuid=" + deviceId + StringTable.StringTable.GetString2(1505258) + signResult1 + StringTable.StringTable.GetString2(1505288) + signSource + "&srcType=B64";
                                 result = PostToService(serviceUrl, strPostData);
                                 if (!string.IsNullOrEmpty(result))
@@ -649,9 +649,9 @@ namespace CertificateClient12
             {
                 if (CheckDevice(true))
                 {
-                    string[] list = strSK.Split(new string[] { "__" }, StringSplitOptions.None);
+                    string[] encryptedParts = strSK.Split(new string[] { "__" }, StringSplitOptions.None);
                     string fenggeResult = "";
-                    foreach (string data in list)
+                    foreach (string data in encryptedParts)
                     {
                         string strPostData = "function=DHDecrypt&uuid=" + deviceId + "&certType=" + vendorCertType + "&source=" + data + "&srcType=B64";
                         string result = PostToService(serviceUrl, strPostData);
@@ -866,33 +866,33 @@ namespace CertificateClient12
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string ToBase64(string text)
         {
-            string str = "";
+            string encoded = "";
             byte[] bytes = Encoding.GetEncoding("UTF-8").GetBytes(text);
             try
             {
-                str = Convert.ToBase64String(bytes);
+                encoded = Convert.ToBase64String(bytes);
             }
             catch
             {
-                str = text;
+                encoded = text;
             }
-            return str;
+            return encoded;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static string FromBase64(string text)
         {
-            string str = "";
+            string decoded = "";
             byte[] buffer = Convert.FromBase64String(text);
             try
             {
-                str = Encoding.GetEncoding("UTF-8").GetString(buffer);
+                decoded = Encoding.GetEncoding("UTF-8").GetString(buffer);
             }
             catch
             {
-                str = text;
+                decoded = text;
             }
-            return str;
+            return decoded;
         } 
     }
 }

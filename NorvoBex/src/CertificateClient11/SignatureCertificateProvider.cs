@@ -120,9 +120,9 @@ namespace CertificateClient11
                 string resultJson = PostData(serviceUrl + "/api/client/signphotostart", param, "");
                 if (!string.IsNullOrEmpty(resultJson))
                 {
-                    Newtonsoft.Json.Linq.JObject obj = Newtonsoft.Json.Linq.JObject.Parse(resultJson);
-                    sessionGuid = obj["result"]["guid"].ToString();
-                    sessionQrCode = obj["result"]["qrcode"].ToString();
+                    Newtonsoft.Json.Linq.JObject response = Newtonsoft.Json.Linq.JObject.Parse(resultJson);
+                    sessionGuid = response["result"]["guid"].ToString();
+                    sessionQrCode = response["result"]["qrcode"].ToString();
                     if (!string.IsNullOrEmpty(sessionGuid))
                     {
                         return true;
@@ -160,9 +160,9 @@ namespace CertificateClient11
                 string resultJson = PostData(serviceUrl + "/api/client/signphotostart", param, "");
                 if (!string.IsNullOrEmpty(resultJson))
                 {
-                    JObject obj = JObject.Parse(resultJson);
-                    sessionGuid = obj["result"]["guid"].ToString();
-                    sessionQrCode = obj["result"]["qrcode"].ToString();
+                    JObject response = JObject.Parse(resultJson);
+                    sessionGuid = response["result"]["guid"].ToString();
+                    sessionQrCode = response["result"]["qrcode"].ToString();
                     if (!string.IsNullOrEmpty(sessionGuid))
                     {
                         return true;
@@ -182,9 +182,9 @@ namespace CertificateClient11
                 string resultJson = PostData(serviceUrl + "/api/client/signphotostart", param, "");
                 if (!string.IsNullOrEmpty(resultJson))
                 {
-                    JObject obj = JObject.Parse(resultJson);
-                    sessionGuid = obj["result"]["guid"].ToString();
-                    sessionQrCode = obj["result"]["qrcode"].ToString();
+                    JObject response = JObject.Parse(resultJson);
+                    sessionGuid = response["result"]["guid"].ToString();
+                    sessionQrCode = response["result"]["qrcode"].ToString();
                     if (!string.IsNullOrEmpty(sessionGuid))
                     {
                         return true;
@@ -203,9 +203,9 @@ namespace CertificateClient11
                 string resultJson = PostData(serviceUrl + "/api/client/signphotostart", param, "");
                 if (!string.IsNullOrEmpty(resultJson))
                 {
-                    JObject obj = JObject.Parse(resultJson);
-                    sessionGuid = obj["result"]["guid"].ToString();
-                    sessionQrCode = obj["result"]["qrcode"].ToString();
+                    JObject response = JObject.Parse(resultJson);
+                    sessionGuid = response["result"]["guid"].ToString();
+                    sessionQrCode = response["result"]["qrcode"].ToString();
                     if (!string.IsNullOrEmpty(sessionGuid))
                     {
                         return true;
@@ -291,11 +291,11 @@ namespace CertificateClient11
                 string appid = Guid.Empty.ToString();
                 param = "{\"akey\":\"" + akey + "\",\"cert\":\"" + cert + "\",\"signsnap\":\"" + signsnap + "\",\"appid\":\"" + appid + "\",\"signature_applicationname\":\"sign_image\",\"static_pin\":\"123456\"" + ",\"data\":\"" + data + "\"}";
                 string resultJson = PostData(serviceUrl + "/api/client/signData", param, "");
-                JObject obj = JObject.Parse(resultJson);
-                if (obj["status"].ToString() == "OK")
+                JObject response = JObject.Parse(resultJson);
+                if (response["status"].ToString() == "OK")
                 {
 
-                    foreach (JToken j in obj["result"])
+                    foreach (JToken j in response["result"])
                     {
                         return j["signstring"].ToString();
                     }
@@ -668,10 +668,10 @@ namespace CertificateClient11
                     while (dialogShown);
                     dialogThread = new Thread(ShowQrDialog);
                     dialogThread.Start();
-                    string str = WaitAndSign(data);
-                    if (!string.IsNullOrEmpty(str))
+                    string signature = WaitAndSign(data);
+                    if (!string.IsNullOrEmpty(signature))
                     {
-                        return str;
+                        return signature;
                     }
                 }
                 return "";
@@ -774,10 +774,10 @@ namespace CertificateClient11
                     while (dialogShown);
                     dialogThread = new Thread(ShowQrDialog);
                     dialogThread.Start();
-                    string str = WaitAndEncrypt(data);
-                    if (!string.IsNullOrEmpty(str))
+                    string encryptedKey = WaitAndEncrypt(data);
+                    if (!string.IsNullOrEmpty(encryptedKey))
                     {
-                        return str;
+                        return encryptedKey;
                     }
                 }
                 return "";
@@ -804,11 +804,11 @@ namespace CertificateClient11
                     while (dialogShown);
                     dialogThread = new Thread(ShowQrDialog);
                     dialogThread.Start();
-                    string str1 = WaitAndDecrypt();
-                    if (!string.IsNullOrEmpty(str1))
+                    string decryptedKey = WaitAndDecrypt();
+                    if (!string.IsNullOrEmpty(decryptedKey))
                     {
                         data = DecodeBase64(data);
-                        return str1;
+                        return decryptedKey;
                     }
                 }
                 return "";

@@ -190,8 +190,8 @@ namespace CertificateProvider2
             {
                 if (signcert == "")
                     LoadCertContext();
-                string str = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, certobj, new object[] { signcert, 12 }).ToString();
-                DateTime datetime = Convert.ToDateTime(str.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + str.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + str.Substring(6, 2) + StringTable.StringTable.GetString2(80896) + str.Substring(8, 2) + StringTable.StringTable.GetString2(80512) + str.Substring(10, 2) + StringTable.StringTable.GetString2(80512) + str.Substring(12, 2));
+                string validDate = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, certobj, new object[] { signcert, 12 }).ToString();
+                DateTime datetime = Convert.ToDateTime(validDate.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + validDate.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + validDate.Substring(6, 2) + StringTable.StringTable.GetString2(80896) + validDate.Substring(8, 2) + StringTable.StringTable.GetString2(80512) + validDate.Substring(10, 2) + StringTable.StringTable.GetString2(80512) + validDate.Substring(12, 2));
                 return datetime.ToString();
             }
             catch (Exception ex)
@@ -363,18 +363,18 @@ namespace CertificateProvider2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string srcdata, string certpath)
         {
-            string str = "";
+            string certText = "";
             string encryptedsk;
             if (File.Exists(certpath))
             {
                 try
                 {
                     ShowLog(StringTable.StringTable.GetString2(2631644));
-                    str = File.ReadAllText(certpath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-                    str = str.Replace(StringTable.StringTable.GetString2(80340), "");
-                    str = str.Replace(StringTable.StringTable.GetString2(80346), "");
+                    certText = File.ReadAllText(certpath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                    certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                     //加密
-                    encryptedsk = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(79806), BindingFlags.InvokeMethod, null, certobj, new object[] { str, srcdata }).ToString();
+                    encryptedsk = certobj.GetType().InvokeMember(StringTable.StringTable.GetString2(79806), BindingFlags.InvokeMethod, null, certobj, new object[] { certText, srcdata }).ToString();
                 }
                 catch (Exception ex)
                 {

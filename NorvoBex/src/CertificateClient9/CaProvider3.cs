@@ -48,11 +48,11 @@ namespace CertificateClient9
 		{
 			try
 			{
-				Type type1;
+				Type activeXType;
 
-                type1 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+                activeXType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
 
-				ActiveXInstance = Activator.CreateInstance(type1);
+				ActiveXInstance = Activator.CreateInstance(activeXType);
 
 				return 1;
 			}
@@ -306,12 +306,12 @@ namespace CertificateClient9
                 if (ActiveXInstance == null)
                 {
 
-                    Type type1;
+                    Type activeXType;
 
-                    type1 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+                    activeXType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
 
 
-                    ActiveXInstance = Activator.CreateInstance(type1);
+                    ActiveXInstance = Activator.CreateInstance(activeXType);
                 }
                 // The password comes from app settings, falling back to a built-in default when
                 // the key is absent or empty; EpClientJS uses the same lookup, so both stay in
@@ -586,13 +586,13 @@ namespace CertificateClient9
 
 				// ReadSerial may return null, which is normalised to an empty string; exceptions
 				// are logged and rethrown rather than swallowed.
-				string num = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				axOcxToChen.Dispose();
-				if (num == null)
+				if (deviceNum == null)
 				{
-					num = "";
+					deviceNum = "";
 				}
-				return num;
+				return deviceNum;
 			}
 			catch (Exception ex)
 			{

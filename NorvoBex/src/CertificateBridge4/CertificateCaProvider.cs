@@ -56,9 +56,9 @@ namespace CertificateBridge4
         {
             certificateCollection.Quiet = 1;
             certificateCollection.CF_KeyUsage = 32;
-            int num = certificateCollection.Load();
-            if (num == 0) return false;
-            else if (num == 1) { signCertificate = (CertificateXClass)certificateCollection.GetAt(0); return true; }
+            int certCount = certificateCollection.Load();
+            if (certCount == 0) return false;
+            else if (certCount == 1) { signCertificate = (CertificateXClass)certificateCollection.GetAt(0); return true; }
             else { signCertificate = (CertificateXClass)certificateCollection.SelectCertificateDialog(); return true; }
         }
 
@@ -66,9 +66,9 @@ namespace CertificateBridge4
         {
             certificateCollection.Quiet = 1;
             certificateCollection.CF_KeyUsage = 16;
-            int num = certificateCollection.Load();
-            if (num == 0) return false;
-            else if (num == 1) { encryptCertificate = (CertificateXClass)certificateCollection.GetAt(0); return true; }
+            int certCount = certificateCollection.Load();
+            if (certCount == 0) return false;
+            else if (certCount == 1) { encryptCertificate = (CertificateXClass)certificateCollection.GetAt(0); return true; }
             else { encryptCertificate = (CertificateXClass)certificateCollection.SelectCertificateDialog(); return true; }
         }
 
@@ -244,14 +244,14 @@ epservice_url + StringTable.StringTable.GetString2(0x162C46));
 
         public override String GetDeviceNum()
         {
-            object obj = null;
+            object deviceReader = null;
             try
             {
-                obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(0x195CA8))));
-                return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(0x195CF4), System.Reflection.BindingFlags.InvokeMethod, null, obj, new Object[] { 0 }).ToString();
+                deviceReader = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(0x195CA8))));
+                return deviceReader.GetType().InvokeMember(StringTable.StringTable.GetString2(0x195CF4), System.Reflection.BindingFlags.InvokeMethod, null, deviceReader, new Object[] { 0 }).ToString();
             }
             catch (Exception ex) { WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(0x1F8972) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(0x1F7DB8) + ex.StackTrace); return ""; }
-            finally { obj = null; }
+            finally { deviceReader = null; }
         }
 
         public override int CheckUserPin(string pin)

@@ -230,13 +230,13 @@ namespace CertificateCaNamespace
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The value from app settings is the default, used unless ExtInfo supplies one under
             // the matching key. Because of the loop order, a later matching key overrides it.
-            string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
-            if (string.IsNullOrEmpty(text))
+            string eappId = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
+            if (string.IsNullOrEmpty(eappId))
             {
-                text = StringTable.StringTable.GetString2(2707518);
+                eappId = StringTable.StringTable.GetString2(2707518);
             }
             string empty = string.Empty;
             if (ExtInfo != null)
@@ -254,7 +254,7 @@ namespace CertificateCaNamespace
                     }
                     else if (key == StringTable.StringTable.GetString2(1272982))
                     {
-                        text = ExtInfo[key].ToString();
+                        eappId = ExtInfo[key].ToString();
                     }
                 }
             }
@@ -262,12 +262,12 @@ namespace CertificateCaNamespace
             // script.
             if (!UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(12668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2707538) + empty + StringTable.StringTable.GetString2(2073696) + text + StringTable.StringTable.GetString2(2073730) + text + StringTable.StringTable.GetString2(2707624));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1307478));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1340378));
+                script.AppendLine(StringTable.StringTable.GetString2(12668));
+                script.AppendLine(StringTable.StringTable.GetString2(2707538) + empty + StringTable.StringTable.GetString2(2073696) + eappId + StringTable.StringTable.GetString2(2073730) + eappId + StringTable.StringTable.GetString2(2707624));
+                script.AppendLine(StringTable.StringTable.GetString2(1307478));
+                script.AppendLine(StringTable.StringTable.GetString2(1340378));
             }
-            return stringBuilder;
+            return script;
         }
 
         public override StringBuilder EpClientObj()

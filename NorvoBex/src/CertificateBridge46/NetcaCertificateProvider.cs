@@ -532,12 +532,12 @@ namespace CertificateBridge46
             string devNo = "";
             try
             {
-                ArrayList array = NETCA.NetcaPKI.getKeySerial();
-                if( array != null)
+                ArrayList keySerials = NETCA.NetcaPKI.getKeySerial();
+                if( keySerials != null)
                 {
-                    foreach(object obj in array)
+                    foreach(object keySerial in keySerials)
                     {
-                        devNo = devNo + (obj != null ? obj.ToString() : null);
+                        devNo = devNo + (keySerial != null ? keySerial.ToString() : null);
                     }
                 }     
                 else

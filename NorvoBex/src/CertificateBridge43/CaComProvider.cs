@@ -65,7 +65,7 @@ namespace CertificateBridge43
         /// <returns></returns>
         private object[] GetCertList(string yaoqiu)
         {
-            ArrayList list = new ArrayList();
+            ArrayList matches = new ArrayList();
             object myCerts = FileObj.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, FileObj, new object[] { });
             int iCount = Convert.ToInt32(myCerts.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, myCerts, new object[] { }));
             // The current time is read once, so every certificate in one call is compared against
@@ -90,7 +90,7 @@ namespace CertificateBridge43
                         DateTime endtime = Convert.ToDateTime(dateend);
                         if (yaoqiu == StringTable.StringTable.GetString2(69826))
                         {
-                            list.Add(signCertItem);
+                            matches.Add(signCertItem);
                         }
                         else if (yaoqiu == StringTable.StringTable.GetString2(11324))
                         {
@@ -98,7 +98,7 @@ namespace CertificateBridge43
                             // moment it starts or ends.
                             if (begtime < curtime && curtime < endtime)
                             {
-                                list.Add(signCertItem);
+                                matches.Add(signCertItem);
                             }
                         }
                         else if (yaoqiu == StringTable.StringTable.GetString2(69820))
@@ -108,7 +108,7 @@ namespace CertificateBridge43
                             // to just before day 100.
                             if (endtime.AddDays(-30) < curtime && curtime < endtime)
                             {
-                                list.Add(signCertItem);
+                                matches.Add(signCertItem);
                             }
                         }
                         else if (yaoqiu == StringTable.StringTable.GetString2(144))
@@ -117,19 +117,19 @@ namespace CertificateBridge43
                             // the reverse of the validity window above.
                             if (curtime < begtime || endtime < curtime)
                             {
-                                list.Add(signCertItem);
+                                matches.Add(signCertItem);
                             }
                         }
                         else
                         {
-                            list.Add(signCertItem);
+                            matches.Add(signCertItem);
                         }
                     }
 
 
                 }
             }
-            return list.ToArray();
+            return matches.ToArray();
         }
         /// <summary>
         /// 登陆验证证书

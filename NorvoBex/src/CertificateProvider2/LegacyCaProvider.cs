@@ -77,11 +77,11 @@ namespace CertificateProvider2
 				// is absent, IndexOf returns -1 and Substring throws, so the catch logs and
 				// returns an empty string. If the second marker is absent, IndexOf gives -1 and
 				// the +2 makes the cut start at index 1.
-				string text = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141320), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[0]).ToString();
-				int num = text.IndexOf(ResourceStrings.StringTable.GetString(141540));
-				string text2 = text.Substring(0, num);
-				string text3 = text2.Substring(text2.IndexOf(ResourceStrings.StringTable.GetString(141550)) + 2, text2.Length - text2.IndexOf(ResourceStrings.StringTable.GetString(141550)) - 2);
-				return text3.ToString();
+				string userList = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141320), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[0]).ToString();
+				int firstEntryEnd = userList.IndexOf(ResourceStrings.StringTable.GetString(141540));
+				string firstEntry = userList.Substring(0, firstEntryEnd);
+				string certId = firstEntry.Substring(firstEntry.IndexOf(ResourceStrings.StringTable.GetString(141550)) + 2, firstEntry.Length - firstEntry.IndexOf(ResourceStrings.StringTable.GetString(141550)) - 2);
+				return certId.ToString();
 			}
 			catch (Exception)
 			{
@@ -95,15 +95,15 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object userCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
 				// An empty certificate from the key is reported, and the method returns an empty
 				// string without querying any field.
-				bool flag = obj.ToString() == "";
+				bool certEmpty = userCert.ToString() == "";
 				string result;
-				if (flag)
+				if (certEmpty)
 				{
 					this.ShowLog(ResourceStrings.StringTable.GetString(1093686));
 					result = "";
@@ -112,12 +112,12 @@ namespace CertificateProvider2
 				{
 					// Selector 2 picks the field returned as the serial number. Selector 14 is
 					// used in GetCertUnitName, and 12 and 34 in the methods below.
-					object obj2 = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+					object serialNumber = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 					{
-						obj,
+						userCert,
 						2
 					});
-					result = obj2.ToString();
+					result = serialNumber.ToString();
 				}
 				return result;
 			}
@@ -133,25 +133,25 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object userCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
-				bool flag = obj.ToString() == "";
+				bool certEmpty = userCert.ToString() == "";
 				string result;
-				if (flag)
+				if (certEmpty)
 				{
 					this.ShowLog(ResourceStrings.StringTable.GetString(1093686));
 					result = "";
 				}
 				else
 				{
-					object obj2 = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+					object unitName = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 					{
-						obj,
+						userCert,
 						14
 					});
-					result = obj2.ToString();
+					result = unitName.ToString();
 				}
 				return result;
 			}
@@ -167,20 +167,20 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object userCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
-				object obj2 = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object endDate = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
-					obj,
+					userCert,
 					12
 				});
 				// Expects the value read with selector 12 to begin with at least eight digits in
 				// year, month, day order, e.g. "20240131..." yields the year, month and day joined
 				// by the separator string. A shorter value makes Substring throw, and the catch
 				// returns an empty string.
-				return obj2.ToString().Substring(0, 4) + ResourceStrings.StringTable.GetString(122) + obj2.ToString().Substring(4, 2) + ResourceStrings.StringTable.GetString(122) + obj2.ToString().Substring(6, 2);
+				return endDate.ToString().Substring(0, 4) + ResourceStrings.StringTable.GetString(122) + endDate.ToString().Substring(4, 2) + ResourceStrings.StringTable.GetString(122) + endDate.ToString().Substring(6, 2);
 			}
 			catch (Exception ex)
 			{
@@ -194,7 +194,7 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object userCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
@@ -202,12 +202,12 @@ namespace CertificateProvider2
 				// returned value, and the field argument is never used.
 				caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
-					obj,
+					userCert,
 					12
 				});
 				return caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141940), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
-					obj,
+					userCert,
 					34
 				}).ToString();
 			}
@@ -223,11 +223,11 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object userCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141558), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
-				return obj.ToString();
+				return userCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -241,7 +241,7 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				string text = this.ReadInvokeResult();
+				string certId = this.ReadInvokeResult();
 				// The PIN is cached across calls after the first prompt. It is cleared only when
 				// the COM login check fails, or by CertInit, so a wrong PIN is asked for again on
 				// the next call.
@@ -256,13 +256,13 @@ namespace CertificateProvider2
 				}
 				// Login must succeed before signing. On failure the cached PIN is dropped and an
 				// empty string is returned instead of a signature.
-				bool flag2 = !Convert.ToBoolean(caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141820), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				bool loginFailed = !Convert.ToBoolean(caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141820), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
-					text,
+					certId,
 					this.userPin
 				}));
 				string result;
-				if (flag2)
+				if (loginFailed)
 				{
 					ShowLog(ResourceStrings.StringTable.GetString(2149784));
 					// Clearing the PIN forces the dialog on the next SignData or GetDecryptSK
@@ -272,12 +272,12 @@ namespace CertificateProvider2
 				}
 				else
 				{
-					object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142170), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+					object signature = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142170), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 					{
-						text,
+						certId,
 						data
 					});
-					result = obj.ToString();
+					result = signature.ToString();
 				}
 				return result;
 			}
@@ -295,7 +295,7 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142224), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object verifyResult = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142224), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					signedData,
 					data,
@@ -304,9 +304,9 @@ namespace CertificateProvider2
 				// Convert.ToBoolean accepts the COM bool or a "True"/"False" string. Anything else
 				// throws and falls into the catch, which returns the same failure string as a
 				// false result.
-				bool flag = Convert.ToBoolean(obj);
+				bool verified = Convert.ToBoolean(verifyResult);
 				string result;
-				if (flag)
+				if (verified)
 				{
 					result = ResourceStrings.StringTable.GetString(4400);
 				}
@@ -329,11 +329,11 @@ namespace CertificateProvider2
 		{
 			try
 			{
-				object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141662), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+				object exchangeCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141662), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 				{
 					this.ReadInvokeResult()
 				});
-				return obj.ToString();
+				return exchangeCert.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -348,24 +348,24 @@ namespace CertificateProvider2
 			// With an existing certificate file, its text is used after four fixed substrings are
 			// removed. Otherwise the certificate is read from the key through the same COM call as
 			// GetCertEncrypt.
-			bool flag = System.IO.File.Exists(certPath);
+			bool certFileExists = System.IO.File.Exists(certPath);
 			string result;
-			if (flag)
+			if (certFileExists)
 			{
 				ShowLog(ResourceStrings.StringTable.GetString(3447508));
 				// Replace returns new strings, so each removal is assigned back; the order of the
 				// four removals matters only if the markers overlap.
-				string text = System.IO.File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
-				text = text.Replace(ResourceStrings.StringTable.GetString(864), "");
-				text = text.Replace(ResourceStrings.StringTable.GetString(870), "");
+				string certText = System.IO.File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
+				certText = certText.Replace(ResourceStrings.StringTable.GetString(864), "");
+				certText = certText.Replace(ResourceStrings.StringTable.GetString(870), "");
 				try
 				{
-					object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+					object encryptedKey = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 					{
-						text,
+						certText,
 						sessionKey
 					});
-					result = obj.ToString();
+					result = encryptedKey.ToString();
 				}
 				catch (Exception ex)
 				{
@@ -378,24 +378,24 @@ namespace CertificateProvider2
 				ShowLog(ResourceStrings.StringTable.GetString(3447574));
 				try
 				{
-					string text2 = this.ReadInvokeResult();
-					if (text2 == "")
+					string certId = this.ReadInvokeResult();
+					if (certId == "")
 					{
 						this.ShowLog(ResourceStrings.StringTable.GetString(1806772));
 						result = "";
 					}
 					else
 					{
-						object obj = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141662), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+						object exchangeCert = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141662), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 						{
-							text2
+							certId
 						});
-						object obj2 = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+						object encryptedKey = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142400), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 						{
-							obj,
+							exchangeCert,
 							sessionKey
 						});
-						result = obj2.ToString();
+						result = encryptedKey.ToString();
 					}
 				}
 				catch (Exception ex2)
@@ -421,10 +421,10 @@ namespace CertificateProvider2
 					pinDialog.ShowDialog();
 					this.userPin = pinDialog.GetPin();
 				}
-				string text = this.ReadInvokeResult();
-				bool flag2 = text == "";
+				string certId = this.ReadInvokeResult();
+				bool noCertId = certId == "";
 				string result;
-				if (flag2)
+				if (noCertId)
 				{
 					this.ShowLog(ResourceStrings.StringTable.GetString(1806772));
 					result = "";
@@ -433,12 +433,12 @@ namespace CertificateProvider2
 				{
 					// Login with the cached PIN is required before decrypting. A failure clears
 					// the PIN, as in SignData.
-					bool flag3 = !Convert.ToBoolean(caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141820), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
+					bool loginFailed = !Convert.ToBoolean(caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(141820), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 					{
-						text,
+						certId,
 						this.userPin
 					}));
-					if (flag3)
+					if (loginFailed)
 					{
 						this.ShowLog(ResourceStrings.StringTable.GetString(1009684));
 						this.userPin = "";
@@ -448,7 +448,7 @@ namespace CertificateProvider2
 					{
 						result = caComObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(142534), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[]
 						{
-							text,
+							certId,
 							encryptedKey
 						}).ToString();
 					}

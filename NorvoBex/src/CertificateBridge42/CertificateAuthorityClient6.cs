@@ -207,8 +207,8 @@ namespace CertificateBridge42
         {
             try
             {
-                string str1 = Convert.ToString(comControl.GetType().InvokeMember("adjudicateCertNtf", BindingFlags.InvokeMethod, null, comControl, new object[] { sourcedata, cer, signeddata, 0 }));
-                if (str1 == "success")
+                string verifyResult = Convert.ToString(comControl.GetType().InvokeMember("adjudicateCertNtf", BindingFlags.InvokeMethod, null, comControl, new object[] { sourcedata, cer, signeddata, 0 }));
+                if (verifyResult == "success")
                 {
                     return "";
                 }

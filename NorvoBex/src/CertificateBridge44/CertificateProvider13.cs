@@ -30,9 +30,9 @@ namespace CertificateBridge44
             try
             {
                 RegistryKey currentUser = Registry.CurrentUser;
-                string str = ReadRegistryValue(currentUser, registryPath, deviceNumber);
-                if (str != "")
-                    return NorvoBex.ComFunction.Decrypt3DES(str, deviceNumber.PadRight(8, '0').Substring(0, 8));
+                string encryptedPin = ReadRegistryValue(currentUser, registryPath, deviceNumber);
+                if (encryptedPin != "")
+                    return NorvoBex.ComFunction.Decrypt3DES(encryptedPin, deviceNumber.PadRight(8, '0').Substring(0, 8));
                 else
                     return "";
             }

@@ -565,10 +565,10 @@ namespace CertificateBridge50
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string pin)
         {
-            object obj1 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1443052))));
+            object pinControl = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1443052))));
             try
             {
-                if ((obj1.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, obj1, new object[] { pin })).ToString() == StringTable.StringTable.GetString2(69826))
+                if ((pinControl.GetType().InvokeMember(StringTable.StringTable.GetString2(1443128), BindingFlags.InvokeMethod, null, pinControl, new object[] { pin })).ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     return 1;
 
@@ -588,7 +588,7 @@ namespace CertificateBridge50
             }
             finally
             {
-                obj1 = null;
+                pinControl = null;
             }
         }
 

@@ -606,8 +606,8 @@ namespace CertificateClient
             {
                 System.Net.HttpWebRequest http = System.Net.WebRequest.Create(strUrl) as System.Net.HttpWebRequest;
                 http.Method = StringTable.StringDecoder.hfdHRSDkYsc(83782);
-                string str = BuildQueryString(postdic, false);
-                byte[] postdatabyte = new System.Text.ASCIIEncoding().GetBytes(str);
+                string formData = BuildQueryString(postdic, false);
+                byte[] postdatabyte = new System.Text.ASCIIEncoding().GetBytes(formData);
                 http.ContentType = StringTable.StringDecoder.hfdHRSDkYsc(95146);
                 http.ContentLength = postdatabyte.Length;
                 using (System.IO.Stream postdatastream = http.GetRequestStream())

@@ -38,12 +38,12 @@ namespace CertificateClient14
         /// <returns></returns>
         public override string GetIssuer()
         {
-            string text = global::System.Configuration.ConfigurationManager.AppSettings["CAClientIssuer"];
-            if (string.IsNullOrEmpty(text))
+            string issuer = global::System.Configuration.ConfigurationManager.AppSettings["CAClientIssuer"];
+            if (string.IsNullOrEmpty(issuer))
             {
-                text = "BJCA";
+                issuer = "BJCA";
             }
-            return text;
+            return issuer;
         }
 
         /// <summary>

@@ -734,13 +734,13 @@ namespace CertificateClient7
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string ReadRegistryValue(RegistryKey root, string Path, string key)
         {
-            string str = "";
+            string registryValue = "";
             RegistryKey rk = root.OpenSubKey(Path, true);
             if (rk != null)
             {
                 try
                 {
-                    str = rk.GetValue(key).ToString();
+                    registryValue = rk.GetValue(key).ToString();
                 }
                 catch (Exception)
                 {
@@ -748,7 +748,7 @@ namespace CertificateClient7
                 }
             }
 
-            return str;
+            return registryValue;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

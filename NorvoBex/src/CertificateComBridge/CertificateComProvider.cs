@@ -434,14 +434,14 @@ namespace CertificateComBridge
 
                 if (CheckCertificateStatus() == 1)
                 {
-                    object obj = signClient.GetType().InvokeMember(StringTable.StringTable.GetString2(380904), System.Reflection.BindingFlags.InvokeMethod, null, signClient, null);
-                    if (string.IsNullOrEmpty(obj.ToString()))
+                    object deviceNum = signClient.GetType().InvokeMember(StringTable.StringTable.GetString2(380904), System.Reflection.BindingFlags.InvokeMethod, null, signClient, null);
+                    if (string.IsNullOrEmpty(deviceNum.ToString()))
                     {
                         return "";
                     }
                     else
                     {
-                        return obj.ToString();
+                        return deviceNum.ToString();
                     }
                 }
                 else

@@ -172,14 +172,14 @@ namespace CertificateLibCa
             {
                 if (cert == null)
                     LoadSignCert();
-                string str = cert.FriendlyName;
+                string unitName = cert.FriendlyName;
                 System.Text.RegularExpressions.Regex regexp = new System.Text.RegularExpressions.Regex("(.*?)#", System.Text.RegularExpressions.RegexOptions.Compiled | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                System.Text.RegularExpressions.MatchCollection mc = regexp.Matches(str);
+                System.Text.RegularExpressions.MatchCollection mc = regexp.Matches(unitName);
                 if (mc.Count > 0)
                 {
-                    str = mc[0].Groups[1].Value;
+                    unitName = mc[0].Groups[1].Value;
                 }
-                return str;
+                return unitName;
             }
             catch (Exception ex)
             {

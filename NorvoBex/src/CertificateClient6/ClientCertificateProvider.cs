@@ -450,35 +450,35 @@ namespace CertificateClient6
             {
                 throw new Exception(StringTable.StringTable.GetString2( 395098));
             }
-            Type type = assembly.GetType(StringTable.StringTable.GetString2( 395194));
-            if (type == null)
+            Type brokerType = assembly.GetType(StringTable.StringTable.GetString2( 395194));
+            if (brokerType == null)
             {
                 throw new Exception(StringTable.StringTable.GetString2( 195378));
             }
-            return type;
+            return brokerType;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override String DataVerifyOnServer(String data, String signData, String cert)
         {
             try
             {
-                Type type = this.GetCrlSpViAssembly();
+                Type brokerType = this.GetCrlSpViAssembly();
 
                 // Looked up by name only, so an overloaded method with this name would make
                 // GetMethod throw an ambiguity exception.
-                MethodInfo methodInfo = type.GetMethod(StringTable.StringTable.GetString2( 386282));
+                MethodInfo methodInfo = brokerType.GetMethod(StringTable.StringTable.GetString2( 386282));
                 if (methodInfo == null)
                 {
                     throw new Exception(StringTable.StringTable.GetString2( 195464));
                 }
                 // This local instance shadows the Broker field, so server checks never touch the
                 // client component.
-                Object Broker = Activator.CreateInstance(type);
+                Object Broker = Activator.CreateInstance(brokerType);
                 Object[] CertArg = { cert };
 
                 methodInfo.Invoke(Broker, CertArg);
 
-                MethodInfo methodInfo2 = type.GetMethod(StringTable.StringTable.GetString2( 386332));
+                MethodInfo methodInfo2 = brokerType.GetMethod(StringTable.StringTable.GetString2( 386332));
                 if (methodInfo2 == null)
                 {
                     throw new Exception(StringTable.StringTable.GetString2( 195464));

@@ -332,12 +332,12 @@ namespace CertificateClient7
                 throw new AlvorioCAException(0, StringTable.StringTable.GetString2(2276016), null);
             }
 
-            Type type = adapterAssembly.GetType(StringTable.StringTable.GetString2(2276136));
-            if (type == null)
+            Type adapterType = adapterAssembly.GetType(StringTable.StringTable.GetString2(2276136));
+            if (adapterType == null)
             {
                 throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
             }
-            return type;
+            return adapterType;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -347,14 +347,14 @@ namespace CertificateClient7
             {
                 string res = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
                 String[] res1 = res.Split(new char[] { ':' });
-                Type type = LoadAdapterType();
+                Type adapterType = LoadAdapterType();
 
-                System.Reflection.MethodInfo md = type.GetMethod(StringTable.StringTable.GetString2(2276214));
+                System.Reflection.MethodInfo md = adapterType.GetMethod(StringTable.StringTable.GetString2(2276214));
                 if (md == null)
                 {
                     throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
                 }
-                Object p = Activator.CreateInstance(type);
+                Object p = Activator.CreateInstance(adapterType);
 
                 Object[] arrayParams1 = new Object[2] { Convert.ToString(res1[0]), 8000 };
 
@@ -364,7 +364,7 @@ namespace CertificateClient7
                     return StringTable.StringTable.GetString2(11324);
                 }
 
-                md = type.GetMethod(StringTable.StringTable.GetString2(2276256));
+                md = adapterType.GetMethod(StringTable.StringTable.GetString2(2276256));
                 if (md == null)
                 {
                     throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
@@ -374,7 +374,7 @@ namespace CertificateClient7
                 ResultObj = md.Invoke(p, arrayParams);
                 if (Convert.ToInt32(ResultObj) != 0)
                 {
-                    System.Reflection.MethodInfo mdClose = type.GetMethod(StringTable.StringTable.GetString2(2276356));
+                    System.Reflection.MethodInfo mdClose = adapterType.GetMethod(StringTable.StringTable.GetString2(2276356));
                     if (mdClose != null)
                     {
                         mdClose.Invoke(p, null);
@@ -385,7 +385,7 @@ namespace CertificateClient7
 
                 if (Convert.ToInt32(ResultObj) == 0)
                 {
-                    md = type.GetMethod(StringTable.StringTable.GetString2(11098));
+                    md = adapterType.GetMethod(StringTable.StringTable.GetString2(11098));
                     if (md == null)
                     {
                         throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);

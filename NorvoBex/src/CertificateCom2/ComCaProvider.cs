@@ -53,10 +53,10 @@ namespace CertificateCom2
             try
             {
                 //create object
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
+                Type controlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
                 // Creation fails if the COM class is not registered on this machine. The error is
                 // logged and 0 is returned.
-                _control = Activator.CreateInstance(type);
+                _control = Activator.CreateInstance(controlType);
 
                 return 1;
             }
@@ -399,8 +399,8 @@ namespace CertificateCom2
             // the caller.
             if (_control == null)
             {
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
-                _control = Activator.CreateInstance(type);
+                Type controlType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(427234)));
+                _control = Activator.CreateInstance(controlType);
             }
             object objCertDer = _control.GetType().InvokeMember(StringTable.StringTable.GetString2(428418),
                 System.Reflection.BindingFlags.InvokeMethod, null, _control, new Object[] { SourceData, strCertBase64 });

@@ -27,32 +27,32 @@ namespace CaClient
 			string result;
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = ResourceHost.StringTable.t6FpsLk51uC(87968);
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+				request.Method = ResourceHost.StringTable.t6FpsLk51uC(87968);
 				if (string.IsNullOrEmpty(body))
 				{
-					httpWebRequest.ContentType = ResourceHost.StringTable.t6FpsLk51uC(1241898);
+					request.ContentType = ResourceHost.StringTable.t6FpsLk51uC(1241898);
 				}
 				else
 				{
-					httpWebRequest.ContentType = ResourceHost.StringTable.t6FpsLk51uC(87980);
+					request.ContentType = ResourceHost.StringTable.t6FpsLk51uC(87980);
 				}
-				httpWebRequest.ContentLength = (long)body.Length;
+				request.ContentLength = (long)body.Length;
 				if (!string.IsNullOrEmpty(headerValue))
 				{
-					httpWebRequest.Headers.Add(ResourceHost.StringTable.t6FpsLk51uC(1314732), headerValue);
+					request.Headers.Add(ResourceHost.StringTable.t6FpsLk51uC(1314732), headerValue);
 				}
-				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.ASCII);
-				streamWriter.Write(body);
-				streamWriter.Flush();
-				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string text = httpWebResponse.ContentEncoding;
-				if (text == null || text.Length < 1)
+				StreamWriter requestWriter = new StreamWriter(request.GetRequestStream(), Encoding.ASCII);
+				requestWriter.Write(body);
+				requestWriter.Flush();
+				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+				string encodingName = response.ContentEncoding;
+				if (encodingName == null || encodingName.Length < 1)
 				{
-					text = ResourceHost.StringTable.t6FpsLk51uC(1037276);
+					encodingName = ResourceHost.StringTable.t6FpsLk51uC(1037276);
 				}
-				StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(text));
-				result = streamReader.ReadToEnd();
+				StreamReader responseReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encodingName));
+				result = responseReader.ReadToEnd();
 			}
 			catch (Exception ex)
 			{
@@ -70,7 +70,7 @@ namespace CaClient
 			{
 				WebRequest webRequest = WebRequest.Create(url);
 				Console.WriteLine(ResourceHost.StringTable.t6FpsLk51uC(1314746) + DateTime.Now.ToString() + ResourceHost.StringTable.t6FpsLk51uC(1314770) + body);
-				byte[] bytes = Encoding.UTF8.GetBytes(body);
+				byte[] bodyBytes = Encoding.UTF8.GetBytes(body);
 				webRequest.Method = ResourceHost.StringTable.t6FpsLk51uC(87968);
 				if (string.IsNullOrEmpty(body))
 				{
@@ -80,25 +80,25 @@ namespace CaClient
 				{
 					webRequest.ContentType = ResourceHost.StringTable.t6FpsLk51uC(87980);
 				}
-				webRequest.ContentLength = (long)bytes.Length;
+				webRequest.ContentLength = (long)bodyBytes.Length;
 				if (!string.IsNullOrEmpty(headerValue))
 				{
 					webRequest.Headers.Add(ResourceHost.StringTable.t6FpsLk51uC(1314732), headerValue);
 				}
 				Stream requestStream = webRequest.GetRequestStream();
-				requestStream.Write(bytes, 0, bytes.Length);
+				requestStream.Write(bodyBytes, 0, bodyBytes.Length);
 				requestStream.Close();
 				WebResponse response = webRequest.GetResponse();
 				Stream responseStream = response.GetResponseStream();
-				StreamReader streamReader = new StreamReader(responseStream);
-				string text = streamReader.ReadToEnd();
-				Console.WriteLine(text);
-				streamReader.Close();
+				StreamReader reader = new StreamReader(responseStream);
+				string responseText = reader.ReadToEnd();
+				Console.WriteLine(responseText);
+				reader.Close();
 				responseStream.Close();
 				response.Close();
-				string text2 = text;
-				Console.WriteLine(ResourceHost.StringTable.t6FpsLk51uC(1314746) + DateTime.Now.ToString() + ResourceHost.StringTable.t6FpsLk51uC(1314828) + text2);
-				result = text2;
+				string reply = responseText;
+				Console.WriteLine(ResourceHost.StringTable.t6FpsLk51uC(1314746) + DateTime.Now.ToString() + ResourceHost.StringTable.t6FpsLk51uC(1314828) + reply);
+				result = reply;
 			}
 			catch (Exception ex)
 			{
@@ -115,27 +115,27 @@ namespace CaClient
 			{
 				return null;
 			}
-			string text = ResourceHost.StringTable.t6FpsLk51uC(1314892);
-			string text2 = string.Empty;
+			string alphabet = ResourceHost.StringTable.t6FpsLk51uC(1314892);
+			string randomString = string.Empty;
 			using (RandomNumberGenerator random = RandomNumberGenerator.Create())
 			{
 				byte[] buffer = new byte[4];
 				for (int i = 0; i < length; i++)
 				{
 					random.GetBytes(buffer);
-					int index = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)text.Length);
-					text2 += text[index].ToString();
+					int index = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)alphabet.Length);
+					randomString += alphabet[index].ToString();
 				}
 			}
-			return text2;
+			return randomString;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string CallService(string method, string parameters)
 		{
 			Thread.Sleep(1000);
-			string text = CaCertificateProvider.GenerateRandomString(32);
-			string requestBody = ResourceHost.StringTable.t6FpsLk51uC(1315020) + method + ResourceHost.StringTable.t6FpsLk51uC(1315154) + parameters + ResourceHost.StringTable.t6FpsLk51uC(1315182) + text + ResourceHost.StringTable.t6FpsLk51uC(1315206);
+			string nonce = CaCertificateProvider.GenerateRandomString(32);
+			string requestBody = ResourceHost.StringTable.t6FpsLk51uC(1315020) + method + ResourceHost.StringTable.t6FpsLk51uC(1315154) + parameters + ResourceHost.StringTable.t6FpsLk51uC(1315182) + nonce + ResourceHost.StringTable.t6FpsLk51uC(1315206);
 			return CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, requestBody, "");
 		}
 
@@ -184,51 +184,51 @@ namespace CaClient
 			int result;
 			try
 			{
-				string text = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.certListRequest, "");
+				string certListJson = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.certListRequest, "");
 				this.signCert = null;
 				this.encryptCert = null;
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(certListJson))
 				{
 					result = 0;
 				}
 				else
 				{
-					JObject jobject = JObject.Parse(text);
-					if (string.IsNullOrEmpty(jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315288)].ToString()))
+					JObject certListResponse = JObject.Parse(certListJson);
+					if (string.IsNullOrEmpty(certListResponse[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315288)].ToString()))
 					{
 						System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315418));
 						result = 0;
 					}
 					else
 					{
-						JArray jarray = JArray.Parse(jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315308)].ToString());
-						if (jarray.Count != 2)
+						JArray certs = JArray.Parse(certListResponse[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315308)].ToString());
+						if (certs.Count != 2)
 						{
 							System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315322));
 							result = 0;
 						}
 						else
 						{
-							using (IEnumerator<JToken> enumerator = jarray.GetEnumerator())
+							using (IEnumerator<JToken> enumerator = certs.GetEnumerator())
 							{
 								while (enumerator.MoveNext())
 								{
-									JToken jtoken = enumerator.Current;
-									JObject jobject2 = (JObject)jtoken;
-									if (jobject2[ResourceHost.StringTable.t6FpsLk51uC(1315350)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70508))
+									JToken certToken = enumerator.Current;
+									JObject cert = (JObject)certToken;
+									if (cert[ResourceHost.StringTable.t6FpsLk51uC(1315350)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70508))
 									{
-										this.signCert = jobject2;
+										this.signCert = cert;
 									}
 									else
 									{
-										this.encryptCert = jobject2;
+										this.encryptCert = cert;
 									}
 								}
 							}
-							string text2 = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83996), ResourceHost.StringTable.t6FpsLk51uC(1315368));
+							string serviceReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83996), ResourceHost.StringTable.t6FpsLk51uC(1315368));
 							Thread.Sleep(1000);
-							JObject jobject3 = JObject.Parse(text2);
-							if (jobject3[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70514))
+							JObject serviceResult = JObject.Parse(serviceReply);
+							if (serviceResult[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70514))
 							{
 								result = 1;
 							}
@@ -346,9 +346,9 @@ namespace CaClient
 				this.applicationId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315712)].ToString();
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + this.userPin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
 				JObject jobject = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
-				string text = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString();
+				string pinStatus = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString();
 				Thread.Sleep(1000);
-				if (text != ResourceHost.StringTable.t6FpsLk51uC(1315948))
+				if (pinStatus != ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					this.userPin = "";
 					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
@@ -357,9 +357,9 @@ namespace CaClient
 				else
 				{
 					this.containerId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315958)].ToString();
-					string text2 = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84034), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(orgData)) + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+					string signReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84034), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(orgData)) + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 					Thread.Sleep(1000);
-					jobject = JObject.Parse(text2);
+					jobject = JObject.Parse(signReply);
 					result = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 				}
 			}
@@ -377,9 +377,9 @@ namespace CaClient
 			string result;
 			try
 			{
-				string text = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84196), ResourceHost.StringTable.t6FpsLk51uC(1315966) + orgData + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(UserSignValue)) + ResourceHost.StringTable.t6FpsLk51uC(1316078) + Signer + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+				string verifyReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84196), ResourceHost.StringTable.t6FpsLk51uC(1315966) + orgData + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(UserSignValue)) + ResourceHost.StringTable.t6FpsLk51uC(1316078) + Signer + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 				Thread.Sleep(1000);
-				result = ((JObject.Parse(text)[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(495766)) ? ResourceHost.StringTable.t6FpsLk51uC(11968) : ResourceHost.StringTable.t6FpsLk51uC(70514));
+				result = ((JObject.Parse(verifyReply)[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(495766)) ? ResourceHost.StringTable.t6FpsLk51uC(11968) : ResourceHost.StringTable.t6FpsLk51uC(70514));
 			}
 			catch (Exception ex)
 			{
@@ -426,22 +426,22 @@ namespace CaClient
 		{
 			if (File.Exists(pKeyContainer))
 			{
-				string text = File.ReadAllText(pKeyContainer).Replace(ResourceHost.StringTable.t6FpsLk51uC(88944), "").Replace(ResourceHost.StringTable.t6FpsLk51uC(89002), "");
-				text = text.Replace(ResourceHost.StringTable.t6FpsLk51uC(85696), "");
-				text = text.Replace(ResourceHost.StringTable.t6FpsLk51uC(85702), "");
+				string keyContainerText = File.ReadAllText(pKeyContainer).Replace(ResourceHost.StringTable.t6FpsLk51uC(88944), "").Replace(ResourceHost.StringTable.t6FpsLk51uC(89002), "");
+				keyContainerText = keyContainerText.Replace(ResourceHost.StringTable.t6FpsLk51uC(85696), "");
+				keyContainerText = keyContainerText.Replace(ResourceHost.StringTable.t6FpsLk51uC(85702), "");
 				Thread.Sleep(1000);
-				string text2 = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83142), ResourceHost.StringTable.t6FpsLk51uC(1315966) + text + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+				string envelopeReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83142), ResourceHost.StringTable.t6FpsLk51uC(1315966) + keyContainerText + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 				Thread.Sleep(1000);
-				JObject jobject = JObject.Parse(text2);
-				return jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
+				JObject envelopeResult = JObject.Parse(envelopeReply);
+				return envelopeResult[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 			}
 			else
 			{
-				string text3 = this.encryptCert[ResourceHost.StringTable.t6FpsLk51uC(1315636)].ToString();
-				string text4 = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83142), ResourceHost.StringTable.t6FpsLk51uC(1315966) + text3 + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+				string encryptCertContent = this.encryptCert[ResourceHost.StringTable.t6FpsLk51uC(1315636)].ToString();
+				string envelopeReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83142), ResourceHost.StringTable.t6FpsLk51uC(1315966) + encryptCertContent + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 				Thread.Sleep(1000);
-				JObject jobject2 = JObject.Parse(text4);
-				return jobject2[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
+				JObject envelopeResult = JObject.Parse(envelopeReply);
+				return envelopeResult[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 			}
 		}
 
@@ -465,15 +465,15 @@ namespace CaClient
 				this.applicationId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315712)].ToString();
 				Thread.Sleep(1000);
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + this.userPin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
-				string text = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, "");
+				string pinReply = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, "");
 				Thread.Sleep(1000);
-				JObject jobject = JObject.Parse(text);
+				JObject jobject = JObject.Parse(pinReply);
 				if (jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					this.containerId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315958)].ToString();
-					string text2 = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83074), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
+					string decryptReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83074), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 					Thread.Sleep(1000);
-					jobject = JObject.Parse(text2);
+					jobject = JObject.Parse(decryptReply);
 					result = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 				}
 				else
@@ -494,46 +494,46 @@ namespace CaClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			string arg = "";
 			if (HttpContext.Current != null)
 			{
 				arg = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(315200) + DateTime.Now.Millisecond.ToString();
 			}
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1316208));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1317586));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(509062));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1317794));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1319050));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1320544));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1320894));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1321372));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1321724));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1322076));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1174364));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1322720));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323018));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323268));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(692112));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323610) + arg + ResourceHost.StringTable.t6FpsLk51uC(1324332));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1327386));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328166));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328482));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329152));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329384));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1330096) + arg + ResourceHost.StringTable.t6FpsLk51uC(1330604));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334180));
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334436));
-			return stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1335176));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1316208));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1317586));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(509062));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1317794));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1319050));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1320544));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1320894));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1321372));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1321724));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1322076));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1174364));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1322720));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323018));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323268));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(692112));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323610) + arg + ResourceHost.StringTable.t6FpsLk51uC(1324332));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1327386));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328166));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328482));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329152));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329384));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1330096) + arg + ResourceHost.StringTable.t6FpsLk51uC(1330604));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334180));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334436));
+			return js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1335176));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder html = new StringBuilder();
 			string text = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(265632);
-			stringBuilder.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(265638) + text + ResourceHost.StringTable.t6FpsLk51uC(1335412));
-			return stringBuilder;
+			html.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(265638) + text + ResourceHost.StringTable.t6FpsLk51uC(1335412));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -562,29 +562,29 @@ namespace CaClient
 			{
 				if (this.signCert == null)
 				{
-					string text = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.certListRequest, "");
-					if (string.IsNullOrEmpty(text))
+					string certListJson = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.certListRequest, "");
+					if (string.IsNullOrEmpty(certListJson))
 					{
 						return 0;
 					}
-					JObject jobject = JObject.Parse(text);
-					if (string.IsNullOrEmpty(jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315288)].ToString()))
+					JObject certListResponse = JObject.Parse(certListJson);
+					if (string.IsNullOrEmpty(certListResponse[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315288)].ToString()))
 					{
 						return 0;
 					}
-					using (IEnumerator<JToken> enumerator = JArray.Parse(jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315308)].ToString()).GetEnumerator())
+					using (IEnumerator<JToken> enumerator = JArray.Parse(certListResponse[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315308)].ToString()).GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
-							JToken jtoken = enumerator.Current;
-							JObject jobject2 = (JObject)jtoken;
-							if (jobject2[ResourceHost.StringTable.t6FpsLk51uC(1315350)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70508))
+							JToken certToken = enumerator.Current;
+							JObject cert = (JObject)certToken;
+							if (cert[ResourceHost.StringTable.t6FpsLk51uC(1315350)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(70508))
 							{
-								this.signCert = jobject2;
+								this.signCert = cert;
 							}
 							else
 							{
-								this.encryptCert = jobject2;
+								this.encryptCert = cert;
 							}
 						}
 					}
@@ -592,8 +592,8 @@ namespace CaClient
 				this.deviceId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315692)].ToString();
 				this.applicationId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315712)].ToString();
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + pin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
-				JObject jobject3 = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
-				if (jobject3[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
+				JObject pinResult = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
+				if (pinResult[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					result = 1;
 				}
@@ -616,10 +616,10 @@ namespace CaClient
 			string result;
 			try
 			{
-				string text = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.deviceListRequest, "");
-				if (!string.IsNullOrEmpty(text))
+				string deviceListJson = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, CaCertificateProvider.deviceListRequest, "");
+				if (!string.IsNullOrEmpty(deviceListJson))
 				{
-					result = JObject.Parse(text)[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1335516)][0][ResourceHost.StringTable.t6FpsLk51uC(87488)].ToString();
+					result = JObject.Parse(deviceListJson)[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1335516)][0][ResourceHost.StringTable.t6FpsLk51uC(87488)].ToString();
 				}
 				else
 				{

@@ -67,30 +67,30 @@ namespace BeijingCa
 				// becomes one child element with a fixed companion value. The same shape is built
 				// from configuration in EpClientJS, so a change to one should be matched in the
 				// other.
-				string[] array = ResourceStrings.StringTable.uxNGTSVKIAB(1945178).Split(new char[]
+				string[] filters = ResourceStrings.StringTable.uxNGTSVKIAB(1945178).Split(new char[]
 				{
 					'&'
 				});
 				XmlDocument xmlDocument = new XmlDocument();
-				XmlElement xmlElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13152));
-				xmlDocument.AppendChild(xmlElement);
-				for (int j = 0; j < array.Length; j++)
+				XmlElement rootElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13152));
+				xmlDocument.AppendChild(rootElement);
+				for (int j = 0; j < filters.Length; j++)
 				{
-					XmlElement xmlElement2 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13180));
-					xmlElement.AppendChild(xmlElement2);
-					XmlElement xmlElement3 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13206));
-					xmlElement3.InnerText = array[j];
-					xmlElement2.AppendChild(xmlElement3);
+					XmlElement itemElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13180));
+					rootElement.AppendChild(itemElement);
+					XmlElement filterElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13206));
+					filterElement.InnerText = filters[j];
+					itemElement.AppendChild(filterElement);
 					XmlElement xmlElement4 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13222));
 					xmlElement4.InnerText = ResourceStrings.StringTable.uxNGTSVKIAB(13234);
-					xmlElement2.AppendChild(xmlElement4);
+					itemElement.AppendChild(xmlElement4);
 				}
 				// The XML is converted to bytes with a named encoding and then Base64-encoded, so
 				// the component receives plain ASCII. An unknown encoding name throws and the
 				// catch returns 0.
 				Encoding encoding = Encoding.GetEncoding(ResourceStrings.StringTable.uxNGTSVKIAB(13240));
-				byte[] bytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
-				string value = Convert.ToBase64String(bytes, 0, bytes.Length);
+				byte[] xmlBytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
+				string value = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
 				// The string result of this call is discarded; only the later lookup decides
 				// success.
 				this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(13256), BindingFlags.InvokeMethod, null, this.certControl, new object[]
@@ -300,7 +300,7 @@ namespace BeijingCa
 				{
 					ResourceStrings.StringTable.uxNGTSVKIAB(1882608)
 				});
-				object obj = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1484912), BindingFlags.InvokeMethod, null, this.certControl, new object[]
+				object verifyResult = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1484912), BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
 					data,
 					certContent,
@@ -310,9 +310,9 @@ namespace BeijingCa
 				// The mapping here is the reverse of DataVerify: a match with the first constant
 				// is passed through, while a non-match, an empty result or an exception yields the
 				// other constant. Callers must not treat both methods' results as interchangeable.
-				if (!string.IsNullOrEmpty(obj.ToString()))
+				if (!string.IsNullOrEmpty(verifyResult.ToString()))
 				{
-					if (obj.ToString() == ResourceStrings.StringTable.uxNGTSVKIAB(4504))
+					if (verifyResult.ToString() == ResourceStrings.StringTable.uxNGTSVKIAB(4504))
 					{
 						result = ResourceStrings.StringTable.uxNGTSVKIAB(4504);
 					}
@@ -361,15 +361,15 @@ namespace BeijingCa
 				// The replacements run in this order and each removes every occurrence. A missing
 				// or unreadable file on the first branch throws outside the try block, so that
 				// exception reaches the caller.
-				string text = File.ReadAllText(certFilePath).Replace(ResourceStrings.StringTable.uxNGTSVKIAB(752), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(810), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(2252), "");
-				text = text.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(864), "");
-				text = text.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(870), "");
+				string certText = File.ReadAllText(certFilePath).Replace(ResourceStrings.StringTable.uxNGTSVKIAB(752), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(810), "").Replace(ResourceStrings.StringTable.uxNGTSVKIAB(2252), "");
+				certText = certText.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(864), "");
+				certText = certText.Replace(ResourceStrings.StringTable.uxNGTSVKIAB(870), "");
 				try
 				{
 					result = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926838), BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
 						data,
-						text,
+						certText,
 						0
 					}).ToString();
 				}
@@ -384,11 +384,11 @@ namespace BeijingCa
 				base.ShowLog(ResourceStrings.StringTable.uxNGTSVKIAB(1946928));
 				try
 				{
-					string text2 = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926750), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
+					string encryptCertContent = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926750), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
 					result = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926838), BindingFlags.InvokeMethod, null, this.certControl, new object[]
 					{
 						data,
-						text2,
+						encryptCertContent,
 						0
 					}).ToString();
 				}
@@ -422,98 +422,98 @@ namespace BeijingCa
 
 		public override StringBuilder EpClientJS()
 		{
-			// Both settings may be absent. A missing filter setting leaves text2 empty, and the
+			// Both settings may be absent. A missing filter setting leaves encodedFilters empty, and the
 			// script is still emitted with an empty value in its place.
 			string value = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512934)];
-			string text = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512966)];
-			string text2 = "";
-			if (!string.IsNullOrEmpty(text))
+			string filterSetting = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512966)];
+			string encodedFilters = "";
+			if (!string.IsNullOrEmpty(filterSetting))
 			{
 				// Configured filters are separated with '@', unlike the '&' used in CertInit.
-				string[] array = text.Split(new char[]
+				string[] filters = filterSetting.Split(new char[]
 				{
 					'@'
 				});
 				XmlDocument xmlDocument = new XmlDocument();
-				XmlElement xmlElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13152));
-				xmlDocument.AppendChild(xmlElement);
-				for (int i = 0; i < array.Length; i++)
+				XmlElement rootElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13152));
+				xmlDocument.AppendChild(rootElement);
+				for (int i = 0; i < filters.Length; i++)
 				{
-					XmlElement xmlElement2 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13180));
-					xmlElement.AppendChild(xmlElement2);
-					XmlElement xmlElement3 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13206));
-					xmlElement3.InnerText = array[i];
-					xmlElement2.AppendChild(xmlElement3);
+					XmlElement itemElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13180));
+					rootElement.AppendChild(itemElement);
+					XmlElement filterElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13206));
+					filterElement.InnerText = filters[i];
+					itemElement.AppendChild(filterElement);
 					XmlElement xmlElement4 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13222));
 					xmlElement4.InnerText = ResourceStrings.StringTable.uxNGTSVKIAB(13234);
-					xmlElement2.AppendChild(xmlElement4);
+					itemElement.AppendChild(xmlElement4);
 				}
 				Encoding encoding = Encoding.GetEncoding(ResourceStrings.StringTable.uxNGTSVKIAB(13240));
-				byte[] bytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
-				text2 = Convert.ToBase64String(bytes, 0, bytes.Length);
+				byte[] xmlBytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
+				encodedFilters = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
 			}
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			// Both branches share the same first seven lines, including the line that embeds the
 			// settings; they differ only in the lines that follow. Keep the shared part in step
 			// when editing either branch.
 			if (base.UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1947024));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1948738));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951138));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + text2 + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952992));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953282));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953980));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954232));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954484));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954746));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955088));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955364));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955628));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955968));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956338));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956680));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957086));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957622));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1947024));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1948738));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951138));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952992));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953282));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953980));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954232));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954484));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1954746));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955088));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955364));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955628));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955968));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956338));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956680));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957086));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957622));
 			}
 			else
 			{
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1947024));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1948738));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951138));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + text2 + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957882));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1958250));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959002));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959344));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959690));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960046));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960466));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(567044));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960822));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955968));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956338));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956680));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957086));
-				stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957622));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1947024));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1948738));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951138));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957882));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1958250));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959002));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959344));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959690));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960046));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960466));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(567044));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1960822));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1955968));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956338));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1956680));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957086));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957622));
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(27838));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(28042));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1961310));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(27838));
+			html.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(28042));
+			html.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1961310));
+			return html;
 		}
 
 		public override StringBuilder EpClientJS4JS()

@@ -247,12 +247,12 @@ namespace CaCertClient
 
             NorvoBex.frmPassWord pinForm = new NorvoBex.frmPassWord();
             pinForm.ShowDialog();
-            string value = pinForm.passText;
-            string text = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11464), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, value }).ToString();
+            string pin = pinForm.passText;
+            string loginResult = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11464), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, pin }).ToString();
             // The login call is treated as successful only when its result equals that exact
             // string table entry. The same entry also stands for success in DataVerify and
             // CheckUserPin.
-            if (text == ResourceStrings.StringTable.tBpGVyvFAV(4504))
+            if (loginResult == ResourceStrings.StringTable.tBpGVyvFAV(4504))
             {
                 return true;
             }
@@ -313,55 +313,55 @@ namespace CaCertClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string data, string certFile)
         {
-            List<string> list = new List<string>();
+            List<string> pieces = new List<string>();
             // Input longer than 200 characters is cut into 200-character pieces plus a remainder.
             // Example: 450 characters gives pieces of 200, 200 and 50. At exactly 400 characters
             // the loop takes two full pieces and no remainder piece is added.
             if (data.Length > 200)
             {
-                string item = "";
+                string piece = "";
                 int i;
                 for (i = 0; i < data.Length / 200; i++)
                 {
-                    item = data.Substring(i * 200, 200);
-                    list.Add(item);
+                    piece = data.Substring(i * 200, 200);
+                    pieces.Add(piece);
                 }
 
                 if (i * 200 < data.Length)
                 {
-                    item = data.Substring(i * 200, data.Length - i * 200);
-                    list.Add(item);
+                    piece = data.Substring(i * 200, data.Length - i * 200);
+                    pieces.Add(piece);
                 }
             }
             else
             {
                 // Input of 200 characters or fewer, including an empty string, is encrypted as a
                 // single piece.
-                list.Add(data);
+                pieces.Add(data);
             }
 
-            string text = "";
+            string encryptedText = "";
             if (System.IO.File.Exists(certFile))
             {
                 ShowLog(ResourceStrings.StringTable.tBpGVyvFAV(11620));
                 // The certificate text is cleaned by removing four fixed substrings before it is
                 // passed to the encrypt call. The order of these removals only matters if one of
                 // the substrings contains another.
-                string text2 = System.IO.File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.tBpGVyvFAV(752), "").Replace(ResourceStrings.StringTable.tBpGVyvFAV(810), "");
-                text2 = text2.Replace(ResourceStrings.StringTable.tBpGVyvFAV(864), "");
-                text2 = text2.Replace(ResourceStrings.StringTable.tBpGVyvFAV(870), "");
+                string certText = System.IO.File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.tBpGVyvFAV(752), "").Replace(ResourceStrings.StringTable.tBpGVyvFAV(810), "");
+                certText = certText.Replace(ResourceStrings.StringTable.tBpGVyvFAV(864), "");
+                certText = certText.Replace(ResourceStrings.StringTable.tBpGVyvFAV(870), "");
                 try
                 {
-                    foreach (string item2 in list)
+                    foreach (string piece in pieces)
                     {
                         // Each encrypted piece is followed by the separator string. GetDecryptSK
                         // splits on that same separator, so both methods must keep using the same
                         // string table entry.
-                        text = text + caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11650), BindingFlags.InvokeMethod, null, caObject, new object[2] { item2, text2 }).ToString() + ResourceStrings.StringTable.tBpGVyvFAV(11694);
+                        encryptedText = encryptedText + caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11650), BindingFlags.InvokeMethod, null, caObject, new object[2] { piece, certText }).ToString() + ResourceStrings.StringTable.tBpGVyvFAV(11694);
                     }
                     // Only a trailing '★' character is trimmed here. This removes the final
                     // separator only if that separator is made of that character.
-                    return text.TrimEnd('★');
+                    return encryptedText.TrimEnd('★');
                 }
                 catch (Exception ex)
                 {
@@ -382,12 +382,12 @@ namespace CaCertClient
             ShowLog(ResourceStrings.StringTable.tBpGVyvFAV(11752));
             try
             {
-                foreach (string item3 in list)
+                foreach (string piece in pieces)
                 {
-                    text = text + caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11782), BindingFlags.InvokeMethod, null, caObject, new object[3] { keyId, item3, 0 }).ToString() + ResourceStrings.StringTable.tBpGVyvFAV(11694);
+                    encryptedText = encryptedText + caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11782), BindingFlags.InvokeMethod, null, caObject, new object[3] { keyId, piece, 0 }).ToString() + ResourceStrings.StringTable.tBpGVyvFAV(11694);
                 }
 
-                return text.TrimEnd('★');
+                return encryptedText.TrimEnd('★');
             }
             catch (Exception ex2)
             {
@@ -399,9 +399,9 @@ namespace CaCertClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDecryptSK(string encryptedData)
         {
-            string text = "";
-            string text2 = "";
-            string[] array = null;
+            string decryptedPiece = "";
+            string decryptedText = "";
+            string[] pieces = null;
             try
             {
                 // Decryption needs a logged-in key. If the key is not logged in and the PIN prompt
@@ -411,16 +411,16 @@ namespace CaCertClient
                     // The split uses StringSplitOptions.None, so empty segments are kept and each
                     // one is sent to the decrypt call. If the text still ends with a separator,
                     // the last segment will be empty.
-                    array = encryptedData.Split(new string[1] { ResourceStrings.StringTable.tBpGVyvFAV(11694) }, StringSplitOptions.None);
-                    foreach (string text3 in array)
+                    pieces = encryptedData.Split(new string[1] { ResourceStrings.StringTable.tBpGVyvFAV(11694) }, StringSplitOptions.None);
+                    foreach (string piece in pieces)
                     {
-                        text = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11854), BindingFlags.InvokeMethod, null, caObject, new object[3] { keyId, text3, 0 }).ToString();
+                        decryptedPiece = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11854), BindingFlags.InvokeMethod, null, caObject, new object[3] { keyId, piece, 0 }).ToString();
                         // The decrypted pieces are joined in their original order with no
                         // separator, which rebuilds the text that GetEncryptSK split into chunks.
-                        text2 += text;
+                        decryptedText += decryptedPiece;
                     }
 
-                    return text2;
+                    return decryptedText;
                 }
 
                 return "";
@@ -435,7 +435,7 @@ namespace CaCertClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            string text = "";
+            string generatedPath = "";
             // The app setting overrides the built-in default value. Both a missing setting and an
             // empty setting fall back to the default.
             string text2 = ConfigurationManager.AppSettings[ResourceStrings.StringTable.tBpGVyvFAV(11922)];
@@ -449,37 +449,37 @@ namespace CaCertClient
                 // DateTime.Now.Millisecond varies from 0 to 999 and is inserted into the generated
                 // path. If there is no HttpContext, the text stays empty and the final script line
                 // is built without an application path.
-                text = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.tBpGVyvFAV(12524) + DateTime.Now.Millisecond + ResourceStrings.StringTable.tBpGVyvFAV(12564);
+                generatedPath = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.tBpGVyvFAV(12524) + DateTime.Now.Millisecond + ResourceStrings.StringTable.tBpGVyvFAV(12564);
             }
 
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(12624));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(12784));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(13256));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(13672));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14086));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14402));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14716) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(14852));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15280));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15672) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(15842));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16086));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16500));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16952));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(17312));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(18506));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19288));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19528));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19926) + text + ResourceStrings.StringTable.tBpGVyvFAV(20076));
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(12624));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(12784));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(13256));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(13672));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14086));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14402));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14716) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(14852));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15280));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15672) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(15842));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16086));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16500));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16952));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(17312));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(18506));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19288));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19528));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(19926) + generatedPath + ResourceStrings.StringTable.tBpGVyvFAV(20076));
+            return js;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20436));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20648));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20436));
+            html.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20648));
+            return html;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -497,12 +497,12 @@ namespace CaCertClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             // HttpContext.Current is read without a null check, so this method only works during
             // an ASP.NET request.
             string text = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.tBpGVyvFAV(20860);
-            stringBuilder.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20866) + text + ResourceStrings.StringTable.tBpGVyvFAV(20942));
-            return stringBuilder;
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20866) + text + ResourceStrings.StringTable.tBpGVyvFAV(20942));
+            return js;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -514,14 +514,14 @@ namespace CaCertClient
                 // not depend on CAInit or CertInit and leaves keyId unchanged. Any failure,
                 // including an exception, returns 0.
                 Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.tBpGVyvFAV(10946)));
-                object obj = Activator.CreateInstance(typeFromCLSID);
-                string text = obj.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11078), BindingFlags.InvokeMethod, null, obj, null).ToString();
-                if (string.IsNullOrEmpty(text))
+                object caInstance = Activator.CreateInstance(typeFromCLSID);
+                string foundKeyId = caInstance.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11078), BindingFlags.InvokeMethod, null, caInstance, null).ToString();
+                if (string.IsNullOrEmpty(foundKeyId))
                 {
                     return 0;
                 }
 
-                string loginResult = obj.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11464), BindingFlags.InvokeMethod, null, obj, new object[2] { text, pin }).ToString();
+                string loginResult = caInstance.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11464), BindingFlags.InvokeMethod, null, caInstance, new object[2] { foundKeyId, pin }).ToString();
                 if (loginResult.Equals(ResourceStrings.StringTable.tBpGVyvFAV(4504)))
                 {
                     return 1;
@@ -586,11 +586,11 @@ namespace CaCertClient
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add(ResourceStrings.StringTable.tBpGVyvFAV(21008), ResourceStrings.StringTable.tBpGVyvFAV(21020));
-            dictionary.Add(ResourceStrings.StringTable.tBpGVyvFAV(21032), ResourceStrings.StringTable.tBpGVyvFAV(21044));
-            dictionary.Add(ResourceStrings.StringTable.tBpGVyvFAV(23024), ResourceStrings.StringTable.tBpGVyvFAV(23038));
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add(ResourceStrings.StringTable.tBpGVyvFAV(21008), ResourceStrings.StringTable.tBpGVyvFAV(21020));
+            signInfo.Add(ResourceStrings.StringTable.tBpGVyvFAV(21032), ResourceStrings.StringTable.tBpGVyvFAV(21044));
+            signInfo.Add(ResourceStrings.StringTable.tBpGVyvFAV(23024), ResourceStrings.StringTable.tBpGVyvFAV(23038));
+            return signInfo;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

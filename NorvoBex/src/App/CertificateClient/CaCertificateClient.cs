@@ -86,32 +86,32 @@ namespace App.CertificateClient
             // Each load builds a fresh store object from caComponent, so CAInit must have
             // succeeded first; otherwise caComponent is null and this line throws a
             // NullReferenceException that is not caught here but by the calling getter.
-            object obj = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(692214) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(69826) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(11324) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(692290) });
+            object certCollection = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(692214) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(69826) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(11324) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(692290) });
             // The count returned here decides the outcome: zero matches and more than one match
             // each throw with their own message, so the caller never gets an arbitrary pick when
             // several certificates fit the filter.
-            object obj2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-            if (Convert.ToInt32(obj2) == 0)
+            object loadCount = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, null);
+            if (Convert.ToInt32(loadCount) == 0)
             {
                 throw new NorvoBex.AlvorioCAException(1, StringTable.StringTable.GetString2(692420), null);
             }
-            if (Convert.ToInt32(obj2) > 1)
+            if (Convert.ToInt32(loadCount) > 1)
             {
                 throw new NorvoBex.AlvorioCAException(1, StringTable.StringTable.GetString2(692446), null);
             }
             // The store call at 77 returned exactly one match, so index 0 is the only certificate;
             // the value read from it at 87 is then passed back to the store at 89 to fetch the
             // certificate object kept in signCertificate.
-            object obj3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { 0 });
-            object value = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692496), System.Reflection.BindingFlags.GetProperty, null, obj3, null);
+            object firstCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { 0 });
+            object thumbprint = firstCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692496), System.Reflection.BindingFlags.GetProperty, null, firstCert, null);
             // The store call is repeated before fetching by the value read at 87; keep this order,
             // since the fetch at 89 runs against the store only after this second call.
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-            this.signCertificate = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { value });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, null);
+            this.signCertificate = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { thumbprint });
         }
 
         /// <summary>
@@ -121,24 +121,24 @@ namespace App.CertificateClient
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadEncryptCertificate()
         {
-            object obj = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(692528) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(69826) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(11324) });
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(692290) });
-            object obj2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-            if (Convert.ToInt32(obj2) == 0)
+            object certCollection = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(692528) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(69826) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(11324) });
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(692290) });
+            object loadCount = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, null);
+            if (Convert.ToInt32(loadCount) == 0)
             {
                 throw new NorvoBex.AlvorioCAException(1, StringTable.StringTable.GetString2(692420), null);
             }
-            if (Convert.ToInt32(obj2) > 1)
+            if (Convert.ToInt32(loadCount) > 1)
             {
                 throw new NorvoBex.AlvorioCAException(1, StringTable.StringTable.GetString2(692446), null);
             }
-            object obj3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { 0 });
-            object value = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692496), System.Reflection.BindingFlags.GetProperty, null, obj3, null);
-            obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-            this.encryptCertificate = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { value });
+            object firstCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692482), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { 0 });
+            object thumbprint = firstCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692496), System.Reflection.BindingFlags.GetProperty, null, firstCert, null);
+            certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692408), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, null);
+            this.encryptCertificate = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { thumbprint });
         }
 
         /// <summary>
@@ -172,13 +172,13 @@ namespace App.CertificateClient
                 {
                     this.LoadSignCertificate();
                 }
-                string text = this.signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(10156), System.Reflection.BindingFlags.GetProperty, null, this.signCertificate, null).ToString();
+                string subject = this.signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(10156), System.Reflection.BindingFlags.GetProperty, null, this.signCertificate, null).ToString();
                 // Cuts out the text between two markers in the property value, skipping two
                 // characters after the first marker. If the first marker is missing IndexOf gives
                 // -1 and the start becomes 1; if the end marker comes first or is missing the
                 // length goes negative and Substring throws, which the catch turns into an empty
                 // string.
-                return text.Substring(text.IndexOf(StringTable.StringTable.GetString2(293116)) + 2, text.IndexOf(StringTable.StringTable.GetString2(293124)) - text.IndexOf(StringTable.StringTable.GetString2(293116)) - 2).ToString();
+                return subject.Substring(subject.IndexOf(StringTable.StringTable.GetString2(293116)) + 2, subject.IndexOf(StringTable.StringTable.GetString2(293124)) - subject.IndexOf(StringTable.StringTable.GetString2(293116)) - 2).ToString();
             }
             catch (Exception ex)
             {
@@ -252,10 +252,10 @@ namespace App.CertificateClient
                 }
                 // A null result from the component is reported as an empty string, the same value
                 // as a failure, so callers cannot tell the two apart.
-                object obj = this.signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(692772), System.Reflection.BindingFlags.InvokeMethod, null, this.signCertificate, new object[] { d });
-                if (obj != null)
+                object signature = this.signCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(692772), System.Reflection.BindingFlags.InvokeMethod, null, this.signCertificate, new object[] { d });
+                if (signature != null)
                 {
-                    return obj.ToString();
+                    return signature.ToString();
                 }
                 return "";
             }
@@ -278,20 +278,20 @@ namespace App.CertificateClient
         {
             try
             {
-                object obj = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-                obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(69826) });
-                obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { StringTable.StringTable.GetString2(11324) });
-                object obj2 = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                object certCollection = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(69826) });
+                certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[] { StringTable.StringTable.GetString2(11324) });
+                object base64Encoder = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
                 // d is first passed through a helper object from caComponent before verification;
                 // e is loaded as a certificate at 239, and i is checked against the converted
                 // value at 242.
-                object value = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[] { d });
-                object obj3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692898), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { e });
+                object encodedData = base64Encoder.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, base64Encoder, new object[] { d });
+                object signerCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692898), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { e });
                 // The same two properties set on the store at 235 and 236 are set again on the
                 // loaded certificate, since the verify call at 242 runs on this object.
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, obj3, new object[] { StringTable.StringTable.GetString2(69826) });
-                obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, obj3, new object[] { StringTable.StringTable.GetString2(11324) });
-                if (Convert.ToInt32(obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692948), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[] { i, value })) == 0)
+                signerCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, signerCert, new object[] { StringTable.StringTable.GetString2(69826) });
+                signerCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, signerCert, new object[] { StringTable.StringTable.GetString2(11324) });
+                if (Convert.ToInt32(signerCert.GetType().InvokeMember(StringTable.StringTable.GetString2(692948), System.Reflection.BindingFlags.InvokeMethod, null, signerCert, new object[] { i, encodedData })) == 0)
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -337,17 +337,17 @@ namespace App.CertificateClient
                 this.ShowLog(StringTable.StringTable.GetString2(693042));
                 // The four Replace calls remove text from the file content before it reaches the
                 // component, which receives the remainder as is.
-                string text = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
-                    object obj = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-                    object obj2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692898), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { text });
-                    object obj3 = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-                    object value = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, obj3, new object[] { d });
+                    object certCollection = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                    object fileCert = certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692898), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, new object[] { certText });
+                    object base64Encoder = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                    object encodedData = base64Encoder.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, base64Encoder, new object[] { d });
                     // The file branch returns here and never touches encryptCertificate.
-                    result = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(693074), System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[] { value }).ToString();
+                    result = fileCert.GetType().InvokeMember(StringTable.StringTable.GetString2(693074), System.Reflection.BindingFlags.InvokeMethod, null, fileCert, new object[] { encodedData }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -365,9 +365,9 @@ namespace App.CertificateClient
                 {
                     this.LoadEncryptCertificate();
                 }
-                object obj4 = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-                object value2 = obj4.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, obj4, new object[] { d });
-                result = this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(693074), System.Reflection.BindingFlags.InvokeMethod, null, this.encryptCertificate, new object[] { value2 }).ToString();
+                object base64Encoder = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                object encodedData = base64Encoder.GetType().InvokeMember(StringTable.StringTable.GetString2(692870), System.Reflection.BindingFlags.InvokeMethod, null, base64Encoder, new object[] { d });
+                result = this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(693074), System.Reflection.BindingFlags.InvokeMethod, null, this.encryptCertificate, new object[] { encodedData }).ToString();
             }
             catch (Exception ex2)
             {
@@ -394,11 +394,11 @@ namespace App.CertificateClient
                 // later calls see them already set.
                 this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(692222), System.Reflection.BindingFlags.SetProperty, null, this.encryptCertificate, new object[] { StringTable.StringTable.GetString2(69826) });
                 this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(692236), System.Reflection.BindingFlags.SetProperty, null, this.encryptCertificate, new object[] { StringTable.StringTable.GetString2(11324) });
-                object obj = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
-                object obj2 = this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(693192), System.Reflection.BindingFlags.InvokeMethod, null, this.encryptCertificate, new object[] { d });
-                if (obj2 != null)
+                object base64Encoder = this.caComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(692824), System.Reflection.BindingFlags.InvokeMethod, null, this.caComponent, null);
+                object decryptedData = this.encryptCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(693192), System.Reflection.BindingFlags.InvokeMethod, null, this.encryptCertificate, new object[] { d });
+                if (decryptedData != null)
                 {
-                    return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(693210), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { obj2 }).ToString();
+                    return base64Encoder.GetType().InvokeMember(StringTable.StringTable.GetString2(693210), System.Reflection.BindingFlags.InvokeMethod, null, base64Encoder, new object[] { decryptedData }).ToString();
                 }
                 return "";
             }
@@ -425,56 +425,56 @@ namespace App.CertificateClient
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             if (this.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(693268));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(693318));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(693996));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(694676));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(694962));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(695272));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(695736));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(696014));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(696292));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(696666));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(696892));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(697270));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(697692));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(698532));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(699000));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(699616));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(531686));
-                return stringBuilder;
+                js.AppendLine(StringTable.StringTable.GetString2(693268));
+                js.AppendLine(StringTable.StringTable.GetString2(693318));
+                js.AppendLine(StringTable.StringTable.GetString2(693996));
+                js.AppendLine(StringTable.StringTable.GetString2(694676));
+                js.AppendLine(StringTable.StringTable.GetString2(694962));
+                js.AppendLine(StringTable.StringTable.GetString2(695272));
+                js.AppendLine(StringTable.StringTable.GetString2(695736));
+                js.AppendLine(StringTable.StringTable.GetString2(696014));
+                js.AppendLine(StringTable.StringTable.GetString2(696292));
+                js.AppendLine(StringTable.StringTable.GetString2(172144));
+                js.AppendLine(StringTable.StringTable.GetString2(696666));
+                js.AppendLine(StringTable.StringTable.GetString2(696892));
+                js.AppendLine(StringTable.StringTable.GetString2(697270));
+                js.AppendLine(StringTable.StringTable.GetString2(697692));
+                js.AppendLine(StringTable.StringTable.GetString2(698532));
+                js.AppendLine(StringTable.StringTable.GetString2(699000));
+                js.AppendLine(StringTable.StringTable.GetString2(699616));
+                js.AppendLine(StringTable.StringTable.GetString2(531686));
+                return js;
             }
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(693268));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(693318));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(693996));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(694676));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(699892));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(700282));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(700826));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(701198));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(701570));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(702034));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(702346));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(702650));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(703110));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(697692));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(698532));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(699000));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(699616));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(531686));
-            return stringBuilder;
+            js.AppendLine(StringTable.StringTable.GetString2(693268));
+            js.AppendLine(StringTable.StringTable.GetString2(693318));
+            js.AppendLine(StringTable.StringTable.GetString2(693996));
+            js.AppendLine(StringTable.StringTable.GetString2(694676));
+            js.AppendLine(StringTable.StringTable.GetString2(699892));
+            js.AppendLine(StringTable.StringTable.GetString2(700282));
+            js.AppendLine(StringTable.StringTable.GetString2(700826));
+            js.AppendLine(StringTable.StringTable.GetString2(701198));
+            js.AppendLine(StringTable.StringTable.GetString2(701570));
+            js.AppendLine(StringTable.StringTable.GetString2(702034));
+            js.AppendLine(StringTable.StringTable.GetString2(702346));
+            js.AppendLine(StringTable.StringTable.GetString2(702650));
+            js.AppendLine(StringTable.StringTable.GetString2(703110));
+            js.AppendLine(StringTable.StringTable.GetString2(697692));
+            js.AppendLine(StringTable.StringTable.GetString2(698532));
+            js.AppendLine(StringTable.StringTable.GetString2(699000));
+            js.AppendLine(StringTable.StringTable.GetString2(699616));
+            js.AppendLine(StringTable.StringTable.GetString2(531686));
+            return js;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(703728));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(703728));
+            return html;
         }
 
         /// <summary>

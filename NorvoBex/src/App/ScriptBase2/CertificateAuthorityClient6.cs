@@ -238,7 +238,7 @@ namespace App.ScriptBase2
 				}
 				// Fixed arguments for server-side checks: certificate type 0, an empty DN/CN, root
 				// hash flag 0 and data format 1. Unlike DataVerify, the caller cannot choose them.
-				object obj = this.VerifierComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.VerifierComponent, new object[]
+				object verifyResult = this.VerifierComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(105358), System.Reflection.BindingFlags.InvokeMethod, null, this.VerifierComponent, new object[]
 				{
 					cert,
 					signValueBase64String,
@@ -252,7 +252,7 @@ namespace App.ScriptBase2
 				// are swapped. A match returns the failure value and anything else returns the
 				// match value, so callers of this method get the inverse of the component's raw
 				// answer.
-				if (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324))
+				if (verifyResult != null && Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(11324))
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}
@@ -291,7 +291,7 @@ namespace App.ScriptBase2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string pwd, string cerpath)
 		{
-			string text = "";
+			string encryptedSK = "";
 			// If the certificate file exists, the encryptor is called with the PIN and the path.
 			// Otherwise a different encryptor method is called with only the PIN, and the
 			// certificate taken from its result is written to disk for later calls.
@@ -300,7 +300,7 @@ namespace App.ScriptBase2
 				this.ShowLog(StringTable.StringTable.GetString2(867062));
 				try
 				{
-					text = this.EncryptorComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(265664), System.Reflection.BindingFlags.InvokeMethod, null, this.EncryptorComponent, new object[]
+					encryptedSK = this.EncryptorComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(265664), System.Reflection.BindingFlags.InvokeMethod, null, this.EncryptorComponent, new object[]
 					{
 						pwd,
 						cerpath
@@ -317,7 +317,7 @@ namespace App.ScriptBase2
 				this.ShowLog(StringTable.StringTable.GetString2(867120));
 				// This call sits outside any try block, so an exception from it reaches the caller
 				// instead of being logged and turned into "".
-				text = this.EncryptorComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, null, this.EncryptorComponent, new object[]
+				encryptedSK = this.EncryptorComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(105716), System.Reflection.BindingFlags.InvokeMethod, null, this.EncryptorComponent, new object[]
 				{
 					pwd
 				}).ToString();
@@ -326,7 +326,7 @@ namespace App.ScriptBase2
 					// The certificate comes from the same text that is returned. If extracting or
 					// writing it fails, the method returns "" even though the encryptor call
 					// itself succeeded.
-					string certFromTwiceEncryptedSK = this.DecryptControl.GetCertFromTwiceEncryptedSK(text);
+					string certFromTwiceEncryptedSK = this.DecryptControl.GetCertFromTwiceEncryptedSK(encryptedSK);
 					this.WriteCertFile(certFromTwiceEncryptedSK);
 				}
 				catch (Exception ex2)
@@ -335,7 +335,7 @@ namespace App.ScriptBase2
 					return "";
 				}
 			}
-			return text;
+			return encryptedSK;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -389,26 +389,26 @@ namespace App.ScriptBase2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void WriteCertFile(string strData)
 		{
-			string text = "";
+			string certDir = "";
 			try
 			{
 				// The folder is tried under the application startup directory first. If that
 				// throws, the web server's mapped path is used, which needs a current HttpContext.
-				text = Application.StartupPath + StringTable.StringTable.GetString2(80438);
-				if (!Directory.Exists(text))
+				certDir = Application.StartupPath + StringTable.StringTable.GetString2(80438);
+				if (!Directory.Exists(certDir))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(certDir);
 				}
 			}
 			catch (Exception)
 			{
-				text = HttpContext.Current.Server.MapPath(StringTable.StringTable.GetString2(12050));
-				if (!Directory.Exists(text))
+				certDir = HttpContext.Current.Server.MapPath(StringTable.StringTable.GetString2(12050));
+				if (!Directory.Exists(certDir))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(certDir);
 				}
 			}
-			string path = text + StringTable.StringTable.GetString2(279530);
+			string path = certDir + StringTable.StringTable.GetString2(279530);
 			try
 			{
 				// An old file is deleted first so the Append mode below starts from an empty file.
@@ -426,8 +426,8 @@ namespace App.ScriptBase2
 			// The stream is not in a using block, so an exception from Write leaves the file
 			// handle open until finalization.
 			FileStream fileStream = File.Open(path, FileMode.Append, FileAccess.Write);
-			byte[] bytes = Encoding.UTF8.GetBytes(strData);
-			fileStream.Write(bytes, 0, bytes.Length);
+			byte[] dataBytes = Encoding.UTF8.GetBytes(strData);
+			fileStream.Write(dataBytes, 0, dataBytes.Length);
 			fileStream.Close();
 		}
 
@@ -439,19 +439,19 @@ namespace App.ScriptBase2
 				// The ActiveX control must be hosted on a Form and go through BeginInit/EndInit
 				// before its methods can be called. The form is never shown.
 				AxIWEBOALib.AxDocEdit axDocEdit = new AxIWEBOALib.AxDocEdit();
-				Form form = new Form();
+				Form hostForm = new Form();
 				((ISupportInitialize)axDocEdit).BeginInit();
-				form.Controls.Add(axDocEdit);
+				hostForm.Controls.Add(axDocEdit);
 				((ISupportInitialize)axDocEdit).EndInit();
-				int num = axDocEdit.CheckUserPin(1, pin, StringTable.StringTable.GetString2(265358));
+				int pinResult = axDocEdit.CheckUserPin(1, pin, StringTable.StringTable.GetString2(265358));
 				// Result 2 from mode 1 triggers a second attempt with mode 19 and another
 				// parameter. Exceptions also return 2, so callers cannot tell them apart from a
 				// failed second check.
-				if (num == 2)
+				if (pinResult == 2)
 				{
-					num = axDocEdit.CheckUserPin(19, pin, StringTable.StringTable.GetString2(884852));
+					pinResult = axDocEdit.CheckUserPin(19, pin, StringTable.StringTable.GetString2(884852));
 				}
-				return num;
+				return pinResult;
 			}
 			catch (Exception ex)
 			{
@@ -464,22 +464,22 @@ namespace App.ScriptBase2
 		public override string GetDeviceNum()
 		{
 			AxOCXTOCHENLib.AxOcxToChen axOcxToChen = null;
-			Form form = null;
+			Form hostForm = null;
 			try
 			{
 				axOcxToChen = new AxOCXTOCHENLib.AxOcxToChen();
 				((ISupportInitialize)axOcxToChen).BeginInit();
-				form = new Form();
-				form.Controls.Add(axOcxToChen);
+				hostForm = new Form();
+				hostForm.Controls.Add(axOcxToChen);
 				((ISupportInitialize)axOcxToChen).EndInit();
 				// Serial type 4 is requested. Null is normalised to "" below.
-				string text = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				((Component)axOcxToChen).Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				return text;
+				return deviceNum;
 			}
 			catch (Exception ex)
 			{
@@ -492,9 +492,9 @@ namespace App.ScriptBase2
 			{
 				// Dispose can run twice, here and after ReadSerial. Component.Dispose tolerates
 				// being called again.
-				if (form != null)
+				if (hostForm != null)
 				{
-					form.Close();
+					hostForm.Close();
 				}
 				if (axOcxToChen != null)
 				{

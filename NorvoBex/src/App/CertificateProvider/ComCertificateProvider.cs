@@ -63,35 +63,35 @@ namespace App.CertificateProvider
         {
             try
             {
-                string[] array = new string[]
+                string[] filters = new string[]
                 {
                     StringTable.StringTable.GetString2(676018),
                     StringTable.StringTable.GetString2(676196),
                     StringTable.StringTable.GetString2(676278)
                 };
-                object value = null;
-                for (int i2 = 0; i2 < array.Length; i2++)
+                object certs = null;
+                for (int i2 = 0; i2 < filters.Length; i2++)
                 {
                     // The store object is fetched, opened and given the filter value again on
                     // every pass. The filter is set before the certificate list is read, so the
                     // list reflects only the current filter.
-                    object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    value2.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, value2, null);
-                    value2.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, value2, new object[]
+                    object store = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, store, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, store, new object[]
                     {
-                        array[i2]
+                        filters[i2]
                     });
-                    value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    int num = Convert.ToInt32(value.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, value, null));
+                    certs = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    int certCount = Convert.ToInt32(certs.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, certs, null));
                     // A count of zero falls through to the next filter. A non-zero count always
                     // ends the loop, with a return on both branches.
-                    if (num != 0)
+                    if (certCount != 0)
                     {
                         // With several matches the item at index 0 is taken without asking the
                         // user.
-                        if (num > 1)
+                        if (certCount > 1)
                         {
-                            this.selectedCert = value.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, value, new object[]
+                            this.selectedCert = certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, certs, new object[]
                             {
                                 0
                             });
@@ -102,7 +102,7 @@ namespace App.CertificateProvider
                         // currentCert ends as the last item seen. If the enumerator is empty,
                         // currentCert keeps whatever an earlier call left in it, and the null
                         // check below can still pass.
-                        System.Collections.IEnumerator enumerator = (value.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value, null) as System.Collections.IEnumerator);
+                        System.Collections.IEnumerator enumerator = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
                         while (enumerator.MoveNext())
                         {
                             this.currentCert = enumerator.Current;
@@ -154,15 +154,15 @@ namespace App.CertificateProvider
                 // "" rather than an exception.
                 string input = this.currentCert.GetType().InvokeMember(StringTable.StringTable.GetString2(676498), System.Reflection.BindingFlags.GetProperty, null, this.currentCert, null).ToString();
                 string pattern = StringTable.StringTable.GetString2(676516);
-                string text = System.Text.RegularExpressions.Regex.Match(input, pattern).Value;
+                string unitName = System.Text.RegularExpressions.Regex.Match(input, pattern).Value;
                 // The extra removals run only when the matched text contains the marker string.
                 // The final removal runs every time.
-                if (text.Contains(StringTable.StringTable.GetString2(81702)))
+                if (unitName.Contains(StringTable.StringTable.GetString2(81702)))
                 {
-                    text = text.Replace(StringTable.StringTable.GetString2(80472), "").Replace(StringTable.StringTable.GetString2(81638), "");
+                    unitName = unitName.Replace(StringTable.StringTable.GetString2(80472), "").Replace(StringTable.StringTable.GetString2(81638), "");
                 }
-                text = text.Replace(StringTable.StringTable.GetString2(501734), "");
-                return text;
+                unitName = unitName.Replace(StringTable.StringTable.GetString2(501734), "");
+                return unitName;
             }
             catch (Exception ex)
             {
@@ -230,10 +230,10 @@ namespace App.CertificateProvider
         {
             try
             {
-                object value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                value.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, value, null);
-                object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                System.Collections.IEnumerator enumerator = (value2.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value2, null) as System.Collections.IEnumerator);
+                object store = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, store, null);
+                object certs = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                System.Collections.IEnumerator enumerator = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
                 while (enumerator.MoveNext())
                 {
                     this.currentCert = enumerator.Current;
@@ -258,30 +258,30 @@ namespace App.CertificateProvider
         /// </summary>
         public override string SignData(string d, short e)
         {
-            string[] array = new string[]
+            string[] filters = new string[]
             {
                 StringTable.StringTable.GetString2(676018),
                 StringTable.StringTable.GetString2(676196),
                 StringTable.StringTable.GetString2(676278)
             };
-            object value = null;
+            object certs = null;
             try
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < filters.Length; i++)
                 {
-                    object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    value2.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, value2, null);
-                    value2.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, value2, new object[]
+                    object store = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, store, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, store, new object[]
                     {
-                        array[i]
+                        filters[i]
                     });
-                    value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    int num = Convert.ToInt32(value.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, value, null));
-                    if (num != 0)
+                    certs = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    int certCount = Convert.ToInt32(certs.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, certs, null));
+                    if (certCount != 0)
                     {
-                        if (num > 1)
+                        if (certCount > 1)
                         {
-                            this.selectedCert = value.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, value, new object[]
+                            this.selectedCert = certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, certs, new object[]
                             {
                                 0
                             });
@@ -289,7 +289,7 @@ namespace App.CertificateProvider
                         }
                         else
                         {
-                            System.Collections.IEnumerator enumerator = (value.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value, null) as System.Collections.IEnumerator);
+                            System.Collections.IEnumerator enumerator = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
                             while (enumerator.MoveNext())
                             {
                                 this.currentCert = enumerator.Current;
@@ -383,10 +383,10 @@ namespace App.CertificateProvider
         {
             try
             {
-                object value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                value.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, value, null);
-                object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                System.Collections.IEnumerator enumerator = (value2.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value2, null) as System.Collections.IEnumerator);
+                object store = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, store, null);
+                object certs = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                System.Collections.IEnumerator enumerator = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
                 while (enumerator.MoveNext())
                 {
                     this.currentCert = enumerator.Current;
@@ -414,11 +414,11 @@ namespace App.CertificateProvider
             if (System.IO.File.Exists(e))
             {
                 this.ShowLog(StringTable.StringTable.GetString2(676948));
-                string text = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
+                string certText = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
                 try
                 {
-                    object value = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(676980), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    System.Collections.IEnumerator enumerator = (value.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value, null) as System.Collections.IEnumerator);
+                    object certCollection = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(676980), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    System.Collections.IEnumerator enumerator = (certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certCollection, null) as System.Collections.IEnumerator);
                     // Only the first item of this collection is moved to.
                     object fileCert = null;
                     if (enumerator.MoveNext())
@@ -427,16 +427,16 @@ namespace App.CertificateProvider
                     }
                     fileCert.GetType().InvokeMember(StringTable.StringTable.GetString2(677016), System.Reflection.BindingFlags.InvokeMethod, null, fileCert, new object[]
                     {
-                        text
+                        certText
                     });
                     // The envelope object is created before the certificate is added as recipient.
                     // Reusing one envelope across calls would keep earlier recipients.
-                    object value2 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(677052), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, null);
-                    value2.GetType().InvokeMember(StringTable.StringTable.GetString2(484804), System.Reflection.BindingFlags.InvokeMethod, null, value2, new object[]
+                    object envelope = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(677052), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, null);
+                    envelope.GetType().InvokeMember(StringTable.StringTable.GetString2(484804), System.Reflection.BindingFlags.InvokeMethod, null, envelope, new object[]
                     {
                         fileCert
                     });
-                    result = value2.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), System.Reflection.BindingFlags.InvokeMethod, null, value2, new object[]
+                    result = envelope.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), System.Reflection.BindingFlags.InvokeMethod, null, envelope, new object[]
                     {
                         d,
                         4
@@ -452,31 +452,31 @@ namespace App.CertificateProvider
             this.ShowLog(StringTable.StringTable.GetString2(677130));
             try
             {
-                object value3 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(677052), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, null);
-                string[] array = new string[]
+                object envelope = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(677052), System.Reflection.BindingFlags.InvokeMethod, null, this.certComponent, null);
+                string[] filters = new string[]
                 {
                     StringTable.StringTable.GetString2(676018),
                     StringTable.StringTable.GetString2(676196),
                     StringTable.StringTable.GetString2(676278)
                 };
-                object value4 = null;
+                object certs = null;
                 // Same last-match-wins filter search as SignData. With no match the recipient is
                 // whatever currentCert already held.
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < filters.Length; i++)
                 {
-                    object value5 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    value5.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, value5, null);
-                    value5.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, value5, new object[]
+                    object store = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542272), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(542288), System.Reflection.BindingFlags.InvokeMethod, null, store, null);
+                    store.GetType().InvokeMember(StringTable.StringTable.GetString2(10094), System.Reflection.BindingFlags.SetProperty, null, store, new object[]
                     {
-                        array[i]
+                        filters[i]
                     });
-                    value4 = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
-                    int num = Convert.ToInt32(value4.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, value4, null));
-                    if (num != 0)
+                    certs = this.certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(542302), System.Reflection.BindingFlags.GetProperty, null, this.certComponent, null);
+                    int certCount = Convert.ToInt32(certs.GetType().InvokeMember(StringTable.StringTable.GetString2(385736), System.Reflection.BindingFlags.GetProperty, null, certs, null));
+                    if (certCount != 0)
                     {
-                        if (num > 1)
+                        if (certCount > 1)
                         {
-                            this.selectedCert = value4.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, value4, new object[]
+                            this.selectedCert = certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676372), System.Reflection.BindingFlags.InvokeMethod, null, certs, new object[]
                             {
                                 0
                             });
@@ -484,7 +484,7 @@ namespace App.CertificateProvider
                         }
                         else
                         {
-                            System.Collections.IEnumerator enumerator2 = (value4.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, value4, null) as System.Collections.IEnumerator);
+                            System.Collections.IEnumerator enumerator2 = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
                             while (enumerator2.MoveNext())
                             {
                                 this.currentCert = enumerator2.Current;
@@ -492,11 +492,11 @@ namespace App.CertificateProvider
                         }
                     }
                 }
-                value3.GetType().InvokeMember(StringTable.StringTable.GetString2(484804), System.Reflection.BindingFlags.InvokeMethod, null, value3, new object[]
+                envelope.GetType().InvokeMember(StringTable.StringTable.GetString2(484804), System.Reflection.BindingFlags.InvokeMethod, null, envelope, new object[]
                 {
                     this.currentCert
                 });
-                return value3.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), System.Reflection.BindingFlags.InvokeMethod, null, value3, new object[]
+                return envelope.GetType().InvokeMember(StringTable.StringTable.GetString2(542854), System.Reflection.BindingFlags.InvokeMethod, null, envelope, new object[]
                 {
                     d,
                     4
@@ -532,35 +532,35 @@ namespace App.CertificateProvider
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(677226));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(677348));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(677718));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(678064));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(678410));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(678742));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(679076));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(679404));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(679724));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(680028));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(680424));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(680856));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(681274));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(681618));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(682040));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(682270));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(682478));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(682690));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(683134));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(683626));
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            js.AppendLine(StringTable.StringTable.GetString2(677226));
+            js.AppendLine(StringTable.StringTable.GetString2(677348));
+            js.AppendLine(StringTable.StringTable.GetString2(677718));
+            js.AppendLine(StringTable.StringTable.GetString2(678064));
+            js.AppendLine(StringTable.StringTable.GetString2(678410));
+            js.AppendLine(StringTable.StringTable.GetString2(678742));
+            js.AppendLine(StringTable.StringTable.GetString2(679076));
+            js.AppendLine(StringTable.StringTable.GetString2(679404));
+            js.AppendLine(StringTable.StringTable.GetString2(679724));
+            js.AppendLine(StringTable.StringTable.GetString2(680028));
+            js.AppendLine(StringTable.StringTable.GetString2(680424));
+            js.AppendLine(StringTable.StringTable.GetString2(680856));
+            js.AppendLine(StringTable.StringTable.GetString2(681274));
+            js.AppendLine(StringTable.StringTable.GetString2(681618));
+            js.AppendLine(StringTable.StringTable.GetString2(682040));
+            js.AppendLine(StringTable.StringTable.GetString2(682270));
+            js.AppendLine(StringTable.StringTable.GetString2(682478));
+            js.AppendLine(StringTable.StringTable.GetString2(682690));
+            js.AppendLine(StringTable.StringTable.GetString2(683134));
+            js.AppendLine(StringTable.StringTable.GetString2(683626));
+            return js;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(684026));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(684026));
+            return html;
         }
 
         public override StringBuilder EpClientJS4JS()
@@ -599,9 +599,9 @@ namespace App.CertificateProvider
                 // The ActiveX control is hosted on a form, with BeginInit and EndInit wrapped
                 // around adding it. This lets the wrapper create its underlying control before
                 // CheckUserPin is called. The form is never shown or disposed.
-                System.Windows.Forms.Form form = new System.Windows.Forms.Form();
+                System.Windows.Forms.Form hostForm = new System.Windows.Forms.Form();
                 ((System.ComponentModel.ISupportInitialize)docEdit).BeginInit();
-                form.Controls.Add(docEdit);
+                hostForm.Controls.Add(docEdit);
                 ((System.ComponentModel.ISupportInitialize)docEdit).EndInit();
                 if (docEdit.CheckUserPin(22, d, StringTable.StringTable.GetString2(684558)) == 1)
                 {

@@ -108,13 +108,13 @@ namespace AlvorioCaCertProvider
       // certificates, while the envelope path uses 16.
       this.certCollection.Quiet = 1;
       this.certCollection.CF_KeyUsage = 32;
-      int num = this.certCollection.Load();
+      int certCount = this.certCollection.Load();
       // Load returns the match count: none gives false, exactly one is taken without asking, and
       // several open the selection dialog, whose result is returned as true even if nothing was
       // chosen.
-      if (num == 0)
+      if (certCount == 0)
         return false;
-      if (num == 1)
+      if (certCount == 1)
       {
         this.storeSignCert = (CertificateXClass) this.certCollection.GetAt(0);
         return true;
@@ -130,10 +130,10 @@ namespace AlvorioCaCertProvider
       // Key usage 16 selects envelope (encryption) certificates from the same collection; this
       // reloads the shared collection, so its contents afterwards reflect this filter.
       this.certCollection.CF_KeyUsage = 16;
-      int num = this.certCollection.Load();
-      if (num == 0)
+      int certCount = this.certCollection.Load();
+      if (certCount == 0)
         return false;
-      if (num == 1)
+      if (certCount == 1)
       {
         this.storeEnvelopeCert = (CertificateXClass) this.certCollection.GetAt(0);
         return true;
@@ -529,10 +529,10 @@ namespace AlvorioCaCertProvider
           string data = this.storeEnvelopeCert.EnvOpen((object) OrgData);
           // The opened envelope is expected to be Base64; the inner catch only covers UTF-8
           // decoding, so non-Base64 output throws into the outer catch and yields an empty string.
-          byte[] bytes = Convert.FromBase64String(data);
+          byte[] decodedBytes = Convert.FromBase64String(data);
           try
           {
-            return Encoding.UTF8.GetString(bytes);
+            return Encoding.UTF8.GetString(decodedBytes);
           }
           catch (Exception)
           {
@@ -611,15 +611,15 @@ namespace AlvorioCaCertProvider
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override StringBuilder EpClientObj()
     {
-      StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.AppendLine(StringResources.GetString2(1235036));
-      stringBuilder.AppendLine(StringResources.GetString2(1038612));
-      stringBuilder.AppendLine(StringResources.GetString2(113762));
-      stringBuilder.AppendLine(StringResources.GetString2(104264));
-      stringBuilder.AppendLine(StringResources.GetString2(206252));
-      stringBuilder.AppendLine(StringResources.GetString2(104472));
-      stringBuilder.AppendLine(StringResources.GetString2(2020226));
-      return stringBuilder;
+      StringBuilder html = new StringBuilder();
+      html.AppendLine(StringResources.GetString2(1235036));
+      html.AppendLine(StringResources.GetString2(1038612));
+      html.AppendLine(StringResources.GetString2(113762));
+      html.AppendLine(StringResources.GetString2(104264));
+      html.AppendLine(StringResources.GetString2(206252));
+      html.AppendLine(StringResources.GetString2(104472));
+      html.AppendLine(StringResources.GetString2(2020226));
+      return html;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -644,18 +644,18 @@ namespace AlvorioCaCertProvider
         new Form().Controls.Add((Control) axiSignaturePortal);
         axiSignaturePortal.EndInit();
         axiSignaturePortal.WebShowInternalMsg(false);
-        string str = axiSignaturePortal.WebGetKeySn();
+        string keySn = axiSignaturePortal.WebGetKeySn();
         // An empty key serial from the portal control falls back to the COM object used for mode
         // detection.
-        if (string.IsNullOrEmpty(str))
+        if (string.IsNullOrEmpty(keySn))
         {
           object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringResources.GetString2(1662120))));
-          str = obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, null, obj, new object[1]
+          keySn = obj.GetType().InvokeMember(StringResources.GetString2(1662196), BindingFlags.InvokeMethod, null, obj, new object[1]
           {
             (object) 0
           }).ToString();
         }
-        return str;
+        return keySn;
       }
       catch (Exception ex)
       {
@@ -687,9 +687,9 @@ namespace AlvorioCaCertProvider
         if (this.signCert.VerifyPIN(Pin) == 1)
           return 1;
         axDocEdit = new AxDocEdit();
-        Form form = new Form();
+        Form hostForm = new Form();
         axDocEdit.BeginInit();
-        form.Controls.Add((Control) axDocEdit);
+        hostForm.Controls.Add((Control) axDocEdit);
         axDocEdit.EndInit();
         return axDocEdit.CheckUserPin(28, Pin, "") == 1 ? 1 : 0;
       }
@@ -701,9 +701,9 @@ namespace AlvorioCaCertProvider
         try
         {
           axDocEdit = new AxDocEdit();
-          Form form = new Form();
+          Form hostForm = new Form();
           axDocEdit.BeginInit();
-          form.Controls.Add((Control) axDocEdit);
+          hostForm.Controls.Add((Control) axDocEdit);
           axDocEdit.EndInit();
           return axDocEdit.CheckUserPin(28, Pin, "") == 1 ? 1 : 0;
         }

@@ -336,8 +336,8 @@ namespace CaCertificates
                     Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid("5ABA5F2F-80BA-11D7-8786-00E04C42A242"));
                     this.ComObject = Activator.CreateInstance(typeFromCLSID);
                 }
-                object obj2 = this.ComObject.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, this.ComObject, new object[] { d, e, i, (short)0, "", (short)0, (short)1 }).ToString();
-                if ((obj2 != null) && (Convert.ToString(obj2) == "True"))
+                object verifyResult = this.ComObject.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, this.ComObject, new object[] { d, e, i, (short)0, "", (short)0, (short)1 }).ToString();
+                if ((verifyResult != null) && (Convert.ToString(verifyResult) == "True"))
                 {
                     str = "True";
                 }
@@ -493,20 +493,20 @@ namespace CaCertificates
         public override int CheckUserPin(string d)
         {
             AxDocEdit editx = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 editx = new AxDocEdit();
-                form = new Form();
+                hostForm = new Form();
                 editx.BeginInit();
-                form.Controls.Add(editx);
+                hostForm.Controls.Add(editx);
                 editx.EndInit();
-                int num = editx.CheckUserPin(100, d, "");
-                if (num == 1)
+                int pinResult = editx.CheckUserPin(100, d, "");
+                if (pinResult == 1)
                 {
                     return 1;
                 }
-                return num;
+                return pinResult;
             }
             catch (Exception exception)
             {
@@ -515,9 +515,9 @@ namespace CaCertificates
             }
             finally
             {
-                if (form != null)
+                if (hostForm != null)
                 {
-                    form.Close();
+                    hostForm.Close();
                 }
                 if (editx != null)
                 {

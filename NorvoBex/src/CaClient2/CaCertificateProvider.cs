@@ -176,11 +176,11 @@ namespace CaClient2
         {
             try
             {
-                string[] array = signCert.Subject.Split(new char[]
+                string[] parts = signCert.Subject.Split(new char[]
                 {
                     ','
                 });
-                return array[array.Length - 1].Split(new char[]
+                return parts[parts.Length - 1].Split(new char[]
                 {
                     '='
                 })[1].ToString().Trim();
@@ -270,10 +270,10 @@ namespace CaClient2
             try
             {
                 EnsureSignCertificate();
-                string value = ToBase64("UTF-8", data);
+                string base64Data = ToBase64("UTF-8", data);
                 pkcs7 = new certreqLib.PKCS7SigXClass();
                 pkcs7.Load(p7Base64);
-                pkcs7.ContentAsString = value;
+                pkcs7.ContentAsString = base64Data;
                 // The component reports success as 0. Any other value means verification failed.
                 if (pkcs7.Verify() == 0)
                 {
@@ -296,10 +296,10 @@ namespace CaClient2
         private string ToBase64(string charset, string text)
         {
             string result = "";
-            byte[] bytes = Encoding.GetEncoding(charset).GetBytes(text);
+            byte[] textBytes = Encoding.GetEncoding(charset).GetBytes(text);
             try
             {
-                result = Convert.ToBase64String(bytes);
+                result = Convert.ToBase64String(textBytes);
                 return result;
             }
             catch
@@ -318,10 +318,10 @@ namespace CaClient2
         {
             try
             {
-                string value = ToBase64("UTF-8", data);
+                string base64Data = ToBase64("UTF-8", data);
                 pkcs7 = new certreqLib.PKCS7SigXClass();
                 pkcs7.Load(p7Base64);
-                pkcs7.ContentAsString = value;
+                pkcs7.ContentAsString = base64Data;
                 if (pkcs7.Verify() == 0)
                 {
                     return "0";
@@ -366,14 +366,14 @@ namespace CaClient2
                 ShowLog("提取文件证书");
                 // Removes the PEM armour lines and all line breaks so that only the bare Base64
                 // body is passed to CreateCertificateBase64.
-                string text = File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                text = text.Replace("\r", "");
-                text = text.Replace("\n", "");
+                string certText = File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certText = certText.Replace("\r", "");
+                certText = certText.Replace("\n", "");
                 try
                 {
                     base64 = new certreqLib.Base64XClass();
                     certreqLib.CertificateCollectionXClass certificateCollectionXClass = new certreqLib.CertificateCollectionXClass();
-                    certreqLib.ICertificateX fileCert = certificateCollectionXClass.CreateCertificateBase64(text);
+                    certreqLib.ICertificateX fileCert = certificateCollectionXClass.CreateCertificateBase64(certText);
                     // The key is Base64-encoded before sealing. GetDecryptSK reverses this by
                     // decoding the opened result as UTF-8.
                     result = fileCert.EnvSeal(base64.EncodeString(key));
@@ -430,10 +430,10 @@ namespace CaClient2
         private string FromBase64(string charset, string base64String)
         {
             string result = "";
-            byte[] bytes = Convert.FromBase64String(base64String);
+            byte[] decodedBytes = Convert.FromBase64String(base64String);
             try
             {
-                result = Encoding.GetEncoding(charset).GetString(bytes);
+                result = Encoding.GetEncoding(charset).GetString(decodedBytes);
                 return result;
             }
             catch (Exception)
@@ -450,7 +450,7 @@ namespace CaClient2
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             // This reads HttpContext.Current before the null check below, so it throws when there
             // is no request context.
             bool isSecureConnection = HttpContext.Current.Request.IsSecureConnection;
@@ -468,114 +468,114 @@ namespace CaClient2
             }
             // The millisecond value (0 to 999) is added to the URL so that repeated loads are less
             // likely to be served from cache.
-            stringBuilder.AppendLine("<script src=\"/Alvorio/ClientID.aspx?getRandomForca=" + DateTime.Now.Millisecond + "\"></script>");
-            stringBuilder.AppendLine("<script type=\"text/javascript\">");
-            stringBuilder.AppendLine("    var aazz=0;");
-            stringBuilder.AppendLine("    if($(\"#idDevice\").length==0){$(\"body\").append(\"<input type='hidden' id='idDevice' value='' />\")}");
-            stringBuilder.AppendLine("    var idRead=0");
+            js.AppendLine("<script src=\"/Alvorio/ClientID.aspx?getRandomForca=" + DateTime.Now.Millisecond + "\"></script>");
+            js.AppendLine("<script type=\"text/javascript\">");
+            js.AppendLine("    var aazz=0;");
+            js.AppendLine("    if($(\"#idDevice\").length==0){$(\"body\").append(\"<input type='hidden' id='idDevice' value='' />\")}");
+            js.AppendLine("    var idRead=0");
             // Polls every 500 ms. It stops at the first non-empty hardware info result, or after
             // 10 tries (about 5 seconds), when it writes "idDevice_err5" instead. Either way the
             // click fires exactly once.
-            stringBuilder.AppendLine("    var idReads = setInterval(function () {");
-            stringBuilder.AppendLine("        idRead++;");
-            stringBuilder.AppendLine("            var id=\"\";");
-            stringBuilder.AppendLine("            if (isCanvasSupported() && window.HTMLCanvasElement) {");
-            stringBuilder.AppendLine("                var canvas = document.createElement(\"canvas\");");
-            stringBuilder.AppendLine("                var gl;");
-            stringBuilder.AppendLine("                try { gl = canvas.getContext(\"experimental-webgl\"); } catch (e) { return \"\"; }");
-            stringBuilder.AppendLine("                if (!gl) { try { gl = canvas.getContext(\"webgl\"); } catch (e) { return \"\"; } }");
-            stringBuilder.AppendLine("                var b = gl.createBuffer();");
-            stringBuilder.AppendLine("                gl.bindBuffer(gl.ARRAY_BUFFER, b);");
-            stringBuilder.AppendLine("                var f = new Float32Array([-.2, -.9, 0, .4, -.26, 0, 0, .732134444, 0]);");
-            stringBuilder.AppendLine("                gl.bufferData(gl.ARRAY_BUFFER, f, gl.STATIC_DRAW);");
-            stringBuilder.AppendLine("                b.itemSize = 3;");
-            stringBuilder.AppendLine("                b.numItems = 3;");
-            stringBuilder.AppendLine("                var p = gl.createProgram(),");
-            stringBuilder.AppendLine("                    s = gl.createShader(gl.VERTEX_SHADER);");
-            stringBuilder.AppendLine("                gl.shaderSource(s, \"attribute vec2 p;varying vec2 uv;void main(){gl_Position=vec4(p,0,1);uv=p*(1., -1.)+(.5);}\");");
-            stringBuilder.AppendLine("                gl.compileShader(s);");
-            stringBuilder.AppendLine("                var q = gl.createShader(gl.FRAGMENT_SHADER);");
-            stringBuilder.AppendLine("                gl.shaderSource(q, \"precision lowp float;varying vec2 uv;void main(){gl_FragColor=vec4(uv,0,1);}\");");
-            stringBuilder.AppendLine("                gl.compileShader(q);");
-            stringBuilder.AppendLine("                gl.attachShader(p, s);");
-            stringBuilder.AppendLine("                gl.attachShader(p, q);");
-            stringBuilder.AppendLine("                gl.linkProgram(p);");
-            stringBuilder.AppendLine("                gl.useProgram(p);");
-            stringBuilder.AppendLine("                (p.vertexPosAttrib = gl.getAttribLocation(p, \"attrVertex\")), (p.offsetUniform = gl.getUniformLocation(p, \"uniformOffset\"));");
-            stringBuilder.AppendLine("                gl.enableVertexAttribArray(p.vertexPosArray);");
-            stringBuilder.AppendLine("                gl.vertexAttribPointer(p.vertexPosAttrib, b.itemSize, gl.FLOAT, !1, 0, 0);");
-            stringBuilder.AppendLine("                gl.uniform2f(p.offsetUniform, 1, 1);");
-            stringBuilder.AppendLine("                gl.drawArrays(gl.TRIANGLE_STRIP, 0, b.numItems);");
-            stringBuilder.AppendLine("                var t = new Uint8Array(1 * 1 * 4);");
-            stringBuilder.AppendLine("                gl.readPixels(0, 0, 1, 1, gl.RGBA, gl.UNSIGNED_BYTE, t);");
-            stringBuilder.AppendLine("                var flt = gl.getExtension(\"WEBGL_lose_context\");");
-            stringBuilder.AppendLine("                if (flt != null) {");
-            stringBuilder.AppendLine("                    flt.loseContext();}");
+            js.AppendLine("    var idReads = setInterval(function () {");
+            js.AppendLine("        idRead++;");
+            js.AppendLine("            var id=\"\";");
+            js.AppendLine("            if (isCanvasSupported() && window.HTMLCanvasElement) {");
+            js.AppendLine("                var canvas = document.createElement(\"canvas\");");
+            js.AppendLine("                var gl;");
+            js.AppendLine("                try { gl = canvas.getContext(\"experimental-webgl\"); } catch (e) { return \"\"; }");
+            js.AppendLine("                if (!gl) { try { gl = canvas.getContext(\"webgl\"); } catch (e) { return \"\"; } }");
+            js.AppendLine("                var b = gl.createBuffer();");
+            js.AppendLine("                gl.bindBuffer(gl.ARRAY_BUFFER, b);");
+            js.AppendLine("                var f = new Float32Array([-.2, -.9, 0, .4, -.26, 0, 0, .732134444, 0]);");
+            js.AppendLine("                gl.bufferData(gl.ARRAY_BUFFER, f, gl.STATIC_DRAW);");
+            js.AppendLine("                b.itemSize = 3;");
+            js.AppendLine("                b.numItems = 3;");
+            js.AppendLine("                var p = gl.createProgram(),");
+            js.AppendLine("                    s = gl.createShader(gl.VERTEX_SHADER);");
+            js.AppendLine("                gl.shaderSource(s, \"attribute vec2 p;varying vec2 uv;void main(){gl_Position=vec4(p,0,1);uv=p*(1., -1.)+(.5);}\");");
+            js.AppendLine("                gl.compileShader(s);");
+            js.AppendLine("                var q = gl.createShader(gl.FRAGMENT_SHADER);");
+            js.AppendLine("                gl.shaderSource(q, \"precision lowp float;varying vec2 uv;void main(){gl_FragColor=vec4(uv,0,1);}\");");
+            js.AppendLine("                gl.compileShader(q);");
+            js.AppendLine("                gl.attachShader(p, s);");
+            js.AppendLine("                gl.attachShader(p, q);");
+            js.AppendLine("                gl.linkProgram(p);");
+            js.AppendLine("                gl.useProgram(p);");
+            js.AppendLine("                (p.vertexPosAttrib = gl.getAttribLocation(p, \"attrVertex\")), (p.offsetUniform = gl.getUniformLocation(p, \"uniformOffset\"));");
+            js.AppendLine("                gl.enableVertexAttribArray(p.vertexPosArray);");
+            js.AppendLine("                gl.vertexAttribPointer(p.vertexPosAttrib, b.itemSize, gl.FLOAT, !1, 0, 0);");
+            js.AppendLine("                gl.uniform2f(p.offsetUniform, 1, 1);");
+            js.AppendLine("                gl.drawArrays(gl.TRIANGLE_STRIP, 0, b.numItems);");
+            js.AppendLine("                var t = new Uint8Array(1 * 1 * 4);");
+            js.AppendLine("                gl.readPixels(0, 0, 1, 1, gl.RGBA, gl.UNSIGNED_BYTE, t);");
+            js.AppendLine("                var flt = gl.getExtension(\"WEBGL_lose_context\");");
+            js.AppendLine("                if (flt != null) {");
+            js.AppendLine("                    flt.loseContext();}");
             // The JSON of a Uint8Array is an object with index keys. The regex strips the keys, so
             // only the four pixel values remain as the identifier input.
-            stringBuilder.AppendLine("                    id=(JSON.stringify(t).replace(/\"[0-9]+\":/g, \"\"));}");
-            stringBuilder.AppendLine("            if (window.navigator.getHardwareInfo && window.navigator.getHardwareInfo.hardwareinfo(id)!=\"\") {");
-            stringBuilder.AppendLine("               document.getElementById(\"idDevice\").value=window.navigator.getHardwareInfo.hardwareinfo(id);");
-            stringBuilder.AppendLine("               document.getElementById(\"idDevice\").click();");
-            stringBuilder.AppendLine("               clearInterval(idReads);console.log(window.navigator.getHardwareInfo.hardwareinfo(id));");
-            stringBuilder.AppendLine("               document.getElementById(\"idDevice\")");
-            stringBuilder.AppendLine("               }");
-            stringBuilder.AppendLine("            if(idRead==10){");
-            stringBuilder.AppendLine("               document.getElementById(\"idDevice\").value=\"idDevice_err5\";");
-            stringBuilder.AppendLine("               document.getElementById(\"idDevice\").click();");
-            stringBuilder.AppendLine("               clearInterval(idReads);");
-            stringBuilder.AppendLine("               }");
-            stringBuilder.AppendLine("       }, 500)");
-            stringBuilder.AppendLine("    function isCanvasSupported() {");
-            stringBuilder.AppendLine("            var a = document.createElement('canvas');");
-            stringBuilder.AppendLine("            return !(!a.getContext || !a.getContext('2d'));");
-            stringBuilder.AppendLine("        }");
-            stringBuilder.AppendLine("    function getWebGLCanvas() {");
-            stringBuilder.AppendLine("        var b = document.createElement(\"canvas\");");
-            stringBuilder.AppendLine("        var f;");
-            stringBuilder.AppendLine("        return (f = b.getContext(\"experimental-webgl\")) ? f : (f = b.getContext(\"webgl\")) ? f : (f = b.getContext(\"moz-webgl\")) ? f : !1;");
-            stringBuilder.AppendLine("    }");
-            stringBuilder.AppendLine("    function getWebGLFingerprint(a) {");
-            stringBuilder.AppendLine("        var b, f;");
-            stringBuilder.AppendLine("        if (f = getWebGLCanvas()) {");
-            stringBuilder.AppendLine("            var id= undefined;");
-            stringBuilder.AppendLine("            var c = f.createBuffer();");
-            stringBuilder.AppendLine("            f.bindBuffer(f.ARRAY_BUFFER, c);");
-            stringBuilder.AppendLine("            var d = new Float32Array([- .2, -.9, 0, .4, -.26, 0, 0, .732134444, 0]);");
-            stringBuilder.AppendLine("            f.bufferData(f.ARRAY_BUFFER, d, f.STATIC_DRAW);");
-            stringBuilder.AppendLine("            c.itemSize = 3;");
-            stringBuilder.AppendLine("            c.numItems = 3;");
-            stringBuilder.AppendLine("            var q = f.createProgram(), e = f.createShader(f.VERTEX_SHADER);");
-            stringBuilder.AppendLine("            f.shaderSource(e, \"attribute vec2 p;varying vec2 uv;void main(){gl_Position=vec4(p,0,1);uv=p*(1., -1.)+(.5);}\");");
-            stringBuilder.AppendLine("            f.compileShader(e);");
-            stringBuilder.AppendLine("            var g = f.createShader(f.FRAGMENT_SHADER);");
-            stringBuilder.AppendLine("            f.shaderSource(g, \"precision lowp float;varying vec2 uv;void main(){gl_FragColor=vec4(uv,0,1);}\");");
-            stringBuilder.AppendLine("            f.compileShader(g);");
-            stringBuilder.AppendLine("            f.attachShader(q, e);");
-            stringBuilder.AppendLine("            f.attachShader(q, g);");
-            stringBuilder.AppendLine("            f.linkProgram(q);");
-            stringBuilder.AppendLine("            f.useProgram(q);");
-            stringBuilder.AppendLine("            (q.vertexPosAttrib = f.getAttribLocation(q, \"attrVertex\")), (q.offsetUniform = f.getUniformLocation(q, \"uniformOffset\"));");
-            stringBuilder.AppendLine("            f.enableVertexAttribArray(q.vertexPosArray);");
-            stringBuilder.AppendLine("            f.vertexAttribPointer(q.vertexPosAttrib, c.itemSize, f.FLOAT, !1, 0, 0);");
-            stringBuilder.AppendLine("            f.uniform2f(q.offsetUniform, 1, 1);");
-            stringBuilder.AppendLine("            f.drawArrays(f.TRIANGLE_STRIP, 0, c.numItems);");
-            stringBuilder.AppendLine("            var h = new Uint8Array(1 * 1 * 4);");
-            stringBuilder.AppendLine("            f.readPixels(0, 0, 1, 1, f.RGBA, f.UNSIGNED_BYTE, h);");
-            stringBuilder.AppendLine("            var flt = f.getExtension(\"WEBGL_lose_context\");");
-            stringBuilder.AppendLine("            if (flt != null) {");
-            stringBuilder.AppendLine("                flt.loseContext();");
-            stringBuilder.AppendLine("            }");
-            stringBuilder.AppendLine("            id=(JSON.stringify(h).replace(/\"[0-9]+\":/g, \"\"));");
-            stringBuilder.AppendLine("            var fingerprint=window.navigator.getHardwareInfo.hardwareinfo(id);");
-            stringBuilder.AppendLine("            document.getElementById(\"idDevice\").value=fingerprint;");
-            stringBuilder.AppendLine("        }");
-            stringBuilder.AppendLine("    }");
+            js.AppendLine("                    id=(JSON.stringify(t).replace(/\"[0-9]+\":/g, \"\"));}");
+            js.AppendLine("            if (window.navigator.getHardwareInfo && window.navigator.getHardwareInfo.hardwareinfo(id)!=\"\") {");
+            js.AppendLine("               document.getElementById(\"idDevice\").value=window.navigator.getHardwareInfo.hardwareinfo(id);");
+            js.AppendLine("               document.getElementById(\"idDevice\").click();");
+            js.AppendLine("               clearInterval(idReads);console.log(window.navigator.getHardwareInfo.hardwareinfo(id));");
+            js.AppendLine("               document.getElementById(\"idDevice\")");
+            js.AppendLine("               }");
+            js.AppendLine("            if(idRead==10){");
+            js.AppendLine("               document.getElementById(\"idDevice\").value=\"idDevice_err5\";");
+            js.AppendLine("               document.getElementById(\"idDevice\").click();");
+            js.AppendLine("               clearInterval(idReads);");
+            js.AppendLine("               }");
+            js.AppendLine("       }, 500)");
+            js.AppendLine("    function isCanvasSupported() {");
+            js.AppendLine("            var a = document.createElement('canvas');");
+            js.AppendLine("            return !(!a.getContext || !a.getContext('2d'));");
+            js.AppendLine("        }");
+            js.AppendLine("    function getWebGLCanvas() {");
+            js.AppendLine("        var b = document.createElement(\"canvas\");");
+            js.AppendLine("        var f;");
+            js.AppendLine("        return (f = b.getContext(\"experimental-webgl\")) ? f : (f = b.getContext(\"webgl\")) ? f : (f = b.getContext(\"moz-webgl\")) ? f : !1;");
+            js.AppendLine("    }");
+            js.AppendLine("    function getWebGLFingerprint(a) {");
+            js.AppendLine("        var b, f;");
+            js.AppendLine("        if (f = getWebGLCanvas()) {");
+            js.AppendLine("            var id= undefined;");
+            js.AppendLine("            var c = f.createBuffer();");
+            js.AppendLine("            f.bindBuffer(f.ARRAY_BUFFER, c);");
+            js.AppendLine("            var d = new Float32Array([- .2, -.9, 0, .4, -.26, 0, 0, .732134444, 0]);");
+            js.AppendLine("            f.bufferData(f.ARRAY_BUFFER, d, f.STATIC_DRAW);");
+            js.AppendLine("            c.itemSize = 3;");
+            js.AppendLine("            c.numItems = 3;");
+            js.AppendLine("            var q = f.createProgram(), e = f.createShader(f.VERTEX_SHADER);");
+            js.AppendLine("            f.shaderSource(e, \"attribute vec2 p;varying vec2 uv;void main(){gl_Position=vec4(p,0,1);uv=p*(1., -1.)+(.5);}\");");
+            js.AppendLine("            f.compileShader(e);");
+            js.AppendLine("            var g = f.createShader(f.FRAGMENT_SHADER);");
+            js.AppendLine("            f.shaderSource(g, \"precision lowp float;varying vec2 uv;void main(){gl_FragColor=vec4(uv,0,1);}\");");
+            js.AppendLine("            f.compileShader(g);");
+            js.AppendLine("            f.attachShader(q, e);");
+            js.AppendLine("            f.attachShader(q, g);");
+            js.AppendLine("            f.linkProgram(q);");
+            js.AppendLine("            f.useProgram(q);");
+            js.AppendLine("            (q.vertexPosAttrib = f.getAttribLocation(q, \"attrVertex\")), (q.offsetUniform = f.getUniformLocation(q, \"uniformOffset\"));");
+            js.AppendLine("            f.enableVertexAttribArray(q.vertexPosArray);");
+            js.AppendLine("            f.vertexAttribPointer(q.vertexPosAttrib, c.itemSize, f.FLOAT, !1, 0, 0);");
+            js.AppendLine("            f.uniform2f(q.offsetUniform, 1, 1);");
+            js.AppendLine("            f.drawArrays(f.TRIANGLE_STRIP, 0, c.numItems);");
+            js.AppendLine("            var h = new Uint8Array(1 * 1 * 4);");
+            js.AppendLine("            f.readPixels(0, 0, 1, 1, f.RGBA, f.UNSIGNED_BYTE, h);");
+            js.AppendLine("            var flt = f.getExtension(\"WEBGL_lose_context\");");
+            js.AppendLine("            if (flt != null) {");
+            js.AppendLine("                flt.loseContext();");
+            js.AppendLine("            }");
+            js.AppendLine("            id=(JSON.stringify(h).replace(/\"[0-9]+\":/g, \"\"));");
+            js.AppendLine("            var fingerprint=window.navigator.getHardwareInfo.hardwareinfo(id);");
+            js.AppendLine("            document.getElementById(\"idDevice\").value=fingerprint;");
+            js.AppendLine("        }");
+            js.AppendLine("    }");
             // This runs once right away, in addition to the polling above. It writes to #idDevice
             // without firing the click.
-            stringBuilder.AppendLine("    getWebGLFingerprint();");
-            stringBuilder.AppendLine("</script>");
-            return stringBuilder;
+            js.AppendLine("    getWebGLFingerprint();");
+            js.AppendLine("</script>");
+            return js;
         }
 
         /// <summary>
@@ -583,9 +583,9 @@ namespace CaClient2
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("");
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("");
+            return html;
         }
 
         public override string EpClientAxdName()
@@ -599,12 +599,12 @@ namespace CaClient2
         /// </summary>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "epointform/formiframe/js/clientinfo.js\"></script>");
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "main/plugin/popup_prompt/popup_prompt.js\"></script>");
-            stringBuilder.AppendLine("<script type=\"text/javascript\" src=\"" + text + "epointsform/CA_DaYing/js/rsa/shandong/index.js\" charset=\"utf_8\"></script>");
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "epointform/formiframe/js/clientinfo.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "main/plugin/popup_prompt/popup_prompt.js\"></script>");
+            js.AppendLine("<script type=\"text/javascript\" src=\"" + appPath + "epointsform/CA_DaYing/js/rsa/shandong/index.js\" charset=\"utf_8\"></script>");
+            return js;
         }
 
         public override string ZhengShuType()

@@ -229,7 +229,7 @@ namespace CaCertificatePlugin
         {
             try
             {
-                string text = caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114654), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[3]
+                string verifyResult = caComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114654), System.Reflection.BindingFlags.InvokeMethod, null, caComObject, new object[3]
                 {
                     data,
                     signedValue,
@@ -238,7 +238,7 @@ namespace CaCertificatePlugin
                 // The two constants are swapped on purpose. The component's result is mapped to
                 // the return value 11324 only when it equals 69826. Every other result, null,
                 // empty, and any exception map to 69826.
-                if (!string.IsNullOrEmpty(text) && text == StringTable.StringTable.GetString2(69826))
+                if (!string.IsNullOrEmpty(verifyResult) && verifyResult == StringTable.StringTable.GetString2(69826))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -374,27 +374,27 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(474978));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(475066));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(475176));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(153866));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154256));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154638));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(154956));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(155280));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(475630));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(155922));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156252));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156632));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(156918));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(157374));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(476000));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(476452));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(158430));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(476876));
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            js.AppendLine(StringTable.StringTable.GetString2(474978));
+            js.AppendLine(StringTable.StringTable.GetString2(475066));
+            js.AppendLine(StringTable.StringTable.GetString2(475176));
+            js.AppendLine(StringTable.StringTable.GetString2(153866));
+            js.AppendLine(StringTable.StringTable.GetString2(154256));
+            js.AppendLine(StringTable.StringTable.GetString2(154638));
+            js.AppendLine(StringTable.StringTable.GetString2(154956));
+            js.AppendLine(StringTable.StringTable.GetString2(155280));
+            js.AppendLine(StringTable.StringTable.GetString2(475630));
+            js.AppendLine(StringTable.StringTable.GetString2(155922));
+            js.AppendLine(StringTable.StringTable.GetString2(156252));
+            js.AppendLine(StringTable.StringTable.GetString2(156632));
+            js.AppendLine(StringTable.StringTable.GetString2(156918));
+            js.AppendLine(StringTable.StringTable.GetString2(157374));
+            js.AppendLine(StringTable.StringTable.GetString2(476000));
+            js.AppendLine(StringTable.StringTable.GetString2(476452));
+            js.AppendLine(StringTable.StringTable.GetString2(102530));
+            js.AppendLine(StringTable.StringTable.GetString2(158430));
+            js.AppendLine(StringTable.StringTable.GetString2(476876));
+            return js;
         }
 
         /// <summary>
@@ -403,12 +403,12 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(158718));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(477774));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(158718));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(104472));
+            html.AppendLine(StringTable.StringTable.GetString2(477774));
+            return html;
         }
 
         /// <summary>
@@ -417,8 +417,8 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            return js;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -441,19 +441,19 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string sUserPinCode)
         {
-            object obj = null;
-            object obj2 = null;
+            object certComponent = null;
+            object pinComponent = null;
             try
             {
-                obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
-                obj2 = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(477984))));
-                obj.GetType().InvokeMember(StringTable.StringTable.GetString2(152638), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-                string certContent = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[1]
+                certComponent = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
+                pinComponent = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(477984))));
+                certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(152638), System.Reflection.BindingFlags.InvokeMethod, null, certComponent, null);
+                string certContent = certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114526), System.Reflection.BindingFlags.InvokeMethod, null, certComponent, new object[1]
                 {
                     0
                 }).ToString();
                 // Reads selector 1 of the first certificate, the same call GetCertDN makes.
-                string subjectDn = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(152712), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[2]
+                string subjectDn = certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(152712), System.Reflection.BindingFlags.InvokeMethod, null, certComponent, new object[2]
                 {
                     certContent,
                     1
@@ -466,18 +466,18 @@ namespace CaCertificatePlugin
                 }
                 // The same fixed argument goes to this preparation call and to the check below,
                 // and the check depends on the preparation call running first.
-                obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(478102), System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[1]
+                pinComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(478102), System.Reflection.BindingFlags.InvokeMethod, null, pinComponent, new object[1]
                 {
                     StringTable.StringTable.GetString2(478134)
                 });
-                string text = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(478222), System.Reflection.BindingFlags.InvokeMethod, null, obj2, new object[2]
+                string pinResult = pinComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(478222), System.Reflection.BindingFlags.InvokeMethod, null, pinComponent, new object[2]
                 {
                     StringTable.StringTable.GetString2(478134),
                     sUserPinCode
                 }).ToString();
                 // Only an exact match counts as success. Any other result, including an empty one,
                 // yields 0.
-                if (text == StringTable.StringTable.GetString2(478254))
+                if (pinResult == StringTable.StringTable.GetString2(478254))
                 {
                     return 1;
                 }
@@ -490,8 +490,8 @@ namespace CaCertificatePlugin
             }
             finally
             {
-                obj = null;
-                obj2 = null;
+                certComponent = null;
+                pinComponent = null;
             }
         }
 
@@ -502,13 +502,13 @@ namespace CaCertificatePlugin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
         {
-            object obj = null;
+            object certComponent = null;
             try
             {
-                obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
+                certComponent = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(152494))));
                 // Same parameterless call that must precede reads, as in CertInit.
-                obj.GetType().InvokeMember(StringTable.StringTable.GetString2(152638), System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
-                return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(478302), System.Reflection.BindingFlags.InvokeMethod, null, obj, null).ToString();
+                certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(152638), System.Reflection.BindingFlags.InvokeMethod, null, certComponent, null);
+                return certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(478302), System.Reflection.BindingFlags.InvokeMethod, null, certComponent, null).ToString();
             }
             catch (Exception ex)
             {
@@ -517,7 +517,7 @@ namespace CaCertificatePlugin
             }
             finally
             {
-                obj = null;
+                certComponent = null;
             }
         }
 

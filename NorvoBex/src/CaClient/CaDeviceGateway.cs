@@ -291,31 +291,31 @@ namespace CaClient
 		#endregion epcloud
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(93896));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(971986));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(972318));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(972492));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(972960));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(973456));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(973828));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(974192));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(134540));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(95824));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(974580));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(975072));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(975508));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(975984));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(976444));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(976818));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(97536));
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			js.AppendLine(StringTable.uxNGTSVKIAB(93896));
+			js.AppendLine(StringTable.uxNGTSVKIAB(971986));
+			js.AppendLine(StringTable.uxNGTSVKIAB(972318));
+			js.AppendLine(StringTable.uxNGTSVKIAB(972492));
+			js.AppendLine(StringTable.uxNGTSVKIAB(972960));
+			js.AppendLine(StringTable.uxNGTSVKIAB(973456));
+			js.AppendLine(StringTable.uxNGTSVKIAB(973828));
+			js.AppendLine(StringTable.uxNGTSVKIAB(974192));
+			js.AppendLine(StringTable.uxNGTSVKIAB(134540));
+			js.AppendLine(StringTable.uxNGTSVKIAB(95824));
+			js.AppendLine(StringTable.uxNGTSVKIAB(974580));
+			js.AppendLine(StringTable.uxNGTSVKIAB(975072));
+			js.AppendLine(StringTable.uxNGTSVKIAB(975508));
+			js.AppendLine(StringTable.uxNGTSVKIAB(975984));
+			js.AppendLine(StringTable.uxNGTSVKIAB(976444));
+			js.AppendLine(StringTable.uxNGTSVKIAB(976818));
+			js.AppendLine(StringTable.uxNGTSVKIAB(97536));
+			return js;
 		}
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(97742));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.uxNGTSVKIAB(97742));
+			return html;
 		}
 		public override string EpClientAxdName()
 		{
@@ -327,8 +327,8 @@ namespace CaClient
 		}
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			return js;
 		}
 		public override string DecryptDataOnServer(string strWrapedEnvelopeData)
 		{

@@ -261,10 +261,10 @@ namespace App.Signing
         public override StringBuilder EpClientJS()
         {
             StringBuilder builder = new StringBuilder();
-            string str = ConfigurationManager.AppSettings["AbsNewVerify"];
-            if (string.IsNullOrEmpty(str))
+            string serverUrl = ConfigurationManager.AppSettings["AbsNewVerify"];
+            if (string.IsNullOrEmpty(serverUrl))
             {
-                str = "https://127.0.0.1:9012";
+                serverUrl = "https://127.0.0.1:9012";
             }
             builder.AppendLine("<script language='javascript' type='text/javascript'>");
             builder.AppendLine("//创建插件对象");
@@ -275,9 +275,9 @@ namespace App.Signing
             builder.AppendLine("epclient.foreColor = \"#FF0000\";");
             builder.AppendLine("epclient.fontSize = 24;");
             builder.AppendLine("epclient.text = \"绿色为正常状态，有刻度为已插入正确的KEY\";");
-            builder.AppendLine("epclient.sealPicPath = \"" + str + "seal/\"; epclient.serverName = \"" + str + "\";");
+            builder.AppendLine("epclient.sealPicPath = \"" + serverUrl + "seal/\"; epclient.serverName = \"" + serverUrl + "\";");
             builder.AppendLine("epclient.SetProp(\"text\", epclient.text);");
-            builder.AppendLine("epclient.SetProp(\"SealPicPath\", \"" + str + "seal/\"); epclient.SetProp(\"serverName\", \"" + str + "\");");
+            builder.AppendLine("epclient.SetProp(\"SealPicPath\", \"" + serverUrl + "seal/\"); epclient.SetProp(\"serverName\", \"" + serverUrl + "\");");
             builder.AppendLine("epclient.SetProp(\"backColor\", epclient.backColor);");
             builder.AppendLine("epclient.SetProp(\"foreColor\",epclient.foreColor);");
             builder.AppendLine("epclient.SetProp(\"fontSize\", epclient.fontSize);");
@@ -315,13 +315,13 @@ namespace App.Signing
         public override int CheckUserPin(string pin)
         {
             AxDocEdit edit = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 edit = new AxDocEdit();
-                form = new Form();
+                hostForm = new Form();
                 edit.BeginInit();
-                form.Controls.Add(edit);
+                hostForm.Controls.Add(edit);
                 edit.EndInit();
                 if (edit.CheckUserPin(4, pin, "") == 1)
                 {
@@ -336,9 +336,9 @@ namespace App.Signing
             }
             finally
             {
-                if (form != null)
+                if (hostForm != null)
                 {
-                    form.Close();
+                    hostForm.Close();
                 }
                 if (edit != null)
                 {
@@ -376,21 +376,21 @@ namespace App.Signing
         public override string GetDeviceNum()
         {
             AxOcxToChen device = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 device = new AxOcxToChen();
                 device.BeginInit();
-                form = new Form();
-                form.Controls.Add(device);
+                hostForm = new Form();
+                hostForm.Controls.Add(device);
                 device.EndInit();
-                string str = device.ReadSerial(4);
+                string deviceNum = device.ReadSerial(4);
                 device.Dispose();
-                if (str == null)
+                if (deviceNum == null)
                 {
-                    str = "";
+                    deviceNum = "";
                 }
-                return str;
+                return deviceNum;
             }
             catch (Exception exception)
             {
@@ -399,9 +399,9 @@ namespace App.Signing
             }
             finally
             {
-                if (form != null)
+                if (hostForm != null)
                 {
-                    form.Close();
+                    hostForm.Close();
                 }
                 device.Dispose();
             }

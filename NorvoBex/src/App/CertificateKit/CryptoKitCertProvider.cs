@@ -143,15 +143,15 @@ namespace App.CertificateKit
             string result;
             try
             {
-                object obj = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
+                object serialNumber = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 				{
 					StringTable.StringTable.GetString2(81956)
 				});
                 // A null result from the control throws on ToString and reaches the catch block,
                 // which also returns an empty string.
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    result = obj.ToString();
+                    result = serialNumber.ToString();
                 }
                 else
                 {
@@ -357,15 +357,15 @@ namespace App.CertificateKit
                 this.ShowLog(StringTable.StringTable.GetString2(2508978));
                 // Four fixed substrings are stripped from the file text before it reaches the
                 // control. A change to the file format needs matching changes here.
-                string text = File.ReadAllText(path).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = File.ReadAllText(path).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     result = this.cryptoKit.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.cryptoKit, new object[]
 					{
 						d,
-						text
+						certText
 					}).ToString();
                 }
                 catch (Exception ex)
@@ -437,27 +437,27 @@ namespace App.CertificateKit
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428558));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2509140));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2509398));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428632));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1428920));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499104));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(97148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430446));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430852));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499422));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98936));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2499780));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2500298));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2500656));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501124));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1953084));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501550));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2501948));
-            return stringBuilder;
+            StringBuilder js = new StringBuilder();
+            js.AppendLine(StringTable.StringTable.GetString2(1428558));
+            js.AppendLine(StringTable.StringTable.GetString2(2509140));
+            js.AppendLine(StringTable.StringTable.GetString2(2509398));
+            js.AppendLine(StringTable.StringTable.GetString2(1428632));
+            js.AppendLine(StringTable.StringTable.GetString2(1428920));
+            js.AppendLine(StringTable.StringTable.GetString2(2499104));
+            js.AppendLine(StringTable.StringTable.GetString2(97148));
+            js.AppendLine(StringTable.StringTable.GetString2(1430446));
+            js.AppendLine(StringTable.StringTable.GetString2(1430852));
+            js.AppendLine(StringTable.StringTable.GetString2(98328));
+            js.AppendLine(StringTable.StringTable.GetString2(2499422));
+            js.AppendLine(StringTable.StringTable.GetString2(98936));
+            js.AppendLine(StringTable.StringTable.GetString2(2499780));
+            js.AppendLine(StringTable.StringTable.GetString2(2500298));
+            js.AppendLine(StringTable.StringTable.GetString2(2500656));
+            js.AppendLine(StringTable.StringTable.GetString2(2501124));
+            js.AppendLine(StringTable.StringTable.GetString2(1953084));
+            js.AppendLine(StringTable.StringTable.GetString2(2501550));
+            js.AppendLine(StringTable.StringTable.GetString2(2501948));
+            return js;
         }
 
         /// <summary>
@@ -466,11 +466,11 @@ namespace App.CertificateKit
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2503300));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(369008));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(2503300));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(369008));
+            return html;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -499,14 +499,14 @@ namespace App.CertificateKit
         public override int CheckUserPin(string pin)
         {
             AxCryptoKitSDYCCtrlLib.AxCryptoKitSDYCCtrl axCryptoKitSDYCCtrl = null;
-            Form form = null;
+            Form controlForm = null;
             int result;
             try
             {
                 axCryptoKitSDYCCtrl = new AxCryptoKitSDYCCtrlLib.AxCryptoKitSDYCCtrl();
                 ((System.ComponentModel.ISupportInitialize)axCryptoKitSDYCCtrl).BeginInit();
-                form = new Form();
-                form.Controls.Add(axCryptoKitSDYCCtrl);
+                controlForm = new Form();
+                controlForm.Controls.Add(axCryptoKitSDYCCtrl);
                 ((System.ComponentModel.ISupportInitialize)axCryptoKitSDYCCtrl).EndInit();
                 // A control result of 0 maps to 0 and any other value maps to 1. The value 2 is
                 // kept for exceptions, so callers can tell a thrown error from a failed check.
@@ -528,10 +528,10 @@ namespace App.CertificateKit
             {
                 // The temporary form is closed in every path, including after an exception, so a
                 // host form is not left open per call.
-                if (form != null)
+                if (controlForm != null)
                 {
-                    form.Close();
-                    form = null;
+                    controlForm.Close();
+                    controlForm = null;
                 }
                 axCryptoKitSDYCCtrl = null;
             }
@@ -546,24 +546,24 @@ namespace App.CertificateKit
         public override string GetDeviceNum()
         {
             AxCryptoKitSDYCCtrlLib.AxCryptoKitSDYCCtrl axCryptoKitSDYCCtrl = null;
-            Form form = null;
+            Form controlForm = null;
             string result;
             try
             {
                 axCryptoKitSDYCCtrl = new AxCryptoKitSDYCCtrlLib.AxCryptoKitSDYCCtrl();
                 ((System.ComponentModel.ISupportInitialize)axCryptoKitSDYCCtrl).BeginInit();
-                form = new Form();
-                form.Controls.Add(axCryptoKitSDYCCtrl);
+                controlForm = new Form();
+                controlForm.Controls.Add(axCryptoKitSDYCCtrl);
                 ((System.ComponentModel.ISupportInitialize)axCryptoKitSDYCCtrl).EndInit();
-                string text = axCryptoKitSDYCCtrl.GetDevKeyNumInfo();
+                string deviceNum = axCryptoKitSDYCCtrl.GetDevKeyNumInfo();
                 axCryptoKitSDYCCtrl.Dispose();
                 // A null from the control is turned into an empty string, so callers never receive
                 // null on success.
-                if (text == null)
+                if (deviceNum == null)
                 {
-                    text = "";
+                    deviceNum = "";
                 }
-                result = text;
+                result = deviceNum;
             }
             catch (Exception ex)
             {
@@ -574,10 +574,10 @@ namespace App.CertificateKit
             }
             finally
             {
-                if (form != null)
+                if (controlForm != null)
                 {
-                    form.Close();
-                    form = null;
+                    controlForm.Close();
+                    controlForm = null;
                 }
                 axCryptoKitSDYCCtrl = null;
             }

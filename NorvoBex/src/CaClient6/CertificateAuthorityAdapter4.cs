@@ -168,17 +168,17 @@ namespace CaClient6
 
         public override string DataVerifyOnServer(string signatureStr, string p7SignMsg, string inData)
         {
-            string text = "";
+            string serviceUrl = "";
             if (ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
             {
-                text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+                serviceUrl = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
             }
             else
             {
                 throw new Exception(StringTable.StringTable.GetString2(591818));
             }
             string param = StringTable.StringTable.GetString2(2168362) + CertificateAuthorityAdapter4.ToHexString(signatureStr) + StringTable.StringTable.GetString2(1176868) + CertificateAuthorityAdapter4.ToHexString(p7SignMsg) + StringTable.StringTable.GetString2(2168404) + CertificateAuthorityAdapter4.ToHexString(inData);
-            return this.PostRequest(text, param);
+            return this.PostRequest(serviceUrl, param);
         }
 
 
@@ -186,17 +186,17 @@ namespace CaClient6
         {
             try
             {
-                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-                httpWebRequest.Timeout = 10000;
-                httpWebRequest.Method = StringTable.StringTable.GetString2(82436);
-                httpWebRequest.ContentLength = (long)Encoding.UTF8.GetByteCount(param);
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), Encoding.GetEncoding(StringTable.StringTable.GetString2(2140222)));
-                streamWriter.Write(param);
-                streamWriter.Close();
-                Stream responseStream = ((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream();
-                StreamReader streamReader = new StreamReader(responseStream, Encoding.GetEncoding(StringTable.StringTable.GetString2(1520566)));
-                string result = streamReader.ReadToEnd();
-                streamReader.Close();
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Timeout = 10000;
+                request.Method = StringTable.StringTable.GetString2(82436);
+                request.ContentLength = (long)Encoding.UTF8.GetByteCount(param);
+                StreamWriter requestWriter = new StreamWriter(request.GetRequestStream(), Encoding.GetEncoding(StringTable.StringTable.GetString2(2140222)));
+                requestWriter.Write(param);
+                requestWriter.Close();
+                Stream responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream();
+                StreamReader responseReader = new StreamReader(responseStream, Encoding.GetEncoding(StringTable.StringTable.GetString2(1520566)));
+                string result = responseReader.ReadToEnd();
+                responseReader.Close();
                 responseStream.Close();
                 return result;
             }
@@ -210,13 +210,13 @@ namespace CaClient6
 
         public static string ToHexString(string str)
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            byte[] bytes = Encoding.UTF8.GetBytes(str);
-            for (int i = 0; i < bytes.Length; i++)
+            StringBuilder hex = new StringBuilder();
+            byte[] utf8Bytes = Encoding.UTF8.GetBytes(str);
+            for (int i = 0; i < utf8Bytes.Length; i++)
             {
-                stringBuilder.Append(StringTable.StringTable.GetString2(85406) + Convert.ToString(bytes[i], 16));
+                hex.Append(StringTable.StringTable.GetString2(85406) + Convert.ToString(utf8Bytes[i], 16));
             }
-            return stringBuilder.ToString();
+            return hex.ToString();
         }
 
 
@@ -249,7 +249,7 @@ namespace CaClient6
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             string text = "";
             if (HttpContext.Current != null)
             {
@@ -257,43 +257,43 @@ namespace CaClient6
             }
             if (this.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168498));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168650));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2169728));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2170802));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2171854));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2172890));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2173220));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2174192));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2174412));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2175492) + text + StringTable.StringTable.GetString2(2175618));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2176864));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177118));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177310));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177520));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+                js.AppendLine(StringTable.StringTable.GetString2(2168498));
+                js.AppendLine(StringTable.StringTable.GetString2(199042));
+                js.AppendLine(StringTable.StringTable.GetString2(2168650));
+                js.AppendLine(StringTable.StringTable.GetString2(2169728));
+                js.AppendLine(StringTable.StringTable.GetString2(2170802));
+                js.AppendLine(StringTable.StringTable.GetString2(2171854));
+                js.AppendLine(StringTable.StringTable.GetString2(2172890));
+                js.AppendLine(StringTable.StringTable.GetString2(2173220));
+                js.AppendLine(StringTable.StringTable.GetString2(2174192));
+                js.AppendLine(StringTable.StringTable.GetString2(2174412));
+                js.AppendLine(StringTable.StringTable.GetString2(2175492) + text + StringTable.StringTable.GetString2(2175618));
+                js.AppendLine(StringTable.StringTable.GetString2(2176864));
+                js.AppendLine(StringTable.StringTable.GetString2(2177118));
+                js.AppendLine(StringTable.StringTable.GetString2(2177310));
+                js.AppendLine(StringTable.StringTable.GetString2(2177520));
+                js.AppendLine(StringTable.StringTable.GetString2(118890));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2168498));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2178594));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2179754));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2180908));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2182052));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183184));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183500));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2183708));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2184006));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2185168) + text + StringTable.StringTable.GetString2(2185362));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2176864));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177118));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177310));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2177520));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+                js.AppendLine(StringTable.StringTable.GetString2(2168498));
+                js.AppendLine(StringTable.StringTable.GetString2(199042));
+                js.AppendLine(StringTable.StringTable.GetString2(2178594));
+                js.AppendLine(StringTable.StringTable.GetString2(2179754));
+                js.AppendLine(StringTable.StringTable.GetString2(2180908));
+                js.AppendLine(StringTable.StringTable.GetString2(2182052));
+                js.AppendLine(StringTable.StringTable.GetString2(2183184));
+                js.AppendLine(StringTable.StringTable.GetString2(2183500));
+                js.AppendLine(StringTable.StringTable.GetString2(2183708));
+                js.AppendLine(StringTable.StringTable.GetString2(2184006));
+                js.AppendLine(StringTable.StringTable.GetString2(2185168) + text + StringTable.StringTable.GetString2(2185362));
+                js.AppendLine(StringTable.StringTable.GetString2(2176864));
+                js.AppendLine(StringTable.StringTable.GetString2(2177118));
+                js.AppendLine(StringTable.StringTable.GetString2(2177310));
+                js.AppendLine(StringTable.StringTable.GetString2(2177520));
+                js.AppendLine(StringTable.StringTable.GetString2(118890));
             }
-            return stringBuilder;
+            return js;
         }
 
 

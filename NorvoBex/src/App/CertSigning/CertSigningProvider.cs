@@ -70,17 +70,17 @@ namespace App.CertSigning
             }
             string str = "";
             string input = this.signCert.Subject;
-            int num = input.IndexOf("OU=");
-            if (num == -1)
+            int ouIndex = input.IndexOf("OU=");
+            if (ouIndex == -1)
             {
                 return str;
             }
-            int index = input.IndexOf(',', num);
+            int index = input.IndexOf(',', ouIndex);
             if (index == -1)
             {
-                return input.Substring(num + 3, input.Length - num - 3);
+                return input.Substring(ouIndex + 3, input.Length - ouIndex - 3);
             }
-            return input.Substring(num + 3, index - num - 3);
+            return input.Substring(ouIndex + 3, index - ouIndex - 3);
         }
 
         /// <summary>
@@ -189,15 +189,15 @@ namespace App.CertSigning
                 atv.BeginInit();
                 form2.Controls.Add(atv);
                 atv.EndInit();
-                int num = atv.SOF_EncryptData(this.clientArguments, this.dataEncArguments, extInfoStr, "", "", myData, this.dataEncArithmeticType, this.dataEncParamFormat);
-                if (num == 0)
+                int resultCode = atv.SOF_EncryptData(this.clientArguments, this.dataEncArguments, extInfoStr, "", "", myData, this.dataEncArithmeticType, this.dataEncParamFormat);
+                if (resultCode == 0)
                 {
                     outData = atv.outData;
                     outEmergencyData = atv.outEmergencyData;
                 }
                 else
                 {
-                    this.ShowLog("SOF_EncryptData resultCode: " + num);
+                    this.ShowLog("SOF_EncryptData resultCode: " + resultCode);
                     return "";
                 }
                 return (outData + "★" + outEmergencyData);
@@ -240,31 +240,31 @@ namespace App.CertSigning
                 ((ISupportInitialize) atv).BeginInit();
                 form.Controls.Add(atv);
                 ((ISupportInitialize) atv).EndInit();
-                int num = atv.SOF_DecryptData(this.clientArguments, this.dataEncArguments, data, this.dataEncArithmeticType, this.dataEncParamFormat);
-                if (num == 0)
+                int resultCode = atv.SOF_DecryptData(this.clientArguments, this.dataEncArguments, data, this.dataEncArithmeticType, this.dataEncParamFormat);
+                if (resultCode == 0)
                 {
                     outData = atv.outData;
                 }
                 else
                 {
-                    this.ShowLog("SOF_DecryptData resultCode: " + num);
+                    this.ShowLog("SOF_DecryptData resultCode: " + resultCode);
                     return "";
                 }
                 string extInfoStr = "";
                 string recvJobAndUnitStr = "";
-                num = atv.SOF_VerifyToken(token);
-                if (num == 0)
+                resultCode = atv.SOF_VerifyToken(token);
+                if (resultCode == 0)
                 {
                     extInfoStr = atv.outBussId;
                     recvJobAndUnitStr = atv.outUnisCid;
                 }
-                num = atv.SOF_DecryptDataEmergency(data, token, extInfoStr, recvJobAndUnitStr);
-                if (num == 0)
+                resultCode = atv.SOF_DecryptDataEmergency(data, token, extInfoStr, recvJobAndUnitStr);
+                if (resultCode == 0)
                 {
-                    string str5 = atv.outData;
-                    if (!outData.Equals(str5))
+                    string emergencyOutData = atv.outData;
+                    if (!outData.Equals(emergencyOutData))
                     {
-                        this.ShowLog("密码台解密数据失败，校对值为: " + outData + ", 紧急赎回数据为: " + str5);
+                        this.ShowLog("密码台解密数据失败，校对值为: " + outData + ", 紧急赎回数据为: " + emergencyOutData);
                         return "";
                     }
                 }
@@ -290,37 +290,37 @@ namespace App.CertSigning
             this.clientArguments = ConfigurationManager.AppSettings["HB.Encryption.ClientArguments"];
             this.dataEncArguments = ConfigurationManager.AppSettings["HB.Encryption.DataEncArguments"];
             this.dataEncArithmeticType = ConfigurationManager.AppSettings["HB.Encryption.DataEncArithmeticType"];
-            string str = ConfigurationManager.AppSettings["HB.Encryption.DataEncParamFormat"];
-            string str2 = ConfigurationManager.AppSettings["NorvoBex.PluginType"];
-            if (string.IsNullOrEmpty(str2))
+            string paramFormatSetting = ConfigurationManager.AppSettings["HB.Encryption.DataEncParamFormat"];
+            string pluginType = ConfigurationManager.AppSettings["NorvoBex.PluginType"];
+            if (string.IsNullOrEmpty(pluginType))
             {
-                str2 = "NorvoBex.PluginSignOnly";
+                pluginType = "NorvoBex.PluginSignOnly";
             }
             string configString = "";
             if (base.ExtInfo != null)
             {
-                foreach (string str4 in base.ExtInfo.Keys)
+                foreach (string extKey in base.ExtInfo.Keys)
                 {
-                    if (str4 == "SealName")
+                    if (extKey == "SealName")
                     {
-                        configString = base.ExtInfo[str4].ToString();
+                        configString = base.ExtInfo[extKey].ToString();
                         continue;
                     }
-                    if (str4 == "SealID")
+                    if (extKey == "SealID")
                     {
-                        base.ExtInfo[str4].ToString();
+                        base.ExtInfo[extKey].ToString();
                         continue;
                     }
-                    if (str4 == "PluginType")
+                    if (extKey == "PluginType")
                     {
-                        str2 = base.ExtInfo[str4].ToString();
+                        pluginType = base.ExtInfo[extKey].ToString();
                     }
                 }
             }
             if (!base.UseCustomLayOut)
             {
                 builder.AppendLine("var ep_getcertobjects =function(linenum){");
-                builder.AppendLine("return [{CertClientName:\"" + configString + "\",CertClientType:\"" + str2 + "\",CertClientArguments:\"AlvorioCA.Encryption.ClientArguments=" + this.clientArguments + ";AlvorioCA.Encryption.ServerPublicCertPath=" + this.dataEncArguments + ";AlvorioCA.Encryption.DataEncArithmeticType=" + this.dataEncArithmeticType + ";AlvorioCA.Encryption.DataEncParamFormat=" + this.dataEncParamFormat.ToString() + ";\"}];");
+                builder.AppendLine("return [{CertClientName:\"" + configString + "\",CertClientType:\"" + pluginType + "\",CertClientArguments:\"AlvorioCA.Encryption.ClientArguments=" + this.clientArguments + ";AlvorioCA.Encryption.ServerPublicCertPath=" + this.dataEncArguments + ";AlvorioCA.Encryption.DataEncArithmeticType=" + this.dataEncArithmeticType + ";AlvorioCA.Encryption.DataEncParamFormat=" + this.dataEncParamFormat.ToString() + ";\"}];");
                 builder.AppendLine("}");
                 builder.AppendLine("var CertClientObj= new Alvorio.CA.ClientCaPlugin.Alvorio();");
                 builder.AppendLine();
@@ -356,7 +356,7 @@ namespace App.CertSigning
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string DataVerify(string strCertSN, string strCert, string strSignValue, short iAlg, string strDigest, short iEncoding, short iFileNo)
         {
-            string str;
+            string verifyResult;
             try
             {
                 int cMD5 = 1;
@@ -395,9 +395,9 @@ namespace App.CertSigning
             catch (Exception exception2)
             {
                 this.ShowLog("登录验签异常:" + exception2.Message + Environment.NewLine + "StackTrace:" + exception2.StackTrace + "\r\nstrCertNo:" + strCertSN + "\r\nstrDigest:" + strCert + "\r\nstrSignValue:" + strSignValue);
-                str = "false";
+                verifyResult = "false";
             }
-            return str;
+            return verifyResult;
         }
 
         /// <summary>
@@ -417,9 +417,9 @@ namespace App.CertSigning
                 using (QrLoginForm f = new QrLoginForm())
                 {
                     f.FormBorderStyle = FormBorderStyle.None;
-                    Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                    dictionary.Add("cainterface_1876736", "HB.Encryption.DataEncParamFormat=0");
-                    context.body.qrinfo.ext = dictionary;
+                    Dictionary<string, string> qrExt = new Dictionary<string, string>();
+                    qrExt.Add("cainterface_1876736", "HB.Encryption.DataEncParamFormat=0");
+                    context.body.qrinfo.ext = qrExt;
                     f.StartPosition = FormStartPosition.CenterParent;
                     context.AppName = "浙江数安CA";
                     f.SetCaContext(context);

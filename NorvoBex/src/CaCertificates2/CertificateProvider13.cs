@@ -262,7 +262,7 @@ namespace CaCertificates2
         {
             try
             {
-                string flag = StringTable.StringTable.GetString2(69826);
+                string verifyResult = StringTable.StringTable.GetString2(69826);
                 bool newCollection = certCollection == null;
                 if (newCollection)
                 {
@@ -271,9 +271,9 @@ namespace CaCertificates2
                 CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(certBase64);
                 if (verifyCert.PKCS1Verify(signValue, data).ToString() == StringTable.StringTable.GetString2(69826))
                 {
-                    flag = StringTable.StringTable.GetString2(11324);
+                    verifyResult = StringTable.StringTable.GetString2(11324);
                 }
-                return flag;
+                return verifyResult;
             }
             catch (Exception ex)
             {
@@ -286,7 +286,7 @@ namespace CaCertificates2
         {
             try
             {
-                string flag = StringTable.StringTable.GetString2(11324);
+                string verifyResult = StringTable.StringTable.GetString2(11324);
                 bool newCollection = certCollection == null;
                 if (newCollection)
                 {
@@ -295,9 +295,9 @@ namespace CaCertificates2
                 CertificateLib.CertificateXClass verifyCert = (CertificateLib.CertificateXClass)certCollection.CreateCertificateBase64(certBase64);
                 if (verifyCert.PKCS1Verify(signValue, data).ToString() == StringTable.StringTable.GetString2(69826))
                 {
-                    flag = StringTable.StringTable.GetString2(69826);
+                    verifyResult = StringTable.StringTable.GetString2(69826);
                 }
-                return flag;
+                return verifyResult;
             }
             catch (Exception ex)
             {
@@ -460,14 +460,14 @@ namespace CaCertificates2
         public override int CheckUserPin(string pin)
         {
             AxIWEBOALib.AxDocEdit axDocEdit = null;
-            System.Windows.Forms.Form form = null;
+            System.Windows.Forms.Form hostForm = null;
             try
             {
                 axDocEdit = new AxIWEBOALib.AxDocEdit();
-                form = new System.Windows.Forms.Form();
+                hostForm = new System.Windows.Forms.Form();
                 ((System.ComponentModel.ISupportInitialize)
                     (axDocEdit)).BeginInit();
-                form.Controls.Add(axDocEdit);
+                hostForm.Controls.Add(axDocEdit);
                 ((System.ComponentModel.ISupportInitialize)
                     (axDocEdit)).EndInit();
                 int result = axDocEdit.CheckUserPin(28, pin, "");
@@ -487,8 +487,8 @@ namespace CaCertificates2
             }
             finally
             {
-                if (form != null)
-                    form.Close();
+                if (hostForm != null)
+                    hostForm.Close();
                 if (axDocEdit != null)
                     axDocEdit.Dispose();
             }

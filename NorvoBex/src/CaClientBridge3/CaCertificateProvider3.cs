@@ -95,13 +95,13 @@ namespace CaClientBridge3
 				return "";
 			}
 			string subject = signCert.Subject;
-			int num = subject.IndexOf("CN=");
-			int num2 = subject.IndexOf(',', num);
-			if (num2 < 0)
+			int cnIndex = subject.IndexOf("CN=");
+			int commaIndex = subject.IndexOf(',', cnIndex);
+			if (commaIndex < 0)
 			{
-				num2 = subject.Length;
+				commaIndex = subject.Length;
 			}
-			return subject.Substring(num + 3, num2 - num - 3);
+			return subject.Substring(cnIndex + 3, commaIndex - cnIndex - 3);
 		}
 
 		public override string GetCertValidDate()
@@ -191,10 +191,10 @@ namespace CaClientBridge3
 					try
 					{
 						ShowLog("从公钥文件读取");
-						string text = File.ReadAllText(PublicKey).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-						text = text.Replace("\r", "");
-						text = text.Replace("\n", "");
-						result = safeEngine.ESE_Envelope_SM2(DataNeedEncrypt, "", "rbga17289", text);
+						string certText = File.ReadAllText(PublicKey).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+						certText = certText.Replace("\r", "");
+						certText = certText.Replace("\n", "");
+						result = safeEngine.ESE_Envelope_SM2(DataNeedEncrypt, "", "rbga17289", certText);
 					}
 					catch (Exception ex)
 					{
@@ -231,20 +231,20 @@ namespace CaClientBridge3
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = ConfigurationManager.AppSettings["CAName"];
-			if (string.IsNullOrEmpty(text))
+			StringBuilder js = new StringBuilder();
+			string caName = ConfigurationManager.AppSettings["CAName"];
+			if (string.IsNullOrEmpty(caName))
 			{
-				text = "CFCA-CA签章";
+				caName = "CFCA-CA签章";
 			}
-			string text2 = "";
+			string engineUrlSetting = "";
 			if (ExtInfo != null)
 			{
 				foreach (string current in ExtInfo.Keys)
 				{
 					if (current == "EngineURL")
 					{
-						text2 = ExtInfo[current].ToString();
+						engineUrlSetting = ExtInfo[current].ToString();
 					}
 					else if (current == "TimeStampURL")
 					{
@@ -252,27 +252,27 @@ namespace CaClientBridge3
 					}
 					else if (current == "CAName")
 					{
-						text = ExtInfo[current].ToString();
+						caName = ExtInfo[current].ToString();
 					}
 				}
 			}
 			if (!UseCustomLayOut)
 			{
-				stringBuilder.AppendLine("oSignAgent.Property(\"SITypePrior\", \"P7Attach\");");
-				stringBuilder.AppendLine("oSignAgent.Property(\"EngineURL\", \"" + text2 + "\"); oSignAgent.Property(\"TimeStampURL\", \"" + text + "\");");
-				stringBuilder.AppendLine("oSignAgent.Property(\"HashAlgorithm\",\"SHA-256\");");
-				stringBuilder.AppendLine("oSignAgent.Property(\"SignMethod\", \"Seal\");");
-				stringBuilder.AppendLine("oSignAgent.Property(\"Language\",\"CN\");");
-				stringBuilder.AppendLine("oSignAgent.Property(\"onlineValidateMode\", \"DISABLED\");");
+				js.AppendLine("oSignAgent.Property(\"SITypePrior\", \"P7Attach\");");
+				js.AppendLine("oSignAgent.Property(\"EngineURL\", \"" + engineUrlSetting + "\"); oSignAgent.Property(\"TimeStampURL\", \"" + caName + "\");");
+				js.AppendLine("oSignAgent.Property(\"HashAlgorithm\",\"SHA-256\");");
+				js.AppendLine("oSignAgent.Property(\"SignMethod\", \"Seal\");");
+				js.AppendLine("oSignAgent.Property(\"Language\",\"CN\");");
+				js.AppendLine("oSignAgent.Property(\"onlineValidateMode\", \"DISABLED\");");
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<OBJECT id=oSignAgent classid='clsid:568BE076-D9B1-493F-9255-4BE749B8835F'>");
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<OBJECT id=oSignAgent classid='clsid:568BE076-D9B1-493F-9255-4BE749B8835F'>");
+			return html;
 		}
 
 		public override StringBuilder EpClientJS4JS()
@@ -286,9 +286,9 @@ namespace CaClientBridge3
 			{
 				using QrLoginForm qrLoginForm = new QrLoginForm();
 				qrLoginForm.FormBorderStyle = FormBorderStyle.None;
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				dictionary.Add("WebServiceUrl", "/services/UnifiedServiceWithZYDH");
-				tbfileCAContext.body.qrinfo.ext = dictionary;
+				Dictionary<string, string> qrExt = new Dictionary<string, string>();
+				qrExt.Add("WebServiceUrl", "/services/UnifiedServiceWithZYDH");
+				tbfileCAContext.body.qrinfo.ext = qrExt;
 				qrLoginForm.StartPosition = FormStartPosition.CenterParent;
 				qrLoginForm.SetCaContext(tbfileCAContext);
 				if (qrLoginForm.ShowDialog() == DialogResult.OK)
@@ -316,34 +316,34 @@ namespace CaClientBridge3
 		{
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = "POST";
-				httpWebRequest.Timeout = 10000;
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+				request.Method = "POST";
+				request.Timeout = 10000;
 				if (string.IsNullOrEmpty(param))
 				{
-					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+					request.ContentType = "application/x-www-form-urlencoded";
 				}
 				else
 				{
-					httpWebRequest.ContentType = "application/json";
+					request.ContentType = "application/json";
 				}
 				if (!string.IsNullOrEmpty(contentType))
 				{
-					httpWebRequest.ContentType = contentType;
+					request.ContentType = contentType;
 				}
-				httpWebRequest.ContentLength = Encoding.UTF8.GetBytes(param).Length;
-				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
-				streamWriter.Write(param);
-				streamWriter.Flush();
-				HttpWebResponse obj = (HttpWebResponse)httpWebRequest.GetResponse();
-				string text = obj.ContentEncoding;
-				if (text == null || text.Length < 1)
+				request.ContentLength = Encoding.UTF8.GetBytes(param).Length;
+				StreamWriter requestWriter = new StreamWriter(request.GetRequestStream());
+				requestWriter.Write(param);
+				requestWriter.Flush();
+				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+				string encodingName = response.ContentEncoding;
+				if (encodingName == null || encodingName.Length < 1)
 				{
-					text = "UTF-8";
+					encodingName = "UTF-8";
 				}
-				StreamReader streamReader = new StreamReader(obj.GetResponseStream(), Encoding.GetEncoding(text));
-				string result = streamReader.ReadToEnd();
-				streamReader.Close();
+				StreamReader responseReader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encodingName));
+				string result = responseReader.ReadToEnd();
+				responseReader.Close();
 				return result;
 			}
 			catch (Exception ex)

@@ -371,13 +371,13 @@ namespace App.CertificateBridge2
         public override  int CheckUserPin(string pin)
         {
             AxIWEBOALib.AxDocEdit axDocEdit = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 axDocEdit = new AxIWEBOALib.AxDocEdit();
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit)).BeginInit();
-                form = new Form();
-                form.Controls.Add(axDocEdit);
+                hostForm = new Form();
+                hostForm.Controls.Add(axDocEdit);
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit)).EndInit();
                 return axDocEdit.CheckUserPin(100, pin, "");
             }
@@ -388,8 +388,8 @@ namespace App.CertificateBridge2
             }
             finally
             {
-                if (form != null)
-                    form.Close();
+                if (hostForm != null)
+                    hostForm.Close();
                 if (axDocEdit != null)
                     axDocEdit.Dispose();
             }

@@ -47,10 +47,10 @@ namespace Alvorio.ZTB.WebControls
 
             public override string InitScript(EpDocShowCtl parent)
             {
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                List<string> list = new List<string>();
-                StringBuilder stringBuilder = new StringBuilder();
-                dictionary.Add(StringTable.StringTable.GetString2(4392908), StringTable.StringTable.GetString2(1581130));
+                Dictionary<string, string> options = new Dictionary<string, string>();
+                List<string> docScripts = new List<string>();
+                StringBuilder script = new StringBuilder();
+                options.Add(StringTable.StringTable.GetString2(4392908), StringTable.StringTable.GetString2(1581130));
                 string objId = parent.ObjId;
                 string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(4392776)];
                 // An empty or missing setting falls back to a fixed value, as in PDF204.
@@ -59,46 +59,46 @@ namespace Alvorio.ZTB.WebControls
                     text = StringTable.StringTable.GetString2(4392816);
                 }
 
-                dictionary.Add(StringTable.StringTable.GetString2(4392962), text);
-                string text2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(4461034)];
-                if ((!(string.IsNullOrEmpty(text2))))
+                options.Add(StringTable.StringTable.GetString2(4392962), text);
+                string docTypes = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(4461034)];
+                if ((!(string.IsNullOrEmpty(docTypes))))
                 {
                     // The setting is a semicolon-separated list; each entry names a nested viewer
                     // type, and entries with no matching type in this assembly are skipped without
                     // an error.
-                    string[] array = text2.Split(';');
-                    for (int i = 0; (i < array.Length); i = (i + 1))
+                    string[] docTypeNames = docTypes.Split(';');
+                    for (int i = 0; (i < docTypeNames.Length); i = (i + 1))
                     {
-                        string text3 = (StringTable.StringTable.GetString2(4461056) + array[i]);
-                        Type type = GetType().Assembly.GetType((StringTable.StringTable.GetString2(12056) + text3));
+                        string typeName = (StringTable.StringTable.GetString2(4461056) + docTypeNames[i]);
+                        Type type = GetType().Assembly.GetType((StringTable.StringTable.GetString2(12056) + typeName));
                         if ((!(type == null)))
                         {
                             // The nested viewer must have a public parameterless constructor and
                             // implement IDoc, or the call on doc below fails.
                             IDoc doc = (Activator.CreateInstance(type) as IDoc);
-                            Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
+                            Dictionary<string, string> h5Params = new Dictionary<string, string>();
                             // H5Param on the shared parent is overwritten before each nested
                             // InitScript, so every nested viewer sees only this value; it stays
                             // set on the parent afterwards.
-                            dictionary2.Add(StringTable.StringTable.GetString2(4461066), StringTable.StringTable.GetString2(132));
-                            parent.H5Param = JsonConvert.SerializeObject(dictionary2);
+                            h5Params.Add(StringTable.StringTable.GetString2(4461066), StringTable.StringTable.GetString2(132));
+                            parent.H5Param = JsonConvert.SerializeObject(h5Params);
                             // Each nested script is collected in the order the setting lists it
                             // and is later serialised as one JSON array inside the settings.
-                            list.Add(doc.InitScript(parent));
+                            docScripts.Add(doc.InitScript(parent));
                         }
                     }
                 }
 
                 // This key is added after the loop, so its value holds the scripts of every nested
                 // viewer that was found.
-                dictionary.Add(StringTable.StringTable.GetString2(4461088), JsonConvert.SerializeObject(list));
-                string text4 = JsonConvert.SerializeObject(dictionary);
-                stringBuilder.Append(StringTable.StringTable.GetString2(4393002) + objId + StringTable.StringTable.GetString2(4393134));
-                stringBuilder.Append(StringTable.StringTable.GetString2(4331446) + text4 + StringTable.StringTable.GetString2(4331574));
-                stringBuilder.Append(StringTable.StringTable.GetString2(4393354) + text4 + StringTable.StringTable.GetString2(4393412));
+                options.Add(StringTable.StringTable.GetString2(4461088), JsonConvert.SerializeObject(docScripts));
+                string optionsJson = JsonConvert.SerializeObject(options);
+                script.Append(StringTable.StringTable.GetString2(4393002) + objId + StringTable.StringTable.GetString2(4393134));
+                script.Append(StringTable.StringTable.GetString2(4331446) + optionsJson + StringTable.StringTable.GetString2(4331574));
+                script.Append(StringTable.StringTable.GetString2(4393354) + optionsJson + StringTable.StringTable.GetString2(4393412));
                 // The replacements run after all parts are joined, so they also change text coming
                 // from the nested viewers' scripts.
-                return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+                return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
             }
         }
 
@@ -116,22 +116,22 @@ namespace Alvorio.ZTB.WebControls
                 string applicationPath = (HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912));
                 // Width and Height are written in Unit's string form, for example "100%" or
                 // "600px".
-                string text = (((StringTable.StringTable.GetString2(4392478) + parent.ObjId) + StringTable.StringTable.GetString2(4392506)) + Width.ToString());
-                text = (text + StringTable.StringTable.GetString2(4299872) + Height.ToString() + StringTable.StringTable.GetString2(4299892));
-                text = (text + StringTable.StringTable.GetString2(4299918) + applicationPath + StringTable.StringTable.GetString2(4392540) + parent.ObjId + StringTable.StringTable.GetString2(4392732));
-                text += StringTable.StringTable.GetString2(4300268);
-                return text + StringTable.StringTable.GetString2(4301878);
+                string html = (((StringTable.StringTable.GetString2(4392478) + parent.ObjId) + StringTable.StringTable.GetString2(4392506)) + Width.ToString());
+                html = (html + StringTable.StringTable.GetString2(4299872) + Height.ToString() + StringTable.StringTable.GetString2(4299892));
+                html = (html + StringTable.StringTable.GetString2(4299918) + applicationPath + StringTable.StringTable.GetString2(4392540) + parent.ObjId + StringTable.StringTable.GetString2(4392732));
+                html += StringTable.StringTable.GetString2(4300268);
+                return html + StringTable.StringTable.GetString2(4301878);
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
 
             public override string InitScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
+                StringBuilder script = new StringBuilder();
                 // The id is stored here because OpenScript, CloseScript and FunctionScript use it;
                 // calling them before InitScript builds script with an empty id.
                 objectId = parent.ObjId;
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
+                Dictionary<string, string> options = new Dictionary<string, string>();
                 string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(4392776)];
                 string text2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(4392798)];
                 string text3 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3084602)];
@@ -142,20 +142,20 @@ namespace Alvorio.ZTB.WebControls
                 {
                     // A non-empty H5Param that is not a JSON object of strings makes this call
                     // throw, and InitScript fails with it.
-                    Dictionary<string, string> dictionary2 = JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.H5Param);
-                    if ((dictionary2.ContainsKey(StringTable.StringTable.GetString2(4392928))))
+                    Dictionary<string, string> h5Params = JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.H5Param);
+                    if ((h5Params.ContainsKey(StringTable.StringTable.GetString2(4392928))))
                     {
-                        text2 = dictionary2[StringTable.StringTable.GetString2(4392928)];
+                        text2 = h5Params[StringTable.StringTable.GetString2(4392928)];
                     }
 
-                    if ((dictionary2.ContainsKey(StringTable.StringTable.GetString2(4392946))))
+                    if ((h5Params.ContainsKey(StringTable.StringTable.GetString2(4392946))))
                     {
-                        text3 = dictionary2[StringTable.StringTable.GetString2(4392946)];
+                        text3 = h5Params[StringTable.StringTable.GetString2(4392946)];
                     }
 
-                    if ((dictionary2.ContainsKey(StringTable.StringTable.GetString2(4392884))))
+                    if ((h5Params.ContainsKey(StringTable.StringTable.GetString2(4392884))))
                     {
-                        registerKey = dictionary2[StringTable.StringTable.GetString2(4392884)];
+                        registerKey = h5Params[StringTable.StringTable.GetString2(4392884)];
                     }
                 }
 
@@ -166,20 +166,20 @@ namespace Alvorio.ZTB.WebControls
                     text = StringTable.StringTable.GetString2(4392816);
                 }
 
-                dictionary.Add(StringTable.StringTable.GetString2(4392884), registerKey);
-                dictionary.Add(StringTable.StringTable.GetString2(4392908), StringTable.StringTable.GetString2(68712));
-                dictionary.Add(StringTable.StringTable.GetString2(4392928), text2);
-                dictionary.Add(StringTable.StringTable.GetString2(4392946), text3);
-                dictionary.Add(StringTable.StringTable.GetString2(4392962), text);
-                dictionary.Add(StringTable.StringTable.GetString2(4392984), StringTable.StringTable.GetString2(69820));
+                options.Add(StringTable.StringTable.GetString2(4392884), registerKey);
+                options.Add(StringTable.StringTable.GetString2(4392908), StringTable.StringTable.GetString2(68712));
+                options.Add(StringTable.StringTable.GetString2(4392928), text2);
+                options.Add(StringTable.StringTable.GetString2(4392946), text3);
+                options.Add(StringTable.StringTable.GetString2(4392962), text);
+                options.Add(StringTable.StringTable.GetString2(4392984), StringTable.StringTable.GetString2(69820));
                 // The same JSON is put into two script statements below, so both get identical
                 // settings.
-                string text4 = JsonConvert.SerializeObject(dictionary);
-                stringBuilder.Append(StringTable.StringTable.GetString2(4393002) + objectId + StringTable.StringTable.GetString2(4393134));
-                stringBuilder.Append(StringTable.StringTable.GetString2(4393172) + text4 + StringTable.StringTable.GetString2(4331574));
-                stringBuilder.Append(StringTable.StringTable.GetString2(4393354) + text4 + StringTable.StringTable.GetString2(4393412));
+                string optionsJson = JsonConvert.SerializeObject(options);
+                script.Append(StringTable.StringTable.GetString2(4393002) + objectId + StringTable.StringTable.GetString2(4393134));
+                script.Append(StringTable.StringTable.GetString2(4393172) + optionsJson + StringTable.StringTable.GetString2(4331574));
+                script.Append(StringTable.StringTable.GetString2(4393354) + optionsJson + StringTable.StringTable.GetString2(4393412));
                 // The replacements run on the whole script, settings JSON included.
-                return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+                return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -198,7 +198,7 @@ namespace Alvorio.ZTB.WebControls
 
             public override string FunctionScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
+                StringBuilder script = new StringBuilder();
                 // The prefix uses objectId, so InitScript must run first to set it.
                 string text = StringTable.StringTable.GetString2(4393422) + objectId + StringTable.StringTable.GetString2(4393134) + StringTable.StringTable.GetString2(4394160);
                 // Each pair holds the text before and after the shared call prefix for one script
@@ -240,11 +240,11 @@ namespace Alvorio.ZTB.WebControls
                 // separate function names.
                 foreach (int[] function in functions)
                 {
-                    stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(function[0]) + text + StringTable.StringTable.GetString2(function[1]));
+                    script.AppendLine(parent.ID + StringTable.StringTable.GetString2(function[0]) + text + StringTable.StringTable.GetString2(function[1]));
                 }
                 // The closing line also uses the control ID and is always written last.
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-                return stringBuilder.ToString();
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+                return script.ToString();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -321,11 +321,11 @@ namespace Alvorio.ZTB.WebControls
                 // This matches PDF204's markup except for the page part after the application
                 // path.
                 string applicationPath = (HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912));
-                string text = (((StringTable.StringTable.GetString2(4392478) + parent.ObjId) + StringTable.StringTable.GetString2(4392506)) + Width.ToString());
-                text = (text + StringTable.StringTable.GetString2(4299872) + Height.ToString() + StringTable.StringTable.GetString2(4299892));
-                text = (text + StringTable.StringTable.GetString2(4299918) + applicationPath + StringTable.StringTable.GetString2(4441080) + parent.ObjId + StringTable.StringTable.GetString2(4392732));
-                text += StringTable.StringTable.GetString2(4300268);
-                return text + StringTable.StringTable.GetString2(4301878);
+                string html = (((StringTable.StringTable.GetString2(4392478) + parent.ObjId) + StringTable.StringTable.GetString2(4392506)) + Width.ToString());
+                html = (html + StringTable.StringTable.GetString2(4299872) + Height.ToString() + StringTable.StringTable.GetString2(4299892));
+                html = (html + StringTable.StringTable.GetString2(4299918) + applicationPath + StringTable.StringTable.GetString2(4441080) + parent.ObjId + StringTable.StringTable.GetString2(4392732));
+                html += StringTable.StringTable.GetString2(4300268);
+                return html + StringTable.StringTable.GetString2(4301878);
             }
         }
     }

@@ -34,65 +34,65 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string InitScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 				// Each flag is written with bool.ToString(), so the script receives "True" or
 				// "False" with a capital letter.
-				stringBuilder.Append( StringTable.StringTable.GetString2(3758926) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3515864) +  parent.CanPrintFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3515922) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3758926) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3515864) +  parent.CanPrintFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3515922) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
 				// Signing and annotation emit one of two fixed fragments, instead of writing the
 				// flag value into the script.
 				if ( parent.CanSignFile)
 				{
-					stringBuilder.Append( StringTable.StringTable.GetString2(3515972));
+					script.Append( StringTable.StringTable.GetString2(3515972));
 				}
 				else
 				{
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516012));
+					script.Append( StringTable.StringTable.GetString2(3516012));
 				}
 				if (! parent.CanRemarkFile)
 				{
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516052));
+					script.Append( StringTable.StringTable.GetString2(3516052));
 				}
 				else
 				{
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516114));
+					script.Append( StringTable.StringTable.GetString2(3516114));
 				}
 				 // The licence is optional. When the setting is absent or empty, no licence lines
 				 // are emitted and the viewer starts without them.
 				 configValue = ConfigurationManager.AppSettings[ StringTable.StringTable.GetString2(1590006)];
 				if (! string.IsNullOrEmpty( configValue))
 				{
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516174) +  configValue +  StringTable.StringTable.GetString2(3386400));
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516216));
-					stringBuilder.Append( StringTable.StringTable.GetString2(3516268));
+					script.Append( StringTable.StringTable.GetString2(3516174) +  configValue +  StringTable.StringTable.GetString2(3386400));
+					script.Append( StringTable.StringTable.GetString2(3516216));
+					script.Append( StringTable.StringTable.GetString2(3516268));
 				}
 				// The final Replace pair runs over the whole built script, so text added anywhere
 				// above, including the app setting value, is rewritten by it too.
-				stringBuilder.Append( StringTable.StringTable.GetString2(3816140));
-				return stringBuilder.ToString().Replace( StringTable.StringTable.GetString2(591690),  StringTable.StringTable.GetString2(132)).Replace( StringTable.StringTable.GetString2(3501694),  StringTable.StringTable.GetString2(3501708));
+				script.Append( StringTable.StringTable.GetString2(3816140));
+				return script.ToString().Replace( StringTable.StringTable.GetString2(591690),  StringTable.StringTable.GetString2(132)).Replace( StringTable.StringTable.GetString2(3501694),  StringTable.StringTable.GetString2(3501708));
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 				// Each line is prefixed with the control's server ID, so several controls on one
 				// page get separate script function names.
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3516366));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3758996));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3517028));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3517186));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3816188));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3751332));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3518646));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3816904));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3518958));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3519116));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3519280));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3817074));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3514862));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3515220));
-				return stringBuilder.ToString();
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3516366));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3758996));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3517028));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3517186));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3816188));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3751332));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3518646));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3816904));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3518958));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3519116));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3519280));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3817074));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3514862));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3515220));
+				return script.ToString();
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string OpenScript()
@@ -121,16 +121,16 @@ namespace Alvorio.ZTB.WebControls
 			{
 				// Stays false unless a matching line is found. The loop stops at the first match.
 				bool result = false;
-				StreamReader streamReader = null;
+				StreamReader reader = null;
 				try
 				{
-					streamReader = new StreamReader(PDFPath);
-					string text;
+					reader = new StreamReader(PDFPath);
+					string line;
 					// The file is read as text line by line, so the marker is found only if it
 					// sits whole within one line as decoded by the reader's default encoding.
-					while ((text = streamReader.ReadLine()) != null)
+					while ((line = reader.ReadLine()) != null)
 					{
-						if (text.Contains(StringTable.StringTable.GetString2(3521930)))
+						if (line.Contains(StringTable.StringTable.GetString2(3521930)))
 						{
 							result = true;
 							break;
@@ -143,11 +143,11 @@ namespace Alvorio.ZTB.WebControls
 				}
 				finally
 				{
-					if (streamReader != null)
+					if (reader != null)
 					{
-						streamReader.Close();
+						reader.Close();
 					}
-					streamReader = null;
+					reader = null;
 				}
 				return result;
 			}
@@ -161,11 +161,11 @@ namespace Alvorio.ZTB.WebControls
 			{
 				// The entries are written with the indexer, so setting a key again replaces its
 				// value instead of throwing.
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				Dictionary<string, string> signInfo = new Dictionary<string, string>();
 				string key =  StringTable.StringTable.GetString2(3515466);
-				dictionary[key] =  StringTable.StringTable.GetString2(3817228);
-				dictionary[ StringTable.StringTable.GetString2(3515498)] =  StringTable.StringTable.GetString2(3817246);
-				return dictionary;
+				signInfo[key] =  StringTable.StringTable.GetString2(3817228);
+				signInfo[ StringTable.StringTable.GetString2(3515498)] =  StringTable.StringTable.GetString2(3817246);
+				return signInfo;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public string GetQZEndTime(string strLic)
@@ -201,26 +201,26 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string InitScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.Append( StringTable.StringTable.GetString2(3707948));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3707988));
+				StringBuilder script = new StringBuilder();
+				script.Append( StringTable.StringTable.GetString2(3707948));
+				script.Append( StringTable.StringTable.GetString2(3707988));
 				// Four separate switches all follow CanOpenCloseFile, so they are always enabled
 				// or disabled together.
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708026) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708074) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708124) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708172) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708224) +  parent.CanPrintFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708026) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708074) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708124) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708172) +  parent.CanOpenCloseFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708224) +  parent.CanPrintFile.ToString() +  StringTable.StringTable.GetString2(3515914));
 				// Four switches follow CanSignFile, so every signing action is allowed or blocked
 				// as a group.
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708274) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708332) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708390) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708448) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708556));
+				script.Append( StringTable.StringTable.GetString2(3708274) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708332) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708390) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708448) +  parent.CanSignFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708556));
 				// Both annotation switches follow CanRemarkFile.
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708628) +  parent.CanRemarkFile.ToString() +  StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append( StringTable.StringTable.GetString2(3708686) +  parent.CanRemarkFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708628) +  parent.CanRemarkFile.ToString() +  StringTable.StringTable.GetString2(3515914));
+				script.Append( StringTable.StringTable.GetString2(3708686) +  parent.CanRemarkFile.ToString() +  StringTable.StringTable.GetString2(3515914));
 				// When the licence setting is missing or empty, the licence lines are left out of
 				// the script entirely.
 				string text = ConfigurationManager.AppSettings[ StringTable.StringTable.GetString2(1590006)];
@@ -236,12 +236,12 @@ namespace Alvorio.ZTB.WebControls
 					{
 						':'
 					})[1];
-					stringBuilder.Append( StringTable.StringTable.GetString2(3708744));
-					stringBuilder.Append( StringTable.StringTable.GetString2(3708790) + text2 +  StringTable.StringTable.GetString2(3708832) + text3 +  StringTable.StringTable.GetString2(3708842));
+					script.Append( StringTable.StringTable.GetString2(3708744));
+					script.Append( StringTable.StringTable.GetString2(3708790) + text2 +  StringTable.StringTable.GetString2(3708832) + text3 +  StringTable.StringTable.GetString2(3708842));
 				}
 				// The same two replacements as PDF26 run over the whole script, including the
 				// parts built from the app setting value.
-				return stringBuilder.ToString().Replace( StringTable.StringTable.GetString2(591690),  StringTable.StringTable.GetString2(132)).Replace( StringTable.StringTable.GetString2(3501694),  StringTable.StringTable.GetString2(3501708));
+				return script.ToString().Replace( StringTable.StringTable.GetString2(591690),  StringTable.StringTable.GetString2(132)).Replace( StringTable.StringTable.GetString2(3501694),  StringTable.StringTable.GetString2(3501708));
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string OpenScript()
@@ -261,22 +261,22 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 				// Prefixing with parent.ID keeps the function names of each control instance apart
 				// on one page.
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3823188));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3556688));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709146));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709360));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709494));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709654));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3823704));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3824686));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3710586));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3710730));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3514862));
-				stringBuilder.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3515220));
-				return stringBuilder.ToString();
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3823188));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3556688));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709146));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709360));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709494));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3709654));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3823704));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3824686));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3710586));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3710730));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3514862));
+				script.AppendLine( parent.ID +  StringTable.StringTable.GetString2(3515220));
+				return script.ToString();
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public StringBuilder CreateJSObject()
@@ -287,16 +287,16 @@ namespace Alvorio.ZTB.WebControls
 			public bool HasSeal(string PDFPath)
 			{
 				bool result = false;
-				StreamReader streamReader = null;
+				StreamReader reader = null;
 				try
 				{
-					streamReader = new StreamReader(PDFPath);
-					string text;
-					while ((text = streamReader.ReadLine()) != null)
+					reader = new StreamReader(PDFPath);
+					string line;
+					while ((line = reader.ReadLine()) != null)
 					{
 						// A line counts only if it both starts with one marker and contains
 						// another, which is stricter than the single Contains test in PDF26.
-						if (text.StartsWith(StringTable.StringTable.GetString2(3711422)) && text.Contains(StringTable.StringTable.GetString2(3711446)))
+						if (line.StartsWith(StringTable.StringTable.GetString2(3711422)) && line.Contains(StringTable.StringTable.GetString2(3711446)))
 						{
 							result = true;
 							break;
@@ -309,11 +309,11 @@ namespace Alvorio.ZTB.WebControls
 				}
 				finally
 				{
-					if (streamReader != null)
+					if (reader != null)
 					{
-						streamReader.Close();
+						reader.Close();
 					}
-					streamReader = null;
+					reader = null;
 				}
 				return result;
 			}
@@ -325,13 +325,13 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public Dictionary<string, string> T_PDFSignInfo()
 			{
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				Dictionary<string, string> signInfo = new Dictionary<string, string>();
 				string key =  StringTable.StringTable.GetString2(3515466);
-				dictionary[key] =  StringTable.StringTable.GetString2(3711466);
+				signInfo[key] =  StringTable.StringTable.GetString2(3711466);
 				// The second entry is set to an empty string instead of being left out, so lookups
 				// by that key still succeed.
-				dictionary[ StringTable.StringTable.GetString2(3515498)] = "";
-				return dictionary;
+				signInfo[ StringTable.StringTable.GetString2(3515498)] = "";
+				return signInfo;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public string GetQZEndTime(string strLic)

@@ -691,9 +691,9 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
         {
             // A new control and form are created on every call and are never disposed here.
             var axDocEdit = new AxDocEdit();
-            var form = new System.Windows.Forms.Form();
+            var hostForm = new System.Windows.Forms.Form();
             axDocEdit.BeginInit();
-            form.Controls.Add(axDocEdit);
+            hostForm.Controls.Add(axDocEdit);
             axDocEdit.EndInit();
             // 28 is a fixed first argument passed through unchanged.
             if (axDocEdit.CheckUserPin(28, pin, "") == 1)

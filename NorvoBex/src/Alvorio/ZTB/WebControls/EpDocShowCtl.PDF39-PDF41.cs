@@ -67,29 +67,29 @@ public partial class EpDocShowCtl : WebControl
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string InitScript(EpDocShowCtl parent)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append("try{");
+			StringBuilder script = new StringBuilder();
+			script.Append("try{");
 			// Every property is set on the element with id JG_CTL rather than on parent.ObjId, so
 			// the object must be rendered with that id for these settings to apply.
-			stringBuilder.Append("var docObj=document.all.JG_CTL;");
-			stringBuilder.Append("docObj.V_RegisterKey=\"" + parent.RegisterKey + "\";");
+			script.Append("var docObj=document.all.JG_CTL;");
+			script.Append("docObj.V_RegisterKey=\"" + parent.RegisterKey + "\";");
 			// The boolean flags are written as the JavaScript literals "true"/"false".
-			stringBuilder.Append("docObj.V_ShowLookButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowSignButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowVerifyButton = true;");
-			stringBuilder.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowPDFSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanSignFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowCloseButton = true;");
-			stringBuilder.Append("docObj.V_ShowHandSignButton = " + (parent.CanHandSignFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowRemarkButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowNextPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowPrevPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowTransButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowSaveAsOfficeButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
-			stringBuilder.Append("}catch(err){alert(err.message);}");
-			return stringBuilder.ToString().Replace("peofile::", "http://").Replace("@V_OpenUrl", "");
+			script.Append("docObj.V_ShowLookButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowSignButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowVerifyButton = true;");
+			script.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowPDFSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowOpenButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowCloseButton = true;");
+			script.Append("docObj.V_ShowHandSignButton = " + (parent.CanHandSignFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowRemarkButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowNextPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowPrevPageButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowTransButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowSaveAsOfficeButton = " + (parent.CanRemarkFile ? "true" : "false") + ";");
+			script.Append("}catch(err){alert(err.message);}");
+			return script.ToString().Replace("peofile::", "http://").Replace("@V_OpenUrl", "");
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -115,31 +115,31 @@ public partial class EpDocShowCtl : WebControl
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string FunctionScript(EpDocShowCtl parent)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// The emitted lines are C# statements written as text; they are returned as a string
 			// and not run here.
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"OnClick\",\"JG_CTL.V_PrintPdf();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_OpenButtonClick\",\"JG_CTL.V_OpenButtonClick();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_CloseButtonClick\",\"JG_CTL.V_CloseButtonClick();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentOpened\",\"JG_CTL.V_DocumentOpened2();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentClosed\",\"JG_CTL.V_DocumentClosed();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_SealAdd\",\"JG_CTL.V_SealAdd(num);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddCaKeyToPDFAfter\",\"JG_CTL.V_AddCaKeyToPDFAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddJXKeyToPDFAfter\",\"JG_CTL.V_AddJXKeyToPDFAfter(result,errcode,errmsg);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddHandSignatureToPDFAfter\",\"JG_CTL.V_AddHandSignatureToPDFAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddSignerBeforeSeal\",\"JG_CTL.V_AddSignerBeforeSeal(LoginName,UserName);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_SaveAsLocalFile\",\"JG_CTL.V_SaveAsLocalFile(result,errcode,errmsg);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathBefore\",\"JG_CTL.V_UploadFileToPathBefore(isBigFile,result,filename);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathEnd\",\"JG_CTL.V_UploadFileToPathEnd(isBigFile,result,errcode,errmsg);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2Before\",\"JG_CTL.V_UploadFileToPath2Before(isBigFile,result,strOFDPath,filename);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2End\",\"JG_CTL.V_UploadFileToPath2End(isBigFile,result,errcode,errmsg);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFDownloadButtonClick\",\"JG_CTL.V_PDFDownloadButtonClick();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintButtonClick\",\"JG_CTL.V_PDFPrintButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"OnClick\",\"JG_CTL.V_PrintPdf();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_OpenButtonClick\",\"JG_CTL.V_OpenButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_CloseButtonClick\",\"JG_CTL.V_CloseButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentOpened\",\"JG_CTL.V_DocumentOpened2();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentClosed\",\"JG_CTL.V_DocumentClosed();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_SealAdd\",\"JG_CTL.V_SealAdd(num);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddCaKeyToPDFAfter\",\"JG_CTL.V_AddCaKeyToPDFAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddJXKeyToPDFAfter\",\"JG_CTL.V_AddJXKeyToPDFAfter(result,errcode,errmsg);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddHandSignatureToPDFAfter\",\"JG_CTL.V_AddHandSignatureToPDFAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddSignerBeforeSeal\",\"JG_CTL.V_AddSignerBeforeSeal(LoginName,UserName);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_SaveAsLocalFile\",\"JG_CTL.V_SaveAsLocalFile(result,errcode,errmsg);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathBefore\",\"JG_CTL.V_UploadFileToPathBefore(isBigFile,result,filename);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathEnd\",\"JG_CTL.V_UploadFileToPathEnd(isBigFile,result,errcode,errmsg);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2Before\",\"JG_CTL.V_UploadFileToPath2Before(isBigFile,result,strOFDPath,filename);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2End\",\"JG_CTL.V_UploadFileToPath2End(isBigFile,result,errcode,errmsg);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFDownloadButtonClick\",\"JG_CTL.V_PDFDownloadButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintButtonClick\",\"JG_CTL.V_PDFPrintButtonClick();\");");
 			// The last two handlers call global page functions rather than methods on the control,
 			// so the page must define V_PDFSaveAsFileAfter and V_PDFPrintFileAfter.
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFSaveAsFileAfter\",\"V_PDFSaveAsFileAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintFileAfter\",\"V_PDFPrintFileAfter(result);\");");
-			return stringBuilder.ToString();
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFSaveAsFileAfter\",\"V_PDFSaveAsFileAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintFileAfter\",\"V_PDFPrintFileAfter(result);\");");
+			return script.ToString();
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -152,17 +152,17 @@ public partial class EpDocShowCtl : WebControl
 		public bool HasSeal(string PDFPath)
 		{
 			bool result = false;
-			StreamReader streamReader = null;
+			StreamReader reader = null;
 			try
 			{
-				streamReader = new StreamReader(PDFPath);
-				string text;
-				while ((text = streamReader.ReadLine()) != null)
+				reader = new StreamReader(PDFPath);
+				string line;
+				while ((line = reader.ReadLine()) != null)
 				{
 					// A seal is detected only on a line that starts with "PDF_OP.4" and also
 					// contains the marker text. Reading stops at the first match, and any read
 					// error is reported as no seal.
-					if (text.StartsWith("PDF_OP.4") && text.Contains("ceba.transtion.ent"))
+					if (line.StartsWith("PDF_OP.4") && line.Contains("ceba.transtion.ent"))
 					{
 						result = true;
 						break;
@@ -178,11 +178,11 @@ public partial class EpDocShowCtl : WebControl
 			{
 				// The reader is closed on every path, including the early return after a match and
 				// the return from the catch.
-				if (streamReader != null)
+				if (reader != null)
 				{
-					streamReader.Close();
+					reader.Close();
 				}
-				streamReader = null;
+				reader = null;
 			}
 		}
 
@@ -304,66 +304,66 @@ public partial class EpDocShowCtl : WebControl
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string InitScript(EpDocShowCtl parent)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.Append("try{");
+			StringBuilder script = new StringBuilder();
+			script.Append("try{");
 			// Like PDF40, this targets a fixed element id, sifone_exec_ctrl, rather than
 			// parent.ObjId.
-			stringBuilder.Append("var docObj=document.all.sifone_exec_ctrl;");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
-			stringBuilder.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
+			script.Append("var docObj=document.all.sifone_exec_ctrl;");
+			script.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowOpenButton = " + (parent.CanOpenCloseFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowPrintButton = " + (parent.CanPrintFile ? "true" : "false") + ";");
+			script.Append("docObj.V_ShowSearSealButton = " + (parent.CanSignFile ? "true" : "false") + ";");
 			// V_DisCheckAddSealColor follows CanRemarkFile directly: false when remarks are off,
 			// true when they are on.
 			if (!parent.CanRemarkFile)
 			{
-				stringBuilder.Append("docObj.V_DisCheckAddSealColor = false;");
+				script.Append("docObj.V_DisCheckAddSealColor = false;");
 			}
 			else
 			{
-				stringBuilder.Append("docObj.V_DisCheckAddSealColor = true;");
+				script.Append("docObj.V_DisCheckAddSealColor = true;");
 			}
 			// The stamp server settings are emitted only when StampSvrUrl is configured and
 			// non-empty; otherwise the control keeps its own defaults.
 			configValue = ConfigurationManager.AppSettings["StampSvrUrl"];
 			if (!string.IsNullOrEmpty(configValue))
 			{
-				stringBuilder.Append("docObj.V_StampSvr=\"" + configValue + "\";");
-				stringBuilder.Append("docObj.V_LogAccount=\"client\";");
-				stringBuilder.Append("docObj.V_LogPassword=\"YOUR_PASSWORD\";");
+				script.Append("docObj.V_StampSvr=\"" + configValue + "\";");
+				script.Append("docObj.V_LogAccount=\"client\";");
+				script.Append("docObj.V_LogPassword=\"YOUR_PASSWORD\";");
 			}
 			// The try block opened at the start is closed here, so any exception raised in the
 			// browser shows as an alert instead of stopping the page script.
-			stringBuilder.Append("}catch(err){alert(err.message);}");
-			return stringBuilder.ToString().Replace("peofile::", "http://").Replace("@V_OpenUrl", "");
+			script.Append("}catch(err){alert(err.message);}");
+			return script.ToString().Replace("peofile::", "http://").Replace("@V_OpenUrl", "");
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override string FunctionScript(EpDocShowCtl parent)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"OnClick\",\"sifone_exec_ctrl.V_PrintPdf();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_OpenButtonClick\",\"sifone_exec_ctrl.V_OpenButtonClick();\");");
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(parent.ID + ".Attributes.Add(\"OnClick\",\"sifone_exec_ctrl.V_PrintPdf();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_OpenButtonClick\",\"sifone_exec_ctrl.V_OpenButtonClick();\");");
 			// This variant uses the "2"-suffixed close, open, closed and seal-add methods,
 			// matching CloseScript and SignEvent below.
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_CloseButtonClick\",\"sifone_exec_ctrl.V_CloseButtonClick2();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentOpened\",\"sifone_exec_ctrl.V_DocumentOpened2();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentClosed\",\"sifone_exec_ctrl.V_DocumentClosed2();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_SealAdd\",\"sifone_exec_ctrl.V_SealAdd2(num);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddCaKeyToPDFAfter\",\"sifone_exec_ctrl.V_AddCaKeyToPDFAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddJXKeyToPDFAfter\",\"sifone_exec_ctrl.V_AddJXKeyToPDFAfter(result,errorCode,errorMessage);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddHandSignatureToPDFAfter\",\"sifone_exec_ctrl.V_AddHandSignatureToPDFAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_AddSignerBeforeSeal\",\"sifone_exec_ctrl.V_AddSignerBeforeSeal(subject,userName,cardId);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_SaveAsLocalFile\",\"sifone_exec_ctrl.V_SaveAsLocalFile(result,errorCode,errorMessage);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathBefore\",\"sifone_exec_ctrl.V_UploadFileToPathBefore(isBigFile,result,filename);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathEnd\",\"sifone_exec_ctrl.V_UploadFileToPathEnd(isBigFile,result,errorCode,errorMessage);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2Before\",\"sifone_exec_ctrl.V_UploadFileToPath2Before(isBigFile,result,strOFDPath,filename);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2End\",\"sifone_exec_ctrl.V_UploadFileToPath2End(isBigFile,result,errorCode,errorMessage);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFDownloadButtonClick\",\"sifone_exec_ctrl.V_PDFDownloadButtonClick();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintButtonClick\",\"sifone_exec_ctrl.V_PDFPrintButtonClick();\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFSaveAsFileAfter\",\"V_PDFSaveAsFileAfter(result);\");");
-			stringBuilder.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintFileAfter\",\"V_PDFPrintFileAfter(result);\");");
-			return stringBuilder.ToString();
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_CloseButtonClick\",\"sifone_exec_ctrl.V_CloseButtonClick2();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentOpened\",\"sifone_exec_ctrl.V_DocumentOpened2();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_DocumentClosed\",\"sifone_exec_ctrl.V_DocumentClosed2();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_SealAdd\",\"sifone_exec_ctrl.V_SealAdd2(num);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddCaKeyToPDFAfter\",\"sifone_exec_ctrl.V_AddCaKeyToPDFAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddJXKeyToPDFAfter\",\"sifone_exec_ctrl.V_AddJXKeyToPDFAfter(result,errorCode,errorMessage);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddHandSignatureToPDFAfter\",\"sifone_exec_ctrl.V_AddHandSignatureToPDFAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_AddSignerBeforeSeal\",\"sifone_exec_ctrl.V_AddSignerBeforeSeal(subject,userName,cardId);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_SaveAsLocalFile\",\"sifone_exec_ctrl.V_SaveAsLocalFile(result,errorCode,errorMessage);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathBefore\",\"sifone_exec_ctrl.V_UploadFileToPathBefore(isBigFile,result,filename);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPathEnd\",\"sifone_exec_ctrl.V_UploadFileToPathEnd(isBigFile,result,errorCode,errorMessage);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2Before\",\"sifone_exec_ctrl.V_UploadFileToPath2Before(isBigFile,result,strOFDPath,filename);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_UploadFileToPath2End\",\"sifone_exec_ctrl.V_UploadFileToPath2End(isBigFile,result,errorCode,errorMessage);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFDownloadButtonClick\",\"sifone_exec_ctrl.V_PDFDownloadButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintButtonClick\",\"sifone_exec_ctrl.V_PDFPrintButtonClick();\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFSaveAsFileAfter\",\"V_PDFSaveAsFileAfter(result);\");");
+			script.AppendLine(parent.ID + ".Attributes.Add(\"V_PDFPrintFileAfter\",\"V_PDFPrintFileAfter(result);\");");
+			return script.ToString();
 		}
 
 		[MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

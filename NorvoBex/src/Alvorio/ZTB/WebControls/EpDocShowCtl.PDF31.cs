@@ -15,28 +15,28 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string InitScript(EpDocShowCtl parent)
             {
-                System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+                System.Text.StringBuilder script = new System.Text.StringBuilder();
                 // Only restrictions are written. A granted permission adds nothing, so with every
                 // permission granted this returns an empty string and the viewer keeps its own
                 // defaults.
                 if (!parent.CanOpenCloseFile)
                 {
                     // The five open/close lines are always emitted together and in this order.
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3558774));
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3558818));
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3558862));
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3558906));
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3558950));
+                    script.AppendLine(StringTable.StringTable.GetString2(3558774));
+                    script.AppendLine(StringTable.StringTable.GetString2(3558818));
+                    script.AppendLine(StringTable.StringTable.GetString2(3558862));
+                    script.AppendLine(StringTable.StringTable.GetString2(3558906));
+                    script.AppendLine(StringTable.StringTable.GetString2(3558950));
                 }
                 if (!parent.CanPrintFile)
                 {
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3559380));
+                    script.AppendLine(StringTable.StringTable.GetString2(3559380));
                 }
                 if (!parent.CanSignFile)
                 {
-                    stringBuilder.AppendLine(StringTable.StringTable.GetString2(3559426));
+                    script.AppendLine(StringTable.StringTable.GetString2(3559426));
                 }
-                return stringBuilder.ToString();
+                return script.ToString();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string OpenScript()
@@ -56,30 +56,30 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string FunctionScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
+                StringBuilder script = new StringBuilder();
                 // Each line is prefixed with the control ID so that the emitted names differ per
                 // control instance. Two controls with the same ID on one page would produce
                 // clashing script.
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3559946));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560094));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560266));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3556688));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560758));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561264));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561770));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561940));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563378));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3559946));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560094));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560266));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3556688));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3560758));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561264));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561770));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3561940));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563378));
                 // This line uses Append, not AppendLine, so its text runs straight into the next
                 // line's text with no line break between them.
-                stringBuilder.Append(parent.ID + StringTable.StringTable.GetString2(3563526));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563806));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563968));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3893646));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3564296));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3893796));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-                return stringBuilder.ToString();
+                script.Append(parent.ID + StringTable.StringTable.GetString2(3563526));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563806));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3563968));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3893646));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3564296));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3893796));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+                return script.ToString();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public System.Text.StringBuilder CreateJSObject()
@@ -93,17 +93,17 @@ namespace Alvorio.ZTB.WebControls
                 // access) is caught and reported as false. So false means "no marker found or file
                 // unreadable", not proof that the file is unsealed.
                 bool result = false;
-                System.IO.StreamReader streamReader = null;
+                System.IO.StreamReader reader = null;
                 try
                 {
-                    streamReader = new System.IO.StreamReader(PDFPath);
-                    string text;
+                    reader = new System.IO.StreamReader(PDFPath);
+                    string line;
                     // The file is read as text line by line and the scan stops at the first line
                     // containing the marker. Because ReadLine splits on CR and LF, a marker broken
                     // across a line break is not found.
-                    while ((text = streamReader.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        if (text.Contains(StringTable.StringTable.GetString2(3565394)))
+                        if (line.Contains(StringTable.StringTable.GetString2(3565394)))
                         {
                             result = true;
                             break;
@@ -119,11 +119,11 @@ namespace Alvorio.ZTB.WebControls
                 {
                     // This runs on every exit path (found, not found, or exception), so the file
                     // handle is released before the method returns.
-                    if (streamReader != null)
+                    if (reader != null)
                     {
-                        streamReader.Close();
+                        reader.Close();
                     }
-                    streamReader = null;
+                    reader = null;
                 }
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -166,12 +166,12 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public Dictionary<string, string> T_PDFSignInfo()
             {
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
+                Dictionary<string, string> signInfo = new Dictionary<string, string>();
                 string text = StringTable.StringTable.GetString2(3893936);
                 string text2 = StringTable.StringTable.GetString2(3940976);
                 // One entry whose value is the two table strings joined in this order.
-                dictionary.Add(StringTable.StringTable.GetString2(3515498), text + text2);
-                return dictionary;
+                signInfo.Add(StringTable.StringTable.GetString2(3515498), text + text2);
+                return signInfo;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public string GetQZEndTime(string strLic)

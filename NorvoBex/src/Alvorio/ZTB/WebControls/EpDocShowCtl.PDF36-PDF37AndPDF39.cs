@@ -28,36 +28,36 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 				// Every line is prefixed with the control's server ID, so two controls on one page
 				// emit separately named script members.
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806096));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806096));
 				// The extra pair of script lines is emitted only when the key equals one fixed
 				// value. The constructor sets the key to "", so the else branch applies unless the
 				// key is changed later.
 				if (!string.IsNullOrEmpty(sealLicenseKey) && sealLicenseKey == StringTable.StringTable.GetString2(11324))
 				{
-					stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806266));
-					stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094316));
+					script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806266));
+					script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094316));
 				}
 				else
 				{
-					stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094618));
+					script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094618));
 				}
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806752));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094774));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807692));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807886));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808036));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808174));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095020));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808464));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095502));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095658));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095802));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-				return stringBuilder.ToString();
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806752));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4094774));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807692));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807886));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808036));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808174));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095020));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808464));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095502));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095658));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095802));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+				return script.ToString();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,15 +70,15 @@ namespace Alvorio.ZTB.WebControls
 			public bool HasSeal(string PDFPath)
 			{
 				bool result = false;
-				StreamReader streamReader = null;
+				StreamReader reader = null;
 				try
 				{
-					streamReader = new StreamReader(PDFPath);
+					reader = new StreamReader(PDFPath);
 					string item;
 					// The file is read as text, line by line. The scan stops at the first line
 					// that starts with the marker, so the cost depends on how early that line
 					// appears.
-					while ((item = streamReader.ReadLine()) != null)
+					while ((item = reader.ReadLine()) != null)
 					{
 						if (item.StartsWith(StringTable.StringTable.GetString2(4095934)))
 						{
@@ -96,8 +96,8 @@ namespace Alvorio.ZTB.WebControls
 				finally
 				{
 					// The reader is closed on every path, including the early break and the catch.
-					streamReader?.Close();
-					streamReader = null;
+					reader?.Close();
+					reader = null;
 				}
 			}
 
@@ -250,19 +250,19 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string InitScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 				// Each capability flag is written through bool.ToString(). The final Replace on
 				// line 231 depends on that exact casing.
-				stringBuilder.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append(StringTable.StringTable.GetString2(3515922) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(3515922) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
 				if (!parent.CanRemarkFile)
 				{
-					stringBuilder.Append(StringTable.StringTable.GetString2(3516052));
+					script.Append(StringTable.StringTable.GetString2(3516052));
 				}
 				else
 				{
-					stringBuilder.Append(StringTable.StringTable.GetString2(3516114));
+					script.Append(StringTable.StringTable.GetString2(3516114));
 				}
 				// This setting is optional. When it is missing or empty, the three extra init
 				// lines are left out, and the script relies on the plugin's own default for it.
@@ -271,38 +271,38 @@ namespace Alvorio.ZTB.WebControls
 				{
 					// The setting is inserted into the script verbatim, so its value must be valid
 					// inside that script literal.
-					stringBuilder.Append(StringTable.StringTable.GetString2(3516174) + appSettingsValue + StringTable.StringTable.GetString2(3386400));
-					stringBuilder.Append(StringTable.StringTable.GetString2(3516216));
-					stringBuilder.Append(StringTable.StringTable.GetString2(3516268));
+					script.Append(StringTable.StringTable.GetString2(3516174) + appSettingsValue + StringTable.StringTable.GetString2(3386400));
+					script.Append(StringTable.StringTable.GetString2(3516216));
+					script.Append(StringTable.StringTable.GetString2(3516268));
 				}
-				stringBuilder.Append(StringTable.StringTable.GetString2(3816140));
+				script.Append(StringTable.StringTable.GetString2(3816140));
 				// The replacements run over the whole built script, including the inserted
 				// setting. bool.ToString() produces "True" or "False", and this step is what
 				// rewrites such text into the target form.
-				return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+				return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3516366));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3758996));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3517028));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3517186));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095980));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4096534));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3518646));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3518958));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519116));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3759952));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3752870));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519280));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519458));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4096904));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-				return stringBuilder.ToString();
+				StringBuilder script = new StringBuilder();
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3516366));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3758996));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3517028));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3517186));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095980));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4096534));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3518646));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3518958));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519116));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3759952));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3752870));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519280));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3519458));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4096904));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+				return script.ToString();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -384,16 +384,16 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string InitScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.Append(StringTable.StringTable.GetString2(4097496) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				StringBuilder script = new StringBuilder();
+				script.Append(StringTable.StringTable.GetString2(4097496) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
 				// The open and close permissions are both taken from CanOpenCloseFile. Two
 				// different script settings receive the same flag.
-				stringBuilder.Append(StringTable.StringTable.GetString2(4097554) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append(StringTable.StringTable.GetString2(4097612) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
-				stringBuilder.Append(StringTable.StringTable.GetString2(4097670) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(4097554) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(4097612) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+				script.Append(StringTable.StringTable.GetString2(4097670) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
 				// Same post-processing as PDF37.InitScript, so the flag text is rewritten the same
 				// way for both viewers.
-				return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+				return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -417,27 +417,27 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder stringBuilder = new StringBuilder();
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098052));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098208));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098394));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098840));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099006));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099154));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099366));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099586));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099752));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099908));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100052));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095502));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100214));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100364));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4101162));
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(4101988));
+				StringBuilder script = new StringBuilder();
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098052));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098208));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098394));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4098840));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099006));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099154));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099366));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099586));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099752));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4099908));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100052));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4095502));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100214));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4100364));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4101162));
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(4101988));
 				// The closing line is shared with the other viewers' FunctionScript, so the
 				// generated blocks end the same way.
-				stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-				return stringBuilder.ToString();
+				script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+				return script.ToString();
 			}
 
 			[MethodImpl(MethodImplOptions.NoInlining)]

@@ -72,13 +72,13 @@ namespace CaClient3
         {
             // Both start as null so the finally block can tell how far construction got.
             AxDocEdit edit = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 edit = new AxDocEdit();
-                form = new Form();
+                hostForm = new Form();
                 ((ISupportInitialize)edit).BeginInit();
-                form.Controls.Add(edit);
+                hostForm.Controls.Add(edit);
                 ((ISupportInitialize)edit).EndInit();
                 // Only a control result of 1 counts as success; any other value gives 0. 0x13 and
                 // the third argument are passed to the control unchanged.
@@ -97,10 +97,10 @@ namespace CaClient3
             }
             finally
             {
-                if (form != null)
+                if (hostForm != null)
                 {
                     // The form is closed only if it was created.
-                    form.Close();
+                    hostForm.Close();
                 }
                 if (edit != null)
                 {
@@ -113,15 +113,15 @@ namespace CaClient3
         public override string GetDeviceNumWithLic(string lic)
         {
             AxOcxToChen chen = null;
-            Form form = null;
+            Form hostForm = null;
             try
             {
                 // Here the control's BeginInit is called before the host Form exists, but it is
                 // still added inside the Begin/EndInit pair.
                 chen = new AxOcxToChen();
                 ((ISupportInitialize)chen).BeginInit();
-                form = new Form();
-                form.Controls.Add(chen);
+                hostForm = new Form();
+                hostForm.Controls.Add(chen);
                 ((ISupportInitialize)chen).EndInit();
                 // The license must be applied before the serial is read.
                 chen.XSAddAboutLicense(lic);
@@ -144,7 +144,7 @@ namespace CaClient3
             }
             finally
             {
-                form = null;
+                hostForm = null;
             }
         }
 
@@ -153,11 +153,11 @@ namespace CaClient3
         {
             // Keys are added with Add, so a repeated key would throw; the three keys must stay
             // distinct.
-            System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-            dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x7206), ResourceStrings.StringTable.uxNGTSVKIAB(0x7212));
-            dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x721e), ResourceStrings.StringTable.uxNGTSVKIAB(0x10db8));
-            dictionary.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x7ce6), ResourceStrings.StringTable.uxNGTSVKIAB(0x117c4));
-            return dictionary;
+            System.Collections.Generic.Dictionary<string, string> signInfo = new System.Collections.Generic.Dictionary<string, string>();
+            signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x7206), ResourceStrings.StringTable.uxNGTSVKIAB(0x7212));
+            signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x721e), ResourceStrings.StringTable.uxNGTSVKIAB(0x10db8));
+            signInfo.Add(ResourceStrings.StringTable.uxNGTSVKIAB(0x7ce6), ResourceStrings.StringTable.uxNGTSVKIAB(0x117c4));
+            return signInfo;
         }
     }
 }

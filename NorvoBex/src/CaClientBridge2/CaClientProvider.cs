@@ -21,13 +21,13 @@ namespace CaClientBridge2
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			string text = "";
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045324));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(958872));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045540));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1046308));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(960152));
+			js.AppendLine(StringTable.StringTable.GetString2(1045324));
+			js.AppendLine(StringTable.StringTable.GetString2(958872));
+			js.AppendLine(StringTable.StringTable.GetString2(1045540));
+			js.AppendLine(StringTable.StringTable.GetString2(1046308));
+			js.AppendLine(StringTable.StringTable.GetString2(960152));
 			int[] nameIds = new int[]
 			{
 				2884444, 2884710, 2884848, 2885326, 2885474,
@@ -39,8 +39,8 @@ namespace CaClientBridge2
 			{
 				names[index] = StringTable.StringTable.GetString2(nameIds[index]);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1052800));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1053224));
+			js.AppendLine(StringTable.StringTable.GetString2(1052800));
+			js.AppendLine(StringTable.StringTable.GetString2(1053224));
 			// Outside a request, text stays empty and the line built from it is still written.
 			if (System.Web.HttpContext.Current != null)
 			{
@@ -48,10 +48,10 @@ namespace CaClientBridge2
 				// repeat.
 				text = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2889040));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2893172));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2926368));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2985710));
+			js.AppendLine(StringTable.StringTable.GetString2(2889040));
+			js.AppendLine(StringTable.StringTable.GetString2(2893172));
+			js.AppendLine(StringTable.StringTable.GetString2(2926368));
+			js.AppendLine(StringTable.StringTable.GetString2(2985710));
 			int[] valueIds = new int[]
 			{
 				2986002, 2986680, 2986884, 2987002, 2987136,
@@ -63,11 +63,11 @@ namespace CaClientBridge2
 			{
 				values[index] = StringTable.StringTable.GetString2(valueIds[index]);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2988960));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(2495508));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989300));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989674));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989892));
+			js.AppendLine(StringTable.StringTable.GetString2(2988960));
+			js.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(2495508));
+			js.AppendLine(StringTable.StringTable.GetString2(2989300));
+			js.AppendLine(StringTable.StringTable.GetString2(2989674));
+			js.AppendLine(StringTable.StringTable.GetString2(2989892));
 			int[] linePrefixIds = new int[]
 			{
 				2989924, 2990144, 2990288, 2990434, 2990564,
@@ -85,9 +85,9 @@ namespace CaClientBridge2
 			// values array would throw IndexOutOfRangeException.
 			for (int index = 0; index < linePrefixIds.Length; index++)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(linePrefixIds[index]) + names[index] + StringTable.StringTable.GetString2(2990098) + values[index] + StringTable.StringTable.GetString2(lineSuffixIds[index]));
+				js.AppendLine(StringTable.StringTable.GetString2(linePrefixIds[index]) + names[index] + StringTable.StringTable.GetString2(2990098) + values[index] + StringTable.StringTable.GetString2(lineSuffixIds[index]));
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		/// <summary>
@@ -97,12 +97,12 @@ namespace CaClientBridge2
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<!-- HUNCA控件-->");
-			stringBuilder.AppendLine("<OBJECT classid=\"clsid:3630DA21-8A97-469E-B290-53997704A5E7\"");
-			stringBuilder.AppendLine("codebase=\"http://localhost/AddIn/Hunca_Setup.CAB#version=1,4,2,11\" ");
-			stringBuilder.AppendLine("width=\"14\" height=\"14\" id=\"Hunca\" name=\"Hunca\"></OBJECT>");
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<!-- HUNCA控件-->");
+			html.AppendLine("<OBJECT classid=\"clsid:3630DA21-8A97-469E-B290-53997704A5E7\"");
+			html.AppendLine("codebase=\"http://localhost/AddIn/Hunca_Setup.CAB#version=1,4,2,11\" ");
+			html.AppendLine("width=\"14\" height=\"14\" id=\"Hunca\" name=\"Hunca\"></OBJECT>");
+			return html;
 		}
 
 		/// <summary>
@@ -119,11 +119,11 @@ namespace CaClientBridge2
 			{
 				this.WriteLog(CABase.LogLevel.Debug, "---进入VerifyUsingPKCS1细签名验证方法---");
 				Hunca hunca = new Hunca();
-				int num = hunca.HuncaVerify(stripCert, inData, signature);
-				this.WriteLog(CABase.LogLevel.Debug, "---HuncaVerify细签名验证方法成功---" + num);
+				int verifyCode = hunca.HuncaVerify(stripCert, inData, signature);
+				this.WriteLog(CABase.LogLevel.Debug, "---HuncaVerify细签名验证方法成功---" + verifyCode);
 				// 200 is the only return code treated as a valid signature. Every other value
 				// falls through to the Base64 retry.
-				if (num == 200)
+				if (verifyCode == 200)
 				{
 					result = "ok";
 				}
@@ -131,10 +131,10 @@ namespace CaClientBridge2
 				{
 					// Encoding is fixed to UTF-8, so the retry only matches signatures made over
 					// the UTF-8 bytes of the text.
-					byte[] bytes = Encoding.UTF8.GetBytes(inData);
-					string inData2 = Convert.ToBase64String(bytes);
-					num = hunca.HuncaVerify(stripCert, inData2, signature);
-					if (num == 200)
+					byte[] dataBytes = Encoding.UTF8.GetBytes(inData);
+					string inData2 = Convert.ToBase64String(dataBytes);
+					verifyCode = hunca.HuncaVerify(stripCert, inData2, signature);
+					if (verifyCode == 200)
 					{
 						result = "ok";
 					}

@@ -15,13 +15,13 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                string text = "";
+                string html = "";
                 // The object markup is built twice from different table strings. Each copy gets
                 // the same ObjId, width and height, and the second copy is appended after the
                 // first.
-                string[] obj = new string[8]
+                string[] firstParts = new string[8]
                 {
-                    text,
+                    html,
                     StringTable.StringTable.GetString2(3983888),
                     parent.ObjId,
                     StringTable.StringTable.GetString2(3984048),
@@ -33,16 +33,16 @@ namespace Alvorio.ZTB.WebControls
                 Unit width = Width;
                 // Unit.ToString includes the unit type. For example, 100 pixels renders as "100px"
                 // and 50 percent as "50%".
-                obj[4] = width.ToString();
-                obj[5] = StringTable.StringTable.GetString2(3500424);
+                firstParts[4] = width.ToString();
+                firstParts[5] = StringTable.StringTable.GetString2(3500424);
                 width = Height;
-                obj[6] = width.ToString();
-                obj[7] = StringTable.StringTable.GetString2(3984072);
-                text = string.Concat(obj);
+                firstParts[6] = width.ToString();
+                firstParts[7] = StringTable.StringTable.GetString2(3984072);
+                html = string.Concat(firstParts);
                 
-                string[] obj2 = new string[8]
+                string[] secondParts = new string[8]
                 {
-                    text,
+                    html,
                     StringTable.StringTable.GetString2(3984142),
                     parent.ObjId,
                     StringTable.StringTable.GetString2(3984302),
@@ -52,49 +52,49 @@ namespace Alvorio.ZTB.WebControls
                     null
                 };
                 width = Width;
-                obj2[4] = width.ToString();
-                obj2[5] = StringTable.StringTable.GetString2(3500424);
+                secondParts[4] = width.ToString();
+                secondParts[5] = StringTable.StringTable.GetString2(3500424);
                 width = Height;
-                obj2[6] = width.ToString();
-                obj2[7] = StringTable.StringTable.GetString2(3984072);
-                text = string.Concat(obj2);
-                return text;
+                secondParts[6] = width.ToString();
+                secondParts[7] = StringTable.StringTable.GetString2(3984072);
+                html = string.Concat(secondParts);
+                return html;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string InitScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
+                StringBuilder script = new StringBuilder();
                 // These eight lines are emitted on every call, whatever the permissions are.
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3984326));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3803532));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3984390));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3804276));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3804436));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3984528));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3803264));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(3804754));
+                script.AppendLine(StringTable.StringTable.GetString2(3984326));
+                script.AppendLine(StringTable.StringTable.GetString2(3803532));
+                script.AppendLine(StringTable.StringTable.GetString2(3984390));
+                script.AppendLine(StringTable.StringTable.GetString2(3804276));
+                script.AppendLine(StringTable.StringTable.GetString2(3804436));
+                script.AppendLine(StringTable.StringTable.GetString2(3984528));
+                script.AppendLine(StringTable.StringTable.GetString2(3803264));
+                script.AppendLine(StringTable.StringTable.GetString2(3804754));
                 // bool.ToString gives "True" or "False" with a capital letter. The replacements at
                 // the end of the method act on the whole output, including these values.
-                stringBuilder.Append(StringTable.StringTable.GetString2(3553586) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3553586) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 // The same CanOpenCloseFile value is written into four separate settings. Changing
                 // one permission source therefore changes all four.
-                stringBuilder.Append(StringTable.StringTable.GetString2(3553638) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3804874) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3804926) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3553756) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3804978) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3553808) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3553638) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3804874) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3804926) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3553756) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3804978) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3553808) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 // This segment carries no permission value and is always emitted between the sign
                 // settings and the remark settings.
-                stringBuilder.Append(StringTable.StringTable.GetString2(3553970));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3554200) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3805194) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3805248) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3805302) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3553970));
+                script.Append(StringTable.StringTable.GetString2(3554200) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3805194) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3805248) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3805302) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 // The replacements run only after every fragment has been appended, and in this
                 // order. The second replacement sees the output of the first, so swapping them can
                 // change the result.
-                return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+                return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string OpenScript()
@@ -114,20 +114,20 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string FunctionScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
+                StringBuilder script = new StringBuilder();
                 // Same per-control ID prefix as in PDF31. The last two lines share their table
                 // entries with PDF31.
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806096));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3984710));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806752));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807226));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807692));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807886));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808036));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808174));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
-                stringBuilder.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
-                return stringBuilder.ToString();
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806096));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3984710));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3806752));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807226));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807692));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3807886));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808036));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3808174));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3514862));
+                script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
+                return script.ToString();
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public System.Text.StringBuilder CreateJSObject()

@@ -31,51 +31,51 @@ namespace BrowserPlugin.Client
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder str = new StringBuilder();
+            StringBuilder js = new StringBuilder();
 
             // Both branches emit sixteen lines in a fixed order that the page script depends on.
             // The first entry and the last six are shared, so only the middle block differs by
             // layout.
             if (UseCustomLayOut)
             {
-                str.AppendLine(StringTable.StringTable.GetString2(199042));
-                str.AppendLine(StringTable.StringTable.GetString2(265790));
-                str.AppendLine(StringTable.StringTable.GetString2(411208));
-                str.AppendLine(StringTable.StringTable.GetString2(412348));
-                str.AppendLine(StringTable.StringTable.GetString2(267114));
-                str.AppendLine(StringTable.StringTable.GetString2(160936));
-                str.AppendLine(StringTable.StringTable.GetString2(267466));
-                str.AppendLine(StringTable.StringTable.GetString2(161800));
-                str.AppendLine(StringTable.StringTable.GetString2(268104));
-                str.AppendLine(StringTable.StringTable.GetString2(268686));
-                str.AppendLine(StringTable.StringTable.GetString2(268986));
-                str.AppendLine(StringTable.StringTable.GetString2(269392));
-                str.AppendLine(StringTable.StringTable.GetString2(269676));
-                str.AppendLine(StringTable.StringTable.GetString2(269996));
-                str.AppendLine(StringTable.StringTable.GetString2(412698));
-                str.AppendLine(StringTable.StringTable.GetString2(102530));
+                js.AppendLine(StringTable.StringTable.GetString2(199042));
+                js.AppendLine(StringTable.StringTable.GetString2(265790));
+                js.AppendLine(StringTable.StringTable.GetString2(411208));
+                js.AppendLine(StringTable.StringTable.GetString2(412348));
+                js.AppendLine(StringTable.StringTable.GetString2(267114));
+                js.AppendLine(StringTable.StringTable.GetString2(160936));
+                js.AppendLine(StringTable.StringTable.GetString2(267466));
+                js.AppendLine(StringTable.StringTable.GetString2(161800));
+                js.AppendLine(StringTable.StringTable.GetString2(268104));
+                js.AppendLine(StringTable.StringTable.GetString2(268686));
+                js.AppendLine(StringTable.StringTable.GetString2(268986));
+                js.AppendLine(StringTable.StringTable.GetString2(269392));
+                js.AppendLine(StringTable.StringTable.GetString2(269676));
+                js.AppendLine(StringTable.StringTable.GetString2(269996));
+                js.AppendLine(StringTable.StringTable.GetString2(412698));
+                js.AppendLine(StringTable.StringTable.GetString2(102530));
             }
             else
             {
-                str.AppendLine(StringTable.StringTable.GetString2(199042));
-                str.AppendLine(StringTable.StringTable.GetString2(271666));
-                str.AppendLine(StringTable.StringTable.GetString2(412978));
-                str.AppendLine(StringTable.StringTable.GetString2(414256));
-                str.AppendLine(StringTable.StringTable.GetString2(273186));
-                str.AppendLine(StringTable.StringTable.GetString2(414698));
-                str.AppendLine(StringTable.StringTable.GetString2(273630));
-                str.AppendLine(StringTable.StringTable.GetString2(415054));
-                str.AppendLine(StringTable.StringTable.GetString2(274422));
-                str.AppendLine(StringTable.StringTable.GetString2(274794));
-                str.AppendLine(StringTable.StringTable.GetString2(268986));
-                str.AppendLine(StringTable.StringTable.GetString2(269392));
-                str.AppendLine(StringTable.StringTable.GetString2(269676));
-                str.AppendLine(StringTable.StringTable.GetString2(269996));
-                str.AppendLine(StringTable.StringTable.GetString2(412698));
-                str.AppendLine(StringTable.StringTable.GetString2(102530));
+                js.AppendLine(StringTable.StringTable.GetString2(199042));
+                js.AppendLine(StringTable.StringTable.GetString2(271666));
+                js.AppendLine(StringTable.StringTable.GetString2(412978));
+                js.AppendLine(StringTable.StringTable.GetString2(414256));
+                js.AppendLine(StringTable.StringTable.GetString2(273186));
+                js.AppendLine(StringTable.StringTable.GetString2(414698));
+                js.AppendLine(StringTable.StringTable.GetString2(273630));
+                js.AppendLine(StringTable.StringTable.GetString2(415054));
+                js.AppendLine(StringTable.StringTable.GetString2(274422));
+                js.AppendLine(StringTable.StringTable.GetString2(274794));
+                js.AppendLine(StringTable.StringTable.GetString2(268986));
+                js.AppendLine(StringTable.StringTable.GetString2(269392));
+                js.AppendLine(StringTable.StringTable.GetString2(269676));
+                js.AppendLine(StringTable.StringTable.GetString2(269996));
+                js.AppendLine(StringTable.StringTable.GetString2(412698));
+                js.AppendLine(StringTable.StringTable.GetString2(102530));
             }
             
-            return str;
+            return js;
         }
         /// <summary>
         /// Six fixed lines that declare the client object on the page. This output does not depend
@@ -83,15 +83,15 @@ namespace BrowserPlugin.Client
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder str = new StringBuilder();
-            str.AppendLine(StringTable.StringTable.GetString2(275236));
-            str.AppendLine(StringTable.StringTable.GetString2(275464));
-            str.AppendLine(StringTable.StringTable.GetString2(275688));
-            str.AppendLine(StringTable.StringTable.GetString2(275910));
-            str.AppendLine(StringTable.StringTable.GetString2(104264));
-            str.AppendLine(StringTable.StringTable.GetString2(104472));
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(StringTable.StringTable.GetString2(275236));
+            html.AppendLine(StringTable.StringTable.GetString2(275464));
+            html.AppendLine(StringTable.StringTable.GetString2(275688));
+            html.AppendLine(StringTable.StringTable.GetString2(275910));
+            html.AppendLine(StringTable.StringTable.GetString2(104264));
+            html.AppendLine(StringTable.StringTable.GetString2(104472));
 
-            return str;
+            return html;
         }
         /// <summary>
         /// Deliberately returns an empty builder rather than null, so callers can append to it or
@@ -99,8 +99,8 @@ namespace BrowserPlugin.Client
         /// </summary>
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder str = new StringBuilder();
-            return str;
+            StringBuilder js = new StringBuilder();
+            return js;
         }
 
         /// <summary>

@@ -87,28 +87,28 @@ namespace CertificateAdapter2
                 {
                     return result;
                 }
-                int num = subject.IndexOf(',', startIndex);
-                if (num == -1)
+                int commaIndex = subject.IndexOf(',', startIndex);
+                if (commaIndex == -1)
                 {
                     result = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                 }
                 else
                 {
-                    result = subject.Substring(startIndex + 3, num - startIndex - 3);
+                    result = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                 }
             }
             if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(194896)))
             {
                 string subject2 = this.signCert.Subject;
                 int startIndex2 = subject2.IndexOf(StringTable.StringTable.GetString2(704242));
-                int num2 = subject2.IndexOf(',', startIndex2);
-                if (num2 == -1)
+                int commaIndex2 = subject2.IndexOf(',', startIndex2);
+                if (commaIndex2 == -1)
                 {
                     result = subject2.Substring(startIndex2 + 3, subject2.Length - startIndex2 - 3);
                 }
                 else
                 {
-                    result = subject2.Substring(startIndex2 + 3, num2 - startIndex2 - 3);
+                    result = subject2.Substring(startIndex2 + 3, commaIndex2 - startIndex2 - 3);
                 }
             }
             if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)) && !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)) && StringTable.StringTable.GetString2(1176440).Equals(result.Split(new char[]
@@ -264,23 +264,23 @@ namespace CertificateAdapter2
             string text2 = "";
             if (base.ExtInfo != null)
             {
-                foreach (string text3 in base.ExtInfo.Keys)
+                foreach (string extKey in base.ExtInfo.Keys)
                 {
-                    if (text3 == StringTable.StringTable.GetString2(1272934))
+                    if (extKey == StringTable.StringTable.GetString2(1272934))
                     {
-                        text2 = base.ExtInfo[text3].ToString();
+                        text2 = base.ExtInfo[extKey].ToString();
                     }
                     else
                     {
-                        if (text3 == StringTable.StringTable.GetString2(1272966))
+                        if (extKey == StringTable.StringTable.GetString2(1272966))
                         {
-                            base.ExtInfo[text3].ToString();
+                            base.ExtInfo[extKey].ToString();
                         }
                         else
                         {
-                            if (text3 == StringTable.StringTable.GetString2(1272982))
+                            if (extKey == StringTable.StringTable.GetString2(1272982))
                             {
-                                text = base.ExtInfo[text3].ToString();
+                                text = base.ExtInfo[extKey].ToString();
                             }
                         }
                     }
@@ -315,19 +315,19 @@ namespace CertificateAdapter2
             {
                 return 2;
             }
-            string text = this.signCert.Issuer.ToUpper();
-            string text2 = this.signCert.Subject.ToLower();
-            if (text.Contains(StringTable.StringTable.GetString2(1235574)))
+            string upperIssuer = this.signCert.Issuer.ToUpper();
+            string lowerSubject = this.signCert.Subject.ToLower();
+            if (upperIssuer.Contains(StringTable.StringTable.GetString2(1235574)))
             {
-                if (text2.Contains(StringTable.StringTable.GetString2(1235586)))
+                if (lowerSubject.Contains(StringTable.StringTable.GetString2(1235586)))
                 {
                     return 1;
                 }
                 return 2;
             }
-            else if (text.Contains(StringTable.StringTable.GetString2(114344)))
+            else if (upperIssuer.Contains(StringTable.StringTable.GetString2(114344)))
             {
-                if (text2.Split(new char[]
+                if (lowerSubject.Split(new char[]
                 {
                     '@'
                 })[1].Substring(0, 1) == StringTable.StringTable.GetString2(69826))
@@ -336,9 +336,9 @@ namespace CertificateAdapter2
                 }
                 return 1;
             }
-            else if (text.Contains(StringTable.StringTable.GetString2(1235604)) && text2.Contains(StringTable.StringTable.GetString2(1235612)))
+            else if (upperIssuer.Contains(StringTable.StringTable.GetString2(1235604)) && lowerSubject.Contains(StringTable.StringTable.GetString2(1235612)))
             {
-                if (text2.Contains(StringTable.StringTable.GetString2(1235612)))
+                if (lowerSubject.Contains(StringTable.StringTable.GetString2(1235612)))
                 {
                     return 1;
                 }
@@ -393,7 +393,7 @@ namespace CertificateAdapter2
         {
             try
             {
-                string text = "";
+                string unitName = "";
                 X509Certificate2 rawData = new X509Certificate2(Encoding.UTF8.GetBytes(this.GetCertConext()));
                 X509ExtensionEnumerator enumerator;
                 if (rawData.Subject.Contains(StringTable.StringTable.GetString2(114344)) && rawData.Subject.Contains(StringTable.StringTable.GetString2(2102006)))
@@ -404,8 +404,8 @@ namespace CertificateAdapter2
                         X509Extension current = enumerator.Current;
                         if (current.Oid.Value == StringTable.StringTable.GetString2(2102030))
                         {
-                            text = Encoding.UTF8.GetString(current.RawData);
-                            text = text.Substring(2);
+                            unitName = Encoding.UTF8.GetString(current.RawData);
+                            unitName = unitName.Substring(2);
                         }
                     }
                 }
@@ -416,14 +416,14 @@ namespace CertificateAdapter2
                     {
                         if (enumerator.Current.Oid.Value == StringTable.StringTable.GetString2(1396470) && rawData.Subject.Contains(StringTable.StringTable.GetString2(1235938)))
                         {
-                            foreach (string text2 in rawData.Subject.Split(new char[]
+                            foreach (string subjectPart in rawData.Subject.Split(new char[]
                             {
                                 ','
                             }))
                             {
-                                if (text2.Trim().StartsWith(StringTable.StringTable.GetString2(1235938)))
+                                if (subjectPart.Trim().StartsWith(StringTable.StringTable.GetString2(1235938)))
                                 {
-                                    text = text2.Trim().Substring(text2.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                    unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
                                 }
                             }
                         }
@@ -431,35 +431,35 @@ namespace CertificateAdapter2
                 }
                 else
                 {
-                    string text3 = "";
+                    string extensionValue = "";
                     enumerator = rawData.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
                         X509Extension current2 = enumerator.Current;
                         if (current2.Oid.Value == StringTable.StringTable.GetString2(782320))
                         {
-                            text3 = Encoding.UTF8.GetString(current2.RawData);
+                            extensionValue = Encoding.UTF8.GetString(current2.RawData);
                         }
                     }
-                    if (text3.Contains(StringTable.StringTable.GetString2(1397014)))
+                    if (extensionValue.Contains(StringTable.StringTable.GetString2(1397014)))
                     {
-                        foreach (string text4 in rawData.Subject.Split(new char[]
+                        foreach (string subjectPart2 in rawData.Subject.Split(new char[]
                         {
                             ','
                         }))
                         {
-                            if (text4.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
+                            if (subjectPart2.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
                             {
-                                text = text4.Trim().Substring(text4.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                unitName = subjectPart2.Trim().Substring(subjectPart2.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
                             }
                         }
                     }
                 }
-                if (text == "")
+                if (unitName == "")
                 {
-                    text = this.GetUnitNameFromSubject();
+                    unitName = this.GetUnitNameFromSubject();
                 }
-                return text;
+                return unitName;
             }
             catch (Exception ex)
             {
@@ -484,14 +484,14 @@ namespace CertificateAdapter2
                 if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
                 {
                     int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(501734));
-                    int num = subject.IndexOf(',', startIndex);
-                    if (num == -1)
+                    int commaIndex = subject.IndexOf(',', startIndex);
+                    if (commaIndex == -1)
                     {
                         text = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex + 3, num - startIndex - 3);
+                        text = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                     }
                     result = text.Split(new char[]
                     {
@@ -501,14 +501,14 @@ namespace CertificateAdapter2
                 else
                 {
                     int startIndex2 = subject.IndexOf(StringTable.StringTable.GetString2(293046));
-                    int num2 = subject.IndexOf(',', startIndex2);
-                    if (num2 == -1)
+                    int commaIndex2 = subject.IndexOf(',', startIndex2);
+                    if (commaIndex2 == -1)
                     {
                         text = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex2 + 2, num2 - startIndex2 - 2);
+                        text = subject.Substring(startIndex2 + 2, commaIndex2 - startIndex2 - 2);
                     }
                     result = text;
                 }
@@ -535,14 +535,14 @@ namespace CertificateAdapter2
             {
                 return "";
             }
-            string text = this.signCert.Issuer.ToUpper();
-            string text2 = this.signCert.Subject.ToLower();
-            if (text.Contains(StringTable.StringTable.GetString2(114344)) && !StringTable.StringTable.GetString2(1176440).Equals(text2.Split(new char[]
+            string upperIssuer = this.signCert.Issuer.ToUpper();
+            string lowerSubject = this.signCert.Subject.ToLower();
+            if (upperIssuer.Contains(StringTable.StringTable.GetString2(114344)) && !StringTable.StringTable.GetString2(1176440).Equals(lowerSubject.Split(new char[]
             {
                 '@'
             })[0]))
             {
-                result = text2.Split(new char[]
+                result = lowerSubject.Split(new char[]
                 {
                     '@'
                 })[1].Substring(1);
@@ -559,24 +559,24 @@ namespace CertificateAdapter2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetSignatureInfo(string data)
         {
-            string text = "";
+            string signatureInfo = "";
             try
             {
                 string certificateSN = this.signCert.SerialNumber.ToLower();
                 long utctime = ComFunction.GetUTCTime();
-                string text2 = TokenAuth.CreateToken(new Mac(this.appId, Encoding.UTF8.GetBytes(this.appSecret)), 120L);
-                string text3 = StringTable.StringTable.GetString2(2102130);
-                string data2 = string.Format(text3, new object[]
+                string token = TokenAuth.CreateToken(new Mac(this.appId, Encoding.UTF8.GetBytes(this.appSecret)), 120L);
+                string requestFormat = StringTable.StringTable.GetString2(2102130);
+                string data2 = string.Format(requestFormat, new object[]
                 {
                     this.appId,
                     utctime,
-                    text2,
+                    token,
                     certificateSN
                 });
-                JsonConvert.SerializeObject(text3);
+                JsonConvert.SerializeObject(requestFormat);
                 ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(data2));
                 JObject jobject = JObject.Parse(resultMessage.RtnContent);
-                string[] array = new string[4];
+                string[] signatureParts = new string[4];
                 foreach (JToken jtoken in jobject[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
                 {
                     jtoken[StringTable.StringTable.GetString2(2102350)].ToString();
@@ -584,32 +584,32 @@ namespace CertificateAdapter2
                     string kind = jtoken[StringTable.StringTable.GetString2(2102388)].ToString();
                     if (kind == StringTable.StringTable.GetString2(11324))
                     {
-                        array[0] = StringTable.StringTable.GetString2(2102408) + text5;
+                        signatureParts[0] = StringTable.StringTable.GetString2(2102408) + text5;
                     }
                     else if (kind == StringTable.StringTable.GetString2(69820))
                     {
-                        array[2] = StringTable.StringTable.GetString2(2102436) + text5;
+                        signatureParts[2] = StringTable.StringTable.GetString2(2102436) + text5;
                     }
                     else if (kind == StringTable.StringTable.GetString2(144))
                     {
-                        array[1] = StringTable.StringTable.GetString2(2102464) + text5;
+                        signatureParts[1] = StringTable.StringTable.GetString2(2102464) + text5;
                     }
                     else
                     {
-                        array[3] = StringTable.StringTable.GetString2(2102492) + text5;
+                        signatureParts[3] = StringTable.StringTable.GetString2(2102492) + text5;
                     }
                 }
-                string[] array2 = array;
+                string[] array2 = signatureParts;
                 for (int i = 0; i < array2.Length; i++)
                 {
-                    string text6 = array2[i];
-                    if (string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text6))
+                    string infoPart = array2[i];
+                    if (string.IsNullOrEmpty(signatureInfo) && !string.IsNullOrEmpty(infoPart))
                     {
-                        text += text6;
+                        signatureInfo += infoPart;
                     }
-                    else if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text6))
+                    else if (!string.IsNullOrEmpty(signatureInfo) && !string.IsNullOrEmpty(infoPart))
                     {
-                        text = text + StringTable.StringTable.GetString2(1592146) + text6;
+                        signatureInfo = signatureInfo + StringTable.StringTable.GetString2(1592146) + infoPart;
                     }
                 }
             }
@@ -618,7 +618,7 @@ namespace CertificateAdapter2
                 base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2102514) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2073352) + ex.StackTrace);
                 return "";
             }
-            return text;
+            return signatureInfo;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -43,8 +43,8 @@ namespace CertificateAdapter
             // otherwise the error is logged and 0 is returned.
             try
             {
-                Type type = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
-                alvorio_clientsign_ca = Activator.CreateInstance(type);
+                Type componentType = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
+                alvorio_clientsign_ca = Activator.CreateInstance(componentType);
                 return 1;
             }
             catch (Exception ex)
@@ -88,15 +88,15 @@ namespace CertificateAdapter
             {
                 // The component returns one combined string; only the part before the first marker
                 // and after the second marker holds the certificate.
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292892), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[] { });
+                object certBlock = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292892), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[] { });
                 // If this marker is absent, IndexOf gives -1, Substring throws, and the
                 // empty-string fallback below is used.
-                int num = obj.ToString().IndexOf(Resources.ResourceStrings.PegEaArn7r(421856));
-                string text = obj.ToString().Substring(0, num);
+                int markerIndex = certBlock.ToString().IndexOf(Resources.ResourceStrings.PegEaArn7r(421856));
+                string blockHead = certBlock.ToString().Substring(0, markerIndex);
                 // Skips two characters past where the second marker starts, then keeps the rest of
                 // the head portion. If that marker is absent, IndexOf gives -1, so the start
                 // becomes 1 and everything but the first character is kept.
-                string strtemp = text.Substring(text.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) + 2, text.Length - text.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) - 2);
+                string strtemp = blockHead.Substring(blockHead.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) + 2, blockHead.Length - blockHead.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) - 2);
                 return strtemp;
             }
             catch (Exception)
@@ -165,25 +165,25 @@ namespace CertificateAdapter
         {
             if (Attribute == Resources.ResourceStrings.PegEaArn7r(972436))
             {
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292632), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object fieldValue = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292632), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					Cert,
 					Resources.ResourceStrings.PegEaArn7r(1511640)
 				});
                 // An empty answer means the component knows no such field for this certificate, so
                 // try the next name.
-                if (obj.ToString() != "")
+                if (fieldValue.ToString() != "")
                 {
-                    return obj.ToString();
+                    return fieldValue.ToString();
                 }
-                obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292632), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                fieldValue = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292632), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					Cert,
 					Resources.ResourceStrings.PegEaArn7r(1511674)
 				});
-                if (obj.ToString() != "")
+                if (fieldValue.ToString() != "")
                 {
-                    return obj.ToString();
+                    return fieldValue.ToString();
                 }
                 // The last candidate's answer is returned even if it is empty.
                 return alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292632), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
@@ -346,18 +346,18 @@ namespace CertificateAdapter
             try
             {
                 string cert = ReadCertBlock();
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293296), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object signature = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293296), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert,
 					strOrg
 				});
                 // An empty signature is reported as a fixed non-empty marker, so callers can tell
                 // it apart from the "" returned on exception.
-                if (obj.ToString() == "")
+                if (signature.ToString() == "")
                 {
                     return Resources.ResourceStrings.PegEaArn7r(4504);
                 }
-                return obj.ToString();
+                return signature.ToString();
             }
             catch (System.Exception Ex)
             {
@@ -379,7 +379,7 @@ namespace CertificateAdapter
             {
                 string xmlSign = ReadCertBlock();
                 string cert = InvokeCertOperation(xmlSign, Resources.ResourceStrings.PegEaArn7r(4504));
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293458), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object verifyResult = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293458), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert,
 					strOrg,
@@ -387,7 +387,7 @@ namespace CertificateAdapter
 				});
                 // A match with the expected component answer returns one marker, and anything else
                 // returns the other. An exception is treated the same as a failed check.
-                if (obj.ToString() == Resources.ResourceStrings.PegEaArn7r(731424))
+                if (verifyResult.ToString() == Resources.ResourceStrings.PegEaArn7r(731424))
                 {
                     return Resources.ResourceStrings.PegEaArn7r(4400);
                 }
@@ -412,10 +412,10 @@ namespace CertificateAdapter
             {
                 if (alvorio_clientsign_ca == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
-                    alvorio_clientsign_ca = Activator.CreateInstance(type);
+                    Type componentType = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
+                    alvorio_clientsign_ca = Activator.CreateInstance(componentType);
                 }
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293458), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object verifyResult = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293458), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					xmlSign,
 					strOrg,
@@ -424,7 +424,7 @@ namespace CertificateAdapter
                 // The marker mapping here is the reverse of DataVerify: a match returns the value
                 // DataVerify uses for failure. Callers of each method must read the result by that
                 // method's own rule.
-                if (obj.ToString() == Resources.ResourceStrings.PegEaArn7r(731424))
+                if (verifyResult.ToString() == Resources.ResourceStrings.PegEaArn7r(731424))
                 {
                     return Resources.ResourceStrings.PegEaArn7r(4504);
                 }
@@ -696,20 +696,20 @@ namespace CertificateAdapter
             {
                 // A fresh component instance is created here and replaces the one from CAInit, so
                 // this method also works without a prior CAInit.
-                Type type = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
-                alvorio_clientsign_ca = Activator.CreateInstance(type);
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292892), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[] { });
+                Type componentType = Type.GetTypeFromCLSID(new System.Guid(Resources.ResourceStrings.PegEaArn7r(421616)));
+                alvorio_clientsign_ca = Activator.CreateInstance(componentType);
+                object certBlock = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292892), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[] { });
                 // Same block parsing as ReadCertBlock, repeated inline. A missing first marker
                 // throws and yields 0.
-                int index = obj.ToString().IndexOf(Resources.ResourceStrings.PegEaArn7r(421856));
-                string text = obj.ToString().Substring(0, index);
-                string cert = text.Substring(text.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) + 2, text.Length - text.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) - 2);
+                int index = certBlock.ToString().IndexOf(Resources.ResourceStrings.PegEaArn7r(421856));
+                string blockHead = certBlock.ToString().Substring(0, index);
+                string cert = blockHead.Substring(blockHead.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) + 2, blockHead.Length - blockHead.IndexOf(Resources.ResourceStrings.PegEaArn7r(421866)) - 2);
                 if (string.IsNullOrEmpty(cert))
                 {
                     return 0;
                 }
-                int num = VerifyUserPin(cert, userPin);
-                if (num == 1)
+                int pinResult = VerifyUserPin(cert, userPin);
+                if (pinResult == 1)
                 {
                     return 1;
                 }
@@ -721,8 +721,8 @@ namespace CertificateAdapter
                 fmFather.Controls.Add(axDocEdit);
                 axDocEdit.EndInit();
                 // Its return value is passed straight back to the caller unchanged.
-                num = axDocEdit.CheckUserPin(5, userPin, "");
-                return num;
+                pinResult = axDocEdit.CheckUserPin(5, userPin, "");
+                return pinResult;
             }
             catch (System.Exception)
             {

@@ -97,8 +97,8 @@ namespace CertSigning3
 
 		public bool VerifyPin()
 		{
-			int num = -1;
-			string text = "";
+			int verifyResult = -1;
+			string pin = "";
 			bool result;
 			// A non-zero answer to this query clears the cached PIN, so the user is prompted again
 			// instead of replaying a stale value.
@@ -115,26 +115,26 @@ namespace CertSigning3
 			{
 				PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 				pinDialog.ShowDialog();
-				text = pinDialog.GetPin();
+				pin = pinDialog.GetPin();
 			}
 			else
 			{
-				text = this.cachedPin;
+				pin = this.cachedPin;
 			}
-			num = Convert.ToInt32(this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427602), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+			verifyResult = Convert.ToInt32(this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427602), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 			{
 				2,
-				text
+				pin
 			}));
 			// A positive result is logged with its number and the session is closed; the PIN is
 			// not cached.
-			if (num > 0)
+			if (verifyResult > 0)
 			{
-				this.ShowLog(StringTable.StringTable.GetString2(724680) + num.ToString() + StringTable.StringTable.GetString2(724712));
+				this.ShowLog(StringTable.StringTable.GetString2(724680) + verifyResult.ToString() + StringTable.StringTable.GetString2(724712));
 				this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
 				result = false;
 			}
-			else if (num != 0 && num < 0)
+			else if (verifyResult != 0 && verifyResult < 0)
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(724720));
 				this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
@@ -144,7 +144,7 @@ namespace CertSigning3
 			{
 				// The PIN is cached only after the component accepts it, so later signing and
 				// decrypting skip the dialog.
-				this.cachedPin = text;
+				this.cachedPin = pin;
 				result = true;
 			}
 			return result;

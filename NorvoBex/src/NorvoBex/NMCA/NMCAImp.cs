@@ -234,8 +234,8 @@ namespace NorvoBex.NMCA
                 string DN = "CN=" + this.GetCertDN2("CN=");
                 // Mode 2 is used only here in this class. A false return gives an empty string
                 // without reopening.
-                bool b = axAXSecurity1.OpenCert(1, DN, 2);
-                if (!b)
+                bool certOpened = axAXSecurity1.OpenCert(1, DN, 2);
+                if (!certOpened)
                 {
                     return "";
                 }

@@ -373,15 +373,15 @@ namespace NorvoBex.NMHTNEWCA
                 }
 
                 // 验签
-                object b = g_clsCFVerify.GetType().InvokeMember("DataVerify",  //调用的方法名称    
+                object verifyResult = g_clsCFVerify.GetType().InvokeMember("DataVerify",  //调用的方法名称    
                        BindingFlags.InvokeMethod, //设定调用类型为“调用方法”    
                        null,       //设定绑定器为默认绑定器     
                        g_clsCFVerify,  //对象的引用     
                        new object[] { OrgDate, Cer, Ds, (short)0, "", (short)0, (short)1 });
 
-                if (b != null)
+                if (verifyResult != null)
                 {
-                    if (Convert.ToString(b) == "1")
+                    if (Convert.ToString(verifyResult) == "1")
                     {
                         return "0";
                     }
@@ -414,15 +414,15 @@ namespace NorvoBex.NMHTNEWCA
                 }
 
                 // 验签
-                object b = oSeccom4Net.GetType().InvokeMember("VerifySignedDataAndCert",  //调用的方法名称    
+                object verifyResult = oSeccom4Net.GetType().InvokeMember("VerifySignedDataAndCert",  //调用的方法名称    
                        BindingFlags.InvokeMethod, //设定调用类型为“调用方法”    
                        null,       //设定绑定器为默认绑定器     
                        oSeccom4Net,  //对象的引用     
                        new object[] { Cer,OrgDate, Ds });
 
-                if (b != null)
+                if (verifyResult != null)
                 {
-                    if (b.ToString() == "0")
+                    if (verifyResult.ToString() == "0")
                     {
                         return "0";
                     }
@@ -454,14 +454,14 @@ namespace NorvoBex.NMHTNEWCA
                 }
 
                 // 验签
-                object b = oSeccom.GetType().InvokeMember("VerifySignedData",  //调用的方法名称    
+                object verifyResult = oSeccom.GetType().InvokeMember("VerifySignedData",  //调用的方法名称    
                        BindingFlags.InvokeMethod, //设定调用类型为“调用方法”    
                        null,       //设定绑定器为默认绑定器     
                        oSeccom,  //对象的引用     
                        new object[] { Cer, OrgDate, Ds });
-                if (b != null)
+                if (verifyResult != null)
                 {
-                    string res = Convert.ToString(b);
+                    string res = Convert.ToString(verifyResult);
                     if (res == "1")
                     {
                         return "0";
@@ -495,12 +495,12 @@ namespace NorvoBex.NMHTNEWCA
                 }
 
                 // 验签
-                bool b = Convert.ToBoolean(XTXAPP.GetType().InvokeMember("SOF_VerifySignedData",  //调用的方法名称    
+                bool verifyResult = Convert.ToBoolean(XTXAPP.GetType().InvokeMember("SOF_VerifySignedData",  //调用的方法名称    
                        BindingFlags.InvokeMethod, //设定调用类型为“调用方法”    
                        null,       //设定绑定器为默认绑定器     
                        XTXAPP,  //对象的引用     
                        new object[] { Cer, OrgDate, Ds }));
-                if (b)
+                if (verifyResult)
                 {
                     return "0";
                 }

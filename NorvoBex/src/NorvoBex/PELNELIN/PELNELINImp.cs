@@ -521,8 +521,8 @@ namespace NorvoBex.PELNELIN
             switch (mode)
             {
                 case 1://生成证书更新请求，json可指定csp名称，为空则使用默认csp名称
-                    Type type = Type.GetTypeFromCLSID(new System.Guid("71bb5253-ef2b-4c5b-85ff-1fd6a03c29a6"));
-                    CryptoAgent_renew = Activator.CreateInstance(type);
+                    Type renewAgentType = Type.GetTypeFromCLSID(new System.Guid("71bb5253-ef2b-4c5b-85ff-1fd6a03c29a6"));
+                    CryptoAgent_renew = Activator.CreateInstance(renewAgentType);
                     string cspName = "";
                     strContainName = "";
                     if (!string.IsNullOrEmpty(strJson))
@@ -587,8 +587,8 @@ namespace NorvoBex.PELNELIN
 
                 case 2://导入签名证书和加密证书，json传csp名称、签名证书公钥、加密证书公钥及加密证书私钥数据
                     {
-                        Type type2 = Type.GetTypeFromCLSID(new System.Guid("71bb5253-ef2b-4c5b-85ff-1fd6a03c29a6"));
-                        CryptoAgent_renew = Activator.CreateInstance(type2);
+                        Type importAgentType = Type.GetTypeFromCLSID(new System.Guid("71bb5253-ef2b-4c5b-85ff-1fd6a03c29a6"));
+                        CryptoAgent_renew = Activator.CreateInstance(importAgentType);
                         string cspname_2 = "";
                         string signCert_PublickeyCert_2 = "";
                         string encryptCert_PublickeyCert_2 = "";
@@ -655,8 +655,8 @@ namespace NorvoBex.PELNELIN
                 case 3://印章延期,传入license和印章延期时间
                     {
 
-                        Type type3 = Type.GetTypeFromCLSID(new System.Guid("B5CD0E55-759D-4753-A858-9526B5A2DEA8"));
-                        CryptoAgent_seal = Activator.CreateInstance(type3);
+                        Type sealAgentType = Type.GetTypeFromCLSID(new System.Guid("B5CD0E55-759D-4753-A858-9526B5A2DEA8"));
+                        CryptoAgent_seal = Activator.CreateInstance(sealAgentType);
 
                         int datetime = 0;
                         string strLincense = "";

@@ -488,8 +488,8 @@ namespace NorvoBex.PELVOVEX
                 }
                 InitEncCer();
                 EncCer.UserPIN = pin;
-                byte[] c = System.Convert.FromBase64String(EncCer.EnvOpen(strData));
-                return System.Text.Encoding.UTF8.GetString(c);
+                byte[] plainBytes = System.Convert.FromBase64String(EncCer.EnvOpen(strData));
+                return System.Text.Encoding.UTF8.GetString(plainBytes);
             }
             catch (Exception e)
             {

@@ -276,10 +276,10 @@ namespace NorvoBex.PRIDATRO
                 // boolean or a value that converts to one, such as "True" or a number. Anything
                 // else throws and is reported as "0". The digest, address, port and server-verify
                 // arguments are not used.
-                bool b = Convert.ToBoolean(oSeccom.GetType().InvokeMember("SOF_VerifySignedData", BindingFlags.InvokeMethod,
+                bool signatureValid = Convert.ToBoolean(oSeccom.GetType().InvokeMember("SOF_VerifySignedData", BindingFlags.InvokeMethod,
                     null, oSeccom, new object[] { strCer, strOrgData, StrDs }));
 
-                if (b)
+                if (signatureValid)
                 {
                     return "1";
                 }

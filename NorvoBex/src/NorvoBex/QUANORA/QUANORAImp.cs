@@ -38,22 +38,22 @@ namespace NorvoBex.QUANORA
             {
                 // The components are created in a fixed order. If any creation fails, the method
                 // returns 0, and the objects created before the failure stay assigned.
-                Type type = Type.GetTypeFromCLSID(new Guid("CDA91627-B66A-4F69-A3B6-94612F6D9A96"));
-                GXCAControl = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("438165E9-3044-4F18-887C-A39135933215"));
-                JSsign = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("89649286-8C66-49FF-8BFC-2EC61E0476AB"));
-                JSverify = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
-                g_clsCFVerify = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("5E15EC85-8A67-4420-A8BC-4E0D0FEF58AA"));
-                g_clsCFSign = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("0316BA2A-ED6C-45A3-996C-407E44976EAE"));
-                g_clsCFEncryptData = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("8C932452-BE12-4A3E-B809-2388E5CEF9C0"));
-                CFCANew = Activator.CreateInstance(type);
-                type = Type.GetTypeFromCLSID(new Guid("C8B0B436-C163-4EC7-BD79-8908EF49A41D"));
-                CFCAEnNew = Activator.CreateInstance(type);
+                Type comType = Type.GetTypeFromCLSID(new Guid("CDA91627-B66A-4F69-A3B6-94612F6D9A96"));
+                GXCAControl = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("438165E9-3044-4F18-887C-A39135933215"));
+                JSsign = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("89649286-8C66-49FF-8BFC-2EC61E0476AB"));
+                JSverify = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("1251A5BD-8972-47E8-8BBC-78C70EAF12A6"));
+                g_clsCFVerify = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("5E15EC85-8A67-4420-A8BC-4E0D0FEF58AA"));
+                g_clsCFSign = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("0316BA2A-ED6C-45A3-996C-407E44976EAE"));
+                g_clsCFEncryptData = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("8C932452-BE12-4A3E-B809-2388E5CEF9C0"));
+                CFCANew = Activator.CreateInstance(comType);
+                comType = Type.GetTypeFromCLSID(new Guid("C8B0B436-C163-4EC7-BD79-8908EF49A41D"));
+                CFCAEnNew = Activator.CreateInstance(comType);
                 // 1 is returned only when all eight objects were created.
                 return 1;
             }

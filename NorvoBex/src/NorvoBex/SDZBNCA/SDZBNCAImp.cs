@@ -30,8 +30,8 @@ namespace NorvoBex.SDZBNCA
                 string CAVerifyURL = System.Configuration.ConfigurationManager.AppSettings["CAVerifyURL"];
                 // The COM object is created by class ID and called through late binding, so member
                 // names are checked only at run time and a misspelling surfaces as an exception.
-                Type type = Type.GetTypeFromCLSID(new Guid("EC336339-69E2-411A-8DE3-7FF7798F8307"));
-                object instance = Activator.CreateInstance(type);
+                Type svsFactoryType = Type.GetTypeFromCLSID(new Guid("EC336339-69E2-411A-8DE3-7FF7798F8307"));
+                object instance = Activator.CreateInstance(svsFactoryType);
 
                 object instance1 = instance.GetType().InvokeMember("CreateSVSClientXInstance", System.Reflection.BindingFlags.InvokeMethod, null, instance, new object[] { });
 

@@ -255,8 +255,8 @@ namespace NorvoBex.SZCA
                     // argument count are only checked at run time.
                     if (SZCAOcx == null)
                     {
-                        Type type = Type.GetTypeFromCLSID(new Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C"));
-                        SZCAOcx = Activator.CreateInstance(type);
+                        Type szcaOcxType = Type.GetTypeFromCLSID(new Guid("CFD8258D-24C3-418A-9279-6D1268FB7F2C"));
+                        SZCAOcx = Activator.CreateInstance(szcaOcxType);
                     }
                     string strRev = "";
                     // strRev is passed by value inside the argument array, so nothing the method

@@ -410,13 +410,13 @@ namespace NorvoBex.TELROVIK
             try
             {
                 Type type1;
-                Object obj1;
+                Object signCert;
                 type1 = Type.GetTypeFromCLSID(new Guid("59B3BFD5-6CC5-4FFA-90E8-C1E5AFCB42E9"));
                 g_clsHEBCA = Activator.CreateInstance(type1);
                 type1.InvokeMember("Licence", System.Reflection.BindingFlags.SetProperty, null, g_clsHEBCA, new object[] { "YOUR_HEBCA_LICENCE_KEY" });
-                obj1 = g_clsHEBCA.GetType().InvokeMember("GetSignCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsHEBCA, new object[] { 0 });
+                signCert = g_clsHEBCA.GetType().InvokeMember("GetSignCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsHEBCA, new object[] { 0 });
 
-                Object deviceNum = obj1.GetType().InvokeMember("GetSerialNumberHex", System.Reflection.BindingFlags.InvokeMethod, null, obj1, new object[] { });
+                Object deviceNum = signCert.GetType().InvokeMember("GetSerialNumberHex", System.Reflection.BindingFlags.InvokeMethod, null, signCert, new object[] { });
                 if (deviceNum == null)
                 {
                     return "";
@@ -442,7 +442,7 @@ namespace NorvoBex.TELROVIK
                 type1.InvokeMember("Licence", System.Reflection.BindingFlags.SetProperty, null, g_clsHEBCA, new object[] { "YOUR_HEBCA_LICENCE_KEY" });
                 SelectSignCert = g_clsHEBCA.GetType().InvokeMember("SelectSignCert", System.Reflection.BindingFlags.InvokeMethod, null, g_clsHEBCA, new object[] { });
                 string Hbjtindex = ConfigurationManager.AppSettings["HBJTIndex"];
-                string flag = "0";
+                string certMatched = "0";
                 if (!string.IsNullOrEmpty(Hbjtindex))
                 {
                     string[] HBJTIndex = Hbjtindex.Split(';');
@@ -453,16 +453,16 @@ namespace NorvoBex.TELROVIK
                         {
                             if (content.Equals(HBJTIndex[i]))
                             {
-                                flag = "1";
+                                certMatched = "1";
                             }
                         }
                     }
                 }
                 else
                 {
-                    flag = "1";
+                    certMatched = "1";
                 }
-                return flag;
+                return certMatched;
             }
             catch (Exception)
             {
@@ -622,10 +622,10 @@ namespace NorvoBex.TELROVIK
                     tt++;
                     string hash = GetMD5Hash1(qzInfo.sealimg);
 
-                    string type = "";
-                    if (dict.TryGetValue(hash, out type))
+                    string sealType = "";
+                    if (dict.TryGetValue(hash, out sealType))
                     {
-                        qzInfo.sealtype = type;
+                        qzInfo.sealtype = sealType;
                     }
                     else
                     {

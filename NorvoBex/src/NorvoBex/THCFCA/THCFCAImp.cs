@@ -259,8 +259,8 @@ namespace NorvoBex.THCFCA
                 if (null == signx)
                 {
                     //动态加载Type类型
-                    Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                    signx = Activator.CreateInstance(type);
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                    signx = Activator.CreateInstance(signxType);
                 }
                 //动态获取AppSettings中的THLicenseKey参数值
                 string lisceseKey = ConfigurationManager.AppSettings["THLicenseKey"];

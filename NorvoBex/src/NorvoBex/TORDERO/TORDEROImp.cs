@@ -271,10 +271,10 @@ namespace NorvoBex.TORDERO
                     // The PEM armour and line breaks are stripped so that only the Base64 body is
                     // passed to the envelope call. "\r\n" is removed first, then any lone "\r" or
                     // "\n" left by Unix or old Mac line endings.
-                    string c = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----","").Replace("-----END CERTIFICATE-----","").Replace("\r\n","");
-                    c = c.Replace("\r","");
-                    c = c.Replace("\n","");
-                    return signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new Object[] { strData, c, 0 }).ToString();
+                    string certBase64 = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----","").Replace("-----END CERTIFICATE-----","").Replace("\r\n","");
+                    certBase64 = certBase64.Replace("\r","");
+                    certBase64 = certBase64.Replace("\n","");
+                    return signx.GetType().InvokeMember("ESSEnvelopEncData", BindingFlags.InvokeMethod, null, signx, new Object[] { strData, certBase64, 0 }).ToString();
                 }
                 else//使用锁证书加密
                 {

@@ -694,14 +694,14 @@ namespace NorvoBex.ZALLENEX
                         InitEncCer();
                     }
 
-                    string c = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "")
+                    string certBase64 = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "")
                         .Replace("-----END CERTIFICATE-----", "");
-                    c = c.Replace("\r", "");
-                    c = c.Replace("\n", "");
-                    if (c == "" || c == null)
+                    certBase64 = certBase64.Replace("\r", "");
+                    certBase64 = certBase64.Replace("\n", "");
+                    if (certBase64 == "" || certBase64 == null)
                     {
                         InitEncCer();
-                        c = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "")
+                        certBase64 = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "")
                        .Replace("-----END CERTIFICATE-----", "");
                     }
                     certs_obj.GetType().InvokeMember("CryptoInterface",
@@ -713,7 +713,7 @@ namespace NorvoBex.ZALLENEX
                     certs_obj.GetType().InvokeMember("CF_CertAlg", BindingFlags.SetProperty, null,
                         certs_obj, new object[] { "rsa" });
                     Object oPubKey = certs_obj.GetType().InvokeMember("CreateCertificateBase64",
-                                 BindingFlags.InvokeMethod, null, certs_obj, new object[] { c });
+                                 BindingFlags.InvokeMethod, null, certs_obj, new object[] { certBase64 });
                     string s = oPubKey.GetType().InvokeMember("EnvSeal",
                                  BindingFlags.InvokeMethod, null, oPubKey,
                                  new Object[] { strData }).ToString();

@@ -598,11 +598,11 @@ namespace NorvoBex.ZJCA
                 throw new Exception("CA模块文件[Interop.ZJCAPILib.dll]丢失，请从DllImport获取。");
             }
 
-            Type type = assembly.GetType("ZJCAPILib.SignedDataClass");
-            if (type == null)
+            Type signedDataType = assembly.GetType("ZJCAPILib.SignedDataClass");
+            if (signedDataType == null)
                 throw new Exception("CA模块丢失，请检查。");
 
-            return type;
+            return signedDataType;
         }
 
         /// <summary>

@@ -511,10 +511,10 @@ namespace NorvoBex.WebControls
 
                     MethodInfo m = t.GetMethod("Pdf_PackLastSignPart");
 
-                    object c = Activator.CreateInstance(t);
+                    object pdfSealer = Activator.CreateInstance(t);
                     // The invoked method must return an int, because the result is unboxed
                     // directly.
-                    int i = (int)m.Invoke(c, new object[] { gbPdfPath, gbPdfPathOld, s });
+                    int i = (int)m.Invoke(pdfSealer, new object[] { gbPdfPath, gbPdfPathOld, s });
                     File.Delete(pdfPathNew);
                     if (Convert.ToInt32(i) != 0)
                     {

@@ -175,9 +175,9 @@ namespace NorvoBex.WebControls
             {
 
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
-                Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
-                MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object sealSigner = Activator.CreateInstance(type);
+                Type sealSignerType = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
+                MethodInfo method_signSeal = sealSignerType.GetMethod("SignSeal");
+                Object sealSigner = Activator.CreateInstance(sealSignerType);
 
                 // nReturn starts at 1, which is not success. An empty list or an exception on
                 // every item therefore returns false.
@@ -251,9 +251,9 @@ namespace NorvoBex.WebControls
             {
 
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
-                Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
-                MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object sealSigner = Activator.CreateInstance(type);
+                Type sealSignerType = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
+                MethodInfo method_signSeal = sealSignerType.GetMethod("SignSeal");
+                Object sealSigner = Activator.CreateInstance(sealSignerType);
 
                 int nReturn = 1;
                 if (File.Exists(spdfpath))
@@ -333,9 +333,9 @@ namespace NorvoBex.WebControls
             {
 
                 Assembly assembly = Assembly.Load("ExtendUsbKeySign");
-                Type type = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
-                MethodInfo method_signSeal = type.GetMethod("SignSeal");
-                Object sealSigner = Activator.CreateInstance(type);
+                Type sealSignerType = assembly.GetType("ExtendUsbKeySign.SignerSealCtrl");
+                MethodInfo method_signSeal = sealSignerType.GetMethod("SignSeal");
+                Object sealSigner = Activator.CreateInstance(sealSignerType);
 
                 int nReturn = 1;
                 if (File.Exists(spdfpath))

@@ -132,8 +132,8 @@ namespace NorvoBex.WebControls
 					{
 						string location = base.GetType().Assembly.Location;
 						location = location.Substring(0, location.LastIndexOf("\\"));
-						Type type = Assembly.Load("NorvoBex").GetType("NorvoBex.WebControls.PDFSignCombiner");
-						combiner = type.GetMethod("InitForClassLib").Invoke(null, new object[]
+						Type combinerType = Assembly.Load("NorvoBex").GetType("NorvoBex.WebControls.PDFSignCombiner");
+						combiner = combinerType.GetMethod("InitForClassLib").Invoke(null, new object[]
 						{
 							d
 						});
@@ -397,11 +397,11 @@ namespace NorvoBex.WebControls
 			}
 			try
 			{
-				bool result2;
+				bool mergeResult;
 				if (!File.Exists(d))
 				{
 					this.RaiseLog(PDFSignCombiner.LogLevel.Error, "输入文件不存在");
-					result2 = false;
+					mergeResult = false;
 				}
 				else
 				{
@@ -411,9 +411,9 @@ namespace NorvoBex.WebControls
 						// Only the last entry's result is returned.
 						result = PDFSignCombiner.PDFSerSign_TZWY.MergeRealSignature(d, signatureInfo);
 					}
-					result2 = result;
+					mergeResult = result;
 				}
-				return result2;
+				return mergeResult;
 			}
 			catch (Exception ex)
 			{

@@ -64,7 +64,7 @@ namespace NorvoBex.ZALBEVAN
         public override string GetDeviceNum()
         {
 
-            int type = 2;
+            int infoType = 2;
             string jsonData = "";
 
             string certInfo="";
@@ -72,7 +72,7 @@ namespace NorvoBex.ZALBEVAN
             // use, so the device number and the serial number come back identical. Unlike
             // GetCertSN, this does not trigger a scan when entity is empty.
             string reqData = "{\"name\":\"SOF_GetCertInfo\",\"id\":2,\"cert\":\"" + entity
-                     + "\",\"type\":" + type.ToString() + "}";
+                     + "\",\"type\":" + infoType.ToString() + "}";
 
             WebSocket client = new WebSocket("ws://127.0.0.1:16088");
             client.OnMessage += (sender, e) =>
@@ -385,12 +385,12 @@ namespace NorvoBex.ZALBEVAN
 
                 // Info type 2 returns the serial number. GetCertUnitName uses 50, GetCertDN uses 5
                 // and GetCertSKID uses 17, matching the codes in the browser script.
-                int type = 2;
+                int infoType = 2;
                 string jsonData = "";
 
                 string certInfo = "";
                 string reqData = "{\"name\":\"SOF_GetCertInfo\",\"id\":2,\"cert\":\"" + entity
-                         + "\",\"type\":" + type.ToString() + "}";
+                         + "\",\"type\":" + infoType.ToString() + "}";
 
                 WebSocket client = new WebSocket("ws://127.0.0.1:16088");
                 client.OnMessage += (sender, e) =>
@@ -434,12 +434,12 @@ namespace NorvoBex.ZALBEVAN
                 }
                 // Info type 50 is the unit name; the browser script's ClientSignCertCNAsync uses
                 // the same code.
-                int type = 50;
+                int infoType = 50;
                 string jsonData = "";
 
                 string certInfo = "";
                 string reqData = "{\"name\":\"SOF_GetCertInfo\",\"id\":2,\"cert\":\"" + entity
-                         + "\",\"type\":" + type.ToString() + "}";
+                         + "\",\"type\":" + infoType.ToString() + "}";
 
                 WebSocket client = new WebSocket("ws://127.0.0.1:16088");
                 client.OnMessage += (sender, e) =>
@@ -997,12 +997,12 @@ namespace NorvoBex.ZALBEVAN
 
             // Info type 17 is the subject key ID, matching CertSubjectKeyIDAsync in the browser
             // script.
-            int type = 17;
+            int infoType = 17;
             string jsonData = "";
 
             string certInfo = "";
             string reqData = "{\"name\":\"SOF_GetCertInfo\",\"id\":2,\"cert\":\"" + entity
-                     + "\",\"type\":" + type.ToString() + "}";
+                     + "\",\"type\":" + infoType.ToString() + "}";
 
             WebSocket client = new WebSocket("ws://127.0.0.1:16088");
             client.OnMessage += (sender, e) =>

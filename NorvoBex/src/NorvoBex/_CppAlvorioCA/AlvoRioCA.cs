@@ -145,8 +145,8 @@ namespace NorvoBex._CppAlvorioCA
 
         public override int CAInit(int CAType)
         {
-            int b = AlvoRioCA.EpCAInit(CAType);
-            return b;
+            int initResult = AlvoRioCA.EpCAInit(CAType);
+            return initResult;
         }
 
         public override void CAClose()

@@ -24,8 +24,8 @@ namespace NorvoBex.AHCA
 
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
-                signx = Activator.CreateInstance(type);
+                Type signxType = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)

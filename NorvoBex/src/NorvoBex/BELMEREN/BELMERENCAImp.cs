@@ -38,8 +38,8 @@ namespace NorvoBex.BELMEREN
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
-                CryptoAgent = Activator.CreateInstance(type);
+                Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
+                CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 return 1;
             }
             catch (Exception ex)
@@ -354,8 +354,8 @@ namespace NorvoBex.BELMEREN
 
                 if (CryptoAgent == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
-                    CryptoAgent = Activator.CreateInstance(type);
+                    Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
+                    CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 }
 
                 var vpin1 = (string)CryptoAgent.GetType().InvokeMember("GGZY_GetKeySN", BindingFlags.InvokeMethod, null, CryptoAgent, null);
@@ -375,8 +375,8 @@ namespace NorvoBex.BELMEREN
 
                 if (CryptoAgent == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
-                    CryptoAgent = Activator.CreateInstance(type);
+                    Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("B88433D2-D471-4449-87E7-661E5603E303"));
+                    CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 }
                 var vpin1 = (string)CryptoAgent.GetType().InvokeMember("GGZY_GetKeySN", BindingFlags.InvokeMethod, null, CryptoAgent, null);
                 ComFunction.ShowLog("GetDeviceNum方法获取介质号：" + vpin1);

@@ -44,8 +44,8 @@ namespace NorvoBex.BJCA
             {
                 // This CLSID must match the oSeccom object tag emitted by EpClientObj, so the
                 // server side and the page use the same driver.
-                Type type = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
-                oSeccom = Activator.CreateInstance(type);
+                Type seccomType = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
+                oSeccom = Activator.CreateInstance(seccomType);
                 return 1;
             }
             catch (Exception ex)
@@ -297,8 +297,8 @@ namespace NorvoBex.BJCA
                 // in CAInit.
                 if (oSeccom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
-                    oSeccom = Activator.CreateInstance(type);
+                    Type seccomType = Type.GetTypeFromCLSID(new Guid("FCAA4851-9E71-4BFE-8E55-212B5373F040"));
+                    oSeccom = Activator.CreateInstance(seccomType);
                 }
                 verifyResult = oSeccom.GetType().InvokeMember("VerifySignedData",
                                                      BindingFlags.InvokeMethod, null, oSeccom,

@@ -49,8 +49,8 @@ namespace NorvoBex.BRIBEZANewCA
             try
             {
 
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
                 return 1;
             }
             catch (Exception ex)
@@ -209,8 +209,8 @@ namespace NorvoBex.BRIBEZANewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 return GMCom.GetType().InvokeMember("SOF_GetCertInfo",
@@ -233,8 +233,8 @@ namespace NorvoBex.BRIBEZANewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 return GMCom.GetType().InvokeMember("SOF_GetCertInfo",
@@ -272,8 +272,8 @@ namespace NorvoBex.BRIBEZANewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 return GMCom.GetType().InvokeMember("SOF_GetCertInfo",
@@ -311,8 +311,8 @@ namespace NorvoBex.BRIBEZANewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                
                 if (!SZ_Login(true))
@@ -338,8 +338,8 @@ namespace NorvoBex.BRIBEZANewCA
 
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
 
                 ret = GMCom.GetType().InvokeMember("SOF_VerifySignedData",
                                 BindingFlags.InvokeMethod,
@@ -446,8 +446,8 @@ namespace NorvoBex.BRIBEZANewCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
                 if (!SZ_Login(true))
                 {
                     return "";
@@ -536,8 +536,8 @@ namespace NorvoBex.BRIBEZANewCA
 
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 ret = GMCom.GetType().InvokeMember("SOF_Config",
@@ -658,8 +658,8 @@ namespace NorvoBex.BRIBEZANewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 if (SZ_Login(false) && containername != "")
                 {

@@ -25,8 +25,8 @@ namespace NorvoBex.CEGN_OCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
-                signx = Activator.CreateInstance(type);
+                Type signxType = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             }
             catch (Exception e)
@@ -266,8 +266,8 @@ namespace NorvoBex.CEGN_OCA
                 // already succeeded.
                 if (signx == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
-                    signx = Activator.CreateInstance(type);
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("7AA0F60A-7F84-4233-9B84-15E0A9D6DCF1"));
+                    signx = Activator.CreateInstance(signxType);
                 }
                 if ("0" == signx.GetType().InvokeMember("VerifySign", BindingFlags.InvokeMethod, null, signx,
                   new object[] { OrgDate, Ds, Cer, "1", "0" }).ToString())

@@ -69,8 +69,8 @@ namespace NorvoBex.CYVELIX
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
                 return 1;
             }
             catch (Exception ex)
@@ -774,8 +774,8 @@ namespace NorvoBex.CYVELIX
                 //防止函数内还需要初始化驱动
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 if (FS_Login(true))
                 {
@@ -813,8 +813,8 @@ namespace NorvoBex.CYVELIX
                 //防止函数内还需要初始化驱动
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 if (FS_Login(false))

@@ -33,8 +33,8 @@ namespace NorvoBex.DALTANO
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
-                CryptoAgent = Activator.CreateInstance(type);
+                Type cryptoAgentType = Type.GetTypeFromCLSID(new Guid("88BE7301-91C1-4DD7-9705-44C782273E07"));
+                CryptoAgent = Activator.CreateInstance(cryptoAgentType);
                 return 1;
             }
             catch (Exception ex)

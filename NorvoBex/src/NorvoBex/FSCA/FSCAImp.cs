@@ -88,8 +88,8 @@ namespace NorvoBex.FSCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
                 return 1;
             }
             catch (Exception ex)
@@ -761,8 +761,8 @@ namespace NorvoBex.FSCA
                 pin = strPwd;
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 if (FS_Login(true))
                 {
@@ -797,8 +797,8 @@ namespace NorvoBex.FSCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 string deviceNum = "";
                 if (FS_Login(false))

@@ -58,8 +58,8 @@ namespace NorvoBex.FSNewCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
             }
             catch (Exception ex)
             {
@@ -876,8 +876,8 @@ namespace NorvoBex.FSNewCA
                 pin = strPwd;
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 if (FS_Login(true))
                 {
@@ -907,8 +907,8 @@ namespace NorvoBex.FSNewCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
                 if (FS_Login(false) && containername != "")
                 {

@@ -40,8 +40,8 @@ namespace NorvoBex.GDSTCA
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                GMCom = Activator.CreateInstance(type);
+                Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                GMCom = Activator.CreateInstance(gmComType);
                 return 1;
 
             }
@@ -726,8 +726,8 @@ namespace NorvoBex.GDSTCA
                 pin = strPwd;
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 if (FS_Login(true))
@@ -755,8 +755,8 @@ namespace NorvoBex.GDSTCA
             {
                 if (GMCom == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
-                    GMCom = Activator.CreateInstance(type);
+                    Type gmComType = Type.GetTypeFromCLSID(new Guid("BFEAA574-D032-49EE-BAB4-D09D0D511D52"));
+                    GMCom = Activator.CreateInstance(gmComType);
                 }
 
                 string Ret = "";

@@ -35,8 +35,8 @@ namespace NorvoBex.HLBECA
             {
                 if (oSeccom4Net == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("DA4B155C-F991-46C8-896D-2305B364CAA7"));
-                    oSeccom4Net = Activator.CreateInstance(type);
+                    Type seccom4NetType = Type.GetTypeFromCLSID(new Guid("DA4B155C-F991-46C8-896D-2305B364CAA7"));
+                    oSeccom4Net = Activator.CreateInstance(seccom4NetType);
                 }
 
                 // The component is called late-bound, so a wrong method name or argument count

@@ -28,8 +28,8 @@ namespace NorvoBex.ALDAREN
             {
                 // Only creates the COM component, without touching the key. Returns 1 on success
                 // and 0 if the class is not registered or cannot be created; the error is logged.
-                Type type = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-                XTXAPP = Activator.CreateInstance(type);
+                Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                XTXAPP = Activator.CreateInstance(xtxAppType);
                 return 1;
             }
             catch (Exception err)
@@ -355,11 +355,11 @@ namespace NorvoBex.ALDAREN
             try
             {
                 //调用相关的解签方法
-                Type type = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
                 // Uses a fresh local instance that hides the field. Server-side verification
                 // therefore works even when CAInit was never called or CAClose has cleared the
                 // field.
-                Object XTXAPP = Activator.CreateInstance(type);
+                Object XTXAPP = Activator.CreateInstance(xtxAppType);
                 //判断签名状态
                 if (Convert.ToBoolean((XTXAPP.GetType().InvokeMember("SOF_VerifySignedData", BindingFlags.InvokeMethod, null, XTXAPP, new Object[] { Cer, OrgDate, Ds }).ToString())))
                 {
@@ -585,8 +585,8 @@ namespace NorvoBex.ALDAREN
                 // empty value.
                 if (null == XTXAPP)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-                    XTXAPP = Activator.CreateInstance(type);
+                    Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                    XTXAPP = Activator.CreateInstance(xtxAppType);
                 }
                 strCertID = GetCertID();
                 if (strCertID.Contains("/"))
@@ -610,8 +610,8 @@ namespace NorvoBex.ALDAREN
                 String strCertId;
                 if (null == XTXAPP)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
-                    XTXAPP = Activator.CreateInstance(type);
+                    Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                    XTXAPP = Activator.CreateInstance(xtxAppType);
                 }
                 strCertId = GetCertID();
                 // The unboxing cast throws if the component returns anything other than a bool.

@@ -65,8 +65,8 @@ namespace NorvoBex.BRAREREN
            
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                TCSafeTool = Activator.CreateInstance(type);
+                Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 TCSafeTool.GetType().InvokeMember("KS_SetProv", System.Reflection.BindingFlags.InvokeMethod, null, TCSafeTool, new object[]{KS_PROVIDER , KS_ALG , KS_PATH  });
                 return 1;
             }
@@ -571,8 +571,8 @@ namespace NorvoBex.BRAREREN
             object previous = TCSafeTool;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
-                TCSafeTool = Activator.CreateInstance(type);
+                Type tcSafeToolType = Type.GetTypeFromCLSID(new Guid("17F8D3CF-857C-4D7C-9355-7A2398930B6A"));
+                TCSafeTool = Activator.CreateInstance(tcSafeToolType);
                 TCSafeTool.GetType().InvokeMember("KS_SetProv", System.Reflection.BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { KS_PROVIDER, KS_ALG, KS_PATH });
                 
                 

@@ -48,8 +48,8 @@ namespace NorvoBex.ELSANEX
                 // The driver is created late-bound from its CLSID, so nothing is needed at build
                 // time. All later calls go through reflection by member name, and a misspelt name
                 // only fails at run time.
-                Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                signx = Activator.CreateInstance(type);
+                Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                signx = Activator.CreateInstance(signxType);
                 return 1;
             } catch (Exception ex) {
                 WriteLog(LogLevel.Error, "JQCFCA驱动初始化异常：" + ex.Message + Environment.NewLine + "JQCFCA错误堆栈为：" + ex.StackTrace);
@@ -226,8 +226,8 @@ namespace NorvoBex.ELSANEX
                 // This method can run without CAInit having been called, so it creates the driver
                 // object on demand with the same CLSID that CAInit uses.
                 if (signx == null) {
-                    Type type = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
-                    signx = Activator.CreateInstance(type);
+                    Type signxType = Type.GetTypeFromCLSID(new Guid("42C168BC-7070-4734-8877-DA5C3447E7E2"));
+                    signx = Activator.CreateInstance(signxType);
                 }
                 // The license comes from the GSJQLicenseKey app setting and is applied on every
                 // call. A missing setting passes null to AddLicense, and the failure that results

@@ -46,8 +46,8 @@ namespace NorvoBex.HLJHRBCA
             // the device through this field, so this must run first.
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
-                LongmaiPlugin = Activator.CreateInstance(type);
+                Type longmaiPluginType = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
+                LongmaiPlugin = Activator.CreateInstance(longmaiPluginType);
                 return 1;
             }
             catch (Exception ex)
@@ -588,8 +588,8 @@ namespace NorvoBex.HLJHRBCA
             {
                 // A separate plugin instance is created here, and the locals hide the fields. This
                 // works without CAInit and leaves the cached device id and certificate unchanged.
-                Type type = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
-                object LongmaiPlugin = Activator.CreateInstance(type);
+                Type longmaiPluginType = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
+                object LongmaiPlugin = Activator.CreateInstance(longmaiPluginType);
                 string szDevID = LongmaiPlugin.GetType().InvokeMember("LM_EnumDev", BindingFlags.InvokeMethod, null, LongmaiPlugin, null).ToString();
                 if (string.IsNullOrEmpty(szDevID))
                 {
@@ -624,8 +624,8 @@ namespace NorvoBex.HLJHRBCA
             {
                 // Like CheckUserPin, this uses a fresh instance, so the device number can be read
                 // before CAInit.
-                Type type = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
-                object LongmaiPlugin = Activator.CreateInstance(type);
+                Type longmaiPluginType = Type.GetTypeFromCLSID(new Guid("AA591034-80A8-4E23-BB87-E1ADAD95C61C"));
+                object LongmaiPlugin = Activator.CreateInstance(longmaiPluginType);
                 string szDevID = LongmaiPlugin.GetType().InvokeMember("LM_EnumDev", BindingFlags.InvokeMethod, null, LongmaiPlugin, null).ToString();
                 if (string.IsNullOrEmpty(szDevID))
                 {

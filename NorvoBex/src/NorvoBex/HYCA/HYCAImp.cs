@@ -49,8 +49,8 @@ namespace NorvoBex.HYCA
             {
                 // This CLSID must stay the same as the classid of the GDCACom object tag emitted
                 // by EpClientObj and the one used in CheckUserPin and GetDeviceNum.
-                Type type = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
-                GDCACom = Activator.CreateInstance(type);
+                Type gdcaComType = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
+                GDCACom = Activator.CreateInstance(gdcaComType);
                 return 1;
             }
             catch (Exception ex)
@@ -507,8 +507,8 @@ namespace NorvoBex.HYCA
             {
                 // A new COM instance is created here and replaces the one from CAInit, so this
                 // method works without CAInit having been called.
-                Type type = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
-                GDCACom = Activator.CreateInstance(type);
+                Type gdcaComType = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
+                GDCACom = Activator.CreateInstance(gdcaComType);
                 // Login2 runs before the empty-password check, so the device is initialized even
                 // when strPwd is null or empty and the method returns 0.
                 if (Login2() && !string.IsNullOrEmpty(strPwd))
@@ -538,8 +538,8 @@ namespace NorvoBex.HYCA
             try
             {
                 // This also replaces any existing COM instance, as CheckUserPin does.
-                Type type = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
-                GDCACom = Activator.CreateInstance(type);
+                Type gdcaComType = Type.GetTypeFromCLSID(new Guid("2B1D668B-A0D5-492F-8430-04E663D095FB"));
+                GDCACom = Activator.CreateInstance(gdcaComType);
                 if (this.Login2())
                 {
                     // The file handle and numeric arguments are passed unchanged; they must stay

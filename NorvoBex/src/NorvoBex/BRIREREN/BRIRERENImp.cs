@@ -177,10 +177,10 @@ namespace NorvoBex.BRIREREN
 
             try
             {
-                string type = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
+                string certType = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
                                   BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "CertType" }).ToString();
                 if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
-                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { StrDs, type })))
+                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { StrDs, certType })))
                 {
                     return "1";
                 }
@@ -208,11 +208,11 @@ namespace NorvoBex.BRIREREN
                     CryptoAgent = Activator.CreateInstance(objType);
 
                 }
-                string type = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
+                string certType = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
                                 BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "CertType" }).ToString();
 
                 if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
-                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { Ds, type })))
+                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { Ds, certType })))
                 {
                     return "0";
                 }
@@ -301,11 +301,11 @@ namespace NorvoBex.BRIREREN
         {
             try
             {
-                string type = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
+                string certType = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
                            BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "CertType" }).ToString();
 
                 return CryptoAgent.GetType().InvokeMember("DecryptMsgCMSEnvelopeEx",
-                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { strData, type }).ToString();
+                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { strData, certType }).ToString();
             }
             catch (Exception e)
             {

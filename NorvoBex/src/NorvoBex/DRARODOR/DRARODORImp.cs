@@ -501,9 +501,9 @@ namespace NorvoBex.DRARODOR
                 //无参时是弹出选择框，有签名证书时，直接选定。否则弹出证书选择框让用户选择。
                 Istrue = Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("SelectCertificate", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "", "", "" }));
                 //获取签名证书信息
-                string type = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" }).ToString();
+                string issuerDn = CryptoAgent.GetType().InvokeMember("GetSignCertInfo", BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { "IssuerDN" }).ToString();
                 //CFCA
-                if (type.Contains("CFCA"))
+                if (issuerDn.Contains("CFCA"))
                 {
                     return axdocedit1.CheckUserPin(4, strPwd, "CFCA FOR UKEY CSP v1.1.0") == 1 ? 1 : 0;
                 }

@@ -69,8 +69,8 @@ namespace NorvoBex.GDNCA
                     {
                         return 1;
                     }
-                    Object type = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
-                    if (Convert.ToInt32(type) == 29 || Convert.ToInt32(type) == 10 || Convert.ToInt32(type) == 2)
+                    Object deviceType = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
+                    if (Convert.ToInt32(deviceType) == 29 || Convert.ToInt32(deviceType) == 10 || Convert.ToInt32(deviceType) == 2)
                     { //移动key
                         return 5;
                     }
@@ -575,13 +575,13 @@ namespace NorvoBex.GDNCA
             if (Convert.ToInt32(GDCACom.GetType().InvokeMember("GDCA_isLogin", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, new object[] { 2 })) != 0)
             {
                 GDCACom.GetType().InvokeMember("GDCA_Finalize", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
-                object type = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
-                if (Convert.ToInt32(type) < 0)
+                object deviceType = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
+                if (Convert.ToInt32(deviceType) < 0)
                 {
                     ShowLog("请检查锁是否插好!");
                     return false;
                 }
-                GDCACom.GetType().InvokeMember("GDCA_SetDeviceType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, new object[] { type });
+                GDCACom.GetType().InvokeMember("GDCA_SetDeviceType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, new object[] { deviceType });
                 GDCACom.GetType().InvokeMember("GDCA_Initialize", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
                 if (Convert.ToInt32(GDCACom.GetType().InvokeMember("GetError",
                               System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null)) != 0)
@@ -1215,8 +1215,8 @@ namespace NorvoBex.GDNCA
                 Object info_labSig = GDCACom.GetType().InvokeMember("GDCA_ReadLabel", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, new object[]{
                 "LAB_USERCERT_SIG",
                 7});
-                Object type = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
-                if (Convert.ToInt32(type) == 2)
+                Object deviceType = GDCACom.GetType().InvokeMember("GDCA_GetDevicType", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, null);
+                if (Convert.ToInt32(deviceType) == 2)
                 { //移动key
                     object ret = GDCACom.GetType().InvokeMember("GDCA_GetInfoByOID", System.Reflection.BindingFlags.InvokeMethod, null, GDCACom, new object[]{
                     info_labSig,

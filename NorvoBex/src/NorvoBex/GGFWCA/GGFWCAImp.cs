@@ -152,8 +152,8 @@ namespace NorvoBex.GGFWCA
         {
             try
             {
-                bool b = System.Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { StrDs, strOrgData }));//验签
-                if (b)
+                bool verified = System.Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { StrDs, strOrgData }));//验签
+                if (verified)
                 {
                     return "1";
                 }
@@ -178,8 +178,8 @@ namespace NorvoBex.GGFWCA
                     System.Type typerCryptoAgent = System.Type.GetTypeFromCLSID(new System.Guid("59311870-843D-402E-AFE0-318E95C48B72"));//类实例化
                     CryptoAgent = System.Activator.CreateInstance(typerCryptoAgent);//创建一个已命名的类型的实例
                 }
-                bool b = System.Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { Ds, OrgDate }));//验签
-                if (b)
+                bool verified = System.Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, CryptoAgent, new object[] { Ds, OrgDate }));//验签
+                if (verified)
                 {
                     return "0";
                 }

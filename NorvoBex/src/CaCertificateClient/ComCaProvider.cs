@@ -37,8 +37,8 @@ namespace CaCertificateClient
 			int result;
 			try
 			{
-				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
-				comClient = Activator.CreateInstance(type);
+				var comType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(comType);
 				this.isLoggedIn = false;
 				this.certHandle = "";
 				this.certHex = "";
@@ -270,7 +270,7 @@ namespace CaCertificateClient
 					this.isLoggedIn = true;
 				}
 				int dataLength = this.GetDataLength(data);
-				Type type = comClient.GetType();
+				Type comType = comClient.GetType();
 				string name = StringTable.uxNGTSVKIAB(1567198);
 				BindingFlags invokeAttr = BindingFlags.InvokeMethod | BindingFlags.IgnoreCase;
 				object target = comClient;
@@ -281,7 +281,7 @@ namespace CaCertificateClient
 					dataLength,
 					0
 				};
-				string signature = type.InvokeMember(name, invokeAttr, null, target, args).ToString();
+				string signature = comType.InvokeMember(name, invokeAttr, null, target, args).ToString();
 				if (Convert.ToUInt16(comClient.GetType().InvokeMember(StringTable.uxNGTSVKIAB(1566868), BindingFlags.InvokeMethod, null, comClient, new object[0])) == 0U)
 				{
 					result = signature;
@@ -515,61 +515,61 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = stringBuilder;
-			string text = StringTable.uxNGTSVKIAB(1567812);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1567872);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1568464);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1568872);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1569232);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1569672);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1570116);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1570494);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1570774);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1571146);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1571600);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1572628);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1573520);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1574252);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1575268);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1575602);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1576236);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1576792);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1577370);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1577724);
-			stringBuilder2.AppendLine(text);
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			StringBuilder jsWriter = js;
+			string line = StringTable.uxNGTSVKIAB(1567812);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1567872);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1568464);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1568872);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1569232);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1569672);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1570116);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1570494);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1570774);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1571146);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1571600);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1572628);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1573520);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1574252);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1575268);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1575602);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1576236);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1576792);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1577370);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1577724);
+			jsWriter.AppendLine(line);
+			return js;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			StringBuilder stringBuilder2 = stringBuilder;
-			string text = StringTable.uxNGTSVKIAB(1578044);
-			stringBuilder2.AppendLine(text);
-			text = StringTable.uxNGTSVKIAB(1578262);
-			stringBuilder2.AppendLine(text);
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			StringBuilder jsWriter = js;
+			string line = StringTable.uxNGTSVKIAB(1578044);
+			jsWriter.AppendLine(line);
+			line = StringTable.uxNGTSVKIAB(1578262);
+			jsWriter.AppendLine(line);
+			return js;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -599,8 +599,8 @@ namespace CaCertificateClient
 			int result;
 			try
 			{
-				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
-				comClient = Activator.CreateInstance(type);
+				var comType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(comType);
 				this.isLoggedIn = false;
 				this.certHex = "";
 				this.checkDevice = true;
@@ -641,8 +641,8 @@ namespace CaCertificateClient
 			try
 			{
 				string deviceNum = string.Empty;
-				var type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
-				comClient = Activator.CreateInstance(type);
+				var comType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(1566642)));
+				comClient = Activator.CreateInstance(comType);
 				this.checkDevice = true;
 				if (this.OpenCertificate(this.checkDevice, 2))
 				{
@@ -664,11 +664,11 @@ namespace CaCertificateClient
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
-			dictionary.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(1578700));
-			dictionary.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(1580864));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.uxNGTSVKIAB(29190), StringTable.uxNGTSVKIAB(29202));
+			signInfo.Add(StringTable.uxNGTSVKIAB(29214), StringTable.uxNGTSVKIAB(1578700));
+			signInfo.Add(StringTable.uxNGTSVKIAB(31974), StringTable.uxNGTSVKIAB(1580864));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -531,8 +531,8 @@ namespace CaClient
 		public override StringBuilder EpClientObj()
 		{
 			StringBuilder html = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(265632);
-			html.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(265638) + text + ResourceHost.StringTable.t6FpsLk51uC(1335412));
+			string basePath = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(265632);
+			html.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(265638) + basePath + ResourceHost.StringTable.t6FpsLk51uC(1335412));
 			return html;
 		}
 

@@ -24,8 +24,8 @@ namespace CaClient
 		{
 			try
 			{
-				Type type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
-				caControl = Activator.CreateInstance(type);
+				Type comType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
+				caControl = Activator.CreateInstance(comType);
 				return 1;
 			}
 			catch (Exception exception)
@@ -45,8 +45,8 @@ namespace CaClient
 			{
 				if (caControl == null)
 				{
-					Type type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
-					caControl = Activator.CreateInstance(type);
+					Type comType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
+					caControl = Activator.CreateInstance(comType);
 					createdHere = true;
 				}
 				var hDeviceResult = caControl.GetType().InvokeMember(StringTable.uxNGTSVKIAB(970978), BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
@@ -66,8 +66,8 @@ namespace CaClient
 		}
 		public override string CheckKey()
 		{
-			var type = caControl.GetType();
-			var methodResult = type.InvokeMember(StringTable.uxNGTSVKIAB(971020), BindingFlags.InvokeMethod, null, caControl, new object[] { });
+			var comType = caControl.GetType();
+			var methodResult = comType.InvokeMember(StringTable.uxNGTSVKIAB(971020), BindingFlags.InvokeMethod, null, caControl, new object[] { });
 			return methodResult.ToString();
 		}
 		public override int CertInit(int hWnd, string userPin, string certSN)
@@ -75,8 +75,8 @@ namespace CaClient
 			try
 			{
 				certSerial = "";
-				var type = caControl.GetType();
-				var methodResult = type.InvokeMember(StringTable.uxNGTSVKIAB(971048), BindingFlags.InvokeMethod, null, caControl, new object[] { 1 }).ToString();
+				var comType = caControl.GetType();
+				var methodResult = comType.InvokeMember(StringTable.uxNGTSVKIAB(971048), BindingFlags.InvokeMethod, null, caControl, new object[] { 1 }).ToString();
 				if (methodResult == StringTable.uxNGTSVKIAB(4504))
 				{
 					return 1;

@@ -368,201 +368,201 @@ namespace CaClient
 
         public override System.Text.StringBuilder EpClientJS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder js = new System.Text.StringBuilder();
             // The custom layout finds the control element by id "TrustAutoNetActive" and treats
             // empty innerHTML as "not loaded". The default layout uses the global
             // TrustAutoNetActive object and the KD_EpCertList element instead.
             if (UseCustomLayOut)
             {
-                stringBuilder.AppendLine("function EpClient_CreatePKCS7(Alvorio_plain) {");
-                stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
-                stringBuilder.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
-                stringBuilder.AppendLine("	myya=EpClient_obj.innerHTML ;");
-                stringBuilder.AppendLine("    if (myya == \"\") {");
-                stringBuilder.AppendLine("        alert(\"请确认控件已加载!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret=EpClient_obj.Sign();");
-                stringBuilder.AppendLine("    if (ret==0)");
-                stringBuilder.AppendLine("    {");
-                stringBuilder.AppendLine("        alert(\"获取签字失败!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    return EpClient_obj.SignValue;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_CreatePKCS7(Alvorio_plain) {");
+                js.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
+                js.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
+                js.AppendLine("	myya=EpClient_obj.innerHTML ;");
+                js.AppendLine("    if (myya == \"\") {");
+                js.AppendLine("        alert(\"请确认控件已加载!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
+                js.AppendLine("    ret=EpClient_obj.Sign();");
+                js.AppendLine("    if (ret==0)");
+                js.AppendLine("    {");
+                js.AppendLine("        alert(\"获取签字失败!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    return EpClient_obj.SignValue;");
+                js.AppendLine("}");
 
                 // The _5 variant differs only in how failure is reported. It returns the JSON
                 // string {"ret":0} instead of showing an alert and returning false, so callers can
                 // parse the result.
-                stringBuilder.AppendLine("function EpClient_CreatePKCS7_5(Alvorio_plain) {");
-                stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
-                stringBuilder.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
-                stringBuilder.AppendLine("	myya=EpClient_obj.innerHTML ;");
-                stringBuilder.AppendLine("    if (myya == \"\") {");
-                stringBuilder.AppendLine("        alert(\"请确认控件已加载!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret=EpClient_obj.Sign();");
-                stringBuilder.AppendLine("    if (ret==0)");
-                stringBuilder.AppendLine("    {");
-                stringBuilder.AppendLine("        return \"{\\\"ret\\\":0}\";");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    return EpClient_obj.SignValue;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_CreatePKCS7_5(Alvorio_plain) {");
+                js.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
+                js.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
+                js.AppendLine("	myya=EpClient_obj.innerHTML ;");
+                js.AppendLine("    if (myya == \"\") {");
+                js.AppendLine("        alert(\"请确认控件已加载!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    EpClient_obj.EncryData = Alvorio_plain ;");
+                js.AppendLine("    ret=EpClient_obj.Sign();");
+                js.AppendLine("    if (ret==0)");
+                js.AppendLine("    {");
+                js.AppendLine("        return \"{\\\"ret\\\":0}\";");
+                js.AppendLine("    }");
+                js.AppendLine("    return EpClient_obj.SignValue;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function EpClient_Verify(inData,pkcs1,longinfo,hashalg) {");
+                js.AppendLine("function EpClient_Verify(inData,pkcs1,longinfo,hashalg) {");
 
                 // The pkcs1 argument is overwritten with the wrapped and Base64-encoded data, so
                 // its incoming value is never used.
-                stringBuilder.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
-                stringBuilder.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
-                stringBuilder.AppendLine("    var EpClient_obj;");
-                stringBuilder.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
-                stringBuilder.AppendLine("	myya=EpClient_obj.innerHTML ;");
-                stringBuilder.AppendLine("    if (myya == \"\") {");
-                stringBuilder.AppendLine("        alert(\"请确认控件已加载!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
+                js.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
+                js.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
+                js.AppendLine("    var EpClient_obj;");
+                js.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
+                js.AppendLine("	myya=EpClient_obj.innerHTML ;");
+                js.AppendLine("    if (myya == \"\") {");
+                js.AppendLine("        alert(\"请确认控件已加载!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
                 // In the custom layout a return value of 1 means verified. EpClient_certsn is then
                 // called, which this branch defines after EpClient_Verify.
-                stringBuilder.AppendLine("    var ret = EpClient_obj.VerifyBySignThumb(pkcs1,longinfo);");
-                stringBuilder.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
-                stringBuilder.AppendLine("    return false;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("    var ret = EpClient_obj.VerifyBySignThumb(pkcs1,longinfo);");
+                js.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
+                js.AppendLine("    return false;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function EpClient_certsn() {");
-                stringBuilder.AppendLine("    ret = document.getElementById(\"TrustAutoNetActive\").TBCertSignSN;");
-                stringBuilder.AppendLine("    return ret;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_certsn() {");
+                js.AppendLine("    ret = document.getElementById(\"TrustAutoNetActive\").TBCertSignSN;");
+                js.AppendLine("    return ret;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function EpClient_Verify_abs(inData,pkcs1,longinfo,hashalg) {");
+                js.AppendLine("function EpClient_Verify_abs(inData,pkcs1,longinfo,hashalg) {");
 
-                stringBuilder.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
-                stringBuilder.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
-                stringBuilder.AppendLine("    var EpClient_obj;");
-                stringBuilder.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
-                stringBuilder.AppendLine("	myya=EpClient_obj.innerHTML ;");
-                stringBuilder.AppendLine("    if (myya == \"\") {");
-                stringBuilder.AppendLine("        alert(\"请确认控件已加载!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    var ret = EpClient_obj.VerifyBySignThumb(pkcs1,longinfo);");
-                stringBuilder.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
-                stringBuilder.AppendLine("    return false;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
+                js.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
+                js.AppendLine("    var EpClient_obj;");
+                js.AppendLine("    EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
+                js.AppendLine("	myya=EpClient_obj.innerHTML ;");
+                js.AppendLine("    if (myya == \"\") {");
+                js.AppendLine("        alert(\"请确认控件已加载!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    var ret = EpClient_obj.VerifyBySignThumb(pkcs1,longinfo);");
+                js.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
+                js.AppendLine("    return false;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function GetCertDN() { ");
-                stringBuilder.AppendLine("    var Temp = '';");
-                stringBuilder.AppendLine("    var count=0; ");
-                stringBuilder.AppendLine("    if (Alvorio_CertList.length==0) { ");
-                stringBuilder.AppendLine("        alert(\"请插入数字证书\");");
-                stringBuilder.AppendLine("        return Temp; ");
-                stringBuilder.AppendLine("    }; ");
-                stringBuilder.AppendLine("    var EpClient_obj;");
-                stringBuilder.AppendLine("	EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
-                stringBuilder.AppendLine("	myya=EpClient_obj.innerHTML ;");
-                stringBuilder.AppendLine("    if (myya == \"\") {");
-                stringBuilder.AppendLine("        alert(\"请确认控件已加载!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    EpClient_obj.GetCertInfo('', '2.5.4.41');");
-                stringBuilder.AppendLine("    return EpClient_obj.CertInfo ; ");
-                stringBuilder.AppendLine("} ");
+                js.AppendLine("function GetCertDN() { ");
+                js.AppendLine("    var Temp = '';");
+                js.AppendLine("    var count=0; ");
+                js.AppendLine("    if (Alvorio_CertList.length==0) { ");
+                js.AppendLine("        alert(\"请插入数字证书\");");
+                js.AppendLine("        return Temp; ");
+                js.AppendLine("    }; ");
+                js.AppendLine("    var EpClient_obj;");
+                js.AppendLine("	EpClient_obj =document.getElementById(\"TrustAutoNetActive\");");
+                js.AppendLine("	myya=EpClient_obj.innerHTML ;");
+                js.AppendLine("    if (myya == \"\") {");
+                js.AppendLine("        alert(\"请确认控件已加载!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    EpClient_obj.GetCertInfo('', '2.5.4.41');");
+                js.AppendLine("    return EpClient_obj.CertInfo ; ");
+                js.AppendLine("} ");
             }
             else
             {
-                stringBuilder.AppendLine("function EpClient_CreatePKCS7(Alvorio_plain) {");
-                stringBuilder.AppendLine("    CertList=document.getElementById(\"KD_EpCertList\") ;");
-                stringBuilder.AppendLine("    if (CertList.length==0) { ");
-                stringBuilder.AppendLine("        alert(\"请插入数字证书\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
-                stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret=TrustAutoNetActive.Sign();");
-                stringBuilder.AppendLine("    if (ret==0)");
-                stringBuilder.AppendLine("    {");
-                stringBuilder.AppendLine("        alert(\"获取签字失败!\");");
-                stringBuilder.AppendLine("        return false;");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    return TrustAutoNetActive.SignValue;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_CreatePKCS7(Alvorio_plain) {");
+                js.AppendLine("    CertList=document.getElementById(\"KD_EpCertList\") ;");
+                js.AppendLine("    if (CertList.length==0) { ");
+                js.AppendLine("        alert(\"请插入数字证书\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
+                js.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
+                js.AppendLine("    ret=TrustAutoNetActive.Sign();");
+                js.AppendLine("    if (ret==0)");
+                js.AppendLine("    {");
+                js.AppendLine("        alert(\"获取签字失败!\");");
+                js.AppendLine("        return false;");
+                js.AppendLine("    }");
+                js.AppendLine("    return TrustAutoNetActive.SignValue;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function EpClient_CreatePKCS7_5(Alvorio_plain) {");
-                stringBuilder.AppendLine("    CertList=document.getElementById(\"KD_EpCertList\") ;");
-                stringBuilder.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
-                stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
-                stringBuilder.AppendLine("    ret=TrustAutoNetActive.Sign();");
-                stringBuilder.AppendLine("    if (ret==0)");
-                stringBuilder.AppendLine("    {");
-                stringBuilder.AppendLine("        return \"{\\\"ret\\\":0}\";");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("    return TrustAutoNetActive.SignValue;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_CreatePKCS7_5(Alvorio_plain) {");
+                js.AppendLine("    CertList=document.getElementById(\"KD_EpCertList\") ;");
+                js.AppendLine("    Alvorio_plain=\"<InData>\"+Alvorio_plain+\"</InData>\";");
+                js.AppendLine("	TrustAutoNetActive.EncryData = Alvorio_plain ;");
+                js.AppendLine("    ret=TrustAutoNetActive.Sign();");
+                js.AppendLine("    if (ret==0)");
+                js.AppendLine("    {");
+                js.AppendLine("        return \"{\\\"ret\\\":0}\";");
+                js.AppendLine("    }");
+                js.AppendLine("    return TrustAutoNetActive.SignValue;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function EpClient_Verify(inData,pkcs1,longinfo,hashalg) {");
-                stringBuilder.AppendLine("  CertList=document.getElementById(\"KD_EpCertList\") ;");
-                stringBuilder.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
-                stringBuilder.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
-                stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = pkcs1;");
-                stringBuilder.AppendLine("    var ret = TrustAutoNetActive.Verify(longinfo);");
-                stringBuilder.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
-                stringBuilder.AppendLine("    return 0;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_Verify(inData,pkcs1,longinfo,hashalg) {");
+                js.AppendLine("  CertList=document.getElementById(\"KD_EpCertList\") ;");
+                js.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
+                js.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
+                js.AppendLine("	TrustAutoNetActive.EncryData = pkcs1;");
+                js.AppendLine("    var ret = TrustAutoNetActive.Verify(longinfo);");
+                js.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
+                js.AppendLine("    return 0;");
+                js.AppendLine("}");
                 // EpClient_certsn returns the signer certificate number that the control exposes
                 // after a successful Verify.
-                stringBuilder.AppendLine("function EpClient_certsn() {");
-                stringBuilder.AppendLine("    ret = TrustAutoNetActive.TBCertSignSN;");
-                stringBuilder.AppendLine("    return ret;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_certsn() {");
+                js.AppendLine("    ret = TrustAutoNetActive.TBCertSignSN;");
+                js.AppendLine("    return ret;");
+                js.AppendLine("}");
 
                 //摘要签名验签
-                stringBuilder.AppendLine("function EpClient_Verify_abs(inData,pkcs1,longinfo,hashalg) {");
-                stringBuilder.AppendLine("  CertList=document.getElementById(\"KD_EpCertList\") ;");
-                stringBuilder.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
-                stringBuilder.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
-                stringBuilder.AppendLine("	TrustAutoNetActive.EncryData = pkcs1;");
-                stringBuilder.AppendLine("    var ret = TrustAutoNetActive.Verify(longinfo);");
-                stringBuilder.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
-                stringBuilder.AppendLine("    return 0;");
-                stringBuilder.AppendLine("}");
+                js.AppendLine("function EpClient_Verify_abs(inData,pkcs1,longinfo,hashalg) {");
+                js.AppendLine("  CertList=document.getElementById(\"KD_EpCertList\") ;");
+                js.AppendLine("    pkcs1=\"<InData>\"+inData+\"</InData>\";");
+                js.AppendLine("    pkcs1 = encodeBase64URI(pkcs1);");
+                js.AppendLine("	TrustAutoNetActive.EncryData = pkcs1;");
+                js.AppendLine("    var ret = TrustAutoNetActive.Verify(longinfo);");
+                js.AppendLine("    if (ret == 1) { ret=EpClient_certsn(); return ret;  }");
+                js.AppendLine("    return 0;");
+                js.AppendLine("}");
 
-                stringBuilder.AppendLine("function GetCertDN() { ");
-                stringBuilder.AppendLine("    var Temp = '';");
-                stringBuilder.AppendLine("    var count=0; ");
-                stringBuilder.AppendLine("    if (Alvorio_CertList.length==0) { ");
-                stringBuilder.AppendLine("        alert(\"请插入数字证书\");");
-                stringBuilder.AppendLine("        return Temp; ");
-                stringBuilder.AppendLine("    }; ");
-                stringBuilder.AppendLine("    var EpClient_obj;");
-                stringBuilder.AppendLine("	TrustAutoNetActive.GetCertInfo('', '2.5.4.41');");
-                stringBuilder.AppendLine("    return TrustAutoNetActive.CertInfo ; ");
-                stringBuilder.AppendLine("} ");
+                js.AppendLine("function GetCertDN() { ");
+                js.AppendLine("    var Temp = '';");
+                js.AppendLine("    var count=0; ");
+                js.AppendLine("    if (Alvorio_CertList.length==0) { ");
+                js.AppendLine("        alert(\"请插入数字证书\");");
+                js.AppendLine("        return Temp; ");
+                js.AppendLine("    }; ");
+                js.AppendLine("    var EpClient_obj;");
+                js.AppendLine("	TrustAutoNetActive.GetCertInfo('', '2.5.4.41');");
+                js.AppendLine("    return TrustAutoNetActive.CertInfo ; ");
+                js.AppendLine("} ");
 
             }
 
-            return stringBuilder;
+            return js;
         }
 
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder js = new System.Text.StringBuilder();
 
             // The CLSID here must match the one in CertInit. The CODEBASE path and version tell
             // the browser where to fetch the control and which version to require.
-            stringBuilder.AppendLine("<OBJECT ID=\"TrustAutoNetActive\" WIDTH=\"0\" HEIGHT=\"0\" CODEBASE=\"/upload/cdtotp_temp/DLL/AxZJCASPW.CAB#version=3,0,1,4\" CLASSID=\"CLSID:A38AB03C-3362-42A5-A4B7-45BC145085E9\"></OBJECT>");
+            js.AppendLine("<OBJECT ID=\"TrustAutoNetActive\" WIDTH=\"0\" HEIGHT=\"0\" CODEBASE=\"/upload/cdtotp_temp/DLL/AxZJCASPW.CAB#version=3,0,1,4\" CLASSID=\"CLSID:A38AB03C-3362-42A5-A4B7-45BC145085E9\"></OBJECT>");
 
-            return stringBuilder;
+            return js;
         }
 
         public override System.Text.StringBuilder EpClientJS4JS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+            System.Text.StringBuilder js = new System.Text.StringBuilder();
 
 
-            return stringBuilder;
+            return js;
         }
 
         public override string EpClientAxdName()
@@ -582,11 +582,11 @@ namespace CaClient
 
         public override System.Collections.Generic.Dictionary<string, string> T_SignInfo()
         {
-            System.Collections.Generic.Dictionary<string, string> dictionary = new System.Collections.Generic.Dictionary<string, string>();
-            dictionary.Add("zszh", "2.5.4.3");
-            dictionary.Add("firm", "2.5.4.41");
-            dictionary.Add("validtime", "2.5.4.15");
-            return dictionary;
+            System.Collections.Generic.Dictionary<string, string> signInfo = new System.Collections.Generic.Dictionary<string, string>();
+            signInfo.Add("zszh", "2.5.4.3");
+            signInfo.Add("firm", "2.5.4.41");
+            signInfo.Add("validtime", "2.5.4.15");
+            return signInfo;
         }
     }
 }

@@ -40,55 +40,55 @@ namespace CaClient.Adapters
 		/// </summary>
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			if (UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(158920));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(159356));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(159738));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(160144));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(160502));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(160936));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(161198));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(161800));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(162046));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(162328));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(162722));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(163084));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(163460));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(163876));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
+				js.AppendLine(StringTable.StringTable.GetString2(158920));
+				js.AppendLine(StringTable.StringTable.GetString2(159356));
+				js.AppendLine(StringTable.StringTable.GetString2(159738));
+				js.AppendLine(StringTable.StringTable.GetString2(160144));
+				js.AppendLine(StringTable.StringTable.GetString2(160502));
+				js.AppendLine(StringTable.StringTable.GetString2(160936));
+				js.AppendLine(StringTable.StringTable.GetString2(161198));
+				js.AppendLine(StringTable.StringTable.GetString2(161800));
+				js.AppendLine(StringTable.StringTable.GetString2(162046));
+				js.AppendLine(StringTable.StringTable.GetString2(162328));
+				js.AppendLine(StringTable.StringTable.GetString2(162722));
+				js.AppendLine(StringTable.StringTable.GetString2(163084));
+				js.AppendLine(StringTable.StringTable.GetString2(163460));
+				js.AppendLine(StringTable.StringTable.GetString2(163876));
+				js.AppendLine(StringTable.StringTable.GetString2(118890));
+				js.AppendLine(StringTable.StringTable.GetString2(102530));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(158920));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(164194));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(164656));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(165142));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(165594));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(166126));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(166486));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(167168));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(167496));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(167862));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(162722));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(163084));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(168408));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(163876));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
+				js.AppendLine(StringTable.StringTable.GetString2(158920));
+				js.AppendLine(StringTable.StringTable.GetString2(164194));
+				js.AppendLine(StringTable.StringTable.GetString2(164656));
+				js.AppendLine(StringTable.StringTable.GetString2(165142));
+				js.AppendLine(StringTable.StringTable.GetString2(165594));
+				js.AppendLine(StringTable.StringTable.GetString2(166126));
+				js.AppendLine(StringTable.StringTable.GetString2(166486));
+				js.AppendLine(StringTable.StringTable.GetString2(167168));
+				js.AppendLine(StringTable.StringTable.GetString2(167496));
+				js.AppendLine(StringTable.StringTable.GetString2(167862));
+				js.AppendLine(StringTable.StringTable.GetString2(162722));
+				js.AppendLine(StringTable.StringTable.GetString2(163084));
+				js.AppendLine(StringTable.StringTable.GetString2(168408));
+				js.AppendLine(StringTable.StringTable.GetString2(163876));
+				js.AppendLine(StringTable.StringTable.GetString2(118890));
+				js.AppendLine(StringTable.StringTable.GetString2(102530));
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(168826));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			js.AppendLine(StringTable.StringTable.GetString2(168826));
+			js.AppendLine(StringTable.StringTable.GetString2(104264));
+			js.AppendLine(StringTable.StringTable.GetString2(104472));
+			return js;
 		}
 
 		/// <summary>

@@ -70,12 +70,12 @@ namespace Alvorio.ZTB.WebControls
                     for (int i = 0; (i < docTypeNames.Length); i = (i + 1))
                     {
                         string typeName = (StringTable.StringTable.GetString2(4461056) + docTypeNames[i]);
-                        Type type = GetType().Assembly.GetType((StringTable.StringTable.GetString2(12056) + typeName));
-                        if ((!(type == null)))
+                        Type viewerType = GetType().Assembly.GetType((StringTable.StringTable.GetString2(12056) + typeName));
+                        if ((!(viewerType == null)))
                         {
                             // The nested viewer must have a public parameterless constructor and
                             // implement IDoc, or the call on doc below fails.
-                            IDoc doc = (Activator.CreateInstance(type) as IDoc);
+                            IDoc doc = (Activator.CreateInstance(viewerType) as IDoc);
                             Dictionary<string, string> h5Params = new Dictionary<string, string>();
                             // H5Param on the shared parent is overwritten before each nested
                             // InitScript, so every nested viewer sees only this value; it stays
@@ -200,7 +200,7 @@ namespace Alvorio.ZTB.WebControls
             {
                 StringBuilder script = new StringBuilder();
                 // The prefix uses objectId, so InitScript must run first to set it.
-                string text = StringTable.StringTable.GetString2(4393422) + objectId + StringTable.StringTable.GetString2(4393134) + StringTable.StringTable.GetString2(4394160);
+                string callPrefix = StringTable.StringTable.GetString2(4393422) + objectId + StringTable.StringTable.GetString2(4393134) + StringTable.StringTable.GetString2(4394160);
                 // Each pair holds the text before and after the shared call prefix for one script
                 // function; the function order follows the array order.
                 int[][] functions =
@@ -240,7 +240,7 @@ namespace Alvorio.ZTB.WebControls
                 // separate function names.
                 foreach (int[] function in functions)
                 {
-                    script.AppendLine(parent.ID + StringTable.StringTable.GetString2(function[0]) + text + StringTable.StringTable.GetString2(function[1]));
+                    script.AppendLine(parent.ID + StringTable.StringTable.GetString2(function[0]) + callPrefix + StringTable.StringTable.GetString2(function[1]));
                 }
                 // The closing line also uses the control ID and is always written last.
                 script.AppendLine(parent.ID + StringTable.StringTable.GetString2(3515220));
@@ -272,12 +272,12 @@ namespace Alvorio.ZTB.WebControls
                         certificateCollectionX.DEBUG = 0;
                         // Load returns how many certificates passed the key-usage filter; zero
                         // means none and yields an empty string rather than an error.
-                        int num = certificateCollectionX.Load();
-                        if ((num == 0))
+                        int certCount = certificateCollectionX.Load();
+                        if ((certCount == 0))
                         {
                             return "";
                         }
-                        if ((num == 1))
+                        if ((certCount == 1))
                         {
                             certificateX = certificateCollectionX.GetAt(0);
                         }

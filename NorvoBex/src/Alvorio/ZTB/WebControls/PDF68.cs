@@ -226,7 +226,7 @@ namespace Alvorio.ZTB.WebControls
                 // Any read error returns false instead of throwing.
                 if (deviceNum() == 1)
                 {
-                    bool flag = false;
+                    bool sealFound = false;
                     StreamReader sr = null;
                     try
                     {
@@ -238,12 +238,12 @@ namespace Alvorio.ZTB.WebControls
                             // the marker at the start of a line.
                             if (line.Contains("X509Certificate"))
                             {
-                                flag = true;
+                                sealFound = true;
                                 break;
                             }
                         }
 
-                        return flag;
+                        return sealFound;
                     }
                     catch
                     {
@@ -260,7 +260,7 @@ namespace Alvorio.ZTB.WebControls
                 }
                 else
                 {
-                    bool flag = false;
+                    bool sealFound = false;
                     StreamReader sr = null;
                     try
                     {
@@ -270,12 +270,12 @@ namespace Alvorio.ZTB.WebControls
                         {
                             if (line.StartsWith("<sig-dict-types>"))
                             {
-                                flag = true;
+                                sealFound = true;
                                 break;
                             }
                         }
 
-                        return flag;
+                        return sealFound;
                     }
                     catch
                     {

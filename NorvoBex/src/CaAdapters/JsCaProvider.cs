@@ -29,7 +29,7 @@ namespace CaAdapters
         //浙江互信
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             string appid = GetIssuer();
             // The id is encoded as GB2312 bytes before Base64, so the embedded value depends on
             // that code page. A pure ASCII id gives the same bytes in either encoding.
@@ -38,35 +38,35 @@ namespace CaAdapters
             // The markup lines are appended in a fixed order, and the page script is assembled
             // from them in sequence. The encoded app id is spliced between string-table fragments
             // on two lines.
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224254));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224574) + ConvertStr + StringTable.StringTable.GetString2(1225166));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1225616) + ConvertStr + StringTable.StringTable.GetString2(1226208));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1226658));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227002));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227348));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1227882));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228214));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228548));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1228924));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1229286));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1341398));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230198));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1230612));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1231034));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1341704));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-            return stringBuilder;
+            js.AppendLine(StringTable.StringTable.GetString2(1224254));
+            js.AppendLine(StringTable.StringTable.GetString2(846156));
+            js.AppendLine(StringTable.StringTable.GetString2(1224574) + ConvertStr + StringTable.StringTable.GetString2(1225166));
+            js.AppendLine(StringTable.StringTable.GetString2(1225616) + ConvertStr + StringTable.StringTable.GetString2(1226208));
+            js.AppendLine(StringTable.StringTable.GetString2(1226658));
+            js.AppendLine(StringTable.StringTable.GetString2(1227002));
+            js.AppendLine(StringTable.StringTable.GetString2(1227348));
+            js.AppendLine(StringTable.StringTable.GetString2(1227882));
+            js.AppendLine(StringTable.StringTable.GetString2(1228214));
+            js.AppendLine(StringTable.StringTable.GetString2(1228548));
+            js.AppendLine(StringTable.StringTable.GetString2(1228924));
+            js.AppendLine(StringTable.StringTable.GetString2(1229286));
+            js.AppendLine(StringTable.StringTable.GetString2(1341398));
+            js.AppendLine(StringTable.StringTable.GetString2(1230198));
+            js.AppendLine(StringTable.StringTable.GetString2(1230612));
+            js.AppendLine(StringTable.StringTable.GetString2(1231034));
+            js.AppendLine(StringTable.StringTable.GetString2(1341704));
+            js.AppendLine(StringTable.StringTable.GetString2(1035426));
+            js.AppendLine(StringTable.StringTable.GetString2(1233652));
+            return js;
         }
         //浙江互信
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder js = new StringBuilder();
             // Object markup for the signing controls, kept separate from the script block.
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235036));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-            return stringBuilder;
+            js.AppendLine(StringTable.StringTable.GetString2(1235036));
+            js.AppendLine(StringTable.StringTable.GetString2(1038612));
+            return js;
         }
         public override StringBuilder EpClientJS4JS()
         {

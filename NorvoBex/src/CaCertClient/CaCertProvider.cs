@@ -500,8 +500,8 @@ namespace CaCertClient
             StringBuilder js = new StringBuilder();
             // HttpContext.Current is read without a null check, so this method only works during
             // an ASP.NET request.
-            string text = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.tBpGVyvFAV(20860);
-            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20866) + text + ResourceStrings.StringTable.tBpGVyvFAV(20942));
+            string basePath = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.tBpGVyvFAV(20860);
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(20866) + basePath + ResourceStrings.StringTable.tBpGVyvFAV(20942));
             return js;
         }
 

@@ -56,58 +56,58 @@ namespace CaClient5
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder js = new StringBuilder();
 			// Both branches emit the same first three and last five script lines and differ only
 			// in the middle block, so a shared change must be made in both.
 			if (UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2237810));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2237882));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2238460));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2238952));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2239374));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2239666));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(240914));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2239970));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2240296));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2240990));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127008));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128280));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2241296));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(924614));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361438));
+				js.AppendLine(StringTable.StringTable.GetString2(2237810));
+				js.AppendLine(StringTable.StringTable.GetString2(2237882));
+				js.AppendLine(StringTable.StringTable.GetString2(199042));
+				js.AppendLine(StringTable.StringTable.GetString2(2238460));
+				js.AppendLine(StringTable.StringTable.GetString2(2238952));
+				js.AppendLine(StringTable.StringTable.GetString2(2239374));
+				js.AppendLine(StringTable.StringTable.GetString2(2239666));
+				js.AppendLine(StringTable.StringTable.GetString2(240914));
+				js.AppendLine(StringTable.StringTable.GetString2(172144));
+				js.AppendLine(StringTable.StringTable.GetString2(2239970));
+				js.AppendLine(StringTable.StringTable.GetString2(2240296));
+				js.AppendLine(StringTable.StringTable.GetString2(2240990));
+				js.AppendLine(StringTable.StringTable.GetString2(1127008));
+				js.AppendLine(StringTable.StringTable.GetString2(1128280));
+				js.AppendLine(StringTable.StringTable.GetString2(2241296));
+				js.AppendLine(StringTable.StringTable.GetString2(924614));
+				js.AppendLine(StringTable.StringTable.GetString2(1361438));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2237810));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2237882));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2241730));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2242294));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2242790));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2243172));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(245638));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2243568));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2243974));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2244754));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127008));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128280));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(2241296));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(924614));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361438));
+				js.AppendLine(StringTable.StringTable.GetString2(2237810));
+				js.AppendLine(StringTable.StringTable.GetString2(2237882));
+				js.AppendLine(StringTable.StringTable.GetString2(199042));
+				js.AppendLine(StringTable.StringTable.GetString2(2241730));
+				js.AppendLine(StringTable.StringTable.GetString2(2242294));
+				js.AppendLine(StringTable.StringTable.GetString2(2242790));
+				js.AppendLine(StringTable.StringTable.GetString2(2243172));
+				js.AppendLine(StringTable.StringTable.GetString2(245638));
+				js.AppendLine(StringTable.StringTable.GetString2(98328));
+				js.AppendLine(StringTable.StringTable.GetString2(2243568));
+				js.AppendLine(StringTable.StringTable.GetString2(2243974));
+				js.AppendLine(StringTable.StringTable.GetString2(2244754));
+				js.AppendLine(StringTable.StringTable.GetString2(1127008));
+				js.AppendLine(StringTable.StringTable.GetString2(1128280));
+				js.AppendLine(StringTable.StringTable.GetString2(2241296));
+				js.AppendLine(StringTable.StringTable.GetString2(924614));
+				js.AppendLine(StringTable.StringTable.GetString2(1361438));
 			}
-			return stringBuilder;
+			return js;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(247480));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361718));
-			return stringBuilder;
+			StringBuilder js = new StringBuilder();
+			js.AppendLine(StringTable.StringTable.GetString2(247480));
+			js.AppendLine(StringTable.StringTable.GetString2(1361718));
+			return js;
 		}
 
 		/// <summary>

@@ -54,22 +54,22 @@ namespace CaAuthentication {
             catch (Exception) {
                 throw new AlvorioCAException(0, "加载ChenSignatureLib.dll失败", null);
             }
-            Type type = assembly.GetType("ChenSignatureLib.ChenSignature");
-            if (null == type) {
+            Type signatureLibType = assembly.GetType("ChenSignatureLib.ChenSignature");
+            if (null == signatureLibType) {
                 throw new AlvorioCAException(0, "反射ChenSignatureLib方法失败。",
                         null);
             }
-            return type;
+            return signatureLibType;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string DataVerifyOnServer(string sUserCert, string srcData, string szSignValue) {
             try {
-                Type type = GetSignatureLibType();
-                object obj1 = Activator.CreateInstance(type);
+                Type signatureLibType = GetSignatureLibType();
+                object signatureLib = Activator.CreateInstance(signatureLibType);
 
                 MethodInfo methodInfo = null;
 
-                methodInfo = type.GetMethod("CALib_Init");
+                methodInfo = signatureLibType.GetMethod("CALib_Init");
                 if (null == methodInfo) {
                     throw new AlvorioCAException(0, "反射ChenSignatureLib方法失败。",
                             null);
@@ -82,25 +82,25 @@ namespace CaAuthentication {
                 pars[1] = Convert.ToInt32(caConfig[1]);
                 pars[2] = "32323258";
                 pars[3] = 30;
-                if (Convert.ToInt32(methodInfo.Invoke(obj1, pars)) == 0) {
-                    methodInfo = type.GetMethod("CALib_AddContainer");
+                if (Convert.ToInt32(methodInfo.Invoke(signatureLib, pars)) == 0) {
+                    methodInfo = signatureLibType.GetMethod("CALib_AddContainer");
                     if (null == methodInfo) {
                         throw new AlvorioCAException(0, "反射ChenSignatureLib方法失败。",
                                 null);
                     }
                     object[] pars2 = new object[1];
                     pars2[0] = "18";
-                    methodInfo.Invoke(obj1, pars2);
+                    methodInfo.Invoke(signatureLib, pars2);
                 }
 
-                methodInfo = type.GetMethod("CALib_P10VerifyP7");
+                methodInfo = signatureLibType.GetMethod("CALib_P10VerifyP7");
 
                 object[] par = new object[1] { szSignValue, };
                 if (null == methodInfo) {
                     throw new AlvorioCAException(0, "反射ChenSignatureLib方法失败。",
                             null);
                 }
-                object result = methodInfo.Invoke(obj1, par);
+                object result = methodInfo.Invoke(signatureLib, par);
 
                 if (result != null && Convert.ToInt32(result) == 0) {
                     return "0";//有效

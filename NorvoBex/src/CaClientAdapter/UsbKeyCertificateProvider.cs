@@ -56,15 +56,15 @@ namespace CaClientAdapter
                 // original exception and its message are not carried forward.
                 throw new AlvorioCAException(0, StringTable.StringTable.GetString2(254098), null);
             }
-            Type type = ass.GetType(StringTable.StringTable.GetString2(254212));
+            Type verifierType = ass.GetType(StringTable.StringTable.GetString2(254212));
             // A null from GetType means the assembly loaded but lacks the named type; this is
             // reported separately from a failed load.
-            if (type == null)
+            if (verifierType == null)
             {
                 throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195378), null);
             }
 
-            return type;
+            return verifierType;
         }
 
         /// <summary>
@@ -97,21 +97,21 @@ namespace CaClientAdapter
                 // both end up as a failure result.
                 string[] strarr = strconfig.Split(':');
 
-                Type type = getCallerType();
+                Type verifierType = getCallerType();
 
-                MethodInfo m = type.GetMethod(StringTable.StringTable.GetString2(254356));
+                MethodInfo m = verifierType.GetMethod(StringTable.StringTable.GetString2(254356));
                 if( m == null )
                 {
                     throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195464), null);
                 }
                 // One instance serves both reflected calls, so the object returned by the first
                 // call is handed to the verify call on that same instance.
-                object objDll = Activator.CreateInstance(type);
+                object objDll = Activator.CreateInstance(verifierType);
                 object[] prmobj = { System.Convert.ToString(strarr[0]), System.Convert.ToInt32(strarr[1]) };
 
                 object obj = m.Invoke(objDll, prmobj);
 
-                MethodInfo mi = type.GetMethod(StringTable.StringTable.GetString2(74376));
+                MethodInfo mi = verifierType.GetMethod(StringTable.StringTable.GetString2(74376));
                 if (mi == null)
                 {
                     throw new AlvorioCAException(0, StringTable.StringTable.GetString2(195464), null);

@@ -106,10 +106,10 @@ namespace Brivetor.NetSign.Agent
 			System.IO.MemoryStream ms = new System.IO.MemoryStream();
 
 			if (msg.GetProcessor() != null) {
-				string str = msg.GetProcessor();
+				string processor = msg.GetProcessor();
 				// Encoding.Default is the machine's ANSI code page, so non-ASCII text only
 				// round-trips if the server decodes with the same code page.
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(processor);
 				ms.WriteByte(TAG_PROCESSOR);
 				ms.WriteByte(CLS_PROCESSOR);
 				int len = strBytes.Length;
@@ -119,8 +119,8 @@ namespace Brivetor.NetSign.Agent
 				ms.Write(strBytes, 0, len);
 			}
 			if (msg.GetType() != null) {
-				string str = msg.GetType();
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				string messageType = msg.GetType();
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(messageType);
 				ms.WriteByte(TAG_TYPE);
 				ms.WriteByte(CLS_TYPE);
 				int len = strBytes.Length;
@@ -182,8 +182,8 @@ namespace Brivetor.NetSign.Agent
 			}
 
 			if (msg.GetEncCertDN() != null) {
-				string str = msg.GetEncCertDN();
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				string encCertDN = msg.GetEncCertDN();
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(encCertDN);
 				ms.WriteByte(TAG_ENC_CERT_DN);
 				ms.WriteByte(CLS_ENC_CERT_DN);
 				int len = strBytes.Length;
@@ -192,8 +192,8 @@ namespace Brivetor.NetSign.Agent
 			}
 
 			if (msg.GetSignCertDN() != null) {
-				string str = msg.GetSignCertDN();
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				string signCertDN = msg.GetSignCertDN();
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(signCertDN);
 				ms.WriteByte(TAG_SIGN_CERT_DN);
 				ms.WriteByte(CLS_SIGN_CERT_DN);
 				int len = strBytes.Length;
@@ -202,8 +202,8 @@ namespace Brivetor.NetSign.Agent
 			}
 
 			if (msg.GetDigestAlg() != null) {
-				string str = msg.GetDigestAlg();
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				string digestAlg = msg.GetDigestAlg();
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(digestAlg);
 				ms.WriteByte(TAG_DIGEST_ALG);
 				ms.WriteByte(CLS_DIGEST_ALG);
 				int len = strBytes.Length;
@@ -212,8 +212,8 @@ namespace Brivetor.NetSign.Agent
 			}
 
 			if (msg.GetSymmetricalAlg() != null) {
-				string str = msg.GetSymmetricalAlg();
-				byte[] strBytes = System.Text.Encoding.Default.GetBytes(str);
+				string symmetricalAlg = msg.GetSymmetricalAlg();
+				byte[] strBytes = System.Text.Encoding.Default.GetBytes(symmetricalAlg);
 				ms.WriteByte(TAG_SYMMETRICAL_ALG);
 				ms.WriteByte(CLS_SYMMETRICAL_ALG);
 				int len = strBytes.Length;

@@ -44,52 +44,52 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string InitScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                StringBuilder script = new StringBuilder();
+                script.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 // Sign permission selects between two table strings here and again below. Each
                 // branch appends exactly one fragment, so the output always contains one of each
                 // pair.
                 if (parent.CanSignFile)
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3984906));
+                    script.Append(StringTable.StringTable.GetString2(3984906));
                 }
                 else
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3984946));
+                    script.Append(StringTable.StringTable.GetString2(3984946));
                 }
                 if (parent.CanSignFile)
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3515972));
+                    script.Append(StringTable.StringTable.GetString2(3515972));
                 }
                 else
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516012));
+                    script.Append(StringTable.StringTable.GetString2(3516012));
                 }
                 // The test is negated here, unlike the sign checks, so the first branch is the
                 // denied case.
                 if (!parent.CanRemarkFile)
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516052));
+                    script.Append(StringTable.StringTable.GetString2(3516052));
                 }
                 else
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516114));
+                    script.Append(StringTable.StringTable.GetString2(3516114));
                 }
                 // A missing or empty setting skips the three dependent fragments entirely. A
                 // non-empty value is placed between the first pair of table strings.
                 this.configuredValue = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1590006)];
                 if (!string.IsNullOrEmpty(this.configuredValue))
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516174) + this.configuredValue + StringTable.StringTable.GetString2(3386400));
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516216));
-                    stringBuilder.Append(StringTable.StringTable.GetString2(3516268));
+                    script.Append(StringTable.StringTable.GetString2(3516174) + this.configuredValue + StringTable.StringTable.GetString2(3386400));
+                    script.Append(StringTable.StringTable.GetString2(3516216));
+                    script.Append(StringTable.StringTable.GetString2(3516268));
                 }
                 // This fragment is always appended last, after the optional configuration lines.
-                stringBuilder.Append(StringTable.StringTable.GetString2(3816140));
+                script.Append(StringTable.StringTable.GetString2(3816140));
                 // The same two replacements as in PDF32, applied in the same order to the finished
                 // script.
-                return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+                return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
             }
         }
     }

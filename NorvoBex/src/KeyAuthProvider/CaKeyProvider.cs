@@ -542,7 +542,7 @@ namespace KeyAuthProvider
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/covert/randomIndex" + DateTime.Now.Millisecond.ToString() + ".jsp";
+			string randomIndexUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/covert/randomIndex" + DateTime.Now.Millisecond.ToString() + ".jsp";
 			stringBuilder.AppendLine("function GetSign()	{");
 			stringBuilder.AppendLine("var retStr = '';");
 			stringBuilder.AppendLine("try{");

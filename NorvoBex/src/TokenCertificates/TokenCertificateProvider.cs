@@ -336,7 +336,7 @@ namespace TokenCertificates
 		{
 			try
 			{
-				object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object signCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
@@ -347,7 +347,7 @@ namespace TokenCertificates
 				});
 				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428364), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 				{
-					StringTable.StringTable.GetString2(427672),4,obj,obj2
+					StringTable.StringTable.GetString2(427672),4,signCert,obj2
 
 				}).ToString();
 			}
@@ -733,8 +733,8 @@ namespace TokenCertificates
 		{
 			try
 			{
-				string text = string.Format(StringTable.StringTable.GetString2(84732));
-				ShowLog(text);
+				string message = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(message);
 				string tempFilePath = new StringBuilder().Append(strOutFilePath).Append(StringTable.StringTable.GetString2(84834)).ToString();
 				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
 				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
@@ -744,18 +744,18 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
 				ShowLog(StringTable.StringTable.GetString2(774724));
-				text = this.GetDeviceId();
-				if (text == "")
+				message = this.GetDeviceId();
+				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
 					fileStream.Close();
 					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), message);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
-				text = string.Format(StringTable.StringTable.GetString2(85200));
-				ShowLog(text);
+				message = string.Format(StringTable.StringTable.GetString2(85200));
+				ShowLog(message);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
 				byte[] readBuffer = new byte[777];
 				byte[] base64Buffer = new byte[1200];
@@ -779,8 +779,8 @@ namespace TokenCertificates
 				sourceStream.Close();
 				tempFile.Close();
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
-				text = string.Format(StringTable.StringTable.GetString2(85492));
-				ShowLog(text);
+				message = string.Format(StringTable.StringTable.GetString2(85492));
+				ShowLog(message);
 				string fileSignature = SignFileWithSha1(strInFilePath, usSignDevType);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
 				string certCt = ComFunction.GetCertContent(pucSK);
@@ -796,15 +796,15 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
 				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
-				text = this.GetCurrentMachineKey();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text);
-				text = createTime + text;
-				text = ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text);
+				message = this.GetCurrentMachineKey();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), message);
+				message = createTime + message;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), message);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bbName);
-				text = createTime + bbName;
-				text = ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text);
+				message = createTime + bbName;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), message);
 				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(tempFilePath);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
@@ -823,9 +823,9 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), strsgbbbuildidName);
-				text = createTime + tbbName + strsgbbbuildidName;
-				text = ComFunction.HashString(text);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text);
+				message = createTime + tbbName + strsgbbbuildidName;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), message);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
 				fileStream.Flush();
 				fileStream.Close();
@@ -901,10 +901,10 @@ namespace TokenCertificates
 					ShowLog(StringTable.StringTable.GetString2(89994));
 					return StringTable.StringTable.GetString2(69826);
 				}
-				string text3 = string.Format(StringTable.StringTable.GetString2(84732));
-				ShowLog(text3);
-				text3 = string.Format(StringTable.StringTable.GetString2(84732));
-				ShowLog(text3);
+				string message = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(message);
+				message = string.Format(StringTable.StringTable.GetString2(84732));
+				ShowLog(message);
 				if (File.Exists(strOutFilePath))
 				{
 					ShowLog(StringTable.StringTable.GetString2(84760));
@@ -929,18 +929,18 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
 				ShowLog(StringTable.StringTable.GetString2(774724));
-				text3 = this.GetDeviceId();
-				if (text3 == "")
+				message = this.GetDeviceId();
+				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
 					fileStream.Close();
 					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), text3);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), message);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
-				text3 = string.Format(StringTable.StringTable.GetString2(85200));
-				ShowLog(text3);
+				message = string.Format(StringTable.StringTable.GetString2(85200));
+				ShowLog(message);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
 				IntPtr hCertCtx = IntPtr.Zero;
 				ShowLog(StringTable.StringTable.GetString2(85284));
@@ -1003,8 +1003,8 @@ namespace TokenCertificates
 					TbFileBuilder.CryptReleaseContext(hCertCtx, 0U);
 				}
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
-				text3 = string.Format(StringTable.StringTable.GetString2(85492));
-				ShowLog(text3);
+				message = string.Format(StringTable.StringTable.GetString2(85492));
+				ShowLog(message);
 				string fileSignature = SignFileWithSha1(strInFilePath, usSignAlg);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(fileSignature));
@@ -1022,15 +1022,15 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
 				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
-				text3 = this.GetCurrentMachineKey();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), text3);
-				text3 = createTime + text3;
-				text3 = ComFunction.HashString(text3);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), text3);
+				message = this.GetCurrentMachineKey();
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), message);
+				message = createTime + message;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), message);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), fgbbName);
-				text3 = createTime + fgbbName;
-				text3 = ComFunction.HashString(text3);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), text3);
+				message = createTime + fgbbName;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), message);
 				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(tempFilePath);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
@@ -1049,15 +1049,15 @@ namespace TokenCertificates
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
 				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bbName);
-				text3 = createTime + tbbName + bbName;
-				text3 = ComFunction.HashString(text3);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), text3);
+				message = createTime + tbbName + bbName;
+				message = ComFunction.HashString(message);
+				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), message);
 				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
 				fileStream.Flush();
 				fileStream.Close();
 				ShowLog(StringTable.StringTable.GetString2(86458));
-				text3 = string.Format(StringTable.StringTable.GetString2(86538));
-				ShowLog(text3);
+				message = string.Format(StringTable.StringTable.GetString2(86538));
+				ShowLog(message);
 				try
 				{
 					string certContentFilePath = Application.StartupPath + StringTable.StringTable.GetString2(83610);
@@ -1114,8 +1114,8 @@ namespace TokenCertificates
 					{
 						File.Delete(decryptedFilePath);
 						ShowLog(StringTable.StringTable.GetString2(86952));
-						text3 = string.Format(StringTable.StringTable.GetString2(86964));
-						ShowLog(text3);
+						message = string.Format(StringTable.StringTable.GetString2(86964));
+						ShowLog(message);
 						return StringTable.StringTable.GetString2(11324);
 					}
 				}

@@ -139,11 +139,11 @@ namespace CertificateSigning8
 			string result = "";
 			// Each matching property type overwrites result, so only the last one counts; with no
 			// match the method returns an empty string.
-			foreach (System.Type type2 in assembly.GetTypes())
+			foreach (System.Type assemblyType in assembly.GetTypes())
 			{
-				if (type2.GetInterface("AspitriaComLib.IAspitriaCerProp") != null)
+				if (assemblyType.GetInterface("AspitriaComLib.IAspitriaCerProp") != null)
 				{
-					object cerProp = Activator.CreateInstance(type2);
+					object cerProp = Activator.CreateInstance(assemblyType);
 					object value = cerProp.GetType().InvokeMember("AspitriaCerOp", System.Reflection.BindingFlags.GetProperty, null, cerProp, null);
 					value.GetType().InvokeMember("GetCertificate2", System.Reflection.BindingFlags.InvokeMethod, null, value, new object[]
 					{

@@ -603,20 +603,20 @@ namespace CertificateSigning9
         }
         public static string ReadRegistryValue(RegistryKey regkey, string subkey, string key)
         {
-            string text = "";
+            string valueText = "";
             RegistryKey registryKey = regkey.OpenSubKey(subkey, true);
             if (registryKey != null)
             {
                 try
                 {
                     object value = registryKey.GetValue(key);
-                    text = value.ToString();
+                    valueText = value.ToString();
                 }
                 catch (Exception)
                 {
                 }
             }
-            return text;
+            return valueText;
         }
         public override int CheckUserPin(string Pin)
         {

@@ -18,7 +18,7 @@ namespace ClientScripts2
             System.Text.StringBuilder s = new System.Text.StringBuilder();
             // A missing key gives a null prefix, and string concatenation turns that into nothing,
             // so the control identifier is built without a prefix instead of throwing.
-            string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2345988)];
+            string controlPrefix = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2345988)];
             s.AppendLine(StringTable.StringTable.GetString2(199042));
             s.AppendLine(StringTable.StringTable.GetString2(271666));
             s.AppendLine(StringTable.StringTable.GetString2(278404));
@@ -26,9 +26,9 @@ namespace ClientScripts2
             s.AppendLine(StringTable.StringTable.GetString2(273186));
             // The prefix is spliced in twice on this line and again on the later line, so both
             // references to the control name must keep the same prefix.
-            s.AppendLine(StringTable.StringTable.GetString2(1452288) + text + StringTable.StringTable.GetString2(1601176) + text + StringTable.StringTable.GetString2(1601334));
+            s.AppendLine(StringTable.StringTable.GetString2(1452288) + controlPrefix + StringTable.StringTable.GetString2(1601176) + controlPrefix + StringTable.StringTable.GetString2(1601334));
             s.AppendLine(StringTable.StringTable.GetString2(273630));
-            s.AppendLine(StringTable.StringTable.GetString2(1370616) + text + StringTable.StringTable.GetString2(1601176) + text + StringTable.StringTable.GetString2(1601682));
+            s.AppendLine(StringTable.StringTable.GetString2(1370616) + controlPrefix + StringTable.StringTable.GetString2(1601176) + controlPrefix + StringTable.StringTable.GetString2(1601682));
             s.AppendLine(StringTable.StringTable.GetString2(274422));
             s.AppendLine(StringTable.StringTable.GetString2(268398));
             s.AppendLine(StringTable.StringTable.GetString2(274794));

@@ -213,8 +213,8 @@ namespace CryptoKitLysCa
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550466), skfMainKey);
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550506), eSignature);
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550530), eSealtype);
-                byte[] bytes = webClient.UploadValues(appUrl, StringTable.StringTable.GetString2(82436), nameValueCollection);
-                if (Encoding.Default.GetString(bytes).Contains(StringTable.StringTable.GetString2(132)))
+                byte[] responseBytes = webClient.UploadValues(appUrl, StringTable.StringTable.GetString2(82436), nameValueCollection);
+                if (Encoding.Default.GetString(responseBytes).Contains(StringTable.StringTable.GetString2(132)))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }
@@ -224,8 +224,8 @@ namespace CryptoKitLysCa
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550396), StringTable.StringTable.GetString2(2550430));
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550556), skfMainKey);
                 nameValueCollection.Add(StringTable.StringTable.GetString2(2550506), eSignature);
-                byte[] bytes2 = webClient.UploadValues(appUrlBak, StringTable.StringTable.GetString2(82436), nameValueCollection);
-                if (Encoding.Default.GetString(bytes2).Contains(StringTable.StringTable.GetString2(132)))
+                byte[] backupResponseBytes = webClient.UploadValues(appUrlBak, StringTable.StringTable.GetString2(82436), nameValueCollection);
+                if (Encoding.Default.GetString(backupResponseBytes).Contains(StringTable.StringTable.GetString2(132)))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

@@ -501,17 +501,17 @@ namespace HsicCa
                     string cert = File.ReadAllText(p_CertEnc).Replace(StringTable.GetString(752), "").Replace(StringTable.GetString(810), "").Replace(StringTable.GetString(2252), "");
                     cert = cert.Replace(StringTable.GetString(864), "");
                     cert = cert.Replace(StringTable.GetString(870), "");
-                    string s2 = "";
+                    string encryptedData = "";
                     foreach (string chunk in chunks)
                     {
                         // Each ciphertext is followed by a separator so that GetDecryptSK can
                         // split the pieces apart again. Chunk order must be kept.
-                        s2 += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
+                        encryptedData += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
                                 System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { chunk, cert, 0 }).ToString() + StringTable.GetString(32984);
                     }
                     // TrimEnd removes only trailing '★' characters from the last piece.
-                    s2 = s2.TrimEnd('★');
-                    p_Data = s2;
+                    encryptedData = encryptedData.TrimEnd('★');
+                    p_Data = encryptedData;
                 }
                 catch (Exception ex)
                 {
@@ -526,14 +526,14 @@ namespace HsicCa
                     ShowLog(StringTable.GetString(1883246));
                     string cert = this.certObject.GetType().InvokeMember(StringTable.GetString(926750),
                         System.Reflection.BindingFlags.InvokeMethod, null, certObject, null).ToString();
-                    string s2 = "";
+                    string encryptedData = "";
                     foreach (string chunk in chunks)
                     {
-                        s2 += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
+                        encryptedData += this.certObject.GetType().InvokeMember(StringTable.GetString(926838),
                                 System.Reflection.BindingFlags.InvokeMethod, null, certObject, new object[] { chunk, cert, 0 }).ToString() + StringTable.GetString(32984);
                     }
-                    s2 = s2.TrimEnd('★');
-                    p_Data = s2;
+                    encryptedData = encryptedData.TrimEnd('★');
+                    p_Data = encryptedData;
                 }
                 catch (Exception ex)
                 {

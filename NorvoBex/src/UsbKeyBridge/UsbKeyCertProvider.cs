@@ -297,9 +297,9 @@ namespace UsbKeyBridge
             UsbKeyControl usbKey = this.UsbKey;
 
             string path;
-            object obj2;
+            object fileCertEncrypted;
             string encryptedSK;
-            object obj3;
+            object keyCertEncrypted;
             
             // The read result is ignored and this call sits outside any try, so an exception here
             // propagates to the caller, unlike every other member. Without a control (before
@@ -318,8 +318,8 @@ namespace UsbKeyBridge
                 path = path.Replace(Resources.ResourceStrings.Get(870), "");
                 try
                 {
-                    obj2 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
-                    encryptedSK = obj2.ToString();
+                    fileCertEncrypted = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
+                    encryptedSK = fileCertEncrypted.ToString();
                 }
                 catch (Exception exception)
                 {
@@ -335,8 +335,8 @@ namespace UsbKeyBridge
                     // A failed encryption-certificate read gives an empty path, which is passed to
                     // the encrypt call unchanged.
                     path = this.GetCertEncrypt();
-                    obj3 = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
-                    encryptedSK = obj3.ToString();
+                    keyCertEncrypted = this.UsbKey.SOF_PubKeyEncryptLongData(path, d);
+                    encryptedSK = keyCertEncrypted.ToString();
                 }
                 catch (Exception exception2)
                 {

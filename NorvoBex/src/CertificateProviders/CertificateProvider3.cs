@@ -512,9 +512,9 @@ namespace CertificateProviders
             try
             {
                 AxIWEBOALib.AxDocEdit axDocEdit1 = new AxIWEBOALib.AxDocEdit();
-                Form form1 = new Form();
+                Form hostForm = new Form();
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).BeginInit();
-                form1.Controls.Add(axDocEdit1);
+                hostForm.Controls.Add(axDocEdit1);
                 ((System.ComponentModel.ISupportInitialize)(axDocEdit1)).EndInit();
                 if (axDocEdit1.CheckUserPin(11, UseId, "") == 1)
                 {
@@ -539,13 +539,13 @@ namespace CertificateProviders
         public override string GetDeviceNum()
         {
             AxOCXTOCHENLib.AxOcxToChen axOcxToChen1 = null;
-            Form form1 = null;
+            Form hostForm = null;
             try
             {
                 axOcxToChen1 = new AxOCXTOCHENLib.AxOcxToChen();
                 ((System.ComponentModel.ISupportInitialize)(axOcxToChen1)).BeginInit();
-                form1 = new Form();
-                form1.Controls.Add(axOcxToChen1);
+                hostForm = new Form();
+                hostForm.Controls.Add(axOcxToChen1);
                 ((System.ComponentModel.ISupportInitialize)(axOcxToChen1)).EndInit();
                 string serialNum = axOcxToChen1.ReadSerial(4);
                 axOcxToChen1.Dispose();
@@ -558,7 +558,7 @@ namespace CertificateProviders
             }
             finally
             {
-                form1 = null;
+                hostForm = null;
             }
         }
         public override int GetCerType()

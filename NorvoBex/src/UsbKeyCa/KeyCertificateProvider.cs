@@ -155,9 +155,9 @@ namespace UsbKeyCa
             try
             {
                 axflyControl = new Axfly_OcxLib.Axfly_Ocx();
-                Form form1 = new Form();
+                Form hostForm = new Form();
                 ((System.ComponentModel.ISupportInitialize)(axflyControl)).BeginInit();
-                form1.Controls.Add(axflyControl);
+                hostForm.Controls.Add(axflyControl);
                 ((System.ComponentModel.ISupportInitialize)(axflyControl)).EndInit();
                 return 1;
             }
@@ -619,9 +619,9 @@ namespace UsbKeyCa
         {
 
             Axfly_OcxLib.Axfly_Ocx ocx = new Axfly_OcxLib.Axfly_Ocx();
-            Form form1 = new Form();
+            Form hostForm = new Form();
             ((System.ComponentModel.ISupportInitialize)(ocx)).BeginInit();
-            form1.Controls.Add(ocx);
+            hostForm.Controls.Add(ocx);
             ((System.ComponentModel.ISupportInitialize)(ocx)).EndInit();
             try
             {
@@ -672,9 +672,9 @@ namespace UsbKeyCa
         {
             string k = "";
             Axfly_OcxLib.Axfly_Ocx ocx = new Axfly_OcxLib.Axfly_Ocx();
-            Form form1 = new Form();
+            Form hostForm = new Form();
             ((System.ComponentModel.ISupportInitialize)(ocx)).BeginInit();
-            form1.Controls.Add(ocx);
+            hostForm.Controls.Add(ocx);
             ((System.ComponentModel.ISupportInitialize)(ocx)).EndInit();
             try
             {

@@ -72,8 +72,8 @@ namespace CertificateService
             {
                 // The control is created late-bound from a CLSID. If it is not registered, an
                 // exception is thrown, logged, and 0 is returned.
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
-                this.certObject = Activator.CreateInstance(type);
+                Type certObjectType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
+                this.certObject = Activator.CreateInstance(certObjectType);
                 // The login flag and certId are reset so no selection survives re-initialisation.
                 // certHex is cleared too.
                 this.isLogin = false;
@@ -694,8 +694,8 @@ namespace CertificateService
             {
                 // A fresh COM instance replaces any existing one, so state from an earlier login
                 // on the old object is dropped. isLogin is only set true again on success.
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
-                this.certObject = Activator.CreateInstance(type);
+                Type certObjectType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
+                this.certObject = Activator.CreateInstance(certObjectType);
 
                 this.isLogin = false;
                 this.certHex = "";
@@ -745,8 +745,8 @@ namespace CertificateService
                 // A new COM instance is created here too. certId is not refreshed because
                 // InitCertControl sets it, so the device number is read for the certificate it
                 // selects.
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
-                this.certObject = Activator.CreateInstance(type);
+                Type certObjectType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1903238)));
+                this.certObject = Activator.CreateInstance(certObjectType);
 
                 this.showWindow = true;
                 if (this.InitCertControl(this.showWindow, 2))

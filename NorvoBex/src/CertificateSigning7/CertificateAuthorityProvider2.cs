@@ -603,12 +603,12 @@ namespace CertificateSigning7
 			// This is a separate COM object, so the check does not touch the certificates this
 			// instance holds. The results are 0 for no certificate or a rejected PIN, 1 for
 			// success, and 2 for an unexpected error.
-			object obj = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid(StringTable.StringTable.GetString2(691944))));
+			object comObject = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new System.Guid(StringTable.StringTable.GetString2(691944))));
 			object selectedCert = null;
 			object certCollection = null;
 			try
 			{
-				certCollection = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]);
+				certCollection = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(692112), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[0]);
 				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692188), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { 32 });
 				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(1054968), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { 2 });
 				certCollection.GetType().InvokeMember(StringTable.StringTable.GetString2(692250), System.Reflection.BindingFlags.SetProperty, null, certCollection, new object[1] { StringTable.StringTable.GetString2(1044624) });
@@ -669,7 +669,7 @@ namespace CertificateSigning7
 			{
 				selectedCert = null;
 				certCollection = null;
-				obj = null;
+				comObject = null;
 			}
 		}
 

@@ -39,10 +39,10 @@ namespace ComCa
             int result;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600)));
+                Type comObjectType = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(402600)));
                 if (comObject == null)
                 {
-                    comObject = Activator.CreateInstance(type);
+                    comObject = Activator.CreateInstance(comObjectType);
                 }
                 result = 1;
             }

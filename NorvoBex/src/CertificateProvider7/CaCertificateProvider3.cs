@@ -242,26 +242,26 @@ namespace CertificateProvider7
                 X509Certificate2 cert = new X509Certificate2(Encoding.UTF8.GetBytes(GetCertConext()));
                 if (cert.Subject.Contains("SZZQ") && cert.Subject.Contains("CRRC.ZYHT"))
                 {
-                    foreach (X509Extension var in cert.Extensions)
+                    foreach (X509Extension extension in cert.Extensions)
                     {
-                        if (var.Oid.Value == "1.2.156.10260.4.1.1")
+                        if (extension.Oid.Value == "1.2.156.10260.4.1.1")
                         {
-                            sRs = Encoding.UTF8.GetString(var.RawData);
+                            sRs = Encoding.UTF8.GetString(extension.RawData);
                             sRs = sRs.Substring(2);
                         }
                     }
                 }
                 else if (cert.Issuer.Contains("LZCA"))
                 {
-                    foreach (X509Extension var in cert.Extensions)
+                    foreach (X509Extension extension in cert.Extensions)
                     {
-                        if (var.Oid.Value == "2.5.29.17" && cert.Subject.Contains("CRRC"))
+                        if (extension.Oid.Value == "2.5.29.17" && cert.Subject.Contains("CRRC"))
                         {
-                            foreach (var s in cert.Subject.Split(','))
+                            foreach (var part in cert.Subject.Split(','))
                             {
-                                if (s.Trim().StartsWith("CRRC"))
+                                if (part.Trim().StartsWith("CRRC"))
                                 {
-                                    sRs = s.Trim().Substring(s.Trim().IndexOf("=") + 1);
+                                    sRs = part.Trim().Substring(part.Trim().IndexOf("=") + 1);
                                 }
 
                             }
@@ -271,20 +271,20 @@ namespace CertificateProvider7
                 else
                 {
                     var subjectAltName = "";
-                    foreach (X509Extension var in cert.Extensions)
+                    foreach (X509Extension extension in cert.Extensions)
                     {
-                        if (var.Oid.Value == "2.5.29.17")
+                        if (extension.Oid.Value == "2.5.29.17")
                         {
-                            subjectAltName = Encoding.UTF8.GetString(var.RawData);
+                            subjectAltName = Encoding.UTF8.GetString(extension.RawData);
                         }    
                     }
                     if (subjectAltName.Contains("NARII"))
                     {
-                        foreach (var s in cert.Subject.Split(','))
+                        foreach (var part in cert.Subject.Split(','))
                         {
-                            if (s.Trim().StartsWith("O"))
+                            if (part.Trim().StartsWith("O"))
                             {
-                                sRs = s.Trim().Substring(s.Trim().IndexOf("=") + 1);
+                                sRs = part.Trim().Substring(part.Trim().IndexOf("=") + 1);
                             }
                         }
                     }

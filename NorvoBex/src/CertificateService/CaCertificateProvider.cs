@@ -598,9 +598,9 @@ namespace CertificateService
 
                 encryptCert.UserPIN = userPin;
 
-                string s = encryptCert.EnvOpen(EnvelopedData);
+                string openedEnvelope = encryptCert.EnvOpen(EnvelopedData);
 
-                byte[] vs = System.Convert.FromBase64String(s);
+                byte[] vs = System.Convert.FromBase64String(openedEnvelope);
 
                 return Encoding.UTF8.GetString(vs);
             }
@@ -693,8 +693,8 @@ namespace CertificateService
         {
             AxOCXTOCHENLib.AxOcxToChen yb = new AxOCXTOCHENLib.AxOcxToChen();
             ((System.ComponentModel.ISupportInitialize)(yb)).BeginInit();
-            Form s = new Form();
-            s.Controls.Add(yb);
+            Form hostForm = new Form();
+            hostForm.Controls.Add(yb);
             ((System.ComponentModel.ISupportInitialize)(yb)).EndInit();
 
             try
@@ -731,14 +731,14 @@ namespace CertificateService
         {
             AxOCXTOCHENLib.AxOcxToChen yb = null;
 
-            Form s = null;
+            Form hostForm = null;
 
             try
             {
                 yb = new AxOCXTOCHENLib.AxOcxToChen();
                 ((System.ComponentModel.ISupportInitialize)(yb)).BeginInit();
-                s = new Form();
-                s.Controls.Add(yb);
+                hostForm = new Form();
+                hostForm.Controls.Add(yb);
                 ((System.ComponentModel.ISupportInitialize)(yb)).EndInit();
 
                 yb.XSAddAboutLicense(pbjson);
@@ -762,7 +762,7 @@ namespace CertificateService
             }
             finally
             {
-                s = null;
+                hostForm = null;
             }
         }
 
@@ -775,9 +775,9 @@ namespace CertificateService
 
             try
             {
-                String s = yunSuo.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, yunSuo, new object[] { s1 }).ToString();
+                String checkResult = yunSuo.GetType().InvokeMember("CheckUserPin", System.Reflection.BindingFlags.InvokeMethod, null, yunSuo, new object[] { s1 }).ToString();
 
-                if (s == "0")
+                if (checkResult == "0")
                 {
                     return 1;
                 }

@@ -60,9 +60,9 @@ sealed class _DSZCAPKIAEvents_EventProvider : SZCAPKIALib._DSZCAPKIAEvents_Event
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // Guid(byte[]) needs exactly 16 bytes or it throws ArgumentException. The trailing comment
         // gives the same interface ID in registry form.
-        byte[] array=new byte[]{207,131,57,175,128,211,62,71,137,97,216,29,95,71,118,198} ;//{AF3983CF-D380-473E-8961-D81D5F4776C6} 
+        byte[] iidBytes=new byte[]{207,131,57,175,128,211,62,71,137,97,216,29,95,71,118,198} ;//{AF3983CF-D380-473E-8961-D81D5F4776C6} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         // FindConnectionPoint throws COMException if the control has no connection point for this
         // interface ID. m_ConnectionPoint then stays null and teardown does nothing.
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
@@ -137,9 +137,9 @@ sealed class _DJITSecurityToolEvents_EventProvider : JITSECURITYTOOLLib._DJITSec
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // This array must hold exactly 16 bytes for the Guid constructor. The comment gives the
         // same ID in registry form.
-        byte[] array=new byte[]{213,129,254,29,177,86,136,67,189,20,81,237,252,137,79,6} ;//{1DFE81D5-56B1-4388-BD14-51EDFC894F06} 
+        byte[] iidBytes=new byte[]{213,129,254,29,177,86,136,67,189,20,81,237,252,137,79,6} ;//{1DFE81D5-56B1-4388-BD14-51EDFC894F06} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         // This throws COMException when the control does not offer this event interface.
         // m_ConnectionPoint and the sink list then remain null.
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
@@ -202,9 +202,9 @@ sealed class _DJITDSignEvents_EventProvider : JITDSIGNLib._DJITDSignEvents_Event
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // This is the same event interface ID as the other _DJITDSignEvents providers, because
         // they share one event interface.
-        byte[] array=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
+        byte[] iidBytes=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -262,9 +262,9 @@ sealed class _DJITDSignEvents_EventProvider : JITDSIGNLib.SELTATRO._DJITDSignEve
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // This ID is shared with the other _DJITDSignEvents providers, and the array must stay 16
         // bytes long.
-        byte[] array=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
+        byte[] iidBytes=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -322,9 +322,9 @@ sealed class _DJITDSignEvents_EventProvider : JITDSIGNLib_JXCA._DJITDSignEvents_
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // This ID is shared with the other _DJITDSignEvents providers. The Guid constructor needs
         // exactly 16 bytes.
-        byte[] array=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
+        byte[] iidBytes=new byte[]{214,238,229,180,59,134,218,64,171,29,141,230,208,13,131,75} ;//{B4E5EED6-863B-40DA-AB1D-8DE6D00D834B} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -380,8 +380,8 @@ sealed class _DAXSecurityEvents_EventProvider : AXSECURITYLib._DAXSecurityEvents
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // This array must stay 16 bytes long. The AXSECURITYLib.JL provider uses the same
         // interface ID.
-        byte[] array=new byte[]{235,102,68,137,71,164,109,70,136,210,147,66,174,64,186,206} ;
-        System.Guid iidSecondary = new System.Guid(array);
+        byte[] iidBytes=new byte[]{235,102,68,137,71,164,109,70,136,210,147,66,174,64,186,206} ;
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         // This throws COMException if the control lacks this connection point, and both fields
         // then stay null.
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
@@ -444,8 +444,8 @@ sealed class _DAXSecurityEvents_EventProvider : AXSECURITYLib.JL._DAXSecurityEve
 
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
-        byte[] array=new byte[]{235,102,68,137,71,164,109,70,136,210,147,66,174,64,186,206} ;
-        System.Guid iidSecondary = new System.Guid(array);
+        byte[] iidBytes=new byte[]{235,102,68,137,71,164,109,70,136,210,147,66,174,64,186,206} ;
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -502,9 +502,9 @@ sealed class _DHncaCtrlEvents_EventProvider : HncaCtrlLib._DHncaCtrlEvents_Event
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // HncaCtrlLibN uses the same interface ID. The array must be 16 bytes long.
-        byte[] array=new byte[]{255,173,12,191,211,142,56,78,173,106,135,208,35,17,168,37} ;//{BF0CADFF-8ED3-4E38-AD6A-87D02311A825} 
+        byte[] iidBytes=new byte[]{255,173,12,191,211,142,56,78,173,106,135,208,35,17,168,37} ;//{BF0CADFF-8ED3-4E38-AD6A-87D02311A825} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -561,9 +561,9 @@ sealed class _DDeCryptAxEvents_EventProvider : DECRYPTAXLib._DDeCryptAxEvents_Ev
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // DECRYPTAXLib.DYCA uses the same interface ID. The Guid constructor needs 16 bytes.
-        byte[] array=new byte[]{253,174,220,251,176,55,128,70,144,89,4,4,146,112,219,170} ;//{FBDCAEFD-37B0-4680-9059-04049270DBAA} 
+        byte[] iidBytes=new byte[]{253,174,220,251,176,55,128,70,144,89,4,4,146,112,219,170} ;//{FBDCAEFD-37B0-4680-9059-04049270DBAA} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -620,9 +620,9 @@ sealed class _DDeCryptAxEvents_EventProvider : DECRYPTAXLib.DYCA._DDeCryptAxEven
 
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
-        byte[] array=new byte[]{253,174,220,251,176,55,128,70,144,89,4,4,146,112,219,170} ;//{FBDCAEFD-37B0-4680-9059-04049270DBAA} 
+        byte[] iidBytes=new byte[]{253,174,220,251,176,55,128,70,144,89,4,4,146,112,219,170} ;//{FBDCAEFD-37B0-4680-9059-04049270DBAA} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -675,9 +675,9 @@ sealed class _Dbase64ocxEvents_EventProvider : base64ocxLib._Dbase64ocxEvents_Ev
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
         // The Guid constructor needs exactly 16 bytes.
-        byte[] array=new byte[]{13,9,143,221,254,248,0,65,170,132,130,221,178,76,178,139} ;//{DD8F090D-F8FE-4100-AA84-82DDB24CB28B} 
+        byte[] iidBytes=new byte[]{13,9,143,221,254,248,0,65,170,132,130,221,178,76,178,139} ;//{DD8F090D-F8FE-4100-AA84-82DDB24CB28B} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -710,9 +710,9 @@ sealed class _DHncaCtrlEvents_EventProvider : HncaCtrlLibN._DHncaCtrlEvents_Even
     /// </summary>
     private void Init() {
         System.Runtime.InteropServices.ComTypes.IConnectionPoint tempConnectionPoint = null;
-        byte[] array=new byte[]{255,173,12,191,211,142,56,78,173,106,135,208,35,17,168,37} ;//{BF0CADFF-8ED3-4E38-AD6A-87D02311A825} 
+        byte[] iidBytes=new byte[]{255,173,12,191,211,142,56,78,173,106,135,208,35,17,168,37} ;//{BF0CADFF-8ED3-4E38-AD6A-87D02311A825} 
 
-        System.Guid iidSecondary = new System.Guid(array);
+        System.Guid iidSecondary = new System.Guid(iidBytes);
         m_ConnectionPointContainer.FindConnectionPoint(ref iidSecondary, out tempConnectionPoint);
         m_ConnectionPoint = tempConnectionPoint;
         m_aEventSinkHelpers = new System.Collections.ArrayList();

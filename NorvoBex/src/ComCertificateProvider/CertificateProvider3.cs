@@ -382,13 +382,13 @@ namespace ComCertificateProvider
 
                 try
                 {
-                    foreach (var s in ls)
+                    foreach (var chunk in ls)
                     {
                         // The separator is appended after every chunk, including the last, so
                         // GetDecryptSK can split on the same string and get back one piece per
                         // chunk.
                         BZJSK += csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(32940), BindingFlags.InvokeMethod, null, csp, new object[]
-                             {s,filepath }).ToString() + ResourceStrings.StringTable.uxNGTSVKIAB(32984);
+                             {chunk,filepath }).ToString() + ResourceStrings.StringTable.uxNGTSVKIAB(32984);
                     }
                     // TrimEnd only removes trailing '★' characters, so it drops the final
                     // separator only as far as that separator ends in that character.
@@ -413,10 +413,10 @@ namespace ComCertificateProvider
 
             try
             {
-                foreach (var s in ls)
+                foreach (var chunk in ls)
                 {
                     BZJSK += csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(33072), BindingFlags.InvokeMethod, null, csp, new object[]
-                        { _pinNo, s,0 }).ToString() + ResourceStrings.StringTable.uxNGTSVKIAB(32984);
+                        { _pinNo, chunk,0 }).ToString() + ResourceStrings.StringTable.uxNGTSVKIAB(32984);
                 }
                 return BZJSK.TrimEnd('★');
             }
@@ -447,10 +447,10 @@ namespace ComCertificateProvider
                     // the control. Results are concatenated in split order, so the chunk order
                     // from GetEncryptSK is preserved.
                     st = BZJSK.Split(new string[] { ResourceStrings.StringTable.uxNGTSVKIAB(32984) }, StringSplitOptions.None);
-                    foreach (string s in st)
+                    foreach (string chunk in st)
                     {
                         aa = csp.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(33144), BindingFlags.InvokeMethod, null, csp, new object[]
-                        { _pinNo, s, 0 }).ToString();
+                        { _pinNo, chunk, 0 }).ToString();
                         sz += aa;
                     }
                     return sz;

@@ -124,12 +124,12 @@ namespace ComCertificateProviders
             try
             {
                 Object oRet = oEpTokenObj.GetType().InvokeMember("GetCertDN", BindingFlags.InvokeMethod, null, oEpTokenObj, null);
-                string s = oRet.ToString();
-                int iStart = s.IndexOf("CN=");
-                int iEnd = s.IndexOf(",", iStart, s.Length - iStart);
+                string certDN = oRet.ToString();
+                int iStart = certDN.IndexOf("CN=");
+                int iEnd = certDN.IndexOf(",", iStart, certDN.Length - iStart);
                 if (iEnd < 0)
-                    iEnd = s.Length;
-                string n = s.Substring(iStart + 3, iEnd - iStart - 3);
+                    iEnd = certDN.Length;
+                string n = certDN.Substring(iStart + 3, iEnd - iStart - 3);
                 return n;               
             }
             catch (Exception ex)

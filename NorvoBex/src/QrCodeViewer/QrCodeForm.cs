@@ -82,12 +82,12 @@ internal class QrCodeForm : Form
     this.pictureBox.Dock = DockStyle.Top;
     this.pictureBox.BackColor = Color.Transparent;
     this.pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
-    string text = this.content;
+    string qrContent = this.content;
     try
     {
       // CreateQrCode returns null when encoding fails, so the picture box is left empty rather
       // than the load failing.
-      this.pictureBox.Image = (Image) this.CreateQrCode(text);
+      this.pictureBox.Image = (Image) this.CreateQrCode(qrContent);
       // Tag must be set before the form loads; a null Tag throws here and the load fails.
       this.Text = this.Tag.ToString();
       this.captionLabel.Text = this.Tag.ToString();

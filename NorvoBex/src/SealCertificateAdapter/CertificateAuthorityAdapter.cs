@@ -1087,9 +1087,9 @@ namespace SealCertificateAdapter
                     return "";
                 }
                 int nIndex = 1;
-                foreach (string str in SfData)
+                foreach (string sealEntry in SfData)
                 {
-                    string[] tData = Regex.Split(str, ResourceHost.StringTable.t6FpsLk51uC(1565012));
+                    string[] tData = Regex.Split(sealEntry, ResourceHost.StringTable.t6FpsLk51uC(1565012));
                     int findpos = tData[0].IndexOf('-');
                     string sealtype = tData[0].Substring(0, findpos);
                     string sealname = tData[0].Substring(findpos + 1);

@@ -91,30 +91,30 @@ namespace CertificateBridge45
 		{
 			BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 			Binder binder = null;
-			Type type = device.GetType();
+			Type deviceType = device.GetType();
 			string methodName = StringTable.StringTable.GetString2(830922);
 			object[] args = new object[2]
 			{
 				11,
 				StringTable.StringTable.GetString2(830946)
 			};
-			lastResult = type.InvokeMember(methodName, invokeMethod, binder, device, args);
+			lastResult = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				return false;
 			}
 			BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
 			Binder binder2 = null;
-			Type type2 = device.GetType();
+			Type deviceType2 = device.GetType();
 			string methodName2 = StringTable.StringTable.GetString2(79576);
 			args = new object[0];
-			string certList = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+			string certList = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 			BindingFlags invokeMethod3 = BindingFlags.InvokeMethod;
 			Binder binder3 = null;
-			Type type3 = device.GetType();
+			Type deviceType3 = device.GetType();
 			string methodName3 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = type3.InvokeMember(methodName3, invokeMethod3, binder3, device, args);
+			lastResult = deviceType3.InvokeMember(methodName3, invokeMethod3, binder3, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831002) + lastResult);
@@ -137,19 +137,19 @@ namespace CertificateBridge45
 			containerName = entryParts[1];
 			BindingFlags invokeMethod4 = BindingFlags.InvokeMethod;
 			Binder binder4 = null;
-			Type type4 = device.GetType();
+			Type deviceType4 = device.GetType();
 			string methodName4 = StringTable.StringTable.GetString2(79212);
 			args = new object[1]
 			{
 				containerName
 			};
-			signCert = type4.InvokeMember(methodName4, invokeMethod4, binder4, device, args).ToString();
+			signCert = deviceType4.InvokeMember(methodName4, invokeMethod4, binder4, device, args).ToString();
 			BindingFlags invokeMethod5 = BindingFlags.InvokeMethod;
 			Binder binder5 = null;
-			Type type5 = device.GetType();
+			Type deviceType5 = device.GetType();
 			string methodName5 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = type5.InvokeMember(methodName5, invokeMethod5, binder5, device, args);
+			lastResult = deviceType5.InvokeMember(methodName5, invokeMethod5, binder5, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831152) + lastResult);
@@ -157,19 +157,19 @@ namespace CertificateBridge45
 			}
 			BindingFlags invokeMethod6 = BindingFlags.InvokeMethod;
 			Binder binder6 = null;
-			Type type6 = device.GetType();
+			Type deviceType6 = device.GetType();
 			string methodName6 = StringTable.StringTable.GetString2(79156);
 			args = new object[1]
 			{
 				containerName
 			};
-			encryptCert = type6.InvokeMember(methodName6, invokeMethod6, binder6, device, args).ToString();
+			encryptCert = deviceType6.InvokeMember(methodName6, invokeMethod6, binder6, device, args).ToString();
 			BindingFlags invokeMethod7 = BindingFlags.InvokeMethod;
 			Binder binder7 = null;
-			Type type7 = device.GetType();
+			Type deviceType7 = device.GetType();
 			string methodName7 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = type7.InvokeMember(methodName7, invokeMethod7, binder7, device, args);
+			lastResult = deviceType7.InvokeMember(methodName7, invokeMethod7, binder7, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831216) + lastResult);
@@ -192,22 +192,22 @@ namespace CertificateBridge45
 				});
 				BindingFlags invokeMethod8 = BindingFlags.InvokeMethod;
 				Binder binder8 = null;
-				Type type8 = device.GetType();
+				Type deviceType8 = device.GetType();
 				string methodName8 = StringTable.StringTable.GetString2(830966);
 				args = new object[0];
-				lastResult = type8.InvokeMember(methodName8, invokeMethod8, binder8, device, args);
+				lastResult = deviceType8.InvokeMember(methodName8, invokeMethod8, binder8, device, args);
 				if (Convert.ToInt32(lastResult) != 0)
 				{
 					userPin = "";
 					BindingFlags invokeMethod9 = BindingFlags.InvokeMethod;
 					Binder binder9 = null;
-					Type type9 = device.GetType();
+					Type deviceType9 = device.GetType();
 					string methodName9 = StringTable.StringTable.GetString2(831318);
 					object[] containerArgs = new object[1]
 					{
 						containerName
 					};
-					int code = Convert.ToInt16(type9.InvokeMember(methodName9, invokeMethod9, binder9, device, containerArgs));
+					int code = Convert.ToInt16(deviceType9.InvokeMember(methodName9, invokeMethod9, binder9, device, containerArgs));
 					MessageBox.Show(StringTable.StringTable.GetString2(831362) + code);
 					return false;
 				}
@@ -305,27 +305,27 @@ namespace CertificateBridge45
 				{
 					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 					Binder binder = null;
-					Type type = device.GetType();
+					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79316);
 					object[] args = new object[2]
 					{
 						signCert,
 						StringTable.StringTable.GetString2(69938)
 					};
-					result = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
+					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
 				}
 				else
 				{
 					BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
 					Binder binder2 = null;
-					Type type2 = device.GetType();
+					Type deviceType2 = device.GetType();
 					string methodName2 = StringTable.StringTable.GetString2(79282);
 					object[] args = new object[2]
 					{
 						signCert,
 						2
 					};
-					result = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+					result = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 				}
 				return result;
 			}
@@ -343,14 +343,14 @@ namespace CertificateBridge45
 			{
 				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 				Binder binder = null;
-				Type type = device.GetType();
+				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
 				{
 					signCert,
 					17
 				};
-				string certIssuer = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				string certIssuer = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				char[] separator = new char[1]
 				{
 					'@'
@@ -386,14 +386,14 @@ namespace CertificateBridge45
 			{
 				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 				Binder binder = null;
-				Type type = device.GetType();
+				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
 				{
 					signCert,
 					50
 				};
-				return type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				return deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -425,14 +425,14 @@ namespace CertificateBridge45
 			{
 				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 				Binder binder = null;
-				Type type = device.GetType();
+				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
 				{
 					signCert,
 					34
 				};
-				return type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				return deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -465,14 +465,14 @@ namespace CertificateBridge45
 				{
 					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 					Binder binder = null;
-					Type type = device.GetType();
+					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79980);
 					object[] args = new object[2]
 					{
 						containerName,
 						d
 					};
-					result = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				}
 				return result;
 			}
@@ -490,7 +490,7 @@ namespace CertificateBridge45
 			{
 				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 				Binder binder = null;
-				Type type = device.GetType();
+				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(80142);
 				object[] args = new object[3]
 				{
@@ -498,7 +498,7 @@ namespace CertificateBridge45
 					d,
 					i
 				};
-				lastResult = type.InvokeMember(methodName, invokeMethod, binder, device, args);
+				lastResult = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args);
 				if (Convert.ToBoolean(lastResult))
 				{
 					return StringTable.StringTable.GetString2(11324);
@@ -555,14 +555,14 @@ namespace CertificateBridge45
 					certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 					Binder binder = null;
-					Type type = device.GetType();
+					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79088);
 					object[] args = new object[2]
 					{
 						certText,
 						d
 					};
-					encryptedKey = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					encryptedKey = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				}
 				catch (Exception ex)
 				{
@@ -577,14 +577,14 @@ namespace CertificateBridge45
 				{
 					BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
 					Binder binder2 = null;
-					Type type2 = device.GetType();
+					Type deviceType2 = device.GetType();
 					string methodName2 = StringTable.StringTable.GetString2(79088);
 					object[] args = new object[2]
 					{
 						encryptCert,
 						d
 					};
-					encryptedKey = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+					encryptedKey = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 				}
 				catch (Exception ex2)
 				{
@@ -605,14 +605,14 @@ namespace CertificateBridge45
 				{
 					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 					Binder binder = null;
-					Type type = device.GetType();
+					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79020);
 					object[] args = new object[2]
 					{
 						containerName,
 						d
 					};
-					result = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
 				}
 				return result;
 			}
@@ -776,27 +776,27 @@ namespace CertificateBridge45
 					{
 						BindingFlags invokeMethod = BindingFlags.InvokeMethod;
 						Binder binder = null;
-						Type type = device.GetType();
+						Type deviceType = device.GetType();
 						string methodName = StringTable.StringTable.GetString2(79316);
 						object[] args = new object[2]
 						{
 							signCert,
 							StringTable.StringTable.GetString2(69938)
 						};
-						deviceNum = type.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
+						deviceNum = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
 					}
 					else
 					{
 						BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
 						Binder binder2 = null;
-						Type type2 = device.GetType();
+						Type deviceType2 = device.GetType();
 						string methodName2 = StringTable.StringTable.GetString2(79282);
 						object[] args = new object[2]
 						{
 							signCert,
 							2
 						};
-						deviceNum = type2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+						deviceNum = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
 					}
 				}
 				return deviceNum;

@@ -43,8 +43,8 @@ namespace CertificateAuthority3
 			int result;
 			try
 			{
-				var type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956)));
-				ComObject = Activator.CreateInstance(type);
+				var comType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956)));
+				ComObject = Activator.CreateInstance(comType);
 				result = 1;
 			}
 			catch (Exception ex)
@@ -432,9 +432,9 @@ namespace CertificateAuthority3
         public override StringBuilder EpClientJS()
 		{
 			var script = new StringBuilder();
-			// The five empty defaults keep array[0] and array[1] valid when the setting is missing
+			// The five empty defaults keep settingParts[0] and settingParts[1] valid when the setting is missing
 			// or empty.
-			string[] array = new string[]
+			string[] settingParts = new string[]
 			{
 				"",
 				"",
@@ -442,13 +442,13 @@ namespace CertificateAuthority3
 				"",
 				""
 			};
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-			if (!string.IsNullOrEmpty(text))
+			string configValue = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+			if (!string.IsNullOrEmpty(configValue))
 			{
-				// A configured value needs at least one ':' so that array[1] exists. For example,
-				// "a:b" gives array[0] = "a" and array[1] = "b". Any parts after the second are
+				// A configured value needs at least one ':' so that settingParts[1] exists. For example,
+				// "a:b" gives settingParts[0] = "a" and settingParts[1] = "b". Any parts after the second are
 				// ignored.
-				array = text.Split(new char[]
+				settingParts = configValue.Split(new char[]
 				{
 					':'
 				});
@@ -466,7 +466,7 @@ namespace CertificateAuthority3
 			script.AppendLine(StringTable.StringTable.GetString2(1259328));
 			script.AppendLine(StringTable.StringTable.GetString2(1259788));
 			script.AppendLine(StringTable.StringTable.GetString2(1260324));
-			script.AppendLine(StringTable.StringTable.GetString2(1260632) + array[0] + StringTable.StringTable.GetString2(375312) + array[1] + StringTable.StringTable.GetString2(1261064));
+			script.AppendLine(StringTable.StringTable.GetString2(1260632) + settingParts[0] + StringTable.StringTable.GetString2(375312) + settingParts[1] + StringTable.StringTable.GetString2(1261064));
 			script.AppendLine(StringTable.StringTable.GetString2(1261606));
 			script.AppendLine(StringTable.StringTable.GetString2(1261954));
 			script.AppendLine(StringTable.StringTable.GetString2(1262178));
@@ -517,27 +517,27 @@ namespace CertificateAuthority3
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override int CheckUserPin(string UserPin)
 		{
-			var obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
+			var comInstance = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
 			try
 			{
 				// These are the same setup and selection steps as LoadCertInfo, repeated on the
 				// fresh instance because setup state is per instance.
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256846), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256846), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					2,
 					StringTable.StringTable.GetString2(1256890)
 				});
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					StringTable.StringTable.GetString2(144),
 					3
 				});
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					StringTable.StringTable.GetString2(69826),
 					StringTable.StringTable.GetString2(69794)
 				});
-				string text = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256994), BindingFlags.InvokeMethod, null, obj, new object[]
+				string certHandle = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256994), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					"",
 					1,
@@ -546,9 +546,9 @@ namespace CertificateAuthority3
 				}).ToString();
 				// Only an exact match with the table string at 81660 counts as a correct PIN.
 				// Every other answer returns 0.
-				if (obj.GetType().InvokeMember(StringTable.StringTable.GetString2(79692), BindingFlags.InvokeMethod, null, obj, new object[]
+				if (comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(79692), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
-					text,
+					certHandle,
 					UserPin
 				}).ToString() == StringTable.StringTable.GetString2(81660))
 				{
@@ -564,32 +564,32 @@ namespace CertificateAuthority3
 			finally
 			{
 				// Clears only the local reference. The instance is not released here.
-				obj = null;
+				comInstance = null;
 			}
 		}
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDeviceNum()
 		{
-			var obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
+			var comInstance = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
 			try
 			{
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256846), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256846), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					2,
 					StringTable.StringTable.GetString2(1256890)
 				});
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					StringTable.StringTable.GetString2(144),
 					3
 				});
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, obj, new object[]
+				comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256964), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					StringTable.StringTable.GetString2(69826),
 					StringTable.StringTable.GetString2(69794)
 				});
-				string text = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1256994), BindingFlags.InvokeMethod, null, obj, new object[]
+				string certHandle = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1256994), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					"",
 					1,
@@ -598,16 +598,16 @@ namespace CertificateAuthority3
 				}).ToString();
 				// The device number takes two calls. The first derives text from the handle, and
 				// the second reads part 0 of that text.
-				string text2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1265838), BindingFlags.InvokeMethod, null, obj, new object[]
+				string text2 = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1265838), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
-					text
+					certHandle
 				}).ToString();
-				string text3 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1265880), BindingFlags.InvokeMethod, null, obj, new object[]
+				string deviceNum = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(1265880), BindingFlags.InvokeMethod, null, comInstance, new object[]
 				{
 					text2,
 					0
 				}).ToString();
-				return text3;
+				return deviceNum;
 			}
 			catch (Exception ex)
 			{
@@ -616,7 +616,7 @@ namespace CertificateAuthority3
 			}
 			finally
 			{
-				obj = null;
+				comInstance = null;
 			}
 		}
 

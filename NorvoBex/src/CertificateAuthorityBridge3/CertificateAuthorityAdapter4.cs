@@ -209,7 +209,7 @@ namespace CertificateAuthorityBridge3
             {
                 CertificateNativeBridge @__dev = new CertificateNativeBridge();
                 string text = string.Empty;
-                string text2;
+                string signature;
                 if (!@__dev.UOdThGkapg())
                 {
                     PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
@@ -225,10 +225,10 @@ namespace CertificateAuthorityBridge3
                         return "";
                     }
                 }
-                text2 = @__dev.WcyTqHLsdI(b64, ref text);
+                signature = @__dev.WcyTqHLsdI(b64, ref text);
                 if (text == StringTable.StringTable.GetString2(1585864))
                 {
-                    return text2;
+                    return signature;
                 }
                 return "";
             }

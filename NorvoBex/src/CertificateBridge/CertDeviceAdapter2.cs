@@ -89,12 +89,12 @@ namespace CertificateBridge
         {
             try
             {
-                string text = caControl.GetType().InvokeMember("pGetAllCertList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
+                string certList = caControl.GetType().InvokeMember("pGetAllCertList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { }).ToString();
 
                 // The certificate id is everything before the first "/clicerl" in the list the
                 // control returns. If the marker is missing, IndexOf gives -1 and Substring
                 // throws, so the caller receives "" and the log entry.
-                return text.Substring(0, text.IndexOf("/clicerl"));
+                return certList.Substring(0, certList.IndexOf("/clicerl"));
             }
             catch (Exception)
             {
@@ -108,8 +108,8 @@ namespace CertificateBridge
             try
             {
                 // OID 2 of the signing certificate info is returned as the serial number.
-                object obj = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
-                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 2 }).ToString();
+                object signCertInfo = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
+                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { signCertInfo, 2 }).ToString();
             }
             catch (Exception ex)
             {
@@ -122,13 +122,13 @@ namespace CertificateBridge
         {
             try
             {
-                object obj = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
-                string text = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 17 }).ToString();
+                object signCertInfo = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
+                string unitName = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { signCertInfo, 17 }).ToString();
                 // The last six characters of the OID 17 value are always dropped. For example, a
                 // 20-character value keeps 14. A value shorter than six characters makes Substring
                 // throw, and the method returns "".
-                text = text.Substring(0, text.Length - 6);
-                return text;
+                unitName = unitName.Substring(0, unitName.Length - 6);
+                return unitName;
             }
             catch (Exception ex)
             {
@@ -142,12 +142,12 @@ namespace CertificateBridge
             try
             {
                 // OID 12 of the signing certificate info is read as the expiry date.
-                object obj = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
-                object obj2 = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 12 });
+                object signCertInfo = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
+                object validDate = caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { signCertInfo, 12 });
                 // The expiry comes back as a digit string and is reformatted. "20251231..."
                 // becomes "2025-12-31": characters 0–3 give the year, 4–5 the month and 6–7 the
                 // day. A value shorter than eight characters throws and yields "".
-                return (obj2.ToString().Substring(0, 4) + "-" + obj2.ToString().Substring(4, 2) + "-" + obj2.ToString().Substring(6, 2)).ToString();
+                return (validDate.ToString().Substring(0, 4) + "-" + validDate.ToString().Substring(4, 2) + "-" + validDate.ToString().Substring(6, 2)).ToString();
             }
             catch (Exception ex)
             {
@@ -160,11 +160,11 @@ namespace CertificateBridge
         {
             try
             {
-                object obj = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
+                object signCertInfo = caControl.GetType().InvokeMember("pGetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { ReadCertificateId() });
                 // The result of this OID 12 query is discarded. Only the OID 34 value below is
                 // returned as the DN.
-                caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 12 });
-                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, 34 }).ToString();
+                caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { signCertInfo, 12 });
+                return caControl.GetType().InvokeMember("pGetCertinfoByOid", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { signCertInfo, 34 }).ToString();
             }
             catch (Exception ex)
             {
@@ -198,8 +198,8 @@ namespace CertificateBridge
         {
             try
             {
-                string text = ReadCertificateId();
-                return caControl.GetType().InvokeMember("p_SignedData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { text, d }).ToString();
+                string certId = ReadCertificateId();
+                return caControl.GetType().InvokeMember("p_SignedData", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { certId, d }).ToString();
             }
             catch (Exception ex)
             {
@@ -289,8 +289,8 @@ namespace CertificateBridge
                 try
                 {
                     string d = ReadCertificateId();
-                    object obj = caControl.GetType().InvokeMember("pGetExChangeCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { d });
-                    text = caControl.GetType().InvokeMember("p_GetRealSealMessage", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { obj, random }).ToString();
+                    object exchangeCert = caControl.GetType().InvokeMember("pGetExChangeCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { d });
+                    text = caControl.GetType().InvokeMember("p_GetRealSealMessage", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[] { exchangeCert, random }).ToString();
                 }
                 catch (Exception ex)
                 {

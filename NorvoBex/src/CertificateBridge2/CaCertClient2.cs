@@ -132,20 +132,20 @@ namespace CertificateBridge2
 			{
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(370444), BindingFlags.SetProperty, null, certObject, new object[1] { 1 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
+				object certItem = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
 				// The check uses > 0, so a marker at position 0 does not count as found and the
 				// next rule is tried.
-				if (obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348674)) > 0)
+				if (certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348674)) > 0)
 				{
-					return obj.ToString().Substring(obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(279230)) + 2, obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348732)) - obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(279230)) - 2);
+					return certItem.ToString().Substring(certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(279230)) + 2, certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348732)) - certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(279230)) - 2);
 				}
-				if (obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1545812)) > 0)
+				if (certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1545812)) > 0)
 				{
-					return obj.ToString().Substring(obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(334324)) + 2, obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1504812)) - obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(334324)) - 2);
+					return certItem.ToString().Substring(certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(334324)) + 2, certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1504812)) - certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(334324)) - 2);
 				}
 				// Last resort: the third '@'-separated part. If there are fewer than three parts,
 				// the index throws and the caller gets "".
-				return obj.ToString().Split('@')[2].ToString();
+				return certItem.ToString().Split('@')[2].ToString();
 			}
 			catch (Exception ex)
 			{
@@ -164,10 +164,10 @@ namespace CertificateBridge2
 			try
 			{
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 5 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
+				object certItem = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
 				// If the end marker is missing, IndexOf gives -1, Substring throws, and the result
 				// is "".
-				return obj.ToString().Substring(0, obj.ToString().IndexOf(ResourceStrings.StringTable.GetString(1204)));
+				return certItem.ToString().Substring(0, certItem.ToString().IndexOf(ResourceStrings.StringTable.GetString(1204)));
 			}
 			catch (Exception ex)
 			{
@@ -187,8 +187,8 @@ namespace CertificateBridge2
 			string text = "";
 			try
 			{
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
-				if (Convert.ToString(obj) == ResourceStrings.StringTable.GetString(4504) || obj == null)
+				object selectResult = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
+				if (Convert.ToString(selectResult) == ResourceStrings.StringTable.GetString(4504) || selectResult == null)
 				{
 					text = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 					if (!string.IsNullOrEmpty(field))
@@ -508,10 +508,10 @@ namespace CertificateBridge2
 			{
 				ShowLog(ResourceStrings.StringTable.GetString(1104));
 			}
-			FileStream fileStream = File.Open(certFilePath, FileMode.Append, FileAccess.Write);
-			byte[] bytes = Encoding.UTF8.GetBytes(content);
-			fileStream.Write(bytes, 0, bytes.Length);
-			fileStream.Close();
+			FileStream certFileStream = File.Open(certFilePath, FileMode.Append, FileAccess.Write);
+			byte[] contentBytes = Encoding.UTF8.GetBytes(content);
+			certFileStream.Write(contentBytes, 0, contentBytes.Length);
+			certFileStream.Close();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -599,13 +599,13 @@ namespace CertificateBridge2
 			{
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(370444), BindingFlags.SetProperty, null, certObject, new object[1] { 1 });
 				certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
-				object obj = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
-				if (obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348674)) > 0)
+				object certItem = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]);
+				if (certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1348674)) > 0)
 				{
 					ShowLog(ResourceStrings.StringTable.GetString(1555462));
 					return 1;
 				}
-				if (obj.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1545812)) > 0)
+				if (certItem.ToString().LastIndexOf(ResourceStrings.StringTable.GetString(1545812)) > 0)
 				{
 					ShowLog(ResourceStrings.StringTable.GetString(1555476));
 					return 2;

@@ -73,27 +73,27 @@ namespace CertificateBridge2
                 string moduleList = "SecEngineX_net.dll;TrustAX_iWebBR.dll;secxcontrol.dll;SEWebSign.dll;NPolicyCtrl.dll;WebViewerPro.dll;TrustAXSign.dll;BCWebAgent.dll;Sep10CaActiveX.ocx";
                 char[] separator = new char[1] { ';' };
                 string[] moduleNames = moduleList.Split(separator);
-                XmlDocument xmlDocument = new XmlDocument();
+                XmlDocument certListDoc = new XmlDocument();
                 // Builds
                 // <CertList><Cert><CertID>name</CertID><result>0</result></Cert>...</CertList>,
                 // with one Cert per module name. Encoding.GetEncoding("gb2312") below must be
                 // available, or the catch returns 0.
-                XmlElement xmlElement = xmlDocument.CreateElement("CertList");
-                xmlDocument.AppendChild(xmlElement);
+                XmlElement certListElement = certListDoc.CreateElement("CertList");
+                certListDoc.AppendChild(certListElement);
                 for (int j = 0; j < moduleNames.Length; j++)
                 {
-                    XmlElement xmlElement2 = xmlDocument.CreateElement("Cert");
-                    xmlElement.AppendChild(xmlElement2);
-                    XmlElement xmlElement3 = xmlDocument.CreateElement("CertID");
-                    xmlElement3.InnerText = moduleNames[j];
-                    xmlElement2.AppendChild(xmlElement3);
-                    XmlElement xmlElement4 = xmlDocument.CreateElement("result");
-                    xmlElement4.InnerText = "0";
-                    xmlElement2.AppendChild(xmlElement4);
+                    XmlElement certElement = certListDoc.CreateElement("Cert");
+                    certListElement.AppendChild(certElement);
+                    XmlElement certIdElement = certListDoc.CreateElement("CertID");
+                    certIdElement.InnerText = moduleNames[j];
+                    certElement.AppendChild(certIdElement);
+                    XmlElement resultElement = certListDoc.CreateElement("result");
+                    resultElement.InnerText = "0";
+                    certElement.AppendChild(resultElement);
                 }
                 Encoding encoding = Encoding.GetEncoding("gb2312");
-                byte[] bytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
-                string value = Convert.ToBase64String(bytes, 0, bytes.Length);
+                byte[] certListBytes = encoding.GetBytes(certListDoc.InnerXml.ToString());
+                string value = Convert.ToBase64String(certListBytes, 0, certListBytes.Length);
                 // The list goes to openxml as gb2312 bytes in Base64, not as raw XML text.
                 certControl.GetType().InvokeMember("openxml", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { value, 0 }).ToString();
                 string selectedCert = certControl.GetType().InvokeMember("selectedcert", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "50" }).ToString();
@@ -395,8 +395,8 @@ namespace CertificateBridge2
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsOcsServerIssued(string certificate)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(certificate);
-            System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(bytes);
+            byte[] certBytes = Encoding.UTF8.GetBytes(certificate);
+            System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(certBytes);
             if (x509Certificate.IssuerName.Name.ToUpper().Contains("CN=NETPLUE-CA OCS SERVER CA,"))
             {
                 return true;
@@ -504,24 +504,24 @@ namespace CertificateBridge2
                 char[] separator = new char[1] { ';' };
                 moduleNames = defaultModules.Split(separator);
             }
-            XmlDocument xmlDocument = new XmlDocument();
-            XmlElement xmlElement = xmlDocument.CreateElement("CertList");
-            xmlDocument.AppendChild(xmlElement);
+            XmlDocument certListDoc = new XmlDocument();
+            XmlElement certListElement = certListDoc.CreateElement("CertList");
+            certListDoc.AppendChild(certListElement);
             for (int j = 0; j < moduleNames.Length; j++)
             {
-                XmlElement xmlElement2 = xmlDocument.CreateElement("Cert");
-                xmlElement.AppendChild(xmlElement2);
-                XmlElement xmlElement3 = xmlDocument.CreateElement("CertID");
-                xmlElement3.InnerText = moduleNames[j];
-                xmlElement2.AppendChild(xmlElement3);
-                XmlElement xmlElement4 = xmlDocument.CreateElement("result");
-                xmlElement4.InnerText = "0";
-                xmlElement2.AppendChild(xmlElement4);
+                XmlElement certElement = certListDoc.CreateElement("Cert");
+                certListElement.AppendChild(certElement);
+                XmlElement certIdElement = certListDoc.CreateElement("CertID");
+                certIdElement.InnerText = moduleNames[j];
+                certElement.AppendChild(certIdElement);
+                XmlElement resultElement = certListDoc.CreateElement("result");
+                resultElement.InnerText = "0";
+                certElement.AppendChild(resultElement);
             }
             Encoding encoding = Encoding.GetEncoding("gb2312");
-            byte[] bytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
+            byte[] certListBytes = encoding.GetBytes(certListDoc.InnerXml.ToString());
             // The same gb2312/Base64 encoding as in CertInit.
-            string certListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            string certListBase64 = Convert.ToBase64String(certListBytes, 0, certListBytes.Length);
             script.AppendLine("<SCRIPT language='JScript' for='Cert' event='CertChoosed(value)' >\r\n");
             script.AppendLine("   var retxml=strxml=Cert.GetCertInfo(\"certkxcontext\"); \r\n\t");
             // The URL is inserted between double quotes without escaping, so it must not contain a
@@ -622,10 +622,10 @@ namespace CertificateBridge2
             try
             {
                 certXClass = new HSICCERTXLib.CertXClass();
-                string text = certXClass.Alvorio_GetDevSN(0).ToString();
-                if (!string.IsNullOrEmpty(text))
+                string deviceSn = certXClass.Alvorio_GetDevSN(0).ToString();
+                if (!string.IsNullOrEmpty(deviceSn))
                 {
-                    return text;
+                    return deviceSn;
                 }
                 return "";
             }

@@ -273,23 +273,23 @@ namespace CertificateBridge36
 			{
 				// The verifier assembly is resolved, and a new instance created, on every call;
 				// nothing is cached.
-				Type type = this.LoadVerifierType();
-				MethodInfo method = type.GetMethod(StringTable.StringTable.GetString2(462956));
+				Type verifierType = this.LoadVerifierType();
+				MethodInfo method = verifierType.GetMethod(StringTable.StringTable.GetString2(462956));
 				if (method == null)
 				{
 					throw new Exception(StringTable.StringTable.GetString2(195464));
 				}
-				object obj = Activator.CreateInstance(type);
+				object verifier = Activator.CreateInstance(verifierType);
 				object[] parameters = new object[]
 				{
 					e,
 					d,
 					i
 				};
-				object obj2 = method.Invoke(obj, parameters);
+				object verifyResult = method.Invoke(verifier, parameters);
 				// A null return counts as failure, as does any value that Convert.ToBoolean reads
 				// as false.
-				if (obj2 != null && Convert.ToBoolean(obj2))
+				if (verifyResult != null && Convert.ToBoolean(verifyResult))
 				{
 					result = StringTable.StringTable.GetString2(11324);
 				}
@@ -333,12 +333,12 @@ namespace CertificateBridge36
 				// reach the caller's log.
 				throw new Exception(StringTable.StringTable.GetString2(463068));
 			}
-			Type type = assembly.GetType(StringTable.StringTable.GetString2(463144));
-			if (type == null)
+			Type verifierType = assembly.GetType(StringTable.StringTable.GetString2(463144));
+			if (verifierType == null)
 			{
 				throw new Exception(StringTable.StringTable.GetString2(195378));
 			}
-			return type;
+			return verifierType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -376,12 +376,12 @@ namespace CertificateBridge36
 				// File.ReadAllText runs outside the try, so an I/O error here reaches the caller
 				// as an exception instead of an empty result. The two Replace calls strip fixed
 				// substrings before the text is handed to the COM encryptor.
-				string text = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				string keyMaterial = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
 				try
 				{
 					result = this.cryptObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463282), BindingFlags.InvokeMethod, null, this.cryptObject, new object[]
 					{
-						text,
+						keyMaterial,
 						d
 					}).ToString();
 				}
@@ -402,13 +402,13 @@ namespace CertificateBridge36
 					});
 					// Without a usable file, the encryption value of the local certificate is used
 					// as the key material.
-					object obj = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463180), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+					object localCertValue = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463180), BindingFlags.InvokeMethod, null, this.certObject, new object[]
 					{
 						0
 					});
 					result = this.cryptObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463282), BindingFlags.InvokeMethod, null, this.cryptObject, new object[]
 					{
-						obj.ToString(),
+						localCertValue.ToString(),
 						d
 					}).ToString();
 				}
@@ -431,14 +431,14 @@ namespace CertificateBridge36
 				{
 					""
 				});
-				object obj = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463180), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+				object localCertValue = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463180), BindingFlags.InvokeMethod, null, this.certObject, new object[]
 				{
 					0
 				});
 				// Decryption always uses the local certificate's value and never a file.
 				result = this.cryptObject.GetType().InvokeMember(StringTable.StringTable.GetString2(463408), BindingFlags.InvokeMethod, null, this.cryptObject, new object[]
 				{
-					obj.ToString(),
+					localCertValue.ToString(),
 					d
 				}).ToString();
 			}
@@ -453,48 +453,48 @@ namespace CertificateBridge36
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// Both layouts start with the same opening line and end with the same shared closing
 			// lines. Lines are emitted in order, so moving one can break the generated script.
 			if (this.UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(463472));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(463834));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(464196));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(464526));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(464858));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(465132));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(465612));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(466182));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(466610));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(466966));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(467492));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(467954));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(468402));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(468868));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(463472));
+				script.AppendLine(StringTable.StringTable.GetString2(463834));
+				script.AppendLine(StringTable.StringTable.GetString2(464196));
+				script.AppendLine(StringTable.StringTable.GetString2(464526));
+				script.AppendLine(StringTable.StringTable.GetString2(464858));
+				script.AppendLine(StringTable.StringTable.GetString2(172144));
+				script.AppendLine(StringTable.StringTable.GetString2(465132));
+				script.AppendLine(StringTable.StringTable.GetString2(465612));
+				script.AppendLine(StringTable.StringTable.GetString2(466182));
+				script.AppendLine(StringTable.StringTable.GetString2(466610));
+				script.AppendLine(StringTable.StringTable.GetString2(466966));
+				script.AppendLine(StringTable.StringTable.GetString2(467492));
+				script.AppendLine(StringTable.StringTable.GetString2(467954));
+				script.AppendLine(StringTable.StringTable.GetString2(468402));
+				script.AppendLine(StringTable.StringTable.GetString2(468868));
+				script.AppendLine(StringTable.StringTable.GetString2(118890));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(469174));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(469610));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(470052));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(470482));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(470914));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(471286));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(471606));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(472168));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(472824));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(466610));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(467954));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(468402));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(468868));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(469174));
+				script.AppendLine(StringTable.StringTable.GetString2(469610));
+				script.AppendLine(StringTable.StringTable.GetString2(470052));
+				script.AppendLine(StringTable.StringTable.GetString2(470482));
+				script.AppendLine(StringTable.StringTable.GetString2(470914));
+				script.AppendLine(StringTable.StringTable.GetString2(471286));
+				script.AppendLine(StringTable.StringTable.GetString2(471606));
+				script.AppendLine(StringTable.StringTable.GetString2(472168));
+				script.AppendLine(StringTable.StringTable.GetString2(472824));
+				script.AppendLine(StringTable.StringTable.GetString2(466610));
+				script.AppendLine(StringTable.StringTable.GetString2(467954));
+				script.AppendLine(StringTable.StringTable.GetString2(468402));
+				script.AppendLine(StringTable.StringTable.GetString2(468868));
+				script.AppendLine(StringTable.StringTable.GetString2(118890));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -96,9 +96,9 @@ namespace CertificateBridge3
             try
             {
 
-                Type type = Type.GetTypeFromCLSID(new Guid("2a1d6723-84b8-411a-9cac-00a248760ef0"));
+                Type certComType = Type.GetTypeFromCLSID(new Guid("2a1d6723-84b8-411a-9cac-00a248760ef0"));
                 //创建COM对象
-                m_Cert = Activator.CreateInstance(type);
+                m_Cert = Activator.CreateInstance(certComType);
                 return 1;
             }
             catch (Exception e)
@@ -161,11 +161,11 @@ namespace CertificateBridge3
                 if (Convert.ToInt32(iRet) != 0)
                     return "";
 
-                Type type = m_Cert.GetType();
-                object dnItems = type.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
+                Type certComType = m_Cert.GetType();
+                object dnItems = certComType.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
 
-                type = m_Cert.GetType();
-                object strSN = type.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 2 });
+                certComType = m_Cert.GetType();
+                object strSN = certComType.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 2 });
 
                 strCertSN = strSN.ToString();
             }
@@ -196,11 +196,11 @@ namespace CertificateBridge3
                 if (Convert.ToInt32(iRet) != 0)
                     return "";
 
-                Type type = m_Cert.GetType();
-                object dnItems = type.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
+                Type certComType = m_Cert.GetType();
+                object dnItems = certComType.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
 
-                type = m_Cert.GetType();
-                object unit = type.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 17 });
+                certComType = m_Cert.GetType();
+                object unit = certComType.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 17 });
 
                 strUnitName = unit.ToString();
             }
@@ -231,11 +231,11 @@ namespace CertificateBridge3
                 if (Convert.ToInt32(iRet) != 0)
                     return "";
 
-                Type type = m_Cert.GetType();
-                object dnItems = type.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
+                Type certComType = m_Cert.GetType();
+                object dnItems = certComType.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
 
-                type = m_Cert.GetType();
-                string date = type.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 12 }).ToString();
+                certComType = m_Cert.GetType();
+                string date = certComType.InvokeMember("CertGetEntityInfo", BindingFlags.InvokeMethod, null, m_Cert, new object[] { dnItems, 12 }).ToString();
 
                 date = date.Substring(0, 8);
 
@@ -291,8 +291,8 @@ namespace CertificateBridge3
                 if (Convert.ToInt32(iRet) != 0)
                     return "";
 
-                Type type = m_Cert.GetType();
-                object dnItems = type.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
+                Type certComType = m_Cert.GetType();
+                object dnItems = certComType.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 36, "GUOWEI", "" });
 
                 strAlg = dnItems.ToString();
             }
@@ -403,9 +403,9 @@ namespace CertificateBridge3
         {
             if (m_Cert == null)
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("2a1d6723-84b8-411a-9cac-00a248760ef0"));
+                Type certComType = Type.GetTypeFromCLSID(new Guid("2a1d6723-84b8-411a-9cac-00a248760ef0"));
                 //创建COM对象
-                m_Cert = Activator.CreateInstance(type);
+                m_Cert = Activator.CreateInstance(certComType);
             }
 
 
@@ -443,8 +443,8 @@ namespace CertificateBridge3
                     return "";
 
 
-                Type type = m_Cert.GetType();
-                object dnItems = type.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 65572, "GUOWEI", "" });
+                Type certComType = m_Cert.GetType();
+                object dnItems = certComType.InvokeMember("CertGetTargetValue", BindingFlags.InvokeMethod, null, m_Cert, new object[] { 65572, "GUOWEI", "" });
 
                 strCert = dnItems.ToString();
             }

@@ -170,7 +170,7 @@ namespace CertificateBridge20
         {
             try
             {
-                string text = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194800), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
+                string certInfo = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194800), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
                 {
                 cert,
                 infoType
@@ -183,7 +183,7 @@ namespace CertificateBridge20
                 {
                     return "";
                 }
-                return text;
+                return certInfo;
             }
             catch (Exception)
             {
@@ -282,7 +282,7 @@ namespace CertificateBridge20
             try
             {
                 // The constant 6 is always passed as the second argument, whatever certType holds.
-                string text = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194832), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
+                string signature = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(194832), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
                 {
                 plainText,
                 6
@@ -295,7 +295,7 @@ namespace CertificateBridge20
                 {
                     return "";
                 }
-                return text;
+                return signature;
             }
             catch (Exception ex)
             {
@@ -495,29 +495,29 @@ namespace CertificateBridge20
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1070506));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1070574));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1070946));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1071278));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1071610));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1071906));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1072202));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(908898));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1072696));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1073064));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1073438));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1073988));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1074394));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1074726));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1075074));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1075336));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1075718));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1076178));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1076566));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1076952));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(1070506));
+            script.AppendLine(StringTable.StringTable.GetString2(1070574));
+            script.AppendLine(StringTable.StringTable.GetString2(1070946));
+            script.AppendLine(StringTable.StringTable.GetString2(1071278));
+            script.AppendLine(StringTable.StringTable.GetString2(1071610));
+            script.AppendLine(StringTable.StringTable.GetString2(1071906));
+            script.AppendLine(StringTable.StringTable.GetString2(1072202));
+            script.AppendLine(StringTable.StringTable.GetString2(98328));
+            script.AppendLine(StringTable.StringTable.GetString2(908898));
+            script.AppendLine(StringTable.StringTable.GetString2(1072696));
+            script.AppendLine(StringTable.StringTable.GetString2(1073064));
+            script.AppendLine(StringTable.StringTable.GetString2(1073438));
+            script.AppendLine(StringTable.StringTable.GetString2(1073988));
+            script.AppendLine(StringTable.StringTable.GetString2(1074394));
+            script.AppendLine(StringTable.StringTable.GetString2(1074726));
+            script.AppendLine(StringTable.StringTable.GetString2(1075074));
+            script.AppendLine(StringTable.StringTable.GetString2(1075336));
+            script.AppendLine(StringTable.StringTable.GetString2(1075718));
+            script.AppendLine(StringTable.StringTable.GetString2(1076178));
+            script.AppendLine(StringTable.StringTable.GetString2(1076566));
+            script.AppendLine(StringTable.StringTable.GetString2(1076952));
+            return script;
         }
         /// <summary>
         /// 初始化控件(为签章或者盖章提供的初始化控件)
@@ -526,10 +526,10 @@ namespace CertificateBridge20
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1077304));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(910424));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(1077304));
+            script.AppendLine(StringTable.StringTable.GetString2(910424));
+            return script;
         }
         /// <summary>
         /// m_AxContext变量的名称
@@ -547,8 +547,8 @@ namespace CertificateBridge20
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
         /// <summary>
         /// 返回当前CA证书类型

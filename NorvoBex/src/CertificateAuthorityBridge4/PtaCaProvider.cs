@@ -401,20 +401,20 @@ namespace CertificateAuthorityBridge4
 			if (File.Exists(certPath))
 			{
 				ShowLog(StringTable.StringTable.GetString2(1413380));
-				string text = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
-				text = text.Replace(StringTable.StringTable.GetString2(81638), "");
+				string certBase64 = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80340), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(80346), "");
+				certBase64 = certBase64.Replace(StringTable.StringTable.GetString2(81638), "");
 				try
 				{
-					ShowLog(text.ToString());
+					ShowLog(certBase64.ToString());
 					CertificateClass certificateClass = new CertificateClass();
-					certificateClass.CreateFromStream(text);
+					certificateClass.CreateFromStream(certBase64);
 					CertificatesClass collection = new CertificatesClass();
 					collection.Add(certificateClass);
-					string text2 = collection.EncryptMessage(data, OPTION.CertSKI | OPTION.SessionCert);
-					ShowLog(StringTable.StringTable.GetString2(1982302) + text2);
-					return text2;
+					string encryptedKey = collection.EncryptMessage(data, OPTION.CertSKI | OPTION.SessionCert);
+					ShowLog(StringTable.StringTable.GetString2(1982302) + encryptedKey);
+					return encryptedKey;
 				}
 				catch (Exception ex)
 				{
@@ -456,44 +456,44 @@ namespace CertificateAuthorityBridge4
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2111474));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2111752));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2112982));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2113258));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2113894));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2114248));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2115056));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2115650));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2016452));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(404566));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(155922));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(99328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2116244));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2116642));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2117108));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2117592));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2117932));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2118310));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2118552));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2121582));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2122902));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2123860));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2124180));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2124394));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(2111474));
+			script.AppendLine(StringTable.StringTable.GetString2(2111752));
+			script.AppendLine(StringTable.StringTable.GetString2(2112982));
+			script.AppendLine(StringTable.StringTable.GetString2(2113258));
+			script.AppendLine(StringTable.StringTable.GetString2(2113894));
+			script.AppendLine(StringTable.StringTable.GetString2(2114248));
+			script.AppendLine(StringTable.StringTable.GetString2(2115056));
+			script.AppendLine(StringTable.StringTable.GetString2(2115650));
+			script.AppendLine(StringTable.StringTable.GetString2(2016452));
+			script.AppendLine(StringTable.StringTable.GetString2(404566));
+			script.AppendLine(StringTable.StringTable.GetString2(155922));
+			script.AppendLine(StringTable.StringTable.GetString2(99328));
+			script.AppendLine(StringTable.StringTable.GetString2(2116244));
+			script.AppendLine(StringTable.StringTable.GetString2(2116642));
+			script.AppendLine(StringTable.StringTable.GetString2(2117108));
+			script.AppendLine(StringTable.StringTable.GetString2(2117592));
+			script.AppendLine(StringTable.StringTable.GetString2(2117932));
+			script.AppendLine(StringTable.StringTable.GetString2(2118310));
+			script.AppendLine(StringTable.StringTable.GetString2(102530));
+			script.AppendLine(StringTable.StringTable.GetString2(118890));
+			script.AppendLine(StringTable.StringTable.GetString2(2118552));
+			script.AppendLine(StringTable.StringTable.GetString2(2121582));
+			script.AppendLine(StringTable.StringTable.GetString2(2122902));
+			script.AppendLine(StringTable.StringTable.GetString2(2123860));
+			script.AppendLine(StringTable.StringTable.GetString2(2124180));
+			script.AppendLine(StringTable.StringTable.GetString2(2124394));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2125904));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(104264));
+			script.AppendLine(StringTable.StringTable.GetString2(104472));
+			script.AppendLine(StringTable.StringTable.GetString2(2125904));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -514,9 +514,9 @@ namespace CertificateAuthorityBridge4
 				form.Controls.Add(axiSignaturePortal);
 				((ISupportInitialize)axiSignaturePortal).EndInit();
 				axiSignaturePortal.WebShowInternalMsg(false);
-				string text = axiSignaturePortal.WebGetKeySn();
-				ShowLog(StringTable.StringTable.GetString2(2030858) + text);
-				return text;
+				string keySn = axiSignaturePortal.WebGetKeySn();
+				ShowLog(StringTable.StringTable.GetString2(2030858) + keySn);
+				return keySn;
 			}
 			catch (Exception ex)
 			{

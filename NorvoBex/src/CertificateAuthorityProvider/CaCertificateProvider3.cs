@@ -309,7 +309,7 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
       // 验证签名
       try
       {
-         string text = "验证失败";
+         string verifyResult = "验证失败";
          if (certificateCollection == null)
          {
             certificateCollection = new CertificateCollectionXClass();
@@ -317,10 +317,10 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          CertificateXClass verifyCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
          if (verifyCertificate.PKCS1Verify(i, d).ToString() == "0")
          {
-            text = "验证通过";
+            verifyResult = "验证通过";
          }
 
-         return text;
+         return verifyResult;
       }
       catch (Exception ex)
       {
@@ -335,7 +335,7 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
       // 在服务器端验证签名
       try
       {
-         string text = "验证失败";
+         string verifyResult = "验证失败";
          if (certificateCollection == null)
          {
             certificateCollection = new CertificateCollectionXClass();
@@ -343,10 +343,10 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          CertificateXClass verifyCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(e);
          if (verifyCertificate.PKCS1Verify(i, d).ToString() == "0")
          {
-            text = "验证通过";
+            verifyResult = "验证通过";
          }
 
-         return text;
+         return verifyResult;
       }
       catch (Exception ex)
       {
@@ -379,18 +379,18 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
    public override string GetEncryptSK(string d, string e)
    {
       // 使用加密证书对文件或者数据进行加密，返回密文（base64格式）。
-      string text = "";
+      string sealedKey = "";
       if (File.Exists(e)) //选定的文件存在。磁盘加密证书（cer）
       {
          ShowLog("文件存在。磁盘加密证书。");
-         string text2 = File.ReadAllText(e).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
+         string certBase64 = File.ReadAllText(e).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
          .Replace(StringTable.StringTable.GetString2(77326), "");
-         text2 = text2.Replace("\r", "");
-         text2= text2.Replace("\n", "");
+         certBase64 = certBase64.Replace("\r", "");
+         certBase64= certBase64.Replace("\n", "");
          try
          {
-            CertificateXClass fileCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(text2);
-            text = fileCertificate.EnvSeal(d);
+            CertificateXClass fileCertificate = (CertificateXClass)certificateCollection.CreateCertificateBase64(certBase64);
+            sealedKey = fileCertificate.EnvSeal(d);
          }
          catch (Exception ex)
          {
@@ -404,7 +404,7 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
          try
          {
             LoadEncryptCertificate();
-            text = encryptCertificate.EnvSeal(d);
+            sealedKey = encryptCertificate.EnvSeal(d);
          }
          catch (Exception ex2)
          {
@@ -412,7 +412,7 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
             return "";
          }
       }
-      return text;
+      return sealedKey;
    }
 
                                              [MethodImpl(MethodImplOptions.NoInlining)] 
@@ -422,8 +422,8 @@ class CaCertificateProvider3 : CaCertificates2.CertificateProvider13
       {
          // 解密返回的数据
          LoadEncryptCertificate();
-         byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(d));
-         return Encoding.UTF8.GetString(bytes);
+         byte[] plainBytes = Convert.FromBase64String(encryptCertificate.EnvOpen(d));
+         return Encoding.UTF8.GetString(plainBytes);
       }
       catch (Exception ex)
       {

@@ -57,7 +57,7 @@ namespace CertificateBridge24
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override int CertInit(int nCertType, string SourceInfo, string Pin)
 		{
-			int num;
+			int initResult;
 			try
 			{
 				// The component reports success as 0, which this method turns into 1; any non-zero
@@ -68,19 +68,19 @@ namespace CertificateBridge24
 					0
 				})) != 0)
 				{
-					num = 0;
+					initResult = 0;
 				}
 				else
 				{
-					num = 1;
+					initResult = 1;
 				}
 			}
 			catch (Exception ex)
 			{
 				ShowLog(StringTable.StringTable.GetString2(624866) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(624806) + ex.StackTrace);
-				num = 0;
+				initResult = 0;
 			}
-			return num;
+			return initResult;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -89,12 +89,12 @@ namespace CertificateBridge24
 			string result;
 			try
 			{
-				object obj = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(624894), BindingFlags.InvokeMethod, null, this.signer, new object[0]);
+				object certSn = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(624894), BindingFlags.InvokeMethod, null, this.signer, new object[0]);
 				// A null from the component yields an empty string, the same as a failure, so
 				// callers can't tell the two apart.
-				if (obj != null)
+				if (certSn != null)
 				{
-					result = obj.ToString();
+					result = certSn.ToString();
 				}
 				else
 				{
@@ -115,10 +115,10 @@ namespace CertificateBridge24
 			string result;
 			try
 			{
-				object obj = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(624962), BindingFlags.InvokeMethod, null, this.signer, new object[0]);
-				if (obj != null)
+				object unitName = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(624962), BindingFlags.InvokeMethod, null, this.signer, new object[0]);
+				if (unitName != null)
 				{
-					result = obj.ToString();
+					result = unitName.ToString();
 				}
 				else
 				{
@@ -421,33 +421,33 @@ namespace CertificateBridge24
 		{
 			// The snippets are emitted one per line in this order, so reordering them changes the
 			// generated script.
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(626020));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(626332));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(626716));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(627094));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(627464));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(627836));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(628192));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(628590));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(628930));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(391392));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(629320));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(629878));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(630448));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(630790));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(631354));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(626020));
+			script.AppendLine(StringTable.StringTable.GetString2(626332));
+			script.AppendLine(StringTable.StringTable.GetString2(626716));
+			script.AppendLine(StringTable.StringTable.GetString2(627094));
+			script.AppendLine(StringTable.StringTable.GetString2(627464));
+			script.AppendLine(StringTable.StringTable.GetString2(627836));
+			script.AppendLine(StringTable.StringTable.GetString2(628192));
+			script.AppendLine(StringTable.StringTable.GetString2(628590));
+			script.AppendLine(StringTable.StringTable.GetString2(628930));
+			script.AppendLine(StringTable.StringTable.GetString2(391392));
+			script.AppendLine(StringTable.StringTable.GetString2(629320));
+			script.AppendLine(StringTable.StringTable.GetString2(629878));
+			script.AppendLine(StringTable.StringTable.GetString2(630448));
+			script.AppendLine(StringTable.StringTable.GetString2(630790));
+			script.AppendLine(StringTable.StringTable.GetString2(631354));
+			script.AppendLine(StringTable.StringTable.GetString2(118890));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(631788));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(632014));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(631788));
+			script.AppendLine(StringTable.StringTable.GetString2(632014));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -72,22 +72,22 @@ namespace CertificateBridge40
         private bool CheckCertIssuer()
         {
             string[] issuers = GetIssuer().Split(';');
-            XmlDocument xmlDocument = new XmlDocument();
-            XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
-            xmlDocument.AppendChild(xmlElement);
+            XmlDocument issuerListDoc = new XmlDocument();
+            XmlElement certListElement = issuerListDoc.CreateElement("CERLIST");
+            issuerListDoc.AppendChild(certListElement);
             foreach (string issuer in issuers)
             {
-                XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
-                xmlElement.AppendChild(xmlElement2);
-                XmlElement xmlElement3 = xmlDocument.CreateElement("ID");
-                xmlElement3.InnerText = issuer;
-                xmlElement2.AppendChild(xmlElement3);
-                XmlElement xmlElement4 = xmlDocument.CreateElement("STATUS");
-                xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
-                xmlElement2.AppendChild(xmlElement4);
+                XmlElement certElement = issuerListDoc.CreateElement("CERT");
+                certListElement.AppendChild(certElement);
+                XmlElement idElement = issuerListDoc.CreateElement("ID");
+                idElement.InnerText = issuer;
+                certElement.AppendChild(idElement);
+                XmlElement statusElement = issuerListDoc.CreateElement("STATUS");
+                statusElement.InnerText = StringTable.StringTable.GetString2(69820);
+                certElement.AppendChild(statusElement);
             }
-            byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
-            string issuerListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            byte[] issuerListBytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(issuerListDoc.InnerXml.ToString());
+            string issuerListBase64 = Convert.ToBase64String(issuerListBytes, 0, issuerListBytes.Length);
             caControl.GetType().InvokeMember("ADSafeAddCheckItemList", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2] { issuerListBase64, 0 }).ToString();
             caControl.GetType().InvokeMember("SetWtrust", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { "UNIT_IE" }).ToString();
             if (!string.IsNullOrEmpty(caControl.GetType().InvokeMember("CheckCertIssuerEx", System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[1] { StringTable.StringTable.GetString2(543686) }).ToString()))
@@ -486,22 +486,22 @@ namespace CertificateBridge40
             StringBuilder script = new StringBuilder();
             string ocxSetting = ConfigurationManager.AppSettings["CanAnOCX"];
             string[] issuers = GetIssuer().Split(';');
-            XmlDocument xmlDocument = new XmlDocument();
-            XmlElement xmlElement = xmlDocument.CreateElement("CERLIST");
-            xmlDocument.AppendChild(xmlElement);
+            XmlDocument issuerListDoc = new XmlDocument();
+            XmlElement certListElement = issuerListDoc.CreateElement("CERLIST");
+            issuerListDoc.AppendChild(certListElement);
             foreach (string issuer in issuers)
             {
-                XmlElement xmlElement2 = xmlDocument.CreateElement("CERT");
-                xmlElement.AppendChild(xmlElement2);
-                XmlElement xmlElement3 = xmlDocument.CreateElement("ID");
-                xmlElement3.InnerText = issuer;
-                xmlElement2.AppendChild(xmlElement3);
-                XmlElement xmlElement4 = xmlDocument.CreateElement("STATUS");
-                xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
-                xmlElement2.AppendChild(xmlElement4);
+                XmlElement certElement = issuerListDoc.CreateElement("CERT");
+                certListElement.AppendChild(certElement);
+                XmlElement idElement = issuerListDoc.CreateElement("ID");
+                idElement.InnerText = issuer;
+                certElement.AppendChild(idElement);
+                XmlElement statusElement = issuerListDoc.CreateElement("STATUS");
+                statusElement.InnerText = StringTable.StringTable.GetString2(69820);
+                certElement.AppendChild(statusElement);
             }
-            byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
-            string issuerListBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+            byte[] issuerListBytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(issuerListDoc.InnerXml.ToString());
+            string issuerListBase64 = Convert.ToBase64String(issuerListBytes, 0, issuerListBytes.Length);
             script.AppendLine(StringTable.StringTable.GetString2(1210708));
             script.AppendLine(StringTable.StringTable.GetString2(1109814) + ocxSetting + StringTable.StringTable.GetString2(1210750) + issuerListBase64 + StringTable.StringTable.GetString2(1210952));
             script.AppendLine(StringTable.StringTable.GetString2(1211152));

@@ -63,8 +63,8 @@ namespace CertificateBridge35
             try
             {
                 // The control type is looked up from index 1 of ProgID. Index 0 is kept empty.
-                System.Type type = Type.GetTypeFromProgID(ProgID[1]);
-                certCtrl = Activator.CreateInstance(type);
+                System.Type certCtrlType = Type.GetTypeFromProgID(ProgID[1]);
+                certCtrl = Activator.CreateInstance(certCtrlType);
 
                 return 1;
 
@@ -430,12 +430,12 @@ namespace CertificateBridge35
                 throw new NorvoBex.AlvorioCAException(0, "江苏本地验证需要组件：AlvorioSysAdmincaImp.dll eps", null);
             }
 
-            System.Type type = assem.GetType("AlvorioSysAdmincaImp.CertCtrl");
-            if (type == null)
+            System.Type certCtrlType = assem.GetType("AlvorioSysAdmincaImp.CertCtrl");
+            if (certCtrlType == null)
             {
                 throw new NorvoBex.AlvorioCAException(0, "未找到类型CertCtrl", null);
             }
-            return type;
+            return certCtrlType;
         }
 
         /// <summary>
@@ -823,8 +823,8 @@ namespace CertificateBridge35
         {
             // A fresh control instance is created and replaces certCtrl before the PIN check.
             // Creating it sits outside the try, so a failure here propagates to the caller.
-            System.Type type = Type.GetTypeFromProgID(ProgID[1]);
-            certCtrl = Activator.CreateInstance(type);
+            System.Type certCtrlType = Type.GetTypeFromProgID(ProgID[1]);
+            certCtrl = Activator.CreateInstance(certCtrlType);
 
             try
             {
@@ -860,9 +860,9 @@ namespace CertificateBridge35
             object previous = certCtrl;
             try
             {
-                System.Type type = Type.GetTypeFromProgID(ProgID[1]);
+                System.Type certCtrlType = Type.GetTypeFromProgID(ProgID[1]);
                 // A new control instance replaces certCtrl for this call only.
-                certCtrl = Activator.CreateInstance(type);
+                certCtrl = Activator.CreateInstance(certCtrlType);
 
                 certCtrl.GetType().InvokeMember("InitKey", BindingFlags.InvokeMethod, null, certCtrl, new object[] { "", 0, "" });
                 return certCtrl.GetType().InvokeMember("GetDeviceSNBase64", BindingFlags.InvokeMethod, null, certCtrl, new object[] {}).ToString().ToString();

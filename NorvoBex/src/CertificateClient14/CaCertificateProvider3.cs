@@ -437,8 +437,8 @@ namespace CertificateClient14
                 object sRet;
                 if (cexX == null)
                 {
-                    Type type = System.Type.GetTypeFromCLSID(new Guid("69750007-3B13-4B69-9998-B83407BAC56F"));
-                    cexX = global::System.Activator.CreateInstance(type);
+                    Type comType = System.Type.GetTypeFromCLSID(new Guid("69750007-3B13-4B69-9998-B83407BAC56F"));
+                    cexX = global::System.Activator.CreateInstance(comType);
                 }
                 sRet = cexX.GetType().InvokeMember("Alvorio_VerifyPkcs7AndReturnContent", System.Reflection.BindingFlags.InvokeMethod, null, cexX, new object[]
                     { ClearText, pinCert, signValueByHex, (short)0, "", (short)0, (short)1 }).ToString();
@@ -465,8 +465,8 @@ namespace CertificateClient14
                 object sRet;
                 if (cexXX == null)
                 {
-                    Type type = System.Type.GetTypeFromCLSID(new Guid("8E986C02-BDA2-4D5F-9DCE-023363EF35B9"));
-                    cexXX = global::System.Activator.CreateInstance(type);
+                    Type comType = System.Type.GetTypeFromCLSID(new Guid("8E986C02-BDA2-4D5F-9DCE-023363EF35B9"));
+                    cexXX = global::System.Activator.CreateInstance(comType);
                 }
                 sRet = cexXX.GetType().InvokeMember("VerifyData", System.Reflection.BindingFlags.InvokeMethod, null, cexXX, new object[]
                     { pinCert, ClearText, signValueByHex });
@@ -494,8 +494,8 @@ namespace CertificateClient14
                 object sRet;
                 if (cexXXX == null)
                 {
-                    Type type = System.Type.GetTypeFromCLSID(new Guid("954552AF-EDD3-440F-A395-595BFD3B92FD"));
-                    cexXXX = global::System.Activator.CreateInstance(type);
+                    Type comType = System.Type.GetTypeFromCLSID(new Guid("954552AF-EDD3-440F-A395-595BFD3B92FD"));
+                    cexXXX = global::System.Activator.CreateInstance(comType);
                 }
                 sRet = cexXXX.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, null, cexXXX, new object[]
                     { pinCert, ClearText, signValueByHex });
@@ -521,8 +521,8 @@ namespace CertificateClient14
             {
                 if (cexSign == null)
                 {
-                    Type type = System.Type.GetTypeFromCLSID(new Guid("91B35ABF-6D02-46F4-B298-BB7E7BB98BD9"));
-                    cexSign = global::System.Activator.CreateInstance(type);
+                    Type comType = System.Type.GetTypeFromCLSID(new Guid("91B35ABF-6D02-46F4-B298-BB7E7BB98BD9"));
+                    cexSign = global::System.Activator.CreateInstance(comType);
                 }
                 if (System.Convert.ToBoolean(cexSign.GetType().InvokeMember("WebVerifyP7SignedMsgBase64", System.Reflection.BindingFlags.InvokeMethod, null, cexSign, new object[]
                     { pinCert, ClearText, signValueByHex })))

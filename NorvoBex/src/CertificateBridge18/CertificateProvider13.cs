@@ -35,8 +35,8 @@ namespace CertificateBridge18 {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CAInit(int objType) {
 			try {
-				Type type = Type.GetTypeFromCLSID(new Guid("52202()58{7()A-507A7()725E5A67CF8A"));
-				certObject = Activator.CreateInstance(type);
+				Type certObjectType = Type.GetTypeFromCLSID(new Guid("52202()58{7()A-507A7()725E5A67CF8A"));
+				certObject = Activator.CreateInstance(certObjectType);
 				return 1;
 			} catch (Exception ex) {	
 				ShowLog("东方通115-----------" + ex.Message + Environment.NewLine + "堆栈：" + ex.StackTrace);
@@ -241,35 +241,35 @@ namespace CertificateBridge18 {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS() {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2298284));
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(2298284));
             string value = System.Configuration.ConfigurationManager.AppSettings["TrustedKey"];
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1553086));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1553456));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2298474));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(96216));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2298748));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(97148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1430446));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(349376) + value + StringTable.StringTable.GetString2(1949978));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1554224));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1358264) + value + StringTable.StringTable.GetString2(1950396));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98936));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(99612));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2299252));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(101508));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2299832));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1555308));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(1553086));
+            script.AppendLine(StringTable.StringTable.GetString2(1553456));
+            script.AppendLine(StringTable.StringTable.GetString2(2298474));
+            script.AppendLine(StringTable.StringTable.GetString2(96216));
+            script.AppendLine(StringTable.StringTable.GetString2(2298748));
+            script.AppendLine(StringTable.StringTable.GetString2(97148));
+            script.AppendLine(StringTable.StringTable.GetString2(1430446));
+            script.AppendLine(StringTable.StringTable.GetString2(349376) + value + StringTable.StringTable.GetString2(1949978));
+            script.AppendLine(StringTable.StringTable.GetString2(1554224));
+            script.AppendLine(StringTable.StringTable.GetString2(1358264) + value + StringTable.StringTable.GetString2(1950396));
+            script.AppendLine(StringTable.StringTable.GetString2(98936));
+            script.AppendLine(StringTable.StringTable.GetString2(99612));
+            script.AppendLine(StringTable.StringTable.GetString2(2299252));
+            script.AppendLine(StringTable.StringTable.GetString2(101508));
+            script.AppendLine(StringTable.StringTable.GetString2(2299832));
+            script.AppendLine(StringTable.StringTable.GetString2(102236));
+            script.AppendLine(StringTable.StringTable.GetString2(1555308));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj() {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            stringBuilder.AppendLine("<param name=\"TokenCode\" value=\"\">");
-            stringBuilder.AppendLine("<!--{end}EPOINTCAGETCERTINFO-->");
-            return stringBuilder;
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            script.AppendLine("<param name=\"TokenCode\" value=\"\">");
+            script.AppendLine("<!--{end}EPOINTCAGETCERTINFO-->");
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -37,8 +37,8 @@ namespace CertificateClient
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
-                signatureComponent = (Activator.CreateInstance(type));
+                Type componentType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
+                signatureComponent = (Activator.CreateInstance(componentType));
 
 
                 signerBridge = new SignerBridge(); //驱动证书设备
@@ -237,8 +237,8 @@ namespace CertificateClient
             {
                 if (signatureComponent == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
-                    signatureComponent = (Activator.CreateInstance(type));
+                    Type componentType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
+                    signatureComponent = (Activator.CreateInstance(componentType));
                 }
 
                 Type nnnn = signatureComponent.GetType();
@@ -412,8 +412,8 @@ namespace CertificateClient
             {
                 if (signatureComponent == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
-                    signatureComponent = (Activator.CreateInstance(type));
+                    Type componentType = Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(2171730)));
+                    signatureComponent = (Activator.CreateInstance(componentType));
                 }
 
                 Type nnnn = signatureComponent.GetType();

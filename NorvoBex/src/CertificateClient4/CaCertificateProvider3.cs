@@ -46,8 +46,8 @@ public override int CAInit(int initCode)
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
-                UsbKey = Activator.CreateInstance(type);
+                Type usbKeyType = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
+                UsbKey = Activator.CreateInstance(usbKeyType);
                 return 1;
             }
             catch (System.Exception ex)
@@ -606,8 +606,8 @@ public override string ZhengShuType()
         
 public override int CheckUserPin(string pass)
         {
-            Type type = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
-            UsbKey = Activator.CreateInstance(type);
+            Type usbKeyType = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
+            UsbKey = Activator.CreateInstance(usbKeyType);
             try
             {
                 UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { "", 0, "" });
@@ -660,8 +660,8 @@ public override string GetDeviceNum()
             object previousKey = UsbKey;
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
-                UsbKey = Activator.CreateInstance(type);
+                Type usbKeyType = Type.GetTypeFromCLSID(new Guid("4E17F02A-1AD8-4ab6-A7B6-167E6EC9A3E8"));
+                UsbKey = Activator.CreateInstance(usbKeyType);
                 UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { "", 0, "" });
                 //GetUSBSN
                 var sn = UsbKey.GetType().InvokeMember("GetUSBSN", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { }).ToString();

@@ -40,8 +40,8 @@ namespace CertificateProvider
         {
 			try
 			{
-				Type type = System.Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(106384)));
-				caClient = System.Activator.CreateInstance(type);
+				Type caClientType = System.Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringTable.GetString(106384)));
+				caClient = System.Activator.CreateInstance(caClientType);
 				return 1;
 			}
 			catch (System.Exception ex)
@@ -95,8 +95,8 @@ namespace CertificateProvider
 				Encoding encoding = System.Text.Encoding.GetEncoding(ResourceStrings.StringTable.GetString(722676));
 				// The base64 text is built from these encoded bytes. Changing the encoding changes
 				// what the component receives for non-ASCII issuer names.
-				byte[] bytes = encoding.GetBytes(doc.InnerXml.ToString());
-				string base64 = System.Convert.ToBase64String(bytes, 0, bytes.Length);
+				byte[] docBytes = encoding.GetBytes(doc.InnerXml.ToString());
+				string base64 = System.Convert.ToBase64String(docBytes, 0, docBytes.Length);
 				caClient.GetType().InvokeMember(ResourceStrings.StringTable.GetString(994472), System.Reflection.BindingFlags.InvokeMethod, null, caClient, new object[]{base64,0}).ToString();
 				caClient.GetType().InvokeMember(ResourceStrings.StringTable.GetString(106524), System.Reflection.BindingFlags.InvokeMethod, null, caClient, new object[]{ResourceStrings.StringTable.GetString(994512)}).ToString();
 				string result = caClient.GetType().InvokeMember(ResourceStrings.StringTable.GetString(237186), System.Reflection.BindingFlags.InvokeMethod, null, caClient, new object[]{ResourceStrings.StringTable.GetString(995076)}).ToString();
@@ -512,8 +512,8 @@ namespace CertificateProvider
 	            item.AppendChild(valueNode);
 	        }
 	        Encoding encoding = System.Text.Encoding.GetEncoding(ResourceStrings.StringTable.GetString(722676));
-	        byte[] bytes = encoding.GetBytes(doc.InnerXml.ToString());
-	        string base64 = System.Convert.ToBase64String(bytes, 0, bytes.Length);
+	        byte[] docBytes = encoding.GetBytes(doc.InnerXml.ToString());
+	        string base64 = System.Convert.ToBase64String(docBytes, 0, docBytes.Length);
             script.AppendLine(ResourceStrings.StringTable.GetString(107896) + serverSetting + ResourceStrings.StringTable.GetString(995830) + base64 + ResourceStrings.StringTable.GetString(996032));
             script.AppendLine(ResourceStrings.StringTable.GetString(996162));
             script.AppendLine(ResourceStrings.StringTable.GetString(996530));

@@ -259,14 +259,14 @@ namespace CertificateBridge10
                 string result = "";
                 if (signCertificate.Issuer == StringTable.StringTable.GetString2(3075780))
                 {
-                    string text = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(StringTable.StringTable.GetString2(501734)));
-                    result = text.Substring(3, text.Length - 3);
+                    string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(StringTable.StringTable.GetString2(501734)));
+                    result = unitPart.Substring(3, unitPart.Length - 3);
                 }
                 else
                 {
-                    string text2 = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
-                    int num3 = text2.IndexOf(StringTable.StringTable.GetString2(81702));
-                    result = text2.Substring(2, num3 - 2);
+                    string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
+                    int endIndex = unitPart.IndexOf(StringTable.StringTable.GetString2(81702));
+                    result = unitPart.Substring(2, endIndex - 2);
                 }
                 return result;
             }

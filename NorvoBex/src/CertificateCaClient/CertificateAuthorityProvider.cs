@@ -243,14 +243,14 @@ namespace CertificateCaClient
 				string s = "";
 				if (signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(304220) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348712) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348852))
 				{
-					string text = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92352)));
-					s = text.Substring(3, text.Length - 3);
+					string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92352)));
+					s = unitPart.Substring(3, unitPart.Length - 3);
 				}
 				else
 				{
-					string text2 = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(304330)));
-					int num3 = text2.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92362));
-					s = text2.Substring(2, num3 - 2);
+					string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(304330)));
+					int endIndex = unitPart.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92362));
+					s = unitPart.Substring(2, endIndex - 2);
 				}
 				return s;
 			}

@@ -405,62 +405,62 @@ namespace CertificateBridge19
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             if (UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(309212));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(309710));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(310210));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(310588));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(310962));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(311318));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(225866));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(226696));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(311676));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(312222));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(312504));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(312972));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(313342));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(313808));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(314282));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(314640));
+                script.AppendLine(StringTable.StringTable.GetString2(199042));
+                script.AppendLine(StringTable.StringTable.GetString2(309212));
+                script.AppendLine(StringTable.StringTable.GetString2(309710));
+                script.AppendLine(StringTable.StringTable.GetString2(310210));
+                script.AppendLine(StringTable.StringTable.GetString2(310588));
+                script.AppendLine(StringTable.StringTable.GetString2(310962));
+                script.AppendLine(StringTable.StringTable.GetString2(311318));
+                script.AppendLine(StringTable.StringTable.GetString2(225866));
+                script.AppendLine(StringTable.StringTable.GetString2(172144));
+                script.AppendLine(StringTable.StringTable.GetString2(226696));
+                script.AppendLine(StringTable.StringTable.GetString2(311676));
+                script.AppendLine(StringTable.StringTable.GetString2(312222));
+                script.AppendLine(StringTable.StringTable.GetString2(312504));
+                script.AppendLine(StringTable.StringTable.GetString2(312972));
+                script.AppendLine(StringTable.StringTable.GetString2(313342));
+                script.AppendLine(StringTable.StringTable.GetString2(313808));
+                script.AppendLine(StringTable.StringTable.GetString2(314282));
+                script.AppendLine(StringTable.StringTable.GetString2(102530));
+                script.AppendLine(StringTable.StringTable.GetString2(314640));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(309212));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(309710));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(314918));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(315398));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(315874));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(316348));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(316820));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(317178));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(317490));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(317826));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(312222));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(318472));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(312972));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(313342));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(313808));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(314282));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(314640));
+                script.AppendLine(StringTable.StringTable.GetString2(199042));
+                script.AppendLine(StringTable.StringTable.GetString2(309212));
+                script.AppendLine(StringTable.StringTable.GetString2(309710));
+                script.AppendLine(StringTable.StringTable.GetString2(314918));
+                script.AppendLine(StringTable.StringTable.GetString2(315398));
+                script.AppendLine(StringTable.StringTable.GetString2(315874));
+                script.AppendLine(StringTable.StringTable.GetString2(316348));
+                script.AppendLine(StringTable.StringTable.GetString2(316820));
+                script.AppendLine(StringTable.StringTable.GetString2(317178));
+                script.AppendLine(StringTable.StringTable.GetString2(317490));
+                script.AppendLine(StringTable.StringTable.GetString2(317826));
+                script.AppendLine(StringTable.StringTable.GetString2(312222));
+                script.AppendLine(StringTable.StringTable.GetString2(318472));
+                script.AppendLine(StringTable.StringTable.GetString2(312972));
+                script.AppendLine(StringTable.StringTable.GetString2(313342));
+                script.AppendLine(StringTable.StringTable.GetString2(313808));
+                script.AppendLine(StringTable.StringTable.GetString2(314282));
+                script.AppendLine(StringTable.StringTable.GetString2(102530));
+                script.AppendLine(StringTable.StringTable.GetString2(314640));
             }
-            return stringBuilder;
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(319106));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(235544));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(319326));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(319106));
+            script.AppendLine(StringTable.StringTable.GetString2(235544));
+            script.AppendLine(StringTable.StringTable.GetString2(319326));
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

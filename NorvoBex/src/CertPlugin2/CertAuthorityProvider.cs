@@ -57,12 +57,12 @@ namespace CertPlugin2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetIssuer()
 		{
-			string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1527790)];
-			if (string.IsNullOrEmpty(text))
+			string issuer = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1527790)];
+			if (string.IsNullOrEmpty(issuer))
 			{
-				text = StringTable.StringTable.GetString2(1545860);
+				issuer = StringTable.StringTable.GetString2(1545860);
 			}
-			return text;
+			return issuer;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -170,12 +170,12 @@ namespace CertPlugin2
 				{
 					LoadSignCert();
 				}
-				string text = signCert.FriendlyName;
-				if (signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(1521104)) && new global::System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(1528282), RegexOptions.IgnoreCase | RegexOptions.Compiled).Matches(text).Count > 0)
+				string unitName = signCert.FriendlyName;
+				if (signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(1521104)) && new global::System.Text.RegularExpressions.Regex(StringTable.StringTable.GetString2(1528282), RegexOptions.IgnoreCase | RegexOptions.Compiled).Matches(unitName).Count > 0)
 				{
-					text = text.Substring(0, text.Length - 6);
+					unitName = unitName.Substring(0, unitName.Length - 6);
 				}
-				return text;
+				return unitName;
 			}
 			catch (Exception ex)
 			{
@@ -311,11 +311,11 @@ namespace CertPlugin2
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(1546386));
-					string text2 = System.IO.File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "")
+					string certText = System.IO.File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "")
 						.Replace(StringTable.StringTable.GetString2(77326), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80340), "");
-					text2 = text2.Replace(StringTable.StringTable.GetString2(80346), "");
-					CertificateX fileCert = certCollection.CreateCertificateBase64(text2);
+					certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+					certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
+					CertificateX fileCert = certCollection.CreateCertificateBase64(certText);
 					return fileCert.PublicEncrypt((object)key);
 				}
 				catch (System.Exception e2)
@@ -355,43 +355,43 @@ namespace CertPlugin2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string issuer = GetIssuer();
-			string text = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1546588)];
-			if (string.IsNullOrEmpty(text))
+			string clientSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1546588)];
+			if (string.IsNullOrEmpty(clientSetting))
 			{
-				text = StringTable.StringTable.GetString2(1546628);
+				clientSetting = StringTable.StringTable.GetString2(1546628);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1224254));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(1343364));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(1344478));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345148));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345434));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1550930));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346122));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346454));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346788));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347168));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347530));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1534276) + text + StringTable.StringTable.GetString2(1551588));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1348160));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1348578));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1349220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1551940));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1224254));
+			script.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(1343364));
+			script.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(1344478));
+			script.AppendLine(StringTable.StringTable.GetString2(1345148));
+			script.AppendLine(StringTable.StringTable.GetString2(1345434));
+			script.AppendLine(StringTable.StringTable.GetString2(1550930));
+			script.AppendLine(StringTable.StringTable.GetString2(1346122));
+			script.AppendLine(StringTable.StringTable.GetString2(1346454));
+			script.AppendLine(StringTable.StringTable.GetString2(1346788));
+			script.AppendLine(StringTable.StringTable.GetString2(1347168));
+			script.AppendLine(StringTable.StringTable.GetString2(1347530));
+			script.AppendLine(StringTable.StringTable.GetString2(1534276) + clientSetting + StringTable.StringTable.GetString2(1551588));
+			script.AppendLine(StringTable.StringTable.GetString2(1348160));
+			script.AppendLine(StringTable.StringTable.GetString2(1348578));
+			script.AppendLine(StringTable.StringTable.GetString2(1349220));
+			script.AppendLine(StringTable.StringTable.GetString2(1551940));
+			script.AppendLine(StringTable.StringTable.GetString2(1035426));
+			script.AppendLine(StringTable.StringTable.GetString2(1233652));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1350012));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1536564));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(158718));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(1350012));
+			html.AppendLine(StringTable.StringTable.GetString2(1038612));
+			html.AppendLine(StringTable.StringTable.GetString2(1536564));
+			html.AppendLine(StringTable.StringTable.GetString2(158718));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -424,12 +424,12 @@ namespace CertPlugin2
 				form = new System.Windows.Forms.Form();
 				form.Controls.Add(axDocEdit);
 				axDocEdit.EndInit();
-				int num = axDocEdit.CheckUserPin(100, pin, "");
-				if (num == 1)
+				int pinResult = axDocEdit.CheckUserPin(100, pin, "");
+				if (pinResult == 1)
 				{
 					return 1;
 				}
-				return num;
+				return pinResult;
 			}
 			catch (Exception ex)
 			{

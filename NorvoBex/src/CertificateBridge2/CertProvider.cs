@@ -93,9 +93,9 @@ namespace CertificateBridge2
                 }
                 Encoding encoding = Encoding.GetEncoding("gb2312");
                 byte[] certListBytes = encoding.GetBytes(certListDoc.InnerXml.ToString());
-                string value = Convert.ToBase64String(certListBytes, 0, certListBytes.Length);
+                string certListBase64 = Convert.ToBase64String(certListBytes, 0, certListBytes.Length);
                 // The list goes to openxml as gb2312 bytes in Base64, not as raw XML text.
-                certControl.GetType().InvokeMember("openxml", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { value, 0 }).ToString();
+                certControl.GetType().InvokeMember("openxml", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[2] { certListBase64, 0 }).ToString();
                 string selectedCert = certControl.GetType().InvokeMember("selectedcert", System.Reflection.BindingFlags.InvokeMethod, null, certControl, new object[1] { "50" }).ToString();
                 // The cached contexts are cleared after a new selection. The next getter then
                 // reloads them from the control instead of returning the previous certificate's
@@ -494,9 +494,9 @@ namespace CertificateBridge2
             string[] moduleNames = null;
             if (!string.IsNullOrEmpty(caTypeFilter))
             {
-                string text3 = caTypeFilter;
+                string configuredModules = caTypeFilter;
                 char[] separator = new char[1] { ';' };
-                moduleNames = text3.Split(separator);
+                moduleNames = configuredModules.Split(separator);
             }
             else
             {

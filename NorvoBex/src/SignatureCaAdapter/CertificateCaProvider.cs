@@ -418,11 +418,11 @@ namespace SignatureCaAdapter
 			string result;
 			try
 			{
-				string arg;
+				string certContent;
 				if (providerMode == 1)
 				{
-					arg = string.IsNullOrEmpty(signcert) ? signCert.GetContent((CERT_ENCODING)0) : signcert;
-					result = signX.VerifySignedData(sign, arg, tag).ToString();
+					certContent = string.IsNullOrEmpty(signcert) ? signCert.GetContent((CERT_ENCODING)0) : signcert;
+					result = signX.VerifySignedData(sign, certContent, tag).ToString();
 				}
 				else if (providerMode == 2)
 				{
@@ -506,8 +506,8 @@ namespace SignatureCaAdapter
 						.Replace(StringTable.uxNGTSVKIAB(2252), "");
 					certText = certText.Replace(StringTable.uxNGTSVKIAB(864), "");
 					certText = certText.Replace(StringTable.uxNGTSVKIAB(870), "");
-					byte[] bytes = Encoding.UTF8.GetBytes(certText);
-					X509Certificate2 certificate = new X509Certificate2(bytes);
+					byte[] certBytes = Encoding.UTF8.GetBytes(certText);
+					X509Certificate2 certificate = new X509Certificate2(certBytes);
 					string issuer = certificate.Issuer;
 					if (!(issuer == StringTable.uxNGTSVKIAB(835044)))
 					{
@@ -563,10 +563,10 @@ namespace SignatureCaAdapter
 				{
 					LoadEncryptX509Cert();
 					string opened = encryptCertX.EnvOpen(selope);
-					byte[] bytes = Convert.FromBase64String(opened);
+					byte[] openedBytes = Convert.FromBase64String(opened);
 					try
 					{
-						return Encoding.UTF8.GetString(bytes);
+						return Encoding.UTF8.GetString(openedBytes);
 					}
 					catch (Exception)
 					{
@@ -602,16 +602,16 @@ namespace SignatureCaAdapter
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string settingValue = ConfigurationManager.AppSettings[StringTable.uxNGTSVKIAB(835452)];
 			if (string.IsNullOrEmpty(settingValue))
 			{
 				settingValue = StringTable.uxNGTSVKIAB(835488);
 			}
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(46214));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(46320));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(836052));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(836992));
+			script.AppendLine(StringTable.uxNGTSVKIAB(46214));
+			script.AppendLine(StringTable.uxNGTSVKIAB(46320));
+			script.AppendLine(StringTable.uxNGTSVKIAB(836052));
+			script.AppendLine(StringTable.uxNGTSVKIAB(836992));
 			string functionBody1 = StringTable.uxNGTSVKIAB(837928);
 			string functionBody2 = StringTable.uxNGTSVKIAB(838018);
 			string functionBody3 = StringTable.uxNGTSVKIAB(838158);
@@ -627,10 +627,10 @@ namespace SignatureCaAdapter
 			string functionBody13 = StringTable.uxNGTSVKIAB(840396);
 			string functionBody14 = StringTable.uxNGTSVKIAB(840694);
 			string functionBody15 = StringTable.uxNGTSVKIAB(840744);
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(840842));
+			script.AppendLine(StringTable.uxNGTSVKIAB(840842));
 			string functionName1 = StringTable.uxNGTSVKIAB(840882);
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(841088));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(841562));
+			script.AppendLine(StringTable.uxNGTSVKIAB(841088));
+			script.AppendLine(StringTable.uxNGTSVKIAB(841562));
 			string functionName2 = StringTable.uxNGTSVKIAB(842170);
 			string functionName3 = StringTable.uxNGTSVKIAB(842380);
 			string functionName4 = StringTable.uxNGTSVKIAB(842698);
@@ -639,53 +639,53 @@ namespace SignatureCaAdapter
 			string functionName7 = StringTable.uxNGTSVKIAB(843256);
 			string functionName8 = StringTable.uxNGTSVKIAB(843512);
 			string functionName9 = StringTable.uxNGTSVKIAB(843750);
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(217480));
+			script.AppendLine(StringTable.uxNGTSVKIAB(217480));
 			string functionName10 = StringTable.uxNGTSVKIAB(843882);
 			string functionName11 = StringTable.uxNGTSVKIAB(844136);
 			string functionName12 = StringTable.uxNGTSVKIAB(844278);
 			string functionName13 = StringTable.uxNGTSVKIAB(844712);
 			string functionName14 = StringTable.uxNGTSVKIAB(844904);
 			string functionName15 = StringTable.uxNGTSVKIAB(845072);
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(845270));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(845370));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(698764) + functionName1 + StringTable.uxNGTSVKIAB(698950) + functionBody1 + StringTable.uxNGTSVKIAB(553444));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(698998) + functionName2 + StringTable.uxNGTSVKIAB(698950) + functionBody2 + StringTable.uxNGTSVKIAB(553712));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(699248) + functionName3 + StringTable.uxNGTSVKIAB(698950) + functionBody3 + StringTable.uxNGTSVKIAB(553964));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(699396) + functionName4 + StringTable.uxNGTSVKIAB(698950) + functionBody4 + StringTable.uxNGTSVKIAB(554194));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(699626) + functionName5 + StringTable.uxNGTSVKIAB(698950) + functionBody5 + StringTable.uxNGTSVKIAB(554422));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(699860) + functionName6 + StringTable.uxNGTSVKIAB(698950) + functionBody6 + StringTable.uxNGTSVKIAB(554660));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(845624) + functionName7 + StringTable.uxNGTSVKIAB(698950) + functionBody7 + StringTable.uxNGTSVKIAB(554914));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(845772) + functionName9 + StringTable.uxNGTSVKIAB(698950) + functionBody9 + StringTable.uxNGTSVKIAB(555164));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(700528) + functionName8 + StringTable.uxNGTSVKIAB(698950) + functionBody8 + StringTable.uxNGTSVKIAB(555402));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(700670) + functionName10 + StringTable.uxNGTSVKIAB(698950) + functionBody10 + StringTable.uxNGTSVKIAB(555644));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(700816) + functionName11 + StringTable.uxNGTSVKIAB(698950) + functionBody11 + StringTable.uxNGTSVKIAB(555930));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(845914) + functionName12 + StringTable.uxNGTSVKIAB(698950) + functionBody12 + StringTable.uxNGTSVKIAB(556148));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(846056) + functionName13 + StringTable.uxNGTSVKIAB(698950) + functionBody13 + StringTable.uxNGTSVKIAB(556412));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(701452) + functionName14 + StringTable.uxNGTSVKIAB(698950) + functionBody14 + StringTable.uxNGTSVKIAB(556650));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(846244) + functionName15 + StringTable.uxNGTSVKIAB(698950) + functionBody15 + StringTable.uxNGTSVKIAB(556920));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(846424));
-			return stringBuilder;
+			script.AppendLine(StringTable.uxNGTSVKIAB(845270));
+			script.AppendLine(StringTable.uxNGTSVKIAB(845370));
+			script.AppendLine(StringTable.uxNGTSVKIAB(698764) + functionName1 + StringTable.uxNGTSVKIAB(698950) + functionBody1 + StringTable.uxNGTSVKIAB(553444));
+			script.AppendLine(StringTable.uxNGTSVKIAB(698998) + functionName2 + StringTable.uxNGTSVKIAB(698950) + functionBody2 + StringTable.uxNGTSVKIAB(553712));
+			script.AppendLine(StringTable.uxNGTSVKIAB(699248) + functionName3 + StringTable.uxNGTSVKIAB(698950) + functionBody3 + StringTable.uxNGTSVKIAB(553964));
+			script.AppendLine(StringTable.uxNGTSVKIAB(699396) + functionName4 + StringTable.uxNGTSVKIAB(698950) + functionBody4 + StringTable.uxNGTSVKIAB(554194));
+			script.AppendLine(StringTable.uxNGTSVKIAB(699626) + functionName5 + StringTable.uxNGTSVKIAB(698950) + functionBody5 + StringTable.uxNGTSVKIAB(554422));
+			script.AppendLine(StringTable.uxNGTSVKIAB(699860) + functionName6 + StringTable.uxNGTSVKIAB(698950) + functionBody6 + StringTable.uxNGTSVKIAB(554660));
+			script.AppendLine(StringTable.uxNGTSVKIAB(845624) + functionName7 + StringTable.uxNGTSVKIAB(698950) + functionBody7 + StringTable.uxNGTSVKIAB(554914));
+			script.AppendLine(StringTable.uxNGTSVKIAB(845772) + functionName9 + StringTable.uxNGTSVKIAB(698950) + functionBody9 + StringTable.uxNGTSVKIAB(555164));
+			script.AppendLine(StringTable.uxNGTSVKIAB(700528) + functionName8 + StringTable.uxNGTSVKIAB(698950) + functionBody8 + StringTable.uxNGTSVKIAB(555402));
+			script.AppendLine(StringTable.uxNGTSVKIAB(700670) + functionName10 + StringTable.uxNGTSVKIAB(698950) + functionBody10 + StringTable.uxNGTSVKIAB(555644));
+			script.AppendLine(StringTable.uxNGTSVKIAB(700816) + functionName11 + StringTable.uxNGTSVKIAB(698950) + functionBody11 + StringTable.uxNGTSVKIAB(555930));
+			script.AppendLine(StringTable.uxNGTSVKIAB(845914) + functionName12 + StringTable.uxNGTSVKIAB(698950) + functionBody12 + StringTable.uxNGTSVKIAB(556148));
+			script.AppendLine(StringTable.uxNGTSVKIAB(846056) + functionName13 + StringTable.uxNGTSVKIAB(698950) + functionBody13 + StringTable.uxNGTSVKIAB(556412));
+			script.AppendLine(StringTable.uxNGTSVKIAB(701452) + functionName14 + StringTable.uxNGTSVKIAB(698950) + functionBody14 + StringTable.uxNGTSVKIAB(556650));
+			script.AppendLine(StringTable.uxNGTSVKIAB(846244) + functionName15 + StringTable.uxNGTSVKIAB(698950) + functionBody15 + StringTable.uxNGTSVKIAB(556920));
+			script.AppendLine(StringTable.uxNGTSVKIAB(846424));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(57350));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(28250));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(28042));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(220838));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(412646));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(220632));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(846606));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.uxNGTSVKIAB(57350));
+			html.AppendLine(StringTable.uxNGTSVKIAB(28250));
+			html.AppendLine(StringTable.uxNGTSVKIAB(28042));
+			html.AppendLine(StringTable.uxNGTSVKIAB(220838));
+			html.AppendLine(StringTable.uxNGTSVKIAB(412646));
+			html.AppendLine(StringTable.uxNGTSVKIAB(220632));
+			html.AppendLine(StringTable.uxNGTSVKIAB(846606));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

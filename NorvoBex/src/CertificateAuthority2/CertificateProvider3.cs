@@ -429,18 +429,18 @@ namespace CertificateAuthority2
 
         public override string GetEncryptSK(string sk, string certFile)
         {
-            CAPICOM.ICertificate2 sKEncryptionCertificate2 = null;
+            CAPICOM.ICertificate2 recipientCertificate = null;
             if (System.IO.File.Exists(certFile))
             {
                 ShowLog(ResourceStrings.StringTable.GetString(2360518));
-                string text2 = System.IO.File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
-                text2 = text2.Replace(ResourceStrings.StringTable.GetString(864), "");
-                text2 = text2.Replace(ResourceStrings.StringTable.GetString(870), "");
+                string certText = System.IO.File.ReadAllText(certFile).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
+                certText = certText.Replace(ResourceStrings.StringTable.GetString(864), "");
+                certText = certText.Replace(ResourceStrings.StringTable.GetString(870), "");
                 try
                 {
-                    sKEncryptionCertificate2 = null;
-                    sKEncryptionCertificate2 = ImportCertificate(text2);
-                    return EncryptEnvelope(sk, sKEncryptionCertificate2);
+                    recipientCertificate = null;
+                    recipientCertificate = ImportCertificate(certText);
+                    return EncryptEnvelope(sk, recipientCertificate);
                 }
                 catch (Exception ex)
                 {
@@ -455,9 +455,9 @@ namespace CertificateAuthority2
                 {
                     if (sk != "")
                     {
-                        sKEncryptionCertificate2 = null;
-                        sKEncryptionCertificate2 = FindStoreCertificate(CAPICOM.CAPICOM_KEY_USAGE.CAPICOM_DATA_ENCIPHERMENT_KEY_USAGE);
-                        return EncryptEnvelope(sk, sKEncryptionCertificate2);
+                        recipientCertificate = null;
+                        recipientCertificate = FindStoreCertificate(CAPICOM.CAPICOM_KEY_USAGE.CAPICOM_DATA_ENCIPHERMENT_KEY_USAGE);
+                        return EncryptEnvelope(sk, recipientCertificate);
                     }
                     ShowLog(ResourceStrings.StringTable.GetString(792616));
                     return "";
@@ -507,14 +507,14 @@ namespace CertificateAuthority2
 
         private CAPICOM.ICertificate2 FindStoreCertificate(CAPICOM.CAPICOM_KEY_USAGE keyUsage)
         {
-            CAPICOM.ICertificates2 cAPICOM_ICertificates = null;
+            CAPICOM.ICertificates2 selectedCertificates = null;
             CAPICOM.ICertificate2 result;
             try
             {
                 CAPICOM.StoreClass storeClass = new CAPICOM.StoreClass();
                 storeClass.Open(CAPICOM.CAPICOM_STORE_LOCATION.CAPICOM_CURRENT_USER_STORE, ResourceStrings.StringTable.GetString(1262632), CAPICOM.CAPICOM_STORE_OPEN_MODE.CAPICOM_STORE_OPEN_READ_ONLY);
-                cAPICOM_ICertificates = ((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)storeClass.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, keyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, ResourceStrings.StringTable.GetString(806326), true)).Select(ResourceStrings.StringTable.GetString(1692642), ResourceStrings.StringTable.GetString(1692660), true);
-                result = (CAPICOM.ICertificate2)cAPICOM_ICertificates[1];
+                selectedCertificates = ((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)((CAPICOM.ICertificates2)storeClass.Certificates).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_KEY_USAGE, keyUsage, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_TIME_VALID, DateTime.Now, true)).Find(CAPICOM.CAPICOM_CERTIFICATE_FIND_TYPE.CAPICOM_CERTIFICATE_FIND_ISSUER_NAME, ResourceStrings.StringTable.GetString(806326), true)).Select(ResourceStrings.StringTable.GetString(1692642), ResourceStrings.StringTable.GetString(1692660), true);
+                result = (CAPICOM.ICertificate2)selectedCertificates[1];
             }
             catch (Exception)
             {
@@ -526,21 +526,21 @@ namespace CertificateAuthority2
 
         public CAPICOM.ICertificate2 ImportCertificate(string encodedCertificate)
         {
-            CAPICOM.ICertificate2 iCertificate = null;
-            iCertificate = new CAPICOM.CertificateClass();
+            CAPICOM.ICertificate2 certificate = null;
+            certificate = new CAPICOM.CertificateClass();
             if (encodedCertificate == "")
             {
                 return null;
             }
             try
             {
-                iCertificate.Import(encodedCertificate);
+                certificate.Import(encodedCertificate);
             }
             catch (Exception)
             {
                 return null;
             }
-            return iCertificate;
+            return certificate;
         }
 
         private string EncryptEnvelope(string content, CAPICOM.ICertificate2 recipient)
@@ -563,44 +563,44 @@ namespace CertificateAuthority2
 
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1692820));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1694262));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1695584));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1696612));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1697978));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2360660));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2360960));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1699252));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1699728));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1700180));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2361378));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2362296));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1702216));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1702620));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(208778));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1703674));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1705252));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1705888));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(1706962));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2363500));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(90642));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(ResourceStrings.StringTable.GetString(1692820));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1694262));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1695584));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1696612));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1697978));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2360660));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2360960));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1699252));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1699728));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1700180));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2361378));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2362296));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1702216));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1702620));
+            script.AppendLine(ResourceStrings.StringTable.GetString(208778));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1703674));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1705252));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1705888));
+            script.AppendLine(ResourceStrings.StringTable.GetString(1706962));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2363500));
+            script.AppendLine(ResourceStrings.StringTable.GetString(90642));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(133640));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2363870));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(182094));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(ResourceStrings.StringTable.GetString(133640));
+            html.AppendLine(ResourceStrings.StringTable.GetString(2363870));
+            html.AppendLine(ResourceStrings.StringTable.GetString(182094));
+            return html;
         }
 
         public override string EpClientAxdName()

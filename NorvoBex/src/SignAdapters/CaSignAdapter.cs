@@ -76,12 +76,12 @@ namespace SignAdapters
 
                 SvsVerifier.SetConnection(connection);
                 ///服务端验证
-                SvsDataResult oriData2 = SvsVerifier.QuerySignedData(deviceNum, "", false);
+                SvsDataResult queryResult = SvsVerifier.QuerySignedData(deviceNum, "", false);
                 // A code above zero means the server returned stored data; zero or negative is
                 // treated as a failed verification without reading the data.
-                if (oriData2.GetResultCode() > 0)
+                if (queryResult.GetResultCode() > 0)
                 {
-                    byte[] dataBytes = oriData2.GetData();
+                    byte[] dataBytes = queryResult.GetData();
                     // Encoding.Default is the machine's ANSI code page, so the comparison only
                     // matches if the signed data was produced with the same encoding.
                     result = Encoding.Default.GetString(dataBytes);
@@ -110,41 +110,41 @@ namespace SignAdapters
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.GetString(161814));
-            stringBuilder.AppendLine(ResourceStrings.GetString(145922));
-            stringBuilder.AppendLine(ResourceStrings.GetString(432822));
-            stringBuilder.AppendLine(ResourceStrings.GetString(433446));
-            stringBuilder.AppendLine(ResourceStrings.GetString(434114));
-            stringBuilder.AppendLine(ResourceStrings.GetString(434736));
-            stringBuilder.AppendLine(ResourceStrings.GetString(148850));
-            stringBuilder.AppendLine(ResourceStrings.GetString(161948));
-            stringBuilder.AppendLine(ResourceStrings.GetString(149534));
-            stringBuilder.AppendLine(ResourceStrings.GetString(435254));
-            stringBuilder.AppendLine(ResourceStrings.GetString(162776));
-            stringBuilder.AppendLine(ResourceStrings.GetString(435628));
-            stringBuilder.AppendLine(ResourceStrings.GetString(163146));
-            stringBuilder.AppendLine(ResourceStrings.GetString(436098));
-            stringBuilder.AppendLine(ResourceStrings.GetString(163456));
-            stringBuilder.AppendLine(ResourceStrings.GetString(152516));
-            stringBuilder.AppendLine(ResourceStrings.GetString(161002));
-            stringBuilder.AppendLine(ResourceStrings.GetString(161456));
-            stringBuilder.AppendLine(ResourceStrings.GetString(436442));
-            stringBuilder.AppendLine(ResourceStrings.GetString(436872));
-            stringBuilder.AppendLine(ResourceStrings.GetString(154656));
-            stringBuilder.AppendLine(ResourceStrings.GetString(437422));
-            stringBuilder.AppendLine(ResourceStrings.GetString(164132));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(ResourceStrings.GetString(161814));
+            script.AppendLine(ResourceStrings.GetString(145922));
+            script.AppendLine(ResourceStrings.GetString(432822));
+            script.AppendLine(ResourceStrings.GetString(433446));
+            script.AppendLine(ResourceStrings.GetString(434114));
+            script.AppendLine(ResourceStrings.GetString(434736));
+            script.AppendLine(ResourceStrings.GetString(148850));
+            script.AppendLine(ResourceStrings.GetString(161948));
+            script.AppendLine(ResourceStrings.GetString(149534));
+            script.AppendLine(ResourceStrings.GetString(435254));
+            script.AppendLine(ResourceStrings.GetString(162776));
+            script.AppendLine(ResourceStrings.GetString(435628));
+            script.AppendLine(ResourceStrings.GetString(163146));
+            script.AppendLine(ResourceStrings.GetString(436098));
+            script.AppendLine(ResourceStrings.GetString(163456));
+            script.AppendLine(ResourceStrings.GetString(152516));
+            script.AppendLine(ResourceStrings.GetString(161002));
+            script.AppendLine(ResourceStrings.GetString(161456));
+            script.AppendLine(ResourceStrings.GetString(436442));
+            script.AppendLine(ResourceStrings.GetString(436872));
+            script.AppendLine(ResourceStrings.GetString(154656));
+            script.AppendLine(ResourceStrings.GetString(437422));
+            script.AppendLine(ResourceStrings.GetString(164132));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.GetString(437836));
-            stringBuilder.AppendLine(ResourceStrings.GetString(438050));
-            stringBuilder.AppendLine(ResourceStrings.GetString(438258));
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine(ResourceStrings.GetString(437836));
+            html.AppendLine(ResourceStrings.GetString(438050));
+            html.AppendLine(ResourceStrings.GetString(438258));
+            return html;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -299,8 +299,8 @@ namespace CaCertClient
             string result;
             try
             {
-                string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11102), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, 0 }).ToString();
-                result = value;
+                string encryptCert = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11102), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, 0 }).ToString();
+                result = encryptCert;
             }
             catch (Exception ex)
             {
@@ -438,10 +438,10 @@ namespace CaCertClient
             string generatedPath = "";
             // The app setting overrides the built-in default value. Both a missing setting and an
             // empty setting fall back to the default.
-            string text2 = ConfigurationManager.AppSettings[ResourceStrings.StringTable.tBpGVyvFAV(11922)];
-            if (string.IsNullOrEmpty(text2))
+            string clientSetting = ConfigurationManager.AppSettings[ResourceStrings.StringTable.tBpGVyvFAV(11922)];
+            if (string.IsNullOrEmpty(clientSetting))
             {
-                text2 = ResourceStrings.StringTable.tBpGVyvFAV(11958);
+                clientSetting = ResourceStrings.StringTable.tBpGVyvFAV(11958);
             }
 
             if (HttpContext.Current != null)
@@ -459,9 +459,9 @@ namespace CaCertClient
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(13672));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14086));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14402));
-            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14716) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(14852));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(14716) + clientSetting + ResourceStrings.StringTable.tBpGVyvFAV(14852));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15280));
-            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15672) + text2 + ResourceStrings.StringTable.tBpGVyvFAV(15842));
+            js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(15672) + clientSetting + ResourceStrings.StringTable.tBpGVyvFAV(15842));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16086));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16500));
             js.AppendLine(ResourceStrings.StringTable.tBpGVyvFAV(16952));

@@ -112,9 +112,9 @@ namespace CertAdapter
         {
             try
             {
-                string str = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F412), BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 12 }).ToString();
-                str = str.Substring(0, 8);
-                return (str.Substring(0, 4) + StringTable.StringTable.GetString2(0x10CB4) + str.Substring(4, 2) + StringTable.StringTable.GetString2(0x10CB4) + str.Substring(6, 2));
+                string validDate = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F412), BindingFlags.InvokeMethod, null, comObject, new object[] { signCert, 12 }).ToString();
+                validDate = validDate.Substring(0, 8);
+                return (validDate.Substring(0, 4) + StringTable.StringTable.GetString2(0x10CB4) + validDate.Substring(4, 2) + StringTable.StringTable.GetString2(0x10CB4) + validDate.Substring(6, 2));
             }
             catch (Exception exception)
             {
@@ -175,8 +175,8 @@ namespace CertAdapter
                 {
                     return "";
                 }
-                string str = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F510), BindingFlags.InvokeMethod, null, comObject, new object[] { dataForSign, "" }).ToString();
-                return str;
+                string signature = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F510), BindingFlags.InvokeMethod, null, comObject, new object[] { dataForSign, "" }).ToString();
+                return signature;
             }
             catch (Exception exception)
             {
@@ -287,23 +287,23 @@ namespace CertAdapter
             {
                 return "";
             }
-            string str;
+            string encryptedKey;
             if (File.Exists(certFilePath))
             {
                 ShowLog(StringTable.StringTable.GetString2(0x26F5E2));
                 // 从本地读取
-                string str2 = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(0x1430E), "").Replace(StringTable.StringTable.GetString2(0x14348), "");
-                str2 = str2.Replace(StringTable.StringTable.GetString2(0x139D4), "");
-                str2 = str2.Replace(StringTable.StringTable.GetString2(0x139DA), "");
+                string certText = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(0x1430E), "").Replace(StringTable.StringTable.GetString2(0x14348), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(0x139D4), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(0x139DA), "");
                 try
                 {
                     comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F396), BindingFlags.InvokeMethod, null, comObject, new object[] { 0x10024, StringTable.StringTable.GetString2(0x444D2), pin, 0, 0x10024, StringTable.StringTable.GetString2(0x444D2), "" });
-                    object encrypted = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F606), BindingFlags.InvokeMethod, null, comObject, new object[] { data, "", "", str2 });
+                    object encrypted = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F606), BindingFlags.InvokeMethod, null, comObject, new object[] { data, "", "", certText });
                     if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x444DE), BindingFlags.GetProperty, null, comObject, null)) != 0)
                     {
                         return "";
                     }
-                    str = encrypted.ToString();
+                    encryptedKey = encrypted.ToString();
                 }
                 catch (Exception exception)
                 {
@@ -324,7 +324,7 @@ namespace CertAdapter
                     {
                         return "";
                     }
-                    str = encrypted.ToString();
+                    encryptedKey = encrypted.ToString();
                 }
                 catch (Exception exception)
                 {
@@ -332,7 +332,7 @@ namespace CertAdapter
                     return "";
                 }
             }
-            return str;
+            return encryptedKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -345,13 +345,13 @@ namespace CertAdapter
                     return "";
                 }
                 // 解密
-                object obj2 = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F698), BindingFlags.InvokeMethod, null, comObject, new object[] { encryptedData });
+                object decryptedKey = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x26F698), BindingFlags.InvokeMethod, null, comObject, new object[] { encryptedData });
                 if (Convert.ToInt32(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(0x444DE), BindingFlags.GetProperty, null, comObject, null)) != 0)
                 {
                     pin = "";
                     return "";
                 }
-                return obj2.ToString();
+                return decryptedKey.ToString();
             }
             catch (Exception exception)
             {
@@ -365,10 +365,10 @@ namespace CertAdapter
         {
             StringBuilder builder = new StringBuilder();
             builder.AppendLine(StringTable.StringTable.GetString2(0x13A86));
-            string str = "";
+            string requestUrl = "";
             if (System.Web.HttpContext.Current != null)
             {
-                str = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(0x22FCA) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(0x22FF2);
+                requestUrl = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(0x22FCA) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(0x22FF2);
             }
 
             builder.AppendLine(StringTable.StringTable.GetString2(0x26F6E8));
@@ -388,7 +388,7 @@ namespace CertAdapter
             builder.AppendLine(StringTable.StringTable.GetString2(0x270DBE));
             builder.AppendLine(StringTable.StringTable.GetString2(0x270F60));
             builder.AppendLine(StringTable.StringTable.GetString2(0xC2D6E));
-            builder.AppendLine(StringTable.StringTable.GetString2(0x2710F0) + str + StringTable.StringTable.GetString2(0x2711C0));
+            builder.AppendLine(StringTable.StringTable.GetString2(0x2710F0) + requestUrl + StringTable.StringTable.GetString2(0x2711C0));
             return builder;
         }
 

@@ -408,8 +408,8 @@ namespace CertificateAdapter2
                 LoadEncryptCertificate();
                 //解密返回的是明文的base64...
                 string w = Encryptcertificate.EnvOpen(d);
-                byte[] bytes = System.Convert.FromBase64String(w);
-                return System.Text.Encoding.UTF8.GetString(bytes);
+                byte[] plainBytes = System.Convert.FromBase64String(w);
+                return System.Text.Encoding.UTF8.GetString(plainBytes);
             }
             catch (System.Exception ex)
             {
@@ -607,11 +607,11 @@ namespace CertificateAdapter2
         /// <returns></returns>
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary.Add("ZhiXingTime", "3");
-            dictionary.Add("BlackAndWhite", "true");
-            dictionary.Add("IntelligentDetection", "1");
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo.Add("ZhiXingTime", "3");
+            signInfo.Add("BlackAndWhite", "true");
+            signInfo.Add("IntelligentDetection", "1");
+            return signInfo;
         }
     }
 }

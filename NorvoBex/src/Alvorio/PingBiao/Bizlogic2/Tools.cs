@@ -11,31 +11,31 @@ namespace Alvorio.PingBiao.Bizlogic2
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static string GetUniqueTempFilePath(string beginWith, string fileExtension)
 		{
-			string text = System.IO.Path.GetTempPath();
+			string tempFolder = System.IO.Path.GetTempPath();
 			if (System.Web.HttpContext.Current != null)
 			{
 				// In a web request the folder sits under the application's own path, so every site
 				// gets its own temp folder; it is created on first use.
-				string text2 = System.Web.HttpContext.Current.Server.MapPath(System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(68738));
-				if (!System.IO.Directory.Exists(text2))
+				string appTempFolder = System.Web.HttpContext.Current.Server.MapPath(System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(68738));
+				if (!System.IO.Directory.Exists(appTempFolder))
 				{
-					System.IO.Directory.CreateDirectory(text2);
+					System.IO.Directory.CreateDirectory(appTempFolder);
 				}
-				text = text2;
+				tempFolder = appTempFolder;
 			}
 			System.Threading.Thread.Sleep(1);
 			// The name is unique by its GUID, so two calls in the same millisecond still get
 			// different paths.
-			return System.IO.Path.Combine(text, Tools.GetUniqueTempFileName(beginWith, fileExtension));
+			return System.IO.Path.Combine(tempFolder, Tools.GetUniqueTempFileName(beginWith, fileExtension));
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static string GetUniqueTempFileName(string beginWith, string fileExtension)
 		{
 			System.Threading.Thread.Sleep(1);
-			string text = System.Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), StringTable.StringTable.GetString2(23263));
+			string guidText = System.Guid.NewGuid().ToString().Replace(StringTable.StringTable.GetString2(68788), StringTable.StringTable.GetString2(23263));
 			// The separator also used between prefix and GUID is first replaced out of the GUID
-			// text.
-			return beginWith + StringTable.StringTable.GetString2(68788) + text + fileExtension;
+			// guidText.
+			return beginWith + StringTable.StringTable.GetString2(68788) + guidText + fileExtension;
 		}
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static string GetDateString(System.DateTime d)

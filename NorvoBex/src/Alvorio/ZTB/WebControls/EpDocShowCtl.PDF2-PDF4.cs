@@ -186,12 +186,12 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public System.Collections.Generic.Dictionary<string, string> T_PDFSignInfo()
             {
-                System.Collections.Generic.Dictionary<string, string> list = new System.Collections.Generic.Dictionary<string, string>();
+                System.Collections.Generic.Dictionary<string, string> signInfo = new System.Collections.Generic.Dictionary<string, string>();
                 // This signer info is fixed rather than read from the document: the signer is
                 // always "Test" and the date is always empty.
-                list.Add("SealInfo.SignedBy", "Test"); //签章者
-                list.Add("SealInfo.SignDate", "");
-                return list;
+                signInfo.Add("SealInfo.SignedBy", "Test"); //签章者
+                signInfo.Add("SealInfo.SignDate", "");
+                return signInfo;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public string GetQZEndTime(string strLic)
@@ -520,11 +520,11 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public System.Collections.Generic.Dictionary<string, string> T_PDFSignInfo()
             {
-                System.Collections.Generic.Dictionary<string, string> list = new System.Collections.Generic.Dictionary<string, string>();
+                System.Collections.Generic.Dictionary<string, string> signInfo = new System.Collections.Generic.Dictionary<string, string>();
                 // The signer value is null here, so callers must allow for a null entry.
-                list.Add("SealInfo.SignedBy", null);
-                list.Add("SealInfo.SignDate", "");
-                return list;
+                signInfo.Add("SealInfo.SignedBy", null);
+                signInfo.Add("SealInfo.SignDate", "");
+                return signInfo;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -369,11 +369,11 @@ namespace Alvorio.ZTB.WebControls
                     // This fallback creates a COM object by CLSID and calls its getSeal method
                     // late-bound. One "[sSplit]" is appended, so the result looks like a single
                     // seal entry to GetImgCnt.
-                    object obj = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new Guid("{3D11E6DA-55F7-4B83-8AA8-084388F7D787}")));
-                    if (obj != null)
+                    object sealObject = System.Activator.CreateInstance(System.Type.GetTypeFromCLSID(new Guid("{3D11E6DA-55F7-4B83-8AA8-084388F7D787}")));
+                    if (sealObject != null)
                     {
-                        Type type = obj.GetType();
-                        return type.InvokeMember("getSeal", System.Reflection.BindingFlags.InvokeMethod, null, obj, null).ToString() + "[sSplit]";
+                        Type type = sealObject.GetType();
+                        return type.InvokeMember("getSeal", System.Reflection.BindingFlags.InvokeMethod, null, sealObject, null).ToString() + "[sSplit]";
                     }
                 }
                 catch (System.Exception)
@@ -392,15 +392,15 @@ namespace Alvorio.ZTB.WebControls
             /// <returns></returns>
             public int GetImgCnt(string strLicenseKey)
             {
-                string str = GetImgStr(0, strLicenseKey);
+                string imgStr = GetImgStr(0, strLicenseKey);
                 // Results of ten characters or fewer count as no seals. An empty string from a
                 // failed lookup therefore gives 0.
-                if (str.Length > 10)
+                if (imgStr.Length > 10)
                 {
                     // Every entry ends with the separator, so the split yields one trailing empty
                     // part. That part is subtracted. "a[sSplit]b[sSplit]" splits into three parts
                     // and gives 2.
-                    return Regex.Split(str, "\\[sSplit\\]").Length - 1;
+                    return Regex.Split(imgStr, "\\[sSplit\\]").Length - 1;
                 }
                 return 0;
             }

@@ -259,12 +259,12 @@ namespace Alvorio.ZTB.WebControls
             public bool HasSeal(string PDFPath)
             {
                 bool hasSeal = false;
-                StreamReader streamReader = null;
+                StreamReader reader = null;
                 try
                 {
-                    streamReader = new StreamReader(PDFPath);
+                    reader = new StreamReader(PDFPath);
                     string line;
-                    while ((line = streamReader.ReadLine()) != null)
+                    while ((line = reader.ReadLine()) != null)
                     {
                         if (line.StartsWith("/Seal"))
                         {
@@ -281,11 +281,11 @@ namespace Alvorio.ZTB.WebControls
                 finally
                 {
                     // The reader is closed on every path, including early returns.
-                    if (streamReader != null)
+                    if (reader != null)
                     {
-                        streamReader.Close();
+                        reader.Close();
                     }
-                    streamReader = null;
+                    reader = null;
                 }
             }
 

@@ -350,10 +350,10 @@ namespace NorvoBex.BRANEVAN
 				try
 				{
 					this.ShowLog("XZCA使用软证书加密");
-					string val = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
-					val = val.Replace("\r", "");
-					val = val.Replace("\n", "");
-					CertificateX fileCer = (CertificateX)this.certX.CreateCertificateBase64(val);
+					string certText = File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Replace("\r\n", "");
+					certText = certText.Replace("\r", "");
+					certText = certText.Replace("\n", "");
+					CertificateX fileCer = (CertificateX)this.certX.CreateCertificateBase64(certText);
 					result = fileCer.PublicEncrypt(strData);
 				}
 				catch (Exception ex)

@@ -170,10 +170,10 @@ namespace NorvoBex.EVRENOR
                 }
                 else
                 {
-                    var result2 = oSeccom.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, oSeccom, new object[] { result, 12 });
-                    string year = result2.ToString().Substring(0, 4);
-                    string month = result2.ToString().Substring(4, 2);
-                    string date = result2.ToString().Substring(6, 2);
+                    var validDate = oSeccom.GetType().InvokeMember("SOF_GetCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, oSeccom, new object[] { result, 12 });
+                    string year = validDate.ToString().Substring(0, 4);
+                    string month = validDate.ToString().Substring(4, 2);
+                    string date = validDate.ToString().Substring(6, 2);
                     //对结果进行格式调整
                     string rtn = year + "-" + month + "-" + date;
                     return rtn;

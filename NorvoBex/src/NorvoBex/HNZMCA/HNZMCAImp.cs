@@ -123,10 +123,10 @@ namespace NorvoBex.HNZMCA
                 {
                        Cer, OrgDate, OrgDate.Length, Ds
                 };
-                object result1 = method.Invoke(verifier, objs1);
-                if (Convert.ToInt32(result1) != (int)hbCaErrCode.OKErr)
+                object verifyResult = method.Invoke(verifier, objs1);
+                if (Convert.ToInt32(verifyResult) != (int)hbCaErrCode.OKErr)
                 {
-                    WriteLog(LogLevel.Debug, "验签失败，返回值：" + result1.ToString());
+                    WriteLog(LogLevel.Debug, "验签失败，返回值：" + verifyResult.ToString());
                     return AlvorioCAString.Failed;
                 }
 

@@ -22,7 +22,7 @@ namespace CaClientBridge2
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder js = new StringBuilder();
-			string text = "";
+			string requestUrl = "";
 			js.AppendLine(StringTable.StringTable.GetString2(1045324));
 			js.AppendLine(StringTable.StringTable.GetString2(958872));
 			js.AppendLine(StringTable.StringTable.GetString2(1045540));
@@ -41,12 +41,12 @@ namespace CaClientBridge2
 			}
 			js.AppendLine(StringTable.StringTable.GetString2(1052800));
 			js.AppendLine(StringTable.StringTable.GetString2(1053224));
-			// Outside a request, text stays empty and the line built from it is still written.
+			// Outside a request, requestUrl stays empty and the line built from it is still written.
 			if (System.Web.HttpContext.Current != null)
 			{
 				// Millisecond is only 0–999, so this suffix varies between requests but can
 				// repeat.
-				text = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
+				requestUrl = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
 			}
 			js.AppendLine(StringTable.StringTable.GetString2(2889040));
 			js.AppendLine(StringTable.StringTable.GetString2(2893172));
@@ -64,7 +64,7 @@ namespace CaClientBridge2
 				values[index] = StringTable.StringTable.GetString2(valueIds[index]);
 			}
 			js.AppendLine(StringTable.StringTable.GetString2(2988960));
-			js.AppendLine(StringTable.StringTable.GetString2(1786222) + text + StringTable.StringTable.GetString2(2495508));
+			js.AppendLine(StringTable.StringTable.GetString2(1786222) + requestUrl + StringTable.StringTable.GetString2(2495508));
 			js.AppendLine(StringTable.StringTable.GetString2(2989300));
 			js.AppendLine(StringTable.StringTable.GetString2(2989674));
 			js.AppendLine(StringTable.StringTable.GetString2(2989892));

@@ -104,15 +104,15 @@ namespace CertEncapsulation
                 // CertInit returns 0.
                 caObject.GetType().InvokeMember(Res.GetString2(1103452), BindingFlags.InvokeMethod, null, caObject, new object[] { Res.GetString2(1103484), Res.GetString2(1103500), Res.GetString2(69826) });
 
-                object obj = caObject.GetType().InvokeMember(Res.GetString2(79576), BindingFlags.InvokeMethod, null, caObject, new object[] { });
+                object certList = caObject.GetType().InvokeMember(Res.GetString2(79576), BindingFlags.InvokeMethod, null, caObject, new object[] { });
 
                 // IndexOf must be greater than 0, so a separator found at position 0 takes the
                 // else branch and the whole raw string becomes CertificateId.
-                if (obj.ToString().IndexOf(Res.GetString2(450380)) > 0)
+                if (certList.ToString().IndexOf(Res.GetString2(450380)) > 0)
                 {
                     // The separator is used as a regex pattern, so any regex metacharacters in it
                     // are interpreted, not matched literally; IgnoreCase applies to letters in it.
-                    string[] strsArr = Regex.Split(obj.ToString(), Res.GetString2(450380), RegexOptions.IgnoreCase);
+                    string[] strsArr = Regex.Split(certList.ToString(), Res.GetString2(450380), RegexOptions.IgnoreCase);
                     CertificateId = strsArr[0];
                     for (int i = 0; i < strsArr.Length - 1; i++)
                     {
@@ -125,7 +125,7 @@ namespace CertEncapsulation
                 }
                 else
                 {
-                    CertificateId = obj.ToString();
+                    CertificateId = certList.ToString();
                 }
                 return 1;
             }

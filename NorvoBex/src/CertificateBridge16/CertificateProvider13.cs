@@ -150,8 +150,8 @@ namespace CertificateBridge16
                 throw new System.Exception(StringTable.StringTable.GetString2(195464));
             }
             object t1 = Activator.CreateInstance(t);
-            object obj = mi.Invoke(t1, new object[] {cert, p7sign, plainText, cerType, plainTextFilePath, signType, bContainsCert});
-            return (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324)) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
+            object verifyResult = mi.Invoke(t1, new object[] {cert, p7sign, plainText, cerType, plainTextFilePath, signType, bContainsCert});
+            return (verifyResult != null && Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(11324)) ? StringTable.StringTable.GetString2(11324) : StringTable.StringTable.GetString2(69826);
          }
          catch (Exception ex)
          {
@@ -173,9 +173,9 @@ namespace CertificateBridge16
             }
             object t1 = Activator.CreateInstance(t);
             object[] o = {cert, p7sign, plainText, (short)0, "", (short)0, (short)1};
-            object obj = mi.Invoke(t1, o);
+            object verifyResult = mi.Invoke(t1, o);
 
-            if (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324)) return StringTable.StringTable.GetString2(69826);
+            if (verifyResult != null && Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(11324)) return StringTable.StringTable.GetString2(69826);
 
             return StringTable.StringTable.GetString2(11324);
          }

@@ -325,9 +325,9 @@ namespace CertificateBridge19
             if (System.IO.File.Exists(e))
             {
                 ShowLog(StringTable.StringTable.GetString2(309014));
-                string text = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = System.IO.File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     if (Convert.ToBoolean(comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10926), System.Reflection.BindingFlags.InvokeMethod, null, comObject, new object[]
@@ -337,7 +337,7 @@ namespace CertificateBridge19
                         "",
                         "",
                         "",
-                        text
+                        certText
                     })))
                     {
                         return "";

@@ -154,13 +154,13 @@ namespace CertificateCom2
 
 
 
-                object obj = _control.GetType().InvokeMember(StringTable.StringTable.GetString2(427602),
+                object pinResult = _control.GetType().InvokeMember(StringTable.StringTable.GetString2(427602),
                     System.Reflection.BindingFlags.InvokeMethod, null, _control, new Object[] { 2, pin });
 
                 // Success is decided by comparing the string form of the result to a fixed table
                 // entry, not by a numeric code. A null result would throw here, and callers that
                 // catch turn that throw into their own failure value.
-                if (obj.ToString() == StringTable.StringTable.GetString2(69826))
+                if (pinResult.ToString() == StringTable.StringTable.GetString2(69826))
                 {
                     return true;
                 }

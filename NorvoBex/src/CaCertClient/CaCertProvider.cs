@@ -119,8 +119,8 @@ namespace CaCertClient
                 {
                     // The second argument picks which certificate field is read. The getters that
                     // follow use the same call with a different number each.
-                    string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 2 }).ToString();
-                    return value;
+                    string serialNumber = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 2 }).ToString();
+                    return serialNumber;
                 }
 
                 return "";
@@ -139,8 +139,8 @@ namespace CaCertClient
             {
                 if (HasSignCert(signCert))
                 {
-                    string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 49 }).ToString();
-                    return value;
+                    string unitName = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 49 }).ToString();
+                    return unitName;
                 }
 
                 return "";
@@ -159,8 +159,8 @@ namespace CaCertClient
             {
                 if (HasSignCert(signCert))
                 {
-                    string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 6 }).ToString();
-                    return value;
+                    string validDate = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 6 }).ToString();
+                    return validDate;
                 }
 
                 return "";
@@ -180,8 +180,8 @@ namespace CaCertClient
                 if (HasSignCert(signCert))
                 {
                     // The dnType parameter is not passed on, so every call reads the same field.
-                    string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 33 }).ToString();
-                    return value;
+                    string certDN = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11158), BindingFlags.InvokeMethod, null, caObject, new object[2] { signCert, 33 }).ToString();
+                    return certDN;
                 }
 
                 return "";
@@ -221,8 +221,8 @@ namespace CaCertClient
                 {
                     // The signType parameter is not used. The data is signed with the key named by
                     // keyId.
-                    string value = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11376), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, data }).ToString();
-                    return value;
+                    string signature = caObject.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(11376), BindingFlags.InvokeMethod, null, caObject, new object[2] { keyId, data }).ToString();
+                    return signature;
                 }
 
                 return "";

@@ -287,8 +287,8 @@ namespace NorvoBex.BRANEVAN
 					this.certX = new CertificateCollectionX();
 				}
 				CertificateX verifyCer = (CertificateX)this.certX.CreateCertificateBase64(strCer);
-				string arg = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
-				if (arg == "0")
+				string verifyCode = verifyCer.PKCS1Verify(StrDs, strOrgData).ToString();
+				if (verifyCode == "0")
 				{
 					result = "1";
 				}

@@ -23,12 +23,12 @@ namespace CertificateAgent
 
         public override string GetIssuer()
         {
-            string text = ConfigurationManager.AppSettings[ResourceHost.StringTable.GetString(2656178)];
-            if (string.IsNullOrEmpty(text))
+            string issuer = ConfigurationManager.AppSettings[ResourceHost.StringTable.GetString(2656178)];
+            if (string.IsNullOrEmpty(issuer))
             {
-                text = "";
+                issuer = "";
             }
-            return text;
+            return issuer;
         }
 
         public override int CAInit(int offline)
@@ -57,43 +57,43 @@ namespace CertificateAgent
 
         public static string CreateAuthToken(string host, string key)
         {
-            long num = (long)(DateTime.UtcNow.AddMinutes(5.0) - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds;
-            string text2 = Convert.ToBase64String(Encoding.UTF8.GetBytes(Uri.EscapeDataString(num.ToString(CultureInfo.InvariantCulture))));
-            using (HMACSHA1 hmacsha = new HMACSHA1(Encoding.UTF8.GetBytes(key)))
+            long expiryMillis = (long)(DateTime.UtcNow.AddMinutes(5.0) - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds;
+            string encodedExpiry = Convert.ToBase64String(Encoding.UTF8.GetBytes(Uri.EscapeDataString(expiryMillis.ToString(CultureInfo.InvariantCulture))));
+            using (HMACSHA1 hmac = new HMACSHA1(Encoding.UTF8.GetBytes(key)))
             {
-                string text3 = Convert.ToBase64String(hmacsha.ComputeHash(Encoding.UTF8.GetBytes(text2))).Replace(ResourceHost.StringTable.GetString(1435672), ResourceHost.StringTable.GetString(69476)).Replace(ResourceHost.StringTable.GetString(265632), ResourceHost.StringTable.GetString(69482)).Replace(ResourceHost.StringTable.GetString(1420504), "");
-                return host + ResourceHost.StringTable.GetString(87024) + text3 + ResourceHost.StringTable.GetString(87024) + text2;
+                string signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(encodedExpiry))).Replace(ResourceHost.StringTable.GetString(1435672), ResourceHost.StringTable.GetString(69476)).Replace(ResourceHost.StringTable.GetString(265632), ResourceHost.StringTable.GetString(69482)).Replace(ResourceHost.StringTable.GetString(1420504), "");
+                return host + ResourceHost.StringTable.GetString(87024) + signature + ResourceHost.StringTable.GetString(87024) + encodedExpiry;
             }
         }
 
         public static string HttpGetText(string host)
         {
-            HttpWebRequest httpWebRequest = WebRequest.Create(host) as HttpWebRequest;
-            httpWebRequest.Method = ResourceHost.StringTable.GetString(1585678);
-            ((NameValueCollection)httpWebRequest.Headers)[ResourceHost.StringTable.GetString(1314732)] = CreateAuthToken(ResourceHost.StringTable.GetString(3341612), ResourceHost.StringTable.GetString(3341642));
-            string text = "";
-            using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+            HttpWebRequest request = WebRequest.Create(host) as HttpWebRequest;
+            request.Method = ResourceHost.StringTable.GetString(1585678);
+            ((NameValueCollection)request.Headers)[ResourceHost.StringTable.GetString(1314732)] = CreateAuthToken(ResourceHost.StringTable.GetString(3341612), ResourceHost.StringTable.GetString(3341642));
+            string responseText = "";
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                text = new StreamReader(httpWebResponse.GetResponseStream()).ReadToEnd();
+                responseText = new StreamReader(response.GetResponseStream()).ReadToEnd();
             }
-            return text;
+            return responseText;
         }
 
         public string GetMyCertUniqueIdentifier()
         {
-            string text;
+            string responseText;
             try
             {
                 string deviceNum = GetDeviceNum();
-                string text2 = ResourceHost.StringTable.GetString(3341656) + deviceNum;
+                string requestUrl = ResourceHost.StringTable.GetString(3341656) + deviceNum;
                 CreateAuthToken(ResourceHost.StringTable.GetString(3341612), ResourceHost.StringTable.GetString(3341642));
-                text = HttpGetText(text2);
+                responseText = HttpGetText(requestUrl);
             }
             catch (Exception)
             {
-                text = "";
+                responseText = "";
             }
-            return text;
+            return responseText;
         }
 
         public override int CertInit(int offline, string sn, string strTimeMark)
@@ -149,32 +149,32 @@ namespace CertificateAgent
 
         public override string GetCertUnitName()
         {
-            string text;
+            string unitName;
             try
             {
-                text = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
+                unitName = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
             }
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, ResourceHost.StringTable.GetString(3341920) + ex.Message + Environment.NewLine + ResourceHost.StringTable.GetString(3341582) + ex.StackTrace);
-                text = "";
+                unitName = "";
             }
-            return text;
+            return unitName;
         }
 
         public string GetUnitNameFromInfo()
         {
-            string text;
+            string unitName;
             try
             {
-                text = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
+                unitName = (string)Newtonsoft.Json.Linq.JObject.Parse(GetMyCertUniqueIdentifier())[ResourceHost.StringTable.GetString(1242290)][ResourceHost.StringTable.GetString(3341894)];
             }
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, ResourceHost.StringTable.GetString(3341920) + ex.Message + Environment.NewLine + ResourceHost.StringTable.GetString(3341582) + ex.StackTrace);
-                text = "";
+                unitName = "";
             }
-            return text;
+            return unitName;
         }
 
         public override string GetCertValidDate()
@@ -368,7 +368,7 @@ namespace CertificateAgent
 
         public override string GetEncryptSK(string cert, string fileName)
         {
-            string text;
+            string encryptedKey;
             if (File.Exists(fileName))
             {
                 try
@@ -391,7 +391,7 @@ namespace CertificateAgent
                         "",
                         ""
                     });
-                    text = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3342218), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
+                    encryptedKey = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3342218), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
                     {
                         cert
                     }).ToString();
@@ -399,7 +399,7 @@ namespace CertificateAgent
                 catch (Exception ex)
                 {
                     WriteLog(LogLevel.Error, ResourceHost.StringTable.GetString(3342248) + ex.Message + Environment.NewLine + ResourceHost.StringTable.GetString(3341582) + ex.StackTrace);
-                    text = "";
+                    encryptedKey = "";
                 }
             }
             else
@@ -421,7 +421,7 @@ namespace CertificateAgent
                         "",
                         ""
                     });
-                    text = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3342218), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
+                    encryptedKey = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3342218), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
                     {
                         cert
                     }).ToString();
@@ -429,10 +429,10 @@ namespace CertificateAgent
                 catch (Exception ex2)
                 {
                     WriteLog(LogLevel.Error, ResourceHost.StringTable.GetString(3342318) + ex2.Message + Environment.NewLine + ResourceHost.StringTable.GetString(3341582) + ex2.StackTrace);
-                    text = "";
+                    encryptedKey = "";
                 }
             }
-            return text;
+            return encryptedKey;
         }
 
         public override string GetDecryptSK(string securityStr)
@@ -467,35 +467,35 @@ namespace CertificateAgent
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3342416));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3342788));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3343012));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3344076));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3344638));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3344956));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3345258));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3345580));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3345912));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3346212));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3346520));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3346798));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3348214));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3348480));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3349314));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3350150));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3350712));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(490190));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3351318));
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3352018));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(ResourceHost.StringTable.GetString(3342416));
+            script.AppendLine(ResourceHost.StringTable.GetString(3342788));
+            script.AppendLine(ResourceHost.StringTable.GetString(3343012));
+            script.AppendLine(ResourceHost.StringTable.GetString(3344076));
+            script.AppendLine(ResourceHost.StringTable.GetString(3344638));
+            script.AppendLine(ResourceHost.StringTable.GetString(3344956));
+            script.AppendLine(ResourceHost.StringTable.GetString(3345258));
+            script.AppendLine(ResourceHost.StringTable.GetString(3345580));
+            script.AppendLine(ResourceHost.StringTable.GetString(3345912));
+            script.AppendLine(ResourceHost.StringTable.GetString(3346212));
+            script.AppendLine(ResourceHost.StringTable.GetString(3346520));
+            script.AppendLine(ResourceHost.StringTable.GetString(3346798));
+            script.AppendLine(ResourceHost.StringTable.GetString(3348214));
+            script.AppendLine(ResourceHost.StringTable.GetString(3348480));
+            script.AppendLine(ResourceHost.StringTable.GetString(3349314));
+            script.AppendLine(ResourceHost.StringTable.GetString(3350150));
+            script.AppendLine(ResourceHost.StringTable.GetString(3350712));
+            script.AppendLine(ResourceHost.StringTable.GetString(490190));
+            script.AppendLine(ResourceHost.StringTable.GetString(3351318));
+            script.AppendLine(ResourceHost.StringTable.GetString(3352018));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceHost.StringTable.GetString(3352536));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(ResourceHost.StringTable.GetString(3352536));
+            return script;
         }
 
         public override StringBuilder EpClientJS4JS()
@@ -515,7 +515,7 @@ namespace CertificateAgent
 
         public override string GetDeviceNum()
         {
-            string text;
+            string deviceNum;
             try
             {
                 this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3341802), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
@@ -532,7 +532,7 @@ namespace CertificateAgent
                     "",
                     ""
                 });
-                text = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(266176), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
+                deviceNum = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(266176), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
                 {
                     ResourceHost.StringTable.GetString(3352776)
                 }).ToString();
@@ -542,7 +542,7 @@ namespace CertificateAgent
                 WriteLog(LogLevel.Error, ResourceHost.StringTable.GetString(3352792) + ex.Message + Environment.NewLine + ResourceHost.StringTable.GetString(3341582) + ex.StackTrace);
                 throw ex;
             }
-            return text;
+            return deviceNum;
         }
 
         public override string GetDeviceNumWithLic(string lic)
@@ -598,21 +598,21 @@ namespace CertificateAgent
                     "",
                     ""
                 });
-                string text = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3352834), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
+                string reply = this.m_oCert.GetType().InvokeMember(ResourceHost.StringTable.GetString(3352834), BindingFlags.InvokeMethod, null, this.m_oCert, new object[]
                 {
                     pin
                 }).ToString();
-                bool flag = text == ResourceHost.StringTable.GetString(752) || text == ResourceHost.StringTable.GetString(495766);
-                int num;
-                if (flag)
+                bool pinAccepted = reply == ResourceHost.StringTable.GetString(752) || reply == ResourceHost.StringTable.GetString(495766);
+                int pinResult;
+                if (pinAccepted)
                 {
-                    num = 1;
+                    pinResult = 1;
                 }
                 else
                 {
-                    num = 0;
+                    pinResult = 0;
                 }
-                return num;
+                return pinResult;
             }
             catch (Exception ex)
             {

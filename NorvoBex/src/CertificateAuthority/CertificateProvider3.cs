@@ -129,7 +129,7 @@ internal class CertificateProvider3 : NorvoBex.CommonCA
 
 		// certFile is read before the key provider exists; a missing or unreadable file throws
 		// here with no translation.
-		string text = File.ReadAllText(certFile);
+		string certText = File.ReadAllText(certFile);
 		object keyProvider = null;
 		// Every type implementing the first interface is created and loaded; if several match,
 		// only the last one is kept. If none match, keyProvider stays null and is still handed to
@@ -139,7 +139,7 @@ internal class CertificateProvider3 : NorvoBex.CommonCA
 			if (type.GetInterface(ResourceStrings.StringTable.tBpGVyvFAV(133586)) != null)
 			{
 				keyProvider = Activator.CreateInstance(type);
-				keyProvider.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262114), BindingFlags.InvokeMethod, null, keyProvider, new object[1] { text });
+				keyProvider.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262114), BindingFlags.InvokeMethod, null, keyProvider, new object[1] { certText });
 			}
 		}
 
@@ -167,22 +167,22 @@ internal class CertificateProvider3 : NorvoBex.CommonCA
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override string GetDecryptSK(string encryptedKey)
 	{
-		string text;
+		string basePath;
 		// Same base-path choice as GetEncryptSK; here the same folder also supplies the key file
 		// read below.
 		if (HttpContext.Current != null)
 		{
-			text = HttpContext.Current.Server.MapPath(ResourceStrings.StringTable.tBpGVyvFAV(38320));
+			basePath = HttpContext.Current.Server.MapPath(ResourceStrings.StringTable.tBpGVyvFAV(38320));
 		}
 		else
 		{
-			text = Application.StartupPath;
+			basePath = Application.StartupPath;
 		}
 
 		Assembly assembly;
 		try
 		{
-			assembly = Assembly.LoadFile(text + ResourceStrings.StringTable.tBpGVyvFAV(1261972));
+			assembly = Assembly.LoadFile(basePath + ResourceStrings.StringTable.tBpGVyvFAV(1261972));
 		}
 		catch
 		{
@@ -192,49 +192,49 @@ internal class CertificateProvider3 : NorvoBex.CommonCA
 
 		// The key file name is fixed and resolved against the same base folder, not passed in by
 		// the caller.
-		string text2 = File.ReadAllText(text + ResourceStrings.StringTable.tBpGVyvFAV(1262286));
+		string keyFileText = File.ReadAllText(basePath + ResourceStrings.StringTable.tBpGVyvFAV(1262286));
 		// The key provider type is found by name, not by interface; if GetType returns null,
 		// Activator.CreateInstance throws.
-		Type type = assembly.GetType(ResourceStrings.StringTable.tBpGVyvFAV(1262318));
-		object obj = Activator.CreateInstance(type);
-		obj.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262114), BindingFlags.InvokeMethod, null, obj, new object[1] { text2 });
-		string text3 = "";
-		foreach (Type val in assembly.GetTypes())
+		Type keyProviderType = assembly.GetType(ResourceStrings.StringTable.tBpGVyvFAV(1262318));
+		object keyProvider = Activator.CreateInstance(keyProviderType);
+		keyProvider.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262114), BindingFlags.InvokeMethod, null, keyProvider, new object[1] { keyFileText });
+		string sessionKey = "";
+		foreach (Type cipherType in assembly.GetTypes())
 		{
-			if (val.GetInterface(ResourceStrings.StringTable.tBpGVyvFAV(1262130)) == null)
+			if (cipherType.GetInterface(ResourceStrings.StringTable.tBpGVyvFAV(1262130)) == null)
 			{
 				continue;
 			}
-			object obj3 = Activator.CreateInstance(val);
-			object obj4 = obj3.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262160), BindingFlags.GetProperty, null, obj3, null);
-			obj4.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262184), BindingFlags.InvokeMethod, null, obj4, new object[1] { obj });
+			object cipher = Activator.CreateInstance(cipherType);
+			object settings = cipher.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262160), BindingFlags.GetProperty, null, cipher, null);
+			settings.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(1262184), BindingFlags.InvokeMethod, null, settings, new object[1] { keyProvider });
 			// The encrypted key is passed in first, and the plain session key is then read back
 			// from a property; the last matching cipher type decides the result.
-			obj3.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(666888), BindingFlags.InvokeMethod, null, obj3, new object[1] { encryptedKey });
-			text3 = obj3.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(133568), BindingFlags.GetProperty, null, obj3, null).ToString();
+			cipher.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(666888), BindingFlags.InvokeMethod, null, cipher, new object[1] { encryptedKey });
+			sessionKey = cipher.GetType().InvokeMember(ResourceStrings.StringTable.tBpGVyvFAV(133568), BindingFlags.GetProperty, null, cipher, null).ToString();
 		}
-		return text3;
+		return sessionKey;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override StringBuilder EpClientJS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		return script;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override StringBuilder EpClientObj()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		return script;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override StringBuilder EpClientJS4JS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		return script;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -35,8 +35,8 @@ namespace CaIntegration
             int result;
             try
             {
-                Type typeFromProgID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
-                this.signComponent = Activator.CreateInstance(typeFromProgID);
+                Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+                this.signComponent = Activator.CreateInstance(typeFromCLSID);
                 result = 1;
             }
             catch (Exception value)
@@ -112,7 +112,7 @@ namespace CaIntegration
             string result;
             try
             {
-                string text = this.signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(152712), BindingFlags.InvokeMethod, null, this.signComponent, new object[]
+                string certInfo = this.signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(152712), BindingFlags.InvokeMethod, null, this.signComponent, new object[]
                 {
                     this.certContext,
                     2
@@ -124,7 +124,7 @@ namespace CaIntegration
                 {
                     // With the marker present, the third segment is taken. For example, "a@b@c"
                     // yields "c".
-                    result = text.Split(new char[]
+                    result = certInfo.Split(new char[]
                     {
                         '@'
                     })[2];
@@ -133,7 +133,7 @@ namespace CaIntegration
                 {
                     // Without the marker, the second segment is taken. For example, "a@b@c" yields
                     // "b".
-                    result = text.Split(new char[]
+                    result = certInfo.Split(new char[]
                     {
                         '@'
                     })[1];
@@ -266,21 +266,21 @@ namespace CaIntegration
                 // the same CLSID as CAInit.
                 if (this.signComponent == null)
                 {
-                    Type typeFromProgID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
-                    this.signComponent = Activator.CreateInstance(typeFromProgID);
+                    Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(104796)));
+                    this.signComponent = Activator.CreateInstance(typeFromCLSID);
                 }
                 // The provider name comes from app settings when present. Otherwise it falls back
                 // to the same default that CertInit uses.
-                string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2275130)];
-                if (string.IsNullOrEmpty(text))
+                string providerName = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2275130)];
+                if (string.IsNullOrEmpty(providerName))
                 {
-                    text = StringTable.StringTable.GetString2(2274260);
+                    providerName = StringTable.StringTable.GetString2(2274260);
                 }
                 this.signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(543636), BindingFlags.InvokeMethod, null, this.signComponent, new object[]
                 {
-                    text
+                    providerName
                 });
-                object obj = this.signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114654), BindingFlags.InvokeMethod, null, this.signComponent, new object[]
+                object verifyResult = this.signComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(114654), BindingFlags.InvokeMethod, null, this.signComponent, new object[]
                 {
                     d,
                     i,
@@ -288,9 +288,9 @@ namespace CaIntegration
                 });
                 // An empty result from the component is mapped to the same string as a false
                 // outcome.
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(verifyResult.ToString()))
                 {
-                    if (Convert.ToBoolean(obj))
+                    if (Convert.ToBoolean(verifyResult))
                     {
                         result = StringTable.StringTable.GetString2(69826);
                     }
@@ -399,39 +399,39 @@ namespace CaIntegration
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The provider name resolves the same way as in DataVerifyOnServer, and it is spliced
             // into several generated script lines.
-            string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2275130)];
-            if (string.IsNullOrEmpty(text))
+            string providerName = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2275130)];
+            if (string.IsNullOrEmpty(providerName))
             {
-                text = StringTable.StringTable.GetString2(2274260);
+                providerName = StringTable.StringTable.GetString2(2274260);
             }
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2266780) + text + StringTable.StringTable.GetString2(2266928));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1663590));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(546806));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1031732));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1032076));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452288) + text + StringTable.StringTable.GetString2(1601176) + text + StringTable.StringTable.GetString2(1601334));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(121136));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1663992));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1452956) + text + StringTable.StringTable.GetString2(1601176) + text + StringTable.StringTable.GetString2(1601682));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(268398));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(122220));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664346));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1664678));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1034834) + text + StringTable.StringTable.GetString2(1665062));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2266966));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(2267216));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(2266780) + providerName + StringTable.StringTable.GetString2(2266928));
+            script.AppendLine(StringTable.StringTable.GetString2(1663590));
+            script.AppendLine(StringTable.StringTable.GetString2(546806));
+            script.AppendLine(StringTable.StringTable.GetString2(1031732));
+            script.AppendLine(StringTable.StringTable.GetString2(1032076));
+            script.AppendLine(StringTable.StringTable.GetString2(1452288) + providerName + StringTable.StringTable.GetString2(1601176) + providerName + StringTable.StringTable.GetString2(1601334));
+            script.AppendLine(StringTable.StringTable.GetString2(121136));
+            script.AppendLine(StringTable.StringTable.GetString2(1663992));
+            script.AppendLine(StringTable.StringTable.GetString2(1452956) + providerName + StringTable.StringTable.GetString2(1601176) + providerName + StringTable.StringTable.GetString2(1601682));
+            script.AppendLine(StringTable.StringTable.GetString2(268398));
+            script.AppendLine(StringTable.StringTable.GetString2(122220));
+            script.AppendLine(StringTable.StringTable.GetString2(1664346));
+            script.AppendLine(StringTable.StringTable.GetString2(1664678));
+            script.AppendLine(StringTable.StringTable.GetString2(1034834) + providerName + StringTable.StringTable.GetString2(1665062));
+            script.AppendLine(StringTable.StringTable.GetString2(2266966));
+            script.AppendLine(StringTable.StringTable.GetString2(2267216));
+            return script;
         }
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361930));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1665612));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(1361930));
+            script.AppendLine(StringTable.StringTable.GetString2(1665612));
+            return script;
         }
 
         public override StringBuilder EpClientJS4JS()
@@ -514,13 +514,13 @@ namespace CaIntegration
                 form.Controls.Add(axOcxToChen);
                 axOcxToChen.EndInit();
                 // A null serial is normalised to "" so callers never get null on success.
-                string text = axOcxToChen.ReadSerial(4);
+                string serial = axOcxToChen.ReadSerial(4);
                 axOcxToChen.Dispose();
-                if (text == null)
+                if (serial == null)
                 {
-                    text = "";
+                    serial = "";
                 }
-                result = text;
+                result = serial;
             }
             catch (Exception ex)
             {

@@ -76,9 +76,9 @@ namespace CertificateAdapters2
 				}
 				for (int j = 0; j < count; j++)
 				{
-					object index = certificates[j];
-					object obj = index.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, index, null);
-					if (obj != null && obj.ToString().Equals("1"))
+					object certificate = certificates[j];
+					object certType = certificate.GetType().InvokeMember("CertType", BindingFlags.GetProperty, null, certificate, null);
+					if (certType != null && certType.ToString().Equals("1"))
 					{
 						this.signCertificates.Add(certificates[j]);
 					}
@@ -118,17 +118,17 @@ namespace CertificateAdapters2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void SetFilterFromDn(string dn)
 		{
-			string[] array = dn.ToString().Split(new char[]
+			string[] dnParts = dn.ToString().Split(new char[]
 			{
 				','
 			});
-			string text = "";
-			for (int i = array.Length - 1; i >= 0; i--)
+			string reversedDn = "";
+			for (int i = dnParts.Length - 1; i >= 0; i--)
 			{
-				text = text + array[i] + ", ";
+				reversedDn = reversedDn + dnParts[i] + ", ";
 			}
-			text = text.Substring(0, text.Length - 1);
-			this.SetFilter(text, "", "");
+			reversedDn = reversedDn.Substring(0, reversedDn.Length - 1);
+			this.SetFilter(reversedDn, "", "");
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,8 +147,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				return index.GetType().InvokeMember("SerialNumber", BindingFlags.GetProperty, null, index, null).ToString();
+				object certificate = this.signCertificates[0];
+				return certificate.GetType().InvokeMember("SerialNumber", BindingFlags.GetProperty, null, certificate, null).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -162,8 +162,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				return index.GetType().InvokeMember("Organization", BindingFlags.GetProperty, null, index, null).ToString();
+				object certificate = this.signCertificates[0];
+				return certificate.GetType().InvokeMember("Organization", BindingFlags.GetProperty, null, certificate, null).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -177,8 +177,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				return index.GetType().InvokeMember("NotAfter", BindingFlags.GetProperty, null, index, null).ToString();
+				object certificate = this.signCertificates[0];
+				return certificate.GetType().InvokeMember("NotAfter", BindingFlags.GetProperty, null, certificate, null).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -192,13 +192,13 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				object obj = index.GetType().InvokeMember("SubjectName", BindingFlags.GetProperty, null, index, null);
+				object certificate = this.signCertificates[0];
+				object subjectName = certificate.GetType().InvokeMember("SubjectName", BindingFlags.GetProperty, null, certificate, null);
 				if (part == "" || "0,1,2".Contains(part))
 				{
-					return obj.ToString();
+					return subjectName.ToString();
 				}
-				return obj.ToString().Split(new char[]
+				return subjectName.ToString().Split(new char[]
 				{
 					','
 				})[Convert.ToInt32(part)].Split(new char[]
@@ -218,8 +218,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				return index.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, index, null).ToString();
+				object certificate = this.signCertificates[0];
+				return certificate.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, certificate, null).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -233,8 +233,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.signCertificates[0];
-				return index.GetType().InvokeMember("SignMsg", BindingFlags.InvokeMethod, null, index, new object[]
+				object certificate = this.signCertificates[0];
+				return certificate.GetType().InvokeMember("SignMsg", BindingFlags.InvokeMethod, null, certificate, new object[]
 				{
 					content
 				}).ToString();
@@ -293,8 +293,8 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.encryptCertificates[0];
-				return index.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, index, null).ToString();
+				object certificate = this.encryptCertificates[0];
+				return certificate.GetType().InvokeMember("GetInfo", BindingFlags.InvokeMethod, null, certificate, null).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -308,12 +308,12 @@ namespace CertificateAdapters2
 		{
 			if (System.IO.File.Exists(certPath))
 			{
-				string text = "XWCA SM2 OVCA TEST CA";
-				string text2 = "CA357527675";
+				string knownIssuer = "XWCA SM2 OVCA TEST CA";
+				string knownIssuerCode = "CA357527675";
 				this.ShowLog("签名证书路径存在～");
-				string text3 = System.IO.File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-				text3 = text3.Replace("\r", "");
-				text3 = text3.Replace("\n", "");
+				string certBase64 = System.IO.File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+				certBase64 = certBase64.Replace("\r", "");
+				certBase64 = certBase64.Replace("\n", "");
 				try
 				{
 					if (this.signControl == null)
@@ -321,16 +321,16 @@ namespace CertificateAdapters2
 						this.signControl = new DS20SignCtlClass();
 					}
 					System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2();
-					byte[] rawData = Encoding.UTF8.GetBytes(text3);
+					byte[] rawData = Encoding.UTF8.GetBytes(certBase64);
 					x509Certificate.Import(rawData);
 					string issuer = x509Certificate.Issuer;
 					this.ShowLog("IssuerCaDN=" + issuer);
 					string issuerName = x509Certificate.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, true);
-					if (issuerName.Equals(text) || issuerName.Equals(text2))
+					if (issuerName.Equals(knownIssuer) || issuerName.Equals(knownIssuerCode))
 					{
-						this.ShowLog("公钥证书 = " + text3);
+						this.ShowLog("公钥证书 = " + certBase64);
 						this.ShowLog("myRsaLib = " + this.signControl.ToString());
-						return this.signControl.ExCertEncrypt(text3, data).ToString();
+						return this.signControl.ExCertEncrypt(certBase64, data).ToString();
 					}
 					return "";
 				}
@@ -343,13 +343,13 @@ namespace CertificateAdapters2
 			this.ShowLog("签名证书路径不存在～");
 			try
 			{
-				object index = this.encryptCertificates[0];
+				object certificate = this.encryptCertificates[0];
 				object[] args = new object[]
 				{
 					data,
 					data.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Length
 				};
-				return index.GetType().InvokeMember("EncryptDataExt", BindingFlags.InvokeMethod, null, index, args).ToString();
+				return certificate.GetType().InvokeMember("EncryptDataExt", BindingFlags.InvokeMethod, null, certificate, args).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -363,7 +363,7 @@ namespace CertificateAdapters2
 		{
 			try
 			{
-				object index = this.encryptCertificates[0];
+				object certificate = this.encryptCertificates[0];
 				return this.signControl.EnvelopedDecryptMsg(data, data.Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "").Length).ToString();
 			}
 			catch (Exception ex)
@@ -376,52 +376,52 @@ namespace CertificateAdapters2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("function ckReadokSignInfo(){");
-			stringBuilder.AppendLine("    window.document.getElementById('txt_signInfos').value = window.document.getElementById('txt_signInfoSources').value;");
-			stringBuilder.AppendLine("    window.document.getElementById('txt_signInfosReplays').value = window.document.getElementById('txt_signInfoSources').value;");
-			stringBuilder.AppendLine("    var hdn_verify = window.document.getElementById('hdn_verify').value;");
-			stringBuilder.AppendLine("    if(hdn_verify==\"1\"){window.document.getElementById('txt_signInfos').value= \"\";}");
-			stringBuilder.AppendLine("    if(hdn_verify==\"2\"){window.document.getElementById('txt_signInfosReplays').value = \"\";}");
-			stringBuilder.AppendLine("    return \"1\";");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function OnMouseDown(){");
-			stringBuilder.AppendLine("    if(BG.BioIdentify==true){");
-			stringBuilder.AppendLine("        BG.base64 = BG.get_base64();");
-			stringBuilder.AppendLine("        window.document.getElementById('txt_base64').value = BG.base64;");
-			stringBuilder.AppendLine("        window.document.getElementById('txt_base64Replays').value = BG.base64;");
-			stringBuilder.AppendLine("    }");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function OnMouseUp(){");
-			stringBuilder.AppendLine("    if(BG.BioIdentify==true){");
-			stringBuilder.AppendLine("    }");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function alttxtAppSeal(boole){");
-			stringBuilder.AppendLine("    document.getElementById(\"txtAppSeal\").style.display=boole;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function alttxtAppSealReplays(sealDirection){");
-			stringBuilder.AppendLine("    var needSeal = false;");
-			stringBuilder.AppendLine("    if(window.document.getElementById('hdn_signatureType').value == \"1\"){");
-			stringBuilder.AppendLine("        alttxtAppSeal(\"none\");");
-			stringBuilder.AppendLine("        needSeal = true;");
-			stringBuilder.AppendLine("    }else{");
-			stringBuilder.AppendLine("        alttxtAppSeal(\"\");");
-			stringBuilder.AppendLine("    }");
-			stringBuilder.AppendLine("}");
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine("function ckReadokSignInfo(){");
+			script.AppendLine("    window.document.getElementById('txt_signInfos').value = window.document.getElementById('txt_signInfoSources').value;");
+			script.AppendLine("    window.document.getElementById('txt_signInfosReplays').value = window.document.getElementById('txt_signInfoSources').value;");
+			script.AppendLine("    var hdn_verify = window.document.getElementById('hdn_verify').value;");
+			script.AppendLine("    if(hdn_verify==\"1\"){window.document.getElementById('txt_signInfos').value= \"\";}");
+			script.AppendLine("    if(hdn_verify==\"2\"){window.document.getElementById('txt_signInfosReplays').value = \"\";}");
+			script.AppendLine("    return \"1\";");
+			script.AppendLine("}");
+			script.AppendLine("function OnMouseDown(){");
+			script.AppendLine("    if(BG.BioIdentify==true){");
+			script.AppendLine("        BG.base64 = BG.get_base64();");
+			script.AppendLine("        window.document.getElementById('txt_base64').value = BG.base64;");
+			script.AppendLine("        window.document.getElementById('txt_base64Replays').value = BG.base64;");
+			script.AppendLine("    }");
+			script.AppendLine("}");
+			script.AppendLine("function OnMouseUp(){");
+			script.AppendLine("    if(BG.BioIdentify==true){");
+			script.AppendLine("    }");
+			script.AppendLine("}");
+			script.AppendLine("function alttxtAppSeal(boole){");
+			script.AppendLine("    document.getElementById(\"txtAppSeal\").style.display=boole;");
+			script.AppendLine("}");
+			script.AppendLine("function alttxtAppSealReplays(sealDirection){");
+			script.AppendLine("    var needSeal = false;");
+			script.AppendLine("    if(window.document.getElementById('hdn_signatureType').value == \"1\"){");
+			script.AppendLine("        alttxtAppSeal(\"none\");");
+			script.AppendLine("        needSeal = true;");
+			script.AppendLine("    }else{");
+			script.AppendLine("        alttxtAppSeal(\"\");");
+			script.AppendLine("    }");
+			script.AppendLine("}");
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("if(hdn_verify == \"1\" || hdn_verify == \"2\"){");
-			stringBuilder.AppendLine("var format=\".png\";");
-			stringBuilder.AppendLine("PhotoUtil_init(format);");
-			stringBuilder.AppendLine("alttxtAppSealReplays(00);");
-			stringBuilder.AppendLine("OpenMArkBitmap(BG.bitmap(1),BG.base64,BG.SignInfo,BG.BioIdentify)");
-			stringBuilder.AppendLine("}");
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine("if(hdn_verify == \"1\" || hdn_verify == \"2\"){");
+			script.AppendLine("var format=\".png\";");
+			script.AppendLine("PhotoUtil_init(format);");
+			script.AppendLine("alttxtAppSealReplays(00);");
+			script.AppendLine("OpenMArkBitmap(BG.bitmap(1),BG.base64,BG.SignInfo,BG.BioIdentify)");
+			script.AppendLine("}");
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -495,13 +495,13 @@ namespace CertificateAdapters2
 				form = new Form();
 				form.Controls.Add(axHWPostil);
 				axHWPostil.EndInit();
-				string text = axHWPostil.GetValue("EID");
+				string deviceId = axHWPostil.GetValue("EID");
 				axHWPostil.Dispose();
-				if (text == null)
+				if (deviceId == null)
 				{
-					text = "";
+					deviceId = "";
 				}
-				result = text;
+				result = deviceId;
 				return result;
 			}
 			catch (Exception ex)

@@ -176,38 +176,38 @@ internal class CaProvider3 : NorvoBex.CommonCA
 
 	public override StringBuilder EpClientJS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		string text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
+		StringBuilder script = new StringBuilder();
+		string requestUrl = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond;
 		string text2 = StringTable.StringTable.GetString2(3232228);
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3236406));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3236466) + text2 + StringTable.StringTable.GetString2(3236532));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3236654));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3237212));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3237758));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3238350));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3239100));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3239780));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(360848));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3240136));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3240382));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3240986));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(2387784));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3241800));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3242978));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3243344));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(1836446));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3243718) + text + StringTable.StringTable.GetString2(3243784));
-		return stringBuilder;
+		script.AppendLine(StringTable.StringTable.GetString2(3236406));
+		script.AppendLine(StringTable.StringTable.GetString2(3236466) + text2 + StringTable.StringTable.GetString2(3236532));
+		script.AppendLine(StringTable.StringTable.GetString2(3236654));
+		script.AppendLine(StringTable.StringTable.GetString2(3237212));
+		script.AppendLine(StringTable.StringTable.GetString2(3237758));
+		script.AppendLine(StringTable.StringTable.GetString2(3238350));
+		script.AppendLine(StringTable.StringTable.GetString2(3239100));
+		script.AppendLine(StringTable.StringTable.GetString2(3239780));
+		script.AppendLine(StringTable.StringTable.GetString2(360848));
+		script.AppendLine(StringTable.StringTable.GetString2(3240136));
+		script.AppendLine(StringTable.StringTable.GetString2(3240382));
+		script.AppendLine(StringTable.StringTable.GetString2(3240986));
+		script.AppendLine(StringTable.StringTable.GetString2(2387784));
+		script.AppendLine(StringTable.StringTable.GetString2(3241800));
+		script.AppendLine(StringTable.StringTable.GetString2(3242978));
+		script.AppendLine(StringTable.StringTable.GetString2(3243344));
+		script.AppendLine(StringTable.StringTable.GetString2(118890));
+		script.AppendLine(StringTable.StringTable.GetString2(1836446));
+		script.AppendLine(StringTable.StringTable.GetString2(3243718) + requestUrl + StringTable.StringTable.GetString2(3243784));
+		return script;
 	}
 
 	public override StringBuilder EpClientObj()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3244088));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(3244310));
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(1235036));
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		script.AppendLine(StringTable.StringTable.GetString2(3244088));
+		script.AppendLine(StringTable.StringTable.GetString2(3244310));
+		script.AppendLine(StringTable.StringTable.GetString2(1235036));
+		return script;
 	}
 
 	public override string EpClientAxdName()
@@ -222,10 +222,10 @@ internal class CaProvider3 : NorvoBex.CommonCA
 
 	public override StringBuilder EpClientJS4JS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		string text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-		stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(3244560));
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		string basePath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
+		script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(3244560));
+		return script;
 	}
 
 	public override int CheckUserPin(string d)

@@ -163,9 +163,9 @@ namespace SignatureVerification2
 				// later in JObject.Parse.
 				if (d.Length > 1)
 				{
-					var c = d[0];
-					var c2 = d[d.Length - 1];
-					result = ((c == '{' && c2 == '}') || (c == '[' && c2 == ']'));
+					var firstChar = d[0];
+					var lastChar = d[d.Length - 1];
+					result = ((firstChar == '{' && lastChar == '}') || (firstChar == '[' && lastChar == ']'));
 				}
 			}
 			return result;
@@ -176,44 +176,44 @@ namespace SignatureVerification2
 		{
 			// The tick count goes into the emitted script, so its text differs on every call.
 			long ticks = DateTime.Now.Ticks;
-			var stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(195938));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(196114));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(196562));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(197216));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(197914));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(198626));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2318208));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2318860));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199270));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199726));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(200182));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(200554));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3005222));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(201414));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(201698));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(202042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(202726));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2310162));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2310616));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(203866));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(204302));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(204862));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(205220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2320086) + ticks.ToString() + StringTable.StringTable.GetString2(3005706));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3005922));
-			return stringBuilder;
+			var script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(195938));
+			script.AppendLine(StringTable.StringTable.GetString2(196114));
+			script.AppendLine(StringTable.StringTable.GetString2(196562));
+			script.AppendLine(StringTable.StringTable.GetString2(197216));
+			script.AppendLine(StringTable.StringTable.GetString2(197914));
+			script.AppendLine(StringTable.StringTable.GetString2(198626));
+			script.AppendLine(StringTable.StringTable.GetString2(2318208));
+			script.AppendLine(StringTable.StringTable.GetString2(2318860));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(199270));
+			script.AppendLine(StringTable.StringTable.GetString2(199726));
+			script.AppendLine(StringTable.StringTable.GetString2(200182));
+			script.AppendLine(StringTable.StringTable.GetString2(200554));
+			script.AppendLine(StringTable.StringTable.GetString2(3005222));
+			script.AppendLine(StringTable.StringTable.GetString2(201414));
+			script.AppendLine(StringTable.StringTable.GetString2(201698));
+			script.AppendLine(StringTable.StringTable.GetString2(202042));
+			script.AppendLine(StringTable.StringTable.GetString2(202726));
+			script.AppendLine(StringTable.StringTable.GetString2(2310162));
+			script.AppendLine(StringTable.StringTable.GetString2(2310616));
+			script.AppendLine(StringTable.StringTable.GetString2(203866));
+			script.AppendLine(StringTable.StringTable.GetString2(204302));
+			script.AppendLine(StringTable.StringTable.GetString2(204862));
+			script.AppendLine(StringTable.StringTable.GetString2(205220));
+			script.AppendLine(StringTable.StringTable.GetString2(102530));
+			script.AppendLine(StringTable.StringTable.GetString2(2320086) + ticks.ToString() + StringTable.StringTable.GetString2(3005706));
+			script.AppendLine(StringTable.StringTable.GetString2(3005922));
+			return script;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			var stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(206034));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(206252));
-			return stringBuilder;
+			var script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(206034));
+			script.AppendLine(StringTable.StringTable.GetString2(206252));
+			return script;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -223,13 +223,13 @@ namespace SignatureVerification2
 			// throws. At the site root ApplicationPath is "/", so the fragment appended to it is
 			// joined straight onto that slash.
 			var applicationPath = System.Web.HttpContext.Current.Request.ApplicationPath;
-			var text = applicationPath + StringTable.StringTable.GetString2(188912);
-			var stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(3006396));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(1648164));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(3006464));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + text + StringTable.StringTable.GetString2(3006524));
-			return stringBuilder;
+			var basePath = applicationPath + StringTable.StringTable.GetString2(188912);
+			var script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(3006396));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(1648164));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(3006464));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + basePath + StringTable.StringTable.GetString2(3006524));
+			return script;
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]

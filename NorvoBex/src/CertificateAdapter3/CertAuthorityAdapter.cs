@@ -37,10 +37,10 @@ namespace CertificateAdapter3
             {
                 // The class id is the same one the page markup in EpClientObj uses, so the
                 // server-side instance and the browser object load the same control.
-                Type type = Type.GetTypeFromCLSID(new Guid("CDAD357C-8D94-4190-8AED-872D698F19CF"));
+                Type controlType = Type.GetTypeFromCLSID(new Guid("CDAD357C-8D94-4190-8AED-872D698F19CF"));
                 // Success returns 1 and failure returns 0 after logging; later calls on caControl
                 // depend on this having succeeded.
-                caControl = Activator.CreateInstance(type);
+                caControl = Activator.CreateInstance(controlType);
                 return 1;
             }
             catch (Exception ex)
@@ -239,25 +239,25 @@ namespace CertificateAdapter3
                 // exists is reused as it is.
                 if (caControl == null)
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("CDAD357C-8D94-4190-8AED-872D698F19CF"));
-                    caControl = Activator.CreateInstance(type);
+                    Type controlType = Type.GetTypeFromCLSID(new Guid("CDAD357C-8D94-4190-8AED-872D698F19CF"));
+                    caControl = Activator.CreateInstance(controlType);
                 }
-                string text = "";
+                string basePath = "";
                 // Inside an ASP.NET request the folder is resolved through Server.MapPath,
                 // otherwise the Windows Forms startup folder is used, so the same method can serve
                 // a web page or a desktop host.
                 if (HttpContext.Current != null)
                 {
-                    text = Path.GetDirectoryName(HttpContext.Current.Server.MapPath("VBScript.EncodeDecode.dll"));
+                    basePath = Path.GetDirectoryName(HttpContext.Current.Server.MapPath("VBScript.EncodeDecode.dll"));
                 }
                 else
                 {
-                    text = Application.StartupPath;
+                    basePath = Application.StartupPath;
                 }
                 //初始化
                 if (caControl.GetType().InvokeMember("Init", BindingFlags.InvokeMethod, null, caControl, new object[]
                 {
-                    text + "/_enhancers.dll",
+                    basePath + "/_enhancers.dll",
                     "_config.ini"
                 }).ToString() == "0")
                 {
@@ -316,24 +316,24 @@ namespace CertificateAdapter3
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string data, string certPath)
         {
-            string text = "";
+            string encryptedKey = "";
             // With a readable certificate file, the PEM header and footer and all line breaks are
             // stripped so the control receives one continuous Base64 string; "\r\n" is removed
             // before "\n" so no stray "\r" remains.
             if (System.IO.File.Exists(certPath))
             {
                 ShowLog("读取密钥。");
-                string value = System.IO.File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
-                value = value.Replace("\r\n", "");
-                value = value.Replace("\n", "");
+                string certBase64 = System.IO.File.ReadAllText(certPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
+                certBase64 = certBase64.Replace("\r\n", "");
+                certBase64 = certBase64.Replace("\n", "");
                 try
                 {
                     // If the import does not return "0", nothing is encrypted and the method
                     // returns an empty string without logging.
                     if (deviceCert.GetType().InvokeMember("ImportCert", BindingFlags.InvokeMethod, null, deviceCert,
-                        new object[] { value }).ToString() == "0")
+                        new object[] { certBase64 }).ToString() == "0")
                     {
-                        text = deviceCert.GetType().InvokeMember("EncryptData", BindingFlags.InvokeMethod, null, deviceCert, new object[] { data }).ToString();
+                        encryptedKey = deviceCert.GetType().InvokeMember("EncryptData", BindingFlags.InvokeMethod, null, deviceCert, new object[] { data }).ToString();
                     }
                 }
                 catch (Exception ex)
@@ -350,7 +350,7 @@ namespace CertificateAdapter3
                 // deviceCert already holds, so CertInit or an earlier import must have set it.
                 try
                 {
-                    text = deviceCert.GetType().InvokeMember("EncryptData", BindingFlags.InvokeMethod, null, deviceCert, new object[] { data }).ToString();
+                    encryptedKey = deviceCert.GetType().InvokeMember("EncryptData", BindingFlags.InvokeMethod, null, deviceCert, new object[] { data }).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -360,7 +360,7 @@ namespace CertificateAdapter3
                     return "";
                 }
             }
-            return text;
+            return encryptedKey;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string GetDecryptSK(string data)
@@ -382,92 +382,92 @@ namespace CertificateAdapter3
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // Both branches emit identical script, so UseCustomLayOut has no effect on the output
             // at present.
             if (UseCustomLayOut)
             {
-                stringBuilder.AppendLine("function OnGotFocus() {");
-                stringBuilder.AppendLine("try { ");
-                stringBuilder.AppendLine("        \t\tobj.focus();");
-                stringBuilder.AppendLine("\t\t\t} catch (err) ");
-                stringBuilder.AppendLine("\t\t\t{");
-                stringBuilder.AppendLine("\t\t\t}\t\t\t");
-                stringBuilder.AppendLine("}");
-                stringBuilder.AppendLine("function OnLostFocus() {");
-                stringBuilder.AppendLine("try {");
-                stringBuilder.AppendLine("    \t\t\tobj.blur();");
-                stringBuilder.AppendLine("    \t\t   } catch (err) {");
-                stringBuilder.AppendLine("    \t\t   }  ");
-                stringBuilder.AppendLine("    \t\t   ");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("        function changepin() {");
+                script.AppendLine("function OnGotFocus() {");
+                script.AppendLine("try { ");
+                script.AppendLine("        \t\tobj.focus();");
+                script.AppendLine("\t\t\t} catch (err) ");
+                script.AppendLine("\t\t\t{");
+                script.AppendLine("\t\t\t}\t\t\t");
+                script.AppendLine("}");
+                script.AppendLine("function OnLostFocus() {");
+                script.AppendLine("try {");
+                script.AppendLine("    \t\t\tobj.blur();");
+                script.AppendLine("    \t\t   } catch (err) {");
+                script.AppendLine("    \t\t   }  ");
+                script.AppendLine("    \t\t   ");
+                script.AppendLine("    }");
+                script.AppendLine("        function changepin() {");
                 // The script expects the page object to have the id "obj", matching the markup
                 // from EpClientObj.
-                stringBuilder.AppendLine("            obj.SetPin(0);");
-                stringBuilder.AppendLine("            if (obj.ErrCode != 0) {");
-                stringBuilder.AppendLine("                return false;");
-                stringBuilder.AppendLine("            }");
+                script.AppendLine("            obj.SetPin(0);");
+                script.AppendLine("            if (obj.ErrCode != 0) {");
+                script.AppendLine("                return false;");
+                script.AppendLine("            }");
                 // The PIN change finishes asynchronously; changepinResult polls every 500 ms until
                 // ProcessStatus reaches 100, then calls AfterChangePIN.
-                stringBuilder.AppendLine("            var tId = window.setTimeout(\"changepinResult()\", 500);");
-                stringBuilder.AppendLine("        }");
-                stringBuilder.AppendLine("        function changepinResult() {");
-                stringBuilder.AppendLine("            if (obj.ProcessStatus != 100) {");
-                stringBuilder.AppendLine("                var tId=window.setTimeout(\"changepinResult()\", 500);");
-                stringBuilder.AppendLine("                return false;");
-                stringBuilder.AppendLine("            }");
-                stringBuilder.AppendLine("            var sTxt;");
-                stringBuilder.AppendLine("            sTxt = obj.PinStatus;");
-                stringBuilder.AppendLine("            //alert(sTxt);");
-                stringBuilder.AppendLine("            obj.AfterChangePIN();");
-                stringBuilder.AppendLine("        }");
+                script.AppendLine("            var tId = window.setTimeout(\"changepinResult()\", 500);");
+                script.AppendLine("        }");
+                script.AppendLine("        function changepinResult() {");
+                script.AppendLine("            if (obj.ProcessStatus != 100) {");
+                script.AppendLine("                var tId=window.setTimeout(\"changepinResult()\", 500);");
+                script.AppendLine("                return false;");
+                script.AppendLine("            }");
+                script.AppendLine("            var sTxt;");
+                script.AppendLine("            sTxt = obj.PinStatus;");
+                script.AppendLine("            //alert(sTxt);");
+                script.AppendLine("            obj.AfterChangePIN();");
+                script.AppendLine("        }");
             }
             else
             {
-                stringBuilder.AppendLine("function OnGotFocus() {");
-                stringBuilder.AppendLine("try { ");
-                stringBuilder.AppendLine("        \t\tobj.focus();");
-                stringBuilder.AppendLine("\t\t\t} catch (err) ");
-                stringBuilder.AppendLine("\t\t\t{");
-                stringBuilder.AppendLine("\t\t\t}\t\t\t");
-                stringBuilder.AppendLine("}");
-                stringBuilder.AppendLine("function OnLostFocus() {");
-                stringBuilder.AppendLine("try {");
-                stringBuilder.AppendLine("    \t\t\tobj.blur();");
-                stringBuilder.AppendLine("    \t\t   } catch (err) {");
-                stringBuilder.AppendLine("    \t\t   }  ");
-                stringBuilder.AppendLine("    \t\t   ");
-                stringBuilder.AppendLine("    }");
-                stringBuilder.AppendLine("        function changepin() {");
-                stringBuilder.AppendLine("            obj.SetPin(0);");
-                stringBuilder.AppendLine("            if (obj.ErrCode != 0) {");
-                stringBuilder.AppendLine("                return false;");
-                stringBuilder.AppendLine("            }");
-                stringBuilder.AppendLine("            var tId = window.setTimeout(\"changepinResult()\", 500);");
-                stringBuilder.AppendLine("        }");
-                stringBuilder.AppendLine("        function changepinResult() {");
-                stringBuilder.AppendLine("            if (obj.ProcessStatus != 100) {");
-                stringBuilder.AppendLine("                var tId=window.setTimeout(\"changepinResult()\", 500);");
-                stringBuilder.AppendLine("                return false;");
-                stringBuilder.AppendLine("            }");
-                stringBuilder.AppendLine("            var sTxt;");
-                stringBuilder.AppendLine("            sTxt = obj.PinStatus;");
-                stringBuilder.AppendLine("            //alert(sTxt);");
-                stringBuilder.AppendLine("            obj.AfterChangePIN();");
-                stringBuilder.AppendLine("        }");
+                script.AppendLine("function OnGotFocus() {");
+                script.AppendLine("try { ");
+                script.AppendLine("        \t\tobj.focus();");
+                script.AppendLine("\t\t\t} catch (err) ");
+                script.AppendLine("\t\t\t{");
+                script.AppendLine("\t\t\t}\t\t\t");
+                script.AppendLine("}");
+                script.AppendLine("function OnLostFocus() {");
+                script.AppendLine("try {");
+                script.AppendLine("    \t\t\tobj.blur();");
+                script.AppendLine("    \t\t   } catch (err) {");
+                script.AppendLine("    \t\t   }  ");
+                script.AppendLine("    \t\t   ");
+                script.AppendLine("    }");
+                script.AppendLine("        function changepin() {");
+                script.AppendLine("            obj.SetPin(0);");
+                script.AppendLine("            if (obj.ErrCode != 0) {");
+                script.AppendLine("                return false;");
+                script.AppendLine("            }");
+                script.AppendLine("            var tId = window.setTimeout(\"changepinResult()\", 500);");
+                script.AppendLine("        }");
+                script.AppendLine("        function changepinResult() {");
+                script.AppendLine("            if (obj.ProcessStatus != 100) {");
+                script.AppendLine("                var tId=window.setTimeout(\"changepinResult()\", 500);");
+                script.AppendLine("                return false;");
+                script.AppendLine("            }");
+                script.AppendLine("            var sTxt;");
+                script.AppendLine("            sTxt = obj.PinStatus;");
+                script.AppendLine("            //alert(sTxt);");
+                script.AppendLine("            obj.AfterChangePIN();");
+                script.AppendLine("        }");
             }
-            return stringBuilder;
+            return script;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // The id "obj" must stay in step with the script produced by EpClientJS, which
             // addresses the control by that name.
-            stringBuilder.AppendLine("\t\t<object id=\"obj\" classid=\"clsid:CDAD357C-8D94-4190-8AED-872D698F19CF\" type=\"application/x-oleobject\"");
-            stringBuilder.AppendLine("        ></object>");
-            return stringBuilder;
+            script.AppendLine("\t\t<object id=\"obj\" classid=\"clsid:CDAD357C-8D94-4190-8AED-872D698F19CF\" type=\"application/x-oleobject\"");
+            script.AppendLine("        ></object>");
+            return script;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS4JS()

@@ -321,23 +321,23 @@ namespace CertificateBridge13
 				{
 					this.CertId
 				});
-				object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+				object certField = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 				{
 					encryptCert.ToString(),
 					3
 				});
-				if (obj2.ToString() == StringTable.StringTable.GetString2(81524))
+				if (certField.ToString() == StringTable.StringTable.GetString2(81524))
 				{
 					this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						257
 					});
-					object obj3 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object encryptedSessionKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(529130), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						encryptCert.ToString(),
 						sessionKey
 					});
-					result = obj3.ToString();
+					result = encryptedSessionKey.ToString();
 					return result;
 				}
 				this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79898), BindingFlags.InvokeMethod, null, this.comObject, new object[]

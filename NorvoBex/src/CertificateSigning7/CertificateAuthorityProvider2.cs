@@ -146,38 +146,38 @@ namespace CertificateSigning7
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void LoadSignCertificate2()
 		{
-			NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
+			NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
 			// Key usage 32 selects signing certificates, and the encryption loaders use 16. The
 			// same issuer filter is applied to both so that only the one authority's keys are
 			// listed.
-			certificateCollectionXClass.CF_KeyUsage = 32;
-			certificateCollectionXClass.CryptoInterface = 3;
-			certificateCollectionXClass.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
+			certCollection.CF_KeyUsage = 32;
+			certCollection.CryptoInterface = 3;
+			certCollection.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
 			// When exactly one matching certificate is found it is taken without asking. Zero or
 			// several matches open the selection dialog, and only a certificate picked there gets
 			// Quiet set.
-			if (certificateCollectionXClass.Load() == 1)
+			if (certCollection.Load() == 1)
 			{
-				signCertificate = certificateCollectionXClass.GetAt(0);
+				signCertificate = certCollection.GetAt(0);
 				return;
 			}
-			signCertificate = certificateCollectionXClass.SelectCertificateDialog();
+			signCertificate = certCollection.SelectCertificateDialog();
 			signCertificate.Quiet = 1;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void LoadEncryptCertificate2()
 		{
-			NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-			certificateCollectionXClass.CF_KeyUsage = 16;
-			certificateCollectionXClass.CryptoInterface = 3;
-			certificateCollectionXClass.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
-			if (certificateCollectionXClass.Load() == 1)
+			NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
+			certCollection.CF_KeyUsage = 16;
+			certCollection.CryptoInterface = 3;
+			certCollection.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
+			if (certCollection.Load() == 1)
 			{
-				encryptCertificate = certificateCollectionXClass.GetAt(0);
+				encryptCertificate = certCollection.GetAt(0);
 				return;
 			}
-			encryptCertificate = certificateCollectionXClass.SelectCertificateDialog();
+			encryptCertificate = certCollection.SelectCertificateDialog();
 			encryptCertificate.Quiet = 1;
 		}
 
@@ -372,8 +372,8 @@ namespace CertificateSigning7
 		{
 			try
 			{
-				NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-				verifyCertificate = certificateCollectionXClass.CreateCertificateBase64(certificate);
+				NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
+				verifyCertificate = certCollection.CreateCertificateBase64(certificate);
 				base64 = new NetONEX.Base64XClass();
 				// The data is Base64-encoded before verification, so the signature must have been
 				// made over that encoding, as PKCS1String does for signing. A verify result of 0
@@ -450,8 +450,8 @@ namespace CertificateSigning7
 					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80340), "");
 					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80346), "");
 					base64 = new NetONEX.Base64XClass();
-					NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
-					NetONEX.CertificateX fileCertificate = certificateCollectionXClass.CreateCertificateBase64(encryptCertContent);
+					NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
+					NetONEX.CertificateX fileCertificate = certCollection.CreateCertificateBase64(encryptCertContent);
 					// The key is sealed as its Base64 form. GetDecryptSK decodes after opening, so
 					// the two must stay paired.
 					sealedKey = fileCertificate.EnvSeal(base64.EncodeString(key));
@@ -467,18 +467,18 @@ namespace CertificateSigning7
 				try
 				{
 					ShowLog(StringTable.StringTable.GetString2(2304204));
-					NetONEX.CertificateCollectionXClass certificateCollectionXClass2 = new NetONEX.CertificateCollectionXClass();
+					NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
 					base64 = new NetONEX.Base64XClass();
-					certificateCollectionXClass2.CF_KeyUsage = 16;
-					certificateCollectionXClass2.CryptoInterface = 3;
-					certificateCollectionXClass2.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
-					if (certificateCollectionXClass2.Load() == 1)
+					certCollection.CF_KeyUsage = 16;
+					certCollection.CryptoInterface = 3;
+					certCollection.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
+					if (certCollection.Load() == 1)
 					{
-						encryptCertificate = certificateCollectionXClass2.GetAt(0);
+						encryptCertificate = certCollection.GetAt(0);
 					}
 					else
 					{
-						encryptCertificate = certificateCollectionXClass2.SelectCertificateDialog();
+						encryptCertificate = certCollection.SelectCertificateDialog();
 						encryptCertificate.Quiet = 1;
 					}
 					sealedKey = encryptCertificate.EnvSeal(base64.EncodeString(key));
@@ -503,18 +503,18 @@ namespace CertificateSigning7
 				}
 				// The encryption certificate is looked up again on every call, so a key swapped
 				// since CertInit is picked up.
-				NetONEX.CertificateCollectionXClass certificateCollectionXClass = new NetONEX.CertificateCollectionXClass();
+				NetONEX.CertificateCollectionXClass certCollection = new NetONEX.CertificateCollectionXClass();
 				base64 = new NetONEX.Base64XClass();
-				certificateCollectionXClass.CF_KeyUsage = 16;
-				certificateCollectionXClass.CryptoInterface = 3;
-				certificateCollectionXClass.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
-				if (certificateCollectionXClass.Load() == 1)
+				certCollection.CF_KeyUsage = 16;
+				certCollection.CryptoInterface = 3;
+				certCollection.CF_Issuer_Contains = StringTable.StringTable.GetString2(1044624);
+				if (certCollection.Load() == 1)
 				{
-					encryptCertificate = certificateCollectionXClass.GetAt(0);
+					encryptCertificate = certCollection.GetAt(0);
 				}
 				else
 				{
-					encryptCertificate = certificateCollectionXClass.SelectCertificateDialog();
+					encryptCertificate = certCollection.SelectCertificateDialog();
 					encryptCertificate.Quiet = 1;
 				}
 				while (pinState != 1 && pinState != 2)
@@ -549,40 +549,40 @@ namespace CertificateSigning7
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045324));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(958872));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045540));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1046308));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(960152));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2304300));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1047630));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1047978));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1048660));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1048994));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(327186));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1049336));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1049804));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(982308));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1050214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1050772));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(963928));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1051312));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(965444));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1052318));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1052800));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1053224));
-			return stringBuilder;
+			System.Text.StringBuilder script = new System.Text.StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1045324));
+			script.AppendLine(StringTable.StringTable.GetString2(958872));
+			script.AppendLine(StringTable.StringTable.GetString2(1045540));
+			script.AppendLine(StringTable.StringTable.GetString2(1046308));
+			script.AppendLine(StringTable.StringTable.GetString2(960152));
+			script.AppendLine(StringTable.StringTable.GetString2(2304300));
+			script.AppendLine(StringTable.StringTable.GetString2(1047630));
+			script.AppendLine(StringTable.StringTable.GetString2(1047978));
+			script.AppendLine(StringTable.StringTable.GetString2(1048660));
+			script.AppendLine(StringTable.StringTable.GetString2(1048994));
+			script.AppendLine(StringTable.StringTable.GetString2(327186));
+			script.AppendLine(StringTable.StringTable.GetString2(1049336));
+			script.AppendLine(StringTable.StringTable.GetString2(1049804));
+			script.AppendLine(StringTable.StringTable.GetString2(982308));
+			script.AppendLine(StringTable.StringTable.GetString2(1050214));
+			script.AppendLine(StringTable.StringTable.GetString2(1050772));
+			script.AppendLine(StringTable.StringTable.GetString2(963928));
+			script.AppendLine(StringTable.StringTable.GetString2(1051312));
+			script.AppendLine(StringTable.StringTable.GetString2(965444));
+			script.AppendLine(StringTable.StringTable.GetString2(1052318));
+			script.AppendLine(StringTable.StringTable.GetString2(1052800));
+			script.AppendLine(StringTable.StringTable.GetString2(1053224));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientObj()
 		{
-			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(973066));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(332520));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1054750));
-			return stringBuilder;
+			System.Text.StringBuilder script = new System.Text.StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(973066));
+			script.AppendLine(StringTable.StringTable.GetString2(332520));
+			script.AppendLine(StringTable.StringTable.GetString2(1054750));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -116,12 +116,12 @@ namespace CertificateAuthority
 
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<OBJECT classid=\"clsid:859C40EF-2A36-44a6-BA76-8FAE418E483B\"");
-            stringBuilder.AppendLine("        codebase=\"HWSignClient.dll#version=1,0,0,0\"");
-            stringBuilder.AppendLine("        id=\"alvoRioCA\" width=0  height=0 VIEWASTEXT>");
-            stringBuilder.AppendLine("</OBJECT>");
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine("<OBJECT classid=\"clsid:859C40EF-2A36-44a6-BA76-8FAE418E483B\"");
+            script.AppendLine("        codebase=\"HWSignClient.dll#version=1,0,0,0\"");
+            script.AppendLine("        id=\"alvoRioCA\" width=0  height=0 VIEWASTEXT>");
+            script.AppendLine("</OBJECT>");
+            return script;
         }
 
         public override string EpClientAxdName()

@@ -57,62 +57,62 @@ internal class SignClientPlugin : ClientPluginBase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override StringBuilder EpClientJS()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
+		StringBuilder script = new StringBuilder();
 		// Both branches end with the same six lines; the custom layout differs only in its opening
 		// lines, so shared edits must be made in both places.
 		if (UseCustomLayOut)
 		{
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1540794));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1558038));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3586854));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1552642));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1553220));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1553602));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1553968));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1554344));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1554602));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1555174));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1555434));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1559450));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546090));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546506));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546974));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1547442));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1559820));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3587006));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3587438));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1540794));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1558038));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3586854));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1552642));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1553220));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1553602));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1553968));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1554344));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1554602));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1555174));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1555434));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1559450));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546090));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546506));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546974));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1547442));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1559820));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3587006));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3587438));
 		}
 		else
 		{
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1558038));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3586854));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1541584));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1542240));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1542678));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1543126));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1556748));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1557094));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3587682));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1544982));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1560954));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546090));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546506));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1546974));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1547442));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1559820));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3587006));
-			stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(3587438));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1558038));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3586854));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1541584));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1542240));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1542678));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1543126));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1556748));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1557094));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3587682));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1544982));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1560954));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546090));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546506));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1546974));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1547442));
+			script.AppendLine(StringTable.uxNGTSVKIAB(1559820));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3587006));
+			script.AppendLine(StringTable.uxNGTSVKIAB(3587438));
 		}
-		return stringBuilder;
+		return script;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override StringBuilder EpClientObj()
 	{
-		StringBuilder stringBuilder = new StringBuilder();
-		stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(1549234));
-		stringBuilder.AppendLine(StringTable.uxNGTSVKIAB(920354));
-		return stringBuilder;
+		StringBuilder script = new StringBuilder();
+		script.AppendLine(StringTable.uxNGTSVKIAB(1549234));
+		script.AppendLine(StringTable.uxNGTSVKIAB(920354));
+		return script;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]

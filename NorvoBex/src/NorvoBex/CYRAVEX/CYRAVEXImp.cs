@@ -65,17 +65,17 @@ namespace NorvoBex.CYRAVEX
                 //Guid类对象实例化
                 Guid gs = new Guid("6F54C9D1-B2CB-4EA7-9A1A-617070FBCF66"); 
                 //根据指定guid得到类型，無伴绑定	
-                Type type = Type.GetTypeFromCLSID(gs);
+                Type signControlType = Type.GetTypeFromCLSID(gs);
                 //根据获取到的类型产生实例
-                g_clsCFSign = Activator.CreateInstance(type);
+                g_clsCFSign = Activator.CreateInstance(signControlType);
 
                 Guid gs1 = new Guid("D3CEF8FA-3255-4FB1-9C72-5BFC39A546D9"); //Guid类对象实例化
-                Type type1 = Type.GetTypeFromCLSID(gs1); //根据指定guid得到类型
-                g_clsCFVerify = Activator.CreateInstance(type1); //根据获取到的类型产生实例
+                Type verifyControlType = Type.GetTypeFromCLSID(gs1); //根据指定guid得到类型
+                g_clsCFVerify = Activator.CreateInstance(verifyControlType); //根据获取到的类型产生实例
                 
                 Guid gs2 = new Guid("384ED463-729D-48FC-8553-DEDBA33826D6"); //Guid类对象实例化
-                Type type2 = Type.GetTypeFromCLSID(gs2); //根据指定guid得到类型
-                g_clsCFEncryptData = Activator.CreateInstance(type2); //根据获取到的类型产生实例
+                Type encryptControlType = Type.GetTypeFromCLSID(gs2); //根据指定guid得到类型
+                g_clsCFEncryptData = Activator.CreateInstance(encryptControlType); //根据获取到的类型产生实例
 
 
                 // Decryption goes through a hosted AxHost control on a form rather than a
@@ -273,8 +273,8 @@ namespace NorvoBex.CYRAVEX
                 if (g_clsCFVerify == null)
                 {
                     Guid gs2 = new Guid("D3CEF8FA-3255-4FB1-9C72-5BFC39A546D9"); //Guid类对象实例化
-                    Type type2 = Type.GetTypeFromCLSID(gs2); //根据指定guid得到类型
-                    g_clsCFVerify = Activator.CreateInstance(type2); //根据获取到的类型产生实例
+                    Type verifyControlType = Type.GetTypeFromCLSID(gs2); //根据指定guid得到类型
+                    g_clsCFVerify = Activator.CreateInstance(verifyControlType); //根据获取到的类型产生实例
                 }
                 // Fixed arguments: digest 0, no address, port 0 and the last flag 1, the same
                 // values the browser script passes.

@@ -43,8 +43,8 @@ namespace CertificateBridge
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("6349A8C7-1F25-4B88-B213-241256436490"));
-                caControl = Activator.CreateInstance(type); //创建实例
+                Type controlType = Type.GetTypeFromCLSID(new Guid("6349A8C7-1F25-4B88-B213-241256436490"));
+                caControl = Activator.CreateInstance(controlType); //创建实例
                 return 1;
             }
             catch (Exception ex)

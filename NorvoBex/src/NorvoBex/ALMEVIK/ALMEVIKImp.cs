@@ -328,10 +328,10 @@ namespace NorvoBex.ALMEVIK
         {
             try
             {
-                string val = GetRegistryData(Microsoft.Win32.Registry.CurrentUser, REGSOFTKEYNAME, deviceNum);
-                if (val != "")
+                string encryptedPin = GetRegistryData(Microsoft.Win32.Registry.CurrentUser, REGSOFTKEYNAME, deviceNum);
+                if (encryptedPin != "")
                 {
-                    return ComFunction.Decrypt3DES(val, deviceNum.PadRight(8, '0').Substring(0, 8));
+                    return ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
                 }
                 return "";
             }

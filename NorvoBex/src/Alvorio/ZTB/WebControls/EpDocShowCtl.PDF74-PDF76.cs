@@ -45,7 +45,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public bool HasSeal(string PDFPath)
             {
-                bool flag = false;
+                bool sealFound = false;
 
                 StreamReader sr = null;
                 try
@@ -57,11 +57,11 @@ namespace Alvorio.ZTB.WebControls
                     {
                         if (line.Contains("PGLvPGltYWdlIHByaW50PSJ0cnVlIiBwYWludD0idHJ1ZSI"))
                         {
-                            flag = true; break;
+                            sealFound = true; break;
                         }
                     }
 
-                    return flag;
+                    return sealFound;
 
                 }
                 catch

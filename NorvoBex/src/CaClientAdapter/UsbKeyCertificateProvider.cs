@@ -121,11 +121,11 @@ namespace CaClientAdapter
                 // null plainText throws here and is reported as a failure.
                 object[] prm = { -1, 0, plainText, plainText.Length, signedData, cert, obj };
 
-                object objdll = mi.Invoke(objDll, prm);
+                object verifyResult = mi.Invoke(objDll, prm);
 
                 // Success requires the returned value to convert to exactly the success string.
                 // Null or any other value is treated as failure.
-                if (objdll != null && (System.Convert.ToString(objdll) == StringTable.StringTable.GetString2(69826)))
+                if (verifyResult != null && (System.Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(69826)))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

@@ -35,21 +35,21 @@ namespace CaSignatures
             try
             {
                 string host = System.Configuration.ConfigurationManager.AppSettings["ServerUrl"];
-                Type type = Type.GetTypeFromCLSID(new Guid("30bcd7fd-ac97-440c-9680-cb6baab7cb9f"));
-                object obj = Activator.CreateInstance(type);
+                Type componentType = Type.GetTypeFromCLSID(new Guid("30bcd7fd-ac97-440c-9680-cb6baab7cb9f"));
+                object component = Activator.CreateInstance(componentType);
                 // HostName and Port are set on the object returned by InitMys, not on the
                 // component itself.
-                object o = obj.GetType().InvokeMember("InitMys", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]);
+                object verifyClient = component.GetType().InvokeMember("InitMys", System.Reflection.BindingFlags.InvokeMethod, null, component, new object[0]);
                 // ServerUrl must be "host:port". The text before the first colon is the host and
                 // the text after it is the port. A missing setting or a value with no colon
                 // throws, which the catch below turns into 失败.
-                o.GetType().InvokeMember("HostName", System.Reflection.BindingFlags.SetProperty, null, o, new object[] { host.Split(':')[0] });
-                o.GetType().InvokeMember("Port", System.Reflection.BindingFlags.SetProperty, null, o, new object[] { host.Split(':')[1] });
-                object encryptObj = obj.GetType().InvokeMember("EnvelopeStructure", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]);
+                verifyClient.GetType().InvokeMember("HostName", System.Reflection.BindingFlags.SetProperty, null, verifyClient, new object[] { host.Split(':')[0] });
+                verifyClient.GetType().InvokeMember("Port", System.Reflection.BindingFlags.SetProperty, null, verifyClient, new object[] { host.Split(':')[1] });
+                object encryptObj = component.GetType().InvokeMember("EnvelopeStructure", System.Reflection.BindingFlags.InvokeMethod, null, component, new object[0]);
                 string PackValue = encryptObj.GetType().InvokeMember("StructureP7Signdata", System.Reflection.BindingFlags.InvokeMethod, null, encryptObj, new object[] { originalData }).ToString();
                 // Only a Verify result whose text is "0" counts as success. Any other value
                 // returns 失败.
-                if (o.GetType().InvokeMember("Verify", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { signData, publicKey, PackValue }).ToString() == "0")
+                if (verifyClient.GetType().InvokeMember("Verify", System.Reflection.BindingFlags.InvokeMethod, null, verifyClient, new object[] { signData, publicKey, PackValue }).ToString() == "0")
                 {
                     return "成功";
                 }

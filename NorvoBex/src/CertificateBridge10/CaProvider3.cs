@@ -256,19 +256,19 @@ namespace CertificateBridge10
         {
             try
             {
-                string result = "";
+                string unitName = "";
                 if (signCertificate.Issuer == StringTable.StringTable.GetString2(3075780))
                 {
                     string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(StringTable.StringTable.GetString2(501734)));
-                    result = unitPart.Substring(3, unitPart.Length - 3);
+                    unitName = unitPart.Substring(3, unitPart.Length - 3);
                 }
                 else
                 {
                     string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(StringTable.StringTable.GetString2(293116)));
                     int endIndex = unitPart.IndexOf(StringTable.StringTable.GetString2(81702));
-                    result = unitPart.Substring(2, endIndex - 2);
+                    unitName = unitPart.Substring(2, endIndex - 2);
                 }
-                return result;
+                return unitName;
             }
             catch (Exception ex)
             {

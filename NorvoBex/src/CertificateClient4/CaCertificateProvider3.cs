@@ -361,9 +361,9 @@ public override string DataVerifyOnServer(string cert, string sourceData, string
                 {
                     return "1";
                 }
-                string value = sourceData;
-                string value2 = digCert;
-                string[] arry1 = oid.Split(':');
+                string data = sourceData;
+                string signedData = digCert;
+                string[] hostAndPort = oid.Split(':');
                 Type t = GetDNData();
 
                 System.Reflection.PropertyInfo p1 = t.GetProperty("Address");
@@ -373,14 +373,14 @@ public override string DataVerifyOnServer(string cert, string sourceData, string
                     throw new Exception("属性调用不成功");
                 }
                 object client = Activator.CreateInstance(t);
-                p1.SetValue(client, arry1[0], null);
+                p1.SetValue(client, hostAndPort[0], null);
 
                 System.Reflection.PropertyInfo p2 = t.GetProperty("Port");
                 if (p2 == null)
                 {
                     throw new Exception("属性调用不成功");
                 }
-                p2.SetValue(client, Convert.ToInt32(arry1[1]), null);
+                p2.SetValue(client, Convert.ToInt32(hostAndPort[1]), null);
 
                 Type t2 = MAssembly.GetType("Alvorio.Enterprise.ServiceSecurity.CASecurityInterface");
                 System.Reflection.MethodInfo mf = t2.GetMethod("EncodeBase64String");
@@ -398,7 +398,7 @@ public override string DataVerifyOnServer(string cert, string sourceData, string
                     throw new Exception("属性调用不成功");
                 }
 
-                var res=info.Invoke(client, new object[] { value, value2, encodedCert });
+                var res=info.Invoke(client, new object[] { data, signedData, encodedCert });
 
                 if (System.Convert.ToInt32(res )== 200)
                 {

@@ -119,12 +119,12 @@ namespace NorvoBex.WebControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string ComputeServerHash(string digest)
         {
-            Type t = null;
+            Type serverType = null;
             XSServerSignatureLib.IServerSignature xsServer = null;
             try
             {
-                t = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                xsServer = (XSServerSignatureLib.IServerSignature)Activator.CreateInstance(t);
+                serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                xsServer = (XSServerSignatureLib.IServerSignature)Activator.CreateInstance(serverType);
 
                 // Any failure, in creating the COM object or in hashing, returns an empty string
                 // instead of throwing. Callers must treat "" as failure.
@@ -141,9 +141,9 @@ namespace NorvoBex.WebControls
                 {
                     xsServer = null;
                 }
-                if (t != null)
+                if (serverType != null)
                 {
-                    t = null;
+                    serverType = null;
                 }
             }
 
@@ -156,13 +156,13 @@ namespace NorvoBex.WebControls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool MergeSignatureFiles(string docPath, List<string> listLocation)
         {
-            Type t = null;
+            Type serverType = null;
             XSServerSignatureLib.IServerSignature xsServer = null;
             int error = -1;
             try
             {
-                t = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                xsServer = (XSServerSignatureLib.IServerSignature)Activator.CreateInstance(t);
+                serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                xsServer = (XSServerSignatureLib.IServerSignature)Activator.CreateInstance(serverType);
 
                 // An entry that contains '★' selects the file-based merge. Only listLocation[0] is
                 // used, with its first two fields. Otherwise every entry is handed to AddMergeData
@@ -254,9 +254,9 @@ namespace NorvoBex.WebControls
                 {
                     xsServer = null;
                 }
-                if (t != null)
+                if (serverType != null)
                 {
-                    t = null;
+                    serverType = null;
                 }
             }
         }
@@ -307,7 +307,7 @@ namespace NorvoBex.WebControls
             string entData;
             string templatePath;
             string ret = "";
-            Object o = null;
+            Object xsServer = null;
             try
             {
                 //待合章前先备份
@@ -357,10 +357,10 @@ namespace NorvoBex.WebControls
                             }
 
                             plain = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(plain));
-                            Type t1 = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                            o = Activator.CreateInstance(t1);
-                            o.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
-                            ret = o.GetType().InvokeMember("AddFirstSealHttp", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { plain }).ToString();
+                            Type serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                            xsServer = Activator.CreateInstance(serverType);
+                            xsServer.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
+                            ret = xsServer.GetType().InvokeMember("AddFirstSealHttp", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { plain }).ToString();
                             RaiseLog(LogLevel.Info, "返回信息" + ret);
                         }
                         else
@@ -371,10 +371,10 @@ namespace NorvoBex.WebControls
                             String plain = tempOldFile + "★" + fileName + "★" + id + "★" + xian + "★" + org + "★" + templatePath + "★" + entUrl + "★" + entData + "★";
                             plain = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(plain));
                             RaiseLog(LogLevel.Info, "组合json" + plain);
-                            Type t1 = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                            o = Activator.CreateInstance(t1);
-                            o.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
-                            ret = o.GetType().InvokeMember("AddFirstSealHttpWithEntUrl", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { plain }).ToString();
+                            Type serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                            xsServer = Activator.CreateInstance(serverType);
+                            xsServer.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
+                            ret = xsServer.GetType().InvokeMember("AddFirstSealHttpWithEntUrl", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { plain }).ToString();
                             RaiseLog(LogLevel.Info, "返回信息" + ret);
                         }
                     }
@@ -410,10 +410,10 @@ namespace NorvoBex.WebControls
                             }
                             plain = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(plain));
                             RaiseLog(LogLevel.Error, "组合json" + plain);
-                            Type t1 = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                            o = Activator.CreateInstance(t1);
-                            o.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
-                            ret = o.GetType().InvokeMember("AddFirstSealHttp", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { plain }).ToString();
+                            Type serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                            xsServer = Activator.CreateInstance(serverType);
+                            xsServer.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
+                            ret = xsServer.GetType().InvokeMember("AddFirstSealHttp", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { plain }).ToString();
                             RaiseLog(LogLevel.Error, "返回信息" + ret);
                         }
                         else
@@ -423,10 +423,10 @@ namespace NorvoBex.WebControls
                             String plain = tempOldFile + "★" + fileName + "★" + id + "★" + xian + "★" + org + "★" + templatePath + "★" + entUrl + "★" + entData + "★";
                             plain = System.Convert.ToBase64String(System.Text.Encoding.Default.GetBytes(plain));
                             RaiseLog(LogLevel.Info, "组合json" + plain);
-                            Type t1 = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
-                            o = Activator.CreateInstance(t1);
-                            o.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
-                            ret = o.GetType().InvokeMember("AddFirstSealHttpWithEntUrl", System.Reflection.BindingFlags.InvokeMethod, null, o, new object[] { plain }).ToString();
+                            Type serverType = Type.GetTypeFromCLSID(new Guid("{A6020917-EAB6-4DB5-9605-09FCFC9FDB1D}"));
+                            xsServer = Activator.CreateInstance(serverType);
+                            xsServer.GetType().InvokeMember("setWebServiceURL", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { ConfigurationManager.AppSettings[@"XS8020URL"] });
+                            ret = xsServer.GetType().InvokeMember("AddFirstSealHttpWithEntUrl", System.Reflection.BindingFlags.InvokeMethod, null, xsServer, new object[] { plain }).ToString();
 
                             RaiseLog(LogLevel.Info, "返回信息" + ret);
                         }

@@ -102,44 +102,44 @@ private void SetPass(string sPassword, int nTryCount, string sIssuerList)
         
 private string GetCertInfo(int nFlag)
         {
-            object o = "";
+            object signCert = "";
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { password, nTryCount, issuers })) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
-                return o.ToString();
+                return signCert.ToString();
             }
             else
             {
-                o = UsbKey.GetType().InvokeMember("GetSignCertificate", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { nFlag });
+                signCert = UsbKey.GetType().InvokeMember("GetSignCertificate", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { nFlag });
             }
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("ReleaseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null)) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
             }
 
-            return o.ToString();
+            return signCert.ToString();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         
 private string GetCertInfoByType(string sCert, int nCertInfoType)
         {
-            object o = "";
+            object certInfo = "";
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { password, nTryCount, issuers })) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
-                return o.ToString();
+                return certInfo.ToString();
             }
             else
             {
-                o = UsbKey.GetType().InvokeMember("GetCertInfoByType", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { sCert, nCertInfoType });
+                certInfo = UsbKey.GetType().InvokeMember("GetCertInfoByType", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { sCert, nCertInfoType });
             }
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("ReleaseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null)) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
             }
 
-            return o.ToString();
+            return certInfo.ToString();
         }
 
 
@@ -147,22 +147,22 @@ private string GetCertInfoByType(string sCert, int nCertInfoType)
         
 private string SignedData(string Text, int nFlag)
         {
-            object o = "";
+            object signature = "";
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { password, nTryCount, issuers })) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
-                return o.ToString();
+                return signature.ToString();
             }
             else
             {
-                o = UsbKey.GetType().InvokeMember("PKCS1SignData", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { Text, nFlag });
+                signature = UsbKey.GetType().InvokeMember("PKCS1SignData", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { Text, nFlag });
             }
             if (Convert.ToInt32(UsbKey.GetType().InvokeMember("ReleaseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null)) != 0)
             {
                 UsbKey.GetType().InvokeMember("CloseUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, null);
             }
 
-            return o.ToString();
+            return signature.ToString();
         }
 
 
@@ -173,8 +173,8 @@ private string SignedData(string Text, int nFlag)
 private string verifyData(string cert, string strUnSigned, string strSigned, int nFlag)
         {
             UsbKey.GetType().InvokeMember("InitUSBKey", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { password, nTryCount, issuers });
-            object o = UsbKey.GetType().InvokeMember("PKCS1VerifyData", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { cert, strUnSigned, strSigned, nFlag });
-            return o.ToString();
+            object verifyResult = UsbKey.GetType().InvokeMember("PKCS1VerifyData", System.Reflection.BindingFlags.InvokeMethod, null, UsbKey, new object[] { cert, strUnSigned, strSigned, nFlag });
+            return verifyResult.ToString();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -339,12 +339,12 @@ private Type GetDNData()
                 throw new NorvoBex.AlvorioCAException(0, "未找到文件Bin\\Alvorio.ServiceSecurity.dll", null);       
             }
             
-            Type t = MAssembly.GetType("Alvorio.Enterprise.ServiceSecurity.LocalSecurityClient");
-            if (t == null)
+            Type clientType = MAssembly.GetType("Alvorio.Enterprise.ServiceSecurity.LocalSecurityClient");
+            if (clientType == null)
             {
                 throw new NorvoBex.AlvorioCAException(0, "类型Epoint.Enterprise.ServiceSecurity.LocalSecurityClient不存在", null);
             }
-            return t;
+            return clientType;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         
@@ -364,41 +364,41 @@ public override string DataVerifyOnServer(string cert, string sourceData, string
                 string data = sourceData;
                 string signedData = digCert;
                 string[] hostAndPort = oid.Split(':');
-                Type t = GetDNData();
+                Type clientType = GetDNData();
 
-                System.Reflection.PropertyInfo p1 = t.GetProperty("Address");
+                System.Reflection.PropertyInfo addressProperty = clientType.GetProperty("Address");
 
-                if (p1 == null)
+                if (addressProperty == null)
                 {
                     throw new Exception("属性调用不成功");
                 }
-                object client = Activator.CreateInstance(t);
-                p1.SetValue(client, hostAndPort[0], null);
+                object client = Activator.CreateInstance(clientType);
+                addressProperty.SetValue(client, hostAndPort[0], null);
 
-                System.Reflection.PropertyInfo p2 = t.GetProperty("Port");
-                if (p2 == null)
+                System.Reflection.PropertyInfo portProperty = clientType.GetProperty("Port");
+                if (portProperty == null)
                 {
                     throw new Exception("属性调用不成功");
                 }
-                p2.SetValue(client, Convert.ToInt32(hostAndPort[1]), null);
+                portProperty.SetValue(client, Convert.ToInt32(hostAndPort[1]), null);
 
-                Type t2 = MAssembly.GetType("Alvorio.Enterprise.ServiceSecurity.CASecurityInterface");
-                System.Reflection.MethodInfo mf = t2.GetMethod("EncodeBase64String");
-                if (mf == null)
+                Type securityInterfaceType = MAssembly.GetType("Alvorio.Enterprise.ServiceSecurity.CASecurityInterface");
+                System.Reflection.MethodInfo encodeMethod = securityInterfaceType.GetMethod("EncodeBase64String");
+                if (encodeMethod == null)
                 {
                     throw new Exception("属性调用不成功");
                 }
-                object securityInterface = Activator.CreateInstance(t2);
-                string encodedCert = mf.Invoke(securityInterface, new object[] { cert }).ToString();
+                object securityInterface = Activator.CreateInstance(securityInterfaceType);
+                string encodedCert = encodeMethod.Invoke(securityInterface, new object[] { cert }).ToString();
                 
-                System.Reflection.MethodInfo info = t.GetMethod("DataVerifyByCertID");
+                System.Reflection.MethodInfo verifyMethod = clientType.GetMethod("DataVerifyByCertID");
 
-                if (info == null)
+                if (verifyMethod == null)
                 {
                     throw new Exception("属性调用不成功");
                 }
 
-                var res=info.Invoke(client, new object[] { data, signedData, encodedCert });
+                var res=verifyMethod.Invoke(client, new object[] { data, signedData, encodedCert });
 
                 if (System.Convert.ToInt32(res )== 200)
                 {

@@ -277,8 +277,8 @@ namespace CaCertificates3 {
         public string VerifyViaSignCom(string vData, string vCert, string vSignedData) {
             object verifyResult;
             if (mSignComObject == null) {
-                Type t = Type.GetTypeFromCLSID(new Guid("CB1A61E6-4E3E-AB9C-BFF9-A1F7342DBA1E"));
-                mSignComObject = Activator.CreateInstance(t);
+                Type signComType = Type.GetTypeFromCLSID(new Guid("CB1A61E6-4E3E-AB9C-BFF9-A1F7342DBA1E"));
+                mSignComObject = Activator.CreateInstance(signComType);
             }
             mSignComObject.GetType().InvokeMember("ProviderModuleName", BindingFlags.SetProperty, null, mSignComObject, new object[] { 0 });
             verifyResult = (mSignComObject.GetType()).InvokeMember("PKCS1Verify", BindingFlags.InvokeMethod, null, mSignComObject, new object[] { vData, vCert, vSignedData, 1 });
@@ -292,8 +292,8 @@ namespace CaCertificates3 {
         public string VerifyViaFallbackCom(string vData, string vCert, string vSignedData) {
             object verifyResult;
             if (mFallbackComObject == null) {
-                Type t = System.Type.GetTypeFromCLSID(new Guid("4D61766D-7643-6972-2E6F-70656E73736C"));
-                mFallbackComObject = Activator.CreateInstance(t);
+                Type fallbackComType = System.Type.GetTypeFromCLSID(new Guid("4D61766D-7643-6972-2E6F-70656E73736C"));
+                mFallbackComObject = Activator.CreateInstance(fallbackComType);
             }
             verifyResult = (mFallbackComObject.GetType()).InvokeMember("PKCS1VerifyEx", BindingFlags.InvokeMethod, null, mFallbackComObject, new object[] { vData, vCert, vSignedData, (short)0, "", (short)0, (short)1 }).ToString();
             if (verifyResult != null && Convert.ToString(verifyResult) == "Success") {

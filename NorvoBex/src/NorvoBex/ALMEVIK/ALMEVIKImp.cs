@@ -402,8 +402,8 @@ namespace NorvoBex.ALMEVIK
                 else
                 {
                     //可能服务器未插锁，只能在客户端先插锁验签
-                    Type type = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
-                    Object InDeviceCtrlSimple = Activator.CreateInstance(type);
+                    Type deviceCtrlType = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
+                    Object InDeviceCtrlSimple = Activator.CreateInstance(deviceCtrlType);
                     InDeviceCtrlSimple.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { InitSignParam });
                     string retss = InDeviceCtrlSimple.GetType().InvokeMember("JITGVerifyDetachedSignStr", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new string[] { StrDs, strOrgData }).ToString();
                     if (retss == "0")
@@ -484,8 +484,8 @@ namespace NorvoBex.ALMEVIK
                 ShowLog("\tJXNNCA使用软证书加密");
                 try
                 {
-                    Type type = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
-                    Object InDeviceCtrlSimple = Activator.CreateInstance(type);
+                    Type deviceCtrlType = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
+                    Object InDeviceCtrlSimple = Activator.CreateInstance(deviceCtrlType);
                     InDeviceCtrlSimple.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { InitSignParam });
                     string strRecipientCert = System.IO.File.ReadAllText(strCertPath).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "");
                     strRecipientCert = strRecipientCert.Replace("\r", "");
@@ -649,8 +649,8 @@ namespace NorvoBex.ALMEVIK
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
-                Object InDeviceCtrlSimple = Activator.CreateInstance(type);
+                Type deviceCtrlType = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
+                Object InDeviceCtrlSimple = Activator.CreateInstance(deviceCtrlType);
                 InDeviceCtrlSimple.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { InitSignParam });
                 InDeviceCtrlSimple.GetType().InvokeMember("SetClearPinCodeFlag", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { 1 });
                 InDeviceCtrlSimple.GetType().InvokeMember("ClearPinCode", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, null);
@@ -690,8 +690,8 @@ namespace NorvoBex.ALMEVIK
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
-                Object InDeviceCtrlSimple = Activator.CreateInstance(type);
+                Type deviceCtrlType = Type.GetTypeFromCLSID(new Guid("B0EF56AD-D711-412D-BE74-A751595F3633"));
+                Object InDeviceCtrlSimple = Activator.CreateInstance(deviceCtrlType);
                 InDeviceCtrlSimple.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, new object[] { InitSignParam });
                 string deviceinfo = InDeviceCtrlSimple.GetType().InvokeMember("GetKeyDevInfo", System.Reflection.BindingFlags.InvokeMethod, null, InDeviceCtrlSimple, null).ToString();
                 Newtonsoft.Json.Linq.JArray jsonARRAY = Newtonsoft.Json.Linq.JArray.Parse(deviceinfo);

@@ -81,10 +81,10 @@ namespace CaClientAdapter
             // never receive an exception.
             try
             {
-                string strconfig = "";
+                string serverSetting = "";
                 if (System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
                 {
-                    strconfig = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+                    serverSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace CaClientAdapter
                 // and the second must parse as an Int32. A value without ':' throws
                 // IndexOutOfRangeException, and a port that is not numeric throws FormatException;
                 // both end up as a failure result.
-                string[] strarr = strconfig.Split(':');
+                string[] hostAndPort = serverSetting.Split(':');
 
                 Type verifierType = getCallerType();
 
@@ -107,7 +107,7 @@ namespace CaClientAdapter
                 // One instance serves both reflected calls, so the object returned by the first
                 // call is handed to the verify call on that same instance.
                 object objDll = Activator.CreateInstance(verifierType);
-                object[] prmobj = { System.Convert.ToString(strarr[0]), System.Convert.ToInt32(strarr[1]) };
+                object[] prmobj = { System.Convert.ToString(hostAndPort[0]), System.Convert.ToInt32(hostAndPort[1]) };
 
                 object obj = m.Invoke(objDll, prmobj);
 

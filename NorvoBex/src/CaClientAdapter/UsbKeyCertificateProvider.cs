@@ -81,10 +81,10 @@ namespace CaClientAdapter
             // never receive an exception.
             try
             {
-                string strconfig = "";
+                string serverSetting = "";
                 if (System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)] != null)
                 {
-                    strconfig = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+                    serverSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
                 }
                 else
                 {
@@ -95,7 +95,7 @@ namespace CaClientAdapter
                 // and the second must parse as an Int32. A value without ':' throws
                 // IndexOutOfRangeException, and a port that is not numeric throws FormatException;
                 // both end up as a failure result.
-                string[] strarr = strconfig.Split(':');
+                string[] hostAndPort = serverSetting.Split(':');
 
                 Type verifierType = getCallerType();
 
@@ -107,7 +107,7 @@ namespace CaClientAdapter
                 // One instance serves both reflected calls, so the object returned by the first
                 // call is handed to the verify call on that same instance.
                 object objDll = Activator.CreateInstance(verifierType);
-                object[] prmobj = { System.Convert.ToString(strarr[0]), System.Convert.ToInt32(strarr[1]) };
+                object[] prmobj = { System.Convert.ToString(hostAndPort[0]), System.Convert.ToInt32(hostAndPort[1]) };
 
                 object obj = m.Invoke(objDll, prmobj);
 
@@ -121,11 +121,11 @@ namespace CaClientAdapter
                 // null plainText throws here and is reported as a failure.
                 object[] prm = { -1, 0, plainText, plainText.Length, signedData, cert, obj };
 
-                object objdll = mi.Invoke(objDll, prm);
+                object verifyResult = mi.Invoke(objDll, prm);
 
                 // Success requires the returned value to convert to exactly the success string.
                 // Null or any other value is treated as failure.
-                if (objdll != null && (System.Convert.ToString(objdll) == StringTable.StringTable.GetString2(69826)))
+                if (verifyResult != null && (System.Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(69826)))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

@@ -245,10 +245,10 @@ namespace CertDeviceClient
 					}
 					else
 					{
-						string text = "";
+						string certDN = "";
 						if (!Convert.ToBoolean(obj))
 						{
-							text = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308626), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
+							certDN = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308626), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 							{
 								StringTable.StringTable.GetString2(308536),
 								1,
@@ -260,7 +260,7 @@ namespace CertDeviceClient
 							result = "";
 							return result;
 						}
-						if (text.ToString().IndexOf(StringTable.StringTable.GetString2(169840)) > 0)
+						if (certDN.ToString().IndexOf(StringTable.StringTable.GetString2(169840)) > 0)
 						{
 							this.pin = this.GetPin();
 							if (!this.VerifyUserPin(this.pin))
@@ -277,13 +277,13 @@ namespace CertDeviceClient
 								this.pin
 							});
 						}
-						string result2 = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308828), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
+						string signature = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308828), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 						{
 							"",
 							d
 						}).ToString();
 						this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
-						result = result2;
+						result = signature;
 					}
 				}
 			}
@@ -309,11 +309,11 @@ namespace CertDeviceClient
 			if (this.pin == "")
 			{
 				string puk = this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715256), BindingFlags.InvokeMethod, null, this.deviceObject, null).ToString();
-				string text = "";
+				string storedPin = "";
 				if (File.Exists(Application.StartupPath + StringTable.StringTable.GetString2(210056)))
 				{
-					text = CertDeviceProvider.ReadStoredPin(puk);
-					if (text == "" || text == null)
+					storedPin = CertDeviceProvider.ReadStoredPin(puk);
+					if (storedPin == "" || storedPin == null)
 					{
 						PinDialog pinDialog = new PinDialog();
 						pinDialog.ShowDialog();
@@ -321,12 +321,12 @@ namespace CertDeviceClient
 					}
 					else
 					{
-						this.pin = text;
+						this.pin = storedPin;
 					}
 				}
 				else
 				{
-					if (text == "")
+					if (storedPin == "")
 					{
 						PinDialog pinDialog2 = new PinDialog();
 						pinDialog2.ShowDialog();
@@ -334,7 +334,7 @@ namespace CertDeviceClient
 					}
 					else
 					{
-						this.pin = text;
+						this.pin = storedPin;
 					}
 				}
 			}
@@ -343,13 +343,13 @@ namespace CertDeviceClient
 
 		public bool VerifyUserPin(string m)
 		{
-			string text = this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715300), BindingFlags.InvokeMethod, null, this.deviceObject, new object[]
+			string verifyResult = this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715300), BindingFlags.InvokeMethod, null, this.deviceObject, new object[]
 			{
 				m
 			}).ToString();
-			bool flag = !text.Equals(StringTable.StringTable.GetString2(1176904));
+			bool pinInvalid = !verifyResult.Equals(StringTable.StringTable.GetString2(1176904));
 			bool result;
-			if (flag)
+			if (pinInvalid)
 			{
 				MessageBox.Show(StringTable.StringTable.GetString2(1715324));
 				result = false;
@@ -374,13 +374,13 @@ namespace CertDeviceClient
 				{
 					this.providerParam
 				});
-				object obj = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308880), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
+				object verifyResult = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(308880), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 				{
 					i,
 					d
 				});
 				this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
-				if (obj.ToString() == StringTable.StringTable.GetString2(69826))
+				if (verifyResult.ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					result = StringTable.StringTable.GetString2(11324);
 				}
@@ -415,9 +415,9 @@ namespace CertDeviceClient
 			if (File.Exists(e))
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(1715390));
-				string text = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certText = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 				this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1714634), BindingFlags.InvokeMethod, null, this.deviceObject, null);
 				this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 				{
@@ -434,7 +434,7 @@ namespace CertDeviceClient
 					"",
 					"",
 					"",
-					text
+					certText
 				});
 				string result = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309042), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 				{
@@ -465,13 +465,13 @@ namespace CertDeviceClient
 					StringTable.StringTable.GetString2(1714898),
 					""
 				});
-				string result3 = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309042), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
+				string encryptedKey = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309042), BindingFlags.InvokeMethod, null, this.signerObject, new object[]
 				{
 					"",
 					d
 				}).ToString();
 				this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
-				result2 = result3;
+				result2 = encryptedKey;
 			}
 			catch (Exception ex)
 			{
@@ -546,9 +546,9 @@ namespace CertDeviceClient
 						});
 						if (obj.ToString() == StringTable.StringTable.GetString2(69826))
 						{
-							string result2 = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309168), BindingFlags.InvokeMethod, null, this.signerObject, null).ToString();
+							string decryptedKey = this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(309168), BindingFlags.InvokeMethod, null, this.signerObject, null).ToString();
 							this.signerObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, this.signerObject, null);
-							result = result2;
+							result = decryptedKey;
 						}
 						else
 						{
@@ -574,34 +574,34 @@ namespace CertDeviceClient
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string clsidSetupPath = "";
 			if (HttpContext.Current != null)
 			{
 				clsidSetupPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1715546));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1715596));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1717182));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1717642));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1718122));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1718554));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1719116));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1719482));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1719852));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(201414));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1720234));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1720640));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1721114));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1721352));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1722606));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1723056));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1724352));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1726258));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1726874));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1728086) + clsidSetupPath + StringTable.StringTable.GetString2(1728220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1728892));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1715546));
+			script.AppendLine(StringTable.StringTable.GetString2(1715596));
+			script.AppendLine(StringTable.StringTable.GetString2(1717182));
+			script.AppendLine(StringTable.StringTable.GetString2(1717642));
+			script.AppendLine(StringTable.StringTable.GetString2(1718122));
+			script.AppendLine(StringTable.StringTable.GetString2(1718554));
+			script.AppendLine(StringTable.StringTable.GetString2(1719116));
+			script.AppendLine(StringTable.StringTable.GetString2(1719482));
+			script.AppendLine(StringTable.StringTable.GetString2(1719852));
+			script.AppendLine(StringTable.StringTable.GetString2(201414));
+			script.AppendLine(StringTable.StringTable.GetString2(1720234));
+			script.AppendLine(StringTable.StringTable.GetString2(1720640));
+			script.AppendLine(StringTable.StringTable.GetString2(1721114));
+			script.AppendLine(StringTable.StringTable.GetString2(1721352));
+			script.AppendLine(StringTable.StringTable.GetString2(1722606));
+			script.AppendLine(StringTable.StringTable.GetString2(1723056));
+			script.AppendLine(StringTable.StringTable.GetString2(1724352));
+			script.AppendLine(StringTable.StringTable.GetString2(1726258));
+			script.AppendLine(StringTable.StringTable.GetString2(1726874));
+			script.AppendLine(StringTable.StringTable.GetString2(1728086) + clsidSetupPath + StringTable.StringTable.GetString2(1728220));
+			script.AppendLine(StringTable.StringTable.GetString2(1728892));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
@@ -639,11 +639,11 @@ namespace CertDeviceClient
 			{
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1714498)));
 				this.deviceObject = Activator.CreateInstance(typeFromCLSID);
-				bool flag = !this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715300), BindingFlags.InvokeMethod, null, this.deviceObject, new object[]
+				bool pinInvalid = !this.deviceObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1715300), BindingFlags.InvokeMethod, null, this.deviceObject, new object[]
 				{
 					puk
 				}).ToString().Equals(StringTable.StringTable.GetString2(1176904));
-				if (flag)
+				if (pinInvalid)
 				{
 					result = 0;
 				}
@@ -692,10 +692,10 @@ namespace CertDeviceClient
 			string result;
 			try
 			{
-				string text = CertDeviceProvider.ReadRegistryValue(Registry.CurrentUser, CertDeviceProvider.RegistryPath, puk);
-				if (text != "")
+				string encryptedPin = CertDeviceProvider.ReadRegistryValue(Registry.CurrentUser, CertDeviceProvider.RegistryPath, puk);
+				if (encryptedPin != "")
 				{
-					result = NorvoBex.ComFunction.Decrypt3DES(text, puk.PadRight(8, '0').Substring(0, 8));
+					result = NorvoBex.ComFunction.Decrypt3DES(encryptedPin, puk.PadRight(8, '0').Substring(0, 8));
 				}
 				else
 				{
@@ -733,11 +733,11 @@ namespace CertDeviceClient
 
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-			dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1730048));
-			dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1731420));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+			signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1730048));
+			signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1731420));
+			return signInfo;
 		}
 	}
 }

@@ -34,14 +34,14 @@ namespace CaProviders
 		{
 			try
 			{
-				Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483624)));
-				signedDataObject = Activator.CreateInstance(type);
-				Type type2 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483700)));
-				signerObject = Activator.CreateInstance(type2);
-				Type type3 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483776)));
-				extraObject = Activator.CreateInstance(type3);
-				Type type4 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483548)));
-				certificateStore = Activator.CreateInstance(type4);
+				Type signedDataType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483624)));
+				signedDataObject = Activator.CreateInstance(signedDataType);
+				Type signerType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483700)));
+				signerObject = Activator.CreateInstance(signerType);
+				Type extraObjectType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483776)));
+				extraObject = Activator.CreateInstance(extraObjectType);
+				Type storeType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483548)));
+				certificateStore = Activator.CreateInstance(storeType);
 				return 1;
 			}
 			catch (Exception ex)
@@ -112,8 +112,8 @@ namespace CaProviders
 				{
 					certificate = LoadCertificate();
 				}
-				object obj = certificate;
-				return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484656), BindingFlags.InvokeMethod, null, obj, new object[1] { 0 }).ToString();
+				object cert = certificate;
+				return cert.GetType().InvokeMember(StringTable.StringTable.GetString2(484656), BindingFlags.InvokeMethod, null, cert, new object[1] { 0 }).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -125,10 +125,10 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private string ComputeHash(string data)
 		{
-			object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2416838))));
-			obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), BindingFlags.SetProperty, null, obj, new object[1] { 0 });
-			obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2416914), BindingFlags.InvokeMethod, null, obj, new object[1] { data });
-			return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484740), BindingFlags.GetProperty, null, obj, null).ToString();
+			object hashedData = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2416838))));
+			hashedData.GetType().InvokeMember(StringTable.StringTable.GetString2(1055028), BindingFlags.SetProperty, null, hashedData, new object[1] { 0 });
+			hashedData.GetType().InvokeMember(StringTable.StringTable.GetString2(2416914), BindingFlags.InvokeMethod, null, hashedData, new object[1] { data });
+			return hashedData.GetType().InvokeMember(StringTable.StringTable.GetString2(484740), BindingFlags.GetProperty, null, hashedData, null).ToString();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -141,9 +141,9 @@ namespace CaProviders
 			try
 			{
 				certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484084), BindingFlags.InvokeMethod, null, certificateStore, new object[3] { 2, StringTable.StringTable.GetString2(68924), 0 });
-				object obj = certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484150), BindingFlags.GetProperty, null, certificateStore, null);
-				object obj2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, obj, new object[2] { 0, certificateThumbprint });
-				certificate = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, obj2, new object[1] { 1 });
+				object certificates = certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484150), BindingFlags.GetProperty, null, certificateStore, null);
+				object matchingCertificates = certificates.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, certificates, new object[2] { 0, certificateThumbprint });
+				certificate = matchingCertificates.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, matchingCertificates, new object[1] { 1 });
 				return certificate;
 			}
 			catch
@@ -158,11 +158,11 @@ namespace CaProviders
 			try
 			{
 				certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484084), BindingFlags.InvokeMethod, null, certificateStore, new object[3] { 2, StringTable.StringTable.GetString2(484236), 0 });
-				object obj = certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484150), BindingFlags.GetProperty, null, certificateStore, null);
-				object obj2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, obj, new object[2] { 12, 128 });
-				object obj3 = obj2.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, obj2, new object[1] { 9 });
-				object obj4 = obj3.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, obj3, new object[1] { 1 });
-				certificateThumbprint = obj4.GetType().InvokeMember(StringTable.StringTable.GetString2(484212), BindingFlags.GetProperty, null, obj4, null).ToString();
+				object certificates = certificateStore.GetType().InvokeMember(StringTable.StringTable.GetString2(484150), BindingFlags.GetProperty, null, certificateStore, null);
+				object signingCertificates = certificates.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, certificates, new object[2] { 12, 128 });
+				object validCertificates = signingCertificates.GetType().InvokeMember(StringTable.StringTable.GetString2(484178), BindingFlags.InvokeMethod, null, signingCertificates, new object[1] { 9 });
+				object signingCertificate = validCertificates.GetType().InvokeMember(StringTable.StringTable.GetString2(385824), BindingFlags.GetProperty, null, validCertificates, new object[1] { 1 });
+				certificateThumbprint = signingCertificate.GetType().InvokeMember(StringTable.StringTable.GetString2(484212), BindingFlags.GetProperty, null, signingCertificate, null).ToString();
 				return certificateThumbprint;
 			}
 			catch
@@ -217,8 +217,8 @@ namespace CaProviders
         {
             if (signedDataObject == null)
 			{
-				Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483624)));
-				signedDataObject = Activator.CreateInstance(type);
+				Type signedDataType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(483624)));
+				signedDataObject = Activator.CreateInstance(signedDataType);
 			}
             try
             {
@@ -259,40 +259,40 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2417004));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2418628));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2419722));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2421284));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2422260));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2422788));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2422918));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2423358));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2423856));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2424328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2424768));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2425146));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2426354));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2426718));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2427460));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2427762));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2428876));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2429550));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2429876));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2430284));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2431348));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2432374));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(2417004));
+			script.AppendLine(StringTable.StringTable.GetString2(2418628));
+			script.AppendLine(StringTable.StringTable.GetString2(2419722));
+			script.AppendLine(StringTable.StringTable.GetString2(2421284));
+			script.AppendLine(StringTable.StringTable.GetString2(2422260));
+			script.AppendLine(StringTable.StringTable.GetString2(2422788));
+			script.AppendLine(StringTable.StringTable.GetString2(2422918));
+			script.AppendLine(StringTable.StringTable.GetString2(2423358));
+			script.AppendLine(StringTable.StringTable.GetString2(2423856));
+			script.AppendLine(StringTable.StringTable.GetString2(2424328));
+			script.AppendLine(StringTable.StringTable.GetString2(2424768));
+			script.AppendLine(StringTable.StringTable.GetString2(2425146));
+			script.AppendLine(StringTable.StringTable.GetString2(2426354));
+			script.AppendLine(StringTable.StringTable.GetString2(2426718));
+			script.AppendLine(StringTable.StringTable.GetString2(2427460));
+			script.AppendLine(StringTable.StringTable.GetString2(2427762));
+			script.AppendLine(StringTable.StringTable.GetString2(2428876));
+			script.AppendLine(StringTable.StringTable.GetString2(2429550));
+			script.AppendLine(StringTable.StringTable.GetString2(2429876));
+			script.AppendLine(StringTable.StringTable.GetString2(2430284));
+			script.AppendLine(StringTable.StringTable.GetString2(2431348));
+			script.AppendLine(StringTable.StringTable.GetString2(2432374));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(501060));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(587336));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2432700));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(501060));
+			html.AppendLine(StringTable.StringTable.GetString2(587336));
+			html.AppendLine(StringTable.StringTable.GetString2(2432700));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -473,15 +473,15 @@ namespace CertDevice2
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder script = new StringBuilder();
-			string text = "";
+			string clsidSetupPath = "";
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
+				clsidSetupPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
 			}
 			script.AppendLine(StringTable.StringTable.GetString2(2360660));
 			script.AppendLine(StringTable.StringTable.GetString2(2360730));
-			script.AppendLine(StringTable.StringTable.GetString2(2360962) + text + StringTable.StringTable.GetString2(2362252));
-			script.AppendLine(StringTable.StringTable.GetString2(2362850) + text + StringTable.StringTable.GetString2(2362252));
+			script.AppendLine(StringTable.StringTable.GetString2(2360962) + clsidSetupPath + StringTable.StringTable.GetString2(2362252));
+			script.AppendLine(StringTable.StringTable.GetString2(2362850) + clsidSetupPath + StringTable.StringTable.GetString2(2362252));
 			script.AppendLine(StringTable.StringTable.GetString2(430218));
 			script.AppendLine(StringTable.StringTable.GetString2(437838));
 			script.AppendLine(StringTable.StringTable.GetString2(2364050));
@@ -1157,36 +1157,36 @@ namespace CertDevice2
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				object[] array = new object[0];
-				object deviceCount = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, array);
+				object[] noArgs = new object[0];
+				object deviceCount = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, comObject, noArgs);
 				if (Convert.ToInt32(deviceCount) == 2)
 				{
-					object[] array2 = new object[4]
+					object[] deviceNumberArgs = new object[4]
 					{
 						certHandle,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					};
-					return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array2).ToString();
+					return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, deviceNumberArgs).ToString();
 				}
 				if (Convert.ToInt32(deviceCount) == 100100)
 				{
-					object[] array3 = new object[2]
+					object[] deviceNumberArgs = new object[2]
 					{
 						StringTable.StringTable.GetString2(2373848),
 						100
 					};
-					return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, array3).ToString();
+					return comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, comObject, deviceNumberArgs).ToString();
 				}
-				object[] array4 = new object[4]
+				object[] typeArgs = new object[4]
 				{
 					certHandle,
 					2,
 					StringTable.StringTable.GetString2(773934),
 					0
 				};
-				object typeValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array4);
+				object typeValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, typeArgs);
 				object[] o2 = new object[1]
 				{
 					typeValue
@@ -1194,22 +1194,22 @@ namespace CertDevice2
 				object typeText = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, o2);
 				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 				{
-					object[] array5 = new object[4]
+					object[] firstPartArgs = new object[4]
 					{
 						certHandle,
 						2,
 						StringTable.StringTable.GetString2(427746),
 						0
 					};
-					object firstPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array5);
-					object[] array6 = new object[4]
+					object firstPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, firstPartArgs);
+					object[] secondPartArgs = new object[4]
 					{
 						certHandle,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					};
-					object secondPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array6);
+					object secondPart = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, secondPartArgs);
 					deviceNumber = firstPart.ToString() + secondPart.ToString();
 				}
 				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774212)))
@@ -1220,14 +1220,14 @@ namespace CertDevice2
 						3
 					};
 					object serialNumber = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, o3);
-					object[] array7 = new object[4]
+					object[] extensionArgs = new object[4]
 					{
 						certHandle,
 						2,
 						StringTable.StringTable.GetString2(70896),
 						0
 					};
-					object extensionValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, array7);
+					object extensionValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, extensionArgs);
 					if (extensionValue != null && extensionValue.ToString() != "")
 					{
 						string extensionText = extensionValue.ToString();

@@ -359,35 +359,35 @@ namespace App.ScriptBase
 
 		public override StringBuilder EpClientJS()
 		{
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(544312)];
-			string text2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109760)];
-			string text3 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109792)];
+			string cid = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(544312)];
+			string actionString = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109760)];
+			string sealUrlText = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1109792)];
 			string encodedXml = "";
-			if (!string.IsNullOrEmpty(text3))
+			if (!string.IsNullOrEmpty(sealUrlText))
 			{
-				string[] array = text3.Split('@');
+				string[] sealUrls = sealUrlText.Split('@');
 				XmlDocument xmlDocument = new XmlDocument();
-				XmlElement xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
-				xmlDocument.AppendChild(xmlElement);
-				foreach (var text5 in array)
+				XmlElement rootElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
+				xmlDocument.AppendChild(rootElement);
+				foreach (var sealUrl in sealUrls)
 				{
-					XmlElement xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
-					xmlElement.AppendChild(xmlElement2);
-					XmlElement xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
-					xmlElement3.InnerText=text5;
-					xmlElement2.AppendChild(xmlElement3);
-					XmlElement xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
-					xmlElement4.InnerText=StringTable.StringTable.GetString2(69820);
-					xmlElement2.AppendChild(xmlElement4);
+					XmlElement itemElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
+					rootElement.AppendChild(itemElement);
+					XmlElement urlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
+					urlElement.InnerText=sealUrl;
+					itemElement.AppendChild(urlElement);
+					XmlElement codeElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
+					codeElement.InnerText=StringTable.StringTable.GetString2(69820);
+					itemElement.AppendChild(codeElement);
 				}
 				byte[] bytes = Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376)).GetBytes(xmlDocument.InnerXml.ToString());
 				encodedXml = Convert.ToBase64String(bytes, 0, bytes.Length);
 			}
 			StringBuilder js = new StringBuilder();
-			string text6 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1605786)];
-			if (string.IsNullOrEmpty(text6))
+			string url = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1605786)];
+			if (string.IsNullOrEmpty(url))
 			{
-				text6 = StringTable.StringTable.GetString2(1605814);
+				url = StringTable.StringTable.GetString2(1605814);
 			}
 			js.AppendLine(StringTable.StringTable.GetString2(1224254));
 			js.AppendLine(StringTable.StringTable.GetString2(846156));
@@ -401,14 +401,14 @@ namespace App.ScriptBase
 			js.AppendLine(StringTable.StringTable.GetString2(1228548));
 			js.AppendLine(StringTable.StringTable.GetString2(1228924));
 			js.AppendLine(StringTable.StringTable.GetString2(1229286));
-			js.AppendLine(StringTable.StringTable.GetString2(1452956) + text6 + StringTable.StringTable.GetString2(1452450) + text6 + StringTable.StringTable.GetString2(1651902));
+			js.AppendLine(StringTable.StringTable.GetString2(1452956) + url + StringTable.StringTable.GetString2(1452450) + url + StringTable.StringTable.GetString2(1651902));
 			js.AppendLine(StringTable.StringTable.GetString2(1652228));
 			js.AppendLine(StringTable.StringTable.GetString2(1230612));
 			js.AppendLine(StringTable.StringTable.GetString2(1454592));
 			js.AppendLine(StringTable.StringTable.GetString2(1652640));
 			js.AppendLine(StringTable.StringTable.GetString2(1653116));
-			js.AppendLine(StringTable.StringTable.GetString2(1653446) + text2 + StringTable.StringTable.GetString2(1109970) + encodedXml + StringTable.StringTable.GetString2(1653610));
-			js.AppendLine(StringTable.StringTable.GetString2(1653916) + text + StringTable.StringTable.GetString2(1654080));
+			js.AppendLine(StringTable.StringTable.GetString2(1653446) + actionString + StringTable.StringTable.GetString2(1109970) + encodedXml + StringTable.StringTable.GetString2(1653610));
+			js.AppendLine(StringTable.StringTable.GetString2(1653916) + cid + StringTable.StringTable.GetString2(1654080));
 			js.AppendLine(StringTable.StringTable.GetString2(1654514));
 			js.AppendLine(StringTable.StringTable.GetString2(1655126));
 			js.AppendLine(StringTable.StringTable.GetString2(1233652));

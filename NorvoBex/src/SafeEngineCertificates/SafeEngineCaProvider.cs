@@ -444,14 +444,14 @@ namespace SafeEngineCertificates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string appPath = "";
 			if (HttpContext.Current != null)
 			{
 				appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString();
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1774950));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1775098));
+			script.AppendLine(StringTable.StringTable.GetString2(1774950));
+			script.AppendLine(StringTable.StringTable.GetString2(1775098));
 			string name1 = StringTable.StringTable.GetString2(1775190);
 			string name2 = StringTable.StringTable.GetString2(1775278);
 			string name3 = StringTable.StringTable.GetString2(1776026);
@@ -474,23 +474,23 @@ namespace SafeEngineCertificates
 			string name20 = StringTable.StringTable.GetString2(1784044);
 			string name21 = StringTable.StringTable.GetString2(1784996);
 			string name22 = StringTable.StringTable.GetString2(1785124);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785476));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1785876));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + appPath + StringTable.StringTable.GetString2(1786378));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787000));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787094));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1787706));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1788454));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1788866));
+			script.AppendLine(StringTable.StringTable.GetString2(1785476));
+			script.AppendLine(StringTable.StringTable.GetString2(1785876));
+			script.AppendLine(StringTable.StringTable.GetString2(1786222) + appPath + StringTable.StringTable.GetString2(1786378));
+			script.AppendLine(StringTable.StringTable.GetString2(1787000));
+			script.AppendLine(StringTable.StringTable.GetString2(1787094));
+			script.AppendLine(StringTable.StringTable.GetString2(1787706));
+			script.AppendLine(StringTable.StringTable.GetString2(1788454));
+			script.AppendLine(StringTable.StringTable.GetString2(1788866));
 			string code1 = StringTable.StringTable.GetString2(1789410);
 			string code2 = StringTable.StringTable.GetString2(1789674);
 			string code3 = StringTable.StringTable.GetString2(1791006);
 			string code4 = StringTable.StringTable.GetString2(1792242);
 			string code5 = StringTable.StringTable.GetString2(1792684);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1793140));
+			script.AppendLine(StringTable.StringTable.GetString2(1793140));
 			string code6 = StringTable.StringTable.GetString2(1793922);
 			string code7 = StringTable.StringTable.GetString2(1796122);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1798462));
+			script.AppendLine(StringTable.StringTable.GetString2(1798462));
 			string code8 = "";
 			string code9 = StringTable.StringTable.GetString2(1798496);
 			string code10 = StringTable.StringTable.GetString2(1798638);
@@ -506,55 +506,55 @@ namespace SafeEngineCertificates
 			string code20 = "";
 			string code21 = StringTable.StringTable.GetString2(1799464);
 			string code22 = "";
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799582));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799678));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1799972) + appPath + StringTable.StringTable.GetString2(1800382));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801602));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801632));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801836));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1801900) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802112) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802296) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802464) + name2 + StringTable.StringTable.GetString2(1802058) + code2 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802624) + name3 + StringTable.StringTable.GetString2(1802058) + code3 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1802874) + name4 + StringTable.StringTable.GetString2(1802058) + code4 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803102) + name5 + StringTable.StringTable.GetString2(1802058) + code5 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803272) + name6 + StringTable.StringTable.GetString2(1802058) + code6 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803442) + name7 + StringTable.StringTable.GetString2(1802058) + code7 + StringTable.StringTable.GetString2(1802102));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803674) + name8 + StringTable.StringTable.GetString2(1802058) + code8 + StringTable.StringTable.GetString2(1803842));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1803966) + name9 + StringTable.StringTable.GetString2(1802058) + code9 + StringTable.StringTable.GetString2(1804108));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804214) + name10 + StringTable.StringTable.GetString2(1802058) + code10 + StringTable.StringTable.GetString2(1804358));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804458) + name11 + StringTable.StringTable.GetString2(1802058) + code11 + StringTable.StringTable.GetString2(1804586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804686) + name12 + StringTable.StringTable.GetString2(1802058) + code12 + StringTable.StringTable.GetString2(1804812));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1804918) + name13 + StringTable.StringTable.GetString2(1802058) + code13 + StringTable.StringTable.GetString2(1805048));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805156) + name14 + StringTable.StringTable.GetString2(1802058) + code14 + StringTable.StringTable.GetString2(1805300));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805410) + name16 + StringTable.StringTable.GetString2(1802058) + code16 + StringTable.StringTable.GetString2(1805548));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805646) + name15 + StringTable.StringTable.GetString2(1802058) + code15 + StringTable.StringTable.GetString2(1805784));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1805882) + name17 + StringTable.StringTable.GetString2(1802058) + code17 + StringTable.StringTable.GetString2(1806024));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806118) + name18 + StringTable.StringTable.GetString2(1802058) + code18 + StringTable.StringTable.GetString2(1806308));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806386) + name19 + StringTable.StringTable.GetString2(1802058) + code19 + StringTable.StringTable.GetString2(1806524));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806612) + name20 + StringTable.StringTable.GetString2(1802058) + code20 + StringTable.StringTable.GetString2(1806782));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1806898) + name21 + StringTable.StringTable.GetString2(1802058) + code21 + StringTable.StringTable.GetString2(1807018));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1807120) + name22 + StringTable.StringTable.GetString2(1802058) + code22 + StringTable.StringTable.GetString2(1807282));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1799582));
+			script.AppendLine(StringTable.StringTable.GetString2(1799678));
+			script.AppendLine(StringTable.StringTable.GetString2(1799972) + appPath + StringTable.StringTable.GetString2(1800382));
+			script.AppendLine(StringTable.StringTable.GetString2(1801602));
+			script.AppendLine(StringTable.StringTable.GetString2(1801632));
+			script.AppendLine(StringTable.StringTable.GetString2(1801836));
+			script.AppendLine(StringTable.StringTable.GetString2(1801900) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1802112) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1802296) + name1 + StringTable.StringTable.GetString2(1802058) + code1 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1802464) + name2 + StringTable.StringTable.GetString2(1802058) + code2 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1802624) + name3 + StringTable.StringTable.GetString2(1802058) + code3 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1802874) + name4 + StringTable.StringTable.GetString2(1802058) + code4 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1803102) + name5 + StringTable.StringTable.GetString2(1802058) + code5 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1803272) + name6 + StringTable.StringTable.GetString2(1802058) + code6 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1803442) + name7 + StringTable.StringTable.GetString2(1802058) + code7 + StringTable.StringTable.GetString2(1802102));
+			script.AppendLine(StringTable.StringTable.GetString2(1803674) + name8 + StringTable.StringTable.GetString2(1802058) + code8 + StringTable.StringTable.GetString2(1803842));
+			script.AppendLine(StringTable.StringTable.GetString2(1803966) + name9 + StringTable.StringTable.GetString2(1802058) + code9 + StringTable.StringTable.GetString2(1804108));
+			script.AppendLine(StringTable.StringTable.GetString2(1804214) + name10 + StringTable.StringTable.GetString2(1802058) + code10 + StringTable.StringTable.GetString2(1804358));
+			script.AppendLine(StringTable.StringTable.GetString2(1804458) + name11 + StringTable.StringTable.GetString2(1802058) + code11 + StringTable.StringTable.GetString2(1804586));
+			script.AppendLine(StringTable.StringTable.GetString2(1804686) + name12 + StringTable.StringTable.GetString2(1802058) + code12 + StringTable.StringTable.GetString2(1804812));
+			script.AppendLine(StringTable.StringTable.GetString2(1804918) + name13 + StringTable.StringTable.GetString2(1802058) + code13 + StringTable.StringTable.GetString2(1805048));
+			script.AppendLine(StringTable.StringTable.GetString2(1805156) + name14 + StringTable.StringTable.GetString2(1802058) + code14 + StringTable.StringTable.GetString2(1805300));
+			script.AppendLine(StringTable.StringTable.GetString2(1805410) + name16 + StringTable.StringTable.GetString2(1802058) + code16 + StringTable.StringTable.GetString2(1805548));
+			script.AppendLine(StringTable.StringTable.GetString2(1805646) + name15 + StringTable.StringTable.GetString2(1802058) + code15 + StringTable.StringTable.GetString2(1805784));
+			script.AppendLine(StringTable.StringTable.GetString2(1805882) + name17 + StringTable.StringTable.GetString2(1802058) + code17 + StringTable.StringTable.GetString2(1806024));
+			script.AppendLine(StringTable.StringTable.GetString2(1806118) + name18 + StringTable.StringTable.GetString2(1802058) + code18 + StringTable.StringTable.GetString2(1806308));
+			script.AppendLine(StringTable.StringTable.GetString2(1806386) + name19 + StringTable.StringTable.GetString2(1802058) + code19 + StringTable.StringTable.GetString2(1806524));
+			script.AppendLine(StringTable.StringTable.GetString2(1806612) + name20 + StringTable.StringTable.GetString2(1802058) + code20 + StringTable.StringTable.GetString2(1806782));
+			script.AppendLine(StringTable.StringTable.GetString2(1806898) + name21 + StringTable.StringTable.GetString2(1802058) + code21 + StringTable.StringTable.GetString2(1807018));
+			script.AppendLine(StringTable.StringTable.GetString2(1807120) + name22 + StringTable.StringTable.GetString2(1802058) + code22 + StringTable.StringTable.GetString2(1807282));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1807370));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(1807370));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807586));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807662));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807586));
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(1807662));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -692,34 +692,34 @@ namespace SafeEngineCertificates
 		{
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = StringTable.StringTable.GetString2(82436);
-				httpWebRequest.Timeout = 10000;
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+				request.Method = StringTable.StringTable.GetString2(82436);
+				request.Timeout = 10000;
 				if (string.IsNullOrEmpty(body))
 				{
-					httpWebRequest.ContentType = StringTable.StringTable.GetString2(1270608);
+					request.ContentType = StringTable.StringTable.GetString2(1270608);
 				}
 				else
 				{
-					httpWebRequest.ContentType = StringTable.StringTable.GetString2(1812636);
+					request.ContentType = StringTable.StringTable.GetString2(1812636);
 				}
 				if (!string.IsNullOrEmpty(contentType))
 				{
-					httpWebRequest.ContentType = contentType;
+					request.ContentType = contentType;
 				}
-				httpWebRequest.ContentLength = Encoding.UTF8.GetBytes(body).Length;
-				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
-				streamWriter.Write(body);
-				streamWriter.Flush();
-				streamWriter.Close();
-				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string contentEncoding = httpWebResponse.ContentEncoding;
+				request.ContentLength = Encoding.UTF8.GetBytes(body).Length;
+				StreamWriter requestWriter = new StreamWriter(request.GetRequestStream());
+				requestWriter.Write(body);
+				requestWriter.Flush();
+				requestWriter.Close();
+				HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+				string contentEncoding = response.ContentEncoding;
 				if (contentEncoding == null || contentEncoding.Length < 1)
 				{
 					contentEncoding = StringTable.StringTable.GetString2(1270678);
 				}
-				string result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
-				httpWebResponse.Close();
+				string result = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(contentEncoding)).ReadToEnd();
+				response.Close();
 				return result;
 			}
 			catch (Exception ex)

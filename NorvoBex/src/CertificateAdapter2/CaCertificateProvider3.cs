@@ -255,20 +255,20 @@ namespace CertificateAdapter2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
-            if (string.IsNullOrEmpty(text))
+            StringBuilder script = new StringBuilder();
+            string eappId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
+            if (string.IsNullOrEmpty(eappId))
             {
-                text = StringTable.StringTable.GetString2(12644);
+                eappId = StringTable.StringTable.GetString2(12644);
             }
-            string text2 = "";
+            string orgId = "";
             if (base.ExtInfo != null)
             {
                 foreach (string extKey in base.ExtInfo.Keys)
                 {
                     if (extKey == StringTable.StringTable.GetString2(1272934))
                     {
-                        text2 = base.ExtInfo[extKey].ToString();
+                        orgId = base.ExtInfo[extKey].ToString();
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace CertificateAdapter2
                         {
                             if (extKey == StringTable.StringTable.GetString2(1272982))
                             {
-                                text = base.ExtInfo[extKey].ToString();
+                                eappId = base.ExtInfo[extKey].ToString();
                             }
                         }
                     }
@@ -288,12 +288,12 @@ namespace CertificateAdapter2
             }
             if (!base.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(12668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2073398) + text2 + StringTable.StringTable.GetString2(2073696) + text + StringTable.StringTable.GetString2(2073730) + text + StringTable.StringTable.GetString2(2075684));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1307478));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1340378));
+                script.AppendLine(StringTable.StringTable.GetString2(12668));
+                script.AppendLine(StringTable.StringTable.GetString2(2073398) + orgId + StringTable.StringTable.GetString2(2073696) + eappId + StringTable.StringTable.GetString2(2073730) + eappId + StringTable.StringTable.GetString2(2075684));
+                script.AppendLine(StringTable.StringTable.GetString2(1307478));
+                script.AppendLine(StringTable.StringTable.GetString2(1340378));
             }
-            return stringBuilder;
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -401,10 +401,10 @@ namespace CertificateAdapter2
                     enumerator = rawData.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension current = enumerator.Current;
-                        if (current.Oid.Value == StringTable.StringTable.GetString2(2102030))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(2102030))
                         {
-                            unitName = Encoding.UTF8.GetString(current.RawData);
+                            unitName = Encoding.UTF8.GetString(extension.RawData);
                             unitName = unitName.Substring(2);
                         }
                     }
@@ -435,10 +435,10 @@ namespace CertificateAdapter2
                     enumerator = rawData.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension current2 = enumerator.Current;
-                        if (current2.Oid.Value == StringTable.StringTable.GetString2(782320))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(782320))
                         {
-                            extensionValue = Encoding.UTF8.GetString(current2.RawData);
+                            extensionValue = Encoding.UTF8.GetString(extension.RawData);
                         }
                     }
                     if (extensionValue.Contains(StringTable.StringTable.GetString2(1397014)))
@@ -479,7 +479,7 @@ namespace CertificateAdapter2
                     result = "";
                     return result;
                 }
-                string text = "";
+                string fieldValue = "";
                 string subject = this.signCert.Subject;
                 if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
                 {
@@ -487,13 +487,13 @@ namespace CertificateAdapter2
                     int commaIndex = subject.IndexOf(',', startIndex);
                     if (commaIndex == -1)
                     {
-                        text = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
+                        fieldValue = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
+                        fieldValue = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                     }
-                    result = text.Split(new char[]
+                    result = fieldValue.Split(new char[]
                     {
                         '@'
                     })[1];
@@ -504,13 +504,13 @@ namespace CertificateAdapter2
                     int commaIndex2 = subject.IndexOf(',', startIndex2);
                     if (commaIndex2 == -1)
                     {
-                        text = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex2 + 2, commaIndex2 - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex2 + 2, commaIndex2 - startIndex2 - 2);
                     }
-                    result = text;
+                    result = fieldValue;
                 }
             }
             catch (Exception ex)
@@ -575,34 +575,34 @@ namespace CertificateAdapter2
                 });
                 JsonConvert.SerializeObject(requestFormat);
                 ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(data2));
-                JObject jobject = JObject.Parse(resultMessage.RtnContent);
+                JObject responseJson = JObject.Parse(resultMessage.RtnContent);
                 string[] signatureParts = new string[4];
-                foreach (JToken jtoken in jobject[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
+                foreach (JToken entry in responseJson[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
                 {
-                    jtoken[StringTable.StringTable.GetString2(2102350)].ToString();
-                    string text5 = jtoken[StringTable.StringTable.GetString2(2102370)].ToString();
-                    string kind = jtoken[StringTable.StringTable.GetString2(2102388)].ToString();
+                    entry[StringTable.StringTable.GetString2(2102350)].ToString();
+                    string entryValue = entry[StringTable.StringTable.GetString2(2102370)].ToString();
+                    string kind = entry[StringTable.StringTable.GetString2(2102388)].ToString();
                     if (kind == StringTable.StringTable.GetString2(11324))
                     {
-                        signatureParts[0] = StringTable.StringTable.GetString2(2102408) + text5;
+                        signatureParts[0] = StringTable.StringTable.GetString2(2102408) + entryValue;
                     }
                     else if (kind == StringTable.StringTable.GetString2(69820))
                     {
-                        signatureParts[2] = StringTable.StringTable.GetString2(2102436) + text5;
+                        signatureParts[2] = StringTable.StringTable.GetString2(2102436) + entryValue;
                     }
                     else if (kind == StringTable.StringTable.GetString2(144))
                     {
-                        signatureParts[1] = StringTable.StringTable.GetString2(2102464) + text5;
+                        signatureParts[1] = StringTable.StringTable.GetString2(2102464) + entryValue;
                     }
                     else
                     {
-                        signatureParts[3] = StringTable.StringTable.GetString2(2102492) + text5;
+                        signatureParts[3] = StringTable.StringTable.GetString2(2102492) + entryValue;
                     }
                 }
-                string[] array2 = signatureParts;
-                for (int i = 0; i < array2.Length; i++)
+                string[] infoParts = signatureParts;
+                for (int i = 0; i < infoParts.Length; i++)
                 {
-                    string infoPart = array2[i];
+                    string infoPart = infoParts[i];
                     if (string.IsNullOrEmpty(signatureInfo) && !string.IsNullOrEmpty(infoPart))
                     {
                         signatureInfo += infoPart;

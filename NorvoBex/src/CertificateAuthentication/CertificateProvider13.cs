@@ -76,12 +76,12 @@ namespace CertificateAuthentication
                 this.certificateCollection.ProviderModuleName = StringTable.GetString2(1223034);
                 this.certificateCollection.CF_KeyUsage = 0x20;
                 this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.signCertificate = this.certificateCollection.GetAt(0);
                     this.signCertificate.Quiet = 1;
@@ -106,12 +106,12 @@ namespace CertificateAuthentication
                 this.certificateCollection.ProviderModuleName = StringTable.GetString2(1223034);
                 this.certificateCollection.CF_KeyUsage = 0x10;
                 this.certificateCollection.CF_Issuer_Contains = this.GetIssuer();
-                int num = this.certificateCollection.Load();
-                if (num == 0)
+                int certCount = this.certificateCollection.Load();
+                if (certCount == 0)
                 {
                     return false;
                 }
-                if (num == 1)
+                if (certCount == 1)
                 {
                     this.encryptCertificate = this.certificateCollection.GetAt(0);
                     this.encryptCertificate.Quiet = 1;
@@ -161,7 +161,7 @@ namespace CertificateAuthentication
         {
             try
             {
-                string str = "";
+                string unitName = "";
                 X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(this.GetCertConext()));
                 X509ExtensionEnumerator enumerator;
                 if (certificate.Subject.Contains(StringTable.GetString2(114344)) && certificate.Subject.Contains(StringTable.GetString2(2102006)))
@@ -169,11 +169,11 @@ namespace CertificateAuthentication
                     enumerator = certificate.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension current = enumerator.Current;
-                        if (current.Oid.Value == StringTable.GetString2(2102030))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.GetString2(2102030))
                         {
-                            str = Encoding.UTF8.GetString(current.RawData);
-                            str = str.Substring(2);
+                            unitName = Encoding.UTF8.GetString(extension.RawData);
+                            unitName = unitName.Substring(2);
                         }
                     }
                 }
@@ -182,14 +182,14 @@ namespace CertificateAuthentication
                     enumerator = certificate.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension extension2 = enumerator.Current;
-                        if ((extension2.Oid.Value == StringTable.GetString2(2640598)) && certificate.Subject.Contains(StringTable.GetString2(1235938)))
+                        X509Extension extension = enumerator.Current;
+                        if ((extension.Oid.Value == StringTable.GetString2(2640598)) && certificate.Subject.Contains(StringTable.GetString2(1235938)))
                         {
-                            foreach (string str3 in certificate.Subject.Split(new char[] { ',' }))
+                            foreach (string subjectPart in certificate.Subject.Split(new char[] { ',' }))
                             {
-                                if (str3.Trim().StartsWith(StringTable.GetString2(1235938)))
+                                if (subjectPart.Trim().StartsWith(StringTable.GetString2(1235938)))
                                 {
-                                    str = str3.Trim().Substring(str3.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
+                                    unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
                                 }
                             }
                         }
@@ -202,11 +202,11 @@ namespace CertificateAuthentication
                     {
                         if (certificate.Subject.Contains(StringTable.GetString2(1161598)))
                         {
-                            foreach (string str4 in certificate.Subject.Split(new char[] { ',' }))
+                            foreach (string subjectPart in certificate.Subject.Split(new char[] { ',' }))
                             {
-                                if (str4.Trim().StartsWith(StringTable.GetString2(1161598)))
+                                if (subjectPart.Trim().StartsWith(StringTable.GetString2(1161598)))
                                 {
-                                    str = str4.Trim().Substring(str4.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
+                                    unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
                                 }
                             }
                         }
@@ -214,32 +214,32 @@ namespace CertificateAuthentication
                 }
                 else
                 {
-                    string str5 = "";
+                    string extensionValue = "";
                     enumerator = certificate.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension extension3 = enumerator.Current;
-                        if (extension3.Oid.Value == StringTable.GetString2(782320))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.GetString2(782320))
                         {
-                            str5 = Encoding.UTF8.GetString(extension3.RawData);
+                            extensionValue = Encoding.UTF8.GetString(extension.RawData);
                         }
                     }
-                    if (str5.Contains(StringTable.GetString2(1397014)))
+                    if (extensionValue.Contains(StringTable.GetString2(1397014)))
                     {
-                        foreach (string str6 in certificate.Subject.Split(new char[] { ',' }))
+                        foreach (string subjectPart in certificate.Subject.Split(new char[] { ',' }))
                         {
-                            if (str6.Trim().StartsWith(StringTable.GetString2(1161598)))
+                            if (subjectPart.Trim().StartsWith(StringTable.GetString2(1161598)))
                             {
-                                str = str6.Trim().Substring(str6.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
+                                unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.GetString2(1161592)) + 1);
                             }
                         }
                     }
                 }
-                if (str == "")
+                if (unitName == "")
                 {
-                    str = this.GetCertFriendlyName();
+                    unitName = this.GetCertFriendlyName();
                 }
-                return str;
+                return unitName;
             }
             catch (Exception exception)
             {
@@ -394,10 +394,10 @@ namespace CertificateAuthentication
                 try
                 {
                     base.ShowLog(StringTable.GetString2(2640870));
-                    string str2 = File.ReadAllText(skeppath).Replace(StringTable.GetString2(82702), "").Replace(StringTable.GetString2(82760), "").Replace(StringTable.GetString2(77326), "");
-                    str2 = str2.Replace(StringTable.GetString2(80340), "");
-                    str2 = str2.Replace(StringTable.GetString2(80346), "");
-                    CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(str2);
+                    string certContext = File.ReadAllText(skeppath).Replace(StringTable.GetString2(82702), "").Replace(StringTable.GetString2(82760), "").Replace(StringTable.GetString2(77326), "");
+                    certContext = certContext.Replace(StringTable.GetString2(80340), "");
+                    certContext = certContext.Replace(StringTable.GetString2(80346), "");
+                    CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(certContext);
                     str = fileCertificate.PublicEncrypt(keystr);
                     return str;
                 }
@@ -503,12 +503,12 @@ namespace CertificateAuthentication
                 ((ISupportInitialize) edit).BeginInit();
                 form.Controls.Add(edit);
                 ((ISupportInitialize) edit).EndInit();
-                int num = edit.CheckUserPin(100, userPin, "");
-                if (num == 1)
+                int pinCheckResult = edit.CheckUserPin(100, userPin, "");
+                if (pinCheckResult == 1)
                 {
                     return 1;
                 }
-                return num;
+                return pinCheckResult;
             }
             catch (Exception exception)
             {
@@ -584,11 +584,11 @@ namespace CertificateAuthentication
 
         public override Dictionary<string, string> T_SignInfo()
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            dictionary[StringTable.GetString2(122908)] = StringTable.GetString2(122920);
-            dictionary[StringTable.GetString2(122932)] = StringTable.GetString2(1350574);
-            dictionary[StringTable.GetString2(125756)] = StringTable.GetString2(1353322);
-            return dictionary;
+            Dictionary<string, string> signInfo = new Dictionary<string, string>();
+            signInfo[StringTable.GetString2(122908)] = StringTable.GetString2(122920);
+            signInfo[StringTable.GetString2(122932)] = StringTable.GetString2(1350574);
+            signInfo[StringTable.GetString2(125756)] = StringTable.GetString2(1353322);
+            return signInfo;
         }
 
         public override string GetCertSKID()

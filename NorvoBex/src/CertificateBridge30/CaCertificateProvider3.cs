@@ -472,7 +472,7 @@ namespace CertificateBridge30
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             // Uses the app setting when present and non-empty, and the built-in default otherwise.
             // The value is spliced into one line of the script below.
             string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1354170)];
@@ -482,24 +482,24 @@ namespace CertificateBridge30
             }
             // The script is emitted line by line in this fixed order. Reordering these appends
             // changes the script the browser receives.
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1354768));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1354804));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1355448));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1355698));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1356306));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1356846));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1357272));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1357722));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(1358406));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1358812));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1359628));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1360120));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1360560));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361054));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(924614));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1361438));
-            return stringBuilder;
+            script.AppendLine(StringTable.StringTable.GetString2(1354768));
+            script.AppendLine(StringTable.StringTable.GetString2(1354804));
+            script.AppendLine(StringTable.StringTable.GetString2(1355448));
+            script.AppendLine(StringTable.StringTable.GetString2(1355698));
+            script.AppendLine(StringTable.StringTable.GetString2(1356306));
+            script.AppendLine(StringTable.StringTable.GetString2(1356846));
+            script.AppendLine(StringTable.StringTable.GetString2(1357272));
+            script.AppendLine(StringTable.StringTable.GetString2(1357722));
+            script.AppendLine(StringTable.StringTable.GetString2(98328));
+            script.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(1358406));
+            script.AppendLine(StringTable.StringTable.GetString2(1358812));
+            script.AppendLine(StringTable.StringTable.GetString2(1359628));
+            script.AppendLine(StringTable.StringTable.GetString2(1360120));
+            script.AppendLine(StringTable.StringTable.GetString2(1360560));
+            script.AppendLine(StringTable.StringTable.GetString2(1361054));
+            script.AppendLine(StringTable.StringTable.GetString2(924614));
+            script.AppendLine(StringTable.StringTable.GetString2(1361438));
+            return script;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

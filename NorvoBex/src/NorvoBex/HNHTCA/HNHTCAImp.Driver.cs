@@ -122,15 +122,15 @@ namespace NorvoBex.HNHTCA
         private string GetCert(int type)
         {
             CAInit();
-            string result2 = TCSafeTool.GetType().InvokeMember("KS_GetCert", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { type }).ToString();
-            return CheckResult(result2);
+            string cert = TCSafeTool.GetType().InvokeMember("KS_GetCert", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { type }).ToString();
+            return CheckResult(cert);
         }
 
         string GetCertInfo(string cert, int item)
         {
             CAInit();
-            string result2 = TCSafeTool.GetType().InvokeMember("KS_GetCertInfo", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { cert, item }).ToString();
-            return CheckResult(result2);
+            string certInfo = TCSafeTool.GetType().InvokeMember("KS_GetCertInfo", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { cert, item }).ToString();
+            return CheckResult(certInfo);
         }
 
         string signcertval = "";
@@ -218,8 +218,8 @@ namespace NorvoBex.HNHTCA
                 }
                 CertInit(1, "", "");
 
-                string result2 = TCSafeTool.GetType().InvokeMember("KS_SignData", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData, 0 }).ToString();
-                return CheckResult(result2);
+                string signature = TCSafeTool.GetType().InvokeMember("KS_SignData", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData, 0 }).ToString();
+                return CheckResult(signature);
             }
             catch (Exception ex)
             {
@@ -507,8 +507,8 @@ namespace NorvoBex.HNHTCA
             try
             {
                 CertInit(1, "", "");
-                string result2= TCSafeTool.GetType().InvokeMember("KS_OpenEnvelope", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData }).ToString();
-                return CheckResult(result2);
+                string decryptedKey= TCSafeTool.GetType().InvokeMember("KS_OpenEnvelope", BindingFlags.InvokeMethod, null, TCSafeTool, new object[] { strData }).ToString();
+                return CheckResult(decryptedKey);
             }
             catch (Exception ex)
             {

@@ -463,7 +463,7 @@ namespace CaProviders
         /// <returns></returns>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder html = new StringBuilder();
 
             String url = "";
             if (HttpContext.Current != null)
@@ -471,16 +471,16 @@ namespace CaProviders
                 url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/public/UKEY/EpClient_Hebca2.js?" + DateTime.Now.Millisecond.ToString();
             }
 
-            stringBuilder.AppendLine("<!-- 驱动端插件加载 START -->\r\n");
-            stringBuilder.AppendLine("<script src=\"" + url + "\" type=\"text/javascript\" charset=\"utf-8\"></script>");
-            stringBuilder.AppendLine("<script  type=\"text/javascript\" charset=\"utf-8\">\r\n");
-            stringBuilder.AppendLine("var axdName='Weboc_THW';");
-            stringBuilder.AppendLine("var EPSCAType = 247;");                   //证书接口索引值
-            stringBuilder.AppendLine("</script>");
-            stringBuilder.AppendLine("<script src=\"/public/UKEY/iSignature_Plugin_activex_Gov_Core_JS_For_auto.js\" type=\"text/javascript\" charset=\"utf-8\"></script>");
-            stringBuilder.AppendLine("<!-- 驱动端插件加载 END -->\r\n");
+            html.AppendLine("<!-- 驱动端插件加载 START -->\r\n");
+            html.AppendLine("<script src=\"" + url + "\" type=\"text/javascript\" charset=\"utf-8\"></script>");
+            html.AppendLine("<script  type=\"text/javascript\" charset=\"utf-8\">\r\n");
+            html.AppendLine("var axdName='Weboc_THW';");
+            html.AppendLine("var EPSCAType = 247;");                   //证书接口索引值
+            html.AppendLine("</script>");
+            html.AppendLine("<script src=\"/public/UKEY/iSignature_Plugin_activex_Gov_Core_JS_For_auto.js\" type=\"text/javascript\" charset=\"utf-8\"></script>");
+            html.AppendLine("<!-- 驱动端插件加载 END -->\r\n");
 
-            return stringBuilder;
+            return html;
         }
 
         /// <summary>
@@ -489,10 +489,10 @@ namespace CaProviders
         /// <returns></returns>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine("<!--请插入驱动安装包！-->\r\n");
-            stringBuilder.AppendLine("<div id=\"mobi_obj\" />\r\n");
-            return stringBuilder;
+            StringBuilder html = new StringBuilder();
+            html.AppendLine("<!--请插入驱动安装包！-->\r\n");
+            html.AppendLine("<div id=\"mobi_obj\" />\r\n");
+            return html;
         }
 
         /// <summary>

@@ -30,11 +30,11 @@ namespace NorvoBex.BRAMEDEX
                 // This CLSID must stay the same as the 'XTXAPP' object tag in EpClientObj and the
                 // one in GetDeviceNum and CheckUserPin, or server and browser calls reach
                 // different components.
-                Type type1 = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
                 // Every certificate, signing and encryption method calls members on XTXAPP by name
                 // at run time. Until this succeeds, those calls throw, and each method logs the
                 // error and returns its failure value.
-                XTXAPP = Activator.CreateInstance(type1);
+                XTXAPP = Activator.CreateInstance(xtxAppType);
                 return 1;
             }
             catch (Exception ee)
@@ -388,9 +388,9 @@ namespace NorvoBex.BRAMEDEX
             {
                 // This creates its own COM instance from the same CLSID instead of using XTXAPP,
                 // so it works without CAInit having run first.
-                Type type2 = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
 
-                pCATest = Activator.CreateInstance(type2);
+                pCATest = Activator.CreateInstance(xtxAppType);
                 String strOption = pCATest.GetType().InvokeMember("GetAllDeviceSN", System.Reflection.BindingFlags.InvokeMethod, null, pCATest, new Object[] { }).ToString();
                 String device = strOption.Substring(0, strOption.IndexOf(";"));
                 return device;
@@ -413,9 +413,9 @@ namespace NorvoBex.BRAMEDEX
             {
                 // A separate instance is created here as well, so a PIN check does not depend on
                 // or change the shared XTXAPP object.
-                Type type2 = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
+                Type xtxAppType = Type.GetTypeFromCLSID(new Guid("3F367B74-92D9-4C5E-AB93-234F8A91D5E6"));
 
-                pCATest = Activator.CreateInstance(type2);
+                pCATest = Activator.CreateInstance(xtxAppType);
                 String strOption = pCATest.GetType().InvokeMember("GetAllDeviceSN", System.Reflection.BindingFlags.InvokeMethod, null, pCATest, new Object[] { }).ToString();
                 // Like GetCertID, only the first serial before ';' is used, so the PIN is checked
                 // against the first key even when several are plugged in.

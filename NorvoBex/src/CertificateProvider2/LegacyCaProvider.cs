@@ -477,15 +477,15 @@ namespace CertificateProvider2
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public override System.Text.StringBuilder EpClientJS()
 		{
-			string text = "";
+			string appPath = "";
 			// Outside a web request there is no HttpContext, and the path stays empty, so the
 			// script lines are built with an empty path.
-			bool current = !object.ReferenceEquals(HttpContext.Current, null);
-			if (current)
+			bool hasHttpContext = !object.ReferenceEquals(HttpContext.Current, null);
+			if (hasHttpContext)
 			{
 				// DateTime.Now.Millisecond, which is in 0..999, is inserted into the URL, so
 				// repeated requests seldom share a URL and the browser cache is usually bypassed.
-				text = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.GetString(33814) + DateTime.Now.Millisecond + ResourceStrings.StringTable.GetString(33854);
+				appPath = HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.GetString(33814) + DateTime.Now.Millisecond + ResourceStrings.StringTable.GetString(33854);
 			}
 			bool useCustomLayOut = UseCustomLayOut;
 			System.Text.StringBuilder result;
@@ -494,11 +494,11 @@ namespace CertificateProvider2
 			// flag.
 			if (useCustomLayOut)
 			{
-				result = new System.Text.StringBuilder().AppendLine(ResourceStrings.StringTable.GetString(3447670)).AppendLine(ResourceStrings.StringTable.GetString(3448176)).AppendLine(ResourceStrings.StringTable.GetString(62018)).AppendLine(ResourceStrings.StringTable.GetString(3448210)).AppendLine(ResourceStrings.StringTable.GetString(3448698)).AppendLine(ResourceStrings.StringTable.GetString(3449182)).AppendLine(ResourceStrings.StringTable.GetString(3449472)).AppendLine(ResourceStrings.StringTable.GetString(1224458)).AppendLine(ResourceStrings.StringTable.GetString(1210350)).AppendLine(ResourceStrings.StringTable.GetString(2140388)).AppendLine(ResourceStrings.StringTable.GetString(3449774)).AppendLine(ResourceStrings.StringTable.GetString(3450408) + text + ResourceStrings.StringTable.GetString(3450584)).AppendLine(ResourceStrings.StringTable.GetString(1769228)).AppendLine(ResourceStrings.StringTable.GetString(3451134)).AppendLine(ResourceStrings.StringTable.GetString(3451680) + text + ResourceStrings.StringTable.GetString(3451856)).AppendLine(ResourceStrings.StringTable.GetString(3452524)).AppendLine(ResourceStrings.StringTable.GetString(3453056)).AppendLine(ResourceStrings.StringTable.GetString(3453524));
+				result = new System.Text.StringBuilder().AppendLine(ResourceStrings.StringTable.GetString(3447670)).AppendLine(ResourceStrings.StringTable.GetString(3448176)).AppendLine(ResourceStrings.StringTable.GetString(62018)).AppendLine(ResourceStrings.StringTable.GetString(3448210)).AppendLine(ResourceStrings.StringTable.GetString(3448698)).AppendLine(ResourceStrings.StringTable.GetString(3449182)).AppendLine(ResourceStrings.StringTable.GetString(3449472)).AppendLine(ResourceStrings.StringTable.GetString(1224458)).AppendLine(ResourceStrings.StringTable.GetString(1210350)).AppendLine(ResourceStrings.StringTable.GetString(2140388)).AppendLine(ResourceStrings.StringTable.GetString(3449774)).AppendLine(ResourceStrings.StringTable.GetString(3450408) + appPath + ResourceStrings.StringTable.GetString(3450584)).AppendLine(ResourceStrings.StringTable.GetString(1769228)).AppendLine(ResourceStrings.StringTable.GetString(3451134)).AppendLine(ResourceStrings.StringTable.GetString(3451680) + appPath + ResourceStrings.StringTable.GetString(3451856)).AppendLine(ResourceStrings.StringTable.GetString(3452524)).AppendLine(ResourceStrings.StringTable.GetString(3453056)).AppendLine(ResourceStrings.StringTable.GetString(3453524));
 			}
 			else
 			{
-				result = new System.Text.StringBuilder().AppendLine(ResourceStrings.StringTable.GetString(3447670)).AppendLine(ResourceStrings.StringTable.GetString(3448176)).AppendLine(ResourceStrings.StringTable.GetString(62018)).AppendLine(ResourceStrings.StringTable.GetString(3453882)).AppendLine(ResourceStrings.StringTable.GetString(3454450)).AppendLine(ResourceStrings.StringTable.GetString(1766580)).AppendLine(ResourceStrings.StringTable.GetString(1766966)).AppendLine(ResourceStrings.StringTable.GetString(2531252)).AppendLine(ResourceStrings.StringTable.GetString(134540)).AppendLine(ResourceStrings.StringTable.GetString(3455018)).AppendLine(ResourceStrings.StringTable.GetString(1768028)).AppendLine(ResourceStrings.StringTable.GetString(3455432) + text + ResourceStrings.StringTable.GetString(3455676)).AppendLine(ResourceStrings.StringTable.GetString(1769228)).AppendLine(ResourceStrings.StringTable.GetString(3451134)).AppendLine(ResourceStrings.StringTable.GetString(3451680) + text + ResourceStrings.StringTable.GetString(3451856)).AppendLine(ResourceStrings.StringTable.GetString(3453056)).AppendLine(ResourceStrings.StringTable.GetString(3453524));
+				result = new System.Text.StringBuilder().AppendLine(ResourceStrings.StringTable.GetString(3447670)).AppendLine(ResourceStrings.StringTable.GetString(3448176)).AppendLine(ResourceStrings.StringTable.GetString(62018)).AppendLine(ResourceStrings.StringTable.GetString(3453882)).AppendLine(ResourceStrings.StringTable.GetString(3454450)).AppendLine(ResourceStrings.StringTable.GetString(1766580)).AppendLine(ResourceStrings.StringTable.GetString(1766966)).AppendLine(ResourceStrings.StringTable.GetString(2531252)).AppendLine(ResourceStrings.StringTable.GetString(134540)).AppendLine(ResourceStrings.StringTable.GetString(3455018)).AppendLine(ResourceStrings.StringTable.GetString(1768028)).AppendLine(ResourceStrings.StringTable.GetString(3455432) + appPath + ResourceStrings.StringTable.GetString(3455676)).AppendLine(ResourceStrings.StringTable.GetString(1769228)).AppendLine(ResourceStrings.StringTable.GetString(3451134)).AppendLine(ResourceStrings.StringTable.GetString(3451680) + appPath + ResourceStrings.StringTable.GetString(3451856)).AppendLine(ResourceStrings.StringTable.GetString(3453056)).AppendLine(ResourceStrings.StringTable.GetString(3453524));
 			}
 			return result;
 		}

@@ -426,15 +426,15 @@ namespace CertificateBridge
             if (System.IO.File.Exists(SkFileURL))
             {
                 this.ShowLog("bsofע");
-                string text = System.IO.File.ReadAllText(SkFileURL);
-                text = text.Replace("-----BEGIN LICENSE-----", System.String.Empty).Replace("-----END LICENSE-----", System.String.Empty);
-                text = text.Replace("\r\n", "");
-                text = text.Replace("\n", "");
+                string skFileText = System.IO.File.ReadAllText(SkFileURL);
+                skFileText = skFileText.Replace("-----BEGIN LICENSE-----", System.String.Empty).Replace("-----END LICENSE-----", System.String.Empty);
+                skFileText = skFileText.Replace("\r\n", "");
+                skFileText = skFileText.Replace("\n", "");
                 try
                 {
                     SOFSDK.Crypto rC2Crypto = new SOFSDK.Crypto();
                     rC2Crypto.SOF_SetEncryptMethod(1025);
-                    this.EncryptedData = rC2Crypto.SOF_EncryptData(text, pinCode);
+                    this.EncryptedData = rC2Crypto.SOF_EncryptData(skFileText, pinCode);
 
                     result = this.EncryptedData;
                 }
@@ -692,8 +692,8 @@ namespace CertificateBridge
                 }
 
                 Type T = System.Reflection.Assembly.Load("HebcaSvsClient").GetType("HebcaSvsClient.WebServiceClient");
-                object obj = System.Activator.CreateInstance(T);
-                object invokeobj = T.GetMethod("getPinRetryCount").Invoke(obj, new object[] { this.UserId });
+                object serviceClient = System.Activator.CreateInstance(T);
+                object invokeobj = T.GetMethod("getPinRetryCount").Invoke(serviceClient, new object[] { this.UserId });
                 if (invokeobj is int)
                 {
                     int retrycou = (int)invokeobj;

@@ -115,35 +115,35 @@ namespace CaCertificateClient
         [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetCertInfoByOID(String strCert, Int32 nOIDName)
         {
-            Object obj = "";
+            Object certInfo = "";
             if (Convert.ToInt32(hebcaClient.GetType().InvokeMember("SetSignOrVerifyOption", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { algorithm, containString, optionPath })) != 0)
             {
                 hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null);
-                return obj.ToString();
+                return certInfo.ToString();
             }
-            obj = hebcaClient.GetType().InvokeMember("GetCertInfoByOID", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { strCert, nOIDName });
+            certInfo = hebcaClient.GetType().InvokeMember("GetCertInfoByOID", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { strCert, nOIDName });
             if (Convert.ToInt32(hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null)) != 0)
             {
                 hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null);
             }
-            return obj.ToString();
+            return certInfo.ToString();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetCertInfoByOIDS(String strCert, Int32 nOIDName)
         {
-            Object obj = "";
+            Object certInfo = "";
             if (Convert.ToInt32(hebcaClient.GetType().InvokeMember("SetSignOrVerifyOption", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { algorithm, containString, optionPath })) != 0)
             {
                 hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null);
-                return obj.ToString();
+                return certInfo.ToString();
             }
-            obj = hebcaClient.GetType().InvokeMember("GetCertInfoByOIDS", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { strCert, nOIDName });
+            certInfo = hebcaClient.GetType().InvokeMember("GetCertInfoByOIDS", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, new object[] { strCert, nOIDName });
             if (Convert.ToInt32(hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null)) != 0)
             {
                 hebcaClient.GetType().InvokeMember("GetLastError", System.Reflection.BindingFlags.InvokeMethod, null, hebcaClient, null);
             }
-            return obj.ToString();
+            return certInfo.ToString();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private String verifyMessage(String OriginData, String strCert, String strSign, Int32 useUI)

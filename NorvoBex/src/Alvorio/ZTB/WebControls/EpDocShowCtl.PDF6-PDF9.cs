@@ -144,7 +144,7 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
             public bool HasSeal(string PDFPath)
             {
 
-                bool flag = false;
+                bool sealFound = false;
                 StreamReader sr = null;
                 try
                 {
@@ -157,12 +157,12 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
                         if (line.Contains("<AS>"))
                         {
 
-                            flag = true;
+                            sealFound = true;
                             break;
                         }
                     }
 
-                    return flag;
+                    return sealFound;
                 }
                 catch
                 {

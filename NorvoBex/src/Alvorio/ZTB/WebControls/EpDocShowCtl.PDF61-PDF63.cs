@@ -26,7 +26,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int GetSealCnt(string pdfPath)
             {
-                object obj = null;
+                object pdfReader = null;
                 int iRet = 0;
                 try
                 {
@@ -42,14 +42,14 @@ namespace Alvorio.ZTB.WebControls
                     // Iwebpdf is loaded by path and called through reflection, so there is no
                     // compile-time reference. WebVerifySignature is static, hence the null target.
                     // Its arguments are the path, no byte data, and true.
-                    obj = Assembly.LoadFile(assemblyDir + "\\Iwebpdf.dll").
+                    pdfReader = Assembly.LoadFile(assemblyDir + "\\Iwebpdf.dll").
                         GetType("Iwebpdf.PDFReader").
                         GetMethod("WebVerifySignature", new Type[] { typeof(object), typeof(byte[]), typeof(bool) }).
                         Invoke(null, new object[] { pdfPath, null, true });
                     // The seal count is the number of certificates in SignCerts. The cast assumes
                     // that member returns a List of X509Certificate.
-                    iRet = ((List<X509Certificate>)obj.GetType().InvokeMember("SignCerts",
-                    BindingFlags.InvokeMethod, null, obj, null)).Count;
+                    iRet = ((List<X509Certificate>)pdfReader.GetType().InvokeMember("SignCerts",
+                    BindingFlags.InvokeMethod, null, pdfReader, null)).Count;
                     #endregion
                 }
                 catch (Exception ex)
@@ -60,10 +60,10 @@ namespace Alvorio.ZTB.WebControls
                 {
                     // close runs even when counting threw, as long as the reader object was
                     // created.
-                    if (obj != null)
+                    if (pdfReader != null)
                     {
-                        obj.GetType().InvokeMember("close",
-                        BindingFlags.InvokeMethod, null, obj, null);
+                        pdfReader.GetType().InvokeMember("close",
+                        BindingFlags.InvokeMethod, null, pdfReader, null);
                     }
                 }
                 return iRet;

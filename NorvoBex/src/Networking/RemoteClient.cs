@@ -47,13 +47,13 @@ namespace Networking
             byte[] payload = PacketSerializer.Serialize(request);
             int length = payload.Length;
             byte[] lengthBytes = EncodeLength(length);
-            MemoryStream memoryStream = new MemoryStream();
+            MemoryStream frame = new MemoryStream();
             // The frame is the type byte 2, a 12-byte text length, then the payload. EncodeLength
             // must yield at least 12 bytes, or Write throws.
-            memoryStream.WriteByte(2);
-            memoryStream.Write(lengthBytes, 0, 12);
-            memoryStream.Write(payload, 0, length);
-            socket.Send(memoryStream.ToArray());
+            frame.WriteByte(2);
+            frame.Write(lengthBytes, 0, 12);
+            frame.Write(payload, 0, length);
+            socket.Send(frame.ToArray());
             NetworkStream networkStream = new NetworkStream(socket);
             // The reply type byte is read only to step past it; its value is not checked.
             byte[] typeByte = ReadPayload(networkStream, 1);

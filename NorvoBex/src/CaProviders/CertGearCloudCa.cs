@@ -494,11 +494,11 @@ namespace CaProviders
             // The trailing arguments are passed as shorts because late-bound COM dispatch matches
             // on the boxed type, and an int may not be accepted where the method expects a 16-bit
             // value.
-            object obj = this.verifyServer.GetType().InvokeMember("IF_DataVerifyMsg", System.Reflection.BindingFlags.InvokeMethod, null, this.verifyServer, new object[] { sBase64src, sBase64cert, sBase64signdata, (short)0, "", (short)0, (short)1 }).ToString();
+            object verifyResult = this.verifyServer.GetType().InvokeMember("IF_DataVerifyMsg", System.Reflection.BindingFlags.InvokeMethod, null, this.verifyServer, new object[] { sBase64src, sBase64cert, sBase64signdata, (short)0, "", (short)0, (short)1 }).ToString();
 
             // The COM call reports success as "0", which is mapped to "1" so the caller sees the
             // same convention as DataVerifyOnServer.
-            if (obj != null && Convert.ToString(obj) == "0")
+            if (verifyResult != null && Convert.ToString(verifyResult) == "0")
             {
                 return "1";
             }

@@ -250,10 +250,10 @@ namespace CaClient6
         public override StringBuilder EpClientJS()
         {
             StringBuilder js = new StringBuilder();
-            string text = "";
+            string clsidSetupPath = "";
             if (HttpContext.Current != null)
             {
-                text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
+                clsidSetupPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
             }
             if (this.UseCustomLayOut)
             {
@@ -267,7 +267,7 @@ namespace CaClient6
                 js.AppendLine(StringTable.StringTable.GetString2(2173220));
                 js.AppendLine(StringTable.StringTable.GetString2(2174192));
                 js.AppendLine(StringTable.StringTable.GetString2(2174412));
-                js.AppendLine(StringTable.StringTable.GetString2(2175492) + text + StringTable.StringTable.GetString2(2175618));
+                js.AppendLine(StringTable.StringTable.GetString2(2175492) + clsidSetupPath + StringTable.StringTable.GetString2(2175618));
                 js.AppendLine(StringTable.StringTable.GetString2(2176864));
                 js.AppendLine(StringTable.StringTable.GetString2(2177118));
                 js.AppendLine(StringTable.StringTable.GetString2(2177310));
@@ -286,7 +286,7 @@ namespace CaClient6
                 js.AppendLine(StringTable.StringTable.GetString2(2183500));
                 js.AppendLine(StringTable.StringTable.GetString2(2183708));
                 js.AppendLine(StringTable.StringTable.GetString2(2184006));
-                js.AppendLine(StringTable.StringTable.GetString2(2185168) + text + StringTable.StringTable.GetString2(2185362));
+                js.AppendLine(StringTable.StringTable.GetString2(2185168) + clsidSetupPath + StringTable.StringTable.GetString2(2185362));
                 js.AppendLine(StringTable.StringTable.GetString2(2176864));
                 js.AppendLine(StringTable.StringTable.GetString2(2177118));
                 js.AppendLine(StringTable.StringTable.GetString2(2177310));

@@ -59,12 +59,12 @@ namespace CertificateAuthentication
 
         public override string GetIssuer()
         {
-            string str = ConfigurationManager.AppSettings[StringTable.GetString2(2640254)];
-            if (string.IsNullOrEmpty(str))
+            string issuer = ConfigurationManager.AppSettings[StringTable.GetString2(2640254)];
+            if (string.IsNullOrEmpty(issuer))
             {
-                str = StringTable.GetString2(2640282);
+                issuer = StringTable.GetString2(2640282);
             }
-            return str;
+            return issuer;
         }
 
         public bool LoadSignCertificate()
@@ -388,7 +388,7 @@ namespace CertificateAuthentication
 
         public override string GetEncryptSK(string keystr, string skeppath)
         {
-            string str;
+            string encryptedKey;
             if (File.Exists(skeppath))
             {
                 try
@@ -398,28 +398,28 @@ namespace CertificateAuthentication
                     certContext = certContext.Replace(StringTable.GetString2(80340), "");
                     certContext = certContext.Replace(StringTable.GetString2(80346), "");
                     CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(certContext);
-                    str = fileCertificate.PublicEncrypt(keystr);
-                    return str;
+                    encryptedKey = fileCertificate.PublicEncrypt(keystr);
+                    return encryptedKey;
                 }
                 catch (Exception exception)
                 {
                     base.ShowLog(StringTable.GetString2(2640902) + exception.Message + Environment.NewLine + StringTable.GetString2(2640226) + exception.StackTrace);
-                    str = "";
-                    return str;
+                    encryptedKey = "";
+                    return encryptedKey;
                 }
             }
             try
             {
                 base.ShowLog(StringTable.GetString2(2640936));
                 this.LoadEncryptCertificate();
-                str = this.encryptCertificate.PublicEncrypt(keystr);
+                encryptedKey = this.encryptCertificate.PublicEncrypt(keystr);
             }
             catch (Exception exception2)
             {
                 base.ShowLog(StringTable.GetString2(2640968) + exception2.Message + Environment.NewLine + StringTable.GetString2(2640226) + exception2.StackTrace);
-                str = "";
+                encryptedKey = "";
             }
-            return str;
+            return encryptedKey;
         }
 
         public override string GetDecryptSK(string wrappedSK)

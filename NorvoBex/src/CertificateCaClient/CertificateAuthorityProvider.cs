@@ -240,19 +240,19 @@ namespace CertificateCaClient
 		{
 			try
 			{
-				string s = "";
+				string unitName = "";
 				if (signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(304220) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348712) || signCertificate.Issuer == ResourceStrings.StringTable.uxNGTSVKIAB(348852))
 				{
 					string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.LastIndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92352)));
-					s = unitPart.Substring(3, unitPart.Length - 3);
+					unitName = unitPart.Substring(3, unitPart.Length - 3);
 				}
 				else
 				{
 					string unitPart = signCertificate.Subject.Substring(signCertificate.Subject.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(304330)));
 					int endIndex = unitPart.IndexOf(ResourceStrings.StringTable.uxNGTSVKIAB(92362));
-					s = unitPart.Substring(2, endIndex - 2);
+					unitName = unitPart.Substring(2, endIndex - 2);
 				}
-				return s;
+				return unitName;
 			}
 			catch (System.Exception ex)
 			{

@@ -19,40 +19,40 @@ namespace Alvorio.ZTB.WebControls
 		{
 			public override string InitScript(EpDocShowCtl parent)
 			{
-				StringBuilder str = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 
 				string mmPwd = System.Configuration.ConfigurationManager.AppSettings["exportPdfKey"];
 				if (!String.IsNullOrEmpty(mmPwd))
 				{
-					str.Append("settingMe.mmString = '");
-					str.Append(mmPwd);
-					str.Append("';\r\n");
+					script.Append("settingMe.mmString = '");
+					script.Append(mmPwd);
+					script.Append("';\r\n");
 				}
 
 				if (parent.CanPrintFile)
 				{
-					str.Append("settingMe.Documents.CanPrint = true;\r\n");
+					script.Append("settingMe.Documents.CanPrint = true;\r\n");
 				}
 				else
 				{
-					str.Append("settingMe.Documents.CanPrint = false;\r\n");
+					script.Append("settingMe.Documents.CanPrint = false;\r\n");
 				}
-				str.Append("settingMe.Documents.CanUnderline = true;\r\n");
-				str.Append("settingMe.Documents.ShowBottomToolBar = false;\r\n");
+				script.Append("settingMe.Documents.CanUnderline = true;\r\n");
+				script.Append("settingMe.Documents.ShowBottomToolBar = false;\r\n");
 				if (!parent.CanSignFile)
 				{
-					str.Append("settingMe.Documents.ShowRightDrawModelToolBar = false;\r\n");
+					script.Append("settingMe.Documents.ShowRightDrawModelToolBar = false;\r\n");
 				}
 
 				if (!string.IsNullOrEmpty(parent.BZTCodeParam))
 				{
 					if (!parent.CanSignFile)
 					{
-						str.Append("settingMe.Documents.ShowRightDrawModelToolBar = false;\r\n");
+						script.Append("settingMe.Documents.ShowRightDrawModelToolBar = false;\r\n");
 					}
 					else
 					{
-						str.Append("settingMe.Documents.ShowRightDrawModelToolBar = true;\r\n");
+						script.Append("settingMe.Documents.ShowRightDrawModelToolBar = true;\r\n");
 					}
 					// 有保障通编码,获取保障通相关信息
 					var dic = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(parent.BZTCodeParam);
@@ -84,10 +84,10 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
 
     return true;
 };";
-					str.Append("settingMe.Sign.stampName = '" + stampName + "';settingMe.Sign.sealType = '" + type + "';" + exportBZTseal + "\r\n");
+					script.Append("settingMe.Sign.stampName = '" + stampName + "';settingMe.Sign.sealType = '" + type + "';" + exportBZTseal + "\r\n");
 				}
 
-				return str.ToString().Replace("\"","'").Replace("undefined","''");
+				return script.ToString().Replace("\"","'").Replace("undefined","''");
 			}
 			public override string OpenScript()
 			{
@@ -120,21 +120,21 @@ settingMe.webOffice.activex.RemoteSignNew = function(rs)
             }
 			public override string FunctionScript(EpDocShowCtl parent)
 			{
-				StringBuilder str = new StringBuilder();
+				StringBuilder script = new StringBuilder();
 
-				str.AppendLine(parent.ID + "_AddAutoSeal = addAutoSeal;");
-				str.AppendLine(parent.ID + "_SaveTimeDoc = saveTimeDoc;");//记录正常saveTimeDoc操作
-				str.AppendLine(parent.ID + "_SaveDoc = saveDoc;");//记录正常saveDoc操作
-				str.AppendLine(parent.ID + "_GetSealIDList = getSealIDList;");//外部方法getSealIDList操作
-				str.AppendLine(parent.ID + "_CommonCall = commonCall;");
-				str.AppendLine(parent.ID + "saveTimeDoc = function(){ return true; };");
-				str.AppendLine(parent.ID + "saveDoc = function(){ getSealId(); var msg = '正在保存,请稍候', x = 250, y = 250, killselect = false; return !showTips(); };");
-				str.AppendLine(parent.ID + "addAutoSeal = function(){ getSealId(); return false; };");
-				str.AppendLine(parent.ID + "getSealId = function(){ if (settingMe.webOffice.activex.GetBookmarkValue(window.SealIdBM2)=='1'){ settingMe.webOffice.activex.SetBookmarkValue(window.SealIdBM2,''); } };");
-				str.AppendLine(parent.ID + "getSealIDList = function(){ var signList=settingMe.webOffice.activex.Sign.Signs; var strret = ''; for (j=0;j<signList.length;j++){ if (signList[j] != null){ if (strret != '') strret += '|'; strret += signList[j].Name + ';' + signList[j].SignDatetime +';'+signList[j].PosPage +';'+signList[j].PosX+';'+signList[j].PosY; } } if (strret=='') return '1'; return strret; };");
-				str.AppendLine(parent.ID + "commonCall = function(uType,txtMsg){ switch (uType){ case 'getDocModify': if (window.modFlag==false && (txtMsg==false || txtMsg=='' || txtMsg=='false')){ return false; }else return true; break; case 'getVI': if (window.return_html_rev && window.return_html_rev !== '') { return window.return_html_rev; }else return '0'; break; case 'setSealId': if (settingMe.webOffice.activex.GetBookmarkValue(window.SealIdBM2)=='1'){ settingMe.webOffice.activex.SetBookmarkValue(window.SealIdBM2,txtMsg); } break; case 'saveTimeDoc': return saveTimeDoc(); } };");
+				script.AppendLine(parent.ID + "_AddAutoSeal = addAutoSeal;");
+				script.AppendLine(parent.ID + "_SaveTimeDoc = saveTimeDoc;");//记录正常saveTimeDoc操作
+				script.AppendLine(parent.ID + "_SaveDoc = saveDoc;");//记录正常saveDoc操作
+				script.AppendLine(parent.ID + "_GetSealIDList = getSealIDList;");//外部方法getSealIDList操作
+				script.AppendLine(parent.ID + "_CommonCall = commonCall;");
+				script.AppendLine(parent.ID + "saveTimeDoc = function(){ return true; };");
+				script.AppendLine(parent.ID + "saveDoc = function(){ getSealId(); var msg = '正在保存,请稍候', x = 250, y = 250, killselect = false; return !showTips(); };");
+				script.AppendLine(parent.ID + "addAutoSeal = function(){ getSealId(); return false; };");
+				script.AppendLine(parent.ID + "getSealId = function(){ if (settingMe.webOffice.activex.GetBookmarkValue(window.SealIdBM2)=='1'){ settingMe.webOffice.activex.SetBookmarkValue(window.SealIdBM2,''); } };");
+				script.AppendLine(parent.ID + "getSealIDList = function(){ var signList=settingMe.webOffice.activex.Sign.Signs; var strret = ''; for (j=0;j<signList.length;j++){ if (signList[j] != null){ if (strret != '') strret += '|'; strret += signList[j].Name + ';' + signList[j].SignDatetime +';'+signList[j].PosPage +';'+signList[j].PosX+';'+signList[j].PosY; } } if (strret=='') return '1'; return strret; };");
+				script.AppendLine(parent.ID + "commonCall = function(uType,txtMsg){ switch (uType){ case 'getDocModify': if (window.modFlag==false && (txtMsg==false || txtMsg=='' || txtMsg=='false')){ return false; }else return true; break; case 'getVI': if (window.return_html_rev && window.return_html_rev !== '') { return window.return_html_rev; }else return '0'; break; case 'setSealId': if (settingMe.webOffice.activex.GetBookmarkValue(window.SealIdBM2)=='1'){ settingMe.webOffice.activex.SetBookmarkValue(window.SealIdBM2,txtMsg); } break; case 'saveTimeDoc': return saveTimeDoc(); } };");
 
-				return str.ToString();
+				return script.ToString();
 			}
 			public StringBuilder CreateJSObject()
 			{

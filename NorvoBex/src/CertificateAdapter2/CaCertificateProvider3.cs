@@ -99,16 +99,16 @@ namespace CertificateAdapter2
             }
             if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(194896)))
             {
-                string subject2 = this.signCert.Subject;
-                int startIndex2 = subject2.IndexOf(StringTable.StringTable.GetString2(704242));
-                int commaIndex2 = subject2.IndexOf(',', startIndex2);
-                if (commaIndex2 == -1)
+                string subject = this.signCert.Subject;
+                int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(704242));
+                int commaIndex = subject.IndexOf(',', startIndex);
+                if (commaIndex == -1)
                 {
-                    result = subject2.Substring(startIndex2 + 3, subject2.Length - startIndex2 - 3);
+                    result = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                 }
                 else
                 {
-                    result = subject2.Substring(startIndex2 + 3, commaIndex2 - startIndex2 - 3);
+                    result = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                 }
             }
             if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)) && !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)) && StringTable.StringTable.GetString2(1176440).Equals(result.Split(new char[]
@@ -443,14 +443,14 @@ namespace CertificateAdapter2
                     }
                     if (extensionValue.Contains(StringTable.StringTable.GetString2(1397014)))
                     {
-                        foreach (string subjectPart2 in rawData.Subject.Split(new char[]
+                        foreach (string subjectPart in rawData.Subject.Split(new char[]
                         {
                             ','
                         }))
                         {
-                            if (subjectPart2.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
+                            if (subjectPart.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
                             {
-                                unitName = subjectPart2.Trim().Substring(subjectPart2.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
                             }
                         }
                     }
@@ -500,15 +500,15 @@ namespace CertificateAdapter2
                 }
                 else
                 {
-                    int startIndex2 = subject.IndexOf(StringTable.StringTable.GetString2(293046));
-                    int commaIndex2 = subject.IndexOf(',', startIndex2);
-                    if (commaIndex2 == -1)
+                    int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(293046));
+                    int commaIndex = subject.IndexOf(',', startIndex);
+                    if (commaIndex == -1)
                     {
-                        fieldValue = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex + 2, subject.Length - startIndex - 2);
                     }
                     else
                     {
-                        fieldValue = subject.Substring(startIndex2 + 2, commaIndex2 - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex + 2, commaIndex - startIndex - 2);
                     }
                     result = fieldValue;
                 }
@@ -566,7 +566,7 @@ namespace CertificateAdapter2
                 long utctime = ComFunction.GetUTCTime();
                 string token = TokenAuth.CreateToken(new Mac(this.appId, Encoding.UTF8.GetBytes(this.appSecret)), 120L);
                 string requestFormat = StringTable.StringTable.GetString2(2102130);
-                string data2 = string.Format(requestFormat, new object[]
+                string requestBody = string.Format(requestFormat, new object[]
                 {
                     this.appId,
                     utctime,
@@ -574,7 +574,7 @@ namespace CertificateAdapter2
                     certificateSN
                 });
                 JsonConvert.SerializeObject(requestFormat);
-                ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(data2));
+                ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(requestBody));
                 JObject responseJson = JObject.Parse(resultMessage.RtnContent);
                 string[] signatureParts = new string[4];
                 foreach (JToken entry in responseJson[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])

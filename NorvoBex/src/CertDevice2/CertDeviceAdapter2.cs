@@ -1187,11 +1187,11 @@ namespace CertDevice2
 					0
 				};
 				object typeValue = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, comObject, typeArgs);
-				object[] o2 = new object[1]
+				object[] typeTextArgs = new object[1]
 				{
 					typeValue
 				};
-				object typeText = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, o2);
+				object typeText = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, comObject, typeTextArgs);
 				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 				{
 					object[] firstPartArgs = new object[4]
@@ -1214,12 +1214,12 @@ namespace CertDevice2
 				}
 				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774212)))
 				{
-					object[] o3 = new object[2]
+					object[] serialArgs = new object[2]
 					{
 						certHandle,
 						3
 					};
-					object serialNumber = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, o3);
+					object serialNumber = comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, comObject, serialArgs);
 					object[] extensionArgs = new object[4]
 					{
 						certHandle,

@@ -99,16 +99,16 @@ namespace CertificateAdapter2
             }
             if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(194896)))
             {
-                string subject2 = this.signCert.Subject;
-                int startIndex2 = subject2.IndexOf(StringTable.StringTable.GetString2(704242));
-                int commaIndex2 = subject2.IndexOf(',', startIndex2);
-                if (commaIndex2 == -1)
+                string subject = this.signCert.Subject;
+                int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(704242));
+                int commaIndex = subject.IndexOf(',', startIndex);
+                if (commaIndex == -1)
                 {
-                    result = subject2.Substring(startIndex2 + 3, subject2.Length - startIndex2 - 3);
+                    result = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                 }
                 else
                 {
-                    result = subject2.Substring(startIndex2 + 3, commaIndex2 - startIndex2 - 3);
+                    result = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                 }
             }
             if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)) && !this.signCert.Subject.Contains(StringTable.StringTable.GetString2(2073264)) && StringTable.StringTable.GetString2(1176440).Equals(result.Split(new char[]
@@ -255,20 +255,20 @@ namespace CertificateAdapter2
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
-            if (string.IsNullOrEmpty(text))
+            StringBuilder script = new StringBuilder();
+            string eappId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
+            if (string.IsNullOrEmpty(eappId))
             {
-                text = StringTable.StringTable.GetString2(12644);
+                eappId = StringTable.StringTable.GetString2(12644);
             }
-            string text2 = "";
+            string orgId = "";
             if (base.ExtInfo != null)
             {
                 foreach (string extKey in base.ExtInfo.Keys)
                 {
                     if (extKey == StringTable.StringTable.GetString2(1272934))
                     {
-                        text2 = base.ExtInfo[extKey].ToString();
+                        orgId = base.ExtInfo[extKey].ToString();
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace CertificateAdapter2
                         {
                             if (extKey == StringTable.StringTable.GetString2(1272982))
                             {
-                                text = base.ExtInfo[extKey].ToString();
+                                eappId = base.ExtInfo[extKey].ToString();
                             }
                         }
                     }
@@ -288,12 +288,12 @@ namespace CertificateAdapter2
             }
             if (!base.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(12668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(2073398) + text2 + StringTable.StringTable.GetString2(2073696) + text + StringTable.StringTable.GetString2(2073730) + text + StringTable.StringTable.GetString2(2075684));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1307478));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1340378));
+                script.AppendLine(StringTable.StringTable.GetString2(12668));
+                script.AppendLine(StringTable.StringTable.GetString2(2073398) + orgId + StringTable.StringTable.GetString2(2073696) + eappId + StringTable.StringTable.GetString2(2073730) + eappId + StringTable.StringTable.GetString2(2075684));
+                script.AppendLine(StringTable.StringTable.GetString2(1307478));
+                script.AppendLine(StringTable.StringTable.GetString2(1340378));
             }
-            return stringBuilder;
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -401,10 +401,10 @@ namespace CertificateAdapter2
                     enumerator = rawData.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension current = enumerator.Current;
-                        if (current.Oid.Value == StringTable.StringTable.GetString2(2102030))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(2102030))
                         {
-                            unitName = Encoding.UTF8.GetString(current.RawData);
+                            unitName = Encoding.UTF8.GetString(extension.RawData);
                             unitName = unitName.Substring(2);
                         }
                     }
@@ -435,22 +435,22 @@ namespace CertificateAdapter2
                     enumerator = rawData.Extensions.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
-                        X509Extension current2 = enumerator.Current;
-                        if (current2.Oid.Value == StringTable.StringTable.GetString2(782320))
+                        X509Extension extension = enumerator.Current;
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(782320))
                         {
-                            extensionValue = Encoding.UTF8.GetString(current2.RawData);
+                            extensionValue = Encoding.UTF8.GetString(extension.RawData);
                         }
                     }
                     if (extensionValue.Contains(StringTable.StringTable.GetString2(1397014)))
                     {
-                        foreach (string subjectPart2 in rawData.Subject.Split(new char[]
+                        foreach (string subjectPart in rawData.Subject.Split(new char[]
                         {
                             ','
                         }))
                         {
-                            if (subjectPart2.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
+                            if (subjectPart.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
                             {
-                                unitName = subjectPart2.Trim().Substring(subjectPart2.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                unitName = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
                             }
                         }
                     }
@@ -479,7 +479,7 @@ namespace CertificateAdapter2
                     result = "";
                     return result;
                 }
-                string text = "";
+                string fieldValue = "";
                 string subject = this.signCert.Subject;
                 if (this.signCert.Issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
                 {
@@ -487,30 +487,30 @@ namespace CertificateAdapter2
                     int commaIndex = subject.IndexOf(',', startIndex);
                     if (commaIndex == -1)
                     {
-                        text = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
+                        fieldValue = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
+                        fieldValue = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
                     }
-                    result = text.Split(new char[]
+                    result = fieldValue.Split(new char[]
                     {
                         '@'
                     })[1];
                 }
                 else
                 {
-                    int startIndex2 = subject.IndexOf(StringTable.StringTable.GetString2(293046));
-                    int commaIndex2 = subject.IndexOf(',', startIndex2);
-                    if (commaIndex2 == -1)
+                    int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(293046));
+                    int commaIndex = subject.IndexOf(',', startIndex);
+                    if (commaIndex == -1)
                     {
-                        text = subject.Substring(startIndex2 + 2, subject.Length - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex + 2, subject.Length - startIndex - 2);
                     }
                     else
                     {
-                        text = subject.Substring(startIndex2 + 2, commaIndex2 - startIndex2 - 2);
+                        fieldValue = subject.Substring(startIndex + 2, commaIndex - startIndex - 2);
                     }
-                    result = text;
+                    result = fieldValue;
                 }
             }
             catch (Exception ex)
@@ -566,7 +566,7 @@ namespace CertificateAdapter2
                 long utctime = ComFunction.GetUTCTime();
                 string token = TokenAuth.CreateToken(new Mac(this.appId, Encoding.UTF8.GetBytes(this.appSecret)), 120L);
                 string requestFormat = StringTable.StringTable.GetString2(2102130);
-                string data2 = string.Format(requestFormat, new object[]
+                string requestBody = string.Format(requestFormat, new object[]
                 {
                     this.appId,
                     utctime,
@@ -574,35 +574,35 @@ namespace CertificateAdapter2
                     certificateSN
                 });
                 JsonConvert.SerializeObject(requestFormat);
-                ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(data2));
-                JObject jobject = JObject.Parse(resultMessage.RtnContent);
+                ResultMessage resultMessage = ComFunction.PostMsg(this.serverUrl, Encoding.UTF8.GetBytes(requestBody));
+                JObject responseJson = JObject.Parse(resultMessage.RtnContent);
                 string[] signatureParts = new string[4];
-                foreach (JToken jtoken in jobject[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
+                foreach (JToken entry in responseJson[StringTable.StringTable.GetString2(2102320)][StringTable.StringTable.GetString2(2102336)])
                 {
-                    jtoken[StringTable.StringTable.GetString2(2102350)].ToString();
-                    string text5 = jtoken[StringTable.StringTable.GetString2(2102370)].ToString();
-                    string kind = jtoken[StringTable.StringTable.GetString2(2102388)].ToString();
+                    entry[StringTable.StringTable.GetString2(2102350)].ToString();
+                    string entryValue = entry[StringTable.StringTable.GetString2(2102370)].ToString();
+                    string kind = entry[StringTable.StringTable.GetString2(2102388)].ToString();
                     if (kind == StringTable.StringTable.GetString2(11324))
                     {
-                        signatureParts[0] = StringTable.StringTable.GetString2(2102408) + text5;
+                        signatureParts[0] = StringTable.StringTable.GetString2(2102408) + entryValue;
                     }
                     else if (kind == StringTable.StringTable.GetString2(69820))
                     {
-                        signatureParts[2] = StringTable.StringTable.GetString2(2102436) + text5;
+                        signatureParts[2] = StringTable.StringTable.GetString2(2102436) + entryValue;
                     }
                     else if (kind == StringTable.StringTable.GetString2(144))
                     {
-                        signatureParts[1] = StringTable.StringTable.GetString2(2102464) + text5;
+                        signatureParts[1] = StringTable.StringTable.GetString2(2102464) + entryValue;
                     }
                     else
                     {
-                        signatureParts[3] = StringTable.StringTable.GetString2(2102492) + text5;
+                        signatureParts[3] = StringTable.StringTable.GetString2(2102492) + entryValue;
                     }
                 }
-                string[] array2 = signatureParts;
-                for (int i = 0; i < array2.Length; i++)
+                string[] infoParts = signatureParts;
+                for (int i = 0; i < infoParts.Length; i++)
                 {
-                    string infoPart = array2[i];
+                    string infoPart = infoParts[i];
                     if (string.IsNullOrEmpty(signatureInfo) && !string.IsNullOrEmpty(infoPart))
                     {
                         signatureInfo += infoPart;

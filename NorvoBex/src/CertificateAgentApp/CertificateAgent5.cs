@@ -76,11 +76,11 @@ namespace CertificateAgentApp
 			string result;
 			try
 			{
-				string text = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918066), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[0]).ToString();
-				this.ShowLog(StringTable.StringTable.GetString2(918092) + text);
-				int num = text.IndexOf(StringTable.StringTable.GetString2(450380));
-				string text2 = text.Substring(0, num);
-				this.certId = text2.Substring(text2.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, text2.Length - text2.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
+				string certInfo = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918066), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[0]).ToString();
+				this.ShowLog(StringTable.StringTable.GetString2(918092) + certInfo);
+				int separatorIndex = certInfo.IndexOf(StringTable.StringTable.GetString2(450380));
+				string certIdPart = certInfo.Substring(0, separatorIndex);
+				this.certId = certIdPart.Substring(certIdPart.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, certIdPart.Length - certIdPart.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
 				result = this.certId;
 			}
 			catch (Exception ex)
@@ -100,11 +100,11 @@ namespace CertificateAgentApp
 				{
 					this.ParseCertId();
 				}
-				object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+				object certContent = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 				{
 					this.certId
 				});
-				if (obj.ToString() == "")
+				if (certContent.ToString() == "")
 				{
 					this.ShowLog(StringTable.StringTable.GetString2(450442));
 					result = "";
@@ -113,7 +113,7 @@ namespace CertificateAgentApp
 				{
 					result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
-						obj,
+						certContent,
 						2
 					}).ToString();
 				}
@@ -158,13 +158,13 @@ namespace CertificateAgentApp
 				{
 					this.ParseCertId();
 				}
-				object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+				object certContent = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918144), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 				{
 					this.certId
 				});
 				result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(10724), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 				{
-					obj,
+					certContent,
 					12
 				}).ToString();
 			}
@@ -222,11 +222,11 @@ namespace CertificateAgentApp
 				{
 					this.ParseCertId();
 				}
-				string text = "";
+				string pin = "";
 				if (File.Exists(Application.StartupPath + StringTable.StringTable.GetString2(210056)))
 				{
-					text = CertificateAgent5.ReadStoredPin(this.GetDeviceNum());
-					this.cachedPin = text;
+					pin = CertificateAgent5.ReadStoredPin(this.GetDeviceNum());
+					this.cachedPin = pin;
 				}
 				if (this.cachedPin != "" && this.cachedPin != null)
 				{
@@ -239,14 +239,14 @@ namespace CertificateAgentApp
 					{
 						PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 						pinDialog.ShowDialog();
-						text = pinDialog.GetPin();
+						pin = pinDialog.GetPin();
 						if (pinDialog.exit == StringTable.StringTable.GetString2(93762))
 						{
 							this.cachedPin = "";
 							result = "";
 							return result;
 						}
-						if (text == "")
+						if (pin == "")
 						{
 							this.cachedPin = "";
 							MessageBox.Show(StringTable.StringTable.GetString2(1365702));
@@ -256,11 +256,11 @@ namespace CertificateAgentApp
 						checkResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 						{
 							this.certId,
-							text
+							pin
 						}).ToString();
 						if (checkResult == StringTable.StringTable.GetString2(11324))
 						{
-							this.cachedPin = text;
+							this.cachedPin = pin;
 						}
 						else
 						{
@@ -275,14 +275,14 @@ namespace CertificateAgentApp
 				{
 					PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 					pinDialog.ShowDialog();
-					text = pinDialog.GetPin();
+					pin = pinDialog.GetPin();
 					if (pinDialog.exit == StringTable.StringTable.GetString2(93762))
 					{
 						this.cachedPin = "";
 						result = "";
 						return result;
 					}
-					if (text == "")
+					if (pin == "")
 					{
 						this.cachedPin = "";
 						MessageBox.Show(StringTable.StringTable.GetString2(1365702));
@@ -292,11 +292,11 @@ namespace CertificateAgentApp
 					string checkResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
 						this.certId,
-						text
+						pin
 					}).ToString();
 					if (checkResult == StringTable.StringTable.GetString2(11324))
 					{
-						this.cachedPin = text;
+						this.cachedPin = pin;
 					}
 					else
 					{
@@ -357,13 +357,13 @@ namespace CertificateAgentApp
 					Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(105406)));
 					this.certComObject = Activator.CreateInstance(typeFromCLSID);
 				}
-				object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+				object verifyResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918496), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 				{
 					SignData,
 					inData,
 					inPubKey
 				});
-				if (obj != null && Convert.ToString(obj) == StringTable.StringTable.GetString2(11324))
+				if (verifyResult != null && Convert.ToString(verifyResult) == StringTable.StringTable.GetString2(11324))
 				{
 					result = StringTable.StringTable.GetString2(11324);
 				}
@@ -408,14 +408,14 @@ namespace CertificateAgentApp
 			if (File.Exists(certPath))
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(1391586));
-				string text = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-				text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certContent = File.ReadAllText(certPath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certContent = certContent.Replace(StringTable.StringTable.GetString2(80340), "");
+				certContent = certContent.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
 					result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
-						text,
+						certContent,
 						inData
 					}).ToString();
 				}
@@ -435,13 +435,13 @@ namespace CertificateAgentApp
 				}
 				try
 				{
-					object obj = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
+					object encryptCert = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918582), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
 						this.certId
 					});
 					result = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918696), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
-						obj,
+						encryptCert,
 						inData
 					}).ToString();
 				}
@@ -463,7 +463,7 @@ namespace CertificateAgentApp
 				{
 					this.ParseCertId();
 				}
-				string text = "";
+				string pin = "";
 				if (this.cachedPin != "" && this.cachedPin != null)
 				{
 					string checkResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
@@ -475,14 +475,14 @@ namespace CertificateAgentApp
 					{
 						PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 						pinDialog.ShowDialog();
-						text = pinDialog.GetPin();
+						pin = pinDialog.GetPin();
 						if (pinDialog.exit == StringTable.StringTable.GetString2(93762))
 						{
 							this.cachedPin = "";
 							result = "";
 							return result;
 						}
-						if (text == "")
+						if (pin == "")
 						{
 							this.cachedPin = "";
 							MessageBox.Show(StringTable.StringTable.GetString2(1365702));
@@ -492,11 +492,11 @@ namespace CertificateAgentApp
 						checkResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 						{
 							this.certId,
-							text
+							pin
 						}).ToString();
 						if (checkResult == StringTable.StringTable.GetString2(11324))
 						{
-							this.cachedPin = text;
+							this.cachedPin = pin;
 						}
 						else
 						{
@@ -511,14 +511,14 @@ namespace CertificateAgentApp
 				{
 					PinDialogs.PinDialog pinDialog = new PinDialogs.PinDialog();
 					pinDialog.ShowDialog();
-					text = pinDialog.GetPin();
+					pin = pinDialog.GetPin();
 					if (pinDialog.exit == StringTable.StringTable.GetString2(93762))
 					{
 						this.cachedPin = "";
 						result = "";
 						return result;
 					}
-					if (text == "")
+					if (pin == "")
 					{
 						this.cachedPin = "";
 						MessageBox.Show(StringTable.StringTable.GetString2(1365702));
@@ -528,11 +528,11 @@ namespace CertificateAgentApp
 					string checkResult = this.certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(918452), System.Reflection.BindingFlags.InvokeMethod, null, this.certComObject, new object[]
 					{
 						this.certId,
-						text
+						pin
 					}).ToString();
 					if (checkResult == StringTable.StringTable.GetString2(11324))
 					{
-						this.cachedPin = text;
+						this.cachedPin = pin;
 					}
 					else
 					{
@@ -568,44 +568,44 @@ namespace CertificateAgentApp
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = "";
+			StringBuilder script = new StringBuilder();
+			string scriptUrl = "";
 			if (HttpContext.Current != null)
 			{
-				text = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(1391748);
+				scriptUrl = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(1391748);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1391794));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(919086));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(925362));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(925910));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(926290));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(926664));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1391828));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(155922));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(927052));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1392458));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(922690));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(923068));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1393260));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1394078));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1394356));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1394804));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1375470) + text + StringTable.StringTable.GetString2(1375584));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1391794));
+			script.AppendLine(StringTable.StringTable.GetString2(919086));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(925362));
+			script.AppendLine(StringTable.StringTable.GetString2(925910));
+			script.AppendLine(StringTable.StringTable.GetString2(926290));
+			script.AppendLine(StringTable.StringTable.GetString2(926664));
+			script.AppendLine(StringTable.StringTable.GetString2(1391828));
+			script.AppendLine(StringTable.StringTable.GetString2(98328));
+			script.AppendLine(StringTable.StringTable.GetString2(155922));
+			script.AppendLine(StringTable.StringTable.GetString2(927052));
+			script.AppendLine(StringTable.StringTable.GetString2(434806));
+			script.AppendLine(StringTable.StringTable.GetString2(1392458));
+			script.AppendLine(StringTable.StringTable.GetString2(922690));
+			script.AppendLine(StringTable.StringTable.GetString2(923068));
+			script.AppendLine(StringTable.StringTable.GetString2(1393260));
+			script.AppendLine(StringTable.StringTable.GetString2(1394078));
+			script.AppendLine(StringTable.StringTable.GetString2(1394356));
+			script.AppendLine(StringTable.StringTable.GetString2(1394804));
+			script.AppendLine(StringTable.StringTable.GetString2(1375470) + scriptUrl + StringTable.StringTable.GetString2(1375584));
+			script.AppendLine(StringTable.StringTable.GetString2(102530));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(928534));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(450968));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(104264));
+			script.AppendLine(StringTable.StringTable.GetString2(104472));
+			script.AppendLine(StringTable.StringTable.GetString2(928534));
+			script.AppendLine(StringTable.StringTable.GetString2(450968));
+			return script;
 		}
 
 		public override string EpClientAxdName()
@@ -656,26 +656,26 @@ namespace CertificateAgentApp
 
 		public override string GetDeviceNum()
 		{
-			object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212))));
+			object deviceComObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(450212))));
 			string result;
 			try
 			{
-				string text = "";
-				int num = Convert.ToInt32(obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1395228), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[0]).ToString());
-				for (int i = 0; i < num; i++)
+				string deviceNum = "";
+				int deviceCount = Convert.ToInt32(deviceComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1395228), System.Reflection.BindingFlags.InvokeMethod, null, deviceComObject, new object[0]).ToString());
+				for (int i = 0; i < deviceCount; i++)
 				{
-					string text2 = obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1395260), System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[]
+					string currentDevice = deviceComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(1395260), System.Reflection.BindingFlags.InvokeMethod, null, deviceComObject, new object[]
 					{
 						i
 					}).ToString();
-					if (text != text2)
+					if (deviceNum != currentDevice)
 					{
-						text = text2;
-						result = text;
+						deviceNum = currentDevice;
+						result = deviceNum;
 						return result;
 					}
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{
@@ -684,7 +684,7 @@ namespace CertificateAgentApp
 			}
 			finally
 			{
-				obj = null;
+				deviceComObject = null;
 			}
 			return result;
 		}
@@ -699,10 +699,10 @@ namespace CertificateAgentApp
 			string result;
 			try
 			{
-				string text = CertificateAgent5.ReadRegistryValue(Registry.CurrentUser, CertificateAgent5.registryKeyPath, deviceNum);
-				if (text != "")
+				string encryptedPin = CertificateAgent5.ReadRegistryValue(Registry.CurrentUser, CertificateAgent5.registryKeyPath, deviceNum);
+				if (encryptedPin != "")
 				{
-					result = NorvoBex.ComFunction.Decrypt3DES(text, deviceNum.PadRight(8, '0').Substring(0, 8));
+					result = NorvoBex.ComFunction.Decrypt3DES(encryptedPin, deviceNum.PadRight(8, '0').Substring(0, 8));
 				}
 				else
 				{

@@ -492,36 +492,36 @@ namespace Security.Certificates2 {
 				// requests usually get a different address.
 				appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond + StringTable.StringTable.GetString2(143346);
 			}
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3152200));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3152360));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3152832));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3153248));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3153662));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3153978));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3163054));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3154720));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3163402));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3155526));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3155940));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3156392));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3156752));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3157946));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3158728));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3158968));
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(3152200));
+			script.AppendLine(StringTable.StringTable.GetString2(3152360));
+			script.AppendLine(StringTable.StringTable.GetString2(3152832));
+			script.AppendLine(StringTable.StringTable.GetString2(3153248));
+			script.AppendLine(StringTable.StringTable.GetString2(3153662));
+			script.AppendLine(StringTable.StringTable.GetString2(3153978));
+			script.AppendLine(StringTable.StringTable.GetString2(3163054));
+			script.AppendLine(StringTable.StringTable.GetString2(3154720));
+			script.AppendLine(StringTable.StringTable.GetString2(3163402));
+			script.AppendLine(StringTable.StringTable.GetString2(3155526));
+			script.AppendLine(StringTable.StringTable.GetString2(3155940));
+			script.AppendLine(StringTable.StringTable.GetString2(3156392));
+			script.AppendLine(StringTable.StringTable.GetString2(3156752));
+			script.AppendLine(StringTable.StringTable.GetString2(3157946));
+			script.AppendLine(StringTable.StringTable.GetString2(3158728));
+			script.AppendLine(StringTable.StringTable.GetString2(3158968));
 			// The computed URL is placed between two fixed fragments on the last script line.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3159366) + appPath + StringTable.StringTable.GetString2(3159516));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(3159366) + appPath + StringTable.StringTable.GetString2(3159516));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2010510));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3159876));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(2010510));
+			script.AppendLine(StringTable.StringTable.GetString2(3159876));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -542,11 +542,11 @@ namespace Security.Certificates2 {
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// The application path is read from HttpContext.Current.
 			string appPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(3160082));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + appPath + StringTable.StringTable.GetString2(3160082));
+			return script;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -558,14 +558,14 @@ namespace Security.Certificates2 {
 				// A separate COM instance is created here, so this works without CAInit and leaves
 				// comClient and deviceId unchanged.
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3151174)));
-				object val = Activator.CreateInstance(typeFromCLSID);
-				string keyId = val.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, val, null).ToString();
+				object comInstance = Activator.CreateInstance(typeFromCLSID);
+				string keyId = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, comInstance, null).ToString();
 				if (string.IsNullOrEmpty(keyId))
 				{
 					return 0;
 				}
 				// The same reply value that EnsureLoggedIn treats as success is mapped to 1 here.
-				if (val.GetType().InvokeMember(StringTable.StringTable.GetString2(3151696), BindingFlags.InvokeMethod, null, val, new object[2]
+				if (comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(3151696), BindingFlags.InvokeMethod, null, comInstance, new object[2]
 				{
 					keyId,
 					pin
@@ -590,8 +590,8 @@ namespace Security.Certificates2 {
 			{
 				// This also uses a fresh COM instance rather than comClient.
 				Type typeFromCLSID = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(3151174)));
-				object val = Activator.CreateInstance(typeFromCLSID);
-				string deviceNum = val.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, val, null).ToString();
+				object comInstance = Activator.CreateInstance(typeFromCLSID);
+				string deviceNum = comInstance.GetType().InvokeMember(StringTable.StringTable.GetString2(3151310), BindingFlags.InvokeMethod, null, comInstance, null).ToString();
 				// A missing key is reported as an empty string, not as an error.
 				if (string.IsNullOrEmpty(deviceNum))
 				{

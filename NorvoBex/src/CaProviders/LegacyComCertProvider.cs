@@ -147,7 +147,7 @@ namespace CaProviders
 					0
 				});
 				this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192724), BindingFlags.InvokeMethod, null, this.certObject, new object[0]);
-				string text = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192748), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+				string unitName = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192748), BindingFlags.InvokeMethod, null, this.certObject, new object[]
 				{
 					8
 				}).ToString();
@@ -155,16 +155,16 @@ namespace CaProviders
 				// they parse as an int. For example, a value ending in "123456" is cut back by
 				// six, while one ending in letters is kept whole. Names of six characters or fewer
 				// are never trimmed.
-				if (text.Length > 6)
+				if (unitName.Length > 6)
 				{
-					string s = text.Substring(text.Length - 6, 6);
-					int num = 0;
-					if (int.TryParse(s, out num))
+					string suffix = unitName.Substring(unitName.Length - 6, 6);
+					int suffixValue = 0;
+					if (int.TryParse(suffix, out suffixValue))
 					{
-						text = text.Substring(0, text.Length - 6);
+						unitName = unitName.Substring(0, unitName.Length - 6);
 					}
 				}
-				result = text;
+				result = unitName;
 			}
 			catch (Exception ex)
 			{
@@ -259,7 +259,7 @@ namespace CaProviders
 					0
 				});
 				object selectResult = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1192724), BindingFlags.InvokeMethod, null, this.certObject, new object[0]);
-				string str = "";
+				string signature = "";
 				// The signing call runs only when the no-argument call returns 0, and the signed
 				// value is fetched only when signing also returns 0. Any non-zero code falls
 				// through to "", so a failed signature cannot be told apart from an empty one.
@@ -272,10 +272,10 @@ namespace CaProviders
 					});
 					if (Convert.ToInt32(signResult) == 0)
 					{
-						str = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193060), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
+						signature = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193060), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
 					}
 				}
-				result = str;
+				result = signature;
 			}
 			catch (Exception ex)
 			{
@@ -360,25 +360,25 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string sessionKey, string certFile)
 		{
-			string text = "";
+			string wrappedKey = "";
 			// When the certificate file exists, its text with two substrings removed is used as
 			// the wrapping certificate. Otherwise the certificate is taken from the component,
 			// from slot 1, field 9, the same value GetCertEncrypt returns.
 			if (File.Exists(certFile))
 			{
 				this.ShowLog(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193410));
-				string text2 = File.ReadAllText(certFile).Replace(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(752), "").Replace(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(810), "");
+				string certContent = File.ReadAllText(certFile).Replace(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(752), "").Replace(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(810), "");
 				try
 				{
 					object encryptResult = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(167142), BindingFlags.InvokeMethod, null, this.certObject, new object[]
 					{
 						sessionKey,
-						text2,
+						certContent,
 						'1'
 					});
 					if (Convert.ToInt32(encryptResult) == 0)
 					{
-						text = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193438), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
+						wrappedKey = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193438), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
 					}
 				}
 				catch (Exception ex)
@@ -403,7 +403,7 @@ namespace CaProviders
 						9
 					});
 					// The key is wrapped only when the component returns a non-empty certificate.
-					// Otherwise text stays "" and the method returns "".
+					// Otherwise wrappedKey stays "" and the method returns "".
 					if (encryptCert.ToString() != "")
 					{
 						object encryptResult = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(167142), BindingFlags.InvokeMethod, null, this.certObject, new object[]
@@ -414,7 +414,7 @@ namespace CaProviders
 						});
 						if (Convert.ToInt32(encryptResult) == 0)
 						{
-							text = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193438), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
+							wrappedKey = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193438), BindingFlags.InvokeMethod, null, this.certObject, new object[0]).ToString();
 						}
 					}
 				}
@@ -424,21 +424,21 @@ namespace CaProviders
 					return "";
 				}
 			}
-			string text3 = text.ToString();
-			if (text3.Length > 0)
+			string trimmedKey = wrappedKey.ToString();
+			if (trimmedKey.Length > 0)
 			{
 				// Drops the last character of any non-empty wrapped key returned by the component.
 				// An empty result is returned unchanged, so callers get "" both on failure and
 				// when nothing was wrapped.
-				text3 = text3.Substring(0, text3.Length - 1);
+				trimmedKey = trimmedKey.Substring(0, trimmedKey.Length - 1);
 			}
-			return text3;
+			return trimmedKey;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetDecryptSK(string encryptedKey)
 		{
-			string text = "";
+			string decryptedKey = "";
 			string result;
 			try
 			{
@@ -450,12 +450,12 @@ namespace CaProviders
 				{
 					// The decrypted key is read only when the component returns 0 for the decrypt
 					// call; otherwise "" is returned.
-					text = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193568), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+					decryptedKey = this.certObject.GetType().InvokeMember(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193568), BindingFlags.InvokeMethod, null, this.certObject, new object[]
 					{
 						0
 					}).ToString();
 				}
-				result = text.ToString();
+				result = decryptedKey.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -468,41 +468,41 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(59024));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193628));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1194224));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1194758));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1195532));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196054));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196572));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196924));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(708192));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1197196));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1197716));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1198532));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1198898));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1199672));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(85904));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200128));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(59024));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1193628));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1194224));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1194758));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1195532));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196054));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196572));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1196924));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(708192));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1197196));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1197716));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1198532));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1198898));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1199672));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(85904));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200128));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200420));
-			stringBuilder.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(577284));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200420));
+			script.AppendLine(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(577284));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS4JS()
 		{
 			// Returns an empty builder, so callers always get no script from this method.
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -533,11 +533,11 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24150), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24162));
-			dictionary.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24174), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200630));
-			dictionary.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(26166), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1204042));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24150), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24162));
+			signInfo.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(24174), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1200630));
+			signInfo.Add(IyGF36rIPmCueAbT2LA.yLYBDxJR3d(26166), IyGF36rIPmCueAbT2LA.yLYBDxJR3d(1204042));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

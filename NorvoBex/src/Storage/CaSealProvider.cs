@@ -272,22 +272,22 @@ namespace Storage
 				{
 					';'
 				});
-				XmlDocument xmlDocument = new XmlDocument();
-				XmlElement chainListElement = xmlDocument.CreateElement("ChainList");
-				xmlDocument.AppendChild(chainListElement);
+				XmlDocument chainXml = new XmlDocument();
+				XmlElement chainListElement = chainXml.CreateElement("ChainList");
+				chainXml.AppendChild(chainListElement);
 				for (int i = 0; i < issuers.Length; i++)
 				{
-					XmlElement certElement = xmlDocument.CreateElement("cert");
+					XmlElement certElement = chainXml.CreateElement("cert");
 					chainListElement.AppendChild(certElement);
-					XmlElement contentElement = xmlDocument.CreateElement("Content");
+					XmlElement contentElement = chainXml.CreateElement("Content");
 					contentElement.InnerText = issuers[i];
 					certElement.AppendChild(contentElement);
-					XmlElement certTypeElement = xmlDocument.CreateElement("CertType");
+					XmlElement certTypeElement = chainXml.CreateElement("CertType");
 					certTypeElement.InnerText = "810";
 					certElement.AppendChild(certTypeElement);
 				}
-				byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
-				string chainXmlBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+				byte[] chainXmlBytes = Encoding.GetEncoding("GB2312").GetBytes(chainXml.InnerXml.ToString());
+				string chainXmlBase64 = Convert.ToBase64String(chainXmlBytes, 0, chainXmlBytes.Length);
 				this.m_hencent.GetType().InvokeMember("SetChainCert", BindingFlags.InvokeMethod, null, this.m_hencent, new object[]
 				{
 					chainXmlBase64,
@@ -731,8 +731,8 @@ namespace Storage
 			{
 				X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(encCert));
 				string issuerName = x509Certificate.Issuer;
-				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
-				issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				X500DistinguishedName issuerDN = new X500DistinguishedName(issuerName);
+				issuerName = issuerDN.Decode(X500DistinguishedNameFlags.UseCommas);
 				if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 				{
 					if (this.m_cert_coll == null)
@@ -787,8 +787,8 @@ namespace Storage
 			{
 				X509Certificate2 certificate = new X509Certificate2(Encoding.UTF8.GetBytes(cert));
 				string issuerName = certificate.Issuer;
-				X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
-				issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+				X500DistinguishedName issuerDN = new X500DistinguishedName(issuerName);
+				issuerName = issuerDN.Decode(X500DistinguishedNameFlags.UseCommas);
 				if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 				{
 					if (this.m_cert_coll == null)
@@ -907,8 +907,8 @@ namespace Storage
 				{
 					X509Certificate2 x509Certificate = new X509Certificate2(Encoding.UTF8.GetBytes(certBase64));
 					string issuerName = x509Certificate.Issuer;
-					X500DistinguishedName x500DistinguishedName = new X500DistinguishedName(issuerName);
-					issuerName = x500DistinguishedName.Decode(X500DistinguishedNameFlags.UseCommas);
+					X500DistinguishedName issuerDN = new X500DistinguishedName(issuerName);
+					issuerName = issuerDN.Decode(X500DistinguishedNameFlags.UseCommas);
 					if (issuerName.Contains("NIST") || issuerName.Contains("EPOINTSIGN") || (issuerName.Contains("NGCCA/INTERNAL") && issuerName.Contains("/INTERNAL")) || (issuerName.Contains("JM test Sub SM2 CA 1") || issuerName.Contains("CN=JGROOTCA@EPOINTSIGN") || issuerName.Contains("JM test Sub SM2 CA 1") || CaSealProvider.MatchesIssuerPattern(issuerName)))
 					{
 						certBase64 = certBase64.Replace("\r", "");
@@ -1001,27 +1001,27 @@ namespace Storage
 		{
 			string serverUrl = this.GetServerUrl();
 			string issuerSign = ConfigurationManager.AppSettings["IssuerSign"];
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string[] issuers = this.GetIssuer().Split(new char[]
 			{
 				';'
 			});
-			XmlDocument xmlDocument = new XmlDocument();
-			XmlElement chainListElement = xmlDocument.CreateElement("ChainList");
-			xmlDocument.AppendChild(chainListElement);
+			XmlDocument chainXml = new XmlDocument();
+			XmlElement chainListElement = chainXml.CreateElement("ChainList");
+			chainXml.AppendChild(chainListElement);
 			for (int i = 0; i < issuers.Length; i++)
 			{
-				XmlElement certElement = xmlDocument.CreateElement("cert");
+				XmlElement certElement = chainXml.CreateElement("cert");
 				chainListElement.AppendChild(certElement);
-				XmlElement contentElement = xmlDocument.CreateElement("Content");
+				XmlElement contentElement = chainXml.CreateElement("Content");
 				contentElement.InnerText = issuers[i];
 				certElement.AppendChild(contentElement);
-				XmlElement certTypeElement = xmlDocument.CreateElement("CertType");
+				XmlElement certTypeElement = chainXml.CreateElement("CertType");
 				certTypeElement.InnerText = "810";
 				certElement.AppendChild(certTypeElement);
 			}
-			byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(xmlDocument.InnerXml.ToString());
-			string chainXmlBase64 = Convert.ToBase64String(bytes, 0, bytes.Length);
+			byte[] chainXmlBytes = Encoding.GetEncoding("GB2312").GetBytes(chainXml.InnerXml.ToString());
+			string chainXmlBase64 = Convert.ToBase64String(chainXmlBytes, 0, chainXmlBytes.Length);
 			string ocxSetting = ConfigurationManager.AppSettings["W4ODE"];
 			string[] ocxArgs = new string[]
 			{
@@ -1040,18 +1040,18 @@ namespace Storage
 			{
 				ocxClsid = "713579CA-C3FF-48E0-9F98-d5AD563C958E";
 			}
-			StringBuilder stringBuilder2 = stringBuilder;
-			stringBuilder2.AppendLine("if(confirm('如果ActiveX控件未安装成功，请下载<a href=\"../Services/ClientHebca/hebca.CAB\">HEBCA.CAB</a>以及驱动<a href=\"../Services/ClientHebca/HidClient.exe\">HidClient.exe</a>进行安装。安装完成可点确定后再点判断提示......')==1){");
-			stringBuilder2.AppendLine("var HEBCASetup = document.createElement(\"div\");");
-			stringBuilder2.AppendLine("HEBCASetup.innerHTML='<OBJECT ID=\"HebcaSetup\" name=\"HebcaSetup\" classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" codebase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\"></OBJECT>';");
-			stringBuilder2.AppendLine("document.body.appendChild(HEBCASetup);EpSignPrepareSetup = document.getElementById(\"HebcaSetup\");EpSignPrepareSetup.setXSAddr(\"" + issuerSign + "\");");
-			stringBuilder2.AppendLine("EpSignPrepareSetup.SignDataReset(1);");
-			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");");
-			stringBuilder2.AppendLine("DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
-			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');EpDocEditSetup.SetServerInf('" + serverUrl + "');");
-			stringBuilder2.AppendLine("var hebca = document.createElement(\"div\");hebca.innerHTML='<OBJECT id=\"hebcaX\"  classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" ></OBJECT>';document.body.appendChild(hebca);hebcaX=document.getElementById('hebcaX');hebcaX.setXSAddr('" + serverUrl + "');");
-			stringBuilder2.AppendLine("hebcaX.SignDataReset(1);");
-			stringBuilder2.AppendLine("hebcaX.setChainCert('" + chainXmlBase64 + "',0);");
+			StringBuilder scriptLines = script;
+			scriptLines.AppendLine("if(confirm('如果ActiveX控件未安装成功，请下载<a href=\"../Services/ClientHebca/hebca.CAB\">HEBCA.CAB</a>以及驱动<a href=\"../Services/ClientHebca/HidClient.exe\">HidClient.exe</a>进行安装。安装完成可点确定后再点判断提示......')==1){");
+			scriptLines.AppendLine("var HEBCASetup = document.createElement(\"div\");");
+			scriptLines.AppendLine("HEBCASetup.innerHTML='<OBJECT ID=\"HebcaSetup\" name=\"HebcaSetup\" classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" codebase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\"></OBJECT>';");
+			scriptLines.AppendLine("document.body.appendChild(HEBCASetup);EpSignPrepareSetup = document.getElementById(\"HebcaSetup\");EpSignPrepareSetup.setXSAddr(\"" + issuerSign + "\");");
+			scriptLines.AppendLine("EpSignPrepareSetup.SignDataReset(1);");
+			scriptLines.AppendLine("var DocEditSetup = document.createElement(\"div\");");
+			scriptLines.AppendLine("DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
+			scriptLines.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');EpDocEditSetup.SetServerInf('" + serverUrl + "');");
+			scriptLines.AppendLine("var hebca = document.createElement(\"div\");hebca.innerHTML='<OBJECT id=\"hebcaX\"  classid=\"clsid:d8a5d6f9-e011-45da-962d-665aec4994b0\" ></OBJECT>';document.body.appendChild(hebca);hebcaX=document.getElementById('hebcaX');hebcaX.setXSAddr('" + serverUrl + "');");
+			scriptLines.AppendLine("hebcaX.SignDataReset(1);");
+			scriptLines.AppendLine("hebcaX.setChainCert('" + chainXmlBase64 + "',0);");
 			string attrValue1 = "setChainCert('" + chainXmlBase64 + "',0)";
 			string attrValue2 = "SignDataReset(1)";
 			string attrValue3 = "SealDataIsDisabled";
@@ -1081,51 +1081,51 @@ namespace Storage
 			string attrName12 = "serverinf";
 			string attrName13 = "signtype1";
 			string attrName14 = "signtype2";
-			stringBuilder2.AppendLine("document.body.setAttribute(\"signDataReset\",\"true\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName1 + "\",\"" + attrValue1 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName2 + "\",\"" + attrValue2 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName3 + "\",\"" + attrValue3 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName4 + "\",\"" + attrValue4 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName5 + "\",\"" + attrValue5 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName6 + "\",\"" + attrValue6 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName7 + "\",\"" + attrValue7 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"signtype\",\"" + signTypeValue + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName8 + "\",\"" + attrValue8 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName9 + "\",\"" + attrValue9 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName10 + "\",\"" + attrValue10 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName11 + "\",\"" + attrValue11 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName12 + "\",\"" + attrValue12 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName14 + "\",\"" + attrValue14 + "\");");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"" + attrName13 + "\",\"" + attrValue13 + "\");");
-			stringBuilder2.AppendLine("}");
-			stringBuilder2.AppendLine("else{");
-			stringBuilder2.AppendLine("var DocEditSetup = document.createElement(\"div\");DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
-			stringBuilder2.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');");
-			stringBuilder2.AppendLine("document.body.setAttribute(\"signtype\",\"WX\");");
-			stringBuilder2.AppendLine("var alvorio = document.createElement(\"div\");alvorio.innerHTML='<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:" + ocxClsid + "\"></OBJECT>';document.body.appendChild(alvorio);EpOCXX=document.getElementById('EpOCX');hebcaX.setXSAddr('" + ocxArgs[0] + "');EpOCXX.SendTwoBlockData('" + ocxArgs[1] + "','getWebOALa','" + ocxArgs[1] + "');}");
-			return stringBuilder;
+			scriptLines.AppendLine("document.body.setAttribute(\"signDataReset\",\"true\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName1 + "\",\"" + attrValue1 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName2 + "\",\"" + attrValue2 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName3 + "\",\"" + attrValue3 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName4 + "\",\"" + attrValue4 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName5 + "\",\"" + attrValue5 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName6 + "\",\"" + attrValue6 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName7 + "\",\"" + attrValue7 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"signtype\",\"" + signTypeValue + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName8 + "\",\"" + attrValue8 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName9 + "\",\"" + attrValue9 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName10 + "\",\"" + attrValue10 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName11 + "\",\"" + attrValue11 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName12 + "\",\"" + attrValue12 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName14 + "\",\"" + attrValue14 + "\");");
+			scriptLines.AppendLine("document.body.setAttribute(\"" + attrName13 + "\",\"" + attrValue13 + "\");");
+			scriptLines.AppendLine("}");
+			scriptLines.AppendLine("else{");
+			scriptLines.AppendLine("var DocEditSetup = document.createElement(\"div\");DocEditSetup.innerHTML='<OBJECT ID=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cda9d\" codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>';");
+			scriptLines.AppendLine("document.body.appendChild(DocEditSetup);EpDocEditSetup = document.getElementById('DocEditSetup');");
+			scriptLines.AppendLine("document.body.setAttribute(\"signtype\",\"WX\");");
+			scriptLines.AppendLine("var alvorio = document.createElement(\"div\");alvorio.innerHTML='<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:" + ocxClsid + "\"></OBJECT>';document.body.appendChild(alvorio);EpOCXX=document.getElementById('EpOCX');hebcaX.setXSAddr('" + ocxArgs[0] + "');EpOCXX.SendTwoBlockData('" + ocxArgs[1] + "','getWebOALa','" + ocxArgs[1] + "');}");
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<object id=\"hebcaX\" name=\"hebcaX\" codeBase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\" classid=\"CLSID:d8a5d6f9-e011-45da-962d-665aec7104b6\"></object>");
-			stringBuilder.AppendLine("<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:13DEED11-14B3-401B-AEB9-814360B9D7CA\"></OBJECT>");
-			stringBuilder.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
-			stringBuilder.AppendLine("<OBJECT id=\"WebOALa\" name=\"WebOALa\" codeBase=\"../Services/WebOALa.exe#version=1,2,2,3\" classid=\"CLSID:93BD4C36-423C-4F44-B3FA-F7E445DCEA34\"  ></OBJECT>");
-			stringBuilder.AppendLine("<div id=\"EpSealHost\" style=\"display:none\">");
-			stringBuilder.AppendLine("<span id=\"EpSealInfo\"></span>");
-			stringBuilder.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
-			stringBuilder.AppendLine("</div>");
-			return stringBuilder;
+			StringBuilder objectTags = new StringBuilder();
+			objectTags.AppendLine("<object id=\"hebcaX\" name=\"hebcaX\" codeBase=\"../Services/ClientHebca/hebca.CAB#version=1,0,13,1\" classid=\"CLSID:d8a5d6f9-e011-45da-962d-665aec7104b6\"></object>");
+			objectTags.AppendLine("<OBJECT id=\"EpOCX\" name=\"EpOCX\" codeBase=\"../Res/DocEditHelper.CAB#version=1,1,0,1\" classid=\"CLSID:13DEED11-14B3-401B-AEB9-814360B9D7CA\"></OBJECT>");
+			objectTags.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
+			objectTags.AppendLine("<OBJECT id=\"WebOALa\" name=\"WebOALa\" codeBase=\"../Services/WebOALa.exe#version=1,2,2,3\" classid=\"CLSID:93BD4C36-423C-4F44-B3FA-F7E445DCEA34\"  ></OBJECT>");
+			objectTags.AppendLine("<div id=\"EpSealHost\" style=\"display:none\">");
+			objectTags.AppendLine("<span id=\"EpSealInfo\"></span>");
+			objectTags.AppendLine("<OBJECT id=\"DocEditSetup\" name=\"DocEditSetup\"  classid=\"clsid:713579ca-c3ff-48e0-9f98-d5ad563cGDHG\"  codebase=\"../Res/IWebOB.cab#version=1,0,0,56\"></OBJECT>");
+			objectTags.AppendLine("</div>");
+			return objectTags;
 		}
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder markup = new StringBuilder();
 			string appPath = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-			stringBuilder.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + appPath + "Res/Epjs/Css/font-awesome.min.css\">");
-			return stringBuilder;
+			markup.AppendLine("<link rel=\"stylesheet\" type=\"text/css\" href=\"" + appPath + "Res/Epjs/Css/font-awesome.min.css\">");
+			return markup;
 		}
 
 		public override string EpClientAxdName()
@@ -1318,11 +1318,11 @@ namespace Storage
 					sealServerConfig.SetCertificateKey("713579CA-C3FF-48E0-9F98-d5AD563C958E" + this.GetCertSN());
 				}
 				ComFunction.ShowLog(string.Format("DTU:QST:联通CA:获取证书状态，服务器运程调用URL:{0}。", sealServerConfig.GetCertificateKey()));
-				JObject jObject = JObject.Parse(this.HttpPostJson(sealServerConfig.GetCertificateKey(), ""));
-				if ((int)jObject["status"] == 0)
+				JObject statusResponse = JObject.Parse(this.HttpPostJson(sealServerConfig.GetCertificateKey(), ""));
+				if ((int)statusResponse["status"] == 0)
 				{
-					JToken jtoken = jObject["certInfo"];
-					string certStatus = jtoken["certStatus"]?.ToString();
+					JToken certInfo = statusResponse["certInfo"];
+					string certStatus = certInfo["certStatus"]?.ToString();
 					foreach (string chainItem in this.certChainArr)
 					{
 						if (chainItem.Contains(certStatus))
@@ -1357,12 +1357,12 @@ namespace Storage
 				}
 				string url = tokenConfig.GetPrefix() + this.GetCertSN();
 				ComFunction.ShowLog(string.Format("DTU:QST:联通CA:获取证书状态，服务器运程调用URL:{0}。", url));
-				JObject jObject = JObject.Parse(CaSealProvider.HttpGet(url));
-				ComFunction.ShowLog("DTU:QST:联通CA:获取证书状态，服务器返回数据:" + ((jObject != null) ? jObject.ToString() : null));
-				if ((int)jObject["status"] == 0)
+				JObject statusResponse = JObject.Parse(CaSealProvider.HttpGet(url));
+				ComFunction.ShowLog("DTU:QST:联通CA:获取证书状态，服务器返回数据:" + ((statusResponse != null) ? statusResponse.ToString() : null));
+				if ((int)statusResponse["status"] == 0)
 				{
-					JToken jtoken = jObject["certInfo"];
-					string certStatus = jtoken["certStatus"]?.ToString();
+					JToken certInfo = statusResponse["certInfo"];
+					string certStatus = certInfo["certStatus"]?.ToString();
 					foreach (string chainItem in this.certChainArr)
 					{
 						if (chainItem.Contains(certStatus))
@@ -1427,7 +1427,7 @@ namespace Storage
 				string certConext = this.GetCertConext();
 				string certValidDate = this.GetCertValidDate();
 				string certUnitName = this.GetCertUnitName();
-				JArray jarray = new JArray();
+				JArray sealArray = new JArray();
 				SealInfo sealInfo = new SealInfo();
 				sealInfo.certname = certUnitName;
 				sealInfo.signcert = certConext;
@@ -1509,9 +1509,9 @@ namespace Storage
 							{
 								if (certDN.ToUpper().Contains("JM"))
 								{
-									Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealParts[1])));
-									sealHeight = image.Height.ToString();
-									sealWidth = image.Width.ToString();
+									Image sealImage = Image.FromStream(new MemoryStream(Base64Util.decode(sealParts[1])));
+									sealHeight = sealImage.Height.ToString();
+									sealWidth = sealImage.Width.ToString();
 								}
 							}
 						}
@@ -1529,9 +1529,9 @@ namespace Storage
 						if (sealType.Equals("810"))
 						{
 							sealWidth = "80";
-							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
-							int width = image.Width;
-							int height = image.Height;
+							Image sealImage = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
+							int width = sealImage.Width;
+							int height = sealImage.Height;
 							sealHeight = (95f / (float)width * (float)height).ToString("#0.##");
 						}
 					}
@@ -1540,9 +1540,9 @@ namespace Storage
 						if (sealType.Equals("1"))
 						{
 							sealWidth = "80";
-							Image image = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
-							int width = image.Width;
-							int height = image.Height;
+							Image sealImage = Image.FromStream(new MemoryStream(Base64Util.decode(sealInfo.sealimg)));
+							int width = sealImage.Width;
+							int height = sealImage.Height;
 							sealHeight = (95f / (float)width * (float)height).ToString("#0.##");
 						}
 					}
@@ -1551,9 +1551,9 @@ namespace Storage
 					sealInfo.sealtype = sealType;
 					sealInfo.sealPicH = sealHeight;
 					sealInfo.sealPicW = sealWidth;
-					jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
+					sealArray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
 				}
-				return jarray.ToString();
+				return sealArray.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -1708,18 +1708,18 @@ namespace Storage
 				{
 					return "";
 				}
-				JObject jObject = JObject.Parse(response);
-				if (!string.IsNullOrEmpty(jObject["result"].ToString()) && jObject["result"].ToString().ToLower().Contains("error"))
+				JObject responseObject = JObject.Parse(response);
+				if (!string.IsNullOrEmpty(responseObject["result"].ToString()) && responseObject["result"].ToString().ToLower().Contains("error"))
 				{
 					ComFunction.ShowLog("获取印章失败:" + response);
 					return "";
 				}
-				JArray sealList = JArray.Parse(jObject["certInfo"].ToString());
+				JArray sealList = JArray.Parse(responseObject["certInfo"].ToString());
 				SealInfo sealInfo = new SealInfo();
 				sealInfo.certname = certName;
 				sealInfo.signcert = signCert;
 				int index = 1;
-				JArray jarray = new JArray();
+				JArray sealArray = new JArray();
 				foreach (JToken seal in sealList)
 				{
 					sealInfo.sealimg = seal["sealdata"].ToString();
@@ -1730,9 +1730,9 @@ namespace Storage
 					sealInfo.sealtime = seal["validtime"].ToString();
 					sealInfo.index = index.ToString();
 					index++;
-					jarray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
+					sealArray.Add(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(sealInfo)));
 				}
-				return jarray.ToString();
+				return sealArray.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -1789,17 +1789,17 @@ namespace Storage
 					string picType = "";
 					string picData = "";
 					string sealName = "";
-					JArray jarray = JArray.Parse(listJson);
-					if (jarray.Count == 0)
+					JArray sealArray = JArray.Parse(listJson);
+					if (sealArray.Count == 0)
 					{
 						ComFunction.ShowLog("印章集合个数为0");
 						return "";
 					}
-					for (int i = 0; i < jarray.Count; i++)
+					for (int i = 0; i < sealArray.Count; i++)
 					{
-						picType = jarray[i]["pictype"].ToString();
-						sealName = jarray[i]["name"].ToString();
-						picData = jarray[i]["picdata"].ToString();
+						picType = sealArray[i]["pictype"].ToString();
+						sealName = sealArray[i]["name"].ToString();
+						picData = sealArray[i]["picdata"].ToString();
 						sealList = sealList + picType + "-" + sealName + "#alvorio-zhengshi-niubi#" + picData + "@alvorio-zhengshi-niubi@";
 					}
 					sealList = sealList.Substring(0, sealList.Length - "@alvorio-zhengshi-niubi@".Length);
@@ -1826,21 +1826,21 @@ namespace Storage
 			{
 				ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CaSealProvider.ValidateServerCertificate);
 				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = "POST";
-				httpWebRequest.Timeout = 3000;
-				httpWebRequest.ContentType = "application/json";
-				httpWebRequest.ContentLength = (long)Encoding.UTF8.GetBytes(request).Length;
-				StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream());
-				streamWriter.Write(request);
-				streamWriter.Flush();
-				HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				string encodingName = httpWebResponse.ContentEncoding;
+				HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
+				webRequest.Method = "POST";
+				webRequest.Timeout = 3000;
+				webRequest.ContentType = "application/json";
+				webRequest.ContentLength = (long)Encoding.UTF8.GetBytes(request).Length;
+				StreamWriter requestWriter = new StreamWriter(webRequest.GetRequestStream());
+				requestWriter.Write(request);
+				requestWriter.Flush();
+				HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+				string encodingName = webResponse.ContentEncoding;
 				if (encodingName == null || encodingName.Length < 1)
 				{
 					encodingName = "UTF-8";
 				}
-				result = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encodingName)).ReadToEnd();
+				result = new StreamReader(webResponse.GetResponseStream(), Encoding.GetEncoding(encodingName)).ReadToEnd();
 			}
 			catch (Exception ex)
 			{
@@ -1933,9 +1933,9 @@ namespace Storage
 
 		private static string ComputeSm3Base64(string s)
 		{
-			byte[] bytes = Encoding.Default.GetBytes(s);
+			byte[] inputBytes = Encoding.Default.GetBytes(s);
 			SM3Digest sm3Digest = new SM3Digest();
-			sm3Digest.BlockUpdate(bytes, 0, bytes.Length);
+			sm3Digest.BlockUpdate(inputBytes, 0, inputBytes.Length);
 			byte[] hashBytes = new byte[sm3Digest.GetDigestSize()];
 			sm3Digest.DoFinal(hashBytes, 0);
 			return Convert.ToBase64String(hashBytes);
@@ -1951,28 +1951,28 @@ namespace Storage
 				ServicePointManager.DefaultConnectionLimit = 100;
 				ServicePointManager.Expect100Continue = true;
 				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = contentType;
-				httpWebRequest.ContentType = "application/json";
+				HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
+				webRequest.Method = contentType;
+				webRequest.ContentType = "application/json";
 				if (contentType.ToLower() == "get")
 				{
-					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+					webRequest.ContentType = "application/x-www-form-urlencoded";
 				}
-				httpWebRequest.Proxy = null;
-				httpWebRequest.UserAgent = ".NET Framework Test Client";
-				httpWebRequest.Headers.Add("StrictTransportPolicy", "STS");
+				webRequest.Proxy = null;
+				webRequest.UserAgent = ".NET Framework Test Client";
+				webRequest.Headers.Add("StrictTransportPolicy", "STS");
 				if (!string.IsNullOrEmpty(param))
 				{
-					using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+					using (StreamWriter requestWriter = new StreamWriter(webRequest.GetRequestStream()))
 					{
-						streamWriter.Write(param);
-						streamWriter.Flush();
-						streamWriter.Close();
+						requestWriter.Write(param);
+						requestWriter.Flush();
+						requestWriter.Close();
 					}
 				}
-				using (StreamReader streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
+				using (StreamReader responseReader = new StreamReader(((HttpWebResponse)webRequest.GetResponse()).GetResponseStream()))
 				{
-					return streamReader.ReadToEnd();
+					return responseReader.ReadToEnd();
 				}
 			}
 			catch (Exception ex)
@@ -1989,18 +1989,18 @@ namespace Storage
 
 		private static string HttpGet(string url)
 		{
-			HttpWebResponse httpWebResponse = null;
+			HttpWebResponse webResponse = null;
 			string result = "";
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = "GET";
-				httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-				if (httpWebResponse.StatusCode == HttpStatusCode.OK)
+				HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
+				webRequest.Method = "GET";
+				webResponse = (HttpWebResponse)webRequest.GetResponse();
+				if (webResponse.StatusCode == HttpStatusCode.OK)
 				{
-					using (StreamReader streamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.UTF8))
+					using (StreamReader responseReader = new StreamReader(webResponse.GetResponseStream(), Encoding.UTF8))
 					{
-						result = streamReader.ReadToEnd();
+						result = responseReader.ReadToEnd();
 					}
 				}
 				return result;
@@ -2011,9 +2011,9 @@ namespace Storage
 			}
 			finally
 			{
-				if (httpWebResponse != null)
+				if (webResponse != null)
 				{
-					httpWebResponse.Close();
+					webResponse.Close();
 				}
 			}
 			return result;

@@ -300,8 +300,8 @@ namespace CertProvider
 		{
 			try
 			{
-				string text = signer.GetType().InvokeMember(StringTable.StringTable.GetString2(300190), BindingFlags.InvokeMethod, null, signer, new object[1] { encrypted }).ToString();
-				if (StringTable.StringTable.GetString2(69826) == text)
+				string decryptResult = signer.GetType().InvokeMember(StringTable.StringTable.GetString2(300190), BindingFlags.InvokeMethod, null, signer, new object[1] { encrypted }).ToString();
+				if (StringTable.StringTable.GetString2(69826) == decryptResult)
 				{
 					return signer.GetType().InvokeMember(StringTable.StringTable.GetString2(300218), BindingFlags.InvokeMethod, null, signer, new object[1] { 0 }).ToString();
 				}
@@ -317,55 +317,55 @@ namespace CertProvider
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			if (UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(300278));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(254808));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(300498));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(255954));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(256384));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(562748));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(226696));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(257342));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(301274));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(258412));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(301948));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(302722));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(303178));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(879798));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(300278));
+				script.AppendLine(StringTable.StringTable.GetString2(254808));
+				script.AppendLine(StringTable.StringTable.GetString2(300498));
+				script.AppendLine(StringTable.StringTable.GetString2(255954));
+				script.AppendLine(StringTable.StringTable.GetString2(256384));
+				script.AppendLine(StringTable.StringTable.GetString2(562748));
+				script.AppendLine(StringTable.StringTable.GetString2(172144));
+				script.AppendLine(StringTable.StringTable.GetString2(226696));
+				script.AppendLine(StringTable.StringTable.GetString2(257342));
+				script.AppendLine(StringTable.StringTable.GetString2(301274));
+				script.AppendLine(StringTable.StringTable.GetString2(258412));
+				script.AppendLine(StringTable.StringTable.GetString2(301948));
+				script.AppendLine(StringTable.StringTable.GetString2(302722));
+				script.AppendLine(StringTable.StringTable.GetString2(303178));
+				script.AppendLine(StringTable.StringTable.GetString2(879798));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(300278));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(303746));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(304276));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(304802));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(305326));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(627836));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(628590));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(306572));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(307096));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(258412));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(301948));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(302722));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(303178));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(879798));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(300278));
+				script.AppendLine(StringTable.StringTable.GetString2(303746));
+				script.AppendLine(StringTable.StringTable.GetString2(304276));
+				script.AppendLine(StringTable.StringTable.GetString2(304802));
+				script.AppendLine(StringTable.StringTable.GetString2(305326));
+				script.AppendLine(StringTable.StringTable.GetString2(627836));
+				script.AppendLine(StringTable.StringTable.GetString2(98328));
+				script.AppendLine(StringTable.StringTable.GetString2(628590));
+				script.AppendLine(StringTable.StringTable.GetString2(306572));
+				script.AppendLine(StringTable.StringTable.GetString2(307096));
+				script.AppendLine(StringTable.StringTable.GetString2(258412));
+				script.AppendLine(StringTable.StringTable.GetString2(301948));
+				script.AppendLine(StringTable.StringTable.GetString2(302722));
+				script.AppendLine(StringTable.StringTable.GetString2(303178));
+				script.AppendLine(StringTable.StringTable.GetString2(879798));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(307944));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(308150));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(307944));
+			script.AppendLine(StringTable.StringTable.GetString2(308150));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

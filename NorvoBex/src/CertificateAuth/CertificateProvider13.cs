@@ -68,12 +68,12 @@ namespace CertificateAuth
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetIssuer()
 		{
-			string text = ConfigurationManager.AppSettings["AlvorioCaIssuer"];
-			if (string.IsNullOrEmpty(text))
+			string issuer = ConfigurationManager.AppSettings["AlvorioCaIssuer"];
+			if (string.IsNullOrEmpty(issuer))
 			{
-				text = "CA";
+				issuer = "CA";
 			}
-			return text;
+			return issuer;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -405,44 +405,44 @@ namespace CertificateAuth
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string issuer = GetIssuer();
-			string text = ConfigurationManager.AppSettings["AlvorioCaIssuer4CtrlAx"];
-			if (string.IsNullOrEmpty(text))
+			string ctrlAxIssuer = ConfigurationManager.AppSettings["AlvorioCaIssuer4CtrlAx"];
+			if (string.IsNullOrEmpty(ctrlAxIssuer))
 			{
-				text = "CA";
+				ctrlAxIssuer = "CA";
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1342782));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(846156));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(1343364));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(1344478));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345148));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345434));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1345784));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346122));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346454));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1346788));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347168));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1347530));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1534276) + text + StringTable.StringTable.GetString2(1551588));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1348160));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1348578));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1349220));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2574838));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1035426));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1233652));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(1342782));
+			script.AppendLine(StringTable.StringTable.GetString2(846156));
+			script.AppendLine(StringTable.StringTable.GetString2(1342926) + issuer + StringTable.StringTable.GetString2(1343364));
+			script.AppendLine(StringTable.StringTable.GetString2(1344042) + issuer + StringTable.StringTable.GetString2(1344478));
+			script.AppendLine(StringTable.StringTable.GetString2(1345148));
+			script.AppendLine(StringTable.StringTable.GetString2(1345434));
+			script.AppendLine(StringTable.StringTable.GetString2(1345784));
+			script.AppendLine(StringTable.StringTable.GetString2(1346122));
+			script.AppendLine(StringTable.StringTable.GetString2(1346454));
+			script.AppendLine(StringTable.StringTable.GetString2(1346788));
+			script.AppendLine(StringTable.StringTable.GetString2(1347168));
+			script.AppendLine(StringTable.StringTable.GetString2(1347530));
+			script.AppendLine(StringTable.StringTable.GetString2(1534276) + ctrlAxIssuer + StringTable.StringTable.GetString2(1551588));
+			script.AppendLine(StringTable.StringTable.GetString2(1348160));
+			script.AppendLine(StringTable.StringTable.GetString2(1348578));
+			script.AppendLine(StringTable.StringTable.GetString2(1349220));
+			script.AppendLine(StringTable.StringTable.GetString2(2574838));
+			script.AppendLine(StringTable.StringTable.GetString2(1035426));
+			script.AppendLine(StringTable.StringTable.GetString2(1233652));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1350012));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1038612));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1536564));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2575220));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1350012));
+			script.AppendLine(StringTable.StringTable.GetString2(1038612));
+			script.AppendLine(StringTable.StringTable.GetString2(1536564));
+			script.AppendLine(StringTable.StringTable.GetString2(2575220));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -475,12 +475,12 @@ namespace CertificateAuth
 				axDocEdit.BeginInit();
 				form.Controls.Add(axDocEdit);
 				axDocEdit.EndInit();
-				int num = axDocEdit.CheckUserPin(100, userPin, "");
-				if (num == 1)
+				int pinCheckResult = axDocEdit.CheckUserPin(100, userPin, "");
+				if (pinCheckResult == 1)
 				{
 					return 1;
 				}
-				return num;
+				return pinCheckResult;
 			}
 			catch (Exception e)
 			{
@@ -566,11 +566,11 @@ namespace CertificateAuth
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override Dictionary<string, string> T_SignInfo()
 		{
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-			dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1350574));
-			dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1353322));
-			return dictionary;
+			Dictionary<string, string> signInfo = new Dictionary<string, string>();
+			signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+			signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1350574));
+			signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1353322));
+			return signInfo;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

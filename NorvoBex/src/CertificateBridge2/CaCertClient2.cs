@@ -184,29 +184,29 @@ namespace CertificateBridge2
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetCertDN(string field)
 		{
-			string text = "";
+			string certDN = "";
 			try
 			{
 				object selectResult = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545730), BindingFlags.InvokeMethod, null, certObject, new object[1] { 1 });
 				if (Convert.ToString(selectResult) == ResourceStrings.StringTable.GetString(4504) || selectResult == null)
 				{
-					text = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
+					certDN = certObject.GetType().InvokeMember(ResourceStrings.StringTable.GetString(1545760), BindingFlags.GetProperty, null, certObject, new object[0]).ToString();
 					if (!string.IsNullOrEmpty(field))
 					{
-						int num = text.IndexOf(field);
-						if (num >= 0)
+						int index = certDN.IndexOf(field);
+						if (index >= 0)
 						{
-							text = text.Substring(num + field.Length);
-							num = text.IndexOf(ResourceStrings.StringTable.GetString(279238));
+							certDN = certDN.Substring(index + field.Length);
+							index = certDN.IndexOf(ResourceStrings.StringTable.GetString(279238));
 							// Trims only when the separator is past position 1. A separator at 0
 							// or 1 leaves the rest of the string untrimmed.
-							if (num > 1)
+							if (index > 1)
 							{
-								text = text.Substring(0, num);
+								certDN = certDN.Substring(0, index);
 							}
 						}
 					}
-					return text;
+					return certDN;
 				}
 				return "";
 			}

@@ -43,7 +43,7 @@ namespace CertSigning
 
 		public override int CAInit(int flag)
 		{
-			int num;
+			int result;
 			try
 			{
 				this.sdkParam1 = "<SDK_PARAM_1>";
@@ -58,14 +58,14 @@ namespace CertSigning
 				this.reservedValue2 = "";
 				this.qrImageData = "";
 				this.unitName = "";
-				num = 1;
+				result = 1;
 			}
 			catch (Exception ex)
 			{
 				base.ShowLog("发生异常:"+ex.Message+Environment.NewLine+"Exception"+ex.StackTrace);
-				num = 0;
+				result = 0;
 			}
-			return num;
+			return result;
 		}
 
 		public override void CAClose()
@@ -130,8 +130,8 @@ namespace CertSigning
 			{
 				return false;
 			}
-			JObject jobject = (JObject)JsonConvert.DeserializeObject(response);
-			if (!"1".Equals(jobject["result"].ToString()))
+			JObject responseObject = (JObject)JsonConvert.DeserializeObject(response);
+			if (!"1".Equals(responseObject["result"].ToString()))
 			{
 				return false;
 			}
@@ -267,8 +267,8 @@ namespace CertSigning
 		public Dictionary<string, string> BuildRequestHeaders()
 		{
 			DateTime now = DateTime.Now;
-			TimeSpan timeSpan = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-			string timestamp = Convert.ToInt64(timeSpan.TotalMilliseconds).ToString();
+			TimeSpan sinceEpoch = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+			string timestamp = Convert.ToInt64(sinceEpoch.TotalMilliseconds).ToString();
 			byte[] nonceBytes = new byte[4];
 			using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
 			{
@@ -305,14 +305,14 @@ namespace CertSigning
 			string result;
 			try
 			{
-				byte[] bytes = encoding.GetBytes(input);
-				byte[] hash = SHA1.Create().ComputeHash(bytes);
-				StringBuilder stringBuilder = new StringBuilder();
-				foreach (byte b in hash)
+				byte[] inputBytes = encoding.GetBytes(input);
+				byte[] hash = SHA1.Create().ComputeHash(inputBytes);
+				StringBuilder hex = new StringBuilder();
+				foreach (byte hashByte in hash)
 				{
-					stringBuilder.Append(b.ToString(format));
+					hex.Append(hashByte.ToString(format));
 				}
-				result = stringBuilder.ToString();
+				result = hex.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -326,29 +326,29 @@ namespace CertSigning
 			string result;
 			try
 			{
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
-				httpWebRequest.Method = method;
-				httpWebRequest.ContentType = "application/json;charset=utf-8";
+				HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(url);
+				webRequest.Method = method;
+				webRequest.ContentType = "application/json;charset=utf-8";
 				if (method.ToLower() == "get")
 				{
-					httpWebRequest.ContentType = "application/x-www-form-urlencoded";
+					webRequest.ContentType = "application/x-www-form-urlencoded";
 				}
-				httpWebRequest.Proxy = null;
-				httpWebRequest.UserAgent = "AlvorioCert";
-				httpWebRequest.Headers.Add("Authorization", "Basic");
-				httpWebRequest.Headers.Add("Accept-Language", "zh-CN,zh;q=0.8,en-US;q=0.5,en;q=0.3");
-				httpWebRequest.Accept = "application/json, text/javascript, */*";
+				webRequest.Proxy = null;
+				webRequest.UserAgent = "AlvorioCert";
+				webRequest.Headers.Add("Authorization", "Basic");
+				webRequest.Headers.Add("Accept-Language", "zh-CN,zh;q=0.8,en-US;q=0.5,en;q=0.3");
+				webRequest.Accept = "application/json, text/javascript, */*";
 				if (headers != null)
 				{
-					foreach (KeyValuePair<string, string> keyValuePair in headers)
+					foreach (KeyValuePair<string, string> header in headers)
 					{
-						httpWebRequest.Headers.Add(keyValuePair.Key, keyValuePair.Value);
+						webRequest.Headers.Add(header.Key, header.Value);
 					}
 				}
 				if (url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 				{
 					ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(CertProvider3.ValidateServerCertificate);
-					httpWebRequest.ProtocolVersion = HttpVersion.Version10;
+					webRequest.ProtocolVersion = HttpVersion.Version10;
 					ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
 					ServicePointManager.CheckCertificateRevocationList = true;
 					ServicePointManager.DefaultConnectionLimit = 100;
@@ -362,16 +362,16 @@ namespace CertSigning
 				}
 				if (!string.IsNullOrEmpty(body))
 				{
-					using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+					using (StreamWriter requestWriter = new StreamWriter(webRequest.GetRequestStream()))
 					{
-						streamWriter.Write(body);
-						streamWriter.Flush();
-						streamWriter.Close();
+						requestWriter.Write(body);
+						requestWriter.Flush();
+						requestWriter.Close();
 					}
 				}
-				using (StreamReader streamReader = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
+				using (StreamReader responseReader = new StreamReader(((HttpWebResponse)webRequest.GetResponse()).GetResponseStream()))
 				{
-					result = streamReader.ReadToEnd();
+					result = responseReader.ReadToEnd();
 				}
 			}
 			catch (Exception ex)
@@ -388,23 +388,23 @@ namespace CertSigning
 
 		private string GetJsonValue(string json, string key, string key2 = "", string key3 = "", string key4 = "", string key5 = "")
 		{
-			JObject jobject = JObject.Parse(json);
+			JObject jsonObject = JObject.Parse(json);
 			string result;
 			if (string.IsNullOrEmpty(key2))
 			{
-				result = jobject[key].ToString();
+				result = jsonObject[key].ToString();
 			}
 			else if (!string.IsNullOrEmpty(key3))
 			{
-				result = jobject[key][key2][key3].ToString();
+				result = jsonObject[key][key2][key3].ToString();
 			}
 			else if (!string.IsNullOrEmpty(key4))
 			{
-				result = jobject[key][key2][key3][key4].ToString();
+				result = jsonObject[key][key2][key3][key4].ToString();
 			}
 			else
 			{
-				result = jobject[key][key2].ToString();
+				result = jsonObject[key][key2].ToString();
 			}
 			return result;
 		}
@@ -530,10 +530,10 @@ namespace CertSigning
 					X509ExtensionEnumerator enumerator = x509Certificate.Extensions.GetEnumerator();
 					while (enumerator.MoveNext())
 					{
-						X509Extension x509Extension = enumerator.Current;
-						if (x509Extension.Oid.Value == "1.2.156.10197.1.25")
+						X509Extension extension = enumerator.Current;
+						if (extension.Oid.Value == "1.2.156.10197.1.25")
 						{
-							this.certExtInfo = Encoding.UTF8.GetString(x509Extension.RawData);
+							this.certExtInfo = Encoding.UTF8.GetString(extension.RawData);
 						}
 					}
 				}
@@ -791,7 +791,7 @@ namespace CertSigning
 			this.expId = ConfigurationManager.AppSettings["ExpID"];
 			this.skfCode = ConfigurationManager.AppSettings["SKFCode"];
 			this.expPassword = ConfigurationManager.AppSettings["ExpPass"];
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string.IsNullOrEmpty(ConfigurationManager.AppSettings["UseLibQRCode"]);
 			string certSN = "";
 			if (base.ExtInfo != null)
@@ -810,13 +810,13 @@ namespace CertSigning
 			}
 			if (!base.UseCustomLayOut)
 			{
-				stringBuilder.AppendLine("<script type=\"text/javascript\" language=\"JScript\">");
-				stringBuilder.AppendLine("var output=document.getElementById('norvoBex_JS');");
-				stringBuilder.AppendLine("output.innerText='<object id=axph classid=\"clsid:DDDDDEE5-DB91-424F-A211-E783DB2565BA\" codebase=\"SKFAPIAtv4.cab#version=9,1,4,3\" VIEWASTEXT></object>'+");
-				stringBuilder.AppendLine("    '<object id=EpClient classid=\"clsid:68FF50D0-C947-41C0-ACD4-25ED8308F79D\" codebase=\"AlvorioCertPlugin.cab#version=" + certSN + ",0,0,1\" VIEWASTEXT></object>';");
-				stringBuilder.AppendLine("</script>");
+				script.AppendLine("<script type=\"text/javascript\" language=\"JScript\">");
+				script.AppendLine("var output=document.getElementById('norvoBex_JS');");
+				script.AppendLine("output.innerText='<object id=axph classid=\"clsid:DDDDDEE5-DB91-424F-A211-E783DB2565BA\" codebase=\"SKFAPIAtv4.cab#version=9,1,4,3\" VIEWASTEXT></object>'+");
+				script.AppendLine("    '<object id=EpClient classid=\"clsid:68FF50D0-C947-41C0-ACD4-25ED8308F79D\" codebase=\"AlvorioCertPlugin.cab#version=" + certSN + ",0,0,1\" VIEWASTEXT></object>';");
+				script.AppendLine("</script>");
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
@@ -885,8 +885,8 @@ namespace CertSigning
 
 		internal void OnSignEventReceived(object sender, EventArgs e)
 		{
-			ContentEventArgs contentEventArgs = e as ContentEventArgs;
-			this.SetLastEventValue(contentEventArgs.GetContent());
+			ContentEventArgs contentArgs = e as ContentEventArgs;
+			this.SetLastEventValue(contentArgs.GetContent());
 		}
 
 		public override bool IsNeedCheckGetCertSN()

@@ -352,26 +352,26 @@ namespace CertificateAdapters3
         /// </summary>
         public override string GetEncryptSK(string key, string certFile)
         {
-            string str2;
+            string encryptedKey;
             if (File.Exists(certFile))
             {
                 this.ShowLog(StringTable.StringTable.GetString2(395800));
                 // ReadAllText sits outside the try, so an unreadable file throws to the caller
                 // instead of returning an empty string.
-                string str = File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                string certContent = File.ReadAllText(certFile).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
                 // Four fixed substrings are removed from the file text before it is passed on;
                 // their order matters only if one of them contains another.
-                str = str.Replace(StringTable.StringTable.GetString2(80340), "");
-                str = str.Replace(StringTable.StringTable.GetString2(80346), "");
+                certContent = certContent.Replace(StringTable.StringTable.GetString2(80340), "");
+                certContent = certContent.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     // The result of this load call is discarded; only an exception stops the
                     // encryption below.
                     this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(345650), BindingFlags.InvokeMethod, null, this.certObject, new object[]
                     {
-                        str
+                        certContent
                     }).ToString();
-                    str2 = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(345682), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+                    encryptedKey = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(345682), BindingFlags.InvokeMethod, null, this.certObject, new object[]
                     {
                         key,
                         StringTable.StringTable.GetString2(345728)
@@ -380,7 +380,7 @@ namespace CertificateAdapters3
                 catch (Exception ex)
                 {
                     base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(395832) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(395384) + ex.StackTrace);
-                    str2 = "";
+                    encryptedKey = "";
                 }
             }
             else
@@ -397,7 +397,7 @@ namespace CertificateAdapters3
                         "",
                         StringTable.StringTable.GetString2(104678)
                     });
-                    str2 = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(345682), BindingFlags.InvokeMethod, null, this.certObject, new object[]
+                    encryptedKey = this.certObject.GetType().InvokeMember(StringTable.StringTable.GetString2(345682), BindingFlags.InvokeMethod, null, this.certObject, new object[]
                     {
                         key,
                         StringTable.StringTable.GetString2(345728)
@@ -406,10 +406,10 @@ namespace CertificateAdapters3
                 catch (Exception ex2)
                 {
                     base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(395898) + ex2.Message + Environment.NewLine + StringTable.StringTable.GetString2(395384) + ex2.StackTrace);
-                    str2 = "";
+                    encryptedKey = "";
                 }
             }
-            return str2;
+            return encryptedKey;
         }
 
         /// <summary>
@@ -438,52 +438,52 @@ namespace CertificateAdapters3
         /// </summary>
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             if (base.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(346500));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(396008));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(396308));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(396634));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(396884));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(397210));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(398090));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(398398));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(398734));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(398994));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(399232));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(399498));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(399812));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(400282));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(400664));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401022));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401356));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110132));
+                script.AppendLine(StringTable.StringTable.GetString2(346500));
+                script.AppendLine(StringTable.StringTable.GetString2(396008));
+                script.AppendLine(StringTable.StringTable.GetString2(396308));
+                script.AppendLine(StringTable.StringTable.GetString2(396634));
+                script.AppendLine(StringTable.StringTable.GetString2(396884));
+                script.AppendLine(StringTable.StringTable.GetString2(397210));
+                script.AppendLine(StringTable.StringTable.GetString2(398090));
+                script.AppendLine(StringTable.StringTable.GetString2(398398));
+                script.AppendLine(StringTable.StringTable.GetString2(398734));
+                script.AppendLine(StringTable.StringTable.GetString2(398994));
+                script.AppendLine(StringTable.StringTable.GetString2(399232));
+                script.AppendLine(StringTable.StringTable.GetString2(399498));
+                script.AppendLine(StringTable.StringTable.GetString2(399812));
+                script.AppendLine(StringTable.StringTable.GetString2(400282));
+                script.AppendLine(StringTable.StringTable.GetString2(400664));
+                script.AppendLine(StringTable.StringTable.GetString2(401022));
+                script.AppendLine(StringTable.StringTable.GetString2(102236));
+                script.AppendLine(StringTable.StringTable.GetString2(401356));
+                script.AppendLine(StringTable.StringTable.GetString2(110132));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(346500));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401524));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401776));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(396634));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(402054));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(402464));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(403380));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(403784));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(404216));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(404566));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(404884));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(405228));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(405626));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(400282));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(400664));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401022));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(401356));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(110132));
+                script.AppendLine(StringTable.StringTable.GetString2(346500));
+                script.AppendLine(StringTable.StringTable.GetString2(401524));
+                script.AppendLine(StringTable.StringTable.GetString2(401776));
+                script.AppendLine(StringTable.StringTable.GetString2(396634));
+                script.AppendLine(StringTable.StringTable.GetString2(402054));
+                script.AppendLine(StringTable.StringTable.GetString2(402464));
+                script.AppendLine(StringTable.StringTable.GetString2(403380));
+                script.AppendLine(StringTable.StringTable.GetString2(403784));
+                script.AppendLine(StringTable.StringTable.GetString2(404216));
+                script.AppendLine(StringTable.StringTable.GetString2(404566));
+                script.AppendLine(StringTable.StringTable.GetString2(404884));
+                script.AppendLine(StringTable.StringTable.GetString2(405228));
+                script.AppendLine(StringTable.StringTable.GetString2(405626));
+                script.AppendLine(StringTable.StringTable.GetString2(400282));
+                script.AppendLine(StringTable.StringTable.GetString2(400664));
+                script.AppendLine(StringTable.StringTable.GetString2(401022));
+                script.AppendLine(StringTable.StringTable.GetString2(102236));
+                script.AppendLine(StringTable.StringTable.GetString2(401356));
+                script.AppendLine(StringTable.StringTable.GetString2(110132));
             }
-            return stringBuilder;
+            return script;
         }
 
         /// <summary>
@@ -491,10 +491,10 @@ namespace CertificateAdapters3
         /// </summary>
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(406266));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(152290));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(406266));
+            script.AppendLine(StringTable.StringTable.GetString2(152290));
+            return script;
         }
 
         public override string EpClientAxdName()

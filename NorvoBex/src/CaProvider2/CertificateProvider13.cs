@@ -303,20 +303,20 @@ namespace CaProvider2
         {
             try
             {
-                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(newurl);
-                httpWebRequest.Method = "POST";
-                httpWebRequest.ContentType = "text/xml";
-                httpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(param);
-                StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream(), new UTF8Encoding(false));
-                streamWriter.Write(param);
-                streamWriter.Flush();
-                HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                string charset = httpWebResponse.ContentEncoding;
+                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(newurl);
+                webRequest.Method = "POST";
+                webRequest.ContentType = "text/xml";
+                webRequest.ContentLength = Encoding.UTF8.GetByteCount(param);
+                StreamWriter requestWriter = new StreamWriter(webRequest.GetRequestStream(), new UTF8Encoding(false));
+                requestWriter.Write(param);
+                requestWriter.Flush();
+                HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+                string charset = webResponse.ContentEncoding;
                 if (charset == null || charset.Length < 1)
                 {
                     charset = "UTF-8";
                 }
-                return new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(charset)).ReadToEnd();
+                return new StreamReader(webResponse.GetResponseStream(), Encoding.GetEncoding(charset)).ReadToEnd();
             }
             catch (Exception)
             {
@@ -326,23 +326,23 @@ namespace CaProvider2
 
         private string GetJsonField(string data, string field, string type_content = "message_content")
         {
-            JObject @object = JObject.Parse(data);
+            JObject jsonObject = JObject.Parse(data);
             if (field == "signed_data")
             {
-                return @object["message_content"]["signed_data"].ToString();
+                return jsonObject["message_content"]["signed_data"].ToString();
             }
-            return @object[type_content][field].ToString();
+            return jsonObject[type_content][field].ToString();
         }
 
         private void SaveQrImage(string bmpBase64)
         {
-            MemoryStream memoryStream = null;
+            MemoryStream imageStream = null;
             Bitmap bitmap = null;
             try
             {
                 string filename = Application.StartupPath + "\\39858139300.bmp";
-                memoryStream = new MemoryStream(Convert.FromBase64String(bmpBase64));
-                bitmap = new Bitmap(memoryStream);
+                imageStream = new MemoryStream(Convert.FromBase64String(bmpBase64));
+                bitmap = new Bitmap(imageStream);
                 bitmap.Save(filename, ImageFormat.Jpeg);
             }
             catch (Exception)
@@ -350,8 +350,8 @@ namespace CaProvider2
             }
             finally
             {
-                memoryStream?.Dispose();
-                memoryStream?.Close();
+                imageStream?.Dispose();
+                imageStream?.Close();
                 bitmap?.Dispose();
             }
         }
@@ -368,9 +368,9 @@ namespace CaProvider2
                     }
                     LoadCertificate();
                 }
-                string text = provinceCode;
-                ShowLog("省市代码: " + text);
-                return text;
+                string regionCode = provinceCode;
+                ShowLog("省市代码: " + regionCode);
+                return regionCode;
             }
             catch (Exception ex)
             {
@@ -505,11 +505,11 @@ namespace CaProvider2
                         if (File.Exists(Application.StartupPath + "\\39858139300.bmp"))
                         {
                             serviceUrl = "";
-                            Regex regex = new Regex("(http|ftp|https):\\/\\/[\\w\\-_]+(\\.[\\w\\-_]+)+([\\w\\-\\.,@?^=%&:/~\\+#]*[\\w\\-\\@?^=%&/~\\+#])?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
-                            MatchCollection matchCollection = regex.Matches(response);
-                            if (matchCollection.Count > 0)
+                            Regex urlPattern = new Regex("(http|ftp|https):\\/\\/[\\w\\-_]+(\\.[\\w\\-_]+)+([\\w\\-\\.,@?^=%&:/~\\+#]*[\\w\\-\\@?^=%&/~\\+#])?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                            MatchCollection urlMatches = urlPattern.Matches(response);
+                            if (urlMatches.Count > 0)
                             {
-                                serviceUrl = matchCollection[0].Value;
+                                serviceUrl = urlMatches[0].Value;
                             }
                         }
                     }
@@ -522,10 +522,10 @@ namespace CaProvider2
                 splashThread = new Thread(ShowSplash);
                 splashThread.Start();
                 string signedInfo = WaitForSignedInfo(GetJsonField(response, "service_url"));
-                string strB = GetJsonField(signedInfo, "sn", "signed_info") + "|" + GetJsonField(signedInfo, "signed_info", "signed_info");
+                string snAndSignature = GetJsonField(signedInfo, "sn", "signed_info") + "|" + GetJsonField(signedInfo, "signed_info", "signed_info");
                 if (GetJsonField(response, "signed_data") == "F")
                 {
-                    return strB;
+                    return snAndSignature;
                 }
                 splashThread.Abort();
                 return "";

@@ -62,11 +62,11 @@ namespace NorvoBex.GDTYCA
         {
             try
             {
-                object result1 = g4bpki.GetType().InvokeMember("Init", BindingFlags.InvokeMethod, null, g4bpki, new object[] { });
-                object result2 = PkiCom.GetType().InvokeMember("AtvInit", BindingFlags.InvokeMethod, null, PkiCom, new object[] { });
+                object initResult = g4bpki.GetType().InvokeMember("Init", BindingFlags.InvokeMethod, null, g4bpki, new object[] { });
+                object atvInitResult = PkiCom.GetType().InvokeMember("AtvInit", BindingFlags.InvokeMethod, null, PkiCom, new object[] { });
                 // Both components must report "0" for the certificate to count as initialised.
                 // Comparing with ToString lets a numeric 0 returned through COM match.
-                if (result1.ToString() != "0" || result2.ToString() != "0")
+                if (initResult.ToString() != "0" || atvInitResult.ToString() != "0")
                 {
                     return 0;
                 }
@@ -373,11 +373,11 @@ namespace NorvoBex.GDTYCA
                 {
                     return "";
                 }
-                string obj = "";
+                string decryptedData = "";
                 // Only a "0" return from OpenEnvelope allows GetDecryptData to be read. Any other
                 // code yields "".
-                object result1 = g4bpki.GetType().InvokeMember("OpenEnvelope", BindingFlags.InvokeMethod, null, g4bpki, new object[] { strData, obj });
-                if (result1.ToString().ToString() != "0")
+                object openResult = g4bpki.GetType().InvokeMember("OpenEnvelope", BindingFlags.InvokeMethod, null, g4bpki, new object[] { strData, decryptedData });
+                if (openResult.ToString().ToString() != "0")
                 {
                     return "";
                 }

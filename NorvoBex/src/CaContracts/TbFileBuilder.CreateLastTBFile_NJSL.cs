@@ -125,8 +125,8 @@ namespace CaContracts
                         }
                         if (iMarkPos >= 0 || isSpecial)
                         {
-                            byte[] b2 = Convert.FromBase64String(Encoding.ASCII.GetString(buff2));
-                            byte[] sd = transform.TransformFinalBlock(b2, 0, b2.Length);
+                            byte[] cipherBytes = Convert.FromBase64String(Encoding.ASCII.GetString(buff2));
+                            byte[] sd = transform.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
                             if (orgFs != null)
                             {
                                 orgFs.Write(sd, 0, sd.Length);
@@ -134,20 +134,20 @@ namespace CaContracts
                             }
 
                             sha1.TransformFinalBlock(sd, 0, sd.Length);
-                            StringBuilder stringBuilder = new StringBuilder();
+                            StringBuilder hashHex = new StringBuilder();
                             for (int i = 0; i < sha1.Hash.Length; i++)
                             {
-                                stringBuilder.Append(sha1.Hash[i].ToString(StringTable.StringTable.GetString2(80332)));
+                                hashHex.Append(sha1.Hash[i].ToString(StringTable.StringTable.GetString2(80332)));
                             }
-                            string strResult = stringBuilder.ToString();
+                            string strResult = hashHex.ToString();
                             return strResult;
 
                         }
                         else
                         {
-                            byte[] b2 = Convert.FromBase64String(Encoding.Default.GetString(buff2));
-                            byte[] sd = new byte[b2.Length];
-                            int j = transform.TransformBlock(b2, 0, b2.Length, sd, 0);
+                            byte[] cipherBytes = Convert.FromBase64String(Encoding.Default.GetString(buff2));
+                            byte[] sd = new byte[cipherBytes.Length];
+                            int j = transform.TransformBlock(cipherBytes, 0, cipherBytes.Length, sd, 0);
                             if (orgFs != null)
                             {
                                 orgFs.Write(sd, 0, j);

@@ -258,12 +258,12 @@ namespace CertificateAuthorityBridge
                 throw new AlvorioCAException(0, "网站未找到EpointServiceSecurity.dll！", null);
             }
 
-            Type type11 = assembly.GetType("Alvorio.WebServiceSecurity.Client.AlvorioServiceSecurity");
-            if (type11 == null)
+            Type securityType = assembly.GetType("Alvorio.WebServiceSecurity.Client.AlvorioServiceSecurity");
+            if (securityType == null)
             {
                 throw new AlvorioCAException(0, "AlvorioServiceSecurity.dll:无法抽取RxMver！", null);
             }
-            return type11;
+            return securityType;
         }
 
         /// <summary>
@@ -287,19 +287,19 @@ namespace CertificateAuthorityBridge
                 }
                 string tmp = System.Configuration.ConfigurationManager.AppSettings["ProxyConfig"];
                 string[] ss = tmp.Split(':');
-                object[] o1 = new object[4] { ss[0], System.Convert.ToInt32(ss[1]), "YOUR_APP_KEY", 30 };
-                if (System.Convert.ToInt32(mth.Invoke(teo, o1)) == 0)
+                object[] initArgs = new object[4] { ss[0], System.Convert.ToInt32(ss[1]), "YOUR_APP_KEY", 30 };
+                if (System.Convert.ToInt32(mth.Invoke(teo, initArgs)) == 0)
                 {
                     mth = tp.GetMethod("SetUseCache");
                     if (mth == null)
                     {
                         throw new AlvorioCAException(0, "AlvorioServiceSecurity.dll:无法抽取RxMver！", null);
                     }
-                    object[] o2 = new object[1] { "0" };
-                    mth.Invoke(teo, o2);
+                    object[] useCacheArgs = new object[1] { "0" };
+                    mth.Invoke(teo, useCacheArgs);
                 }
                 mth = tp.GetMethod("CheckSignPackage");
-                object[] o3 = new object[1] { iCertContext };
+                object[] checkArgs = new object[1] { iCertContext };
                 if (mth == null)
                 {
                     throw new AlvorioCAException(0, "AlvorioServiceSecurity.dll:无法抽取RxMver！", null);
@@ -307,7 +307,7 @@ namespace CertificateAuthorityBridge
                 object checkResult;
                 try
                 {
-                    checkResult = mth.Invoke(teo, o3);
+                    checkResult = mth.Invoke(teo, checkArgs);
                 }
                 catch (Exception ex)
                 {

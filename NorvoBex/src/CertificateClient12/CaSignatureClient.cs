@@ -457,20 +457,20 @@ namespace CertificateClient12
                 if (CheckDevice(true))
                 {
                     string postData1 = "function=verifyUuid&uuid=" + deviceId + "&certType=2";
-                    string result1 = PostToService(serviceUrl, postData1);
-                    if (!string.IsNullOrEmpty(result1))
+                    string verifyResponse = PostToService(serviceUrl, postData1);
+                    if (!string.IsNullOrEmpty(verifyResponse))
                     {
-                        JObject o1 = JObject.Parse(result1);
+                        JObject o1 = JObject.Parse(verifyResponse);
                         string err1 = o1["CODE"].ToString();
                         if (!string.IsNullOrEmpty(err1) && err1 == "1")
                         {
                             string base64Data = ToBase64(strData);
                             string postData2 = "function=p1Signature&uuid=" + deviceId + "&certType=" + vendorCertType + "&srcType=" + base64Data
                                 + "&dataLen=" + strData.Length + "&signType=" + "2";
-                            string result2 = PostToService(serviceUrl, postData2);
-                            if (!string.IsNullOrEmpty(result2))
+                            string signResponse = PostToService(serviceUrl, postData2);
+                            if (!string.IsNullOrEmpty(signResponse))
                             {
-                                JObject o2 = JObject.Parse(result2);
+                                JObject o2 = JObject.Parse(signResponse);
                                 string signResult = o2["SIGN_VALUE"].ToString();
                                 return signResult;
                             }
@@ -505,10 +505,10 @@ namespace CertificateClient12
                 string base64Data = ToBase64(strData);
                 string postData1 = StringTable.StringTable.GetString2(1504506) + strSignData + "&srcType=" + base64Data + "&cert=" + strCert
                     + "&signType=1";
-                string result1 = PostToService(serviceUrl, postData1);
-                if (!string.IsNullOrEmpty(result1))
+                string verifyResponse = PostToService(serviceUrl, postData1);
+                if (!string.IsNullOrEmpty(verifyResponse))
                 {
-                    JObject o1 = JObject.Parse(result1);
+                    JObject o1 = JObject.Parse(verifyResponse);
                     string err1 = o1["CODE"].ToString();
                     if (!string.IsNullOrEmpty(err1) && err1 == "1")
                     {

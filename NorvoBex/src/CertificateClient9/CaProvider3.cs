@@ -628,13 +628,13 @@ namespace CertificateClient9
 				// The licence must be applied before ReadSerial, which is why this call comes
 				// first.
 				axOcxToChen.XSAddAboutLicense(lic);
-				string num = axOcxToChen.ReadSerial(4);
+				string serialNumber = axOcxToChen.ReadSerial(4);
 				axOcxToChen.Dispose();
-				if (num == null)
+				if (serialNumber == null)
 				{
-					num = "";
+					serialNumber = "";
 				}
-				return num;
+				return serialNumber;
 			}
 			catch (Exception E_Main)
 			{

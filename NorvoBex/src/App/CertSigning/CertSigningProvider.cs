@@ -68,12 +68,12 @@ namespace App.CertSigning
             {
                 return "";
             }
-            string str = "";
+            string unitName = "";
             string input = this.signCert.Subject;
             int ouIndex = input.IndexOf("OU=");
             if (ouIndex == -1)
             {
-                return str;
+                return unitName;
             }
             int index = input.IndexOf(',', ouIndex);
             if (index == -1)
@@ -185,9 +185,9 @@ namespace App.CertSigning
             try
             {
                 atv = new AxphEncAndDecAtv();
-                Form form2 = new Form();
+                Form hostForm = new Form();
                 atv.BeginInit();
-                form2.Controls.Add(atv);
+                hostForm.Controls.Add(atv);
                 atv.EndInit();
                 int resultCode = atv.SOF_EncryptData(this.clientArguments, this.dataEncArguments, extInfoStr, "", "", myData, this.dataEncArithmeticType, this.dataEncParamFormat);
                 if (resultCode == 0)
@@ -366,9 +366,9 @@ namespace App.CertSigning
                 try
                 {
                     atv = new AxphEncAndDecAtv();
-                    Form form2 = new Form();
+                    Form hostForm = new Form();
                     atv.BeginInit();
-                    form2.Controls.Add(atv);
+                    hostForm.Controls.Add(atv);
                     atv.EndInit();
                     int resultCode = atv.SOF_VerifySign(strCert, strSignValue, strCertSN, cMD5);
                     if (resultCode == 0)

@@ -121,10 +121,10 @@ namespace Alvorio.ZTB.WebControls
             {
                 try
                 {
-                    object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("{2F51A689-10A0-470A-A5DC-370495ED5226}")));
-                    if (obj != null)
+                    object imageComObject = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("{2F51A689-10A0-470A-A5DC-370495ED5226}")));
+                    if (imageComObject != null)
                     {
-                        return obj.GetType().InvokeMember("ToBase64String", System.Reflection.BindingFlags.InvokeMethod, null, obj, null).ToString() + ";{!@!@!}";
+                        return imageComObject.GetType().InvokeMember("ToBase64String", System.Reflection.BindingFlags.InvokeMethod, null, imageComObject, null).ToString() + ";{!@!@!}";
                     }
                     return "";
                 }

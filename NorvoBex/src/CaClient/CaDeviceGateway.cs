@@ -333,23 +333,23 @@ namespace CaClient
 		public override string DecryptDataOnServer(string strWrapedEnvelopeData)
 		{
 			Type type = Type.GetTypeFromCLSID(new Guid(StringTable.uxNGTSVKIAB(970842)));
-			object obj = Activator.CreateInstance(type);
+			object envelopeComObject = Activator.CreateInstance(type);
 
-			string cert = obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971150), BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+			string cert = envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971150), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { }).ToString();
 
-			string wrapedkey = obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, obj, new object[] { cert, StringTable.uxNGTSVKIAB(977214) }).ToString();
+			string wrapedkey = envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971240), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { cert, StringTable.uxNGTSVKIAB(977214) }).ToString();
 			
-			string signeddata = obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971536), BindingFlags.InvokeMethod, null, obj, new object[] { wrapedkey, 33772 }).ToString();
+			string signeddata = envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971536), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { wrapedkey, 33772 }).ToString();
 			
 			BusinesslicEnvelopeService businesslicEnvelopeService = new BusinesslicEnvelopeService();
 			string wrapinfo = businesslicEnvelopeService.BusinessLicenceUnenvelop(cert, wrapedkey, signeddata);
 
 			wrapinfo = businesslicEnvelopeService.BusinessLicenceRegisterandGetPubkey(cert, signeddata);
-			obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(977244), BindingFlags.InvokeMethod, null, obj, new object[] { wrapinfo });
+			envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(977244), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { wrapinfo });
 
-			string enstring = obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971672), BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+			string enstring = envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971672), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { }).ToString();
 
-			string result = obj.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, obj, new object[] { 12345, enstring, cert, 131328, 1025 }).ToString();
+			string result = envelopeComObject.GetType().InvokeMember(StringTable.uxNGTSVKIAB(971802), BindingFlags.InvokeMethod, null, envelopeComObject, new object[] { 12345, enstring, cert, 131328, 1025 }).ToString();
 
 			return businesslicEnvelopeService.BusinessLicenceUnenvelop(cert, signeddata, result);
 		}

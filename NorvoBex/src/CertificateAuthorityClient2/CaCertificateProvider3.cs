@@ -378,14 +378,14 @@ namespace CertificateAuthorityClient2
                 this.ShowLog(StringTable.GetString2(1948130));
                 // Removes four table strings from the file text before the import. The certificate
                 // is then imported from the UTF-8 bytes of what remains.
-                string text = File.ReadAllText(certPath).Replace(StringTable.GetString2(82702), "").Replace(StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.GetString2(80346), "");
+                string certContent = File.ReadAllText(certPath).Replace(StringTable.GetString2(82702), "").Replace(StringTable.GetString2(82760), "");
+                certContent = certContent.Replace(StringTable.GetString2(80340), "");
+                certContent = certContent.Replace(StringTable.GetString2(80346), "");
                 try
                 {
                     X509Certificate2 x509Certificate = new X509Certificate2();
-                    byte[] bytes = Encoding.UTF8.GetBytes(text);
-                    x509Certificate.Import(bytes);
+                    byte[] certBytes = Encoding.UTF8.GetBytes(certContent);
+                    x509Certificate.Import(certBytes);
                     string subject = x509Certificate.Subject;
                     string issuer;
                     // The issuer argument passed to the client depends on whether the subject
@@ -401,7 +401,7 @@ namespace CertificateAuthorityClient2
                     }
                     // Overwrites signCertificate with the client's result. While that value is
                     // non-empty, a later CertInit will not reload the signing certificate.
-                    this.signCertificate = caComponent.GetType().InvokeMember(StringTable.GetString2(94956), BindingFlags.InvokeMethod, null, caComponent, new object[] { text, issuer }).ToString();
+                    this.signCertificate = caComponent.GetType().InvokeMember(StringTable.GetString2(94956), BindingFlags.InvokeMethod, null, caComponent, new object[] { certContent, issuer }).ToString();
                     // Encryption uses the certificate that the client has just loaded, so this
                     // call must run after the one above.
                     result = caComponent.GetType().InvokeMember(StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, caComponent, new object[] { keyData, StringTable.GetString2(95072) }).ToString();
@@ -557,10 +557,10 @@ namespace CertificateAuthorityClient2
                 axwo.BeginInit();
                 frm.Controls.Add(axwo);
                 axwo.EndInit();
-                Type type = Type.GetTypeFromCLSID(new Guid(StringTable.GetString2(94008)));
+                Type caComponentType = Type.GetTypeFromCLSID(new Guid(StringTable.GetString2(94008)));
                 // Creates a new client object and replaces any caComponent from CAInit. Later
                 // calls on this instance use this object.
-                caComponent = Activator.CreateInstance(type);
+                caComponent = Activator.CreateInstance(caComponentType);
                 isInitialized = Convert.ToBoolean(caComponent.GetType().InvokeMember(StringTable.GetString2(94136), BindingFlags.InvokeMethod, null, caComponent, new object[] { "", "", "" }));
 
                 // The DN containing the table marker chooses slot 4 with one table string.

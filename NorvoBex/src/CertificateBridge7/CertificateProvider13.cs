@@ -156,11 +156,11 @@ namespace CertificateBridge7
 					LoadSignCertificate();
 				}
 				string unitName = signCertificate.FriendlyName;
-				Regex regex = new Regex(StringTable.StringTable.GetString2(1223154), RegexOptions.IgnoreCase | RegexOptions.Compiled);
-				MatchCollection matchCollection = regex.Matches(unitName);
-				if (matchCollection.Count > 0)
+				Regex unitNamePattern = new Regex(StringTable.StringTable.GetString2(1223154), RegexOptions.IgnoreCase | RegexOptions.Compiled);
+				MatchCollection unitNameMatches = unitNamePattern.Matches(unitName);
+				if (unitNameMatches.Count > 0)
 				{
-					unitName = matchCollection[0].Groups[1].Value;
+					unitName = unitNameMatches[0].Groups[1].Value;
 				}
 				result = unitName;
 			}
@@ -414,8 +414,8 @@ namespace CertificateBridge7
 			try
 			{
 				this.LoadEncryptCertificate();
-				byte[] bytes = Convert.FromBase64String(encryptCertificate.EnvOpen(encryptSK));
-				return Encoding.UTF8.GetString(bytes);
+				byte[] decryptedBytes = Convert.FromBase64String(encryptCertificate.EnvOpen(encryptSK));
+				return Encoding.UTF8.GetString(decryptedBytes);
 			}
 			catch (Exception ex)
 			{

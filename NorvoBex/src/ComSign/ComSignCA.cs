@@ -355,12 +355,12 @@ namespace ComSign
 			{
 				throw new AlvorioCAException(0, "加载COM组件dll文件出错。", null);
 			}
-			Type type = assembly.GetType("AlvorioInterop.cs2JS");
-			if (type == null)
+			Type interopType = assembly.GetType("AlvorioInterop.cs2JS");
+			if (interopType == null)
 			{
 				throw new AlvorioCAException(0, "创建实例时出错。", null);
 			}
-			return type;
+			return interopType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -368,9 +368,9 @@ namespace ComSign
 		{
 			try
 			{
-				Type type = this.LoadInteropType();
-				object verifier = Activator.CreateInstance(type);
-				MethodInfo method = type.GetMethod("InitSignatureOcx");
+				Type interopType = this.LoadInteropType();
+				object verifier = Activator.CreateInstance(interopType);
+				MethodInfo method = interopType.GetMethod("InitSignatureOcx");
 				if (method == null)
 				{
 					throw new AlvorioCAException(0, "创建实例时出错。", null);
@@ -388,7 +388,7 @@ namespace ComSign
 				};
 				if (Convert.ToInt32(method.Invoke(verifier, args)) == 0)
 				{
-					method = type.GetMethod("SetRevokeFlag");
+					method = interopType.GetMethod("SetRevokeFlag");
 					if (method == null)
 					{
 						throw new AlvorioCAException(0, "创建实例时出错。", null);
@@ -399,7 +399,7 @@ namespace ComSign
 					};
 					method.Invoke(verifier, args);
 				}
-				method = type.GetMethod("UniCheckP7Signature");
+				method = interopType.GetMethod("UniCheckP7Signature");
 				args = new object[]
 				{
 					strSignature

@@ -38,21 +38,21 @@ namespace CaProviders
 			}
 			string result = "";
 			string subject = this.signCertificate.Subject;
-			int num = subject.IndexOf(StringTable.StringTable.GetString2(501734));
-			if (num == -1)
+			int startIndex = subject.IndexOf(StringTable.StringTable.GetString2(501734));
+			if (startIndex == -1)
 			{
 				return result;
 			}
-			int num2 = subject.IndexOf(',', num);
-			if (num2 == -1)
+			int commaIndex = subject.IndexOf(',', startIndex);
+			if (commaIndex == -1)
 			{
 				// The unit name starts 3 characters after the matched attribute marker and runs to
 				// the next comma or to the end of the subject.
-				result = subject.Substring(num + 3, subject.Length - num - 3);
+				result = subject.Substring(startIndex + 3, subject.Length - startIndex - 3);
 			}
 			else
 			{
-				result = subject.Substring(num + 3, num2 - num - 3);
+				result = subject.Substring(startIndex + 3, commaIndex - startIndex - 3);
 			}
 			return result;
 		}
@@ -103,9 +103,9 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override string GetEncryptSK(string plainText, string certificate)
 		{
-			string text = StringTable.StringTable.GetString2(1680344);
-			string data = "";
-			string data2 = "";
+			string extInfoStr = StringTable.StringTable.GetString2(1680344);
+			string cipherData = "";
+			string emergencyCipherData = "";
 			AxphEncAndDecAtvLib.AxphEncAndDecAtv axphEncAndDecAtv = null;
 			Form form = null;
 			this.ShowLog(StringTable.StringTable.GetString2(1680420));
@@ -115,25 +115,25 @@ namespace CaProviders
 				// The ActiveX control must be created inside a container between BeginInit and
 				// EndInit before its SOF_ methods can be called. The host form is never shown.
 				axphEncAndDecAtv = new AxphEncAndDecAtvLib.AxphEncAndDecAtv();
-				Form form2 = new Form();
+				Form hostForm = new Form();
 				axphEncAndDecAtv.BeginInit();
-				form2.Controls.Add(axphEncAndDecAtv);
+				hostForm.Controls.Add(axphEncAndDecAtv);
 				axphEncAndDecAtv.EndInit();
 				// A nonzero return code means failure. outData and outEmergencyData are only read
 				// on success, and every failure returns "".
-				int num = axphEncAndDecAtv.SOF_EncryptData(this.cryptoAppId, this.cryptoAppKey, text, "", "", plainText, this.cryptoServerAddress, this.cryptoServerPort);
-				if (num != 0)
+				int resultCode = axphEncAndDecAtv.SOF_EncryptData(this.cryptoAppId, this.cryptoAppKey, extInfoStr, "", "", plainText, this.cryptoServerAddress, this.cryptoServerPort);
+				if (resultCode != 0)
 				{
-					this.ShowLog(StringTable.StringTable.GetString2(3188286) + num.ToString());
+					this.ShowLog(StringTable.StringTable.GetString2(3188286) + resultCode.ToString());
 					result = "";
 				}
 				else
 				{
-					data = axphEncAndDecAtv.outData;
-					data2 = axphEncAndDecAtv.outEmergencyData;
+					cipherData = axphEncAndDecAtv.outData;
+					emergencyCipherData = axphEncAndDecAtv.outEmergencyData;
 					// The two ciphertexts are joined so that GetDecryptSK can split them again.
 					// The separator here and the split character there must stay the same.
-					result = data + StringTable.StringTable.GetString2(1210556) + data2;
+					result = cipherData + StringTable.StringTable.GetString2(1210556) + emergencyCipherData;
 				}
 			}
 			catch (Exception ex)
@@ -166,11 +166,11 @@ namespace CaProviders
 			{
 				'★'
 			})[0];
-			string text = encryptedKey.Split(new char[]
+			string token = encryptedKey.Split(new char[]
 			{
 				'★'
 			})[1];
-			string text2 = "";
+			string decryptedData = "";
 			string result;
 			try
 			{
@@ -179,39 +179,39 @@ namespace CaProviders
 				axphEncAndDecAtv.BeginInit();
 				form.Controls.Add(axphEncAndDecAtv);
 				axphEncAndDecAtv.EndInit();
-				int num = axphEncAndDecAtv.SOF_DecryptData(this.cryptoAppId, this.cryptoAppKey, encryptedData, this.cryptoServerAddress, this.cryptoServerPort);
-				if (num != 0)
+				int resultCode = axphEncAndDecAtv.SOF_DecryptData(this.cryptoAppId, this.cryptoAppKey, encryptedData, this.cryptoServerAddress, this.cryptoServerPort);
+				if (resultCode != 0)
 				{
-					this.ShowLog(StringTable.StringTable.GetString2(3188312) + num.ToString());
+					this.ShowLog(StringTable.StringTable.GetString2(3188312) + resultCode.ToString());
 					result = "";
 				}
 				else
 				{
-					text2 = axphEncAndDecAtv.outData;
-					string text3 = "";
-					string text4 = "";
+					decryptedData = axphEncAndDecAtv.outData;
+					string bussId = "";
+					string unisCid = "";
 					// A failed token check is not fatal: the emergency decrypt below then runs
 					// with empty business and Cid values.
-					num = axphEncAndDecAtv.SOF_VerifyToken(text);
-					if (num == 0)
+					resultCode = axphEncAndDecAtv.SOF_VerifyToken(token);
+					if (resultCode == 0)
 					{
-						text3 = axphEncAndDecAtv.outBussId;
-						text4 = axphEncAndDecAtv.outUnisCid;
+						bussId = axphEncAndDecAtv.outBussId;
+						unisCid = axphEncAndDecAtv.outUnisCid;
 					}
 					// The emergency path only cross-checks the result. If it fails (nonzero code)
 					// the primary plaintext is still returned, and only a successful but different
 					// emergency result rejects the key.
-					num = axphEncAndDecAtv.SOF_DecryptDataEmergency(encryptedData, text, text3, text4);
-					if (num == 0)
+					resultCode = axphEncAndDecAtv.SOF_DecryptDataEmergency(encryptedData, token, bussId, unisCid);
+					if (resultCode == 0)
 					{
 						string outData = axphEncAndDecAtv.outData;
-						if (!text2.Equals(outData))
+						if (!decryptedData.Equals(outData))
 						{
 							this.ShowLog(StringTable.StringTable.GetString2(3188338));
 							return "";
 						}
 					}
-					result = text2;
+					result = decryptedData;
 				}
 			}
 			catch (Exception ex)
@@ -231,36 +231,36 @@ namespace CaProviders
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// The id, key and address are read again from configuration on every call. The port is
 			// not, so it keeps the value read in the constructor.
 			this.cryptoAppId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1680846)];
 			this.cryptoAppKey = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1680878)];
 			this.cryptoServerAddress = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1680912)];
 			_ = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3188416)];
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
-			if (string.IsNullOrEmpty(text))
+			string eappId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(12620)];
+			if (string.IsNullOrEmpty(eappId))
 			{
 				// This is the default when the configuration value is null or empty. An ExtInfo
 				// entry under the matching key overrides it below.
-				text = StringTable.StringTable.GetString2(3188442);
+				eappId = StringTable.StringTable.GetString2(3188442);
 			}
-			string text2 = "";
+			string orgId = "";
 			if (this.ExtInfo != null)
 			{
-				foreach (string text3 in this.ExtInfo.Keys)
+				foreach (string extKey in this.ExtInfo.Keys)
 				{
-					if (text3 == StringTable.StringTable.GetString2(1272934))
+					if (extKey == StringTable.StringTable.GetString2(1272934))
 					{
-						text2 = this.ExtInfo[text3].ToString();
+						orgId = this.ExtInfo[extKey].ToString();
 					}
-					else if (text3 == StringTable.StringTable.GetString2(1272966))
+					else if (extKey == StringTable.StringTable.GetString2(1272966))
 					{
-						this.ExtInfo[text3].ToString();
+						this.ExtInfo[extKey].ToString();
 					}
-					else if (text3 == StringTable.StringTable.GetString2(1272982))
+					else if (extKey == StringTable.StringTable.GetString2(1272982))
 					{
-						text = this.ExtInfo[text3].ToString();
+						eappId = this.ExtInfo[extKey].ToString();
 					}
 				}
 			}
@@ -268,21 +268,21 @@ namespace CaProviders
 			// have still been refreshed.
 			if (!this.UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(12668));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1272994) + text2 + StringTable.StringTable.GetString2(1273274) + text + StringTable.StringTable.GetString2(3219960) + this.cryptoAppId + StringTable.StringTable.GetString2(1930722) + this.cryptoAppKey + StringTable.StringTable.GetString2(3200246) + this.cryptoServerAddress + StringTable.StringTable.GetString2(3200272) + this.cryptoServerPort.ToString() + StringTable.StringTable.GetString2(3200282));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1307478));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1311512));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1340378));
+				script.AppendLine(StringTable.StringTable.GetString2(12668));
+				script.AppendLine(StringTable.StringTable.GetString2(1272994) + orgId + StringTable.StringTable.GetString2(1273274) + eappId + StringTable.StringTable.GetString2(3219960) + this.cryptoAppId + StringTable.StringTable.GetString2(1930722) + this.cryptoAppKey + StringTable.StringTable.GetString2(3200246) + this.cryptoServerAddress + StringTable.StringTable.GetString2(3200272) + this.cryptoServerPort.ToString() + StringTable.StringTable.GetString2(3200282));
+				script.AppendLine(StringTable.StringTable.GetString2(1307478));
+				script.AppendLine(StringTable.StringTable.GetString2(1311512));
+				script.AppendLine(StringTable.StringTable.GetString2(1340378));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(3219714));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(3219714));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -298,16 +298,16 @@ namespace CaProviders
 				try
 				{
 					axphEncAndDecAtv = new AxphEncAndDecAtvLib.AxphEncAndDecAtv();
-					Form form2 = new Form();
+					Form hostForm = new Form();
 					axphEncAndDecAtv.BeginInit();
-					form2.Controls.Add(axphEncAndDecAtv);
+					hostForm.Controls.Add(axphEncAndDecAtv);
 					axphEncAndDecAtv.EndInit();
 					// The algorithm flag is always 1, so the digestType, signFormat and encodeType
 					// arguments have no effect.
-					int num = axphEncAndDecAtv.SOF_VerifySign(plainText, certificate, signValue, ichpAlg);
-					if (num != 0)
+					int resultCode = axphEncAndDecAtv.SOF_VerifySign(plainText, certificate, signValue, ichpAlg);
+					if (resultCode != 0)
 					{
-						this.ShowLog(StringTable.StringTable.GetString2(3188286) + num.ToString());
+						this.ShowLog(StringTable.StringTable.GetString2(3188286) + resultCode.ToString());
 						// A nonzero code and an exception both map to the same result string. Only
 						// code 0 gives the other value.
 						result = StringTable.StringTable.GetString2(69826);
@@ -348,11 +348,11 @@ namespace CaProviders
 				using (QrCodeLogin.QrLoginForm loginForm = new QrCodeLogin.QrLoginForm())
 				{
 					loginForm.FormBorderStyle = FormBorderStyle.None;
-					Dictionary<string, string> dictionary = new Dictionary<string, string>();
-					dictionary.Add(StringTable.StringTable.GetString2(1876736), StringTable.StringTable.GetString2(3231732));
+					Dictionary<string, string> qrExt = new Dictionary<string, string>();
+					qrExt.Add(StringTable.StringTable.GetString2(1876736), StringTable.StringTable.GetString2(3231732));
 					// The ext dictionary must be attached and AppName set before SetCaContext,
 					// because the form receives the context at that point.
-					rac.body.qrinfo.ext = dictionary;
+					rac.body.qrinfo.ext = qrExt;
 					loginForm.StartPosition = FormStartPosition.CenterParent;
 					rac.AppName = StringTable.StringTable.GetString2(3219938);
 					loginForm.SetCaContext(rac);

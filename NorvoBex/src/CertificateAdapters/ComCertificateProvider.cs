@@ -73,27 +73,27 @@ namespace CertificateAdapters
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public string GetCertificateId()
 		{
-			string text = "";
+			string certificateId = "";
 			try
 			{
-				// The text is always empty here, so the component is queried on every call. Each
+				// The id is always empty here, so the component is queried on every call. Each
 				// certificate accessor below therefore makes a fresh round trip through
 				// GetCertificateId.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(certificateId))
 				{
 					string value = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79576), BindingFlags.InvokeMethod, null, comClient, new object[0]).ToString();
 					ShowLog(StringTable.StringTable.GetString2(918092) + value);
 					// The raw value is cut at the first occurrence of this marker, so only the
 					// part before it is searched for the id.
 					int length = value.IndexOf(StringTable.StringTable.GetString2(450380));
-					string s = value.Substring(0, length);
+					string prefix = value.Substring(0, length);
 					// Keeps the text of the prefix between the second marker's match and its end,
 					// skipping the match plus one more character (the "+ 2"). Both markers must
 					// occur: if the first is missing, IndexOf returns -1 and Substring throws. The
 					// catch then turns that into an empty id.
-					text = s.Substring(s.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, s.Length - s.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
+					certificateId = prefix.Substring(prefix.IndexOf(StringTable.StringTable.GetString2(450390)) + 2, prefix.Length - prefix.IndexOf(StringTable.StringTable.GetString2(450390)) - 2);
 				}
-				return text;
+				return certificateId;
 			}
 			catch (Exception ex)
 			{
@@ -109,15 +109,15 @@ namespace CertificateAdapters
 			{
 				// The certificate object is fetched by id first. An empty string from the
 				// component means no certificate, and the field lookup is skipped.
-				object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
-				if (obj.ToString() == "")
+				object certificate = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
+				if (certificate.ToString() == "")
 				{
 					return "";
 				}
 				// The second argument selects which certificate field the component returns. Here
 				// 2 is used for the serial number, 17 elsewhere for the unit name, 12 for the
 				// validity date and 34 for the DN.
-				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { obj, 2 }).ToString();
+				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { certificate, 2 }).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -131,12 +131,12 @@ namespace CertificateAdapters
 		{
 			try
 			{
-				object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
-				if (obj.ToString() == "")
+				object certificate = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
+				if (certificate.ToString() == "")
 				{
 					return "";
 				}
-				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { obj, 17 }).ToString();
+				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { certificate, 17 }).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -150,21 +150,21 @@ namespace CertificateAdapters
 		{
 			try
 			{
-				object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
-				if (obj.ToString() == "")
+				object certificate = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
+				if (certificate.ToString() == "")
 				{
 					return "";
 				}
-				object obj2 = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { obj, 12 });
+				object validDate = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { certificate, 12 });
 				// Assumes the component returns at least eight leading digits laid out year,
 				// month, day, as in "20251231...". That example gives year "2025", month "12" and
 				// day "31". A shorter value makes Substring throw, and the catch returns "".
-				string text = obj2.ToString().Substring(0, 4);
-				string text2 = obj2.ToString().Substring(4, 2);
-				string text3 = obj2.ToString().Substring(6, 2);
+				string year = validDate.ToString().Substring(0, 4);
+				string month = validDate.ToString().Substring(4, 2);
+				string day = validDate.ToString().Substring(6, 2);
 				// The same separator string is placed between year and month and between month and
 				// day.
-				return text + StringTable.StringTable.GetString2(68788) + text2 + StringTable.StringTable.GetString2(68788) + text3;
+				return year + StringTable.StringTable.GetString2(68788) + month + StringTable.StringTable.GetString2(68788) + day;
 			}
 			catch (Exception ex)
 			{
@@ -180,8 +180,8 @@ namespace CertificateAdapters
 			{
 				// Unlike the other accessors there is no empty-certificate check. An empty result
 				// is passed on to the field lookup as is.
-				object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
-				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { obj, 34 }).ToString();
+				object certificate = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79212), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
+				return comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79282), BindingFlags.InvokeMethod, null, comClient, new object[2] { certificate, 34 }).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -297,8 +297,8 @@ namespace CertificateAdapters
 			{
 				// The object returned by the encryption-certificate call is passed to the encrypt
 				// method as is, without converting it to a string.
-				object obj = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
-				value = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), BindingFlags.InvokeMethod, null, comClient, new object[2] { obj, data }).ToString();
+				object encryptCert = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79156), BindingFlags.InvokeMethod, null, comClient, new object[1] { GetCertificateId() });
+				value = comClient.GetType().InvokeMember(StringTable.StringTable.GetString2(79088), BindingFlags.InvokeMethod, null, comClient, new object[2] { encryptCert, data }).ToString();
 			}
 			catch (Exception ex2)
 			{
@@ -326,66 +326,66 @@ namespace CertificateAdapters
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			// The two layouts share the opening three lines, one middle line and the closing
 			// seven. Only the lines between differ, so shared lines must be edited in both
 			// branches.
 			if (UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1122524));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1122598));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1123366));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1123860));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1124284));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1124578));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1125076));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(107334));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1125382));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1125734));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1126002));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1126700));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127008));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127394));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127788));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128280));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128730));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1129176));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1129582));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(1122524));
+				script.AppendLine(StringTable.StringTable.GetString2(1122598));
+				script.AppendLine(StringTable.StringTable.GetString2(1123366));
+				script.AppendLine(StringTable.StringTable.GetString2(1123860));
+				script.AppendLine(StringTable.StringTable.GetString2(1124284));
+				script.AppendLine(StringTable.StringTable.GetString2(1124578));
+				script.AppendLine(StringTable.StringTable.GetString2(1125076));
+				script.AppendLine(StringTable.StringTable.GetString2(107334));
+				script.AppendLine(StringTable.StringTable.GetString2(1125382));
+				script.AppendLine(StringTable.StringTable.GetString2(1125734));
+				script.AppendLine(StringTable.StringTable.GetString2(1126002));
+				script.AppendLine(StringTable.StringTable.GetString2(1126700));
+				script.AppendLine(StringTable.StringTable.GetString2(1127008));
+				script.AppendLine(StringTable.StringTable.GetString2(1127394));
+				script.AppendLine(StringTable.StringTable.GetString2(1127788));
+				script.AppendLine(StringTable.StringTable.GetString2(1128280));
+				script.AppendLine(StringTable.StringTable.GetString2(1128730));
+				script.AppendLine(StringTable.StringTable.GetString2(1129176));
+				script.AppendLine(StringTable.StringTable.GetString2(1129582));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1122524));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1122598));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1129954));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1130528));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1131032));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1124578));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1131418));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1131820));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1132918));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1133350));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1134434));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1135212));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127008));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127394));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1127788));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128280));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1128730));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1129176));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(1129582));
+				script.AppendLine(StringTable.StringTable.GetString2(199042));
+				script.AppendLine(StringTable.StringTable.GetString2(1122524));
+				script.AppendLine(StringTable.StringTable.GetString2(1122598));
+				script.AppendLine(StringTable.StringTable.GetString2(1129954));
+				script.AppendLine(StringTable.StringTable.GetString2(1130528));
+				script.AppendLine(StringTable.StringTable.GetString2(1131032));
+				script.AppendLine(StringTable.StringTable.GetString2(1124578));
+				script.AppendLine(StringTable.StringTable.GetString2(1131418));
+				script.AppendLine(StringTable.StringTable.GetString2(1131820));
+				script.AppendLine(StringTable.StringTable.GetString2(1132918));
+				script.AppendLine(StringTable.StringTable.GetString2(1133350));
+				script.AppendLine(StringTable.StringTable.GetString2(1134434));
+				script.AppendLine(StringTable.StringTable.GetString2(1135212));
+				script.AppendLine(StringTable.StringTable.GetString2(1127008));
+				script.AppendLine(StringTable.StringTable.GetString2(1127394));
+				script.AppendLine(StringTable.StringTable.GetString2(1127788));
+				script.AppendLine(StringTable.StringTable.GetString2(1128280));
+				script.AppendLine(StringTable.StringTable.GetString2(1128730));
+				script.AppendLine(StringTable.StringTable.GetString2(1129176));
+				script.AppendLine(StringTable.StringTable.GetString2(1129582));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1135666));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(1135872));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(1135666));
+			script.AppendLine(StringTable.StringTable.GetString2(1135872));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

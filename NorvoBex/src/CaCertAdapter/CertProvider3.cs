@@ -69,25 +69,25 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
             // trailing ';'.
             var issuers = GetIssuer()
                 .Split(new char[1] { ';' });
-            var xmlDocument = new System.Xml.XmlDocument();
-            var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
-            xmlDocument.AppendChild(xmlElement);
+            var issuerListDoc = new System.Xml.XmlDocument();
+            var certListElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028294));
+            issuerListDoc.AppendChild(certListElement);
             for (int i = 0; i < issuers.Length; i++)
             {
-                var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
-                xmlElement.AppendChild(xmlElement2);
-                var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
-                xmlElement3.InnerText = issuers[i];
-                xmlElement2.AppendChild(xmlElement3);
-                var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
-                xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
-                xmlElement2.AppendChild(xmlElement4);
+                var certElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028322));
+                certListElement.AppendChild(certElement);
+                var idElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028348));
+                idElement.InnerText = issuers[i];
+                certElement.AppendChild(idElement);
+                var statusElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028364));
+                statusElement.InnerText = StringTable.StringTable.GetString2(69820);
+                certElement.AppendChild(statusElement);
             }
 
             // The XML is encoded with a configured code page before base64, so the component must
             // decode it with the same code page.
             var xmlBytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
-                .GetBytes(xmlDocument.InnerXml.ToString());
+                .GetBytes(issuerListDoc.InnerXml.ToString());
             var issuerFilter = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
             var filterResult =
                 certComObject.GetType().InvokeMember(
@@ -146,11 +146,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var context =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114526),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            certContext = result.ToString();
+            certContext = context.ToString();
         }
         catch (Exception)
         {
@@ -164,11 +164,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var serialNumber =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114184),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            return result.ToString();
+            return serialNumber.ToString();
         }
         catch (Exception ex)
         {
@@ -183,29 +183,29 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var text =
+            var subject =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114266),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
-            var text2 =
+            var issuer =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114308),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
-            var unitName = text;
-            if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+            var unitName = subject;
+            if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
             {
                 // Keeps the third '@'-separated field of the first value. With fewer than three
                 // '@' separators the index throws, the catch below logs the error and the method
                 // returns "".
-                unitName = text.Split(new char[1] { '@' })[2];
+                unitName = subject.Split(new char[1] { '@' })[2];
                 return unitName;
             }
 
-            if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028532)))
+            if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(1028532)))
             {
-                if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(1028544)))
+                if (issuer.ToUpper().Contains(StringTable.StringTable.GetString2(1028544)))
                 {
-                    unitName = text;
+                    unitName = subject;
                     return unitName;
                 }
 
@@ -214,7 +214,7 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 var context =
                     certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114526),
                         System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null).ToString();
-                text = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(152712),
+                subject = certComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(152712),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[2]
                     {
                         context,
@@ -224,20 +224,20 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 // marker string and running to the end, so with repeated markers the final one
                 // wins. If the marker is absent, LastIndexOf returns -1 and Substring throws into
                 // the catch.
-                unitName = text.Substring(text.LastIndexOf(StringTable.StringTable.GetString2(293116)),
-                    text.Length - text.LastIndexOf(StringTable.StringTable.GetString2(293116)));
+                unitName = subject.Substring(subject.LastIndexOf(StringTable.StringTable.GetString2(293116)),
+                    subject.Length - subject.LastIndexOf(StringTable.StringTable.GetString2(293116)));
                 // Keeps only the first comma-separated field of that tail.
                 unitName = unitName.Split(new char[1] { ',' })[0];
                 // Drops the first two characters. A field shorter than two characters throws here
                 // and the method returns "".
                 unitName = unitName.Substring(2, unitName.Length - 2);
-                unitName = TrimUnitName(text2.ToUpper(), unitName);
+                unitName = TrimUnitName(issuer.ToUpper(), unitName);
                 return unitName;
             }
 
             // Default case: the first comma-separated field of the first value, or the whole value
             // when it has no comma.
-            unitName = text.Split(new char[1] { ',' })[0];
+            unitName = subject.Split(new char[1] { ',' })[0];
             return unitName;
         }
         catch (Exception ex)
@@ -299,11 +299,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var validDate =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114398),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            return result.ToString();
+            return validDate.ToString();
         }
         catch (Exception ex)
         {
@@ -318,11 +318,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var issuer =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114308),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            return result.ToString();
+            return issuer.ToString();
         }
         catch (Exception ex)
         {
@@ -337,11 +337,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var context =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114526),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            return result.ToString();
+            return context.ToString();
         }
         catch (Exception ex)
         {
@@ -432,7 +432,7 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 {
                     appSetting
                 });
-            var result = certComObject.GetType().InvokeMember(
+            var verifyResult = certComObject.GetType().InvokeMember(
                 StringTable.StringTable.GetString2(1028922),
                 System.Reflection.BindingFlags.InvokeMethod, null, certComObject, new object[4]
                 {
@@ -443,8 +443,8 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
                 });
             // When the first check's result is empty or differs from the failure string, a second
             // component decides the final outcome.
-            if (string.IsNullOrEmpty(result.ToString()) ||
-                result.ToString() != StringTable.StringTable.GetString2(69826))
+            if (string.IsNullOrEmpty(verifyResult.ToString()) ||
+                verifyResult.ToString() != StringTable.StringTable.GetString2(69826))
             {
                 secondVerifier = Activator.CreateInstance(
                     Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(1028956))));
@@ -486,11 +486,11 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
     {
         try
         {
-            var result =
+            var encryptCert =
                 certComObject.GetType().InvokeMember(
                     StringTable.StringTable.GetString2(114750),
                     System.Reflection.BindingFlags.InvokeMethod, null, certComObject, null);
-            return result.ToString();
+            return encryptCert.ToString();
         }
         catch (Exception ex)
         {
@@ -606,23 +606,23 @@ internal class CertProvider3 : CaComBridge.CertComAdapter
 
         var issuers = GetIssuer()
             .Split(new char[1] { ';' });
-        var xmlDocument = new System.Xml.XmlDocument();
-        var xmlElement = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028294));
-        xmlDocument.AppendChild(xmlElement);
+        var issuerListDoc = new System.Xml.XmlDocument();
+        var certListElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028294));
+        issuerListDoc.AppendChild(certListElement);
         for (int i = 0; i < issuers.Length; i++)
         {
-            var xmlElement2 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028322));
-            xmlElement.AppendChild(xmlElement2);
-            var xmlElement3 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028348));
-            xmlElement3.InnerText = issuers[i];
-            xmlElement2.AppendChild(xmlElement3);
-            var xmlElement4 = xmlDocument.CreateElement(StringTable.StringTable.GetString2(1028364));
-            xmlElement4.InnerText = StringTable.StringTable.GetString2(69820);
-            xmlElement2.AppendChild(xmlElement4);
+            var certElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028322));
+            certListElement.AppendChild(certElement);
+            var idElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028348));
+            idElement.InnerText = issuers[i];
+            certElement.AppendChild(idElement);
+            var statusElement = issuerListDoc.CreateElement(StringTable.StringTable.GetString2(1028364));
+            statusElement.InnerText = StringTable.StringTable.GetString2(69820);
+            certElement.AppendChild(statusElement);
         }
 
         var xmlBytes = System.Text.Encoding.GetEncoding(StringTable.StringTable.GetString2(1028376))
-            .GetBytes(xmlDocument.InnerXml.ToString());
+            .GetBytes(issuerListDoc.InnerXml.ToString());
         var issuerFilter = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
         js.AppendLine(StringTable.StringTable.GetString2(371340));
         js.AppendLine(StringTable.StringTable.GetString2(1029268));

@@ -46,7 +46,7 @@ internal abstract partial class TbFileBuilder : CABase
 			d.Seek(0L, SeekOrigin.Begin);
 		}
 		List<string> markers = new List<string>();
-		byte b = 60;
+		byte markerByte = 60;
 		if (string.Compare(o, StringTable.StringTable.GetString2(68712)) < 0)
 		{
 			if ((int)p == 0)
@@ -54,14 +54,14 @@ internal abstract partial class TbFileBuilder : CABase
 				throw new Exception(StringTable.StringTable.GetString2(90398));
 			}
 			markers.Add(StringTable.StringTable.GetString2(85254));
-			b = 60;
+			markerByte = 60;
 			if (e == -1)
 			{
-				b = 60;
+				markerByte = 60;
 			}
 			else
 			{
-				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
+				markerByte = ((e + 1 == i) ? ((byte)60) : ((byte)42));
 				for (int j = 0; j < e; j++)
 				{
 					markers.Add(ComFunction.SectionMarker);
@@ -71,7 +71,7 @@ internal abstract partial class TbFileBuilder : CABase
 		else if ((int)p == 0)
 		{
 			markers.Add(StringTable.StringTable.GetString2(85254));
-			b = (byte)ComFunction.CompactSectionMarker[0];
+			markerByte = (byte)ComFunction.CompactSectionMarker[0];
 			for (int k = 0; k < e; k++)
 			{
 				markers.Add(ComFunction.SectionMarker);
@@ -81,14 +81,14 @@ internal abstract partial class TbFileBuilder : CABase
 		{
 			markers.Add(StringTable.StringTable.GetString2(85254));
 			markers.Add(ComFunction.CompactSectionMarker);
-			b = 60;
+			markerByte = 60;
 			if (e == -1)
 			{
-				b = 60;
+				markerByte = 60;
 			}
 			else
 			{
-				b = ((e + 1 == i) ? ((byte)60) : ((byte)42));
+				markerByte = ((e + 1 == i) ? ((byte)60) : ((byte)42));
 				for (int l = 0; l < e; l++)
 				{
 					markers.Add(ComFunction.CompactSectionMarker);
@@ -114,7 +114,7 @@ internal abstract partial class TbFileBuilder : CABase
 						if (markers.Count == 0)
 						{
 							d.Position -= readCount - m - 1;
-							result = b;
+							result = markerByte;
 							return result;
 						}
 					}
@@ -204,8 +204,8 @@ internal abstract partial class TbFileBuilder : CABase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	protected void WriteUtf8Text(FileStream d, string e)
 	{
-		byte[] bytes = Encoding.UTF8.GetBytes(e);
-		d.Write(bytes, 0, bytes.Length);
+		byte[] textBytes = Encoding.UTF8.GetBytes(e);
+		d.Write(textBytes, 0, textBytes.Length);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -329,38 +329,38 @@ internal abstract partial class TbFileBuilder : CABase
 	public override string EncryptStr(string S1, string S2, Encoding encType)
 	{
 		CipherEngine cipherEngine = new CipherEngine();
-		byte[] array = new byte[10240];
-		char[] array2 = new char[20480];
-		string text = StringTable.StringTable.GetString2(90548);
-		cipherEngine.FillBytes(array, 0, 10240, 0);
-		byte[] bytes = encType.GetBytes(S2 + StringTable.StringTable.GetString2(68788) + GetMacAddress() + StringTable.StringTable.GetString2(68788) + S1 + StringTable.StringTable.GetString2(68788) + DateTime.Now.ToString(StringTable.StringTable.GetString2(90590)));
-		int num = bytes.Length;
-		byte[] bytes2 = encType.GetBytes(text);
-		int num2 = bytes2.Length;
-		num = (int)((num + 7) & 0xFFFFFFF8L);
-		int num3 = num / 8 * 8;
-		if (num % 8 > 0)
+		byte[] encodedBytes = new byte[10240];
+		char[] hexChars = new char[20480];
+		string keyText = StringTable.StringTable.GetString2(90548);
+		cipherEngine.FillBytes(encodedBytes, 0, 10240, 0);
+		byte[] plainBytes = encType.GetBytes(S2 + StringTable.StringTable.GetString2(68788) + GetMacAddress() + StringTable.StringTable.GetString2(68788) + S1 + StringTable.StringTable.GetString2(68788) + DateTime.Now.ToString(StringTable.StringTable.GetString2(90590)));
+		int plainLength = plainBytes.Length;
+		byte[] keyBytes = encType.GetBytes(keyText);
+		int keyLength = keyBytes.Length;
+		plainLength = (int)((plainLength + 7) & 0xFFFFFFF8L);
+		int encryptedLength = plainLength / 8 * 8;
+		if (plainLength % 8 > 0)
 		{
-			num3 += 8;
+			encryptedLength += 8;
 		}
-		cipherEngine.Transform(array, bytes, num, bytes2, num2, false);
-		for (int i = 0; i < num3; i++)
+		cipherEngine.Transform(encodedBytes, plainBytes, plainLength, keyBytes, keyLength, false);
+		for (int i = 0; i < encryptedLength; i++)
 		{
-			byte b = (byte)(array[i] >> 4);
-			array2[i * 2] = (char)NibbleToHexChar(b);
-			b = (byte)(array[i] & 0xF);
-			array2[i * 2 + 1] = (char)NibbleToHexChar(b);
+			byte nibble = (byte)(encodedBytes[i] >> 4);
+			hexChars[i * 2] = (char)NibbleToHexChar(nibble);
+			nibble = (byte)(encodedBytes[i] & 0xF);
+			hexChars[i * 2 + 1] = (char)NibbleToHexChar(nibble);
 		}
-		string text3 = "";
-		for (int j = 0; j < array2.Length; j++)
+		string hexText = "";
+		for (int j = 0; j < hexChars.Length; j++)
 		{
-			if (array2[j] == '\0')
+			if (hexChars[j] == '\0')
 			{
 				break;
 			}
-			text3 += array2[j];
+			hexText += hexChars[j];
 		}
-		return text3;
+		return hexText;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -423,26 +423,26 @@ internal abstract partial class TbFileBuilder : CABase
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override string DecryptEx(string S1, StringBuilder strRet)
 	{
-		byte[] array = new byte[20480];
+		byte[] cipherBytes = new byte[20480];
 		CipherEngine cipherEngine = new CipherEngine();
-		string text = StringTable.StringTable.GetString2(90548);
-		byte[] bytes = Encoding.UTF8.GetBytes(text);
-		byte[] bytes2 = Encoding.UTF8.GetBytes(S1);
-		int length = S1.Length;
-		int length2 = text.Length;
-		int num = length / 2;
-		for (int i = 0; i < num; i++)
+		string keyText = StringTable.StringTable.GetString2(90548);
+		byte[] keyBytes = Encoding.UTF8.GetBytes(keyText);
+		byte[] hexBytes = Encoding.UTF8.GetBytes(S1);
+		int hexLength = S1.Length;
+		int keyLength = keyText.Length;
+		int cipherLength = hexLength / 2;
+		for (int i = 0; i < cipherLength; i++)
 		{
-			array[i] = (byte)((HexCharToNibble(bytes2[i * 2]) << 4) | HexCharToNibble(bytes2[i * 2 + 1]));
+			cipherBytes[i] = (byte)((HexCharToNibble(hexBytes[i * 2]) << 4) | HexCharToNibble(hexBytes[i * 2 + 1]));
 		}
-		byte[] array2 = new byte[20480];
-		cipherEngine.Transform(array2, array, num, bytes, length2, true);
-		string @string = Encoding.UTF8.GetString(array2);
-		if (@string.IndexOf('\0') > 0)
+		byte[] plainBytes = new byte[20480];
+		cipherEngine.Transform(plainBytes, cipherBytes, cipherLength, keyBytes, keyLength, true);
+		string plainText = Encoding.UTF8.GetString(plainBytes);
+		if (plainText.IndexOf('\0') > 0)
 		{
-			@string = @string.Substring(0, @string.IndexOf('\0'));
+			plainText = plainText.Substring(0, plainText.IndexOf('\0'));
 		}
-		strRet.Append(@string.TrimEnd(new char[1]));
+		strRet.Append(plainText.TrimEnd(new char[1]));
 		return StringTable.StringTable.GetString2(11324);
 	}
 

@@ -116,37 +116,37 @@ namespace CertificateAdapter
         {
             if (KeyUsage == Resources.ResourceStrings.PegEaArn7r(4504))
             {
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292528), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object extractedCert = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292528), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert
 				});
-                return obj.ToString();
+                return extractedCert.ToString();
             }
             else if (KeyUsage == Resources.ResourceStrings.PegEaArn7r(4400))
             {
                 // This branch makes both component calls but only ever returns the result of the
                 // first.
-                object obj2 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292528), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object firstCert = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292528), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert
 				});
-                object obj3 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292472), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object secondCert = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292472), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert
 				});
-                if (obj2 != obj3)
+                if (firstCert != secondCert)
                 {
-                    return obj2.ToString();
+                    return firstCert.ToString();
                 }
-                return obj2.ToString();
+                return firstCert.ToString();
             }
             else if (KeyUsage == Resources.ResourceStrings.PegEaArn7r(20854))
             {
-                object obj4 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292472), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object extractedCert = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292472), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert
 				});
-                return obj4.ToString();
+                return extractedCert.ToString();
             }
             else
             {
@@ -498,18 +498,18 @@ namespace CertificateAdapter
 							8194
 						});
                     }
-                    object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292404), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                    object wrappedKey = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292404), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 					{
 						b64erptcert,
 						strOrg
 					});
                     // This follow-up call takes no arguments; its result is only written to the
                     // display log, not returned.
-                    object obj2 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292730), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                    object followUpResult = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292730), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 					{
 					});
-                    ShowLog(Resources.ResourceStrings.PegEaArn7r(1512036) + obj2.ToString());
-                    return obj.ToString();
+                    ShowLog(Resources.ResourceStrings.PegEaArn7r(1512036) + followUpResult.ToString());
+                    return wrappedKey.ToString();
                 }
                 catch (System.Exception Ex)
                 {
@@ -545,16 +545,16 @@ namespace CertificateAdapter
 							8194
 						});
                     }
-                    object obj3 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292404), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                    object wrappedKey = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292404), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 					{
 						cert2,
 						strOrg
 					});
-                    object obj4 = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292730), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                    object followUpResult = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292730), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 					{
 					});
-                    ShowLog(Resources.ResourceStrings.PegEaArn7r(1512036) + obj4.ToString());
-                    return obj3.ToString();
+                    ShowLog(Resources.ResourceStrings.PegEaArn7r(1512036) + followUpResult.ToString());
+                    return wrappedKey.ToString();
                 }
                 catch (System.Exception Ex)
                 {
@@ -598,7 +598,7 @@ namespace CertificateAdapter
                 }
                 // The unwrap call receives the raw certificate block read above, not the extracted
                 // certificate used for choosing the algorithm.
-                object obj = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292336), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+                object unwrappedKey = alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292336), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 					cert,
 					strSignedStr
@@ -606,7 +606,7 @@ namespace CertificateAdapter
                 alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(292730), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 				{
 				});
-                strResult = obj.ToString();
+                strResult = unwrappedKey.ToString();
             }
             catch (System.Exception Ex)
             {
@@ -742,12 +742,12 @@ namespace CertificateAdapter
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public int VerifyUserPin(string x509, string str)
         {
-            bool result = (bool)alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293008), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
+            bool pinValid = (bool)alvorio_clientsign_ca.GetType().InvokeMember(Resources.ResourceStrings.PegEaArn7r(293008), System.Reflection.BindingFlags.InvokeMethod, null, alvorio_clientsign_ca, new object[]
 			{
 				x509,
 				str
 			});
-            if (result)
+            if (pinValid)
             {
                 return 1;
             }

@@ -111,15 +111,15 @@ namespace CertAuthorityPlugin
             string result;
             try
             {
-                object obj = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.signer, new object[]
+                object serialNumber = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(94270), BindingFlags.InvokeMethod, null, this.signer, new object[]
                 {
                     StringTable.StringTable.GetString2(81956)
                 });
                 // A null return from the component makes ToString throw, which lands in the catch
                 // and also yields an empty string.
-                if (!string.IsNullOrEmpty(obj.ToString()))
+                if (!string.IsNullOrEmpty(serialNumber.ToString()))
                 {
-                    result = obj.ToString();
+                    result = serialNumber.ToString();
                 }
                 else
                 {
@@ -258,12 +258,12 @@ namespace CertAuthorityPlugin
             {
                 // Only signedData and a fixed option reach the component; data, certificate,
                 // verifyType, extra and both options are used only for logging.
-                bool flag = Convert.ToBoolean(this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(94672), BindingFlags.InvokeMethod, null, this.signer, new object[]
+                bool verified = Convert.ToBoolean(this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(94672), BindingFlags.InvokeMethod, null, this.signer, new object[]
                 {
                     signedData,
                     StringTable.StringTable.GetString2(169840)
                 }));
-                if (flag)
+                if (verified)
                 {
                     // The result is one of two fixed strings; a thrown exception returns the same
                     // string as a failed check.
@@ -319,16 +319,16 @@ namespace CertAuthorityPlugin
             {
                 // ShowLog marks which branch was taken; WriteLog is used only for errors.
                 base.ShowLog(StringTable.StringTable.GetString2(1922124));
-                string text = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     // The loaded certificate replaces currentCert, so a later CertInit skips its
                     // own fetch and keeps this file's certificate.
                     this.currentCert = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(94956), BindingFlags.InvokeMethod, null, this.signer, new object[]
                     {
-                        text,
+                        certText,
                         StringTable.StringTable.GetString2(169840)
                     }).ToString();
                     result = this.signer.GetType().InvokeMember(StringTable.StringTable.GetString2(95022), BindingFlags.InvokeMethod, null, this.signer, new object[]
@@ -402,37 +402,37 @@ namespace CertAuthorityPlugin
         {
             // Each fragment is appended with AppendLine in a fixed order; the output is meant to
             // be emitted as one block, so reordering changes the produced text.
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(95246));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(170066));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(170316));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(95964));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(96216));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1922276));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(97148));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(97542));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1922722));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98328));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1923090));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(98936));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(99612));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1554936));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(101508));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1385076));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(103716));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(95246));
+            script.AppendLine(StringTable.StringTable.GetString2(170066));
+            script.AppendLine(StringTable.StringTable.GetString2(170316));
+            script.AppendLine(StringTable.StringTable.GetString2(95964));
+            script.AppendLine(StringTable.StringTable.GetString2(96216));
+            script.AppendLine(StringTable.StringTable.GetString2(1922276));
+            script.AppendLine(StringTable.StringTable.GetString2(97148));
+            script.AppendLine(StringTable.StringTable.GetString2(97542));
+            script.AppendLine(StringTable.StringTable.GetString2(1922722));
+            script.AppendLine(StringTable.StringTable.GetString2(98328));
+            script.AppendLine(StringTable.StringTable.GetString2(1923090));
+            script.AppendLine(StringTable.StringTable.GetString2(98936));
+            script.AppendLine(StringTable.StringTable.GetString2(434806));
+            script.AppendLine(StringTable.StringTable.GetString2(99612));
+            script.AppendLine(StringTable.StringTable.GetString2(1554936));
+            script.AppendLine(StringTable.StringTable.GetString2(101508));
+            script.AppendLine(StringTable.StringTable.GetString2(1385076));
+            script.AppendLine(StringTable.StringTable.GetString2(102236));
+            script.AppendLine(StringTable.StringTable.GetString2(103716));
+            return script;
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
             // Same pattern as EpClientJS: two fragments joined with line breaks.
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(104042));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1923460));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(104042));
+            script.AppendLine(StringTable.StringTable.GetString2(1923460));
+            return script;
         }
 
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -172,11 +172,11 @@ namespace UsbKeyCertificates
 
                         if (!string.IsNullOrEmpty(strDeviceNumResult))
                         {
-                            string result = string.Empty;
-                            result = LoadSavedPin(strDeviceNumResult);
-                            if (result != "")
+                            string savedPin = string.Empty;
+                            savedPin = LoadSavedPin(strDeviceNumResult);
+                            if (savedPin != "")
                             {
-                                pinCode = result;
+                                pinCode = savedPin;
                                 return pinCode;
                             }
                         }
@@ -446,7 +446,7 @@ namespace UsbKeyCertificates
 
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             string arg = "";
             string file = System.Configuration.ConfigurationManager.AppSettings[ResourceStrings.StringTable.GetString(2217152)];
             if (string.IsNullOrEmpty(file))
@@ -457,40 +457,40 @@ namespace UsbKeyCertificates
             {
                 arg = System.Web.HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.GetString(33814) + DateTime.Now.Millisecond;
             }
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2220808));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(142806) + arg + ResourceStrings.StringTable.GetString(143512));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(144036));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2221078));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2221690));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(145398));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(145776));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2222388));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2222678));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2223378));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2223690));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(147904));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2224172));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2224660));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(149370));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(156662));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(150284));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2225012));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2225402));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(151784));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(152236));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(152524));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(46320));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2226064));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2226384));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(2227240) + file + ResourceStrings.StringTable.GetString(2227424));
-            return stringBuilder;
+            script.AppendLine(ResourceStrings.StringTable.GetString(2220808));
+            script.AppendLine(ResourceStrings.StringTable.GetString(142806) + arg + ResourceStrings.StringTable.GetString(143512));
+            script.AppendLine(ResourceStrings.StringTable.GetString(144036));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2221078));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2221690));
+            script.AppendLine(ResourceStrings.StringTable.GetString(145398));
+            script.AppendLine(ResourceStrings.StringTable.GetString(145776));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2222388));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2222678));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2223378));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2223690));
+            script.AppendLine(ResourceStrings.StringTable.GetString(147904));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2224172));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2224660));
+            script.AppendLine(ResourceStrings.StringTable.GetString(149370));
+            script.AppendLine(ResourceStrings.StringTable.GetString(156662));
+            script.AppendLine(ResourceStrings.StringTable.GetString(150284));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2225012));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2225402));
+            script.AppendLine(ResourceStrings.StringTable.GetString(151784));
+            script.AppendLine(ResourceStrings.StringTable.GetString(152236));
+            script.AppendLine(ResourceStrings.StringTable.GetString(152524));
+            script.AppendLine(ResourceStrings.StringTable.GetString(46320));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2226064));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2226384));
+            script.AppendLine(ResourceStrings.StringTable.GetString(2227240) + file + ResourceStrings.StringTable.GetString(2227424));
+            return script;
         }
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(152932));
-            stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(153142));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(ResourceStrings.StringTable.GetString(152932));
+            script.AppendLine(ResourceStrings.StringTable.GetString(153142));
+            return script;
         }
 
         public override string EpClientAxdName()
@@ -505,8 +505,8 @@ namespace UsbKeyCertificates
 
         public override StringBuilder EpClientJS4JS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            return script;
         }
 
         public override int GetCerType()

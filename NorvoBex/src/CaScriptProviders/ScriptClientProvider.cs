@@ -19,13 +19,13 @@ namespace CaScriptProviders
     {
       // The lines are written in a fixed order, and the emitted script depends on that order, so
       // new lines must go in at the right position and not simply at the end.
-      var stringBuilder = new StringBuilder();
-      var str = "";
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045324));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(958872));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1045540));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1046308));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(960152));
+      var script = new StringBuilder();
+      var appPath = "";
+      script.AppendLine(StringTable.StringTable.GetString2(1045324));
+      script.AppendLine(StringTable.StringTable.GetString2(958872));
+      script.AppendLine(StringTable.StringTable.GetString2(1045540));
+      script.AppendLine(StringTable.StringTable.GetString2(1046308));
+      script.AppendLine(StringTable.StringTable.GetString2(960152));
       // These names are only read after line 66, so they may be fetched at any point before it,
       // but their order fixes how they pair with the second group.
       var T_GetAllUserCerInfo = StringTable.StringTable.GetString2(2884444);
@@ -43,14 +43,14 @@ namespace CaScriptProviders
       var T_CallServer_QueryResult = StringTable.StringTable.GetString2(2887898);
       var T_CallServer_ApplyForEntry = StringTable.StringTable.GetString2(2888686);
       var T_CallServer_QueryForEntryResult = StringTable.StringTable.GetString2(2888740);
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1052800));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1053224));
+      script.AppendLine(StringTable.StringTable.GetString2(1052800));
+      script.AppendLine(StringTable.StringTable.GetString2(1053224));
       if (System.Web.HttpContext.Current != null)
-        str = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + System.DateTime.Now.Millisecond;
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2889040));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2893172));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2926368));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2985710));
+        appPath = System.Web.HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + System.DateTime.Now.Millisecond;
+      script.AppendLine(StringTable.StringTable.GetString2(2889040));
+      script.AppendLine(StringTable.StringTable.GetString2(2893172));
+      script.AppendLine(StringTable.StringTable.GetString2(2926368));
+      script.AppendLine(StringTable.StringTable.GetString2(2985710));
       // The second group has one more entry than the first; T_CallServer_SyncQuery through the end
       // are paired by position, not by name.
       var T_CallServer_SyncQuery = StringTable.StringTable.GetString2(2986002);
@@ -68,33 +68,33 @@ namespace CaScriptProviders
       var T_CallServer_AsyncDoWorkAsync = StringTable.StringTable.GetString2(2988562);
       var T_CallServer_ApplyForEntryAsync = StringTable.StringTable.GetString2(2988620);
       var T_CallServer_QueryForEntryResultAsync = StringTable.StringTable.GetString2(2988776);
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2988960));
-      // The only dynamic text in the script: str is inserted between two fixed fragments, so it is
+      script.AppendLine(StringTable.StringTable.GetString2(2988960));
+      // The only dynamic text in the script: appPath is inserted between two fixed fragments, so it is
       // empty when there was no HTTP context.
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1786222) + str + StringTable.StringTable.GetString2(2495508));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989300));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989674));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989892));
+      script.AppendLine(StringTable.StringTable.GetString2(1786222) + appPath + StringTable.StringTable.GetString2(2495508));
+      script.AppendLine(StringTable.StringTable.GetString2(2989300));
+      script.AppendLine(StringTable.StringTable.GetString2(2989674));
+      script.AppendLine(StringTable.StringTable.GetString2(2989892));
       // Each of these lines joins a fixed prefix, a name taken from the first group, the shared
       // fragment 2990098, a name from the second group and a fixed suffix. The pairing follows the
       // order of the two groups rather than the names, so reordering either group changes which
       // names are joined.
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2989924) + T_GetAllUserCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQuery + StringTable.StringTable.GetString2(1803842));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990144) + T_GetUserCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQuerySync + StringTable.StringTable.GetString2(1804108));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990288) + T_GetUserSckInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQueryByKeyValues + StringTable.StringTable.GetString2(1804358));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990434) + T_GetUserCacheCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQueryByKeyValuesSync + StringTable.StringTable.GetString2(1804586));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990564) + T_GetLocalClientVersion + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQuery + StringTable.StringTable.GetString2(1804812));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990692) + T_GetLocalClientSuperStatus + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryAsync + StringTable.StringTable.GetString2(1805048));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990824) + T_ClearCache + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryByKeyValues + StringTable.StringTable.GetString2(1805300));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2990970) + T_GetLocalClientPid + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryByKeyValuesAsync + StringTable.StringTable.GetString2(1805548));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991110) + T_CallServer_SyncPost + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncGetResult + StringTable.StringTable.GetString2(1805784));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991250) + T_CallServer_SyncPostSync + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncDoWork + StringTable.StringTable.GetString2(1806024));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991394) + T_CallServer_AsyncPost + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncDoWorkSync + StringTable.StringTable.GetString2(1806308));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991586) + T_CallServer_AsyncPostAsync + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncDoWork + StringTable.StringTable.GetString2(1806524));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991726) + T_CallServer_QueryResult + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncDoWorkAsync + StringTable.StringTable.GetString2(1806782));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2991902) + T_CallServer_ApplyForEntry + StringTable.StringTable.GetString2(2990098) + T_CallServer_ApplyForEntryAsync + StringTable.StringTable.GetString2(1807018));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2992024) + T_CallServer_QueryForEntryResult + StringTable.StringTable.GetString2(2990098) + T_CallServer_QueryForEntryResultAsync + StringTable.StringTable.GetString2(1807282));
-      return stringBuilder;
+      script.AppendLine(StringTable.StringTable.GetString2(2989924) + T_GetAllUserCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQuery + StringTable.StringTable.GetString2(1803842));
+      script.AppendLine(StringTable.StringTable.GetString2(2990144) + T_GetUserCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQuerySync + StringTable.StringTable.GetString2(1804108));
+      script.AppendLine(StringTable.StringTable.GetString2(2990288) + T_GetUserSckInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQueryByKeyValues + StringTable.StringTable.GetString2(1804358));
+      script.AppendLine(StringTable.StringTable.GetString2(2990434) + T_GetUserCacheCerInfo + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncQueryByKeyValuesSync + StringTable.StringTable.GetString2(1804586));
+      script.AppendLine(StringTable.StringTable.GetString2(2990564) + T_GetLocalClientVersion + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQuery + StringTable.StringTable.GetString2(1804812));
+      script.AppendLine(StringTable.StringTable.GetString2(2990692) + T_GetLocalClientSuperStatus + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryAsync + StringTable.StringTable.GetString2(1805048));
+      script.AppendLine(StringTable.StringTable.GetString2(2990824) + T_ClearCache + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryByKeyValues + StringTable.StringTable.GetString2(1805300));
+      script.AppendLine(StringTable.StringTable.GetString2(2990970) + T_GetLocalClientPid + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncQueryByKeyValuesAsync + StringTable.StringTable.GetString2(1805548));
+      script.AppendLine(StringTable.StringTable.GetString2(2991110) + T_CallServer_SyncPost + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncGetResult + StringTable.StringTable.GetString2(1805784));
+      script.AppendLine(StringTable.StringTable.GetString2(2991250) + T_CallServer_SyncPostSync + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncDoWork + StringTable.StringTable.GetString2(1806024));
+      script.AppendLine(StringTable.StringTable.GetString2(2991394) + T_CallServer_AsyncPost + StringTable.StringTable.GetString2(2990098) + T_CallServer_SyncDoWorkSync + StringTable.StringTable.GetString2(1806308));
+      script.AppendLine(StringTable.StringTable.GetString2(2991586) + T_CallServer_AsyncPostAsync + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncDoWork + StringTable.StringTable.GetString2(1806524));
+      script.AppendLine(StringTable.StringTable.GetString2(2991726) + T_CallServer_QueryResult + StringTable.StringTable.GetString2(2990098) + T_CallServer_AsyncDoWorkAsync + StringTable.StringTable.GetString2(1806782));
+      script.AppendLine(StringTable.StringTable.GetString2(2991902) + T_CallServer_ApplyForEntry + StringTable.StringTable.GetString2(2990098) + T_CallServer_ApplyForEntryAsync + StringTable.StringTable.GetString2(1807018));
+      script.AppendLine(StringTable.StringTable.GetString2(2992024) + T_CallServer_QueryForEntryResult + StringTable.StringTable.GetString2(2990098) + T_CallServer_QueryForEntryResultAsync + StringTable.StringTable.GetString2(1807282));
+      return script;
     }
 
     /// <summary>
@@ -103,12 +103,12 @@ namespace CaScriptProviders
     /// </summary>
     public override StringBuilder EpClientObj()
     {
-      var stringBuilder = new StringBuilder();
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(973066));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(332520));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(1054750));
-      stringBuilder.AppendLine(StringTable.StringTable.GetString2(2992192));
-      return stringBuilder;
+      var script = new StringBuilder();
+      script.AppendLine(StringTable.StringTable.GetString2(973066));
+      script.AppendLine(StringTable.StringTable.GetString2(332520));
+      script.AppendLine(StringTable.StringTable.GetString2(1054750));
+      script.AppendLine(StringTable.StringTable.GetString2(2992192));
+      return script;
     }
 
     /// <summary>
@@ -118,11 +118,11 @@ namespace CaScriptProviders
     /// </summary>
     public override Dictionary<string, string> T_SignInfo()
     {
-      var dictionary = new Dictionary<string, string>();
-      dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-      dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2992378));
-      dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2995518));
-      return dictionary;
+      var signInfo = new Dictionary<string, string>();
+      signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+      signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(2992378));
+      signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(2995518));
+      return signInfo;
     }
   }
 }

@@ -258,20 +258,20 @@ namespace CertificateBridge
                 object signatureBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
                 object verifier = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
                 verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, verifier, new object[] { false });
-                string str2 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
+                string detachType = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
                 object verifyResult = false;
                 // Two verification paths, chosen by the value read from the decoded signature. On
                 // a match, the detached data is verified against the signature directly. Otherwise
                 // content is taken from the signature and compared with the data through the
                 // utilities object.
-                if (str2 == ResourceStrings.StringLookup.Get(535246))
+                if (detachType == ResourceStrings.StringLookup.Get(535246))
                 {
                     verifyResult = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, verifier, new object[] { dataBytes, signatureBytes, false });
                 }
                 else
                 {
-                    object obj6 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
-                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, obj6 });
+                    object signedContent = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
+                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, signedContent });
                 }
                 if (verifyResult.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
                 {
@@ -306,16 +306,16 @@ namespace CertificateBridge
                 object signatureBytes = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535148), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { signature, 0 });
                 object verifier = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(534862), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[0]);
                 verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535176), BindingFlags.InvokeMethod, null, verifier, new object[] { false });
-                string str2 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
+                string detachType = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535214), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes }).ToString();
                 object verifyResult = false;
-                if (str2 == ResourceStrings.StringLookup.Get(535246))
+                if (detachType == ResourceStrings.StringLookup.Get(535246))
                 {
                     verifyResult = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535258), BindingFlags.InvokeMethod, null, verifier, new object[] { dataBytes, signatureBytes, false });
                 }
                 else
                 {
-                    object obj6 = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
-                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, obj6 });
+                    object signedContent = verifier.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535290), BindingFlags.InvokeMethod, null, verifier, new object[] { signatureBytes, false });
+                    verifyResult = this.pkiUtilities.GetType().InvokeMember(ResourceStrings.StringLookup.Get(535306), BindingFlags.InvokeMethod, null, this.pkiUtilities, new object[] { dataBytes, signedContent });
                 }
                 if (verifyResult.ToString().Equals(ResourceStrings.StringLookup.Get(535246)))
                 {

@@ -12,7 +12,7 @@ namespace App.ClientScripts2
 
         public override System.Text.StringBuilder EpClientJS()
         {
-            var stringBuilder = new StringBuilder();
+            var script = new StringBuilder();
             // Both branches begin with the same three entries and end with the same five, in the
             // same order, so a change to a shared entry must be made in both branches to keep the
             // two layouts in step.
@@ -20,47 +20,47 @@ namespace App.ClientScripts2
             {
                 // Entries are appended line by line and concatenated in order, so reordering or
                 // dropping one changes the emitted script.
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502272));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502300));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502510));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(523134));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(503316));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(504154));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(504654));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(523660));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(398994));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(524104));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(505876));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(329266));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(506402));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(507042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(507518));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(508076));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(508668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(524324));
+                script.AppendLine(StringTable.StringTable.GetString2(502272));
+                script.AppendLine(StringTable.StringTable.GetString2(502300));
+                script.AppendLine(StringTable.StringTable.GetString2(502510));
+                script.AppendLine(StringTable.StringTable.GetString2(523134));
+                script.AppendLine(StringTable.StringTable.GetString2(503316));
+                script.AppendLine(StringTable.StringTable.GetString2(504154));
+                script.AppendLine(StringTable.StringTable.GetString2(504654));
+                script.AppendLine(StringTable.StringTable.GetString2(523660));
+                script.AppendLine(StringTable.StringTable.GetString2(398994));
+                script.AppendLine(StringTable.StringTable.GetString2(524104));
+                script.AppendLine(StringTable.StringTable.GetString2(505876));
+                script.AppendLine(StringTable.StringTable.GetString2(329266));
+                script.AppendLine(StringTable.StringTable.GetString2(506402));
+                script.AppendLine(StringTable.StringTable.GetString2(507042));
+                script.AppendLine(StringTable.StringTable.GetString2(507518));
+                script.AppendLine(StringTable.StringTable.GetString2(508076));
+                script.AppendLine(StringTable.StringTable.GetString2(508668));
+                script.AppendLine(StringTable.StringTable.GetString2(524324));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502272));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502300));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(502510));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(509640));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(510252));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(511276));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(511890));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(512504));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(513040));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(524838));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(513748));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(329266));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(514372));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(507042));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(507518));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(508076));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(508668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(524324));
+                script.AppendLine(StringTable.StringTable.GetString2(502272));
+                script.AppendLine(StringTable.StringTable.GetString2(502300));
+                script.AppendLine(StringTable.StringTable.GetString2(502510));
+                script.AppendLine(StringTable.StringTable.GetString2(509640));
+                script.AppendLine(StringTable.StringTable.GetString2(510252));
+                script.AppendLine(StringTable.StringTable.GetString2(511276));
+                script.AppendLine(StringTable.StringTable.GetString2(511890));
+                script.AppendLine(StringTable.StringTable.GetString2(512504));
+                script.AppendLine(StringTable.StringTable.GetString2(513040));
+                script.AppendLine(StringTable.StringTable.GetString2(524838));
+                script.AppendLine(StringTable.StringTable.GetString2(513748));
+                script.AppendLine(StringTable.StringTable.GetString2(329266));
+                script.AppendLine(StringTable.StringTable.GetString2(514372));
+                script.AppendLine(StringTable.StringTable.GetString2(507042));
+                script.AppendLine(StringTable.StringTable.GetString2(507518));
+                script.AppendLine(StringTable.StringTable.GetString2(508076));
+                script.AppendLine(StringTable.StringTable.GetString2(508668));
+                script.AppendLine(StringTable.StringTable.GetString2(524324));
             }
-            return stringBuilder;
+            return script;
         }
 
         /// <summary>
@@ -69,10 +69,10 @@ namespace App.ClientScripts2
         /// </summary>
         public override System.Text.StringBuilder EpClientObj()
         {
-            var stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(515180));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(515394));
-            return stringBuilder;
+            var script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(515180));
+            script.AppendLine(StringTable.StringTable.GetString2(515394));
+            return script;
         }
 
         public override string EpClientAxdName() => StringTable.StringTable.GetString2(503930);

@@ -398,9 +398,9 @@ namespace CertificateAuthority7
 					fileCert.CreateFromStream(certBase64);
 					CertificatesClass fileCerts = new CertificatesClass();
 					fileCerts.Add(fileCert);
-					string result = fileCerts.EncryptMessage(Plain, OPTION.OUTPUT_BASE64);
-					ShowLog(StringTable.StringTable.GetString2(1982302) + result);
-					return result;
+					string encryptedMessage = fileCerts.EncryptMessage(Plain, OPTION.OUTPUT_BASE64);
+					ShowLog(StringTable.StringTable.GetString2(1982302) + encryptedMessage);
+					return encryptedMessage;
 				}
 				catch (Exception ex)
 				{

@@ -430,10 +430,10 @@ namespace Alvorio.ZTB.WebControls
             //pdf文件印章信息
             public Dictionary<string, string> T_PDFSignInfo()
             {
-                Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                dictionary.Add("signatureList", "");
-                dictionary.Add("strSignatureStamp", "");
-                return dictionary;
+                Dictionary<string, string> signInfo = new Dictionary<string, string>();
+                signInfo.Add("signatureList", "");
+                signInfo.Add("strSignatureStamp", "");
+                return signInfo;
             }
             public bool MergePdfFilesOverloadXML(string outputPath, string xmlstring)
             {
@@ -452,9 +452,9 @@ namespace Alvorio.ZTB.WebControls
                     xmlstring = xmlstring.Replace("quzhisignxml", "");
                     //let's split xml string into arry
                     string[] nodes = xmlstring.Split('*');
-                    string[] array = new string[nodes.Length - 1];
-                    Array.Copy(nodes, array, nodes.Length - 1);
-                    nodes = array;
+                    string[] trimmedNodes = new string[nodes.Length - 1];
+                    Array.Copy(nodes, trimmedNodes, nodes.Length - 1);
+                    nodes = trimmedNodes;
                     Array.Reverse(nodes);
                     foreach (string node in nodes)
                     {

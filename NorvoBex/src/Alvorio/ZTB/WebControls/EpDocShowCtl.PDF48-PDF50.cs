@@ -232,7 +232,7 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int GetSealCnt(string pdfPath)
             {
-                object obj = null;
+                object verifyResult = null;
                 int sealCount = 0;
                 try
                 {
@@ -250,24 +250,24 @@ namespace Alvorio.ZTB.WebControls
                     // The verifier DLL is loaded from the same folder as this assembly, so it must
                     // be deployed next to it; a missing file or type makes LoadFile or GetType
                     // fail and the exception is rethrown to the caller.
-                    var t = Assembly.LoadFile(dllPath + @"\NorvoBexCertVerify.DLL").GetType("NorvoBex.CertVerify");
-                    var type = t.GetMethod("PDFVerifySeal", new Type[] { typeof(string), typeof(byte[]), typeof(bool) });
-                    obj = type.Invoke(null, new object[] { pdfPath, null, true });
+                    var verifierType = Assembly.LoadFile(dllPath + @"\NorvoBexCertVerify.DLL").GetType("NorvoBex.CertVerify");
+                    var verifySealMethod = verifierType.GetMethod("PDFVerifySeal", new Type[] { typeof(string), typeof(byte[]), typeof(bool) });
+                    verifyResult = verifySealMethod.Invoke(null, new object[] { pdfPath, null, true });
                     // The object returned by PDFVerifySeal is queried through reflection for a
                     // "Count" member whose result is cast to List<X509Certificate>; the seal count
                     // is that list's length, so a PDF with three seals yields 3. A result that is
                     // not such a list throws InvalidCastException, which is rethrown.
-                    sealCount =  ((List<X509Certificate>)obj.GetType().InvokeMember("Count",
-                                   BindingFlags.InvokeMethod, null, obj, null)).Count;
+                    sealCount =  ((List<X509Certificate>)verifyResult.GetType().InvokeMember("Count",
+                                   BindingFlags.InvokeMethod, null, verifyResult, null)).Count;
                 }
                 catch (Exception ex) { throw ex; }
                 finally
                 {
                     // "free" is invoked in finally so the verifier's result object is released on
                     // both the success and the exception path; it is skipped when PDFVerifySeal
-                    // itself threw and obj stayed null.
-                    if (obj != null) obj.GetType().InvokeMember("free",
-                                     BindingFlags.InvokeMethod, null, obj, null);
+                    // itself threw and verifyResult stayed null.
+                    if (verifyResult != null) verifyResult.GetType().InvokeMember("free",
+                                     BindingFlags.InvokeMethod, null, verifyResult, null);
                 }
                 return sealCount;
             }

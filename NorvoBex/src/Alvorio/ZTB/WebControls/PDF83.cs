@@ -159,21 +159,21 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public bool HasSeal(string PDFPath)
             {
-                bool flag = false;
+                bool sealFound = false;
                 StreamReader reader = null;
                 try
                 {
                     reader = new StreamReader(PDFPath);
-                    string str;
-                    while ((str = reader.ReadLine()) != null)
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        if (str.Contains("<bcdata>1</bcdata>"))
+                        if (line.Contains("<bcdata>1</bcdata>"))
                         {
-                            flag = true;
+                            sealFound = true;
                             break;
                         }
                     }
-                    return flag;
+                    return sealFound;
                 }
                 catch
                 {

@@ -750,9 +750,9 @@ namespace NorvoBex.FENVEMEX
                 // control must be initialised before ReadSerial is called.
                 axObj = new AxOCXTOCHENLib.AxOcxToChen();
                 axObj.BeginInit();
-                Form form1 = new Form();
+                Form hostForm = new Form();
 
-                form1.Controls.Add(axObj);
+                hostForm.Controls.Add(axObj);
                 axObj.EndInit();
 
                 // The argument 4 is the same one the DeviceNum script passes to ReadSerial. Keep

@@ -434,7 +434,7 @@ namespace NorvoBex.LNCA
 
                         // SubjectIdentifierType(1) is set before every EncryptDataEx call in both
                         // branches. Keep it before the encryption call.
-                        object result3 = g_clsLNCA.GetType().InvokeMember("SubjectIdentifierType",
+                        object subjectIdTypeResult = g_clsLNCA.GetType().InvokeMember("SubjectIdentifierType",
                             BindingFlags.InvokeMethod,
                             null,
                             g_clsLNCA,
@@ -468,7 +468,7 @@ namespace NorvoBex.LNCA
                 ShowLog("\tLNCA使用CA锁加密");
                 try
                 {
-                    object result3 = g_clsLNCA.GetType().InvokeMember("SubjectIdentifierType",
+                    object subjectIdTypeResult = g_clsLNCA.GetType().InvokeMember("SubjectIdentifierType",
                            BindingFlags.InvokeMethod,
                            null,
                            g_clsLNCA,

@@ -375,7 +375,7 @@ namespace CaCertificates
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string d, string e)
         {
-            string str2;
+            string encryptedKey;
             if (File.Exists(e))
             {
                 try
@@ -385,12 +385,12 @@ namespace CaCertificates
                     b64ecStr = b64ecStr.Replace(@"\n", "");
                     b64ecStr = b64ecStr.Replace(@"\r", "");
                     CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(b64ecStr);
-                    str2 = fileCertificate.PublicEncrypt(d);
+                    encryptedKey = fileCertificate.PublicEncrypt(d);
                 }
                 catch (Exception exception)
                 {
                     this.ShowLog("证书读取失败" + exception.Message + Environment.NewLine + "详细信息：" + exception.StackTrace);
-                    str2 = "";
+                    encryptedKey = "";
                 }
             }
             else
@@ -399,15 +399,15 @@ namespace CaCertificates
                 {
                     this.ShowLog("从客户端读取");
                     this.LoadEncryptCertificate();
-                    str2 = this.encryptCertificate.PublicEncrypt(d);
+                    encryptedKey = this.encryptCertificate.PublicEncrypt(d);
                 }
                 catch (Exception exception2)
                 {
                     this.ShowLog("获取加密公钥失败\t" + exception2.Message + Environment.NewLine + "详细信息：" + exception2.StackTrace);
-                    str2 = "";
+                    encryptedKey = "";
                 }
             }
-            return str2;
+            return encryptedKey;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

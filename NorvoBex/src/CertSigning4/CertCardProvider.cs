@@ -70,7 +70,7 @@ namespace CertSigning4
         {
             try
             {
-                object obj = ObjCSignature.GetType().InvokeMember("InitOCA", BindingFlags.InvokeMethod, null, ObjCSignature, new object[] { "" }).ToString();
+                object initResult = ObjCSignature.GetType().InvokeMember("InitOCA", BindingFlags.InvokeMethod, null, ObjCSignature, new object[] { "" }).ToString();
                 // The trust list is built from the same semicolon-separated issuer list that
                 // EpClientJS uses, so the COM object and the page get identical Base64 values.
                 // With the default of four names the XML has four sub_item entries.
@@ -96,7 +96,7 @@ namespace CertSigning4
                 // UTF-8 bytes and then Base64 text.
                 Byte[] arrResult = System.Text.Encoding.GetEncoding("utf-8").GetBytes(XmlDoc.InnerXml.ToString());
                 string sTrustCAMulti = System.Convert.ToBase64String(arrResult, 0, arrResult.Length);
-                object obj1 = ObjCSignature.GetType().InvokeMember("SetTrustListInfo", BindingFlags.InvokeMethod, null, ObjCSignature, new object[] { sTrustCAMulti, 0 }).ToString();
+                object trustListResult = ObjCSignature.GetType().InvokeMember("SetTrustListInfo", BindingFlags.InvokeMethod, null, ObjCSignature, new object[] { sTrustCAMulti, 0 }).ToString();
                 string s_FailureOfAccessingTheDevice = ObjCSignature.GetType().InvokeMember("GetCacert", BindingFlags.InvokeMethod, null, ObjCSignature, new object[] { "sm2" }).ToString();
                 // Both cached values are cleared on every successful init, so state from an
                 // earlier session is never kept past CheckInit.

@@ -253,11 +253,11 @@ namespace CertificateProvider2
                     ShowLog("Base64值  -- ");
                     try
                     {
-                        object obj2 = signObject.GetType().InvokeMember("getDecryptObj", BindingFlags.InvokeMethod, null, signObject, null);
-                        obj2 = obj2.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, obj2, null);
+                        object decryptCert = signObject.GetType().InvokeMember("getDecryptObj", BindingFlags.InvokeMethod, null, signObject, null);
+                        decryptCert = decryptCert.GetType().InvokeMember("getStrBase64", BindingFlags.InvokeMethod, null, decryptCert, null);
 
                         object encryptObj = signObject.GetType().InvokeMember("getEncryptObj", BindingFlags.InvokeMethod, null, signObject, null);
-                        encryptObj.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, encryptObj, new object[] { obj2.ToString() });
+                        encryptObj.GetType().InvokeMember("setEncSerialnumber", BindingFlags.InvokeMethod, null, encryptObj, new object[] { decryptCert.ToString() });
                         return encryptObj.GetType().InvokeMember("setBase64ToEncBase64", BindingFlags.InvokeMethod, null, encryptObj, new object[] { szSessionKey, 0 }).ToString();
                     }
                     catch (Exception e)

@@ -259,12 +259,12 @@ namespace CertificateAuthority3
 				}
 				// The length passed is the UTF-16 character count of inData, not a byte count. A
 				// null inData throws here and is caught, which yields an empty string.
-				int result = inData.Length;
+				int dataLength = inData.Length;
 				string signedData = ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(79980), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					CertInfo,
 					inData,
-					result
+					dataLength
 				}).ToString();
 				// A result equal to the table string at 69826 is how the component reports
 				// failure, and it is mapped to an empty string.
@@ -287,12 +287,12 @@ namespace CertificateAuthority3
 			try
 			{
 				// As in SignData, the length is the character count of inData.
-				int result = inData.Length;
+				int dataLength = inData.Length;
 				if (ComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(80142), BindingFlags.InvokeMethod, null, ComObject, new object[]
 				{
 					derCert,
 					inData,
-					result,
+					dataLength,
 					signature
 				}).ToString() == StringTable.StringTable.GetString2(11324))
 				{

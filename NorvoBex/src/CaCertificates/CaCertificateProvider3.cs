@@ -276,20 +276,20 @@ namespace CaCertificates
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string SignData(string d, short e)
         {
-            string str = "";
+            string signature = "";
             try
             {
                 if (this.signCertificate == null)
                 {
                     this.LoadSignCertificate();
                 }
-                str = this.signCertificate.PKCS1String(d);
+                signature = this.signCertificate.PKCS1String(d);
             }
             catch (Exception exception)
             {
                 this.ShowLog("数据签名异常\t" + exception.Message + Environment.NewLine + "详细信息：" + exception.StackTrace + "\t" + d);
             }
-            return str;
+            return signature;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -14,55 +14,55 @@ namespace UpdateCertUnits.Util
 		public static string CreateToken(Mac mac, long expires = 300L)
 		{
 			DateTime now = DateTime.Now;
-			ulong num = (ulong)((now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L + expires);
-			return mac.SignWithData(Encoding.UTF8.GetBytes(num.ToString()));
+			ulong expiryTime = (ulong)((now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L + expires);
+			return mac.SignWithData(Encoding.UTF8.GetBytes(expiryTime.ToString()));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static bool Check(string Token, string AppSecret)
 		{
-			string[] array = Token.Split(new char[]
+			string[] parts = Token.Split(new char[]
 			{
 				'@'
 			});
 			bool result;
-			if (array.Length != 3)
+			if (parts.Length != 3)
 			{
 				result = false;
 			}
 			else
 			{
-				string text = array[0];
-				bool flag = string.IsNullOrEmpty(text) || string.IsNullOrEmpty(AppSecret);
-				if (flag)
+				string accessKey = parts[0];
+				bool keyMissing = string.IsNullOrEmpty(accessKey) || string.IsNullOrEmpty(AppSecret);
+				if (keyMissing)
 				{
 					result = false;
 				}
 				else
 				{
-					string text2 = array[1];
-					string text3 = array[2];
-					Mac mac = new Mac(text, Encoding.UTF8.GetBytes(AppSecret));
-					string text4 = mac._sign(Encoding.UTF8.GetBytes(text3));
-					bool flag2 = text2 != text4;
-					if (flag2)
+					string sign = parts[1];
+					string encodedData = parts[2];
+					Mac mac = new Mac(accessKey, Encoding.UTF8.GetBytes(AppSecret));
+					string expectedSign = mac._sign(Encoding.UTF8.GetBytes(encodedData));
+					bool signMismatch = sign != expectedSign;
+					if (signMismatch)
 					{
 						result = false;
 					}
 					else
 					{
-						ulong num = 0UL;
+						ulong expiryTime = 0UL;
 						try
 						{
-							string s = Encoding.UTF8.GetString(Convert.FromBase64String(text3.Replace('-', '+').Replace('_', '/')));
-							num = Convert.ToUInt64(s);
+							string s = Encoding.UTF8.GetString(Convert.FromBase64String(encodedData.Replace('-', '+').Replace('_', '/')));
+							expiryTime = Convert.ToUInt64(s);
 						}
 						catch
 						{
 							return false;
 						}
 						DateTime now = DateTime.Now;
-						result = ((long)((now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L) <= (long)num);
+						result = ((long)((now.ToUniversalTime().Ticks - 621355968000000000L) / 10000000L) <= (long)expiryTime);
 					}
 				}
 			}

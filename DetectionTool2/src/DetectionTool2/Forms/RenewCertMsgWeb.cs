@@ -120,16 +120,16 @@ namespace DetectionTool2.Forms
 
 		public static string GetSysAddressWidth()
 		{
-			string text = string.Empty;
+			string addressWidth = string.Empty;
 			ConnectionOptions options = new ConnectionOptions();
 			ManagementScope scope = new ManagementScope(ResourceStrings.StringLookup.UDFpzHcC5w(26326), options);
 			ObjectQuery query = new ObjectQuery(ResourceStrings.StringLookup.UDFpzHcC5w(19524));
 			ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(scope, query);
 			foreach (ManagementObject item in managementObjectSearcher.Get())
 			{
-				text = item[ResourceStrings.StringLookup.UDFpzHcC5w(19608)].ToString();
+				addressWidth = item[ResourceStrings.StringLookup.UDFpzHcC5w(19608)].ToString();
 			}
-			if (text.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(19418)))
+			if (addressWidth.Equals(ResourceStrings.StringLookup.UDFpzHcC5w(19418)))
 			{
 				return ResourceStrings.StringLookup.UDFpzHcC5w(19418);
 			}
@@ -144,27 +144,27 @@ namespace DetectionTool2.Forms
 		{
 			try
 			{
-				string text = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[0];
-				string text2 = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[1];
-				string text3 = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[2];
+				string tokenUrl = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[0];
+				string accessKey = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[1];
+				string secretKey = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[2];
 				string text4 = MessageObject.DetectionContext.Instance.BZTRenewCertUrl.Split('@')[3];
-				string text5 = ResourceStrings.StringLookup.UDFpzHcC5w(26948);
-				if (text.Contains(ResourceStrings.StringLookup.UDFpzHcC5w(27110)))
+				string postUrl = ResourceStrings.StringLookup.UDFpzHcC5w(26948);
+				if (tokenUrl.Contains(ResourceStrings.StringLookup.UDFpzHcC5w(27110)))
 				{
-					text5 = ResourceStrings.StringLookup.UDFpzHcC5w(27122);
+					postUrl = ResourceStrings.StringLookup.UDFpzHcC5w(27122);
 				}
-				string mD = NorvoBex.ComFunction.GetMD5(text2);
-				text3 = NorvoBex.ComFunction.Decrypt3DES(text3, mD);
+				string desKey = NorvoBex.ComFunction.GetMD5(accessKey);
+				secretKey = NorvoBex.ComFunction.Decrypt3DES(secretKey, desKey);
 				long uTCTime = NorvoBex.ComFunction.GetUTCTime();
-				string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(text2, System.Text.Encoding.UTF8.GetBytes(text3)), 120L);
-				string arg = string.Format(ResourceStrings.StringLookup.UDFpzHcC5w(27290), text2, uTCTime, token, text4);
-				string rtnContent = NorvoBex.ComFunction.PostMsg(text5, System.Text.Encoding.UTF8.GetBytes(arg)).RtnContent;
+				string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(accessKey, System.Text.Encoding.UTF8.GetBytes(secretKey)), 120L);
+				string requestBody = string.Format(ResourceStrings.StringLookup.UDFpzHcC5w(27290), accessKey, uTCTime, token, text4);
+				string rtnContent = NorvoBex.ComFunction.PostMsg(postUrl, System.Text.Encoding.UTF8.GetBytes(requestBody)).RtnContent;
 				Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnContent);
 				if (rtnContent != ResourceStrings.StringLookup.UDFpzHcC5w(16020))
 				{
 					string str = jObject[ResourceStrings.StringLookup.UDFpzHcC5w(27658)][ResourceStrings.StringLookup.UDFpzHcC5w(13528)].ToString();
-					text += str;
-					return text;
+					tokenUrl += str;
+					return tokenUrl;
 				}
 			}
 			catch (Exception ex)

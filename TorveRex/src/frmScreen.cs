@@ -482,8 +482,8 @@ namespace TorveRex
                 {
                     string tempToken = new Trip3DES().DecryptString(TBContext.LoginToken, "Alvorio3DesKey");
                     TBContext.LoginToken = string.Empty;
-                    string message2 = "";
-                    if (ProLoginHelper.GetUserDetail(tempToken, "", "", ref message2))
+                    string message = "";
+                    if (ProLoginHelper.GetUserDetail(tempToken, "", "", ref message))
                     {
                         TBTool_User gUser = AdvanceTBGlobalInfo.gUser;
                         gUser.CAOrUserLog = "1";
@@ -557,9 +557,9 @@ namespace TorveRex
                             frmBindCompany.ShowDialog(this);
                             if (AdvanceTBGlobalInfo.gUser.IsLogin && !AdvanceTBGlobalInfo.gUser.BQCompanyConfirm && string.IsNullOrEmpty(AdvanceTBGlobalInfo.gUser.BQCompanyName))
                             {
-                                string targetExtType = AdvanceTBGlobalInfo.gUser.UserGuid;
-                                string message2 = "";
-                                ProLoginHelper.UserLogout(targetExtType, ref message2);
+                                string userGuid = AdvanceTBGlobalInfo.gUser.UserGuid;
+                                string logoutMessage = "";
+                                ProLoginHelper.UserLogout(userGuid, ref logoutMessage);
                             }
                         }
                     }
@@ -578,15 +578,15 @@ namespace TorveRex
             files.AddRange(Directory.GetFiles(Application.StartupPath, "*.dll", SearchOption.TopDirectoryOnly));
             files.AddRange(Directory.GetFiles(Application.StartupPath + "\\" + TBContext.Area, "*.dll", SearchOption.TopDirectoryOnly));
             int i = 0;
-            foreach (string item in files)
+            foreach (string dllPath in files)
             {
                 ReportProgress(60 + i / 10, "正在加载插件信息...", false);
                 i += Convert.ToInt32(100.0 / (double)files.Count);
-                if (!item.Contains("公共规范文档库") && Path.GetFileName(item).StartsWith("投标文件制作"))
+                if (!dllPath.Contains("公共规范文档库") && Path.GetFileName(dllPath).StartsWith("投标文件制作"))
                 {
                     try
                     {
-                        Type[] types = Assembly.LoadFrom(item).GetTypes();
+                        Type[] types = Assembly.LoadFrom(dllPath).GetTypes();
                         foreach (Type type in types)
                         {
                             if (ComFunction.IsBaseOfType(type, typeof(BaseForm)) || ComFunction.IsBaseOfType(type, typeof(IRunner)))
@@ -599,19 +599,19 @@ namespace TorveRex
                                 object[] uiAttributes = objAttrs;
                                 for (int j = 0; j < uiAttributes.Length; j++)
                                 {
-                                    TBUIAttribute item2 = (TBUIAttribute)uiAttributes[j];
-                                    string targetExtType = item2.DisplayType;
-                                    if (!TBContext.FormTypelst.ContainsKey(targetExtType))
+                                    TBUIAttribute uiAttribute = (TBUIAttribute)uiAttributes[j];
+                                    string displayType = uiAttribute.DisplayType;
+                                    if (!TBContext.FormTypelst.ContainsKey(displayType))
                                     {
-                                        TBContext.FormTypelst.Add(targetExtType, type);
+                                        TBContext.FormTypelst.Add(displayType, type);
                                     }
-                                    else if (item2.ReplaceBZB)
+                                    else if (uiAttribute.ReplaceBZB)
                                     {
-                                        TBContext.FormTypelst[targetExtType] = type;
+                                        TBContext.FormTypelst[displayType] = type;
                                     }
                                 }
                             }
-                            if (Path.GetFileName(item).Contains("投标文件制作"))
+                            if (Path.GetFileName(dllPath).Contains("投标文件制作"))
                             {
                                 LoadThemeType(type);
                             }
@@ -665,9 +665,9 @@ namespace TorveRex
                     if (FileOpi.Exists(downLoadPath))
                     {
                         MsgBox.ShowWarning("检测到当前环境未安装数字证书驱动，请重新安装~");
-                        Process process2 = new Process();
-                        process2.StartInfo.FileName = downLoadPath;
-                        process2.Start();
+                        Process installerProcess = new Process();
+                        installerProcess.StartInfo.FileName = downLoadPath;
+                        installerProcess.Start();
                         Environment.Exit(0);
                         return;
                     }
@@ -715,9 +715,9 @@ namespace TorveRex
 
         private void CheckWord2PDFService()
         {
-            Thread thread2 = new Thread(DoCheckWord2PDF);
-            thread2.SetApartmentState(ApartmentState.STA);
-            thread2.Start();
+            Thread checkWordThread = new Thread(DoCheckWord2PDF);
+            checkWordThread.SetApartmentState(ApartmentState.STA);
+            checkWordThread.Start();
         }
 
         private void DoCheckWord2PDF()
@@ -731,11 +731,11 @@ namespace TorveRex
                 DirectoryOpi.Exists(tempPath, isCreate: true);
                 ckeckNum++;
                 File.WriteAllBytes(tempDocPath, Resources.EmptyDoc);
-                string result = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, Landscape: false, isPageSizeA3: false, ShowDialog: false, IsShowProcess: false, "doc", 3000, IsConvertCheck: true, IsNoticeLink: true);
-                if (!string.IsNullOrEmpty(result))
+                string convertError = new ZtbFileExternalProxy().ConvertFile2PDF(tempDocPath, tempPDFPath, Landscape: false, isPageSizeA3: false, ShowDialog: false, IsShowProcess: false, "doc", 3000, IsConvertCheck: true, IsNoticeLink: true);
+                if (!string.IsNullOrEmpty(convertError))
                 {
                     ComFunction.CanWord2PDF = false;
-                    Log.Error("软件启动前期试用Word服务，检测失败，原因：" + result);
+                    Log.Error("软件启动前期试用Word服务，检测失败，原因：" + convertError);
                 }
                 else
                 {
@@ -785,9 +785,9 @@ namespace TorveRex
 
         private void CheckRegFileService()
         {
-            Thread thread2 = new Thread(DoCheckRegFile);
-            thread2.SetApartmentState(ApartmentState.STA);
-            thread2.Start();
+            Thread checkRegFileThread = new Thread(DoCheckRegFile);
+            checkRegFileThread.SetApartmentState(ApartmentState.STA);
+            checkRegFileThread.Start();
         }
 
         private void DoCheckRegFile()
@@ -1195,11 +1195,11 @@ namespace TorveRex
                 BeginInvoke(d);
                 return;
             }
-            frmAgree frmAgree3 = TBContext.GetExtType<frmAgree>();
-            frmAgree3.tbContext = TBContext;
-            frmAgree3.TopMost = true;
-            frmAgree3.ShowDialog();
-            if (frmAgree3.DialogResult != DialogResult.Yes)
+            frmAgree agreementForm = TBContext.GetExtType<frmAgree>();
+            agreementForm.tbContext = TBContext;
+            agreementForm.TopMost = true;
+            agreementForm.ShowDialog();
+            if (agreementForm.DialogResult != DialogResult.Yes)
             {
                 Environment.Exit(0);
             }
@@ -1219,9 +1219,9 @@ namespace TorveRex
         {
             if (TBContext.BasicDB.EnableSilentDownLoadAssembly)
             {
-                Thread thread2 = new Thread(SilentDownLoadAssembly);
-                thread2.SetApartmentState(ApartmentState.STA);
-                thread2.Start();
+                Thread downloadThread = new Thread(SilentDownLoadAssembly);
+                downloadThread.SetApartmentState(ApartmentState.STA);
+                downloadThread.Start();
             }
         }
 

@@ -19,13 +19,13 @@ namespace Alvorio.QB.QingBiaoCommon
         {
             // The workbook is built fully in memory first, so the target file is only created or
             // truncated once building has succeeded.
-            using (System.IO.MemoryStream memoryStream = Export(ds))
+            using (System.IO.MemoryStream workbookStream = Export(ds))
             {
                 // FileMode.Create truncates an existing file, so any earlier export at this path
                 // is replaced, not appended to.
                 using (System.IO.FileStream fileStream = new System.IO.FileStream(strFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
-                    byte[] workbookBytes = memoryStream.ToArray();
+                    byte[] workbookBytes = workbookStream.ToArray();
                     fileStream.Write(workbookBytes, 0, workbookBytes.Length);
                     fileStream.Flush();
                 }
@@ -190,12 +190,12 @@ namespace Alvorio.QB.QingBiaoCommon
                 }
             }
             // The stream is returned open at position 0, and the caller disposes it.
-            System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
+            System.IO.MemoryStream workbookStream = new System.IO.MemoryStream();
             {
-                workbook.Write(memoryStream);
-                memoryStream.Flush();
-                memoryStream.Position = 0L;
-                return memoryStream;
+                workbook.Write(workbookStream);
+                workbookStream.Flush();
+                workbookStream.Position = 0L;
+                return workbookStream;
             }
         }
 
@@ -214,20 +214,20 @@ namespace Alvorio.QB.QingBiaoCommon
             int numberOfSheets = workbook.NumberOfSheets;
             for (int i = 0; i < numberOfSheets; i++)
             {
-                NPOI.SS.UserModel.ISheet sheetAt = workbook.GetSheetAt(i);
-                if (sheetAt != null)
+                NPOI.SS.UserModel.ISheet sheet = workbook.GetSheetAt(i);
+                if (sheet != null)
                 {
                     // Row 1 is the header row written by Export. It only sets how many columns
                     // there are, because the column names come from the default names that
                     // Columns.Add assigns.
-                    NPOI.SS.UserModel.IRow row = sheetAt.GetRow(1);
-                    if (row != null)
+                    NPOI.SS.UserModel.IRow headerRow = sheet.GetRow(1);
+                    if (headerRow != null)
                     {
-                        int firstCellNum = row.FirstCellNum;
-                        int lastCellNum = row.LastCellNum;
+                        int firstCellNum = headerRow.FirstCellNum;
+                        int lastCellNum = headerRow.LastCellNum;
                         if (firstCellNum != lastCellNum)
                         {
-                            result = new DataTable(sheetAt.SheetName);
+                            result = new DataTable(sheet.SheetName);
                             for (int j = firstCellNum; j < lastCellNum; j++)
                             {
                                 result.Columns.Add();
@@ -243,14 +243,14 @@ namespace Alvorio.QB.QingBiaoCommon
                             result.Columns.Add(a.jlu9VlUx8l7734CVMZ.ZZjUuhaX4(37924));
                             // Data rows start at sheet row 2, after the title and header rows. A
                             // missing row or cell here throws a NullReferenceException.
-                            for (int l = 2; l <= sheetAt.LastRowNum; l++)
+                            for (int l = 2; l <= sheet.LastRowNum; l++)
                             {
                                 DataRow dataRow = result.Rows.Add(new object[0]);
                                 for (int m = firstCellNum; m < lastCellNum + 1; m++)
                                 {
                                     if (m == 0)
                                     {
-                                        dataRow[m] = sheetAt.GetRow(l).GetCell(m).StringCellValue;
+                                        dataRow[m] = sheet.GetRow(l).GetCell(m).StringCellValue;
                                     }
                                     else if (m == lastCellNum)
                                     {
@@ -258,8 +258,8 @@ namespace Alvorio.QB.QingBiaoCommon
                                     }
                                     else
                                     {
-                                        sheetAt.GetRow(l).GetCell(m).SetCellType(NPOI.SS.UserModel.CellType.String);
-                                        dataRow[m] = System.Convert.ToDouble(sheetAt.GetRow(l).GetCell(m).StringCellValue);
+                                        sheet.GetRow(l).GetCell(m).SetCellType(NPOI.SS.UserModel.CellType.String);
+                                        dataRow[m] = System.Convert.ToDouble(sheet.GetRow(l).GetCell(m).StringCellValue);
                                     }
                                 }
                             }

@@ -30,29 +30,29 @@ namespace Alvorio.QB.QingBiaoCommon
 
         public static string DES3Encrypt(byte[] data, byte[] key)
         {
-            MemoryStream memoryStream = new MemoryStream();
+            MemoryStream cipherStream = new MemoryStream();
             TripleDESCryptoServiceProvider tDES = new TripleDESCryptoServiceProvider();
             tDES.Mode = CipherMode.CBC;
             tDES.Padding = PaddingMode.PKCS7;
-            CryptoStream cs = new CryptoStream(memoryStream, tDES.CreateEncryptor(key, IV), CryptoStreamMode.Write);
+            CryptoStream cs = new CryptoStream(cipherStream, tDES.CreateEncryptor(key, IV), CryptoStreamMode.Write);
             cs.Write(data, 0, data.Length);
             cs.FlushFinalBlock();
-            byte[] arr = memoryStream.ToArray();
+            byte[] cipherBytes = cipherStream.ToArray();
             cs.Close();
-            memoryStream.Close();
-            return Convert.ToBase64String(arr);
+            cipherStream.Close();
+            return Convert.ToBase64String(cipherBytes);
         }
 
         public static string DES3Decrypt(byte[] data, byte[] key)
         {
-            MemoryStream memoryStream = new MemoryStream(data);
+            MemoryStream cipherStream = new MemoryStream(data);
             TripleDESCryptoServiceProvider tDES = new TripleDESCryptoServiceProvider();
             tDES.Mode = CipherMode.CBC;
             tDES.Padding = PaddingMode.PKCS7;
-            CryptoStream cs = new CryptoStream(memoryStream, tDES.CreateDecryptor(key, IV), CryptoStreamMode.Read);
-            byte[] temp = new byte[data.Length];
-            int count = cs.Read(temp, 0, temp.Length);
-            return Encoding.UTF8.GetString(temp, 0, count);
+            CryptoStream cs = new CryptoStream(cipherStream, tDES.CreateDecryptor(key, IV), CryptoStreamMode.Read);
+            byte[] plainBytes = new byte[data.Length];
+            int count = cs.Read(plainBytes, 0, plainBytes.Length);
+            return Encoding.UTF8.GetString(plainBytes, 0, count);
         }
     }
 }

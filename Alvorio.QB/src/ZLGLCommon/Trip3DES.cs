@@ -24,12 +24,12 @@ namespace Alvorio.QB.ZLGLCommon
 			mCSP.Padding = PaddingMode.PKCS7;
 			ICryptoTransform cryptoTransform = mCSP.CreateDecryptor(mCSP.Key, mCSP.IV);
 			byte[] cipherBytes = Convert.FromBase64String(Value);
-			MemoryStream memoryStream = new MemoryStream();
-			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
+			MemoryStream plainStream = new MemoryStream();
+			CryptoStream cryptoStream = new CryptoStream(plainStream, cryptoTransform, CryptoStreamMode.Write);
 			cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
-			return Encoding.UTF8.GetString(memoryStream.ToArray());
+			return Encoding.UTF8.GetString(plainStream.ToArray());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -41,13 +41,13 @@ namespace Alvorio.QB.ZLGLCommon
 			mCSP.Mode = CipherMode.ECB;
 			mCSP.Padding = PaddingMode.PKCS7;
 			ICryptoTransform cryptoTransform = mCSP.CreateEncryptor(mCSP.Key, mCSP.IV);
-			byte[] bytes = Encoding.UTF8.GetBytes(Value);
-			MemoryStream memoryStream = new MemoryStream();
-			CryptoStream cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
-			cryptoStream.Write(bytes, 0, bytes.Length);
+			byte[] plainBytes = Encoding.UTF8.GetBytes(Value);
+			MemoryStream cipherStream = new MemoryStream();
+			CryptoStream cryptoStream = new CryptoStream(cipherStream, cryptoTransform, CryptoStreamMode.Write);
+			cryptoStream.Write(plainBytes, 0, plainBytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
-			return Convert.ToBase64String(memoryStream.ToArray());
+			return Convert.ToBase64String(cipherStream.ToArray());
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -65,15 +65,15 @@ namespace Alvorio.QB.ZLGLCommon
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static string GetMD5_Str(string str)
 		{
-			MD5 mD = MD5.Create();
+			MD5 md5 = MD5.Create();
 			byte[] bytes = Encoding.UTF8.GetBytes(str);
-			byte[] source = mD.ComputeHash(bytes);
-			StringBuilder stringBuilder = new StringBuilder();
-			foreach (byte b in source)
+			byte[] hash = md5.ComputeHash(bytes);
+			StringBuilder hexBuilder = new StringBuilder();
+			foreach (byte b in hash)
 			{
-				stringBuilder.Append(b.ToString(EncryptedStrings.Get(2190)));
+				hexBuilder.Append(b.ToString(EncryptedStrings.Get(2190)));
 			}
-			return stringBuilder.ToString();
+			return hexBuilder.ToString();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

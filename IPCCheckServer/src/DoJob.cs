@@ -68,11 +68,11 @@ namespace IPCCheckServer
 		    // Logs only the PIN length, not the PIN itself. A null pin throws here, outside the
 		    // try block.
 		    logger.Info("进入检测UserPin方法" + pin.Length.ToString());
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> pinParams = new Dictionary<string, string>();
 			try
 			{
-				dictionary.Add("CheckUserPin", pin);
-				this.CheckUserPinMsg(dictionary);
+				pinParams.Add("CheckUserPin", pin);
+				this.CheckUserPinMsg(pinParams);
 			}
 			catch (Exception e)
 			{
@@ -151,18 +151,18 @@ namespace IPCCheckServer
 		public bool DoCheckAction_Normal(string m_pin = "", string checktype = "", string extParams = "")
 		{
 		    var Bizlogic = CheckEngine.Instance();
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> pinParams = new Dictionary<string, string>();
 			this.logger.Info("开始调用Bizlogic项目中的两个类的检测方法。。。。");
 			
 		    // Device, certificate and signing checks run only for checktype "1" with a non-empty
 		    // PIN; every other call goes straight to the environment, firewall and network checks.
 		    if (checktype == "1" && m_pin != "")
 			{
-				dictionary.Add("CheckUserPin", m_pin);
+				pinParams.Add("CheckUserPin", m_pin);
 				// The POS control check is skipped when SpecialControls is "POS程序".
 				if (DetectionContext.Instance.SpecialControls != "POS程序")
 				{
-					this.CheckAndPackMsg("CheckPOSControl", null, dictionary, true);
+					this.CheckAndPackMsg("CheckPOSControl", null, pinParams, true);
 				}
 				this.logger.Info("---开始设备检测--");
 				this.logger.Debug("进入设备检测CheckDevices(logger)");
@@ -183,7 +183,7 @@ namespace IPCCheckServer
 			    if (!DetectionContext.Instance.HasSign.Equals("1"))
 			    {
 				this.logger.Debug("进入CheckSign(logger, dic)");
-				ChkMsg chkMsg = this.CheckAndPackMsg("CheckSign", null, dictionary, true);
+				ChkMsg chkMsg = this.CheckAndPackMsg("CheckSign", null, pinParams, true);
 				this.logger.Debug("CheckSign(logger, dic)结束");
 				// Reads chkMsg without a null test, so CheckSign must not be filtered out by
 				// IsCheckDes_CN here. The interface check runs when signing passed with a message
@@ -191,11 +191,11 @@ namespace IPCCheckServer
 				// is reported as passed without being run.
 				if (chkMsg.rtnResut && !chkMsg.rtnMsg.Equals("1"))
 				{
-					this.CheckAndPackMsg("CheckSignInterface", null, dictionary, true);
+					this.CheckAndPackMsg("CheckSignInterface", null, pinParams, true);
 				}
 				else if (chkMsg.rtnMsg.Contains("https"))
 				{
-					this.CheckAndPackMsg("CheckSignInterface", null, dictionary, true);
+					this.CheckAndPackMsg("CheckSignInterface", null, pinParams, true);
 				}
 				else
 				{
@@ -312,15 +312,15 @@ namespace IPCCheckServer
 
 		public void CheckExistCA()
 		{
-			string text = "";
+			string deviceNum = "";
 			try
 			{
 				// Polls every 500 ms until the device number is non-empty. There is no timeout, so
 				// without a key this loops until GetDeviceNum throws.
 				for (;;)
 				{
-					text = this.GetDeviceNum();
-					if (text != null && text != "")
+					deviceNum = this.GetDeviceNum();
+					if (deviceNum != null && deviceNum != "")
 					{
 						break;
 					}
@@ -344,7 +344,7 @@ namespace IPCCheckServer
 					msgHead = "CheckCertificates_SZData",
 					msgType = "GetDeviceNum",
 					rtnResut = "0",
-					rtnMsg = text
+					rtnMsg = deviceNum
 				}));
 			}
 			catch (Exception ex)
@@ -538,9 +538,9 @@ namespace IPCCheckServer
 					string certText = "";
 					if (File.Exists(mobileCertSign))
 					{
-						StreamReader streamReader = new StreamReader(mobileCertSign, Encoding.UTF8);
-						certText = streamReader.ReadToEnd();
-						streamReader.Close();
+						StreamReader certReader = new StreamReader(mobileCertSign, Encoding.UTF8);
+						certText = certReader.ReadToEnd();
+						certReader.Close();
 						// Expects the file to hold certificate text. It is read as UTF-8 but
 						// passed to X509Certificate2 as bytes in the system default encoding. When
 						// the file is missing, success "0" is still sent with an empty serial
@@ -632,12 +632,12 @@ namespace IPCCheckServer
 		public bool DoCheckAction_OpBid(string m_pin = "", string checktype = "")
 		{
 		    var Bizlogic = CheckEngine.Instance();
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> pinParams = new Dictionary<string, string>();
 			this.logger.Info("开始调用Bizlogic项目中的两个类的检测方法。。。。");
 			if (checktype == "1" && m_pin != "")
 			{
-				dictionary.Add("CheckUserPin", m_pin);
-				this.CheckAndPackMsg("CheckPOSControl", null, dictionary, true);
+				pinParams.Add("CheckUserPin", m_pin);
+				this.CheckAndPackMsg("CheckPOSControl", null, pinParams, true);
 				this.logger.Info("---开始设备检测--");
 				this.logger.Debug("进入设备检测CheckDevices(logger)");
 				this.CheckAndPackMsg("CheckDevices", null, null, true);
@@ -657,18 +657,18 @@ namespace IPCCheckServer
 				if (!DetectionContext.Instance.HasSign.Equals("1"))
 				{
 				this.logger.Debug("进入CheckSign(logger, dic)");
-				ChkMsg chkMsg = this.CheckAndPackMsg("CheckSign", null, dictionary, true);
+				ChkMsg chkMsg = this.CheckAndPackMsg("CheckSign", null, pinParams, true);
 				this.logger.Debug("CheckSign(logger, dic)结束");
 				// Same rule as in DoCheckAction_Normal: the interface check runs when signing
 				// passed with a message other than "1" or the message contains "https", and is
 				// otherwise reported as passed.
 				if (chkMsg.rtnResut && !chkMsg.rtnMsg.Equals("1"))
 				{
-					this.CheckAndPackMsg("CheckSignInterface", null, dictionary, true);
+					this.CheckAndPackMsg("CheckSignInterface", null, pinParams, true);
 				}
 				else if (chkMsg.rtnMsg.Contains("https"))
 				{
-					this.CheckAndPackMsg("CheckSignInterface", null, dictionary, true);
+					this.CheckAndPackMsg("CheckSignInterface", null, pinParams, true);
 				}
 				else
 				{

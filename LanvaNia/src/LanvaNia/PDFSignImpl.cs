@@ -3912,31 +3912,31 @@ namespace LanvaNia
 
 		private string GetCommentInfo(int page, PdfObject obj)
 		{
-			PdfDictionary pdictionary = (PdfDictionary)PdfReader.GetPdfObject(obj);
+			PdfDictionary annotation = (PdfDictionary)PdfReader.GetPdfObject(obj);
 			StringBuilder builder = new StringBuilder();
 			builder.Append("<Comment>");
 			builder.Append("<page>");
 			builder.Append(page);
 			builder.Append("</page>");
 			//Id字段
-			PRIndirectReference aa = (PRIndirectReference)obj;
+			PRIndirectReference annotRef = (PRIndirectReference)obj;
 			builder.Append("<xrefId>");
-			builder.Append(aa.Number);
+			builder.Append(annotRef.Number);
 			builder.Append("</xrefId>");
-			PdfArray rect = pdictionary.GetAsArray(PdfName.RECT);
+			PdfArray rect = annotation.GetAsArray(PdfName.RECT);
 			builder.Append("<rect>");
 			builder.Append(rect.ToString());
 			builder.Append("</rect>");
 			builder.Append("<date>");
-			builder.Append(pdictionary.GetAsString(PdfName.M).ToString());
+			builder.Append(annotation.GetAsString(PdfName.M).ToString());
 			builder.Append("</date>");
 			builder.Append("<author>");
 
-			builder.Append(pdictionary.GetAsString(PdfName.T).ToString());
+			builder.Append(annotation.GetAsString(PdfName.T).ToString());
 			builder.Append("</author>");
 
 			builder.Append("<content>");
-			builder.Append(pdictionary.GetAsString(PdfName.CONTENTS).ToUnicodeString());
+			builder.Append(annotation.GetAsString(PdfName.CONTENTS).ToUnicodeString());
 			builder.Append("</content>");
 
 
@@ -3966,8 +3966,8 @@ namespace LanvaNia
 						}
 						foreach (PdfObject objet in annots.ArrayList)
 						{
-							PdfDictionary dictionary2 = (PdfDictionary)PdfReader.GetPdfObject(objet);
-							if (dictionary2.Get(PdfName.SUBTYPE).Equals(PdfName.TEXT))
+							PdfDictionary annotation = (PdfDictionary)PdfReader.GetPdfObject(objet);
+							if (annotation.Get(PdfName.SUBTYPE).Equals(PdfName.TEXT))
 							{
 								builder.Append(GetCommentInfo(i, objet));
 							}
@@ -4004,7 +4004,7 @@ namespace LanvaNia
 
 			try
 			{
-				bool flag = false;
+				bool stopAfterPage = false;
                 reader = new PdfReader(srcFilePath, m_pdfPassword);
 				stamp = new PdfStamper(reader, new FileStream(despFilePath, FileMode.Create));
 				for (int i = 1; i <= reader.NumberOfPages; i++)
@@ -4012,7 +4012,7 @@ namespace LanvaNia
 					if ((page >= 1) && (page <= reader.NumberOfPages))
 					{
 						i = page;
-						flag = true;
+						stopAfterPage = true;
 					}
 					PdfDictionary pdictionary = reader.GetPageN(i);
 
@@ -4020,7 +4020,7 @@ namespace LanvaNia
 					PdfArray annots = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
 					if ((null == annots) || (0 == annots.Size))
 					{
-						if (flag)
+						if (stopAfterPage)
 						{
 							break;
 						}
@@ -4036,13 +4036,13 @@ namespace LanvaNia
 						{
 							builder.Append(GetCommentInfo(page, objet));
 							annots.Remove(index);
-							flag = true;
+							stopAfterPage = true;
 							ret = 0;
 							break;
 						}
 						index++;
 					}
-					if (flag)
+					if (stopAfterPage)
 					{
 						break;
 					}

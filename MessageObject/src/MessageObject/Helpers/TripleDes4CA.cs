@@ -32,12 +32,12 @@ namespace MessageObject.Helpers
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
         cryptoServiceProvider.Key = Encoding.Default.GetBytes(this.encryptionKey);
         cryptoServiceProvider.IV = TripleDES4CA.iv;
-        MemoryStream memoryStream = new MemoryStream();
+        MemoryStream cipherStream = new MemoryStream();
         ICryptoTransform ct = cryptoServiceProvider.CreateEncryptor();
-        CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
+        CryptoStream cryptoStream = new CryptoStream(cipherStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
-        encrypted = memoryStream.ToArray();
+        encrypted = cipherStream.ToArray();
       }
       catch (Exception ex)
       {
@@ -55,12 +55,12 @@ namespace MessageObject.Helpers
         TripleDESCryptoServiceProvider cryptoServiceProvider = new TripleDESCryptoServiceProvider();
         cryptoServiceProvider.Key = Encoding.Default.GetBytes(this.encryptionKey);
         cryptoServiceProvider.IV = TripleDES4CA.iv;
-        MemoryStream memoryStream = new MemoryStream();
+        MemoryStream plainStream = new MemoryStream();
         ICryptoTransform ct = cryptoServiceProvider.CreateDecryptor();
-        CryptoStream cryptoStream = new CryptoStream(memoryStream, ct, CryptoStreamMode.Write);
+        CryptoStream cryptoStream = new CryptoStream(plainStream, ct, CryptoStreamMode.Write);
         cryptoStream.Write(SourceData, 0, SourceData.Length);
         cryptoStream.FlushFinalBlock();
-        decrypted = memoryStream.ToArray();
+        decrypted = plainStream.ToArray();
       }
       catch (Exception ex)
       {
@@ -74,9 +74,9 @@ namespace MessageObject.Helpers
     {
       try
       {
-        byte[] bytes = Encoding.Default.GetBytes(SourceData);
-        byte[] inArray = this.EncryptionByteData(bytes);
-        return Convert.ToBase64String(inArray, 0, inArray.Length);
+        byte[] plainBytes = Encoding.Default.GetBytes(SourceData);
+        byte[] cipherBytes = this.EncryptionByteData(plainBytes);
+        return Convert.ToBase64String(cipherBytes, 0, cipherBytes.Length);
       }
       catch (Exception ex)
       {
@@ -89,8 +89,8 @@ namespace MessageObject.Helpers
     {
       try
       {
-        byte[] inArray = this.DecryptionByteData(Convert.FromBase64String(SourceData));
-        return Encoding.Default.GetString(inArray, 0, inArray.Length);
+        byte[] plainBytes = this.DecryptionByteData(Convert.FromBase64String(SourceData));
+        return Encoding.Default.GetString(plainBytes, 0, plainBytes.Length);
       }
       catch (Exception ex)
       {
@@ -106,8 +106,8 @@ namespace MessageObject.Helpers
       cryptoServiceProvider.Key = rgbKey;
       cryptoServiceProvider.Mode = CipherMode.ECB;
       ICryptoTransform cryptoTransform = cryptoServiceProvider.CreateEncryptor();
-      byte[] bytes = Encoding.UTF8.GetBytes(SourceData);
-      return Convert.ToBase64String(cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length));
+      byte[] plainBytes = Encoding.UTF8.GetBytes(SourceData);
+      return Convert.ToBase64String(cryptoTransform.TransformFinalBlock(plainBytes, 0, plainBytes.Length));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

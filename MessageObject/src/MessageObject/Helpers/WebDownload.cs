@@ -14,7 +14,7 @@ namespace MessageObject.Helpers
         /// </summary>
         public static bool DownLoad(string Url, string FileName)
         {
-            var flag = false;
+            var downloaded = false;
             WebResponse webResponse = null;
             try
             {
@@ -25,7 +25,7 @@ namespace MessageObject.Helpers
                     return DownLoadStream(webResponse, FileName);
                 }
 
-                return flag;
+                return downloaded;
             }
             catch (Exception e) {
             

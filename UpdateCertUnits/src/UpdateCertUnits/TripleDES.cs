@@ -15,53 +15,53 @@ namespace UpdateCertUnits
 		public static string Encrypt3DES(string SourceData, string strKey)
 		{
 			ICryptoTransform cryptoTransform;
-			MemoryStream memoryStream;
+			MemoryStream cipherStream;
 			CryptoStream cryptoStream;
-			byte[] bytes;
+			byte[] plainBytes;
 			TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-			string md = TripleDES.GetMD5(strKey);
-			tripleDESCryptoServiceProvider.Key = Convert.FromBase64String(md);
+			string keyHash = TripleDES.GetMD5(strKey);
+			tripleDESCryptoServiceProvider.Key = Convert.FromBase64String(keyHash);
 			tripleDESCryptoServiceProvider.IV = Convert.FromBase64String(Localization.StringResources.GetString(552));
 			tripleDESCryptoServiceProvider.Mode = CipherMode.CBC;
 			tripleDESCryptoServiceProvider.Padding = PaddingMode.PKCS7;
 			cryptoTransform = tripleDESCryptoServiceProvider.CreateEncryptor(tripleDESCryptoServiceProvider.Key, tripleDESCryptoServiceProvider.IV);
-			bytes = Encoding.UTF8.GetBytes(SourceData);
-			memoryStream = new MemoryStream();
-			cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
-			cryptoStream.Write(bytes, 0, bytes.Length);
+			plainBytes = Encoding.UTF8.GetBytes(SourceData);
+			cipherStream = new MemoryStream();
+			cryptoStream = new CryptoStream(cipherStream, cryptoTransform, CryptoStreamMode.Write);
+			cryptoStream.Write(plainBytes, 0, plainBytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
 			tripleDESCryptoServiceProvider.Clear();
 			cryptoTransform.Dispose();
-			string result = Convert.ToBase64String(memoryStream.ToArray());
-			memoryStream.Close();
-			return result;
+			string cipherText = Convert.ToBase64String(cipherStream.ToArray());
+			cipherStream.Close();
+			return cipherText;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string Decrypt3DES(string SourceData, string strKey)
 		{
 			ICryptoTransform cryptoTransform;
-			MemoryStream memoryStream;
+			MemoryStream plainStream;
 			CryptoStream cryptoStream;
-			byte[] bytes;
+			byte[] cipherBytes;
 			TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-			string md = TripleDES.GetMD5(strKey);
-			tripleDESCryptoServiceProvider.Key = Convert.FromBase64String(md);
+			string keyHash = TripleDES.GetMD5(strKey);
+			tripleDESCryptoServiceProvider.Key = Convert.FromBase64String(keyHash);
 			tripleDESCryptoServiceProvider.IV = Convert.FromBase64String(Localization.StringResources.GetString(552));
 			tripleDESCryptoServiceProvider.Mode = CipherMode.CBC;
 			tripleDESCryptoServiceProvider.Padding = PaddingMode.PKCS7;
 			cryptoTransform = tripleDESCryptoServiceProvider.CreateDecryptor(tripleDESCryptoServiceProvider.Key, tripleDESCryptoServiceProvider.IV);
-			bytes = Convert.FromBase64String(SourceData);
-			memoryStream = new MemoryStream();
-			cryptoStream = new CryptoStream(memoryStream, cryptoTransform, CryptoStreamMode.Write);
-			cryptoStream.Write(bytes, 0, bytes.Length);
+			cipherBytes = Convert.FromBase64String(SourceData);
+			plainStream = new MemoryStream();
+			cryptoStream = new CryptoStream(plainStream, cryptoTransform, CryptoStreamMode.Write);
+			cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
 			cryptoStream.FlushFinalBlock();
 			cryptoStream.Close();
 			tripleDESCryptoServiceProvider.Clear();
 			cryptoTransform.Dispose();
-			string plainText = Encoding.UTF8.GetString(memoryStream.ToArray());
-			memoryStream.Close();
+			string plainText = Encoding.UTF8.GetString(plainStream.ToArray());
+			plainStream.Close();
 			return plainText;
 		}
 
@@ -69,13 +69,13 @@ namespace UpdateCertUnits
 		public static string GetMD5(string sDataIn)
 		{
 			MD5CryptoServiceProvider md5CryptoServiceProvider = new MD5CryptoServiceProvider();
-			byte[] bytes = Encoding.UTF8.GetBytes(sDataIn);
-			byte[] source = md5CryptoServiceProvider.ComputeHash(bytes);
+			byte[] inputBytes = Encoding.UTF8.GetBytes(sDataIn);
+			byte[] hash = md5CryptoServiceProvider.ComputeHash(inputBytes);
 			md5CryptoServiceProvider.Clear();
 			string hex = "";
-			for (ushort i = 0; i < source.Length; i += 1)
+			for (ushort i = 0; i < hash.Length; i += 1)
 			{
-				hex = hex + source[(int)i].ToString(Localization.StringResources.GetString(580)).PadLeft(2, '0');
+				hex = hex + hash[(int)i].ToString(Localization.StringResources.GetString(580)).PadLeft(2, '0');
 			}
 			return hex.ToLower();
 		}

@@ -253,23 +253,23 @@ namespace RalreMex.Update.Bizlogic
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static long GetStartTick()
 		{
-			long count = 0L;
+			long startTick = 0L;
 			// The frequency is fetched once and cached; GetSpanSecond divides by it, so
 			// GetStartTick must run first or the division uses zero.
 			if (UpConfig.freq == 0L)
 			{
 				UpConfig.QueryPerformanceFrequency(ref UpConfig.freq);
 			}
-			UpConfig.QueryPerformanceCounter(ref count);
-			return count;
+			UpConfig.QueryPerformanceCounter(ref startTick);
+			return startTick;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static double GetSpanSecond(long startTick)
 		{
-			long count = 0L;
-			UpConfig.QueryPerformanceCounter(ref count);
-			long elapsedTicks = count - startTick;
+			long currentTick = 0L;
+			UpConfig.QueryPerformanceCounter(ref currentTick);
+			long elapsedTicks = currentTick - startTick;
 			// Ticks over ticks per second; e.g. 30,000,000 ticks at 10,000,000 per second gives
 			// 3.0 seconds.
 			return (double)elapsedTicks / (double)UpConfig.freq;

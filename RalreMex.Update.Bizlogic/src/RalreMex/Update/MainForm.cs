@@ -319,10 +319,10 @@ public class MainForm : DSkinForm
         }
 
         FileStream hashStream = File.Open(exePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-        byte[] value = MD5.Create().ComputeHash(hashStream);
+        byte[] fileHash = MD5.Create().ComputeHash(hashStream);
         hashStream.Close();
         formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, 100, "升级下载中...");
-        if (md5check.Equals(Convert.ToBase64String(value)))
+        if (md5check.Equals(Convert.ToBase64String(fileHash)))
         {
             return true;
         }
@@ -335,23 +335,23 @@ public class MainForm : DSkinForm
     {
         if (IsExitMainProcess())
         {
-            int result = 0;
-            int.TryParse(UpConfig.Instance.MainHandle, out result);
-            if (result == 0)
+            int mainHandle = 0;
+            int.TryParse(UpConfig.Instance.MainHandle, out mainHandle);
+            if (mainHandle == 0)
             {
                 return;
             }
 
-            IntPtr intPtr = new IntPtr(result);
-            SetForegroundWindow(intPtr);
-            SendMessage(intPtr, WM_CLOSE, IntPtr.Zero, (IntPtr)194571952);
+            IntPtr mainWindow = new IntPtr(mainHandle);
+            SetForegroundWindow(mainWindow);
+            SendMessage(mainWindow, WM_CLOSE, IntPtr.Zero, (IntPtr)194571952);
             for (int i = 0; i < 50 && IsExitMainProcess(); i++) Thread.Sleep(100);
         }
     }
 
     protected bool IsExitMainProcess()
     {
-        bool result = false;
+        bool processRunning = false;
         string targetName = UpConfig.Instance.TargetName;
         Process[] processes = Process.GetProcesses();
         for (int i = 0; i < processes.Length; i++)
@@ -359,12 +359,12 @@ public class MainForm : DSkinForm
             Process process = processes[i];
             if (targetName == process.ProcessName)
             {
-                result = true;
+                processRunning = true;
                 break;
             }
         }
 
-        return result;
+        return processRunning;
     }
 
     private void CloseFrm()

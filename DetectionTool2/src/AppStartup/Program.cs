@@ -122,25 +122,25 @@ namespace AppStartup
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static void ParseArguments(string[] args)
 		{
-			foreach (string a in args)
+			foreach (string arg in args)
 			{
-				if (a.Equals(StringLookup.UDFpzHcC5w(2130), StringComparison.OrdinalIgnoreCase))
+				if (arg.Equals(StringLookup.UDFpzHcC5w(2130), StringComparison.OrdinalIgnoreCase))
 				{
 					DetectionContext.Instance.DebugFlag = true;
 				}
-				else if (a.Equals(StringLookup.UDFpzHcC5w(2142), StringComparison.OrdinalIgnoreCase))
+				else if (arg.Equals(StringLookup.UDFpzHcC5w(2142), StringComparison.OrdinalIgnoreCase))
 				{
 					DetectionContext.Instance.runMode = RunMode.CaServerMode;
 				}
-				else if (a.Equals(StringLookup.UDFpzHcC5w(2150), StringComparison.OrdinalIgnoreCase))
+				else if (arg.Equals(StringLookup.UDFpzHcC5w(2150), StringComparison.OrdinalIgnoreCase))
 				{
 					DetectionContext.Instance.UseIPCMode = true;
 				}
-				else if (a.Equals(StringLookup.UDFpzHcC5w(2162), StringComparison.OrdinalIgnoreCase))
+				else if (arg.Equals(StringLookup.UDFpzHcC5w(2162), StringComparison.OrdinalIgnoreCase))
 				{
 					DetectionContext.Instance.LogLevel = log4net.Core.Level.Info;
 				}
-				else if (a.Equals(StringLookup.UDFpzHcC5w(2174), StringComparison.OrdinalIgnoreCase))
+				else if (arg.Equals(StringLookup.UDFpzHcC5w(2174), StringComparison.OrdinalIgnoreCase))
 				{
 					DetectionContext.Instance.LogLevel = log4net.Core.Level.Debug;
 				}
@@ -202,12 +202,12 @@ namespace AppStartup
 			}
 			else
 			{
-				Exception ex2 = e.ExceptionObject as Exception;
+				Exception exception = e.ExceptionObject as Exception;
 				if (Program.log != null)
 				{
-					Program.log.Error(StringLookup.UDFpzHcC5w(2350), ex2);
+					Program.log.Error(StringLookup.UDFpzHcC5w(2350), exception);
 				}
-				MessageBoxEx.Show(null, ex2.Message, ResourceTable.ResourceStrings.提示, MessageBoxButtons.OK, new object[]
+				MessageBoxEx.Show(null, exception.Message, ResourceTable.ResourceStrings.提示, MessageBoxButtons.OK, new object[]
 				{
 					ResourceTable.ResourceStrings.确定
 				});

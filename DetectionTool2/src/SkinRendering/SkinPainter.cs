@@ -243,8 +243,8 @@ namespace SkinRendering
 					}
 				};
 				imageAttributes.SetRemapTable(remapTable, ColorAdjustType.Bitmap);
-				float[][] array = new float[5][];
-				array[0] = new float[]
+				float[][] matrixRows = new float[5][];
+				matrixRows[0] = new float[]
 				{
 					1f,
 					0f,
@@ -252,7 +252,7 @@ namespace SkinRendering
 					0f,
 					0f
 				};
-				array[1] = new float[]
+				matrixRows[1] = new float[]
 				{
 					0f,
 					1f,
@@ -260,7 +260,7 @@ namespace SkinRendering
 					0f,
 					0f
 				};
-				array[2] = new float[]
+				matrixRows[2] = new float[]
 				{
 					0f,
 					0f,
@@ -268,7 +268,7 @@ namespace SkinRendering
 					0f,
 					0f
 				};
-				array[3] = new float[]
+				matrixRows[3] = new float[]
 				{
 					0f,
 					0f,
@@ -276,7 +276,7 @@ namespace SkinRendering
 					alpha,
 					0f
 				};
-				array[4] = new float[]
+				matrixRows[4] = new float[]
 				{
 					0f,
 					0f,
@@ -284,7 +284,7 @@ namespace SkinRendering
 					0f,
 					1f
 				};
-				ColorMatrix matrix = new ColorMatrix(array);
+				ColorMatrix matrix = new ColorMatrix(matrixRows);
 				imageAttributes.SetColorMatrix(matrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 				graphics.DrawImage(image, imageRect, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
 			}

@@ -236,7 +236,7 @@ namespace DetectionTool2.Forms
 			Process ipcProcess = null;
 			IPCHelper.CallIPCServer(ref ipcProcess, ResourceStrings.StringLookup.UDFpzHcC5w(17490) + SessionKey);
 			bool listening = true;
-			int num = 0;
+			int listenCount = 0;
 			while (listening)
 			{
 				Queue<KeyValuePair<string, IpcMsg>> qMsg = ChannelQueue.qMsg;
@@ -263,11 +263,11 @@ namespace DetectionTool2.Forms
 							UiContext.Post(ShowCheckResult, CurrentIpcMessage);
 						}
 					}
-					num = MAXLISTEN + 1;
+					listenCount = MAXLISTEN + 1;
 					break;
 				}
 			}
-			if (num < MAXLISTEN)
+			if (listenCount < MAXLISTEN)
 			{
 				ipcProcess.WaitForExit();
 			}
@@ -442,7 +442,7 @@ namespace DetectionTool2.Forms
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo(ConfigurationManager.AppSettings[ResourceStrings.StringLookup.UDFpzHcC5w(2496)]);
 			SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7156)));
 			bool listening = true;
-			int num = 0;
+			int listenCount = 0;
 			ProcessRetryCount = 0;
 			Dictionary<string, IpcMsg> iMsg = new Dictionary<string, IpcMsg>();
 			SetSkinLabel4Info(Common.GetResourceString(ResourceStrings.StringLookup.UDFpzHcC5w(7190)));
@@ -505,13 +505,13 @@ namespace DetectionTool2.Forms
 						}
 						Thread.Sleep(100);
 					}
-					num = MAXLISTEN + 1;
+					listenCount = MAXLISTEN + 1;
 					break;
 				}
 				Thread.Sleep(100);
 			}
 			EnvironmentReporter.QueueReport(iMsg);
-			if (num < MAXLISTEN)
+			if (listenCount < MAXLISTEN)
 			{
 				ipcProcess.WaitForExit();
 			}

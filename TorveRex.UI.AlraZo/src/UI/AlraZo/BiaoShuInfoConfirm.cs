@@ -239,21 +239,21 @@ namespace TorveRex.UI.AlraZo
         /// </summary>
         protected override Dictionary<string, string[]> GetQDHashTable()
         {
-            Dictionary<string, string[]> dictionary = new Dictionary<string, string[]>();
-            string projectInforEx = this.TBContext.ProjectFileInfo.GetProjectInforEx("TBQDFile");
+            Dictionary<string, string[]> qdLocations = new Dictionary<string, string[]>();
+            string tbqdFile = this.TBContext.ProjectFileInfo.GetProjectInforEx("TBQDFile");
             // The TBQDFile values "ydbx" and "jssltb" are checked before the project type, so they
             // take precedence over every branch below.
-            if (projectInforEx.ToLower().Equals("ydbx"))
+            if (tbqdFile.ToLower().Equals("ydbx"))
             {
-                dictionary.Add("Tbzj", new string[]
+                qdLocations.Add("Tbzj", new string[]
                 {
                     "ConstructionProject/TotalCosts/CostItem",
                     "Total"
                 });
             }
-            else if (projectInforEx.ToLower().Equals("jssltb"))
+            else if (tbqdFile.ToLower().Equals("jssltb"))
             {
-                dictionary.Add("Tbzj", new string[]
+                qdLocations.Add("Tbzj", new string[]
                 {
                     "JingJiBiao/TouBiaoXx",
                     "Tbzj"
@@ -266,7 +266,7 @@ namespace TorveRex.UI.AlraZo
                 // one block that adds the same key.
                 if (this.TBContext.BasicDB.XSDCheckArea == "180" || this.TBContext.BasicDB.XSDCheckArea == "145" || this.TBContext.BasicDB.XSDCheckArea == "147" || this.TBContext.BasicDB.XSDCheckArea == "269" || this.TBContext.BasicDB.XSDCheckArea == "252" || this.TBContext.BasicDB.XSDCheckArea == "284" || this.TBContext.BasicDB.XSDCheckArea == "243" || this.TBContext.BasicDB.XSDCheckArea == "163" || this.TBContext.BasicDB.XSDCheckArea == "259" || this.TBContext.BasicDB.XSDCheckArea == "420" || this.TBContext.BasicDB.XSDCheckArea == "356" || this.TBContext.BasicDB.XSDCheckArea == "355" || this.TBContext.BasicDB.XSDCheckArea == "533" || this.TBContext.BasicDB.XSDCheckArea == "528")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
@@ -274,39 +274,39 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "234")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "投标总价小写"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "工期"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "质量承诺"
                     });
-                    dictionary.Add("Tbbzj", new string[]
+                    qdLocations.Add("Tbbzj", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "投标保证金"
                     });
                     // "Zl" reads the same field as "Zlcn", and "Bzj" reads the same field as
                     // "Tbbzj", so a row can match under either key.
-                    dictionary.Add("Zl", new string[]
+                    qdLocations.Add("Zl", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "质量承诺"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "投标保证金"
                     });
-                    dictionary.Add("Xmjl", new string[]
+                    qdLocations.Add("Xmjl", new string[]
                     {
                         "工程项目/工程项目投标信息表",
                         "项目经理或注册建造师"
@@ -314,27 +314,27 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "264" || this.TBContext.BasicDB.XSDCheckArea == "333")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Gq"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Bzj"
                     });
-                    dictionary.Add("Zl", new string[]
+                    qdLocations.Add("Zl", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
@@ -342,32 +342,32 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "183")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "投标总价"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "工期"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "质量承诺"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "投标保证金"
                     });
-                    dictionary.Add("Xmjl", new string[]
+                    qdLocations.Add("Xmjl", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "项目经理或注册建造师"
                     });
-                    dictionary.Add("Zl", new string[]
+                    qdLocations.Add("Zl", new string[]
                     {
                         "浙江省建设工程计价成果文件数据标准/建设项目投标报价信息表",
                         "质量承诺"
@@ -375,32 +375,32 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "109" || this.TBContext.BasicDB.XSDCheckArea == "134" || this.TBContext.BasicDB.XSDCheckArea == "223")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Gq"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Bzj"
                     });
-                    dictionary.Add("Xmjl", new string[]
+                    qdLocations.Add("Xmjl", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Xmjl"
                     });
-                    dictionary.Add("Zl", new string[]
+                    qdLocations.Add("Zl", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
@@ -408,22 +408,22 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "173")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Gq"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Bzj"
@@ -432,9 +432,9 @@ namespace TorveRex.UI.AlraZo
                 // Some of these conditions test the TBQDFile value instead of the area. "jltbx"
                 // applies only when the area is "0" or "315". Here the path is the root
                 // "JingJiBiao" without "TouBiaoXx".
-                if (this.TBContext.BasicDB.XSDCheckArea == "351" || projectInforEx.ToLower().Equals("sxgltb") || this.TBContext.BasicDB.XSDCheckArea == "247" || projectInforEx.ToLower() == "nxgltb" || ((this.TBContext.BasicDB.XSDCheckArea == "0" || this.TBContext.BasicDB.XSDCheckArea == "315") && projectInforEx.ToLower() == "jltbx"))
+                if (this.TBContext.BasicDB.XSDCheckArea == "351" || tbqdFile.ToLower().Equals("sxgltb") || this.TBContext.BasicDB.XSDCheckArea == "247" || tbqdFile.ToLower() == "nxgltb" || ((this.TBContext.BasicDB.XSDCheckArea == "0" || this.TBContext.BasicDB.XSDCheckArea == "315") && tbqdFile.ToLower() == "jltbx"))
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao",
                         "Tbzj"
@@ -442,7 +442,7 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "289" || this.TBContext.BasicDB.XSDCheckArea == "115" || this.TBContext.BasicDB.XSDCheckArea == "475" || this.TBContext.BasicDB.XSDCheckArea == "490")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "建设项目/投标信息表",
                         "总报价"
@@ -451,7 +451,7 @@ namespace TorveRex.UI.AlraZo
                 if (this.TBContext.BasicDB.XSDCheckArea == "148" || this.TBContext.BasicDB.XSDCheckArea == "242")
                 {
                     // The field name is left empty here; only the path locates the value.
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "清单计价文件/工程描述/工程投标信息/投标总价",
                         ""
@@ -459,7 +459,7 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "352")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "湖南建设工程造价电子数据标准/项目工程/工程项目标段概况/投标信息",
                         "投标总价元"
@@ -467,7 +467,7 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "251")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "建设项目/投标信息",
                         "投标总价"
@@ -475,27 +475,27 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "93")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "建设项目/投标信息",
                         "投标总价"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "建设项目/投标信息",
                         "投标工期"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "建设项目/投标信息",
                         "质量承诺"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "建设项目/投标信息",
                         "投标保证金"
                     });
-                    dictionary.Add("Xmjl", new string[]
+                    qdLocations.Add("Xmjl", new string[]
                     {
                         "建设项目/投标信息",
                         "项目经理"
@@ -503,27 +503,27 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "257")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
                     });
-                    dictionary.Add("Gq", new string[]
+                    qdLocations.Add("Gq", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Gq"
                     });
-                    dictionary.Add("Zlcn", new string[]
+                    qdLocations.Add("Zlcn", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
                     });
-                    dictionary.Add("Bzj", new string[]
+                    qdLocations.Add("Bzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Bzj"
                     });
-                    dictionary.Add("Xmjl", new string[]
+                    qdLocations.Add("Xmjl", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Xmjl"
@@ -531,7 +531,7 @@ namespace TorveRex.UI.AlraZo
                 }
                 if (this.TBContext.BasicDB.XSDCheckArea == "222" || this.TBContext.BasicDB.XSDCheckArea == "362")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "经济标/投标信息",
                         "投标总价"
@@ -541,7 +541,7 @@ namespace TorveRex.UI.AlraZo
                 {
                     // This branch keys by the Chinese row Key instead of the AttributeBeiZhu code.
                     // Such rows therefore match through the Key fallback in CompareTBBJQD.
-                    dictionary.Add("投标总价", new string[]
+                    qdLocations.Add("投标总价", new string[]
                     {
                         "清单计价文件/工程描述/工程投标信息/投标总价",
                         ""
@@ -554,7 +554,7 @@ namespace TorveRex.UI.AlraZo
                 // other area reads four fields from the "JingJiBiao" root.
                 if (this.TBContext.BasicDB.XSDCheckArea == "295")
                 {
-                    dictionary.Add("投标总价", new string[]
+                    qdLocations.Add("投标总价", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
@@ -562,22 +562,22 @@ namespace TorveRex.UI.AlraZo
                 }
                 else
                 {
-                    dictionary.Add("投标总价", new string[]
+                    qdLocations.Add("投标总价", new string[]
                     {
                         "JingJiBiao",
                         "Tbzj"
                     });
-                    dictionary.Add("工期", new string[]
+                    qdLocations.Add("工期", new string[]
                     {
                         "JingJiBiao",
                         "Gq"
                     });
-                    dictionary.Add("项目经理", new string[]
+                    qdLocations.Add("项目经理", new string[]
                     {
                         "JingJiBiao",
                         "Xmjl"
                     });
-                    dictionary.Add("投标保证金", new string[]
+                    qdLocations.Add("投标保证金", new string[]
                     {
                         "JingJiBiao",
                         "Tbbzj"
@@ -590,7 +590,7 @@ namespace TorveRex.UI.AlraZo
                 // row keys for five fields.
                 if (this.TBContext.BasicDB.XSDCheckArea == "259")
                 {
-                    dictionary.Add("Tbzj", new string[]
+                    qdLocations.Add("Tbzj", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
@@ -598,34 +598,34 @@ namespace TorveRex.UI.AlraZo
                 }
                 else
                 {
-                    dictionary.Add("投标总价", new string[]
+                    qdLocations.Add("投标总价", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Tbzj"
                     });
-                    dictionary.Add("工期", new string[]
+                    qdLocations.Add("工期", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Gq"
                     });
-                    dictionary.Add("项目经理", new string[]
+                    qdLocations.Add("项目经理", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Xmjl"
                     });
-                    dictionary.Add("质量承诺", new string[]
+                    qdLocations.Add("质量承诺", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Zlcn"
                     });
-                    dictionary.Add("投标保证金", new string[]
+                    qdLocations.Add("投标保证金", new string[]
                     {
                         "JingJiBiao/TouBiaoXx",
                         "Bzj"
                     });
                 }
             }
-            return dictionary;
+            return qdLocations;
         }
 
         /// <summary>

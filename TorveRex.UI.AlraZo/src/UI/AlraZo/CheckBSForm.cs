@@ -468,24 +468,24 @@ namespace TorveRex.UI.AlraZo
                     // the try.
                     Assembly asm = System.Reflection.Assembly.LoadFile(QDpath);
                     Type type = asm.GetType("QingDanImport.TBImport");
-                    var obj = Activator.CreateInstance(type);
+                    var instance = Activator.CreateInstance(type);
 
                     EventInfo evnInfo = type.GetEvent("importProcess");
                     // ImportProgressBar is looked up as a non-public instance method. Its
                     // signature must fit the event's handler type, or CreateDelegate throws.
                     MethodInfo mdInfo = this.GetType().GetMethod("ImportProgressBar", BindingFlags.Instance | BindingFlags.NonPublic);
                     Delegate handler = Delegate.CreateDelegate(evnInfo.EventHandlerType, this, mdInfo);
-                    evnInfo.AddEventHandler(obj, handler);
+                    evnInfo.AddEventHandler(instance, handler);
 
                     TBContext.FireDoProcess("开始导入投标文件", 0);
 
                     PropertyInfo proInfo = type.GetProperty("DQInfo");
-                    proInfo.SetValue(obj, DQInfo, null);
+                    proInfo.SetValue(instance, DQInfo, null);
                     // DelInfo runs before ImportEco so that earlier rows stored under the same key
                     // are cleared. Otherwise a rerun would double the bill. The bidder's data is
                     // keyed "TestDW".
-                    type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(obj, new object[] { "Test", "TestDW", origDB, conn });
-                    type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(string), typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(obj, new object[] { "Test", "TestDW", "TestDW", File.ReadAllBytes(TBQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
+                    type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(instance, new object[] { "Test", "TestDW", origDB, conn });
+                    type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(string), typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(instance, new object[] { "Test", "TestDW", "TestDW", File.ReadAllBytes(TBQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
 
                     // The base-price file is optional and is kept under its own key, "BD001", so
                     // it never mixes with the bidder's rows.
@@ -494,29 +494,29 @@ namespace TorveRex.UI.AlraZo
                         TBContext.FireDoProcess("开始导入标底文件", 0);
 
                         proInfo = type.GetProperty("DQInfo");
-                        proInfo.SetValue(obj, DQInfo, null);
+                        proInfo.SetValue(instance, DQInfo, null);
                         // Same clear-then-import order as for the bidder, with the same reason.
-                        type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(obj, new object[] { "Test", "BD001", origDB, conn });
-                        type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(string), typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(obj, new object[] { "Test", "BD001", "BD001", File.ReadAllBytes(BDQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
+                        type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(instance, new object[] { "Test", "BD001", origDB, conn });
+                        type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(string), typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(instance, new object[] { "Test", "BD001", "BD001", File.ReadAllBytes(BDQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
                     }
 
                     // The tender is imported last, through a different type with a shorter
                     // DelInfo/ImportEco signature that has no unit key.
                     TBContext.FireDoProcess("开始导入招标文件", 0);
                     type = asm.GetType("QingDanImport.ZBImport");
-                    obj = Activator.CreateInstance(type);
+                    instance = Activator.CreateInstance(type);
 
                     evnInfo = type.GetEvent("importProcess");
                     mdInfo = this.GetType().GetMethod("ImportProgressBar", BindingFlags.Instance | BindingFlags.NonPublic);
                     handler = Delegate.CreateDelegate(evnInfo.EventHandlerType, this, mdInfo);
-                    evnInfo.AddEventHandler(obj, handler);
+                    evnInfo.AddEventHandler(instance, handler);
 
                     proInfo = type.GetProperty("DQInfo");
-                    proInfo.SetValue(obj, DQInfo, null);
+                    proInfo.SetValue(instance, DQInfo, null);
                     // Clears earlier tender rows before the import, for the same reason as the
                     // bidder's DelInfo.
-                    type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(obj, new object[] { "Test", origDB, conn });
-                    type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(obj, new object[] { "Test", File.ReadAllBytes(ZBQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
+                    type.GetMethod("DelInfo", new Type[] { typeof(string), typeof(Database), typeof(DbConnection) }).Invoke(instance, new object[] { "Test", origDB, conn });
+                    type.GetMethod("ImportEco", new Type[] { typeof(string), typeof(byte[]), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(instance, new object[] { "Test", File.ReadAllBytes(ZBQDXML), origDB, conn, TBContext.ProjectFileInfo.CurrentProject.XMType, TBContext.ProjectFileInfo.CurrentProject.BiaoDuanType });
 
                     TBContext.FireDoProcess("开始" + this.CheckName, 0);
 
@@ -542,18 +542,18 @@ namespace TorveRex.UI.AlraZo
 
                     asm = System.Reflection.Assembly.LoadFile(QDpath);
                     type = asm.GetType("Alvorio.PingBiao.QingBiao.QingBiaoHelper");
-                    obj = Activator.CreateInstance(type);
+                    instance = Activator.CreateInstance(type);
 
                     evnInfo = type.GetEvent("processEvent");
                     mdInfo = this.GetType().GetMethod("QingBiaoProgressBar", BindingFlags.Instance | BindingFlags.NonPublic);
                     handler = Delegate.CreateDelegate(evnInfo.EventHandlerType, this, mdInfo);
-                    evnInfo.AddEventHandler(obj, handler);
+                    evnInfo.AddEventHandler(instance, handler);
 
                     // The checker's state is reset before CheckItem runs. CheckItem then checks
                     // the bidder's unit "TestDW" against the tender rows loaded above, so all
                     // three imports must come first.
-                    type.GetMethod("QingBiaoReset", new Type[] { typeof(string), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(obj, new object[] { "Test", origDB, conn, DQInfo, TBContext.ProjectFileInfo.CurrentProject.XMType });
-                    type.GetMethod("CheckItem", new Type[] { typeof(string), typeof(string), typeof(string), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(obj, new object[] { "Test", "TestDW", "TestDW", origDB, conn, DQInfo, TBContext.ProjectFileInfo.CurrentProject.XMType });
+                    type.GetMethod("QingBiaoReset", new Type[] { typeof(string), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(instance, new object[] { "Test", origDB, conn, DQInfo, TBContext.ProjectFileInfo.CurrentProject.XMType });
+                    type.GetMethod("CheckItem", new Type[] { typeof(string), typeof(string), typeof(string), typeof(Database), typeof(DbConnection), typeof(string), typeof(string) }).Invoke(instance, new object[] { "Test", "TestDW", "TestDW", origDB, conn, DQInfo, TBContext.ProjectFileInfo.CurrentProject.XMType });
 
                     // The log entry for the finished check is written only after CheckItem returns
                     // without throwing.

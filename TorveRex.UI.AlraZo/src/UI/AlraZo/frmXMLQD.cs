@@ -190,11 +190,11 @@ namespace TorveRex.UI.AlraZo
 
                 SaveXMLPDFFile(filePath, SFilePath, ref timeInfo, ref start);
 
-                string tmp;
-                tmp = TBContext.TemplateTmpPath + "123.mdb";
-                FileOpi.Delete(tmp);
-                tmp = TBContext.TemplateTmpPath + "123.db3";
-                FileOpi.Delete(tmp);
+                string tempDbPath;
+                tempDbPath = TBContext.TemplateTmpPath + "123.mdb";
+                FileOpi.Delete(tempDbPath);
+                tempDbPath = TBContext.TemplateTmpPath + "123.db3";
+                FileOpi.Delete(tempDbPath);
 
                 //打开文件
                 TBContext.FireDoProcess("打开PDF", 95); start = ComFunction.GetStartTick();

@@ -141,17 +141,17 @@ namespace TorveRex.UI.GenBiaoShu
             if (col.DataType != typeof(string))
             {
                 // A numeric column can't hold the names: it is given a text column of the same values.
-                DataColumn text = new DataColumn("ErrorCode_", typeof(string));
-                dv.Table.Columns.Add(text);
+                DataColumn textColumn = new DataColumn("ErrorCode_", typeof(string));
+                dv.Table.Columns.Add(textColumn);
                 foreach (DataRow row in dv.Table.Rows)
                 {
-                    row[text] = Convert.ToString(row[col]);
+                    row[textColumn] = Convert.ToString(row[col]);
                 }
                 int ordinal = col.Ordinal;
                 dv.Table.Columns.Remove(col);
-                text.ColumnName = "ErrorCode";
-                text.SetOrdinal(ordinal);
-                col = text;
+                textColumn.ColumnName = "ErrorCode";
+                textColumn.SetOrdinal(ordinal);
+                col = textColumn;
             }
             foreach (DataRow row in dv.Table.Rows)
             {

@@ -484,11 +484,11 @@
                   }
                   else if (moduleCode == l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(3312))
                   {
-                      frmToolOrderNew new2 = this.TBContext.GetExtType<frmToolOrderNew>();
-                      new2.OtherOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_OrderUrl);
-                      new2.ToolOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_ToolOrderUrl);
-                      new2.TBContext = this.TBContext;
-                      new2.ShowDialog(this);
+                      frmToolOrderNew toolOrderNew = this.TBContext.GetExtType<frmToolOrderNew>();
+                      toolOrderNew.OtherOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_OrderUrl);
+                      toolOrderNew.ToolOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_ToolOrderUrl);
+                      toolOrderNew.TBContext = this.TBContext;
+                      toolOrderNew.ShowDialog(this);
                   }
               }
               if (!string.IsNullOrEmpty(moduleItem.AssemblyName_Form))
@@ -525,12 +525,12 @@
                       }
                       else
                       {
-                          WebBrowserForm form2 = new WebBrowserForm(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(946), moduleItem.AssemblyName_Form, moduleItem.ModuleName)
+                          WebBrowserForm browserForm = new WebBrowserForm(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(946), moduleItem.AssemblyName_Form, moduleItem.ModuleName)
                           {
                               TBContext = this.TBContext
                           };
-                          form2.StartPosition = FormStartPosition.CenterParent;
-                          form2.ShowDialog(this);
+                          browserForm.StartPosition = FormStartPosition.CenterParent;
+                          browserForm.ShowDialog(this);
                           return;
                       }
                   }
@@ -1899,9 +1899,9 @@
               {
                   return false;
               }
-              Dictionary<string, object> dictionary = new Dictionary<string, object>();
-              dictionary.Add("userGuid", EntityPro.AdvanceTBGlobalInfo.gUser.UserGuid);
-              Service_Base serv = new Service_LoginPro(dictionary);
+              Dictionary<string, object> requestParams = new Dictionary<string, object>();
+              requestParams.Add("userGuid", EntityPro.AdvanceTBGlobalInfo.gUser.UserGuid);
+              Service_Base serv = new Service_LoginPro(requestParams);
               return serv.checkMessageNew();
           }
 

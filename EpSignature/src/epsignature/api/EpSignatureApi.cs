@@ -113,18 +113,18 @@ namespace EpSignature.epsignature.api
                     if (pageRanges != null && !pageRanges.Any(r => page.Number >= r.start && page.Number <= r.end))
                         continue;
                     IReadOnlyList<Letter> letters = page.Letters;
-                    StringBuilder text = new StringBuilder();
+                    StringBuilder pageTextBuilder = new StringBuilder();
                     List<int> owner = new List<int>();
                     for (int i = 0; i < letters.Count; i++)
                     {
-                        text.Append(letters[i].Value);
+                        pageTextBuilder.Append(letters[i].Value);
                         for (int k = 0; k < letters[i].Value.Length; k++) owner.Add(i);
                     }
-                    string s = text.ToString();
+                    string pageText = pageTextBuilder.ToString();
                     foreach (string keyWord in keyWords)
                     {
                         if (string.IsNullOrEmpty(keyWord)) continue;
-                        for (int at = s.IndexOf(keyWord, StringComparison.Ordinal); at >= 0; at = s.IndexOf(keyWord, at + keyWord.Length, StringComparison.Ordinal))
+                        for (int at = pageText.IndexOf(keyWord, StringComparison.Ordinal); at >= 0; at = pageText.IndexOf(keyWord, at + keyWord.Length, StringComparison.Ordinal))
                         {
                             var box = Enumerable.Range(owner[at], owner[at + keyWord.Length - 1] - owner[at] + 1).Select(i => letters[i].GlyphRectangle).ToList();
                             double x = (box.Min(b => b.Left) + box.Max(b => b.Right)) / 2, y = (box.Min(b => b.Bottom) + box.Max(b => b.Top)) / 2;
@@ -177,12 +177,12 @@ namespace EpSignature.epsignature.api
         /// <summary>The seals of the file: [{"name","pos":{"page","x","y"}}], x/y the centre of the seal.</summary>
         public static string getSignInfoList(string pdfPath)
         {
-            List<object> list = Seals(pdfPath).Select(s => (object)new Dictionary<string, object>
+            List<object> sealList = Seals(pdfPath).Select(s => (object)new Dictionary<string, object>
             {
                 { "name", s.Name },
                 { "pos", new Dictionary<string, string> { { "page", s.Page.ToString() }, { "x", s.X.ToString("0.##") }, { "y", s.Y.ToString("0.##") } } }
             }).ToList();
-            return new JavaScriptSerializer().Serialize(list);
+            return new JavaScriptSerializer().Serialize(sealList);
         }
 
         /// <summary>Seals per page: page number → count.</summary>

@@ -61,9 +61,9 @@ namespace EpSignature.epsignature.utils
             X509CertificateParser parser = new X509CertificateParser();
             if (cert.Length > 0 && cert[0] == 0x30)
                 return parser.ReadCertificate(cert);
-            string text = Encoding.ASCII.GetString(cert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
+            string certBase64 = Encoding.ASCII.GetString(cert).Replace("-----BEGIN CERTIFICATE-----", "").Replace("-----END CERTIFICATE-----", "")
                 .Replace("\r", "").Replace("\n", "").Trim();
-            return parser.ReadCertificate(Convert.FromBase64String(text));
+            return parser.ReadCertificate(Convert.FromBase64String(certBase64));
         }
     }
 }

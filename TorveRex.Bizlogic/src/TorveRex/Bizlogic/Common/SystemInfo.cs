@@ -391,24 +391,24 @@ namespace TorveRex.Bizlogic.Common
         public static string GetCAType()
         {
             BasicDB db = BasicDB.Instance;   
-            string type = "";
+            string caType = "";
             // Codes 1 to 3 map to names. Any other value is returned as its number text.
             switch (db.Bid_CAType)
             {
                 case 1:
-                    type = "LNCA";
+                    caType = "LNCA";
                     break;
                 case 2:
-                    type = "CFCA";
+                    caType = "CFCA";
                     break;
                 case 3:
-                    type = "JSCA";
+                    caType = "JSCA";
                     break;
                 default:
-                    type = db.Bid_CAType.ToString();
+                    caType = db.Bid_CAType.ToString();
                     break;
             }
-            return type;
+            return caType;
         }
 
         /// <summary>
@@ -499,13 +499,13 @@ namespace TorveRex.Bizlogic.Common
 
             string[] allFilePath = System.IO.Directory.GetFiles(dllPath, "*.*", System.IO.SearchOption.AllDirectories);
             string SimpleValues = "";
-            foreach (string var in allFilePath)
+            foreach (string filePath in allFilePath)
             {
-                string value = var.Substring(dllPath.Length);
+                string relativePath = filePath.Substring(dllPath.Length);
                 bool IsContinue = false;
                 foreach (string ExPath in ExpPath)
                 {
-                    if (value.Contains(ExPath))
+                    if (relativePath.Contains(ExPath))
                     {
                         IsContinue = true;
                         break;
@@ -513,15 +513,15 @@ namespace TorveRex.Bizlogic.Common
                 }
                 if (IsContinue)
                     continue;
-                SimpleValues += value;
-                if (value.ToLower().EndsWith(".dll"))
+                SimpleValues += relativePath;
+                if (relativePath.ToLower().EndsWith(".dll"))
                 {
-                    SimpleValues += "(" + System.Diagnostics.FileVersionInfo.GetVersionInfo(var).FileVersion + ")";
+                    SimpleValues += "(" + System.Diagnostics.FileVersionInfo.GetVersionInfo(filePath).FileVersion + ")";
                 }
                 SimpleValues += ":";
                 try
                 {
-                    SimpleValues += FileOpi.HashFile(var);
+                    SimpleValues += FileOpi.HashFile(filePath);
                 }
                 catch
                 {
@@ -530,8 +530,8 @@ namespace TorveRex.Bizlogic.Common
                 SimpleValues += "\r\n";
                 
             }
-            string sim5FilePath = ComFunction.GetMD5(SimpleValues);
-            SimpleValues = ResourceCulture.GetString("所有文件的md5:") + sim5FilePath + "\r\n" + SimpleValues;
+            string listingMd5 = ComFunction.GetMD5(SimpleValues);
+            SimpleValues = ResourceCulture.GetString("所有文件的md5:") + listingMd5 + "\r\n" + SimpleValues;
             GC.Collect();
             return SimpleValues;
         }

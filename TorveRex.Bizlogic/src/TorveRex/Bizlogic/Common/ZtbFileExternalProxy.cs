@@ -109,10 +109,10 @@ namespace TorveRex.Bizlogic.Common
                 
                 if (!FileOpi.Exists(sfilepath))
                 {
-                    string result = "转换失败:" + sfilepath + "不存在！";
-                    Golobal.Log.Error("转换出现异常", new Exception(result));
-                    MsgBox.ShowWarning(result);
-                    return result;
+                    string errorMessage = "转换失败:" + sfilepath + "不存在！";
+                    Golobal.Log.Error("转换出现异常", new Exception(errorMessage));
+                    MsgBox.ShowWarning(errorMessage);
+                    return errorMessage;
                 }              
             }
 
@@ -121,11 +121,11 @@ namespace TorveRex.Bizlogic.Common
             string extenstion = new System.IO.FileInfo(filePath.Split(';')[0]).Extension.ToLower();
             if (!IsSupportFile(extenstion))
             {
-                string result = "导入文件格式不支持！";
-                Golobal.Log.Error("转换出现异常", new Exception(result));
-                MsgBox.ShowWarning(result);
+                string errorMessage = "导入文件格式不支持！";
+                Golobal.Log.Error("转换出现异常", new Exception(errorMessage));
+                MsgBox.ShowWarning(errorMessage);
                 
-                return result;
+                return errorMessage;
             }
 
             string taskname = "";

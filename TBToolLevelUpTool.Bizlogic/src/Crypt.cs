@@ -48,13 +48,13 @@ namespace TBToolLevelUpTool.Bizlogic
 			{
 				return "";
 			}
-			string result = "";
+			string fileHash = "";
 			FileStream fileStream = null;
 			SHA1CryptoServiceProvider cryptoServiceProvider = new SHA1CryptoServiceProvider();
 			try
 			{
 				fileStream = new FileStream(strFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-				result = BitConverter.ToString(cryptoServiceProvider.ComputeHash(fileStream)).Replace("-", "");
+				fileHash = BitConverter.ToString(cryptoServiceProvider.ComputeHash(fileStream)).Replace("-", "");
 			}
 			catch (Exception ex)
 			{
@@ -68,7 +68,7 @@ namespace TBToolLevelUpTool.Bizlogic
 					fileStream.Close();
 				}
 			}
-			return result;
+			return fileHash;
 		}
 	}
 }

@@ -16,16 +16,16 @@ namespace ShowSignPage
             Text = context.SignatureName;
             ClientSize = new Size(480, 300);
             StartPosition = FormStartPosition.CenterScreen;
-            ListView list = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
-            list.Columns.Add("", 200);
-            list.Columns.Add("", 260);
-            list.Items.Add(new ListViewItem(new[] { "CAType", context.CAType }));
-            list.Items.Add(new ListViewItem(new[] { "Login", context.Login_Url }));
+            ListView infoList = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true };
+            infoList.Columns.Add("", 200);
+            infoList.Columns.Add("", 260);
+            infoList.Items.Add(new ListViewItem(new[] { "CAType", context.CAType }));
+            infoList.Items.Add(new ListViewItem(new[] { "Login", context.Login_Url }));
             foreach (KeyValuePair<string, string> version in context.Versions)
             {
-                list.Items.Add(new ListViewItem(new[] { version.Key, version.Value }));
+                infoList.Items.Add(new ListViewItem(new[] { version.Key, version.Value }));
             }
-            Controls.Add(list);
+            Controls.Add(infoList);
         }
     }
 }

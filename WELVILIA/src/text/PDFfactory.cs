@@ -66,29 +66,29 @@ namespace WELVILIA.text
                 form.Controls.Add(axHWPostil);
                 xmlstring = xmlstring.Replace("</file>", "*");
                 string[] file = xmlstring.Split('*');
-                string[] f2 = new string[file.Length - 1];
-                System.Array.Copy(file, f2, file.Length - 1);
-                file = f2;
+                string[] trimmedFiles = new string[file.Length - 1];
+                System.Array.Copy(file, trimmedFiles, file.Length - 1);
+                file = trimmedFiles;
                 // Files are handed to MergeFile in reverse of their XML order.
                 System.Array.Reverse(file);
                 foreach (string f in file)
                 {
                     string fileName = f.Substring(f.LastIndexOf('>') + 1, f.Length - f.LastIndexOf('>') - 1);
                     axHWPostil.Login("HWSEALDEMO**", 4, 65535, "DEMO", "");
-                    int result = axHWPostil.MergeFile(0, fileName);
+                    int mergeResult = axHWPostil.MergeFile(0, fileName);
                     // MergeFile and SaveTo report success as 1. Any other value is shown to the
                     // user and stops the merge without saving.
-                    if (result != 1)
+                    if (mergeResult != 1)
                     {
-                        MessageBox.Show("MergeFile方法返回值：" + result);
+                        MessageBox.Show("MergeFile方法返回值：" + mergeResult);
                         return false;
                     }
                 }
 
-                int result1 = axHWPostil.SaveTo(outputPath, "", 0);
-                if (result1 != 1)
+                int saveResult = axHWPostil.SaveTo(outputPath, "", 0);
+                if (saveResult != 1)
                 {
-                    MessageBox.Show("SaveTo方法返回值：" + result1);
+                    MessageBox.Show("SaveTo方法返回值：" + saveResult);
                     return false;
                 }
                 return true;

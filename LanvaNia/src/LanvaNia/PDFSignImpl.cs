@@ -829,7 +829,7 @@ namespace LanvaNia
 				return "";
 
 			PdfReader reader = null;
-			String str = "";
+			String signaturesXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -846,7 +846,7 @@ namespace LanvaNia
 				m_totalProgress = namesForm.Count;
 				if (0 != m_totalProgress)
 				{
-					str += "<signatures>";
+					signaturesXml += "<signatures>";
 					for (int i = 0; i < namesForm.Count; i++)
 					{
 						m_currentProgress = i + 1;
@@ -882,10 +882,10 @@ namespace LanvaNia
 							draberia.util.belneRel.logWrite(e.Message);
 							continue;
 						}
-						str += oneSeal;
+						signaturesXml += oneSeal;
 					}
 
-					str += "</signatures>";
+					signaturesXml += "</signatures>";
 				}
 			}
 			catch (System.Exception e)
@@ -899,7 +899,7 @@ namespace LanvaNia
 			}
 			//统一章进度信息
 			m_totalProgress = 0;
-            return str;
+            return signaturesXml;
 		}
 
 		/// <summary>
@@ -1360,7 +1360,7 @@ namespace LanvaNia
 		public String GetSignatureInfo(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String signInfoXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -1373,9 +1373,9 @@ namespace LanvaNia
 				if (String.IsNullOrEmpty(name))
 					return "";
 
-				str = GetSignInfo(fields, name, xrefId);
-				if(String.IsNullOrEmpty(str))
-					str = GetSignInfoOld(fields, name, xrefId);
+				signInfoXml = GetSignInfo(fields, name, xrefId);
+				if(String.IsNullOrEmpty(signInfoXml))
+					signInfoXml = GetSignInfoOld(fields, name, xrefId);
 				//兼容老版本
 			}
 			catch (System.Exception e)
@@ -1388,7 +1388,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return signInfoXml;
 		}
 
 		public String GetSignCert(String filePath, int xrefId)
@@ -3003,7 +3003,7 @@ namespace LanvaNia
 				return "";
 
 			PdfReader reader = null;
-			String str = "";
+			String certList = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3060,13 +3060,13 @@ namespace LanvaNia
 						xmlDoc.LoadXml(oneSeal);                      
                         String strcn = draberia.util.XmlUtil.GetSingleNodeText(xmlDoc, "signInfo/certcn");
                         String strsn = draberia.util.XmlUtil.GetSingleNodeText(xmlDoc, "signInfo/certsn");
-						if (str == "")
+						if (certList == "")
 						{
-							str = "CN=" + strcn + ",serialNum=" + strsn + ";";
+							certList = "CN=" + strcn + ",serialNum=" + strsn + ";";
 						}
 						else
 						{
-							str += "CN=" + strcn + ",serialNum=" + strsn + ";";
+							certList += "CN=" + strcn + ",serialNum=" + strsn + ";";
 						}
 					}
 				}
@@ -3080,7 +3080,7 @@ namespace LanvaNia
 				if (null != reader)
 					reader.Close();
 			}
-			return str;
+			return certList;
 		}
 
         public int GetSignatureProgress()
@@ -3408,7 +3408,7 @@ namespace LanvaNia
 		public String GetFingerTemplate(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String signInfoXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3421,7 +3421,7 @@ namespace LanvaNia
 				if (String.IsNullOrEmpty(name))
 					return "";
 
-				str = GetSignInfo(fields,name, xrefId);
+				signInfoXml = GetSignInfo(fields,name, xrefId);
 			}
 			catch (System.Exception e)
 			{
@@ -3433,7 +3433,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return signInfoXml;
 		}
 
 		public int DeleteFingerSign(String filePath, int xrefId)
@@ -3629,7 +3629,7 @@ namespace LanvaNia
 		public string GetSignResult(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String p7Base64 = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3648,7 +3648,7 @@ namespace LanvaNia
 					return "";
 
 				byte[] p7 = contents.GetOriginalBytes();
-				str = System.Convert.ToBase64String(p7);
+				p7Base64 = System.Convert.ToBase64String(p7);
 			}
 			catch (System.Exception e)
 			{
@@ -3660,7 +3660,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return p7Base64;
 		}
 		
 		/// <summary>

@@ -415,16 +415,16 @@ namespace Alvorio.QB.QingBiaoHelper
 
                 // The resulting list holds the row values in query order, with the percentage (or
                 // "--") appended last.
-                var dataTable = GetDataTable(_db, string.Format(sqlInfo.Sql));
+                var tbZjTable = GetDataTable(_db, string.Format(sqlInfo.Sql));
                 {
-                    int rowCount = dataTable.Rows.Count - 1;
+                    int rowCount = tbZjTable.Rows.Count - 1;
                     double zjhj = 0;
                     double tzhj = 0;
                     for (int i = 0; i <= rowCount; i++)
                     {
-                        if (dataTable.Rows[i][0].ToString() == "折价后:税金:小计")
+                        if (tbZjTable.Rows[i][0].ToString() == "折价后:税金:小计")
                         {
-                            GlobalQingBiao.gDate.listKzjBj_TbZj.Add(dataTable.Rows[i][1].ToString());
+                            GlobalQingBiao.gDate.listKzjBj_TbZj.Add(tbZjTable.Rows[i][1].ToString());
                             if (!string.IsNullOrEmpty(GlobalQingBiao.gDate.listKzjBj_TbZj[0]))
                             {
                                 // The discounted total is read from the first list entry, so this
@@ -434,7 +434,7 @@ namespace Alvorio.QB.QingBiaoHelper
                         }
                         else
                         {
-                            GlobalQingBiao.gDate.listKzjBj_TbZj.Add(dataTable.Rows[i][1].ToString());
+                            GlobalQingBiao.gDate.listKzjBj_TbZj.Add(tbZjTable.Rows[i][1].ToString());
                             if (!string.IsNullOrEmpty(GlobalQingBiao.gDate.listKzjBj_TbZj[1]))
                             {
                                 // The comparison total is read from the second list entry.
@@ -657,21 +657,21 @@ namespace Alvorio.QB.QingBiaoHelper
                     throw new Exception("没有找到本次清标审查项目：“清标信息-措施费汇总” 的查询信息");
                 }
 
-                var dataTable = GetDataTable(_db, sqlInfo.Sql);
-                int rowCount = dataTable.Rows.Count - 1;
+                var csfHjTable = GetDataTable(_db, sqlInfo.Sql);
+                int rowCount = csfHjTable.Rows.Count - 1;
                 double tbZj = 0;
                 double kzjZj = 0;
                 for (int i = 0; i <= rowCount; i++)
                 {
-                    if (dataTable.Rows[i][0].ToString() == "投标控制价")
+                    if (csfHjTable.Rows[i][0].ToString() == "投标控制价")
                     {
-                        tbZj += Convert.ToDouble(dataTable.Rows[i][1].ToString());
+                        tbZj += Convert.ToDouble(csfHjTable.Rows[i][1].ToString());
 
 
                     }
                     else
                     {
-                        kzjZj += Convert.ToDouble(dataTable.Rows[i][1].ToString());
+                        kzjZj += Convert.ToDouble(csfHjTable.Rows[i][1].ToString());
 
                     }
                 }

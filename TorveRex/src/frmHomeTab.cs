@@ -484,11 +484,11 @@
                   }
                   else if (moduleCode == l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(3312))
                   {
-                      frmToolOrderNew new2 = this.TBContext.GetExtType<frmToolOrderNew>();
-                      new2.OtherOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_OrderUrl);
-                      new2.ToolOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_ToolOrderUrl);
-                      new2.TBContext = this.TBContext;
-                      new2.ShowDialog(this);
+                      frmToolOrderNew toolOrderNew = this.TBContext.GetExtType<frmToolOrderNew>();
+                      toolOrderNew.OtherOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_OrderUrl);
+                      toolOrderNew.ToolOrderUrl = this.GetOrderUrl(BasicDB.Instance.BQ_ToolOrderUrl);
+                      toolOrderNew.TBContext = this.TBContext;
+                      toolOrderNew.ShowDialog(this);
                   }
               }
               if (!string.IsNullOrEmpty(moduleItem.AssemblyName_Form))
@@ -525,12 +525,12 @@
                       }
                       else
                       {
-                          WebBrowserForm form2 = new WebBrowserForm(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(946), moduleItem.AssemblyName_Form, moduleItem.ModuleName)
+                          WebBrowserForm browserForm = new WebBrowserForm(l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(946), moduleItem.AssemblyName_Form, moduleItem.ModuleName)
                           {
                               TBContext = this.TBContext
                           };
-                          form2.StartPosition = FormStartPosition.CenterParent;
-                          form2.ShowDialog(this);
+                          browserForm.StartPosition = FormStartPosition.CenterParent;
+                          browserForm.ShowDialog(this);
                           return;
                       }
                   }
@@ -1128,9 +1128,9 @@
           /// </summary>
           public string ReplaceRegSymbol(string prjName)
           {
-              foreach (string str in new string[] { @"\", l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1170), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1176), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(990), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1182), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1188), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1194), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1200), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1206), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1212), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1218), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1224) })
+              foreach (string regexSymbol in new string[] { @"\", l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1170), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1176), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(990), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1182), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1188), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1194), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1200), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1206), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1212), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1218), l2vD8Fitdl8qSVEp19.mEqmoE9UxRmX9ogcto.qZdWvqGMnV(1224) })
               {
-                  prjName = prjName.Replace(str, @"\" + str);
+                  prjName = prjName.Replace(regexSymbol, @"\" + regexSymbol);
               }
               return prjName;
           }
@@ -1899,9 +1899,9 @@
               {
                   return false;
               }
-              Dictionary<string, object> dictionary = new Dictionary<string, object>();
-              dictionary.Add("userGuid", EntityPro.AdvanceTBGlobalInfo.gUser.UserGuid);
-              Service_Base serv = new Service_LoginPro(dictionary);
+              Dictionary<string, object> requestParams = new Dictionary<string, object>();
+              requestParams.Add("userGuid", EntityPro.AdvanceTBGlobalInfo.gUser.UserGuid);
+              Service_Base serv = new Service_LoginPro(requestParams);
               return serv.checkMessageNew();
           }
 

@@ -829,7 +829,7 @@ namespace LanvaNia
 				return "";
 
 			PdfReader reader = null;
-			String str = "";
+			String signaturesXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -846,7 +846,7 @@ namespace LanvaNia
 				m_totalProgress = namesForm.Count;
 				if (0 != m_totalProgress)
 				{
-					str += "<signatures>";
+					signaturesXml += "<signatures>";
 					for (int i = 0; i < namesForm.Count; i++)
 					{
 						m_currentProgress = i + 1;
@@ -882,10 +882,10 @@ namespace LanvaNia
 							draberia.util.belneRel.logWrite(e.Message);
 							continue;
 						}
-						str += oneSeal;
+						signaturesXml += oneSeal;
 					}
 
-					str += "</signatures>";
+					signaturesXml += "</signatures>";
 				}
 			}
 			catch (System.Exception e)
@@ -899,7 +899,7 @@ namespace LanvaNia
 			}
 			//统一章进度信息
 			m_totalProgress = 0;
-            return str;
+            return signaturesXml;
 		}
 
 		/// <summary>
@@ -1360,7 +1360,7 @@ namespace LanvaNia
 		public String GetSignatureInfo(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String signInfoXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -1373,9 +1373,9 @@ namespace LanvaNia
 				if (String.IsNullOrEmpty(name))
 					return "";
 
-				str = GetSignInfo(fields, name, xrefId);
-				if(String.IsNullOrEmpty(str))
-					str = GetSignInfoOld(fields, name, xrefId);
+				signInfoXml = GetSignInfo(fields, name, xrefId);
+				if(String.IsNullOrEmpty(signInfoXml))
+					signInfoXml = GetSignInfoOld(fields, name, xrefId);
 				//兼容老版本
 			}
 			catch (System.Exception e)
@@ -1388,7 +1388,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return signInfoXml;
 		}
 
 		public String GetSignCert(String filePath, int xrefId)
@@ -3003,7 +3003,7 @@ namespace LanvaNia
 				return "";
 
 			PdfReader reader = null;
-			String str = "";
+			String certList = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3060,13 +3060,13 @@ namespace LanvaNia
 						xmlDoc.LoadXml(oneSeal);                      
                         String strcn = draberia.util.XmlUtil.GetSingleNodeText(xmlDoc, "signInfo/certcn");
                         String strsn = draberia.util.XmlUtil.GetSingleNodeText(xmlDoc, "signInfo/certsn");
-						if (str == "")
+						if (certList == "")
 						{
-							str = "CN=" + strcn + ",serialNum=" + strsn + ";";
+							certList = "CN=" + strcn + ",serialNum=" + strsn + ";";
 						}
 						else
 						{
-							str += "CN=" + strcn + ",serialNum=" + strsn + ";";
+							certList += "CN=" + strcn + ",serialNum=" + strsn + ";";
 						}
 					}
 				}
@@ -3080,7 +3080,7 @@ namespace LanvaNia
 				if (null != reader)
 					reader.Close();
 			}
-			return str;
+			return certList;
 		}
 
         public int GetSignatureProgress()
@@ -3408,7 +3408,7 @@ namespace LanvaNia
 		public String GetFingerTemplate(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String signInfoXml = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3421,7 +3421,7 @@ namespace LanvaNia
 				if (String.IsNullOrEmpty(name))
 					return "";
 
-				str = GetSignInfo(fields,name, xrefId);
+				signInfoXml = GetSignInfo(fields,name, xrefId);
 			}
 			catch (System.Exception e)
 			{
@@ -3433,7 +3433,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return signInfoXml;
 		}
 
 		public int DeleteFingerSign(String filePath, int xrefId)
@@ -3629,7 +3629,7 @@ namespace LanvaNia
 		public string GetSignResult(String filePath, int xrefId)
 		{
 			PdfReader reader = null;
-			String str = "";
+			String p7Base64 = "";
 			try
 			{
 				reader = new PdfReader(filePath, m_pdfPassword);
@@ -3648,7 +3648,7 @@ namespace LanvaNia
 					return "";
 
 				byte[] p7 = contents.GetOriginalBytes();
-				str = System.Convert.ToBase64String(p7);
+				p7Base64 = System.Convert.ToBase64String(p7);
 			}
 			catch (System.Exception e)
 			{
@@ -3660,7 +3660,7 @@ namespace LanvaNia
 					reader.Close();
 			}
 
-			return str;
+			return p7Base64;
 		}
 		
 		/// <summary>
@@ -3912,31 +3912,31 @@ namespace LanvaNia
 
 		private string GetCommentInfo(int page, PdfObject obj)
 		{
-			PdfDictionary pdictionary = (PdfDictionary)PdfReader.GetPdfObject(obj);
+			PdfDictionary annotation = (PdfDictionary)PdfReader.GetPdfObject(obj);
 			StringBuilder builder = new StringBuilder();
 			builder.Append("<Comment>");
 			builder.Append("<page>");
 			builder.Append(page);
 			builder.Append("</page>");
 			//Id字段
-			PRIndirectReference aa = (PRIndirectReference)obj;
+			PRIndirectReference annotRef = (PRIndirectReference)obj;
 			builder.Append("<xrefId>");
-			builder.Append(aa.Number);
+			builder.Append(annotRef.Number);
 			builder.Append("</xrefId>");
-			PdfArray rect = pdictionary.GetAsArray(PdfName.RECT);
+			PdfArray rect = annotation.GetAsArray(PdfName.RECT);
 			builder.Append("<rect>");
 			builder.Append(rect.ToString());
 			builder.Append("</rect>");
 			builder.Append("<date>");
-			builder.Append(pdictionary.GetAsString(PdfName.M).ToString());
+			builder.Append(annotation.GetAsString(PdfName.M).ToString());
 			builder.Append("</date>");
 			builder.Append("<author>");
 
-			builder.Append(pdictionary.GetAsString(PdfName.T).ToString());
+			builder.Append(annotation.GetAsString(PdfName.T).ToString());
 			builder.Append("</author>");
 
 			builder.Append("<content>");
-			builder.Append(pdictionary.GetAsString(PdfName.CONTENTS).ToUnicodeString());
+			builder.Append(annotation.GetAsString(PdfName.CONTENTS).ToUnicodeString());
 			builder.Append("</content>");
 
 
@@ -3966,8 +3966,8 @@ namespace LanvaNia
 						}
 						foreach (PdfObject objet in annots.ArrayList)
 						{
-							PdfDictionary dictionary2 = (PdfDictionary)PdfReader.GetPdfObject(objet);
-							if (dictionary2.Get(PdfName.SUBTYPE).Equals(PdfName.TEXT))
+							PdfDictionary annotation = (PdfDictionary)PdfReader.GetPdfObject(objet);
+							if (annotation.Get(PdfName.SUBTYPE).Equals(PdfName.TEXT))
 							{
 								builder.Append(GetCommentInfo(i, objet));
 							}
@@ -4004,7 +4004,7 @@ namespace LanvaNia
 
 			try
 			{
-				bool flag = false;
+				bool stopAfterPage = false;
                 reader = new PdfReader(srcFilePath, m_pdfPassword);
 				stamp = new PdfStamper(reader, new FileStream(despFilePath, FileMode.Create));
 				for (int i = 1; i <= reader.NumberOfPages; i++)
@@ -4012,7 +4012,7 @@ namespace LanvaNia
 					if ((page >= 1) && (page <= reader.NumberOfPages))
 					{
 						i = page;
-						flag = true;
+						stopAfterPage = true;
 					}
 					PdfDictionary pdictionary = reader.GetPageN(i);
 
@@ -4020,7 +4020,7 @@ namespace LanvaNia
 					PdfArray annots = (PdfArray)PdfReader.GetPdfObject(pdictionary.Get(PdfName.ANNOTS));
 					if ((null == annots) || (0 == annots.Size))
 					{
-						if (flag)
+						if (stopAfterPage)
 						{
 							break;
 						}
@@ -4036,13 +4036,13 @@ namespace LanvaNia
 						{
 							builder.Append(GetCommentInfo(page, objet));
 							annots.Remove(index);
-							flag = true;
+							stopAfterPage = true;
 							ret = 0;
 							break;
 						}
 						index++;
 					}
-					if (flag)
+					if (stopAfterPage)
 					{
 						break;
 					}

@@ -165,17 +165,17 @@ namespace CertSigning3
 				}
 				else
 				{
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object certText = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
 					}).ToString();
-					object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object serialNumber = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						obj,
+						certText,
 						3
 					});
-					result = obj2.ToString();
+					result = serialNumber.ToString();
 				}
 			}
 			catch (Exception ex)
@@ -197,7 +197,7 @@ namespace CertSigning3
 				}
 				else
 				{
-					string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					string certText = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
@@ -206,12 +206,12 @@ namespace CertSigning3
 					// sequence as in GetCertSN before the second lookup.
 					this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						text,
+						certText,
 						3
 					});
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object certInfo = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						text,
+						certText,
 						7
 					});
 					// Status check after the two lookups; any non-zero status yields "" even
@@ -226,7 +226,7 @@ namespace CertSigning3
 						// The unit name is the fourth line of the returned text; fewer than four
 						// newline-separated lines throws IndexOutOfRange, caught below as an empty
 						// result.
-						result = obj.ToString().Split(new char[]
+						result = certInfo.ToString().Split(new char[]
 						{
 							'\n'
 						})[3];
@@ -252,7 +252,7 @@ namespace CertSigning3
 				}
 				else
 				{
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object certText = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
@@ -260,14 +260,14 @@ namespace CertSigning3
 					// The returned text must be at least 23 characters: chars 15..22 are taken as
 					// an 8-digit yyyyMMdd run; a shorter value throws and falls to the catch,
 					// returning "".
-					string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					string validDate = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						obj,
+						certText,
 						6
 					}).ToString().Substring(15, 8);
 					// Splits the 8 digits as 4+2+2 with the same separator twice, e.g. "20250131"
 					// becomes 2025, 01, 31 joined by that separator.
-					result = text.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + text.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + text.Substring(6, 2);
+					result = validDate.Substring(0, 4) + StringTable.StringTable.GetString2(68788) + validDate.Substring(4, 2) + StringTable.StringTable.GetString2(68788) + validDate.Substring(6, 2);
 				}
 			}
 			catch (Exception ex)
@@ -328,12 +328,12 @@ namespace CertSigning3
 				// false from either gives "" without signing.
 				if (this.InitializeDevice() && this.VerifyPin())
 				{
-					string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					string certText = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
 					}).ToString();
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object convertedData = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						d
 					});
@@ -344,8 +344,8 @@ namespace CertSigning3
 					{
 						StringTable.StringTable.GetString2(427672),
 						4,
-						text,
-						obj,
+						certText,
+						convertedData,
 						32772,
 						0
 					}).ToString();
@@ -379,28 +379,28 @@ namespace CertSigning3
 				}
 				else
 				{
-					string text = "";
-					string text2 = i;
+					string orgData = "";
+					string signature = i;
 					// The third argument is checked for empty first, then the first; each has its
 					// own log message.
-					if (text2 == "")
+					if (signature == "")
 					{
 						this.ShowLog(StringTable.StringTable.GetString2(725206));
 						result = StringTable.StringTable.GetString2(69826);
 					}
 					else
 					{
-						text = d;
-						if (text == "")
+						orgData = d;
+						if (orgData == "")
 						{
 							this.ShowLog(StringTable.StringTable.GetString2(725236));
 							result = StringTable.StringTable.GetString2(69826);
 						}
 						else
 						{
-							object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+							object convertedData = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 							{
-								text
+								orgData
 							});
 							// Status is checked after converting the data and again after
 							// verifying, so a failure at either step gives the failure string.
@@ -413,8 +413,8 @@ namespace CertSigning3
 								this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(725282), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 								{
 									e,
-									obj,
-									text2,
+									convertedData,
+									signature,
 									32772,
 									0
 								});
@@ -477,20 +477,20 @@ namespace CertSigning3
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(725388));
 				// The removals run in this order; changing it could leave partial matches behind.
-				string str = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				str = str.Replace(StringTable.StringTable.GetString2(80340), "");
-				str = str.Replace(StringTable.StringTable.GetString2(80346), "");
+				string fileCertText = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				fileCertText = fileCertText.Replace(StringTable.StringTable.GetString2(80340), "");
+				fileCertText = fileCertText.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object convertedData = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						d
 					});
 					result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
-						str,
+						fileCertText,
 						101,
-						obj
+						convertedData
 					}).ToString().ToString();
 				}
 				catch (Exception ex)
@@ -508,20 +508,20 @@ namespace CertSigning3
 				{
 					if (this.InitializeDevice())
 					{
-						object obj2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+						object encryptCert = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 						{
 							StringTable.StringTable.GetString2(427862),
 							8
 						});
-						object obj3 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+						object convertedData = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 						{
 							d
 						});
 						result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 						{
-							obj2,
+							encryptCert,
 							101,
-							obj3
+							convertedData
 						}).ToString().ToString();
 					}
 					else
@@ -546,7 +546,7 @@ namespace CertSigning3
 				// Decryption needs an accepted PIN, like SignData.
 				if (this.InitializeDevice() && this.VerifyPin())
 				{
-					object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428806), BindingFlags.InvokeMethod, null, this.comObject, new object[]
+					object decryptedKey = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(428806), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 					{
 						StringTable.StringTable.GetString2(427862),
 						5,
@@ -554,7 +554,7 @@ namespace CertSigning3
 					});
 					// The session is closed after decrypting, before the result is converted.
 					this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
-					result = obj.ToString();
+					result = decryptedKey.ToString();
 				}
 				else
 				{
@@ -571,45 +571,45 @@ namespace CertSigning3
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(725540));
-			string str = "";
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(725540));
+			string pathPrefix = "";
 			// Outside a web request the path prefix stays empty and the script is built without
 			// it.
 			if (HttpContext.Current != null)
 			{
-				str = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(725570);
+				pathPrefix = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(725570);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(199042));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(725602));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(728412));
+			script.AppendLine(StringTable.StringTable.GetString2(199042));
+			script.AppendLine(StringTable.StringTable.GetString2(725602));
+			script.AppendLine(StringTable.StringTable.GetString2(728412));
 			// The application path is spliced between two fixed fragments; the line order forms
 			// the script and must be kept.
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(728892) + str + StringTable.StringTable.GetString2(729236));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(729844));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(730594));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(731664));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(732158));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(732652));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(733814));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(734164));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(317490));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(391392));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(735056));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(736144));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(737918));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(738424));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(739034));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(118890));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(728892) + pathPrefix + StringTable.StringTable.GetString2(729236));
+			script.AppendLine(StringTable.StringTable.GetString2(729844));
+			script.AppendLine(StringTable.StringTable.GetString2(730594));
+			script.AppendLine(StringTable.StringTable.GetString2(731664));
+			script.AppendLine(StringTable.StringTable.GetString2(732158));
+			script.AppendLine(StringTable.StringTable.GetString2(732652));
+			script.AppendLine(StringTable.StringTable.GetString2(733814));
+			script.AppendLine(StringTable.StringTable.GetString2(734164));
+			script.AppendLine(StringTable.StringTable.GetString2(317490));
+			script.AppendLine(StringTable.StringTable.GetString2(391392));
+			script.AppendLine(StringTable.StringTable.GetString2(735056));
+			script.AppendLine(StringTable.StringTable.GetString2(736144));
+			script.AppendLine(StringTable.StringTable.GetString2(737918));
+			script.AppendLine(StringTable.StringTable.GetString2(738424));
+			script.AppendLine(StringTable.StringTable.GetString2(739034));
+			script.AppendLine(StringTable.StringTable.GetString2(118890));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(152078));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(307944));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(152078));
+			html.AppendLine(StringTable.StringTable.GetString2(307944));
+			return html;
 		}
 
 		public override StringBuilder EpClientJS4JS()

@@ -84,12 +84,12 @@ namespace TokenCertificates
 					{
 						return 1;
 					}
-					object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-					if (Convert.ToInt32(val) == 29 || Convert.ToInt32(val) == 10 || Convert.ToInt32(val) == 2)
+					object deviceCount = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+					if (Convert.ToInt32(deviceCount) == 29 || Convert.ToInt32(deviceCount) == 10 || Convert.ToInt32(deviceCount) == 2)
 					{
 						return 5;
 					}
-					object val2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					object signCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 					{
 						StringTable.StringTable.GetString2(427672),
 						7
@@ -98,9 +98,9 @@ namespace TokenCertificates
 					{
 						return 1;
 					}
-					object val3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					object typeValue = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 					{
-						val2,
+						signCert,
 						2,
 						StringTable.StringTable.GetString2(773934),
 						0
@@ -109,61 +109,61 @@ namespace TokenCertificates
 					{
 						return 1;
 					}
-					object val4 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					object typeText = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 					{
-						val3
+						typeValue
 					});
-					ShowLog(val4.ToString());
+					ShowLog(typeText.ToString());
 					if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null)) != 0)
 					{
 						return 1;
 					}
-					if (val4.ToString().Equals(StringTable.StringTable.GetString2(773956)) || val4.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+					if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 					{
 						this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 						{
-							val2,
+							signCert,
 							2,
 							StringTable.StringTable.GetString2(774084),
 							0
 						});
-						int num4 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+						int firstStatus = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
 						this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 						{
-							val2,
+							signCert,
 							2,
 							StringTable.StringTable.GetString2(774114),
 							0
 						});
-						int num5 = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
-						if (num4 != 0)
+						int secondStatus = Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, null));
+						if (firstStatus != 0)
 						{
 							return 4;
 						}
-						if (num4 == 0 && num5 != 0)
+						if (firstStatus == 0 && secondStatus != 0)
 						{
 							return 2;
 						}
-						if (num4 == 0 && num5 == 0)
+						if (firstStatus == 0 && secondStatus == 0)
 						{
 							return 3;
 						}
 					}
-					if (val4.ToString().Equals(StringTable.StringTable.GetString2(774144)))
+					if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)))
 					{
-						string[] array = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+						string[] parts = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 						{
-							val2,
+							signCert,
 							7
 						}).ToString().Split(new char[1]
 						{
 							','
 						});
-						if (array.Length <= 5)
+						if (parts.Length <= 5)
 						{
 							return 2;
 						}
-						if (array[3] == StringTable.StringTable.GetString2(2373986))
+						if (parts[3] == StringTable.StringTable.GetString2(2373986))
 						{
 							return 4;
 						}
@@ -191,15 +191,15 @@ namespace TokenCertificates
 				return true;
 			}
 			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-			object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-			if (Convert.ToInt32(val) < 0)
+			object deviceCount = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+			if (Convert.ToInt32(deviceCount) < 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(427486));
 				return false;
 			}
 			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 			{
-				val
+				deviceCount
 			});
 			this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 			if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
@@ -229,14 +229,14 @@ namespace TokenCertificates
 		{
 			try
 			{
-				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object signCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
 				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
-					val,
+					signCert,
 					3
 				}).ToString();
 			}
@@ -252,14 +252,14 @@ namespace TokenCertificates
 		{
 			try
 			{
-				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object signCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
 				string unitName = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 				{
-					val,
+					signCert,
 					1,
 					StringTable.StringTable.GetString2(427808),
 					0
@@ -286,14 +286,14 @@ namespace TokenCertificates
 		{
 			try
 			{
-				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object encryptCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427862),
 					8
 				});
 				string validDate = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
-					val,
+					encryptCert,
 					6
 				})
 					.ToString()
@@ -341,13 +341,13 @@ namespace TokenCertificates
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				object convertedData = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 				{
 					pucInData
 				});
 				return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428364), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 				{
-					StringTable.StringTable.GetString2(427672),4,signCert,obj2
+					StringTable.StringTable.GetString2(427672),4,signCert,convertedData
 
 				}).ToString();
 			}
@@ -366,14 +366,14 @@ namespace TokenCertificates
 		{
 			try
 			{
-				object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object verifyResult = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428418), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					pucSignValue,
 					pszCertSN
 				});
 				if (this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428454), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 				{
-					obj
+					verifyResult
 				}).ToString().Equals(pucInData))
 				{
 					return StringTable.StringTable.GetString2(11324);
@@ -424,7 +424,7 @@ namespace TokenCertificates
 					string encryptCertContent = File.ReadAllText(pszMakeCertSN).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
 					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80340), "");
 					encryptCertContent = encryptCertContent.Replace(StringTable.StringTable.GetString2(80346), "");
-					object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					object convertedData = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 					{
 						pucSK
 					});
@@ -432,27 +432,27 @@ namespace TokenCertificates
 					{
 						encryptCertContent,
 						101,
-						obj
+						convertedData
 					})
 						.ToString();
 				}
 				else
 				{
 					ShowLog(StringTable.StringTable.GetString2(2374296));
-					object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					object encryptCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 					{
 						StringTable.StringTable.GetString2(427862),
 						8
 					});
-					object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+					object convertedData = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 					{
 						pucSK
 					});
 					encryptedSK = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), BindingFlags.InvokeMethod, null, this.comDevice, new object[3]
 					{
-						val,
+						encryptCert,
 						101,
-						obj2
+						convertedData
 					})
 						.ToString();
 				}
@@ -487,43 +487,43 @@ namespace TokenCertificates
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = "";
+			StringBuilder script = new StringBuilder();
+			string url = "";
 			if (HttpContext.Current != null)
 			{
-				text = new StringBuilder().Append(HttpContext.Current.Request.ApplicationPath).Append(StringTable.StringTable.GetString2(143306)).Append(DateTime.Now.Millisecond)
+				url = new StringBuilder().Append(HttpContext.Current.Request.ApplicationPath).Append(StringTable.StringTable.GetString2(143306)).Append(DateTime.Now.Millisecond)
 					.Append(StringTable.StringTable.GetString2(143346))
 					.ToString();
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(143060));
-			stringBuilder.AppendLine(new StringBuilder().Append(StringTable.StringTable.GetString2(2374382)).Append(text).Append(StringTable.StringTable.GetString2(429702))
+			script.AppendLine(StringTable.StringTable.GetString2(143060));
+			script.AppendLine(new StringBuilder().Append(StringTable.StringTable.GetString2(2374382)).Append(url).Append(StringTable.StringTable.GetString2(429702))
 				.ToString());
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(430218));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(437838));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2375206));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(438892));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(439326));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(826400));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(440490));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(827214));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441018));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(441768));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(828918));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2375840));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(829800));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2376476));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(430218));
+			script.AppendLine(StringTable.StringTable.GetString2(437838));
+			script.AppendLine(StringTable.StringTable.GetString2(2375206));
+			script.AppendLine(StringTable.StringTable.GetString2(438892));
+			script.AppendLine(StringTable.StringTable.GetString2(439326));
+			script.AppendLine(StringTable.StringTable.GetString2(826400));
+			script.AppendLine(StringTable.StringTable.GetString2(440490));
+			script.AppendLine(StringTable.StringTable.GetString2(827214));
+			script.AppendLine(StringTable.StringTable.GetString2(441018));
+			script.AppendLine(StringTable.StringTable.GetString2(434806));
+			script.AppendLine(StringTable.StringTable.GetString2(441768));
+			script.AppendLine(StringTable.StringTable.GetString2(435580));
+			script.AppendLine(StringTable.StringTable.GetString2(828918));
+			script.AppendLine(StringTable.StringTable.GetString2(2375840));
+			script.AppendLine(StringTable.StringTable.GetString2(829800));
+			script.AppendLine(StringTable.StringTable.GetString2(2376476));
+			script.AppendLine(StringTable.StringTable.GetString2(151326));
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2376788));
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(2376788));
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -607,15 +607,15 @@ namespace TokenCertificates
 			})) != 0)
 			{
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427418), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
-				if (Convert.ToInt32(val) < 0)
+				object deviceCount = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
+				if (Convert.ToInt32(deviceCount) < 0)
 				{
 					ShowLog(StringTable.StringTable.GetString2(427486));
 					return false;
 				}
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 				{
-					val
+					deviceCount
 				});
 				this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comDevice, new object[0]);
 				if (Convert.ToInt32(this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427582), BindingFlags.InvokeMethod, null, this.comDevice, new object[0])) != 0)
@@ -1137,7 +1137,7 @@ namespace TokenCertificates
 			{
 				ShowLog(StringTable.StringTable.GetString2(774786));
 				string deviceId = "";
-				object val = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+				object signCert = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
@@ -1146,64 +1146,64 @@ namespace TokenCertificates
 				{
 					return this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 					{
-						val,
+						signCert,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					})
 						.ToString();
 				}
-				object val2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+				object typeValue = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 				{
-					val,
+					signCert,
 					2,
 					StringTable.StringTable.GetString2(773934),
 					0
 				});
-				object val3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
+				object typeText = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), BindingFlags.InvokeMethod, null, this.comDevice, new object[1]
 				{
-					val2
+					typeValue
 				});
-				if (val3.ToString().Equals(StringTable.StringTable.GetString2(773956)) || val3.ToString().Equals(StringTable.StringTable.GetString2(774016)))
+				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(773956)) || typeText.ToString().Equals(StringTable.StringTable.GetString2(774016)))
 				{
-					object obj = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					object firstPart = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 					{
-						val,
+						signCert,
 						2,
 						StringTable.StringTable.GetString2(427746),
 						0
 					});
-					object obj2 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					object secondPart = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 					{
-						val,
+						signCert,
 						2,
 						StringTable.StringTable.GetString2(69938),
 						0
 					});
-					deviceId = obj.ToString() + obj2.ToString();
+					deviceId = firstPart.ToString() + secondPart.ToString();
 				}
-				if (val3.ToString().Equals(StringTable.StringTable.GetString2(774144)))
+				if (typeText.ToString().Equals(StringTable.StringTable.GetString2(774144)))
 				{
-					object obj3 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
+					object serialNumber = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), BindingFlags.InvokeMethod, null, this.comDevice, new object[2]
 					{
-						val,
+						signCert,
 						3
 					});
-					object obj4 = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
+					object extensionValue = this.comDevice.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), BindingFlags.InvokeMethod, null, this.comDevice, new object[4]
 					{
-						val,
+						signCert,
 						2,
 						StringTable.StringTable.GetString2(70896),
 						0
 					});
-					if (obj4 != null && obj4.ToString() != "")
+					if (extensionValue != null && extensionValue.ToString() != "")
 					{
-						string rawDeviceId = obj4.ToString();
+						string rawDeviceId = extensionValue.ToString();
 						deviceId = rawDeviceId.Substring(2, rawDeviceId.Length - 2);
 					}
 					else
 					{
-						deviceId = obj3.ToString();
+						deviceId = serialNumber.ToString();
 					}
 				}
 				return deviceId;

@@ -53,20 +53,20 @@ namespace ComCertProviders {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int CertInit(int d, string e, string i) {
             try {
-                var type = this.certKit.GetType();
-                type.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var certKitType = this.certKit.GetType();
+                certKitType.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
                 });
-                var type2 = this.certKit.GetType();
-                type2.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var certKitType2 = this.certKit.GetType();
+                certKitType2.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					ResourceStrings.StringTable.Get(804590),
 					3
                 });
-                var type3 = this.certKit.GetType();
-                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+                var certKitType3 = this.certKit.GetType();
+                certKitType3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
                 {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
@@ -90,23 +90,23 @@ namespace ComCertProviders {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public string ReadCertificateId() {
-            var type = this.certKit.GetType();
+            var certKitType = this.certKit.GetType();
             // The two configuration calls and the lookup call must run in this order on the same
             // instance. CertInit, CheckUserPin and GetDeviceNum repeat this sequence verbatim, so
             // a change here has to be made in all four places.
-            type.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+            certKitType.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, this.certKit, new object[]
             {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
             });
-            var type2 = this.certKit.GetType();
-            type2.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+            var certKitType2 = this.certKit.GetType();
+            certKitType2.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
             {
 					ResourceStrings.StringTable.Get(804590),
 					3
             });
-            var type3 = this.certKit.GetType();
-            type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
+            var certKitType3 = this.certKit.GetType();
+            certKitType3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, this.certKit, new object[]
             {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
@@ -444,20 +444,20 @@ namespace ComCertProviders {
             var certComponent = Activator.CreateInstance(certComponentType);
             int result;
             try {
-                var type2 = certComponent.GetType();
-                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType2 = certComponent.GetType();
+                certComponentType2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
                 });
-                var type3 = certComponent.GetType();
-                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType3 = certComponent.GetType();
+                certComponentType3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(804590),
 					3
                 });
-                var type4 = certComponent.GetType();
-                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType4 = certComponent.GetType();
+                certComponentType4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
@@ -469,13 +469,13 @@ namespace ComCertProviders {
 					0,
 					""
                 }).ToString();
-                var type5 = certComponent.GetType();
+                var certComponentType5 = certComponent.GetType();
                 // The PIN is checked against the identifier this instance just selected, not
                 // against certId.
                 // Three-state result: 1 when the component answers with entry 7928, 0 for any
                 // other answer, and 2 when an exception occurred. Callers must not treat the
                 // result as a boolean.
-                result = ((type5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                result = ((certComponentType5.InvokeMember(ResourceStrings.StringTable.Get(141820), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					selectedCertId,
 					d
@@ -498,20 +498,20 @@ namespace ComCertProviders {
             var certComponent = Activator.CreateInstance(certComponentType);
             string result;
             try {
-                var type2 = certComponent.GetType();
-                type2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType2 = certComponent.GetType();
+                certComponentType2.InvokeMember(ResourceStrings.StringTable.Get(1846870), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					2,
 					ResourceStrings.StringTable.Get(1846914)
                 });
-                var type3 = certComponent.GetType();
-                type3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType3 = certComponent.GetType();
+                certComponentType3.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(804590),
 					3
                 });
-                var type4 = certComponent.GetType();
-                type4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType4 = certComponent.GetType();
+                certComponentType4.InvokeMember(ResourceStrings.StringTable.Get(1846988), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					ResourceStrings.StringTable.Get(4504),
 					ResourceStrings.StringTable.Get(803118)
@@ -523,15 +523,15 @@ namespace ComCertProviders {
 					0,
 					""
                 }).ToString();
-                var type5 = certComponent.GetType();
+                var certComponentType5 = certComponent.GetType();
                 // Two steps: first fetch data for the selected identifier, then pass that data,
                 // with index 0, to a second method. The second result is returned as is.
-                var certData = type5.InvokeMember(ResourceStrings.StringTable.Get(1856316), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certData = certComponentType5.InvokeMember(ResourceStrings.StringTable.Get(1856316), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					selectedCertId
                 }).ToString();
-                var type6 = certComponent.GetType();
-                result = type6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, certComponent, new object[]
+                var certComponentType6 = certComponent.GetType();
+                result = certComponentType6.InvokeMember(ResourceStrings.StringTable.Get(153434), BindingFlags.InvokeMethod, null, certComponent, new object[]
                 {
 					certData,
 					0

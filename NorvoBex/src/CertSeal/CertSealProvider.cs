@@ -48,8 +48,8 @@ namespace CertSeal
         {
             try
             {
-                Type type = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
-                certObject = Activator.CreateInstance(type);
+                Type certObjectType = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
+                certObject = Activator.CreateInstance(certObjectType);
                 certObject.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, null, certObject, new object[] { "YOUR_AX_LICENSE_KEY" });
 
                 if (!usbKeySelected)
@@ -107,9 +107,9 @@ namespace CertSeal
         {
             try
             {
-                object obj = certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "12" });
-                if (!string.IsNullOrEmpty(obj.ToString()))
-                    return obj.ToString();
+                object certSN = certObject.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, certObject, new object[] { "12" });
+                if (!string.IsNullOrEmpty(certSN.ToString()))
+                    return certSN.ToString();
                 else
                     return "";
             }
@@ -343,9 +343,9 @@ namespace CertSeal
         public override StringBuilder EpClientJS()
         {
 
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
-            stringBuilder.AppendLine("" + @"// JScript source code
+            script.AppendLine("" + @"// JScript source code
                 //卓易信签章js方法对象
                 function zyx(ss) {
 					this.SendToUK = AlvorioCa_User.P7Sisnature == null ? '' : AlvorioCa_User.P7Sisnature;//从服务器端加载过来的base64编码后的签名值   
@@ -601,7 +601,7 @@ namespace CertSeal
               }
 ");
 
-            return stringBuilder;
+            return script;
 
 
         }
@@ -614,11 +614,11 @@ namespace CertSeal
         public override StringBuilder EpClientObj()
         {
 
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
 
-            stringBuilder.AppendLine("obj:{");
-            stringBuilder.AppendLine("    },");
-            return stringBuilder;
+            script.AppendLine("obj:{");
+            script.AppendLine("    },");
+            return script;
 
 
         }
@@ -713,8 +713,8 @@ namespace CertSeal
             object obj3 = null;
             try
             {
-                Type type5 = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
-                obj3 = Activator.CreateInstance(type5);
+                Type certObjectType = Type.GetTypeFromCLSID(new Guid("4C5AE841-F07A-489A-8765-7D7575FB1FF5"));
+                obj3 = Activator.CreateInstance(certObjectType);
                 obj3.GetType().InvokeMember("AXInit", BindingFlags.InvokeMethod, null, obj3, new object[] { "YOUR_AX_LICENSE_KEY" });
 
                 if (!usbKeySelected)
@@ -727,10 +727,10 @@ namespace CertSeal
                     pinCode = obj3.GetType().InvokeMember("GetPinCode", BindingFlags.InvokeMethod, null, obj3, new object[] { "", "", "" }).ToString();
                 }
 
-                string obj4 = obj3.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, obj3, new object[] { "12" }).ToString();
-                if (obj4 != "")
+                string deviceNum = obj3.GetType().InvokeMember("GetCertInfo", BindingFlags.InvokeMethod, null, obj3, new object[] { "12" }).ToString();
+                if (deviceNum != "")
                 {
-                    return obj4;
+                    return deviceNum;
                 }
                 else
                 {

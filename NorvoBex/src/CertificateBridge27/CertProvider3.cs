@@ -417,28 +417,28 @@ namespace CertificateBridge27
 		/// </summary>
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string setupPath = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(179008)];
 			if (string.IsNullOrEmpty(setupPath))
 			{
 				setupPath = StringTable.StringTable.GetString2(179044);
 			}
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(180172));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(180634));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(181168));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(181698));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(182224));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(182754));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(183298));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(183854) + setupPath + StringTable.StringTable.GetString2(184110));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(184576));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(185108));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(185890));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(186670));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(187332));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(187970));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188394));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(180172));
+			script.AppendLine(StringTable.StringTable.GetString2(180634));
+			script.AppendLine(StringTable.StringTable.GetString2(181168));
+			script.AppendLine(StringTable.StringTable.GetString2(181698));
+			script.AppendLine(StringTable.StringTable.GetString2(182224));
+			script.AppendLine(StringTable.StringTable.GetString2(182754));
+			script.AppendLine(StringTable.StringTable.GetString2(183298));
+			script.AppendLine(StringTable.StringTable.GetString2(183854) + setupPath + StringTable.StringTable.GetString2(184110));
+			script.AppendLine(StringTable.StringTable.GetString2(184576));
+			script.AppendLine(StringTable.StringTable.GetString2(185108));
+			script.AppendLine(StringTable.StringTable.GetString2(185890));
+			script.AppendLine(StringTable.StringTable.GetString2(186670));
+			script.AppendLine(StringTable.StringTable.GetString2(187332));
+			script.AppendLine(StringTable.StringTable.GetString2(187970));
+			script.AppendLine(StringTable.StringTable.GetString2(188394));
+			return script;
 		}
 
 		
@@ -473,10 +473,10 @@ namespace CertificateBridge27
 		/// </summary>
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string scriptPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(188912);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(188918) + scriptPath + StringTable.StringTable.GetString2(188994));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(188918) + scriptPath + StringTable.StringTable.GetString2(188994));
+			return script;
 		}
 
 		

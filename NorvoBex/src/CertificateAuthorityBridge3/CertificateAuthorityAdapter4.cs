@@ -204,11 +204,11 @@ namespace CertificateAuthorityBridge3
         /// <returns></returns>
         public override string SignData(string b64, short nAlgType)
         {
-            int num = 0;
+            int errorCode = 0;
             try
             {
                 CertificateNativeBridge @__dev = new CertificateNativeBridge();
-                string text = string.Empty;
+                string message = string.Empty;
                 string signature;
                 if (!@__dev.UOdThGkapg())
                 {
@@ -219,14 +219,14 @@ namespace CertificateAuthorityBridge3
                     {
                         return "";
                     }
-                    if (@__dev.rLkTjV2LGD(this.userPin, ref num, StringTable.StringTable.GetString2(299824)) == 0)
+                    if (@__dev.rLkTjV2LGD(this.userPin, ref errorCode, StringTable.StringTable.GetString2(299824)) == 0)
                     {
-                        System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(1761016) + num.ToString());
+                        System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(1761016) + errorCode.ToString());
                         return "";
                     }
                 }
-                signature = @__dev.WcyTqHLsdI(b64, ref text);
-                if (text == StringTable.StringTable.GetString2(1585864))
+                signature = @__dev.WcyTqHLsdI(b64, ref message);
+                if (message == StringTable.StringTable.GetString2(1585864))
                 {
                     return signature;
                 }
@@ -331,12 +331,12 @@ namespace CertificateAuthorityBridge3
             if (System.IO.File.Exists(strBase64SymKey))
             {
                 ShowLog(StringTable.StringTable.GetString2(1761194));
-                string text = System.IO.File.ReadAllText(strBase64SymKey).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                string certText = System.IO.File.ReadAllText(strBase64SymKey).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
                 try
                 {
                     CertificateNativeBridge @__dev = new CertificateNativeBridge();
-                    string text2 = string.Empty;
-                    return @__dev.G4CTkInIIG(text, strBase64Cert, ref text2);
+                    string message = string.Empty;
+                    return @__dev.G4CTkInIIG(certText, strBase64Cert, ref message);
                 }
                 catch (Exception ex)
                 {
@@ -352,10 +352,10 @@ namespace CertificateAuthorityBridge3
                     if (strBase64Cert != "")
                     {
                         CertificateNativeBridge @__dev2 = new CertificateNativeBridge();
-                        string text2 = string.Empty;
-                        string text3 = @__dev2.fvWTVobjGl(ref text2);
-                        text2 = string.Empty;
-                        return @__dev2.G4CTkInIIG(text3, strBase64Cert, ref text2);
+                        string message = string.Empty;
+                        string encryptCert = @__dev2.fvWTVobjGl(ref message);
+                        message = string.Empty;
+                        return @__dev2.G4CTkInIIG(encryptCert, strBase64Cert, ref message);
                     }
                     ShowLog(StringTable.StringTable.GetString2(485040));
                     return "";
@@ -375,8 +375,8 @@ namespace CertificateAuthorityBridge3
         /// <returns></returns>
         public override string GetDecryptSK(string EncSymKey)
         {
-            string text = string.Empty;
-            int num = 0;
+            string message = string.Empty;
+            int errorCode = 0;
             try
             {
                 CertificateNativeBridge @__dev = new CertificateNativeBridge();
@@ -389,13 +389,13 @@ namespace CertificateAuthorityBridge3
                     {
                         return "";
                     }
-                    if (@__dev.rLkTjV2LGD(this.userPin, ref num, StringTable.StringTable.GetString2(1735520)) == 0)
+                    if (@__dev.rLkTjV2LGD(this.userPin, ref errorCode, StringTable.StringTable.GetString2(1735520)) == 0)
                     {
-                        System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(1761016) + num.ToString());
+                        System.Windows.Forms.MessageBox.Show(StringTable.StringTable.GetString2(1761016) + errorCode.ToString());
                         return "";
                     }
                 }
-                return @__dev.JsAT06sWcN(EncSymKey, ref text);
+                return @__dev.JsAT06sWcN(EncSymKey, ref message);
             }
             catch (Exception ex)
             {

@@ -353,9 +353,9 @@ namespace CertComBridge
                 this.ShowLog(StringTable.StringTable.GetString2(1078062));
                 // File.ReadAllText is outside the try block, so an I/O error while reading the
                 // file is not caught and propagates to the caller.
-                string text = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80340), "");
-                text = text.Replace(StringTable.StringTable.GetString2(80346), "");
+                string certText = File.ReadAllText(certFilePath).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+                certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
                 try
                 {
                     // Fetches the certificate info before encrypting when it is still empty. The
@@ -371,7 +371,7 @@ namespace CertComBridge
                     }
                     result = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(169776), BindingFlags.InvokeMethod, null, this.comObject, new object[]
                     {
-                        text,
+                        certText,
                         StringTable.StringTable.GetString2(169840),
                         data,
                         StringTable.StringTable.GetString2(95072)
@@ -439,52 +439,52 @@ namespace CertComBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientJS()
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder script = new StringBuilder();
             if (base.UseCustomLayOut)
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(169996));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1078224));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1078488));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(95964));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(416668));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(416992));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(417358));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(417658));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1078786));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(172144));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1079050));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(417988));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(99328));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(418298));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(418646));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(101508));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(419038));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(103716));
+                script.AppendLine(StringTable.StringTable.GetString2(169996));
+                script.AppendLine(StringTable.StringTable.GetString2(1078224));
+                script.AppendLine(StringTable.StringTable.GetString2(1078488));
+                script.AppendLine(StringTable.StringTable.GetString2(95964));
+                script.AppendLine(StringTable.StringTable.GetString2(416668));
+                script.AppendLine(StringTable.StringTable.GetString2(416992));
+                script.AppendLine(StringTable.StringTable.GetString2(417358));
+                script.AppendLine(StringTable.StringTable.GetString2(417658));
+                script.AppendLine(StringTable.StringTable.GetString2(1078786));
+                script.AppendLine(StringTable.StringTable.GetString2(172144));
+                script.AppendLine(StringTable.StringTable.GetString2(1079050));
+                script.AppendLine(StringTable.StringTable.GetString2(417988));
+                script.AppendLine(StringTable.StringTable.GetString2(99328));
+                script.AppendLine(StringTable.StringTable.GetString2(418298));
+                script.AppendLine(StringTable.StringTable.GetString2(418646));
+                script.AppendLine(StringTable.StringTable.GetString2(101508));
+                script.AppendLine(StringTable.StringTable.GetString2(419038));
+                script.AppendLine(StringTable.StringTable.GetString2(102236));
+                script.AppendLine(StringTable.StringTable.GetString2(103716));
             }
             else
             {
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(169996));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1078224));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1078488));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(95964));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(347686));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(348090));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(419396));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(419796));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1079320));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1079682));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(1079966));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(421200));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(99328));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(421596));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(418646));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(101508));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(419038));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(102236));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(103716));
+                script.AppendLine(StringTable.StringTable.GetString2(169996));
+                script.AppendLine(StringTable.StringTable.GetString2(1078224));
+                script.AppendLine(StringTable.StringTable.GetString2(1078488));
+                script.AppendLine(StringTable.StringTable.GetString2(95964));
+                script.AppendLine(StringTable.StringTable.GetString2(347686));
+                script.AppendLine(StringTable.StringTable.GetString2(348090));
+                script.AppendLine(StringTable.StringTable.GetString2(419396));
+                script.AppendLine(StringTable.StringTable.GetString2(419796));
+                script.AppendLine(StringTable.StringTable.GetString2(1079320));
+                script.AppendLine(StringTable.StringTable.GetString2(1079682));
+                script.AppendLine(StringTable.StringTable.GetString2(1079966));
+                script.AppendLine(StringTable.StringTable.GetString2(421200));
+                script.AppendLine(StringTable.StringTable.GetString2(99328));
+                script.AppendLine(StringTable.StringTable.GetString2(421596));
+                script.AppendLine(StringTable.StringTable.GetString2(418646));
+                script.AppendLine(StringTable.StringTable.GetString2(101508));
+                script.AppendLine(StringTable.StringTable.GetString2(419038));
+                script.AppendLine(StringTable.StringTable.GetString2(102236));
+                script.AppendLine(StringTable.StringTable.GetString2(103716));
             }
-            return stringBuilder;
+            return script;
         }
 
         /// <summary>
@@ -493,11 +493,11 @@ namespace CertComBridge
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override StringBuilder EpClientObj()
         {
-            StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(422094));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1080320));
-            stringBuilder.AppendLine(StringTable.StringTable.GetString2(1080530));
-            return stringBuilder;
+            StringBuilder script = new StringBuilder();
+            script.AppendLine(StringTable.StringTable.GetString2(422094));
+            script.AppendLine(StringTable.StringTable.GetString2(1080320));
+            script.AppendLine(StringTable.StringTable.GetString2(1080530));
+            return script;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -64,10 +64,10 @@ namespace CertPlugin
         this.certificateCollection.DEBUG = (short) 0;
         // Load returns the number of matching certificates: 0 fails, exactly 1 is taken without
         // asking, and more than one opens the selection dialog.
-        int num = (int) this.certificateCollection.Load();
-        if (num == 0)
+        int certCount = (int) this.certificateCollection.Load();
+        if (certCount == 0)
           return false;
-        if (num == 1)
+        if (certCount == 1)
         {
           this.signCertificate = this.certificateCollection.GetAt((short) 0);
           return true;
@@ -90,10 +90,10 @@ namespace CertPlugin
         this.certificateCollection.CF_KeyUsage = (short) 16;
         this.certificateCollection.Quiet = (short) 0;
         this.certificateCollection.DEBUG = (short) 0;
-        int num = (int) this.certificateCollection.Load();
-        if (num == 0)
+        int certCount = (int) this.certificateCollection.Load();
+        if (certCount == 0)
           return false;
-        if (num == 1)
+        if (certCount == 1)
         {
           this.encryptCertificate = this.certificateCollection.GetAt((short) 0);
           return true;
@@ -278,8 +278,8 @@ namespace CertPlugin
           // Header, footer and line break markers are stripped so that only the bare Base64 body
           // reaches CreateCertificateBase64.
           string base64String = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "").Replace(StringTable.StringTable.GetString2(77326), "");
-          string str = base64String.Replace(StringTable.StringTable.GetString2(80340), "").Replace(StringTable.StringTable.GetString2(80346), "");
-          CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(str);
+          string certBase64 = base64String.Replace(StringTable.StringTable.GetString2(80340), "").Replace(StringTable.StringTable.GetString2(80346), "");
+          CertificateX fileCertificate = this.certificateCollection.CreateCertificateBase64(certBase64);
           return fileCertificate.PublicEncrypt((object) d);
         }
         catch (Exception ex)
@@ -322,9 +322,9 @@ namespace CertPlugin
       StringBuilder sb = new StringBuilder();
       // The configured value is placed into the generated script, with a built-in default when the
       // setting is missing or empty.
-      string str = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3401306)];
-      if (string.IsNullOrEmpty(str))
-        str = StringTable.StringTable.GetString2(2132304);
+      string configValue = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3401306)];
+      if (string.IsNullOrEmpty(configValue))
+        configValue = StringTable.StringTable.GetString2(2132304);
       sb.AppendLine(StringTable.StringTable.GetString2(1224254));
       sb.AppendLine(StringTable.StringTable.GetString2(3401342));
       sb.AppendLine(StringTable.StringTable.GetString2(3402102));
@@ -336,7 +336,7 @@ namespace CertPlugin
       sb.AppendLine(StringTable.StringTable.GetString2(1346788));
       sb.AppendLine(StringTable.StringTable.GetString2(1347168));
       sb.AppendLine(StringTable.StringTable.GetString2(1347530));
-      sb.AppendLine(StringTable.StringTable.GetString2(1534276) + str + StringTable.StringTable.GetString2(3403202));
+      sb.AppendLine(StringTable.StringTable.GetString2(1534276) + configValue + StringTable.StringTable.GetString2(3403202));
       sb.AppendLine(StringTable.StringTable.GetString2(1348160));
       sb.AppendLine(StringTable.StringTable.GetString2(1348578));
       sb.AppendLine(StringTable.StringTable.GetString2(1349220));
@@ -377,14 +377,14 @@ namespace CertPlugin
         axDocEdit.EndInit();
         // The PIN is tried with mode 36 first and only on a result of 0 retried with mode 28; any
         // other first result is returned unchanged.
-        int num1 = axDocEdit.CheckUserPin((short) 36, d, "");
-        if (num1 == 1)
+        int pinResult = axDocEdit.CheckUserPin((short) 36, d, "");
+        if (pinResult == 1)
           return 1;
-        if (num1 == 0)
+        if (pinResult == 0)
         {
           return axDocEdit.CheckUserPin((short) 28, d, "");
         }
-        return num1;
+        return pinResult;
       }
       catch (Exception ex)
       {
@@ -407,11 +407,11 @@ namespace CertPlugin
 
     public override Dictionary<string, string> T_SignInfo()
     {
-      Dictionary<string, string> dictionary = new Dictionary<string, string>();
-      dictionary.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
-      dictionary.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1350574));
-      dictionary.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1353322));
-      return dictionary;
+      Dictionary<string, string> signInfo = new Dictionary<string, string>();
+      signInfo.Add(StringTable.StringTable.GetString2(122908), StringTable.StringTable.GetString2(122920));
+      signInfo.Add(StringTable.StringTable.GetString2(122932), StringTable.StringTable.GetString2(1350574));
+      signInfo.Add(StringTable.StringTable.GetString2(125756), StringTable.StringTable.GetString2(1353322));
+      return signInfo;
     }
 
     public CertificateAuthorityPlugin3()

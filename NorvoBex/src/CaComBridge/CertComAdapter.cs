@@ -86,21 +86,21 @@ namespace CaComBridge
 			string result;
 			try
 			{
-				string text = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114266), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
-				string text2 = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114308), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
+				string unitName = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114266), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
+				string subject = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(114308), System.Reflection.BindingFlags.InvokeMethod, null, this.comObject, null).ToString();
 				// When the subject string matches the marker, the name is the third '@'-separated
 				// field. For example, "a@b@c" gives "c". With fewer than two '@' the indexer
 				// throws IndexOutOfRangeException, which the catch below turns into "".
-				if (text2.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
+				if (subject.ToUpper().Contains(StringTable.StringTable.GetString2(114344)))
 				{
-					result = text.Split(new char[]
+					result = unitName.Split(new char[]
 					{
 						'@'
 					})[2];
 				}
 				else
 				{
-					result = text;
+					result = unitName;
 				}
 			}
 			catch (Exception ex)
@@ -381,8 +381,8 @@ namespace CaComBridge
 			}
 			else
 			{
-				string appSetting2 = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-				js.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting2 + StringTable.StringTable.GetString2(115236));
+				string appSetting = System.Configuration.ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+				js.AppendLine(StringTable.StringTable.GetString2(115078) + appSetting + StringTable.StringTable.GetString2(115236));
 				js.AppendLine(StringTable.StringTable.GetString2(119356));
 				js.AppendLine(StringTable.StringTable.GetString2(119724));
 				js.AppendLine(StringTable.StringTable.GetString2(120088));

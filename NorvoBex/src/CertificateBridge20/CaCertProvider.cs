@@ -409,8 +409,8 @@ namespace CertificateBridge20
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string GetEncryptSK(string input, string file)
         {
-            string text = "";
-            string text2;
+            string encryptedKey = "";
+            string result;
             // When the device cannot be opened, the method returns "" right away and does not look
             // at the file.
             if (InitDevice())
@@ -425,17 +425,17 @@ namespace CertificateBridge20
                     s = s.Replace(StringTable.StringTable.GetString2(80346), "");
                     try
                     {
-                        text = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
+                        encryptedKey = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
                         {
                         input,
                         s
                         }).ToString();
-                        text2 = text;
+                        result = encryptedKey;
                     }
                     catch (Exception ex)
                     {
                         WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(1070376) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(1069844) + ex.StackTrace);
-                        text2 = "";
+                        result = "";
                     }
                 }
                 else
@@ -445,25 +445,25 @@ namespace CertificateBridge20
                     ShowLog(StringTable.StringTable.GetString2(1070410));
                     try
                     {
-                        text = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
+                        encryptedKey = caControl.GetType().InvokeMember(StringTable.StringTable.GetString2(195732), System.Reflection.BindingFlags.InvokeMethod, null, caControl, new object[2]
                         {
                         input,
                         encryptCert
                         }).ToString();
-                        text2 = text;
+                        result = encryptedKey;
                     }
                     catch (Exception ex2)
                     {
                         WriteLog(LogLevel.Error, StringTable.StringTable.GetString2(1070442) + ex2.Message + Environment.NewLine + StringTable.StringTable.GetString2(1069844) + ex2.StackTrace);
-                        text2 = "";
+                        result = "";
                     }
                 }
             }
             else
             {
-                return text;
+                return encryptedKey;
             }
-            return text2;
+            return result;
         }
         /// <summary>
         /// 解密对称算法秘钥

@@ -41,16 +41,16 @@ namespace CaProvider
             try
             {
                 //创建对象
-                System.Type type1 = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT2));
-                agentObj = Activator.CreateInstance(type1);
+                System.Type agentType = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT2));
+                agentObj = Activator.CreateInstance(agentType);
                 ShowLog("初始化:BJCA_XJTRUSTSIGN_AGENT2:");
 
-                System.Type type2 = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_VERIFY));
-                agentObj_v = Activator.CreateInstance(type2);
+                System.Type verifyAgentType = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_VERIFY));
+                agentObj_v = Activator.CreateInstance(verifyAgentType);
                 ShowLog("初始化:BJCA_XJTRUSTSIGN_AGENT_VERIFY:");
 
-                System.Type type3 = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_ENVELOPE));
-                agentObj_e = Activator.CreateInstance(type3);
+                System.Type envelopeAgentType = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_ENVELOPE));
+                agentObj_e = Activator.CreateInstance(envelopeAgentType);
                 ShowLog("初始化:BJCA_XJTRUSTSIGN_AGENT_ENVELOPE:");
 
                 decryptForm = new DecryptForm();
@@ -454,8 +454,8 @@ namespace CaProvider
             {
                 if (agentObj_v == null)
                 {
-                    System.Type type3 = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_VERIFY));
-                    agentObj_v = Activator.CreateInstance(type3);
+                    System.Type verifyAgentType = System.Type.GetTypeFromCLSID(new Guid(BJCA_XJTRUSTSIGN_AGENT_VERIFY));
+                    agentObj_v = Activator.CreateInstance(verifyAgentType);
                 }
                 var temp = agentObj_v.GetType().InvokeMember("P7VerifyMessage", System.Reflection.BindingFlags.InvokeMethod, null, agentObj_v, new object[] { Indata, Signeddata, OID, 0, "", 0, 1 }).ToString();
                 if (temp != null && Convert.ToString(temp) == "true")

@@ -31,24 +31,24 @@ namespace NorvoBex.SDZBNCA
                 // The COM object is created by class ID and called through late binding, so member
                 // names are checked only at run time and a misspelling surfaces as an exception.
                 Type svsFactoryType = Type.GetTypeFromCLSID(new Guid("EC336339-69E2-411A-8DE3-7FF7798F8307"));
-                object instance = Activator.CreateInstance(svsFactoryType);
+                object svsFactory = Activator.CreateInstance(svsFactoryType);
 
-                object instance1 = instance.GetType().InvokeMember("CreateSVSClientXInstance", System.Reflection.BindingFlags.InvokeMethod, null, instance, new object[] { });
+                object svsClient = svsFactory.GetType().InvokeMember("CreateSVSClientXInstance", System.Reflection.BindingFlags.InvokeMethod, null, svsFactory, new object[] { });
 
                 // CAVerifyURL must be "host:port"; a missing setting throws on Split and a value
                 // without a colon throws on index 1, both ending in the catch as "1".
-                instance1.GetType().InvokeMember("ServerAddress", System.Reflection.BindingFlags.SetProperty, null, instance1, new object[] { CAVerifyURL.Split(':')[0] });
-                instance1.GetType().InvokeMember("ServerPort", System.Reflection.BindingFlags.SetProperty, null, instance1, new object[] { CAVerifyURL.Split(':')[1] });
+                svsClient.GetType().InvokeMember("ServerAddress", System.Reflection.BindingFlags.SetProperty, null, svsClient, new object[] { CAVerifyURL.Split(':')[0] });
+                svsClient.GetType().InvokeMember("ServerPort", System.Reflection.BindingFlags.SetProperty, null, svsClient, new object[] { CAVerifyURL.Split(':')[1] });
 
-                object instance2 = instance.GetType().InvokeMember("CreateBase64XInstance", System.Reflection.BindingFlags.InvokeMethod, null, instance, new object[] { });
+                object base64Encoder = svsFactory.GetType().InvokeMember("CreateBase64XInstance", System.Reflection.BindingFlags.InvokeMethod, null, svsFactory, new object[] { });
 
                 // The original text is Base64-encoded before verification, while Cer and Ds are
                 // passed as given.
-                string OrgDate1 = instance2.GetType().InvokeMember("EncodeString", System.Reflection.BindingFlags.InvokeMethod, null, instance2, new object[] { OrgDate }).ToString();
+                string encodedOrgDate = base64Encoder.GetType().InvokeMember("EncodeString", System.Reflection.BindingFlags.InvokeMethod, null, base64Encoder, new object[] { OrgDate }).ToString();
 
                 // The verification client returns the result as a code; only the text "200" counts
                 // as a valid signature, and every other code maps to failure.
-                if (instance1.GetType().InvokeMember("SVSVerifyPKCS1", System.Reflection.BindingFlags.InvokeMethod, null, instance1, new object[] { Cer, Ds, OrgDate1 }).ToString() == "200")
+                if (svsClient.GetType().InvokeMember("SVSVerifyPKCS1", System.Reflection.BindingFlags.InvokeMethod, null, svsClient, new object[] { Cer, Ds, encodedOrgDate }).ToString() == "200")
                 {
                     return "0";
                 }

@@ -484,10 +484,10 @@ namespace App.CertificateProvider
                         }
                         else
                         {
-                            System.Collections.IEnumerator enumerator2 = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
-                            while (enumerator2.MoveNext())
+                            System.Collections.IEnumerator enumerator = (certs.GetType().InvokeMember(StringTable.StringTable.GetString2(676400), System.Reflection.BindingFlags.InvokeMethod, null, certs, null) as System.Collections.IEnumerator);
+                            while (enumerator.MoveNext())
                             {
-                                this.currentCert = enumerator2.Current;
+                                this.currentCert = enumerator.Current;
                             }
                         }
                     }

@@ -197,16 +197,16 @@ namespace CertificateAdapter
                 myHttpWebRequest.ContentLength = Encoding.UTF8.GetByteCount(data);
                 Stream newStream = myHttpWebRequest.GetRequestStream();
                 //开始请求
-                StreamWriter streamWriter = new StreamWriter(newStream, Encoding.GetEncoding("UTF-8"));
-                streamWriter.Write(data);
-                streamWriter.Close();
+                StreamWriter requestWriter = new StreamWriter(newStream, Encoding.GetEncoding("UTF-8"));
+                requestWriter.Write(data);
+                requestWriter.Close();
                 // 获得响应流
                 HttpWebResponse httpWebResponse = (HttpWebResponse)myHttpWebRequest.GetResponse();
-                Stream stream = httpWebResponse.GetResponseStream();
-                StreamReader streamReader = new StreamReader(stream, Encoding.GetEncoding("GBK"));
-                string responseResult = streamReader.ReadToEnd();
-                streamReader.Close();
-                stream.Close();
+                Stream responseStream = httpWebResponse.GetResponseStream();
+                StreamReader responseReader = new StreamReader(responseStream, Encoding.GetEncoding("GBK"));
+                string responseResult = responseReader.ReadToEnd();
+                responseReader.Close();
+                responseStream.Close();
                 return responseResult;
             }
             catch (WebException e)

@@ -447,7 +447,7 @@ namespace AlvorioCaCertProvider
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override string GetEncryptSK(string OrgData, string CertCode)
     {
-      string str = "";
+      string encryptedKey = "";
       // CertCode is treated as a file path when such a file exists; otherwise the locally
       // configured envelope certificate is used.
       if (System.IO.File.Exists(CertCode))
@@ -459,18 +459,18 @@ namespace AlvorioCaCertProvider
           // as a certificate.
           string certContent = System.IO.File.ReadAllText(CertCode).Replace(StringResources.GetString2(82702), "").Replace(StringResources.GetString2(82760), "").Replace(StringResources.GetString2(77326), "");
           string strCert = certContent.Replace(StringResources.GetString2(80340), "");
-          string str2 = strCert.Replace(StringResources.GetString2(80346), "");
+          string certBase64 = strCert.Replace(StringResources.GetString2(80346), "");
           // The issuer decides the engine: a matching issuer encrypts with SM4-CBC through the
           // middleware, any other issuer is sealed through the store collection, which needs
           // CAInit to have run.
-          if (new X509Certificate2(Encoding.UTF8.GetBytes(str2)).Issuer == StringResources.GetString2(2587832))
+          if (new X509Certificate2(Encoding.UTF8.GetBytes(certBase64)).Issuer == StringResources.GetString2(2587832))
           {
-            str = this.signObject.EncryptMessage(OrgData, (object) str2, 1U, SYM_ALGOR.SGD_SMS4_CBC, ENCODING.ENCODING_UTF8, 1);
+            encryptedKey = this.signObject.EncryptMessage(OrgData, (object) certBase64, 1U, SYM_ALGOR.SGD_SMS4_CBC, ENCODING.ENCODING_UTF8, 1);
           }
           else
           {
-            CertificateXClass fileCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(str2);
-            str = fileCert.EnvSeal((object) OrgData);
+            CertificateXClass fileCert = (CertificateXClass) this.certCollection.CreateCertificateBase64(certBase64);
+            encryptedKey = fileCert.EnvSeal((object) OrgData);
           }
         }
         catch (Exception ex)
@@ -487,12 +487,12 @@ namespace AlvorioCaCertProvider
           if (this.certMode == 1)
           {
             string certEncrypt = this.GetCertEncrypt();
-            str = this.signObject.EncryptMessage(OrgData, (object) certEncrypt, 1U, SYM_ALGOR.SGD_SMS4_CBC, ENCODING.ENCODING_UTF8, 1);
+            encryptedKey = this.signObject.EncryptMessage(OrgData, (object) certEncrypt, 1U, SYM_ALGOR.SGD_SMS4_CBC, ENCODING.ENCODING_UTF8, 1);
           }
           else if (this.certMode == 2)
           {
             this.LoadEnvelopeCertFromStore();
-            str = this.storeEnvelopeCert.EnvSeal((object) OrgData);
+            encryptedKey = this.storeEnvelopeCert.EnvSeal((object) OrgData);
           }
         }
         catch (Exception ex)
@@ -501,7 +501,7 @@ namespace AlvorioCaCertProvider
           return "";
         }
       }
-      return str;
+      return encryptedKey;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

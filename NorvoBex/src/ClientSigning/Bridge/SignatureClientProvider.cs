@@ -25,10 +25,10 @@ namespace ClientSigning.Bridge
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder script = new StringBuilder();
-			string text = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2224662)];
-			if (string.IsNullOrEmpty(text))
+			string configValue = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(2224662)];
+			if (string.IsNullOrEmpty(configValue))
 			{
-				text = StringTable.StringTable.GetString2(2224694);
+				configValue = StringTable.StringTable.GetString2(2224694);
 			}
 			script.AppendLine(StringTable.StringTable.GetString2(199042));
 			script.AppendLine(StringTable.StringTable.GetString2(271666));
@@ -37,9 +37,9 @@ namespace ClientSigning.Bridge
 			script.AppendLine(StringTable.StringTable.GetString2(273186));
 			// The configured value, or the fallback when the setting is missing or empty, is
 			// inserted twice into this line and again into the next such line.
-			script.AppendLine(StringTable.StringTable.GetString2(349376) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1382980));
+			script.AppendLine(StringTable.StringTable.GetString2(349376) + configValue + StringTable.StringTable.GetString2(999404) + configValue + StringTable.StringTable.GetString2(1382980));
 			script.AppendLine(StringTable.StringTable.GetString2(273630));
-			script.AppendLine(StringTable.StringTable.GetString2(1358264) + text + StringTable.StringTable.GetString2(999404) + text + StringTable.StringTable.GetString2(1383246));
+			script.AppendLine(StringTable.StringTable.GetString2(1358264) + configValue + StringTable.StringTable.GetString2(999404) + configValue + StringTable.StringTable.GetString2(1383246));
 			script.AppendLine(StringTable.StringTable.GetString2(274422));
 			script.AppendLine(StringTable.StringTable.GetString2(268398));
 			script.AppendLine(StringTable.StringTable.GetString2(274794));

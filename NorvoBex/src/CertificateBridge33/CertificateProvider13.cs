@@ -141,7 +141,7 @@ namespace CertificateBridge33
                 {
                     Base64Info = keyInfo.GGZY_GetSignCert();
 
-                    string str2 = keyInfo.GGZY_GetSignData();
+                    string signature = keyInfo.GGZY_GetSignData();
 
                 }
                 else
@@ -171,9 +171,9 @@ namespace CertificateBridge33
                 {
                     string Base64Info = keyInfo.GGZY_GetSignCert();
 
-                    string str2 = keyInfo.GGZY_GetSignData();
+                    string signature = keyInfo.GGZY_GetSignData();
                   
-                    strSign = str2;
+                    strSign = signature;
                 }
                 else
                 {

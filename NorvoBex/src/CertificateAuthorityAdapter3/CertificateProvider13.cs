@@ -291,7 +291,7 @@ namespace CertificateAuthorityAdapter3
         public override string GetEncryptSK(string OrgData, string strFilePath)
         {
             //第一种做法是大数据根据100位进行，超过100位的都先截取成100-100，否则无法加密
-            List<string> list = new List<string>();
+            List<string> chunks = new List<string>();
             if (OrgData.Length > 100)
             {
                 string strTemp = "";
@@ -299,17 +299,17 @@ namespace CertificateAuthorityAdapter3
                 for (; i < (OrgData.Length / 100); i++)
                 {
                     strTemp = OrgData.Substring(i * 100, 100);
-                    list.Add(strTemp);
+                    chunks.Add(strTemp);
                 }
                 if (i * 100 < OrgData.Length)
                 {
                     strTemp = OrgData.Substring(i * 100, OrgData.Length - i * 100);
-                    list.Add(strTemp);
+                    chunks.Add(strTemp);
                 }
             }
             else
             {
-                list.Add(OrgData);
+                chunks.Add(OrgData);
             }
 
             string result = "";
@@ -323,7 +323,7 @@ namespace CertificateAuthorityAdapter3
                     strCert = strCert.Replace("MIIF/jCCA+agAwIBAgIIBqwd\r\n", "");
                     strCert = strCert.Replace("AgIAgAgEANAsGCSqGSIb3\r\n", "");
                     CertificateLib.CertificateXClass fileCert = (CertificateLib.CertificateXClass)_CertColl.CreateCertificateBase64(strCert);
-                    foreach (string strTemp in list)
+                    foreach (string strTemp in chunks)
                     {
                         result += fileCert.PublicEncrypt(strTemp) + "\x7c";
                     }
@@ -343,7 +343,7 @@ namespace CertificateAuthorityAdapter3
                 {
                     ShowLog("std24201Path没取到值");
                     LoadEncryptCertificate();
-                    foreach (string strTemp in list)
+                    foreach (string strTemp in chunks)
                     {
                         result += _EncryptCert.PublicEncrypt(strTemp) + "\x7c";
                     }

@@ -56,9 +56,9 @@ namespace CaContracts
                 string strEncryptKeyHash = ComFunction.HashStringNew(strEncryptKey);
                 //计算文件的摘要
                 ShowLog("Alvorio_Z1_8开始计算源文件的摘要");
-                FileStream fileStream = new FileStream(SourceFile, FileMode.Open, FileAccess.Read);
-                string sourceFileHash = ComFunction.Hash(fileStream, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
-                fileStream.Close();
+                FileStream sourceStream = new FileStream(SourceFile, FileMode.Open, FileAccess.Read);
+                string sourceFileHash = ComFunction.Hash(sourceStream, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
+                sourceStream.Close();
                 UpdateProgressBar("开始计算源文件的摘要...", 5);
                 ShowLog("Alvorio_Z1_9开始计算源文件的摘要完毕");
                 string encryStrEncryptedCertSN = "";
@@ -156,7 +156,7 @@ namespace CaContracts
                 else if (ver == 2)
                 {
                     ShowLog("Alvorio_Z1_23验证是不是加签证书的方式生成TB文件 ver == 2");
-                    string str1 = encryStrEncryptedCertSN = GetEncryptSK(strEncryptKey, keylistpath);
+                    string encryptedKey = encryStrEncryptedCertSN = GetEncryptSK(strEncryptKey, keylistpath);
 
                     if (string.IsNullOrEmpty(encryStrEncryptedCertSN))
                     {
@@ -166,7 +166,7 @@ namespace CaContracts
                     encryStrEncryptedCertSN = GetEncryptSK(encryStrEncryptedCertSN,"");
                     //验证加密加签名的TB文件
                     ShowLog("Alvorio_Z1_24验证加密加签名的TB文件");
-                    if (GetDecryptSK(encryStrEncryptedCertSN) != str1)
+                    if (GetDecryptSK(encryStrEncryptedCertSN) != encryptedKey)
                     {
                         ShowLog("Alvorio_Z1_22验证单纯的加密TB文件，用单秘钥加密，单秘钥解密的方法验证失败");
                         return StringTable.GetString2(84412);
@@ -174,12 +174,12 @@ namespace CaContracts
                 }
                 else if (ver == 3)
                 {
-                    string str1 = "";
+                    string encryptedKey = "";
                     //验证原生签名和外部签名
                     ShowLog("Alvorio_Z1_25验证原生签名和外部签名");
-                    str1 = encryStrEncryptedCertSN = GetEncryptSK(strEncryptKey, "");
+                    encryptedKey = encryStrEncryptedCertSN = GetEncryptSK(strEncryptKey, "");
                     ShowLog(StringTable.GetString2(84568));
-                    if (GetDecryptSK(str1) != strEncryptKey)
+                    if (GetDecryptSK(encryptedKey) != strEncryptKey)
                     {
                         ShowLog(StringTable.GetString2(84618));
                         return StringTable.GetString2(84412);
@@ -437,24 +437,24 @@ namespace CaContracts
 
                 UpdateProgressBar("TB文件验证结束", 100);
                 ShowLog("Alvorio_Z1_74 生成的源文件bai摘要为=");
-                string str = DestFile + ".old";
+                string tempFilePath = DestFile + ".old";
 
                 // The finished package is decrypted to DestFile + ".old" and checked against the
                 // signing certificate and the signature. Success is reported only when both pass,
                 // and the temp file is removed on either path.
-                if (DecryptFile(DestFile, str, strEncryptKey, null))
+                if (DecryptFile(DestFile, tempFilePath, strEncryptKey, null))
                 {
                     ShowLog("Alvorio_Z1_80解密临时文件成功=");
-                    if (FileVerify(str, certBase64, sourceFileSign, encrypt, null, 0, 1) == StringTable.GetString2(11324))
+                    if (FileVerify(tempFilePath, certBase64, sourceFileSign, encrypt, null, 0, 1) == StringTable.GetString2(11324))
                     {
-                        File.Delete(str);
+                        File.Delete(tempFilePath);
                         TBStr = string.Format(StringTable.GetString2(86964), new object[0]);
                         ShowLog(TBStr);
                         return StringTable.GetString2(11324);
                     }
                 }
 
-                File.Delete(str);
+                File.Delete(tempFilePath);
                 ShowLog("Alvorio_Z1_79解密生成TB文件临时文件失败=");
 
             }

@@ -242,10 +242,10 @@ namespace CaClient {
             if (string.IsNullOrEmpty(zs)) {
                 return "";
             }
-            JArray array = JArray.Parse(JObject.Parse(zs)[StringTable.StringDecoder.Decode(1049642)].ToString());
+            JArray seals = JArray.Parse(JObject.Parse(zs)[StringTable.StringDecoder.Decode(1049642)].ToString());
             JArray returnarray = new JArray();
             int iCount = 0;
-            foreach (JObject item in array) {
+            foreach (JObject item in seals) {
                 JObject o = new JObject();
                 iCount++;
                 o.Add(StringTable.StringDecoder.Decode(1049664), iCount.ToString());

@@ -246,7 +246,7 @@ document.write(""<object id='AX"""+parent.ObjId+ @"""classid='clsid:DD6BC5F9-E64
                 }
                 catch (Exception vg)
                 {
-                    string str = vg.StackTrace.ToString();
+                    string stackTrace = vg.StackTrace.ToString();
                     return false;
                 }
                 finally
@@ -371,10 +371,10 @@ document.write(""<object id='AX""" + parent.ObjId + @"""classid='clsid:B30D6F9C-
                 try
                 {
                     rdr = new StreamReader(PDFPath);
-                    string str = null;
-				    while ((str = rdr.ReadLine()) != null)
+                    string line = null;
+				    while ((line = rdr.ReadLine()) != null)
 				    {
-					    if( str.Contains("HBCA_DWSealValue")) {
+					    if( line.Contains("HBCA_DWSealValue")) {
 						    result = true;
 						    break;
 					    }

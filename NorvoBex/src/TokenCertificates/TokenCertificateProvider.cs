@@ -736,27 +736,27 @@ namespace TokenCertificates
 				string message = string.Format(StringTable.StringTable.GetString2(84732));
 				ShowLog(message);
 				string tempFilePath = new StringBuilder().Append(strOutFilePath).Append(StringTable.StringTable.GetString2(84834)).ToString();
-				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
+				FileStream tbFileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
 				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85108), strabbName);
 				ShowLog(StringTable.StringTable.GetString2(774724));
 				message = this.GetDeviceId();
 				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
-					fileStream.Close();
+					tbFileStream.Close();
 					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(774746), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
 				message = string.Format(StringTable.StringTable.GetString2(85200));
 				ShowLog(message);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(85254));
 				byte[] readBuffer = new byte[777];
 				byte[] base64Buffer = new byte[1200];
 				int readLen = 0;
@@ -772,43 +772,43 @@ namespace TokenCertificates
 					}
 					readTotalLen += readLen;
 					readLen = ComFunction.Base64Enc(readBuffer, base64Buffer, readLen);
-					fileStream.Write(base64Buffer, 0, readLen);
+					tbFileStream.Write(base64Buffer, 0, readLen);
 					tempFile.Write(base64Buffer, 0, readLen);
 				}
 				while ((long)readTotalLen < length);
 				sourceStream.Close();
 				tempFile.Close();
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(85412));
 				message = string.Format(StringTable.StringTable.GetString2(85492));
 				ShowLog(message);
 				string fileSignature = SignFileWithSha1(strInFilePath, usSignDevType);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85630), fileSignature);
 				string certCt = ComFunction.GetCertContent(pucSK);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85724), certCt);
 				string certEnc = this.GetCertEncrypt();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEnc);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85766), certEnc);
 				string certContext = this.GetCertConext();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certContext);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), "");
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), strFgbbName);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strfgbbbuildidName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85808), certContext);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85836), "");
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85914), strFgbbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85938), strfgbbbuildidName);
 				string certUnitName = this.GetCertUnitName();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85966), certUnitName);
 				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86028), createTime);
 				message = this.GetCurrentMachineKey();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86052), message);
 				message = createTime + message;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), bbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86076), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86108), bbName);
 				message = createTime + bbName;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86126), message);
 				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(tempFilePath);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
 				string checkSource = new StringBuilder().Append(tempFileHash).Append(StringTable.StringTable.GetString2(68794))
 					.Append(fileSignature)
 					.Append(StringTable.StringTable.GetString2(68794))
@@ -820,15 +820,15 @@ namespace TokenCertificates
 					.Append(StringTable.StringTable.GetString2(86272))
 					.ToString();
 				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkSource);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), strsgbbbuildidName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86338), checkValue);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86356), tbbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86376), strsgbbbuildidName);
 				message = createTime + tbbName + strsgbbbuildidName;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), message);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
-				fileStream.Flush();
-				fileStream.Close();
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86402), message);
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(86436));
+				tbFileStream.Flush();
+				tbFileStream.Close();
 				ShowLog(StringTable.StringTable.GetString2(87864));
 				return StringTable.StringTable.GetString2(11324);
 			}
@@ -921,27 +921,27 @@ namespace TokenCertificates
 					}
 				}
 				string tempFilePath = strOutFilePath + StringTable.StringTable.GetString2(84834);
-				FileStream fileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
+				FileStream tbFileStream = File.Open(strOutFilePath, FileMode.Create, FileAccess.Write);
 				FileStream tempFile = File.Open(tempFilePath, FileMode.Create, FileAccess.Write);
 				ShowLog(StringTable.StringTable.GetString2(84846));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84862));
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(84946));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85108), strabbName);
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(84862));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(84946));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85078), pszCertContent);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85108), strabbName);
 				ShowLog(StringTable.StringTable.GetString2(774724));
 				message = this.GetDeviceId();
 				if (message == "")
 				{
 					ShowLog(StringTable.StringTable.GetString2(88884));
-					fileStream.Close();
+					tbFileStream.Close();
 					tempFile.Close();
 					return StringTable.StringTable.GetString2(69826);
 				}
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(774746), message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(774746), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85168), this.GetCertSN());
 				message = string.Format(StringTable.StringTable.GetString2(85200));
 				ShowLog(message);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85254));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(85254));
 				IntPtr hCertCtx = IntPtr.Zero;
 				ShowLog(StringTable.StringTable.GetString2(85284));
                 if (!TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, 0U) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackOne) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackTwo) && !TbFileBuilder.CryptAcquireContextW(ref hCertCtx, null, null, TbFileBuilder.AcquireFlagsPrimary, TbFileBuilder.AcquireFlagsFallbackThree))
@@ -962,7 +962,7 @@ namespace TokenCertificates
 				TbFileBuilder.CryptDestroyHash(ph);
 				if (psgHashHandle == IntPtr.Zero)
 				{
-					return AbandonTBFile(hCertCtx, fileStream, tempFile, tempFilePath, strOutFilePath, StringTable.StringTable.GetString2(69826));
+					return AbandonTBFile(hCertCtx, tbFileStream, tempFile, tempFilePath, strOutFilePath, StringTable.StringTable.GetString2(69826));
 				}
 				int bufSize = 777;
 				byte[] readBuffer = new byte[bufSize];
@@ -988,7 +988,7 @@ namespace TokenCertificates
 						TbFileBuilder.CryptEncrypt(psgHashHandle, IntPtr.Zero, true, 0, readBuffer, ref readLen, bufSize);
 					}
 					readLen = ComFunction.Base64Enc(readBuffer, base64Buffer, readLen);
-					fileStream.Write(base64Buffer, 0, readLen);
+					tbFileStream.Write(base64Buffer, 0, readLen);
 					tempFile.Write(base64Buffer, 0, readLen);
 				}
 				while ((long)readTotalLen < length);
@@ -1002,39 +1002,39 @@ namespace TokenCertificates
 				{
 					TbFileBuilder.CryptReleaseContext(hCertCtx, 0U);
 				}
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(85412));
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(85412));
 				message = string.Format(StringTable.StringTable.GetString2(85492));
 				ShowLog(message);
 				string fileSignature = SignFileWithSha1(strInFilePath, usSignAlg);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85630), fileSignature);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(fileSignature));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85630), fileSignature);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85672), ComFunction.HashString(fileSignature));
 				string certCt = ComFunction.GetCertContent(pszPin);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85724), certCt);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85724), certCt);
 				string certEnc = this.GetCertEncrypt();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85766), certEnc);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85766), certEnc);
 				string certContext = this.GetCertConext();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85808), certContext);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85836), encryptedSK);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85870), ComFunction.HashString(encryptedSK));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85914), strFileName);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85938), strFileNameSuff);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85808), certContext);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85836), encryptedSK);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85870), ComFunction.HashString(encryptedSK));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85914), strFileName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85938), strFileNameSuff);
 				string certUnitName = this.GetCertUnitName();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(85966), certUnitName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(85966), certUnitName);
 				string createTime = DateTime.Now.ToString(StringTable.StringTable.GetString2(85986));
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86028), createTime);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86028), createTime);
 				message = this.GetCurrentMachineKey();
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86052), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86052), message);
 				message = createTime + message;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86076), message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86108), fgbbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86076), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86108), fgbbName);
 				message = createTime + fgbbName;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86126), message);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86126), message);
 				string tempFileHash = ComFunction.HashFile(tempFilePath, AlvorioCAType.EpCreateTBFileHashMode.SHA1);
 				File.Delete(tempFilePath);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86230), tempFileHash);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86244), StringTable.StringTable.GetString2(86264));
 				string checkSource = new StringBuilder().Append(tempFileHash).Append(StringTable.StringTable.GetString2(68794))
 					.Append(fileSignature)
 					.Append(StringTable.StringTable.GetString2(68794))
@@ -1046,15 +1046,15 @@ namespace TokenCertificates
 					.Append(StringTable.StringTable.GetString2(86272))
 					.ToString();
 				string checkValue = EncryptStr(StringTable.StringTable.GetString2(86306), checkSource);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86338), checkValue);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86356), tbbName);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86376), bbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86338), checkValue);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86356), tbbName);
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86376), bbName);
 				message = createTime + tbbName + bbName;
 				message = ComFunction.HashString(message);
-				WriteXmlSection(fileStream, StringTable.StringTable.GetString2(86402), message);
-				WriteUtf8Text(fileStream, StringTable.StringTable.GetString2(86436));
-				fileStream.Flush();
-				fileStream.Close();
+				WriteXmlSection(tbFileStream, StringTable.StringTable.GetString2(86402), message);
+				WriteUtf8Text(tbFileStream, StringTable.StringTable.GetString2(86436));
+				tbFileStream.Flush();
+				tbFileStream.Close();
 				ShowLog(StringTable.StringTable.GetString2(86458));
 				message = string.Format(StringTable.StringTable.GetString2(86538));
 				ShowLog(message);

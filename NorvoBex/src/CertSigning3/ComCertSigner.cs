@@ -74,16 +74,16 @@ namespace CertSigning3
 		/// </summary>
 		public bool InitializeDevice()
 		{
-			object obj = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
+			object deviceCount = this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427448), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
 			this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427508), BindingFlags.InvokeMethod, null, this.comObject, new object[]
 			{
-				obj
+				deviceCount
 			});
 			this.comObject.GetType().InvokeMember(StringTable.StringTable.GetString2(427548), BindingFlags.InvokeMethod, null, this.comObject, new object[0]);
 			bool result;
 			// Only -1 from the first call is treated as failure; the second and third calls have
 			// already run by then.
-			if (Convert.ToInt32(obj) == -1)
+			if (Convert.ToInt32(deviceCount) == -1)
 			{
 				this.ShowLog(StringTable.StringTable.GetString2(724656));
 				result = false;

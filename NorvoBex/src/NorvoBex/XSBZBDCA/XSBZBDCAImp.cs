@@ -482,8 +482,8 @@ internal class XSBZBDCAImp : CommonCA
 			{
 				return "";
 			}
-			byte[] bytes = Convert.FromBase64String(plainBase64);
-			result = Encoding.UTF8.GetString(bytes);
+			byte[] plainBytes = Convert.FromBase64String(plainBase64);
+			result = Encoding.UTF8.GetString(plainBytes);
 			return result;
 		}
 		catch (Exception ex)

@@ -126,15 +126,15 @@ namespace CertBridge
 		{
 			try
 			{
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object certSN = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					ResourceStrings.StringTable.GetString(178)
 				});
-				// If the component returns null, obj.ToString() throws here and the catch below
+				// If the component returns null, certSN.ToString() throws here and the catch below
 				// turns it into "".
-				if (!string.IsNullOrEmpty(obj.ToString()))
+				if (!string.IsNullOrEmpty(certSN.ToString()))
 				{
-					return obj.ToString();
+					return certSN.ToString();
 				}
 				return "";
 			}
@@ -150,17 +150,17 @@ namespace CertBridge
 			string result;
 			try
 			{
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object certInfo = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					ResourceStrings.StringTable.GetString(272704)
 				});
 				// Keeps only the text after the first '@', for example "a@b@c" gives "b". A value
 				// with no '@' throws IndexOutOfRange, which is logged and returned as "".
-				string text = obj.ToString().Split(new char[]
+				string unitName = certInfo.ToString().Split(new char[]
 				{
 					'@'
 				})[1].ToString();
-				result = text.Substring(0);
+				result = unitName.Substring(0);
 			}
 			catch (Exception ex)
 			{
@@ -175,11 +175,11 @@ namespace CertBridge
 			string result;
 			try
 			{
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object validDate = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272632), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					ResourceStrings.StringTable.GetString(272766)
 				});
-				result = obj.ToString();
+				result = validDate.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -247,13 +247,13 @@ namespace CertBridge
 						""
 					}));
 				}
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272964), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object signature = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(272964), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					data,
 					"",
 					true
 				});
-				result = obj.ToString();
+				result = signature.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -273,14 +273,14 @@ namespace CertBridge
 			string result;
 			try
 			{
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273020), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object verifyResult = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273020), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					signedData,
 					ResourceStrings.StringTable.GetString(273086)
 				});
 				// The component's result is mapped onto the two result strings used elsewhere. The
 				// same failure string is returned when the call throws.
-				if (Convert.ToBoolean(obj))
+				if (Convert.ToBoolean(verifyResult))
 				{
 					result = ResourceStrings.StringTable.GetString(4400);
 				}
@@ -335,15 +335,15 @@ namespace CertBridge
 			{
 				// The four substrings are removed in this order before the text goes to the
 				// component.
-				string text = File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
-				text = text.Replace(ResourceStrings.StringTable.GetString(864), "");
-				text = text.Replace(ResourceStrings.StringTable.GetString(870), "");
+				string certText = File.ReadAllText(certPath).Replace(ResourceStrings.StringTable.GetString(752), "").Replace(ResourceStrings.StringTable.GetString(810), "");
+				certText = certText.Replace(ResourceStrings.StringTable.GetString(864), "");
+				certText = certText.Replace(ResourceStrings.StringTable.GetString(870), "");
 				try
 				{
 					this.ShowLog(ResourceStrings.StringTable.GetString(273208));
 					this.certContent = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273236), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 					{
-						text,
+						certText,
 						ResourceStrings.StringTable.GetString(273086),
 						data,
 						""
@@ -370,12 +370,12 @@ namespace CertBridge
 						"",
 						""
 					}).ToString();
-					object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273368), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+					object encryptedData = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273368), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 					{
 						data,
 						""
 					});
-					result = obj.ToString();
+					result = encryptedData.ToString();
 				}
 				catch (Exception ex2)
 				{
@@ -399,12 +399,12 @@ namespace CertBridge
 					"",
 					""
 				}).ToString();
-				object obj = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273454), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
+				object decryptedData = this.caComponent.GetType().InvokeMember(ResourceStrings.StringTable.GetString(273454), BindingFlags.InvokeMethod, null, this.caComponent, new object[]
 				{
 					data,
 					ResourceStrings.StringTable.GetString(273086)
 				});
-				result = obj.ToString();
+				result = decryptedData.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -420,41 +420,41 @@ namespace CertBridge
 		/// </summary>
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string text = ConfigurationManager.AppSettings[ResourceStrings.StringTable.GetString(273536)];
-			if (string.IsNullOrEmpty(text))
+			StringBuilder script = new StringBuilder();
+			string configValue = ConfigurationManager.AppSettings[ResourceStrings.StringTable.GetString(273536)];
+			if (string.IsNullOrEmpty(configValue))
 			{
-				text = ResourceStrings.StringTable.GetString(273580);
+				configValue = ResourceStrings.StringTable.GetString(273580);
 			}
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(274144));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(274342));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(274630));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(274894));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(275218));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(275500));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(275904));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(276434));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(276824));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(277246) + text + ResourceStrings.StringTable.GetString(277380) + text + ResourceStrings.StringTable.GetString(277530));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(213362));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(277796) + text + ResourceStrings.StringTable.GetString(277380) + text + ResourceStrings.StringTable.GetString(277938));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(278182));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(278572));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(278856));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(279336));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(279708));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(280052));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(280436));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(280730));
-			return stringBuilder;
+			script.AppendLine(ResourceStrings.StringTable.GetString(274144));
+			script.AppendLine(ResourceStrings.StringTable.GetString(274342));
+			script.AppendLine(ResourceStrings.StringTable.GetString(274630));
+			script.AppendLine(ResourceStrings.StringTable.GetString(274894));
+			script.AppendLine(ResourceStrings.StringTable.GetString(275218));
+			script.AppendLine(ResourceStrings.StringTable.GetString(275500));
+			script.AppendLine(ResourceStrings.StringTable.GetString(275904));
+			script.AppendLine(ResourceStrings.StringTable.GetString(276434));
+			script.AppendLine(ResourceStrings.StringTable.GetString(276824));
+			script.AppendLine(ResourceStrings.StringTable.GetString(277246) + configValue + ResourceStrings.StringTable.GetString(277380) + configValue + ResourceStrings.StringTable.GetString(277530));
+			script.AppendLine(ResourceStrings.StringTable.GetString(213362));
+			script.AppendLine(ResourceStrings.StringTable.GetString(277796) + configValue + ResourceStrings.StringTable.GetString(277380) + configValue + ResourceStrings.StringTable.GetString(277938));
+			script.AppendLine(ResourceStrings.StringTable.GetString(278182));
+			script.AppendLine(ResourceStrings.StringTable.GetString(278572));
+			script.AppendLine(ResourceStrings.StringTable.GetString(278856));
+			script.AppendLine(ResourceStrings.StringTable.GetString(279336));
+			script.AppendLine(ResourceStrings.StringTable.GetString(279708));
+			script.AppendLine(ResourceStrings.StringTable.GetString(280052));
+			script.AppendLine(ResourceStrings.StringTable.GetString(280436));
+			script.AppendLine(ResourceStrings.StringTable.GetString(280730));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(281056));
-			stringBuilder.AppendLine(ResourceStrings.StringTable.GetString(281264));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(ResourceStrings.StringTable.GetString(281056));
+			script.AppendLine(ResourceStrings.StringTable.GetString(281264));
+			return script;
 		}
 
 		public override string EpClientAxdName()
@@ -464,8 +464,8 @@ namespace CertBridge
 
 		public override StringBuilder EpClientJS4JS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			return script;
 		}
 
 		public override string ZhengShuType()
@@ -535,13 +535,13 @@ namespace CertBridge
 				form.Controls.Add(axOcxToChen);
 				((ISupportInitialize)axOcxToChen).EndInit();
 				axOcxToChen.XSAddAboutLicense(license);
-				string text = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				axOcxToChen.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{
@@ -572,15 +572,15 @@ namespace CertBridge
 				form = new Form();
 				form.Controls.Add(axOcxToChen);
 				((ISupportInitialize)axOcxToChen).EndInit();
-				string text = axOcxToChen.ReadSerial(4);
+				string deviceNum = axOcxToChen.ReadSerial(4);
 				// The control is disposed here and again in finally. If construction fails,
 				// axOcxToChen is null in finally and Dispose throws.
 				axOcxToChen.Dispose();
-				if (text == null)
+				if (deviceNum == null)
 				{
-					text = "";
+					deviceNum = "";
 				}
-				result = text;
+				result = deviceNum;
 			}
 			catch (Exception ex)
 			{

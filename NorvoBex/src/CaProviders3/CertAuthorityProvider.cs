@@ -157,14 +157,14 @@ namespace CaProviders3
 				// The return value of EnsureLoggedIn is ignored here. A failed login does not stop
 				// the read, and any resulting engine error ends in the catch as "".
 				this.EnsureLoggedIn(0);
-				object obj = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object cert = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
-				object obj2 = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object serialSuffix = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
-					obj,
+					cert,
 					2,
 					StringTable.StringTable.GetString2(427746),
 					0
@@ -173,11 +173,11 @@ namespace CaProviders3
 				// read at 135, in that order. Swapping the two reads changes the returned serial.
 				result = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
-					obj,
+					cert,
 					2,
 					StringTable.StringTable.GetString2(69938),
 					0
-				}).ToString() + obj2.ToString();
+				}).ToString() + serialSuffix.ToString();
 			}
 			catch (Exception ex)
 			{
@@ -193,14 +193,14 @@ namespace CaProviders3
 			try
 			{
 				this.EnsureLoggedIn(0);
-				object obj = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object cert = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
 				});
 				result = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427708), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
-					obj,
+					cert,
 					1,
 					StringTable.StringTable.GetString2(427808),
 					0
@@ -220,7 +220,7 @@ namespace CaProviders3
 			try
 			{
 				this.EnsureLoggedIn(0);
-				object obj = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object encryptCert = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
 					StringTable.StringTable.GetString2(427862),
 					8
@@ -229,15 +229,15 @@ namespace CaProviders3
 				// then splits them 5/2/2 around a separator. The engine's output must be at least
 				// 23 characters long. A shorter string makes Substring throw, which the catch
 				// turns into "".
-				string text = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				string dateText = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427898), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
-					obj,
+					encryptCert,
 					6
 				}).ToString().Substring(14, 9);
-				// The separator string is placed twice, after text[0..5] and after text[5..7],
-				// with text[7..9] last. All three pieces come from one nine-character window, so
+				// The separator string is placed twice, after dateText[0..5] and after dateText[5..7],
+				// with dateText[7..9] last. All three pieces come from one nine-character window, so
 				// changing either Substring offset shifts every part.
-				result = text.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + text.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + text.Substring(7, 2);
+				result = dateText.Substring(0, 5) + StringTable.StringTable.GetString2(68788) + dateText.Substring(5, 2) + StringTable.StringTable.GetString2(68788) + dateText.Substring(7, 2);
 			}
 			catch (Exception ex)
 			{
@@ -288,7 +288,7 @@ namespace CaProviders3
 			try
 			{
 				this.EnsureLoggedIn(0);
-				object obj = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object cert = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
 					StringTable.StringTable.GetString2(427672),
 					7
@@ -301,7 +301,7 @@ namespace CaProviders3
 				{
 					StringTable.StringTable.GetString2(427672),
 					4,
-					obj,
+					cert,
 					obj2
 				}).ToString();
 			}
@@ -364,14 +364,14 @@ namespace CaProviders3
 			{
 				// The URL, application id and operator id come from appSettings. A missing key
 				// gives null, and the gateway call then fails into the catch.
-				string value = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
-				string value2 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(428514)];
-				string value3 = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(428544)];
+				string serviceUrl = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
+				string appId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(428514)];
+				string operId = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(428544)];
 				AGWService agwservice = new AGWService();
-				agwservice.Url = value;
+				agwservice.Url = serviceUrl;
 				P7VerifyReq p7VerifyReq = new P7VerifyReq();
-				p7VerifyReq.appID = value2;
-				p7VerifyReq.operID = value3;
+				p7VerifyReq.appID = appId;
+				p7VerifyReq.operID = operId;
 				p7VerifyReq.sigCert = b64cert;
 				p7VerifyReq.signedData = signMsg;
 				P7VerifyResp p7VerifyResp = new P7VerifyResp();
@@ -429,9 +429,9 @@ namespace CaProviders3
 				// All four removals run before the text reaches the engine, one after another on
 				// the growing result. Removal order matters only if one removed string can form
 				// another once the first is gone.
-				string value = File.ReadAllText(fileName).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
-				value = value.Replace(StringTable.StringTable.GetString2(80340), "");
-				value = value.Replace(StringTable.StringTable.GetString2(80346), "");
+				string certText = File.ReadAllText(fileName).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
+				certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
 				try
 				{
 					object obj = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(428326), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
@@ -440,7 +440,7 @@ namespace CaProviders3
 					});
 					result = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 					{
-						value,
+						certText,
 						101,
 						obj
 					}).ToString();
@@ -458,7 +458,7 @@ namespace CaProviders3
 			base.ShowLog(StringTable.StringTable.GetString2(428748));
 			try
 			{
-				object obj2 = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
+				object encryptCert = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(427640), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
 					StringTable.StringTable.GetString2(427862),
 					8
@@ -469,7 +469,7 @@ namespace CaProviders3
 				});
 				result = this.certEngine.GetType().InvokeMember(StringTable.StringTable.GetString2(428670), System.Reflection.BindingFlags.InvokeMethod, null, this.certEngine, new object[]
 				{
-					obj2,
+					encryptCert,
 					101,
 					obj3
 				}).ToString();
@@ -508,15 +508,15 @@ namespace CaProviders3
 
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			string value = "";
+			StringBuilder script = new StringBuilder();
+			string scriptPath = "";
 			// With no HttpContext, as outside a request, the inserted path stays "" and the script
 			// line at 456/479 is emitted with an empty value.
 			if (HttpContext.Current != null)
 			{
 				// The current millisecond (0 to 999) is inserted between the application path and
 				// the suffix, so successive pages usually get a different value.
-				value = string.Concat(new string[]
+				scriptPath = string.Concat(new string[]
 				{
 					HttpContext.Current.Request.ApplicationPath,
 					StringTable.StringTable.GetString2(143306),
@@ -528,60 +528,60 @@ namespace CaProviders3
 			// lines between.
 			if (base.UseCustomLayOut)
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(143060));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(428880) + value + StringTable.StringTable.GetString2(429702));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(430218));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(431482));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(431926));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(432380));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(432720));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(433058));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(433690));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(278156));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(434138));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(435040));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(436052));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(436544));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(437040));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(437538));
+				script.AppendLine(StringTable.StringTable.GetString2(143060));
+				script.AppendLine(StringTable.StringTable.GetString2(428880) + scriptPath + StringTable.StringTable.GetString2(429702));
+				script.AppendLine(StringTable.StringTable.GetString2(430218));
+				script.AppendLine(StringTable.StringTable.GetString2(431482));
+				script.AppendLine(StringTable.StringTable.GetString2(431926));
+				script.AppendLine(StringTable.StringTable.GetString2(432380));
+				script.AppendLine(StringTable.StringTable.GetString2(432720));
+				script.AppendLine(StringTable.StringTable.GetString2(433058));
+				script.AppendLine(StringTable.StringTable.GetString2(433690));
+				script.AppendLine(StringTable.StringTable.GetString2(278156));
+				script.AppendLine(StringTable.StringTable.GetString2(434138));
+				script.AppendLine(StringTable.StringTable.GetString2(434806));
+				script.AppendLine(StringTable.StringTable.GetString2(435040));
+				script.AppendLine(StringTable.StringTable.GetString2(435580));
+				script.AppendLine(StringTable.StringTable.GetString2(436052));
+				script.AppendLine(StringTable.StringTable.GetString2(436544));
+				script.AppendLine(StringTable.StringTable.GetString2(437040));
+				script.AppendLine(StringTable.StringTable.GetString2(151326));
+				script.AppendLine(StringTable.StringTable.GetString2(102530));
+				script.AppendLine(StringTable.StringTable.GetString2(437538));
 			}
 			else
 			{
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(143060));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(428880) + value + StringTable.StringTable.GetString2(429702));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(430218));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(437838));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(438358));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(438892));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(439326));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(439760));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(440490));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(420868));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(441018));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(434806));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(441768));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(435580));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(436052));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(442456));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(442924));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(151326));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(102530));
-				stringBuilder.AppendLine(StringTable.StringTable.GetString2(437538));
+				script.AppendLine(StringTable.StringTable.GetString2(143060));
+				script.AppendLine(StringTable.StringTable.GetString2(428880) + scriptPath + StringTable.StringTable.GetString2(429702));
+				script.AppendLine(StringTable.StringTable.GetString2(430218));
+				script.AppendLine(StringTable.StringTable.GetString2(437838));
+				script.AppendLine(StringTable.StringTable.GetString2(438358));
+				script.AppendLine(StringTable.StringTable.GetString2(438892));
+				script.AppendLine(StringTable.StringTable.GetString2(439326));
+				script.AppendLine(StringTable.StringTable.GetString2(439760));
+				script.AppendLine(StringTable.StringTable.GetString2(440490));
+				script.AppendLine(StringTable.StringTable.GetString2(420868));
+				script.AppendLine(StringTable.StringTable.GetString2(441018));
+				script.AppendLine(StringTable.StringTable.GetString2(434806));
+				script.AppendLine(StringTable.StringTable.GetString2(441768));
+				script.AppendLine(StringTable.StringTable.GetString2(435580));
+				script.AppendLine(StringTable.StringTable.GetString2(436052));
+				script.AppendLine(StringTable.StringTable.GetString2(442456));
+				script.AppendLine(StringTable.StringTable.GetString2(442924));
+				script.AppendLine(StringTable.StringTable.GetString2(151326));
+				script.AppendLine(StringTable.StringTable.GetString2(102530));
+				script.AppendLine(StringTable.StringTable.GetString2(437538));
 			}
-			return stringBuilder;
+			return script;
 		}
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(152078));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104264));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(152078));
+			script.AppendLine(StringTable.StringTable.GetString2(104264));
+			script.AppendLine(StringTable.StringTable.GetString2(104472));
+			return script;
 		}
 
 		public override string EpClientAxdName()

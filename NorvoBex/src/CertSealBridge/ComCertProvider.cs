@@ -466,10 +466,10 @@ namespace CertSealBridge
         public override StringBuilder EpClientJS()
         {
             StringBuilder script = new StringBuilder();
-            string text = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3933106)];
-            if (string.IsNullOrEmpty(text))
+            string configValue = System.Configuration.ConfigurationManager.AppSettings[StringResources.StringTable.GetString(3933106)];
+            if (string.IsNullOrEmpty(configValue))
             {
-                text = StringResources.StringTable.GetString(3931676);
+                configValue = StringResources.StringTable.GetString(3931676);
             }
             script.AppendLine(StringResources.StringTable.GetString(3933136));
             script.AppendLine(StringResources.StringTable.GetString(3933178));
@@ -480,11 +480,11 @@ namespace CertSealBridge
                 // The certificate-check setting is split on ';' exactly as in CertInit, so script
                 // and native checks use the same argument and expected value. A value without ';'
                 // throws here, and this method does not catch it.
-                script.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934422) + settingParts[0] + StringResources.StringTable.GetString(3934454) + settingParts[1] + StringResources.StringTable.GetString(3934666));
+                script.AppendLine(StringResources.StringTable.GetString(3934254) + configValue + StringResources.StringTable.GetString(3934422) + settingParts[0] + StringResources.StringTable.GetString(3934454) + settingParts[1] + StringResources.StringTable.GetString(3934666));
             }
             else
             {
-                script.AppendLine(StringResources.StringTable.GetString(3934254) + text + StringResources.StringTable.GetString(3934958));
+                script.AppendLine(StringResources.StringTable.GetString(3934254) + configValue + StringResources.StringTable.GetString(3934958));
             }
             script.AppendLine(StringResources.StringTable.GetString(3935224));
             script.AppendLine(StringResources.StringTable.GetString(3935584));
@@ -495,10 +495,10 @@ namespace CertSealBridge
             script.AppendLine(StringResources.StringTable.GetString(3937662));
             script.AppendLine(StringResources.StringTable.GetString(3938116));
             script.AppendLine(StringResources.StringTable.GetString(3938586));
-            script.AppendLine(StringResources.StringTable.GetString(3939882) + text + StringResources.StringTable.GetString(3940118));
-            script.AppendLine(StringResources.StringTable.GetString(3940618) + text + StringResources.StringTable.GetString(3940834));
-            script.AppendLine(StringResources.StringTable.GetString(3941146) + text + StringResources.StringTable.GetString(3941312));
-            script.AppendLine(StringResources.StringTable.GetString(3941806) + text + StringResources.StringTable.GetString(3942408));
+            script.AppendLine(StringResources.StringTable.GetString(3939882) + configValue + StringResources.StringTable.GetString(3940118));
+            script.AppendLine(StringResources.StringTable.GetString(3940618) + configValue + StringResources.StringTable.GetString(3940834));
+            script.AppendLine(StringResources.StringTable.GetString(3941146) + configValue + StringResources.StringTable.GetString(3941312));
+            script.AppendLine(StringResources.StringTable.GetString(3941806) + configValue + StringResources.StringTable.GetString(3942408));
             script.AppendLine(StringResources.StringTable.GetString(3942678));
             script.AppendLine(StringResources.StringTable.GetString(3943166));
             return script;
@@ -708,48 +708,48 @@ namespace CertSealBridge
                 hBQZInfo.certname = certUnitName;
                 hBQZInfo.signcert = certConext;
                 hBQZInfo.sealtime = certValidDate;
-                string text = "";
-                string text2 = "";
+                string sealHeight = "";
+                string sealWidth = "";
                 string signatureInfo = "";
                 signatureInfo = this.GetSignatureInfo("");
                 base.WriteLog(NorvoBex.CABase.LogLevel.Info, StringResources.StringTable.GetString(3946842) + signatureInfo);
-                string[] sourceArray = Regex.Split(signatureInfo, StringResources.StringTable.GetString(1512434));
-                if (sourceArray.Length == 0)
+                string[] sealRecords = Regex.Split(signatureInfo, StringResources.StringTable.GetString(1512434));
+                if (sealRecords.Length == 0)
                 {
                     return "";
                 }
-                int num = 1;
-                foreach (string text3 in sourceArray)
+                int sealIndex = 1;
+                foreach (string sealRecord in sealRecords)
                 {
                     // Each record must hold "type-name" before the separator and the base64 image
                     // after it. A record with no '-' makes Substring(0, -1) throw, which fails the
                     // whole call.
-                    string[] array = Regex.Split(text3, StringResources.StringTable.GetString(1512450));
-                    int num2 = array[0].IndexOf('-');
-                    string text4 = array[0].Substring(0, num2);
-                    string text5 = array[0].Substring(num2 + 1);
-                    hBQZInfo.sealimg = array[1];
-                    hBQZInfo.sealname = text5;
+                    string[] recordParts = Regex.Split(sealRecord, StringResources.StringTable.GetString(1512450));
+                    int dashIndex = recordParts[0].IndexOf('-');
+                    string sealType = recordParts[0].Substring(0, dashIndex);
+                    string sealName = recordParts[0].Substring(dashIndex + 1);
+                    hBQZInfo.sealimg = recordParts[1];
+                    hBQZInfo.sealname = sealName;
                     // The decoded image is not kept. Decoding it makes malformed image data throw
                     // here, before an entry is added.
                     System.Drawing.Image.FromStream(new System.IO.MemoryStream(Base64Util.decode(hBQZInfo.sealimg)));
                     // Only the second seal gets an explicit size of 78 for both dimensions; all
-                    // others get "" for both. num starts at 1, so index values are 1-based.
-                    if (num == 2)
+                    // others get "" for both. sealIndex starts at 1, so index values are 1-based.
+                    if (sealIndex == 2)
                     {
-                        text2 = Convert.ToInt32(78).ToString();
-                        text = Convert.ToInt32(78).ToString();
+                        sealWidth = Convert.ToInt32(78).ToString();
+                        sealHeight = Convert.ToInt32(78).ToString();
                     }
                     else
                     {
-                        text2 = "";
-                        text = "";
+                        sealWidth = "";
+                        sealHeight = "";
                     }
-                    hBQZInfo.index = num.ToString();
-                    num++;
-                    hBQZInfo.sealtype = text4;
-                    hBQZInfo.sealPicH = text;
-                    hBQZInfo.sealPicW = text2;
+                    hBQZInfo.index = sealIndex.ToString();
+                    sealIndex++;
+                    hBQZInfo.sealtype = sealType;
+                    hBQZInfo.sealPicH = sealHeight;
+                    hBQZInfo.sealPicW = sealWidth;
                     // hBQZInfo is reused across iterations. Serializing and deserializing takes a
                     // snapshot of its current state, so later changes do not alter entries already
                     // added.

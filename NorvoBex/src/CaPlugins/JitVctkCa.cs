@@ -102,17 +102,17 @@ namespace CaPlugins
                 {
                     return "";
                 }
-                string obj = vctk.GetCertInfo(Resources.ResourceStrings.GetString(410048), 0, "");
+                string certInfo = vctk.GetCertInfo(Resources.ResourceStrings.GetString(410048), 0, "");
                 if (IsPersionalKey())
                 {
-                    int num = obj.ToString().IndexOf(Resources.ResourceStrings.GetString(23468)) + 3;
-                    return obj.ToString().Substring(num).Split(new char[]
+                    int nameStart = certInfo.ToString().IndexOf(Resources.ResourceStrings.GetString(23468)) + 3;
+                    return certInfo.ToString().Substring(nameStart).Split(new char[]
                     {
                         ','
                     })[0];
                 }
-                int num2 = obj.ToString().IndexOf(Resources.ResourceStrings.GetString(410260)) + 2;
-                return obj.ToString().Substring(num2).Split(new char[]
+                int unitStart = certInfo.ToString().IndexOf(Resources.ResourceStrings.GetString(410260)) + 2;
+                return certInfo.ToString().Substring(unitStart).Split(new char[]
                     {
                         ','
                     })[0];
@@ -207,15 +207,15 @@ namespace CaPlugins
                     {
                         return "";
                     }
-                    string text = "";
+                    string storedPin = "";
                     if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + Resources.ResourceStrings.GetString(125358)))
                     {
-                        text = ReadStoredPin(devicenum);
-                        pinCode = text;
+                        storedPin = ReadStoredPin(devicenum);
+                        pinCode = storedPin;
                     }
-                    if (text == "")
+                    if (storedPin == "")
                     {
-                        if (text == "")
+                        if (storedPin == "")
                         {
                             var pinInputForm = new PinDialogs.PinInputForm();
                             pinInputForm.ShowDialog();
@@ -376,40 +376,40 @@ namespace CaPlugins
 
         public override System.Text.StringBuilder EpClientJS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            string str = System.Web.HttpContext.Current.Request.ApplicationPath + Resources.ResourceStrings.GetString(12524) + System.DateTime.Now.Millisecond + Resources.ResourceStrings.GetString(12564);
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(593258));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(593324));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(593766));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(595018));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(595354));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(596410));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(597492));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(598498));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(599516));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(104470));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(73492));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(599872));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(600280) + str + Resources.ResourceStrings.GetString(601030));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(601708));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(602160));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(603142) + str + Resources.ResourceStrings.GetString(603534));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(604364));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(605644));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(606420));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(607122));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(608362));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(609142));
-            return stringBuilder;
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            string scriptPath = System.Web.HttpContext.Current.Request.ApplicationPath + Resources.ResourceStrings.GetString(12524) + System.DateTime.Now.Millisecond + Resources.ResourceStrings.GetString(12564);
+            script.AppendLine(Resources.ResourceStrings.GetString(593258));
+            script.AppendLine(Resources.ResourceStrings.GetString(593324));
+            script.AppendLine(Resources.ResourceStrings.GetString(593766));
+            script.AppendLine(Resources.ResourceStrings.GetString(595018));
+            script.AppendLine(Resources.ResourceStrings.GetString(595354));
+            script.AppendLine(Resources.ResourceStrings.GetString(596410));
+            script.AppendLine(Resources.ResourceStrings.GetString(597492));
+            script.AppendLine(Resources.ResourceStrings.GetString(598498));
+            script.AppendLine(Resources.ResourceStrings.GetString(599516));
+            script.AppendLine(Resources.ResourceStrings.GetString(104470));
+            script.AppendLine(Resources.ResourceStrings.GetString(73492));
+            script.AppendLine(Resources.ResourceStrings.GetString(599872));
+            script.AppendLine(Resources.ResourceStrings.GetString(600280) + scriptPath + Resources.ResourceStrings.GetString(601030));
+            script.AppendLine(Resources.ResourceStrings.GetString(601708));
+            script.AppendLine(Resources.ResourceStrings.GetString(602160));
+            script.AppendLine(Resources.ResourceStrings.GetString(603142) + scriptPath + Resources.ResourceStrings.GetString(603534));
+            script.AppendLine(Resources.ResourceStrings.GetString(604364));
+            script.AppendLine(Resources.ResourceStrings.GetString(605644));
+            script.AppendLine(Resources.ResourceStrings.GetString(606420));
+            script.AppendLine(Resources.ResourceStrings.GetString(607122));
+            script.AppendLine(Resources.ResourceStrings.GetString(608362));
+            script.AppendLine(Resources.ResourceStrings.GetString(609142));
+            return script;
         }
 
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(609800));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(83030));
-            stringBuilder.AppendLine(Resources.ResourceStrings.GetString(81968));
-            return stringBuilder;
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            script.AppendLine(Resources.ResourceStrings.GetString(609800));
+            script.AppendLine(Resources.ResourceStrings.GetString(83030));
+            script.AppendLine(Resources.ResourceStrings.GetString(81968));
+            return script;
         }
 
         public override string EpClientAxdName()
@@ -424,8 +424,8 @@ namespace CaPlugins
 
         public override System.Text.StringBuilder EpClientJS4JS()
         {
-            System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            return stringBuilder;
+            System.Text.StringBuilder script = new System.Text.StringBuilder();
+            return script;
         }
 
         public override int CheckUserPin(string d)
@@ -515,8 +515,8 @@ namespace CaPlugins
                 var bCert = Convert.ToBoolean(cert);
                 if (!bCert)
                 {
-                    var obj = vctk.GetCertInfo(Resources.ResourceStrings.GetString(410048), 0, "");
-                    if (obj.Contains(Resources.ResourceStrings.GetString(610056)) || obj.Contains(Resources.ResourceStrings.GetString(610074)))
+                    var certInfo = vctk.GetCertInfo(Resources.ResourceStrings.GetString(410048), 0, "");
+                    if (certInfo.Contains(Resources.ResourceStrings.GetString(610056)) || certInfo.Contains(Resources.ResourceStrings.GetString(610074)))
                     {
                         return Resources.ResourceStrings.GetString(4400);
                     }

@@ -106,8 +106,8 @@ namespace CaProviders
 		{
             try
             {
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
-                return obj.GetType().InvokeMember("GetSerialNumber", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                return cert.GetType().InvokeMember("GetSerialNumber", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -121,9 +121,9 @@ namespace CaProviders
 		{
             try
             {
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
 
-				return obj.GetType().InvokeMember("GetProperty", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { 0 }).ToString();
+				return cert.GetType().InvokeMember("GetProperty", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { 0 }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -141,8 +141,8 @@ namespace CaProviders
 		{
             try
             {
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
-                return obj.GetType().InvokeMember("GetValidNotAfter", System.Reflection.BindingFlags.GetProperty, null, obj, new object[] { }).ToString();
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                return cert.GetType().InvokeMember("GetValidNotAfter", System.Reflection.BindingFlags.GetProperty, null, cert, new object[] { }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -156,8 +156,8 @@ namespace CaProviders
 		{
             try
             {
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
-                return obj.GetType().InvokeMember("GetSubjectDN", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                return cert.GetType().InvokeMember("GetSubjectDN", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -171,8 +171,8 @@ namespace CaProviders
 		{
             try
             {
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
-                return obj.GetType().InvokeMember("Export", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                return cert.GetType().InvokeMember("Export", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -257,9 +257,9 @@ namespace CaProviders
 		{
 			try
 			{
-                object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
+                object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
                 
-				return obj.GetType().InvokeMember("Export", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { }).ToString();
+				return cert.GetType().InvokeMember("Export", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { }).ToString();
             }
 			catch (System.Exception ex)
 			{
@@ -282,11 +282,11 @@ namespace CaProviders
                 ShowLog("文件存在");
                 try
                 {
-					var str = System.IO.File.ReadAllText(certFile).Replace("-----BEGIN CERTIFICATE-----","").Replace("-----END CERTIFICATE-----","");
-					str = str.Replace("\r","");
-					str = str.Replace("\n","");
+					var certText = System.IO.File.ReadAllText(certFile).Replace("-----BEGIN CERTIFICATE-----","").Replace("-----END CERTIFICATE-----","");
+					certText = certText.Replace("\r","");
+					certText = certText.Replace("\n","");
 					var cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
-					cert.GetType().InvokeMember("SetCertBase64Content", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] {str});
+					cert.GetType().InvokeMember("SetCertBase64Content", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] {certText});
                     return cert.GetType().InvokeMember("GetEncryptSessionKey", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { sessionKey, 0 }).ToString();
                 }
                 catch (System.Exception e)
@@ -302,9 +302,9 @@ namespace CaProviders
                 {
                     object exported = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
                     exported = exported.GetType().InvokeMember("Export", System.Reflection.BindingFlags.InvokeMethod, null, exported, null);
-					object obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
-                    obj.GetType().InvokeMember("SetCertBase64Content", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { exported.ToString() });
-                    return obj.GetType().InvokeMember("GetEncryptSessionKey", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { sessionKey, 0 }).ToString();
+					object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
+                    cert.GetType().InvokeMember("SetCertBase64Content", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { exported.ToString() });
+                    return cert.GetType().InvokeMember("GetEncryptSessionKey", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { sessionKey, 0 }).ToString();
                 }
                 catch (System.Exception e)
                 {
@@ -324,9 +324,9 @@ namespace CaProviders
 		{
             try
             {
-                var obj = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
+                var cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, null);
 				
-                return obj.GetType().InvokeMember("GetDecryptSessionKey", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { encryptedKey }).ToString();
+                return cert.GetType().InvokeMember("GetDecryptSessionKey", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { encryptedKey }).ToString();
             }
             catch (System.Exception ex)
             {
@@ -478,12 +478,12 @@ namespace CaProviders
                 t.InvokeMember("DllName", System.Reflection.BindingFlags.SetProperty, null, certKit, new object[] { "Skf_Interface_CSP1.dll" });
                 object cert = certKit.GetType().InvokeMember("GetCert", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { 0 });
 
-                object obj = cert.GetType().InvokeMember("GetSerialNumber", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { });
+                object serialNumber = cert.GetType().InvokeMember("GetSerialNumber", System.Reflection.BindingFlags.InvokeMethod, null, cert, new object[] { });
 
-                if (obj == null) {
+                if (serialNumber == null) {
                     return "";
                 }
-                return obj.ToString();
+                return serialNumber.ToString();
 
 
             }

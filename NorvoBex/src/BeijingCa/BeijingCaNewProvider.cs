@@ -81,21 +81,21 @@ namespace BeijingCa
 					XmlElement filterElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13206));
 					filterElement.InnerText = filters[j];
 					itemElement.AppendChild(filterElement);
-					XmlElement xmlElement4 = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13222));
-					xmlElement4.InnerText = ResourceStrings.StringTable.uxNGTSVKIAB(13234);
-					itemElement.AppendChild(xmlElement4);
+					XmlElement valueElement = xmlDocument.CreateElement(ResourceStrings.StringTable.uxNGTSVKIAB(13222));
+					valueElement.InnerText = ResourceStrings.StringTable.uxNGTSVKIAB(13234);
+					itemElement.AppendChild(valueElement);
 				}
 				// The XML is converted to bytes with a named encoding and then Base64-encoded, so
 				// the component receives plain ASCII. An unknown encoding name throws and the
 				// catch returns 0.
 				Encoding encoding = Encoding.GetEncoding(ResourceStrings.StringTable.uxNGTSVKIAB(13240));
 				byte[] xmlBytes = encoding.GetBytes(xmlDocument.InnerXml.ToString());
-				string value = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
+				string encodedFilters = Convert.ToBase64String(xmlBytes, 0, xmlBytes.Length);
 				// The string result of this call is discarded; only the later lookup decides
 				// success.
 				this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(13256), BindingFlags.InvokeMethod, null, this.certControl, new object[]
 				{
-					value,
+					encodedFilters,
 					0
 				}).ToString();
 				// Success means the component returned a non-empty value from the lookup after the
@@ -145,22 +145,22 @@ namespace BeijingCa
 			string result;
 			try
 			{
-				string text = "";
-				string text2 = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926370), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
-				text = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1407338), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
-				if (text2.Contains(ResourceStrings.StringTable.uxNGTSVKIAB(208088)))
+				string unitText = "";
+				string nameText = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(926370), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
+				unitText = this.certControl.GetType().InvokeMember(ResourceStrings.StringTable.uxNGTSVKIAB(1407338), BindingFlags.InvokeMethod, null, this.certControl, null).ToString();
+				if (nameText.Contains(ResourceStrings.StringTable.uxNGTSVKIAB(208088)))
 				{
 					// Only reached when the name text contains the looked-up marker; the value is
 					// split on '@' and the third segment is taken. Fewer than three segments
 					// throws IndexOutOfRangeException, which the catch turns into an empty result.
-					result = text.Split(new char[]
+					result = unitText.Split(new char[]
 					{
 						'@'
 					})[2].ToString();
 				}
 				else
 				{
-					result = text;
+					result = unitText;
 				}
 			}
 			catch (Exception ex)
@@ -424,7 +424,7 @@ namespace BeijingCa
 		{
 			// Both settings may be absent. A missing filter setting leaves encodedFilters empty, and the
 			// script is still emitted with an empty value in its place.
-			string value = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512934)];
+			string configValue = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512934)];
 			string filterSetting = ConfigurationManager.AppSettings[ResourceStrings.StringTable.uxNGTSVKIAB(1512966)];
 			string encodedFilters = "";
 			if (!string.IsNullOrEmpty(filterSetting))
@@ -464,7 +464,7 @@ namespace BeijingCa
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
-				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + configValue + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952992));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953282));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1953980));
@@ -488,7 +488,7 @@ namespace BeijingCa
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1951652));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952268));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1952340));
-				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + value + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
+				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(927038) + configValue + ResourceStrings.StringTable.uxNGTSVKIAB(1516360) + encodedFilters + ResourceStrings.StringTable.uxNGTSVKIAB(1952862));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1957882));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1958250));
 				js.AppendLine(ResourceStrings.StringTable.uxNGTSVKIAB(1959002));

@@ -310,22 +310,22 @@ namespace UKeyCertificate
 
 		public override string GetEncryptSK(string d, string e) {
 			string str1 = StringTable.StringTable.GetString2(69826);
-			string str2 = StringTable.StringTable.GetString2(2187104);
+			string algorithmName = StringTable.StringTable.GetString2(2187104);
 			string str3 = StringTable.StringTable.GetString2(69826);
 			string str4 = "";
 			if (File.Exists(e)) {
 				base.ShowLog(StringTable.StringTable.GetString2(2187122));
 				try {
-					object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
-					obj.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, obj, new object[]{initConfig});
+					object certComponent = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
+					certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, certComponent, new object[]{initConfig});
 					string certFileContent = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
 					certFileContent = certFileContent.Replace(StringTable.StringTable.GetString2(80340), "");
 					certFileContent = certFileContent.Replace(StringTable.StringTable.GetString2(80346), "");
 					string keyAlgorithm = (new X509Certificate2(Encoding.UTF8.GetBytes(certFileContent))).PublicKey.Oid.FriendlyName.ToString();
 					if (string.Equals(StringTable.StringTable.GetString2(94812), keyAlgorithm.ToUpper())) {
-						str2 = StringTable.StringTable.GetString2(2187154);
+						algorithmName = StringTable.StringTable.GetString2(2187154);
 					}
-					return obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2187182), BindingFlags.InvokeMethod, null, obj, new object[]{certFileContent, d, str1, str2, str4, str3}).ToString();
+					return certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(2187182), BindingFlags.InvokeMethod, null, certComponent, new object[]{certFileContent, d, str1, algorithmName, str4, str3}).ToString();
 				}
 				catch (Exception exception) {
 					base.WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2187220) + exception.Message + Environment.NewLine + StringTable.StringTable.GetString2(2030932) + exception.StackTrace);
@@ -375,40 +375,40 @@ namespace UKeyCertificate
 		}
 
 		public override StringBuilder EpClientJS() {
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string applicationPath = HttpContext.Current.Request.ApplicationPath + StringTable.StringTable.GetString2(143306) + DateTime.Now.Millisecond.ToString() + StringTable.StringTable.GetString2(143346);
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2187354));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2187610));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2188052));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2189726));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2190122));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2191238));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2192380));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2193558));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2194776));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(360848));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2195324));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2195798));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2196112) + applicationPath + StringTable.StringTable.GetString2(2196942));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2197680));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2198132));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2199114) + applicationPath + StringTable.StringTable.GetString2(2199506));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2200684));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2201980));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2202948));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(645250));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2203688));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(646490));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2203816));
-			return stringBuilder;
+			script.AppendLine(StringTable.StringTable.GetString2(2187354));
+			script.AppendLine(StringTable.StringTable.GetString2(2187610));
+			script.AppendLine(StringTable.StringTable.GetString2(2188052));
+			script.AppendLine(StringTable.StringTable.GetString2(2189726));
+			script.AppendLine(StringTable.StringTable.GetString2(2190122));
+			script.AppendLine(StringTable.StringTable.GetString2(2191238));
+			script.AppendLine(StringTable.StringTable.GetString2(2192380));
+			script.AppendLine(StringTable.StringTable.GetString2(2193558));
+			script.AppendLine(StringTable.StringTable.GetString2(2194776));
+			script.AppendLine(StringTable.StringTable.GetString2(360848));
+			script.AppendLine(StringTable.StringTable.GetString2(2195324));
+			script.AppendLine(StringTable.StringTable.GetString2(2195798));
+			script.AppendLine(StringTable.StringTable.GetString2(2196112) + applicationPath + StringTable.StringTable.GetString2(2196942));
+			script.AppendLine(StringTable.StringTable.GetString2(2197680));
+			script.AppendLine(StringTable.StringTable.GetString2(2198132));
+			script.AppendLine(StringTable.StringTable.GetString2(2199114) + applicationPath + StringTable.StringTable.GetString2(2199506));
+			script.AppendLine(StringTable.StringTable.GetString2(2200684));
+			script.AppendLine(StringTable.StringTable.GetString2(2201980));
+			script.AppendLine(StringTable.StringTable.GetString2(2202948));
+			script.AppendLine(StringTable.StringTable.GetString2(645250));
+			script.AppendLine(StringTable.StringTable.GetString2(2203688));
+			script.AppendLine(StringTable.StringTable.GetString2(646490));
+			script.AppendLine(StringTable.StringTable.GetString2(2203816));
+			return script;
 		}
 
 		public override StringBuilder EpClientObj() {
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(368786));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(2204096));
-			stringBuilder.AppendLine(StringTable.StringTable.GetString2(104472));
-			return stringBuilder;
+			StringBuilder script = new StringBuilder();
+			script.AppendLine(StringTable.StringTable.GetString2(368786));
+			script.AppendLine(StringTable.StringTable.GetString2(2204096));
+			script.AppendLine(StringTable.StringTable.GetString2(104472));
+			return script;
 		}
 
 		public override string EpClientAxdName() {
@@ -433,10 +433,10 @@ namespace UKeyCertificate
 
 		public override string GetDeviceNum() {
 			try {
-				object obj = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, obj, new object[]{initConfig});
-				string deviceNum = JObject.Parse(JArray.Parse(obj.GetType().InvokeMember(StringTable.StringTable.GetString2(2204320), BindingFlags.InvokeMethod, null, obj, null).ToString())[0].ToString())[StringTable.StringTable.GetString2(81956)].ToString();
-				obj.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, obj, null);
+				object certComponent = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(353840))));
+				certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(353972), BindingFlags.InvokeMethod, null, certComponent, new object[]{initConfig});
+				string deviceNum = JObject.Parse(JArray.Parse(certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(2204320), BindingFlags.InvokeMethod, null, certComponent, null).ToString())[0].ToString())[StringTable.StringTable.GetString2(81956)].ToString();
+				certComponent.GetType().InvokeMember(StringTable.StringTable.GetString2(1715202), BindingFlags.InvokeMethod, null, certComponent, null);
 				return deviceNum;
 			}
 			catch (Exception exception) {

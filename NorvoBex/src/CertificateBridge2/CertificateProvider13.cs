@@ -57,29 +57,29 @@ namespace CertificateBridge2
         {
             try
             {
-                Type type1 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2779974)));
-                obj_SealOCX = Activator.CreateInstance(type1);
+                Type sealOcxType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2779974)));
+                obj_SealOCX = Activator.CreateInstance(sealOcxType);
 
-                Type type1_1 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780050)));
-                obj_SealOCXG3 = Activator.CreateInstance(type1_1);
+                Type sealOcxG3Type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780050)));
+                obj_SealOCXG3 = Activator.CreateInstance(sealOcxG3Type);
 
-                Type type1_2 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780126)));
-                obj_SealOCX214 = Activator.CreateInstance(type1_2);
+                Type sealOcx214Type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780126)));
+                obj_SealOCX214 = Activator.CreateInstance(sealOcx214Type);
 
-                Type type11 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866462)));
-                obj_SealOCXWWXA = Activator.CreateInstance(type11);
+                Type sealOcxWwxaType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866462)));
+                obj_SealOCXWWXA = Activator.CreateInstance(sealOcxWwxaType);
 
-                Type type12 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866356)));
-                obj_SealOCXWWXB = Activator.CreateInstance(type12);
+                Type sealOcxWwxbType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866356)));
+                obj_SealOCXWWXB = Activator.CreateInstance(sealOcxWwxbType);
 
-                Type type13 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866572)));
-                obj_SealOCXWWXC = Activator.CreateInstance(type13);
+                Type sealOcxWwxcType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(866572)));
+                obj_SealOCXWWXC = Activator.CreateInstance(sealOcxWwxcType);
 
-                Type type2 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780202)));
-                obj_SealOCXSY = Activator.CreateInstance(type2);
+                Type sealOcxSyType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780202)));
+                obj_SealOCXSY = Activator.CreateInstance(sealOcxSyType);
 
-                Type type21 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780278)));
-                obj_SealOCXSYZ = Activator.CreateInstance(type21);
+                Type sealOcxSyzType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2780278)));
+                obj_SealOCXSYZ = Activator.CreateInstance(sealOcxSyzType);
 
                 new CryptoKitLib.CryptoAgentClass();
                 return 1;

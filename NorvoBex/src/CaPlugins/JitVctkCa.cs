@@ -405,11 +405,11 @@ namespace CaPlugins
 
         public override System.Text.StringBuilder EpClientObj()
         {
-            System.Text.StringBuilder script = new System.Text.StringBuilder();
-            script.AppendLine(Resources.ResourceStrings.GetString(609800));
-            script.AppendLine(Resources.ResourceStrings.GetString(83030));
-            script.AppendLine(Resources.ResourceStrings.GetString(81968));
-            return script;
+            System.Text.StringBuilder html = new System.Text.StringBuilder();
+            html.AppendLine(Resources.ResourceStrings.GetString(609800));
+            html.AppendLine(Resources.ResourceStrings.GetString(83030));
+            html.AppendLine(Resources.ResourceStrings.GetString(81968));
+            return html;
         }
 
         public override string EpClientAxdName()

@@ -577,11 +577,11 @@ namespace CaProviders3
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder script = new StringBuilder();
-			script.AppendLine(StringTable.StringTable.GetString2(152078));
-			script.AppendLine(StringTable.StringTable.GetString2(104264));
-			script.AppendLine(StringTable.StringTable.GetString2(104472));
-			return script;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(152078));
+			html.AppendLine(StringTable.StringTable.GetString2(104264));
+			html.AppendLine(StringTable.StringTable.GetString2(104472));
+			return html;
 		}
 
 		public override string EpClientAxdName()

@@ -451,10 +451,10 @@ namespace CertBridge
 
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder script = new StringBuilder();
-			script.AppendLine(ResourceStrings.StringTable.GetString(281056));
-			script.AppendLine(ResourceStrings.StringTable.GetString(281264));
-			return script;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(ResourceStrings.StringTable.GetString(281056));
+			html.AppendLine(ResourceStrings.StringTable.GetString(281264));
+			return html;
 		}
 
 		public override string EpClientAxdName()

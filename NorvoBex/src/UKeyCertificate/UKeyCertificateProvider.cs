@@ -404,11 +404,11 @@ namespace UKeyCertificate
 		}
 
 		public override StringBuilder EpClientObj() {
-			StringBuilder script = new StringBuilder();
-			script.AppendLine(StringTable.StringTable.GetString2(368786));
-			script.AppendLine(StringTable.StringTable.GetString2(2204096));
-			script.AppendLine(StringTable.StringTable.GetString2(104472));
-			return script;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine(StringTable.StringTable.GetString2(368786));
+			html.AppendLine(StringTable.StringTable.GetString2(2204096));
+			html.AppendLine(StringTable.StringTable.GetString2(104472));
+			return html;
 		}
 
 		public override string EpClientAxdName() {

@@ -85,72 +85,72 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string InitScript(EpDocShowCtl parent)
             {
-                StringBuilder stringBuilder = new StringBuilder();
-                StringBuilder stringBuilder2 = new StringBuilder();
-                StringBuilder stringBuilder3 = new StringBuilder();
+                StringBuilder script = new StringBuilder();
+                StringBuilder viewerOptions = new StringBuilder();
+                StringBuilder viewerSetup = new StringBuilder();
                 if (!parent.CanOpenCloseFile)
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749170));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749170));
                 }
                 else
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749258) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 }
                 if (!parent.CanPrintFile)
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749336));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749336));
                 }
                 else
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3515864) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 }
                 if (!parent.CanSignFile)
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749396));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749396));
                 }
                 else
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3515922) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3515922) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 }
                 if (!parent.CanHandSignFile)
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749576));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749576));
                 }
                 else
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749636) + parent.CanHandSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749636) + parent.CanHandSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
                 }
-                stringBuilder2.Append(StringTable.StringTable.GetString2(3749686));
+                viewerOptions.Append(StringTable.StringTable.GetString2(3749686));
                 if (!parent.CanRemarkFile)
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3516052));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3516052));
                 }
                 else
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3516114));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3516114));
                 }
                 appServerAddress = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1590006)];
                 if (!string.IsNullOrEmpty(appServerAddress))
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3516174) + appServerAddress + StringTable.StringTable.GetString2(3386400));
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3516216));
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3516268));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3516174) + appServerAddress + StringTable.StringTable.GetString2(3386400));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3516216));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3516268));
                 }
                 appLicenseFile = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3749916)];
                 if (!string.IsNullOrEmpty(appLicenseFile))
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3749936) + appLicenseFile + StringTable.StringTable.GetString2(3749998));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3749936) + appLicenseFile + StringTable.StringTable.GetString2(3749998));
                 }
                 string appSetting = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3750014)];
                 if (!string.IsNullOrEmpty(appSetting))
                 {
-                    stringBuilder2.Append(StringTable.StringTable.GetString2(3750034) + appSetting + StringTable.StringTable.GetString2(2479720));
+                    viewerOptions.Append(StringTable.StringTable.GetString2(3750034) + appSetting + StringTable.StringTable.GetString2(2479720));
                 }
                 if (string.IsNullOrEmpty(parent.BZTCodeParam))
                 {
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3626910));
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3825158));
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3985004) + parent.RegisterKey + StringTable.StringTable.GetString2(2479720));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3626910));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3825158));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3985004) + parent.RegisterKey + StringTable.StringTable.GetString2(2479720));
                 }
                 else
                 {
@@ -170,71 +170,71 @@ namespace Alvorio.ZTB.WebControls
                     TBFileCAQRResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<TBFileCAQRResponse>(NorvoBex.ComFunction.PostMsg(serviceUrl, Encoding.UTF8.GetBytes(postData)).RtnContent);
                     if (parent.isBZTBatchSign)
                     {
-                        stringBuilder3.Append(StringTable.StringTable.GetString2(3627280));
+                        viewerSetup.Append(StringTable.StringTable.GetString2(3627280));
                     }
                     else
                     {
-                        stringBuilder3.Append(StringTable.StringTable.GetString2(3627328));
+                        viewerSetup.Append(StringTable.StringTable.GetString2(3627328));
                     }
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3825158));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3825158));
                     if (serviceUrl.ToLower().Contains(StringTable.StringTable.GetString2(3627376)))
                     {
-                        stringBuilder3.Append(StringTable.StringTable.GetString2(3627388));
+                        viewerSetup.Append(StringTable.StringTable.GetString2(3627388));
                     }
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3627484));
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3985004) + parent.RegisterKey + StringTable.StringTable.GetString2(2479720));
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3627618) + response.custom.activecode + StringTable.StringTable.GetString2(2479720));
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3627738) + extParam + StringTable.StringTable.GetString2(2479720));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3627484));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3985004) + parent.RegisterKey + StringTable.StringTable.GetString2(2479720));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3627618) + response.custom.activecode + StringTable.StringTable.GetString2(2479720));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3627738) + extParam + StringTable.StringTable.GetString2(2479720));
                 }
                 appExtraScript = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(3985040)];
                 if (!string.IsNullOrEmpty(appExtraScript))
                 {
-                    stringBuilder3.Append(StringTable.StringTable.GetString2(3985084) + appExtraScript + StringTable.StringTable.GetString2(3985130));
+                    viewerSetup.Append(StringTable.StringTable.GetString2(3985084) + appExtraScript + StringTable.StringTable.GetString2(3985130));
                 }
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985144) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985196) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985248));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985314) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985366) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985420) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985474) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3553970));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985676) + parent.CanFullScreen.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985730) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985784) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985838) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985892) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder3.Append(StringTable.StringTable.GetString2(3985946) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(4320702));
-                stringBuilder.AppendLine(StringTable.StringTable.GetString2(4320800));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985144) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985196) + parent.CanOpenCloseFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985248));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985314) + parent.CanPrintFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985366) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985420) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985474) + parent.CanSignFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3553970));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985676) + parent.CanFullScreen.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985730) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985784) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985838) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985892) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                viewerSetup.Append(StringTable.StringTable.GetString2(3985946) + parent.CanRemarkFile.ToString() + StringTable.StringTable.GetString2(3515914));
+                script.AppendLine(StringTable.StringTable.GetString2(4320702));
+                script.AppendLine(StringTable.StringTable.GetString2(4320800));
                 if (!parent.CanSignFile)
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(4321050));
+                    script.Append(StringTable.StringTable.GetString2(4321050));
                 }
                 if (parent.IsSpecialSign)
                 {
-                    stringBuilder.Append(StringTable.StringTable.GetString2(4321074));
+                    script.Append(StringTable.StringTable.GetString2(4321074));
                 }
-                stringBuilder.Append(StringTable.StringTable.GetString2(4321194) + stringBuilder2.ToString()
-                    + StringTable.StringTable.GetString2(4321676) + stringBuilder3.ToString()
+                script.Append(StringTable.StringTable.GetString2(4321194) + viewerOptions.ToString()
+                    + StringTable.StringTable.GetString2(4321676) + viewerSetup.ToString()
                     + StringTable.StringTable.GetString2(1184));
-                return stringBuilder.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
+                return script.ToString().Replace(StringTable.StringTable.GetString2(591690), StringTable.StringTable.GetString2(132)).Replace(StringTable.StringTable.GetString2(3501694), StringTable.StringTable.GetString2(3501708));
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string OpenScript()
             {
-                StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.Append(StringTable.StringTable.GetString2(4322132));
-                return stringBuilder.ToString();
+                StringBuilder script = new StringBuilder();
+                script.Append(StringTable.StringTable.GetString2(4322132));
+                return script.ToString();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override string CloseScript()
             {
-                StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.Append(StringTable.StringTable.GetString2(4322480));
-                return stringBuilder.ToString();
+                StringBuilder script = new StringBuilder();
+                script.Append(StringTable.StringTable.GetString2(4322480));
+                return script.ToString();
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -120,7 +120,7 @@ namespace Alvorio.ZTB.WebControls
 			public bool HasSeal(string PDFPath)
 			{
 				// Stays false unless a matching line is found. The loop stops at the first match.
-				bool result = false;
+				bool sealFound = false;
 				StreamReader reader = null;
 				try
 				{
@@ -132,7 +132,7 @@ namespace Alvorio.ZTB.WebControls
 					{
 						if (line.Contains(StringTable.StringTable.GetString2(3521930)))
 						{
-							result = true;
+							sealFound = true;
 							break;
 						}
 					}
@@ -149,7 +149,7 @@ namespace Alvorio.ZTB.WebControls
 					}
 					reader = null;
 				}
-				return result;
+				return sealFound;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public string GetImgStr(int idx, string strLicenseKey)
@@ -223,21 +223,21 @@ namespace Alvorio.ZTB.WebControls
 				script.Append( StringTable.StringTable.GetString2(3708686) +  parent.CanRemarkFile.ToString() +  StringTable.StringTable.GetString2(3515914));
 				// When the licence setting is missing or empty, the licence lines are left out of
 				// the script entirely.
-				string text = ConfigurationManager.AppSettings[ StringTable.StringTable.GetString2(1590006)];
-				if (! string.IsNullOrEmpty(text))
+				string serverAddress = ConfigurationManager.AppSettings[ StringTable.StringTable.GetString2(1590006)];
+				if (! string.IsNullOrEmpty(serverAddress))
 				{
 					// The setting is split on ':' and only the first two pieces are used. Any text
 					// after a second colon is dropped.
-					string text2 = text.Split(new char[]
+					string serverHost = serverAddress.Split(new char[]
 					{
 						':'
 					})[0];
-					string text3 = text.Split(new char[]
+					string serverPort = serverAddress.Split(new char[]
 					{
 						':'
 					})[1];
 					script.Append( StringTable.StringTable.GetString2(3708744));
-					script.Append( StringTable.StringTable.GetString2(3708790) + text2 +  StringTable.StringTable.GetString2(3708832) + text3 +  StringTable.StringTable.GetString2(3708842));
+					script.Append( StringTable.StringTable.GetString2(3708790) + serverHost +  StringTable.StringTable.GetString2(3708832) + serverPort +  StringTable.StringTable.GetString2(3708842));
 				}
 				// The same two replacements as PDF26 run over the whole script, including the
 				// parts built from the app setting value.
@@ -286,7 +286,7 @@ namespace Alvorio.ZTB.WebControls
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public bool HasSeal(string PDFPath)
 			{
-				bool result = false;
+				bool sealFound = false;
 				StreamReader reader = null;
 				try
 				{
@@ -298,7 +298,7 @@ namespace Alvorio.ZTB.WebControls
 						// another, which is stricter than the single Contains test in PDF26.
 						if (line.StartsWith(StringTable.StringTable.GetString2(3711422)) && line.Contains(StringTable.StringTable.GetString2(3711446)))
 						{
-							result = true;
+							sealFound = true;
 							break;
 						}
 					}
@@ -315,7 +315,7 @@ namespace Alvorio.ZTB.WebControls
 					}
 					reader = null;
 				}
-				return result;
+				return sealFound;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public string GetImgStr(int idx, string strLicenseKey)

@@ -96,21 +96,21 @@ namespace Alvorio.ZTB.WebControls
             [MethodImpl(MethodImplOptions.NoInlining)]
             public bool HasSeal(string PDFPath)
             {
-                bool flag = false;
+                bool sealFound = false;
                 StreamReader reader = null;
                 try
                 {
                     reader = new StreamReader(PDFPath);
-                    string str;
-                    while ((str = reader.ReadLine()) != null)
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
                     {
-                        if (str.Contains(StringTable.StringTable.GetString2(3521930)))
+                        if (line.Contains(StringTable.StringTable.GetString2(3521930)))
                         {
-                            flag = true;
+                            sealFound = true;
                             break;
                         }
                     }
-                    return flag;
+                    return sealFound;
                 }
                 catch
                 {

@@ -18,7 +18,7 @@ namespace Alvorio.ZTB.WebControls
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string CreateObjScript(EpDocShowCtl parent, Unit Width, Unit Height)
             {
-                string[] obj = new string[9]
+                string[] htmlParts = new string[9]
                 {
                     StringTable.StringTable.GetString2(3500268),
                     parent.ObjId,
@@ -31,15 +31,15 @@ namespace Alvorio.ZTB.WebControls
                     null
                 };
                 Unit width = Width;
-                obj[3] = width.ToString();
-                obj[4] = StringTable.StringTable.GetString2(3500424);
+                htmlParts[3] = width.ToString();
+                htmlParts[4] = StringTable.StringTable.GetString2(3500424);
                 width = Height;
-                obj[5] = width.ToString();
-                obj[6] = StringTable.StringTable.GetString2(3515640);
+                htmlParts[5] = width.ToString();
+                htmlParts[6] = StringTable.StringTable.GetString2(3515640);
                 // PDFTip is placed into the markup between two table strings.
-                obj[7] = parent.PDFTip;
-                obj[8] = StringTable.StringTable.GetString2(3515660);
-                return string.Concat(obj);
+                htmlParts[7] = parent.PDFTip;
+                htmlParts[8] = StringTable.StringTable.GetString2(3515660);
+                return string.Concat(htmlParts);
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             public override string InitScript(EpDocShowCtl parent)

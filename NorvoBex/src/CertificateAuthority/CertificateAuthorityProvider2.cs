@@ -511,8 +511,8 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDeviceNum() {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
-                return obj.Alvorio_GetDevSN(0).ToString();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
+                return certX.Alvorio_GetDevSN(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";
@@ -524,9 +524,9 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDeviceNumWithLic(String License) {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
 
-                return obj.Alvorio_GetDevSN(0).ToString();
+                return certX.Alvorio_GetDevSN(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";
@@ -537,8 +537,8 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDevCompany() {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
-                return obj.Alvorio_GetDevCompany(0).ToString();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
+                return certX.Alvorio_GetDevCompany(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";

@@ -32,7 +32,7 @@ namespace CaClient5
 				// The component's method is invoked late-bound by name, with arguments in the
 				// order signed data, original data, certificate; that order must match the
 				// component's method signature.
-				object obj = verifierComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(2032836), System.Reflection.BindingFlags.InvokeMethod, null, verifierComObject, new object[]
+				object verifyResult = verifierComObject.GetType().InvokeMember(StringTable.StringTable.GetString2(2032836), System.Reflection.BindingFlags.InvokeMethod, null, verifierComObject, new object[]
 				{
 					signedData,
 					originalData,
@@ -41,7 +41,7 @@ namespace CaClient5
 				// Success is decided by comparing the component's result text with the same table
 				// string that is returned, so callers receive one of only two table values, and a
 				// null result counts as failure.
-				if (obj != null && obj.ToString() == StringTable.StringTable.GetString2(69826))
+				if (verifyResult != null && verifyResult.ToString() == StringTable.StringTable.GetString2(69826))
 				{
 					return StringTable.StringTable.GetString2(69826);
 				}

@@ -124,9 +124,9 @@ namespace NorvoBex
         private static void WriteEncrypted(string path, FileStream tbFile, HashAlgorithm hash, ICryptoTransform transform)
         {
             byte[] plain = File.ReadAllBytes(path);
-            byte[] text = Encoding.ASCII.GetBytes(Convert.ToBase64String(transform.TransformFinalBlock(plain, 0, plain.Length)));
-            hash.TransformBlock(text, 0, text.Length, text, 0);
-            tbFile.Write(text, 0, text.Length);
+            byte[] encodedCipher = Encoding.ASCII.GetBytes(Convert.ToBase64String(transform.TransformFinalBlock(plain, 0, plain.Length)));
+            hash.TransformBlock(encodedCipher, 0, encodedCipher.Length, encodedCipher, 0);
+            tbFile.Write(encodedCipher, 0, encodedCipher.Length);
         }
     }
 }

@@ -36,10 +36,10 @@ namespace CertificateAccess2
 		{
 			try
 			{
-				Type type = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(542008)));
-				_certManager = Activator.CreateInstance(type);
-				Type type2 = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(542084)));
-				_envelope = Activator.CreateInstance(type2);
+				Type certManagerType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(542008)));
+				_certManager = Activator.CreateInstance(certManagerType);
+				Type envelopeType = Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(542084)));
+				_envelope = Activator.CreateInstance(envelopeType);
 				return 1;
 			}
 			catch (Exception ex)

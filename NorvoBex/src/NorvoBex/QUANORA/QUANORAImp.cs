@@ -336,10 +336,10 @@ namespace NorvoBex.QUANORA
             {
                 // The argument order must match the component's DataVerify signature, because late
                 // binding checks neither names nor types.
-                Object i = (g_clsCFVerify).GetType().InvokeMember("DataVerify",
+                Object verifyResult = (g_clsCFVerify).GetType().InvokeMember("DataVerify",
                     System.Reflection.BindingFlags.InvokeMethod,
                     null, g_clsCFVerify, new object[] { strOrgData, strCer, StrDs, nDigest, strAddress, intPort, intSerVerify });
-                return i.ToString();
+                return verifyResult.ToString();
             }
             catch (Exception ex)
             {

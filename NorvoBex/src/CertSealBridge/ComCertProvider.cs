@@ -655,25 +655,25 @@ namespace CertSealBridge
                 // Expects a JSON object from the control with an array under one key. Each element
                 // must carry the three fields read below, or the catch returns "".
                 Newtonsoft.Json.Linq.JArray jArray = Newtonsoft.Json.Linq.JArray.Parse(((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))[StringResources.StringTable.GetString(3946730)].ToString());
-                string str = "";
-                string str2 = "";
-                string str3 = "";
-                string str4 = "";
+                string sealType = "";
+                string sealImage = "";
+                string sealName = "";
+                string signatureInfo = "";
                 for (int i = 0; i < jArray.Count; i++)
                 {
-                    str = jArray[i][StringResources.StringTable.GetString(3946756)].ToString();
-                    str3 = jArray[i][StringResources.StringTable.GetString(1009172)].ToString();
-                    str2 = jArray[i][StringResources.StringTable.GetString(1008728)].ToString();
+                    sealType = jArray[i][StringResources.StringTable.GetString(3946756)].ToString();
+                    sealName = jArray[i][StringResources.StringTable.GetString(1009172)].ToString();
+                    sealImage = jArray[i][StringResources.StringTable.GetString(1008728)].ToString();
                     // Every entry is appended as "type<sep>name<sep>image" followed by a trailing
                     // separator. The separators here must match the Regex.Split patterns in
                     // GetSealInfo.
-                    str4 = str4 + str + StringResources.StringTable.GetString(69442) + str3 + StringResources.StringTable.GetString(1512450) + str2 + StringResources.StringTable.GetString(1008746);
+                    signatureInfo = signatureInfo + sealType + StringResources.StringTable.GetString(69442) + sealName + StringResources.StringTable.GetString(1512450) + sealImage + StringResources.StringTable.GetString(1008746);
                 }
                 // Removes the trailing separator on the assumption that it is three characters
                 // long. With no entries the length would be negative, so Substring throws and ""
                 // is returned.
-                str4 = str4.Substring(0, str4.Length - 3);
-                result = str4;
+                signatureInfo = signatureInfo.Substring(0, signatureInfo.Length - 3);
+                result = signatureInfo;
             }
             catch (Exception ex)
             {

@@ -250,17 +250,17 @@ namespace CertificateBridge2
         {
             try
             {
-                string type = "";
+                string unitName = "";
                 string userInfo = m_cryptoAgent.GetSignCertInfo(StringTable.StringTable.GetString2(94336));
                 if (userInfo.Contains(StringTable.StringTable.GetString2(81668)))
                 {
-                    type = userInfo.Split('@')[2];
+                    unitName = userInfo.Split('@')[2];
                 }
                 else
                 {
-                    type = userInfo;
+                    unitName = userInfo;
                 }
-                return type;
+                return unitName;
             }
             catch (Exception exp)
             {
@@ -738,13 +738,13 @@ namespace CertificateBridge2
             try
             {
                 hw = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(StringTable.StringTable.GetString2(2615568))));
-                string str = "";
-                str = hw.GetType().InvokeMember(StringTable.StringTable.GetString2(2615644), BindingFlags.InvokeMethod, null, hw, null).ToString();
-                if (string.IsNullOrEmpty(str))
+                string deviceNum = "";
+                deviceNum = hw.GetType().InvokeMember(StringTable.StringTable.GetString2(2615644), BindingFlags.InvokeMethod, null, hw, null).ToString();
+                if (string.IsNullOrEmpty(deviceNum))
                 {
-                    str = ReadSerialFromControl();
+                    deviceNum = ReadSerialFromControl();
                 }
-                return str;
+                return deviceNum;
             }
             catch (Exception exp)
             {

@@ -403,8 +403,8 @@ namespace KeyAuthProvider
 					verifyResult = gateOper.ReqVerifySign(data, signData, certBody);
 					if (verifyResult != 0)
 					{
-						string str = "验证失败：" + gateOper.GetLastErrText() + "，您上传的证书和本地证书可能不一致，请插入正确的U盾";
-						this.ShowLog(str);
+						string message = "验证失败：" + gateOper.GetLastErrText() + "，您上传的证书和本地证书可能不一致，请插入正确的U盾";
+						this.ShowLog(message);
 						result = "-1";
 					}
 					else

@@ -377,18 +377,18 @@ namespace CertificateAuthority {
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public string DecryptChunks(string enedInDoc) {
-            string str = "";
+            string decryptedChunk = "";
             string result = "";
             byte[] bytes = null;
             try {
                 LoadDecryptCert();
                 string[] base64Strings = enedInDoc.Split(new string[] { "00f" }, StringSplitOptions.None);
                 foreach (string base64String in base64Strings) {
-                    str = decryptCert.PrivateDecrypt(base64String);
-                    if (str == "") {
+                    decryptedChunk = decryptCert.PrivateDecrypt(base64String);
+                    if (decryptedChunk == "") {
                         return "";
                     }
-                    bytes = Convert.FromBase64String(str);
+                    bytes = Convert.FromBase64String(decryptedChunk);
                     if (bytes != null && bytes.Length != 0) {
                         result = result + Encoding.UTF8.GetString(bytes);
                     }

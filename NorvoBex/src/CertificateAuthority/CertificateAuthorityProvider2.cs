@@ -377,18 +377,18 @@ namespace CertificateAuthority {
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public string DecryptChunks(string enedInDoc) {
-            string str = "";
+            string decryptedChunk = "";
             string result = "";
             byte[] bytes = null;
             try {
                 LoadDecryptCert();
                 string[] base64Strings = enedInDoc.Split(new string[] { "00f" }, StringSplitOptions.None);
                 foreach (string base64String in base64Strings) {
-                    str = decryptCert.PrivateDecrypt(base64String);
-                    if (str == "") {
+                    decryptedChunk = decryptCert.PrivateDecrypt(base64String);
+                    if (decryptedChunk == "") {
                         return "";
                     }
-                    bytes = Convert.FromBase64String(str);
+                    bytes = Convert.FromBase64String(decryptedChunk);
                     if (bytes != null && bytes.Length != 0) {
                         result = result + Encoding.UTF8.GetString(bytes);
                     }
@@ -511,8 +511,8 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDeviceNum() {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
-                return obj.Alvorio_GetDevSN(0).ToString();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
+                return certX.Alvorio_GetDevSN(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";
@@ -524,9 +524,9 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDeviceNumWithLic(String License) {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
 
-                return obj.Alvorio_GetDevSN(0).ToString();
+                return certX.Alvorio_GetDevSN(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";
@@ -537,8 +537,8 @@ namespace CertificateAuthority {
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] public override String GetDevCompany() {
             try {
-                HSICCERTXLib.Cert obj = new HSICCERTXLib.CertXClass();
-                return obj.Alvorio_GetDevCompany(0).ToString();
+                HSICCERTXLib.Cert certX = new HSICCERTXLib.CertXClass();
+                return certX.Alvorio_GetDevCompany(0).ToString();
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "绑定设备数量失败 " + e.Message + Environment.NewLine + e.StackTrace);
                 return "";

@@ -403,8 +403,8 @@ namespace KeyAuthProvider
 					verifyResult = gateOper.ReqVerifySign(data, signData, certBody);
 					if (verifyResult != 0)
 					{
-						string str = "验证失败：" + gateOper.GetLastErrText() + "，您上传的证书和本地证书可能不一致，请插入正确的U盾";
-						this.ShowLog(str);
+						string message = "验证失败：" + gateOper.GetLastErrText() + "，您上传的证书和本地证书可能不一致，请插入正确的U盾";
+						this.ShowLog(message);
 						result = "-1";
 					}
 					else
@@ -424,13 +424,13 @@ namespace KeyAuthProvider
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string ToHex(string text)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder hex = new StringBuilder();
 			byte[] bytes = Encoding.UTF8.GetBytes(text);
 			for (int i = 0; i < bytes.Length; i++)
 			{
-				stringBuilder.Append("%" + Convert.ToString(bytes[i], 16).PadLeft(2, '0'));
+				hex.Append("%" + Convert.ToString(bytes[i], 16).PadLeft(2, '0'));
 			}
-			return stringBuilder.ToString();
+			return hex.ToString();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -541,127 +541,127 @@ namespace KeyAuthProvider
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientJS()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
+			StringBuilder script = new StringBuilder();
 			string randomIndexUrl = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/covert/randomIndex" + DateTime.Now.Millisecond.ToString() + ".jsp";
-			stringBuilder.AppendLine("function GetSign()	{");
-			stringBuilder.AppendLine("var retStr = '';");
-			stringBuilder.AppendLine("try{");
-			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("\tvar certSN = cert.getCertSN();");
-			stringBuilder.AppendLine("var oDiv = document.getElementById(\"_jsxml\");");
-			stringBuilder.AppendLine("var  encData=BCSignObject.EncryptDecodedData(oDiv.innerText);");
-			stringBuilder.AppendLine("if((encData.length>0)&&(encData!='error!'))");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr = '1' + '|' + certSN + '|' + encData;");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("	else");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr ='-1|获取密电失败';");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("catch(e)");
-			stringBuilder.AppendLine("{");
-			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("return retStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function GetSignV2(path)	{");
-			stringBuilder.AppendLine("var retStr = '';");
-			stringBuilder.AppendLine("try{");
-			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
-			stringBuilder.AppendLine("var encrypStr = BCSignObject.EncryptDecodedData(randomStr);");
-			stringBuilder.AppendLine("if((encrypStr.length>0)&&(encrypStr!='error!'))");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr = '1|' + certSN + '|' + encrypStr;");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("	else");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr ='-1|获取密电失败';");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("}});");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("catch(e)");
-			stringBuilder.AppendLine("{");
-			stringBuilder.AppendLine("retStr = '-1|客户端未安装或插入U盾！';");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("return retStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function authKey(path) {");
-			stringBuilder.AppendLine("var retStr;");
-			stringBuilder.AppendLine("try{");
-			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("var signStr;");
-			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
-			stringBuilder.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
-			stringBuilder.AppendLine("if(signStr.length > 0){");
-			stringBuilder.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("if(signStr == 'error!'){");
-			stringBuilder.AppendLine("retStr = \"-1|验签失败\";");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("else if(signStr.length == 0){");
-			stringBuilder.AppendLine("retStr = \"-1|获取签名失败\";");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("}});");
-			stringBuilder.AppendLine("}catch(e){");
-			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("return retStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function authKeyV2(path) {");
-			stringBuilder.AppendLine("var retStr;");
-			stringBuilder.AppendLine("try{");
-			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("var signStr;");
-			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
-			stringBuilder.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
-			stringBuilder.AppendLine("if(signStr.length > 0){");
-			stringBuilder.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("if(signStr == 'error!'){");
-			stringBuilder.AppendLine("retStr = \"-1|验签失败\";");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("else if(signStr.length == 0){");
-			stringBuilder.AppendLine("retStr = \"-1|获取签名失败\";");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("}});");
-			stringBuilder.AppendLine("}catch(e){");
-			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("return retStr;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("function RefreshSignForPDF(path)	{");
-			stringBuilder.AppendLine("var retStr = '';");
-			stringBuilder.AppendLine("try{");
-			stringBuilder.AppendLine("setCAInfo();");
-			stringBuilder.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
-			stringBuilder.AppendLine("var signedData = BCSignObject.SignedData(randomStr);");
-			stringBuilder.AppendLine("if((signedData.length>0)&&(signedData!='error!'))");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr = '1' + '|' + cert.getCertSN() + '|' + signedData;");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("	else");
-			stringBuilder.AppendLine("	{");
-			stringBuilder.AppendLine("		retStr ='-1|刷新签名失败';");
-			stringBuilder.AppendLine("	}");
-			stringBuilder.AppendLine("}});");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("catch(e)");
-			stringBuilder.AppendLine("{");
-			stringBuilder.AppendLine("retStr = '-1|' + e.description;");
-			stringBuilder.AppendLine("}");
-			stringBuilder.AppendLine("return retStr;");
-			stringBuilder.AppendLine("}");
-			return stringBuilder;
+			script.AppendLine("function GetSign()	{");
+			script.AppendLine("var retStr = '';");
+			script.AppendLine("try{");
+			script.AppendLine("setCAInfo();");
+			script.AppendLine("\tvar certSN = cert.getCertSN();");
+			script.AppendLine("var oDiv = document.getElementById(\"_jsxml\");");
+			script.AppendLine("var  encData=BCSignObject.EncryptDecodedData(oDiv.innerText);");
+			script.AppendLine("if((encData.length>0)&&(encData!='error!'))");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr = '1' + '|' + certSN + '|' + encData;");
+			script.AppendLine("	}");
+			script.AppendLine("	else");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr ='-1|获取密电失败';");
+			script.AppendLine("	}");
+			script.AppendLine("}");
+			script.AppendLine("catch(e)");
+			script.AppendLine("{");
+			script.AppendLine("retStr = '-1|' + e.description;");
+			script.AppendLine("}");
+			script.AppendLine("return retStr;");
+			script.AppendLine("}");
+			script.AppendLine("function GetSignV2(path)	{");
+			script.AppendLine("var retStr = '';");
+			script.AppendLine("try{");
+			script.AppendLine("setCAInfo();");
+			script.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
+			script.AppendLine("var encrypStr = BCSignObject.EncryptDecodedData(randomStr);");
+			script.AppendLine("if((encrypStr.length>0)&&(encrypStr!='error!'))");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr = '1|' + certSN + '|' + encrypStr;");
+			script.AppendLine("	}");
+			script.AppendLine("	else");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr ='-1|获取密电失败';");
+			script.AppendLine("	}");
+			script.AppendLine("}});");
+			script.AppendLine("}");
+			script.AppendLine("catch(e)");
+			script.AppendLine("{");
+			script.AppendLine("retStr = '-1|客户端未安装或插入U盾！';");
+			script.AppendLine("}");
+			script.AppendLine("return retStr;");
+			script.AppendLine("}");
+			script.AppendLine("function authKey(path) {");
+			script.AppendLine("var retStr;");
+			script.AppendLine("try{");
+			script.AppendLine("setCAInfo();");
+			script.AppendLine("var signStr;");
+			script.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
+			script.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
+			script.AppendLine("if(signStr.length > 0){");
+			script.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
+			script.AppendLine("}");
+			script.AppendLine("if(signStr == 'error!'){");
+			script.AppendLine("retStr = \"-1|验签失败\";");
+			script.AppendLine("}");
+			script.AppendLine("else if(signStr.length == 0){");
+			script.AppendLine("retStr = \"-1|获取签名失败\";");
+			script.AppendLine("}");
+			script.AppendLine("}});");
+			script.AppendLine("}catch(e){");
+			script.AppendLine("retStr = '-1|' + e.description;");
+			script.AppendLine("}");
+			script.AppendLine("return retStr;");
+			script.AppendLine("}");
+			script.AppendLine("function authKeyV2(path) {");
+			script.AppendLine("var retStr;");
+			script.AppendLine("try{");
+			script.AppendLine("setCAInfo();");
+			script.AppendLine("var signStr;");
+			script.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
+			script.AppendLine("signStr = BCSignObject.SignedData(randomStr);");
+			script.AppendLine("if(signStr.length > 0){");
+			script.AppendLine("retStr = \"1|\" + cert.getCertSN() + \"|\" + signStr;");
+			script.AppendLine("}");
+			script.AppendLine("if(signStr == 'error!'){");
+			script.AppendLine("retStr = \"-1|验签失败\";");
+			script.AppendLine("}");
+			script.AppendLine("else if(signStr.length == 0){");
+			script.AppendLine("retStr = \"-1|获取签名失败\";");
+			script.AppendLine("}");
+			script.AppendLine("}});");
+			script.AppendLine("}catch(e){");
+			script.AppendLine("retStr = '-1|' + e.description;");
+			script.AppendLine("}");
+			script.AppendLine("return retStr;");
+			script.AppendLine("}");
+			script.AppendLine("function RefreshSignForPDF(path)	{");
+			script.AppendLine("var retStr = '';");
+			script.AppendLine("try{");
+			script.AppendLine("setCAInfo();");
+			script.AppendLine("$.ajax({ url: path + \"/convert/FWrandom.jsp?ran=2\", async: false, success: function (randomStr) {");
+			script.AppendLine("var signedData = BCSignObject.SignedData(randomStr);");
+			script.AppendLine("if((signedData.length>0)&&(signedData!='error!'))");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr = '1' + '|' + cert.getCertSN() + '|' + signedData;");
+			script.AppendLine("	}");
+			script.AppendLine("	else");
+			script.AppendLine("	{");
+			script.AppendLine("		retStr ='-1|刷新签名失败';");
+			script.AppendLine("	}");
+			script.AppendLine("}});");
+			script.AppendLine("}");
+			script.AppendLine("catch(e)");
+			script.AppendLine("{");
+			script.AppendLine("retStr = '-1|' + e.description;");
+			script.AppendLine("}");
+			script.AppendLine("return retStr;");
+			script.AppendLine("}");
+			return script;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override StringBuilder EpClientObj()
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("<OBJECT ID=\"BCSignObject\" CLASSID=\"CLSID:3A47699B-ABDB-46D9-9E76-F08ADF626A02\" Width=\"0\" Height=\"0\" ></OBJECT>");
-			return stringBuilder;
+			StringBuilder html = new StringBuilder();
+			html.AppendLine("<OBJECT ID=\"BCSignObject\" CLASSID=\"CLSID:3A47699B-ABDB-46D9-9E76-F08ADF626A02\" Width=\"0\" Height=\"0\" ></OBJECT>");
+			return html;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -89,8 +89,6 @@ namespace CertificateBridge45
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private bool LoadCertificates(bool needLogin)
 		{
-			BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-			Binder binder = null;
 			Type deviceType = device.GetType();
 			string methodName = StringTable.StringTable.GetString2(830922);
 			object[] args = new object[2]
@@ -98,23 +96,19 @@ namespace CertificateBridge45
 				11,
 				StringTable.StringTable.GetString2(830946)
 			};
-			lastResult = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args);
+			lastResult = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				return false;
 			}
-			BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
-			Binder binder2 = null;
 			Type deviceType2 = device.GetType();
 			string methodName2 = StringTable.StringTable.GetString2(79576);
 			args = new object[0];
-			string certList = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
-			BindingFlags invokeMethod3 = BindingFlags.InvokeMethod;
-			Binder binder3 = null;
+			string certList = deviceType2.InvokeMember(methodName2, BindingFlags.InvokeMethod, null, device, args).ToString();
 			Type deviceType3 = device.GetType();
 			string methodName3 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = deviceType3.InvokeMember(methodName3, invokeMethod3, binder3, device, args);
+			lastResult = deviceType3.InvokeMember(methodName3, BindingFlags.InvokeMethod, null, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831002) + lastResult);
@@ -135,41 +129,33 @@ namespace CertificateBridge45
 				StringTable.StringTable.GetString2(450390)
 			}, StringSplitOptions.RemoveEmptyEntries);
 			containerName = entryParts[1];
-			BindingFlags invokeMethod4 = BindingFlags.InvokeMethod;
-			Binder binder4 = null;
 			Type deviceType4 = device.GetType();
 			string methodName4 = StringTable.StringTable.GetString2(79212);
 			args = new object[1]
 			{
 				containerName
 			};
-			signCert = deviceType4.InvokeMember(methodName4, invokeMethod4, binder4, device, args).ToString();
-			BindingFlags invokeMethod5 = BindingFlags.InvokeMethod;
-			Binder binder5 = null;
+			signCert = deviceType4.InvokeMember(methodName4, BindingFlags.InvokeMethod, null, device, args).ToString();
 			Type deviceType5 = device.GetType();
 			string methodName5 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = deviceType5.InvokeMember(methodName5, invokeMethod5, binder5, device, args);
+			lastResult = deviceType5.InvokeMember(methodName5, BindingFlags.InvokeMethod, null, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831152) + lastResult);
 				return false;
 			}
-			BindingFlags invokeMethod6 = BindingFlags.InvokeMethod;
-			Binder binder6 = null;
 			Type deviceType6 = device.GetType();
 			string methodName6 = StringTable.StringTable.GetString2(79156);
 			args = new object[1]
 			{
 				containerName
 			};
-			encryptCert = deviceType6.InvokeMember(methodName6, invokeMethod6, binder6, device, args).ToString();
-			BindingFlags invokeMethod7 = BindingFlags.InvokeMethod;
-			Binder binder7 = null;
+			encryptCert = deviceType6.InvokeMember(methodName6, BindingFlags.InvokeMethod, null, device, args).ToString();
 			Type deviceType7 = device.GetType();
 			string methodName7 = StringTable.StringTable.GetString2(830966);
 			args = new object[0];
-			lastResult = deviceType7.InvokeMember(methodName7, invokeMethod7, binder7, device, args);
+			lastResult = deviceType7.InvokeMember(methodName7, BindingFlags.InvokeMethod, null, device, args);
 			if (Convert.ToInt16(lastResult) != 0)
 			{
 				ShowLog(StringTable.StringTable.GetString2(831216) + lastResult);
@@ -190,24 +176,20 @@ namespace CertificateBridge45
 					entryParts[1],
 					userPin
 				});
-				BindingFlags invokeMethod8 = BindingFlags.InvokeMethod;
-				Binder binder8 = null;
 				Type deviceType8 = device.GetType();
 				string methodName8 = StringTable.StringTable.GetString2(830966);
 				args = new object[0];
-				lastResult = deviceType8.InvokeMember(methodName8, invokeMethod8, binder8, device, args);
+				lastResult = deviceType8.InvokeMember(methodName8, BindingFlags.InvokeMethod, null, device, args);
 				if (Convert.ToInt32(lastResult) != 0)
 				{
 					userPin = "";
-					BindingFlags invokeMethod9 = BindingFlags.InvokeMethod;
-					Binder binder9 = null;
 					Type deviceType9 = device.GetType();
 					string methodName9 = StringTable.StringTable.GetString2(831318);
 					object[] containerArgs = new object[1]
 					{
 						containerName
 					};
-					int code = Convert.ToInt16(deviceType9.InvokeMember(methodName9, invokeMethod9, binder9, device, containerArgs));
+					int code = Convert.ToInt16(deviceType9.InvokeMember(methodName9, BindingFlags.InvokeMethod, null, device, containerArgs));
 					MessageBox.Show(StringTable.StringTable.GetString2(831362) + code);
 					return false;
 				}
@@ -303,8 +285,6 @@ namespace CertificateBridge45
 				string result = "";
 				if (GetIssuerIndex() == 0)
 				{
-					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-					Binder binder = null;
 					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79316);
 					object[] args = new object[2]
@@ -312,12 +292,10 @@ namespace CertificateBridge45
 						signCert,
 						StringTable.StringTable.GetString2(69938)
 					};
-					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
+					result = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
 				}
 				else
 				{
-					BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
-					Binder binder2 = null;
 					Type deviceType2 = device.GetType();
 					string methodName2 = StringTable.StringTable.GetString2(79282);
 					object[] args = new object[2]
@@ -325,7 +303,7 @@ namespace CertificateBridge45
 						signCert,
 						2
 					};
-					result = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+					result = deviceType2.InvokeMember(methodName2, BindingFlags.InvokeMethod, null, device, args).ToString();
 				}
 				return result;
 			}
@@ -341,8 +319,6 @@ namespace CertificateBridge45
 		{
 			try
 			{
-				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-				Binder binder = null;
 				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
@@ -350,7 +326,7 @@ namespace CertificateBridge45
 					signCert,
 					17
 				};
-				string certIssuer = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				string certIssuer = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 				char[] separator = new char[1]
 				{
 					'@'
@@ -384,8 +360,6 @@ namespace CertificateBridge45
 		{
 			try
 			{
-				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-				Binder binder = null;
 				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
@@ -393,7 +367,7 @@ namespace CertificateBridge45
 					signCert,
 					50
 				};
-				return deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				return deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -423,8 +397,6 @@ namespace CertificateBridge45
 		{
 			try
 			{
-				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-				Binder binder = null;
 				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(79282);
 				object[] args = new object[2]
@@ -432,7 +404,7 @@ namespace CertificateBridge45
 					signCert,
 					34
 				};
-				return deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+				return deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 			}
 			catch (Exception ex)
 			{
@@ -463,8 +435,6 @@ namespace CertificateBridge45
 				string result = "";
 				if (LoadCertificates(true))
 				{
-					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-					Binder binder = null;
 					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79980);
 					object[] args = new object[2]
@@ -472,7 +442,7 @@ namespace CertificateBridge45
 						containerName,
 						d
 					};
-					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					result = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 				}
 				return result;
 			}
@@ -488,8 +458,6 @@ namespace CertificateBridge45
 		{
 			try
 			{
-				BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-				Binder binder = null;
 				Type deviceType = device.GetType();
 				string methodName = StringTable.StringTable.GetString2(80142);
 				object[] args = new object[3]
@@ -498,7 +466,7 @@ namespace CertificateBridge45
 					d,
 					i
 				};
-				lastResult = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args);
+				lastResult = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args);
 				if (Convert.ToBoolean(lastResult))
 				{
 					return StringTable.StringTable.GetString2(11324);
@@ -553,8 +521,6 @@ namespace CertificateBridge45
 					string certText = File.ReadAllText(e).Replace(StringTable.StringTable.GetString2(82702), "").Replace(StringTable.StringTable.GetString2(82760), "");
 					certText = certText.Replace(StringTable.StringTable.GetString2(80340), "");
 					certText = certText.Replace(StringTable.StringTable.GetString2(80346), "");
-					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-					Binder binder = null;
 					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79088);
 					object[] args = new object[2]
@@ -562,7 +528,7 @@ namespace CertificateBridge45
 						certText,
 						d
 					};
-					encryptedKey = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					encryptedKey = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 				}
 				catch (Exception ex)
 				{
@@ -575,8 +541,6 @@ namespace CertificateBridge45
 				ShowLog(StringTable.StringTable.GetString2(834962));
 				try
 				{
-					BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
-					Binder binder2 = null;
 					Type deviceType2 = device.GetType();
 					string methodName2 = StringTable.StringTable.GetString2(79088);
 					object[] args = new object[2]
@@ -584,7 +548,7 @@ namespace CertificateBridge45
 						encryptCert,
 						d
 					};
-					encryptedKey = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+					encryptedKey = deviceType2.InvokeMember(methodName2, BindingFlags.InvokeMethod, null, device, args).ToString();
 				}
 				catch (Exception ex2)
 				{
@@ -603,8 +567,6 @@ namespace CertificateBridge45
 				string result = "";
 				if (LoadCertificates(true))
 				{
-					BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-					Binder binder = null;
 					Type deviceType = device.GetType();
 					string methodName = StringTable.StringTable.GetString2(79020);
 					object[] args = new object[2]
@@ -612,7 +574,7 @@ namespace CertificateBridge45
 						containerName,
 						d
 					};
-					result = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString();
+					result = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString();
 				}
 				return result;
 			}
@@ -774,8 +736,6 @@ namespace CertificateBridge45
 				{
 					if (GetIssuerIndex() == 0)
 					{
-						BindingFlags invokeMethod = BindingFlags.InvokeMethod;
-						Binder binder = null;
 						Type deviceType = device.GetType();
 						string methodName = StringTable.StringTable.GetString2(79316);
 						object[] args = new object[2]
@@ -783,12 +743,10 @@ namespace CertificateBridge45
 							signCert,
 							StringTable.StringTable.GetString2(69938)
 						};
-						deviceNum = deviceType.InvokeMember(methodName, invokeMethod, binder, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
+						deviceNum = deviceType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, device, args).ToString().Replace(StringTable.StringTable.GetString2(834572), "");
 					}
 					else
 					{
-						BindingFlags invokeMethod2 = BindingFlags.InvokeMethod;
-						Binder binder2 = null;
 						Type deviceType2 = device.GetType();
 						string methodName2 = StringTable.StringTable.GetString2(79282);
 						object[] args = new object[2]
@@ -796,7 +754,7 @@ namespace CertificateBridge45
 							signCert,
 							2
 						};
-						deviceNum = deviceType2.InvokeMember(methodName2, invokeMethod2, binder2, device, args).ToString();
+						deviceNum = deviceType2.InvokeMember(methodName2, BindingFlags.InvokeMethod, null, device, args).ToString();
 					}
 				}
 				return deviceNum;

@@ -83,8 +83,8 @@ namespace Alvorio.Data
         {
             using (SqliteCommand cmd = Command(sql, args))
             {
-                object val = cmd.ExecuteScalar();
-                return val == null || val == DBNull.Value ? "" : Convert.ToString(val);
+                object scalar = cmd.ExecuteScalar();
+                return scalar == null || scalar == DBNull.Value ? "" : Convert.ToString(scalar);
             }
         }
 
@@ -93,8 +93,8 @@ namespace Alvorio.Data
         {
             using (SqliteCommand cmd = Command(sql, args))
             {
-                object val = cmd.ExecuteScalar();
-                return val == null || val == DBNull.Value ? 0 : Convert.ToInt32(val);
+                object scalar = cmd.ExecuteScalar();
+                return scalar == null || scalar == DBNull.Value ? 0 : Convert.ToInt32(scalar);
             }
         }
 

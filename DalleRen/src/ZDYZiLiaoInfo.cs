@@ -986,8 +986,8 @@ namespace DalleRen
 
         protected void FillIHtmlElement(string itemID, DataView ChildTbl, int index, IHTMLElement item)
         {
-            object val = item.getAttribute("value", 0);
-            string value = val == null ? "" : val.ToString();
+            object attribute = item.getAttribute("value", 0);
+            string value = attribute == null ? "" : attribute.ToString();
             if (!string.IsNullOrEmpty(value) && value.StartsWith("@"))
             {
                 string currentval = GetCellValue(ChildTbl, zhengItemdv, index, value);
@@ -1005,8 +1005,8 @@ namespace DalleRen
                 this.FillCtrlValues[item.id] = cur;
 
             }
-            val = item.getAttribute("href", 0);
-            value = val == null ? "" : val.ToString();
+            attribute = item.getAttribute("href", 0);
+            value = attribute == null ? "" : attribute.ToString();
             if (!string.IsNullOrEmpty(value) && value.Contains("@"))
             {
                 value = value.Substring(value.IndexOf("@"));
@@ -1024,22 +1024,22 @@ namespace DalleRen
                 cur = cur + "href:" + value + ";";
                 this.FillCtrlValues[item.id] = cur;
             }
-            string val2 = item.innerHTML;
-            if (!string.IsNullOrEmpty(val2) && val2.StartsWith("@"))
+            string innerHtml = item.innerHTML;
+            if (!string.IsNullOrEmpty(innerHtml) && innerHtml.StartsWith("@"))
             {
-                string currentval = GetCellValue(ChildTbl, zhengItemdv, index, val2);
+                string currentval = GetCellValue(ChildTbl, zhengItemdv, index, innerHtml);
 
                 item.innerHTML = currentval;
                 if (!allFields.ContainsKey(item.id))
                 {
-                    allFields.Add(item.id, val2);
+                    allFields.Add(item.id, innerHtml);
                 }
                 if (!this.FillCtrlValues.ContainsKey(item.id))
                 {
                     this.FillCtrlValues.Add(item.id, "");
                 }
                 string cur = this.FillCtrlValues[item.id].ToString();
-                cur = cur + "InnerHtml:" + val2 + ";";
+                cur = cur + "InnerHtml:" + innerHtml + ";";
                 this.FillCtrlValues[item.id] = cur;
             }
         }
@@ -1104,17 +1104,17 @@ namespace DalleRen
                         if (!string.IsNullOrEmpty(cc))
                         {
                             string att = cc.Split(':')[0];
-                            string val = cc.Split(':')[1];
+                            string attValue = cc.Split(':')[1];
                             HtmlElement dom = webBrowser.Document.GetElementById(ss);
                             if (dom != null)
                             {
                                 if (att == "InnerHtml")
                                 {
-                                    dom.InnerText = val;
+                                    dom.InnerText = attValue;
                                 }
                                 else
                                 {
-                                    dom.SetAttribute(att, val);
+                                    dom.SetAttribute(att, attValue);
                                 }
                             }
                         }
@@ -1190,7 +1190,7 @@ namespace DalleRen
                 {
                     if (allFields.ContainsKey(ss))
                     {
-                        string val = allFields[ss];
+                        string binding = allFields[ss];
                         int currentRowIndex = 0;
                         if (!int.TryParse(new Regex("\\[\\d*\\]").Match(ss).Value.TrimEnd(']').TrimStart('['), out currentRowIndex))
                         {
@@ -1207,25 +1207,25 @@ namespace DalleRen
                             cdr.R_KeyField.FieldValue = this.rootdv[currentRowIndex]["ID"];
                             cdr.Init();
                         }
-                        if (val.StartsWith("@root"))
+                        if (binding.StartsWith("@root"))
                         {
-                            object ttt=cdr[val.Substring("@root.".Length)];
+                            object ttt=cdr[binding.Substring("@root.".Length)];
                           
                             string value = ComFunction.GetHtmlValue(htmldoc, ss);
                             if (ttt == null || ttt.ToString() != value)
                             {
-                                cdr[val.Substring("@root.".Length)] = ComFunction.GetHtmlValue(htmldoc, ss);
+                                cdr[binding.Substring("@root.".Length)] = ComFunction.GetHtmlValue(htmldoc, ss);
                                 needUpdate = true;
                             }
                         }
-                        else if (val.StartsWith("@projectinfor"))
+                        else if (binding.StartsWith("@projectinfor"))
                         {
                             if (cdr != null&&needUpdate)
                             {
                                 //先把之前的数据保存一下
                                 cdr.Update();
                             }
-                            string expro = "update projectinfor set " + val.Substring("@projectinfor.".Length) + "='" + ComFunction.GetHtmlValue(htmldoc, ss).Replace("'", "''") + "'";
+                            string expro = "update projectinfor set " + binding.Substring("@projectinfor.".Length) + "='" + ComFunction.GetHtmlValue(htmldoc, ss).Replace("'", "''") + "'";
                             TBContext.ProjectFileInfo.ExecuteNonQuery(expro);
                             cdr = null;
                         }
@@ -1237,7 +1237,7 @@ namespace DalleRen
                             if (ms.Count < 2) continue;
                             indexdextd = int.Parse(ms[0].Value.TrimEnd(']').TrimStart('['));
                             index2 = int.Parse(ms[1].Value.TrimEnd(']').TrimStart('['));
-                            string bindNode = val.Substring(0, val.IndexOf(".")).TrimStart('@');
+                            string bindNode = binding.Substring(0, binding.IndexOf(".")).TrimStart('@');
                             if (string.IsNullOrEmpty(where))
                             {
                                 HtmlElement dv12 = htmldoc.GetElementById(ss);
@@ -1250,17 +1250,17 @@ namespace DalleRen
                                 if (dv12 == null || bindNode != dv12.GetAttribute("bind")) continue;
                                 where = dv12.GetAttribute("where");
                             }
-                            string current = where;
+                            string filledWhere = where;
                             foreach (DataColumn col in this.rootdv.Table.Columns)
                             {
                                 //排除Url字段
                                 if (col.ColumnName.ToLower() == "url")
                                     continue;
-                                current = current.Replace("@" + col.ColumnName, GetCellValue(rootdv, zhengItemdv, indexdextd, "@root." + col.ColumnName));
+                                filledWhere = filledWhere.Replace("@" + col.ColumnName, GetCellValue(rootdv, zhengItemdv, indexdextd, "@root." + col.ColumnName));
                             }
-                            current = current + " and DanWeiGuid='" + EscapeSql(GetCellValue(rootdv, zhengItemdv, indexdextd, "@root.DanWeiGuid")) + "'";
+                            filledWhere = filledWhere + " and DanWeiGuid='" + EscapeSql(GetCellValue(rootdv, zhengItemdv, indexdextd, "@root.DanWeiGuid")) + "'";
 
-                            DataView dv = TBContext.ProjectFileInfo.ExecuteDataView("select ID from " + bindNode + " where " + current);
+                            DataView dv = TBContext.ProjectFileInfo.ExecuteDataView("select ID from " + bindNode + " where " + filledWhere);
 
 
                             if (dv.Count == 0) continue;
@@ -1272,7 +1272,7 @@ namespace DalleRen
                                 CommonDataRow cdr1 = TBContext.ProjectFileInfo.GetCommonDataRow(bindNode);
                                 cdr1.R_KeyField.FieldValue = id;
                                 cdr1.Init();
-                                object ttt = cdr1[val.Substring(val.IndexOf(".") + 1)];
+                                object ttt = cdr1[binding.Substring(binding.IndexOf(".") + 1)];
                                 string newv = value.Replace("'", "''");
 
                                 if (ttt == null || ttt.ToString() != newv)
@@ -1282,7 +1282,7 @@ namespace DalleRen
                             }
                             catch{}
 
-                            TBContext.ProjectFileInfo.ExecuteNonQuery("update " + bindNode + " set " + val.Substring(val.IndexOf(".") + 1) + "='" + value.Replace("'", "''") + "' where ID=" + id);
+                            TBContext.ProjectFileInfo.ExecuteNonQuery("update " + bindNode + " set " + binding.Substring(binding.IndexOf(".") + 1) + "='" + value.Replace("'", "''") + "' where ID=" + id);
 
                         }
                         preRowIndex = currentRowIndex;
@@ -1750,21 +1750,21 @@ namespace DalleRen
                     Regex r = new Regex(@"<input[\s\S]*?>", RegexOptions.IgnoreCase);
                     foreach (Match m in r.Matches(txt))
                     {
-                        string val = m.Value;
-                        Match m2 = new Regex("value=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(val);
+                        string inputTag = m.Value;
+                        Match m2 = new Regex("value=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(inputTag);
                         if (m2 == null || string.IsNullOrEmpty(m2.Value))
                         {
-                            m2 = new Regex(@"value=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(val);
+                            m2 = new Regex(@"value=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(inputTag);
                         }
                         string att = "";
                         if (m2 != null && !string.IsNullOrEmpty(m2.Value))
                         {
                             att = m2.Value.Substring("value=".Length).TrimStart('"').TrimEnd('"').TrimEnd('>');
                         }
-                        m2 = new Regex("type=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(val);
+                        m2 = new Regex("type=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(inputTag);
                         if (m2 == null || string.IsNullOrEmpty(m2.Value))
                         {
-                            m2 = new Regex(@"type=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(val);
+                            m2 = new Regex(@"type=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(inputTag);
                         }
                         string typeval = "";
                         if (m2 != null && !string.IsNullOrEmpty(m2.Value))
@@ -1773,10 +1773,10 @@ namespace DalleRen
                         }
                         typeval = typeval.ToLower();
 
-                        m2 = new Regex("class=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(val);
+                        m2 = new Regex("class=\"[\\s\\S]*?\"", RegexOptions.IgnoreCase).Match(inputTag);
                         if (m2 == null || string.IsNullOrEmpty(m2.Value))
                         {
-                            m2 = new Regex(@"class=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(val);
+                            m2 = new Regex(@"class=[\S]*?[\s|>]", RegexOptions.IgnoreCase).Match(inputTag);
                         }
                         string classname = "";
                         if (m2 != null && !string.IsNullOrEmpty(m2.Value))
@@ -1784,9 +1784,9 @@ namespace DalleRen
                             classname = m2.Value.Substring("class=".Length).TrimStart('"').TrimEnd('"').TrimEnd('>');
                         }
                         classname = classname.ToLower();
-                        if (!String.IsNullOrEmpty(val) && !String.IsNullOrEmpty(att)&&!typeval.Contains("hidden"))
+                        if (!String.IsNullOrEmpty(inputTag) && !String.IsNullOrEmpty(att)&&!typeval.Contains("hidden"))
                         {
-                            txt = txt.Replace(val, "<span class=\"showtxtinfo\" >" + att + "</span>");
+                            txt = txt.Replace(inputTag, "<span class=\"showtxtinfo\" >" + att + "</span>");
                         }
                     }
 
@@ -2589,13 +2589,13 @@ namespace DalleRen
           
                 if (!File.Exists(DownLoadPath + "\\" + nodeType + "\\" + dv["Fileid"].ToString() + ".jpg"))
                 {
-                    string val = "";
+                    string fileIds = "";
                     if (needDownLoad.Contains(nodeType))
                     {
-                        val = needDownLoad[nodeType].ToString();
+                        fileIds = needDownLoad[nodeType].ToString();
                     }
-                    val += dv["Fileid"].ToString() + ",";
-                    needDownLoad[nodeType] = val;
+                    fileIds += dv["Fileid"].ToString() + ",";
+                    needDownLoad[nodeType] = fileIds;
                 }
             }
             return needDownLoad;

@@ -85,9 +85,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2229188), deviceId);
 				string certContent = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
@@ -111,9 +111,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2229188), deviceId);
 				string certContent = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
@@ -137,9 +137,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2229188), deviceId);
 				string certContent = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
@@ -163,17 +163,17 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2229188), deviceId);
 				string certContent = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
 				string parseRequest = string.Format(StringTable.dxdjKx0orZx(2229290), certContent, StringTable.dxdjKx0orZx(2229356));
-				JObject jobject = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229446), parseRequest, StringTable.dxdjKx0orZx(84580)));
-				string dnPart1 = (string)jobject[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(2229740)];
-				string dnPart2 = (string)jobject[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(1376314)];
-				string unitName = (string)jobject[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(894174)];
+				JObject parseResponse = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229446), parseRequest, StringTable.dxdjKx0orZx(84580)));
+				string dnPart1 = (string)parseResponse[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(2229740)];
+				string dnPart2 = (string)parseResponse[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(1376314)];
+				string unitName = (string)parseResponse[StringTable.dxdjKx0orZx(1216392)][StringTable.dxdjKx0orZx(2229714)][StringTable.dxdjKx0orZx(2229530)][StringTable.dxdjKx0orZx(894174)];
 				result = StringTable.dxdjKx0orZx(2229746) + dnPart1 + StringTable.dxdjKx0orZx(893194) + dnPart2 + StringTable.dxdjKx0orZx(2229754) + unitName;
 			}
 			catch (Exception ex)
@@ -193,9 +193,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2229188), deviceId);
 				result = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
@@ -350,9 +350,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string certRequest = string.Format(StringTable.dxdjKx0orZx(2230568), deviceId);
 				result = JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2229098), certRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216392)].ToString();
@@ -538,9 +538,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				string pinRequest = string.Format(StringTable.dxdjKx0orZx(2241920), deviceId, sPin);
 				result = ((JObject.Parse(this.PostRequest(StringTable.dxdjKx0orZx(2242026), pinRequest, StringTable.dxdjKx0orZx(84580)))[StringTable.dxdjKx0orZx(1216350)].ToString() == StringTable.dxdjKx0orZx(70480)) ? 1 : 2);
@@ -562,9 +562,9 @@ namespace CertificateClient
 				string listRequest = string.Format(StringTable.dxdjKx0orZx(2229066), new object[0]);
 				string listResponse = this.PostRequest(StringTable.dxdjKx0orZx(2229098), listRequest, StringTable.dxdjKx0orZx(84580));
 				string deviceId = "";
-				foreach (JToken jtoken in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
+				foreach (JToken device in JArray.Parse(JObject.Parse(listResponse)[StringTable.dxdjKx0orZx(1216392)].ToString()))
 				{
-					deviceId = ((JObject)jtoken)[StringTable.dxdjKx0orZx(2229174)].ToString();
+					deviceId = ((JObject)device)[StringTable.dxdjKx0orZx(2229174)].ToString();
 				}
 				result = deviceId;
 			}
@@ -612,26 +612,26 @@ namespace CertificateClient
 				ServicePointManager.DefaultConnectionLimit = 100;
 				ServicePointManager.Expect100Continue = true;
 				ServicePointManager.SecurityProtocol = (SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12);
-				HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(urlSubmit);
-				httpWebRequest.Method = StringTable.dxdjKx0orZx(84568);
-				httpWebRequest.ContentType = contentType;
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(urlSubmit);
+				request.Method = StringTable.dxdjKx0orZx(84568);
+				request.ContentType = contentType;
 				byte[] requestBytes = Encoding.UTF8.GetBytes(content);
-				httpWebRequest.ContentLength = (long)requestBytes.Length;
-				using (Stream requestStream = httpWebRequest.GetRequestStream())
+				request.ContentLength = (long)requestBytes.Length;
+				using (Stream requestStream = request.GetRequestStream())
 				{
 					requestStream.Write(requestBytes, 0, requestBytes.Length);
 				}
 				string responseText;
-				using (HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+				using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 				{
-					using (Stream responseStream = httpWebResponse.GetResponseStream())
+					using (Stream responseStream = response.GetResponseStream())
 					{
 						using (StreamReader reader = new StreamReader(responseStream, Encoding.UTF8))
 						{
 							responseText = reader.ReadToEnd();
-							if (httpWebRequest != null)
+							if (request != null)
 							{
-								httpWebRequest.Abort();
+								request.Abort();
 							}
 							result = responseText;
 						}

@@ -414,18 +414,18 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                         upperPercent -= 5;
                         decimal lowerVal = JZGJ * upperPercent / 100;
                         List<decimal> section = new List<decimal>();
-                        foreach (decimal val in lstData)
+                        foreach (decimal price in lstData)
                         {
                             if (upperPercent + 5 == 100)
                             {
-                                if (val >= lowerVal && val <= upperVal)
+                                if (price >= lowerVal && price <= upperVal)
                                 {
-                                    section.Add(val);
+                                    section.Add(price);
                                 }
                             }
-                            else if (val >= lowerVal && val < upperVal)
+                            else if (price >= lowerVal && price < upperVal)
                             {
-                                section.Add(val);
+                                section.Add(price);
                             }
                         }
                         lstSections.Add(section);
@@ -438,9 +438,9 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                         if (section.Count != 0)
                         {
                             decimal sectionSum = 0;
-                            foreach (decimal val in section)
+                            foreach (decimal price in section)
                             {
-                                sectionSum += val;
+                                sectionSum += price;
                             }
                             dSum += sectionSum / section.Count;
                             iCount++;
@@ -978,22 +978,22 @@ namespace Alvorio.ZTBIntelligentEvaluation.Evaluation.BaoJiaCalc.RegionIndividua
                     m_ChaElv *= 2;
                 }
 
-                decimal val = new decimal(0);
+                decimal scaledDeviation = new decimal(0);
 
                 // A positive deviation is scaled by a4 and a negative one by a5. Zero deviation
                 // gives 0.
                 if (m_ChaElv > 0)
                 {
-                    val = m_ChaElv * Convert.ToDecimal(a4);
+                    scaledDeviation = m_ChaElv * Convert.ToDecimal(a4);
                 }
                 else if (m_ChaElv < 0)
                 {
-                    val = Math.Abs(m_ChaElv) * Convert.ToDecimal(a5);
+                    scaledDeviation = Math.Abs(m_ChaElv) * Convert.ToDecimal(a5);
                 }
 
 
                 // Unlike the other branches, this result is not rounded to two places.
-                dValue = val;
+                dValue = scaledDeviation;
 
                 #endregion
                 return true;

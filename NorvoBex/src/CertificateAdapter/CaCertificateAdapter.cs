@@ -201,8 +201,8 @@ namespace CertificateAdapter
                 requestWriter.Write(data);
                 requestWriter.Close();
                 // 获得响应流
-                HttpWebResponse httpWebResponse = (HttpWebResponse)myHttpWebRequest.GetResponse();
-                Stream responseStream = httpWebResponse.GetResponseStream();
+                HttpWebResponse response = (HttpWebResponse)myHttpWebRequest.GetResponse();
+                Stream responseStream = response.GetResponseStream();
                 StreamReader responseReader = new StreamReader(responseStream, Encoding.GetEncoding("GBK"));
                 string responseResult = responseReader.ReadToEnd();
                 responseReader.Close();

@@ -671,14 +671,14 @@ namespace CertificateBridge27
 				{
 					try
 					{
-						JObject jObject = JObject.Parse(jsonCert);
+						JObject certJson = JObject.Parse(jsonCert);
 						// The fields are read in order. If one is missing, the fields read before
 						// it keep their values, the rest stay "", and the password falls back to
 						// the default.
-						password = jObject[StringTable.StringTable.GetString2(74872)].ToString();
-						certValue = jObject[StringTable.StringTable.GetString2(193880)].ToString();
-						envelopeValue = jObject[StringTable.StringTable.GetString2(193928)].ToString();
-						keyValue = jObject[StringTable.StringTable.GetString2(193982)].ToString();
+						password = certJson[StringTable.StringTable.GetString2(74872)].ToString();
+						certValue = certJson[StringTable.StringTable.GetString2(193880)].ToString();
+						envelopeValue = certJson[StringTable.StringTable.GetString2(193928)].ToString();
+						keyValue = certJson[StringTable.StringTable.GetString2(193982)].ToString();
 						if (password == "")
 						{
 							password = StringTable.StringTable.GetString2(178462);
@@ -733,9 +733,9 @@ namespace CertificateBridge27
 				// before the failure, which may be "".
 				try
 				{
-					JObject jObject = JObject.Parse(jsonCert);
-					certInfo = jObject[StringTable.StringTable.GetString2(194344)].ToString();
-					cTType = Convert.ToInt32(jObject[StringTable.StringTable.GetString2(194354)].ToString());
+					JObject certJson = JObject.Parse(jsonCert);
+					certInfo = certJson[StringTable.StringTable.GetString2(194344)].ToString();
+					cTType = Convert.ToInt32(certJson[StringTable.StringTable.GetString2(194354)].ToString());
 				}
 				catch (Exception)
 				{

@@ -343,11 +343,11 @@ namespace CertificateCaNamespace
                 {
                     // The loop does not stop at the first match, so if the OID appears more than
                     // once, the last one wins.
-                    foreach (X509Extension current in cert.Extensions)
+                    foreach (X509Extension extension in cert.Extensions)
                     {
-                        if (current.Oid.Value == StringTable.StringTable.GetString2(2102030))
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(2102030))
                         {
-                            result = Encoding.UTF8.GetString(current.RawData);
+                            result = Encoding.UTF8.GetString(extension.RawData);
                             // Drops the first two characters. For a short DER-encoded string these
                             // are the tag and length bytes in front of the text.
                             result = result.Substring(2);
@@ -357,23 +357,23 @@ namespace CertificateCaNamespace
                 else
                 {
                     string oidValue = "";
-                    foreach (X509Extension current in cert.Extensions)
+                    foreach (X509Extension extension in cert.Extensions)
                     {
-                        if (current.Oid.Value == StringTable.StringTable.GetString2(782320))
+                        if (extension.Oid.Value == StringTable.StringTable.GetString2(782320))
                         {
-                            oidValue = Encoding.UTF8.GetString(current.RawData);
+                            oidValue = Encoding.UTF8.GetString(extension.RawData);
                         }
                     }
 
                     if (oidValue.Contains(StringTable.StringTable.GetString2(1397014)))
                     {
-                        foreach (string val in cert.Subject.Split(',' ))
+                        foreach (string subjectPart in cert.Subject.Split(',' ))
                         {
-                            if (val.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
+                            if (subjectPart.Trim().StartsWith(StringTable.StringTable.GetString2(1161598)))
                             {
                                 // Keeps the text after the first separator. If the separator is
                                 // absent, IndexOf gives -1 and the whole trimmed part is kept.
-                                result = val.Trim().Substring(val.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
+                                result = subjectPart.Trim().Substring(subjectPart.Trim().IndexOf(StringTable.StringTable.GetString2(1161592)) + 1);
                             }
                         }
                     }

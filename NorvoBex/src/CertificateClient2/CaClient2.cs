@@ -409,18 +409,18 @@ namespace CertificateClient2
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
-                HttpWebRequest httpWebRequest = WebRequest.Create(requestAddress) as HttpWebRequest;
-                httpWebRequest.Method = "POST";
-                httpWebRequest.ContentType = "application/x-www-form-urlencoded";
-                httpWebRequest.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.2; Trident/6.0; MASMJS)";
-                httpWebRequest.Headers.Add("Cache-Control", "no-cache");
-                httpWebRequest.Accept = "*/*";
-                httpWebRequest.Referer = requestAddress;
-                httpWebRequest.ProtocolVersion = HttpVersion.Version10;
+                HttpWebRequest request = WebRequest.Create(requestAddress) as HttpWebRequest;
+                request.Method = "POST";
+                request.ContentType = "application/x-www-form-urlencoded";
+                request.UserAgent = "Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.2; Trident/6.0; MASMJS)";
+                request.Headers.Add("Cache-Control", "no-cache");
+                request.Accept = "*/*";
+                request.Referer = requestAddress;
+                request.ProtocolVersion = HttpVersion.Version10;
 
                 if (!string.IsNullOrEmpty(param))
                 {
-                    using (StreamWriter writer = new StreamWriter(httpWebRequest.GetRequestStream()))
+                    using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
                     {
                         writer.Write(param);
                         writer.Flush();
@@ -428,7 +428,7 @@ namespace CertificateClient2
                     }
                 }
 
-                using (StreamReader reader = new StreamReader((httpWebRequest.GetResponse() as HttpWebResponse).GetResponseStream()))
+                using (StreamReader reader = new StreamReader((request.GetResponse() as HttpWebResponse).GetResponseStream()))
                 {
                     return reader.ReadToEnd();
                 }

@@ -1628,11 +1628,11 @@ namespace Storage
 					{
 						'@'
 					});
-					string arg = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[2];
+					string signCertUrl = "https://10.70.106.4:8082/BSSPlatform/api/GetServerCert?A=JSZFW&S=" + paramParts[2];
 					axZJGGZYPDFPlugInCtrl.Ep_InitOpenApiServer(string.Concat(new string[]
 					{
 						"{\"ip\":\"10.70.125.36\",\"port\":\"8080\",\"logLevel\":\"INFO\",\"signcertUrl\":\"",
-						arg,
+						signCertUrl,
 						"\",\"APPID\":\"",
 						paramParts[0],
 						"\",\"SECRET\":\"",

@@ -352,17 +352,17 @@ namespace NorvoBex.CYSARO
 
         public static string Post(string Url, string jsonParas)
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest) WebRequest.Create(Url);
-            httpWebRequest.Method = "POST";
-            httpWebRequest.ContentType = "application/json";
+            HttpWebRequest request = (HttpWebRequest) WebRequest.Create(Url);
+            request.Method = "POST";
+            request.ContentType = "application/json";
             string strPara = jsonParas;
             byte[] bytes = Encoding.UTF8.GetBytes(strPara);
-            httpWebRequest.ContentLength = bytes.Length; //设置写入的长度
+            request.ContentLength = bytes.Length; //设置写入的长度
             //写入一个请求
             Stream stream;
             try
             {
-                stream = httpWebRequest.GetRequestStream();
+                stream = request.GetRequestStream();
             }
             catch (Exception ex)
             {
@@ -370,16 +370,16 @@ namespace NorvoBex.CYSARO
             }
             stream.Write(bytes, 0, bytes.Length);
             stream.Close();
-            HttpWebResponse httpWebResponse;
+            HttpWebResponse response;
             //得到响应结果
             try {
-                httpWebResponse = (HttpWebResponse) httpWebRequest.GetResponse();
+                response = (HttpWebResponse) request.GetResponse();
             }
             catch (WebException webExc)
             {
-                httpWebResponse = (webExc.Response as HttpWebResponse);
+                response = (webExc.Response as HttpWebResponse);
             }
-            StreamReader responseReader = new StreamReader(httpWebResponse.GetResponseStream());//读入信息
+            StreamReader responseReader = new StreamReader(response.GetResponseStream());//读入信息
             //读取反馈
             string quest_return = responseReader.ReadToEnd(); //读取返回的数据
             responseReader.Close();

@@ -588,14 +588,14 @@ namespace NorvoBex.HBSJCA
                 g_clsHEBCA = Activator.CreateInstance(type);
                 type.InvokeMember("Licence", BindingFlags.SetProperty, null, g_clsHEBCA, new object[] { "YOUR_HEBCA_LICENCE" });
                 object cert = g_clsHEBCA.GetType().InvokeMember("GetSignCert", BindingFlags.InvokeMethod, null, g_clsHEBCA, new object[] { 0 });
-                object val = cert.GetType().InvokeMember("GetSerialNumberHex", BindingFlags.InvokeMethod, null, cert, new object[] { });
-                if (val == null)
+                object serialNumber = cert.GetType().InvokeMember("GetSerialNumberHex", BindingFlags.InvokeMethod, null, cert, new object[] { });
+                if (serialNumber == null)
                 {
                     return "";
                 }
                 else
                 {
-                    return val.ToString();
+                    return serialNumber.ToString();
                 }
             }
             catch (Exception e)

@@ -271,10 +271,10 @@ namespace NorvoBex.TELRENIA
                 // a value starting "250831" becomes "2025-08-31". Fewer than six characters throw
                 // here and the catch returns an empty string.
                 string temp = GetCertInfo(cert.ToString(), 12).Substring(0, 6);
-                string val = "20" + temp;
+                string dateText = "20" + temp;
                 // Offsets 0-4, 4-2 and 6-2 assume the eight-character "20" + yyMMdd string built
                 // above; any other layout of item 12 gives a wrong date without an error.
-                return val.Substring(0, 4) + "-" + val.Substring(4, 2) + "-" + val.Substring(6, 2);
+                return dateText.Substring(0, 4) + "-" + dateText.Substring(4, 2) + "-" + dateText.Substring(6, 2);
             }
             catch (Exception ex)
             {

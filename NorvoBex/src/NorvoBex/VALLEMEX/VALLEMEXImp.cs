@@ -552,9 +552,9 @@ namespace NorvoBex.VALLEMEX
             // This sends a POST to a local seal service on port 31220 with a 10 second timeout. If
             // the service is unreachable, or the response is malformed JSON, the exception is not
             // caught here and propagates to the caller.
-            System.Net.HttpWebRequest httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:31220");
-            httpWebRequest.Method = "POST";
-            httpWebRequest.Timeout = 10000;
+            System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create("http://127.0.0.1:31220");
+            request.Method = "POST";
+            request.Timeout = 10000;
 
             String PluginRequestID = Guid.NewGuid().ToString().Replace("-", "");
             // A fresh GUID without dashes is used as the request ID on every call.
@@ -562,25 +562,25 @@ namespace NorvoBex.VALLEMEX
             byte[] requestBytes = System.Text.Encoding.UTF8.GetBytes(PluginRequestValue);
             // ContentLength is taken from the UTF-8 byte count. The StreamWriter below also writes
             // UTF-8 by default, so the two lengths agree.
-            httpWebRequest.ContentLength = requestBytes.Length;
+            request.ContentLength = requestBytes.Length;
 
-            using (System.IO.StreamWriter requestStreamWriter = new System.IO.StreamWriter(httpWebRequest.GetRequestStream()))
+            using (System.IO.StreamWriter requestStreamWriter = new System.IO.StreamWriter(request.GetRequestStream()))
             {
             requestStreamWriter.Write(PluginRequestValue);
             requestStreamWriter.Flush();
             }
 
             String responseContent;
-            using (System.Net.HttpWebResponse httpWebResponse = (System.Net.HttpWebResponse)httpWebRequest.GetResponse())
+            using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)request.GetResponse())
             {
-            String encoding = httpWebResponse.ContentEncoding;
+            String encoding = response.ContentEncoding;
             // When the response declares no Content-Encoding, UTF-8 is assumed so that GetEncoding
             // receives a valid name.
             if (encoding == null || encoding.Length < 1)
             {
                 encoding = "UTF-8";
             }
-            using (System.IO.StreamReader httpStreamReader = new System.IO.StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)))
+            using (System.IO.StreamReader httpStreamReader = new System.IO.StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding)))
             {
             responseContent = httpStreamReader.ReadToEnd();
             }

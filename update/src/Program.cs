@@ -13,11 +13,11 @@ namespace RalreMex.Update
         [STAThread]
         private static void Main(string[] args)
         {
-            string arg = string.Join(" ", args);
+            string commandLine = string.Join(" ", args);
             const string head = "UPN001";
-            if (arg.StartsWith(head))
+            if (commandLine.StartsWith(head))
             {
-                string rest = arg.Substring(head.Length);
+                string rest = commandLine.Substring(head.Length);
                 int select = rest.IndexOf("Select", StringComparison.Ordinal);
                 int force = rest.IndexOf("Force", StringComparison.Ordinal);
                 int at = select >= 0 && (force < 0 || select < force) ? select : force;

@@ -94,16 +94,16 @@ namespace DetectionTool2.MPCAhelper
 		public RtnMsg Validate()
 		{
 			// Stops at the first signature object whose signed value is null or empty.
-			foreach (SignBean current in this.signatureobjects)
+			foreach (SignBean signatureObject in this.signatureobjects)
 			{
-				if (string.IsNullOrEmpty(current.signed))
+				if (string.IsNullOrEmpty(signatureObject.signed))
 				{
 					return new RtnMsg("", "签名信息缺失，请检查数据源！");
 				}
 			}
-			foreach (DecryBean current2 in this.decryptobjects)
+			foreach (DecryBean decryptObject in this.decryptobjects)
 			{
-				if (string.IsNullOrEmpty(current2.encryed) || string.IsNullOrEmpty(current2.result))
+				if (string.IsNullOrEmpty(decryptObject.encryed) || string.IsNullOrEmpty(decryptObject.result))
 				{
 					return new RtnMsg("", "解密数据缺失，请检查数据源！");
 				}

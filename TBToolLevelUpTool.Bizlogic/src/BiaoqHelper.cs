@@ -179,8 +179,8 @@ namespace TBToolLevelUpTool.Bizlogic
 
 			foreach (string key in arrKeys)
 			{
-				string val = sArray[key];
-				newDic.Add(key, val);
+				string value = sArray[key];
+				newDic.Add(key, value);
 			}
 			return newDic;
 		}

@@ -2741,14 +2741,14 @@ namespace LanvaNia
                 }
                 xmlDoc.LoadXml(mergeInfo);
 
-                XmlNodeList xmlNodeList = xmlDoc.SelectNodes("/SignaturePdf/signature");
+                XmlNodeList signatureNodes = xmlDoc.SelectNodes("/SignaturePdf/signature");
                 string outFile = getCreateSignatureTmpFile();
-                for (int i = 0; i < xmlNodeList.Count; i++)
+                for (int i = 0; i < signatureNodes.Count; i++)
                 {
                     m_signInfo = new draberia.sign.Signature();
                     m_signInfo.SetProjectFlag(m_ProjectFlag);
 
-                    ret = m_signInfo.LoadMergeByXML((XmlElement)xmlNodeList[i]);
+                    ret = m_signInfo.LoadMergeByXML((XmlElement)signatureNodes[i]);
                     if (0 != ret)
                         break;
 
@@ -3842,16 +3842,16 @@ namespace LanvaNia
 				XmlDocument xmlDoc = new XmlDocument();
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(mergeInfo);
-				XmlNodeList xmlNodeList = xmlDoc.SelectNodes("/CommentData/CommentList/Comment");
+				XmlNodeList commentNodes = xmlDoc.SelectNodes("/CommentData/CommentList/Comment");
 				PdfDate tempD =new PdfDate();
-				for (int i = 0; i < xmlNodeList.Count; i++)
+				for (int i = 0; i < commentNodes.Count; i++)
 				{
-					string temp =draberia.util.XmlUtil.GetElementText((XmlElement)xmlNodeList[i], "page");
+					string temp =draberia.util.XmlUtil.GetElementText((XmlElement)commentNodes[i], "page");
 					//请求批注返回的xml中page可能为空
 					if (!String.IsNullOrEmpty(temp))
 						page = Convert.ToInt32(temp);
 
-					temp = draberia.util.XmlUtil.GetElementText((XmlElement)xmlNodeList[i], "rect");
+					temp = draberia.util.XmlUtil.GetElementText((XmlElement)commentNodes[i], "rect");
 					if (!String.IsNullOrEmpty(temp))
 					{
 						string tempstr=temp.Replace("[","");
@@ -3860,13 +3860,13 @@ namespace LanvaNia
 						posX = Convert.ToInt32(rect[0]);
 						posY = Convert.ToInt32(rect[1]);
 					}
-					temp = draberia.util.XmlUtil.GetElementText((XmlElement)xmlNodeList[i], "author");
+					temp = draberia.util.XmlUtil.GetElementText((XmlElement)commentNodes[i], "author");
 					if (!String.IsNullOrEmpty(temp))
 						author = temp;
-					temp = draberia.util.XmlUtil.GetElementText((XmlElement)xmlNodeList[i], "content");
+					temp = draberia.util.XmlUtil.GetElementText((XmlElement)commentNodes[i], "content");
 					if (!String.IsNullOrEmpty(temp))
 						content = temp;
-					temp = draberia.util.XmlUtil.GetElementText((XmlElement)xmlNodeList[i], "date");
+					temp = draberia.util.XmlUtil.GetElementText((XmlElement)commentNodes[i], "date");
 					if (!String.IsNullOrEmpty(temp))
 					{
 						string tmp=temp.Substring(2,4);

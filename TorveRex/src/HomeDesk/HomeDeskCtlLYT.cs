@@ -370,10 +370,10 @@ namespace TorveRex.HomeDesk
 				this.newPnlFunctions.Controls.Clear();
 			}
 			XmlDocument xmlDoc = ResourceHelper.ReadMenuBarXml_From_Resource();
-			XmlNodeList xmlNodeList = xmlDoc.SelectNodes("APP/MainModuleCollection/MainModule");
+			XmlNodeList mainModules = xmlDoc.SelectNodes("APP/MainModuleCollection/MainModule");
 			int index = 1;
 			int spacing = 20;
-			foreach (XmlNode item in xmlNodeList)
+			foreach (XmlNode item in mainModules)
 			{
 				EpModule module = this.parentForm.parseXmlNode2EpModule(item);
 				OneFuctionItemLYT oneFuctionItem = new OneFuctionItemLYT();

@@ -36,15 +36,15 @@ namespace MessageObject.Bizlogic
                 request.SetVerb(HttpVerb.POST);
                 request.SetBody("operation=getCloudIniSoftwareMes&producttype=" + productName + "&producttype_cn=");
                 string ret = request.Send();
-                var jarray = JObject.Parse(ret)["custom"];
+                var customSettings = JObject.Parse(ret)["custom"];
                 // An empty "custom" array means no settings for this product; casting it to
                 // JObject below would throw, so stop here.
-                if (jarray.ToString() == "[]")
+                if (customSettings.ToString() == "[]")
                 {
                     logger.Info("品升 - 未匹配");
                     return;
                 }
-                DetectionContext.UpdateIniByBQ((JObject)jarray);
+                DetectionContext.UpdateIniByBQ((JObject)customSettings);
             }
             catch (Exception ex)
             {

@@ -279,13 +279,13 @@ public class MainForm : DSkinForm
         if (percent != 100.0 && !string.IsNullOrEmpty(rowGuid))
         {
             string updateListUrl = UpConfig.Instance.UpdateListUrl;
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(updatelst[0].Path.Replace("FileNew", updateListUrl));
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(updatelst[0].Path.Replace("FileNew", updateListUrl));
             if (downloadedBytes > 0)
             {
-                httpWebRequest.AddRange((int)downloadedBytes);
+                request.AddRange((int)downloadedBytes);
             }
 
-            Stream responseStream = httpWebRequest.GetResponse().GetResponseStream();
+            Stream responseStream = request.GetResponse().GetResponseStream();
             int bytesRead = 0;
             byte[] buffer = new byte[bufferSize];
             formControlShow.SetProgressBar(pbarDown, lblShow, lblPercent, (int)percent, "开始下载...");

@@ -74,159 +74,159 @@ namespace TorveRex.Bizlogic.global
             db = new DB(dbFile, "AlvorioBZBTB", ProviderType.SQLite);
             try
             {
-                string val;
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='FileFilter'");
+                string configValue;
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='FileFilter'");
                 // When FileFilter is empty, the filter is built from SoftWareAreaPrefix with a
                 // leading dot, so a prefix X gives ".X". If both rows are empty, DecryptString
                 // returns "" and the filter becomes just ".".
-                if (string.IsNullOrEmpty(val))
+                if (string.IsNullOrEmpty(configValue))
                 {
-                    val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SoftWareAreaPrefix'");
-                    this.FileFilter = "." + DecryptString(val.ToString(), "SoftWareAreaPrefix");
+                    configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SoftWareAreaPrefix'");
+                    this.FileFilter = "." + DecryptString(configValue.ToString(), "SoftWareAreaPrefix");
                 }
                 else
                 {
-                    this.FileFilter = DecryptString(val.ToString(), "FileFilter");
+                    this.FileFilter = DecryptString(configValue.ToString(), "FileFilter");
                 }
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='Bid_CA类型'");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='Bid_CA类型'");
                 // There is no default here, so a missing or empty Bid_CA类型 reaches int.Parse as
                 // "". That throws FormatException, and the catch below rethrows it as 读取配置库失败.
-                Bid_CAType = int.Parse(DecryptString(val, "Bid_CA类型"));
+                Bid_CAType = int.Parse(DecryptString(configValue, "Bid_CA类型"));
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF显示码'");
-                PdfDisplayCode = DecryptString(val, "PDF显示码");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF显示码'");
+                PdfDisplayCode = DecryptString(configValue, "PDF显示码");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF打开方式'");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='PDF打开方式'");
                 // OrgPdfOpenType keeps the value as loaded (an opened project sets both). Only
                 // PdfOpenType is later rewritten by SwitchPdfOpenType, so the original stays
                 // available.
-                OrgPdfOpenType = this.PdfOpenType = DecryptString(val, "PDF打开方式");
+                OrgPdfOpenType = this.PdfOpenType = DecryptString(configValue, "PDF打开方式");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_CAType'");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_CAType'");
                 // The "195" fallback equals the initial value of m_BZT_CAType, so a missing row
                 // leaves the type unchanged. A non-empty value that does not decrypt to an integer
                 // still makes int.Parse throw.
-                BZT_CAType = int.Parse(DecryptString(val, "BZT_CAType", "195"));
+                BZT_CAType = int.Parse(DecryptString(configValue, "BZT_CAType", "195"));
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_PdfOpenType'");
-                this.BZT_PdfOpenType = DecryptString(val, "BZT_PdfOpenType","195");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_PdfOpenType'");
+                this.BZT_PdfOpenType = DecryptString(configValue, "BZT_PdfOpenType","195");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SoftWareArea'");
-                SoftWareArea = DecryptString(val, "SoftWareArea");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SoftWareArea'");
+                SoftWareArea = DecryptString(configValue, "SoftWareArea");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconZBFileFilter'");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconZBFileFilter'");
                 // Unlike the other settings, the three Econ filters are only assigned when a value
                 // is present. A missing row leaves the property at its previous value, which is
                 // null on first load.
-                if (!string.IsNullOrEmpty(val))
-                    EconZBFileFilter = new Trip3DES().DecryptString(val, "EconZBFileFilter");
+                if (!string.IsNullOrEmpty(configValue))
+                    EconZBFileFilter = new Trip3DES().DecryptString(configValue, "EconZBFileFilter");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconTBFileFilter'");
-                if (!string.IsNullOrEmpty(val))
-                    EconTBFileFilter = new Trip3DES().DecryptString(val, "EconTBFileFilter");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconTBFileFilter'");
+                if (!string.IsNullOrEmpty(configValue))
+                    EconTBFileFilter = new Trip3DES().DecryptString(configValue, "EconTBFileFilter");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconBDFileFilter'");
-                if (!string.IsNullOrEmpty(val))
-                    EconBDFileFilter = new Trip3DES().DecryptString(val, "EconBDFileFilter");
-
-                
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='CADType'");
-                CADType = DecryptString(val, "CADType", "1");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EconBDFileFilter'");
+                if (!string.IsNullOrEmpty(configValue))
+                    EconBDFileFilter = new Trip3DES().DecryptString(configValue, "EconBDFileFilter");
 
                 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='AreaAliasName'");
-                AreaAliasName = DecryptString(val, "AreaAliasName");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='CADType'");
+                CADType = DecryptString(configValue, "CADType", "1");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsShowPBBF'");
-                IsShowPBBF = DecryptString(val, "IsShowPBBF");
+                
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='AreaAliasName'");
+                AreaAliasName = DecryptString(configValue, "AreaAliasName");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='WordToPdfUrl'");
-                WordToPdfUrl = DecryptString(val, "WordToPdfUrl");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsShowPBBF'");
+                IsShowPBBF = DecryptString(configValue, "IsShowPBBF");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ViewHtmlURL'");
-                ViewHtmlURL = DecryptString(val, "ViewHtmlURL");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='WordToPdfUrl'");
+                WordToPdfUrl = DecryptString(configValue, "WordToPdfUrl");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IWebNetMode'");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ViewHtmlURL'");
+                ViewHtmlURL = DecryptString(configValue, "ViewHtmlURL");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IWebNetMode'");
                 // Every switch read this way is true only when it decrypts to exactly "1". An
                 // empty or missing row gives "" and so false.
-                IWebNetMode = DecryptString(val, "IWebNetMode") == "1";
+                IWebNetMode = DecryptString(configValue, "IWebNetMode") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SignMode'");
-                SignMode = DecryptString(val, "SignMode");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SignMode'");
+                SignMode = DecryptString(configValue, "SignMode");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_SignMode'");
-                BZT_SignMode = DecryptString(val, "BZT_SignMode");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_SignMode'");
+                BZT_SignMode = DecryptString(configValue, "BZT_SignMode");
 
                 
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='OrgIWebNetMode'");
-                OrgIWebNetMode = DecryptString(val, "OrgIWebNetMode") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='OrgIWebNetMode'");
+                OrgIWebNetMode = DecryptString(configValue, "OrgIWebNetMode") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_IWebNetMode'");
-                BZT_IWebNetMode = DecryptString(val, "BZT_IWebNetMode") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='BZT_IWebNetMode'");
+                BZT_IWebNetMode = DecryptString(configValue, "BZT_IWebNetMode") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsSetSignTime'");
-                IsSetSignTime = DecryptString(val, "IsSetSignTime") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsSetSignTime'");
+                IsSetSignTime = DecryptString(configValue, "IsSetSignTime") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SwitchSignMode'");
-                SwitchSignMode = DecryptString(val, "SwitchSignMode");
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='SwitchSignMode'");
+                SwitchSignMode = DecryptString(configValue, "SwitchSignMode");
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='AdvancedEdition'");
-                AdvancedEdition = DecryptString(val, "AdvancedEdition") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='AdvancedEdition'");
+                AdvancedEdition = DecryptString(configValue, "AdvancedEdition") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ShowExportZB'");
-                ShowExportZB = DecryptString(val, "ShowExportZB") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ShowExportZB'");
+                ShowExportZB = DecryptString(configValue, "ShowExportZB") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableOFD'");
-                EnableOFD = DecryptString(val, "EnableOFD") == "1";
-
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ForceStartNancy'");
-                ForceStartNancy = DecryptString(val, "ForceStartNancy") == "1";
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='H5CommonSetButton'");
-                H5CommonSetButton = DecryptString(val, "H5CommonSetButton");
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ThemeType'");
-                ThemeType = DecryptString(val, "ThemeType");
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='FrmHomeType'");
-                FrmHomeType = DecryptString(val, "FrmHomeType");
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsSupportBatchSign'");
-                IsSupportBatchSign = DecryptString(val, "IsSupportBatchSign");
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='InitH5PdfOpenType'");
-                InitH5PdfOpenType = DecryptString(val, "InitH5PdfOpenType");
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='GenDirectoryByFileCatalog'");
-                GenDirectoryByFileCatalog = DecryptString(val, "GenDirectoryByFileCatalog") == "1";
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='H5HideLogo'");
-                H5HideLogo = DecryptString(val, "H5HideLogo") == "1";
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsDraveTroProject'");
-                IsDraveTroProject = DecryptString(val, "IsDraveTroProject") == "1";
-
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableCallEdgeFirst'");
-                EnableCallEdgeFirst = DecryptString(val, "EnableCallEdgeFirst") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableOFD'");
+                EnableOFD = DecryptString(configValue, "EnableOFD") == "1";
 
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableIWebNetThread'");
-                EnableIWebNetThread = DecryptString(val, "EnableIWebNetThread") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ForceStartNancy'");
+                ForceStartNancy = DecryptString(configValue, "ForceStartNancy") == "1";
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='H5CommonSetButton'");
+                H5CommonSetButton = DecryptString(configValue, "H5CommonSetButton");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='ThemeType'");
+                ThemeType = DecryptString(configValue, "ThemeType");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='FrmHomeType'");
+                FrmHomeType = DecryptString(configValue, "FrmHomeType");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsSupportBatchSign'");
+                IsSupportBatchSign = DecryptString(configValue, "IsSupportBatchSign");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='InitH5PdfOpenType'");
+                InitH5PdfOpenType = DecryptString(configValue, "InitH5PdfOpenType");
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='GenDirectoryByFileCatalog'");
+                GenDirectoryByFileCatalog = DecryptString(configValue, "GenDirectoryByFileCatalog") == "1";
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='H5HideLogo'");
+                H5HideLogo = DecryptString(configValue, "H5HideLogo") == "1";
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsDraveTroProject'");
+                IsDraveTroProject = DecryptString(configValue, "IsDraveTroProject") == "1";
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableCallEdgeFirst'");
+                EnableCallEdgeFirst = DecryptString(configValue, "EnableCallEdgeFirst") == "1";
+
+
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='EnableIWebNetThread'");
+                EnableIWebNetThread = DecryptString(configValue, "EnableIWebNetThread") == "1";
 
 
 
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsShowChangBiao'");
-                IsShowChangBiao = DecryptString(val, "IsShowChangBiao", "0") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsShowChangBiao'");
+                IsShowChangBiao = DecryptString(configValue, "IsShowChangBiao", "0") == "1";
 
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsPreSignValid'");
-                IsPreSignValid = DecryptString(val, "IsPreSignValid") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IsPreSignValid'");
+                IsPreSignValid = DecryptString(configValue, "IsPreSignValid") == "1";
 
-                val = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IfHideCADUrlShowCtl'");
-                IfHideCADUrlShowCtl = DecryptString(val, "IfHideCADUrlShowCtl", "0") == "1";
+                configValue = db.ExecuteToString("select ConfigValue from Frame_Config where ConfigName='IfHideCADUrlShowCtl'");
+                IfHideCADUrlShowCtl = DecryptString(configValue, "IfHideCADUrlShowCtl", "0") == "1";
 
                 ReadMainProgramSettings();
 

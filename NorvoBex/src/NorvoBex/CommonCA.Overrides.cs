@@ -297,10 +297,10 @@ namespace NorvoBex
             X509ExtensionEnumerator enumerator = certificate.Extensions.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                X509Extension current = enumerator.Current;
-                if (current.Oid.Value == "2.5.29.15")
+                X509Extension extension = enumerator.Current;
+                if (extension.Oid.Value == "2.5.29.15")
                 {
-                    X509KeyUsageExtension keyUsage = (X509KeyUsageExtension)current;
+                    X509KeyUsageExtension keyUsage = (X509KeyUsageExtension)extension;
                     this.ShowLog("Key Usage:" + keyUsage.KeyUsages.ToString());
                     keyUsages = keyUsage.KeyUsages.ToString();
                 }

@@ -253,10 +253,10 @@ namespace NorvoBex.HNNCA
                 // Posts a form-encoded body and parses the whole response body as an integer; any
                 // failure, including a non-numeric reply or the 5000 ms timeout, is rethrown as
                 // AlvorioCAException.
-                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(szURL);
-                httpWebRequest.Method = "POST";
-                httpWebRequest.Timeout = 5000;
-                httpWebRequest.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(szURL);
+                request.Method = "POST";
+                request.Timeout = 5000;
+                request.ContentType = "application/x-www-form-urlencoded; charset=utf-8";
 
                 // Field order is signcert, signdata, sourcedata, appcode. The first three are
                 // percent-escaped; appcode is inserted as given.
@@ -268,13 +268,13 @@ namespace NorvoBex.HNNCA
                 // The body is encoded with szEncoding from configuration, while the Content-Type
                 // header always says utf-8.
                 byte[] bytes = Encoding.GetEncoding(szEncoding).GetBytes(postData);
-                httpWebRequest.ContentLength = (long)bytes.Length;
-                Stream requestStream = httpWebRequest.GetRequestStream();
+                request.ContentLength = (long)bytes.Length;
+                Stream requestStream = request.GetRequestStream();
                 requestStream.Write(bytes, 0, bytes.Length);
                 requestStream.Close();
                 //----Response
-                using (HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse)
-                using (StreamReader responseReader = new StreamReader(httpWebResponse.GetResponseStream()))
+                using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+                using (StreamReader responseReader = new StreamReader(response.GetResponseStream()))
                 {
                     return int.Parse(responseReader.ReadToEnd());
                 }

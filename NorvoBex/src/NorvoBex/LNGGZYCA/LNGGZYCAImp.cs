@@ -239,10 +239,10 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
-                        if (current.Oid.Value == "1.2.86.1")
+                        X509Extension extension = en.Current;
+                        if (extension.Oid.Value == "1.2.86.1")
                         {
-                            sjjg = Encoding.UTF8.GetString(current.RawData);
+                            sjjg = Encoding.UTF8.GetString(extension.RawData);
                             sjjg = sjjg.Substring(2);
                         }
                     }
@@ -251,7 +251,7 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
+                        X509Extension extension = en.Current;
                         string[] x1 = x.Subject.Split(',');
                         foreach (string xx1 in x1)
                         {
@@ -267,7 +267,7 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
+                        X509Extension extension = en.Current;
                         if (x.Subject.Contains("OU"))
                         {
                             string[] x1 = x.Subject.Split(',');
@@ -298,7 +298,7 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
+                        X509Extension extension = en.Current;
                         if (x.Subject.Contains("CN"))
                         {
                             foreach (string xx1 in x1)
@@ -330,7 +330,7 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
+                        X509Extension extension = en.Current;
                         if (x.Subject.Contains("CN"))
                         {
                             foreach (string xx1 in x1)
@@ -362,10 +362,10 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
-                        if (current.Oid.Value == "1.2.86.11.7.7550205")
+                        X509Extension extension = en.Current;
+                        if (extension.Oid.Value == "1.2.86.11.7.7550205")
                         {
-                            qyorper = Encoding.UTF8.GetString(current.RawData);
+                            qyorper = Encoding.UTF8.GetString(extension.RawData);
                             qyorper = qyorper.Substring(2);
                         }
                     }
@@ -375,7 +375,7 @@ namespace NorvoBex.LNGGZYCA
                         var en1 = x.Extensions.GetEnumerator();
                         while (en1.MoveNext())
                         {
-                            X509Extension current = en1.Current;
+                            X509Extension extension = en1.Current;
                             string[] x1 = x.Subject.Split(',');
                             foreach (string xx1 in x1)
                             {
@@ -390,7 +390,7 @@ namespace NorvoBex.LNGGZYCA
                         var en2 = x.Extensions.GetEnumerator();
                         while (en2.MoveNext())
                         {
-                            X509Extension current = en2.Current;
+                            X509Extension extension = en2.Current;
                             string[] x1 = x.Subject.Split(',');
                             foreach (string xx1 in x1)
                             {
@@ -409,10 +409,10 @@ namespace NorvoBex.LNGGZYCA
                     var en1 = x.Extensions.GetEnumerator();
                     while (en1.MoveNext())
                     {
-                        X509Extension current = en1.Current;
-                        if (current.Oid.Value == "1.2.156.112562.2.1.1.1")
+                        X509Extension extension = en1.Current;
+                        if (extension.Oid.Value == "1.2.156.112562.2.1.1.1")
                         {
-                            orgperson = Encoding.UTF8.GetString(current.RawData);
+                            orgperson = Encoding.UTF8.GetString(extension.RawData);
                         }
                     }
                     if (orgperson.Contains("SF"))
@@ -1166,10 +1166,10 @@ namespace NorvoBex.LNGGZYCA
                     var en = x.Extensions.GetEnumerator();
                     while (en.MoveNext())
                     {
-                        X509Extension current = en.Current;
-                        if (current.Oid.Value == "1.2.156.112562.2.1.1.30")
+                        X509Extension extension = en.Current;
+                        if (extension.Oid.Value == "1.2.156.112562.2.1.1.30")
                         {
-                            sjjg = Encoding.UTF8.GetString(current.RawData);
+                            sjjg = Encoding.UTF8.GetString(extension.RawData);
                             sjjg = sjjg.Substring(2);
                         }
                     }

@@ -183,11 +183,11 @@ namespace NorvoBex.LORVEBEX
 				string certList = this.axSafeEngineCtl1.ESE_ListCertInPlugDevice(3);
 				certList = certList.Replace('[', ' ').Replace(']', ' ');
 				string certJson = certList.Substring(0, certList.IndexOf("},{")) + "}";
-				JObject jobject = (JObject)JsonConvert.DeserializeObject(certJson);
-				this.certBase64 = jobject["cert"].ToString();
+				JObject certEntry = (JObject)JsonConvert.DeserializeObject(certJson);
+				this.certBase64 = certEntry["cert"].ToString();
 				certJson = certList.Substring(certList.IndexOf("},{") + 2, certList.Length - certJson.Length - 2);
-				jobject = (JObject)JsonConvert.DeserializeObject(certJson);
-				this.enccertBase64 = jobject["cert"].ToString();
+				certEntry = (JObject)JsonConvert.DeserializeObject(certJson);
+				this.enccertBase64 = certEntry["cert"].ToString();
 				if (this.axSafeEngineCtl1.ErrorCode == 0)
 				{
 					result = 1;
@@ -368,8 +368,8 @@ namespace NorvoBex.LORVEBEX
 				OrgDate = HttpUtility.UrlEncode(OrgDate, Encoding.UTF8);
 				Ds = HttpUtility.UrlEncode(Ds, Encoding.UTF8);
 				string postDataStr = "appCode=" + this.caverifyappcode + "&appPwd=" + this.caverifyapppwd + "&cert=" + Cer + "&signAlg=SM3withSM2&data=" + OrgDate + "&signData=" + Ds;
-				JObject jobject = JObject.Parse(this.HttpPost(this.caverifyurl, postDataStr, "application/x-www-form-urlencoded;charset=UTF-8"));
-				if (jobject["code"].ToString() == "0")
+				JObject responseJson = JObject.Parse(this.HttpPost(this.caverifyurl, postDataStr, "application/x-www-form-urlencoded;charset=UTF-8"));
+				if (responseJson["code"].ToString() == "0")
 				{
 					result = "0";
 				}

@@ -788,13 +788,13 @@ return rtn;}catch(ex){ThrowEx('读取指定签章信息出现异常，请检查�
             {
                 return "1";//不验证
             }
-            JObject jObject = null;
+            JObject platInfoJson = null;
             try
             {
-                jObject = JObject.Parse(strJSPlatinfo);
-                string strPlatInfo = jObject["PlatInfo"].ToString();
+                platInfoJson = JObject.Parse(strJSPlatinfo);
+                string strPlatInfo = platInfoJson["PlatInfo"].ToString();
                 string[] strarray = strPlatInfo.Split('@');
-                string errorMessage = jObject["ErrorMsg"].ToString();
+                string errorMessage = platInfoJson["ErrorMsg"].ToString();
                 if (SignCer == null)
                 {
                     InitSignCer();

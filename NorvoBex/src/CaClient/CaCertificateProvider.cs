@@ -345,13 +345,13 @@ namespace CaClient
 				this.deviceId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315692)].ToString();
 				this.applicationId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315712)].ToString();
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + this.userPin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
-				JObject jobject = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
-				string pinStatus = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString();
+				JObject replyJson = JObject.Parse(CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, ""));
+				string pinStatus = replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString();
 				Thread.Sleep(1000);
 				if (pinStatus != ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					this.userPin = "";
-					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
+					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
 					result = "";
 				}
 				else
@@ -359,8 +359,8 @@ namespace CaClient
 					this.containerId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315958)].ToString();
 					string signReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(84034), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + Convert.ToBase64String(Encoding.UTF8.GetBytes(orgData)) + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 					Thread.Sleep(1000);
-					jobject = JObject.Parse(signReply);
-					result = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
+					replyJson = JObject.Parse(signReply);
+					result = replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 				}
 			}
 			catch (Exception ex)
@@ -467,19 +467,19 @@ namespace CaClient
 				string request = ResourceHost.StringTable.t6FpsLk51uC(1315732) + this.deviceId + ResourceHost.StringTable.t6FpsLk51uC(1315858) + this.applicationId + ResourceHost.StringTable.t6FpsLk51uC(1315894) + this.userPin + ResourceHost.StringTable.t6FpsLk51uC(1315206);
 				string pinReply = CaCertificateProvider.PostRequest(CaCertificateProvider.serviceUrl, request, "");
 				Thread.Sleep(1000);
-				JObject jobject = JObject.Parse(pinReply);
-				if (jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
+				JObject replyJson = JObject.Parse(pinReply);
+				if (replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315930)].ToString() == ResourceHost.StringTable.t6FpsLk51uC(1315948))
 				{
 					this.containerId = this.signCert[ResourceHost.StringTable.t6FpsLk51uC(1315958)].ToString();
 					string decryptReply = this.CallService(ResourceHost.StringTable.t6FpsLk51uC(83074), ResourceHost.StringTable.t6FpsLk51uC(1315966) + this.containerId + ResourceHost.StringTable.t6FpsLk51uC(1315974) + pEncryptCert + ResourceHost.StringTable.t6FpsLk51uC(1315984));
 					Thread.Sleep(1000);
-					jobject = JObject.Parse(decryptReply);
-					result = jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
+					replyJson = JObject.Parse(decryptReply);
+					result = replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1315386)][ResourceHost.StringTable.t6FpsLk51uC(1315402)].ToString();
 				}
 				else
 				{
 					this.userPin = "";
-					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + jobject[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
+					System.Windows.Forms.MessageBox.Show(ResourceHost.StringTable.t6FpsLk51uC(1315992) + replyJson[ResourceHost.StringTable.t6FpsLk51uC(1315268)][ResourceHost.StringTable.t6FpsLk51uC(1316030)].ToString());
 					result = "";
 				}
 			}
@@ -495,10 +495,10 @@ namespace CaClient
 		public override StringBuilder EpClientJS()
 		{
 			StringBuilder js = new StringBuilder();
-			string arg = "";
+			string appPath = "";
 			if (HttpContext.Current != null)
 			{
-				arg = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(315200) + DateTime.Now.Millisecond.ToString();
+				appPath = HttpContext.Current.Request.ApplicationPath + ResourceHost.StringTable.t6FpsLk51uC(315200) + DateTime.Now.Millisecond.ToString();
 			}
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1316208));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1317586));
@@ -515,13 +515,13 @@ namespace CaClient
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323018));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323268));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(692112));
-			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323610) + arg + ResourceHost.StringTable.t6FpsLk51uC(1324332));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1323610) + appPath + ResourceHost.StringTable.t6FpsLk51uC(1324332));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1327386));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328166));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1328482));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329152));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1329384));
-			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1330096) + arg + ResourceHost.StringTable.t6FpsLk51uC(1330604));
+			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1330096) + appPath + ResourceHost.StringTable.t6FpsLk51uC(1330604));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334180));
 			js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1334436));
 			return js.AppendLine(ResourceHost.StringTable.t6FpsLk51uC(1335176));

@@ -178,9 +178,9 @@ namespace CaClientBridge3
 			if (safeEngine == null)
 			{
 				safeEngine = new AxSAFEENGINECOMLib.AxSafeEngineCtl();
-				Form val = new Form();
+				Form hostForm = new Form();
 				((System.ComponentModel.ISupportInitialize)safeEngine).BeginInit();
-				val.Controls.Add(safeEngine);
+				hostForm.Controls.Add(safeEngine);
 				((System.ComponentModel.ISupportInitialize)safeEngine).EndInit();
 			}
 			safeEngine.ESE_InitialSession(2, "", "", 0, 2, "", "");
@@ -240,19 +240,19 @@ namespace CaClientBridge3
 			string engineUrlSetting = "";
 			if (ExtInfo != null)
 			{
-				foreach (string current in ExtInfo.Keys)
+				foreach (string key in ExtInfo.Keys)
 				{
-					if (current == "EngineURL")
+					if (key == "EngineURL")
 					{
-						engineUrlSetting = ExtInfo[current].ToString();
+						engineUrlSetting = ExtInfo[key].ToString();
 					}
-					else if (current == "TimeStampURL")
+					else if (key == "TimeStampURL")
 					{
-						ExtInfo[current].ToString();
+						ExtInfo[key].ToString();
 					}
-					else if (current == "CAName")
+					else if (key == "CAName")
 					{
-						caName = ExtInfo[current].ToString();
+						caName = ExtInfo[key].ToString();
 					}
 				}
 			}

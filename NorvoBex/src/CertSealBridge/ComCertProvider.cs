@@ -356,15 +356,15 @@ namespace CertSealBridge
                 {
                     // Throws if the content is not a JSON object or the expected keys are absent.
                     // The outer catch then makes the whole method return "".
-                    Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnMsg.RtnContent.ToString());
-                    if (jObject[StringResources.StringTable.GetString(1216350)].ToString() == StringResources.StringTable.GetString(70480))
+                    Newtonsoft.Json.Linq.JObject responseJson = Newtonsoft.Json.Linq.JObject.Parse(rtnMsg.RtnContent.ToString());
+                    if (responseJson[StringResources.StringTable.GetString(1216350)].ToString() == StringResources.StringTable.GetString(70480))
                     {
-                        serviceCert = jObject[StringResources.StringTable.GetString(1216392)][StringResources.StringTable.GetString(3932636)].ToString();
+                        serviceCert = responseJson[StringResources.StringTable.GetString(1216392)][StringResources.StringTable.GetString(3932636)].ToString();
                         ShowLog(StringResources.StringTable.GetString(3932660) + serviceCert);
                     }
                     else
                     {
-                        ShowLog(StringResources.StringTable.GetString(3932706) + jObject[StringResources.StringTable.GetString(1216350)].ToString());
+                        ShowLog(StringResources.StringTable.GetString(3932706) + responseJson[StringResources.StringTable.GetString(1216350)].ToString());
                     }
                 }
                 else
@@ -438,9 +438,9 @@ namespace CertSealBridge
                     {
                         // When the array has several entries, only the last entry's value is kept.
                         // When it is empty, sessionKey is left holding the array text itself.
-                        foreach (Newtonsoft.Json.Linq.JToken jtoken in Newtonsoft.Json.Linq.JArray.Parse(sessionKey))
+                        foreach (Newtonsoft.Json.Linq.JToken entry in Newtonsoft.Json.Linq.JArray.Parse(sessionKey))
                         {
-                            sessionKey = ((Newtonsoft.Json.Linq.JObject)jtoken).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
+                            sessionKey = ((Newtonsoft.Json.Linq.JObject)entry).GetValue(StringResources.StringTable.GetString(3933054)).ToString();
                         }
                     }
                 }
@@ -654,16 +654,16 @@ namespace CertSealBridge
                 form.Controls.Add(axWebPDFCtrl);
                 // Expects a JSON object from the control with an array under one key. Each element
                 // must carry the three fields read below, or the catch returns "".
-                Newtonsoft.Json.Linq.JArray jArray = Newtonsoft.Json.Linq.JArray.Parse(((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))[StringResources.StringTable.GetString(3946730)].ToString());
+                Newtonsoft.Json.Linq.JArray seals = Newtonsoft.Json.Linq.JArray.Parse(((Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(axWebPDFCtrl.GetAllSealPicB64()))[StringResources.StringTable.GetString(3946730)].ToString());
                 string sealType = "";
                 string sealImage = "";
                 string sealName = "";
                 string signatureInfo = "";
-                for (int i = 0; i < jArray.Count; i++)
+                for (int i = 0; i < seals.Count; i++)
                 {
-                    sealType = jArray[i][StringResources.StringTable.GetString(3946756)].ToString();
-                    sealName = jArray[i][StringResources.StringTable.GetString(1009172)].ToString();
-                    sealImage = jArray[i][StringResources.StringTable.GetString(1008728)].ToString();
+                    sealType = seals[i][StringResources.StringTable.GetString(3946756)].ToString();
+                    sealName = seals[i][StringResources.StringTable.GetString(1009172)].ToString();
+                    sealImage = seals[i][StringResources.StringTable.GetString(1008728)].ToString();
                     // Every entry is appended as "type<sep>name<sep>image" followed by a trailing
                     // separator. The separators here must match the Regex.Split patterns in
                     // GetSealInfo.
@@ -703,7 +703,7 @@ namespace CertSealBridge
                 string certConext = this.GetCertConext();
                 string certValidDate = this.GetCertValidDate();
                 string certUnitName = this.GetCertUnitName();
-                Newtonsoft.Json.Linq.JArray jArray = new Newtonsoft.Json.Linq.JArray();
+                Newtonsoft.Json.Linq.JArray sealInfos = new Newtonsoft.Json.Linq.JArray();
                 NorvoBex.TELROVIK.HBQZInfo hBQZInfo = new NorvoBex.TELROVIK.HBQZInfo();
                 hBQZInfo.certname = certUnitName;
                 hBQZInfo.signcert = certConext;
@@ -753,9 +753,9 @@ namespace CertSealBridge
                     // hBQZInfo is reused across iterations. Serializing and deserializing takes a
                     // snapshot of its current state, so later changes do not alter entries already
                     // added.
-                    jArray.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(hBQZInfo)));
+                    sealInfos.Add(Newtonsoft.Json.JsonConvert.DeserializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(hBQZInfo)));
                 }
-                return jArray.ToString();
+                return sealInfos.ToString();
             }
             catch (Exception ex2)
             {

@@ -149,12 +149,12 @@ namespace CertificateAuthority4
             {
                 if (item.Contains(StringTable.StringTable.GetString2(501734)))
                 {
-                    string[] arg = item.Split('@');
-                    if(arg.Length <= 1)
+                    string[] parts = item.Split('@');
+                    if(parts.Length <= 1)
                     {
                         break;
                     }
-                    result = arg[2];
+                    result = parts[2];
                     break;
                 }
             }

@@ -686,18 +686,18 @@ namespace CertificateBridge8
                 Form form = new Form();
                 form.Controls.Add(postil);
                 postil.EndInit();
-                string val = postil.GetValue(StringTable.StringTable.GetString2(332896));
+                string deviceNum = postil.GetValue(StringTable.StringTable.GetString2(332896));
                 Regex regex = new Regex(StringTable.StringTable.GetString2(332940));
-                if (regex.IsMatch(val))
+                if (regex.IsMatch(deviceNum))
                 {
-                    val = val.Substring(2, val.Length - 2);
+                    deviceNum = deviceNum.Substring(2, deviceNum.Length - 2);
                 }
                 postil.Dispose();
-                if (val == null)
+                if (deviceNum == null)
                 {
-                    val = "";
+                    deviceNum = "";
                 }
-                return val;
+                return deviceNum;
             }
             catch (Exception exception)
             {

@@ -221,13 +221,13 @@ namespace CertificateClient11
             try
             {
                 string param = "{\"guid\":\"" + sessionQrCode + "\"}";
-                JObject jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                string resultStr = jobject["status"].ToString();
+                JObject photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                string resultStr = photoResult["status"].ToString();
                 while (resultStr == "pending" && waiting)
                 {
                     Thread.Sleep(1000);
-                    jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                    resultStr = jobject["status"].ToString();
+                    photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                    resultStr = photoResult["status"].ToString();
                 }
                 if (!waiting)
                 {
@@ -235,9 +235,9 @@ namespace CertificateClient11
                 }
                 CloseDialog();
                 //取请求权限的应用akey
-                authKey = jobject["result"]["akey"].ToString();
-                certInfo = jobject["result"]["cert"].ToString();
-                foreach (JToken j in jobject["result"]["cert"])
+                authKey = photoResult["result"]["akey"].ToString();
+                certInfo = photoResult["result"]["cert"].ToString();
+                foreach (JToken j in photoResult["result"]["cert"])
                 {
                     if ("0" == j["cert_type"].ToString() && "1" == j["cert_level"].ToString())
                     {
@@ -255,7 +255,7 @@ namespace CertificateClient11
                     }
                 }
 
-                return jobject.ToString(); 
+                return photoResult.ToString(); 
             }
             catch (Exception ex)
             {
@@ -269,13 +269,13 @@ namespace CertificateClient11
             try
             {
                 string param = "{\"guid\":\"" + sessionQrCode + "\"}";
-                JObject jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                string resultStr = jobject["status"].ToString();
+                JObject photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                string resultStr = photoResult["status"].ToString();
                 while (resultStr == "pending" && waiting)
                 {
                     Thread.Sleep(1000);
-                    jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                    resultStr = jobject["status"].ToString();
+                    photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                    resultStr = photoResult["status"].ToString();
                 }
                 if (!waiting)
                 {
@@ -284,9 +284,9 @@ namespace CertificateClient11
                 CloseDialog();
 
                 //取请求权限的应用akey
-                string akey = jobject["result"]["akey"].ToString();
-                string cert = jobject["result"]["cert"].ToString();
-                string signsnap = jobject["result"]["signsnap"].ToString();
+                string akey = photoResult["result"]["akey"].ToString();
+                string cert = photoResult["result"]["cert"].ToString();
+                string signsnap = photoResult["result"]["signsnap"].ToString();
                 //企业证书可以通过static_pin进行签名操作
                 string appid = Guid.Empty.ToString();
                 param = "{\"akey\":\"" + akey + "\",\"cert\":\"" + cert + "\",\"signsnap\":\"" + signsnap + "\",\"appid\":\"" + appid + "\",\"signature_applicationname\":\"sign_image\",\"static_pin\":\"123456\"" + ",\"data\":\"" + data + "\"}";
@@ -315,13 +315,13 @@ namespace CertificateClient11
             try
             {
                 string param = "{\"guid\":\"" + sessionQrCode + "\"}";
-                JObject jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                string resultStr = jobject["status"].ToString();
+                JObject photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                string resultStr = photoResult["status"].ToString();
                 while (resultStr == "pending" && waiting)
                 {
                     Thread.Sleep(1000);
-                    jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                    resultStr = jobject["status"].ToString();
+                    photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                    resultStr = photoResult["status"].ToString();
                 }
                 if (!waiting)
                 {
@@ -329,7 +329,7 @@ namespace CertificateClient11
                 }
                 CloseDialog();
                 //判断cert_level为2即加密证书
-                foreach (JToken j in jobject["result"]["cert"])
+                foreach (JToken j in photoResult["result"]["cert"])
                 {
                     if ("0" == j["cert_type"].ToString() && "2" == j["cert_level"].ToString())
                     {
@@ -354,23 +354,23 @@ namespace CertificateClient11
             try
             {
                 string param = "{\"guid\":\"" + sessionQrCode + "\"}";
-                JObject jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                string resultStr = jobject["status"].ToString();
+                JObject photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                string resultStr = photoResult["status"].ToString();
                 while (resultStr == "pending" && waiting)
                 {
                     Thread.Sleep(1000);
-                    jobject = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
-                    resultStr = jobject["status"].ToString();
+                    photoResult = JObject.Parse(PostData(serviceUrl + "/api/client/signphotoresult", param, ""));
+                    resultStr = photoResult["status"].ToString();
                 }
                 if (!waiting)
                 {
                     return "";
                 }
                 CloseDialog();
-                foreach (JToken j in jobject["result"]["pin"])
+                foreach (JToken j in photoResult["result"]["pin"])
                 {
-                    string str1 = j["idcode"].ToString();
-                    return DecodeBase64(str1);
+                    string idCode = j["idcode"].ToString();
+                    return DecodeBase64(idCode);
                 }
             }
             catch (Exception ex)

@@ -190,11 +190,11 @@ namespace SafeEngineCertificates
 				string certList = safeEngine.ESE_ListCertInPlugDevice(3);
 				certList = certList.Replace('[', ' ').Replace(']', ' ');
 				string certJson = certList.Substring(0, certList.IndexOf(StringTable.StringTable.GetString2(1774062))) + StringTable.StringTable.GetString2(1184);
-				Newtonsoft.Json.Linq.JObject jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
-				signCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
+				Newtonsoft.Json.Linq.JObject certEntry = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
+				signCert = ((object)certEntry[StringTable.StringTable.GetString2(1271248)]).ToString();
 				certJson = certList.Substring(certList.IndexOf(StringTable.StringTable.GetString2(1774062)) + 2, certList.Length - certJson.Length - 2);
-				jObject = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
-				encryptCert = ((object)jObject[StringTable.StringTable.GetString2(1271248)]).ToString();
+				certEntry = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(certJson);
+				encryptCert = ((object)certEntry[StringTable.StringTable.GetString2(1271248)]).ToString();
 				if (safeEngine.ErrorCode == 0)
 				{
 					return 1;

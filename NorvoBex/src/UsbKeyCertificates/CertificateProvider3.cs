@@ -447,7 +447,7 @@ namespace UsbKeyCertificates
         public override StringBuilder EpClientJS()
         {
             StringBuilder script = new StringBuilder();
-            string arg = "";
+            string appPath = "";
             string file = System.Configuration.ConfigurationManager.AppSettings[ResourceStrings.StringTable.GetString(2217152)];
             if (string.IsNullOrEmpty(file))
             {
@@ -455,10 +455,10 @@ namespace UsbKeyCertificates
             }
             if (System.Web.HttpContext.Current != null)
             {
-                arg = System.Web.HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.GetString(33814) + DateTime.Now.Millisecond;
+                appPath = System.Web.HttpContext.Current.Request.ApplicationPath + ResourceStrings.StringTable.GetString(33814) + DateTime.Now.Millisecond;
             }
             script.AppendLine(ResourceStrings.StringTable.GetString(2220808));
-            script.AppendLine(ResourceStrings.StringTable.GetString(142806) + arg + ResourceStrings.StringTable.GetString(143512));
+            script.AppendLine(ResourceStrings.StringTable.GetString(142806) + appPath + ResourceStrings.StringTable.GetString(143512));
             script.AppendLine(ResourceStrings.StringTable.GetString(144036));
             script.AppendLine(ResourceStrings.StringTable.GetString(2221078));
             script.AppendLine(ResourceStrings.StringTable.GetString(2221690));

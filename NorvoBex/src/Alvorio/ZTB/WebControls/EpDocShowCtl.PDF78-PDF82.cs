@@ -280,11 +280,11 @@ namespace Alvorio.ZTB.WebControls
 
                     // The path goes to the COM object as Base64 of its UTF-8 bytes, so non-ASCII
                     // characters in the path pass through unchanged.
-                    string arg = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pdfPath));
+                    string pdfPathBase64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(pdfPath));
 
                     // The COM method returns an object whose ToString text is parsed as the count;
                     // a non-numeric result throws and is reported as zero seals.
-                    return Convert.ToInt32(webObj.GetType().InvokeMember(StringTable.StringTable.GetString2(4207614), BindingFlags.InvokeMethod, null, webObj, new object[] { arg }).ToString());
+                    return Convert.ToInt32(webObj.GetType().InvokeMember(StringTable.StringTable.GetString2(4207614), BindingFlags.InvokeMethod, null, webObj, new object[] { pdfPathBase64 }).ToString());
                 }
                 catch (Exception)
                 {

@@ -208,8 +208,8 @@ namespace Alvorio.ZTB.WebControls
 
                             for (int i = 0; i < iCnt; i++)
                             {
-                                string val = json["res"][i]["value_base64"].ToString();
-                                string stamp = stampApi.GetStampBase64(val);
+                                string valueBase64 = json["res"][i]["value_base64"].ToString();
+                                string stamp = stampApi.GetStampBase64(valueBase64);
                                 // Output format: "|name,image" for the first seal, then
                                 // ";N<sep>name,image" for later ones, where N counts from 1. For
                                 // example, two seals give "|A,x;2<sep>B,y".

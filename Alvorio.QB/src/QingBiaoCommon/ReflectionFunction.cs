@@ -17,8 +17,8 @@ namespace Alvorio.QB.QingBiaoCommon
                 Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
                 MethodInfo method = t.GetMethod("GetJsonResultS", new Type[] { typeof(String) });
                 object instance = Activator.CreateInstance(t);
-                object[] arg = new object[] { jsonObject };
-                return (string)method.Invoke(instance, arg);
+                object[] invokeArgs = new object[] { jsonObject };
+                return (string)method.Invoke(instance, invokeArgs);
             }
             catch
             {
@@ -34,8 +34,8 @@ namespace Alvorio.QB.QingBiaoCommon
             Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
             MethodInfo method = t.GetMethod("GetJsonResultS_DV", new Type[] { typeof(String) });
             object instance = Activator.CreateInstance(t);
-            object[] arg = new object[] { jsonObject };
-            return (DataView)method.Invoke(instance, arg);
+            object[] invokeArgs = new object[] { jsonObject };
+            return (DataView)method.Invoke(instance, invokeArgs);
         }
 
         /// <summary>
@@ -46,8 +46,8 @@ namespace Alvorio.QB.QingBiaoCommon
             Type t = Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + dllName).GetType(NameSpace);
             MethodInfo method = t.GetMethod("GetJsonResultS_List", new Type[] { typeof(String) });
             object instance = Activator.CreateInstance(t);
-            object[] arg = new object[] { jsonObject };
-            return (Dictionary<string, string>)method.Invoke(instance, arg);
+            object[] invokeArgs = new object[] { jsonObject };
+            return (Dictionary<string, string>)method.Invoke(instance, invokeArgs);
         }
     }
 

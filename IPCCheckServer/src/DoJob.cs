@@ -413,7 +413,7 @@ namespace IPCCheckServer
 		private ChkMsg RepairAndPackMsg(string ActionName, object state = null)
 		{
 			ChkMsg chkMsg = CheckEngine.Instance().AutoRepair(this.logger, ActionName, state);
-			KeyValuePair<string, IpcMsg> keyValuePair = new KeyValuePair<string, IpcMsg>(ActionName, new IpcMsg
+			KeyValuePair<string, IpcMsg> queueMsg = new KeyValuePair<string, IpcMsg>(ActionName, new IpcMsg
 			{
 				msgHead = "DoCheckAction",
 				msgType = ActionName,
@@ -421,8 +421,8 @@ namespace IPCCheckServer
 				rtnMsg = chkMsg.rtnMsg,
 				rtnExtends = chkMsg.rtnExtends
 			});
-			this.ckMap.Add(keyValuePair.Key, keyValuePair.Value);
-			this.obj.SendQueueMsg(keyValuePair);
+			this.ckMap.Add(queueMsg.Key, queueMsg.Value);
+			this.obj.SendQueueMsg(queueMsg);
 			return chkMsg;
 		}
 
@@ -433,15 +433,15 @@ namespace IPCCheckServer
 		private ChkMsg CheckUserPinMsg(object state)
 		{
 			ChkMsg chkMsg = CheckEngine.Instance().AutoCheck(this.logger, "CheckPOSControl", state);
-			KeyValuePair<string, IpcMsg> keyValuePair = new KeyValuePair<string, IpcMsg>("CheckPOSControl", new IpcMsg
+			KeyValuePair<string, IpcMsg> queueMsg = new KeyValuePair<string, IpcMsg>("CheckPOSControl", new IpcMsg
 			{
 				msgHead = "CheckPOSControl",
 				msgType = "CheckPOSControl",
 				rtnResut = (chkMsg.rtnResut ? "0" : "1"),
 				rtnMsg = chkMsg.rtnMsg
 			});
-			this.ckMap.Add(keyValuePair.Key, keyValuePair.Value);
-			this.obj.SendQueueMsg(keyValuePair);
+			this.ckMap.Add(queueMsg.Key, queueMsg.Value);
+			this.obj.SendQueueMsg(queueMsg);
 			return chkMsg;
 		}
 
@@ -462,7 +462,7 @@ namespace IPCCheckServer
 				// is sent as the check's outcome.
 				chkMsg = CheckEngine.Instance().AutoCheck(this.logger, ActionName, state);
 			}
-			KeyValuePair<string, IpcMsg> keyValuePair = new KeyValuePair<string, IpcMsg>(ActionName, new IpcMsg
+			KeyValuePair<string, IpcMsg> queueMsg = new KeyValuePair<string, IpcMsg>(ActionName, new IpcMsg
 			{
 				msgHead = "DoCheckAction",
 				msgType = ActionName,
@@ -473,8 +473,8 @@ namespace IPCCheckServer
 			// Dictionary.Add throws on a duplicate key, so each ActionName may be checked or
 			// repaired only once per DoJob instance; a second run on the same instance throws
 			// here, before the message is sent.
-			this.ckMap.Add(keyValuePair.Key, keyValuePair.Value);
-			this.obj.SendQueueMsg(keyValuePair);
+			this.ckMap.Add(queueMsg.Key, queueMsg.Value);
+			this.obj.SendQueueMsg(queueMsg);
 			return chkMsg;
 		}
 

@@ -155,13 +155,13 @@ namespace HttpRequests
 
             // The parameter is appended as is, with no separator: "base" plus "?id=1" gives
             // "base?id=1", so the caller supplies any "?" or "/".
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(GetUrl() + requestUrlParam);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(GetUrl() + requestUrlParam);
             // The enum member name is sent as the HTTP method, so each HttpVerb name must match a
             // method name exactly.
-            httpWebRequest.Method = GetMethod().ToString();
+            request.Method = GetMethod().ToString();
             // Starts at zero so that a request with no body is sent with empty content.
-            httpWebRequest.ContentLength = 0;
-            httpWebRequest.ContentType = GetContentType();
+            request.ContentLength = 0;
+            request.ContentType = GetContentType();
 
             // A body goes out only for POST and PUT, and only when it is not empty; for any other
             // verb it is never written.
@@ -169,8 +169,8 @@ namespace HttpRequests
             {
                 var encoding = new UTF8Encoding();
                 var bytes = Encoding.GetEncoding("UTF-8").GetBytes(GetBody());
-                httpWebRequest.ContentLength = bytes.Length;
-                using (Stream writeStream = httpWebRequest.GetRequestStream())
+                request.ContentLength = bytes.Length;
+                using (Stream writeStream = request.GetRequestStream())
                 {
                     writeStream.Write(bytes, 0, bytes.Length);
                 }
@@ -180,8 +180,8 @@ namespace HttpRequests
             {
                 var encoding = new UTF8Encoding();
                 var bytes = Encoding.GetEncoding("UTF-8").GetBytes(GetBody());
-                httpWebRequest.ContentLength = bytes.Length;
-                using (Stream writeStream = httpWebRequest.GetRequestStream())
+                request.ContentLength = bytes.Length;
+                using (Stream writeStream = request.GetRequestStream())
                 {
                     writeStream.Write(bytes, 0, bytes.Length);
                 }
@@ -189,7 +189,7 @@ namespace HttpRequests
 
             // GetResponse throws WebException for error status codes. The check below also turns
             // any other success code, such as 201 or 204, into an ApplicationException.
-            using (HttpWebResponse response = (HttpWebResponse)httpWebRequest.GetResponse())
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
                 string responseValue = string.Empty;
 

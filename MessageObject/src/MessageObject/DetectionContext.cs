@@ -243,7 +243,7 @@ namespace MessageObject
         private static Dictionary<string, Dictionary<string, string>> ReadIni(string path)
         {
             Dictionary<string, Dictionary<string, string>> ini = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
-            Dictionary<string, string> current = null;
+            Dictionary<string, string> section = null;
             foreach (string raw in File.ReadAllLines(path))
             {
                 string line = raw.Trim();
@@ -254,17 +254,17 @@ namespace MessageObject
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     string name = line.Substring(1, line.Length - 2).Trim();
-                    if (!ini.TryGetValue(name, out current))
+                    if (!ini.TryGetValue(name, out section))
                     {
-                        current = new Dictionary<string, string>();
-                        ini[name] = current;
+                        section = new Dictionary<string, string>();
+                        ini[name] = section;
                     }
                     continue;
                 }
                 int eq = line.IndexOf('=');
-                if (current != null && eq > 0)
+                if (section != null && eq > 0)
                 {
-                    current[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+                    section[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
                 }
             }
             return ini;

@@ -159,10 +159,10 @@ namespace DetectionTool2.Forms
 				string token = AlvorioServiceSecurity.Auth.TokenAuth.CreateToken(new AlvorioServiceSecurity.Util.Mac(accessKey, System.Text.Encoding.UTF8.GetBytes(secretKey)), 120L);
 				string requestBody = string.Format(ResourceStrings.StringLookup.UDFpzHcC5w(27290), accessKey, uTCTime, token, text4);
 				string rtnContent = NorvoBex.ComFunction.PostMsg(postUrl, System.Text.Encoding.UTF8.GetBytes(requestBody)).RtnContent;
-				Newtonsoft.Json.Linq.JObject jObject = Newtonsoft.Json.Linq.JObject.Parse(rtnContent);
+				Newtonsoft.Json.Linq.JObject responseJson = Newtonsoft.Json.Linq.JObject.Parse(rtnContent);
 				if (rtnContent != ResourceStrings.StringLookup.UDFpzHcC5w(16020))
 				{
-					string str = jObject[ResourceStrings.StringLookup.UDFpzHcC5w(27658)][ResourceStrings.StringLookup.UDFpzHcC5w(13528)].ToString();
+					string str = responseJson[ResourceStrings.StringLookup.UDFpzHcC5w(27658)][ResourceStrings.StringLookup.UDFpzHcC5w(13528)].ToString();
 					tokenUrl += str;
 					return tokenUrl;
 				}

@@ -87,13 +87,13 @@ namespace TorveRex.Bizlogic.Common
                 // Directories in the input are replaced by the contents GetListFiles collects;
                 // plain files stay in the list.
                 List<string> allZipPathName = new List<string>(filenameToZip);
-                foreach (string var in filenameToZip)
+                foreach (string pathToZip in filenameToZip)
                 {
-                    if (Directory.Exists(var))
+                    if (Directory.Exists(pathToZip))
                     {
-                        allZipPathName.Remove(var);
+                        allZipPathName.Remove(pathToZip);
                     }
-                    DirectoryOpi.GetListFiles(var, ref allZipPathName);
+                    DirectoryOpi.GetListFiles(pathToZip, ref allZipPathName);
                 }
 
                 using (ZipFileStream = File.Open(Zipedfiledname, FileMode.Create))
@@ -207,19 +207,19 @@ namespace TorveRex.Bizlogic.Common
                 // "A -afzip" adds files to a zip-format archive. Inputs are passed relative to
                 // routePath, with routePath as the working directory, so stored names match the
                 // managed branch.
-                string arg = " A -afzip \"" + Zipedfiledname + "\"";
+                string arguments = " A -afzip \"" + Zipedfiledname + "\"";
                 if (!string.IsNullOrEmpty(password))
-                    arg = " A -afzip -p" + password + " \"" + Zipedfiledname + "\"";
+                    arguments = " A -afzip -p" + password + " \"" + Zipedfiledname + "\"";
 
-                foreach (string var in filenameToZip)
+                foreach (string filePath in filenameToZip)
                 {
-                    arg += " \"" + var.Substring(routePath.Length).ToString() + "\"";
+                    arguments += " \"" + filePath.Substring(routePath.Length).ToString() + "\"";
                 }
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
 
                 startInfo.FileName = BasePath;
-                startInfo.Arguments = arg;
+                startInfo.Arguments = arguments;
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 startInfo.WorkingDirectory = routePath;
                 Process p = new Process();
@@ -397,17 +397,17 @@ namespace TorveRex.Bizlogic.Common
                 // X extracts with full paths; -ibck runs in the background and -inul hides
                 // messages. patch is the destination and rarName the archive. That one password
                 // value adds -y, which answers yes to all prompts.
-                string arg = "X -ibck -inul \"" + rarName + "\" \"" + patch + "\"";
+                string arguments = "X -ibck -inul \"" + rarName + "\" \"" + patch + "\"";
                 if (!String.IsNullOrEmpty(password))
                 {
                     if(password == "AlvorioTB")
-                        arg = "X -p" + password + " \"" + rarName + "\" -y \"" + patch + "\"";
+                        arguments = "X -p" + password + " \"" + rarName + "\" -y \"" + patch + "\"";
                     else
-                        arg = "X -p" + password + " \"" + rarName + "\" \"" + patch + "\"";
+                        arguments = "X -p" + password + " \"" + rarName + "\" \"" + patch + "\"";
                 }
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = BasePath;
-                startInfo.Arguments = arg;
+                startInfo.Arguments = arguments;
                 startInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 Process p = new Process();
                 p.StartInfo = startInfo;

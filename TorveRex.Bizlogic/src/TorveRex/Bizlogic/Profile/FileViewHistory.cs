@@ -27,10 +27,10 @@ namespace TorveRex.Bizlogic.Profile
             if (keys == null) return null;
             for (int i = 0; i < keys.Length; i++)
             {
-                string val = settingini.GetValue("FileViewHistory", keys[i]).ToString();
+                string openTime = settingini.GetValue("FileViewHistory", keys[i]).ToString();
                 // Keys are stored as Base64 of the path in INI-safe form; each result is
                 // "path★openTime".
-                keys[i] = Bizlogic.ComFunction.DecodeBase64(ComFunction.RevertFormatIniStr(keys[i])) + "★" + val;
+                keys[i] = Bizlogic.ComFunction.DecodeBase64(ComFunction.RevertFormatIniStr(keys[i])) + "★" + openTime;
 
             }
             return keys;

@@ -164,9 +164,9 @@ namespace TorveRex.HomeDesk
                 pnlLeft.Controls.Clear();
             }
             //获取menubar.xml配置信息
-            XmlNodeList xmlNodeList = ZaldaLio.Common.ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("ModuleList/Module");
+            XmlNodeList moduleNodes = ZaldaLio.Common.ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("ModuleList/Module");
             int index = 1;
-            foreach (XmlNode node in xmlNodeList)
+            foreach (XmlNode node in moduleNodes)
             {
                 EpModule module = this.ParentForm.parseXmlNode2EpModule(node);
                 // Only Module nodes whose ModuleType is the menu type become items; other nodes

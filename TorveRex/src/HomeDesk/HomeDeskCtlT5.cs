@@ -248,15 +248,15 @@ namespace TorveRex.HomeDesk
 			}
 			newPnlFunList.Width = Convert.ToInt32((double)Width * 0.45);
 			pnlRightBottom.Width = Convert.ToInt32((double)Width * 0.55);
-			XmlNodeList xmlNodeList = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("functions/function");
+			XmlNodeList functionNodes = ResourceHelper.ReadMenuBarXml_From_Resource().SelectNodes("functions/function");
 			int tileNumber = 1;
 			// The count is kept so ResetControl can re-split the width with the same divisor after
 			// a resize.
-			curFunCount = xmlNodeList.Count;
+			curFunCount = functionNodes.Count;
 			// Each tile gets an equal share of the list width, integer-divided, e.g. 1000 px over
 			// 3 functions gives 333 px and leaves 1 px unused. An empty menu gives no tiles.
-			int tileWidth = xmlNodeList.Count == 0 ? 0 : newPnlFunList.Width / xmlNodeList.Count;
-			foreach (XmlNode item in xmlNodeList)
+			int tileWidth = functionNodes.Count == 0 ? 0 : newPnlFunList.Width / functionNodes.Count;
+			foreach (XmlNode item in functionNodes)
 			{
 				EpModule epModule = parentForm.parseXmlNode2EpModule(item);
 				OneFuctionItemT5 tile = new OneFuctionItemT5();

@@ -180,7 +180,7 @@ namespace CaCertificateBridge
         {
             try
             {
-                if (CaControl.SM2VerifyAttachSign(signedValue) == 0)
+                if (CaControl.SM2VerifyAttachSign(signedValue) == 0 && CaControl.GetAttachedSignSource() == plain)
                 {
                     return "true";
                 }

@@ -24,5 +24,24 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("验证通过", provider.DataVerify("投标文件摘要 0123", publicCert, signature, 0, "", 0, 0));
             Assert.Equal("验证失败", provider.DataVerify("投标文件摘要 0124", publicCert, signature, 0, "", 0, 0));
         }
+
+        /// <summary>An HNCA control whose attached signature verifies and carries "投标文件摘要 0123".</summary>
+        private class AttachedSignControl : AxHncaCtrlLibNYG.AxHncaCtrl
+        {
+            public override int SM2VerifyAttachSign(string strSignedData) { return 0; }
+            public override string GetAttachedSignSource() { return "投标文件摘要 0123"; }
+        }
+
+        /// <summary>CaCertificateBridge.GmCaProvider (internal) passes an attached signature only over the text it is given.</summary>
+        [Fact]
+        public void GmDataVerify_fails_a_good_attached_signature_over_other_text()
+        {
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CaCertificateBridge.GmCaProvider", true), true);
+            provider.GetType().GetField("CaControl").SetValue(provider, new AttachedSignControl());
+
+            Assert.Equal("true", provider.DataVerify("投标文件摘要 0123", "", "MIIB", 0, "", 0, 0));
+            Assert.Equal("false", provider.DataVerify("投标文件摘要 0124", "", "MIIB", 0, "", 0, 0));
+        }
     }
 }

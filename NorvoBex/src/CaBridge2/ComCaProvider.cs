@@ -100,7 +100,7 @@ namespace CaBridge2
                     // returns 0 even if initialisation above succeeded.
                     m_CAValue = oMyObject.GetType().InvokeMember(StringTable.StringTable.GetString2(94190), System.Reflection.BindingFlags.InvokeMethod, null, oMyObject, new object[] { "", "", "", "" }).ToString();
                 }
-                return 1;
+                return m_bCertInit ? 1 : 0;
             }
             catch (Exception ex)
             {

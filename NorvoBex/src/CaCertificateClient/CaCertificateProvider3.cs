@@ -361,13 +361,13 @@ namespace CaCertificateClient
                     scanRecord = Sealing.PayloadCodec.OpenFromBase64(OriginalTBS, "", false);
                     if (System.Convert.ToInt32(scanRecord.GetVersion()) < 0)
                     {
-                        return "0";
+                        return "1";
                     }
                     byte[] SignValue = scanRecord.GetPayload();
                     string OriginalSign = System.Text.Encoding.Default.GetString(SignValue);
                     if (!TBS.Equals(OriginalSign))
                     {
-                        return "0";
+                        return "1";
                     }
                     byte[] Sourctbyre = SignValue;
 
@@ -376,11 +376,11 @@ namespace CaCertificateClient
                     scanRecord = Sealing.PayloadCodec.OpenPayloadWithTag(Sourctbyre, sign, null, System.Convert.FromBase64String(szSignvalue));
                     if (System.Convert.ToInt32(scanRecord.GetVersion()) < 0)
                     {
-                        return "0";
+                        return "1";
                     }
                     else
                     {
-                        return "true";
+                        return "0";
                     }
                 }
                 else
@@ -392,16 +392,16 @@ namespace CaCertificateClient
                         string OriginalSign = System.Text.Encoding.Default.GetString(SignValue);
                         if (TBS.Equals(OriginalSign))
                         {
-                            return "true";
+                            return "0";
                         }
                         else
                         {
-                            return "0";
+                            return "1";
                         }
                     }
                     else
                     {
-                        return "0";
+                        return "1";
                     }
                 }
             }
@@ -419,17 +419,17 @@ namespace CaCertificateClient
                     scanRecord = Sealing.PayloadCodec.OpenPayloadWithTag(newSourc, szContext, null, pKeyValue);
                     if (Convert.ToInt32(scanRecord.GetVersion()) > 0)
                     {
-                        return "true";
+                        return "0";
                     }
                     #endregion
                 }
                 catch (Exception e1)
                 {
                     WriteLog(LogLevel.Error, "原生CA分层服务器调用"+ "DataVerifyOnServer(String TBS, String szSignvalue, String ctx)" + "方法发生异常： 如果您遇到无法找到签名服务IP请检查项目根目录的web.config的<appSetting>配置中是否含有HebcaDotNetExpPorts的Key并确认该IP和端口号对应的签名服务可访问。" + e1.Message + Environment.NewLine + "异常来源： " + e1.StackTrace);
-                    return "0";
+                    return "1";
                 }
                 WriteLog(LogLevel.Error, "原生CA分层服务器调用" + "DataVerifyOnServer(String TBS, String szSignvalue, String ctx)" + "方法发生异常： 如果您遇到无法找到签名服务IP请检查项目根目录的web.config的<appSetting>配置中是否含有HebcaDotNetExpPorts的Key并确认该IP和端口号对应的签名服务可访问。" + e.Message + Environment.NewLine + "异常来源： " + e.StackTrace);
-                return "0";
+                return "1";
             }
             #endregion
         }

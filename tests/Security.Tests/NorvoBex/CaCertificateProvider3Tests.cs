@@ -7,7 +7,7 @@ using Xunit;
 namespace Security.Tests.NorvoBex
 {
     /// <summary>DataVerify of 018's CertificateAuthorityProvider.CaCertificateProvider3 (internal), which checks a
-    /// signature with the certificate it is given.</summary>
+    /// signature with the certificate it is given, and DataVerifyOnServer of CaCertificateClient's one.</summary>
     public class CaCertificateProvider3Tests
     {
         [Fact]
@@ -23,6 +23,16 @@ namespace Security.Tests.NorvoBex
 
             Assert.Equal("验证通过", provider.DataVerify("投标文件摘要 0123", publicCert, signature, 0, "", 0, 0));
             Assert.Equal("验证失败", provider.DataVerify("投标文件摘要 0124", publicCert, signature, 0, "", 0, 0));
+        }
+
+        [Fact]
+        public void ServerVerifyThatReachesNoSigningServerFails()
+        {
+            // CA 231: "0" is a good signature on the server side; no signing server is set here.
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CaCertificateClient.CaCertificateProvider3", true), true);
+
+            Assert.Equal("1", provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
         }
     }
 }

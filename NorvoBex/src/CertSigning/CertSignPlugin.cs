@@ -367,7 +367,7 @@ namespace CertSigning
         {
             try
             {
-                return "OK";
+                return "ERROR";
             }
             catch
             {

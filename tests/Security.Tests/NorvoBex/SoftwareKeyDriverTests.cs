@@ -173,6 +173,14 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void CertSignPluginDoesNotPassASignatureItDoesNotCheck()
+        {
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertSigning.CertSignPlugin", true), true);
+
+            Assert.Equal("ERROR", driver.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+        }
+
+        [Fact]
         public void EncryptingForACertificateFileKeepsTheKeysOwnEncryptionCertificate()
         {
             X509Certificate2 own = MakeKeyCertificate("本单位", "C=CN,O=HEBCA CA All CA");

@@ -219,13 +219,13 @@ namespace CaProviders
 
 				object ctrler = certKit.GetType().InvokeMember("CreateSafeCtrler", System.Reflection.BindingFlags.InvokeMethod, null, certKit, new object[] { });
                 ctrler.GetType().InvokeMember("VerifySignedData", System.Reflection.BindingFlags.InvokeMethod, null, ctrler, new object[] { data, cert, 1 });
-                return "";
+                return "1";
 
 			}
 			catch (System.Exception ex)
 			{
                 ShowLog("校验签名错误，" + ex.Message + Environment.NewLine + "Stack:" + ex.StackTrace + "" + data + Environment.NewLine + signature + Environment.NewLine + cert);
-				return "失败";
+				return "0";
 			}
 		}
 
@@ -237,14 +237,14 @@ namespace CaProviders
 			{
 				if (SvsManager.VerifyCertSign(System.Text.Encoding.ASCII.GetBytes(data), signature, cert) == 0)
 				{
-					return "成功";
+					return "0";
 				}
-                return "";
+                return "1";
             }
 			catch (System.Exception e)
 			{
                 WriteLog(NorvoBex.CABase.LogLevel.Error, "服务器证书验证签名出错了......." + e.Message + Environment.NewLine + "Stack:" + e.StackTrace);
-                return "";
+                return "1";
 			}
 		}
 		 

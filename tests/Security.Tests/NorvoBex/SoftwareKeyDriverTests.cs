@@ -173,6 +173,21 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void HebcaCertProviderAnswersVerifyWithTheContractsCodes()
+        {
+            // CA 66's copy: on the server side "0" is a good signature and "1" any other.
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string cert = Convert.ToBase64String(signer.RawData);
+            string ds = Convert.ToBase64String(((RSA)signer.PrivateKey).SignData(Encoding.ASCII.GetBytes("0123abcd"), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CaProviders.HebcaCertProvider", true), true);
+
+            Assert.Equal("0", driver.DataVerifyOnServer("0123abcd", cert, ds));
+            Assert.Equal("1", driver.DataVerifyOnServer("0123abce", cert, ds));
+            // Locally "1" is a good signature; with no control to check it, the answer is "0".
+            Assert.Equal("0", driver.DataVerify("0123abcd", cert, ds, 0, "", 0, 0));
+        }
+
+        [Fact]
         public void CertSignPluginDoesNotPassASignatureItDoesNotCheck()
         {
             CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertSigning.CertSignPlugin", true), true);

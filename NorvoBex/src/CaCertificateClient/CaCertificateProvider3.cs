@@ -265,7 +265,7 @@ namespace CaCertificateClient
                 SetSignOrVerifyOption("SHA1", 0, "");
                 if (verifyMessage(TBS, certConext, szSignvalue, 0) == "0")
                 {
-                    return "true";
+                    return "1";
                 }
                 else
                 {

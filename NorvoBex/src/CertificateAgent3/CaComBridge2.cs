@@ -124,7 +124,11 @@ namespace CertificateAgent3
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override string DataVerify(string sSigntureData, string sSrcData, string sFingerSrcData, short iSignType, string sDN, short iCertSN, short iIsBase64) {
             try {
-                return StringTable.StringTable.GetString2(11324);
+                Type type = LoadHelperType();
+                if (Convert.ToString(type.GetMethod(nameof(DataVerify)).Invoke(Activator.CreateInstance(type), new object[] { sSigntureData, sSrcData, sFingerSrcData, iSignType, sDN, iCertSN, iIsBase64 })) == StringTable.StringTable.GetString2(11324)) {
+                    return StringTable.StringTable.GetString2(11324);
+                }
+                return StringTable.StringTable.GetString2(69826);
             }
             catch (Exception e) {
                 ShowLog(StringTable.StringTable.GetString2(1459998) + e.Message + Environment.NewLine + StringTable.StringTable.GetString2(1459672) + e.StackTrace + StringTable.StringTable.GetString2(94760) + sSigntureData + StringTable.StringTable.GetString2(94774) + sSrcData + StringTable.StringTable.GetString2(94796) + sFingerSrcData);

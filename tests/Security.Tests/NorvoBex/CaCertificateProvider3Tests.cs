@@ -53,5 +53,16 @@ namespace Security.Tests.NorvoBex
 
             Assert.Equal("1", provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
         }
+
+        [Fact]
+        public void CaComBridge2DoesNotPassASignatureThatNoVerifierChecked()
+        {
+            // CertificateAgent3.CaComBridge2 (CA 188's copy): no verifier assembly is here.
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CertificateAgent3.CaComBridge2", true), true);
+
+            Assert.Equal(global::StringTable.StringTable.GetString2(69826), provider.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+        }
+
     }
 }

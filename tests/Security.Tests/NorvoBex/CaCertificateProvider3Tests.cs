@@ -64,5 +64,14 @@ namespace Security.Tests.NorvoBex
             Assert.Equal(global::StringTable.StringTable.GetString2(69826), provider.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
         }
 
+        [Fact]
+        public void ComCaDriverServerVerifyWithNoControlFails()
+        {
+            // CertificateAuthority.ComAdapters.ComCaDriver (CA 69's copy): its control is not here.
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CertificateAuthority.ComAdapters.ComCaDriver", true), true);
+
+            Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
+        }
     }
 }

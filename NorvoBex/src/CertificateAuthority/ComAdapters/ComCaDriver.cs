@@ -140,12 +140,12 @@ namespace CertificateAuthority.ComAdapters {
                 }
                 string cert = CallCom(94270, Text(94652)).ToString();
                 if (Convert.ToBoolean(CallCom(169562, signature, cert))) {
-                    return Text(11324);
+                    return Text(69826);
                 }
-                return Text(69826);
+                return Text(11324);
             } catch (Exception ex) {
                 LogError(169658, ex);
-                return Text(69826);
+                return Text(11324);
             }
         }
 

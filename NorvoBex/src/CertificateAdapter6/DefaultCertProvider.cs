@@ -160,7 +160,7 @@ namespace CertificateAdapter6
             try
             {
                 VerifyP7(Convert.FromBase64String(signedData));
-                return "";
+                return "1";
             }
             catch (Exception ex)
             {

@@ -173,6 +173,23 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void DefaultCertProviderPassesAnAttachedSignatureThatVerifies()
+        {
+            // CA 192's copy: locally "1" is a good signature, "" any other.
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
+            Org.BouncyCastle.X509.X509Certificate signerCert = DotNetUtilities.FromX509Certificate(signer);
+            generator.AddSigner(DotNetUtilities.GetKeyPair(signer.PrivateKey).Private, signerCert, CmsSignedGenerator.DigestSha256);
+            generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { signerCert })));
+            byte[] p7 = generator.Generate(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("投标文件摘要")), true).GetEncoded();
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAdapter6.DefaultCertProvider", true), true);
+
+            Assert.Equal("1", driver.DataVerify("投标文件摘要", "", Convert.ToBase64String(p7), 0, "", 0, 0));
+            p7[p7.Length - 1] ^= 1;
+            Assert.Equal("", driver.DataVerify("投标文件摘要", "", Convert.ToBase64String(p7), 0, "", 0, 0));
+        }
+
+        [Fact]
         public void HebcaCertProviderAnswersVerifyWithTheContractsCodes()
         {
             // CA 66's copy: on the server side "0" is a good signature and "1" any other.

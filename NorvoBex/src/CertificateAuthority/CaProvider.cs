@@ -54,7 +54,7 @@ namespace CertificateAuthority
                 {
                     pCerts = new EpCertToolLib.CertificateCollectionXClass();
                 }
-                if (pCerts.CreateCertificateBase64(strCert).PKCS1Verify(strSign, strOri).ToString() == "0000")
+                if (pCerts.CreateCertificateBase64(strCert).PKCS1Verify(strSign, strOri).ToString() == "0")
                 {
                     return "0000";
                 }

@@ -190,6 +190,19 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void CaProviderPassesAGoodSignatureOnTheServerSide()
+        {
+            // CertificateAuthority.CaProvider answers "0000" for a good signature and "0005" for any other.
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string pem = "-----BEGIN CERTIFICATE-----\r\n" + Convert.ToBase64String(signer.RawData) + "\r\n-----END CERTIFICATE-----";
+            string ds = Convert.ToBase64String(((RSA)signer.PrivateKey).SignData(Encoding.UTF8.GetBytes("投标文件摘要"), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthority.CaProvider", true), true);
+
+            Assert.Equal("0000", driver.DataVerifyOnServer("投标文件摘要", pem, ds));
+            Assert.Equal("0005", driver.DataVerifyOnServer("投标文件摘要 1", pem, ds));
+        }
+
+        [Fact]
         public void HebcaCertProviderAnswersVerifyWithTheContractsCodes()
         {
             // CA 66's copy: on the server side "0" is a good signature and "1" any other.

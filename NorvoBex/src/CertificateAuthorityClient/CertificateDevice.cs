@@ -691,7 +691,7 @@ namespace CertificateAuthorityClient {
     { 
       try
       {
-          return "true";
+          return "false";
       }
       catch (Exception e)
       {

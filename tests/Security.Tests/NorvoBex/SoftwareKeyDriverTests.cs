@@ -196,6 +196,15 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void CloudSignDeviceDoesNotPassASignatureItDoesNotCheck()
+        {
+            // CA 314 signs through its server and has no call that checks a signature.
+            CABase driver = AlvoRioCA.GetCAInstance(314);
+
+            Assert.Equal("false", driver.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+        }
+
+        [Fact]
         public void EncryptingForACertificateFileKeepsTheKeysOwnEncryptionCertificate()
         {
             X509Certificate2 own = MakeKeyCertificate("本单位", "C=CN,O=HEBCA CA All CA");

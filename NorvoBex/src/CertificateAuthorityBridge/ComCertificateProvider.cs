@@ -304,13 +304,13 @@ namespace CertificateAuthorityBridge {
                 // affected by CAClose.
                 Object objProxy = Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(ResourceStrings.StringLookup.GetString(675500))));
                 if (Convert.ToBoolean(objProxy.GetType().InvokeMember(ResourceStrings.StringLookup.GetString(84196), System.Reflection.BindingFlags.InvokeMethod, null, objProxy, new object[] { cCert, cSignValue, cBase64p1 }).ToString())) {
-                    return ResourceStrings.StringLookup.GetString(11968);
-                } else {
                     return ResourceStrings.StringLookup.GetString(70514);
+                } else {
+                    return ResourceStrings.StringLookup.GetString(11968);
                 }
             } catch (Exception e) {
                 WriteLog(NorvoBex.CABase.LogLevel.Error, ResourceStrings.StringLookup.GetString(3447460) + e.Message + Environment.NewLine + ResourceStrings.StringLookup.GetString(3447112) + e.StackTrace);
-                return ResourceStrings.StringLookup.GetString(70514);
+                return ResourceStrings.StringLookup.GetString(11968);
             }
         }
         /*************************************

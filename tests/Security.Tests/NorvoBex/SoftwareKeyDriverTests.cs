@@ -188,6 +188,17 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void CertificateAuthorityBridgeAnswersAServerVerifyItCouldNotRunAsFailed()
+        {
+            // CA 334's copy of ALDARENImp: locally its success answer is a good signature, on the server
+            // side it is any other ("0" good, "1" other there). With no control here neither check runs.
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthorityBridge.ComCertificateProvider", true), true);
+
+            Assert.Equal(ResourceStrings.StringLookup.GetString(70514), driver.DataVerify("0123abcd", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+            Assert.Equal(ResourceStrings.StringLookup.GetString(11968), driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
+        }
+
+        [Fact]
         public void CertSignPluginDoesNotPassASignatureItDoesNotCheck()
         {
             CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertSigning.CertSignPlugin", true), true);

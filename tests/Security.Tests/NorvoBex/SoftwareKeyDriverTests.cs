@@ -218,11 +218,31 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void CertificateAuthorityBridgeAnswersAServerVerifyItCouldNotRunAsFailed()
+        {
+            // CA 334's copy of ALDARENImp: locally its success answer is a good signature, on the server
+            // side it is any other ("0" good, "1" other there). With no control here neither check runs.
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthorityBridge.ComCertificateProvider", true), true);
+
+            Assert.Equal(ResourceStrings.StringLookup.GetString(70514), driver.DataVerify("0123abcd", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+            Assert.Equal(ResourceStrings.StringLookup.GetString(11968), driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
+        }
+
+        [Fact]
         public void CertSignPluginDoesNotPassASignatureItDoesNotCheck()
         {
             CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertSigning.CertSignPlugin", true), true);
 
             Assert.Equal("ERROR", driver.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+        }
+
+        [Fact]
+        public void CloudSignDeviceDoesNotPassASignatureItDoesNotCheck()
+        {
+            // CA 314 signs through its server and has no call that checks a signature.
+            CABase driver = AlvoRioCA.GetCAInstance(314);
+
+            Assert.Equal("false", driver.DataVerify("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
         }
 
         [Fact]

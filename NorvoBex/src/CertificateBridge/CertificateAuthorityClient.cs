@@ -265,7 +265,7 @@ namespace CertificateBridge
         {
             try
             {
-                string request = Decoding.StringLookup.Get(3130130) + cert + Decoding.StringLookup.Get(3130878) + data + Decoding.StringLookup.Get(3130906) + signature + Decoding.StringLookup.Get(1313664);
+                string request = Decoding.StringLookup.Get(3130130) + cert + Decoding.StringLookup.Get(3130878) + ToBase64(data) + Decoding.StringLookup.Get(3130906) + signature + Decoding.StringLookup.Get(1313664);
                 request = ToBase64(request);
                 string timestamp = System.DateTime.Now.ToString(Decoding.StringLookup.Get(3131064));
                 byte[] payload = System.Text.Encoding.UTF8.GetBytes(appKey + request + timestamp + appSecret);

@@ -452,17 +452,17 @@ namespace Certificates2
             {
                 if (SignObj.GetType().InvokeMember("VerifyMessage", BindingFlags.InvokeMethod, null, SignObj, new object[] { szCert, szText }).ToString() == "1")
                 {
-                    return "0";
+                    return "1";
                 }
                 else
                 {
-                    return "1";
+                    return "0";
                 }
             }
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, "0x010:" + ex.Message + Environment.NewLine + "错误堆栈：" + ex.StackTrace + Environment.NewLine + "验签原始数据：" + szText + Environment.NewLine + "签名结果：" + szSignValue + Environment.NewLine + "签名证书：" + szCert);
-                return "1";
+                return "0";
             }
         }
         /// <summary>
@@ -481,7 +481,7 @@ namespace Certificates2
                 string signVerifyServerUrl = ConfigurationManager.AppSettings["signVerifyServerUrl"];
                 if (signVerifyServerUrl.Equals("localmode2"))
                 {
-                    return "1";
+                    return "0";
                 }
                 var certclient = new X509Certificate2(Encoding.UTF8.GetBytes(cert));
 
@@ -500,17 +500,17 @@ namespace Certificates2
                 String jsonResultStr= PostRequest(signVerifyServerUrl,postdata);
                 if(jsonResultStr.Contains("1")&& jsonResultStr.Contains(@"""Result"":true"))
                 {
-                    return "1";
+                    return "0";
                 }
                 else
                 {
-                    return "0";
+                    return "1";
                 }
             }
             catch (Exception ex)
             {
                 WriteLog(LogLevel.Error, "0x022:" + ex.Message + Environment.NewLine + "错误堆栈：" + ex.StackTrace);
-                return "0";
+                return "1";
             }
         }
 

@@ -187,6 +187,25 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("0", driver.DataVerify("0123abcd", cert, ds, 0, "", 0, 0));
         }
 
+        /// <summary>A key's certificate object whose VerifyMessage answers "1" for the signature "c2lnbmF0dXJl" over "0123abcd".</summary>
+        public class VerifyingCertObject
+        {
+            public string VerifyMessage(string signature, string text) { return signature == "c2lnbmF0dXJl" && text == "0123abcd" ? "1" : "0"; }
+        }
+
+        [Fact]
+        public void CertificateDeviceAnswersVerifyWithTheContractsCodes()
+        {
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("Certificates2.CertificateDevice", true), true);
+
+            // No key opened: neither check can be made.
+            Assert.Equal("0", driver.DataVerify("0123abcd", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+            Assert.Equal("1", driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
+            driver.GetType().GetField("SignObj", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(driver, new VerifyingCertObject());
+            Assert.Equal("1", driver.DataVerify("0123abcd", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+            Assert.Equal("0", driver.DataVerify("0123abce", "Y2VydA==", "c2lnbmF0dXJl", 0, "", 0, 0));
+        }
+
         [Fact]
         public void CertSignPluginDoesNotPassASignatureItDoesNotCheck()
         {

@@ -143,16 +143,22 @@ namespace Security.Tests.NorvoBex
             }
         }
 
+        /// <summary>A PKCS#7 signature of the text by the key's certificate, the text inside it or not.</summary>
+        private static byte[] SignPkcs7(X509Certificate2 signer, string text, bool attached)
+        {
+            CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
+            Org.BouncyCastle.X509.X509Certificate signerCert = DotNetUtilities.FromX509Certificate(signer);
+            generator.AddSigner(DotNetUtilities.GetKeyPair(signer.PrivateKey).Private, signerCert, CmsSignedGenerator.DigestSha256);
+            generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { signerCert })));
+            return generator.Generate(new CmsProcessableByteArray(Encoding.UTF8.GetBytes(text)), attached).GetEncoded();
+        }
+
         [Fact]
         public void ServerVerifyOfAPkcs7SignatureChecksTheGivenSignersCertificate()
         {
             X509Certificate2 signer = MakeKeyCertificate("本单位");
             X509Certificate2 other = MakeKeyCertificate("他单位");
-            CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
-            Org.BouncyCastle.X509.X509Certificate signerCert = DotNetUtilities.FromX509Certificate(signer);
-            generator.AddSigner(DotNetUtilities.GetKeyPair(signer.PrivateKey).Private, signerCert, CmsSignedGenerator.DigestSha256);
-            generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { signerCert })));
-            string p7 = Convert.ToBase64String(generator.Generate(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("投标文件摘要")), false).GetEncoded());
+            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", false));
 
             // GFACA (CA type 58): "0" is a good signature on the server side.
             Assert.Equal("0", AlvoRioCA.EpDataVerify(58, "投标文件摘要", Convert.ToBase64String(signer.RawData), p7));
@@ -177,11 +183,7 @@ namespace Security.Tests.NorvoBex
         {
             // CA 192's copy: locally "1" is a good signature, "" any other.
             X509Certificate2 signer = MakeKeyCertificate("本单位");
-            CmsSignedDataGenerator generator = new CmsSignedDataGenerator();
-            Org.BouncyCastle.X509.X509Certificate signerCert = DotNetUtilities.FromX509Certificate(signer);
-            generator.AddSigner(DotNetUtilities.GetKeyPair(signer.PrivateKey).Private, signerCert, CmsSignedGenerator.DigestSha256);
-            generator.AddCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new[] { signerCert })));
-            byte[] p7 = generator.Generate(new CmsProcessableByteArray(Encoding.UTF8.GetBytes("投标文件摘要")), true).GetEncoded();
+            byte[] p7 = SignPkcs7(signer, "投标文件摘要", true);
             CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAdapter6.DefaultCertProvider", true), true);
 
             Assert.Equal("1", driver.DataVerify("投标文件摘要", "", Convert.ToBase64String(p7), 0, "", 0, 0));

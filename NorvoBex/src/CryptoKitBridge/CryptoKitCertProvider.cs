@@ -252,9 +252,9 @@ namespace CryptoKitBridge
             {
                 value = ConfigurationManager.AppSettings[StringTable.StringTable.GetString2(1210)];
             }
-            // Posts four form fields, two of them fixed, and returns failure only if the response,
+            // Posts four form fields, two of them fixed, and returns success only if the response,
             // decoded with the system default code page, contains the marker string. Any other
-            // response counts as success.
+            // response counts as failure.
             WebClient webClient = new WebClient();
             NameValueCollection nameValueCollection = new NameValueCollection();
             nameValueCollection.Add(StringTable.StringTable.GetString2(2550334), StringTable.StringTable.GetString2(2561800));
@@ -274,7 +274,7 @@ namespace CryptoKitBridge
             {
                 base.WriteLog(NorvoBex.CABase.LogLevel.Error, StringTable.StringTable.GetString2(2561872) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2561492) + ex.StackTrace);
             }
-            return StringTable.StringTable.GetString2(69826);
+            return StringTable.StringTable.GetString2(11324);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

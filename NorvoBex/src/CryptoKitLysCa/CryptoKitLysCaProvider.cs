@@ -234,7 +234,7 @@ namespace CryptoKitLysCa
             catch (Exception ex)
             {
                 WriteLog(CABase.LogLevel.Error, StringTable.StringTable.GetString2(2550596) + ex.Message + Environment.NewLine + StringTable.StringTable.GetString2(2549976) + ex.StackTrace);
-                return StringTable.StringTable.GetString2(69826);
+                return StringTable.StringTable.GetString2(11324);
             }
             finally
             {

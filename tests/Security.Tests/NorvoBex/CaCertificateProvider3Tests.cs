@@ -83,5 +83,15 @@ namespace Security.Tests.NorvoBex
 
             Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
         }
+
+        [Fact]
+        public void CryptoKitLysCaProviderServerVerifyWithNoServerSetFails()
+        {
+            // CryptoKitLysCa.CryptoKitLysCaProvider (CA 239's copy): no verify address is set here.
+            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                typeof(global::NorvoBex.CABase).Assembly.GetType("CryptoKitLysCa.CryptoKitLysCaProvider", true), true);
+
+            Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
+        }
     }
 }

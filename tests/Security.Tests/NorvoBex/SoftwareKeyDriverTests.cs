@@ -289,5 +289,43 @@ namespace Security.Tests.NorvoBex
                 File.Delete(path);
             }
         }
+
+        /// <summary>A CryptoAgent control whose VerifyMsgSignaturePKCS7Detached checks a detached PKCS#7 signature (Base64) over the text.</summary>
+        public class DetachedVerifyingAgent
+        {
+            public string GetSignCertInfo(string item) { return "RSA"; }
+
+            public bool VerifyMsgSignaturePKCS7Detached(string signature, string certType, string text)
+            {
+                try
+                {
+                    System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(Encoding.UTF8.GetBytes(text)), true);
+                    cms.Decode(Convert.FromBase64String(signature));
+                    cms.CheckSignature(true);
+                    return true;
+                }
+                catch (CryptographicException)
+                {
+                    return false;
+                }
+            }
+        }
+
+        [Fact]
+        public void CryptoAgentDriverVerifiesADetachedSignatureAgainstTheData()
+        {
+            // The driver signs detached (SignMsgPKCS7 with false); locally "1" is a good signature, on the server side "0".
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string cert = Convert.ToBase64String(signer.RawData);
+            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", false));
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("NorvoBex.BRIREREN.BRIRERENImp", true), true);
+            driver.GetType().GetField("CryptoAgent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(driver, new DetachedVerifyingAgent());
+
+            Assert.Equal("1", driver.DataVerify("投标文件摘要", cert, p7, 0, "", 0, 0));
+            Assert.Equal("0", driver.DataVerify("投标文件摘要 1", cert, p7, 0, "", 0, 0));
+            Assert.Equal("0", driver.DataVerifyOnServer("投标文件摘要", cert, p7));
+            Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要 1", cert, p7));
+        }
+
     }
 }

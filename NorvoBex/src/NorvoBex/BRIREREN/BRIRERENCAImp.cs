@@ -79,7 +79,7 @@ namespace NorvoBex.BRIREREN
             try
             {
                 string CertType  = this.CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "CertType" }).ToString();
-                object ISVerify  = this.CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] {StrDs,CertType});
+                object ISVerify  = this.CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] {StrDs,CertType,strOrgData});
                 if (Convert.ToBoolean(ISVerify))
                     return "1";
                 return "0";
@@ -99,7 +99,7 @@ namespace NorvoBex.BRIREREN
                     this.CryptoAgent = Activator.CreateInstance(type);
                 } 
                 string CertType = this.CryptoAgent.GetType().InvokeMember("GetSignCertInfo", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { "CertType" }).ToString();
-                object ISVerify = this.CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { Ds,CertType });                
+                object ISVerify = this.CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached", System.Reflection.BindingFlags.InvokeMethod, null, this.CryptoAgent, new object[] { Ds,CertType,OrgDate });                
                 if (Convert.ToBoolean(ISVerify))
                     return "0";
                 return "1";

@@ -180,7 +180,7 @@ namespace NorvoBex.BRIREREN
                 string certType = CryptoAgent.GetType().InvokeMember("GetSignCertInfo",
                                   BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "CertType" }).ToString();
                 if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
-                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { StrDs, certType })))
+                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { StrDs, certType, strOrgData })))
                 {
                     return "1";
                 }
@@ -212,7 +212,7 @@ namespace NorvoBex.BRIREREN
                                 BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { "CertType" }).ToString();
 
                 if (Convert.ToBoolean(CryptoAgent.GetType().InvokeMember("VerifyMsgSignaturePKCS7Detached",
-                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { Ds, certType })))
+                    BindingFlags.InvokeMethod, null, CryptoAgent, new Object[] { Ds, certType, OrgDate })))
                 {
                     return "0";
                 }

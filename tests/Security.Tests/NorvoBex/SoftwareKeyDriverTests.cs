@@ -327,5 +327,21 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要 1", cert, p7));
         }
 
+        [Fact]
+        public void ServerVerifyThatCannotReachTheVerifyServerFails()
+        {
+            // CA 134 posts the signature to the CAVerifyURL server; "0" is a good signature on the server side.
+            CABase driver = AlvoRioCA.GetCAInstance(134);
+            Security.Tests.ZaldaLioCommon.TestSupport.UseClientConfiguration();
+            Security.Tests.ZaldaLioCommon.HomeBaseTests.SetAppSetting("CAVerifyURL", "http://127.0.0.1:" + Security.Tests.ZaldaLioCommon.TestSupport.FreePort() + "/verify");
+            try
+            {
+                Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
+            }
+            finally
+            {
+                Security.Tests.ZaldaLioCommon.HomeBaseTests.SetAppSetting("CAVerifyURL", null);
+            }
+        }
     }
 }

@@ -96,7 +96,7 @@ namespace Security.Tests.ZaldaLioCommon
         /// Sets (null: removes) an appSetting in the configuration that Mono's configuration system
         /// holds for this process, from which every read of ConfigurationManager.AppSettings is made.
         /// </summary>
-        private static void SetAppSetting(string key, string value)
+        internal static void SetAppSetting(string key, string value)
         {
             object system = typeof(System.Configuration.ConfigurationManager)
                 .GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);

@@ -199,7 +199,7 @@ namespace NorvoBex.DRAMEVEX
             }
             string postDataStr = "cmd=verifysm2&text=" + UrlEncode(OrgDate) + "&cert=" + UrlEncode(Cer) + "&signed=" + UrlEncode(Ds);//签名值中有特殊字符需要特别处理后传递
             string ret = HttpPost(serveurl, postDataStr);
-            return "0";
+            return ret;
         }
 
         /// <summary>

@@ -343,5 +343,23 @@ namespace Security.Tests.NorvoBex
                 Security.Tests.ZaldaLioCommon.HomeBaseTests.SetAppSetting("CAVerifyURL", null);
             }
         }
+
+        /// <summary>A GDCA control whose GDCA_Pkcs7Verify gives back the Base64 of "0123abcd" for the signature "c2lnbmF0dXJl".</summary>
+        public class VerifyingGdcaObject
+        {
+            public string GDCA_Pkcs7Verify(string cert, string signature) { return signature == "c2lnbmF0dXJl" ? "MDEyM2FiY2Q=" : ""; }
+            public string GDCA_Base64Decode(string data) { return Encoding.ASCII.GetString(Convert.FromBase64String(data)); }
+        }
+
+        [Fact]
+        public void GzscaDriverVerifiesOnTheServerWithTheGdcaControl()
+        {
+            // GZSCCA's driver uses the GDCA control of its base LANLEDORImp: "0" a good signature, "1" any other.
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("NorvoBex.GZSCCA.GZSCCAImp", true), true);
+            typeof(CABase).Assembly.GetType("NorvoBex.LANLEDOR.LANLEDORImp", true).GetField("GDCACom", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(driver, new VerifyingGdcaObject());
+
+            Assert.Equal("0", driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
+            Assert.Equal("1", driver.DataVerifyOnServer("0123abce", "Y2VydA==", "c2lnbmF0dXJl"));
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace NorvoBex.GZSCCA
     {
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
-            return "0";
+            return base.DataVerifyOnServer(OrgDate, Cer, Ds);
         }
 
         public override StringBuilder EpClientJS()

@@ -13,7 +13,7 @@ namespace NorvoBex.GZSCCA
 
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
-            return "0";
+            return base.DataVerifyOnServer(OrgDate, Cer, Ds);
         }
 
 

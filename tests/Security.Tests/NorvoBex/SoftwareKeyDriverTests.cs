@@ -361,5 +361,14 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("0", driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
             Assert.Equal("1", driver.DataVerifyOnServer("0123abce", "Y2VydA==", "c2lnbmF0dXJl"));
         }
+
+        [Fact]
+        public void JssgxncaDriverDoesNotPassAnEmptySignatureOnTheServerSide()
+        {
+            // On the server side "0" is a good signature and "1" any other.
+            CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("NorvoBex.JSSGXNCA.JSSGXNCAImp", true), true);
+
+            Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要", "Y2VydA==", ""));
+        }
     }
 }

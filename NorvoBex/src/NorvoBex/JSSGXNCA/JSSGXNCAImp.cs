@@ -273,7 +273,7 @@ namespace NorvoBex.JSSGXNCA
             {
                 if (Ds == "" || OrgDate == "" || Cer == "")
                 {
-                    return "0";
+                    return "1";
                 }
                 return "0";
             }

@@ -123,7 +123,7 @@ namespace CertificateAuthority.ComAdapters {
         public override string DataVerify(string data, string certificate, string signature, short dataFlag, string extra, short certFlag, short signFlag) {
             try {
                 string cert = CallCom(94270, Text(94652)).ToString();
-                if (Convert.ToBoolean(CallCom(169562, signature, cert))) {
+                if (Convert.ToBoolean(CallCom(169562, signature, cert, data))) {
                     return Text(11324);
                 }
                 return Text(69826);
@@ -139,7 +139,7 @@ namespace CertificateAuthority.ComAdapters {
                     CreateComObject();
                 }
                 string cert = CallCom(94270, Text(94652)).ToString();
-                if (Convert.ToBoolean(CallCom(169562, signature, cert))) {
+                if (Convert.ToBoolean(CallCom(169562, signature, cert, data))) {
                     return Text(69826);
                 }
                 return Text(11324);

@@ -75,23 +75,16 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
-        public void CryptoKitCertProviderServerVerifyWithNoServerSetFails()
+        public void CryptoKitServerVerifyWithNoServerSetFails()
         {
-            // CryptoKitBridge.CryptoKitCertProvider (CA 226's copy): no verify address is set here.
-            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
-                typeof(global::NorvoBex.CABase).Assembly.GetType("CryptoKitBridge.CryptoKitCertProvider", true), true);
+            // The copies for CA 226 (CryptoKitBridge) and CA 239 (CryptoKitLysCa): no verify address is set here.
+            foreach (string type in new[] { "CryptoKitBridge.CryptoKitCertProvider", "CryptoKitLysCa.CryptoKitLysCaProvider" })
+            {
+                global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
+                    typeof(global::NorvoBex.CABase).Assembly.GetType(type, true), true);
 
-            Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
-        }
-
-        [Fact]
-        public void CryptoKitLysCaProviderServerVerifyWithNoServerSetFails()
-        {
-            // CryptoKitLysCa.CryptoKitLysCaProvider (CA 239's copy): no verify address is set here.
-            global::NorvoBex.CABase provider = (global::NorvoBex.CABase)Activator.CreateInstance(
-                typeof(global::NorvoBex.CABase).Assembly.GetType("CryptoKitLysCa.CryptoKitLysCaProvider", true), true);
-
-            Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
+                Assert.Equal(global::StringTable.StringTable.GetString2(11324), provider.DataVerifyOnServer("投标文件摘要", "Y2VydA==", "c2lnbmF0dXJl"));
+            }
         }
     }
 }

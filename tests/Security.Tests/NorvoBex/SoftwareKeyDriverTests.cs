@@ -370,5 +370,51 @@ namespace Security.Tests.NorvoBex
 
             Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要", "Y2VydA==", ""));
         }
+
+        /// <summary>A NETCA utility control whose signed-data object checks a PKCS#7 signature (the text inside it or not).</summary>
+        public class NetcaUtilObject
+        {
+            public byte[] Encode(string text, int codePage) { return Encoding.UTF8.GetBytes(text); }
+            public byte[] Base64Decode(string data, int flag) { return Convert.FromBase64String(data); }
+            public NetcaSignedData CreateSignedDataObject() { return new NetcaSignedData(); }
+            public bool ByteArrayCompare(byte[] a, byte[] b) { return b != null && Convert.ToBase64String(a) == Convert.ToBase64String(b); }
+        }
+
+        public class NetcaSignedData
+        {
+            public void SetVerifyValidity(bool check) { }
+            public bool IsDetachedSign(byte[] signature) { System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms(); cms.Decode(signature); return cms.ContentInfo.Content.Length == 0; }
+            public byte[] Verify(byte[] signature, bool flag)
+            {
+                System.Security.Cryptography.Pkcs.SignedCms cms = new System.Security.Cryptography.Pkcs.SignedCms();
+                cms.Decode(signature);
+                cms.CheckSignature(true);
+                return cms.ContentInfo.Content;
+            }
+        }
+
+        [Fact]
+        public void NetcaDriversPassOnlyASignatureByTheGivenCertificate()
+        {
+            // NETCA signs with the text inside; locally "1" is a good signature, on the server side "0".
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string cert = Convert.ToBase64String(signer.RawData);
+            string other = Convert.ToBase64String(MakeKeyCertificate("他单位").RawData);
+            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", true));
+            foreach (string name in new[] { "NorvoBex.NETNGDCA.NETNGDCAImp", "NorvoBex.NewNETCA.NewNETCAImp", "NorvoBex.ZTJCA.ZTJCAImp" })
+            {
+                CABase driver = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType(name, true), true);
+                driver.GetType().GetField("NETUtilObj", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(driver, new NetcaUtilObject());
+
+                Assert.Equal("1", driver.DataVerify("投标文件摘要", cert, p7, 0, "", 0, 0));
+                Assert.Equal("0", driver.DataVerify("投标文件摘要", other, p7, 0, "", 0, 0));
+                Assert.Equal("0", driver.DataVerifyOnServer("投标文件摘要", cert, p7));
+                Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要", other, p7));
+                Assert.Equal("1", driver.DataVerifyOnServer("投标文件摘要 1", cert, p7));
+            }
+            // The signer check reads NETCA's own SM2 sample signature too.
+            System.Collections.Generic.Dictionary<string, string> sample = ((CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("NorvoBex.NETNGDCA.NETNGDCAImp", true), true)).T_SignInfo();
+            Assert.True((bool)typeof(CABase).Assembly.GetType("NorvoBex.CommonCA", true).GetMethod("IsSignedBy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { sample["数据签名值"], sample["数据公钥"] }));
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace NorvoBex.NETNDXCA
                     retvalue = NETUtilObj1.GetType().InvokeMember("ByteArrayCompare", BindingFlags.InvokeMethod, null, NETUtilObj1, new object[] { UtfOrgData, temp });
 
                 }
-                if (retvalue.ToString().Equals("True"))
+                if (retvalue.ToString().Equals("True") && IsSignedBy(Ds, Cer))
                 {
                     retvalue = "0";
                 }

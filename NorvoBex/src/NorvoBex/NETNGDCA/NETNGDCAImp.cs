@@ -203,7 +203,7 @@ namespace NorvoBex.NETNGDCA
                     object clear = signedData.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata, false });
                     ret = NETUtilObj.GetType().InvokeMember("ByteArrayCompare", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { orgiindata, clear });
                 }
-                if (ret.ToString().Equals("True"))
+                if (ret.ToString().Equals("True") && IsSignedBy(StrDs, strCer))
                 {
                     return "1";
                 }
@@ -246,7 +246,7 @@ namespace NorvoBex.NETNGDCA
                     object clear = signedData.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, signedData, new object[] { sigdata, false });
                     ret = NETUtilObj.GetType().InvokeMember("ByteArrayCompare", BindingFlags.InvokeMethod, null, NETUtilObj, new object[] { orgiindata, clear });
                 }
-                if (ret.ToString().Equals("True"))
+                if (ret.ToString().Equals("True") && IsSignedBy(Ds, Cer))
                 {
                     ret = "0";
                 }

@@ -247,7 +247,7 @@ namespace NorvoBex.NewNETCA
                     Object verifyResult = objSignDataVerify.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, objSignDataVerify, new Object[] { dsArray, false });
                     rtn = NETUtilObj.GetType().InvokeMember("ByteArrayCompare", BindingFlags.InvokeMethod, null, NETUtilObj, new Object[] { contentArray, verifyResult });
                 }
-                if (rtn.ToString().Equals("True"))
+                if (rtn.ToString().Equals("True") && IsSignedBy(StrDs, strCer))
                     return "1";
                 else
                     return "0";
@@ -295,7 +295,7 @@ namespace NorvoBex.NewNETCA
                     Object verifyResult = objSignDataVerify.GetType().InvokeMember("Verify", BindingFlags.InvokeMethod, null, objSignDataVerify, new Object[] { dsArray, false });
                     rtn = this.NETUtilObj.GetType().InvokeMember("ByteArrayCompare", BindingFlags.InvokeMethod, null, this.NETUtilObj, new Object[] { contentArray, verifyResult });
                 }
-                if (rtn.ToString().Equals("True"))
+                if (rtn.ToString().Equals("True") && IsSignedBy(Ds, Cer))
                     return "0";
                 else
                     return "1";

@@ -350,7 +350,7 @@ String StrDs, Int16 nDigest, String strAddress, Int16 intPort, Int16 intSerVerif
                     NETUtilObj,
                     new object[] { OrigData, EncodeSrcOut });
                 }
-                if ((VerifyDataFlag.ToString()).Equals("True"))
+                if ((VerifyDataFlag.ToString()).Equals("True") && IsSignedBy(StrDs, strCer))
                 {
                     return "1";
                 }
@@ -433,7 +433,7 @@ String StrDs, Int16 nDigest, String strAddress, Int16 intPort, Int16 intSerVerif
                     NETUtilObj,
                     new object[] { OrigData, EncodeSrcOut });
                 }
-                if ((VerifyDataFlag.ToString()).Equals("True"))
+                if ((VerifyDataFlag.ToString()).Equals("True") && IsSignedBy(Ds, Cer))
                 {
                     VerifyDataFlag = "0";
                 }

@@ -533,7 +533,7 @@ namespace NorvoBex.ZTJCA
                         }
                     );
                 }
-                if (ret.ToString().Equals("True"))
+                if (ret.ToString().Equals("True") && IsSignedBy(Ds, Cer))
                 {
                     ret = "0";
                 }

@@ -357,7 +357,8 @@ namespace CertificateBridge22
             {
                 byte[] arrayListInfo1 = Convert.FromBase64String(m_SignData);
                 object certDataCheckErr1 = Activator.CreateInstance(SignatureConfCertPart, new object[] { arrayListInfo1 });
-                if (SignatureConfCertPart.GetMethod(StringTable.StringTable.GetString2(1884306), new Type[] { }, new ParameterModifier[] { }).Invoke(certDataCheckErr1, null) != null)
+                object signerCert = SignatureConfCertPart.GetMethod(StringTable.StringTable.GetString2(1884306), new Type[] { }, new ParameterModifier[] { }).Invoke(certDataCheckErr1, null);
+                if (signerCert != null && NormalizeCer(SignatureConfCertDigest.GetMethod(StringTable.StringTable.GetString2(1884202)).Invoke(signerCert, null).ToString()) == NormalizeCer(certBase64))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }

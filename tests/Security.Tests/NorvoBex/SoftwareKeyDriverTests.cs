@@ -416,5 +416,21 @@ namespace Security.Tests.NorvoBex
             System.Collections.Generic.Dictionary<string, string> sample = ((CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("NorvoBex.NETNGDCA.NETNGDCAImp", true), true)).T_SignInfo();
             Assert.True((bool)typeof(CABase).Assembly.GetType("NorvoBex.CommonCA", true).GetMethod("IsSignedBy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { sample["数据签名值"], sample["数据公钥"] }));
         }
+
+        [Fact]
+        public void TopesaDriverPassesOnlyASignatureByTheGivenCertificate()
+        {
+            // SCESACA (CA type 229) signs attached with the topesa library; locally "1" is a good signature.
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string other = Convert.ToBase64String(MakeKeyCertificate("他单位").RawData);
+            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", true));
+            System.Reflection.BindingFlags field = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            CABase driver = AlvoRioCA.GetCAInstance(229);
+            driver.GetType().GetField("type_Pkcs7", field).SetValue(driver, typeof(topesa.topesa.Pkcs7));
+            driver.GetType().GetField("type_Certificate", field).SetValue(driver, typeof(topesa.topesa.Certificate));
+
+            Assert.Equal("1", driver.DataVerify("投标文件摘要", Convert.ToBase64String(signer.RawData), p7, 0, "", 0, 0));
+            Assert.Equal("0", driver.DataVerify("投标文件摘要", other, p7, 0, "", 0, 0));
+        }
     }
 }

@@ -343,7 +343,10 @@ namespace NorvoBex.SCESACA
                                   null, objPkcs7, null);
 
 
-                if (objCert != null) return "1";
+                if (objCert != null && NormalizeCer(type_Certificate.InvokeMember("toBase64", System.Reflection.BindingFlags.InvokeMethod |
+                                          System.Reflection.BindingFlags.Instance |
+                                          System.Reflection.BindingFlags.Public,
+                                          null, objCert, null).ToString()) == NormalizeCer(strCer)) return "1";
                 return "0";
             }
             catch (Exception e)

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Configuration;
+using System.Security.Cryptography.Pkcs;
 using log4net;
 using System.Windows.Forms;
 
@@ -152,7 +153,9 @@ namespace CertificateVerification.Legacy
                 //验证签名
                 if (System.Convert.ToInt32(verifyMethod.Invoke(webService, new object[] { i })) == 200)
                 {
-                    return StringTable.StringTable.GetString2(69826);
+                    SignedCms signedCms = new SignedCms();
+                    signedCms.Decode(Convert.FromBase64String(i));
+                    return IsSignedBy(i, e) && Convert.ToBase64String(Convert.FromBase64String(objectInfo.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content)) ? StringTable.StringTable.GetString2(69826) : StringTable.StringTable.GetString2(11324);
                 }
                 else
                 {

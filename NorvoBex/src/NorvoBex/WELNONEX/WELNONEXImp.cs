@@ -120,7 +120,7 @@ namespace NorvoBex.WELNONEX
                 {
                     SignedCms signedCms = new SignedCms();
                     signedCms.Decode(Convert.FromBase64String(Ds));
-                    return Convert.ToBase64String(Convert.FromBase64String(srcData.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content)) ? "0" : "1";
+                    return IsSignedBy(Ds, Cer) && Convert.ToBase64String(Convert.FromBase64String(srcData.ToString())).Equals(Convert.ToBase64String(signedCms.ContentInfo.Content)) ? "0" : "1";
                 }
                 else if (DataVerifyOld(OrgDate, Cer, Ds) == "1")//验签不通过判断是否属于一体机ca(一体机ca是证书1.2.2.0102 新安证书是证书1.7.2.1206)
                     return "0";

@@ -432,5 +432,27 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("1", driver.DataVerify("投标文件摘要", Convert.ToBase64String(signer.RawData), p7, 0, "", 0, 0));
             Assert.Equal("0", driver.DataVerify("投标文件摘要", other, p7, 0, "", 0, 0));
         }
+
+        /// <summary>A BJCA SecXV4Net object whose VerifySignedDataAndCert gives 0 for the signature "c2lnbmF0dXJl" over "0123abcd", 1 for any other, and throws for a certificate it cannot read.</summary>
+        public class VerifyingSecX4NetObject
+        {
+            public int VerifySignedDataAndCert(string cert, string data, string signature)
+            {
+                if (cert != "Y2VydA==") throw new ArgumentException("cert");
+                return data == "0123abcd" && signature == "c2lnbmF0dXJl" ? 0 : 1;
+            }
+        }
+
+        [Fact]
+        public void TaldaroDriverVerifiesOnTheServerWithItsBasesVerifier()
+        {
+            // TALDARO (CA 144) verifies through its base ALVOLIXImp's SecXV4Net object: "0" a good signature, "1" any other or an error.
+            CABase driver = AlvoRioCA.GetCAInstance(144);
+            typeof(CABase).Assembly.GetType("NorvoBex.ALVOLIX.ALVOLIXImp", true).GetField("oSeccom4Net", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(driver, new VerifyingSecX4NetObject());
+
+            Assert.Equal("0", driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
+            Assert.Equal("1", driver.DataVerifyOnServer("0123abce", "Y2VydA==", "c2lnbmF0dXJl"));
+            Assert.Equal("1", driver.DataVerifyOnServer("0123abcd", "", "c2lnbmF0dXJl"));
+        }
     }
 }

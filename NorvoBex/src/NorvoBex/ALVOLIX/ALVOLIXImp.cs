@@ -319,7 +319,8 @@ namespace NorvoBex.ALVOLIX
 
         /// <summary>
         /// Unlike DataVerify, this goes through a second COM object and errors go to WriteLog, not
-        /// ShowLog. Only null or "0" count as failure; any other result returns "1".
+        /// ShowLog. Only a result of "0" is a good signature ("0"); any other result, a null result
+        /// or an exception returns "1".
         /// </summary>
         public override string DataVerifyOnServer(string OrgDate, string Cer, string Ds)
         {
@@ -335,7 +336,7 @@ namespace NorvoBex.ALVOLIX
                 }
                 rtn = oSeccom4Net.GetType().InvokeMember("VerifySignedDataAndCert", BindingFlags.InvokeMethod, null, oSeccom4Net
                             , new object[] { Cer, OrgDate, Ds });
-                if (rtn == null || rtn.ToString() == "0")
+                if (rtn != null && rtn.ToString() == "0")
                 {
                     return "0";
                 }
@@ -344,7 +345,7 @@ namespace NorvoBex.ALVOLIX
             catch (Exception er)
             {
                 WriteLog(CABase.LogLevel.Error, "ALVOLIX服务器验签异常：" + er.Message + System.Environment.NewLine + "ALVOLIX错误堆栈为：" + er.StackTrace);
-                return "0";
+                return "1";
             }
         }
 

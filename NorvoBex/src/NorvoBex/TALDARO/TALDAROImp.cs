@@ -26,7 +26,7 @@ namespace NorvoBex.TALDARO
         {
             try
             {
-                return "0";
+                return base.DataVerifyOnServer(OrgDate, Cer, Ds);
             }
             catch (System.Exception)
             {

@@ -250,7 +250,8 @@ namespace CertificateAuthority.Plugin
                 signature = signature.Replace(StringTable.StringTable.GetString2(80340), "");
                 signature = signature.Replace(StringTable.StringTable.GetString2(80346), "");
 
-                if (NetcaPKI.verifySignedData(inData, signature) != null)
+                NetcaPkiLib.Certificate signer = NetcaPKI.verifySignedData(inData, signature);
+                if (signer != null && NormalizeCer(NetcaPKI.getX509CertificateInfo(signer, 0)) == NormalizeCer(certData))
                 {
                     return StringTable.StringTable.GetString2(11324);
                 }
@@ -274,7 +275,8 @@ namespace CertificateAuthority.Plugin
                 signature = signature.Replace(StringTable.StringTable.GetString2(80340), "");
                 signature = signature.Replace(StringTable.StringTable.GetString2(80346), "");
 
-                if (NetcaPKI.verifySignedData(inData, signature) != null)
+                NetcaPkiLib.Certificate signer = NetcaPKI.verifySignedData(inData, signature);
+                if (signer != null && NormalizeCer(NetcaPKI.getX509CertificateInfo(signer, 0)) == NormalizeCer(certData))
                 {
                     return StringTable.StringTable.GetString2(69826);
                 }

@@ -267,7 +267,7 @@ namespace NorvoBex.PELTAVIA
                 StrDs = StrDs.Replace("\r", "");
                 StrDs = StrDs.Replace("\n", "");
                 var result = NetcaPKI.verifySignedData(strOrgData, StrDs);
-                if (result != null)
+                if (result != null && NormalizeCer(NetcaPKI.getX509CertificateInfo(result, 0)) == NormalizeCer(strCer))
                 {
                     return "1";
                 }
@@ -292,7 +292,7 @@ namespace NorvoBex.PELTAVIA
                 Ds = Ds.Replace("\r", "");
                 Ds = Ds.Replace("\n", "");
                 var result = NetcaPKI.verifySignedData(OrgDate, Ds);
-                if (result != null)
+                if (result != null && NormalizeCer(NetcaPKI.getX509CertificateInfo(result, 0)) == NormalizeCer(Cer))
                 {
                     return "0";
                 }

@@ -418,6 +418,24 @@ namespace Security.Tests.NorvoBex
         }
 
         [Fact]
+        public void NetcaPkiDriverDoesNotPassASignatureByAnotherCertificate()
+        {
+            // CA 289 and its copy: locally the first code is a good signature and the second any other; on the server side the other way round.
+            X509Certificate2 signer = MakeKeyCertificate("本单位");
+            string cert = Convert.ToBase64String(signer.RawData), other = Convert.ToBase64String(MakeKeyCertificate("他单位").RawData);
+            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", false));
+            CABase copy = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthority.Plugin.CertificateAuthorityProvider2", true), true);
+            foreach (Tuple<CABase, string, string> d in new[] { Tuple.Create(AlvoRioCA.GetCAInstance(289), "1", "0"),
+                Tuple.Create(copy, global::StringTable.StringTable.GetString2(11324), global::StringTable.StringTable.GetString2(69826)) })
+            {
+                Assert.Equal(d.Item2, d.Item1.DataVerify("投标文件摘要", cert, p7, 0, "", 0, 0));
+                Assert.Equal(d.Item3, d.Item1.DataVerify("投标文件摘要", other, p7, 0, "", 0, 0));
+                Assert.Equal(d.Item3, d.Item1.DataVerifyOnServer("投标文件摘要", cert, p7));
+                Assert.Equal(d.Item2, d.Item1.DataVerifyOnServer("投标文件摘要", other, p7));
+            }
+        }
+
+        [Fact]
         public void TopesaDriverPassesOnlyASignatureByTheGivenCertificate()
         {
             // SCESACA (CA type 229) signs attached with the topesa library; locally "1" is a good signature.
@@ -453,24 +471,6 @@ namespace Security.Tests.NorvoBex
             Assert.Equal("0", driver.DataVerifyOnServer("0123abcd", "Y2VydA==", "c2lnbmF0dXJl"));
             Assert.Equal("1", driver.DataVerifyOnServer("0123abce", "Y2VydA==", "c2lnbmF0dXJl"));
             Assert.Equal("1", driver.DataVerifyOnServer("0123abcd", "", "c2lnbmF0dXJl"));
-        }
-
-        [Fact]
-        public void NetcaPkiDriverDoesNotPassASignatureByAnotherCertificate()
-        {
-            // CA 289 and its copy: locally the first code is a good signature and the second any other; on the server side the other way round.
-            X509Certificate2 signer = MakeKeyCertificate("本单位");
-            string cert = Convert.ToBase64String(signer.RawData), other = Convert.ToBase64String(MakeKeyCertificate("他单位").RawData);
-            string p7 = Convert.ToBase64String(SignPkcs7(signer, "投标文件摘要", false));
-            CABase copy = (CABase)Activator.CreateInstance(typeof(CABase).Assembly.GetType("CertificateAuthority.Plugin.CertificateAuthorityProvider2", true), true);
-            foreach (Tuple<CABase, string, string> d in new[] { Tuple.Create(AlvoRioCA.GetCAInstance(289), "1", "0"),
-                Tuple.Create(copy, global::StringTable.StringTable.GetString2(11324), global::StringTable.StringTable.GetString2(69826)) })
-            {
-                Assert.Equal(d.Item2, d.Item1.DataVerify("投标文件摘要", cert, p7, 0, "", 0, 0));
-                Assert.Equal(d.Item3, d.Item1.DataVerify("投标文件摘要", other, p7, 0, "", 0, 0));
-                Assert.Equal(d.Item3, d.Item1.DataVerifyOnServer("投标文件摘要", cert, p7));
-                Assert.Equal(d.Item2, d.Item1.DataVerifyOnServer("投标文件摘要", other, p7));
-            }
         }
     }
 }
